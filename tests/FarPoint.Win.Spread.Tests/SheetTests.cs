@@ -49,6 +49,23 @@ public class SheetTests
     }
 
     [Fact]
+    public void WholeColumnsAndRowsCopyWithTheirSizes()
+    {
+        var sheet = NewSheet();
+        sheet.SetText(0, 0, "a");
+        sheet.Columns[0].Width = 90;
+        sheet.Rows[0].Height = 33;
+        sheet.CopyRange(-1, 0, -1, 2, -1, 1, false);
+        Assert.Equal("a", sheet.GetText(0, 2));
+        Assert.Equal("a", sheet.GetText(0, 0));
+        Assert.Equal(90f, sheet.Columns[2].Width);
+        sheet.CopyRange(0, -1, 3, -1, 1, -1, false);
+        Assert.Equal("a", sheet.GetText(3, 2));
+        Assert.Equal(33f, sheet.Rows[3].Height);
+        Assert.Equal(90f, sheet.Columns[0].Width);
+    }
+
+    [Fact]
     public void ALevelButtonHidesAndCollapsesTheDeeperGroups()
     {
         var sheet = NewSheet();

@@ -1,3 +1,4 @@
+using System.Linq;
 using GrapeCity.Spreadsheet.Commands;
 using Xunit;
 
@@ -66,6 +67,7 @@ namespace GrapeCity.Spreadsheet.Tests
             layout.SetRowHidden(4, true);
             layout.RowBreaks.SetBreak(5, PageBreak.Normal);
             layout.Merge(3, 0, 4, 1, false, false, false, false, false, true);
+            layout.RowOutline.Group(3, 4);
             sheet.SetStyleFormat(3, 0, 1, sheet.ColumnCount, new StyleFormat { NumberFormat = new NumberFormat("0.0") });
             sheet.SetHyperlink(3, 2, new Hyperlink(HyperlinkType.Range) { SubAddress = "A1" });
             sheet.FormatConditions.Add(new[] { new Reference(3, 0, 5, 0) }, new ClassicCfRule(ClassicCfRuleType.ContainsBlanks), false);
@@ -81,6 +83,7 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.True(layout.IsRowVisible(4));
             Assert.Equal(PageBreak.Normal, layout.RowBreaks.GetBreak(7));
             Assert.True(layout.FindMergedCell(6, 1, out var merged) && merged == new Reference(5, 0, 6, 1));
+            Assert.Equal(new[] { 0, 0, 1, 1, 0 }, new[] { 3, 4, 5, 6, 7 }.Select(layout.RowOutline.GetLevel));
             Assert.Equal("0.0", sheet.GetRowStyleFormat(5).NumberFormat.FormatCode);
             Assert.NotNull(sheet.GetHyperlink(5, 2));
             Assert.Equal(new[] { new Reference(5, 0, 7, 0) }, sheet.FormatConditions.ConditionalFormattings[0].RangeReferences);
@@ -135,6 +138,44 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.IsType<string>(refused.CustomData);
             Assert.True(sheet.LayoutManager.FindMergedCell(2, 0, out merged) && merged == new Reference(2, 0, 2, 1));
             Assert.NotNull(sheet.GetHyperlink(2, 0));
+        }
+
+        [Fact]
+        public void CellsShiftedDownTakeTheTablesAndShapesOfTheirBandAndRuleFormulasFollowTheCells()
+        {
+            var sheet = (Worksheet)new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().ActiveSheet;
+            var engine = sheet.Workbook.FormulaEngine;
+            var table = sheet.Tables.Add(4, 0, 3, 2);                                         // A5:B7
+            var inBand = sheet.Drawing.CreateNewShape(Drawing.ShapeType.AutoShape, new GrapeCity.Drawing.Rectangle(10, 65, 60, 105));
+            var beside = sheet.Drawing.CreateNewShape(Drawing.ShapeType.AutoShape, new GrapeCity.Drawing.Rectangle(400, 65, 450, 105));
+            var rule = new ClassicCfRule(ClassicCfRuleType.Expression);
+            rule.SetValue(0, CfValue.FromFormula("=$A$3=1", CfValueType.Formula, engine));
+            sheet.FormatConditions.Add(new[] { new Reference(1, 3, 1, 3) }, rule, false);
+            var validation = sheet.DataValidations.Add(new[] { new Reference(1, 3, 1, 3) }, DataValidationType.WholeNumber, DataValidationErrorStyle.Stop, DataValidationOperator.Between, "=A3", "10");
+
+            sheet.View.AddSelection(1, 0, 1, 1, true, true);                                  // A2:B2, shifted down
+            var insert = ClipboardInsertCommand.InsertCells(sheet, (s, e) => e.Result = InsertShiftDirection.Down);
+            Assert.True(insert.Execute().Success);
+            Assert.Equal(new Reference(5, 0, 7, 1), table.Location);
+            Assert.Equal(4, inBand.StartAnchorPoint.Row);
+            Assert.Equal(3, beside.StartAnchorPoint.Row);
+            Assert.Equal("=$A$4=1", rule.GetValue(0).GetFormula(engine));
+            Assert.Equal("=A4", validation.Formula1);
+            Assert.Equal("10", validation.Formula2);
+
+            insert.Undo();
+            Assert.Equal(new Reference(4, 0, 6, 1), table.Location);
+            Assert.Equal(3, inBand.StartAnchorPoint.Row);
+            Assert.Equal("=$A$3=1", rule.GetValue(0).GetFormula(engine));
+            Assert.Equal("=A3", validation.Formula1);
+
+            sheet.View.AddSelection(4, 1, 4, 2, true, true);                                  // B5:C5: the table lies half in the band
+            Assert.False(DeleteCellsRangeCommand.Create(sheet, DeleteShiftDirection.ShiftUp).Execute().Success);
+            Assert.Equal(new Reference(4, 0, 6, 1), table.Location);
+
+            sheet.DeleteRows(0, 1);                                                           // whole rows too
+            Assert.Equal("=$A$2=1", rule.GetValue(0).GetFormula(engine));
+            Assert.Equal("=A2", validation.Formula1);
         }
     }
 }

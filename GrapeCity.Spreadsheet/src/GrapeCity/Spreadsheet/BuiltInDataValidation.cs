@@ -52,6 +52,31 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
+        /// Rewrites Formula1 and Formula2 through <paramref name="adjust"/> (their references moved with cells inserted or deleted)
+        /// for the rule's top-left cell afterwards, (newRow, newColumn); a formula whose text stays the same is kept as written.
+        /// </summary>
+        internal void AdjustFormulas(Func<Expression, Expression> adjust, int newRow, int newColumn)
+        {
+            var sheet = Owner?.Worksheet;
+            if (sheet == null) return;
+            ArrayHelper.FindTopLeft(GetRangeRefs(), out int top, out int left);
+            top = Math.Max(top, 0);
+            left = Math.Max(left, 0);
+            string Adjust(string f)
+            {
+                if (string.IsNullOrEmpty(f) || (Type == DataValidationType.List && !f.StartsWith("=", StringComparison.Ordinal))) return f;
+                var e = Parse(sheet, f, top, left);
+                if (e == null) return f;
+                var engine = sheet.Workbook.FormulaEngine;
+                string text = engine.Unparse(adjust(e), sheet, newRow, newColumn);
+                if (text == engine.Unparse(e, sheet, top, left)) return f;
+                return (f.StartsWith("=", StringComparison.Ordinal) ? "=" : string.Empty) + text;
+            }
+            Formula1 = Adjust(Formula1);
+            Formula2 = Adjust(Formula2);
+        }
+
+        /// <summary>
         /// The formula read as written for the top-left cell of the rule (for the cell (row, column) while the rule
         /// covers none), or null when it does not parse.
         /// </summary>

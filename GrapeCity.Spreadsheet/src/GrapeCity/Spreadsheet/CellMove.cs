@@ -42,6 +42,9 @@ namespace GrapeCity.Spreadsheet
         /// <summary>True when whole rows or columns move.</summary>
         public bool Whole => BandStart < 0;
 
+        /// <summary>True when the columns (rows) <paramref name="b1"/> to <paramref name="b2"/> lie within the band (always for whole rows or columns).</summary>
+        public bool InBand(int b1, int b2) => Whole || (b1 >= BandStart && b2 <= BandEnd);
+
         /// <summary>The place of row (column) <paramref name="p"/> afterwards; -1 when it was deleted or pushed past the sheet's end.</summary>
         public int Map(int p)
         {

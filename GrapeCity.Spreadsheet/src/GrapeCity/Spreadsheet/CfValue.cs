@@ -65,6 +65,9 @@ namespace GrapeCity.Spreadsheet
 
         public Expression Formula => formula;
 
+        /// <summary>The value with another formula (its references moved).</summary>
+        internal CfValue WithFormula(Expression formula) => new CfValue(ValueType, value, formula, GreaterThanOrEquals, formulaText);
+
         /// <summary>The constant of the threshold, or null for formulas and the range-given kinds.</summary>
         public IReadonlyPrimitiveValue Value => value == null ? null : new CellValue(value);
 

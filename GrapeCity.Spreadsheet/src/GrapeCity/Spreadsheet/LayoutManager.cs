@@ -461,6 +461,7 @@ namespace GrapeCity.Spreadsheet
             ShiftBits(rows ? hiddenRows : hiddenColumns, index, count);
             if (rows) ShiftBits(autoHeightRows, index, count);
             (rows ? RowBreaks : ColumnBreaks).Shift(index, count);
+            (rows ? RowOutline : ColumnOutline).Shift(index, count);
             if (rows)
             {
                 if (count > 0) MergedCells.InsertRows(index, count); else MergedCells.RemoveRows(index, -count, true);
@@ -506,10 +507,11 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
-        /// Moves the layout (sizes, visibility, merge policies, outline levels) of <paramref name="count"/> rows (columns) at
-        /// <paramref name="from"/> to <paramref name="to"/> of <paramref name="target"/>; the rows (columns) left take the defaults.
+        /// Moves (with <paramref name="copy"/>, copies) the layout (sizes, visibility, merge policies, outline levels) of
+        /// <paramref name="count"/> rows (columns) at <paramref name="from"/> to <paramref name="to"/> of <paramref name="target"/>;
+        /// the rows (columns) a move leaves take the defaults.
         /// </summary>
-        internal void MoveAxis(bool rows, int from, LayoutManager target, int to, int count)
+        internal void MoveAxis(bool rows, int from, LayoutManager target, int to, int count, bool copy)
         {
             var sizes = rows ? rowHeights : columnWidths;
             var policies = rows ? rowMergePolicies : columnMergePolicies;
@@ -519,9 +521,9 @@ namespace GrapeCity.Spreadsheet
             {
                 moved.Add(Tuple.Create(sizes.TryGetValue(i, out var size) ? size : (int?)null, (rows ? hiddenRows : hiddenColumns).Get(i),
                     rows && autoHeightRows.Get(i), policies.TryGetValue(i, out var policy) ? policy : (MergePolicy?)null, outline.GetLevel(i)));
-                outline.SetLevel(i, 0);
+                if (!copy) outline.SetLevel(i, 0);
             }
-            ClearAxis(rows, from, count, true);
+            if (!copy) ClearAxis(rows, from, count, true);
             target.ClearAxis(rows, to, count, false);
             for (int i = 0; i < count; i++)
             {

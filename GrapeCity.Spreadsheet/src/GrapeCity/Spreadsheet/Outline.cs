@@ -66,6 +66,33 @@ namespace GrapeCity.Spreadsheet
             foreach (var kv in saved) levels[kv.Key] = kv.Value;
         }
 
+        /// <summary>
+        /// Moves the levels and the collapsed groups after rows (columns) were inserted (count &gt; 0) or deleted (count &lt; 0)
+        /// at <paramref name="index"/>; inserted ones take the level of the one before them, so the groups holding it hold them.
+        /// </summary>
+        internal void Shift(int index, int count)
+        {
+            int before = index > 0 ? GetLevel(index - 1) : 0;
+            var moved = SaveLevels();
+            LayoutManager.ShiftKeys(moved, index, count);
+            RestoreLevels(moved);
+            for (int i = index; i < index + count; i++) SetLevel(i, before);
+            var collapsed = System.Linq.Enumerable.ToList(CollapsedGroups);
+            CollapsedGroups.Clear();
+            foreach (var key in collapsed)
+            {
+                int level = (int)(key >> 32), end = (int)(uint)key;
+                if (count > 0 ? end >= index - 1 : end >= index - count) end += count;
+                else if (count < 0 && end >= index)
+                {
+                    // A group whose end was deleted ends before the deleted ones, if any of it is left.
+                    if (GetLevel(index - 1) < level) continue;
+                    end = index - 1;
+                }
+                CollapsedGroups.Add(GroupKey(level, end));
+            }
+        }
+
         /// <summary>The first and last index of the group at <paramref name="level"/> holding <paramref name="index"/>, false when none.</summary>
         public bool GetGroup(int index, int level, out int start, out int end)
         {

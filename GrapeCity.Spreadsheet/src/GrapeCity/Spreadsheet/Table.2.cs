@@ -274,8 +274,10 @@ namespace GrapeCity.Spreadsheet
             }
             else
             {
-                if (sheet != null) InsertHeaderRow(sheet, Location.Row, Location.Column, Location.Column2);
-                Location = new Reference(Location.Row, Location.Column, Location.Row2 + 1, Location.Column2);
+                // The shift takes the table down with its cells; it then spans the new header row too.
+                var l = Location;
+                if (sheet != null) InsertHeaderRow(sheet, l.Row, l.Column, l.Column2);
+                Location = new Reference(l.Row, l.Column, l.Row2 + 1, l.Column2);
                 showHeaders = ShowAutoFilter = true;
                 if (sheet != null)
                 {

@@ -95,11 +95,16 @@ namespace GrapeCity.Spreadsheet
             if (!items.Contains(table)) items.Add(table);
         }
 
-        internal void Shift(bool rows, int index, int count, bool delete)
+        /// <summary>
+        /// Moves the tables after rows (columns) were inserted or deleted at <paramref name="index"/>; with a band (cells inserted
+        /// or deleted, the columns (rows) <paramref name="bandStart"/> to <paramref name="bandEnd"/> moving), only the tables across it.
+        /// </summary>
+        internal void Shift(bool rows, int index, int count, bool delete, int bandStart = -1, int bandEnd = -1)
         {
             foreach (var t in items.ToArray())
             {
                 var l = t.Location;
+                if (bandStart >= 0 && ((rows ? l.Column2 : l.Row2) < bandStart || (rows ? l.Column : l.Row) > bandEnd)) continue;
                 int a = rows ? l.Row : l.Column, b = rows ? l.Row2 : l.Column2;
                 if (delete)
                 {

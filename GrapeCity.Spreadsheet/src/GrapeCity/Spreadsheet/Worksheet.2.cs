@@ -496,11 +496,14 @@ namespace GrapeCity.Spreadsheet
 
         /// <summary>
         /// Copies a block (values, formulas moved relatively, styles, and the other parts <paramref name="options"/> names) to
-        /// another place, of this sheet or of <paramref name="target"/>.
+        /// another place, of this sheet or of <paramref name="target"/>. A row of -1 copies whole columns, a column of -1 whole
+        /// rows; with the styles, their layout (sizes, hidden, outline levels) and their own styles go along.
         /// </summary>
         public ActionResult<object> Copy(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount, ManipulationOptions options, Worksheet target = null)
         {
             target = target ?? this;
+            bool columns = fromRow < 0, rows = fromColumn < 0;
+            WholeAxes(target, ref fromRow, ref toRow, ref rowCount, ref fromColumn, ref toColumn, ref columnCount);
             if (toRow < 0 || toColumn < 0 || toRow + rowCount > target.RowCount || toColumn + columnCount > target.ColumnCount)
                 return ActionResult<object>.Failed(null, ActionCategory.Value, new Reference(toRow, toColumn, toRow + rowCount - 1, toColumn + columnCount - 1), "The copy would run past the end of the sheet.", typeof(ArgumentOutOfRangeException));
             bool values = ManipulationParts.Values(options) || ManipulationParts.Formulas(options);
@@ -540,6 +543,11 @@ namespace GrapeCity.Spreadsheet
                 }
             }
             CopyParts(new Reference(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1), target, toRow, toColumn, options);
+            if ((rows || columns) && styles)
+            {
+                int from = rows ? fromRow : fromColumn;
+                MoveAxes(rows, from, rows ? toRow : toColumn, rows ? rowCount : columnCount, target, AxisStyles(rows, from, rows ? rowCount : columnCount), true);
+            }
             target.Changed();
             WorkbookSet?.UIManager?.NotifyDataChanged(target, toRow, toColumn, toRow + rowCount - 1, toColumn + columnCount - 1, ActionCategory.Value);
             return ActionResult<object>.Succeeded(null);
@@ -556,16 +564,14 @@ namespace GrapeCity.Spreadsheet
         {
             target = target ?? this;
             bool columns = fromRow < 0, rows = fromColumn < 0;
-            if (columns) { fromRow = toRow = 0; rowCount = Math.Min(RowCount, target.RowCount); }
-            if (rows) { fromColumn = toColumn = 0; columnCount = Math.Min(ColumnCount, target.ColumnCount); }
+            WholeAxes(target, ref fromRow, ref toRow, ref rowCount, ref fromColumn, ref toColumn, ref columnCount);
             int from = rows ? fromRow : fromColumn, count = rows ? rowCount : columnCount;
-            var axisStyles = (rows || columns) && ManipulationParts.Styles(options)
-                ? (rows ? rowStyles : columnStyles).Where(kv => kv.Key >= from && kv.Key < from + count).ToList() : null;
+            var axisStyles = (rows || columns) && ManipulationParts.Styles(options) ? AxisStyles(rows, from, count) : null;
             var saved = new Worksheet(Workbook, "~move") { RowCount = rowCount, ColumnCount = columnCount };
             Copy(fromRow, fromColumn, 0, 0, rowCount, columnCount, options, saved);
             Clear(fromRow, fromColumn, rowCount, columnCount, options);
             var result = saved.Copy(0, 0, toRow, toColumn, rowCount, columnCount, options, target);
-            if (result.Success && (rows || columns)) MoveAxes(rows, from, rows ? toRow : toColumn, count, target, axisStyles);
+            if (result.Success && (rows || columns)) MoveAxes(rows, from, rows ? toRow : toColumn, count, target, axisStyles, false);
             return result;
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GrapeCity.CalcEngine;
 
 namespace GrapeCity.Spreadsheet
 {
@@ -9,9 +10,10 @@ namespace GrapeCity.Spreadsheet
         /// <summary>
         /// Inserts or deletes the cells of <paramref name="block"/>, moving the cells below it up or down (<paramref name="vertical"/>)
         /// or those right of it left or right, within the block's columns or rows only: their hyperlinks, notes, merged blocks,
-        /// conditional formats, validations and sparklines go with them; formulas and names of the workbook that name moved cells
-        /// follow them, references to deleted cells become #REF!. A merged block that lies partly in the block's columns (rows)
-        /// and reaches the moving cells refuses the action, leaving everything as it was.
+        /// conditional formats, validations, sparklines, tables and the shapes within those columns (rows) go with them; formulas
+        /// and names of the workbook that name moved cells follow them, references to deleted cells become #REF!. A merged block
+        /// or a table that lies partly in the block's columns (rows) and reaches the moving cells refuses the action, leaving
+        /// everything as it was.
         /// </summary>
         internal ActionResult<Worksheet> ShiftCells(Reference block, bool vertical, bool delete)
         {
@@ -24,8 +26,14 @@ namespace GrapeCity.Spreadsheet
             foreach (var m in merges)
                 if (move.Straddles(m))
                     return ActionResult<Worksheet>.Failed(this, UI.ActionCategory.Layout, m, Localization.Localizer.Exceptions.GetLocalizedText("Worksheet.MergedCellPartly"));
+            foreach (Table t in Tables)
+                if (move.Straddles(t.Location))
+                    return ActionResult<Worksheet>.Failed(this, UI.ActionCategory.Layout, t.Location, "The cells of a table can't be shifted apart from the table.");
             Workbook.AdjustReferences(this, vertical, index, count, delete, bandStart, bandEnd);
+            var shapes = drawing?.GetRectangles();
             MoveCells(move);
+            Tables.Shift(vertical, index, count, delete, bandStart, bandEnd);
+            drawing?.Move(move, shapes);
             LayoutManager.MergedCells.Clear();
             foreach (var m in merges)
                 foreach (var moved in move.MapRange(m))
@@ -65,6 +73,58 @@ namespace GrapeCity.Spreadsheet
             }
             dataValidations?.Move(move);
             sparklines?.Move(move);
+        }
+
+        /// <summary>
+        /// Rewrites the formulas of this sheet's conditional format rules and validations after cells of <paramref name="target"/>
+        /// moved, as <see cref="AdjustFormulas"/> does the cells' formulas: each is written for the top-left cell of its ranges,
+        /// which moves with them.
+        /// </summary>
+        private void AdjustRuleFormulas(Worksheet target, bool rows, int index, int count, bool delete, int bandStart, int bandEnd)
+        {
+            var move = new CellMove(target, rows, index, count, delete, bandStart, bandEnd);
+            Expression Adjust(Expression e, int[] at) => ReferenceAdjuster.Adjust(e, this, target, at[0], at[1], at[2], at[3], rows, index, count, delete, bandStart, bandEnd);
+            foreach (var rule in formatConditions?.Rules ?? new List<CfRule>())
+            {
+                var at = Corners(rule.Ranges, move, target);
+                for (int i = 0; at != null && i < rule.GetValuesCount(); i++)
+                {
+                    var v = rule.GetValue(i);
+                    if (v.Formula != null) rule.SetValue(i, v.WithFormula(Adjust(v.Formula, at)));
+                }
+            }
+            foreach (var v in dataValidations?.Groups.OfType<BuiltInDataValidation>() ?? Enumerable.Empty<BuiltInDataValidation>())
+            {
+                var at = Corners(v.Ranges, move, target);
+                if (at != null) v.AdjustFormulas(e => Adjust(e, at), at[2], at[3]);
+            }
+        }
+
+        /// <summary>The formulas of the conditional format rules and validations, to put back with <see cref="RestoreRuleFormulas"/> (an undo).</summary>
+        internal object SaveRuleFormulas() => Tuple.Create(
+            formatConditions?.Rules.Select(r => Tuple.Create(r, Enumerable.Range(0, r.GetValuesCount()).Select(r.GetValue).ToArray())).ToList(),
+            dataValidations?.Groups.OfType<BuiltInDataValidation>().Select(v => Tuple.Create(v, v.Formula1, v.Formula2)).ToList());
+
+        internal void RestoreRuleFormulas(object state)
+        {
+            var s = (Tuple<List<Tuple<CfRule, CfValue[]>>, List<Tuple<BuiltInDataValidation, string, string>>>)state;
+            foreach (var r in s.Item1 ?? new List<Tuple<CfRule, CfValue[]>>())
+                for (int i = 0; i < r.Item2.Length; i++) r.Item1.SetValue(i, r.Item2[i]);
+            foreach (var v in s.Item2 ?? new List<Tuple<BuiltInDataValidation, string, string>>())
+            {
+                v.Item1.Formula1 = v.Item2;
+                v.Item1.Formula2 = v.Item3;
+            }
+        }
+
+        /// <summary>The top-left cell of ranges before and after <paramref name="move"/> (row, column, new row, new column), or null when none is left.</summary>
+        private int[] Corners(IList<Reference> ranges, CellMove move, Worksheet target)
+        {
+            var moved = this == target ? ranges.SelectMany(move.MapRange).ToList() : ranges;
+            if (moved.Count == 0) return null;
+            ArrayHelper.FindTopLeft(ranges, out int row, out int column);
+            ArrayHelper.FindTopLeft(moved, out int newRow, out int newColumn);
+            return new[] { Math.Max(row, 0), Math.Max(column, 0), Math.Max(newRow, 0), Math.Max(newColumn, 0) };
         }
 
         private static void Remap<T>(Dictionary<long, T> items, CellMove move)

@@ -6,7 +6,7 @@ namespace GrapeCity.Spreadsheet
     /// <summary>
     /// The parts of a block a copy, move or clear takes besides its cells' values and styles, as the options name them:
     /// notes and threaded comments, hyperlinks, conditional formats, validations, sparklines and merged blocks; and the
-    /// layout and styles of whole rows and columns a move takes along.
+    /// layout and styles of whole rows and columns a move or copy takes along.
     /// </summary>
     public partial class Worksheet
     {
@@ -76,21 +76,32 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
-        /// Moves the layout (sizes, visibility, outline levels) of <paramref name="count"/> whole rows (columns) from
-        /// <paramref name="from"/> to <paramref name="to"/> of <paramref name="target"/>, and the styles they had
-        /// (<paramref name="styles"/>, taken before the move; null: styles stay); the rows (columns) left get the defaults.
+        /// Moves (with <paramref name="copy"/>, copies) the layout (sizes, visibility, outline levels) of <paramref name="count"/>
+        /// whole rows (columns) from <paramref name="from"/> to <paramref name="to"/> of <paramref name="target"/>, and the styles
+        /// they had (<paramref name="styles"/>, taken before; null: styles stay); the rows (columns) a move leaves get the defaults.
         /// </summary>
-        private void MoveAxes(bool rows, int from, int to, int count, Worksheet target, List<KeyValuePair<int, StyleFormat>> styles)
+        private void MoveAxes(bool rows, int from, int to, int count, Worksheet target, List<KeyValuePair<int, StyleFormat>> styles, bool copy)
         {
             if (styles != null)
             {
                 var own = rows ? rowStyles : columnStyles;
                 var targetStyles = rows ? target.rowStyles : target.columnStyles;
-                for (int i = 0; i < count; i++) own.Remove(from + i);
+                if (!copy) for (int i = 0; i < count; i++) own.Remove(from + i);
                 for (int i = 0; i < count; i++) targetStyles.Remove(to + i);
                 foreach (var kv in styles) targetStyles[kv.Key - from + to] = kv.Value;
             }
-            LayoutManager.MoveAxis(rows, from, target.LayoutManager, to, count);
+            LayoutManager.MoveAxis(rows, from, target.LayoutManager, to, count, copy);
+        }
+
+        /// <summary>The styles of the <paramref name="count"/> rows (columns) from <paramref name="from"/>.</summary>
+        private List<KeyValuePair<int, StyleFormat>> AxisStyles(bool rows, int from, int count)
+            => (rows ? rowStyles : columnStyles).Where(kv => kv.Key >= from && kv.Key < from + count).ToList();
+
+        /// <summary>A block given with -1 made concrete: a row of -1 stands for whole columns, a column of -1 for whole rows (as many as both sheets have).</summary>
+        private void WholeAxes(Worksheet target, ref int fromRow, ref int toRow, ref int rowCount, ref int fromColumn, ref int toColumn, ref int columnCount)
+        {
+            if (fromRow < 0) { fromRow = toRow = 0; rowCount = System.Math.Min(RowCount, target.RowCount); }
+            if (fromColumn < 0) { fromColumn = toColumn = 0; columnCount = System.Math.Min(ColumnCount, target.ColumnCount); }
         }
     }
 }

@@ -428,6 +428,7 @@ namespace GrapeCity.Spreadsheet
                 kv.Value.Formula = ReferenceAdjuster.Adjust(kv.Value.Formula, this, target, r, c, newR, newC, rows, index, count, delete, bandStart, bandEnd);
             }
             sparklines?.AdjustData(target, rows, index, count, delete, bandStart, bandEnd);
+            AdjustRuleFormulas(target, rows, index, count, delete, bandStart, bandEnd);
             if (bandStart < 0) AdjustExpressionViews(target, rows, index, count, delete);
         }
 

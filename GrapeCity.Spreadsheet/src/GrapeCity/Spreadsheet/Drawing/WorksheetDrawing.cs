@@ -137,13 +137,19 @@ namespace GrapeCity.Spreadsheet.Drawing
         /// <summary>
         /// Anchors the shapes again after rows or columns were inserted or deleted (the layout has moved; <paramref name="before"/>
         /// holds the rectangles from before): a shape that moves and sizes with its cells keeps its cells, one that moves keeps its
-        /// size, a free-floating one keeps its place; the shapes of a group keep their share of the group.
+        /// size, a free-floating one keeps its place; the shapes of a group keep their share of the group. Cells moving within a
+        /// band of columns (rows) take only the shapes lying within it.
         /// </summary>
         internal void Move(CellMove move, Dictionary<Shape, Rectangle> before)
         {
             foreach (var s in shapes)
             {
                 var old = before[s];
+                AnchorPoint a = s.StartAnchorPoint, b = s.EndAnchorPoint;
+                int b1 = move.Rows ? a.Column : a.Row, b2 = move.Rows ? b.Column : b.Row;
+                // An end at the very start of a column (row) ends with the one before it.
+                if ((move.Rows ? b.ColumnOffset : b.RowOffset) == 0 && b2 > b1) b2--;
+                if (!move.InBand(b1, b2)) continue;
                 if (s.Placement == Placement.MoveAndSize)
                 {
                     s.StartAnchorPoint = Map(s.StartAnchorPoint, move);

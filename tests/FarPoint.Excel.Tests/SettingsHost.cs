@@ -48,6 +48,8 @@ namespace FarPoint.Excel.Tests
             /// <summary>First column, last column, first row and last row of the autofilter, and a filter text per column.</summary>
             public int[] AutoFilter;
             public ArrayList Filters;
+            /// <summary>The rows (0-based) the autofilter hides, as keys.</summary>
+            public Hashtable FilteredOut;
             public CT_ConditionalFormatting[] ConditionalFormats;
             public CT_SparklineGroups Sparklines;
             /// <summary>The list validations read: cells {first row, last row, first column, last column}, formula and whether editable.</summary>
@@ -258,6 +260,7 @@ namespace FarPoint.Excel.Tests
                 return false;
             startColumn = range[0]; endColumn = range[1]; startRow = range[2]; endRow = range[3];
             filterStringList = Of(sheet).Filters;
+            filterOutRows = Of(sheet).FilteredOut;
             return true;
         }
 

@@ -160,8 +160,15 @@ namespace FarPoint.Excel.Tests
             sheet.Sparklines = new CT_SparklineGroups { sparklineGroup = new[] { group, null } };
             sheet.AutoFilter = new[] { 0, 2, 0, 9 };
             sheet.Filters = new ArrayList { string.Empty, "East", string.Empty };
+            sheet.FilteredOut = new Hashtable { { 4, 4 } };
 
-            SettingsHost read = Open(Save(host));
+            MemoryStream file = Save(host);
+            // The row the filter hides is written hidden, though it holds no cell.
+            using (ZipArchive zip = new ZipArchive(file, ZipArchiveMode.Read, true))
+            using (StreamReader part = new StreamReader(zip.Entries.Single(e => e.FullName.TrimStart('/') == "xl/worksheets/sheet1.xml").Open()))
+                Assert.Contains("<row r=\"5\" hidden=\"true\"", part.ReadToEnd());
+            file.Position = 0;
+            SettingsHost read = Open(file);
 
             SettingsHost.SheetSettings back = read.Of(0);
             CT_ConditionalFormatting format = back.ConditionalFormats.Single();

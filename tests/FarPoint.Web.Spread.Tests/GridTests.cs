@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Linq;
 using System.Text;
 using FarPoint.Excel;
 using Xunit;
@@ -92,6 +93,57 @@ namespace FarPoint.Web.Spread.Tests
                 formatted.Add(opened.NamedStyles[i].CellType.Format(2.5));
             }
             Assert.Contains("2.50", formatted);
+        }
+    }
+
+    public class GridExcelSheetTests
+    {
+        private static SheetView Reopened(RalraNo spread, ExcelSaveFlags flags)
+        {
+            var file = new MemoryStream();
+            Assert.True(spread.SaveExcel(file, flags, null));
+            var opened = new RalraNo();
+            opened.Sheets.Add(new SheetView());
+            Assert.True(opened.OpenExcel(new MemoryStream(file.ToArray())));
+            return opened.Sheets[0];
+        }
+
+        [Fact]
+        public void ColumnWidthsComeBackFromXlsx()
+        {
+            var spread = new RalraNo();
+            var sheet = new SheetView { RowCount = 2, ColumnCount = 4 };
+            spread.Sheets.Add(sheet);
+            for (int column = 0; column < 4; column++)
+                sheet.SetValue(0, column, column);
+            sheet.Columns[0].Width = 50;
+            sheet.Columns[1].Width = 120;
+            sheet.Columns[3].Width = 200;
+            int defaultWidth = sheet.Columns[2].Width;
+
+            SheetView back = Reopened(spread, ExcelSaveFlags.UseOOXMLFormat);
+            Assert.Equal(new[] { 50, 120, defaultWidth, 200 }, new[] { back.Columns[0].Width, back.Columns[1].Width, back.Columns[2].Width, back.Columns[3].Width });
+        }
+
+        [Fact]
+        public void ConditionalFormatsComeBackFromXlsx()
+        {
+            var spread = new RalraNo();
+            var sheet = new SheetView { RowCount = 2, ColumnCount = 3 };
+            spread.Sheets.Add(sheet);
+            sheet.SetValue(1, 2, 2);
+            var red = new NamedStyle("red") { BackColor = System.Drawing.Color.Red };
+            sheet.SetConditionalFormat(0, 1, red, ComparisonOperator.GreaterThan, "5");
+            sheet.SetConditionalFormat(1, 2, red, ComparisonOperator.Between, "1", "3");
+
+            SheetView back = Reopened(spread, ExcelSaveFlags.UseOOXMLFormat);
+            ConditionalFormat greater = back.GetConditionalFormats(0, 1).Single();
+            Assert.Equal(ComparisonOperator.GreaterThan, greater.ComparisonOperator);
+            Assert.Equal(System.Drawing.Color.Red.ToArgb(), greater.Style.BackColor.ToArgb());
+            ConditionalFormat between = back.GetConditionalFormats(1, 2).Single();
+            Assert.Equal(ComparisonOperator.Between, between.ComparisonOperator);
+            Assert.Equal(3.0, Convert.ToDouble(((FarPoint.Web.Spread.Model.DefaultSheetDataModel)back.DataModel).EvaluateExpression(1, 2, between.LastConditionExpression)));
+            Assert.Empty(back.GetConditionalFormats(0, 0) ?? new ConditionalFormat[0]);
         }
     }
 

@@ -37,6 +37,9 @@ namespace FarPoint.Web.Spread.Model
 
 		public Expression Parse(string formula, int row, int column, bool useR1C1, Hashtable customFunctions, Hashtable customNames, ArrayList dataModels)
 		{
+			// No formula (the second condition of a one-value conditional format) parses to no expression.
+			if (formula == null)
+				return null;
 			Expression expression;
 			try
 			{

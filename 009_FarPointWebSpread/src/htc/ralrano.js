@@ -10,7 +10,7 @@
 // ActiveCellChanging and EditStart are cancelled by setting its cancel to true.
 var the_ralraNo = (function () {
     var commands = ["Update", "Cancel", "Edit", "Add", "Insert", "Delete",
-        "Next", "Prev", "First", "Last", "Print", "ExportToExcel", "TabLeft", "TabRight"];
+        "Next", "Prev", "First", "Last", "Print", "TabLeft", "TabRight"];
     var clip = null; // the texts of the cells last copied or cut (rows of columns), for Paste in any grid of the page
 
     function formOf(spread) {

@@ -616,10 +616,12 @@ namespace FarPoint.Excel
                 }
                 else
                 {
+                    // The entry with no index stands for every column not listed (the host's default width and style).
                     bool custom = size != defaultColumnPixels || isHidden || style != -1 || level != 0 || isCollapsed;
-                    if (!custom)
+                    if (!custom && indexes[i] != null)
                         continue;
                     RowBlock column = new RowBlock();
+                    column.IsDefaultWidthCol = indexes[i] == null;
                     column._first = (ushort)index;
                     column._last = (ushort)index;
                     column._size = (ushort)Math.Max(0, size);

@@ -507,6 +507,28 @@ namespace FarPoint.Excel
 			return ct_font;
 		}
 
+		/// <summary>
+		/// The differential format of a conditional rule's format: its font style and colour, its fill colour (a dxf keeps a
+		/// solid fill's colour in bgColor) and its borders, each where the format sets it.
+		/// </summary>
+		internal static Dxf ToDxf(JalneFenXF style)
+		{
+			Dxf dxf = new Dxf();
+			if (style.Font != null || !style.ForeColor.IsEmpty)
+			{
+				CT_Font font = m_GetFont(style.Font ?? new Font(FontFamily.GenericSansSerif, 1f), style.ForeColor);
+				ItemsChoiceType[] kept = { ItemsChoiceType.b, ItemsChoiceType.i, ItemsChoiceType.strike, ItemsChoiceType.u, ItemsChoiceType.color };
+				int[] keep = Enumerable.Range(0, font.Items.Length).Where(i => kept.Contains(font.ItemsElementName[i])).ToArray();
+				if (keep.Length > 0)
+					dxf.font = new CT_Font { Items = keep.Select(i => font.Items[i]).ToArray(), ItemsElementName = keep.Select(i => font.ItemsElementName[i]).ToArray() };
+			}
+			if (!style.BackForeColor.IsEmpty && style.BackForeColor != Color.Transparent)
+				dxf.fill = new CT_Fill { Item = new CT_PatternFill { patternType = ST_PatternType.solid, patternTypeSpecified = true, bgColor = ExcelXMLHelpers.GetCT_ColorByColor(style.BackForeColor) } };
+			if (style.BorderSet)
+				dxf.border = CreateCtBorder(style);
+			return dxf;
+		}
+
 		private static CT_Fill m_GetFill(JalneFenXF style)
 		{
 			CT_Fill fill = new CT_Fill();

@@ -31,6 +31,55 @@ namespace FarPoint.Excel
 
         #region Save
 
+        /// <summary>The rows of a sheet with the given rows (0-based) hidden, those without an entry added.</summary>
+        private static CT_Row[] HideRows(CT_Row[] rows, ICollection hidden)
+        {
+            SortedDictionary<uint, CT_Row> all = new SortedDictionary<uint, CT_Row>();
+            foreach (CT_Row row in rows ?? new CT_Row[0])
+                all[row.r] = row;
+            foreach (object index in hidden)
+            {
+                uint r = (uint)Convert.ToInt32(index) + 1;
+                CT_Row row;
+                if (!all.TryGetValue(r, out row))
+                    all[r] = row = new CT_Row { r = r, rSpecified = true };
+                row.hidden = row.hiddenSpecified = true;
+            }
+            return new List<CT_Row>(all.Values).ToArray();
+        }
+
+        /// <summary>
+        /// The conditional formats a host gives in the older form: two rows and two columns bounding each range, and
+        /// for each range its formats, first and second condition texts and operator codes (those of
+        /// ST_ConditionalFormattingOperator, 0xFF for a formula that is the whole condition).
+        /// </summary>
+        private static bool ToConditionalFormats(JalneFenXml xml, short sheet, out CT_ConditionalFormatting[] formats)
+        {
+            formats = null;
+            int[] rows = null, columns = null;
+            ArrayList[] xfs = null, firsts = null, lasts = null, operators = null;
+            if (xml == null || !xml.ExcelGetConditionalFormatsXML(sheet, ref rows, ref columns, ref xfs, ref firsts, ref lasts, ref operators) || xfs == null)
+                return false;
+            formats = new CT_ConditionalFormatting[xfs.Length];
+            for (int i = 0; i < xfs.Length; i++)
+            {
+                CT_CfRule[] rules = new CT_CfRule[xfs[i].Count];
+                for (int j = 0; j < rules.Length; j++)
+                {
+                    byte op = Convert.ToByte(operators[i][j]);
+                    rules[j] = new CT_CfRule { type = op == 0xFF ? ST_CfType.expression : ST_CfType.cellIs, typeSpecified = true, dxf = StyleSynchronizer.ToDxf((JalneFenXF)xfs[i][j]) };
+                    rules[j].@operator = (ST_ConditionalFormattingOperator)(op == 0xFF ? 0 : op);
+                    rules[j].operatorSpecified = op != 0xFF;
+                    bool two = rules[j].@operator == ST_ConditionalFormattingOperator.between || rules[j].@operator == ST_ConditionalFormattingOperator.notBetween;
+                    rules[j].formula = two ? new[] { (string)firsts[i][j], (string)lasts[i][j] } : new[] { (string)firsts[i][j] };
+                }
+                string range = ExcelXMLHelpers.GetCellRange(Math.Min(rows[2 * i], rows[2 * i + 1]), Math.Min(columns[2 * i], columns[2 * i + 1]),
+                    Math.Max(rows[2 * i], rows[2 * i + 1]), Math.Max(columns[2 * i], columns[2 * i + 1]));
+                formats[i] = new CT_ConditionalFormatting { sqref = new[] { range }, cfRule = rules };
+            }
+            return true;
+        }
+
         /// <summary>
         /// The page setup (with the header and footer margins), page breaks, tab colour,
         /// protection, autofilter, conditional formats, list validations and sparklines of a sheet. The differential
@@ -111,12 +160,14 @@ namespace FarPoint.Excel
                     }
                     autoFilter.filterColumn = filterColumns.Count > 0 ? filterColumns.ToArray() : null;
                     worksheet.autoFilter = autoFilter;
+                    if (filteredOut != null && filteredOut.Count > 0)
+                        worksheet.sheetData = HideRows(worksheet.sheetData, filteredOut.Keys);
                 }
             }
 
-            CT_ConditionalFormatting[] formats;
+            CT_ConditionalFormatting[] formats = null;
             JalneFenXml5 xml5 = writer as JalneFenXml5;
-            if (xml5 != null && xml5.ExcelGetConditionalFormats(sheet, out formats) && formats != null && formats.Length > 0)
+            if ((xml5 != null ? xml5.ExcelGetConditionalFormats(sheet, out formats) : ToConditionalFormats(xml, sheet, out formats)) && formats != null && formats.Length > 0)
             {
                 int priority = 0;
                 foreach (CT_ConditionalFormatting format in formats)
@@ -499,7 +550,7 @@ namespace FarPoint.Excel
             }
 
             JalneFenXml5 xml5 = reader as JalneFenXml5;
-            if (xml5 != null && worksheet.conditionalFormatting != null)
+            if ((xml5 != null || xml != null) && worksheet.conditionalFormatting != null)
             {
                 Dxf[] dxfs = stylesheet != null && stylesheet.dxfs != null ? stylesheet.dxfs.dxf : null;
                 foreach (CT_ConditionalFormatting format in worksheet.conditionalFormatting)
@@ -508,9 +559,12 @@ namespace FarPoint.Excel
                     {
                         if (rule.dxfIdSpecified && dxfs != null && rule.dxfId < dxfs.Length)
                             rule.dxf = dxfs[rule.dxfId];
+                        if (xml5 == null)
+                            ToConditionalFormat(xml, sheet, format.sqref, rule, themeColors, indexColors);
                     }
                 }
-                xml5.ExcelSetConditionalFormat(sheet, worksheet.conditionalFormatting, themeColors, indexColors);
+                if (xml5 != null)
+                    xml5.ExcelSetConditionalFormat(sheet, worksheet.conditionalFormatting, themeColors, indexColors);
             }
 
             JalneFenXml3 xml3 = reader as JalneFenXml3;
@@ -527,6 +581,31 @@ namespace FarPoint.Excel
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Hands a host of the older form a comparison or formula rule over the cells of sqref: operator codes of
+        /// ST_ConditionalFormattingOperator (0xFF a formula), the rule's format with the font style it sets.
+        /// </summary>
+        private static void ToConditionalFormat(JalneFenXml xml, short sheet, string[] sqref, CT_CfRule rule, ArrayList themeColors, EntityClassLibrary.SpreadsheetML.CT_RgbColor[] indexColors)
+        {
+            if (rule.type != ST_CfType.cellIs && rule.type != ST_CfType.expression || rule.formula == null || rule.formula.Length == 0)
+                return;
+            ArrayList firstRows = new ArrayList(), lastRows = new ArrayList(), firstColumns = new ArrayList(), lastColumns = new ArrayList();
+            int r1 = 0, c1 = 0, r2 = 0, c2 = 0;
+            foreach (string range in sqref ?? new string[0])
+            {
+                if (ExcelXMLHelpers.GetCellRange(range, ref r1, ref c1, ref r2, ref c2))
+                {
+                    firstRows.Add(r1); lastRows.Add(r2); firstColumns.Add(c1); lastColumns.Add(c2);
+                }
+            }
+            ExcelXFormat format = ExcelXMLHelpers.GetExcelXFByCT_Dxf(rule.dxf, themeColors, indexColors, xml);
+            FontStyle style = (format.IsBoldFontStyleSet ? FontStyle.Bold : 0) | (format.IsItalicFontStyleSet ? FontStyle.Italic : 0)
+                | (format.IsUnderlineFontStyleSet ? FontStyle.Underline : 0) | (format.IsStrikeoutFontStyleSet ? FontStyle.Strikeout : 0);
+            byte op = rule.type == ST_CfType.expression ? (byte)0xFF : (byte)rule.@operator;
+            xml.ExcelSetConditionalFormat(sheet, firstRows, lastRows, firstColumns, lastColumns, op, format, rule.dxf != null && rule.dxf.font != null, style, -1,
+                rule.formula[0], rule.formula.Length > 1 ? rule.formula[1] : null);
         }
 
         /// <summary>

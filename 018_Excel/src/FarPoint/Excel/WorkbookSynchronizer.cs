@@ -480,7 +480,10 @@ namespace FarPoint.Excel
             return view;
         }
 
-        /// <summary>The column information of a sheet, one entry per column that is not at the default.</summary>
+        /// <summary>
+        /// The column information of a sheet, one entry per column that is not at the default; the host's entry with no
+        /// index stands for every column it does not list (its default width and style), as in the binary writer.
+        /// </summary>
         private static CT_Col[] ToColumns(JalneFenWrite writer, short sheet, double defaultWidth)
         {
             ArrayList indexes = new ArrayList(), sizes = new ArrayList(), hidden = new ArrayList(), styles = new ArrayList(), direct = new ArrayList();
@@ -489,40 +492,61 @@ namespace FarPoint.Excel
             List<CT_Col> columns = new List<CT_Col>();
             if (!writer.ExcelGetAxisInfo(sheet, indexes, sizes, hidden, styles, direct, levels, collapsed, groupCollapsed, false, ref levelCount))
                 return columns.ToArray();
+            int rest = -1;
             for (int i = 0; i < indexes.Count; i++)
             {
                 int index = Convert.ToInt32(indexes[i]);
                 if (index < 0 || index > MaxColumn)
                     continue;
-                int pixels = i < sizes.Count ? Convert.ToInt32(sizes[i]) : 0;
-                bool isHidden = i < hidden.Count && (bool)hidden[i];
-                short style = i < styles.Count && styles[i] != null ? Convert.ToInt16(styles[i]) : (short)-1;
-                byte level = i < levels.Count && levels[i] != null ? Convert.ToByte(levels[i]) : (byte)0;
-                bool isCollapsed = i < collapsed.Count && collapsed[i] != null && (bool)collapsed[i];
-                double width = WidthFromPixels(pixels);
-                bool custom = Math.Abs(width - defaultWidth) > 0.0001 || isHidden || style >= 0 || level > 0 || isCollapsed;
-                if (!custom)
-                    continue;
-                CT_Col column = new CT_Col();
-                column.min = column.max = (uint)(index + 1);
-                column.width = width;
-                column.widthSpecified = true;
-                column.customWidth = column.customWidthSpecified = true;
-                column.hidden = column.hiddenSpecified = isHidden || pixels == 0;
-                if (style >= 0)
-                {
-                    column.style = (uint)(style + 1);
-                    column.styleSpecified = true;
-                }
-                if (level > 0)
-                {
-                    column.outlineLevel = level;
-                    column.outlineLevelSpecified = true;
-                }
-                column.collapsed = column.collapsedSpecified = isCollapsed;
-                columns.Add(column);
+                CT_Col column = ToColumn(sizes, hidden, styles, levels, collapsed, i, index, index);
+                bool custom = Math.Abs(column.width - defaultWidth) > 0.0001 || column.hidden || column.styleSpecified || column.outlineLevelSpecified || column.collapsed;
+                if (indexes[i] == null)
+                    rest = custom ? i : -1;
+                else if (custom)
+                    columns.Add(column);
             }
-            return columns.ToArray();
+            if (rest < 0)
+                return columns.ToArray();
+            List<CT_Col> all = new List<CT_Col>();
+            int next = 0;
+            foreach (CT_Col column in columns)
+            {
+                if (column.min > next + 1)
+                    all.Add(ToColumn(sizes, hidden, styles, levels, collapsed, rest, next, (int)column.min - 2));
+                all.Add(column);
+                next = (int)column.max;
+            }
+            if (next <= MaxColumn)
+                all.Add(ToColumn(sizes, hidden, styles, levels, collapsed, rest, next, MaxColumn));
+            return all.ToArray();
+        }
+
+        /// <summary>The host's column entry i as the columns first to last (0-based).</summary>
+        private static CT_Col ToColumn(ArrayList sizes, ArrayList hidden, ArrayList styles, ArrayList levels, ArrayList collapsed, int i, int first, int last)
+        {
+            int pixels = i < sizes.Count ? Convert.ToInt32(sizes[i]) : 0;
+            bool isHidden = i < hidden.Count && (bool)hidden[i];
+            short style = i < styles.Count && styles[i] != null ? Convert.ToInt16(styles[i]) : (short)-1;
+            byte level = i < levels.Count && levels[i] != null ? Convert.ToByte(levels[i]) : (byte)0;
+            CT_Col column = new CT_Col();
+            column.min = (uint)(first + 1);
+            column.max = (uint)(last + 1);
+            column.width = WidthFromPixels(pixels);
+            column.widthSpecified = true;
+            column.customWidth = column.customWidthSpecified = true;
+            column.hidden = column.hiddenSpecified = isHidden || pixels == 0;
+            if (style >= 0)
+            {
+                column.style = (uint)(style + 1);
+                column.styleSpecified = true;
+            }
+            if (level > 0)
+            {
+                column.outlineLevel = level;
+                column.outlineLevelSpecified = true;
+            }
+            column.collapsed = column.collapsedSpecified = i < collapsed.Count && collapsed[i] != null && (bool)collapsed[i];
+            return column;
         }
 
         /// <summary>The row information of a sheet, one entry per row that is not at the default.</summary>

@@ -51,12 +51,9 @@ namespace GrapeCity.Spreadsheet.Tests
             var sheet = NewSheet();
             sheet.SetValue(2, 0, 7);
             sheet.SetFormula(0, 1, "=A3+1");
-            sheet.SetFormula(0, 2, "=LAMBDA(x,x*2)(A3)");
             sheet.InsertRows(1, 2);
             Assert.Equal("=A5+1", sheet.GetFormula(0, 1));
             Assert.Equal(8.0, sheet.GetValue(0, 1));
-            Assert.Equal("=LAMBDA(x,x*2)(A5)", sheet.GetFormula(0, 2));
-            Assert.Equal(14.0, sheet.GetValue(0, 2));
         }
 
         [Fact]

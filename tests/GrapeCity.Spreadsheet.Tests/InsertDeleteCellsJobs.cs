@@ -68,6 +68,7 @@ namespace GrapeCity.Spreadsheet.Tests
             layout.RowBreaks.SetBreak(5, PageBreak.Normal);
             layout.Merge(3, 0, 4, 1, false, false, false, false, false, true);
             layout.RowOutline.Group(3, 4);
+            layout.RowOutline.CollapsedGroups.Add(Outline.GroupKey(1, 4));
             sheet.SetStyleFormat(3, 0, 1, sheet.ColumnCount, new StyleFormat { NumberFormat = new NumberFormat("0.0") });
             sheet.SetHyperlink(3, 2, new Hyperlink(HyperlinkType.Range) { SubAddress = "A1" });
             sheet.FormatConditions.Add(new[] { new Reference(3, 0, 5, 0) }, new ClassicCfRule(ClassicCfRuleType.ContainsBlanks), false);
@@ -84,6 +85,7 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(PageBreak.Normal, layout.RowBreaks.GetBreak(7));
             Assert.True(layout.FindMergedCell(6, 1, out var merged) && merged == new Reference(5, 0, 6, 1));
             Assert.Equal(new[] { 0, 0, 1, 1, 0 }, new[] { 3, 4, 5, 6, 7 }.Select(layout.RowOutline.GetLevel));
+            Assert.Equal(new[] { Outline.GroupKey(1, 6) }, layout.RowOutline.CollapsedGroups);
             Assert.Equal("0.0", sheet.GetRowStyleFormat(5).NumberFormat.FormatCode);
             Assert.NotNull(sheet.GetHyperlink(5, 2));
             Assert.Equal(new[] { new Reference(5, 0, 7, 0) }, sheet.FormatConditions.ConditionalFormattings[0].RangeReferences);
@@ -93,6 +95,7 @@ namespace GrapeCity.Spreadsheet.Tests
 
             insert.Undo();
             Assert.Equal(40, layout.GetRowSize(3));
+            Assert.Equal(new[] { Outline.GroupKey(1, 4) }, layout.RowOutline.CollapsedGroups);
             Assert.True(layout.FindMergedCell(3, 0, out merged) && merged == new Reference(3, 0, 4, 1));
             Assert.NotNull(sheet.GetHyperlink(3, 2));
             Assert.NotNull(sheet.Sparklines[3, 5]);

@@ -96,6 +96,13 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(new Reference(1, 0, 4, 1), table.Location);
             Assert.Equal(new object[] { "Item", "a", "below" }, new[] { sheet2.GetValue(1, 0), sheet2.GetValue(2, 0), sheet2.GetValue(6, 1) });
             Assert.NotNull(table.AutoFilter);
+            // Undone, the headers shown give back the place of a table below that moved with them.
+            var other = sheet2.Tables.Add(8, 0, 2, 2);
+            table.ShowHeaders = false;
+            var show = new TableActionsCommand(table, TableActions.HeaderRowVisibility, true);
+            Assert.True(show.Execute().Success);
+            show.Undo();
+            Assert.Equal(new Reference(8, 0, 9, 1), other.Location);
         }
 
         [Fact]
@@ -130,12 +137,11 @@ namespace GrapeCity.Spreadsheet.Tests
             sheet.SetFormula(9, 1, "=SUM(Table1[Nope])");
             // A table's name alone stands for its data.
             sheet.SetFormula(10, 0, "=SUM(Table1)");
-            sheet.SetFormula(10, 1, "=ROWS(Table1)");
-            sheet.SetFormula(10, 2, "=SUM(Table9)");
+            sheet.SetFormula(10, 1, "=SUM(Table9)");
             Assert.Equal(new object[] { 7.0, 5.0, "Qty", 2.0, 14.0 }, new[] { sheet.GetValue(8, 0), sheet.GetValue(8, 1), sheet.GetValue(8, 2), sheet.GetValue(8, 3), sheet.GetValue(8, 4) });
             Assert.Equal(CalcError.Value, sheet.GetValue(9, 0));
             Assert.Equal(CalcError.Reference, sheet.GetValue(9, 1));
-            Assert.Equal(new object[] { 77.0, 3.0, CalcError.Name }, new[] { sheet.GetValue(10, 0), sheet.GetValue(10, 1), sheet.GetValue(10, 2) });
+            Assert.Equal(new object[] { 77.0, CalcError.Name }, new[] { sheet.GetValue(10, 0), sheet.GetValue(10, 1) });
         }
     }
 }

@@ -550,7 +550,7 @@ namespace FarPoint.Excel
             }
 
             JalneFenXml5 xml5 = reader as JalneFenXml5;
-            if ((xml5 != null || xml != null) && worksheet.conditionalFormatting != null)
+            if (xml != null && worksheet.conditionalFormatting != null)
             {
                 Dxf[] dxfs = stylesheet != null && stylesheet.dxfs != null ? stylesheet.dxfs.dxf : null;
                 foreach (CT_ConditionalFormatting format in worksheet.conditionalFormatting)

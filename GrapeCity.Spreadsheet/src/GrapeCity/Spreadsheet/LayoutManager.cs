@@ -139,6 +139,8 @@ namespace GrapeCity.Spreadsheet
             PinnedColumns = new HashSet<int>(pinnedColumns),
             RowLevels = RowOutline.SaveLevels(),
             ColumnLevels = ColumnOutline.SaveLevels(),
+            RowCollapsed = new HashSet<long>(RowOutline.CollapsedGroups),
+            ColumnCollapsed = new HashSet<long>(ColumnOutline.CollapsedGroups),
             DefaultRowHeight = DefaultRowHeight,
             DefaultColumnWidth = DefaultColumnWidth,
             RowPolicies = new Dictionary<int, MergePolicy>(rowMergePolicies),
@@ -159,6 +161,8 @@ namespace GrapeCity.Spreadsheet
             pinnedColumns.Clear(); pinnedColumns.UnionWith(s.PinnedColumns);
             RowOutline.RestoreLevels(s.RowLevels);
             ColumnOutline.RestoreLevels(s.ColumnLevels);
+            RowOutline.CollapsedGroups.Clear(); RowOutline.CollapsedGroups.UnionWith(s.RowCollapsed);
+            ColumnOutline.CollapsedGroups.Clear(); ColumnOutline.CollapsedGroups.UnionWith(s.ColumnCollapsed);
             DefaultRowHeight = s.DefaultRowHeight;
             DefaultColumnWidth = s.DefaultColumnWidth;
             Replace(rowMergePolicies, s.RowPolicies);
@@ -191,6 +195,7 @@ namespace GrapeCity.Spreadsheet
             public Dictionary<int, int> RowHeights, ColumnWidths, RowLevels, ColumnLevels;
             public IndexBitmap HiddenRows, HiddenColumns, AutoHeightRows;
             public HashSet<int> PinnedRows, PinnedColumns;
+            public HashSet<long> RowCollapsed, ColumnCollapsed;
             public int DefaultRowHeight, DefaultColumnWidth;
             public Dictionary<int, MergePolicy> RowPolicies, ColumnPolicies;
             public List<Reference> Merges;

@@ -13,7 +13,7 @@ namespace GrapeCity.Spreadsheet.Commands
         private Table table;
         private readonly Action<Table> change;
         private readonly Func<Table> create;
-        private object saved;
+        private object saved, shift;
         private CellsSnapshot cells;
         private bool removed;
         private bool headerRowInserted;
@@ -130,6 +130,8 @@ namespace GrapeCity.Spreadsheet.Commands
             if (create != null) return;
             if (table == null) return;
             saved = table.SaveState();
+            // Showing the headers moves the tables and shapes below in the table's columns too.
+            shift = table.GetWorksheet().SaveShiftState();
             cells = new CellsSnapshot(table.GetWorksheet(), new[] { Area() });
         }
 
@@ -168,6 +170,7 @@ namespace GrapeCity.Spreadsheet.Commands
             {
                 if (saved == null) return CommandResult.Failed;
                 cells.Restore();
+                sheet.RestoreShiftState(shift);
                 if (removed) sheet.Tables.Restore(table);
                 table.RestoreState(saved);
             }

@@ -107,7 +107,7 @@ internal class Pdf417Symbol : BarCodeRenderer
         if (group >= 0)
         {
             mode = 3;
-            cws.Add(group + 1);
+            cws.Add(group);
         }
         else if (digits[0] >= 5)
         {

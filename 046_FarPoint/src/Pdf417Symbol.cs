@@ -262,31 +262,7 @@ internal class Pdf417Symbol : BarCodeRenderer
 
     protected override Size GetBaseSize()
     {
-        if (ModuleWidth == -1)
-            ModuleWidth = 330;
-        if (ResolutionX != -1)
-            ScaleSizes();
-        int module = ModuleWidth;
-        if (CodeSize.Width != -1)
-        {
-            // The module is fitted to the requested width, quiet zones included, never below ModuleWidth.
-            int available = CodeSize.Width;
-            int total = RowModules;
-            if (BarWidth != -1)
-                available -= BarWidth + BarSpacing;
-            else
-                total += 2 * QuietModules;
-            module = Math.Max(ModuleWidth, Math.Max(available, 0) / total);
-        }
-        ModuleWidth = module;
-        if (BarWidth == -1)
-            BarWidth = BarSpacing = module * QuietModules;
-        messageWidth = RowModules * module;
-        extraSpace = module;
-        if (ResolutionX != -1)
-            extraSpace = extraSpace * ResolutionY / ResolutionX;
-        if (extraSpace < 1)
-            extraSpace = 1;
+        FitModules(RowModules, QuietModules);
         rowHeight = RowHeightModules * extraSpace;
         if (CodeSize.Height != -1)
             rowHeight = Math.Max(rowHeight, (CodeSize.Height - (rows.Length + 1) * extraSpace) / rows.Length);

@@ -138,14 +138,7 @@ internal class QRCodeModel1Renderer : QRCodeModel2Renderer
     private protected override void DrawFunctionPatterns(bool[,] matrix, int ver)
     {
         Layout(ver);
-        for (int i = 0; i < size; i++)
-        {
-            SetFunction(matrix, 6, i, i % 2 == 0);
-            SetFunction(matrix, i, 6, i % 2 == 0);
-        }
-        DrawFinder(matrix, 3, 3);
-        DrawFinder(matrix, size - 4, 3);
-        DrawFinder(matrix, 3, size - 4);
+        DrawTimingAndFinders(matrix);
         DrawFormatBits(matrix, 0);
         // The unused corner and the extension patterns are kept light.
         List<Block> reserved = new List<Block>(extensionBlocks) { new Block('x', size - 1, size - 1) };

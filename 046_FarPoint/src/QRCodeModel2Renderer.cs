@@ -414,14 +414,7 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
 
     private protected virtual void DrawFunctionPatterns(bool[,] matrix, int ver)
     {
-        for (int i = 0; i < size; i++)
-        {
-            SetFunction(matrix, 6, i, i % 2 == 0);
-            SetFunction(matrix, i, 6, i % 2 == 0);
-        }
-        DrawFinder(matrix, 3, 3);
-        DrawFinder(matrix, size - 4, 3);
-        DrawFinder(matrix, 3, size - 4);
+        DrawTimingAndFinders(matrix);
         int[] positions = AlignmentPositions(ver);
         int count = positions.Length;
         for (int i = 0; i < count; i++)
@@ -453,6 +446,19 @@ internal class QRCodeModel2Renderer : QRCodeRenderer
                 SetFunction(matrix, b, a, bit);
             }
         }
+    }
+
+    /// <summary>The timing patterns along row and column 6 and the three finder patterns, as both models have them.</summary>
+    private protected void DrawTimingAndFinders(bool[,] matrix)
+    {
+        for (int i = 0; i < size; i++)
+        {
+            SetFunction(matrix, 6, i, i % 2 == 0);
+            SetFunction(matrix, i, 6, i % 2 == 0);
+        }
+        DrawFinder(matrix, 3, 3);
+        DrawFinder(matrix, size - 4, 3);
+        DrawFinder(matrix, 3, size - 4);
     }
 
     private protected void DrawFinder(bool[,] matrix, int x, int y)

@@ -42,39 +42,7 @@ internal abstract class QRCodeRenderer : BarCodeRenderer
     protected override Size GetBaseSize()
     {
         int count = modules.GetLength(0);
-        if (ModuleWidth == -1)
-        {
-            ModuleWidth = 330;
-        }
-        if (ResolutionX != -1)
-        {
-            ScaleSizes();
-        }
-        int module = ModuleWidth;
-        if (CodeSize.Width != -1)
-        {
-            // The module is fitted to the requested width, quiet zones included, but never made
-            // smaller than ModuleWidth.
-            int available = CodeSize.Width;
-            int total = count;
-            if (BarWidth != -1)
-                available -= BarWidth + BarSpacing;
-            else
-                total += 2 * QuietModules;
-            module = Math.Max(ModuleWidth, Math.Max(available, 0) / total);
-        }
-        ModuleWidth = module;
-        if (BarWidth == -1)
-        {
-            BarWidth = BarSpacing = module * QuietModules;
-        }
-        messageWidth = count * module;
-        // extraSpace is the vertical module: one module scaled by the ratio of Y to X resolution.
-        extraSpace = module;
-        if (ResolutionX != -1)
-            extraSpace = extraSpace * ResolutionY / ResolutionX;
-        if (extraSpace < 1)
-            extraSpace = 1;
+        FitModules(count, QuietModules);
         return new Size(messageWidth + BarWidth + BarSpacing, (count + 2 * QuietModules) * extraSpace);
     }
 

@@ -341,6 +341,40 @@ namespace FarPoint.Win.Spread.CellType.BarCode
 		}
 
 		/// <summary>
+		/// Sizes the module of a symbol modulesAcross modules wide (ModuleWidth, 330 by default): fitted to the
+		/// requested width with quietModules of quiet zone on each side, never smaller than ModuleWidth. Bar width and
+		/// spacing not set become the quiet zones; messageWidth is the symbol's width, extraSpace its vertical module
+		/// (one module scaled by the ratio of Y to X resolution).
+		/// </summary>
+		protected void FitModules(int modulesAcross, int quietModules)
+		{
+			if (ModuleWidth == -1)
+				ModuleWidth = 330;
+			if (ResolutionX != -1)
+				ScaleSizes();
+			int module = ModuleWidth;
+			if (CodeSize.Width != -1)
+			{
+				int available = CodeSize.Width;
+				int total = modulesAcross;
+				if (BarWidth != -1)
+					available -= BarWidth + BarSpacing;
+				else
+					total += 2 * quietModules;
+				module = Math.Max(ModuleWidth, Math.Max(available, 0) / total);
+			}
+			ModuleWidth = module;
+			if (BarWidth == -1)
+				BarWidth = BarSpacing = module * quietModules;
+			messageWidth = modulesAcross * module;
+			extraSpace = module;
+			if (ResolutionX != -1)
+				extraSpace = extraSpace * ResolutionY / ResolutionX;
+			if (extraSpace < 1)
+				extraSpace = 1;
+		}
+
+		/// <summary>
 		/// Converts thousandths of a millimetre to pixels, rounded to nearest: 1000 at 254 DPI
 		/// gives (1000*10*254/25400 + 5)/10 = 10.
 		/// </summary>

@@ -70,17 +70,15 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
-        /// A block afterwards, as if it lay in the moving cells: grown by cells inserted inside it, shrunk by cells deleted from
-        /// it; empty when all its cells went. A block of whole columns (rows) stays as it is.
+        /// The rows (columns) <paramref name="a1"/> to <paramref name="a2"/> afterwards, as if they lay in the moving cells: grown
+        /// by cells inserted inside them, shrunk by cells deleted from them; false when all of them went.
         /// </summary>
-        public Reference MapBlock(Reference r)
+        public bool MapSpan(ref int a1, ref int a2)
         {
-            int a1 = Rows ? r.Row : r.Column, a2 = Rows ? r.Row2 : r.Column2;
-            if (a1 < 0) return r;
             if (Delete)
             {
                 int end = Index + Count - 1;
-                if (a1 >= Index && a2 <= end) return Reference.Empty;
+                if (a1 >= Index && a2 <= end) return false;
                 a1 = a1 > end ? a1 - Count : (a1 >= Index ? Index : a1);
                 a2 = a2 > end ? a2 - Count : (a2 >= Index ? Index - 1 : a2);
             }
@@ -88,6 +86,21 @@ namespace GrapeCity.Spreadsheet
             {
                 if (a1 >= Index) a1 += Count;
                 if (a2 >= Index) a2 += Count;
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// A block afterwards, as <see cref="MapSpan"/> moves its rows (columns), cut at the sheet's end when cells were
+        /// inserted; empty when all its cells went. A block of whole columns (rows) stays as it is.
+        /// </summary>
+        public Reference MapBlock(Reference r)
+        {
+            int a1 = Rows ? r.Row : r.Column, a2 = Rows ? r.Row2 : r.Column2;
+            if (a1 < 0) return r;
+            if (!MapSpan(ref a1, ref a2)) return Reference.Empty;
+            if (!Delete)
+            {
                 if (a1 >= Limit) return Reference.Empty;
                 a2 = Math.Min(a2, Limit - 1);
             }

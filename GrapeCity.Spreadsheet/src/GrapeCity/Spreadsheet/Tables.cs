@@ -96,28 +96,18 @@ namespace GrapeCity.Spreadsheet
         }
 
         /// <summary>
-        /// Moves the tables after rows (columns) were inserted or deleted at <paramref name="index"/>; with a band (cells inserted
-        /// or deleted, the columns (rows) <paramref name="bandStart"/> to <paramref name="bandEnd"/> moving), only the tables across it.
+        /// Moves the tables after rows (columns) were inserted or deleted; when cells moved within a band of columns (rows),
+        /// only the tables across the band.
         /// </summary>
-        internal void Shift(bool rows, int index, int count, bool delete, int bandStart = -1, int bandEnd = -1)
+        internal void Shift(CellMove move)
         {
+            bool rows = move.Rows;
             foreach (var t in items.ToArray())
             {
                 var l = t.Location;
-                if (bandStart >= 0 && ((rows ? l.Column2 : l.Row2) < bandStart || (rows ? l.Column : l.Row) > bandEnd)) continue;
+                if (!move.Whole && ((rows ? l.Column2 : l.Row2) < move.BandStart || (rows ? l.Column : l.Row) > move.BandEnd)) continue;
                 int a = rows ? l.Row : l.Column, b = rows ? l.Row2 : l.Column2;
-                if (delete)
-                {
-                    int end = index + count - 1;
-                    if (a >= index && b <= end) { items.Remove(t); continue; }
-                    a = a > end ? a - count : (a >= index ? index : a);
-                    b = b > end ? b - count : (b >= index ? index - 1 : b);
-                }
-                else
-                {
-                    if (a >= index) a += count;
-                    if (b >= index) b += count;
-                }
+                if (!move.MapSpan(ref a, ref b)) { items.Remove(t); continue; }
                 t.Location = rows ? new Reference(a, l.Column, b, l.Column2) : new Reference(l.Row, a, l.Row2, b);
             }
         }

@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet
             Workbook.AdjustReferences(this, vertical, index, count, delete, bandStart, bandEnd);
             var shapes = drawing?.GetRectangles();
             MoveCells(move);
-            Tables.Shift(vertical, index, count, delete, bandStart, bandEnd);
+            Tables.Shift(move);
             drawing?.Move(move, shapes);
             LayoutManager.MergedCells.Clear();
             foreach (var m in merges)

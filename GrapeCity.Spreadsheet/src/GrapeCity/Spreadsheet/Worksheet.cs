@@ -402,7 +402,7 @@ namespace GrapeCity.Spreadsheet
             var shapes = drawing?.GetRectangles();
             var move = new CellMove(this, rows, index, count, delete);
             MoveCells(move);
-            Tables.Shift(rows, index, count, delete);
+            Tables.Shift(move);
             LayoutManager.Shift(rows, index, delete ? -count : count);
             LayoutManager.ShiftKeys(rows ? rowStyles : columnStyles, index, delete ? -count : count);
             drawing?.Move(move, shapes);

@@ -21,9 +21,11 @@ namespace BRASATEC.Analysis.Build.Mbc
                 throw new Exception("The variable '" + varinfo.GetVariableLabel(var) + "' cannot be coded as a part-worth function.  Only Independent (Categorical) variables can be used in coding.");
             }
 
-            // Epsilon is passed to the coder as its tolerance.
-            var coder = VariableCoderFactory.That.Create(Data.Abstractions.VariableType.Categorical, VariableCodingMethod.PartWorth, varinfo.GetVariableCategoryValues(var), double.Epsilon);
-            var value = varinfo.GetVariableCategoryValue(var, cat);
+            // Epsilon is passed to the coder as its tolerance. The coder is given the category
+            // positions, not their values, so a category codes as itself even while the values
+            // are unset (all 0 in a new project), which part-worth coding allows.
+            var coder = VariableCoderFactory.That.Create(Data.Abstractions.VariableType.Categorical, VariableCodingMethod.PartWorth, Enumerable.Range(0, varinfo.GetVariableCategoryCount(var)).Select(c => (double)c), double.Epsilon);
+            var value = cat;
 
             return coder.CodeValue(value).Select(x =>
             {                

@@ -30,16 +30,17 @@ namespace BRASATEC.Analysis.Build.HbReg
             throw new Exception(string.Format("The variable '{0}' cannot be coded as a part-worth function.  Only Independent (Categorical) variables can be used in coding.", varinfo.GetVariableLabel(var)));
          }
 
-         // The factory's coder does the 0-1 coding over the variable's category values; its result
-         // is converted to integers, so only exact 0 or 1 entries are meaningful here.
+         // The factory's coder does the 0-1 coding over the variable's category positions (the
+         // values may be unset, all 0); its result is converted to integers, so only exact 0 or 1
+         // entries are meaningful here.
          var coder = Data.VariableCoding.Core.VariableCoderFactory.That.Create(
             Data.Abstractions.VariableType.Categorical
             , VariableCodingMethod.PartWorth
-            , varinfo.GetVariableCategoryValues(var)
+            , Enumerable.Range(0, varinfo.GetVariableCategoryCount(var)).Select(c => (double)c)
             , double.Epsilon
             );
 
-         double vcat = varinfo.GetVariableCategoryValue(var, cat);
+         double vcat = cat;
          return coder.CodeValue(vcat).Select(x => Convert.ToInt32(x)).ToArray();
       }
 

@@ -46,6 +46,22 @@ namespace BRASATEC.Analysis.Tests
         }
 
         [Fact]
+        public void PartWorthCodesCategoriesWhoseValuesAreUnset()
+        {
+            using (var study = new ChoiceStudy())
+            {
+                for (int category = 0; category < 2; category++)
+                    study.Variables.SetVariableCategoryValue(ChoiceStudy.Brand, category, 0);
+                string file = Path.Combine(study.Folder, "Design.csv");
+
+                Assert.True(BuildExport.Export(new LicenseManager(), file, study.Data, new NoDemographics(), study.Data, null, new NoWeighting(), study.Variables, new ModelSpec((ChoiceStudy.Brand, AttributeCodingMethod.PartWorth)), study.Settings));
+
+                // r1, task 2 has Brand = 2.
+                Assert.Equal("r1,2,1,1,1,1", File.ReadAllLines(file)[3]);
+            }
+        }
+
+        [Fact]
         public void ExcludedTasksAreLeftOutOfTheDesign()
         {
             using (var study = new ChoiceStudy())

@@ -51,7 +51,8 @@ namespace BRASATEC.Analysis.Mbc.Simulation
         }
 
         /// <summary>
-        /// Throws when no netted variable has the label.
+        /// Throws when no netted variable has the label. Hands out a copy: a change reaches the
+        /// list through SetVariable only.
         /// </summary>
         public NettedVariable GetVariable(string label)
         {
@@ -60,7 +61,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
             {
                 throw new Exception(string.Format("There is no netted variable labelled '{0}'.", label));
             }
-            return variable;
+            return new NettedVariable { Label = variable.Label, Categories = variable.Categories };
         }
 
         /// <summary>

@@ -1,12 +1,15 @@
 using System.ComponentModel;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using BRASATEC.Analysis.Mbc.Simulation;
 using BRASATEC.Desktop.Tests.Support;
 using BRASATEC.Desktop.WinForms.Application.Csv;
 using BRASATEC.Desktop.WinForms.Mbc.App;
+using BRASATEC.Desktop.WinForms.Mbc.Simulation;
 using Xunit;
 
 namespace BRASATEC.Desktop.Tests
@@ -39,6 +42,25 @@ namespace BRASATEC.Desktop.Tests
                 var grid = editor.Controls.OfType<DataGridView>().Single();
                 Assert.Equal(new[] { "ID", "Price", "Brand", "Buy" }, grid.Columns.Cast<DataGridViewColumn>().Select(c => c.Name));
                 Assert.Equal(6, grid.Rows.Cast<DataGridViewRow>().Count(r => !r.IsNewRow));
+            }
+        }
+
+        [Fact]
+        public void NettedVariableFormRenamesAVariable()
+        {
+            using (var study = new Study())
+            using (var form = new NettedVariableForm())
+            {
+                var project = study.CreateProject();
+                project.NettedVariableManager.AddVariable(new NettedVariable { Label = "Any" });
+                project.SaveAs(Path.Combine(study.Folder, "netted.mbc"));
+                form.Initialize(project.VariableInfo, project.NettedVariableManager);
+
+                typeof(NettedVariableForm).GetMethod("lvVariables_AfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { null, new LabelEditEventArgs(0, "Either") });
+
+                Assert.Equal(new[] { "Either" }, project.NettedVariableManager.VariableLabels);
+                Assert.True(project.IsDirty);
             }
         }
     }

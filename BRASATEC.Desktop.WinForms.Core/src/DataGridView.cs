@@ -1,5 +1,7 @@
 namespace BRASATEC.Desktop.WinForms.Core
 {
+    using System;
+    using System.Collections;
     using System.ComponentModel;
     using System.Drawing;
     using System.Globalization;
@@ -99,12 +101,38 @@ namespace BRASATEC.Desktop.WinForms.Core
                     }
                     if (!this[column, row].ReadOnly)
                     {
-                        this[column, row].Value = field;
+                        this[column, row].Value = ToValueType(field, this[column, row]);
                     }
                     column++;
                 }
                 row++;
             }
+        }
+
+        /// <summary>
+        /// The field as a value of the cell's value type: a combo column's item shown as the field
+        /// gives its value, other text is converted in the cell's format culture; text cells take
+        /// the field as it is.
+        /// </summary>
+        private static object ToValueType(string field, DataGridViewCell cell)
+        {
+            Type type = cell.OwningColumn.ValueType ?? cell.ValueType;
+            if (type == null || type == typeof(object) || type == typeof(string))
+            {
+                return field;
+            }
+            if (cell.OwningColumn is DataGridViewComboBoxColumn combo && combo.DataSource is IEnumerable items)
+            {
+                foreach (object item in items)
+                {
+                    PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(item);
+                    if (field == Convert.ToString(properties[combo.DisplayMember]?.GetValue(item) ?? item))
+                    {
+                        return properties[combo.ValueMember]?.GetValue(item) ?? item;
+                    }
+                }
+            }
+            return TypeDescriptor.GetConverter(type).ConvertFromString(null, cell.InheritedStyle.FormatProvider as CultureInfo, field);
         }
     }
 }

@@ -6,11 +6,14 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using BRASATEC.Analysis.Mbc.Simulation;
+using BRASATEC.Desktop.Data.Mbc.Core;
 using BRASATEC.Desktop.Tests.Support;
 using BRASATEC.Desktop.WinForms.Application.Csv;
 using BRASATEC.Desktop.WinForms.Mbc.App;
+using BRASATEC.Desktop.WinForms.Mbc.Data;
 using BRASATEC.Desktop.WinForms.Mbc.Simulation;
 using Xunit;
+using WinFormsCore = BRASATEC.Desktop.WinForms.Core;
 
 namespace BRASATEC.Desktop.Tests
 {
@@ -61,6 +64,30 @@ namespace BRASATEC.Desktop.Tests
 
                 Assert.Equal(new[] { "Either" }, project.NettedVariableManager.VariableLabels);
                 Assert.True(project.IsDirty);
+            }
+        }
+
+        [Fact]
+        public void PastedTypesAndValuesReachTheVariableTable()
+        {
+            using (var study = new Study())
+            using (var form = new Form())
+            {
+                var project = study.CreateProject();
+                var view = new VariableInfoView();
+                form.Controls.Add(view);
+                form.Show();
+                view.Initialize(project.VariableInfo, CultureInfo.InvariantCulture);
+                var grids = new[] { "gridVariables", "gridCategories" }.Select(n => (WinFormsCore.DataGridView)typeof(VariableInfoView).GetField(n, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view)).ToArray();
+
+                grids[0].CurrentCell = grids[0][0, Study.Price];
+                grids[1].CurrentCell = grids[1][1, 0];
+                grids[1].PasteText("12.5\n25");
+                grids[0].CurrentCell = grids[0][1, Study.Brand];
+                grids[0].PasteText("Independent (Continuous)");
+
+                Assert.Equal(new[] { 12.5, 25, 30 }, project.VariableInfo.GetVariableCategoryValues(Study.Price));
+                Assert.Equal(MbcVariableType.IndependentContinuous, project.VariableInfo.GetVariableType(Study.Brand));
             }
         }
     }

@@ -17,7 +17,13 @@ namespace BRASATEC.Analysis.Mbc.Simulation
         public string Value { get; set; } = string.Empty;
 
         /// <summary>
-        /// The value read as a number in the current culture; NaN when it is not one.
+        /// The culture Value is written in; the current culture when not set.
+        /// </summary>
+        [XmlIgnore]
+        public CultureInfo Culture { get; set; }
+
+        /// <summary>
+        /// The value read as a number in its culture; NaN when it is not one.
         /// </summary>
         [XmlIgnore]
         public double NumericValue
@@ -25,7 +31,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
             get
             {
                 double value;
-                return double.TryParse(Value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.CurrentCulture, out value) ? value : double.NaN;
+                return double.TryParse(Value, NumberStyles.Float | NumberStyles.AllowThousands, Culture ?? CultureInfo.CurrentCulture, out value) ? value : double.NaN;
             }
         }
 

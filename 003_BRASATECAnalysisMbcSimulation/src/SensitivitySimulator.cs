@@ -79,6 +79,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                 step.Settings.SaveIndividualResults = false;
                                 step.Settings.NettedVariableReport = NettedVariableReporting.DependentsAndNets;
                                 step.Option.Variables[iv.Variable].Value = value.ToString(_locale);
+                                step.Option.Variables[iv.Variable].Culture = _locale;
 
                                 simulation = new ChoiceProbabilitySimulator(_locale);
                                 await simulation.SimulateAsync(licenseManager, step, varinfo, netinfo, datainfo, demoinfo, tasklist, utilinfo,

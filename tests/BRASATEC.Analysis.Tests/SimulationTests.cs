@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Threading;
 using BRASATEC.Analysis.Mbc.Simulation;
 using BRASATEC.Analysis.Tests.Support;
 using BRASATEC.Desktop.Licensing.LicenseManager;
@@ -26,11 +27,11 @@ namespace BRASATEC.Analysis.Tests
             return scenario;
         }
 
-        private static RecordingReportGrid Simulate(ChoiceStudy study, MBCScenario scenario, string generator = "Logit")
+        private static RecordingReportGrid Simulate(ChoiceStudy study, MBCScenario scenario, string generator = "Logit", CultureInfo locale = null)
         {
             var utilities = UtilityRun.Save(study, generator, 0, -2);
             var grid = new RecordingReportGrid();
-            SimulatorFactory.Create(scenario.Settings.Type, CultureInfo.InvariantCulture)
+            SimulatorFactory.Create(scenario.Settings.Type, locale ?? CultureInfo.InvariantCulture)
                 .SimulateAsync(new LicenseManager(), scenario, study.Variables, new NettedVariableInfo(), study.Data,
                     new NoDemographics(), study.Data, utilities, grid, 3, new SilentProgress())
                 .GetAwaiter().GetResult();
@@ -89,6 +90,37 @@ namespace BRASATEC.Analysis.Tests
                 Assert.Equal(0.5, shares[2], 6);
                 Assert.Equal(1 - YesAtPrice10, shares[4], 6);
                 Assert.True(shares[1] < shares[0] && shares[3] < shares[2]);
+            }
+        }
+
+        [Fact]
+        public void SensitivityStepIsReadInTheLocaleItIsWrittenIn()
+        {
+            var system = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            try
+            {
+                using (var study = new ChoiceStudy())
+                {
+                    var scenario = Scenario(SimulatorType.Sensitivity, "20");
+                    var table = new SensitivityTable();
+                    table.AddItem(new SensitivityTableItem
+                    {
+                        DependentVariable = ChoiceStudy.Buy,
+                        DependentCategories = new[] { 0 },
+                        IndependentVariables = new[] { new SensitivityTableItem.IVInfo { Variable = ChoiceStudy.Price, InterpolationStep = SensitivityTableItem.InterpolationSteps.Custom, CustomSteps = new[] { 12.5 } } }
+                    });
+                    scenario.Settings.SensitivityTables.AddTable(table);
+
+                    var grid = Simulate(study, scenario, locale: new CultureInfo("de-DE"));
+
+                    // Price 12.5 codes as -0.375: a "yes" utility of 0.75.
+                    Assert.Equal(1 / (1 + Math.Exp(-0.75)), (double)grid.RowsStartingWith("12,5").Single()[1], 6);
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = system;
             }
         }
     }

@@ -11,6 +11,7 @@ using BRASATEC.Desktop.Tests.Support;
 using BRASATEC.Desktop.WinForms.Application.Csv;
 using BRASATEC.Desktop.WinForms.Mbc.App;
 using BRASATEC.Desktop.WinForms.Mbc.Data;
+using BRASATEC.Desktop.WinForms.Mbc.Models;
 using BRASATEC.Desktop.WinForms.Mbc.Simulation;
 using Xunit;
 using WinFormsCore = BRASATEC.Desktop.WinForms.Core;
@@ -88,6 +89,16 @@ namespace BRASATEC.Desktop.Tests
 
                 Assert.Equal(new[] { 12.5, 25, 30 }, project.VariableInfo.GetVariableCategoryValues(Study.Price));
                 Assert.Equal(MbcVariableType.IndependentContinuous, project.VariableInfo.GetVariableType(Study.Brand));
+            }
+        }
+
+        [Fact]
+        public void ImportModelSpecificationsDialogIsMadeWithItsIntro()
+        {
+            // The project view's model import makes this dialog first.
+            using (var form = new ImportModelSpecificationsForm())
+            {
+                Assert.NotEmpty(form.Controls.OfType<Label>().Single().Text);
             }
         }
     }

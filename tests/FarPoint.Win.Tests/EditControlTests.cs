@@ -1,0 +1,36 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FarPoint.Win;
+using FarPoint.Win.Ink;
+using Xunit;
+
+/// <summary>
+/// Issue 37: the edit controls' string tables, button parts and saved buttons. Needs a display: run under xvfb-run -a.
+/// </summary>
+public class EditControlTests
+{
+    [Fact]
+    public void StringTablesGiveTheirTexts()
+    {
+        using (Form form = new Form())
+        {
+            SuperEditPreview edit = new SuperEditPreview();
+            form.Controls.Add(edit);
+            form.Show();
+            string error = null;
+            edit.UserError += (s, e) => error = e.ErrorInfo;
+            InputTextBox box = edit.Controls.OfType<InputTextBox>().First();
+            box.Text = "";
+            Message up = Message.Create(box.Handle, 0x100, (IntPtr)Keys.Up, IntPtr.Zero);
+            typeof(Control).GetMethod("ProcessKeyMessage", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box, new object[] { up });
+            Assert.Equal("Invalid movement.", error);
+        }
+        using (BorderEditorUI ui = new BorderEditorUI(new LineBorder(System.Drawing.Color.Red, 2)))
+        {
+            Assert.Equal("Border Editor", ui.Text);
+        }
+        Assert.Equal("Ink", new InkNotation().ContextMenu.MenuItems[0].Text);
+    }
+}

@@ -33,4 +33,20 @@ public class EditControlTests
         }
         Assert.Equal("Ink", new InkNotation().ContextMenu.MenuItems[0].Text);
     }
+
+    private class Edit : SuperEditPreview
+    {
+        public SEditButton Button { get { return ButtonPriv; } }
+    }
+
+    [Fact]
+    public void ButtonStyleShowsOnlyItsPart()
+    {
+        Edit edit = new Edit { ButtonStyle = ButtonStyle.Spin };
+        edit.ButtonStyle = ButtonStyle.DropDown;
+        Assert.True(edit.Button.DropdownVisible);
+        Assert.False(edit.Button.SpinVisible);
+        edit.ButtonStyle = ButtonStyle.Spin;
+        Assert.False(edit.Button.DropdownVisible);
+    }
 }

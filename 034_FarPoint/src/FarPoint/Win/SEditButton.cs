@@ -6,8 +6,8 @@ namespace FarPoint.Win
 {
 	/// <summary>
 	/// The button area beside an edit control's text. It holds a spin pair (up over down), a
-	/// drop-down button, a pop-up button and a slide pair (left beside right); the parts switched
-	/// on share the width of the area. Pressing a part tells the host control through the matching
+	/// drop-down button, a pop-up button and a slide pair (left beside right), one at a time:
+	/// switching one on switches the others off. Pressing a part tells the host control through the matching
 	/// notification interface (ISpinUpNotify, IDropDownNotify, IPopUpNotify, ISlideLeftNotify...).
 	/// </summary>
 	public class SEditButton : ElementWindowless, IDisposable
@@ -49,25 +49,25 @@ namespace FarPoint.Win
 		public bool SpinVisible
 		{
 			get { return spinVisible; }
-			set { spinVisible = value; m_a(); }
+			set { spinVisible = value; if (value) dropdownVisible = popupVisible = slideVisible = false; m_a(); }
 		}
 
 		public bool DropdownVisible
 		{
 			get { return dropdownVisible; }
-			set { dropdownVisible = value; m_a(); }
+			set { dropdownVisible = value; if (value) spinVisible = popupVisible = slideVisible = false; m_a(); }
 		}
 
 		public bool PopupVisible
 		{
 			get { return popupVisible; }
-			set { popupVisible = value; m_a(); }
+			set { popupVisible = value; if (value) spinVisible = dropdownVisible = slideVisible = false; m_a(); }
 		}
 
 		public bool SlideVisible
 		{
 			get { return slideVisible; }
-			set { slideVisible = value; m_a(); }
+			set { slideVisible = value; if (value) spinVisible = dropdownVisible = popupVisible = false; m_a(); }
 		}
 
 		/// <summary>

@@ -49,4 +49,20 @@ public class EditControlTests
         edit.ButtonStyle = ButtonStyle.Spin;
         Assert.False(edit.Button.DropdownVisible);
     }
+
+    [Fact]
+    public void ButtonSavedToXmlKeepsItsSecondColor()
+    {
+        System.IO.StringWriter sw = new System.IO.StringWriter();
+        System.Xml.XmlTextWriter w = new System.Xml.XmlTextWriter(sw);
+        w.WriteStartElement("root");
+        new FpButton { BackColor2 = System.Drawing.Color.Red, Size = new System.Drawing.Size(70, 20) }.Serialize(w);
+        w.WriteEndElement();
+        System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+        doc.LoadXml(sw.ToString());
+        FpButton button = new FpButton();
+        button.Deserialize(new System.Xml.XmlNodeReader(doc.DocumentElement));
+        Assert.Equal(System.Drawing.Color.Red.ToArgb(), button.BackColor2.ToArgb());
+        Assert.Equal(new System.Drawing.Size(70, 20), button.Size);
+    }
 }

@@ -155,22 +155,23 @@ namespace FarPoint.Win
 		}
 
 		/// <summary>
-		/// Reads the numbers of the element the reader is on; the reader moves on to the node
-		/// after the element. An element with no numbers gives null.
+		/// Reads the numbers of the element the reader is on and leaves the reader on its end (or on
+		/// the element itself when it is empty), as DeserializeString does. An element with no
+		/// numbers gives null.
 		/// </summary>
 		public static int[] DeserializeIntArray(XmlNodeReader r)
 		{
-			XmlNode node = new XmlDocument().ReadNode(r);
-			if (node == null)
+			if (r.IsEmptyElement)
 			{
 				return null;
 			}
 			System.Collections.Generic.List<int> values = new System.Collections.Generic.List<int>();
-			foreach (XmlNode child in node.ChildNodes)
+			int depth = r.Depth;
+			while (r.Read() && !(r.NodeType == XmlNodeType.EndElement && r.Depth == depth))
 			{
-				if (child.NodeType == XmlNodeType.Element && child.Name == ItemElement)
+				if (r.NodeType == XmlNodeType.Element && r.Name == ItemElement)
 				{
-					values.Add(XmlConvert.ToInt32(child.InnerText.Trim()));
+					values.Add(XmlConvert.ToInt32(DeserializeString(r).Trim()));
 				}
 			}
 			return values.Count == 0 ? null : values.ToArray();

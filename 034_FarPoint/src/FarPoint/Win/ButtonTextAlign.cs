@@ -5,9 +5,9 @@ namespace FarPoint.Win
     /// </summary>
     public enum ButtonTextAlign
     {
-        TextLeftPictRight,
-        TextRightPictLeft,
+        TextBottomPictTop,
         TextTopPictBottom,
-        TextBottomPictTop
+        TextLeftPictRight,
+        TextRightPictLeft
     }
 }

@@ -750,6 +750,8 @@ namespace FarPoint.Win.Spread.CellType
             if (formatter != null)
                 c.Formatter = formatter;
             c.DataKind = enumeratedType;
+            // a drop-down editor is a button edit, which its sub editor opens for; the text stays as editable as the cell
+            c.ControlType = dropDownButton && enableSubEditor && SubEditor != null ? ControlType.ButtonEdit : ControlType.Normal;
             c.ReadOnly = readOnly;
             c.WordWrap = wordWrap;
             c.AcceptsArrowKeys = acceptsArrowKeys;

@@ -755,6 +755,7 @@ namespace FarPoint.Win.Spread.CellType
             c.ReadOnly = readOnly;
             c.WordWrap = wordWrap;
             c.AcceptsArrowKeys = acceptsArrowKeys;
+            c.EditModeCursorPosition = focusPosition == EditorFocusCursorPosition.Inherit ? EditModeCursorPosition.End : (EditModeCursorPosition)(focusPosition - 1);
             c.ApplyStringTrimming(stringTrim);
             c.AutoCompleteMode = autoCompleteMode;
             c.AutoCompleteSource = autoCompleteSource;

@@ -86,6 +86,8 @@ namespace FarPoint.Win.Chart
             // Reads through the ManualLayout property, which returns the same field, so the result
             // matches a direct field copy.
             this._ManualLayout = legendArea.ManualLayout;
+            this._Text = legendArea._Text;
+            this._TextLayout = new TextRotation(legendArea.TextRotationAngle, legendArea.TextDirection);
             // A copy reads its text from the same list; a host that copies the list too puts its
             // copy in afterwards.
             this._TextDataField = legendArea._TextDataField;
@@ -195,6 +197,8 @@ namespace FarPoint.Win.Chart
             this._Border = legendArea._Border;
             this._Fill = legendArea._Fill;
             this._ManualLayout = legendArea.ManualLayout;
+            this._Text = legendArea._Text;
+            this._TextLayout = new TextRotation(legendArea.TextRotationAngle, legendArea.TextDirection);
         }
 
         [FpCategory("Category_Layout"), ResourceKey("LabelArea_AlignmentX"), DefaultValue(0f), ReadOnly(false)]
@@ -544,8 +548,8 @@ namespace FarPoint.Win.Chart
         }
 
         /// <summary>
-        /// Reads attributes from the current LabelArea element and leaves the reader where it is.
-        /// Fields are set directly, so no Changed event fires and no range checks run.
+        /// Reads attributes from the current LabelArea element, then a bound text's DataSource
+        /// element if one was written. Fields are set directly, so no range checks run.
         /// </summary>
         public void ReadXml(XmlReader reader)
         {
@@ -593,6 +597,8 @@ namespace FarPoint.Win.Chart
             this._TextLayout.Direction = direction == null ? _DefaultTextDirection : (TextDirection)Enum.Parse(typeof(TextDirection), direction);
             string angle = reader.GetAttribute("TextRotationAngle");
             this._TextLayout.Angle = angle == null ? _DefaultTextRotationAngle : int.Parse(angle, System.Globalization.CultureInfo.InvariantCulture);
+            this._TextDataField = reader.GetAttribute("TextDataField") ?? "";
+            this.TextDataSource = ChartHelpers.ReadDataSourceXml(reader);
         }
 
         public void WriteXml(XmlWriter writer)
@@ -629,9 +635,10 @@ namespace FarPoint.Win.Chart
             {
                 writer.WriteAttributeString("Fill", usage2.ToInvariantString(this._Fill));
             }
-            writer.WriteAttributeString("Text", this._Text);
             writer.WriteAttributeString("TextDirection", this.TextDirection.ToString());
             writer.WriteAttributeString("TextRotationAngle", this.TextRotationAngle.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            writer.WriteAttributeString("TextDataField", this._TextDataField);
+            ChartHelpers.WriteObjectXml(writer, this._TextDataSource, this._Text, "Text");
             writer.WriteEndElement();
         }
 

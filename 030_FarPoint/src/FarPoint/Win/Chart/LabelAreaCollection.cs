@@ -361,8 +361,8 @@ namespace FarPoint.Win.Chart
             // stops at the closing LabelAreas tag or at the end of input.
             while (reader.Read())
             {
-                // LabelArea.ReadXml reads only attributes, so it is safe on both self-closing and
-                // open elements. End tags are skipped here.
+                // LabelArea.ReadXml reads its attributes and at most its DataSource element, so it
+                // is safe on both self-closing and open elements. End tags are skipped here.
                 if (reader.Name == "LabelArea" && reader.NodeType != XmlNodeType.EndElement)
                 {
                     LabelArea item = new LabelArea();

@@ -1,0 +1,53 @@
+using System.Data;
+using System.IO;
+using FarPoint.Win.Chart;
+using Xunit;
+
+public class ModelCopyTests
+{
+    [Fact]
+    public void ACopiedModelKeepsItsTitle()
+    {
+        LabelArea title = new LabelArea();
+        title.Text = "Sales";
+        title.TextDirection = TextDirection.Rotate90Degree;
+        ChartModel model = new ChartModel();
+        model.LabelAreas.Add(title);
+
+        ChartModel copy = (ChartModel)model.Clone();
+        Assert.Equal("Sales", copy.LabelAreas[0].Text);
+        Assert.Equal(TextDirection.Rotate90Degree, copy.LabelAreas[0].TextDirection);
+        using (RallaTec chart = new RallaTec())
+        using (MemoryStream stream = new MemoryStream())
+        {
+            chart.Model = copy;
+            chart.SaveToTemplate(stream);
+        }
+    }
+
+    [Fact]
+    public void ATitleBoundToCellsIsSaved()
+    {
+        DataTable cells = new DataTable("cells");
+        cells.Columns.Add("Name");
+        cells.Rows.Add("Q1");
+        cells.Rows.Add("Sales");
+        LabelArea title = new LabelArea();
+        title.TextDataSource = cells;
+        title.TextDataField = "Name";
+        ChartModel model = new ChartModel();
+        model.LabelAreas.Add(title);
+
+        using (RallaTec chart = new RallaTec())
+        using (RallaTec loaded = new RallaTec())
+        using (MemoryStream stream = new MemoryStream())
+        {
+            chart.Model = model;
+            chart.SaveToTemplate(stream);
+            stream.Position = 0;
+            loaded.LoadFromTemplate(stream);
+            Assert.Equal("Name", loaded.Model.LabelAreas[0].TextDataField);
+            Assert.Equal("Q1 Sales", loaded.Model.LabelAreas[0].Text);
+        }
+    }
+}

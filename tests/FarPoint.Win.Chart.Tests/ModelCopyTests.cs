@@ -1,5 +1,7 @@
 using System.Data;
+using System.Drawing;
 using System.IO;
+using System.Text;
 using FarPoint.Win.Chart;
 using Xunit;
 
@@ -48,6 +50,34 @@ public class ModelCopyTests
             loaded.LoadFromTemplate(stream);
             Assert.Equal("Name", loaded.Model.LabelAreas[0].TextDataField);
             Assert.Equal("Q1 Sales", loaded.Model.LabelAreas[0].Text);
+        }
+    }
+
+    [Fact]
+    public void LineSeriesLoadsAndKeepsItsErrorBars()
+    {
+        LineSeries series = new LineSeries();
+        series.Values.Add(3);
+        series.Values.Add(5);
+        YPlotArea area = new YPlotArea();
+        area.Series.Add(series);
+        ChartModel model = new ChartModel();
+        model.PlotAreas.Add(area);
+
+        using (RallaTec chart = new RallaTec())
+        using (MemoryStream stream = new MemoryStream())
+        {
+            chart.Model = model;
+            chart.SaveToTemplate(stream);
+            string xml = Encoding.UTF8.GetString(stream.ToArray()).Replace("<PointMarkers />",
+                "<PointMarkers /><ErrorBars Index=\"0\" NoEndCap=\"False\" ValueType=\"FixedValue\" Value=\"1\" />");
+            chart.LoadFromTemplate(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+            using (Bitmap bitmap = new Bitmap(300, 200))
+            using (Graphics g = Graphics.FromImage(bitmap))
+                new Chart2DRenderer().Paint(g, new RectangleF(0, 0, 300, 200), chart.Model);
+            stream.SetLength(0);
+            chart.SaveToTemplate(stream);
+            Assert.Contains("ValueType=\"FixedValue\"", Encoding.UTF8.GetString(stream.ToArray()));
         }
     }
 }

@@ -138,6 +138,15 @@ namespace FarPoint.Win.Chart
             // change wiring.
             return new LineSeries(this);
         }
+
+        internal override int ErrorBarCapacity
+        {
+            get
+            {
+                // Each point carries one double from Values.
+                return 1;
+            }
+        }
         #endregion
 
         // public properties

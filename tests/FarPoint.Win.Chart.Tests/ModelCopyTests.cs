@@ -1,6 +1,7 @@
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using FarPoint.Win.Chart;
 using Xunit;
@@ -78,6 +79,28 @@ public class ModelCopyTests
             stream.SetLength(0);
             chart.SaveToTemplate(stream);
             Assert.Contains("ValueType=\"FixedValue\"", Encoding.UTF8.GetString(stream.ToArray()));
+        }
+    }
+
+    [Fact]
+    public void AWaterfallChartSavesAndLoadsInBinary()
+    {
+        WaterfallSeries series = new WaterfallSeries();
+        series.Values.Add(4);
+        series.CategoryNames.Add("Start");
+        YPlotArea area = new YPlotArea();
+        area.Series.Add(series);
+        ChartModel model = new ChartModel();
+        model.PlotAreas.Add(area);
+
+        using (MemoryStream stream = new MemoryStream())
+        {
+            BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Serialize(stream, model);
+            stream.Position = 0;
+            ChartModel loaded = new ChartModel((ChartModel)formatter.Deserialize(stream));
+            WaterfallSeries loadedSeries = Assert.IsType<WaterfallSeries>(((YPlotArea)loaded.PlotAreas[0]).Series[0]);
+            Assert.Equal("Start", loadedSeries.CategoryNames[0]);
         }
     }
 }

@@ -649,7 +649,6 @@ namespace FarPoint.Win.Chart
 		{
 			base.GetObjectData(info, context);
 			info.AddValue("showConnector", showConnector);
-			info.AddValue("CategoryNames", CategoryNames);
 			info.AddValue("Values", values);
 			info.AddValue("Border", border);
 			// Collections are stored as plain arrays and rebuilt in the deserializing constructor.

@@ -2071,28 +2071,10 @@ namespace FarPoint.Win.Chart.Design
           {
             using (FileStream fileStream = new FileStream(dlg.FileName, System.IO.FileMode.Create))
             {
-              bool hasSave = false;
-              System.Runtime.Serialization.DataContractSerializer serializer1 = new System.Runtime.Serialization.DataContractSerializer(typeof(FarPoint.Win.Chart.ChartModel),
-                                                                               new DataContractSerializerSettings { DataContractResolver = GrapeCity.Spreadsheet.SpreadSerializerHelper.DataContractResolver });
-              System.Runtime.Serialization.DataContractSerializer serializer2 = new System.Runtime.Serialization.DataContractSerializer(typeof(FarPoint.Win.Chart.ChartViewType),
-                                                                               new DataContractSerializerSettings { DataContractResolver = GrapeCity.Spreadsheet.SpreadSerializerHelper.DataContractResolver });
-              try
-              {
-                serializer1.WriteObject(fileStream, _designChart.Model);
-                serializer2.WriteObject(fileStream, _designChart.ViewType);
-                hasSave = true;
-              }
-              catch (Exception)
-              {
-                fileStream.SetLength(0);
-              }
-
-              if (!hasSave)
-              {
-                BinaryFormatter serializer = new BinaryFormatter();
-                serializer.Serialize(fileStream, _designChart.Model);
-                serializer.Serialize(fileStream, _designChart.ViewType);
-              }
+              // Binary data, which the open reads once its data contract read of one object fails.
+              BinaryFormatter serializer = new BinaryFormatter();
+              serializer.Serialize(fileStream, _designChart.Model);
+              serializer.Serialize(fileStream, _designChart.ViewType);
 
               fileStream.Close();
             }

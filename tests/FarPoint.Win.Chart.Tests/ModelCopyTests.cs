@@ -1,6 +1,7 @@
 using System.Data;
 using System.Drawing;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
 using FarPoint.Win.Chart;
@@ -93,12 +94,19 @@ public class ModelCopyTests
         ChartModel model = new ChartModel();
         model.PlotAreas.Add(area);
 
+        // The designer's .bin save and open: the open tries a data contract read first.
         using (MemoryStream stream = new MemoryStream())
         {
             BinaryFormatter formatter = new BinaryFormatter();
             formatter.Serialize(stream, model);
+            formatter.Serialize(stream, ChartViewType.View3D);
+            stream.Position = 0;
+            DataContractSerializer contract = new DataContractSerializer(typeof(object),
+                new DataContractSerializerSettings { DataContractResolver = GrapeCity.Spreadsheet.SpreadSerializerHelper.DataContractResolver });
+            Assert.ThrowsAny<SerializationException>(() => contract.ReadObject(stream));
             stream.Position = 0;
             ChartModel loaded = new ChartModel((ChartModel)formatter.Deserialize(stream));
+            Assert.Equal(ChartViewType.View3D, (ChartViewType)formatter.Deserialize(stream));
             WaterfallSeries loadedSeries = Assert.IsType<WaterfallSeries>(((YPlotArea)loaded.PlotAreas[0]).Series[0]);
             Assert.Equal("Start", loadedSeries.CategoryNames[0]);
         }

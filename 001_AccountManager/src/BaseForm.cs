@@ -30,6 +30,8 @@ namespace AccountManager
         private RalraNo[] _Spreads = new RalraNo[0];
 
         private static Configuration _Config;
+        // 開いた構成のファイルが保存済みか（削除されたら開き直す）
+        private static bool _ConfigHasFile;
 
         /// <summary>
         /// 画面の共通設定。キー操作はフォームで受け取り、位置・サイズと列幅を前回の状態に戻します。
@@ -138,10 +140,11 @@ namespace AccountManager
         {
             get
             {
-                if (_Config == null || !System.IO.File.Exists(_Config.FilePath))
+                if (_Config == null || (_ConfigHasFile && !System.IO.File.Exists(_Config.FilePath)))
                 {
                     _Config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoamingAndLocal);
                 }
+                _ConfigHasFile = System.IO.File.Exists(_Config.FilePath);
                 return _Config;
             }
         }

@@ -584,7 +584,7 @@ namespace AccountManager
             }
             var frm = new frmImage();
             frm.SetForm(new FarPoint.Win.Spread.RalraNo[0]);
-            frm.ImageArray = this.PictureMain.Select(p => p.Image == null ? null : (Image)new Bitmap(p.Image)).ToArray();
+            frm.ImageArray = this.PictureMain.Select(p => p.Image == null ? null : (Image)new Bitmap(p.Image)).Concat(new Image[Def.PICTURE_DETAIL_COUNT - this.PictureMain.Length]).ToArray();
             frm.ImageIndex = index;
             frm.pbImage.Image = new Bitmap(this.PictureMain[index].Image);
             frm.ShowDialog();

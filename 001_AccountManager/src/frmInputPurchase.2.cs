@@ -507,7 +507,7 @@ namespace AccountManager
             }
             var frm = new frmImage();
             frm.SetForm(new FarPoint.Win.Spread.RalraNo[0]);
-            frm.ImageArray = Pictures.Select(p => p.Image == null ? null : (Image)new Bitmap(p.Image)).ToArray();
+            frm.ImageArray = Pictures.Select(p => p.Image == null ? null : (Image)new Bitmap(p.Image)).Concat(new Image[Def.PICTURE_DETAIL_COUNT - Pictures.Length]).ToArray();
             frm.ImageIndex = Index;
             frm.pbImage.Image = new Bitmap(Pictures[Index].Image);
             frm.ShowDialog();

@@ -646,7 +646,6 @@ namespace AccountManager
             {
                 return;
             }
-            this.CalcAmount(false);
             var sheet = this.sprDetail.ActiveSheet;
             int row = sheet.Rows.Count;
             sheet.Rows.Add(row, 1);
@@ -670,7 +669,6 @@ namespace AccountManager
             {
                 return;
             }
-            this.CalcAmount(false);
             this.SetDetailRow(sheet.ActiveRowIndex);
             sheet = null;
             this.CalcSum();

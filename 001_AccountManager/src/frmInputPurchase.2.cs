@@ -507,7 +507,7 @@ namespace AccountManager
             }
             var frm = new frmImage();
             frm.SetForm(new FarPoint.Win.Spread.RalraNo[0]);
-            frm.ImageArray = Pictures.Select(p => p.Image == null ? null : (Image)new Bitmap(p.Image)).ToArray();
+            frm.ImageArray = Pictures.Select(p => p.Image == null ? null : (Image)new Bitmap(p.Image)).Concat(new Image[Def.PICTURE_DETAIL_COUNT - Pictures.Length]).ToArray();
             frm.ImageIndex = Index;
             frm.pbImage.Image = new Bitmap(Pictures[Index].Image);
             frm.ShowDialog();
@@ -646,7 +646,6 @@ namespace AccountManager
             {
                 return;
             }
-            this.CalcAmount(false);
             var sheet = this.sprDetail.ActiveSheet;
             int row = sheet.Rows.Count;
             sheet.Rows.Add(row, 1);
@@ -670,7 +669,6 @@ namespace AccountManager
             {
                 return;
             }
-            this.CalcAmount(false);
             this.SetDetailRow(sheet.ActiveRowIndex);
             sheet = null;
             this.CalcSum();

@@ -73,7 +73,7 @@ namespace GrapeCity.Spreadsheet
         /// <summary>The workbook the user works in; the base gives the first one.</summary>
         /// <summary>
         /// Reads an .xlsx file into the workbook <paramref name="context"/> gives (the active one by default): its sheets, values and,
-        /// unless <paramref name="valuesOnly"/>, formulas. The result tells why a file did not open (encrypted, not a spreadsheet file).
+        /// unless <paramref name="valuesOnly"/>, formulas. The result tells why a file did not open (a compound file, .xls or encrypted, is of an incorrect format for this reader).
         /// </summary>
         public IO.OpenXml.OpenResult Load(System.IO.Stream stream, IO.OpenXml.ImportContext context, bool valuesOnly)
             => IO.OpenXml.XlsxReader.Read(stream, context ?? new IO.OpenXml.ImportContext(null), this, valuesOnly);

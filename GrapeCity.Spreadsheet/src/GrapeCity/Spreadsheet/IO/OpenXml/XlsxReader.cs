@@ -23,8 +23,6 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             var data = new MemoryStream();
             stream.CopyTo(data);
             var bytes = data.GetBuffer();
-            if (data.Length >= 4 && bytes[0] == 0xD0 && bytes[1] == 0xCF && bytes[2] == 0x11 && bytes[3] == 0xE0)
-                return new OpenResult(Reason.Encrypted);
             if (data.Length < 2 || bytes[0] != (byte)'P' || bytes[1] != (byte)'K')
                 return new OpenResult(Reason.IncorrectFormat);
             data.Position = 0;

@@ -170,7 +170,7 @@ internal sealed partial class SpreadWorksheet2
     }
 
     /// <summary>The value of a cell as it was entered, without the values an array formula spills into it.</summary>
-    internal object GetUnspilledValue(int row, int column)
+    public override object GetUnspilledValue(int row, int column)
     {
         return IsSpilledCell(row, column) ? null : GetValue(row, column);
     }

@@ -1080,7 +1080,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         }
     }
 
-    protected override void FinalizeImporting()
+    protected internal override void FinalizeImporting()
     {
         if (this.excelOpenSetting == null)
         {

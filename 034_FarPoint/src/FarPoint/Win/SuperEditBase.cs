@@ -2040,7 +2040,7 @@ namespace FarPoint.Win
         /// </summary>
         [TypeConverter(typeof(BorderConverter))]
 
-        public virtual IBorder Border
+        public override IBorder Border
         {
             get
             {

@@ -521,7 +521,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Takes from source the values this style does not set.
         /// </summary>
-        public virtual void Merge(StyleInfo source)
+        public override void Merge(StyleInfo source)
         {
             Compose(source, true);
         }

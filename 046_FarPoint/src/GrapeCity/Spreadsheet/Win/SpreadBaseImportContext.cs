@@ -35,6 +35,9 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>The features the imported workbook is made compatible with.</summary>
         protected virtual CompatibleFeatures CompatibleFeatures => Workbook?.CompatibleFeatures;
 
+        /// <summary>The reader's step: the grid's own, with the grid's choice of flattened styles.</summary>
+        protected internal override Workbook CreateImportingWorkbook(WorkbookSet workbookSet, string name) => CreateImportingWorkbook(workbookSet, name, IsFlattenStyle());
+
         /// <summary>Makes the workbook the file is read into, in the set <paramref name="workbookSet"/>.</summary>
         protected virtual Workbook CreateImportingWorkbook(WorkbookSet workbookSet, string name, bool flattenStyle)
         {
@@ -46,13 +49,13 @@ namespace GrapeCity.Spreadsheet.Win
         }
 
         /// <summary>Starts reading into <paramref name="workbook"/>.</summary>
-        internal virtual void StartImporting(Workbook workbook)
+        internal override void StartImporting(Workbook workbook)
         {
             Workbook = workbook;
         }
 
         /// <summary>Ends the reading (the workbook is complete).</summary>
-        protected virtual void FinalizeImporting()
+        protected internal override void FinalizeImporting()
         {
             Workbook?.Invalidate();
         }

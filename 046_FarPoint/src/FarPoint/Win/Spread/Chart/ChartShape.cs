@@ -417,9 +417,10 @@ namespace FarPoint.Win.Spread.Chart
             }
         }
 
-        /// <summary>Cancels a move or size in progress: the drag flags are cleared and the bounds go back.</summary>
-        internal void ChangingCancel()
+        /// <summary>Cancels a move or size in progress: the grid's view is unlocked, the drag flags are cleared and the bounds go back.</summary>
+        public override void ChangingCancel()
         {
+            if (this.Parent is RalraNo) base.ChangingCancel();
             this._isMoving = this._isMovingStarted = this._isResizingSet = this.resizingStarted = false;
             this.chartCaptured = false;
             this.resizeHandle = -1;

@@ -20,7 +20,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             => workbookSet.ActiveWorkbook ?? (name == null ? workbookSet.Workbooks.Add() : workbookSet.Workbooks.Add(name));
 
         /// <summary>Called before the cells are read into <paramref name="workbook"/>.</summary>
-        protected internal virtual void StartImporting(Workbook workbook)
+        internal virtual void StartImporting(Workbook workbook)
         {
         }
 

@@ -19,7 +19,7 @@ namespace FarPoint.Excel
         /// <summary>The data is saved without its formatting.</summary>
         DataOnly = 32,
         /// <summary>The file is written as an Office Open XML (.xlsx) package.</summary>
-        UseOOXMLFormat = 64,
+        UseOOXMLFormat = 16,
         /// <summary>The auto-filter buttons of the column headers are written.</summary>
         IncludeAutoFilterButtons = 1024,
         /// <summary>The parts kept from the opened file are written back.</summary>
@@ -28,14 +28,14 @@ namespace FarPoint.Excel
         AutoRowHeight = 4096,
         /// <summary>Data validations and other exchange data are written.</summary>
         Exchangeable = 16384,
-        // The members below are options of the grid's own save paths (the numbers of the first two
+        // The members below are options of the grid's own save paths (the numbers of the first three
         // are the ones the grid's code tests as plain numbers; the others take free bits).
         /// <summary>Hidden (filtered-out) rows and columns are left out.</summary>
         SaveAsFiltered = 8,
         /// <summary>The sheets are saved as they are viewed: filtered, in view order (includes SaveAsFiltered).</summary>
         SaveAsViewed = 136,
         /// <summary>The alternating-row styles are written as cell styles.</summary>
-        SaveAlternatingRowStyles = 256,
+        SaveAlternatingRowStyles = 64,
         /// <summary>Page breaks are written as horizontal page breaks (names kept as they are).</summary>
         UseHorizontalPageBreaks = 512,
         /// <summary>Row heights are taken from each row's preferred height in pixels.</summary>

@@ -705,7 +705,7 @@ namespace FarPoint.Excel
                 CT_Worksheet worksheet = sheetFile == null ? null : ExcelXMLHelpers.CreateObjectFromStream(memorys.GetFile(sheetFile.FileName), typeof(CT_Worksheet)) as CT_Worksheet;
                 if (worksheet != null)
                 {
-                    ToSheet(reader, worksheet, target, strings, dataOnly);
+                    ToSheet(reader, worksheet, target, strings, dataOnly, (openFlags & ExcelOpenFlags.DataAndFormulasOnly) != ExcelOpenFlags.DataOnly);
                     ToSheetSettings(reader, workbook, worksheet, target, stylesheet, theme, dataOnly);
                     // The note shapes of the VML drawing give each note's shown state and, when shown, its placement.
                     Hashtable shown = new Hashtable(), noteShapes = new Hashtable();
@@ -735,7 +735,7 @@ namespace FarPoint.Excel
             return strings;
         }
 
-        private static void ToSheet(JalneFenRead reader, CT_Worksheet worksheet, short sheet, string[] strings, bool dataOnly)
+        private static void ToSheet(JalneFenRead reader, CT_Worksheet worksheet, short sheet, string[] strings, bool dataOnly, bool formulas)
         {
             JalneFenXml xml = reader as JalneFenXml;
             // The used range, handed on as the binary reader hands its DIMENSIONS record: the host sizes the sheet by it
@@ -796,7 +796,7 @@ namespace FarPoint.Excel
                     if (xml != null && !dataOnly && cell.s != 0)
                         xml.ExcelSetCellFormat(sheet, r, c, (int)cell.s);
 
-                    if (cell.f != null && xml != null)
+                    if (cell.f != null && xml != null && formulas)
                     {
                         if (cell.f.t == ST_CellFormulaType.shared && cell.f.siSpecified)
                         {

@@ -405,16 +405,16 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
         // left untouched.
         ExcelFileHandler handler = new ExcelFileHandler(this, (spreadControl != null) ? spreadControl.Workbook : null);
 
-        bool isXml = true;
+        bool isBiff = true;
         Excel2007 = false;
-        bool retValue = handler.IsExcelStream(strm, ref isXml, out Excel2007);
+        bool retValue = handler.IsExcelStream(strm, ref isBiff, out Excel2007);
 
         if (retValue)
         {
-            if (isXml)
-                type = ExcelWorkbookType.OOXML;
-            else
+            if (isBiff)
                 type = ExcelWorkbookType.BIFF;
+            else
+                type = ExcelWorkbookType.OOXML;
         }
         else
         {

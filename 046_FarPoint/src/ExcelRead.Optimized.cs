@@ -135,7 +135,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     void JalneFenSheetBackgroundSupport.ExcelSetSheetBackground(short sheetIndex, Image image)
     {
-        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML;
+        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.SingleSheetEntity;
 
         // In a normal (non-optimized) load only the active sheet is touched. An ActiveSheetIndex
         // of -1 means every sheet is accepted.
@@ -159,7 +159,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     void IOptimizedExcel.PerformSheetView(short sheetIndex)
     {
-        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML;
+        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.SingleSheetEntity;
 
         // Same rule as the background setter: outside the single-sheet-entity load, only the
         // active sheet is prepared, unless no sheet is active (-1).
@@ -229,7 +229,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     void IOptimizedExcel.Stop(short sheetIndex)
     {
-        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML;
+        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.SingleSheetEntity;
 
         if (!isOptimized && ActiveSheetIndex > -1 && sheetIndex != this.ActiveSheetIndex)
             return;
@@ -425,7 +425,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         WorksheetStyleModel model = sheetView.StyleModel as WorksheetStyleModel;
         dataValue = null;
 
-        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.OOXML;
+        bool isOptimized = FileHandler.OpeningWorkbookType == ExcelWorkbookType.SingleSheetEntity;
 
         // In the optimized load the caller already tells whether the value is numeric. Otherwise
         // only boxed double, int, short, float and long values count as numbers.

@@ -11,5 +11,7 @@ namespace FarPoint.Excel
         BIFF = 1,
         /// <summary>An Office Open XML (.xlsx) package.</summary>
         OOXML = 2,
+        /// <summary>An .xlsx package read by the optimized single-sheet load, which takes each value back from the host.</summary>
+        SingleSheetEntity = 3,
     }
 }

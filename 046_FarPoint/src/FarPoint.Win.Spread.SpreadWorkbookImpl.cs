@@ -796,9 +796,9 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
     protected sealed override bool SaveAsCore(Stream stream, FileFormat format = FileFormat.OpenXMLWorkbook, string password = null, ExportContext context = null)
     {
-        // Only the Open XML formats saved while a control is attached use the control-aware path.
-        // Everything else goes to the base save.
-        if (spreadControl == null || (format != FileFormat.OpenXMLWorkbook && format != FileFormat.OpenXMLWorkbookMacroEnabled))
+        // Only a save while a control is attached uses the control-aware path (every kind of Open
+        // XML package). Everything else goes to the base save.
+        if (spreadControl == null)
             return base.SaveAsCore(stream, format, password, context);
         if (context == null || !(context is ExportContextImpl))
         {
@@ -811,7 +811,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             context = export;
         }
 
-        return SaveWithSpread(stream, context, (spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None);
+        return SaveWithSpread(stream, context, (spreadControl.LegacyBehaviors & LegacyBehaviors.Style) == LegacyBehaviors.None, format, password);
     }
 
     /// <summary>
@@ -819,7 +819,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
     /// and styles are adjusted before the save, then everything is restored after it. The UI
     /// manager is resumed in the finally block even when the save throws.
     /// </summary>
-    private bool SaveWithSpread(Stream stream, ExportContext context, bool flattenStyles)
+    private bool SaveWithSpread(Stream stream, ExportContext context, bool flattenStyles, FileFormat format, string password)
     {
         var flags = ((ExportContextImpl)context).SaveFlags;
         this.saveFlags = flags;
@@ -986,7 +986,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             // has already used it above.
             if (!flattenStyles)
                 context.Options &= ~StringNumberAsTextOption;
-            result = SaveSheets(flags, context, stream);
+            result = SaveSheets(flags, context, stream, format, password);
             exportContext.ReleaseCornerData();
             if (exportedSheet != null)
                 ((SpreadWorksheet2)exportedSheet).ReturnRentedColumnDatas();
@@ -1184,7 +1184,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         return references;
     }
 
-    private bool SaveSheets(ExcelSaveFlags flags, ExportContext context, Stream stream)
+    private bool SaveSheets(ExcelSaveFlags flags, ExportContext context, Stream stream, FileFormat format, string password)
     {
         var spread = ((ExportContextImpl)context).spread;
         var sheetViews = spread.Sheets;
@@ -1227,7 +1227,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
             }
         }
 
-        var result = base.Save(stream, context, (flags & MacroEnabledSaveFlag) != 0 ? FileFormat.OpenXMLWorkbookMacroEnabled : FileFormat.OpenXMLWorkbook);
+        var result = base.Save(stream, context, (flags & MacroEnabledSaveFlag) != 0 ? FileFormat.OpenXMLWorkbookMacroEnabled : format, password);
         if (flatten & autoRowHeight)
         {
             for (int index = first; index < end; ++index)

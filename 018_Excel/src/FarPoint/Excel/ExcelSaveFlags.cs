@@ -56,5 +56,7 @@ namespace FarPoint.Excel
         EnablePreTransformExport = 2097152,
         /// <summary>Formulas are not recalculated when the saved file is opened.</summary>
         NoAutoRecalcFormulaOnOpen = 4194304,
+        /// <summary>The .xlsx package is written as a macro-enabled workbook (the number the grid's code tests).</summary>
+        SaveAsMacroEnabled = 268435456,
     }
 }

@@ -91,6 +91,7 @@ namespace FarPoint.Excel
                 }
                 if (types != null)
                 {
+                    ToPackageKind(memorys, saveFlags);
                     ZipHelper.CompressFiles(memorys, stream);
                 }
             }
@@ -106,6 +107,34 @@ namespace FarPoint.Excel
                 memorys.Dispose();
             }
             return true;
+        }
+
+        /// <summary>
+        /// Writes the parts in the kind of package the flags ask for: a macro-enabled workbook's content type, or the
+        /// namespaces and conformance of a Strict package (the parts are written with the transitional ones).
+        /// </summary>
+        private static void ToPackageKind(ZipHelper.MemoryFolder memorys, ExcelSaveFlags saveFlags)
+        {
+            bool strict = (saveFlags & ExcelSaveFlags.SaveAsStrictOpenXml) != 0, macro = (saveFlags & ExcelSaveFlags.SaveAsMacroEnabled) != 0;
+            if (!strict && !macro)
+                return;
+            foreach (string name in new ArrayList(memorys.FileTable.Keys))
+            {
+                Stream part = memorys.GetFile(name);
+                if (part == null || !(name.EndsWith(".xml", StringComparison.OrdinalIgnoreCase) || name.EndsWith(".rels", StringComparison.OrdinalIgnoreCase)))
+                    continue;
+                part.Position = 0;
+                string text = new StreamReader(part).ReadToEnd();
+                if (macro)
+                    text = text.Replace("\"" + ContentSynchronizer.WORKBOOK_TYPE + "\"", "\"" + ContentSynchronizer.MACRO_WORKBOOK_TYPE + "\"");
+                if (strict)
+                    text = text.Replace("http://schemas.openxmlformats.org/spreadsheetml/2006/main", "http://purl.oclc.org/ooxml/spreadsheetml/main")
+                        .Replace("http://schemas.openxmlformats.org/officeDocument/2006/", "http://purl.oclc.org/ooxml/officeDocument/")
+                        .Replace("http://schemas.openxmlformats.org/drawingml/2006/", "http://purl.oclc.org/ooxml/drawingml/");
+                if (strict && name.EndsWith("workbook.xml", StringComparison.OrdinalIgnoreCase))
+                    text = System.Text.RegularExpressions.Regex.Replace(text, "<(\\w+:)?workbook ", "$0conformance=\"strict\" ");
+                memorys.CreateMemoryFile(name, new MemoryStream(new System.Text.UTF8Encoding(false).GetBytes(text)));
+            }
         }
         #endregion
 

@@ -263,16 +263,17 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>Writes the workbook (see <see cref="Save"/>).</summary>
         protected virtual bool SaveAsCore(Stream stream, FileFormat format = FileFormat.OpenXMLWorkbook, string password = null, ExportContext context = null)
         {
-            return Save(stream, context, format);
+            return Save(stream, context, format, password);
         }
 
         /// <summary>
         /// Writes the workbook as an Open XML package with the options of the grid's context: the
         /// worksheet model has no writer of its own, so the grid's Excel exporter writes the sheets of
         /// the control the context names, with its save flags and password. False when no control is
-        /// named (the exporter writes a control's sheets).
+        /// named (the exporter writes a control's sheets). The package is of the kind <paramref name="format"/>
+        /// names (Strict, macro-enabled); <paramref name="password"/>, when given, is used before the context's.
         /// </summary>
-        internal bool Save(Stream stream, ExportContext context, FileFormat format)
+        internal bool Save(Stream stream, ExportContext context, FileFormat format, string password = null)
         {
             var grid = context as ExportContextImpl;
             if (grid == null || grid.spread == null)
@@ -280,9 +281,11 @@ namespace GrapeCity.Spreadsheet.Win
             var flags = grid.SaveFlags | FarPoint.Excel.ExcelSaveFlags.UseOOXMLFormat;
             if (format == FileFormat.StrictOpenXml)
                 flags |= FarPoint.Excel.ExcelSaveFlags.SaveAsStrictOpenXml;
+            else if (format == FileFormat.OpenXMLWorkbookMacroEnabled)
+                flags |= FarPoint.Excel.ExcelSaveFlags.SaveAsMacroEnabled;
             var exporter = new SpreadExcelExporter(grid.spread);
             exporter.ExportMode = SpreadExcelExporter.ExportMode2.Optimized;
-            return exporter.SaveStreamWithOptions(stream, flags, grid.PasswordProvider?.Invoke());
+            return exporter.SaveStreamWithOptions(stream, flags, password ?? grid.PasswordProvider?.Invoke());
         }
 
         /// <summary>Writes the workbook as <paramref name="format"/>; false when it could not be written.</summary>

@@ -275,9 +275,9 @@ namespace FarPoint.Win.Spread
             // kept only in the list.
             if (item is ExcelSparklineGroup excelSparklineGroup)
             {
+                AttachStorage(excelSparklineGroup, Storage);
                 SparklineGroup sparklineGroup = excelSparklineGroup.ToSparklineGroup();
                 Storage.AddSparklineGroup(sparklineGroup);
-                AttachStorage(excelSparklineGroup, Storage);
                 SubscribeGroup(excelSparklineGroup);
                 // Changed lists one single-cell range per chart in the group.
                 FireChanged(GetCellRanges(item));

@@ -210,7 +210,7 @@ namespace FarPoint.Win.Spread
                 foreach (ISparkline item in items)
                 {
                     ExcelSparkline sparkline = item as ExcelSparkline;
-                    if (sparkline == null || sparkline.sparkline != null)
+                    if (sparkline == null)
                         continue;
                     GrapeCity.Spreadsheet.Sparkline added = group.Add(sparkline.Row, sparkline.Column, sparkline.Formula);
                     added.Tag = sparkline;
@@ -302,7 +302,7 @@ namespace FarPoint.Win.Spread
             if (item == null)
                 throw new ArgumentNullException("item");
             ExcelSparkline sparkline = item as ExcelSparkline;
-            if (group != null && group.Worksheet != null && sparkline != null && sparkline.sparkline == null)
+            if (group != null && group.Worksheet != null && sparkline != null)
             {
                 GrapeCity.Spreadsheet.Sparkline added = group.Add(sparkline.Row, sparkline.Column, sparkline.Formula);
                 added.Tag = sparkline;

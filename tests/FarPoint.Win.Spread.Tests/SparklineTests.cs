@@ -29,4 +29,24 @@ public class SparklineTests
         Assert.NotNull(sheet.GetSparkline(0, 5));
         Assert.Equal(1, sheet.SparklineContainer.Count);
     }
+
+    [Fact]
+    public void SettingsChangedOnTheSheetReachTheGroup()
+    {
+        var sheet = NewSheet();
+        var group = sheet.AddSparkline(new SheetCellRange(sheet, 0, 0, 1, 4), new CellRange(0, 5, 1, 1), SparklineType.Line, new ExcelSparklineSetting());
+        var model = ((GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet()).Sparklines[0, 5].Group;
+        var setting = (ExcelSparklineSetting)group.Setting;
+        setting.ShowMarkers = true;
+        setting.ManualMax = 5;
+        setting.MaxAxisType = SparklineAxisMinMax.Custom;
+        Assert.True(setting.ShowMarkers);
+        Assert.Equal(5, model.ManualMax);
+        Assert.Equal(GrapeCity.Spreadsheet.SparkScale.CustomValue, model.MaxAxisType);
+        var replaced = new ExcelSparklineSetting();
+        group.Setting = replaced;
+        replaced.ShowHigh = true;
+        Assert.True(model.ShowHigh);
+        Assert.False(model.ShowMarkers);
+    }
 }

@@ -132,7 +132,7 @@ namespace GrapeCity.Spreadsheet
 
         public double ManualMax { get => Setting.ManualMax; set => Setting.ManualMax = value; }
 
-        /// <summary>The axes, read and set through the group's settings.</summary>
+        /// <summary>A copy of the axes as the group's settings give them (set them through the group's properties).</summary>
         public SparklineAxes Axes
         {
             get

@@ -125,7 +125,10 @@ namespace FarPoint.Win.Spread
                 setting = value;
                 ExcelSparklineSetting excelSetting = value as ExcelSparklineSetting;
                 if (group != null && excelSetting != null)
+                {
                     excelSetting.ApplyToGroup(group);
+                    excelSetting.sparklineGroup = group;
+                }
                 OnUpdated();
             }
         }

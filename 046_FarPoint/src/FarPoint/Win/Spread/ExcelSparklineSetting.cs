@@ -77,7 +77,7 @@ namespace FarPoint.Win.Spread
                     // detaching, and the group shows it at once.
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Axes.Horizontal.Axis.Color = value.ToColorData();
+                        sparklineGroup.AxisColor = value.ToColorData();
                     }
                     FireChanged("AxisColor");
                 }
@@ -117,7 +117,7 @@ namespace FarPoint.Win.Spread
                     _dateAxis = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Axes.Horizontal.IsDateAxis = value;
+                        sparklineGroup.IsDateAxis = value;
                     }
                     FireChanged("DateAxis");
                 }
@@ -216,7 +216,7 @@ namespace FarPoint.Win.Spread
                     _displayXAxis = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Axes.Horizontal.Axis.Visible = value;
+                        sparklineGroup.DisplayXAxis = value;
                     }
                     FireChanged("DisplayXAxis");
                 }
@@ -244,7 +244,7 @@ namespace FarPoint.Win.Spread
                     _showFirst = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Firstpoint.Visible = value;
+                        sparklineGroup.ShowFirst = value;
                     }
                     FireChanged("ShowFirst");
                 }
@@ -279,7 +279,7 @@ namespace FarPoint.Win.Spread
                     _firstMarkerColor = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Firstpoint.Color = value.ToColorData();
+                        sparklineGroup.FirstColor = value.ToColorData();
                     }
                     FireChanged("FirstMarkerColor");
                 }
@@ -360,7 +360,7 @@ namespace FarPoint.Win.Spread
                     _showHigh = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Highpoint.Visible = value;
+                        sparklineGroup.ShowHigh = value;
                     }
                     FireChanged("ShowHigh");
                 }
@@ -395,7 +395,7 @@ namespace FarPoint.Win.Spread
                     _highMarkerColor = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Highpoint.Color = value.ToColorData();
+                        sparklineGroup.HighColor = value.ToColorData();
                     }
                     FireChanged("HighMarkerColor");
                 }
@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread
                     _showLast = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Lastpoint.Visible = value;
+                        sparklineGroup.ShowLast = value;
                     }
                     FireChanged("ShowLast");
                 }
@@ -458,7 +458,7 @@ namespace FarPoint.Win.Spread
                     _lastMarkerColor = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Lastpoint.Color = value.ToColorData();
+                        sparklineGroup.LastColor = value.ToColorData();
                     }
                     FireChanged("LastMarkerColor");
                 }
@@ -532,7 +532,7 @@ namespace FarPoint.Win.Spread
                     _showLow = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Lowpoint.Visible = value;
+                        sparklineGroup.ShowLow = value;
                     }
                     FireChanged("ShowLow");
                 }
@@ -567,7 +567,7 @@ namespace FarPoint.Win.Spread
                     _lowMarkerColor = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Lowpoint.Color = value.ToColorData();
+                        sparklineGroup.LowColor = value.ToColorData();
                     }
                     FireChanged("LowMarkerColor");
                 }
@@ -595,7 +595,7 @@ namespace FarPoint.Win.Spread
                     _maxValue = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Axes.Vertical.CustomMaxScaleValue = value;
+                        sparklineGroup.ManualMax = value;
                     }
                     FireChanged("ManualMax");
                 }
@@ -623,7 +623,7 @@ namespace FarPoint.Win.Spread
                     _minValue = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Axes.Vertical.CustomMinScaleValue = value;
+                        sparklineGroup.ManualMin = value;
                     }
                     FireChanged("ManualMin");
                 }
@@ -651,7 +651,7 @@ namespace FarPoint.Win.Spread
                     _showMarkers = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Markers.Visible = value;
+                        sparklineGroup.ShowMarkers = value;
                     }
                     FireChanged("ShowMarkers");
                 }
@@ -686,7 +686,7 @@ namespace FarPoint.Win.Spread
                     _markersColor = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Markers.Color = value.ToColorData();
+                        sparklineGroup.MarkersColor = value.ToColorData();
                     }
                     FireChanged("MarkersColor");
                 }
@@ -714,7 +714,7 @@ namespace FarPoint.Win.Spread
                     _maxAxisType = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Axes.Vertical.MaxScaleType = (SparkScale)value;
+                        sparklineGroup.MaxAxisType = (SparkScale)value;
                     }
                     FireChanged("MaxAxisType");
                 }
@@ -743,7 +743,7 @@ namespace FarPoint.Win.Spread
                     _minAxisType = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Axes.Vertical.MinScaleType = (SparkScale)value;
+                        sparklineGroup.MinAxisType = (SparkScale)value;
                     }
                     FireChanged("MinAxisType");
                 }
@@ -772,7 +772,7 @@ namespace FarPoint.Win.Spread
                     _showNegative = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Negative.Visible = value;
+                        sparklineGroup.ShowNegative = value;
                     }
                     FireChanged("ShowNegative");
                 }
@@ -807,7 +807,7 @@ namespace FarPoint.Win.Spread
                     _negativeColor = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Points.Negative.Color = value.ToColorData();
+                        sparklineGroup.NegativeColor = value.ToColorData();
                     }
                     FireChanged("NegativeColor");
                 }
@@ -835,7 +835,7 @@ namespace FarPoint.Win.Spread
                     _rightToLeft = value;
                     if (sparklineGroup != null)
                     {
-                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Axes.Horizontal.RightToLeftPlotOrder = value;
+                        sparklineGroup.RightToLeft = value;
                     }
                     FireChanged("RightToLeft");
                 }

@@ -49,4 +49,44 @@ public class SparklineTests
         Assert.True(model.ShowHigh);
         Assert.False(model.ShowMarkers);
     }
+
+    private static GrapeCity.Spreadsheet.Sparkline Model(SheetView sheet, int row, int column)
+    {
+        return ((GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet()).Sparklines[row, column];
+    }
+
+    [Fact]
+    public void HiddenDataIsLeftOutUnlessTheGroupShowsIt()
+    {
+        var sheet = NewSheet();
+        var group = sheet.AddSparkline(new SheetCellRange(sheet, 0, 0, 1, 4), new CellRange(0, 5, 1, 1), SparklineType.Line, new ExcelSparklineSetting());
+        sheet.Columns[1].Visible = false;
+        Assert.Equal(new[] { 0.0, 2, 3 }, Model(sheet, 0, 5).DataRange.Values);
+        ((ExcelSparklineSetting)group.Setting).DisplayHidden = true;
+        Assert.Equal(4, Model(sheet, 0, 5).DataRange.Values.Length);
+    }
+
+    [Fact]
+    public void CopiedSparklinesReadTheCellsBesideThemAndUngroupedOnesKeepTheDates()
+    {
+        var sheet = NewSheet();
+        var setting = new ExcelSparklineSetting { DateAxis = true };
+        setting.Formula = "A8:D8";
+        sheet.AddSparkline(new SheetCellRange(sheet, 0, 0, 2, 4), new CellRange(0, 5, 2, 1), SparklineType.Line, setting);
+        sheet.CopyRange(0, 5, 2, 5, 1, 1, false);
+        Assert.Equal(new[] { 20.0, 21, 22, 23 }, Model(sheet, 2, 5).DataRange.Values);
+        Assert.Equal(new[] { 0.0, 1, 2, 3 }, Model(sheet, 0, 5).DataRange.Values);
+        sheet.UngroupSparkline(new CellRange(0, 5, 2, 1));
+        Assert.NotSame(Model(sheet, 0, 5).Group, Model(sheet, 1, 5).Group);
+        Assert.Equal(new[] { 70.0, 71, 72, 73 }, Model(sheet, 1, 5).Group.DateRange.Values);
+    }
+
+    [Fact]
+    public void RelativeDataInR1C1ReadsTheCellsItNames()
+    {
+        var sheet = NewSheet();
+        sheet.ReferenceStyle = ReferenceStyle.R1C1;
+        sheet.AddSparkline(new SheetCellRange(sheet, 3, 0, 1, 4), new CellRange(5, 5, 1, 1), SparklineType.Line, new ExcelSparklineSetting());
+        Assert.Equal(new[] { 30.0, 31, 32, 33 }, Model(sheet, 5, 5).DataRange.Values);
+    }
 }

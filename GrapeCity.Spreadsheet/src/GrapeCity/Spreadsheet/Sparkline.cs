@@ -8,7 +8,7 @@ namespace GrapeCity.Spreadsheet
             Group = group;
             Row = row;
             Column = column;
-            DataRange = new SparklineDataSource(group?.Worksheet, dataFormula);
+            DataRange = new SparklineDataSource(group?.Worksheet, dataFormula, null, this);
         }
 
         public SparklineGroup Group { get; internal set; }
@@ -42,8 +42,13 @@ namespace GrapeCity.Spreadsheet
             storage?.Put(this);
         }
 
-        public void ModifySourceData(string formula, bool notify) => DataRange = new SparklineDataSource(Worksheet, formula);
+        public void ModifySourceData(string formula, bool notify) => DataRange = new SparklineDataSource(Worksheet, formula, null, this);
 
-        public Sparkline Clone() => (Sparkline)MemberwiseClone();
+        public Sparkline Clone()
+        {
+            var clone = (Sparkline)MemberwiseClone();
+            clone.DataRange = new SparklineDataSource(Worksheet, DataRange.Formula, null, clone);
+            return clone;
+        }
     }
 }

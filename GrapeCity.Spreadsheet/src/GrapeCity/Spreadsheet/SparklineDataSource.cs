@@ -6,9 +6,29 @@ namespace GrapeCity.Spreadsheet
     /// <summary>The cells a sparkline (or its group's date axis) reads, given as a reference formula ("Sheet1!A1:E1").</summary>
     public class SparklineDataSource : CellRangeDataSource<double>
     {
-        public SparklineDataSource(Worksheet worksheet, string formula)
+        private readonly SparklineGroup group;
+        private readonly Sparkline sparkline;
+
+        /// <summary>The data of <paramref name="sparkline"/>, read at its cell, or the date axis of <paramref name="group"/>.</summary>
+        public SparklineDataSource(Worksheet worksheet, string formula, SparklineGroup group = null, Sparkline sparkline = null)
             : base(worksheet, formula)
         {
+            this.group = group;
+            this.sparkline = sparkline;
+        }
+
+        protected override int OriginRow => sparkline?.Row ?? 0;
+
+        protected override int OriginColumn => sparkline?.Column ?? 0;
+
+        /// <summary>Hidden rows and columns are read only when the group displays them.</summary>
+        protected override bool ReadsHidden => (sparkline?.Group ?? group)?.DisplayHidden ?? true;
+
+        /// <summary>The formula copied from the cell (row, column) to (toRow, toColumn): its relative references move with it.</summary>
+        internal string MovedFormula(int row, int column, int toRow, int toColumn)
+        {
+            var re = Parse(Formula, row, column, null);
+            return re == null ? Formula : Worksheet.UnparseFormula(re, toRow, toColumn, !Worksheet.Workbook.FormulaEngine.IsA1Reference);
         }
 
         /// <summary>A cell without a number reads as NaN (a gap of the sparkline).</summary>

@@ -12,7 +12,7 @@ namespace GrapeCity.Spreadsheet
         {
             Worksheet = worksheet;
             Setting = new SparklineSetting();
-            DateRange = new SparklineDataSource(worksheet, null);
+            DateRange = new SparklineDataSource(worksheet, null, this);
         }
 
         public Worksheet Worksheet { get; }
@@ -82,7 +82,7 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Drops every sparkline of the group (the storage's cells are left to the caller).</summary>
         internal void RemoveAll() => items.Clear();
 
-        public void ModifyDateRange(string formula) => DateRange = new SparklineDataSource(Worksheet, formula);
+        public void ModifyDateRange(string formula) => DateRange = new SparklineDataSource(Worksheet, formula, this);
 
         public Color SeriesColor { get => Setting.SeriesColor; set => Setting.SeriesColor = value; }
 

@@ -66,6 +66,7 @@ namespace GrapeCity.Spreadsheet
                 if (old.Count == 1) continue;
                 old.Remove(s);
                 var single = new SparklineGroup(sheet) { Type = old.Type, Setting = old.Setting.Clone() };
+                single.ModifyDateRange(old.DateRange.Formula);
                 single.Add(s.Row, s.Column, s.DataRange?.Formula);
             }
         }

@@ -193,9 +193,10 @@ namespace GrapeCity.Spreadsheet
                 if (target.Worksheet != Worksheet)
                 {
                     group = new SparklineGroup(target.Worksheet) { Type = group.Type, Setting = group.Setting.Clone() };
+                    group.ModifyDateRange(kv.Value.Group.DateRange.Formula);
                     target.AddSparklineGroup(group);
                 }
-                group.Add(toRow + r, toColumn + c, kv.Value.DataRange.Formula);
+                group.Add(toRow + r, toColumn + c, kv.Value.DataRange.MovedFormula(kv.Key.Row, kv.Key.Column, toRow + r, toColumn + c));
             }
         }
 

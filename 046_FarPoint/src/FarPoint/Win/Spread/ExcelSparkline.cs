@@ -145,13 +145,13 @@ namespace FarPoint.Win.Spread
 				switch (rowRelation)
 				{
 					case CellRelation.ColumnRelative:
-						rng = rng.ToRelative(0, -column);
+						rng = rng.ToRelative(0, column);
 						break;
 					case CellRelation.RowRelative:
-						rng = rng.ToRelative(-row, 0);
+						rng = rng.ToRelative(row, 0);
 						break;
 					case CellRelation.Relative:
-						rng = rng.ToRelative(-row, -column);
+						rng = rng.ToRelative(row, column);
 						break;
 				}
 				_formula = FormulaEngine.UnparseR1C1Reference(rng, sheetView.Worksheet, null);

@@ -6395,7 +6395,7 @@ namespace FarPoint.Win.Spread
                                     // A negative column from the spill range is bit-complemented
                                     // back into a column index for a single-cell reference.
                                     GrapeCity.CalcEngine.CellReference cellReference = new GrapeCity.CalcEngine.CellReference(dynamicArrayRange.Row, ~dynamicArrayRange.Column, range.TopLeft.Relation);
-                                    cellReference = cellReference.ToRelative(-activeRowIndex, -activeColumnIndex);
+                                    cellReference = cellReference.ToRelative(activeRowIndex, activeColumnIndex);
                                     range = new GrapeCity.CalcEngine.RangeReference(cellReference, cellReference);
                                 }
                             }

@@ -492,7 +492,7 @@ namespace FarPoint.Win.Spread
 	        if (useR1C1) {
 		        // R1C1 text is relative to the editing cell, so the anchor is shifted by minus the
 		        // active cell; e.g. anchor (5,2) from active (3,1) becomes R[2]C[1].
-		        tableRef = tableRef.ToRelative(-editingSheetView.ActiveRowIndex, -editingSheetView.ActiveColumnIndex);
+		        tableRef = tableRef.ToRelative(editingSheetView.ActiveRowIndex, editingSheetView.ActiveColumnIndex);
 		        r2text = GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference(tableRef, r1c1Worksheet, null);
 	        } else {
 		        r2text = GrapeCity.CalcEngine.FormulaEngine.UnparseA1Reference(tableRef, r1c1Worksheet, null);

@@ -3,7 +3,7 @@ using GrapeCity.CalcEngine;
 namespace GrapeCity.Spreadsheet.Data
 {
     /// <summary>
-    /// Cells named by a reference formula ("Sheet1!A1:E1", kept as written for the sheet's first cell), read as values
+    /// Cells named by a reference formula ("Sheet1!A1:E1", kept as written for the cell of <see cref="OriginRow"/>, <see cref="OriginColumn"/>), read as values
     /// of <typeparamref name="T"/>.
     /// </summary>
     public abstract class CellRangeDataSource<T>
@@ -24,11 +24,11 @@ namespace GrapeCity.Spreadsheet.Data
         {
             get
             {
-                var re = Parse(Formula, 0, 0, null);
+                var re = Parse(Formula, OriginRow, OriginColumn, null);
                 if (re == null) return WorksheetReference.Empty;
                 var sheet = re.SheetName != null ? Worksheet.Workbook.FindSheet(re.SheetName) : Worksheet;
                 if (sheet == null) return WorksheetReference.Empty;
-                var r = re.Reference.GetAbsoluteReference(0, 0);
+                var r = re.Reference.GetAbsoluteReference(OriginRow, OriginColumn);
                 return new WorksheetReference(sheet, r.Row, r.Column, r.Row2, r.Column2);
             }
         }
@@ -44,10 +44,19 @@ namespace GrapeCity.Spreadsheet.Data
                 var list = new System.Collections.Generic.List<T>();
                 for (int r = wr.Range.Row; r <= wr.Range.Row2; r++)
                     for (int c = wr.Range.Column; c <= wr.Range.Column2; c++)
-                        list.Add(ConvertValue(CellValue.Normalize(s.GetValue(r, c))));
+                        if (ReadsHidden || (s.LayoutManager.IsRowVisible(r) && s.LayoutManager.IsColumnVisible(c)))
+                            list.Add(ConvertValue(CellValue.Normalize(s.GetValue(r, c))));
                 return list.ToArray();
             }
         }
+
+        /// <summary>The cell the formula's relative references are read from.</summary>
+        protected virtual int OriginRow => 0;
+
+        protected virtual int OriginColumn => 0;
+
+        /// <summary>Whether the cells of hidden rows and columns are read too.</summary>
+        protected virtual bool ReadsHidden => true;
 
         /// <summary>The value of one cell as <typeparamref name="T"/>.</summary>
         protected abstract T ConvertValue(object value);

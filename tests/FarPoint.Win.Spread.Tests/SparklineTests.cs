@@ -89,4 +89,15 @@ public class SparklineTests
         sheet.AddSparkline(new SheetCellRange(sheet, 3, 0, 1, 4), new CellRange(5, 5, 1, 1), SparklineType.Line, new ExcelSparklineSetting());
         Assert.Equal(new[] { 30.0, 31, 32, 33 }, Model(sheet, 5, 5).DataRange.Values);
     }
+
+    [Fact]
+    public void DataOfAnotherSheetIsFoundThroughTheWorkbook()
+    {
+        var sheet = NewSheet();
+        var book = ((GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet()).Workbook;
+        var data = new SheetView(book.Worksheets.Add("Data"));
+        data.SetValue(0, 2, 7.0);
+        sheet.AddSparkline("Data!A1:D1", "F2", SparklineType.Line, new ExcelSparklineSetting());
+        Assert.Equal(7.0, Model(sheet, 1, 5).DataRange.Values[2]);
+    }
 }

@@ -126,6 +126,17 @@ namespace GrapeCity.Spreadsheet.Tests
         }
     
         [Fact]
+        public void TextToColumnsGivesTheSizeOfItsSplit()
+        {
+            var sheet = NewSheet();
+            sheet.SetValue(0, 0, "a,b");
+            sheet.SetValue(1, 0, "c,d,e");
+            var result = new RangeActionsCommand(sheet, 0, 0, 2, 1, null, -1, -1, TextParsingType.Delimited, TextQualifier.DoubleQuote,
+                false, false, false, true, false, false, '\0', null, '\0', '\0', false).Execute();
+            Assert.Equal(new GrapeCity.Drawing.SizeInt(3, 2), result.CustomData);
+        }
+
+        [Fact]
         public void TableAndSheetCommandsUndo()
         {
             var sheet = NewSheet();

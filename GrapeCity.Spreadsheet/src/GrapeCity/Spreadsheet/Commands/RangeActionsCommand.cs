@@ -32,7 +32,7 @@ namespace GrapeCity.Spreadsheet.Commands
         private readonly int targetRow, targetColumn;
         private readonly int[] columns;
         private readonly YesNoGuess header;
-        private readonly Action<Worksheet> split;
+        private readonly Func<Worksheet, GrapeCity.Drawing.SizeInt> split;
         private CellsSnapshot snapshot, targetSnapshot;
 
         /// <summary>Clears the parts <paramref name="options"/> names of the blocks (or only keeps them, for undo).</summary>
@@ -90,7 +90,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 var texts = new List<string>();
                 for (int r = row; r < row + rowCount; r++) texts.Add(sheet.GetText(r, column));
                 var splitter = new TextToColumnsSplitter(parsingType, textQualifier, consecutiveDelimiter, tab, semicolon, comma, space, other, otherChar, fieldInfo);
-                int toRow = destinationRow < 0 ? row : destinationRow, toColumn = destinationColumn < 0 ? column : destinationColumn;
+                int toRow = destinationRow < 0 ? row : destinationRow, toColumn = destinationColumn < 0 ? column : destinationColumn, width = 0;
                 for (int i = 0; i < texts.Count; i++)
                 {
                     if (texts[i] == null) continue;
@@ -104,7 +104,9 @@ namespace GrapeCity.Spreadsheet.Commands
                         target.SetValue(toRow + i, c, splitter.Convert(target, toRow + i, c, fields[f], type, decimalSeparator, thousandsSeparator, trailingMinusNumbers));
                         c++;
                     }
+                    width = Math.Max(width, c - toColumn);
                 }
+                return new GrapeCity.Drawing.SizeInt(width, texts.Count);
             };
         }
 
@@ -184,7 +186,7 @@ namespace GrapeCity.Spreadsheet.Commands
                     RemoveDuplicateRows(Whole(sheet, ranges[0]));
                     break;
                 case Actions.TextToColumns:
-                    split(sheet);
+                    result.CustomData = split(sheet);
                     break;
                 default:
                     var src = Whole(sheet, ranges[0]);

@@ -41,4 +41,18 @@ public class ChartTests
         Assert.True(opened.Open(stream));
         AssertBoundToCells((SpreadChart)Assert.Single(opened.Charts));
     }
+
+    [Fact]
+    public void AFieldKeepsItsDataSettingThroughABinarySave()
+    {
+        var setting = new ChartDataSetting { EmptyValueStyle = EmptyValueStyle.Gaps, ShowHiddenData = true };
+        var field = new SeriesDataField(null, "Values", "Prices!$B$1:$B$3", SegmentDataType.Number, setting);
+        var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+        var stream = new MemoryStream();
+        formatter.Serialize(stream, field);
+        stream.Position = 0;
+        var opened = (SeriesDataField)formatter.Deserialize(stream);
+        Assert.Equal(EmptyValueStyle.Gaps, opened.DataSetting.EmptyValueStyle);
+        Assert.True(opened.DataSetting.ShowHiddenData);
+    }
 }

@@ -74,7 +74,7 @@ namespace FarPoint.Win.Spread.Chart
             this.dataType = (SegmentDataType)info.GetValue("DataType", typeof(SegmentDataType));
             this.dataOrientation = (DataOrientation)info.GetValue("DataOrientation", typeof(DataOrientation));
             this.visible = info.GetBoolean("Visible");
-            this.dataSetting = new ChartDataSetting();
+            this.dataSetting = (ChartDataSetting)info.GetValue("DataSetting", typeof(ChartDataSetting));
         }
 
         #region Properties
@@ -519,6 +519,7 @@ namespace FarPoint.Win.Spread.Chart
             info.AddValue("DataType", this.dataType);
             info.AddValue("DataOrientation", this.dataOrientation);
             info.AddValue("Visible", this.visible);
+            info.AddValue("DataSetting", this.dataSetting);
         }
 
         System.Xml.Schema.XmlSchema IXmlSerializable.GetSchema()

@@ -192,7 +192,7 @@ internal sealed partial class SpreadWorksheet2 : ISortOwner
     #region sort, background and protection cache
 
     /// <summary>The sort settings of the sheet (made on first use).</summary>
-    internal Sort Sort => sort ?? (sort = new Sort(this));
+    internal Sort Sort => sort ?? (sort = new Sort(this, this));
 
     /// <summary>The sort settings a sort of the sheet's cells starts from.</summary>
     Sort ISortOwner.Sort => Sort;

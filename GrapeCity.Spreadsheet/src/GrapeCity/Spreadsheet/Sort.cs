@@ -37,7 +37,7 @@ namespace GrapeCity.Spreadsheet
 
         public Worksheet GetWorksheet() => sheet;
 
-        /// <summary>What the sort belongs to (a table or an auto filter), or null for a plain range.</summary>
+        /// <summary>What the sort belongs to (a table, an auto filter, or the sheet of a plain range), or null when not given.</summary>
         public object GetSortOwner() => owner;
 
         public void SetRange(Reference range) => Range = range;

@@ -949,15 +949,16 @@ namespace FarPoint.Win.Spread.UndoRedo
 		internal bool IsIntermediateStep { get; set; }
 
 		/// <summary>
-		/// The undoable sort of a sort description (a GrapeCity.Spreadsheet.Sort) on the active
-		/// sheet of the control: over the sort's range, or over the active selection when the sort
-		/// has none; null when there is nothing to sort.
+		/// The undoable sort of a sort description (a GrapeCity.Spreadsheet.Sort, or the order or
+		/// colour key of a context menu item) on the active sheet of the control: over the sort's
+		/// range, or over the active selection when the sort has none, with the action of the table,
+		/// the auto filter or the plain range the sort belongs to; null when there is nothing to sort.
 		/// </summary>
 		internal static Action CreateSortAction(RalraNo spread, object sort)
 		{
-			GrapeCity.Spreadsheet.Sort sortDescription = sort as GrapeCity.Spreadsheet.Sort;
 			SheetView sheet = spread != null ? spread.ActiveSheet : null;
-			if (sortDescription == null || sheet == null)
+			GrapeCity.Spreadsheet.Sort sortDescription = sheet != null ? sort as GrapeCity.Spreadsheet.Sort ?? CreateKeySort(sheet, sort) : null;
+			if (sortDescription == null)
 				return null;
 			FarPoint.Win.Spread.Model.CellRange range;
 			GrapeCity.Spreadsheet.Reference sortRange = sortDescription.Range;
@@ -967,7 +968,48 @@ namespace FarPoint.Win.Spread.UndoRedo
 				range = sheet.SelectionCount > 0 ? sheet.GetSelection(0) : null;
 			if (range == null)
 				return null;
-			return new SortUndoAction2(sheet, range, sortDescription);
+			GrapeCity.Spreadsheet.Table table = sortDescription.GetSortOwner() as GrapeCity.Spreadsheet.Table;
+			if (table != null)
+				return new SortUndoAction(sheet, sheet.GetTable(table.Name), sortDescription);
+			if (sortDescription.GetSortOwner() is GrapeCity.Spreadsheet.AutoFilter)
+				return new SortUndoAction2(sheet, range, sortDescription);
+			sortDescription.Range = range.ToReference();
+			return new RangeSortUndoAction(sheet, sortDescription);
+		}
+
+		/// <summary>
+		/// The one-key sort of a context menu item (a sort order, or the active cell's fill, font
+		/// colour or icon on top) on the active column of the table, the auto filter or the
+		/// selection the active cell is in; null for any other key.
+		/// </summary>
+		private static GrapeCity.Spreadsheet.Sort CreateKeySort(SheetView sheet, object key)
+		{
+			if (!(key is GrapeCity.Spreadsheet.SortOrder || key is GrapeCity.Spreadsheet.SortOn) || sheet.SelectionCount == 0)
+				return null;
+			GrapeCity.Spreadsheet.Worksheet worksheet = sheet.Worksheet;
+			int row = sheet.ActiveRowIndex, column = sheet.ActiveColumnIndex;
+			GrapeCity.Spreadsheet.Table table = worksheet.Tables.Find(row, column);
+			GrapeCity.Spreadsheet.AutoFilter filter = worksheet.AutoFilter;
+			FarPoint.Win.Spread.Model.CellRange selection = sheet.GetSelection(0);
+			GrapeCity.Spreadsheet.Sort sort;
+			if (table != null)
+				sort = new GrapeCity.Spreadsheet.Sort(worksheet, table) { Range = table.Sort.Range };
+			else if (filter != null && filter.Range.Contains(row, column))
+				sort = new GrapeCity.Spreadsheet.Sort(worksheet, filter) { Range = filter.Sort.Range, Header = filter.Sort.Header };
+			else
+				sort = new GrapeCity.Spreadsheet.Sort(worksheet, worksheet) { Range = new GrapeCity.Spreadsheet.Reference(Math.Max(0, selection.Row), Math.Max(0, selection.Column),
+					selection.Row < 0 ? worksheet.RowCount - 1 : selection.Row2, selection.Column < 0 ? worksheet.ColumnCount - 1 : selection.Column2) };
+			GrapeCity.Spreadsheet.SortOn sortOn = key is GrapeCity.Spreadsheet.SortOn ? (GrapeCity.Spreadsheet.SortOn)key : GrapeCity.Spreadsheet.SortOn.Value;
+			GrapeCity.Spreadsheet.SortField field = sort.SortFields.Add(column - Math.Max(0, sort.Range.Column), sortOn,
+				key is GrapeCity.Spreadsheet.SortOrder ? (GrapeCity.Spreadsheet.SortOrder)key : GrapeCity.Spreadsheet.SortOrder.Ascending, GrapeCity.Spreadsheet.SortDataOption.Normal);
+			GrapeCity.Spreadsheet.CfExecutedResult result;
+			if (sortOn == GrapeCity.Spreadsheet.SortOn.Background)
+				field.SortOnValue = worksheet.GetStyleFormat(row, column, true).Fill;
+			else if (sortOn == GrapeCity.Spreadsheet.SortOn.Foreground)
+				field.SortOnValue = worksheet.GetStyleFormat(row, column, true).Font.Color;
+			else if (sortOn == GrapeCity.Spreadsheet.SortOn.Icon && worksheet.Workbook.Styles.GetRenderStyle(worksheet, row, column, GrapeCity.Spreadsheet.CellRenderOptions.None, out result))
+				field.SortOnValue = result.Icon;
+			return sort;
 		}
 
 		/// <summary>

@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet.Win
         /// <summary>A sort of a sheet (or of a table or filter that owns one).</summary>
         internal Sort GetSort(Worksheet worksheet)
         {
-            return new Sort(worksheet);
+            return new Sort(worksheet, worksheet);
         }
 
         /// <summary>A sort owned by a table or a filter, on the owner's sheet; a sheet's own sort is a plain range sort.</summary>

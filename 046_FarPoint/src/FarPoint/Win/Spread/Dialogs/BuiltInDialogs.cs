@@ -231,7 +231,11 @@ namespace FarPoint.Win.Spread.Dialogs
             {
                 // The sort is applied through the undo manager only after OK. A null action means
                 // there is nothing to record.
-                Action action = UndoAction.CreateSortAction(spread, sortingForm.Sort);
+                // The dialog's levels are keyed by sheet column; they are put on a sort of the
+                // range, table or filter the dialog sorted.
+                GrapeCity.Spreadsheet.Sort chosen = new GrapeCity.Spreadsheet.Sort((GrapeCity.Spreadsheet.Worksheet)gcSheet, ((GrapeCity.Spreadsheet.Sort)sort).GetSortOwner()) { Range = ((GrapeCity.Spreadsheet.Sort)sort).Range };
+                SortApplier.CopySort(chosen, sortingForm.Sort, true);
+                Action action = UndoAction.CreateSortAction(spread, chosen);
                 if (action != null)
                     sheet.RalraNo.UndoManager.Perform(action);
             }

@@ -497,7 +497,7 @@ namespace HTKK
                 }
                 // Row index 4 is sheet row 5. The filing date goes to BG5, and for every menu but
                 // 63 the days late go to BD5, the cell BE20 can link to.
-                winSpread.Sheets[sheetIndex].Cells[4, HTKKFile.ColumnLettersToIndex("BG") - 1].Value = strNgayNopTK;
+                winSpread.Sheets[sheetIndex].Cells[4, HTKKFile.ColumnLettersToIndex("BG") - 1].Value = strNgayNopTK.Replace("/", "");
                 if (!strMaToKhai.Equals("63"))
                     winSpread.Sheets[sheetIndex].Cells[4, HTKKFile.ColumnLettersToIndex("BD") - 1].Value = soNgayNopCham.ToString();
                 // For every menu except 02 and 63 the branches below put the interest formula into

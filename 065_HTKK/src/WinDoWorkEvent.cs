@@ -659,6 +659,10 @@ namespace HTKK
                                         sInfo.StaticCells[i].DefaultValue = "0,00";
                                     
                                     string _tmpStatic = GeneralFunctions.GetValueExportXML(sView, sInfo.StaticCells[i].Controltype, sInfo.StaticCells[i].CellTemplate.RowIndex, sInfo.StaticCells[i].CellTemplate.ColIndex, sInfo.StaticCells[i].DefaultValue).ToString().Trim();
+                                    // The common details' dates stay dd/MM/yyyy: xmlExportTTinChung writes them
+                                    // in the XML form.
+                                    if (sInfo.StaticCells[i].Controltype == "14" && sInfo.StaticCells[i].Path.Contains("/TTinChung/"))
+                                        _tmpStatic = HTKKFormater.toDateDDMMYYYY(_tmpStatic, false);
 
                                     if (sInfo.StaticCells[i].Controltype == "26")
                                     {

@@ -185,7 +185,8 @@ namespace TAX.HTKK.Utilities.Core
 
         /// <summary>
         /// Writes a stored value (as data files hold it) into the cell: a check box takes
-        /// "True"/"1"/"x", a number the invariant text, a date or month its text.
+        /// "True"/"1"/"x", a number the invariant text, a date or month its digits (the mask
+        /// shows the slashes).
         /// </summary>
         public static void fpSpBindDataCell(SheetView sheet, int row, int col, string controlType, string value)
         {
@@ -205,10 +206,10 @@ namespace TAX.HTKK.Utilities.Core
                         cell.Value = ConvertHelpers.ConvertToDouble(value.Replace(",", "."));
                     break;
                 case "14":
-                    cell.Text = HTKKFormater.toDateDDMMYYYY(value, false);
+                    cell.Text = HTKKFormater.toDateDDMMYYYY(value, false).Replace("/", "");
                     break;
                 case "19":
-                    cell.Text = HTKKFormater.toDateMMYYYY(value, false);
+                    cell.Text = HTKKFormater.toDateMMYYYY(value, false).Replace("/", "");
                     break;
                 case "15":
                     break;
@@ -235,9 +236,9 @@ namespace TAX.HTKK.Utilities.Core
                         return Convert.ToDouble(cell.Value, CultureInfo.InvariantCulture).ToString(CultureInfo.InvariantCulture);
                     return double.TryParse(cell.Value.ToString(), NumberStyles.Any, CultureInfo.InvariantCulture, out number) ? number.ToString(CultureInfo.InvariantCulture) : cell.Value.ToString();
                 case "14":
-                    return HTKKFormater.toDateDDMMYYYY((cell.Text ?? "").Replace("_", "").Trim(), true);
+                    return HTKKFormater.toDateDDMMYYYY(Convert.ToString(cell.Value).Replace("_", "").Trim(), true);
                 case "19":
-                    return HTKKFormater.toDateMMYYYY((cell.Text ?? "").Replace("_", "").Trim(), true);
+                    return HTKKFormater.toDateMMYYYY(Convert.ToString(cell.Value).Replace("_", "").Trim(), true);
                 default:
                     return cell.Text ?? "";
             }

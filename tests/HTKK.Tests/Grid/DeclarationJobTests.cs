@@ -1,0 +1,52 @@
+using System.Xml;
+using FarPoint.Win.Spread;
+using TAX.HTKK.Business;
+using TAX.HTKK.Utilities.Core;
+using TAX.HTKK.Utilities.Entity;
+using Xunit;
+
+namespace HTKK.Tests
+{
+    /// <summary>
+    /// The 01/GTGT declaration's jobs on its sheets: dates, the list's rows, the print copy.
+    /// </summary>
+    [Collection("HTKK")]
+    public class DeclarationJobTests
+    {
+        /// <summary>Sheet <paramref name="index"/> of the 01/GTGT declaration of 03/2024, bound to a sheet.</summary>
+        private static HTKKCMCSheetInfo OpenSheet(SheetView sheet, int index, string loaiToKhai = "C")
+        {
+            XmlNode menu = GridTestData.Menu("72");
+            XmlNode validity = menu.SelectSingleNode("Validity");
+            WinSettings.MenuID = "72";
+            WinSettings.ToKhaiInfo = WinFnProcess.GetToKhaiInfo(menu, validity);
+            WinSettings.TTPeriodInfo = new HTKKPeriodInfo { KieuKy = "M", Thang = "03", Nam = "2024", LoaiToKhai = loaiToKhai, VersionXML = WinSettings.ToKhaiInfo.VersionXML };
+            HTKKCMCSheetInfo sInfo = WinFnProcess.GetHTKKSheetInfo(WinSettings.ToKhaiInfo, validity.SelectNodes("Sheet"), index, false, WinSettings.TTPeriodInfo);
+            WinSpreadProcess.BindSheet(sheet, sInfo);
+            return sInfo;
+        }
+
+        [Fact]
+        public void DatesInDateCellsAreKeptAndExported()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                // An invoice date of the imported list, as the list import writes it.
+                SheetView list = new SheetView();
+                OpenSheet(list, 1);
+                WinSpreadProcess.fpSpBindDataCell(list, 4, 5, "14", "30/04/2024");
+                Assert.Equal("30/04/2024", list.Cells[3, 4].Text);
+                Assert.Equal("30/04/2024", WinSpreadProcess.GetCellValue(list, 4, 5, "14"));
+
+                // The signing date goes out in the XML form, the rest of the common details after it.
+                SheetView sheet = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenSheet(sheet, 0);
+                WinSpreadProcess.fpSpBindDataCell(sheet, 21, 4, "14", "30/04/2024");
+                XmlDocument xml = WinDoWorkEvent.WinDoWorkGetExportSheetXML(sheet, sInfo);
+                WinDoWorkEvent.xmlExportTTinChung(xml);
+                Assert.Equal("2024-04-30", xml.SelectSingleNode("//ngayKy").InnerText);
+                Assert.Equal("0", xml.SelectSingleNode("//TKhaiThue/soLan").InnerText);
+            }
+        }
+    }
+}

@@ -43,9 +43,9 @@ namespace HTKK.Tests
             Assert.False(CA.CA_NORLELIO.CheckValidDate(cert, DateTime.Now.AddDays(60)));
 
             // As the program signs a chosen file: the declaration part gets an id, is signed on
-            // its own, and the signature element is added to the file's root.
+            // its own, and the signature element is added to the file's root, which declares xsi.
             XmlDocument xmlDoc = new XmlDocument();
-            xmlDoc.LoadXml("<HSoThueDTu><HSoKhaiThue><CTieuTKhaiChinh><ct40>1500000</ct40></CTieuTKhaiChinh></HSoKhaiThue></HSoThueDTu>");
+            xmlDoc.LoadXml("<HSoThueDTu xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\"><HSoKhaiThue><CTieuTKhaiChinh><ct40>1500000</ct40></CTieuTKhaiChinh></HSoKhaiThue></HSoThueDTu>");
             XmlNode tobesigned = xmlDoc.GetElementsByTagName("HSoKhaiThue")[0];
             XmlAttribute id = xmlDoc.CreateAttribute("id");
             id.Value = "_NODE_TO_SIGN";

@@ -35,13 +35,13 @@ namespace CA
             SignedXml signedXml = new SignedXml(doc);
             signedXml.SigningKey = cert.GetRSAPrivateKey();
             signedXml.SignedInfo.SignatureMethod = SignedXml.XmlDsigRSASHA256Url;
-            signedXml.SignedInfo.CanonicalizationMethod = SignedXml.XmlDsigC14NTransformUrl;
+            signedXml.SignedInfo.CanonicalizationMethod = SignedXml.XmlDsigExcC14NTransformUrl;
 
             Reference reference = new Reference(string.IsNullOrEmpty(id) ? "" : "#" + id);
             reference.DigestMethod = SignedXml.XmlDsigSHA256Url;
             if (string.IsNullOrEmpty(id))
                 reference.AddTransform(new XmlDsigEnvelopedSignatureTransform());
-            reference.AddTransform(new XmlDsigC14NTransform());
+            reference.AddTransform(new XmlDsigExcC14NTransform());
             signedXml.AddReference(reference);
 
             if (includeCertificate)

@@ -25,7 +25,7 @@ namespace HTKK
                 period.SoLan = soLan.ToString();
             else
                 period.SoLan = (soLan + 1).ToString();
-            return GetFileNameLoadKhbs(period, dataFile, folder, true);
+            return GetFileNameLoadKhbs(period, dataFile, folder, false);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Xml;
 using FarPoint.Win.Spread;
 using TAX.HTKK.Business;
@@ -47,6 +48,19 @@ namespace HTKK.Tests
                 Assert.Equal("2024-04-30", xml.SelectSingleNode("//ngayKy").InnerText);
                 Assert.Equal("0", xml.SelectSingleNode("//TKhaiThue/soLan").InnerText);
             }
+        }
+
+        [Fact]
+        public void TheOriginalAndTheSupplementaryKeepTheirOwnFiles()
+        {
+            string folder = TestData.NewDataFolder() + Path.DirectorySeparatorChar;
+            File.WriteAllText(folder + "bs1_01_GTGT_032024_200.xml", "");
+            File.WriteAllText(folder + "bs2_01_GTGT_032024_200.xml", "");
+            HTKKPeriodInfo period = new HTKKPeriodInfo { menuID = "72", KieuKy = "M", Thang = "03", Nam = "2024", LoaiToKhai = "C" };
+            Assert.Equal(folder + "01_GTGT_032024_200.xml", WinDoWorkEvent.GetFileNameBySheet(period, "01_GTGT", folder, "2.0.0"));
+            period.LoaiToKhai = "B";
+            period.SoLan = "1";
+            Assert.Equal(folder + "bs1_01_GTGT_032024_200.xml", WinDoWorkEvent.GetFileNameBySheet(period, "01_GTGT", folder, "2.0.0"));
         }
     }
 }

@@ -65,6 +65,14 @@ namespace HTKK
             strDataFileToKhaiChinh = firstSheet.Attributes["DataFile"].Value;
             validityNode = menuNode.SelectSingleNode("Validity");
             FormInit();
+        }
+
+        /// <summary>
+        /// Lays the form out once it is shown: before, no panel counts as visible.
+        /// </summary>
+        protected override void OnShown(EventArgs e)
+        {
+            base.OnShown(e);
             ShowLayout();
             SetDefaultValues();
             OptChinhthuc.Checked = true;

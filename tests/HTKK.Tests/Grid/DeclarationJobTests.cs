@@ -62,5 +62,18 @@ namespace HTKK.Tests
             period.SoLan = "1";
             Assert.Equal(folder + "bs1_01_GTGT_032024_200.xml", WinDoWorkEvent.GetFileNameBySheet(period, "01_GTGT", folder, "2.0.0"));
         }
+
+        [Fact]
+        public void ABlankNumberedListRowIsNoData()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                SheetView list = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenSheet(list, 1);
+                WinSpreadProcess.fpSpReindexingTableTemplate(list, sInfo.Tables[0]);
+                WinSpreadProcess.ReadSheet(list, sInfo);
+                Assert.Null(WinDoWorkEvent.WinDoWorkGetExportSheetXML(list, sInfo).SelectSingleNode("//ChiTietHHDV"));
+            }
+        }
     }
 }

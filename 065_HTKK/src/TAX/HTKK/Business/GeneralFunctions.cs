@@ -71,13 +71,15 @@ namespace TAX.HTKK.Business
         }
 
         /// <summary>
-        /// True when the row holds anything besides its columns' defaults, so it has to be
-        /// checked (and kept).
+        /// True when the row holds anything besides its columns' defaults (the row number, the
+        /// column with no Path, aside), so it has to be checked (and kept).
         /// </summary>
         public static bool HaveToValidateRow(HTKKCMCRowInfo rowsInfo, string[] values)
         {
             for (int i = 0; i < rowsInfo.Cells.Count && i < values.Length; i++)
             {
+                if (string.IsNullOrEmpty(rowsInfo.Cells[i].Path))
+                    continue;
                 string value = values[i] ?? "";
                 string defaultValue = rowsInfo.Cells[i].DefaultValue ?? "";
                 if (value.Trim() != defaultValue.Trim())

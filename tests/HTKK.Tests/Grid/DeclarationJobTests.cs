@@ -75,5 +75,30 @@ namespace HTKK.Tests
                 Assert.Null(WinDoWorkEvent.WinDoWorkGetExportSheetXML(list, sInfo).SelectSingleNode("//ChiTietHHDV"));
             }
         }
+
+        [Fact]
+        public void ListRowsAreAddedAndRemovedByKey()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                SheetView list = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenSheet(list, 1);
+                GridTestData.Set(list, "B4", "Cong ty B");
+                Assert.True(TK01GTGT200.ThemXoaDong(list, sInfo, 3, (char)14));
+                Assert.Equal(2, sInfo.Tables[0].RowsValues.Count);
+                Assert.Equal("2", list.Cells[4, 0].Text);
+                Assert.Equal("", list.Cells[4, 1].Text);
+                Assert.Equal(6, sInfo.StaticCells[0].CellTemplate.RowIndex);
+
+                Assert.True(TK01GTGT200.ThemXoaDong(list, sInfo, 3, (char)4));
+                Assert.Single(sInfo.Tables[0].RowsValues);
+                Assert.Equal("", list.Cells[3, 1].Text);
+                Assert.Equal(5, sInfo.StaticCells[0].CellTemplate.RowIndex);
+                // The list keeps its one row; the total's row is in no list.
+                TK01GTGT200.ThemXoaDong(list, sInfo, 3, (char)4);
+                Assert.Single(sInfo.Tables[0].RowsValues);
+                Assert.False(TK01GTGT200.ThemXoaDong(list, sInfo, 4, (char)14));
+            }
+        }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Windows.Forms;
 using FarPoint.Win.Spread;
+using HTKK;
 using TAX.HTKK.Utilities.Core;
 using TAX.HTKK.Utilities.Entity;
 
@@ -85,6 +87,53 @@ namespace TAX.HTKK.Business
         public void FinishImportExcel(RalraNo winRalraNo, HTKKCMCToKhaiInfo ToKhaiInfo)
         {
             UpdateFormula_1(winRalraNo, ToKhaiInfo);
+        }
+
+        /// <summary>
+        /// Ctrl+N adds a row below the active row of a list (PL 01-1, the KHBS tables), Ctrl+D
+        /// removes the active row (a list keeps one); the sheet's totals are then recalculated.
+        /// </summary>
+        public void KeyPress(RalraNo winRalraNo, HTKKCMCToKhaiInfo ToKhaiInfo, int idxSheet, int idxRow, KeyPressEventArgs e)
+        {
+            if (!ThemXoaDong(winRalraNo.Sheets[idxSheet], ToKhaiInfo.SheetInfos[idxSheet], idxRow, e.KeyChar))
+                return;
+            e.Handled = true;
+            WinDoWorkEvent.UpdateFormula(winRalraNo, idxSheet);
+        }
+
+        /// <summary>
+        /// Adds (Ctrl+N) or removes (Ctrl+D) a row of the list holding sheet row idxRow (from 0),
+        /// in the sheet and in the list's values, and numbers the rows again; false when the key
+        /// is neither or the row is in no list.
+        /// </summary>
+        public static bool ThemXoaDong(SheetView sheet, HTKKCMCSheetInfo sInfo, int idxRow, char key)
+        {
+            if (sInfo == null || (key != (char)14 && key != (char)4))
+                return false;
+            int row = idxRow + 1;
+            foreach (HTKKCMCTableInfo table in sInfo.Tables)
+            {
+                int index = row - table.Location.DataLocationTemplateRowStart;
+                if (index < 0 || index >= Math.Max(1, table.RowsValues.Count))
+                    continue;
+                if (table.RowsValues.Count == 0)
+                    table.RowsValues.Add(table.getDefaultRowValue());
+                if (key == (char)14)
+                {
+                    WinSpreadProcess.InsertTableRows(sheet, table.Location.DataLocationTemplateRowStart, -1, row, -1, 1, -1, sInfo);
+                    table.RowsValues.Insert(index + 1, table.getDefaultRowValue());
+                    foreach (HTKKCMCTableCellInfo col in table.RowsInfo.Cells)
+                        WinSpreadProcess.fpSpBindDataCell(sheet, row + 1, col.CellTemplate.ColIndex, col.Controltype, col.DefaultValue);
+                }
+                else if (table.RowsValues.Count > 1)
+                {
+                    WinSpreadProcess.RemoveDataRows(sheet, row, 1, sInfo);
+                    table.RowsValues.RemoveAt(index);
+                }
+                WinSpreadProcess.fpSpReindexingTableTemplate(sheet, table);
+                return true;
+            }
+            return false;
         }
     }
 }

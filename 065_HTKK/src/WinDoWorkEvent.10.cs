@@ -123,5 +123,25 @@ namespace HTKK
                     valueNode.InnerText = value;
             }
         }
+
+        /// <summary>
+        /// Writes a sheet's values into its copy in a print or export workbook as the printed
+        /// form shows them (SetCellExport): fixed cells, and each table's header, rows and footer.
+        /// </summary>
+        public static void SetSheetExport(SheetView sView, HTKKCMCSheetInfo sInfo)
+        {
+            List<HTKKCMCCellInfo> cells = new List<HTKKCMCCellInfo>(sInfo.StaticCells);
+            foreach (HTKKCMCTableInfo table in sInfo.Tables)
+            {
+                cells.AddRange(table.Header.StaticCells);
+                cells.AddRange(table.Footer.StaticCells);
+                for (int r = 0; r < table.RowsValues.Count; r++)
+                    for (int c = 0; c < table.RowsInfo.Cells.Count; c++)
+                        SetCellExport(sView, table.Location.DataLocationTemplateRowStart + r, table.RowsInfo.Cells[c].CellTemplate.ColIndex, table.RowsInfo.Cells[c].Controltype, table.RowsValues[r].RowValue[c], table.RowsInfo.Cells[c].DefaultValue);
+            }
+            foreach (HTKKCMCCellInfo cell in cells)
+                if (cell.CellTemplate != null)
+                    SetCellExport(sView, cell.CellTemplate.RowIndex, cell.CellTemplate.ColIndex, cell.Controltype, cell.Value, cell.DefaultValue);
+        }
     }
 }

@@ -212,6 +212,43 @@ namespace HTKK
         }
 
         /// <summary>
+        /// Prints the declaration: a copy of its workbook with the values written as the printed
+        /// form shows them (zero amounts blank), the form's own print settings, and each sheet
+        /// taken that its handler lets print.
+        /// </summary>
+        public void In()
+        {
+            WinDoWorkEvent.UpdateObjectValue(winRalraNo, new Dictionary<int, int>());
+            WinSettings.isActionPrint = true;
+            try
+            {
+                using (RalraNo winFpExp = new RalraNo())
+                {
+                    ((System.ComponentModel.ISupportInitialize)winFpExp).BeginInit();
+                    ((System.ComponentModel.ISupportInitialize)winFpExp).EndInit();
+                    using (MemoryStream copy = new MemoryStream())
+                    {
+                        winRalraNo.Save(copy, false);
+                        copy.Position = 0;
+                        winFpExp.Open(copy);
+                    }
+                    List<HTKKCMCSheetInfo> sheetInfos = WinSettings.ToKhaiInfo.SheetInfos;
+                    for (int i = 0; i < sheetInfos.Count && i < winFpExp.Sheets.Count; i++)
+                        if (sheetInfos[i] != null)
+                            WinDoWorkEvent.SetSheetExport(winFpExp.Sheets[i], sheetInfos[i]);
+                    WinDoWorkEvent.SetRalraNoExp(winFpExp, sheetInfos);
+                    for (int i = 0; i < sheetInfos.Count && i < winFpExp.Sheets.Count; i++)
+                        if (sheetInfos[i] != null && WinDoWorkEvent.SetActivePrintSheet(winRalraNo, i))
+                            winFpExp.PrintSheet(i, false);
+                }
+            }
+            finally
+            {
+                WinSettings.isActionPrint = false;
+            }
+        }
+
+        /// <summary>
         /// Reads a declaration file exported earlier into the form; false (after a message)
         /// when it is not this taxpayer's declaration of this form and period.
         /// </summary>
@@ -331,6 +368,11 @@ namespace HTKK
             sfd.FileName = WinDoWorkEvent.GetFileNameExcel(WinSettings.ToKhaiInfo, WinSettings.TTPeriodInfo, WinSettings.HTKKHeaderInfo) + ".xlsx";
             if (sfd.ShowDialog() == DialogResult.OK && KetXuatExcel(sfd.FileName))
                 new frmMessage("0005", "3", "1", "Thông báo").ShowDialog();
+        }
+
+        private void tsbIn_Click(object sender, EventArgs e)
+        {
+            In();
         }
 
         private void tsbMaVach_Click(object sender, EventArgs e)

@@ -25,6 +25,7 @@ namespace HTKK
             this.tsbXoa = new System.Windows.Forms.ToolStripButton();
             this.tsbKetXuatXML = new System.Windows.Forms.ToolStripButton();
             this.tsbKetXuatExcel = new System.Windows.Forms.ToolStripButton();
+            this.tsbIn = new System.Windows.Forms.ToolStripButton();
             this.tsbMaVach = new System.Windows.Forms.ToolStripButton();
             this.tsbTongHopKHBS = new System.Windows.Forms.ToolStripButton();
             this.tsbDong = new System.Windows.Forms.ToolStripButton();
@@ -44,6 +45,7 @@ namespace HTKK
             this.tsbXoa,
             this.tsbKetXuatXML,
             this.tsbKetXuatExcel,
+            this.tsbIn,
             this.tsbMaVach,
             this.tsbTongHopKHBS,
             this.tsbDong});
@@ -93,6 +95,12 @@ namespace HTKK
             this.tsbKetXuatExcel.Name = "tsbKetXuatExcel";
             this.tsbKetXuatExcel.Text = "Kết xuất &Excel";
             this.tsbKetXuatExcel.Click += new System.EventHandler(this.tsbKetXuatExcel_Click);
+            // 
+            // tsbIn
+            // 
+            this.tsbIn.Name = "tsbIn";
+            this.tsbIn.Text = "&In";
+            this.tsbIn.Click += new System.EventHandler(this.tsbIn_Click);
             // 
             // tsbMaVach
             // 
@@ -165,6 +173,7 @@ namespace HTKK
         private System.Windows.Forms.ToolStripButton tsbXoa;
         private System.Windows.Forms.ToolStripButton tsbKetXuatXML;
         private System.Windows.Forms.ToolStripButton tsbKetXuatExcel;
+        private System.Windows.Forms.ToolStripButton tsbIn;
         private System.Windows.Forms.ToolStripButton tsbMaVach;
         private System.Windows.Forms.ToolStripButton tsbTongHopKHBS;
         private System.Windows.Forms.ToolStripButton tsbDong;

@@ -100,5 +100,31 @@ namespace HTKK.Tests
                 Assert.False(TK01GTGT200.ThemXoaDong(list, sInfo, 4, (char)14));
             }
         }
+
+        [Fact]
+        public void ThePrintCopyShowsTheValuesAsPrinted()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                SheetView sheet = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenSheet(sheet, 0);
+                GridTestData.Set(sheet, "D14", 5000000d);
+                WinSpreadProcess.fpSpBindDataCell(sheet, 21, 4, "14", "30/04/2024");
+                WinSpreadProcess.ReadSheet(sheet, sInfo);
+                // As the print job writes its copy of the workbook.
+                WinSettings.isActionPrint = true;
+                try
+                {
+                    WinDoWorkEvent.SetSheetExport(sheet, sInfo);
+                }
+                finally
+                {
+                    WinSettings.isActionPrint = false;
+                }
+                Assert.Equal("", sheet.Cells[6, 4].Text);
+                Assert.Equal("5.000.000", sheet.Cells[13, 3].Text);
+                Assert.Equal("30/04/2024", sheet.Cells[20, 3].Text);
+            }
+        }
     }
 }

@@ -1,0 +1,130 @@
+using System.IO;
+using System.Xml;
+using FarPoint.Win.Spread;
+using TAX.HTKK.Business;
+using TAX.HTKK.Utilities.Core;
+using TAX.HTKK.Utilities.Entity;
+using Xunit;
+
+namespace HTKK.Tests
+{
+    /// <summary>
+    /// The 01/GTGT declaration's jobs on its sheets: dates, the list's rows, the print copy.
+    /// </summary>
+    [Collection("HTKK")]
+    public class DeclarationJobTests
+    {
+        /// <summary>Sheet <paramref name="index"/> of the 01/GTGT declaration of 03/2024, bound to a sheet.</summary>
+        private static HTKKCMCSheetInfo OpenSheet(SheetView sheet, int index, string loaiToKhai = "C")
+        {
+            XmlNode menu = GridTestData.Menu("72");
+            XmlNode validity = menu.SelectSingleNode("Validity");
+            WinSettings.MenuID = "72";
+            WinSettings.ToKhaiInfo = WinFnProcess.GetToKhaiInfo(menu, validity);
+            WinSettings.TTPeriodInfo = new HTKKPeriodInfo { KieuKy = "M", Thang = "03", Nam = "2024", LoaiToKhai = loaiToKhai, VersionXML = WinSettings.ToKhaiInfo.VersionXML };
+            HTKKCMCSheetInfo sInfo = WinFnProcess.GetHTKKSheetInfo(WinSettings.ToKhaiInfo, validity.SelectNodes("Sheet"), index, false, WinSettings.TTPeriodInfo);
+            WinSpreadProcess.BindSheet(sheet, sInfo);
+            return sInfo;
+        }
+
+        [Fact]
+        public void DatesInDateCellsAreKeptAndExported()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                // An invoice date of the imported list, as the list import writes it.
+                SheetView list = new SheetView();
+                OpenSheet(list, 1);
+                WinSpreadProcess.fpSpBindDataCell(list, 4, 5, "14", "30/04/2024");
+                Assert.Equal("30/04/2024", list.Cells[3, 4].Text);
+                Assert.Equal("30/04/2024", WinSpreadProcess.GetCellValue(list, 4, 5, "14"));
+
+                // The signing date goes out in the XML form, the rest of the common details after it.
+                SheetView sheet = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenSheet(sheet, 0);
+                WinSpreadProcess.fpSpBindDataCell(sheet, 21, 4, "14", "30/04/2024");
+                XmlDocument xml = WinDoWorkEvent.WinDoWorkGetExportSheetXML(sheet, sInfo);
+                WinDoWorkEvent.xmlExportTTinChung(xml);
+                Assert.Equal("2024-04-30", xml.SelectSingleNode("//ngayKy").InnerText);
+                Assert.Equal("0", xml.SelectSingleNode("//TKhaiThue/soLan").InnerText);
+            }
+        }
+
+        [Fact]
+        public void TheOriginalAndTheSupplementaryKeepTheirOwnFiles()
+        {
+            string folder = TestData.NewDataFolder() + Path.DirectorySeparatorChar;
+            File.WriteAllText(folder + "bs1_01_GTGT_032024_200.xml", "");
+            File.WriteAllText(folder + "bs2_01_GTGT_032024_200.xml", "");
+            HTKKPeriodInfo period = new HTKKPeriodInfo { menuID = "72", KieuKy = "M", Thang = "03", Nam = "2024", LoaiToKhai = "C" };
+            Assert.Equal(folder + "01_GTGT_032024_200.xml", WinDoWorkEvent.GetFileNameBySheet(period, "01_GTGT", folder, "2.0.0"));
+            period.LoaiToKhai = "B";
+            period.SoLan = "1";
+            Assert.Equal(folder + "bs1_01_GTGT_032024_200.xml", WinDoWorkEvent.GetFileNameBySheet(period, "01_GTGT", folder, "2.0.0"));
+        }
+
+        [Fact]
+        public void ABlankNumberedListRowIsNoData()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                SheetView list = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenSheet(list, 1);
+                WinSpreadProcess.fpSpReindexingTableTemplate(list, sInfo.Tables[0]);
+                WinSpreadProcess.ReadSheet(list, sInfo);
+                Assert.Null(WinDoWorkEvent.WinDoWorkGetExportSheetXML(list, sInfo).SelectSingleNode("//ChiTietHHDV"));
+            }
+        }
+
+        [Fact]
+        public void ListRowsAreAddedAndRemovedByKey()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                SheetView list = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenSheet(list, 1);
+                GridTestData.Set(list, "B4", "Cong ty B");
+                Assert.True(TK01GTGT200.ThemXoaDong(list, sInfo, 3, (char)14));
+                Assert.Equal(2, sInfo.Tables[0].RowsValues.Count);
+                Assert.Equal("2", list.Cells[4, 0].Text);
+                Assert.Equal("", list.Cells[4, 1].Text);
+                Assert.Equal(6, sInfo.StaticCells[0].CellTemplate.RowIndex);
+
+                Assert.True(TK01GTGT200.ThemXoaDong(list, sInfo, 3, (char)4));
+                Assert.Single(sInfo.Tables[0].RowsValues);
+                Assert.Equal("", list.Cells[3, 1].Text);
+                Assert.Equal(5, sInfo.StaticCells[0].CellTemplate.RowIndex);
+                // The list keeps its one row; the total's row is in no list.
+                TK01GTGT200.ThemXoaDong(list, sInfo, 3, (char)4);
+                Assert.Single(sInfo.Tables[0].RowsValues);
+                Assert.False(TK01GTGT200.ThemXoaDong(list, sInfo, 4, (char)14));
+            }
+        }
+
+        [Fact]
+        public void ThePrintCopyShowsTheValuesAsPrinted()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                SheetView sheet = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenSheet(sheet, 0);
+                GridTestData.Set(sheet, "D14", 5000000d);
+                WinSpreadProcess.fpSpBindDataCell(sheet, 21, 4, "14", "30/04/2024");
+                WinSpreadProcess.ReadSheet(sheet, sInfo);
+                // As the print job writes its copy of the workbook.
+                WinSettings.isActionPrint = true;
+                try
+                {
+                    WinDoWorkEvent.SetSheetExport(sheet, sInfo);
+                }
+                finally
+                {
+                    WinSettings.isActionPrint = false;
+                }
+                Assert.Equal("", sheet.Cells[6, 4].Text);
+                Assert.Equal("5.000.000", sheet.Cells[13, 3].Text);
+                Assert.Equal("30/04/2024", sheet.Cells[20, 3].Text);
+            }
+        }
+    }
+}

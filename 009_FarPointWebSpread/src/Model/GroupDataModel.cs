@@ -17,6 +17,7 @@ namespace FarPoint.Web.Spread.Model
 		private SortInfo[] sortInfo = new SortInfo[0];
 		private IComparer groupComparer;
 		private bool enableGroupFooter;
+		private bool suspendGrouping;
 		private ArrayList groups = new ArrayList();
 		/// <summary>
 		/// One entry per shown row: a Group (its header), a GroupFooter, or the int index of a
@@ -58,6 +59,20 @@ namespace FarPoint.Web.Spread.Model
 			}
 		}
 
+		/// <summary>
+		/// While set, changes of the target do not regroup; turning it off groups the rows again.
+		/// </summary>
+		public bool SuspendGrouping
+		{
+			get { return suspendGrouping; }
+			set
+			{
+				suspendGrouping = value;
+				if (!value && sortInfo.Length > 0)
+					Group(sortInfo, groupComparer);
+			}
+		}
+
 		public override int RowCount
 		{
 			get { return rows.Count; }
@@ -76,6 +91,8 @@ namespace FarPoint.Web.Spread.Model
 		/// </summary>
 		public void Group(SortInfo[] sortInfo, IComparer groupComparer)
 		{
+			if (suspendGrouping)
+				return;
 			this.sortInfo = sortInfo == null ? new SortInfo[0] : sortInfo;
 			this.groupComparer = groupComparer;
 			groups.Clear();

@@ -25,7 +25,7 @@ Element.prototype = {
     get firstChild() { return this.childNodes[0] || null; },
     get nextSibling() { var s = this.parentNode ? this.parentNode.childNodes : []; return s[s.indexOf(this) + 1] || null; },
     get textContent() { return this.childNodes.map(function (c) { return c.textContent; }).join(""); },
-    set textContent(v) { this.childNodes = []; if (String(v)) this.appendChild(new Text(String(v))); },
+    set textContent(v) { this.childNodes.forEach(function (c) { c.parentNode = null; }); this.childNodes = []; if (String(v)) this.appendChild(new Text(String(v))); },
     get rows() { return this.childNodes.filter(function (c) { return c.tagName == "TR"; }); },
     get cells() { return this.childNodes.filter(function (c) { return c.tagName == "TD"; }); },
     get cellIndex() { return this.parentNode.cells.indexOf(this); },

@@ -100,6 +100,11 @@ var the_ralraNo = (function () {
         return td ? td.textContent.replace(/\u00a0/g, "") : "";
     }
 
+    // The text an input posts: a check box its state, as the check box cell type parses it.
+    function valueOf(input) {
+        return input.type == "checkbox" ? (input.checked ? "True" : "False") : input.value;
+    }
+
     function write(spread, row, column, value) {
         var td = cellAt(spread, row, column);
         if (!td) return;
@@ -194,16 +199,16 @@ var the_ralraNo = (function () {
     }
 
     // Edits a cell in its column's editor (the hidden editor element the cell names by FpEditorID, or the grid's
-    // default one), shown in the cell while editing, or else in a text box.
+    // default one), shown in the cell while editing, or else in a text box. A read-only cell opens none.
     function edit(spread, td) {
         var at = place(td);
-        if (!at || td.fpEditor) return;
+        if (!at || td.fpEditor || td.getAttribute("FpCellType") == "readonly") return;
         var row = at.row, column = at.col;
         if (!setActive(spread, row, column) || !raise(spread, "EditStart", { row: row, col: column })) return;
         var id = td.getAttribute("FpEditorID") || spread.getAttribute("FpDefaultEditorID");
         var holder = id ? document.getElementById(id) : null;
         var input = holder && (/^(INPUT|SELECT|TEXTAREA)$/.test(holder.tagName) ? holder : holder.querySelector("input,select,textarea"));
-        var home = holder && holder.parentNode, next = holder && holder.nextSibling, shown = text(td);
+        var home = holder && holder.parentNode, next = holder && holder.nextSibling, shown = text(td), own = td.querySelector("input"), kept = Array.prototype.slice.call(td.childNodes);
         if (!input) {
             home = null;
             holder = input = document.createElement("input");
@@ -211,6 +216,7 @@ var the_ralraNo = (function () {
             input.style.width = "100%";
         }
         input.value = shown;
+        input.checked = own ? own.checked : /^(true|1)$/i.test(shown.trim());
         for (var o = 0; input.options && o < input.options.length; o++) if (input.options[o].text == shown) input.selectedIndex = o;
         td.fpEditor = holder;
         td.textContent = "";
@@ -221,14 +227,16 @@ var the_ralraNo = (function () {
         var done = spread.fpEndEdit = function (keep) {
             if (!td.fpEditor) return;
             td.fpEditor = spread.fpEndEdit = null;
-            var value = input.value, label = input.options ? (input.selectedIndex >= 0 ? input.options[input.selectedIndex].text : "") : value;
+            var value = valueOf(input), label = input.options ? (input.selectedIndex >= 0 ? input.options[input.selectedIndex].text : "") : value;
             td.removeChild(holder);
             if (home) {
                 holder.style.display = "none";
                 holder.style.position = "absolute";
                 home.insertBefore(holder, next);
             }
-            td.textContent = label.length ? label : "\u00a0";
+            td.textContent = own ? "" : label.length ? label : "\u00a0";
+            if (own) kept.forEach(function (n) { td.appendChild(n); });
+            if (own && keep) own.checked = input.checked;
             if (keep) setValue(spread, row, column, value);
             raise(spread, "EditStopped", { row: row, col: column });
         };
@@ -282,7 +290,24 @@ var the_ralraNo = (function () {
                     select(spread, row, column, 1, 1);
                 }
             };
-            spread.fpScroll = function () { raise(spread, "Scroll", {}); };
+            // A change made right in a cell's own list or check box is an edit of that cell.
+            spread.fpChange = function (e) {
+                var td = e.target;
+                while (td && td != spread && td.tagName != "TD") td = td.parentNode;
+                var at = td && td.tagName == "TD" && !td.fpEditor ? place(td) : null;
+                if (at) setValue(spread, at.row, at.col, valueOf(e.target));
+            };
+            // A load-on-demand sheet asks for its next rows once the view is scrolled to the last row loaded.
+            spread.fpScroll = function () {
+                raise(spread, "Scroll", {});
+                var loaded = document.getElementById(spread.id + "_LoadInfo");
+                if (spread.getAttribute("loadOnDemand") == "true" && loaded && !spread.fpLoading &&
+                    Number(loaded.value) < Number(spread.getAttribute("totalRowCount")) &&
+                    scroller.scrollTop + scroller.clientHeight + 1 >= scroller.scrollHeight) {
+                    spread.fpLoading = true;
+                    post(spread, "LoadOnDemand");
+                }
+            };
             var range = xml(spread).getElementsByTagName("range")[0];
             if (range) {
                 spread.fpSelection = { row: Number(range.getAttribute("row")), col: Number(range.getAttribute("col")),
@@ -292,6 +317,7 @@ var the_ralraNo = (function () {
             if (view) {
                 view.addEventListener("dblclick", spread.fpDblClick, false);
                 view.addEventListener("click", spread.fpClick, false);
+                view.addEventListener("change", spread.fpChange, false);
             }
             var scroller = document.getElementById(spread.id + "_view");
             if (scroller) scroller.addEventListener("scroll", spread.fpScroll, false);
@@ -316,6 +342,7 @@ var the_ralraNo = (function () {
             var view = document.getElementById(spread.id + "_viewport");
             if (view && spread.fpDblClick) view.removeEventListener("dblclick", spread.fpDblClick, false);
             if (view && spread.fpClick) view.removeEventListener("click", spread.fpClick, false);
+            if (view && spread.fpChange) view.removeEventListener("change", spread.fpChange, false);
             var scroller = document.getElementById(spread.id + "_view");
             if (scroller && spread.fpScroll) scroller.removeEventListener("scroll", spread.fpScroll, false);
             var form = formOf(spread);

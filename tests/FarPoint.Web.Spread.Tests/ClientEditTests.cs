@@ -1,0 +1,131 @@
+using System;
+using System.Data.SqlClient;
+using System.IO;
+using System.Text.RegularExpressions;
+using Jint;
+using Xunit;
+
+namespace FarPoint.Web.Spread.Tests
+{
+    // Check box and list cells, locked cells, grouped editing and load on demand: the grid's client script makes the
+    // post, the pages take it.
+    public class ClientEditTests
+    {
+        private const string Page = @"<%@ Page Language=""C#"" %>
+<%@ Register Assembly=""FarPoint.Web.Spread"" Namespace=""FarPoint.Web.Spread"" TagPrefix=""FarPoint"" %>
+<script runat=""server"">
+    protected void Page_Load(object sender, EventArgs e)
+    {
+        if (IsPostBack) return;
+        FarPoint.Web.Spread.SheetView sheet = RalraNo1.ActiveSheetView;
+        SHEET
+    }
+</script>
+<html><body><form id=""form1"" runat=""server""><FarPoint:RalraNo ID=""RalraNo1"" runat=""server""><Sheets><FarPoint:SheetView /></Sheets></FarPoint:RalraNo></form></body></html>";
+
+        // The grid script over a grid element G (its data field, viewport and the given elements).
+        private static Engine Script(string grid)
+        {
+            string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", ".."));
+            var engine = new Engine();
+            engine.Execute(File.ReadAllText(Path.Combine(root, "tests", "FarPoint.Web.Spread.Tests", "Dom.js")));
+            engine.Execute(File.ReadAllText(Path.Combine(root, "009_FarPointWebSpread", "src", "htc", "ralrano.js")));
+            engine.Execute(@"function el(tag, attrs, parent) {
+                    var e = document.createElement(tag);
+                    for (var n in attrs) e.setAttribute(n, attrs[n]);
+                    return parent.appendChild(e);
+                }
+                var form = el('form', {}, document), grid = el('span', { id: 'G', RalraNo: 'Spread' }, form);
+                el('input', { id: 'G_data', data: '<root><data></data><state></state></root>' }, grid);
+                var view = el('table', { id: 'G_viewport' }, grid);
+                var posted = function () { grid.UpdatePostbackData(); return decodeURIComponent(document.getElementById('G_data').value); };" + grid);
+            return engine;
+        }
+
+        [Fact]
+        public void Page071TakesTheCheckBoxAndListCellsTheScriptPostsAndTheScriptEditsNoLockedCell()
+        {
+            // Row 1 of 071's grid: the locked EmployeeID, the office list and the FullTime check box, each cell showing its
+            // own control; the check box column's editor.
+            Engine engine = Script(@"
+                [0, 3, 5].forEach(function (c) { el('col', { FpCol: c }, view); });
+                var tr = el('tr', { RalraNo: 'r', FpKey: 1 }, view), id = el('td', { FpCellType: 'readonly' }, tr);
+                id.textContent = '2';
+                var office = el('select', {}, el('td', {}, tr)), full = el('input', {}, el('div', {}, el('td', { FpEditorID: 'G_e5' }, tr)));
+                var editor = el('input', {}, el('div', { id: 'G_e5', FpEditor: 'CheckBox' }, grid));
+                full.type = editor.type = 'checkbox';
+                the_ralraNo.Init(grid);
+                id.dispatch('dblclick', {});
+                office.value = '3';
+                office.dispatch('change', {});
+                full.dispatch('dblclick', {});
+                editor.checked = true;
+                grid.EndEdit();");
+            Assert.Equal("2", engine.Evaluate("id.textContent").AsString());
+            Assert.True(engine.Evaluate("full.checked && full.parentNode.parentNode == tr.cells[2]").AsBoolean());
+            string data = engine.Evaluate("posted()").AsString();
+            Assert.Contains("<row key=\"1\"><cell key=\"3\">3</cell><cell key=\"5\">True</cell></row>", data);
+
+            using (var db = new CrudDatabase())
+            using (var site = new Site("071_SpreadASPCRUD", db.WebConfig))
+            {
+                site.Get("ADO_NET_Binding.aspx");
+                var edits = Regex.Matches(data, "<cell key=\"(\\d)\">([^<]*)</cell>");
+                site.PostBack("ADO_NET_Binding.aspx", "RalraNo1", "Update", site.GridData("RalraNo1", 1, 5,
+                    1, edits[0].Groups[1].Value, edits[0].Groups[2].Value, 1, edits[1].Groups[1].Value, edits[1].Groups[2].Value));
+                Assert.Equal(3, Convert.ToInt32(db.Scalar("SELECT OfficeID FROM Employees WHERE EmployeeID = @id", new SqlParameter("@id", 2))));
+            }
+        }
+
+        [Fact]
+        public void AnUpdateOfAGroupedSheetWritesEachPostedCellToItsRowAndGroupsAgainAfter()
+        {
+            using (var site = new Site("071_SpreadASPCRUD"))
+            {
+                File.WriteAllText(Path.Combine(site.Folder, "Group.aspx"), Page.Replace("SHEET", @"sheet.RowCount = 4;
+                    sheet.ColumnCount = 2;
+                    sheet.AllowGroup = true;
+                    for (int i = 0; i < 4; i++) { sheet.SetValue(i, 0, i % 2 == 0 ? ""A"" : ""B""); sheet.SetValue(i, 1, ""v"" + i); }"));
+                site.Get("Group.aspx");
+                site.PostBack("Group.aspx", "RalraNo1", "Group,0");
+
+                // Rows: A, v0, v2, B, v1, v3. v0 moves to group B; v2, posted after it, is still changed.
+                site.PostBack("Group.aspx", "RalraNo1", "Update", site.GridData("RalraNo1", 1, 0, 1, 0, "B", 2, 1, "w2"));
+                Assert.Matches(">A<(.(?!>B<))*>w2<.*>B<.*>v0<.*>v1<.*>v3<", site.Html.Replace("\n", ""));
+            }
+        }
+
+        [Fact]
+        public void ALoadOnDemandSheetScrolledToItsLastRowPostsForTheNextRows()
+        {
+            Engine engine = Script(@"
+                grid.setAttribute('loadOnDemand', 'true');
+                grid.setAttribute('totalRowCount', '30');
+                el('input', { id: 'G_LoadInfo' }, grid).value = '5';
+                var scroller = el('div', { id: 'G_view' }, grid);
+                scroller.clientHeight = 100;
+                scroller.scrollHeight = 110;
+                scroller.scrollTop = 0;
+                the_ralraNo.Init(grid);
+                scroller.dispatch('scroll', {});
+                var early = form.submitted;
+                scroller.scrollTop = 10;
+                scroller.dispatch('scroll', {});");
+            Assert.Equal("undefined LoadOnDemand", engine.Evaluate("early + ' ' + form.elements.__EVENTARGUMENT.value").AsString());
+
+            using (var site = new Site("071_SpreadASPCRUD"))
+            {
+                File.WriteAllText(Path.Combine(site.Folder, "Lod.aspx"), Page.Replace("SHEET", @"sheet.RowCount = 30;
+                    sheet.ColumnCount = 1;
+                    sheet.PageSize = 30;
+                    sheet.LoadInitRowCount = 5;
+                    sheet.LoadRowIncrement = 5;
+                    sheet.AllowLoadOnDemand = true;
+                    for (int i = 0; i < 30; i++) sheet.SetValue(i, 0, ""item"" + i);"));
+                Assert.DoesNotContain("item5", site.Get("Lod.aspx"));
+                site.PostBack("Lod.aspx", "RalraNo1", engine.Evaluate("form.elements.__EVENTARGUMENT.value").AsString());
+                Assert.Contains(">item9<", site.Html);
+            }
+        }
+    }
+}

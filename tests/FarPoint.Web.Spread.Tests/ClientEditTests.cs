@@ -88,10 +88,13 @@ namespace FarPoint.Web.Spread.Tests
                     for (int i = 0; i < 4; i++) { sheet.SetValue(i, 0, i % 2 == 0 ? ""A"" : ""B""); sheet.SetValue(i, 1, ""v"" + i); }"));
                 site.Get("Group.aspx");
                 site.PostBack("Group.aspx", "RalraNo1", "Group,0");
+                site.PostBack("Group.aspx", "RalraNo1", "ExpandView,3");
 
-                // Rows: A, v0, v2, B, v1, v3. v0 moves to group B; v2, posted after it, is still changed.
+                // Rows: A, v0, v2, B (collapsed). v0 moves to group B; v2, posted after it, is still changed; B stays closed.
                 site.PostBack("Group.aspx", "RalraNo1", "Update", site.GridData("RalraNo1", 1, 0, 1, 0, "B", 2, 1, "w2"));
-                Assert.Matches(">A<(.(?!>B<))*>w2<.*>B<.*>v0<.*>v1<.*>v3<", site.Html.Replace("\n", ""));
+                var cells = Regex.Matches(site.Html, "<td style=\"overflow:hidden;\">([^<]*)</td>");
+                Assert.Equal("A w2", string.Join(" ", System.Linq.Enumerable.Select(System.Linq.Enumerable.Cast<Match>(cells), m => m.Groups[1].Value)));
+                Assert.Matches("plus.gif\"[^>]*/>B", site.Html);
             }
         }
 

@@ -87,7 +87,8 @@ namespace FarPoint.Web.Spread.Model
 
 		/// <summary>
 		/// Groups the target rows by the keys, one level per key: rows with equal key values (by
-		/// groupComparer when given) form a group, the groups in the key's order.
+		/// groupComparer when given) form a group, the groups in the key's order. A group collapsed
+		/// before stays collapsed.
 		/// </summary>
 		public void Group(SortInfo[] sortInfo, IComparer groupComparer)
 		{
@@ -95,12 +96,15 @@ namespace FarPoint.Web.Spread.Model
 				return;
 			this.sortInfo = sortInfo == null ? new SortInfo[0] : sortInfo;
 			this.groupComparer = groupComparer;
+			ArrayList collapsed = new ArrayList();
+			Collapsed(groups, collapsed, null, false);
 			groups.Clear();
 			ArrayList all = new ArrayList();
 			for (int i = 0; i < target.RowCount; i++)
 				all.Add(i);
 			if (this.sortInfo.Length > 0)
 				BuildLevel(null, all, 0, groups);
+			Collapsed(groups, collapsed, null, true);
 			Flatten();
 			base.FireChanged(-1, -1, -1, -1, SheetDataModelEventType.ModelUpdated);
 		}
@@ -140,6 +144,26 @@ namespace FarPoint.Web.Spread.Model
 			}
 			if (current != null)
 				Fill(current, members, level);
+		}
+
+		/// <summary>
+		/// Lists the collapsed groups by their path (the columns and texts of the group and its parents), or, with
+		/// restore, collapses the groups listed.
+		/// </summary>
+		private void Collapsed(ArrayList list, ArrayList paths, string path, bool restore)
+		{
+			foreach (object o in list)
+			{
+				Group g = o as Group;
+				if (g == null)
+					continue;
+				string p = path + "\n" + g.Column + ":" + g.Text;
+				if (restore && paths.Contains(p))
+					g.Expanded = false;
+				else if (!restore && !g.Expanded)
+					paths.Add(p);
+				Collapsed(g.Rows, paths, p, restore);
+			}
 		}
 
 		private void Fill(Group group, ArrayList members, int level)

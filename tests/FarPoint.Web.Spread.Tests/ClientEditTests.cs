@@ -23,7 +23,7 @@ namespace FarPoint.Web.Spread.Tests
 </script>
 <html><body><form id=""form1"" runat=""server""><FarPoint:RalraNo ID=""RalraNo1"" runat=""server""><Sheets><FarPoint:SheetView /></Sheets></FarPoint:RalraNo></form></body></html>";
 
-        // The grid script over a grid element G (its data field, viewport and the given elements).
+        // The grid script over a grid element RalraNo1 (its data field, viewport and the given elements).
         private static Engine Script(string grid)
         {
             string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", ".."));
@@ -35,10 +35,10 @@ namespace FarPoint.Web.Spread.Tests
                     for (var n in attrs) e.setAttribute(n, attrs[n]);
                     return parent.appendChild(e);
                 }
-                var form = el('form', {}, document), grid = el('span', { id: 'G', RalraNo: 'Spread' }, form);
-                el('input', { id: 'G_data', data: '<root><data></data><state></state></root>' }, grid);
-                var view = el('table', { id: 'G_viewport' }, grid);
-                var posted = function () { grid.UpdatePostbackData(); return decodeURIComponent(document.getElementById('G_data').value); };" + grid);
+                var form = el('form', {}, document), grid = el('span', { id: 'RalraNo1', name: 'RalraNo1', RalraNo: 'Spread' }, form);
+                el('input', { id: 'RalraNo1_data', data: '<root><data></data><state></state></root>' }, grid);
+                var view = el('table', { id: 'RalraNo1_viewport' }, grid);
+                var posted = function () { grid.UpdatePostbackData(); return decodeURIComponent(document.getElementById('RalraNo1_data').value); };" + grid);
             return engine;
         }
 
@@ -51,8 +51,8 @@ namespace FarPoint.Web.Spread.Tests
                 [0, 3, 5].forEach(function (c) { el('col', { FpCol: c }, view); });
                 var tr = el('tr', { RalraNo: 'r', FpKey: 1 }, view), id = el('td', { FpCellType: 'readonly' }, tr);
                 id.textContent = '2';
-                var office = el('select', {}, el('td', {}, tr)), full = el('input', {}, el('div', {}, el('td', { FpEditorID: 'G_e5' }, tr)));
-                var editor = el('input', {}, el('div', { id: 'G_e5', FpEditor: 'CheckBox' }, grid));
+                var office = el('select', {}, el('td', {}, tr)), full = el('input', {}, el('div', {}, el('td', { FpEditorID: 'RalraNo1_e5' }, tr)));
+                var editor = el('input', {}, el('div', { id: 'RalraNo1_e5', FpEditor: 'CheckBox' }, grid));
                 full.type = editor.type = 'checkbox';
                 the_ralraNo.Init(grid);
                 id.dispatch('dblclick', {});
@@ -99,22 +99,35 @@ namespace FarPoint.Web.Spread.Tests
         }
 
         [Fact]
-        public void ALoadOnDemandSheetScrolledToItsLastRowPostsForTheNextRows()
+        public void ALoadOnDemandSheetScrolledToItsLastRowLoadsTheNextRowsUnderIt()
         {
+            // The first five of 30 rows with their row headers (and the row headers' padding row); the form goes in the
+            // background.
             Engine engine = Script(@"
                 grid.setAttribute('loadOnDemand', 'true');
                 grid.setAttribute('totalRowCount', '30');
-                el('input', { id: 'G_LoadInfo' }, grid).value = '5';
-                var scroller = el('div', { id: 'G_view' }, grid);
+                var loaded = el('input', { id: 'RalraNo1_LoadInfo' }, grid), headers = el('table', { id: 'RalraNo1_rh' }, grid);
+                loaded.name = 'RalraNo1$LoadInfo';
+                loaded.value = '5';
+                for (var r = 0; r < 5; r++) {
+                    el('td', {}, el('tr', { RalraNo: 'r', FpKey: r }, view)).textContent = 'item' + r;
+                    el('td', {}, el('tr', { RalraNo: 'rh', FpKey: r }, headers)).textContent = r + 1;
+                }
+                el('tr', {}, headers);
+                var sent, texts = function (table) { return table.rows.map(function (tr) { return tr.textContent.trim(); }).join(' '); };
+                function FormData(form) { var data = this; form.getElementsByTagName('input').forEach(function (e) { if (e.name) data[e.name] = e.value; }); }
+                function XMLHttpRequest() { sent = this; }
+                XMLHttpRequest.prototype = { open: function () { }, send: function (body) { this.body = body; } };
+                var scroller = el('div', { id: 'RalraNo1_view' }, grid);
                 scroller.clientHeight = 100;
                 scroller.scrollHeight = 110;
                 scroller.scrollTop = 0;
                 the_ralraNo.Init(grid);
                 scroller.dispatch('scroll', {});
-                var early = form.submitted;
+                var early = sent;
                 scroller.scrollTop = 10;
                 scroller.dispatch('scroll', {});");
-            Assert.Equal("undefined LoadOnDemand", engine.Evaluate("early + ' ' + form.elements.__EVENTARGUMENT.value").AsString());
+            Assert.True(engine.Evaluate("early === undefined").AsBoolean());
 
             using (var site = new Site("071_SpreadASPCRUD"))
             {
@@ -126,9 +139,25 @@ namespace FarPoint.Web.Spread.Tests
                     sheet.AllowLoadOnDemand = true;
                     for (int i = 0; i < 30; i++) sheet.SetValue(i, 0, ""item"" + i);"));
                 Assert.DoesNotContain("item5", site.Get("Lod.aspx"));
-                site.PostBack("Lod.aspx", "RalraNo1", engine.Evaluate("form.elements.__EVENTARGUMENT.value").AsString());
-                Assert.Contains(">item9<", site.Html);
+                string html = site.PostBack("Lod.aspx", engine.Evaluate("sent.body.__EVENTTARGET").AsString(), engine.Evaluate("sent.body.__EVENTARGUMENT").AsString());
+
+                // The answer as a browser parses it: its rows of the view and row headers, its hidden fields.
+                string answer = "<div>";
+                foreach (var part in new[] { ("r", "viewport"), ("rh", "rh") })
+                {
+                    answer += "<TABLE id=\"RalraNo1_" + part.Item2 + "\">";
+                    foreach (Match row in Regex.Matches(html, "<tr RalraNo=\"" + part.Item1 + "\".*?</tr>", RegexOptions.Singleline))
+                        answer += row.Value.Replace("<tr", "<TR").Replace("</tr>", "</TR>").Replace("<td", "<TD").Replace("</td>", "</TD>");
+                    answer += "</TABLE>";
+                }
+                foreach (Match field in Regex.Matches(html, "<input[^>]*type=\"hidden\"[^>]*>"))
+                    answer += field.Value;
+                engine.SetValue("answer", answer + "</div>");
+                engine.Execute("sent.responseText = answer; sent.onload();");
             }
+            Assert.Equal("item0 item1 item2 item3 item4 item5 item6 item7 item8 item9", engine.Evaluate("texts(view)").AsString());
+            Assert.Equal("1 2 3 4 5 6 7 8 9 10 ", engine.Evaluate("texts(headers)").AsString());
+            Assert.Equal("10", engine.Evaluate("loaded.value + form.elements.__EVENTARGUMENT.value").AsString());
         }
     }
 }

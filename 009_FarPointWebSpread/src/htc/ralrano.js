@@ -183,6 +183,35 @@ var the_ralraNo = (function () {
         form.submit();
     }
 
+    // Loads the next rows of a load-on-demand sheet: the form goes with the LoadOnDemand command in the background, and
+    // the rows of the answer (the server renders only the new ones) are added to the view and its row headers; the
+    // answer's hidden fields (view state, rows loaded) take the place of the page's.
+    function loadMore(spread) {
+        var form = formOf(spread), request = new XMLHttpRequest();
+        store(spread);
+        hidden(form, "__EVENTTARGET").value = spread.getAttribute("name") || spread.id;
+        hidden(form, "__EVENTARGUMENT").value = "LoadOnDemand";
+        var body = new FormData(form);
+        hidden(form, "__EVENTTARGET").value = hidden(form, "__EVENTARGUMENT").value = "";
+        request.onload = function () {
+            var answer = new DOMParser().parseFromString(request.responseText, "text/html");
+            ["_viewport", "_rh"].forEach(function (part) {
+                var from = answer.getElementById(spread.id + part), to = document.getElementById(spread.id + part);
+                var keyed = function (table) { return Array.prototype.filter.call(table ? table.rows : [], function (tr) { return tr.getAttribute("FpKey") != null; }); };
+                var added = keyed(from), last = keyed(to).pop();
+                for (var r = 0; last && r < added.length; r++) last = last.parentNode.insertBefore(added[r], last.nextSibling);
+            });
+            var fields = answer.getElementsByTagName("input");
+            for (var i = 0; i < fields.length; i++) {
+                var field = form.elements[fields[i].getAttribute("name")];
+                if (field && field != dataField(spread) && fields[i].getAttribute("type") == "hidden") field.value = fields[i].getAttribute("value");
+            }
+            spread.fpLoading = false;
+        };
+        request.open("POST", form.action);
+        request.send(body);
+    }
+
     // The model column of a viewport cell: the FpCol of the column element at the cell's position.
     function columnOf(td) {
         var table = td.parentNode;
@@ -305,7 +334,7 @@ var the_ralraNo = (function () {
                     Number(loaded.value) < Number(spread.getAttribute("totalRowCount")) &&
                     scroller.scrollTop + scroller.clientHeight + 1 >= scroller.scrollHeight) {
                     spread.fpLoading = true;
-                    post(spread, "LoadOnDemand");
+                    loadMore(spread);
                 }
             };
             var range = xml(spread).getElementsByTagName("range")[0];

@@ -63,16 +63,22 @@ namespace FarPoint.Web.Spread.Tests
                 grid.EndEdit();");
             Assert.Equal("2", engine.Evaluate("id.textContent").AsString());
             Assert.True(engine.Evaluate("full.checked && full.parentNode.parentNode == tr.cells[2]").AsBoolean());
-            string data = engine.Evaluate("posted()").AsString();
-            Assert.Contains("<row key=\"1\"><cell key=\"3\">3</cell><cell key=\"5\">True</cell></row>", data);
+            string ticked = engine.Evaluate("posted()").AsString();
+            engine.Execute("full.checked = false; full.dispatch('change', {});");
+            Assert.Contains("<row key=\"1\"><cell key=\"3\">3</cell><cell key=\"5\">True</cell></row>", ticked);
+            string unticked = engine.Evaluate("posted()").AsString();
+            Assert.Contains("<cell key=\"5\">false</cell>", unticked);
 
             using (var db = new CrudDatabase())
             using (var site = new Site("071_SpreadASPCRUD", db.WebConfig))
             {
                 site.Get("ADO_NET_Binding.aspx");
-                var edits = Regex.Matches(data, "<cell key=\"(\\d)\">([^<]*)</cell>");
-                site.PostBack("ADO_NET_Binding.aspx", "RalraNo1", "Update", site.GridData("RalraNo1", 1, 5,
-                    1, edits[0].Groups[1].Value, edits[0].Groups[2].Value, 1, edits[1].Groups[1].Value, edits[1].Groups[2].Value));
+                foreach (string data in new[] { ticked, unticked })
+                {
+                    var edits = Regex.Matches(data, "<cell key=\"(\\d)\">([^<]*)</cell>");
+                    site.PostBack("ADO_NET_Binding.aspx", "RalraNo1", "Update", site.GridData("RalraNo1", 1, 5,
+                        1, edits[0].Groups[1].Value, edits[0].Groups[2].Value, 1, edits[1].Groups[1].Value, edits[1].Groups[2].Value));
+                }
                 Assert.Equal(3, Convert.ToInt32(db.Scalar("SELECT OfficeID FROM Employees WHERE EmployeeID = @id", new SqlParameter("@id", 2))));
             }
         }

@@ -5,9 +5,11 @@
 // field (<root><data><row key="r"><cell key="c">text</cell></row></data><state>...</state></root>), which the server
 // reads back on the next post (URL-encoded); a command posts the form with the grid as the event target. A click
 // selects a cell (shift+click a range); Copy, Cut (the command bar's Clear) and Paste work on the selection in the
-// browser. The page's client event handlers (AttachEvent, or the element's on<Event>) of the active cell, editing,
-// data, selection and scrolling get an object with the type, the grid and, where there is one, the row and column;
-// ActiveCellChanging and EditStart are cancelled by setting its cancel to true.
+// browser. A change made in a cell's own list or check box is an edit of the cell; a load-on-demand sheet adds its next
+// rows, loaded in the background, when its view is scrolled to the end. The page's client event handlers (AttachEvent,
+// or the element's on<Event>) of the active cell, editing, data, selection and scrolling get an object with the type,
+// the grid and, where there is one, the row and column; ActiveCellChanging and EditStart are cancelled by setting its
+// cancel to true.
 var the_ralraNo = (function () {
     var commands = ["Update", "Cancel", "Edit", "Add", "Insert", "Delete",
         "Next", "Prev", "First", "Last", "Print", "TabLeft", "TabRight"];
@@ -100,9 +102,10 @@ var the_ralraNo = (function () {
         return td ? td.textContent.replace(/\u00a0/g, "") : "";
     }
 
-    // The text an input posts: a check box its state, as the check box cell type parses it.
+    // The text an input posts: a check box its state, "True" or "false", as the check box cell type parses it and the
+    // pages' update handlers (071) compare it.
     function valueOf(input) {
-        return input.type == "checkbox" ? (input.checked ? "True" : "False") : input.value;
+        return input.type == "checkbox" ? (input.checked ? "True" : "false") : input.value;
     }
 
     function write(spread, row, column, value) {

@@ -5,9 +5,11 @@
 // field (<root><data><row key="r"><cell key="c">text</cell></row></data><state>...</state></root>), which the server
 // reads back on the next post (URL-encoded); a command posts the form with the grid as the event target. A click
 // selects a cell (shift+click a range); Copy, Cut (the command bar's Clear) and Paste work on the selection in the
-// browser. The page's client event handlers (AttachEvent, or the element's on<Event>) of the active cell, editing,
-// data, selection and scrolling get an object with the type, the grid and, where there is one, the row and column;
-// ActiveCellChanging and EditStart are cancelled by setting its cancel to true.
+// browser. A change made in a cell's own list or check box is an edit of the cell; a load-on-demand sheet adds its next
+// rows, loaded in the background, when its view is scrolled to the end. The page's client event handlers (AttachEvent,
+// or the element's on<Event>) of the active cell, editing, data, selection and scrolling get an object with the type,
+// the grid and, where there is one, the row and column; ActiveCellChanging and EditStart are cancelled by setting its
+// cancel to true.
 var the_ralraNo = (function () {
     var commands = ["Update", "Cancel", "Edit", "Add", "Insert", "Delete",
         "Next", "Prev", "First", "Last", "Print", "TabLeft", "TabRight"];
@@ -100,6 +102,12 @@ var the_ralraNo = (function () {
         return td ? td.textContent.replace(/\u00a0/g, "") : "";
     }
 
+    // The text an input posts: a check box its state, "True" or "false", as the check box cell type parses it and the
+    // pages' update handlers (071) compare it.
+    function valueOf(input) {
+        return input.type == "checkbox" ? (input.checked ? "True" : "false") : input.value;
+    }
+
     function write(spread, row, column, value) {
         var td = cellAt(spread, row, column);
         if (!td) return;
@@ -178,6 +186,35 @@ var the_ralraNo = (function () {
         form.submit();
     }
 
+    // Loads the next rows of a load-on-demand sheet: the form goes with the LoadOnDemand command in the background, and
+    // the rows of the answer (the server renders only the new ones) are added to the view and its row headers; the
+    // answer's hidden fields (view state, rows loaded) take the place of the page's.
+    function loadMore(spread) {
+        var form = formOf(spread), request = new XMLHttpRequest();
+        store(spread);
+        hidden(form, "__EVENTTARGET").value = spread.getAttribute("name") || spread.id;
+        hidden(form, "__EVENTARGUMENT").value = "LoadOnDemand";
+        var body = new FormData(form);
+        hidden(form, "__EVENTTARGET").value = hidden(form, "__EVENTARGUMENT").value = "";
+        request.onload = function () {
+            var answer = new DOMParser().parseFromString(request.responseText, "text/html");
+            ["_viewport", "_rh"].forEach(function (part) {
+                var from = answer.getElementById(spread.id + part), to = document.getElementById(spread.id + part);
+                var keyed = function (table) { return Array.prototype.filter.call(table ? table.rows : [], function (tr) { return tr.getAttribute("FpKey") != null; }); };
+                var added = keyed(from), last = keyed(to).pop();
+                for (var r = 0; last && r < added.length; r++) last = last.parentNode.insertBefore(added[r], last.nextSibling);
+            });
+            var fields = answer.getElementsByTagName("input");
+            for (var i = 0; i < fields.length; i++) {
+                var field = form.elements[fields[i].getAttribute("name")];
+                if (field && field != dataField(spread) && fields[i].getAttribute("type") == "hidden") field.value = fields[i].getAttribute("value");
+            }
+            spread.fpLoading = false;
+        };
+        request.open("POST", form.action);
+        request.send(body);
+    }
+
     // The model column of a viewport cell: the FpCol of the column element at the cell's position.
     function columnOf(td) {
         var table = td.parentNode;
@@ -194,16 +231,16 @@ var the_ralraNo = (function () {
     }
 
     // Edits a cell in its column's editor (the hidden editor element the cell names by FpEditorID, or the grid's
-    // default one), shown in the cell while editing, or else in a text box.
+    // default one), shown in the cell while editing, or else in a text box. A read-only cell opens none.
     function edit(spread, td) {
         var at = place(td);
-        if (!at || td.fpEditor) return;
+        if (!at || td.fpEditor || td.getAttribute("FpCellType") == "readonly") return;
         var row = at.row, column = at.col;
         if (!setActive(spread, row, column) || !raise(spread, "EditStart", { row: row, col: column })) return;
         var id = td.getAttribute("FpEditorID") || spread.getAttribute("FpDefaultEditorID");
         var holder = id ? document.getElementById(id) : null;
         var input = holder && (/^(INPUT|SELECT|TEXTAREA)$/.test(holder.tagName) ? holder : holder.querySelector("input,select,textarea"));
-        var home = holder && holder.parentNode, next = holder && holder.nextSibling, shown = text(td);
+        var home = holder && holder.parentNode, next = holder && holder.nextSibling, shown = text(td), own = td.querySelector("input"), kept = Array.prototype.slice.call(td.childNodes);
         if (!input) {
             home = null;
             holder = input = document.createElement("input");
@@ -211,6 +248,7 @@ var the_ralraNo = (function () {
             input.style.width = "100%";
         }
         input.value = shown;
+        input.checked = own ? own.checked : /^(true|1)$/i.test(shown.trim());
         for (var o = 0; input.options && o < input.options.length; o++) if (input.options[o].text == shown) input.selectedIndex = o;
         td.fpEditor = holder;
         td.textContent = "";
@@ -221,14 +259,16 @@ var the_ralraNo = (function () {
         var done = spread.fpEndEdit = function (keep) {
             if (!td.fpEditor) return;
             td.fpEditor = spread.fpEndEdit = null;
-            var value = input.value, label = input.options ? (input.selectedIndex >= 0 ? input.options[input.selectedIndex].text : "") : value;
+            var value = valueOf(input), label = input.options ? (input.selectedIndex >= 0 ? input.options[input.selectedIndex].text : "") : value;
             td.removeChild(holder);
             if (home) {
                 holder.style.display = "none";
                 holder.style.position = "absolute";
                 home.insertBefore(holder, next);
             }
-            td.textContent = label.length ? label : "\u00a0";
+            td.textContent = own ? "" : label.length ? label : "\u00a0";
+            if (own) kept.forEach(function (n) { td.appendChild(n); });
+            if (own && keep) own.checked = input.checked;
             if (keep) setValue(spread, row, column, value);
             raise(spread, "EditStopped", { row: row, col: column });
         };
@@ -282,7 +322,24 @@ var the_ralraNo = (function () {
                     select(spread, row, column, 1, 1);
                 }
             };
-            spread.fpScroll = function () { raise(spread, "Scroll", {}); };
+            // A change made right in a cell's own list or check box is an edit of that cell.
+            spread.fpChange = function (e) {
+                var td = e.target;
+                while (td && td != spread && td.tagName != "TD") td = td.parentNode;
+                var at = td && td.tagName == "TD" && !td.fpEditor ? place(td) : null;
+                if (at) setValue(spread, at.row, at.col, valueOf(e.target));
+            };
+            // A load-on-demand sheet asks for its next rows once the view is scrolled to the last row loaded.
+            spread.fpScroll = function () {
+                raise(spread, "Scroll", {});
+                var loaded = document.getElementById(spread.id + "_LoadInfo");
+                if (spread.getAttribute("loadOnDemand") == "true" && loaded && !spread.fpLoading &&
+                    Number(loaded.value) < Number(spread.getAttribute("totalRowCount")) &&
+                    scroller.scrollTop + scroller.clientHeight + 1 >= scroller.scrollHeight) {
+                    spread.fpLoading = true;
+                    loadMore(spread);
+                }
+            };
             var range = xml(spread).getElementsByTagName("range")[0];
             if (range) {
                 spread.fpSelection = { row: Number(range.getAttribute("row")), col: Number(range.getAttribute("col")),
@@ -292,6 +349,7 @@ var the_ralraNo = (function () {
             if (view) {
                 view.addEventListener("dblclick", spread.fpDblClick, false);
                 view.addEventListener("click", spread.fpClick, false);
+                view.addEventListener("change", spread.fpChange, false);
             }
             var scroller = document.getElementById(spread.id + "_view");
             if (scroller) scroller.addEventListener("scroll", spread.fpScroll, false);
@@ -316,6 +374,7 @@ var the_ralraNo = (function () {
             var view = document.getElementById(spread.id + "_viewport");
             if (view && spread.fpDblClick) view.removeEventListener("dblclick", spread.fpDblClick, false);
             if (view && spread.fpClick) view.removeEventListener("click", spread.fpClick, false);
+            if (view && spread.fpChange) view.removeEventListener("change", spread.fpChange, false);
             var scroller = document.getElementById(spread.id + "_view");
             if (scroller && spread.fpScroll) scroller.removeEventListener("scroll", spread.fpScroll, false);
             var form = formOf(spread);

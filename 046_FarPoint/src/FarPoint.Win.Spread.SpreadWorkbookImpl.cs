@@ -673,6 +673,8 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
     {
         legacyBehaviors = isXlsxMode ? LegacyBehaviors.NewFileFormat : LegacyBehaviors.None;
         ((IExtensibleObject<Workbook>)this).Extensions.Add(this);
+        // The workbook's own resolver until a control brings its own (RalraNo takes it out then).
+        FormulaEngine.AddResolver(FormulaResolver);
     }
 
     internal override WinFont GetDefaultFont()

@@ -44,13 +44,24 @@ internal static class LegacyWorkbookFactory
 
 internal sealed class SpreadFunctionResolver : FunctionResolver, IFunctionResolver
 {
+	private static readonly Dictionary<string, Function> legacyFunctions = new Dictionary<string, Function>(System.StringComparer.OrdinalIgnoreCase);
+
 	Function IFunctionResolver.Resolve(string name)
 	{
 		// Built-in functions take priority, and the control's table is used only when the name is
-		// not found there.
+		// not found there; a name neither knows is the older engine's function of that name.
 		var f = base.Resolve(name);
 		if (f == null)
 			RalraNo.FunctionTable.TryGetValue(name, out f);
+		if (f == null && name != null)
+			lock (legacyFunctions)
+				if (!legacyFunctions.TryGetValue(name, out f))
+				{
+					FarPoint.CalcEngine.FunctionInfo info = null;
+					try { info = (FarPoint.CalcEngine.Parser.Default.Parse(name + "()", 0, 0, false) as FarPoint.CalcEngine.FunctionExpression)?.Function; }
+					catch (System.FormatException) { }
+					legacyFunctions[name] = f = info == null ? null : new FunctionInfoAdapter(info);
+				}
 		return f;
 	}
 

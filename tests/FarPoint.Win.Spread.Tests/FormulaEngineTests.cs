@@ -27,3 +27,24 @@ public class FormulaEngineTests
         }
     }
 }
+
+public class FormulaEngineContextTests
+{
+    [Fact]
+    public void NamesGivenAsExpressionsReadInTheStyleTheirCallersWrite()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 6;
+        sheet.ColumnCount = 3;
+        for (int r = 0; r < 5; r++)
+            sheet.SetValue(r, 0, r + 1.0);
+        sheet.SetValue(1, 1, 7.0);
+        var parser = new FarPoint.CalcEngine.Parser();
+#pragma warning disable CS0618
+        sheet.AddCustomName("Col", parser.Parse("$A$1:$A$5", 0, 0, false));
+        sheet.AddCustomName("Cell", parser.Parse("$B$2", 0, 0, false), true, null);
+#pragma warning restore CS0618
+        sheet.SetFormula(5, 2, "SUM(Col)+Cell");
+        Assert.Equal(22.0, System.Convert.ToDouble(sheet.GetValue(5, 2)));
+    }
+}

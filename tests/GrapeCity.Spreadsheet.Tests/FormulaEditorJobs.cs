@@ -19,7 +19,7 @@ namespace GrapeCity.Spreadsheet.Tests
         {
             var sheet = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];
             var engine = sheet.Workbook.FormulaEngine;
-            engine.EnterContext(sheet, 0, 0, false);
+            engine.EnterContext(sheet, 0, 0, true);
             var h = engine.Highlight("=SUM(A1:B2 , Sheet1!C3, A1:B2)+LAMBDA(x, x*2)(3)", false);
             engine.ExitContext();
             var c = new Collector();

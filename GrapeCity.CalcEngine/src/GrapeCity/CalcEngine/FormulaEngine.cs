@@ -80,12 +80,12 @@ namespace GrapeCity.CalcEngine
 
         private readonly Stack<Tuple<IReferenceSource, int, int, bool>> contexts = new Stack<Tuple<IReferenceSource, int, int, bool>>();
 
-        /// <summary>Enters a cell's context until <see cref="ExitContext"/> (contexts nest); R1C1 formulas in it when <paramref name="r1c1"/>.</summary>
-        public void EnterContext(IReferenceSource source, int row, int column, bool r1c1)
+        /// <summary>Enters a cell's context until <see cref="ExitContext"/> (contexts nest); A1 formulas in it when <paramref name="a1"/>, else R1C1.</summary>
+        public void EnterContext(IReferenceSource source, int row, int column, bool a1)
         {
             contexts.Push(Tuple.Create(contextSource, contextRow, contextColumn, IsA1Reference));
             EnterContext(source, row, column);
-            if (r1c1) IsA1Reference = false;
+            IsA1Reference = a1;
         }
 
         /// <summary>Goes back to the context before the last <see cref="EnterContext(IReferenceSource, int, int, bool)"/>.</summary>

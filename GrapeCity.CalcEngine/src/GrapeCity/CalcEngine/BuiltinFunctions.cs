@@ -194,9 +194,10 @@ namespace GrapeCity.CalcEngine
 
         private static object RoundTo(double x, int digits, MidpointRounding mode)
         {
-            if (digits >= 0) return Math.Round(x, Math.Min(digits, 15), mode);
-            double f = Math.Pow(10, -digits);
-            return Math.Round(x / f, mode) * f;
+            double f = Math.Pow(10, Math.Abs(Math.Min(digits, 15)));
+            // Binary noise goes first (0.285 * 100 is 28.499999999999996), so a written half rounds as written.
+            double y = Math.Round(Math.Round(digits >= 0 ? x * f : x / f, 9), mode);
+            return digits >= 0 ? y / f : y * f;
         }
 
         private static object RoundDir(double x, int digits, bool up)
@@ -371,10 +372,23 @@ namespace GrapeCity.CalcEngine
             string format = a.Text(1);
             if (!(v is double d) && !(v is string s && Conversion.TryParseNumber(s, out d)))
                 return Conversion.ToText(v);
-            string net = format.Replace("yyyy", "yyyy").Replace("mm", "MM").Replace("dd", "dd");
-            if (Regex.IsMatch(format, "[yd]|m{3,}", RegexOptions.IgnoreCase))
-                return DateTime.FromOADate(d).ToString(net, Conversion.Culture);
-            return d.ToString(format, Conversion.Culture);
+            if (!Regex.IsMatch(Regex.Replace(format, "\"[^\"]*\"|\\\\.", ""), "[ymdhs]", RegexOptions.IgnoreCase))
+                return d.ToString(format, Conversion.Culture);
+            // The date codes as .NET writes them: m after h or before s is minutes, else months; h counts 24 hours
+            // unless AM/PM is there; quoted text stays, other letters are text.
+            bool twelve = Regex.IsMatch(format, "AM/PM|A/P", RegexOptions.IgnoreCase), afterHour = false;
+            string net = Regex.Replace(format, "\"[^\"]*\"|\\\\.|AM/PM|([ymdhs])\\1*|[a-z%']", m =>
+            {
+                string t = m.Value;
+                char c = char.ToLowerInvariant(t[0]);
+                if (!m.Groups[1].Success)
+                    return c == '"' ? "'" + t.Trim('"') + "'" : c == '\\' ? t : t.Length == 5 ? "tt" : "\\" + t;
+                bool minutes = c == 'm' && t.Length <= 2 && (afterHour || Regex.Match(format.Substring(m.Index + t.Length), "[ymdhs]", RegexOptions.IgnoreCase).Value.ToLowerInvariant() == "s");
+                afterHour = c == 'h';
+                if (c == 'y') return t.Length <= 2 ? "yy" : "yyyy";
+                return new string(c == 'h' ? (twelve ? 'h' : 'H') : c == 'm' && !minutes ? 'M' : c, Math.Min(t.Length, c == 'd' || c == 'm' ? 4 : 2));
+            }, RegexOptions.IgnoreCase);
+            return DateTime.FromOADate(d).ToString(net, Conversion.Culture);
         }
 
         private static object Lookup(Arguments a, bool vertical)

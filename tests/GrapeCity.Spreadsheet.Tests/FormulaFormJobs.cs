@@ -23,5 +23,23 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(0.29, Value(sheet, "=ROUND(0.285,2)"));
             Assert.Equal(-1300.0, Value(sheet, "=ROUND(-1250,-2)"));
         }
+    
+        [Fact]
+        public void UnionsRangeOperatorsSheetNamesAndOtherBooksParse()
+        {
+            var sheet = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];
+            sheet.SetValue(0, 0, new object[,] { { 1.0 }, { 2.0 }, { 4.0 }, { 8.0 } });
+            var data = sheet.Workbook.Worksheets.Add("Data");
+            data.SetValue(0, 0, 5.0);
+            data.Names.Add("Total", "=Data!$A$1");
+            Assert.Equal(5.0, Value(sheet, "=SUM((A1,A3))"));
+            Assert.Equal(7.0, Value(sheet, "=SUM(A1:INDEX(A1:A4,3))"));
+            Assert.Equal(5.0, Value(sheet, "=Data!Total"));
+            Assert.Equal("#REF!", Value(sheet, "=[Book1.xlsx]Sheet1!A1"));
+            var engine = sheet.Workbook.FormulaEngine;
+            foreach (var (formula, written) in new[] { ("SUM((A1,A3))", "SUM((A1,A3))"), ("Data!Total", "Data!Total"),
+                ("[Book1.xlsx]Sheet1!A1", "'[Book1.xlsx]Sheet1'!A1"), ("SUM(Sheet1:Data!A1)", "SUM('Sheet1:Data'!A1)") })
+                Assert.Equal(written, engine.Unparse(engine.Parse(formula, sheet, 0, 0), sheet, 0, 0));
+        }
     }
 }

@@ -77,7 +77,7 @@ namespace GrapeCity.CalcEngine
             for (int i = 0; i < values.Length; i++)
             {
                 object raw = values[i].BasicValue;
-                if (raw is RangeReference || raw is object[,])
+                if (raw is RangeReference || raw is RangeReference[] || raw is object[,])
                 {
                     foreach (object v in Values(i))
                     {

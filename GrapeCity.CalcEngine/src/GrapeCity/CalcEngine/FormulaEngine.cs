@@ -174,9 +174,9 @@ namespace GrapeCity.CalcEngine
                 case StructuredReferenceExpression sr: return sr.Resolve(ctx);
                 case NameExpression n:
                     {
-                        if (ParameterContext.TryFind(ctx, n.Name, out object bound)) return bound;
+                        if (n.SheetName == null && ParameterContext.TryFind(ctx, n.Name, out object bound)) return bound;
                         IReferenceSource nameSource = null;
-                        var def = ctx.ReferenceSource?.FindName(n.Name, out nameSource);
+                        var def = (n.SheetName == null ? ctx.ReferenceSource : ctx.ReferenceSource?.FindSource(n.SheetName))?.FindName(n.Name, out nameSource);
                         // A name that is no defined name but a table's stands for the table's data, as Table1[].
                         if (def == null)
                             return (ctx.ReferenceSource as IStructuredReferenceSource)?.FindTable(n.Name, ctx.ContextRow, ctx.ContextColumn) == null
@@ -287,6 +287,8 @@ namespace GrapeCity.CalcEngine
         private object Operate(OperatorExpression o, IEvaluationContext ctx)
         {
             object left = Eval(o.Left, ctx), right = o.Right == null ? null : Eval(o.Right, ctx);
+            if (o.Kind == OperatorKind.Range || o.Kind == OperatorKind.Union)
+                return Join(o.Kind, left, right);
             if (!IsArrayContext(ctx) || !(IsBlock(left) || IsBlock(right)))
                 return Operate(o, Scalar(left, ctx), Scalar(right, ctx));
             object[,] x = Block(left, ctx), y = o.Right == null ? x : Block(right, ctx);
@@ -295,6 +297,17 @@ namespace GrapeCity.CalcEngine
                 for (int j = 0; j < result.GetLength(1); j++)
                     result[i, j] = Operate(o, At(x, i, j), o.Right == null ? null : At(y, i, j));
             return result;
+        }
+
+        /// <summary>The areas of a union (each side one or more), or the block a range operator spans over two references of one sheet.</summary>
+        private static object Join(OperatorKind kind, object left, object right)
+        {
+            var x = left as RangeReference[] ?? (left is RangeReference a ? new[] { a } : null);
+            var y = right as RangeReference[] ?? (right is RangeReference b ? new[] { b } : null);
+            if (x == null || y == null) return left as CalcError? ?? right as CalcError? ?? CalcError.Value;
+            if (kind == OperatorKind.Union) return System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(x, y));
+            if (x.Length != 1 || y.Length != 1 || x[0].Source != y[0].Source) return CalcError.Value;
+            return new RangeReference(Math.Min(x[0].Row, y[0].Row), Math.Min(x[0].Column, y[0].Column), Math.Max(x[0].Row2, y[0].Row2), Math.Max(x[0].Column2, y[0].Column2)).WithSource(x[0].Source);
         }
 
         /// <summary>The size two blocks spread to along one side: a single row or column spreads over the other's, else the larger.</summary>

@@ -119,6 +119,9 @@ namespace GrapeCity.CalcEngine
             if (Take("-")) return new OperatorExpression(OperatorKind.Negate, ParseUnary(), null);
             if (Take("+")) return new OperatorExpression(OperatorKind.Plus, ParseUnary(), null);
             var e = ParsePrimary();
+            // A range between references that are not both written as cells: A1:INDEX(A1:A5,3).
+            while (Take(":"))
+                e = new OperatorExpression(OperatorKind.Range, e, ParsePrimary());
             while (Take("%"))
                 e = new OperatorExpression(OperatorKind.Percent, e, null);
             return e;
@@ -134,6 +137,9 @@ namespace GrapeCity.CalcEngine
             {
                 pos++;
                 var inner = ParseComparison();
+                // A list in parentheses is the union of its references: (A1,A2).
+                while (Take(ListSeparator.ToString()))
+                    inner = new OperatorExpression(OperatorKind.Union, inner, ParseComparison());
                 if (!Take(")")) throw Error("Missing ')'");
                 return new ParenthesesExpression(inner);
             }
@@ -142,7 +148,22 @@ namespace GrapeCity.CalcEngine
             if (c == '{')
                 return ParseArray();
             if (c == '[')
+            {
+                // An external reference names its book before the sheet: [Book1.xlsx]Sheet1!A1.
+                int close = text.IndexOf(']', pos), book = pos;
+                if (close > 0 && text.IndexOf('[', pos + 1, close - pos - 1) < 0)
+                {
+                    pos = close + 1;
+                    string bookSheet = text.Substring(book, pos - book) + ReadIdentifier();
+                    if (pos < text.Length && text[pos] == '!')
+                    {
+                        pos++;
+                        return SheetItem(bookSheet);
+                    }
+                    pos = book;
+                }
                 return ParseStructured(null);
+            }
             if (c == '#')
             {
                 var err = ReadError();
@@ -164,17 +185,25 @@ namespace GrapeCity.CalcEngine
                 sheet = ReadQuoted('\'');
                 if (pos >= text.Length || text[pos] != '!') throw Error("Missing '!' after sheet name");
                 pos++;
-                return TryReference(sheet) ?? throw Error("Bad reference");
+                return SheetItem(sheet);
             }
             var refExpr = TryReference(null);
             if (refExpr != null) return refExpr;
             string ident = ReadIdentifier();
             if (ident.Length == 0)
                 throw Error("Unexpected '" + c + "'");
+            if (pos + 1 < text.Length && text[pos] == ':')
+            {
+                // A 3-D reference runs over the sheets from one to another: Sheet1:Sheet3!A1.
+                int colon = pos++;
+                string last = ReadIdentifier();
+                if (last.Length > 0 && pos < text.Length && text[pos] == '!') ident += ":" + last;
+                else pos = colon;
+            }
             if (pos < text.Length && text[pos] == '!')
             {
                 pos++;
-                return TryReference(ident) ?? throw Error("Bad reference");
+                return SheetItem(ident);
             }
             if (pos < text.Length && text[pos] == '[')
                 return ParseStructured(ident);
@@ -194,6 +223,16 @@ namespace GrapeCity.CalcEngine
             if (string.Equals(ident, "TRUE", StringComparison.OrdinalIgnoreCase)) return new ConstantExpression(true);
             if (string.Equals(ident, "FALSE", StringComparison.OrdinalIgnoreCase)) return new ConstantExpression(false);
             return new NameExpression(ident);
+        }
+
+        /// <summary>What follows a sheet's name and '!': a reference, or a name of that sheet.</summary>
+        private Expression SheetItem(string sheet)
+        {
+            var r = TryReference(sheet);
+            if (r != null) return r;
+            string name = ReadIdentifier();
+            if (name.Length == 0) throw Error("Bad reference");
+            return new NameExpression(name, sheet);
         }
 
         /// <summary>

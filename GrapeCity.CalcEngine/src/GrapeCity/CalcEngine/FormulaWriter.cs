@@ -47,6 +47,7 @@ namespace GrapeCity.CalcEngine
                     else sb.Append(r1c1 ? FormulaEngine.R1C1Text(re.Reference) : FormulaEngine.A1Text(re.Reference, row, column));
                     break;
                 case NameExpression n:
+                    if (n.SheetName != null) sb.Append(QuoteSheet(n.SheetName)).Append('!');
                     sb.Append(n.Name);
                     break;
                 case StructuredReferenceExpression sr:
@@ -121,6 +122,7 @@ namespace GrapeCity.CalcEngine
                 case OperatorKind.Greater: return ">";
                 case OperatorKind.GreaterOrEqual: return ">=";
                 case OperatorKind.Range: return ":";
+                case OperatorKind.Union: return ",";
                 default: return "";
             }
         }

@@ -5,6 +5,6 @@ namespace GrapeCity.CalcEngine
     {
         Add, Subtract, Multiply, Divide, Power, Concatenate,
         Equal, NotEqual, Less, LessOrEqual, Greater, GreaterOrEqual,
-        Negate, Plus, Percent, Range,
+        Negate, Plus, Percent, Range, Union,
     }
 }

@@ -233,25 +233,49 @@ namespace FarPoint.CalcEngine
         /// Two cells of one sheet make a range; any other ends (names, functions) make a range
         /// known only once they are evaluated.
         /// </summary>
-        private static Expression MakeRange(Expression first, Expression last)
+        private Expression MakeRange(Expression first, Expression last)
         {
             CellExpression a = first as CellExpression;
             CellExpression b = last as CellExpression;
             if (a != null && b != null)
             {
-                int row = Math.Min(a.Row, b.Row);
-                int column = Math.Min(a.Column, b.Column);
-                return new RangeExpression(row, column, Math.Abs(b.Row - a.Row) + 1, Math.Abs(b.Column - a.Column) + 1, a.RowRelative, a.ColumnRelative);
+                return Span(null, a.Row, a.Column, a.RowRelative, a.ColumnRelative, b.Row, b.Column, b.RowRelative, b.ColumnRelative);
             }
             ExternalCellExpression x = first as ExternalCellExpression;
             CellExpression y = last as CellExpression;
             if (x != null && y != null)
             {
-                int row = Math.Min(x.Row, y.Row);
-                int column = Math.Min(x.Column, y.Column);
-                return new ExternalRangeExpression(x.Source, row, column, Math.Abs(y.Row - x.Row) + 1, Math.Abs(y.Column - x.Column) + 1, x.RowRelative, x.ColumnRelative);
+                return Span(x.Source, x.Row, x.Column, x.RowRelative, x.ColumnRelative, y.Row, y.Column, y.RowRelative, y.ColumnRelative);
             }
             return new MultiRangeExpression(first, last);
+        }
+
+        /// <summary>
+        /// The range between two corners. A relative corner is an offset from the formula's cell,
+        /// an absolute one a sheet index: where the corners differ ($A$1:A5), that side is kept as
+        /// sheet indexes.
+        /// </summary>
+        private Expression Span(object source, int r1, int c1, bool rowRelative1, bool columnRelative1, int r2, int c2, bool rowRelative2, bool columnRelative2)
+        {
+            if (rowRelative1 != rowRelative2)
+            {
+                r1 += rowRelative1 ? baseRow : 0;
+                r2 += rowRelative2 ? baseRow : 0;
+            }
+            if (columnRelative1 != columnRelative2)
+            {
+                c1 += columnRelative1 ? baseColumn : 0;
+                c2 += columnRelative2 ? baseColumn : 0;
+            }
+            int row = Math.Min(r1, r2);
+            int column = Math.Min(c1, c2);
+            bool rowRelative = rowRelative1 && rowRelative2;
+            bool columnRelative = columnRelative1 && columnRelative2;
+            if (source != null)
+            {
+                return new ExternalRangeExpression(source, row, column, Math.Abs(r2 - r1) + 1, Math.Abs(c2 - c1) + 1, rowRelative, columnRelative);
+            }
+            return new RangeExpression(row, column, Math.Abs(r2 - r1) + 1, Math.Abs(c2 - c1) + 1, rowRelative, columnRelative);
         }
 
         private Expression ParsePrimary()
@@ -291,7 +315,7 @@ namespace FarPoint.CalcEngine
             if (char.IsDigit(ch) || ch == '.')
             {
                 int start = pos;
-                Expression range = TryWholeRowRange();
+                Expression range = TryWholeRowRange(null);
                 if (range != null)
                 {
                     return range;
@@ -312,7 +336,10 @@ namespace FarPoint.CalcEngine
             else
             {
                 int start = pos;
-                string word = ReadWord();
+                // Another book's sheet is written [Book1.xlsx]Sheet1; the book stays part of the sheet's name.
+                int book = Peek() == '[' ? text.IndexOf(']', pos) + 1 - pos : 0;
+                pos += Math.Max(book, 0);
+                string word = text.Substring(start, pos - start) + ReadWord();
                 if (word.Length > 0 && Peek() == '!')
                 {
                     sheet = word;
@@ -340,6 +367,22 @@ namespace FarPoint.CalcEngine
             if (word.Length == 0)
             {
                 throw Error("unexpected '" + Peek() + "'");
+            }
+            if (sheet == null && Peek() == '[')
+            {
+                // A structured reference (Table1[Col], Table1[[#Headers],[A]:[B]]) keeps its text as the table it names.
+                int open = pos, depth = 0;
+                do
+                {
+                    depth += text[pos] == '[' ? 1 : text[pos] == ']' ? -1 : 0;
+                    pos++;
+                }
+                while (depth > 0 && pos < text.Length);
+                if (depth > 0)
+                {
+                    throw Error("']' expected");
+                }
+                return new TableReferenceExpression(word + text.Substring(open, pos - open));
             }
             SkipSpaces();
             if (sheet == null && Peek() == '(')
@@ -649,19 +692,48 @@ namespace FarPoint.CalcEngine
                     }
                 }
                 pos = start;
-                return null;
+                // Whole rows, as $2:$3 or Sheet2!1:1.
+                Expression rows = TryWholeRowRange(sheet);
+                if (rows == null)
+                {
+                    pos = start;
+                }
+                return rows;
             }
             int row = 0, column2 = 0;
             bool rowRelative, columnRelative;
-            if (ReadR1C1Part('R', out row, out rowRelative) && ReadR1C1Part('C', out column2, out columnRelative) && !IsNameCharAt(pos) && Peek() != '(')
+            bool hasRow = ReadR1C1Part('R', out row, out rowRelative);
+            bool hasColumn = ReadR1C1Part('C', out column2, out columnRelative);
+            if (hasRow && hasColumn && !IsNameCharAt(pos) && Peek() != '(')
             {
                 return Cell(sheet, row, column2, rowRelative, columnRelative);
+            }
+            // A whole row or column stands alone, as AppendCorner writes them: R1, C[-4], R1:R2.
+            if (hasRow != hasColumn && !IsNameCharAt(pos) && Peek() != '(')
+            {
+                int first = hasRow ? row : column2;
+                int last;
+                bool relative = hasRow ? rowRelative : columnRelative;
+                int after = pos;
+                if (!Take(":") || !ReadR1C1Part(hasRow ? 'R' : 'C', out last, out relative) || IsNameCharAt(pos) || Peek() == 'C' || Peek() == 'c')
+                {
+                    pos = after;
+                    last = first;
+                    relative = hasRow ? rowRelative : columnRelative;
+                }
+                int low = Math.Min(first, last);
+                int count = Math.Abs(last - first) + 1;
+                if (sheet != null)
+                {
+                    return hasRow ? new ExternalRangeExpression(sheet, low, -1, count, -1, relative, false) : new ExternalRangeExpression(sheet, -1, low, -1, count, false, relative);
+                }
+                return hasRow ? new RangeExpression(low, -1, count, -1, relative, false) : new RangeExpression(-1, low, -1, count, false, relative);
             }
             pos = start;
             return null;
         }
 
-        private Expression TryWholeRowRange()
+        private Expression TryWholeRowRange(string sheet)
         {
             int r1, r2;
             bool a1, a2;
@@ -669,6 +741,10 @@ namespace FarPoint.CalcEngine
             {
                 int row = Math.Min(r1, r2);
                 bool relative = !a1;
+                if (sheet != null)
+                {
+                    return new ExternalRangeExpression(sheet, relative ? row - baseRow : row, -1, Math.Abs(r2 - r1) + 1, -1, relative, false);
+                }
                 return new RangeExpression(relative ? row - baseRow : row, -1, Math.Abs(r2 - r1) + 1, -1, relative, false);
             }
             return null;

@@ -91,16 +91,19 @@ namespace FarPoint.Web.Spread.Model
                 return null;
             if (expression is ConstantExpression)
                 return ((ConstantExpression)expression).Value;
+            if (expression is ExternalReferenceExpression)
+            {
+                // Another sheet's cells, read there as the same reference made on that sheet.
+                ExternalReferenceExpression x = (ExternalReferenceExpression)expression;
+                DefaultSheetDataModel other = calcController.FindExternalDataModel(x.Source);
+                if (other == null)
+                    return CalcError.Reference;
+                return other.EvaluateEx(new RangeExpression(x.Row, x.Column, x.RowCount, x.ColumnCount, x.RowRelative, x.ColumnRelative), row, column, requiresReference, keepArray);
+            }
             if (expression is ReferenceExpression)
             {
                 ReferenceExpression re = (ReferenceExpression)expression;
                 DefaultSheetDataModel model = this;
-                if (expression is ExternalReferenceExpression)
-                {
-                    model = calcController.FindExternalDataModel(((ExternalReferenceExpression)expression).Source);
-                    if (model == null)
-                        return CalcError.Reference;
-                }
                 bool noRow = re.Row == -1 && !re.RowRelative;
                 bool noColumn = re.Column == -1 && !re.ColumnRelative;
                 int r = noRow ? 0 : re.Row + (re.RowRelative ? row : 0);
@@ -127,7 +130,7 @@ namespace FarPoint.Web.Spread.Model
             if (expression is UnaryOperatorExpression)
             {
                 UnaryOperatorExpression u = (UnaryOperatorExpression)expression;
-                object a = EvaluateEx(u.Arg, row, column, false, false);
+                object a = EvaluateEx(u.Arg, row, column, false, keepArray);
                 if (a is CalcError)
                     return a;
                 try
@@ -141,9 +144,12 @@ namespace FarPoint.Web.Spread.Model
             }
             if (expression is BinaryOperatorExpression)
             {
+                // Where arrays are kept (a function's argument) operators work on whole blocks; a
+                // union joins the references themselves.
                 BinaryOperatorExpression b = (BinaryOperatorExpression)expression;
-                object a0 = EvaluateEx(b.Arg0, row, column, false, false);
-                object a1 = EvaluateEx(b.Arg1, row, column, false, false);
+                bool union = b.Operator is UnionOperatorInfo;
+                object a0 = EvaluateEx(b.Arg0, row, column, union, keepArray);
+                object a1 = EvaluateEx(b.Arg1, row, column, union, keepArray);
                 if (a0 is CalcError)
                     return a0;
                 if (a1 is CalcError)
@@ -257,6 +263,14 @@ namespace FarPoint.Web.Spread.Model
             public override object GetValue(int r, int c)
             {
                 return model.GetValue(r, c);
+            }
+
+            /// <summary>
+            /// The whole model, which OFFSET bounds the block it moves to by.
+            /// </summary>
+            public override CalcReference GetSource()
+            {
+                return new CellBlock(model, 0, 0, model.RowCount, model.ColumnCount);
             }
         }
 

@@ -1,0 +1,67 @@
+using System;
+using FarPoint.Web.Spread.Model;
+using Xunit;
+
+namespace FarPoint.Web.Spread.Tests
+{
+    /// <summary>The web grid's formulas: references of every form, read, evaluated and written back in both styles.</summary>
+    public class FormulaTests
+    {
+        private static SheetView SheetOfFive(RalraNo spread)
+        {
+            var sheet = new SheetView { RowCount = 8, ColumnCount = 4 };
+            spread.Sheets.Add(sheet);
+            for (int row = 0; row < 5; row++)
+                sheet.SetValue(row, 0, row + 1.0);
+            return sheet;
+        }
+
+        [Fact]
+        public void ReferencesOfEveryFormReadAndComeBackThroughR1C1()
+        {
+            var sheet = SheetOfFive(new RalraNo());
+            var cells = new (int, string, string, object)[]
+            {
+                (0, "SUM($A$1:A5)", "SUM($A$1:$A$5)", 15.0), (1, "SUM(A:A)", "SUM(A:A)", 15.0), (6, "SUM($2:$3)", "SUM($2:$3)", 20.0),
+                (3, "Table1[Col]", "Table1[Col]", null), (4, "[Book1.xlsx]Sheet1!A1", "'[Book1.xlsx]Sheet1'!A1", CalcEngine.CalcError.Reference),
+            };
+            foreach (var (row, formula, _, _) in cells)
+                sheet.SetFormula(row, 2, formula);
+            foreach (var (row, _, written, value) in cells)
+            {
+                Assert.Equal(written, sheet.GetFormula(row, 2));
+                if (value != null) Assert.Equal(value, sheet.GetValue(row, 2));
+            }
+            sheet.ReferenceStyle = ReferenceStyle.R1C1;
+            foreach (var (row, _, _, _) in cells)
+                sheet.SetFormula(row, 2, sheet.GetFormula(row, 2));
+            sheet.ReferenceStyle = ReferenceStyle.A1;
+            foreach (var (row, _, written, value) in cells)
+            {
+                Assert.Equal(written, sheet.GetFormula(row, 2));
+                if (value != null) Assert.Equal(value, sheet.GetValue(row, 2));
+            }
+        }
+
+        [Fact]
+        public void OtherSheetsUnionsOffsetsAndArrayOperandsEvaluate()
+        {
+            var spread = new RalraNo();
+            var sheet = SheetOfFive(spread);
+            var data = new SheetView { RowCount = 4, ColumnCount = 2, SheetName = "Data" };
+            spread.Sheets.Add(data);
+            data.SetValue(0, 0, 10.0);
+            data.SetValue(1, 0, 20.0);
+            var cells = new (string, double)[]
+            {
+                ("Data!A1+1", 11), ("SUM(Data!A1:A2)", 30), ("SUM(Data!A:A)", 30), ("SUM((A1,A3:A4))", 8),
+                ("SUM(OFFSET(A1,1,0,2,1))", 5), ("SUMPRODUCT((A1:A5>2)*A1:A5)", 12),
+            };
+            foreach (var (formula, value) in cells)
+            {
+                sheet.SetFormula(7, 2, formula);
+                Assert.Equal(value, Convert.ToDouble(sheet.GetValue(7, 2)));
+            }
+        }
+    }
+}

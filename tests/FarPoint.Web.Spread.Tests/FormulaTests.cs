@@ -54,7 +54,7 @@ namespace FarPoint.Web.Spread.Tests
             data.SetValue(1, 0, 20.0);
             var cells = new (string, double)[]
             {
-                ("Data!A1+1", 11), ("SUM(Data!A1:A2)", 30), ("SUM(Data!A:A)", 30), ("SUM((A1,A3:A4))", 8),
+                ("Data!A1+1", 11), ("SUM(Data!A1:A2)", 30), ("SUM(Data!A:A)", 30), ("SUM(Data!1:1)", 10), ("SUM((A1,A3:A4))", 8),
                 ("SUM(OFFSET(A1,1,0,2,1))", 5), ("SUMPRODUCT((A1:A5>2)*A1:A5)", 12),
             };
             foreach (var (formula, value) in cells)

@@ -1,0 +1,50 @@
+using FarPoint.Win.Spread;
+using Xunit;
+
+public class FormulaEngineTests
+{
+    [Fact]
+    public void FunctionsTheNewerEngineLacksComeFromTheOlderOne()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 6;
+        sheet.ColumnCount = 3;
+        for (int r = 0; r < 5; r++)
+        {
+            sheet.SetValue(r, 0, r + 1.0);
+            sheet.SetText(r, 1, r % 2 == 0 ? "a" : "b");
+        }
+        var cases = new (string, double)[]
+        {
+            ("ROUND(PMT(0.1,2,100),4)", -57.619), ("ROUND(STDEV(A1:A5),4)", 1.5811), ("CHOOSE(2,7,8,9)", 8),
+            ("SUMIFS(A1:A5,B1:B5,\"a\")", 9), ("COUNTIFS(B1:B5,\"b\")", 2), ("LOG(100)", 2), ("TRUNC(-2.7)", -2),
+            ("WEEKDAY(1)", 1), ("LARGE(A1:A5,2)", 4), ("LOOKUP(3,A1:A5)", 3),
+        };
+        foreach (var (formula, expected) in cases)
+        {
+            sheet.SetFormula(5, 2, formula);
+            Assert.Equal(expected, System.Convert.ToDouble(sheet.GetValue(5, 2)), 4);
+        }
+    }
+}
+
+public class FormulaEngineContextTests
+{
+    [Fact]
+    public void NamesGivenAsExpressionsReadInTheStyleTheirCallersWrite()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 6;
+        sheet.ColumnCount = 3;
+        for (int r = 0; r < 5; r++)
+            sheet.SetValue(r, 0, r + 1.0);
+        sheet.SetValue(1, 1, 7.0);
+        var parser = new FarPoint.CalcEngine.Parser();
+#pragma warning disable CS0618
+        sheet.AddCustomName("Col", parser.Parse("$A$1:$A$5", 0, 0, false));
+        sheet.AddCustomName("Cell", parser.Parse("$B$2", 0, 0, false), true, null);
+#pragma warning restore CS0618
+        sheet.SetFormula(5, 2, "SUM(Col)+Cell");
+        Assert.Equal(22.0, System.Convert.ToDouble(sheet.GetValue(5, 2)));
+    }
+}

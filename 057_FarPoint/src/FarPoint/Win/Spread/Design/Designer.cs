@@ -1,7 +1,10 @@
 // Stand-in for the designer program (the ribbon window that edits a grid control, with
 // its plug-ins, which no part holds): a plain window holding the command tool strip and a grid
-// with a copy of the grid it edits; OK and Apply write the copy back to that grid.
+// with a copy of the grid it edits; OK and Apply write the copy back to that grid, keeping its
+// sheets' data sources, data members and row counts and its charts' menus, as the wizard does.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -127,11 +130,42 @@ namespace FarPoint.Win.Spread.Design
 			}
 		}
 
+		/// <summary>
+		/// Runs <paramref name="open"/>, which opens the sheets again from a saved stream, then gives
+		/// them back, in sheet order, the data sources and data members the stream drops, and the row
+		/// counts they opened with, which the rebinding changes.
+		/// </summary>
+		internal static void OpenKeepingBindings(IList sheets, MethodInvoker open)
+		{
+			ArrayList sources = new ArrayList();
+			ArrayList members = new ArrayList();
+			foreach (SheetView sheet in sheets)
+			{
+				sources.Add(sheet.DataSource);
+				members.Add(sheet.DataMember);
+			}
+			open();
+			for (int i = 0; i < sheets.Count && i < sources.Count; i++)
+			{
+				SheetView sheet = (SheetView)sheets[i];
+				int rowCount = sheet.RowCount;
+				sheet.DataSource = sources[i];
+				if (!string.IsNullOrEmpty((string)members[i]) || !string.IsNullOrEmpty(sheet.DataMember))
+					sheet.DataMember = (string)members[i];
+				sheet.RowCount = rowCount;
+			}
+		}
+
 		private void Apply()
 		{
 			if (Applying != null)
 				Applying(this, EventArgs.Empty);
-			CopySpread(this.spreadDesigner.Spread, this.target);
+			Dictionary<string, ContextMenuStrip> menus = null;
+			Dictionary<string, string> tags = null;
+			common.m_c(this.target, ref menus, ref tags);
+			common.m_e(this.target);
+			OpenKeepingBindings(this.target.Sheets, delegate { CopySpread(this.spreadDesigner.Spread, this.target); });
+			common.m_d(this.target, menus, tags);
 			if (Applied != null)
 				Applied(this, EventArgs.Empty);
 		}

@@ -1,7 +1,8 @@
 // Stand-in for the ribbon of the designer program (its command ribbon over the grid it
 // edits), which no part holds: a tool strip with the file and print commands over a grid control.
 // Each command is announced through CommandExecuting first; when no handler takes it, the plain
-// action runs (open or save the grid's XML, print the active sheet as its print settings say).
+// action runs (open or save the grid's XML, print the active sheet as its print settings say,
+// preview it, or write it to a PDF file).
 using System;
 using System.Windows.Forms;
 using FarPoint.Win.Spread;
@@ -94,10 +95,37 @@ namespace GrapeCity.Spreadsheet.WinForms.Ribbon
 					this.spread.Save(this.fileName, false);
 					break;
 				case "Print":
-				case "PrintPdf":
-				case "PrintPreview":
 					// The active sheet's print settings (printer, PDF, preview) decide how it prints.
 					this.spread.PrintSheet(this.spread.ActiveSheet);
+					break;
+				case "PrintPdf":
+				case "PrintPreview":
+					// Preview, or the PDF file asked for, through a copy of the sheet's print settings
+					// put on the sheet while it prints (here, not on a new thread) and taken off after.
+					PrintInfo settings = this.spread.ActiveSheet.PrintInfo;
+					PrintInfo info = (PrintInfo)settings.Clone();
+					info.Preview = commandName == "PrintPreview";
+					if (!info.Preview)
+					{
+						using (SaveFileDialog dialog = new SaveFileDialog())
+						{
+							dialog.Filter = "PDF files (*.pdf)|*.pdf";
+							if (dialog.ShowDialog(this) != DialogResult.OK)
+								break;
+							info.PrintToPdf = true;
+							info.PdfWriteTo = PdfWriteTo.File;
+							info.PdfFileName = dialog.FileName;
+						}
+					}
+					this.spread.ActiveSheet.PrintInfo = info;
+					try
+					{
+						this.spread.PrintSheet(this.spread.ActiveSheetIndex, false);
+					}
+					finally
+					{
+						this.spread.ActiveSheet.PrintInfo = settings;
+					}
 					break;
 			}
 		}

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 using Xunit;
@@ -53,11 +54,42 @@ namespace FarPoint.Web.Spread.Design4.Tests
         {
             using (DesignerForm form = Open(Control()))
             {
-                ToolStripItem toolStripItem = Controls(form).OfType<ToolStrip>().ToList()
-                    .SelectMany(s => s.Items.Cast<ToolStripItem>().ToList()).SelectMany(Flatten).ToList().Single(i => i.Name == item);
-                Assert.Equal(dialog, Dialogs.ShownBy(toolStripItem.PerformClick));
+                Assert.Equal(dialog, Dialogs.ShownBy(Item(form, item).PerformClick));
                 form.Close();
             }
+        }
+
+        [Fact]
+        public void CellTypeItemOpensTheStyleEditorOnItsPageAndSetsTheSelectedCells()
+        {
+            using (DesignerForm form = Open(Control()))
+            {
+                // The browser stand-in runs no page script and raises no mouse move: the selection (rows 1-2 of
+                // column 1) is handed to the designer's script object as the page script hands it, and the commands are
+                // prepared as a mouse move over the page prepares them.
+                const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+                object designer = form.GetType().GetField("webBasedDesigner1", Private).GetValue(form);
+                object scripts = designer.GetType().GetProperty("ScriptManager").GetValue(designer);
+                ClientScriptObject external = (ClientScriptObject)scripts.GetType().GetProperty("WindowExternal").GetValue(scripts);
+                SheetView sheet = (SheetView)Dialogs.Find<PropertyGrid>(form, "propertyGrid1").SelectedObject;
+                external.OnSelectionChanged(sheet.RalraNo.ClientID, "Cell", 1, 1, 2, 1, 1, 1);
+                designer.GetType().GetMethod("PrepareCommands", Private).Invoke(designer, new object[] { null });
+                string page = null;
+                Assert.Equal("StyleEditor", Dialogs.ShownBy(Item(form, "toolStripButtonTextCellType").PerformClick, editor =>
+                {
+                    page = Dialogs.Find<TabControl>(editor, "tabControl1").SelectedTab.Name;
+                    Dialogs.Find<Button>(editor, "buttonOk").PerformClick();
+                }));
+                Assert.Equal("CellType", page);
+                Assert.Equal(new[] { false, true, true, false }, Enumerable.Range(0, 4).Select(r => sheet.Cells[r, 1].CellType is TextCellType).ToArray());
+                form.Close();
+            }
+        }
+
+        private static ToolStripItem Item(Form form, string name)
+        {
+            return Controls(form).OfType<ToolStrip>().ToList()
+                .SelectMany(s => s.Items.Cast<ToolStripItem>().ToList()).SelectMany(Flatten).ToList().Single(i => i.Name == name);
         }
 
         private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)

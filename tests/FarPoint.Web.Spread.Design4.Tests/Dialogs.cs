@@ -14,9 +14,10 @@ namespace FarPoint.Web.Spread.Design4.Tests
     internal static class Dialogs
     {
         /// <summary>
-        /// The type name of the first modal form shown while the action runs, or null.
+        /// The type name of the first modal form shown while the action runs, or null. The form is handed to use
+        /// where given (which closes it), else closed.
         /// </summary>
-        public static string ShownBy(Action show)
+        public static string ShownBy(Action show, Action<Form> use = null)
         {
             string shown = null;
             using (Timer timer = new Timer { Interval = 100 })
@@ -28,7 +29,7 @@ namespace FarPoint.Web.Spread.Design4.Tests
                     {
                         timer.Stop();
                         shown = shown ?? modal.GetType().Name;
-                        modal.Close();
+                        if (use != null) use(modal); else modal.Close();
                     }
                 };
                 timer.Start();

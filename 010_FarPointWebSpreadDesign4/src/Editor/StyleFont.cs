@@ -64,8 +64,8 @@ namespace FarPoint.Web.Spread.Design4.Editor {
                 FontFamily[] fontFamilies = fontCollection.Families;
                 foreach (FontFamily fontFamily in fontFamilies)
                 {
-                    // Add throws if two families share a localized name.
-                    _fontFamilies.Add(fontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), fontFamily);
+                    // Two families may share a localized name (fontconfig lists some twice); the list shows it once.
+                    _fontFamilies[fontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID)] = fontFamily;
                 }
 
                 List<string> fontList = new List<string>(_fontFamilies.Keys);

@@ -1,7 +1,10 @@
+using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
+using Jint;
 using Xunit;
 
 namespace FarPoint.Web.Spread.Design4.Tests
@@ -64,15 +67,28 @@ namespace FarPoint.Web.Spread.Design4.Tests
         {
             using (DesignerForm form = Open(Control()))
             {
-                // The browser stand-in runs no page script and raises no mouse move: the selection (rows 1-2 of
-                // column 1) is handed to the designer's script object as the page script hands it, and the commands are
-                // prepared as a mouse move over the page prepares them.
+                // The browser stand-in runs no page script: the page's scripts (the grid's and the designer's) run in a
+                // JavaScript engine over a few browser objects, with the designer's script object as window.external.
+                // A click and a shift+click select rows 1-2 of column 1; the commands are then prepared as a mouse
+                // move over the page prepares them.
                 const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
                 object designer = form.GetType().GetField("webBasedDesigner1", Private).GetValue(form);
                 object scripts = designer.GetType().GetProperty("ScriptManager").GetValue(designer);
-                ClientScriptObject external = (ClientScriptObject)scripts.GetType().GetProperty("WindowExternal").GetValue(scripts);
                 SheetView sheet = (SheetView)Dialogs.Find<PropertyGrid>(form, "propertyGrid1").SelectedObject;
-                external.OnSelectionChanged(sheet.RalraNo.ClientID, "Cell", 1, 1, 2, 1, 1, 1);
+                string root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..", ".."));
+                Engine engine = new Engine().SetValue("external", scripts.GetType().GetProperty("WindowExternal").GetValue(scripts)).SetValue("id", sheet.RalraNo.ClientID);
+                foreach (string script in new[] { "tests/FarPoint.Web.Spread.Tests/Dom.js", "009_FarPointWebSpread/src/htc/ralrano.js", "010_FarPointWebSpreadDesign4/src/fpdesigner.js" })
+                {
+                    engine.Execute(File.ReadAllText(Path.Combine(root, script)));
+                }
+                engine.Execute(@"window.external = external;
+                    function el(tag, attrs, parent) { var e = document.createElement(tag); for (var n in attrs) e.setAttribute(n, attrs[n]); return parent.appendChild(e); }
+                    var grid = el('span', { id: id, RalraNo: 'Spread' }, el('form', {}, document)), view = el('table', { id: id + '_viewport' }, grid);
+                    [0, 1].forEach(function (c) { el('col', { FpCol: c }, view); });
+                    for (var r = 0; r < 3; r++) { var tr = el('tr', { RalraNo: 'r', FpKey: r }, view); el('td', {}, tr); el('td', {}, tr); }
+                    the_ralraNo.Init(grid); hookEvents(id);
+                    view.rows[1].cells[1].dispatch('click', {}); view.rows[2].cells[1].dispatch('click', { shiftKey: true });");
+                Assert.Equal(sheet.RalraNo.ClientID + ",Cell,1,1,2,1,1,1", engine.Evaluate("getSelection(id)").AsString());
                 designer.GetType().GetMethod("PrepareCommands", Private).Invoke(designer, new object[] { null });
                 string page = null;
                 Assert.Equal("StyleEditor", Dialogs.ShownBy(Item(form, "toolStripButtonTextCellType").PerformClick, editor =>
@@ -83,6 +99,15 @@ namespace FarPoint.Web.Spread.Design4.Tests
                 Assert.Equal("CellType", page);
                 Assert.Equal(new[] { false, true, true, false }, Enumerable.Range(0, 4).Select(r => sheet.Cells[r, 1].CellType is TextCellType).ToArray());
                 form.Close();
+            }
+        }
+
+        [Fact]
+        public void TheWizardsBarsPageShowsItsNotes()
+        {
+            using (Control page = (Control)Activator.CreateInstance(typeof(DesignerForm).Assembly.GetType("FarPoint.Web.Spread.Design4.Wizard.FpBarsConfig"), true))
+            {
+                Assert.All(new[] { "Grouping_Note", "CommandBar_Note" }, name => Assert.StartsWith("Note: ", Dialogs.Find<Label>(page, name).Text));
             }
         }
 

@@ -128,6 +128,8 @@ internal class WorkbookImportContext : SpreadBaseImportContext
         this.excelOpenSetting = excelOpenSetting;
         this.flattenStyle = flattenStyle;
         this.openInSpread = openInSpread;
+        // The open flags the import steps test (base.Options), the request's.
+        base.Options = excelOpenSetting == null ? ExcelOpenFlags.NoFlagsSet : excelOpenSetting.OpenFlags;
     }
 
     protected override GrapeCity.Spreadsheet.CompatibleFeatures CompatibleFeatures

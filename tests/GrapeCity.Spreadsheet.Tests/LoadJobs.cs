@@ -104,7 +104,9 @@ namespace GrapeCity.Spreadsheet.Tests
         {
             var set = new WorkbookSet();
             Assert.Equal(Reason.IncorrectFormat, set.Load(new MemoryStream(Encoding.ASCII.GetBytes("a,b,c")), null, false).Reason);
-            Assert.Equal(Reason.IncorrectFormat, set.Load(new MemoryStream(new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0, 0 }), null, false).Reason);
+            var xls = new MemoryStream(new byte[] { 0xD0, 0xCF, 0x11, 0xE0, 0, 0 });
+            Assert.Equal(Reason.IncorrectFormat, set.Load(xls, null, false).Reason);
+            Assert.Equal(0, xls.Position);
         }
     }
 }

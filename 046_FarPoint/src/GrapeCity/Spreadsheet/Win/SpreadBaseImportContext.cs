@@ -73,9 +73,9 @@ namespace GrapeCity.Spreadsheet.Win
 
         internal virtual bool IsFlattenStyle() => false;
 
-        internal virtual bool IsLoadDataOnly() => false;
+        internal override bool IsLoadDataOnly() => false;
 
-        internal virtual bool IsLoadDatAndFormulaOnly() => false;
+        internal override bool IsLoadDatAndFormulaOnly() => false;
 
         internal virtual bool IsLoadDataAsCombo() => false;
 

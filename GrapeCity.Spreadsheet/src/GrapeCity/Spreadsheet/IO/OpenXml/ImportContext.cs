@@ -24,6 +24,12 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         {
         }
 
+        /// <summary>True when only the cells' values are read (no formats, links, views or notes); the host's open flags tell.</summary>
+        internal virtual bool IsLoadDataOnly() => false;
+
+        /// <summary>True when, reading only the values, their formulas are read too.</summary>
+        internal virtual bool IsLoadDatAndFormulaOnly() => false;
+
         /// <summary>Called after the cells were read, while <see cref="Package"/> is still open (the host reads its own parts here).</summary>
         protected internal virtual void FinalizeImporting()
         {

@@ -21,10 +21,15 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         internal static OpenResult Read(Stream stream, ImportContext context, WorkbookSet workbookSet, bool valuesOnly)
         {
             var data = new MemoryStream();
+            long start = stream.CanSeek ? stream.Position : -1;
             stream.CopyTo(data);
             var bytes = data.GetBuffer();
             if (data.Length < 2 || bytes[0] != (byte)'P' || bytes[1] != (byte)'K')
+            {
+                // The stream is left where it was, for the reader the caller falls back to.
+                if (start >= 0) stream.Position = start;
                 return new OpenResult(Reason.IncorrectFormat);
+            }
             data.Position = 0;
             using (var package = System.IO.Packaging.Package.Open(data, FileMode.Open, FileAccess.Read))
             {
@@ -33,6 +38,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 context.Package = package;
                 var workbook = context.CreateImportingWorkbook(workbookSet, null);
                 context.StartImporting(workbook);
+                bool dataOnly = valuesOnly || context.IsLoadDataOnly(), noFormulas = valuesOnly || dataOnly && !context.IsLoadDatAndFormulaOnly();
                 var strings = ReadSharedStrings(package, workbookPart);
                 var styles = ReadStyles(package, workbookPart);
                 var sheets = XDocument.Load(workbookPart.GetStream()).Root.Element(Main + "sheets")?.Elements(Main + "sheet").ToList() ?? new List<XElement>();
@@ -59,8 +65,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     string state = (string)sheets[i].Attribute("state");
                     sheet.Visible = state == "hidden" ? SheetVisibility.Hidden : state == "veryHidden" ? SheetVisibility.VeryHidden : SheetVisibility.Visible;
                     var document = XDocument.Load(part.GetStream());
-                    ReadCells(sheet, document, strings, valuesOnly ? null : styles, valuesOnly);
-                    if (!valuesOnly)
+                    ReadCells(sheet, document, strings, dataOnly ? null : styles, noFormulas);
+                    if (!dataOnly)
                     {
                         ReadHyperlinks(sheet, document, part);
                         ReadView(sheet, document);

@@ -76,6 +76,10 @@ public class SparklineTests
         sheet.CopyRange(0, 5, 2, 5, 1, 1, false);
         Assert.Equal(new[] { 20.0, 21, 22, 23 }, Model(sheet, 2, 5).DataRange.Values);
         Assert.Equal(new[] { 0.0, 1, 2, 3 }, Model(sheet, 0, 5).DataRange.Values);
+        sheet.Cells[4, 5].Sparkline = sheet.Cells[0, 5].Sparkline;
+        Assert.Equal(new[] { 40.0, 41, 42, 43 }, Model(sheet, 4, 5).DataRange.Values);
+        sheet.MoveRange(4, 5, 6, 5, 1, 1, false);
+        Assert.Equal(new[] { 60.0, 61, 62, 63 }, Model(sheet, 6, 5).DataRange.Values);
         sheet.UngroupSparkline(new CellRange(0, 5, 2, 1));
         Assert.NotSame(Model(sheet, 0, 5).Group, Model(sheet, 1, 5).Group);
         Assert.Equal(new[] { 70.0, 71, 72, 73 }, Model(sheet, 1, 5).Group.DateRange.Values);

@@ -1,4 +1,7 @@
+using System.Linq;
 using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.Chart;
+using FarPoint.Win.Spread.Model;
 using FarPoint.Win.Spread.UndoRedo;
 using Xunit;
 
@@ -21,5 +24,31 @@ public class UndoTests
         Assert.Equal(20, sheet.GetRowHeight(2));
         Assert.True(action.PerformUndoAction(null));
         Assert.Equal(44, sheet.GetRowHeight(2));
+    }
+
+    // The context menu's sort (behind the licence) builds a one-key sort on the active column of the selection
+    // and runs it with the range sort action; the sparklines of the sorted rows keep reading their own rows.
+    [Fact]
+    public void MenuSortOfARangeUndoes()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 6;
+        sheet.ColumnCount = 6;
+        for (int r = 0; r < 6; r++)
+            for (int c = 0; c < 4; c++)
+                sheet.SetValue(r, c, r * 10.0 + c);
+        sheet.AddSparkline(new SheetCellRange(sheet, 0, 0, 6, 4), new CellRange(0, 5, 6, 1), SparklineType.Line, new ExcelSparklineSetting());
+        sheet.SetActiveCell(1, 1);
+        sheet.AddSelection(1, 1, 4, 5);
+        var sort = typeof(UndoAction).GetMethod("CreateKeySort", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+            .Invoke(null, new object[] { sheet, GrapeCity.Spreadsheet.SortOrder.Descending });
+        var action = (UndoAction)System.Activator.CreateInstance(typeof(SheetView).Assembly.GetType("RangeSortUndoAction"), sheet, sort);
+
+        Assert.True(action.PerformUndoAction(null));
+        Assert.Equal("1 41 31 21 11 51", string.Join(" ", new[] { 0, 1, 2, 3, 4, 5 }.Select(r => sheet.GetValue(r, 1))));
+        Assert.Equal(10.0, sheet.GetValue(1, 0));
+        Assert.Equal(new[] { 10.0, 41, 42, 43 }, ((GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet()).Sparklines[1, 5].DataRange.Values);
+        Assert.True(action.Undo(null));
+        Assert.Equal(11.0, sheet.GetValue(1, 1));
     }
 }

@@ -208,14 +208,15 @@ namespace GrapeCity.Spreadsheet
                 sheet.GetUsedBounds(out _, out int lc);
                 width = lc + 1;
             }
-            var copy = new Worksheet(sheet.Workbook, "~sort") { RowCount = byRows ? n : width, ColumnCount = byRows ? width : n };
+            // The rows (columns) are put in their new places on the copy, so a sparkline's data outside them stays on the sheet.
+            var copy = new Worksheet(sheet.Workbook, "~sort") { RowCount = byRows ? first + n : span + width, ColumnCount = byRows ? span + width : first + n };
             for (int i = 0; i < n; i++)
             {
-                if (byRows) sheet.Copy(first + order[i], span, i, 0, 1, width, ManipulationParts.Reordered, copy);
-                else sheet.Copy(span, first + order[i], 0, i, width, 1, ManipulationParts.Reordered, copy);
+                if (byRows) sheet.Copy(first + order[i], span, first + i, span, 1, width, ManipulationParts.Reordered, copy);
+                else sheet.Copy(span, first + order[i], span, first + i, width, 1, ManipulationParts.Reordered, copy);
             }
-            if (byRows) copy.Copy(0, 0, first, span, n, width, ManipulationParts.Reordered, sheet);
-            else copy.Copy(0, 0, span, first, width, n, ManipulationParts.Reordered, sheet);
+            if (byRows) copy.Copy(first, span, first, span, n, width, ManipulationParts.Reordered, sheet);
+            else copy.Copy(span, first, span, first, width, n, ManipulationParts.Reordered, sheet);
         }
     }
 }

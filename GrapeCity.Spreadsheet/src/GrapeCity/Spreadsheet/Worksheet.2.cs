@@ -567,10 +567,11 @@ namespace GrapeCity.Spreadsheet
             WholeAxes(target, ref fromRow, ref toRow, ref rowCount, ref fromColumn, ref toColumn, ref columnCount);
             int from = rows ? fromRow : fromColumn, count = rows ? rowCount : columnCount;
             var axisStyles = (rows || columns) && ManipulationParts.Styles(options) ? AxisStyles(rows, from, count) : null;
-            var saved = new Worksheet(Workbook, "~move") { RowCount = rowCount, ColumnCount = columnCount };
-            Copy(fromRow, fromColumn, 0, 0, rowCount, columnCount, options, saved);
+            // The block is kept at its own place, so a sparkline's data outside it stays on the sheet on the way.
+            var saved = new Worksheet(Workbook, "~move") { RowCount = RowCount, ColumnCount = ColumnCount };
+            Copy(fromRow, fromColumn, fromRow, fromColumn, rowCount, columnCount, options, saved);
             Clear(fromRow, fromColumn, rowCount, columnCount, options);
-            var result = saved.Copy(0, 0, toRow, toColumn, rowCount, columnCount, options, target);
+            var result = saved.Copy(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, options, target);
             if (result.Success && (rows || columns)) MoveAxes(rows, from, rows ? toRow : toColumn, count, target, axisStyles, false);
             return result;
         }

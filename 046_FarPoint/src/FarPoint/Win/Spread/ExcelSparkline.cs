@@ -214,8 +214,8 @@ namespace FarPoint.Win.Spread
 		}
 
 		/// <summary>
-		/// The formula is read before cloning. In A1 style it is set again on the clone against the
-		/// old cell when the position changes, so that relative references shift with the move.
+		/// The formula is read before cloning. In A1 style it is moved from the old cell to the new
+		/// one on the clone when the position changes, so that relative references shift with the move.
 		/// </summary>
 		internal ExcelSparkline CloneRelocated(int row, int column)
 		{
@@ -235,7 +235,7 @@ namespace FarPoint.Win.Spread
 						SparklineDataSource name = clone.DataRange;
 						if (name != null)
 						{
-							name.SetRefersTo(this.Row, this.Column, formula);
+							name.Formula = formula = name.MovedFormula(this.Row, this.Column, row, column);
 						}
 					}
 				}

@@ -6,7 +6,7 @@ using FarPoint.Win.Spread.CellType;
 using Xunit;
 
 /// <summary>
-/// Issue 37: the editors the edit cell types set up. Needs a display: run under xvfb-run -a.
+/// Issue 37: the editors the edit cell types set up, and a cell type read back from XML. Needs a display: run under xvfb-run -a.
 /// </summary>
 public class EditorTests
 {
@@ -34,5 +34,35 @@ public class EditorTests
         number.FocusPosition = EditorFocusCursorPosition.FirstInputPosition;
         number.InitializeEditorControl(editor, new Appearance(), 1f);
         Assert.Equal(EditModeCursorPosition.FirstInputPosition, editor.EditModeCursorPosition);
+    }
+
+    [Fact]
+    public void EditorTakesTheFocusIntoItsText()
+    {
+        using (Form form = new Form())
+        {
+            GeneralEditor editor = (GeneralEditor)new NumberCellType().GetEditorControl(new Appearance(), 1f);
+            form.Controls.Add(editor);
+            form.Show();
+            editor.Focus();
+            Assert.True(editor.Controls[0].Focused);
+        }
+    }
+
+    [Fact]
+    public void ColorPickerSavedToXmlKeepsItsSettings()
+    {
+        System.IO.StringWriter sw = new System.IO.StringWriter();
+        System.Xml.XmlTextWriter w = new System.Xml.XmlTextWriter(sw);
+        w.WriteStartElement("root");
+        new ColorPickerCellType { CustomColors = new[] { 255, 65280 }, Caption = "Pick", BoxWidth = 33 }.Serialize(w);
+        w.WriteEndElement();
+        System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+        doc.LoadXml(sw.ToString());
+        ColorPickerCellType picker = new ColorPickerCellType();
+        picker.Deserialize(new System.Xml.XmlNodeReader(doc.DocumentElement));
+        Assert.Equal(new[] { 255, 65280 }, picker.CustomColors);
+        Assert.Equal("Pick", picker.Caption);
+        Assert.Equal(33, picker.BoxWidth);
     }
 }

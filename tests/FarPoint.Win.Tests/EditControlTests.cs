@@ -65,4 +65,11 @@ public class EditControlTests
         Assert.Equal(System.Drawing.Color.Red.ToArgb(), button.BackColor2.ToArgb());
         Assert.Equal(new System.Drawing.Size(70, 20), button.Size);
     }
+
+    [Fact]
+    public void ButtonTextAlignNumbersAsTextAlign()
+    {
+        foreach (TextAlign align in Enum.GetValues(typeof(TextAlign)))
+            Assert.Equal((int)align, (int)Enum.Parse(typeof(ButtonTextAlign), align.ToString()));
+    }
 }

@@ -568,6 +568,7 @@ namespace FarPoint.Win
             buttonIndex = 0;
 
             this.controlType = ControlType.Normal;
+            CanFocusPriv = true;
             this.invalidOption = InvalidOption.ShowData;
             this.allowNull = false;
 

@@ -202,7 +202,7 @@ namespace FarPoint.Win.Spread.CellType
                         else if (r.Name.Equals("TextStyle") || r.Name.Equals("UnknownTextStyle"))
                             valueUnknownTextStyleFlag = true;
                         else if (r.Name.Equals("CustomColors"))
-                            valueCustomColorsFlag = true;
+                            CustomColors = Serializer.DeserializeIntArray(r);
                         else if (r.Name.Equals("Caption"))
                             Caption = Serializer.DeserializeString(r);
                         else if (r.Name.Equals("DropDown"))

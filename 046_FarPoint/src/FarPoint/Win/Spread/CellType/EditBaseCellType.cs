@@ -750,7 +750,7 @@ namespace FarPoint.Win.Spread.CellType
             if (formatter != null)
                 c.Formatter = formatter;
             c.DataKind = enumeratedType;
-            // a drop-down editor is a button edit, which its sub editor opens for; the text stays as editable as the cell
+            // a drop-down editor is a button edit, the one type both its button and its sub editor open for (its text opens it as a drop-down list does)
             c.ControlType = dropDownButton && enableSubEditor && SubEditor != null ? ControlType.ButtonEdit : ControlType.Normal;
             c.ReadOnly = readOnly;
             c.WordWrap = wordWrap;

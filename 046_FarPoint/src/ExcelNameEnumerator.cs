@@ -399,10 +399,11 @@ internal class ValueConverter
                         {
                             if (range.Row == range.Row2 && range.Column == range.Column2)
                             {
-                                var fxContext = (SFx)context;
+                                var fxContext = context as SFx;
                                 // A single cell is read into arg itself, replacing the reference
-                                // with its value before the next pass.
-                                fxContext.GetValueInternal(source, range.Row, range.Column, arg);
+                                // with its value before the next pass (from its sheet under the engine's own contexts).
+                                if (fxContext != null) fxContext.GetValueInternal(source, range.Row, range.Column, arg);
+                                else arg.SetValue(source.GetCellValue(range.Row, range.Column));
                                 continue;
                             }
                             else

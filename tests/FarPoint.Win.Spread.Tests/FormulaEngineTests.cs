@@ -14,11 +14,13 @@ public class FormulaEngineTests
             sheet.SetValue(r, 0, r + 1.0);
             sheet.SetText(r, 1, r % 2 == 0 ? "a" : "b");
         }
+        sheet.SetValue(0, 2, new System.DateTime(2024, 1, 15));
         var cases = new (string, double)[]
         {
             ("ROUND(PMT(0.1,2,100),4)", -57.619), ("ROUND(STDEV(A1:A5),4)", 1.5811), ("CHOOSE(2,7,8,9)", 8),
             ("SUMIFS(A1:A5,B1:B5,\"a\")", 9), ("COUNTIFS(B1:B5,\"b\")", 2), ("LOG(100)", 2), ("TRUNC(-2.7)", -2),
             ("WEEKDAY(1)", 1), ("LARGE(A1:A5,2)", 4), ("LOOKUP(3,A1:A5)", 3),
+            ("WEEKDAY(C1)", 2), ("ROUND(PMT(A1/10,A2,100),4)", -57.619),
         };
         foreach (var (formula, expected) in cases)
         {

@@ -36,6 +36,10 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal(7.0, Value(sheet, "=SUM(A1:INDEX(A1:A4,3))"));
             Assert.Equal(5.0, Value(sheet, "=Data!Total"));
             Assert.Equal("#REF!", Value(sheet, "=[Book1.xlsx]Sheet1!A1"));
+            sheet.Workbook.Worksheets.Add("Last").SetValue(0, 0, 100.0);
+            Assert.Equal(106.0, Value(sheet, "=SUM(Last:Sheet1!A1)"));
+            Assert.Equal(210.0, Value(sheet, "=SUM('Data:Last'!A1:A2)*2"));
+            Assert.Equal("#REF!", Value(sheet, "=SUM(Sheet1:Other!A1)"));
             var engine = sheet.Workbook.FormulaEngine;
             foreach (var (formula, written) in new[] { ("SUM((A1,A3))", "SUM((A1,A3))"), ("Data!Total", "Data!Total"),
                 ("[Book1.xlsx]Sheet1!A1", "'[Book1.xlsx]Sheet1'!A1"), ("SUM(Sheet1:Data!A1)", "SUM('Sheet1:Data'!A1)") })

@@ -255,6 +255,18 @@ namespace GrapeCity.CalcEngine
         {
             if (re.Reference.IsError) return CalcError.Reference;
             var source = re.Reference.Source ?? ctx.ReferenceSource;
+            int colon = re.SheetName?.IndexOf(':') ?? -1;
+            if (colon > 0)
+            {
+                // A 3-D reference stands for the areas of the same cells on each sheet from one to the other.
+                var sheets = ctx.ReferenceSource?.FindSources(re.SheetName.Substring(0, colon), re.SheetName.Substring(colon + 1));
+                if (sheets == null) return CalcError.Reference;
+                var areas = new RangeReference[sheets.Length];
+                for (int i = 0; i < sheets.Length; i++)
+                    if (ResolveReference(new ReferenceExpression(re.Reference, sheets[i].Name), ctx) is RangeReference area) areas[i] = area;
+                    else return CalcError.Reference;
+                return areas;
+            }
             if (re.SheetName != null)
             {
                 source = ctx.ReferenceSource?.FindSource(re.SheetName);

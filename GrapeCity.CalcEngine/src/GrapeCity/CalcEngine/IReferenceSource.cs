@@ -25,6 +25,9 @@ namespace GrapeCity.CalcEngine
         /// <summary>Another sheet of the same workbook, or null.</summary>
         IReferenceSource FindSource(string sheetName);
 
+        /// <summary>The sheets of the same workbook from one to another (in either order), as a 3-D reference runs over them; null when either is missing.</summary>
+        IReferenceSource[] FindSources(string firstSheetName, string lastSheetName);
+
         /// <summary>The formula of a defined name visible from this sheet (sheet scope first), or null.</summary>
         Expression FindName(string name, out IReferenceSource nameSource);
     }

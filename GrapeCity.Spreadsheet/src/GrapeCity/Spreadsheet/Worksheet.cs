@@ -444,6 +444,13 @@ namespace GrapeCity.Spreadsheet
 
         IReferenceSource IReferenceSource.FindSource(string sheetName) => Workbook?.FindSheet(sheetName);
 
+        IReferenceSource[] IReferenceSource.FindSources(string firstSheetName, string lastSheetName)
+        {
+            int first = Workbook?.FindSheet(firstSheetName)?.Index ?? -1, last = Workbook?.FindSheet(lastSheetName)?.Index ?? -1;
+            if (first < 0 || last < 0) return null;
+            return Enumerable.Range(Math.Min(first, last), Math.Abs(last - first) + 1).Select(i => (IReferenceSource)Workbook.Worksheets[i]).ToArray();
+        }
+
         Expression IReferenceSource.FindName(string name, out IReferenceSource nameSource)
         {
             var n = Names.Find(name) ?? Workbook?.Names.Find(name);

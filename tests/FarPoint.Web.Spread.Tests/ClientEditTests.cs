@@ -45,8 +45,8 @@ namespace FarPoint.Web.Spread.Tests
         [Fact]
         public void Page071TakesTheCheckBoxAndListCellsTheScriptPostsAndTheScriptEditsNoLockedCell()
         {
-            // Row 1 of 071's grid: the locked EmployeeID, the office list and the FullTime check box, each cell showing its
-            // own control; the check box column's editor.
+            // Row 1 of 071's grid: the locked EmployeeID (pasted into and double-clicked), the office list and the FullTime
+            // check box, each cell showing its own control; the check box column's editor.
             Engine engine = Script(@"
                 [0, 3, 5].forEach(function (c) { el('col', { FpCol: c }, view); });
                 var tr = el('tr', { RalraNo: 'r', FpKey: 1 }, view), id = el('td', { FpCellType: 'readonly' }, tr);
@@ -55,6 +55,10 @@ namespace FarPoint.Web.Spread.Tests
                 var editor = el('input', {}, el('div', { id: 'RalraNo1_e5', FpEditor: 'CheckBox' }, grid));
                 full.type = editor.type = 'checkbox';
                 the_ralraNo.Init(grid);
+                tr.cells[1].dispatch('click', {});
+                grid.Copy();
+                id.dispatch('click', {});
+                grid.Paste();
                 id.dispatch('dblclick', {});
                 office.value = '3';
                 office.dispatch('change', {});

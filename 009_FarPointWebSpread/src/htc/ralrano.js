@@ -108,9 +108,10 @@ var the_ralraNo = (function () {
         return input.type == "checkbox" ? (input.checked ? "True" : "false") : input.value;
     }
 
+    // Writes a cell as a paste or clear does; a read-only cell keeps its value.
     function write(spread, row, column, value) {
         var td = cellAt(spread, row, column);
-        if (!td) return;
+        if (!td || td.getAttribute("FpCellType") == "readonly") return;
         setValue(spread, row, column, value);
         td.textContent = value.length ? value : "\u00a0";
     }

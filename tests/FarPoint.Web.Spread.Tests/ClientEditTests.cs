@@ -68,9 +68,10 @@ namespace FarPoint.Web.Spread.Tests
             Assert.Equal("2", engine.Evaluate("id.textContent").AsString());
             Assert.True(engine.Evaluate("full.checked && full.parentNode.parentNode == tr.cells[2]").AsBoolean());
             string ticked = engine.Evaluate("posted()").AsString();
-            engine.Execute("full.checked = false; full.dispatch('change', {});");
+            // Unticked right in the cell, the post taken in the box's own click handler (as an AutoPostBack box posts).
+            engine.Execute("var unticked; full.addEventListener('click', function () { unticked = posted(); }); full.checked = false; full.dispatch('click', {});");
             Assert.Contains("<row key=\"1\"><cell key=\"3\">3</cell><cell key=\"5\">True</cell></row>", ticked);
-            string unticked = engine.Evaluate("posted()").AsString();
+            string unticked = engine.Evaluate("unticked").AsString();
             Assert.Contains("<cell key=\"5\">false</cell>", unticked);
 
             using (var db = new CrudDatabase())

@@ -40,12 +40,16 @@ Element.prototype = {
         return found;
     },
     querySelector: function (tags) { var all = this.getElementsByTagName("*"); return all.filter(function (e) { return tags.indexOf(e.tagName.toLowerCase()) >= 0; })[0] || null; },
-    addEventListener: function (type, f) { (this.listeners[type] = this.listeners[type] || []).push(f); },
-    removeEventListener: function (type, f) { var l = this.listeners[type] || []; if (l.indexOf(f) >= 0) l.splice(l.indexOf(f), 1); },
+    addEventListener: function (type, f, capture) { type = (capture ? "^" : "") + type; (this.listeners[type] = this.listeners[type] || []).push(f); },
+    removeEventListener: function (type, f, capture) { var l = this.listeners[(capture ? "^" : "") + type] || []; if (l.indexOf(f) >= 0) l.splice(l.indexOf(f), 1); },
+    // Capturing listeners from the top down, then the others from the target up.
     dispatch: function (type, e) {
         e = e || {};
         e.target = this;
-        for (var n = this; n; n = n.parentNode) (n.listeners[type] || []).forEach(function (f) { f(e); });
+        e.type = type;
+        var path = [];
+        for (var n = this; n; n = n.parentNode) path.push(n);
+        path.slice().reverse().concat(path).forEach(function (n, i) { (n.listeners[(i < path.length ? "^" : "") + type] || []).forEach(function (f) { f(e); }); });
     },
     focus: function () { },
     submit: function () { this.submitted = true; }

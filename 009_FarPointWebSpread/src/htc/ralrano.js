@@ -323,9 +323,11 @@ var the_ralraNo = (function () {
                     select(spread, row, column, 1, 1);
                 }
             };
-            // A change made right in a cell's own list or check box is an edit of that cell.
+            // A change made right in a cell's own list (its change) or check box (its click) is an edit of that cell, taken
+            // before the control's own handler can post the page (AutoPostBack).
             spread.fpChange = function (e) {
                 var td = e.target;
+                if ((e.type == "click") != (td.type == "checkbox")) return;
                 while (td && td != spread && td.tagName != "TD") td = td.parentNode;
                 var at = td && td.tagName == "TD" && !td.fpEditor ? place(td) : null;
                 if (at) setValue(spread, at.row, at.col, valueOf(e.target));
@@ -350,7 +352,8 @@ var the_ralraNo = (function () {
             if (view) {
                 view.addEventListener("dblclick", spread.fpDblClick, false);
                 view.addEventListener("click", spread.fpClick, false);
-                view.addEventListener("change", spread.fpChange, false);
+                view.addEventListener("change", spread.fpChange, true);
+                view.addEventListener("click", spread.fpChange, true);
             }
             var scroller = document.getElementById(spread.id + "_view");
             if (scroller) scroller.addEventListener("scroll", spread.fpScroll, false);
@@ -375,7 +378,8 @@ var the_ralraNo = (function () {
             var view = document.getElementById(spread.id + "_viewport");
             if (view && spread.fpDblClick) view.removeEventListener("dblclick", spread.fpDblClick, false);
             if (view && spread.fpClick) view.removeEventListener("click", spread.fpClick, false);
-            if (view && spread.fpChange) view.removeEventListener("change", spread.fpChange, false);
+            if (view && spread.fpChange) view.removeEventListener("change", spread.fpChange, true);
+            if (view && spread.fpChange) view.removeEventListener("click", spread.fpChange, true);
             var scroller = document.getElementById(spread.id + "_view");
             if (scroller && spread.fpScroll) scroller.removeEventListener("scroll", spread.fpScroll, false);
             var form = formOf(spread);

@@ -45,8 +45,8 @@ namespace FarPoint.Web.Spread.Tests
         [Fact]
         public void Page071TakesTheCheckBoxAndListCellsTheScriptPostsAndTheScriptEditsNoLockedCell()
         {
-            // Row 1 of 071's grid: the locked EmployeeID, the office list and the FullTime check box, each cell showing its
-            // own control; the check box column's editor.
+            // Row 1 of 071's grid: the locked EmployeeID (pasted into and double-clicked), the office list and the FullTime
+            // check box, each cell showing its own control; the check box column's editor.
             Engine engine = Script(@"
                 [0, 3, 5].forEach(function (c) { el('col', { FpCol: c }, view); });
                 var tr = el('tr', { RalraNo: 'r', FpKey: 1 }, view), id = el('td', { FpCellType: 'readonly' }, tr);
@@ -55,6 +55,10 @@ namespace FarPoint.Web.Spread.Tests
                 var editor = el('input', {}, el('div', { id: 'RalraNo1_e5', FpEditor: 'CheckBox' }, grid));
                 full.type = editor.type = 'checkbox';
                 the_ralraNo.Init(grid);
+                tr.cells[1].dispatch('click', {});
+                grid.Copy();
+                id.dispatch('click', {});
+                grid.Paste();
                 id.dispatch('dblclick', {});
                 office.value = '3';
                 office.dispatch('change', {});
@@ -64,9 +68,10 @@ namespace FarPoint.Web.Spread.Tests
             Assert.Equal("2", engine.Evaluate("id.textContent").AsString());
             Assert.True(engine.Evaluate("full.checked && full.parentNode.parentNode == tr.cells[2]").AsBoolean());
             string ticked = engine.Evaluate("posted()").AsString();
-            engine.Execute("full.checked = false; full.dispatch('change', {});");
+            // Unticked right in the cell, the post taken in the box's own click handler (as an AutoPostBack box posts).
+            engine.Execute("var unticked; full.addEventListener('click', function () { unticked = posted(); }); full.checked = false; full.dispatch('click', {});");
             Assert.Contains("<row key=\"1\"><cell key=\"3\">3</cell><cell key=\"5\">True</cell></row>", ticked);
-            string unticked = engine.Evaluate("posted()").AsString();
+            string unticked = engine.Evaluate("unticked").AsString();
             Assert.Contains("<cell key=\"5\">false</cell>", unticked);
 
             using (var db = new CrudDatabase())

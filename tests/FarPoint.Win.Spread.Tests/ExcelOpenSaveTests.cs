@@ -1,28 +1,41 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.IO.Packaging;
+using System.Reflection;
 using System.Text;
 using GrapeCity.Spreadsheet;
 using GrapeCity.Spreadsheet.Win;
+using FarPoint.Excel;
+using FarPoint.Excel.EntityClassLibrary.SpreadsheetML;
 using Xunit;
 
 /// <summary>The grid's Excel open, as far as it runs without the licensed control: the grid's import context under the .xlsx reader.</summary>
 public class ExcelOpenSaveTests
 {
-    private static MemoryStream Xlsx()
+    private const string Rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+
+    private static PackagePart Part(Package package, string uri, string type, string xml)
     {
-        const string Rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+        var part = package.CreatePart(new Uri(uri, UriKind.Relative), type);
+        var bytes = Encoding.UTF8.GetBytes(xml);
+        using (var s = part.GetStream()) s.Write(bytes, 0, bytes.Length);
+        return part;
+    }
+
+    // A workbook of one sheet "Data" (book: the workbook's elements before its sheets; sheet: the sheet's elements).
+    private static MemoryStream Xlsx(string book = "", string sheet = "<sheetData><row r='1'><c r='A1'><v>5</v></c></row></sheetData>", Action<Package, PackagePart, PackagePart> more = null)
+    {
+        const string Type = "application/vnd.openxmlformats-officedocument.", Main = "http://schemas.openxmlformats.org/spreadsheetml/2006/main";
         var stream = new MemoryStream();
         using (var package = Package.Open(stream, FileMode.Create))
         {
-            var book = package.CreatePart(new Uri("/xl/workbook.xml", UriKind.Relative), "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet.main+xml");
-            var xml = Encoding.UTF8.GetBytes("<workbook xmlns='http://schemas.openxmlformats.org/spreadsheetml/2006/main' xmlns:r='" + Rel + "'><sheets><sheet name='Data' sheetId='1' r:id='rId1'/></sheets></workbook>");
-            using (var s = book.GetStream()) s.Write(xml, 0, xml.Length);
-            var sheet = package.CreatePart(new Uri("/xl/worksheets/sheet1.xml", UriKind.Relative), "application/vnd.openxmlformats-officedocument.spreadsheetml.worksheet+xml");
-            xml = Encoding.UTF8.GetBytes("<worksheet xmlns='http://schemas.openxmlformats.org/spreadsheetml/2006/main'><sheetData><row r='1'><c r='A1'><v>5</v></c></row></sheetData></worksheet>");
-            using (var s = sheet.GetStream()) s.Write(xml, 0, xml.Length);
-            package.CreateRelationship(book.Uri, TargetMode.Internal, Rel + "/officeDocument");
-            book.CreateRelationship(new Uri("worksheets/sheet1.xml", UriKind.Relative), TargetMode.Internal, Rel + "/worksheet", "rId1");
+            var bookPart = Part(package, "/xl/workbook.xml", Type + "spreadsheetml.sheet.main+xml", "<workbook xmlns='" + Main + "' xmlns:r='" + Rel + "'>" + book + "<sheets><sheet name='Data' sheetId='1' r:id='rId1'/></sheets></workbook>");
+            var sheetPart = Part(package, "/xl/worksheets/sheet1.xml", Type + "spreadsheetml.worksheet+xml", "<worksheet xmlns='" + Main + "' xmlns:r='" + Rel + "'>" + sheet + "</worksheet>");
+            package.CreateRelationship(bookPart.Uri, TargetMode.Internal, Rel + "/officeDocument");
+            bookPart.CreateRelationship(new Uri("worksheets/sheet1.xml", UriKind.Relative), TargetMode.Internal, Rel + "/worksheet", "rId1");
+            more?.Invoke(package, bookPart, sheetPart);
         }
         stream.Position = 0;
         return stream;
@@ -41,5 +54,34 @@ public class ExcelOpenSaveTests
         Assert.NotNull(context.Workbook);
         Assert.NotSame(open, context.Workbook);
         Assert.Equal(5.0, context.Workbook.Worksheets[0].GetValue(0, 0));
+    }
+    [Fact]
+    public void TheGridsResolverAndOpenFlagsTakeWhatTheReaderLeaves()
+    {
+        const string Type = "application/vnd.openxmlformats-officedocument.";
+        var xlsx = Xlsx("<bookViews><workbookView windowWidth='900'/></bookViews>",
+            "<sheetData><row r='1'><c r='A1' s='1'><v>45293</v></c></row></sheetData><pageMargins left='1.5' right='1' top='1' bottom='1' header='0.5' footer='0.5'/><headerFooter><oddHeader>&amp;CTitle</oddHeader></headerFooter><drawing r:id='rId2'/>",
+            (package, book, sheet) =>
+            {
+                Part(package, "/xl/styles.xml", Type + "spreadsheetml.styles+xml", "<styleSheet xmlns='http://schemas.openxmlformats.org/spreadsheetml/2006/main'><fonts><font/></fonts><cellXfs><xf/><xf numFmtId='14'/></cellXfs></styleSheet>");
+                book.CreateRelationship(new Uri("styles.xml", UriKind.Relative), TargetMode.Internal, Rel + "/styles", "rId3");
+                Part(package, "/xl/drawings/drawing1.xml", Type + "drawing+xml", "<wsDr xmlns='http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing'/>");
+                sheet.CreateRelationship(new Uri("../drawings/drawing1.xml", UriKind.Relative), TargetMode.Internal, Rel + "/drawing", "rId2");
+            });
+        // The grid's own open: its request (no control: that needs the licence) and import context, as ExcelFileOperations makes them.
+        const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        var grid = typeof(SpreadBaseImportContext).Assembly;
+        var request = Activator.CreateInstance(grid.GetType("ImportRequest"), Any, null, new object[] { null, null, -1, null, -1, null, ExcelOpenFlags.PreferDateTime, null }, null);
+        var context = (SpreadBaseImportContext)Activator.CreateInstance(grid.GetType("WorkbookImportContext"), Any, null, new object[] { null, request, false, null, true }, null);
+        object Field(object o, string name) => o.GetType().GetField(name, Any).GetValue(o);
+
+        // All runs up to the grid's last step, which puts the workbook into the control.
+        Assert.Throws<NullReferenceException>(() => ((WorkbookSet)Factory.CreateWorkbookSet(CultureInfo.InvariantCulture)).Load(xlsx, context, false));
+
+        Assert.Equal(new DateTime(2024, 1, 2), context.Workbook.Worksheets[0].GetValue(0, 0));
+        Assert.Equal(1.5, context.Workbook.Worksheets[0].PageSetup.LeftMargin);
+        Assert.Equal(900, Field(Field(request, "windowSettings"), "Width"));
+        Assert.Equal("&CTitle", ((Dictionary<string, CT_HeaderFooter>)Field(request, "headerFootersBySheet"))["Data"].oddHeader);
+        Assert.Equal("/xl/drawings/drawing1.xml", ((Dictionary<string, Uri>)Field(request, "drawingUris"))["Data"].OriginalString);
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using FarPoint.Excel;
+using GrapeCity.IO.Packaging;
 using GrapeCity.Spreadsheet.IO.OpenXml;
 
 namespace GrapeCity.Spreadsheet.Win
@@ -81,7 +82,14 @@ namespace GrapeCity.Spreadsheet.Win
 
         internal virtual bool IsDocumentCaching() => false;
 
-        internal virtual bool IsPreferDateTime() => false;
+        internal override bool IsPreferDateTime() => false;
+
+        // The reader's offers go to the resolver (none without one).
+        internal override bool ResolveElement(PackagePart part, object data, System.Xml.XmlReader reader) => Resolver != null && Resolver.ResolveElement(part, this, data, reader);
+
+        internal override bool ResolveAttribute(string prefix, object data, System.Xml.XmlReader reader) => Resolver != null && Resolver.ResolveAttribute(prefix, this, data, reader);
+
+        internal override bool ResolveDrawing(PackagePart part, string prefix, string id, Worksheet sheet) => Resolver != null && Resolver.ResolveDrawing(part, this, prefix, id, sheet);
 
         /// <summary>The grid formatter a number format of the file stands for (none in the base).</summary>
         internal virtual ISpreadWinNumberFormatExtendData CreateNumberFormatExtendData(int result, string format, out object editor, bool isIgnoreGeneralNumberFormat = false)
@@ -98,7 +106,7 @@ namespace GrapeCity.Spreadsheet.Win
         }
 
         /// <summary>Lets the grid take the workbook's font as its own.</summary>
-        internal virtual void CorrectSpreadFont(Font workbookFont)
+        internal override void CorrectSpreadFont(Font workbookFont)
         {
         }
 

@@ -30,6 +30,23 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         /// <summary>True when, reading only the values, their formulas are read too.</summary>
         internal virtual bool IsLoadDatAndFormulaOnly() => false;
 
+        /// <summary>True when a number under a date or time format is read as a date.</summary>
+        internal virtual bool IsPreferDateTime() => false;
+
+        /// <summary>Offers the host an element of <paramref name="part"/> the reader does not read itself (<paramref name="reader"/> stands on it; <paramref name="data"/> is the sheet or the workbook); true when the host took it.</summary>
+        internal virtual bool ResolveElement(GrapeCity.IO.Packaging.PackagePart part, object data, System.Xml.XmlReader reader) => false;
+
+        /// <summary>Offers the host an attribute of the workbook's window (<paramref name="reader"/> stands on it); true when the host took it.</summary>
+        internal virtual bool ResolveAttribute(string prefix, object data, System.Xml.XmlReader reader) => false;
+
+        /// <summary>Tells the host of the drawing <paramref name="part"/> of <paramref name="sheet"/> (the sheet's relationship <paramref name="prefix"/>:id <paramref name="id"/>); true when the host reads it.</summary>
+        internal virtual bool ResolveDrawing(GrapeCity.IO.Packaging.PackagePart part, string prefix, string id, Worksheet sheet) => false;
+
+        /// <summary>Lets the host take the workbook's default font as its own.</summary>
+        internal virtual void CorrectSpreadFont(Font workbookFont)
+        {
+        }
+
         /// <summary>Called after the cells were read, while <see cref="Package"/> is still open (the host reads its own parts here).</summary>
         protected internal virtual void FinalizeImporting()
         {

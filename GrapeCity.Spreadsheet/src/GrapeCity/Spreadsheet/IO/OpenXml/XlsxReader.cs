@@ -11,7 +11,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 {
     /// <summary>
     /// Reads the cells of an .xlsx file into a workbook: its sheets by name and order, their values (numbers, shared and inline
-    /// text, logicals, errors) and formulas. The package stays on the context while the reading runs, for the host's own parts.
+    /// text, logicals, errors) and formulas. The package stays on the context while the reading runs, for the host's own parts;
+    /// the parts this reader does not read are offered to the host through the context (ResolveElement, ResolveAttribute, ResolveDrawing).
     /// </summary>
     internal static class XlsxReader
     {
@@ -39,9 +40,22 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 var workbook = context.CreateImportingWorkbook(workbookSet, null);
                 context.StartImporting(workbook);
                 bool dataOnly = valuesOnly || context.IsLoadDataOnly(), noFormulas = valuesOnly || dataOnly && !context.IsLoadDatAndFormulaOnly();
+                bool preferDateTime = context.IsPreferDateTime();
                 var strings = ReadSharedStrings(package, workbookPart);
-                var styles = ReadStyles(package, workbookPart);
-                var sheets = XDocument.Load(workbookPart.GetStream()).Root.Element(Main + "sheets")?.Elements(Main + "sheet").ToList() ?? new List<XElement>();
+                var styles = ReadStyles(package, workbookPart, dataOnly ? null : context);
+                var root = XDocument.Load(workbookPart.GetStream()).Root;
+                // The host is offered the workbook's parts this reader does not read (its window's attributes one by one).
+                var bookPart = new GrapeCity.IO.Packaging.PackagePart(workbookPart);
+                foreach (var e in root.Elements().Where(x => x.Name != Main + "sheets" && x.Name != Main + "definedNames" && x.Name != Main + "bookViews"))
+                    context.ResolveElement(bookPart, workbook, Reader(e));
+                var window = root.Element(Main + "bookViews")?.Element(Main + "workbookView");
+                if (window != null)
+                {
+                    var r = Reader(window);
+                    for (bool more = r.MoveToFirstAttribute(); more; more = r.MoveToNextAttribute())
+                        context.ResolveAttribute(r.Prefix, workbook, r);
+                }
+                var sheets = root.Element(Main + "sheets")?.Elements(Main + "sheet").ToList() ?? new List<XElement>();
                 for (int i = 0; i < sheets.Count; i++)
                 {
                     string name = (string)sheets[i].Attribute("name");
@@ -62,23 +76,57 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     var part = Target(package, workbookPart, (string)sheets[i].Attribute(Rel + "id"));
                     if (part == null) continue;
                     context.Worksheet = sheet;
-                    string state = (string)sheets[i].Attribute("state");
-                    sheet.Visible = state == "hidden" ? SheetVisibility.Hidden : state == "veryHidden" ? SheetVisibility.VeryHidden : SheetVisibility.Visible;
                     var document = XDocument.Load(part.GetStream());
-                    ReadCells(sheet, document, strings, dataOnly ? null : styles, noFormulas);
+                    ReadCells(sheet, document, strings, styles, dataOnly, noFormulas, preferDateTime);
                     if (!dataOnly)
                     {
                         ReadHyperlinks(sheet, document, part);
                         ReadView(sheet, document);
                         ReadNotes(sheet, package, part);
+                        ReadPageMargins(sheet, document);
                     }
+                    Resolve(context, package, part, sheet, document);
+                    string state = (string)sheets[i].Attribute("state");
+                    sheet.Visible = state == "hidden" ? SheetVisibility.Hidden : state == "veryHidden" ? SheetVisibility.VeryHidden : SheetVisibility.Visible;
                 }
                 context.Worksheet = null;
-                ReadDefinedNames(workbook, XDocument.Load(workbookPart.GetStream()).Root.Element(Main + "definedNames"));
+                ReadDefinedNames(workbook, root.Element(Main + "definedNames"));
                 context.FinalizeImporting();
                 workbook.Calculate();
             }
             return OpenResult.Succeeded;
+        }
+
+        // The sheet's parts this reader does not read go to the host: its elements (those of sheetPr one by one: page setup
+        // properties, tab colour), then its drawing (this model reads none: handed whole to the host where the workbook
+        // does not keep the host's chart engine, which takes it by ResolveDrawing).
+        private static void Resolve(ImportContext context, System.IO.Packaging.Package package, System.IO.Packaging.PackagePart part, Worksheet sheet, XDocument document)
+        {
+            var sheetPart = new GrapeCity.IO.Packaging.PackagePart(part);
+            foreach (var e in document.Root.Elements())
+                if (e.Name == Main + "sheetPr")
+                    foreach (var p in e.Elements()) context.ResolveElement(sheetPart, sheet, Reader(p));
+                else if (!Own.Contains(e.Name.LocalName))
+                    context.ResolveElement(sheetPart, sheet, Reader(e));
+            var drawing = document.Root.Element(Main + "drawing");
+            string id = (string)drawing?.Attribute(Rel + "id");
+            var target = Target(package, part, id);
+            if (target == null) return;
+            var drawingPart = new GrapeCity.IO.Packaging.PackagePart(target);
+            context.ResolveDrawing(drawingPart, drawing.GetPrefixOfNamespace(Rel), id, sheet);
+            if (!sheet.Workbook.CompatibleFeatures.ChartEngine)
+                context.ResolveElement(drawingPart, sheet, Reader(XDocument.Load(target.GetStream()).Root));
+        }
+
+        // The elements of a sheet this reader reads itself (the drawing is told to the host apart).
+        private static readonly HashSet<string> Own = new HashSet<string> { "sheetData", "sheetViews", "cols", "mergeCells", "hyperlinks", "drawing" };
+
+        // A reader standing on the element.
+        private static System.Xml.XmlReader Reader(XElement element)
+        {
+            var reader = element.CreateReader();
+            reader.MoveToContent();
+            return reader;
         }
 
         private static System.IO.Packaging.PackagePart FindWorkbookPart(System.IO.Packaging.Package package)
@@ -119,7 +167,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             return string.Concat(item.Elements(Main + "r").Select(r => (string)r.Element(Main + "t")));
         }
 
-        private static void ReadCells(Worksheet sheet, XDocument document, List<string> strings, List<StyleFormat> styles, bool valuesOnly)
+        private static void ReadCells(Worksheet sheet, XDocument document, List<string> strings, List<StyleFormat> styles, bool dataOnly, bool valuesOnly, bool preferDateTime)
         {
             foreach (var m in document.Root.Element(Main + "mergeCells")?.Elements(Main + "mergeCell") ?? Enumerable.Empty<XElement>())
             {
@@ -179,9 +227,13 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                         if (double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out double number)) value = number;
                         break;
                 }
-                if (value != null) sheet.SetValue(row, column, value);
                 int? xf = (int?)c.Attribute("s");
-                if (styles != null && xf.HasValue && xf.Value > 0 && xf.Value < styles.Count) sheet.SetStyleFormat(row, column, 1, 1, styles[xf.Value]);
+                bool styled = xf.HasValue && xf.Value > 0 && xf.Value < styles.Count;
+                // A number under a date or time format is a date where the host prefers dates.
+                if (preferDateTime && value is double serial && styled && styles[xf.Value].NumberFormat.GetFormatter(CultureInfo.InvariantCulture).ContainsDateTimeFormat())
+                    value = DateTime.FromOADate(serial);
+                if (value != null) sheet.SetValue(row, column, value);
+                if (!dataOnly && styled) sheet.SetStyleFormat(row, column, 1, 1, styles[xf.Value]);
                 string formula = (string)c.Element(Main + "f");
                 if (!valuesOnly && !string.IsNullOrEmpty(formula))
                 {
@@ -199,7 +251,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
 
         // The cell formats (cellXfs) as styles: number format (custom codes or built-in ids), font (name, size, bold, italic,
         // RGB colour), solid fill (RGB colour), border sides and alignment (horizontal, vertical, wrapping, indent).
-        private static List<StyleFormat> ReadStyles(System.IO.Packaging.Package package, System.IO.Packaging.PackagePart workbookPart)
+        private static List<StyleFormat> ReadStyles(System.IO.Packaging.Package package, System.IO.Packaging.PackagePart workbookPart, ImportContext context)
         {
             var list = new List<StyleFormat>();
             var r = workbookPart.GetRelationships().FirstOrDefault(x => x.RelationshipType.EndsWith("/styles", StringComparison.Ordinal));
@@ -210,6 +262,8 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
             foreach (var f in root.Element(Main + "numFmts")?.Elements(Main + "numFmt") ?? Enumerable.Empty<XElement>())
                 codes[(int)f.Attribute("numFmtId")] = (string)f.Attribute("formatCode");
             var fonts = root.Element(Main + "fonts")?.Elements(Main + "font").ToList() ?? new List<XElement>();
+            // The first font is the workbook's default, for the host to take (unless only data is read).
+            if (fonts.Count > 0) context?.CorrectSpreadFont(ReadFont(fonts[0]));
             var fills = root.Element(Main + "fills")?.Elements(Main + "fill").ToList() ?? new List<XElement>();
             var borders = root.Element(Main + "borders")?.Elements(Main + "border").ToList() ?? new List<XElement>();
             foreach (var xf in root.Element(Main + "cellXfs")?.Elements(Main + "xf") ?? Enumerable.Empty<XElement>())
@@ -288,6 +342,20 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                 int author = (int?)c.Attribute("authorId") ?? -1;
                 if (author >= 0 && author < authors.Count) note.Author = authors[author];
             }
+        }
+
+        // The sheet's page margins (inches), read before the host takes the page setup with them.
+        private static void ReadPageMargins(Worksheet sheet, XDocument document)
+        {
+            var m = document.Root.Element(Main + "pageMargins");
+            if (m == null) return;
+            var setup = sheet.PageSetup;
+            setup.LeftMargin = (double?)m.Attribute("left") ?? setup.LeftMargin;
+            setup.RightMargin = (double?)m.Attribute("right") ?? setup.RightMargin;
+            setup.TopMargin = (double?)m.Attribute("top") ?? setup.TopMargin;
+            setup.BottomMargin = (double?)m.Attribute("bottom") ?? setup.BottomMargin;
+            setup.HeaderMargin = (double?)m.Attribute("header") ?? setup.HeaderMargin;
+            setup.FooterMargin = (double?)m.Attribute("footer") ?? setup.FooterMargin;
         }
 
         // The sheet's view: gridlines, zoom and frozen rows and columns.

@@ -53,6 +53,25 @@ namespace BRASATEC.Analysis.Tests
             }
         }
 
+        [Fact]
+        public void PartWorthCodesSizesWhoseValuesAreUnset()
+        {
+            var data = new RegressionData();
+            data.Values[0] = new double[3];
+            string file = Path.GetTempFileName();
+            try
+            {
+                BuildExport.Export(new LicenseManager(), file, data, new NoDemographics(), null, null, data, new Model(), new TestSettings());
+
+                // r1, task 2 has Size = 3.
+                Assert.Equal("r1,2,1,0,1,0.5,9", File.ReadAllLines(file)[2]);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
         /// <summary>
         /// The caller's data: one respondent (all the licence lets a build read) with 60 rated
         /// profiles, rating = 1 + 2 * x1 - 1 * x2 + small noise.

@@ -19,14 +19,14 @@ namespace BRASATEC.Analysis.Tests.Support
         private static Respondent.Task Task(params double[] values) => new Respondent.Task { Variables = values };
 
         private readonly string[] _labels = { "Size", "Age", "Rating" };
-        private readonly double[][] _values = { new double[] { 1, 2, 3 }, new double[] { 1, 2 }, new double[0] };
+        public readonly double[][] Values = { new double[] { 1, 2, 3 }, new double[] { 1, 2 }, new double[0] };
 
         public IDataFile OpenDataFile() => new File(Respondents);
         public string GetVariableLabel(int iVar) => _labels[iVar];
         public HbRegVariableType GetVariableType(int iVar) => iVar == 2 ? HbRegVariableType.Dependent : HbRegVariableType.Independent;
-        public int GetVariableCategoryCount(int iVar) => _values[iVar].Length;
-        public double GetVariableCategoryValue(int iVar, int iCat) => _values[iVar][iCat];
-        public IList<double> GetVariableCategoryValues(int iVar) => _values[iVar].ToList();
+        public int GetVariableCategoryCount(int iVar) => Values[iVar].Length;
+        public double GetVariableCategoryValue(int iVar, int iCat) => Values[iVar][iCat];
+        public IList<double> GetVariableCategoryValues(int iVar) => Values[iVar].ToList();
 
         private class File : IDataFile
         {

@@ -101,7 +101,25 @@ namespace BRASATEC.Desktop.WinForms.Core
                     }
                     if (!this[column, row].ReadOnly)
                     {
-                        this[column, row].Value = ToValueType(field, this[column, row]);
+                        object value;
+                        try
+                        {
+                            value = ToValueType(field, this[column, row]);
+                        }
+                        catch (Exception ex)
+                        {
+                            // A field the cell cannot take raises DataError, as a typed one does, and
+                            // leaves the cell as it was.
+                            var error = new DataGridViewDataErrorEventArgs(ex, column, row, DataGridViewDataErrorContexts.Parsing | DataGridViewDataErrorContexts.Commit);
+                            OnDataError(true, error);
+                            if (error.ThrowException)
+                            {
+                                throw error.Exception;
+                            }
+                            column++;
+                            continue;
+                        }
+                        this[column, row].Value = value;
                     }
                     column++;
                 }

@@ -83,11 +83,11 @@ namespace BRASATEC.Desktop.Tests
 
                 grids[0].CurrentCell = grids[0][0, Study.Price];
                 grids[1].CurrentCell = grids[1][1, 0];
-                grids[1].PasteText("12.5\n25");
+                grids[1].PasteText("12.5\nabc\n35");
                 grids[0].CurrentCell = grids[0][1, Study.Brand];
                 grids[0].PasteText("Independent (Continuous)");
 
-                Assert.Equal(new[] { 12.5, 25, 30 }, project.VariableInfo.GetVariableCategoryValues(Study.Price));
+                Assert.Equal(new[] { 12.5, 20, 35 }, project.VariableInfo.GetVariableCategoryValues(Study.Price));
                 Assert.Equal(MbcVariableType.IndependentContinuous, project.VariableInfo.GetVariableType(Study.Brand));
             }
         }

@@ -418,7 +418,7 @@ internal sealed partial class SpreadWorksheet2
     /// </summary>
     internal bool AdjustFormulaWhenClipboardPaste(string formula, int row, int column, Table[] tables, bool r1c1, out Expression expression)
     {
-        expression = ParseFormula(formula, row, column, r1c1, false);
+        expression = ParseFormula(formula, row, column, !r1c1, false);
         return expression != null;
     }
 

@@ -48,7 +48,7 @@ internal sealed class TableHandle : GrapeCity.Spreadsheet.Win.SpreadTable
     internal bool SetTotalsRowExpression(int index, GrapeCity.CalcEngine.Expression expression)
     {
         GrapeCity.Spreadsheet.Worksheet sheet = Worksheet as GrapeCity.Spreadsheet.Worksheet;
-        string formula = expression == null || sheet == null ? null : sheet.GetFormula(Location.Row2, Location.Column + index, expression, false);
+        string formula = expression == null || sheet == null ? null : sheet.GetFormula(Location.Row2, Location.Column + index, expression, true);
         return SetTotalsRowFormula(index, formula == null ? null : formula.TrimStart('='));
     }
 

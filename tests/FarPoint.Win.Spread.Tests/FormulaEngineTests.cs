@@ -50,3 +50,27 @@ public class FormulaEngineContextTests
         Assert.Equal(22.0, System.Convert.ToDouble(sheet.GetValue(5, 2)));
     }
 }
+
+public class FormulaReferenceStyleTests
+{
+    [Fact]
+    public void TheDataModelAndTheSheetReadAndWriteFormulasInTheSheetsStyle()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 6;
+        sheet.ColumnCount = 4;
+        for (int r = 0; r < 3; r++)
+            sheet.SetValue(r, 0, r + 1.0);
+        var model = (FarPoint.Win.Spread.Model.IExpressionSupport2)sheet.Models.Data;
+        foreach (var (formula, expected) in new (string, double)[] { ("A1*2", 2), ("SUM(A1:A3)", 6), ("$A$3-B1", 3) })
+        {
+            var e = model.ParseFormula(5, 1, formula);
+            Assert.Equal(expected, System.Convert.ToDouble(model.EvaluateExpression(5, 1, e)));
+            Assert.Equal(formula, model.UnparseFormula(5, 1, e));
+        }
+        sheet.Columns[2].Formula = "A1*10";
+        Assert.Equal(30.0, System.Convert.ToDouble(sheet.GetValue(2, 2)));
+        sheet.Cells[0, 3, 1, 3].FormulaArray = "A1:A2*2";
+        Assert.Equal("=A1:A2*2", sheet.GetFormulaArray(1, 3, out _));
+    }
+}

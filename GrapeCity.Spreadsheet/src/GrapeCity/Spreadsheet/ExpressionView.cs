@@ -39,10 +39,10 @@ namespace GrapeCity.Spreadsheet
         public object GetValue(int rowOffset, int columnOffset) => Evaluate(Range.Row + rowOffset, Range.Column + columnOffset);
 
         /// <summary>The formula as text for a cell of the block.</summary>
-        public string GetFormula(int row, int column, bool r1c1)
+        public string GetFormula(int row, int column, bool a1)
         {
             if (Expression == null) return null;
-            return "=" + Worksheet.UnparseFormula(Expression, row, column, r1c1);
+            return "=" + Worksheet.UnparseFormula(Expression, row, column, a1);
         }
 
         /// <summary>Drops the formula: the sheet stops keeping it.</summary>

@@ -95,10 +95,10 @@ namespace GrapeCity.Spreadsheet
 
         void Calculate();
     
-        /// <summary>A formula (with or without "=") parsed as written in cell (row, column), A1 or R1C1; null when it does not parse.</summary>
-        GrapeCity.CalcEngine.Expression ParseFormula(string formula, int row, int column, bool r1c1);
+        /// <summary>A formula (with or without "=") parsed as written in cell (row, column), A1 when <paramref name="a1"/>, else R1C1; null when it does not parse.</summary>
+        GrapeCity.CalcEngine.Expression ParseFormula(string formula, int row, int column, bool a1);
 
-        /// <summary>A parsed formula as text (without "=") as written in cell (row, column).</summary>
-        string UnparseFormula(GrapeCity.CalcEngine.Expression expression, int row, int column, bool r1c1);
+        /// <summary>A parsed formula as text (without "=") as written in cell (row, column), A1 when <paramref name="a1"/>, else R1C1.</summary>
+        string UnparseFormula(GrapeCity.CalcEngine.Expression expression, int row, int column, bool a1);
     }
 }

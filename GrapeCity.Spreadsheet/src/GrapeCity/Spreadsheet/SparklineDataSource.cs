@@ -28,7 +28,7 @@ namespace GrapeCity.Spreadsheet
         internal string MovedFormula(int row, int column, int toRow, int toColumn)
         {
             var re = Parse(Formula, row, column, null);
-            return re == null ? Formula : Worksheet.UnparseFormula(re, toRow, toColumn, !Worksheet.Workbook.FormulaEngine.IsA1Reference);
+            return re == null ? Formula : Worksheet.UnparseFormula(re, toRow, toColumn, Worksheet.Workbook.FormulaEngine.IsA1Reference);
         }
 
         /// <summary>A cell without a number reads as NaN (a gap of the sparkline).</summary>
@@ -66,7 +66,7 @@ namespace GrapeCity.Spreadsheet
         public string GetRefersTo(int row, int column)
         {
             var re = Parse(Formula, 0, 0, false);
-            return re == null ? Formula : Worksheet.UnparseFormula(re, 0, 0, false);
+            return re == null ? Formula : Worksheet.UnparseFormula(re, 0, 0, true);
         }
 
         /// <summary>The formula in R1C1 style, its cells given by row and column numbers.</summary>
@@ -77,7 +77,7 @@ namespace GrapeCity.Spreadsheet
                 var re = Parse(Formula, 0, 0, false);
                 if (re == null) return Formula;
                 var abs = new ReferenceExpression(re.Reference.GetAbsoluteReference(0, 0), re.SheetName);
-                return Worksheet.UnparseFormula(abs, 0, 0, true);
+                return Worksheet.UnparseFormula(abs, 0, 0, false);
             }
         }
 
@@ -93,7 +93,7 @@ namespace GrapeCity.Spreadsheet
             var abs = re.Reference.GetAbsoluteReference(row, column);
             var r = re.Reference;
             var moved = new RangeReference(abs.Row, abs.Column, r.Relation, abs.Row2, abs.Column2, r.Relation2);
-            Formula = Worksheet.UnparseFormula(new ReferenceExpression(moved, re.SheetName), 0, 0, false);
+            Formula = Worksheet.UnparseFormula(new ReferenceExpression(moved, re.SheetName), 0, 0, true);
         }
     }
 }

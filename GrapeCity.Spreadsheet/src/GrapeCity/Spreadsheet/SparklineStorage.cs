@@ -118,7 +118,7 @@ namespace GrapeCity.Spreadsheet
                 var re = source.Parse(source.Formula, 0, 0, null);
                 if (re == null) return source.Formula;
                 var e = ReferenceAdjuster.Adjust(re, source.Worksheet, target, 0, 0, 0, 0, rows, index, count, delete, bandStart, bandEnd);
-                return source.Worksheet.UnparseFormula(e, 0, 0, !source.Worksheet.Workbook.FormulaEngine.IsA1Reference);
+                return source.Worksheet.UnparseFormula(e, 0, 0, source.Worksheet.Workbook.FormulaEngine.IsA1Reference);
             }
             foreach (var g in groups)
             {

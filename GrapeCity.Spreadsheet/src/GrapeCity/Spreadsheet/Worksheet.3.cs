@@ -92,8 +92,8 @@ namespace GrapeCity.Spreadsheet
             return c?.Formula;
         }
 
-        /// <summary>The formula of a cell as text, whether it is an array formula and its block.</summary>
-        public string GetFormula(int row, int column, out bool isArrayFormula, out RangeReference arrayRange, bool r1c1, out bool isSpilled)
+        /// <summary>The formula of a cell as text (A1 when <paramref name="a1"/>, else R1C1), whether it is an array formula and its block.</summary>
+        public string GetFormula(int row, int column, out bool isArrayFormula, out RangeReference arrayRange, bool a1, out bool isSpilled)
         {
             var e = GetExpression2(row, column, out isArrayFormula);
             isSpilled = false;
@@ -101,15 +101,15 @@ namespace GrapeCity.Spreadsheet
             arrayRange = isArrayFormula ? new RangeReference(c.Array.Row, c.Array.Column, c.Array.Row2, c.Array.Column2) : RangeReference.Empty;
             if (e == null) return null;
             int ar = isArrayFormula ? c.Array.Row : row, ac = isArrayFormula ? c.Array.Column : column;
-            return "=" + UnparseFormula(e, ar, ac, r1c1);
+            return "=" + UnparseFormula(e, ar, ac, a1);
         }
 
         /// <summary>The formula of a cell as text (its array's formula for a cell of an array), with whether the cell is part of a spill range.</summary>
-        public string GetFormula(int row, int column, out bool isDynamicArrayFormula, bool r1c1)
-            => GetFormula(row, column, out _, out _, r1c1, out isDynamicArrayFormula);
+        public string GetFormula(int row, int column, out bool isDynamicArrayFormula, bool a1)
+            => GetFormula(row, column, out _, out _, a1, out isDynamicArrayFormula);
 
         /// <summary>An expression as formula text for the cell (row, column).</summary>
-        public string GetFormula(int row, int column, Expression expression, bool r1c1) => expression == null ? null : "=" + UnparseFormula(expression, row, column, r1c1);
+        public string GetFormula(int row, int column, Expression expression, bool a1) => expression == null ? null : "=" + UnparseFormula(expression, row, column, a1);
 
         public bool IsArrayExpression(Expression expression)
         {
@@ -132,17 +132,17 @@ namespace GrapeCity.Spreadsheet
             return c != null && c.InArray && (c.Array.Row != row || c.Array.Column != column);
         }
 
-        /// <summary>Parses a formula ("=" optional) written for (row, column), in R1C1 when <paramref name="r1c1"/> (the workbook's style when null); null when not valid.</summary>
-        public Expression ParseFormula(string formula, int row, int column, bool r1c1) => ParseFormula(formula, row, column, (bool?)r1c1, false);
+        /// <summary>Parses a formula ("=" optional) written for (row, column), in A1 when <paramref name="a1"/>, else R1C1; null when not valid.</summary>
+        public Expression ParseFormula(string formula, int row, int column, bool a1) => ParseFormula(formula, row, column, (bool?)a1, false);
 
         /// <summary>Parses a formula written for (row, column) in the workbook's reference style; null when not valid.</summary>
         public Expression ParseFormula(string formula, int row, int column) => ParseFormula(formula, row, column, (bool?)null, false);
 
-        public Expression ParseFormula(string formula, int row, int column, bool? r1c1, bool throwOnError)
+        public Expression ParseFormula(string formula, int row, int column, bool? a1, bool throwOnError)
         {
             var engine = Workbook.FormulaEngine;
-            bool a1 = engine.IsA1Reference;
-            if (r1c1.HasValue) engine.IsA1Reference = !r1c1.Value;
+            bool wasA1 = engine.IsA1Reference;
+            if (a1.HasValue) engine.IsA1Reference = a1.Value;
             try
             {
                 string text = formula != null && formula.StartsWith("=", StringComparison.Ordinal) ? formula : "=" + formula;
@@ -151,18 +151,18 @@ namespace GrapeCity.Spreadsheet
             }
             finally
             {
-                engine.IsA1Reference = a1;
+                engine.IsA1Reference = wasA1;
             }
         }
 
-        /// <summary>An expression as formula text (without "=") for the cell (row, column).</summary>
-        public string UnparseFormula(Expression expression, int row, int column, bool r1c1)
+        /// <summary>An expression as formula text (without "=") for the cell (row, column), in A1 when <paramref name="a1"/>, else R1C1.</summary>
+        public string UnparseFormula(Expression expression, int row, int column, bool a1)
         {
             var engine = Workbook.FormulaEngine;
-            bool a1 = engine.IsA1Reference;
-            engine.IsA1Reference = !r1c1;
+            bool wasA1 = engine.IsA1Reference;
+            engine.IsA1Reference = a1;
             try { return engine.Unparse(expression, this, row, column); }
-            finally { engine.IsA1Reference = a1; }
+            finally { engine.IsA1Reference = wasA1; }
         }
 
         /// <summary>Evaluates an expression as if in the cell (row, column).</summary>

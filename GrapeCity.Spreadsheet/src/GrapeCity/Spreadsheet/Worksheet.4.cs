@@ -8,11 +8,11 @@ namespace GrapeCity.Spreadsheet
     {
         private readonly System.Collections.Generic.List<ExpressionView> expressionViews = new System.Collections.Generic.List<ExpressionView>();
 
-        /// <summary>Keeps a formula live over a block (written for its first cell, A1 or R1C1 text); null when it does not parse.</summary>
-        public ExpressionView CreateExpressionView(int row, int column, int row2, int column2, string formula, bool r1c1)
+        /// <summary>Keeps a formula live over a block (written for its first cell, A1 text when <paramref name="a1"/>, else R1C1); null when it does not parse.</summary>
+        public ExpressionView CreateExpressionView(int row, int column, int row2, int column2, string formula, bool a1)
         {
             if (string.IsNullOrEmpty(formula)) return null;
-            var expression = ParseFormula(formula.StartsWith("=", System.StringComparison.Ordinal) ? formula : "=" + formula, row, column, r1c1, false);
+            var expression = ParseFormula(formula.StartsWith("=", System.StringComparison.Ordinal) ? formula : "=" + formula, row, column, a1, false);
             if (expression == null) return null;
             var view = new ExpressionView(this, new Reference(row, column, row2, column2), expression);
             expressionViews.Add(view);

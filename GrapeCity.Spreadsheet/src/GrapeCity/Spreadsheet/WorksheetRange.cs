@@ -339,7 +339,7 @@ namespace GrapeCity.Spreadsheet
 
         public SparklineGroups SparklineGroups => new SparklineGroups(sheet, areas ?? new[] { Block });
 
-        public string FormulaR1C1 => sheet.GetFormula(Row, Column, out _, out _, true, out _) ?? Conversion(sheet.GetValue(Row, Column));
+        public string FormulaR1C1 => sheet.GetFormula(Row, Column, out _, out _, false, out _) ?? Conversion(sheet.GetValue(Row, Column));
 
         public string Address(bool rowAbsolute, bool columnAbsolute, ReferenceStyle referenceStyle, bool external, IRange relativeTo)
         {

@@ -300,7 +300,7 @@ namespace GrapeCity.Spreadsheet.Win
             }
             if (sheet != null)
             {
-                return sheet.UnparseFormula(expression, row, column, r1c1);
+                return sheet.UnparseFormula(expression, row, column, !r1c1);
             }
             return expression.ToFormula(null, row, column, r1c1);
         }

@@ -133,7 +133,7 @@ namespace GrapeCity.Spreadsheet.Win
                 expression = wrapped.WrapGCExpression;
             try
             {
-                return sheet.UnparseFormula(expression, row, column, r1c1);
+                return sheet.UnparseFormula(expression, row, column, !r1c1);
             }
             catch (Exception) when (ignoreError)
             {
@@ -141,10 +141,10 @@ namespace GrapeCity.Spreadsheet.Win
             }
         }
 
-        /// <summary>The formula of the cell (with the equal sign), telling whether it is part of an array formula and of which block.</summary>
-        public static string GetFormula(Worksheet sheet, int row, int column, out bool isArrayFormula, out RangeReference arrayRange, bool r1c1, out bool isSpilled)
+        /// <summary>The formula of the cell (with the equal sign, A1 when <paramref name="a1"/>), telling whether it is part of an array formula and of which block.</summary>
+        public static string GetFormula(Worksheet sheet, int row, int column, out bool isArrayFormula, out RangeReference arrayRange, bool a1, out bool isSpilled)
         {
-            return sheet.GetFormula(row, column, out isArrayFormula, out arrayRange, r1c1, out isSpilled);
+            return sheet.GetFormula(row, column, out isArrayFormula, out arrayRange, a1, out isSpilled);
         }
 
         /// <summary>True when any cell of the sheet is part of an array formula.</summary>

@@ -36,7 +36,7 @@ namespace GrapeCity.Spreadsheet.Commands
             {
                 var d = kv.Value;
                 var cell = new Cell { Row = kv.Key.r - block.Row, Column = kv.Key.c - block.Column };
-                if (formulas && d.Formula != null) cell.Formula = sheet.GetFormula(kv.Key.r, kv.Key.c, d.Formula, true);
+                if (formulas && d.Formula != null) cell.Formula = sheet.GetFormula(kv.Key.r, kv.Key.c, d.Formula, false);
                 else if (values) cell.Value = Storable(d.Value);
                 if (styles && d.HasStyle) { cell.Style = d.Style; cell.HasStyle = true; }
                 if (cell.Formula != null || cell.Value != null || cell.HasStyle) data.Cells.Add(cell);
@@ -72,7 +72,7 @@ namespace GrapeCity.Spreadsheet.Commands
                         int r = top + c.Row, col = left + c.Column;
                         if (c.Formula != null && formulas)
                         {
-                            var expression = sheet.ParseFormula(c.Formula, r, col, true, false);
+                            var expression = sheet.ParseFormula(c.Formula, r, col, false, false);
                             if (expression != null) sheet.SetExpression(r, col, expression);
                         }
                         else if (c.Value != null && values) sheet.SetValue(r, col, c.Value);

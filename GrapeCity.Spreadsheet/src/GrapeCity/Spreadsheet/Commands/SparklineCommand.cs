@@ -205,7 +205,7 @@ namespace GrapeCity.Spreadsheet.Commands
                 var slice = cells == 1 ? new RangeReference(data.Row, data.Column, CellRelation.Relative, data.Row2, data.Column2, CellRelation.Relative)
                     : slicesAreRows ? new RangeReference(data.Row + i, data.Column, CellRelation.Relative, data.Row + i, data.Column2, CellRelation.Relative)
                     : new RangeReference(data.Row, data.Column + i, CellRelation.Relative, data.Row2, data.Column + i, CellRelation.Relative);
-                list.Add(Tuple.Create(row, column, Worksheet.UnparseFormula(new ReferenceExpression(slice, dataExpr.SheetName), 0, 0, false)));
+                list.Add(Tuple.Create(row, column, Worksheet.UnparseFormula(new ReferenceExpression(slice, dataExpr.SheetName), 0, 0, true)));
             }
             return list;
         }

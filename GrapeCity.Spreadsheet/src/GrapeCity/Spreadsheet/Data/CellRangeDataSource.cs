@@ -65,7 +65,7 @@ namespace GrapeCity.Spreadsheet.Data
         internal ReferenceExpression Parse(string formula, int row, int column, bool? r1c1)
         {
             if (string.IsNullOrEmpty(formula) || Worksheet == null) return null;
-            return Worksheet.ParseFormula(formula, row, column, r1c1, false) as ReferenceExpression;
+            return Worksheet.ParseFormula(formula, row, column, !r1c1, false) as ReferenceExpression;
         }
 
         public override string ToString() => Formula;

@@ -161,7 +161,7 @@ namespace GrapeCity.Spreadsheet.UI
                             for (int r = first; r <= last; r++)
                             {
                                 if (r == row) continue;
-                                texts.Add("=" + sheet.UnparseFormula(expression, r, column, false));
+                                texts.Add("=" + sheet.UnparseFormula(expression, r, column, true));
                                 ranges.Add(new Reference(r, column));
                             }
                             commands.Add(new CellEditCommand(sheet, texts.ToArray(), ranges.ToArray()));

@@ -15,6 +15,23 @@ namespace GrapeCity.Spreadsheet.Tests
         }
 
         [Fact]
+        public void AContextEnteredAtACellNestsInsideTheStyleOfTheOuterContext()
+        {
+            // As the grid attaches conditional formats: an R1C1 context, each rule parsed in a cell's context entered and left.
+            var sheet = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];
+            var engine = sheet.Workbook.FormulaEngine;
+            engine.EnterContext(sheet, 0, 0, false);
+            foreach (var cell in new[] { 1, 2 })
+            {
+                engine.EnterContext(sheet, cell, cell);
+                Assert.False(engine.IsA1Reference);
+                engine.ExitContext();
+            }
+            engine.ExitContext();
+            Assert.True(engine.IsA1Reference);
+        }
+
+        [Fact]
         public void HighlightFindsReferencesFunctionsArgumentsAndParameters()
         {
             var sheet = new WorkbookSet(System.Globalization.CultureInfo.InvariantCulture).Workbooks.Add().Worksheets[0];

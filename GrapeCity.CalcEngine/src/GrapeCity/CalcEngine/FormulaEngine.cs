@@ -70,13 +70,8 @@ namespace GrapeCity.CalcEngine
             return list.ToArray();
         }
 
-        /// <summary>Sets the cell that parsing and evaluation without an explicit cell refer to.</summary>
-        public void EnterContext(IReferenceSource source, int row, int column)
-        {
-            contextSource = source;
-            contextRow = row;
-            contextColumn = column;
-        }
+        /// <summary>Enters the cell that parsing and evaluation without an explicit cell refer to, in the style in force, until <see cref="ExitContext"/>.</summary>
+        public void EnterContext(IReferenceSource source, int row, int column) => EnterContext(source, row, column, IsA1Reference);
 
         private readonly Stack<Tuple<IReferenceSource, int, int, bool>> contexts = new Stack<Tuple<IReferenceSource, int, int, bool>>();
 
@@ -84,7 +79,9 @@ namespace GrapeCity.CalcEngine
         public void EnterContext(IReferenceSource source, int row, int column, bool a1)
         {
             contexts.Push(Tuple.Create(contextSource, contextRow, contextColumn, IsA1Reference));
-            EnterContext(source, row, column);
+            contextSource = source;
+            contextRow = row;
+            contextColumn = column;
             IsA1Reference = a1;
         }
 
@@ -93,7 +90,9 @@ namespace GrapeCity.CalcEngine
         {
             if (contexts.Count == 0) return;
             var previous = contexts.Pop();
-            EnterContext(previous.Item1, previous.Item2, previous.Item3);
+            contextSource = previous.Item1;
+            contextRow = previous.Item2;
+            contextColumn = previous.Item3;
             IsA1Reference = previous.Item4;
         }
 

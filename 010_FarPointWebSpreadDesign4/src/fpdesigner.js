@@ -22,8 +22,11 @@ function hookEvents(id) {
     });
     the_ralraNo.AttachEvent(spread, "EditStart", function (e) { host.OnEditStart(id, e, false); });
     the_ralraNo.AttachEvent(spread, "EditStopped", function (e) { host.OnEditStopped(id, e); });
-    // The grid takes the room the page gives it beside its place (the designer calls this when its window grows).
+    // The grid takes the room the page gives it beside its place (the designer calls this when its window grows);
+    // a grid of a set size (the designer's custom size mode, not a percentage) keeps it.
+    var fill = /%$/.test(spread.style.width);
     spread.sizeSpread = function () {
+        if (!fill) return;
         var page = document.documentElement;
         spread.style.width = Math.max(0, page.clientWidth - spread.offsetLeft) + "px";
         spread.style.height = Math.max(0, page.clientHeight - spread.offsetTop) + "px";

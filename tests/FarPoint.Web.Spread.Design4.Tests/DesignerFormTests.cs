@@ -86,9 +86,11 @@ namespace FarPoint.Web.Spread.Design4.Tests
                     var grid = el('span', { id: id, RalraNo: 'Spread' }, el('form', {}, document)), view = el('table', { id: id + '_viewport' }, grid);
                     [0, 1].forEach(function (c) { el('col', { FpCol: c }, view); });
                     for (var r = 0; r < 3; r++) { var tr = el('tr', { RalraNo: 'r', FpKey: r }, view); el('td', {}, tr); el('td', {}, tr); }
-                    the_ralraNo.Init(grid); hookEvents(id);
+                    grid.style.width = '400px'; the_ralraNo.Init(grid); hookEvents(id);
                     view.rows[1].cells[1].dispatch('click', {}); view.rows[2].cells[1].dispatch('click', { shiftKey: true });");
                 Assert.Equal(sheet.RalraNo.ClientID + ",Cell,1,1,2,1,1,1", engine.Evaluate("getSelection(id)").AsString());
+                // The designer's update asks the grid to end editing and goes on only on true; a grid of a set size keeps it.
+                Assert.Equal("true 400px", engine.Evaluate("grid.EndEdit() + ' ' + (grid.sizeSpread(), grid.style.width)").AsString());
                 designer.GetType().GetMethod("PrepareCommands", Private).Invoke(designer, new object[] { null });
                 string page = null;
                 Assert.Equal("StyleEditor", Dialogs.ShownBy(Item(form, "toolStripButtonTextCellType").PerformClick, editor =>

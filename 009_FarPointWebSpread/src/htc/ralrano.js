@@ -293,7 +293,8 @@ var the_ralraNo = (function () {
             spread.Paste = function () { paste(spread); };
             spread.ExpandRow = function (row) { post(spread, "ExpandView," + row); };
             spread.SortColumn = function (column) { post(spread, "SortColumn," + column); };
-            spread.EndEdit = function () { if (spread.fpEndEdit) spread.fpEndEdit(true); };
+            // An open edit ends keeping its text; true tells the caller (the designer's update) that editing has ended.
+            spread.EndEdit = function () { if (spread.fpEndEdit) spread.fpEndEdit(true); return true; };
             spread.CallBack = function (command) { post(spread, command); };
             spread.SetValue = function (row, column, text) { setValue(spread, row, column, text); };
             spread.GetValue = function (row, column) {

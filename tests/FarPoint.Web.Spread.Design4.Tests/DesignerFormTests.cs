@@ -95,6 +95,11 @@ namespace FarPoint.Web.Spread.Design4.Tests
                 string page = null;
                 Assert.Equal("StyleEditor", Dialogs.ShownBy(Item(form, "toolStripButtonTextCellType").PerformClick, editor =>
                 {
+                    if (editor.Name != "StyleEditor")
+                    {
+                        editor.Close();
+                        return;
+                    }
                     page = Dialogs.Find<TabControl>(editor, "tabControl1").SelectedTab.Name;
                     Dialogs.Find<Button>(editor, "buttonOk").PerformClick();
                 }));

@@ -59,11 +59,12 @@ public class ExcelOpenSaveTests
     public void TheGridsResolverAndOpenFlagsTakeWhatTheReaderLeaves()
     {
         const string Type = "application/vnd.openxmlformats-officedocument.";
-        var xlsx = Xlsx("<bookViews><workbookView windowWidth='900'/></bookViews>",
+        // A1 under the cell format xf (style 1).
+        MemoryStream Book(string xf) => Xlsx("<bookViews><workbookView windowWidth='900'/></bookViews>",
             "<sheetData><row r='1'><c r='A1' s='1'><v>45293</v></c></row></sheetData><pageMargins left='1.5' right='1' top='1' bottom='1' header='0.5' footer='0.5'/><headerFooter><oddHeader>&amp;CTitle</oddHeader></headerFooter><drawing r:id='rId2'/>",
             (package, book, sheet) =>
             {
-                Part(package, "/xl/styles.xml", Type + "spreadsheetml.styles+xml", "<styleSheet xmlns='http://schemas.openxmlformats.org/spreadsheetml/2006/main'><fonts><font/></fonts><cellXfs><xf/><xf numFmtId='14'/></cellXfs></styleSheet>");
+                Part(package, "/xl/styles.xml", Type + "spreadsheetml.styles+xml", "<styleSheet xmlns='http://schemas.openxmlformats.org/spreadsheetml/2006/main'><fonts><font/></fonts><cellXfs><xf/>" + xf + "</cellXfs></styleSheet>");
                 book.CreateRelationship(new Uri("styles.xml", UriKind.Relative), TargetMode.Internal, Rel + "/styles", "rId3");
                 Part(package, "/xl/drawings/drawing1.xml", Type + "drawing+xml", "<wsDr xmlns='http://schemas.openxmlformats.org/drawingml/2006/spreadsheetDrawing'/>");
                 sheet.CreateRelationship(new Uri("../drawings/drawing1.xml", UriKind.Relative), TargetMode.Internal, Rel + "/drawing", "rId2");
@@ -71,17 +72,29 @@ public class ExcelOpenSaveTests
         // The grid's own open: its request (no control: that needs the licence) and import context, as ExcelFileOperations makes them.
         const BindingFlags Any = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
         var grid = typeof(SpreadBaseImportContext).Assembly;
-        var request = Activator.CreateInstance(grid.GetType("ImportRequest"), Any, null, new object[] { null, null, -1, null, -1, null, ExcelOpenFlags.PreferDateTime, null }, null);
-        var context = (SpreadBaseImportContext)Activator.CreateInstance(grid.GetType("WorkbookImportContext"), Any, null, new object[] { null, request, false, null, true }, null);
+        object request = null;
         object Field(object o, string name) => o.GetType().GetField(name, Any).GetValue(o);
+        // All runs up to the grid's last step, which puts the workbook into the control (or up to one that needs the control).
+        SpreadBaseImportContext Open(string xf, ExcelOpenFlags flags, string failingStep)
+        {
+            request = Activator.CreateInstance(grid.GetType("ImportRequest"), Any, null, new object[] { null, null, -1, null, -1, null, flags, null }, null);
+            var context = (SpreadBaseImportContext)Activator.CreateInstance(grid.GetType("WorkbookImportContext"), Any, null, new object[] { null, request, false, null, true }, null);
+            var error = Assert.Throws<NullReferenceException>(() => ((WorkbookSet)Factory.CreateWorkbookSet(CultureInfo.InvariantCulture)).Load(Book(xf), context, false));
+            Assert.Contains(failingStep, error.StackTrace);
+            return context;
+        }
 
-        // All runs up to the grid's last step, which puts the workbook into the control.
-        Assert.Throws<NullReferenceException>(() => ((WorkbookSet)Factory.CreateWorkbookSet(CultureInfo.InvariantCulture)).Load(xlsx, context, false));
-
-        Assert.Equal(new DateTime(2024, 1, 2), context.Workbook.Worksheets[0].GetValue(0, 0));
-        Assert.Equal(1.5, context.Workbook.Worksheets[0].PageSetup.LeftMargin);
+        // Wrapped text takes the grid's cell type, fitted by the grid's step to the format's alignment.
+        var sheet = Open("<xf><alignment wrapText='1'/></xf>", ExcelOpenFlags.PreferDateTime, "FinalizeImporting").Workbook.Worksheets[0];
+        var info = new FarPoint.Win.Spread.StyleInfo();
+        typeof(SpreadWorkbook).GetMethod("ConvertToStyleInfo", Any, null, new[] { typeof(StyleFormat), typeof(BaseStyleInfo) }, null).Invoke(sheet.Workbook, new object[] { sheet.GetStyleFormat(0, 0, false), info });
+        Assert.True(((FarPoint.Win.Spread.CellType.GeneralCellType)info.CellType).WordWrap);
+        Assert.Equal(1.5, sheet.PageSetup.LeftMargin);
         Assert.Equal(900, Field(Field(request, "windowSettings"), "Width"));
         Assert.Equal("&CTitle", ((Dictionary<string, CT_HeaderFooter>)Field(request, "headerFootersBySheet"))["Data"].oddHeader);
         Assert.Equal("/xl/drawings/drawing1.xml", ((Dictionary<string, Uri>)Field(request, "drawingUris"))["Data"].OriginalString);
+        // A number format is the grid's formatter, which the grid makes through the control; reading only data, a date format still makes a date.
+        Open("<xf numFmtId='14'/>", ExcelOpenFlags.PreferDateTime, "CreateNumberFormatExtendData");
+        Assert.Equal(new DateTime(2024, 1, 2), Open("<xf numFmtId='14'/>", ExcelOpenFlags.PreferDateTime | ExcelOpenFlags.DataOnly, "FinalizeImporting").Workbook.Worksheets[0].GetValue(0, 0));
     }
 }

@@ -105,6 +105,22 @@ namespace GrapeCity.Spreadsheet.Win
             return false;
         }
 
+        /// <summary>The reader's step for each cell format: the grid's formatter and cell type of its number format, fitted to its alignment.</summary>
+        internal override void CorrectStyleFormat(ref StyleFormat format, int numberFormatId)
+        {
+            object editor = null;
+            ISpreadWinNumberFormatExtendData number = numberFormatId == 0 ? null : CreateNumberFormatExtendData(numberFormatId, format.NumberFormatCode, out editor);
+            var data = new StyleExtendData();
+            if (editor is FarPoint.Win.Spread.CellType.ICellType cellType)
+                data.CellType = cellType;
+            if (CorrectAlignment(ref number, data, format.Alignment, out ISpreadWinNumberFormatExtendData fitted, false) && fitted != null)
+                number = fitted;
+            if (number != null)
+                format.NumberFormat = new NumberFormat(format.NumberFormatCode, number as ICellType);
+            if (!data.IsEmpty)
+                format.Extended = data;
+        }
+
         /// <summary>Lets the grid take the workbook's font as its own.</summary>
         internal override void CorrectSpreadFont(Font workbookFont)
         {

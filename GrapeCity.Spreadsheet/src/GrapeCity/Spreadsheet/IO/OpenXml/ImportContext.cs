@@ -47,6 +47,11 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         {
         }
 
+        /// <summary>Lets the host put its own data on a cell format read from the file (<paramref name="numberFormatId"/>: its number format's id, 0 for none).</summary>
+        internal virtual void CorrectStyleFormat(ref StyleFormat format, int numberFormatId)
+        {
+        }
+
         /// <summary>Called after the cells were read, while <see cref="Package"/> is still open (the host reads its own parts here).</summary>
         protected internal virtual void FinalizeImporting()
         {

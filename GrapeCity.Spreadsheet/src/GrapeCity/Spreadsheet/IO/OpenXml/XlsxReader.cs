@@ -250,7 +250,7 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
         }
 
         // The cell formats (cellXfs) as styles: number format (custom codes or built-in ids), font (name, size, bold, italic,
-        // RGB colour), solid fill (RGB colour), border sides and alignment (horizontal, vertical, wrapping, indent).
+        // RGB colour), solid fill (RGB colour), border sides and alignment (horizontal, vertical, wrapping, indent, shrinking, rotation).
         private static List<StyleFormat> ReadStyles(System.IO.Packaging.Package package, System.IO.Packaging.PackagePart workbookPart, ImportContext context)
         {
             var list = new List<StyleFormat>();
@@ -287,7 +287,12 @@ namespace GrapeCity.Spreadsheet.IO.OpenXml
                     if (Enum.TryParse((string)alignment.Attribute("vertical") ?? string.Empty, true, out VerticalAlignment v)) style.Alignment.VAlignment = v;
                     if ((string)alignment.Attribute("wrapText") == "1" || (string)alignment.Attribute("wrapText") == "true") style.Alignment.WrapText = true;
                     if ((int?)alignment.Attribute("indent") is int indent && indent > 0) style.Alignment.Indent = indent;
+                    if ((string)alignment.Attribute("shrinkToFit") == "1" || (string)alignment.Attribute("shrinkToFit") == "true") style.Alignment.ShrinkToFit = true;
+                    // Degrees up to 90, those down as 91-180, stacked text as 255.
+                    if ((int?)alignment.Attribute("textRotation") is int rotation && rotation != 0) style.Alignment.TextRotation = rotation > 90 && rotation <= 180 ? 90 - rotation : rotation;
                 }
+                // The host's own data of the format (its formatter and cell type), unless only data is read.
+                context?.CorrectStyleFormat(ref style, numFmt);
                 list.Add(style);
             }
             return list;

@@ -105,6 +105,9 @@ namespace FarPoint.Web.Spread.Design4.Tests
                 }));
                 Assert.Equal("CellType", page);
                 Assert.Equal(new[] { false, true, true, false }, Enumerable.Range(0, 4).Select(r => sheet.Cells[r, 1].CellType is TextCellType).ToArray());
+                // The designer's Span command selects the spanned cells through the grid.
+                engine.Execute("grid.SetSelectedRange(0, 0, 1, 2);");
+                Assert.Equal(sheet.RalraNo.ClientID + ",Cell,0,0,1,2,0,0", engine.Evaluate("getSelection(id)").AsString());
                 form.Close();
             }
         }

@@ -305,6 +305,7 @@ var the_ralraNo = (function () {
                 return n ? n.textContent : null;
             };
             spread.SetActiveCell = function (row, column) { setActive(spread, row, column); };
+            spread.SetSelectedRange = function (row, column, rowCount, columnCount) { select(spread, row, column, rowCount, columnCount); };
             spread.UpdatePostbackData = function () { store(spread); };
             spread.fpDblClick = function (e) {
                 var td = e.target;

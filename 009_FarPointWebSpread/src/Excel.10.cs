@@ -309,11 +309,6 @@ namespace FarPoint.Web.Spread
             SetValidationData(valSheet, inputSheet, inputRgn, valItems, valRgnList);
         }
 
-        /// <summary>
-        /// Collects one validation entry per combo box cell with items: each entry adds a list of
-        /// row ranges, a list of column ranges and the items, at the same position in the three
-        /// lists. Ranges are shifted by the header sizes when headers are saved.
-        /// </summary>
         /// <summary>The lists of the combo box cells as the writers ask for them: a web combo box takes no other value.</summary>
         void JalneFenBiffWrite2.ExcelGetValidationData(int sheetIndex, ArrayList items, ArrayList rows, ArrayList columns, ArrayList editable)
         {
@@ -331,6 +326,11 @@ namespace FarPoint.Web.Spread
             return result;
         }
 
+        /// <summary>
+        /// Collects one validation entry per combo box cell with items: each entry adds a list of
+        /// row ranges, a list of column ranges and the items, at the same position in the three
+        /// lists. Ranges are shifted by the header sizes when headers are saved.
+        /// </summary>
         public void ExcelGetValidationData(int sheet, ArrayList m_dvStringArr, ArrayList m_dvRowArr, ArrayList m_dvColumnArr)
         {
             SheetView s = null;

@@ -57,9 +57,7 @@ internal sealed class SpreadFunctionResolver : FunctionResolver, IFunctionResolv
 			lock (legacyFunctions)
 				if (!legacyFunctions.TryGetValue(name, out f))
 				{
-					FarPoint.CalcEngine.FunctionInfo info = null;
-					try { info = (FarPoint.CalcEngine.Parser.Default.Parse(name + "()", 0, 0, false) as FarPoint.CalcEngine.FunctionExpression)?.Function; }
-					catch (System.FormatException) { }
+					FarPoint.CalcEngine.FunctionInfo info = FarPoint.CalcEngine.Parser.FindFunction(name);
 					legacyFunctions[name] = f = info == null ? null : new FunctionInfoAdapter(info);
 				}
 		return f;

@@ -444,7 +444,7 @@ namespace FarPoint.CalcEngine
         /// <summary>
         /// The built-in function of that name (any case; ERROR.TYPE is ERRORTYPE), or null.
         /// </summary>
-        internal static FunctionInfo FindFunction(string name)
+        public static FunctionInfo FindFunction(string name)
         {
             lock (typeof(Parser))
             {

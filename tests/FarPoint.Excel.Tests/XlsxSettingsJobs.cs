@@ -126,9 +126,7 @@ namespace FarPoint.Excel.Tests
 
             MemoryStream file = Save(host);
             // The hash is written high byte first, as the .xls reader and writer keep it.
-            using (ZipArchive zip = new ZipArchive(file, ZipArchiveMode.Read, true))
-            using (StreamReader part = new StreamReader(zip.Entries.Single(e => e.FullName.TrimStart('/') == "xl/worksheets/sheet2.xml").Open()))
-                Assert.Contains("password=\"CC3D\"", part.ReadToEnd());
+            Assert.Contains("password=\"CC3D\"", PartText(file, "xl/worksheets/sheet2.xml"));
             file.Position = 0;
             SettingsHost read = Open(file);
 
@@ -164,9 +162,7 @@ namespace FarPoint.Excel.Tests
 
             MemoryStream file = Save(host);
             // The row the filter hides is written hidden, though it holds no cell.
-            using (ZipArchive zip = new ZipArchive(file, ZipArchiveMode.Read, true))
-            using (StreamReader part = new StreamReader(zip.Entries.Single(e => e.FullName.TrimStart('/') == "xl/worksheets/sheet1.xml").Open()))
-                Assert.Contains("<row r=\"5\" hidden=\"true\"", part.ReadToEnd());
+            Assert.Contains("<row r=\"5\" hidden=\"true\"", PartText(file, "xl/worksheets/sheet1.xml"));
             file.Position = 0;
             SettingsHost read = Open(file);
 
@@ -239,6 +235,14 @@ namespace FarPoint.Excel.Tests
 
             Assert.Equal(new[] { "1,4,1,1 1,1,3,3|\"Yes,No\"|False", "6,6,0,2|\"Red,Blue\"|True" },
                 read.Of(0).Validations.Select(v => string.Join(" ", ((ArrayList)v[0]).Cast<object[]>().Select(r => string.Join(",", r))) + "|" + v[1] + "|" + v[2]));
+        }
+
+        /// <summary>The text of one part of a saved package (the stream stays open).</summary>
+        private static string PartText(MemoryStream file, string part)
+        {
+            using (ZipArchive zip = new ZipArchive(file, ZipArchiveMode.Read, true))
+            using (StreamReader reader = new StreamReader(zip.Entries.Single(e => e.FullName.TrimStart('/') == part).Open()))
+                return reader.ReadToEnd();
         }
 
         /// <summary>Replaces text in one part of a saved package.</summary>

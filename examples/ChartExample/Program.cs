@@ -7,7 +7,8 @@ namespace ChartExample
 {
     /// <summary>
     /// A bar chart over a few values in a window (the chart runs unlicensed and says so on its face), with a button
-    /// that opens the chart designer on that chart; OK in the designer gives the chart the designed model.
+    /// that opens the chart designer on a copy of that chart's model, as the chart's designer verb does; OK in the
+    /// designer gives the chart the designed model, Cancel leaves the chart as it was.
     /// </summary>
     internal static class Program
     {
@@ -29,7 +30,7 @@ namespace ChartExample
             var designButton = new Button { Text = "Designer...", Dock = DockStyle.Bottom };
             designButton.Click += (sender, e) =>
             {
-                using (var designer = new Designer { Model = chart.Model })
+                using (var designer = new Designer { Model = (ChartModel)chart.Model.Clone() })
                 {
                     if (designer.ShowDialog() == DialogResult.OK)
                     {

@@ -110,6 +110,7 @@ namespace AccountManager
         {
             StoreSettingData(Name, Value, Prefix);
             Config.Save(ConfigurationSaveMode.Modified);
+            _ConfigHasFile = true;
         }
 
         // 保存せずに設定値を書き換え
@@ -169,6 +170,7 @@ namespace AccountManager
                     }
                 }
                 Config.Save(ConfigurationSaveMode.Modified);
+                _ConfigHasFile = true;
             }
             catch (Exception ex)
             {

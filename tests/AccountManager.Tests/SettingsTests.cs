@@ -35,5 +35,27 @@ namespace AccountManager.Tests
             }
             Assert.True(File.Exists(config.FilePath));
         }
+
+        [Fact]
+        public void ASettingsDeletionRightAfterTheSaveThatMadeTheFileIsNoticed()
+        {
+            // the program's settings file (the test host's own configuration is another)
+            string file = ((Configuration)typeof(BaseForm).GetProperty("Config", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)).FilePath;
+            File.Delete(file);
+            Ui.WhenOpen<frmInputBalance>(f =>
+            {
+                f.Location = new Point(37, 41);
+                f.Close();
+            });
+            Ui.ShowDialog(new frmInputBalance());
+            // the main window's menu deletes the file the closing form has just made
+            File.Delete(file);
+
+            using (var form = new frmInputBalance())
+            {
+                form.SetForm();
+                Assert.NotEqual(new Point(37, 41), form.Location);
+            }
+        }
     }
 }

@@ -102,6 +102,38 @@ namespace HTKK.Tests
         }
 
         [Fact]
+        public void ARowAddedToTheSupplementaryLeavesItsLatePaymentCellsOnTheirRows()
+        {
+            using (frmHTKKSystems main = GridTestData.StartProgram())
+            {
+                SheetView khbs = new SheetView();
+                HTKKCMCSheetInfo sInfo = OpenSheet(khbs, 2, "B");
+                WinSettings.TTPeriodInfo.NgayLapKHBS = "30/04/2024";
+                // As SetUpDataKhbs writes them by row: 10 days late in BD5 and BE20, the interest
+                // on the net adjustment's copy (BH17) in BE21.
+                GridTestData.Set(khbs, "BD5", 10);
+                GridTestData.Set(khbs, "BH17", 1000000d);
+                khbs.Cells[19, 56].Formula = "BD5";
+                khbs.Cells[20, 56].Formula = WinDoWorkEvent.GetFormulaTienPNC(0, 0, "BH17", 10, WinSettings.TTPeriodInfo);
+
+                // Ctrl+N on the increases' row, as KeyPress passes it on; then SetUpDataKhbs again,
+                // the net adjustment now on row 18.
+                Assert.True(TK01GTGT200.ThemXoaDong(khbs, sInfo, 13, (char)14));
+                Assert.Equal("10|3000", Export(khbs, sInfo));
+                khbs.Cells[19, 56].Formula = "BD5";
+                khbs.Cells[20, 56].Formula = WinDoWorkEvent.GetFormulaTienPNC(0, 0, "BH18", 10, WinSettings.TTPeriodInfo);
+                Assert.Equal("10|3000", Export(khbs, sInfo));
+            }
+        }
+
+        /// <summary>The supplementary's exported days late and interest.</summary>
+        private static string Export(SheetView khbs, HTKKCMCSheetInfo sInfo)
+        {
+            XmlDocument xml = WinDoWorkEvent.WinDoWorkGetExportSheetXML(khbs, sInfo);
+            return xml.SelectSingleNode("KHBS/soNgayNopCham").InnerText + "|" + xml.SelectSingleNode("KHBS/soTienChamNop").InnerText;
+        }
+
+        [Fact]
         public void ThePrintCopyShowsTheValuesAsPrinted()
         {
             using (frmHTKKSystems main = GridTestData.StartProgram())

@@ -48,7 +48,9 @@ namespace TAX.HTKK.Business
         /// <summary>
         /// The explanation's differences (adjusted less declared) on each row, the net
         /// adjustment (increases less decreases), its copy in column BH for the late-payment
-        /// interest, and the days late and interest shown beside their labels.
+        /// interest, and the days late and interest (BE20, BE21, which keep their rows) shown
+        /// beside their labels, which move with the rows: three and four rows below the net
+        /// adjustment.
         /// </summary>
         public void UpdateFormula_2(RalraNo winRalraNo, HTKKCMCToKhaiInfo ToKhaiInfo)
         {
@@ -69,8 +71,8 @@ namespace TAX.HTKK.Business
             int tongRow = tong.CellTemplate.RowIndex;
             sheet.Cells[tongRow - 1, 5].Formula = sums[0] + "-" + sums[1];
             sheet.Cells[tongRow - 1, HTKKFile.ColumnLettersToIndex("BH") - 1].Formula = "F" + tongRow;
-            sheet.Cells[19, 4].Formula = "BE20";
-            sheet.Cells[20, 4].Formula = "BE21";
+            sheet.Cells[tongRow + 2, 4].Formula = "BE20";
+            sheet.Cells[tongRow + 3, 4].Formula = "BE21";
         }
 
         /// <summary>

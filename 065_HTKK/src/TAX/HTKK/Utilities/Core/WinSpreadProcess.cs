@@ -437,9 +437,10 @@ namespace TAX.HTKK.Utilities.Core
 
         /// <summary>
         /// Moves what lies below a row (other tables, fixed cells, the table's own footer) by the
-        /// number of rows added or, when negative, removed.
+        /// number of rows added or, when negative, removed. The fixed cells right of the tables
+        /// keep their rows, and what the sheet moved of them goes back there.
         /// </summary>
-        private static void ShiftBelow(HTKKCMCSheetInfo sInfo, int afterRow, int rows)
+        private static void ShiftBelow(SheetView sheet, HTKKCMCSheetInfo sInfo, int afterRow, int rows)
         {
             if (sInfo == null || rows == 0) return;
             foreach (HTKKCMCTableInfo table in sInfo.Tables)
@@ -452,6 +453,16 @@ namespace TAX.HTKK.Utilities.Core
                             cell.CellTemplate.RowIndex += rows;
             }
             sInfo.IncrementStaticCell(afterRow, rows);
+            List<HTKKCMCCellInfo> kept = sInfo.StaticCells.FindAll(c => c.CellTemplate != null && c.CellTemplate.RowIndex > afterRow && sInfo.IsRightOfTables(c));
+            List<Cell> moved = kept.ConvertAll(c => sheet.Cells[c.CellTemplate.RowIndex - 1 + rows, c.CellTemplate.ColIndex - 1]);
+            List<string> formulas = moved.ConvertAll(c => c.Formula);
+            List<object> values = moved.ConvertAll(c => c.Value);
+            moved.ForEach(c => { c.Formula = ""; c.Value = null; });
+            for (int i = 0; i < kept.Count; i++)
+            {
+                Cell cell = sheet.Cells[kept[i].CellTemplate.RowIndex - 1, kept[i].CellTemplate.ColIndex - 1];
+                if (string.IsNullOrEmpty(formulas[i])) cell.Value = values[i]; else cell.Formula = formulas[i];
+            }
         }
 
         /// <summary>
@@ -465,7 +476,7 @@ namespace TAX.HTKK.Utilities.Core
             sheet.AddRows(rowLast, numberRows);
             for (int i = 0; i < numberRows; i++)
                 sheet.CopyRange(rowTemplate - 1, 0, rowLast + i, 0, 1, sheet.ColumnCount, false);
-            ShiftBelow(sInfo, rowLast, numberRows);
+            ShiftBelow(sheet, sInfo, rowLast, numberRows);
         }
 
         /// <summary>
@@ -475,7 +486,7 @@ namespace TAX.HTKK.Utilities.Core
         {
             if (count <= 0) return;
             sheet.RemoveRows(rowStart - 1, count);
-            ShiftBelow(sInfo, rowStart + count - 1, -count);
+            ShiftBelow(sheet, sInfo, rowStart + count - 1, -count);
         }
 
         /// <summary>

@@ -33,13 +33,14 @@ namespace TAX.HTKK.Utilities.Entity
         }
 
         /// <summary>
-        /// Moves the fixed cells lying below the given row down by the given number of rows.
+        /// Moves the fixed cells lying below the given row down by the given number of rows;
+        /// those right of the tables keep their rows.
         /// </summary>
         public void IncrementStaticCell(int fromRow, int rows)
         {
             foreach (HTKKCMCCellInfo cell in StaticCells)
             {
-                if (cell.CellTemplate != null && cell.CellTemplate.RowIndex > fromRow)
+                if (cell.CellTemplate != null && cell.CellTemplate.RowIndex > fromRow && !IsRightOfTables(cell))
                 {
                     cell.CellTemplate.RowIndex += rows;
                     if (cell.CellSelectedValue != null && cell.CellSelectedValue.RowIndex > fromRow) cell.CellSelectedValue.RowIndex += rows;
@@ -47,6 +48,16 @@ namespace TAX.HTKK.Utilities.Entity
                     if (cell.ParentCell != null && cell.ParentCell.RowIndex > fromRow) cell.ParentCell.RowIndex += rows;
                 }
             }
+        }
+
+        /// <summary>
+        /// True for a fixed cell right of every table's columns. Rows added to or removed from
+        /// the tables leave it on its row: the supplementary's hidden days late (BE20) and
+        /// interest (BE21) are written there by row (SetUpDataKhbs).
+        /// </summary>
+        public bool IsRightOfTables(HTKKCMCCellInfo cell)
+        {
+            return Tables.TrueForAll(t => t.RowsInfo.Cells.TrueForAll(c => c.CellTemplate.ColIndex < cell.CellTemplate.ColIndex));
         }
 
         /// <summary>

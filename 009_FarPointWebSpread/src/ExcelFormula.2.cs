@@ -838,6 +838,9 @@ namespace FarPoint.Web.Spread
                         case Ptg.Union:
                             break;
                         case Ptg.Range:
+                            // A range between two ends ($A$1:A5) is kept with each end as written.
+                            stack[stack.Count - 2] = new MultiRangeExpression((Expression)stack[stack.Count - 2], (Expression)stack[stack.Count - 1]);
+                            stack.RemoveAt(stack.Count - 1);
                             break;
                         default:
                             stack.Add(new ErrorExpression(CalcError.Name));

@@ -414,6 +414,20 @@ namespace FarPoint.Web.Spread
                 }
                 this.AddParsedElement(extraParsedData, ref array);
             }
+            else if (expr is MultiRangeExpression)
+            {
+                // A range between two ends ($A$1:A5): both ends as references, then the range token.
+                MultiRangeExpression multiRange = (MultiRangeExpression)expr;
+                byte[] first = this.ToParsedFormula(multiRange.FirstReference, externNames, externSheetSources, TokenClass.Reference);
+                byte[] last = this.ToParsedFormula(multiRange.LastReference, externNames, externSheetSources, TokenClass.Reference);
+                if (first == null || last == null)
+                {
+                    return null;
+                }
+                extraParsedData.Add(first);
+                extraParsedData.Add(last);
+                extraParsedData.Add(new byte[] { (byte)FarPoint.Excel.Ptg.Range });
+            }
             // When the function reported a trailing function argument, a token byte of 0x44 in the
             // second-to-last entry is rewritten to 0x24. The last entry is the function's own
             // token.

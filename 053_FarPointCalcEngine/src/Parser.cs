@@ -230,20 +230,21 @@ namespace FarPoint.CalcEngine
         }
 
         /// <summary>
-        /// Two cells of one sheet make a range; any other ends (names, functions) make a range
-        /// known only once they are evaluated.
+        /// Two cells of one sheet whose corners are of one kind make a range; any other ends (names,
+        /// functions, corners that differ as $A$1:A5) make a range known only once they are evaluated,
+        /// each end kept as written.
         /// </summary>
         private Expression MakeRange(Expression first, Expression last)
         {
             CellExpression a = first as CellExpression;
             CellExpression b = last as CellExpression;
-            if (a != null && b != null)
+            if (a != null && b != null && a.RowRelative == b.RowRelative && a.ColumnRelative == b.ColumnRelative)
             {
                 return Span(null, a.Row, a.Column, a.RowRelative, a.ColumnRelative, b.Row, b.Column, b.RowRelative, b.ColumnRelative);
             }
             ExternalCellExpression x = first as ExternalCellExpression;
             CellExpression y = last as CellExpression;
-            if (x != null && y != null)
+            if (x != null && y != null && x.RowRelative == y.RowRelative && x.ColumnRelative == y.ColumnRelative)
             {
                 return Span(x.Source, x.Row, x.Column, x.RowRelative, x.ColumnRelative, y.Row, y.Column, y.RowRelative, y.ColumnRelative);
             }
@@ -251,22 +252,10 @@ namespace FarPoint.CalcEngine
         }
 
         /// <summary>
-        /// The range between two corners. A relative corner is an offset from the formula's cell,
-        /// an absolute one a sheet index: where the corners differ ($A$1:A5), that side is kept as
-        /// sheet indexes.
+        /// The range between two corners of one kind.
         /// </summary>
         private Expression Span(object source, int r1, int c1, bool rowRelative1, bool columnRelative1, int r2, int c2, bool rowRelative2, bool columnRelative2)
         {
-            if (rowRelative1 != rowRelative2)
-            {
-                r1 += rowRelative1 ? baseRow : 0;
-                r2 += rowRelative2 ? baseRow : 0;
-            }
-            if (columnRelative1 != columnRelative2)
-            {
-                c1 += columnRelative1 ? baseColumn : 0;
-                c2 += columnRelative2 ? baseColumn : 0;
-            }
             int row = Math.Min(r1, r2);
             int column = Math.Min(c1, c2);
             bool rowRelative = rowRelative1 && rowRelative2;

@@ -22,7 +22,7 @@ namespace FarPoint.Web.Spread.Tests
             var sheet = SheetOfFive(new RalraNo());
             var cells = new (int, string, string, object)[]
             {
-                (0, "SUM($A$1:A5)", "SUM($A$1:$A$5)", 15.0), (1, "SUM(A:A)", "SUM(A:A)", 15.0), (6, "SUM($2:$3)", "SUM($2:$3)", 20.0),
+                (0, "SUM($A$1:A5)", "SUM($A$1:A5)", 15.0), (1, "SUM(A:A)", "SUM(A:A)", 15.0), (6, "SUM($2:$3)", "SUM($2:$3)", 20.0),
                 (3, "Table1[Col]", "Table1[Col]", null), (4, "[Book1.xlsx]Sheet1!A1", "'[Book1.xlsx]Sheet1'!A1", CalcEngine.CalcError.Reference),
             };
             foreach (var (row, formula, _, _) in cells)
@@ -41,6 +41,18 @@ namespace FarPoint.Web.Spread.Tests
                 Assert.Equal(written, sheet.GetFormula(row, 2));
                 if (value != null) Assert.Equal(value, sheet.GetValue(row, 2));
             }
+        }
+
+        [Fact]
+        public void RunningTotalCopiedDownSpansToItsOwnRow()
+        {
+            var sheet = SheetOfFive(new RalraNo());
+            sheet.SetFormula(0, 2, "SUM($A$1:A1)");
+            ((IRangeSupport)sheet.DataModel).Copy(0, 2, 1, 2, 1, 1);
+            Assert.Equal("SUM($A$1:A2)", sheet.GetFormula(1, 2));
+            Assert.Equal(3.0, sheet.GetValue(1, 2));
+            sheet.SetValue(1, 0, 10.0);
+            Assert.Equal(11.0, sheet.GetValue(1, 2));
         }
 
         [Fact]

@@ -119,6 +119,20 @@ namespace FarPoint.Web.Spread.Model
                     return model.GetValue(r, c);
                 return keepArray ? (object)new BlockArray(block) : model.GetValue(r, c);
             }
+            if (expression is MultiRangeExpression)
+            {
+                // A range whose ends are known once evaluated ($A$1:A5, A1:INDEX(...)): the block both
+                // ends span, on the first end's sheet.
+                MultiRangeExpression m = (MultiRangeExpression)expression;
+                CalcReference a = EvaluateEx(m.FirstReference, row, column, true, false) as CalcReference;
+                CalcReference b = EvaluateEx(m.LastReference, row, column, true, false) as CalcReference;
+                if (a == null || b == null)
+                    return CalcError.Reference;
+                int r = Math.Min(a.Row, b.Row), c = Math.Min(a.Column, b.Column);
+                int rc = Math.Max(a.Row + a.RowCount, b.Row + b.RowCount) - r, cc = Math.Max(a.Column + a.ColumnCount, b.Column + b.ColumnCount) - c;
+                ExternalReferenceExpression x = m.FirstReference as ExternalReferenceExpression;
+                return EvaluateEx(x != null ? (Expression)new ExternalRangeExpression(x.Source, r, c, rc, cc) : new RangeExpression(r, c, rc, cc), row, column, requiresReference, keepArray);
+            }
             if (expression is NameExpression || expression is ExternalNameExpression)
             {
                 string name = expression is NameExpression ? ((NameExpression)expression).Name : ((ExternalNameExpression)expression).Name;
@@ -275,12 +289,15 @@ namespace FarPoint.Web.Spread.Model
         }
 
         /// <summary>
-        /// True when the expression calls a function whose result may change by itself (NOW, RAND).
+        /// True when the expression calls a function whose result may change by itself (NOW, RAND),
+        /// or holds a range known only once evaluated ($A$1:A5), whose cells no listener follows.
         /// </summary>
         private static bool IsVolatile(Expression expression)
         {
             while (expression is ParenthesesExpression)
                 expression = ((ParenthesesExpression)expression).Arg;
+            if (expression is MultiRangeExpression)
+                return true;
             if (expression is FunctionExpression)
             {
                 FunctionExpression f = (FunctionExpression)expression;

@@ -20,6 +20,8 @@ namespace GrapeCity.Spreadsheet.Tests
             Assert.Equal("Jan 15, 2024", Value(sheet, "=TEXT(DATE(2024,1,15),\"mmm d, yyyy\")"));
             Assert.Equal("7:15", Value(sheet, "=TEXT(7.25/24,\"h:mm\")"));
             Assert.Equal("05:09 at 2024-01-15", Value(sheet, "=TEXT(DATE(2024,1,15)+309/86400,\"mm:ss \"\"at\"\" yyyy-mm-dd\")"));
+            Assert.Equal("1234.5", Value(sheet, "=TEXT(1234.5,\"General\")"));
+            Assert.Equal("0.3333333333", Value(sheet, "=TEXT(1/3,\"general\")"));
             Assert.Equal(0.29, Value(sheet, "=ROUND(0.285,2)"));
             Assert.Equal(-1300.0, Value(sheet, "=ROUND(-1250,-2)"));
         }

@@ -372,6 +372,9 @@ namespace GrapeCity.CalcEngine
             string format = a.Text(1);
             if (!(v is double d) && !(v is string s && Conversion.TryParseNumber(s, out d)))
                 return Conversion.ToText(v);
+            // General shows the number as a cell's General format does: whole numbers below 1e11 in full, others to 10 digits.
+            if (string.Equals(format, "General", StringComparison.OrdinalIgnoreCase))
+                return d == Math.Floor(d) && Math.Abs(d) < 1e11 ? d.ToString("0", Conversion.Culture) : d.ToString("G10", Conversion.Culture);
             if (!Regex.IsMatch(Regex.Replace(format, "\"[^\"]*\"|\\\\.", ""), "[ymdhs]", RegexOptions.IgnoreCase))
                 return d.ToString(format, Conversion.Culture);
             // The date codes as .NET writes them: m after h or before s is minutes, else months; h counts 24 hours

@@ -51,4 +51,24 @@ public class UndoTests
         Assert.True(action.Undo(null));
         Assert.Equal(11.0, sheet.GetValue(1, 1));
     }
+
+    // The grid's auto filter covers whole columns (rows -1); the menu's sort of a cell in it (one cell selected)
+    // is the filter's sort over the filter's sort range, not a sort of the selected cell.
+    [Fact]
+    public void MenuSortOfAGridAutoFilterSortsTheFilter()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 5;
+        sheet.ColumnCount = 3;
+        sheet.Columns[0].AllowAutoFilter = true;
+        sheet.SetActiveCell(2, 0);
+        sheet.AddSelection(2, 0, 1, 1);
+        var sort = (GrapeCity.Spreadsheet.Sort)typeof(UndoAction).GetMethod("CreateKeySort", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+            .Invoke(null, new object[] { sheet, GrapeCity.Spreadsheet.SortOrder.Descending });
+        var filter = ((GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet()).AutoFilter;
+
+        Assert.Equal(-1, filter.Range.Row);
+        Assert.Same(filter, sort.GetSortOwner());
+        Assert.Equal(filter.Sort.Range, sort.Range);
+    }
 }

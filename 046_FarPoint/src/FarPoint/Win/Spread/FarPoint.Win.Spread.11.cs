@@ -994,7 +994,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 			GrapeCity.Spreadsheet.Sort sort;
 			if (table != null)
 				sort = new GrapeCity.Spreadsheet.Sort(worksheet, table) { Range = table.Sort.Range };
-			else if (filter != null && filter.Range.Contains(row, column))
+			else if (filter != null && filter.Range.IsIntersected(row, column, row, column))
 				sort = new GrapeCity.Spreadsheet.Sort(worksheet, filter) { Range = filter.Sort.Range, Header = filter.Sort.Header };
 			else
 				sort = new GrapeCity.Spreadsheet.Sort(worksheet, worksheet) { Range = new GrapeCity.Spreadsheet.Reference(Math.Max(0, selection.Row), Math.Max(0, selection.Column),

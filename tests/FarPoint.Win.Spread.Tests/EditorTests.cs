@@ -10,18 +10,22 @@ using Xunit;
 /// </summary>
 public class EditorTests
 {
+    // Its drop-down button opens the sub editor, and so does F4 (the grid's key calls the cell type's ShowSubEditor).
     [Fact]
     public void DropDownEditorOpensItsSubEditor()
     {
         using (Form form = new Form())
         {
-            GeneralEditor editor = (GeneralEditor)new DateTimeCellType { DropDownButton = true }.GetEditorControl(new Appearance(), 1f);
+            DateTimeCellType date = new DateTimeCellType { DropDownButton = true };
+            GeneralEditor editor = (GeneralEditor)date.GetEditorControl(new Appearance(), 1f);
             form.Controls.Add(editor);
             form.Show();
-            bool opening = false;
-            editor.SubEditorOpening += (s, e) => { opening = true; e.Cancel = true; return true; };
+            int opening = 0;
+            editor.SubEditorOpening += (s, e) => { opening++; e.Cancel = true; return true; };
             editor.DropDownNotify(null);
-            Assert.True(opening);
+            Assert.Equal(1, opening);
+            date.ShowSubEditor();
+            Assert.Equal(2, opening);
         }
     }
 

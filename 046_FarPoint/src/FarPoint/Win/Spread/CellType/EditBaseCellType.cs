@@ -826,6 +826,15 @@ namespace FarPoint.Win.Spread.CellType
             editor.SetDirtyState(false);
         }
 
+        /// <summary>
+        /// Opens (or closes) the sub editor of the editor in the cell, as its drop-down button does.
+        /// </summary>
+        public override void ShowSubEditor()
+        {
+            if (editor != null && !editor.IsDisposed)
+                editor.ShowSubEditor(!editor.SubEditorActive);
+        }
+
         #endregion
 
         #region Serialization

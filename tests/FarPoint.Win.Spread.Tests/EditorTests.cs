@@ -29,6 +29,24 @@ public class EditorTests
         }
     }
 
+    // The date cell's calendar dialog titles itself with the date it shows, in the cell type's calendar format.
+    [Fact]
+    public void CalendarTitleShowsItsDate()
+    {
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+        try
+        {
+            GeneralEditor editor = (GeneralEditor)new DateTimeCellType().GetEditorControl(new Appearance(), 1f);
+            editor.SubEditor.SetValue(new System.DateTime(2024, 3, 5));
+            Assert.Equal("Tuesday, March 5, 2024", ((Form)editor.SubEditor).Text);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
     [Fact]
     public void FocusPositionReachesTheEditor()
     {

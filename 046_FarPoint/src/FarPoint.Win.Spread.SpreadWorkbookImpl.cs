@@ -3287,7 +3287,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
         base.ResetInternal(a);
     }
 
-    internal StyleFormat ToStyleFormat(BaseStyleInfo style)
+    internal override StyleFormat ToStyleFormat(BaseStyleInfo style)
     {
         StyleFormat format = StyleFormat.Empty;
         if (style != null)

@@ -86,6 +86,22 @@ public class SheetTests
     }
 
     [Fact]
+    public void GroupFooterColumnStyleKeepsItsCellType()
+    {
+        var sheet = NewSheet();
+        for (int r = 0; r < 4; r++)
+            sheet.SetText(r, 0, r % 2 == 0 ? "a" : "b");
+        var model = new FarPoint.Win.Spread.Model.GroupDataModel(sheet.Models.Data) { GroupFooterVisible = true };
+        model.Group(new[] { new SortInfo(0, true) });
+        sheet.Models.Data = model;
+        Assert.True(model.IsGroupFooter(3));
+        var style = new StyleInfo { CellType = new FarPoint.Win.Spread.CellType.NumberCellType { DecimalPlaces = 3 } };
+        model.GetGroupFooter(3).StyleManager.SetColumnStyle(1, style);
+        var cellType = Assert.IsType<FarPoint.Win.Spread.CellType.NumberCellType>(sheet.GetStyleInfo(3, 1).CellType);
+        Assert.Equal(3, cellType.DecimalPlaces);
+    }
+
+    [Fact]
     public void FormulaRecomputesWhenItsInputChanges()
     {
         var sheet = NewSheet();

@@ -140,37 +140,7 @@ namespace GrapeCity.Spreadsheet.Win
         #region conversion with the grid's style infos
 
         /// <summary>The worksheet style format of a grid style.</summary>
-        internal StyleFormat ToStyleFormat(BaseStyleInfo info)
-        {
-            StyleFormat format = StyleFormat.Empty;
-            if (info == null)
-                return format;
-            if (info.IsBackColorSet())
-                format.Fill = SCStyleExtensions.GetFillFromBackColor(info.BackColor);
-            if (info.IsFontSet() || info.IsForeColorSet())
-            {
-                Color color = info.IsForeColorSet() ? SCStyleExtensions.ToColorData(info.ForeColor) : Color.Empty;
-                format.Font = SCStyleExtensions.ToSCFont(info.IsFontSet() ? info.Font : null, color);
-            }
-            if (info.IsLockedSet())
-                format.Protection = new CellProtection { Locked = info.Locked };
-            if (info.IsHorizontalAlignmentSet())
-                format.Alignment.HAlignment = info.GetHorizontalAlignment();
-            if (info.IsVerticalAlignmentSet())
-                format.Alignment.VAlignment = info.GetVerticalAlignment();
-            if (info.IsTextIndentSet())
-                format.Alignment.Indent = info.GetTextIndent();
-            if (info.IsBorderSet())
-                format.Border = info.GetSCBorder();
-            if (info.IsFormatterSet() || info.IsCellTypeSet())
-            {
-                NumberFormat number = format.NumberFormat;
-                SetNumberFormat(info, ref number);
-                format.NumberFormat = number;
-            }
-            format.Extended = info.GetExtendData();
-            return format;
-        }
+        internal abstract StyleFormat ToStyleFormat(BaseStyleInfo info);
 
         /// <summary>Fills a grid style from a worksheet style format.</summary>
         internal void ConvertToStyleInfo(ref StyleFormat format, BaseStyleInfo info)

@@ -181,17 +181,12 @@ namespace GrapeCity.Spreadsheet.Win
             return false;
         }
 
-        /// <summary>Puts the number format of the grid style into the worksheet format.</summary>
+        /// <summary>Puts the grid formatter of the worksheet number format into the grid style.</summary>
         protected virtual void SetNumberFormat(BaseStyleInfo info, ref NumberFormat format)
         {
-            ISpreadWinNumberFormatExtendData data = info == null ? null : info.GetNumberFormatExtendData();
+            ISpreadWinNumberFormatExtendData data = format == null ? null : format.CellType as ISpreadWinNumberFormatExtendData;
             if (data != null)
-            {
-                IFormatProvider provider;
-                string formatString;
-                data.GetParseFormat(out provider, out formatString);
-                format = new NumberFormat(formatString ?? string.Empty, data as ICellType);
-            }
+                data.ApplyNumberForrmat(info);
         }
 
         /// <summary>The format string and built-in id of a grid formatter (left as they are by default).</summary>

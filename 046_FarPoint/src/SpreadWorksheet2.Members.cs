@@ -18,7 +18,6 @@ internal sealed partial class SpreadWorksheet2
     /// <summary>The data binding of the sheet (the grid's factory makes a DataBindingManager for its sheets).</summary>
     internal new DataBindingManager DataManager => base.DataManager as DataBindingManager;
 
-    private readonly Dictionary<long, Hyperlink> hyperlinks = new Dictionary<long, Hyperlink>();
     private readonly HashSet<long> visitedHyperlinks = new HashSet<long>();
     private readonly Dictionary<long, Tuple<string, IFormatProvider>> parseFormats = new Dictionary<long, Tuple<string, IFormatProvider>>();
     private int updateLayoutCount;
@@ -363,26 +362,10 @@ internal sealed partial class SpreadWorksheet2
 
     private static long CellKey(int row, int column) => ((long)row << 32) | (uint)column;
 
-    /// <summary>The hyperlink of a cell, or null.</summary>
-    internal Hyperlink GetHyperlink(int row, int column)
-    {
-        Hyperlink link;
-        return hyperlinks.TryGetValue(CellKey(row, column), out link) ? link : null;
-    }
-
-    /// <summary>Gives a cell a hyperlink (null removes it).</summary>
-    internal void SetHyperlink(int row, int column, Hyperlink hyperlink)
-    {
-        if (hyperlink == null)
-            hyperlinks.Remove(CellKey(row, column));
-        else
-            hyperlinks[CellKey(row, column)] = hyperlink;
-    }
-
     /// <summary>Marks the hyperlink of a cell as followed (it is then drawn in the followed color).</summary>
     internal void VisitHyperlink(int row, int column)
     {
-        if (hyperlinks.ContainsKey(CellKey(row, column)))
+        if (GetHyperlink(row, column) != null)
         {
             visitedHyperlinks.Add(CellKey(row, column));
             InvalidateCells(row, column, row, column);

@@ -154,4 +154,28 @@ public class SheetTests
         };
         Assert.NotNull(shape.CopyPicture(GrapeCity.Spreadsheet.Drawing.CopyPictureFormat.Bitmap, null, true));
     }
+
+    [Fact]
+    public void HyperlinksOfTheCommandAndOfTheDialogAreOneStore()
+    {
+        var sheet = NewSheet();
+        var worksheet = (GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet();
+        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        object Field(object o, string name) => o.GetType().GetField(name, Any).GetValue(o);
+        System.Windows.Forms.Form Dialog(string type, params object[] args) => (System.Windows.Forms.Form)System.Activator.CreateInstance(typeof(SheetView).Assembly.GetType(type), Any, null, args, null);
+        // The command's link (as typed text makes it) is the one the place picker opens with.
+        Assert.True(new GrapeCity.Spreadsheet.Commands.CreateHyperlinkCommand(worksheet, 0, 0, "www.example.org").Execute().Success);
+        using (var picker = Dialog("FarPoint.Win.Spread.Dialogs.SelectPlaceInDocument", worksheet, false))
+            Assert.Equal("http://www.example.org", ((GrapeCity.Spreadsheet.Hyperlink)Field(picker, "_hyperlink"))?.Address);
+        // The dialog's OK on the mail page links the active cell; the link moves with the cell.
+        using (var dialog = Dialog("HyperlinkForm", worksheet))
+        {
+            dialog.Show();
+            ((System.Windows.Forms.RadioButton)Field(dialog, "rbMail")).Checked = true;
+            ((System.Windows.Forms.TextBox)Field(Field(dialog, "mailPage"), "txtEmailAddress")).Text = "someone@example.org";
+            dialog.GetType().GetMethod("OnOkClick", Any).Invoke(dialog, new object[] { null, System.EventArgs.Empty });
+        }
+        sheet.MoveRange(0, 0, 2, 1, 1, 1, false);
+        Assert.Equal("mailto:someone@example.org", worksheet.GetHyperlink(2, 1).Address);
+    }
 }

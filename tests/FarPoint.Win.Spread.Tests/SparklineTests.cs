@@ -67,7 +67,7 @@ public class SparklineTests
     }
 
     [Fact]
-    public void CopiedSparklinesReadTheCellsBesideThemAndUngroupedOnesKeepTheDates()
+    public void CopiedSparklinesReadTheCellsBesideThemAndUngroupedOnesAndCopiesOnAnotherSheetKeepTheDates()
     {
         var sheet = NewSheet();
         var setting = new ExcelSparklineSetting { DateAxis = true };
@@ -83,6 +83,12 @@ public class SparklineTests
         sheet.UngroupSparkline(new CellRange(0, 5, 2, 1));
         Assert.NotSame(Model(sheet, 0, 5).Group, Model(sheet, 1, 5).Group);
         Assert.Equal(new[] { 70.0, 71, 72, 73 }, Model(sheet, 1, 5).Group.DateRange.Values);
+        // Copied and pasted on another sheet (the grid's rich clipboard), the dates are still the first sheet's.
+        var worksheet = (GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet();
+        var other = new SheetView(worksheet.Workbook.Worksheets.Add("Other"));
+        worksheet.Cells[0, 5].Copy(false, false);
+        Assert.True(GrapeCity.Spreadsheet.Commands.ClipboardPasteCommand.Paste(other.AsWorksheet(), GrapeCity.Spreadsheet.ManipulationOptions.All).Execute().Success);
+        Assert.Equal(new[] { 70.0, 71, 72, 73 }, Model(other, 0, 0).Group.DateRange.Values);
     }
 
     [Fact]

@@ -193,7 +193,8 @@ namespace GrapeCity.Spreadsheet
                 if (target.Worksheet != Worksheet)
                 {
                     group = new SparklineGroup(target.Worksheet) { Type = group.Type, Setting = group.Setting.Clone() };
-                    group.ModifyDateRange(kv.Value.Group.DateRange.Formula);
+                    var dates = kv.Value.Group.DateRange.Parse(kv.Value.Group.DateRange.Formula, 0, 0, null);
+                    group.ModifyDateRange(dates == null ? kv.Value.Group.DateRange.Formula : Worksheet.UnparseFormula(new GrapeCity.CalcEngine.ReferenceExpression(dates.Reference, dates.SheetName ?? Worksheet.Name), 0, 0, Worksheet.Workbook.FormulaEngine.IsA1Reference));
                     target.AddSparklineGroup(group);
                 }
                 group.Add(toRow + r, toColumn + c, kv.Value.DataRange.MovedFormula(kv.Key.Row, kv.Key.Column, toRow + r, toColumn + c));

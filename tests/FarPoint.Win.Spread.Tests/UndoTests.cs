@@ -52,23 +52,32 @@ public class UndoTests
         Assert.Equal(11.0, sheet.GetValue(1, 1));
     }
 
-    // The grid's auto filter covers whole columns (rows -1); the menu's sort of a cell in it (one cell selected)
-    // is the filter's sort over the filter's sort range, not a sort of the selected cell.
+    // The grid's auto filter covers whole columns (rows -1; made on column A, then widened to B): the menu's sort
+    // of a cell of B finds it and sorts its whole columns, every row, as its drop-down does; the sort action
+    // gets the range as the menu's action (behind the licence) builds it, and reads the control only at its end.
     [Fact]
     public void MenuSortOfAGridAutoFilterSortsTheFilter()
     {
         var sheet = new SheetView();
         sheet.RowCount = 5;
         sheet.ColumnCount = 3;
+        for (int r = 0; r < 5; r++)
+        {
+            sheet.SetValue(r, 0, r + 1.0);
+            sheet.SetValue(r, 1, "b" + (r + 1));
+        }
         sheet.Columns[0].AllowAutoFilter = true;
-        sheet.SetActiveCell(2, 0);
-        sheet.AddSelection(2, 0, 1, 1);
+        sheet.Columns[1].AllowAutoFilter = true;
+        sheet.SetActiveCell(2, 1);
+        sheet.AddSelection(2, 1, 1, 1);
         var sort = (GrapeCity.Spreadsheet.Sort)typeof(UndoAction).GetMethod("CreateKeySort", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
             .Invoke(null, new object[] { sheet, GrapeCity.Spreadsheet.SortOrder.Descending });
-        var filter = ((GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet()).AutoFilter;
+        var action = (UndoAction)System.Activator.CreateInstance(typeof(SheetView).Assembly.GetType("SortUndoAction2"), sheet,
+            new CellRange(sort.Range.Row, sort.Range.Column, sort.Range.RowCount, sort.Range.ColumnCount), sort);
 
-        Assert.Equal(-1, filter.Range.Row);
-        Assert.Same(filter, sort.GetSortOwner());
-        Assert.Equal(filter.Sort.Range, sort.Range);
+        Assert.Same(((GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet()).AutoFilter, sort.GetSortOwner());
+        Assert.Equal(-1, sort.Range.Row);
+        Assert.Throws<System.NullReferenceException>(() => action.PerformUndoAction(null));
+        Assert.Equal("5b5 4b4 3b3 2b2 1b1", string.Join(" ", new[] { 0, 1, 2, 3, 4 }.Select(r => sheet.GetValue(r, 0) + "" + sheet.GetValue(r, 1))));
     }
 }

@@ -38,7 +38,8 @@ namespace GrapeCity.Spreadsheet
 
         public bool IsSingleCell => Row == Row2 && Column == Column2;
 
-        public bool Contains(int row, int column) => row >= Row && row <= Row2 && column >= Column && column <= Column2;
+        /// <summary>True when the cell lies in the block (row -1: whole columns, column -1: whole rows).</summary>
+        public bool Contains(int row, int column) => !IsEmpty() && (Row < 0 || row >= Row && row <= Row2) && (Column < 0 || column >= Column && column <= Column2);
 
         public bool Intersects(Reference other) => other.Row <= Row2 && other.Row2 >= Row && other.Column <= Column2 && other.Column2 >= Column;
 

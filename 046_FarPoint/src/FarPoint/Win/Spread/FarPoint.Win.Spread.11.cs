@@ -994,8 +994,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 			GrapeCity.Spreadsheet.Sort sort;
 			if (table != null)
 				sort = new GrapeCity.Spreadsheet.Sort(worksheet, table) { Range = table.Sort.Range };
-			else if (filter != null && filter.Range.IsIntersected(row, column, row, column))
-				sort = new GrapeCity.Spreadsheet.Sort(worksheet, filter) { Range = filter.Sort.Range, Header = filter.Sort.Header };
+			else if (filter != null && filter.Range.Contains(row, column))
+				sort = new GrapeCity.Spreadsheet.Sort(worksheet, filter) { Range = filter.Range.Row == -1 ? new GrapeCity.Spreadsheet.Reference(-1, filter.Sort.Range.Column, -1, filter.Sort.Range.Column2) : filter.Sort.Range, Header = filter.Sort.Header };
 			else
 				sort = new GrapeCity.Spreadsheet.Sort(worksheet, worksheet) { Range = new GrapeCity.Spreadsheet.Reference(Math.Max(0, selection.Row), Math.Max(0, selection.Column),
 					selection.Row < 0 ? worksheet.RowCount - 1 : selection.Row2, selection.Column < 0 ? worksheet.ColumnCount - 1 : selection.Column2) };

@@ -56,6 +56,32 @@ namespace FarPoint.Web.Spread.Tests
         }
 
         [Fact]
+        public void ARangeWhoseCornersDifferGrowsAndShrinksWithInsertedAndRemovedRowsAndColumns()
+        {
+            var spread = new RalraNo();
+            var sheet = SheetOfFive(spread);
+            var data = SheetOfFive(spread);
+            data.SheetName = "Data";
+            var model = (DefaultSheetDataModel)sheet.DataModel;
+            sheet.SetFormula(0, 2, "SUM($A$2:A5)");
+            sheet.SetFormula(6, 2, "SUM(A2:$A$5)");
+            sheet.SetFormula(7, 3, "SUM($A$1:B1)");
+            sheet.SetFormula(1, 2, "SUM(Data!$A$2:A5)");
+            ((DefaultSheetDataModel)data.DataModel).AddRows(2, 1);
+            Assert.Equal("SUM(Data!$A$2:A6)", sheet.GetFormula(1, 2));
+            model.AddRows(2, 1);
+            Assert.Equal(("SUM($A$2:A6)", "SUM(A2:$A$6)", 14.0), (sheet.GetFormula(0, 2), sheet.GetFormula(7, 2), sheet.GetValue(0, 2)));
+            model.RemoveRows(5, 1);
+            Assert.Equal(("SUM($A$2:A5)", "SUM(A2:$A$5)", 9.0), (sheet.GetFormula(0, 2), sheet.GetFormula(6, 2), sheet.GetValue(0, 2)));
+            model.AddColumns(1, 1);
+            Assert.Equal("SUM($A$1:C1)", sheet.GetFormula(7, 4));
+            model.RemoveColumns(2, 1);
+            Assert.Equal("SUM($A$1:B1)", sheet.GetFormula(7, 3));
+            model.RemoveRows(1, 4);
+            Assert.Equal("SUM(#REF!)", sheet.GetFormula(0, 2));
+        }
+
+        [Fact]
         public void OtherSheetsUnionsOffsetsAndArrayOperandsEvaluate()
         {
             var spread = new RalraNo();

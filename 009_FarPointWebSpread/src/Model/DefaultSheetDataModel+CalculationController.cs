@@ -243,6 +243,13 @@ namespace FarPoint.Web.Spread.Model
                         }
                     }
                 }
+                else if (oldExpr is MultiRangeExpression)
+                {
+                    // A range whose corners differ in kind ($A$2:A5) follows the block as the range
+                    // it spans; the owner, if it moved, stood an offset back.
+                    int back = info.DestinationContains(baseModel, baseRow, baseColumn, 1, 1) ? 1 : 0;
+                    return AdjustCorners((MultiRangeExpression)oldExpr, baseRow - back * info.RowOffset, baseColumn - back * info.ColumnOffset, baseRow, baseColumn, e => this.AdjustFormulaOnMove(baseModel, baseRow, baseColumn, e, info));
+                }
                 else if (oldExpr is ParenthesesExpression)
                 {
                     ParenthesesExpression parentheses = (ParenthesesExpression)oldExpr;
@@ -624,6 +631,13 @@ namespace FarPoint.Web.Spread.Model
                             }
                         }
                     }
+                }
+                else if (oldExpr is MultiRangeExpression)
+                {
+                    // A range whose corners differ in kind ($A$2:A5) follows its block as the range
+                    // it spans; the owner, if swapped, stood an offset back or on.
+                    int back = info.DestinationContains(baseModel, baseRow, baseColumn, 1, 1) ? 1 : info.SourceContains(baseModel, baseRow, baseColumn, 1, 1) ? -1 : 0;
+                    return AdjustCorners((MultiRangeExpression)oldExpr, baseRow - back * info.RowOffset, baseColumn - back * info.ColumnOffset, baseRow, baseColumn, e => this.AdjustFormulaOnSwap(baseModel, baseRow, baseColumn, e, info));
                 }
                 else if (oldExpr is ParenthesesExpression)
                 {

@@ -290,7 +290,7 @@ namespace FarPoint.Web.Spread.Model
 
         /// <summary>
         /// True when the expression calls a function whose result may change by itself (NOW, RAND),
-        /// or holds a range known only once evaluated ($A$1:A5), whose cells no listener follows.
+        /// or holds a range known only once evaluated ($A$1:A5), whose inner cells no listener follows.
         /// </summary>
         private static bool IsVolatile(Expression expression)
         {

@@ -575,6 +575,17 @@ namespace FarPoint.Web.Spread.Model
                     }
                 }
             }
+            else if (expr is MultiRangeExpression)
+            {
+                // A range known once evaluated ($A$1:A5, Data!$A$1:A5) is followed at its two ends, the
+                // last on the first's sheet, so a change of rows or columns at or before either end
+                // adjusts it.
+                MultiRangeExpression m = (MultiRangeExpression) expr;
+                ExternalCellExpression x = m.FirstReference as ExternalCellExpression;
+                CellExpression z = m.LastReference as CellExpression;
+                LinkExpression(row, column, m.FirstReference, includeNames);
+                LinkExpression(row, column, x != null && z != null ? new ExternalCellExpression(x.Source, z.Row, z.Column, z.RowRelative, z.ColumnRelative) : m.LastReference, includeNames);
+            }
             else if (expr is UnaryOperatorExpression)
             {
                 UnaryOperatorExpression operatorExpression = (UnaryOperatorExpression) expr;
@@ -947,6 +958,17 @@ namespace FarPoint.Web.Spread.Model
                         }
                     }
                 }
+            }
+            else if (expr is MultiRangeExpression)
+            {
+                // A range known once evaluated ($A$1:A5, Data!$A$1:A5) is followed at its two ends, the
+                // last on the first's sheet, so a change of rows or columns at or before either end
+                // adjusts it.
+                MultiRangeExpression m = (MultiRangeExpression) expr;
+                ExternalCellExpression x = m.FirstReference as ExternalCellExpression;
+                CellExpression z = m.LastReference as CellExpression;
+                UnlinkExpression(row, column, m.FirstReference, includeNames);
+                UnlinkExpression(row, column, x != null && z != null ? new ExternalCellExpression(x.Source, z.Row, z.Column, z.RowRelative, z.ColumnRelative) : m.LastReference, includeNames);
             }
             else if (expr is UnaryOperatorExpression)
             {

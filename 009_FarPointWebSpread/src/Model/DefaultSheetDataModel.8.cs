@@ -321,6 +321,12 @@ namespace FarPoint.Web.Spread.Model
                         }
                     }
                 }
+                else if (oldExpr is MultiRangeExpression)
+                {
+                    // A range whose corners differ in kind ($A$2:A5) moves or shrinks as the range it
+                    // spans, and is #REF! only when all its rows go.
+                    newExpr = AdjustCorners((MultiRangeExpression) oldExpr, baseRow + (removeModel == baseModel && removeRow <= baseRow ? removeRowCount : 0), baseColumn, baseRow, baseColumn, e => AdjustFormulaOnRemoveRows(baseModel, baseRow, baseColumn, e, removeModel, removeRow, removeRowCount));
+                }
                 else if (oldExpr is ParenthesesExpression)
                 {
                     ParenthesesExpression p = (ParenthesesExpression) oldExpr;
@@ -631,6 +637,12 @@ namespace FarPoint.Web.Spread.Model
                         }
                     }
                 }
+                else if (oldExpr is MultiRangeExpression)
+                {
+                    // A range whose corners differ in kind ($A$1:B1) moves or narrows as the range it
+                    // spans, and is #REF! only when all its columns go.
+                    newExpr = AdjustCorners((MultiRangeExpression) oldExpr, baseRow, baseColumn + (removeModel == baseModel && removeColumn <= baseColumn ? removeColumnCount : 0), baseRow, baseColumn, e => AdjustFormulaOnRemoveColumns(baseModel, baseRow, baseColumn, e, removeModel, removeColumn, removeColumnCount));
+                }
                 else if (oldExpr is ParenthesesExpression)
                 {
                     ParenthesesExpression p = (ParenthesesExpression) oldExpr;
@@ -778,6 +790,12 @@ namespace FarPoint.Web.Spread.Model
                         // A sheet was removed that has dependencies on another sheet. This will now yield a #REF! error.
                         newExpr = new ErrorExpression(CalcError.Reference);
                     }
+                }
+                else if (oldExpr is MultiRangeExpression)
+                {
+                    // A range whose corners differ in kind (Sheet2!$A$2:A5) is #REF! as the range it
+                    // spans is; no row or column moves, so the owner's place does not matter.
+                    newExpr = AdjustCorners((MultiRangeExpression) oldExpr, 0, 0, 0, 0, e => AdjustFormulaOnRemoveSheet(baseModel, e, removeModel));
                 }
                 else if (oldExpr is ParenthesesExpression)
                 {

@@ -786,6 +786,11 @@ namespace FarPoint.Web.Spread.Model
                         }
                     }
                 }
+                else if (oldExpr is MultiRangeExpression)
+                {
+                    // A range whose corners differ in kind ($A$2:A5) moves or grows as the range it spans.
+                    expr = AdjustCorners((MultiRangeExpression)oldExpr, baseRow - (object.ReferenceEquals(addModel, baseModel) && addRow + addRowCount <= baseRow ? addRowCount : 0), baseColumn, baseRow, baseColumn, e => this.AdjustFormulaOnAddRows(baseModel, baseRow, baseColumn, e, addModel, addRow, addRowCount));
+                }
                 else if (oldExpr is ParenthesesExpression)
                 {
                     ParenthesesExpression parExpr = (ParenthesesExpression)oldExpr;
@@ -854,6 +859,38 @@ namespace FarPoint.Web.Spread.Model
                     }
                 }
                 return expr;
+            }
+
+            /// <summary>
+            /// A range whose corners differ in kind ($A$2:A5, Sheet2!$A$2:A5) adjusted as the plain
+            /// range its two cells span: the corners are made sheet indexes from the owner where it
+            /// stood before the change (row, column), adjust moves, grows or shrinks that range or
+            /// makes it #REF!, and each corner is taken back in its own kind from the owner where it
+            /// stands now (newRow, newColumn; -1 leaves relative corners as they are). Other ends
+            /// (names, functions) are left as they are.
+            /// </summary>
+            private static Expression AdjustCorners(MultiRangeExpression m, int row, int column, int newRow, int newColumn, Func<Expression, Expression> adjust)
+            {
+                ExternalCellExpression x = m.FirstReference as ExternalCellExpression;
+                CellExpression a = x != null ? new CellExpression(x.Row, x.Column, x.RowRelative, x.ColumnRelative) : m.FirstReference as CellExpression;
+                CellExpression b = m.LastReference as CellExpression;
+                if (a == null || b == null || (newRow < 0 && (a.RowRelative || b.RowRelative)) || (newColumn < 0 && (a.ColumnRelative || b.ColumnRelative)))
+                    return m;
+                int r1 = a.Row + (a.RowRelative ? row : 0), r2 = b.Row + (b.RowRelative ? row : 0);
+                int c1 = a.Column + (a.ColumnRelative ? column : 0), c2 = b.Column + (b.ColumnRelative ? column : 0);
+                int r = Math.Min(r1, r2), c = Math.Min(c1, c2), rc = Math.Abs(r1 - r2) + 1, cc = Math.Abs(c1 - c2) + 1;
+                Expression span = adjust(x != null ? (Expression)new ExternalRangeExpression(x.Source, r, c, rc, cc, false, false) : new RangeExpression(r, c, rc, cc, false, false));
+                ReferenceExpression s = span as ReferenceExpression;
+                ExternalReferenceExpression xs = span as ExternalReferenceExpression;
+                if (s == null && xs == null)
+                    return span;
+                int nr = s != null ? s.Row : xs.Row, nc = s != null ? s.Column : xs.Column;
+                int nrc = s != null ? s.RowCount : xs.RowCount, ncc = s != null ? s.ColumnCount : xs.ColumnCount;
+                int ar = (r1 <= r2 ? nr : nr + nrc - 1) - (a.RowRelative ? newRow : 0), ac = (c1 <= c2 ? nc : nc + ncc - 1) - (a.ColumnRelative ? newColumn : 0);
+                int br = (r1 <= r2 ? nr + nrc - 1 : nr) - (b.RowRelative ? newRow : 0), bc = (c1 <= c2 ? nc + ncc - 1 : nc) - (b.ColumnRelative ? newColumn : 0);
+                if (ar == a.Row && ac == a.Column && br == b.Row && bc == b.Column)
+                    return m;
+                return new MultiRangeExpression(x != null ? (Expression)new ExternalCellExpression(x.Source, ar, ac, a.RowRelative, a.ColumnRelative) : new CellExpression(ar, ac, a.RowRelative, a.ColumnRelative), new CellExpression(br, bc, b.RowRelative, b.ColumnRelative));
             }
 
             /// <summary>
@@ -1009,6 +1046,11 @@ namespace FarPoint.Web.Spread.Model
                             }
                         }
                     }
+                }
+                else if (oldExpr is MultiRangeExpression)
+                {
+                    // A range whose corners differ in kind ($A$1:B1) moves or widens as the range it spans.
+                    expr = AdjustCorners((MultiRangeExpression)oldExpr, baseRow, baseColumn - (object.ReferenceEquals(addModel, baseModel) && addColumn + addColumnCount <= baseColumn ? addColumnCount : 0), baseRow, baseColumn, e => this.AdjustFormulaOnAddColumns(baseModel, baseRow, baseColumn, e, addModel, addColumn, addColumnCount));
                 }
                 else if (oldExpr is ParenthesesExpression)
                 {

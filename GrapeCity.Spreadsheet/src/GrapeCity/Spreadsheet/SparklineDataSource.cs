@@ -24,10 +24,12 @@ namespace GrapeCity.Spreadsheet
         /// <summary>Hidden rows and columns are read only when the group displays them.</summary>
         protected override bool ReadsHidden => (sparkline?.Group ?? group)?.DisplayHidden ?? true;
 
-        /// <summary>The formula copied from the cell (row, column) to (toRow, toColumn): its relative references move with it.</summary>
+        /// <summary>The formula copied from the cell (row, column) to (toRow, toColumn): its relative references move with it (#REF! where they
+        /// move past the sheet's edge, as the engine reads a formula's reference there).</summary>
         internal string MovedFormula(int row, int column, int toRow, int toColumn)
         {
             var re = Parse(Formula, row, column, null);
+            if (re != null && Worksheet.Workbook.FormulaEngine.Evaluate(re, Worksheet, toRow, toColumn, true) is CalcError) return FormulaEngine.UnparseError(CalcError.Reference);
             return re == null ? Formula : Worksheet.UnparseFormula(re, toRow, toColumn, Worksheet.Workbook.FormulaEngine.IsA1Reference);
         }
 

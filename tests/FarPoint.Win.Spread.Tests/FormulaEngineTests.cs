@@ -74,3 +74,27 @@ public class FormulaReferenceStyleTests
         Assert.Equal("=A1:A2*2", sheet.GetFormulaArray(1, 3, out _));
     }
 }
+
+public class FormulaCopyTests
+{
+    [Fact]
+    public void FormulasCopiedPastTheFirstRowOrColumnReadAndWriteRefErrors()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 4;
+        sheet.ColumnCount = 6;
+        for (int c = 0; c < 6; c++)
+            sheet.SetValue(0, c, c + 1.0);
+        sheet.SetFormula(2, 5, "SUM(A1:D1)");
+        sheet.SetFormula(2, 0, "A1+A2");
+        // The data would start four columns, or one column, left of A, and A1 one row above row 1 (not whole row 1 / column A).
+        sheet.CopyRange(2, 5, 2, 1, 1, 1, false);
+        sheet.CopyRange(2, 5, 2, 4, 1, 1, false);
+        sheet.CopyRange(2, 0, 1, 0, 1, 1, false);
+        foreach (var (row, column, formula) in new[] { (2, 1, "=SUM(#REF!)"), (2, 4, "=SUM(#REF!)"), (1, 0, "=#REF!+A1") })
+        {
+            Assert.Equal(formula, sheet.GetFormula(row, column));
+            Assert.Equal("#REF!", sheet.GetValue(row, column).ToString());
+        }
+    }
+}

@@ -89,8 +89,10 @@ public class SparklineTests
         worksheet.Cells[0, 5].Copy(false, false);
         Assert.True(GrapeCity.Spreadsheet.Commands.ClipboardPasteCommand.Paste(other.AsWorksheet(), GrapeCity.Spreadsheet.ManipulationOptions.All).Execute().Success);
         Assert.Equal(new[] { 70.0, 71, 72, 73 }, Model(other, 0, 0).Group.DateRange.Values);
-        // Its data (A1:D1 beside F1) would start left of column A at A1: no cells, as a formula's reference moved there.
+        // Its data (A1:D1 beside F1) would start left of column A at A1 or at E1: no cells, as a formula's reference moved there.
         Assert.Equal("#REF!", Model(other, 0, 0).DataRange.Formula);
+        sheet.CopyRange(0, 5, 0, 4, 1, 1, false);
+        Assert.Equal("#REF!", Model(sheet, 0, 4).DataRange.Formula);
     }
 
     [Fact]

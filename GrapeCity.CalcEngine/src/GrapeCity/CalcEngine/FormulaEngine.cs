@@ -271,6 +271,7 @@ namespace GrapeCity.CalcEngine
                 source = ctx.ReferenceSource?.FindSource(re.SheetName);
                 if (source == null) return CalcError.Reference;
             }
+            if (!WrapsReferences && re.Reference.IsPastEdge(ctx.ContextRow, ctx.ContextColumn)) return CalcError.Reference;
             var abs = re.Reference.GetAbsoluteReference(ctx.ContextRow, ctx.ContextColumn).WithSource(source);
             if (source != null && WrapsReferences) abs = Wrap(abs, source);
             if (source != null && (abs.Row2 >= source.RowCount || abs.Column2 >= source.ColumnCount || (abs.Row < 0 && abs.Row != -1) || (abs.Column < 0 && abs.Column != -1)))
@@ -519,6 +520,7 @@ namespace GrapeCity.CalcEngine
 
         internal static string A1Text(RangeReference r, int baseRow, int baseColumn)
         {
+            if (r.IsPastEdge(baseRow, baseColumn)) return "#REF!";
             string first = CellText(r.Row, r.Column, r.Relation, baseRow, baseColumn);
             bool wholeColumns = r.Row == -1 && (r.Relation & CellRelation.RowRelative) == 0;
             bool wholeRows = r.Column == -1 && (r.Relation & CellRelation.ColumnRelative) == 0;

@@ -125,6 +125,13 @@ namespace GrapeCity.CalcEngine
                 Move(Row2, Relation2, CellRelation.RowRelative, rowOffset), Move(Column2, Relation2, CellRelation.ColumnRelative, columnOffset), Relation2) { SortKey2 = SortKey2 };
         }
 
+        /// <summary>True when a relative part resolved against the cell (baseRow, baseColumn) falls before the first row or column (#REF!).</summary>
+        internal bool IsPastEdge(int baseRow, int baseColumn) => Before(Row, Relation, CellRelation.RowRelative, baseRow)
+            || Before(Column, Relation, CellRelation.ColumnRelative, baseColumn) || Before(Row2, Relation2, CellRelation.RowRelative, baseRow)
+            || Before(Column2, Relation2, CellRelation.ColumnRelative, baseColumn);
+
+        private static bool Before(int value, CellRelation relation, CellRelation flag, int origin) => (relation & flag) != 0 && value + origin < 0;
+
         private static int Abs(int value, CellRelation relation, CellRelation flag, int origin)
         {
             if (value == -1 && (relation & flag) == 0)

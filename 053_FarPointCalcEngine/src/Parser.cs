@@ -240,13 +240,13 @@ namespace FarPoint.CalcEngine
             CellExpression b = last as CellExpression;
             if (a != null && b != null && a.RowRelative == b.RowRelative && a.ColumnRelative == b.ColumnRelative)
             {
-                return Span(null, a.Row, a.Column, a.RowRelative, a.ColumnRelative, b.Row, b.Column, b.RowRelative, b.ColumnRelative);
+                return Span(null, a.Row, a.Column, b.Row, b.Column, a.RowRelative, a.ColumnRelative);
             }
             ExternalCellExpression x = first as ExternalCellExpression;
             CellExpression y = last as CellExpression;
             if (x != null && y != null && x.RowRelative == y.RowRelative && x.ColumnRelative == y.ColumnRelative)
             {
-                return Span(x.Source, x.Row, x.Column, x.RowRelative, x.ColumnRelative, y.Row, y.Column, y.RowRelative, y.ColumnRelative);
+                return Span(x.Source, x.Row, x.Column, y.Row, y.Column, x.RowRelative, x.ColumnRelative);
             }
             return new MultiRangeExpression(first, last);
         }
@@ -254,12 +254,10 @@ namespace FarPoint.CalcEngine
         /// <summary>
         /// The range between two corners of one kind.
         /// </summary>
-        private Expression Span(object source, int r1, int c1, bool rowRelative1, bool columnRelative1, int r2, int c2, bool rowRelative2, bool columnRelative2)
+        private Expression Span(object source, int r1, int c1, int r2, int c2, bool rowRelative, bool columnRelative)
         {
             int row = Math.Min(r1, r2);
             int column = Math.Min(c1, c2);
-            bool rowRelative = rowRelative1 && rowRelative2;
-            bool columnRelative = columnRelative1 && columnRelative2;
             if (source != null)
             {
                 return new ExternalRangeExpression(source, row, column, Math.Abs(r2 - r1) + 1, Math.Abs(c2 - c1) + 1, rowRelative, columnRelative);

@@ -581,10 +581,8 @@ namespace FarPoint.Web.Spread.Model
                 // last on the first's sheet, so a change of rows or columns at or before either end
                 // adjusts it.
                 MultiRangeExpression m = (MultiRangeExpression) expr;
-                ExternalCellExpression x = m.FirstReference as ExternalCellExpression;
-                CellExpression z = m.LastReference as CellExpression;
                 LinkExpression(row, column, m.FirstReference, includeNames);
-                LinkExpression(row, column, x != null && z != null ? new ExternalCellExpression(x.Source, z.Row, z.Column, z.RowRelative, z.ColumnRelative) : m.LastReference, includeNames);
+                LinkExpression(row, column, LastEndOnFirstSheet(m), includeNames);
             }
             else if (expr is UnaryOperatorExpression)
             {
@@ -614,6 +612,17 @@ namespace FarPoint.Web.Spread.Model
                         LinkExpression(row, column, functionExpression.GetArg(index), includeNames);
                 }
             }
+        }
+
+        /// <summary>
+        /// The last end of a range whose corners differ in kind, on its first end's sheet
+        /// (Data!$A$1:A5 ends at Data!A5).
+        /// </summary>
+        private static Expression LastEndOnFirstSheet(MultiRangeExpression m)
+        {
+            ExternalCellExpression x = m.FirstReference as ExternalCellExpression;
+            CellExpression z = m.LastReference as CellExpression;
+            return x != null && z != null ? new ExternalCellExpression(x.Source, z.Row, z.Column, z.RowRelative, z.ColumnRelative) : m.LastReference;
         }
 
         /// <summary>
@@ -965,10 +974,8 @@ namespace FarPoint.Web.Spread.Model
                 // last on the first's sheet, so a change of rows or columns at or before either end
                 // adjusts it.
                 MultiRangeExpression m = (MultiRangeExpression) expr;
-                ExternalCellExpression x = m.FirstReference as ExternalCellExpression;
-                CellExpression z = m.LastReference as CellExpression;
                 UnlinkExpression(row, column, m.FirstReference, includeNames);
-                UnlinkExpression(row, column, x != null && z != null ? new ExternalCellExpression(x.Source, z.Row, z.Column, z.RowRelative, z.ColumnRelative) : m.LastReference, includeNames);
+                UnlinkExpression(row, column, LastEndOnFirstSheet(m), includeNames);
             }
             else if (expr is UnaryOperatorExpression)
             {

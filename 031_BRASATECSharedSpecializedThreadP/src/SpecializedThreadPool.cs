@@ -27,6 +27,7 @@ namespace BRASATEC.Shared.SpecializedThreadPool
 
             private Thread _thread;
             private readonly SpecializedThreadPool _pool;
+            private readonly AutoResetEvent _wakeUp = new AutoResetEvent(false);
 
             public WorkThread(SpecializedThreadPool pool)
             {
@@ -42,12 +43,9 @@ namespace BRASATEC.Shared.SpecializedThreadPool
 
             public void WakeUp()
             {
-                // Interrupt is only sent to a blocked thread. Sent to a running one, it would stay
-                // pending and break its next Sleep instead, possibly the memory wait.
-                if (_thread.ThreadState == System.Threading.ThreadState.WaitSleepJoin)
-                {
-                    _thread.Interrupt();
-                }
+                // Ends only the idle wait. Set while the worker runs, it ends its next idle wait at
+                // once, so the queue is checked again.
+                _wakeUp.Set();
 
                 // Marked busy at once, so the next QueueWork picks a different idle thread instead
                 // of this one again.
@@ -130,9 +128,8 @@ namespace BRASATEC.Shared.SpecializedThreadPool
                     {
                         // Cleared so QueueWork can wake this thread and the manager can retire it.
                         this.Busy = false;
-                        // A WakeUp interrupt ends this sleep early. The exception is caught below
-                        // and the loop rechecks the queue at once.
-                        System.Threading.Thread.Sleep(1000);
+                        // WakeUp ends this wait early and the loop rechecks the queue at once.
+                        _wakeUp.WaitOne(1000);
                     }
                     catch (Exception e)
                     {

@@ -102,7 +102,7 @@ namespace HTKK.Tests
         }
 
         [Fact]
-        public void ARowAddedToTheSupplementaryLeavesItsLatePaymentCellsOnTheirRows()
+        public void ARowAddedToOrRemovedFromTheSupplementaryLeavesItsLatePaymentCellsOnTheirRows()
         {
             using (frmHTKKSystems main = GridTestData.StartProgram())
             {
@@ -122,6 +122,12 @@ namespace HTKK.Tests
                 Assert.Equal("10|3000", Export(khbs, sInfo));
                 khbs.Cells[19, 56].Formula = "BD5";
                 khbs.Cells[20, 56].Formula = WinDoWorkEvent.GetFormulaTienPNC(0, 0, "BH18", 10, WinSettings.TTPeriodInfo);
+                Assert.Equal("10|3000", Export(khbs, sInfo));
+
+                // Decreases on rows 17-20, then Ctrl+D on the one on row 20: BE20 stays.
+                for (int i = 0; i < 3; i++)
+                    Assert.True(TK01GTGT200.ThemXoaDong(khbs, sInfo, 16 + i, (char)14));
+                Assert.True(TK01GTGT200.ThemXoaDong(khbs, sInfo, 19, (char)4));
                 Assert.Equal("10|3000", Export(khbs, sInfo));
             }
         }

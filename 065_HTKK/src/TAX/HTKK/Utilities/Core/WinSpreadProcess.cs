@@ -480,13 +480,22 @@ namespace TAX.HTKK.Utilities.Core
         }
 
         /// <summary>
-        /// Removes count sheet rows from rowStart; what lies below moves up.
+        /// Removes count sheet rows from rowStart; what lies below moves up. The fixed cells right
+        /// of the tables on the removed rows are written back there.
         /// </summary>
         public static void RemoveDataRows(SheetView sheet, int rowStart, int count, HTKKCMCSheetInfo sInfo)
         {
             if (count <= 0) return;
+            List<HTKKCMCCellInfo> kept = sInfo.StaticCells.FindAll(c => c.CellTemplate != null && c.CellTemplate.RowIndex >= rowStart && c.CellTemplate.RowIndex < rowStart + count && sInfo.IsRightOfTables(c));
+            List<string> formulas = kept.ConvertAll(c => sheet.Cells[c.CellTemplate.RowIndex - 1, c.CellTemplate.ColIndex - 1].Formula);
+            List<object> values = kept.ConvertAll(c => sheet.Cells[c.CellTemplate.RowIndex - 1, c.CellTemplate.ColIndex - 1].Value);
             sheet.RemoveRows(rowStart - 1, count);
             ShiftBelow(sheet, sInfo, rowStart + count - 1, -count);
+            for (int i = 0; i < kept.Count; i++)
+            {
+                Cell cell = sheet.Cells[kept[i].CellTemplate.RowIndex - 1, kept[i].CellTemplate.ColIndex - 1];
+                if (string.IsNullOrEmpty(formulas[i])) cell.Value = values[i]; else cell.Formula = formulas[i];
+            }
         }
 
         /// <summary>

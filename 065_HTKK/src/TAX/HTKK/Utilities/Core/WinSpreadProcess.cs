@@ -458,6 +458,14 @@ namespace TAX.HTKK.Utilities.Core
             List<string> formulas = moved.ConvertAll(c => c.Formula);
             List<object> values = moved.ConvertAll(c => c.Value);
             moved.ForEach(c => { c.Formula = ""; c.Value = null; });
+            WriteFixedCells(sheet, kept, formulas, values);
+        }
+
+        /// <summary>
+        /// Writes each fixed cell's formula, or its value where it has none, at the cell's row.
+        /// </summary>
+        private static void WriteFixedCells(SheetView sheet, List<HTKKCMCCellInfo> kept, List<string> formulas, List<object> values)
+        {
             for (int i = 0; i < kept.Count; i++)
             {
                 Cell cell = sheet.Cells[kept[i].CellTemplate.RowIndex - 1, kept[i].CellTemplate.ColIndex - 1];
@@ -491,11 +499,7 @@ namespace TAX.HTKK.Utilities.Core
             List<object> values = kept.ConvertAll(c => sheet.Cells[c.CellTemplate.RowIndex - 1, c.CellTemplate.ColIndex - 1].Value);
             sheet.RemoveRows(rowStart - 1, count);
             ShiftBelow(sheet, sInfo, rowStart + count - 1, -count);
-            for (int i = 0; i < kept.Count; i++)
-            {
-                Cell cell = sheet.Cells[kept[i].CellTemplate.RowIndex - 1, kept[i].CellTemplate.ColIndex - 1];
-                if (string.IsNullOrEmpty(formulas[i])) cell.Value = values[i]; else cell.Formula = formulas[i];
-            }
+            WriteFixedCells(sheet, kept, formulas, values);
         }
 
         /// <summary>

@@ -1782,8 +1782,9 @@ namespace AccountManager
         private void sprDaiBunrui_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             SheetView sprDaiBunrui_Sheet1 = sprDaiBunrui.ActiveSheet;
-            // Drill-down is offered only while a row is selected and a deeper level remains.
-            btnDetail.Enabled = ((sprDaiBunrui_Sheet1.GetSelections().Count() > 0) & (BunruiMode < BUNRUI_3));
+            // Drill-down from this sheet is offered only while a row is selected and no lower
+            // level is open.
+            btnDetail.Enabled = ((sprDaiBunrui_Sheet1.GetSelections().Count() > 0) & (BunruiMode == BUNRUI_1));
 
             sprDaiBunrui_Sheet1 = null;
         }

@@ -857,7 +857,7 @@ namespace AccountManager
                 for (int c = 0; c <= loopTo; c++)
                 {
                     // 表示列のみ
-                    if (!shMain.Columns[c].Visible)
+                    if (!shMain.Columns[c].Visible || ((object)shMain.Columns[c].CellType).GetType() == typeof(FarPoint.Win.Spread.CellType.CheckBoxCellType))
                     {
                         continue;
                     }

@@ -342,9 +342,15 @@ namespace BRASATEC.Analysis.Mbc.Hb
 				// The files are closed here so they are released on success, cancel and error
 				// alike.
 				if (filAlp != null)
+				{
 					filAlp.Close();
+					filAlp = null;
+				}
 				if (filLog != null)
+				{
 					filLog.Close();
+					filLog = null;
+				}
 			}
 
 			MbcHbResult mbcHbResult = new MbcHbResult

@@ -1172,14 +1172,21 @@ namespace BRASATEC.Analysis.Mbc.Simulation
 
                     foreach (int dv in colDVs)
                     {
-                        // A respondent missing a dependent model's results gets no cells for it,
-                        // so later columns shift left in that row.
+                        // A respondent missing a dependent model's results gets empty cells for it,
+                        // so later columns stay aligned in that row.
+                        int choices = VariableInfo.GetVariableCategoryCount(dv);
                         if (_individualResults[strResp].ContainsKey(dv))
                         {
-                            int choices = VariableInfo.GetVariableCategoryCount(dv);
                             for (int iChoice = 0; iChoice < choices; iChoice++)
                             {
                                 reportgrid.Write(_individualResults[strResp][dv][iChoice], ReportGridContentType.Text, precision, ReportGridAlignment.Right);
+                            }
+                        }
+                        else
+                        {
+                            for (int iChoice = 0; iChoice < choices; iChoice++)
+                            {
+                                reportgrid.NextColumn();
                             }
                         }
                     }

@@ -100,6 +100,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                         ScenarioOption option = scenario.Option;
 
                         this._availableDVs.Clear();
+                        this._individualResults.Clear();
 
                         List<string> warnings = new List<string>();
 
@@ -381,8 +382,8 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                             // If the user wants to report individual-level results, store them for later
                             if (scenario.Settings.SaveIndividualResults)
                             {
-                                // _individualResults is never cleared, so respondents from an
-                                // earlier call on the same instance remain in it.
+                                // _individualResults is cleared at the start of each call, so only
+                                // respondents from this run are kept in it.
                                 _individualResults[currentResp] = respCounts.GetMaxCombination();
                             }
 

@@ -367,7 +367,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                                         "meanbeta.csv", //$NON-NLS-1$
                                         strMeanUtilsFile,
                                         _ => { return true; });
-                                        var vals = await new CsvFileAggregateUtilitiesProvider(strMeanUtilsFile, System.Globalization.CultureInfo.InvariantCulture, CancellationToken.None).GetUtilitiesAsync().ConfigureAwait(false);
+                                        var vals = await new CsvFileAggregateUtilitiesProvider(strMeanUtilsFile, System.Globalization.CultureInfo.InvariantCulture, CancellationToken.None).GetUtilitiesAsync();
                                         dblMeanUtils = vals.Utilities;
                                         try
                                         {

@@ -87,7 +87,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                             throw new Exception(String.Format("A respondent ({0}) could not be located in the demographics file.", r.RespondentID));
 
                         // Respondents who fail the filter are not counted against the license cap.
-                        if (scenario.Settings.RespondentFilterInfo.IsQualified(demoValues))
+                        if (scenario.Settings.RespondentFilterInfo == null || scenario.Settings.RespondentFilterInfo.IsQualified(demoValues))
                         {
                             IDs.Add(r.RespondentID);
                             Weights.Add(scenario.Settings.RespondentWeightInfo.GetRespondentWeight(demoValues));

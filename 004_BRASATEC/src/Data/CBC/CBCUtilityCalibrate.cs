@@ -150,13 +150,19 @@ namespace BRASATEC.Data.CBC
 
                     // apply scaling to raw utilities
                     double[] adCalibratedUtilities = new double[resp.Utilities.Length];
+                    int iMainEnd = 0;
+                    for (int a = 0; a < iNumAttributes; ++a) iMainEnd += aiNumLevels[a];
+                    int iInterEnd = iMainEnd;
+                    for (int p = 0; p < aiInteractions.Length / 2; ++p)
+                        iInterEnd += aiNumLevels[aiInteractions[p * 2]] * aiNumLevels[aiInteractions[p * 2 + 1]];
                     for (int i = 0; i < resp.Utilities.Length; ++i)
                     {
                         adCalibratedUtilities[i] = resp.Utilities[i] * iScalingScale;
                         // The offset is split evenly across attributes so that a concept, which
                         // sums one level per attribute, gains the whole offset; e.g. offset 3 with
                         // 3 attributes adds 1 per utility.
-                        adCalibratedUtilities[i] += iScalingOffset / iNumAttributes;
+                        if (i < iMainEnd || i >= iInterEnd)
+                            adCalibratedUtilities[i] += iScalingOffset / iNumAttributes;
                     }
 
                     // write a respondent

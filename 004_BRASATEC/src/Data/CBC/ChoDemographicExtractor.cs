@@ -79,10 +79,9 @@ namespace BRASATEC.Data.CBC
                             foreach (double e in resp.Demographics)
                             {
                                 var d = (double)e;
-                                // Values are formatted with the current thread culture, not the
-                                // passed culture. Where the decimal mark equals the list
-                                // separator, this can split one value into two columns.
-                                line.AppendFormat("{0}{1}", culture.TextInfo.ListSeparator, d);
+                                // Values are formatted with the passed culture, so the decimal
+                                // mark matches the culture that supplies the list separator.
+                                line.AppendFormat(culture, "{0}{1}", culture.TextInfo.ListSeparator, d);
                             }
                         }
 

@@ -93,7 +93,10 @@ namespace BRASATEC.Data.CBC
                             // The rating slot of each concept is overwritten with the allocation.
                             // The indexer throws if the respondent is absent or the row is too
                             // short, which aborts the whole conversion.
-                            adRating[j] = oResponses[iRespNum, iResponseIndex++];
+                            if (oResponses != null)
+                            {
+                                adRating[j] = oResponses[iRespNum, iResponseIndex++];
+                            }
                         }
                         chs.PrepTask(iLevel, iLevels, ref adValue, ref adRating, nDualResponse, iSubClass, iGroup);
                     }
@@ -163,7 +166,7 @@ namespace BRASATEC.Data.CBC
                     foreach (string strColumn in rgsColumns)
                     {
                         double dColumn = 0;
-                        if (!double.TryParse(strColumn, out dColumn))
+                        if (strColumn.Trim().Length > 0 && !double.TryParse(strColumn, out dColumn))
                         {
                             bIsHeader = true;
                             break;
@@ -201,7 +204,7 @@ namespace BRASATEC.Data.CBC
                                 // Blank fields count as 0, so a row may leave allocations empty.
                                 if (rgsColumns[iCol].Trim().Length > 0)
                                 {
-                                    rgValues[iVal] = double.Parse(rgsColumns[iCol]);
+                                    rgValues[iVal] = double.Parse(rgsColumns[iCol], locale);
                                 }
                             }
                             catch (FormatException)

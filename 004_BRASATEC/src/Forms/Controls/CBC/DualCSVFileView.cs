@@ -131,9 +131,9 @@ namespace BRASATEC.Forms.Controls.CBC {
 			set
 			{
 				this.bDesignHasNone = value;
-				// Uses &= so a true value disables the checkbox, but a false value never
-				// re-enables it; re-enabling happens only through rdChoice_CheckedChanged.
-				this.ckDualResponseNone.Enabled &= !value;
+				// Follows the same rule as rdChoice_CheckedChanged, so a false value re-enables
+				// the checkbox while discrete choice is selected.
+				this.ckDualResponseNone.Enabled = this.rdChoice.Checked && !value;
 			}
 			get 
 			{

@@ -512,7 +512,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 		/// </summary>
 		/// <param name="strFile">The file.</param>
 		/// <param name="locale">The locale.</param>
-		/// <returns>True if the first line holds a value that is not a number.</returns>
+		/// <returns>True if the first line holds a variable value that is not a number.</returns>
         private static bool TestForHeader(string strFile, CultureInfo locale)
         {
 
@@ -527,13 +527,13 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
                 if (tokens.Length == 1)
                     throw new Exception("A single column was found in the data file.  This may be because the file is corrupt or the preferences are set for another region.  Please check the CSV Data Format setting in Edit|Preferences.");
 
-                // The first row is a header if any cell does not parse as a number. Note that this
-                // parse uses the current culture, not the locale argument.
-                return tokens.Any(
+                // The first row is a header if any variable cell (column 0 holds the respondent ID)
+                // does not parse as a number. This parse uses the locale argument.
+                return tokens.Skip(1).Any(
                     f =>
                     {
                         double d;
-                        return !Double.TryParse(f, out d);
+                        return !Double.TryParse(f, NumberStyles.Float | NumberStyles.AllowThousands, locale, out d);
                     });
             }
         }

@@ -44,27 +44,45 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 
         public override bool Equals(object o)
         {
-            // The cast throws for objects of other types.
-            return Equals(this, (VariableDependency)o);
+            // Null or objects of other types are never equal to a dependency.
+            var other = o as VariableDependency;
+            return !ReferenceEquals(other, null) && Equals(this, other);
         }
 
         public override int GetHashCode()
         {
-            // Uses the reference hash, so equal instances can hash differently and hash-based
-            // collections will not treat them as the same key.
-            return base.GetHashCode();
+            // Combines the same values that Equals compares, so equal instances hash alike.
+            unchecked
+            {
+                var hash = Variable1 * 31 + Variable2;
+                if (Categories != null)
+                {
+                    foreach (var c in Categories)
+                    {
+                        hash = hash * 31 + c;
+                    }
+                }
+                return hash;
+            }
         }
 
         public static bool operator ==(VariableDependency vd1, VariableDependency vd2)
         {
-            // Comparing with null through == or != also throws, since Equals reads both sides'
-            // fields.
+            // Null references are handled here, since Equals reads both sides' fields.
+            if (ReferenceEquals(vd1, vd2))
+            {
+                return true;
+            }
+            if (ReferenceEquals(vd1, null) || ReferenceEquals(vd2, null))
+            {
+                return false;
+            }
             return Equals(vd1, vd2);
         }
 
         public static bool operator !=(VariableDependency vd1, VariableDependency vd2)
         {
-            return !Equals(vd1, vd2);
+            return !(vd1 == vd2);
         }
 
         public VariableDependency() { }

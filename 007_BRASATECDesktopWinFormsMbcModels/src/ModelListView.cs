@@ -105,7 +105,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 				}
 				catch (Exception exc)
 				{
-					MessageBox.Show(exc.InnerException.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+					MessageBox.Show((exc.InnerException ?? exc).Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				}
 			}
 		}
@@ -189,7 +189,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 			}
 			catch (Exception exc)
 			{
-				MessageBox.Show(exc.InnerException.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+				MessageBox.Show((exc.InnerException ?? exc).Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 			}
 		}
     }

@@ -160,15 +160,14 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
         }
 
         /// <summary>
-        /// Each spec index appears once, in ascending order. A group spanning several rows
-        /// contributes one entry, so this array can be shorter than RowCount. The whole sheet is
-        /// rescanned on every read.
+        /// One entry per row, in row order, so the array has RowCount entries. All rows of a group
+        /// share one spec index. The whole sheet is rescanned on every read.
         /// </summary>
         private int[] SpecIndices
         {
             get
             {
-                HashSet<int> indices = new HashSet<int>();
+                List<int> indices = new List<int>();
                 for (int r = 0; r < this.sheetModel.RowCount; r++)
                 {
                     // Every row must have its index cell filled; a null value throws on the
@@ -176,7 +175,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
                     indices.Add((int)this.sheetModel.Cells[r, IndexColumn].Value);
                 }
 
-                return indices.OrderBy(x => x).ToArray();
+                return indices.ToArray();
             }
         }
 
@@ -233,7 +232,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
             this._variableInfo.VariableOffstateChanged += this.VariableOffstateChanged;
             this._variableInfo.VariableTypeChanged     += this.VariableTypeChanged;
             this._variableInfo.VariableLabelChanged += this.VariableChanged;
-            // Cached once here; VariableChanged refreshes only the combo items, not this list.
+            // Cached here; VariableChanged rebuilds this list along with the combo items.
             this._variableLabels.Clear();
             for (int i = 0; i < this._variableInfo.VariableCount; i++)
             {
@@ -384,7 +383,13 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 
                         // Each member row gets exactly one checked category, taken from
                         // groupCategoryIndices[j]. Its other category cells stay null.
-                        this.sheetModel.Cells[currentRow + j, FirstCategoryColumn + groupCategoryIndices[j]].Value = true;
+                        foreach (KeyValuePair<int, int> kvp in this._categoryColumnIndexLookup)
+                        {
+                            if (kvp.Value == groupCategoryIndices[j])
+                            {
+                                this.sheetModel.Cells[currentRow + j, FirstCategoryColumn + kvp.Key].Value = true;
+                            }
+                        }
                     }
 
                     // The link control spans the group's rows, and its text is the group name. The
@@ -437,6 +442,12 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 
         private void VariableChanged(object sender, EventArgs e)
         {
+            this._variableLabels.Clear();
+            for (int i = 0; i < this._variableInfo.VariableCount; i++)
+            {
+                this._variableLabels.Add(this._variableInfo.GetVariableLabel(i));
+            }
+
             this.LoadIndependentVariables();
         }
 
@@ -685,7 +696,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
                 return;
             }
 
-            int[] indices = this.SelectedRows.Select(r => this.SpecIndices[r]).OrderBy(x => x).ToArray();
+            int[] indices = this.SelectedRows.Select(r => this.SpecIndices[r]).Distinct().OrderBy(x => x).ToArray();
             // Does nothing when the first spec is selected or every spec is selected, since there
             // is no free slot above to move into.
             if ((indices.Min() == 0) || (this._model.NumVariableSpecs == indices.Length))
@@ -718,7 +729,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
                 return;
             }
 
-            int[] indices = this.SelectedRows.Select(r => this.SpecIndices[r]).OrderByDescending(x => x).ToArray();
+            int[] indices = this.SelectedRows.Select(r => this.SpecIndices[r]).Distinct().OrderByDescending(x => x).ToArray();
             // Mirror of UpButton_Click. Descending order lets each spec move into the slot just
             // vacated.
             if ((indices.Max() == (this._model.NumVariableSpecs - 1)) || (this._model.NumVariableSpecs == indices.Length))

@@ -66,6 +66,9 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Utilities
 
             // initialize the WebView2 runtime
             await browserReport.EnsureCoreWebView2Async();
+
+            // show the content for the current selection now that the browser is ready
+            lvRuns_SelectedIndexChanged(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -136,7 +139,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Utilities
 
             if (lvRuns.SelectedItems.Count == 1)
             {
-                if (ViewSettings != null)
+                if (ViewSettings != null && browserReport.CoreWebView2 != null)
                 {
                     this.Invoke((MethodInvoker)(() =>
                     {
@@ -157,7 +160,8 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Utilities
                 tsbtExportHB.Visible = false;
                 tsbtExportLogit.Visible = true;
                 tsbtExportLogit.Enabled = false;
-                browserReport.NavigateToString("<html><body><p style='font-family:arial'>Select a run to view settings</p></body></html>");
+                if (browserReport.CoreWebView2 != null)
+                    browserReport.NavigateToString("<html><body><p style='font-family:arial'>Select a run to view settings</p></body></html>");
             }
         }
 

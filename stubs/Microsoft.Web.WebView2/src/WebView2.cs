@@ -39,8 +39,13 @@ namespace Microsoft.Web.WebView2.WinForms
 
         public double ZoomFactor { get; set; } = 1.0;
 
+        [Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        public Microsoft.Web.WebView2.Core.CoreWebView2 CoreWebView2 { get; private set; }
+
         public Task EnsureCoreWebView2Async()
         {
+            if (CoreWebView2 == null)
+                CoreWebView2 = new Microsoft.Web.WebView2.Core.CoreWebView2();
             return Task.FromResult(0);
         }
 

@@ -146,7 +146,7 @@ namespace FarPoint.Web.Spread
 			{ 
 				// Only a real change bumps the shared style version, which marks cached style
 				// output as stale.
-				if (!backgroundImageUrl.Equals(value))	
+				if (!string.Equals(backgroundImageUrl, value))	
 				{ 
 					backgroundImageUrl = value; 
 					NamedStyleCollection.IncreaseStyleInfoVersion();

@@ -480,6 +480,7 @@ namespace FarPoint.Web.Spread
 									CultureInfo.InvariantCulture) == 0 )
 							{
 								this.Text = null;
+								IsValid(this.viewrow, this.viewcolumn);
 								break;
 							}
 						}
@@ -640,7 +641,7 @@ namespace FarPoint.Web.Spread
 					else
 					if( range != null && range.ColumnCount != value )
 						spanModel.Add(this.row, this.column, range.RowCount, value);
-					else if( value != 1 )
+					else if( range == null && value != 1 )
 						spanModel.Add(this.row, this.column, 1, value);
 				}
 			}
@@ -691,7 +692,7 @@ namespace FarPoint.Web.Spread
 					else
 					if( range != null && range.RowCount != value )
 						spanModel.Add(this.row, this.column, value, range.ColumnCount);
-					else if( value != 1 )
+					else if( range == null && value != 1 )
 						spanModel.Add(this.row, this.column, value, 1);
 				}
 			}

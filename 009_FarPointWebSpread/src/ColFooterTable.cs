@@ -78,7 +78,7 @@ namespace FarPoint.Web.Spread
                     }
 
                     // This moves the start to the first visible column, within the range.
-                    while (!sheet.GetColumnVisible(iFirstColIndex) && iFirstColIndex < iColCount)
+                    while (iFirstColIndex < iColCount && !sheet.GetColumnVisible(iFirstColIndex))
                     {
                         iFirstColIndex++;
                     }

@@ -61,8 +61,9 @@ namespace FarPoint.Web.Spread
 			bool isSystem = ren is ICSSClassSupport || ren.GetType().Equals(typeof(DefaultRenderer));
 			bool isCssClass = ren is ICSSClassSupport && ((ICSSClassSupport)ren).CssClass != null && ((ICSSClassSupport)ren).CssClass.Length > 0;
 			// A CSS class is generated only for built-in renderers that carry no class of their
-			// own; otherwise the appearance and border go inline.
-			if (isSystem && theSpread.RenderCSSClassInner && !isCssClass)
+			// own, once the cell has a parent; otherwise the appearance and border go inline.
+			bool useCssClass = isSystem && theSpread.RenderCSSClassInner && !isCssClass && this.Parent != null;
+			if (useCssClass)
 			{
 				string styleName = null;
 				// AddStyle is handed the grandparent, the footer table, so the cell must already
@@ -88,7 +89,7 @@ namespace FarPoint.Web.Spread
 			if (cellInfo != null && cellInfo.IsPropertySet(SheetStyleProperty.Background))
 			{
 				// The last argument tells Background whether the style went into a CSS class.
-				Background.Apply(this, cellInfo.Background, theSpread, isSystem && theSpread.RenderCSSClassInner && !isCssClass);
+				Background.Apply(this, cellInfo.Background, theSpread, useCssClass);
 			}
 
 			// set combo buttonbackcolor

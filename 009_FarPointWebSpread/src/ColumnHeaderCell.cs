@@ -103,6 +103,8 @@ namespace FarPoint.Web.Spread
                             }
                             ((ImageCellType)renderer).ImageUrl = url;
                         }
+                        else
+                            renderer = null;
                     }
                 }
                 // Any cell that is still without a renderer, including a sorted cell with no sort

@@ -331,7 +331,7 @@ namespace FarPoint.Web.Spread
 
 
 
-                int endRow = sheetView.GetLastVisibleRow();
+                int endRow = (sheetView != null) ? sheetView.GetLastVisibleRow() : -1;
 
                 tc = new TableCell();
                 tr.Cells.Add(tc);
@@ -667,9 +667,9 @@ namespace FarPoint.Web.Spread
                     }
                     if (isDataSource) {
                         // With data source paging the page number decides instead. For example,
-                        // CurrentPage 1, PageSize 10 and TotalRowCount 25 give 20 > 25, which is
-                        // false, so it is enabled; CurrentPage 2 gives 30 > 25, so it is disabled.
-                        disabled = ((theSpread.CurrentPage * sheetView.PageSize) + sheetView.PageSize) > theSpread.TotalRowCount;
+                        // CurrentPage 1, PageSize 10 and TotalRowCount 25 give 20 >= 25, which is
+                        // false, so it is enabled; CurrentPage 2 gives 30 >= 25, so it is disabled.
+                        disabled = ((theSpread.CurrentPage * sheetView.PageSize) + sheetView.PageSize) >= theSpread.TotalRowCount;
                     }
 
                     text = GetString("nextPageCmdText");

@@ -211,10 +211,10 @@ namespace FarPoint.Web.Spread
                         else if (r.Name.Equals("CurrencyCellType") || r.Name.Equals("t")) {  return true; }
                         break;
                     case XmlNodeType.Text:
-                        // NumberStyles.Any with the current culture reads back the invariant text
-                        // written by Serialize, as long as the culture uses "." for decimals.
-                        if (readMaxValue) { maxValue = Decimal.Parse(r.Value, NumberStyles.Any); }
-                        else if (readMinValue) { minValue = Decimal.Parse(r.Value, NumberStyles.Any);}
+                        // NumberStyles.Any with the invariant culture reads back the invariant text
+                        // written by Serialize, whatever the server culture is.
+                        if (readMaxValue) { maxValue = Decimal.Parse(r.Value, NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture); }
+                        else if (readMinValue) { minValue = Decimal.Parse(r.Value, NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture);}
                         else if (readFixedPoint) { FixedPoint = XmlConvert.ToBoolean(r.Value);}
                         else if(readNumberFormat)
                         {

@@ -246,10 +246,10 @@ namespace FarPoint.Web.Spread.Data
         /// <param name="index">The remove row index.</param>
         public void OnDataModelRowRemoved(int index)
         {
-            // Removing a row at or above the first row moves the block up one row, so with Row 4,
-            // removing row 2 or row 4 gives Row 3. Removals below the first row leave the range
+            // Removing a row above the first row moves the block up one row, so with Row 4,
+            // removing row 2 gives Row 3. Removals at or below the first row leave the range
             // unchanged.
-            if (index <= this.cellRange.Row)
+            if (index < this.cellRange.Row)
             {
                 this.cellRange = new CellRange((this.cellRange.Row - 1), this.cellRange.Column, this.cellRange.RowCount, this.cellRange.ColumnCount);
             }

@@ -111,6 +111,10 @@ public class SpreadDataView : BindingList<SpreadDataRowView>, IDisposable, IType
 		{
 			OnSpreadReset();
 		}
+		else if (e.Type == SheetDataModelEventType.CellsUpdated)
+		{
+			OnSpreadCellUpdated(e.Row, e.Column, e.RowCount, e.ColumnCount);
+		}
 
 		ignoreListChangedEvents = lastIgnore;
     }
@@ -192,6 +196,7 @@ public class SpreadDataView : BindingList<SpreadDataRowView>, IDisposable, IType
 	}
 	private void OnSpreadReset()
 	{
+		this.RebuildSpreadDataRowViewCollection();
 		this.OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
 	}
 

@@ -37,6 +37,7 @@ public abstract class DefaultRowFilter: IRowFilter, IRowFilterComboSupport, FarP
 
   public DefaultRowFilter(SheetView sheetView)
   {
+    this.sheetView = sheetView;
     SetupEventHandlers();
   }
 
@@ -128,7 +129,7 @@ public abstract class DefaultRowFilter: IRowFilter, IRowFilterComboSupport, FarP
                 int indexOfRowFilterComboRow = Math.Max(sheetView.ColumnHeaderAutoFilterIndex, 0);
                 sheetView.AutoFilterColumn(viewColumnIndex, CellsUpdatedFilter);
                 // updating the dropdown items
-                ((ComboBoxCellType)sheetView.ColumnHeader.Cells[indexOfRowFilterComboRow, viewColumnIndex].CellType).Items = (String[])sheetView.GetDropDownFilterItems(c).ToArray(typeof(string));
+                ((ComboBoxCellType)sheetView.ColumnHeader.Cells[indexOfRowFilterComboRow, viewColumnIndex].CellType).Items = (String[])sheetView.GetDropDownFilterItems(viewColumnIndex).ToArray(typeof(string));
                 // updating the dropdown value
                 sheetView.ColumnHeader.Cells[indexOfRowFilterComboRow, viewColumnIndex].Value = CellsUpdatedFilter;
                 sheetView.SelectionModel.ClearSelection();
@@ -374,7 +375,7 @@ public abstract class DefaultRowFilter: IRowFilter, IRowFilterComboSupport, FarP
         }
       }
       else
-        this.unfilteredRowIndexes = value;
+        this.unfilteredRowIndexes = value != null ? value : new int[0];
     }
   }
 
@@ -426,7 +427,7 @@ public abstract class DefaultRowFilter: IRowFilter, IRowFilterComboSupport, FarP
       if (showFilterIndicator)
       {
         int rowFilterIndex = Math.Max(sheetView.ColumnHeaderAutoFilterIndex, 0);
-        int columnIndex = fcd._ColumnIndex;
+        int columnIndex = sheetView.GetViewColumnFromModelColumn(fcd._ColumnIndex);
 
         // The cell is cleared only when it holds a row filter combo, so other header cell types
         // set by the caller are left alone.
@@ -845,7 +846,7 @@ public abstract class DefaultRowFilter: IRowFilter, IRowFilterComboSupport, FarP
     // An empty or null filter means the column no longer limits rows, so its cached row list is
     // dropped.
     if (filterBy == null || filterBy.Length == 0)
-      ClearFilteredRows(modelColumnIndex);
+      ClearFilteredRows(sheetView != null ? sheetView.GetViewColumnFromModelColumn(modelColumnIndex) : modelColumnIndex);
   }
   /// <summary>
   /// Gets the filtered out rows. This will be an empty list if the filtering has not been called.

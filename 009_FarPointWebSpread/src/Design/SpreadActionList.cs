@@ -388,6 +388,10 @@ namespace FarPoint.Web.Spread.Design
             {
                 ResourceManager manager = new ResourceManager("System.Design", typeof(DataSourceIDConverter).Assembly);
                 string strA = manager.GetString("DataSourceIDChromeConverter_NewDataSource");
+                string strB = manager.GetString("DataSourceIDChromeConverter_NoDataSource");
+                // Choosing the framework's "no data source" entry clears the binding.
+                if ((value != null) && value.Equals(strB))
+                    value = string.Empty;
                 // Choosing the framework's "new data source" entry runs the create-data-source
                 // dialog instead of binding to that text.
                 if ((value != null) && value.Equals(strA)) {

@@ -273,7 +273,7 @@ namespace FarPoint.Web.Spread
                         h.SetFormatInfo("$#,##0.00;($#,##0.00)", nfi, o);
                     break;
                 case 8:
-                    h.SetFormatType(FarPoint.Excel.FormatType.General, o);
+                    h.SetFormatType(FarPoint.Excel.FormatType.Currency, o);
                     nfi.NumberDecimalDigits = 2;
                     if (culture == Culture.Japan)
                         h.SetFormatInfo("#,##0.00 \\\\;#,##0.00- \\\\", nfi, o, true); //acutally this only for Japanese version
@@ -505,6 +505,13 @@ namespace FarPoint.Web.Spread
             {
                 numberFormat[(numberFormatPos)++] = x;
             }
+        }
+
+        private static bool IsMinuteBeforeSecond(string format, int index)
+        {
+            while (index < format.Length && format[index] == 'm')
+                index++;
+            return index + 1 < format.Length && format[index] == ':' && format[index + 1] == 's';
         }
 
         ///*******************************************************************
@@ -906,10 +913,11 @@ namespace FarPoint.Web.Spread
                                         currencyString = s;
                                     }
 
-                                    do
+                                    tempChar = format[index];
+                                    while (!tempChar.Equals('"'))
                                     {
                                         tempChar = format[++index];
-                                    } while (!tempChar.Equals('"'));
+                                    }
                                 }
                             }
                             break;
@@ -945,7 +953,7 @@ namespace FarPoint.Web.Spread
                         case ((int)Token.MonthMinute): 
                             //check to see if minute immediately follows hour, if 
                             //so then we must be looking at minute
-                            if (hCount == 0)
+                            if (hCount == 0 && !IsMinuteBeforeSecond(format, index))
                             {
                                 hasDatePart = true;
                                 if (mCount == 0)
@@ -990,7 +998,7 @@ namespace FarPoint.Web.Spread
                                 indexOfCurrencySeparator = format.IndexOf("-",index);
                                 if (indexOfCurrencySeparator == -1)
                                 {
-                                   indexOfCurrencySeparator = 0;
+                                   indexOfCurrencySeparator = int.MaxValue;
                                 }
 
                                 indexOfCloseBrace = format.IndexOf("]",index);
@@ -1032,6 +1040,10 @@ namespace FarPoint.Web.Spread
                                     break;
                             }
                             index = format.IndexOf("]", index);
+                            if (index == -1)
+                            {
+                                index = formatLength;
+                            }
 
                             break;
                         case ((int)Token.Fraction):
@@ -1324,13 +1336,13 @@ namespace FarPoint.Web.Spread
                                         nfiCloned.CurrencyNegativePattern = 1;
 								break;
 							case 1:
-                                        nfiCloned.CurrencyNegativePattern = 4;
+                                        nfiCloned.CurrencyNegativePattern = 5;
 								break;
 							case 2:
-                                        nfiCloned.CurrencyNegativePattern = 14;
+                                        nfiCloned.CurrencyNegativePattern = 9;
 								break;
 							case 3:
-                                        nfiCloned.CurrencyNegativePattern = 15;
+                                        nfiCloned.CurrencyNegativePattern = 8;
 								break;
 							default:
 								break;

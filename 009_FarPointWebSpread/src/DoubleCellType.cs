@@ -381,24 +381,25 @@ namespace FarPoint.Web.Spread
             else
             {
                // Without a NumberFormat, the value is rounded to DecimalDigits and written by the
-               // current thread culture, yet the fixed-point padding below searches for a "."
+               // current thread culture, and the fixed-point padding below uses that culture's
                // separator.
                text1 = string.Concat(Round(Convert.ToDouble(obj), DecimalDigits));
                if (fixedPoint)
                {
-                  int num4 = text1.IndexOf(".");
+                  string sep = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+                  int num4 = text1.IndexOf(sep);
                   // If the rounded value has no fractional part, a separator is added so that
                   // padding can follow, but only when at least one decimal digit is wanted.
                   if ((num4 < 0) && (DecimalDigits > 0))
                   {
-                     text1 += ".";
-                     num4 = (text1.Length - 1);
+                     text1 += sep;
+                     num4 = (text1.Length - sep.Length);
                   }
                   if (num4 >= 0)
                   {
                      // num5 counts the digits after the separator. For example, "3.5" with
                      // DecimalDigits 3 has num5 1, so "00" is appended, giving "3.500".
-                     int num5 = ((text1.Length - num4) - 1);
+                     int num5 = ((text1.Length - num4) - sep.Length);
                      if (DecimalDigits > num5)
                      {
                         string text2 = string.Empty;

@@ -270,10 +270,10 @@ namespace FarPoint.Web.Spread.Editor
             // from the assembly, discarding the path built above.
             if (RalraNo.GetFpClientLocation() == null)
             {
-                _CLIENT_IMAGE_SHADOW_1 = this.Page.ClientScript.GetWebResourceUrl(typeof(RalraNo), "FarPoint.Web.Spread.img." + _CLIENT_IMAGE_SHADOW_1);
-                _CLIENT_IMAGE_SHADOW_2 = this.Page.ClientScript.GetWebResourceUrl(typeof(RalraNo), "FarPoint.Web.Spread.img." + _CLIENT_IMAGE_SHADOW_2);
-                _CLIENT_IMAGE_SHADOW_3 = this.Page.ClientScript.GetWebResourceUrl(typeof(RalraNo), "FarPoint.Web.Spread.img." + _CLIENT_IMAGE_SHADOW_3);
-                _CLIENT_IMAGE_RESIZE = this.Page.ClientScript.GetWebResourceUrl(typeof(RalraNo), "FarPoint.Web.Spread.img." + _CLIENT_IMAGE_RESIZE);
+                _CLIENT_IMAGE_SHADOW_1 = this.Page.ClientScript.GetWebResourceUrl(typeof(RalraNo), "FarPoint.Web.Spread.img." + "lshadow.png");
+                _CLIENT_IMAGE_SHADOW_2 = this.Page.ClientScript.GetWebResourceUrl(typeof(RalraNo), "FarPoint.Web.Spread.img." + "bshadow.png");
+                _CLIENT_IMAGE_SHADOW_3 = this.Page.ClientScript.GetWebResourceUrl(typeof(RalraNo), "FarPoint.Web.Spread.img." + "cshadow.png");
+                _CLIENT_IMAGE_RESIZE = this.Page.ClientScript.GetWebResourceUrl(typeof(RalraNo), "FarPoint.Web.Spread.img." + "resize.gif");
             }
 
             this.Style.Add(HtmlTextWriterStyle.Padding, "1px");

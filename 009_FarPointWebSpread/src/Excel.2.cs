@@ -360,21 +360,21 @@ namespace FarPoint.Web.Spread
             // Errors arrive as exception objects and are turned into calc error values by
             // exception type. Because ArgumentNullException and ArgumentOutOfRangeException derive
             // from ArgumentException, they must be tested before it; as ordered,
-            // ArgumentOutOfRangeException is caught first by the ArgumentException test.
+            // ArgumentOutOfRangeException is tested before the ArgumentException test.
             if (value is Exception) {
                 CalcError calcEngineException=CalcError.NotAvailable;
                 if (value is System.ArgumentNullException) {
                     calcEngineException = CalcError.Null;
                 } else if (value is System.DivideByZeroException) {
                     calcEngineException = CalcError.DivideByZero;
+                } else if (value is System.ArgumentOutOfRangeException) {
+                    calcEngineException = CalcError.Number;
                 } else if (value is System.ArgumentException) {
                     calcEngineException = CalcError.Value;
                 } else if (value is System.NullReferenceException) {
                     calcEngineException = CalcError.Reference;
                 } else if (value is System.EntryPointNotFoundException) {
                     calcEngineException = CalcError.Name;
-                } else if (value is System.ArgumentOutOfRangeException) {
-                    calcEngineException = CalcError.Number;
                 } else if (value is System.NotSupportedException) {
                     calcEngineException = CalcError.NotAvailable;
                 }
@@ -752,6 +752,7 @@ namespace FarPoint.Web.Spread
             } else if (sRight.Border.IsDefined(BorderProperty.BorderStyle)) {
                 sLeft.Border.BorderStyleRight = sRight.Border.BorderStyle;
             }
+            s.StyleModel.SetDirectInfo(rowStart, colStart, sLeft);
 
             s.deserializing = true;
             return true;

@@ -32,7 +32,7 @@ namespace FarPoint.Web.Spread
             if (view.RowCount <= row)
             {
                 view.deserializing = false;
-                view.RowCount = row;
+                view.RowCount = row + 1;
                 view.deserializing = true;
             }
 
@@ -880,7 +880,8 @@ namespace FarPoint.Web.Spread
 
         public bool ExcelGetDefColWidth(short sheet, ref double colWidth)
         {
-            this.spread.Sheets[sheet].ColumnAxisModel.GetSize(-1);
+            // The width goes out in points at 96 pixels an inch, as the caller reads it.
+            colWidth = (this.spread.Sheets[sheet].ColumnAxisModel.GetSize(-1) * 72.0) / 96.0;
             return true;
         }
 
@@ -888,11 +889,11 @@ namespace FarPoint.Web.Spread
         {
             if (this.spread != null)
             {
-                this.spread.Sheets[IndexMap(sheet)].ColumnAxisModel.SetSize(-1, Convert.ToInt32(width));
+                this.spread.Sheets[IndexMap(sheet)].ColumnAxisModel.SetSize(-1, Convert.ToInt32((width * 96.0) / 72.0));
             }
             else
             {
-                this.sheet.ColumnAxisModel.SetSize(-1, Convert.ToInt32(width));
+                this.sheet.ColumnAxisModel.SetSize(-1, Convert.ToInt32((width * 96.0) / 72.0));
             }
             return true;
         }
@@ -963,10 +964,10 @@ namespace FarPoint.Web.Spread
             
             num = Math.Min(view.DataModel.ColumnCount - 1, colLast);
             bool flag = false;
-            // A range that starts at column 1 and reaches the last column is treated as applying
+            // A range that starts at column 0 and reaches the last column is treated as applying
             // to the whole sheet, so the style, visibility and width go on the default column (-1)
             // instead of on each column.
-            if (num == (view.DataModel.ColumnCount - 1) && colFirst == 1)
+            if (num == (view.DataModel.ColumnCount - 1) && colFirst == 0)
             {
                 flag = true;
             }

@@ -434,7 +434,7 @@ namespace FarPoint.Web.Spread
                         colRelative = ref1.ColumnRelative;
                         // When the name refers to another sheet, inputSheet is replaced by the
                         // index of the sheet whose SheetName matches the reference's source.
-                        for (int i = 0; i < spread.Sheets.Count; i++)
+                        for (int i = 0; spread != null && i < spread.Sheets.Count; i++)
                         {
                             SheetView view = spread.Sheets[IndexMap(i)];
                             model.INameSupport nameSource = ref1.Source as model.INameSupport;
@@ -459,7 +459,7 @@ namespace FarPoint.Web.Spread
                 colCount = rangeExpression.ColumnCount;
                 rowRelative = rangeExpression.RowRelative;
                 colRelative = rangeExpression.ColumnRelative;
-                for (int i = 0; i < spread.Sheets.Count; i++)
+                for (int i = 0; spread != null && i < spread.Sheets.Count; i++)
                 {
                     SheetView view = spread.Sheets[IndexMap(i)];
                     model.INameSupport nameSource = rangeExpression.Source as model.INameSupport;

@@ -326,6 +326,7 @@ namespace FarPoint.Web.Spread {
                 if (max > 0 && max < 256) {
                     bool hasStyleElement=false;
                     styleIndexList.Add(rootIndex);
+                    hasStyleElement=true;
                     int size=axisModel.GetSize(-1);
                     sizeList.Add(size);
                     hiddenList.Add(false);
@@ -645,8 +646,8 @@ namespace FarPoint.Web.Spread {
                         cs.Add(255); // all columns
                         cs.Add(currentSheetRowHeaders); // all columns
                         // A row whose conditions cannot be converted is dropped. Its range has
-                        // already been added to rs/cs, though, while no formula lists were added
-                        // for it.
+                        // already been added to rs/cs, so it is removed there again, since no
+                        // formula lists were added for it.
                         try {
                             if (ForOffice12) {
                                 GetExcelConditionalFormulasXML(sheetView, ddm, conditions, sheet, i, -1, 
@@ -656,6 +657,8 @@ namespace FarPoint.Web.Spread {
                                     columnHeaderRowsArrayList, rowHeaderColumnsArrayList, dataModels, xfs, fcs, lcs, ops);
                             }
                         } catch {
+                            rs.RemoveRange(rs.Count - 2, 2);
+                            cs.RemoveRange(cs.Count - 2, 2);
                         }
                     }
                 }
@@ -681,6 +684,8 @@ namespace FarPoint.Web.Spread {
                                     rowHeaderColumnsArrayList, dataModels, xfs, fcs, lcs, ops);
                             }
                         } catch {
+                            rs.RemoveRange(rs.Count - 2, 2);
+                            cs.RemoveRange(cs.Count - 2, 2);
                         }
                     }
                 }

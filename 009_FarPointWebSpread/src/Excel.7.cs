@@ -129,8 +129,8 @@ namespace FarPoint.Web.Spread
                     // report the row unused. Header rows, spanned rows and rows with alternating
                     // styles that are being saved are always visited.
                     if (!isColumnHeader && !isRowHeader && !(hasAltRowStyle && saveAltRowStyles) && !rowHasSpans
-                        && (dataModel is IOptimizedEnumerationSupport) && !dataModel.IsRowUsed(row)
-                        && (styleModel is IOptimizedEnumerationSupport) && !styleModel.IsRowUsed(row))
+                        && (dataModel is IOptimizedEnumerationSupport) && !dataModel.IsRowUsed(useViewOrder ? target.GetModelRowFromViewRow(row) : row)
+                        && (styleModel is IOptimizedEnumerationSupport) && !styleModel.IsRowUsed(useViewOrder ? target.GetModelRowFromViewRow(row) : row))
                     {
                         continue;
                     }
@@ -663,7 +663,7 @@ namespace FarPoint.Web.Spread
                             }
                             else if (backingValue is TimeSpan)
                             {
-                                backingValue = ((TimeSpan)backingValue).Ticks;
+                                backingValue = ((TimeSpan)backingValue).TotalDays;
                             }
                             else if (backingValue is CalcError)
                             {
@@ -705,10 +705,9 @@ namespace FarPoint.Web.Spread
                                 nextDefaultDataColumn = dataEnumeration.NextNonEmptyColumnInRow(-1, startColumn);
                                 if (!dataOnly)
                                 {
-                                    // A next default data column of -1 also lands here, so the
-                                    // default style column becomes -1 and the default style is
-                                    // ignored.
-                                    if (nextDefaultDataColumn > (startColumn + 1))
+                                    // A next default data column of -1 also looks up the
+                                    // default style column.
+                                    if ((nextDefaultDataColumn == -1) || (nextDefaultDataColumn > (startColumn + 1)))
                                     {
                                         nextDefaultStyleColumn = styleEnumeration.NextNonEmptyColumnInRow(-1, startColumn);
                                     }

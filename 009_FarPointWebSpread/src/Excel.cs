@@ -343,6 +343,7 @@ namespace FarPoint.Web.Spread
             bool result = true;
             try
             {
+                this.spreadSheetIndex = -1;
                 // The index pair selects the load mode. With both indexes at -1 on a spread, the
                 // whole workbook is loaded after a full reset. With both at -1 on a single sheet,
                 // workbook sheet 0 goes into that sheet. If only the workbook index is given, that
@@ -512,6 +513,7 @@ namespace FarPoint.Web.Spread
 
             try
             {
+                this.spreadSheetIndex = -1;
                 if (spreadSheetIndex == -1)
                 {
                     if (excelSheetIndex == -1)
@@ -686,7 +688,7 @@ namespace FarPoint.Web.Spread
 
             if (spread != null)
             {
-                sheetView = spread.Sheets[sheet];
+                sheetView = spread.Sheets[IndexMap(sheet)];
             }
             else
             {
@@ -930,7 +932,7 @@ namespace FarPoint.Web.Spread
             SheetView sheetView = null;
             if (spread != null)
             {
-                sheetView = spread.Sheets[sheet];
+                sheetView = spread.Sheets[IndexMap(sheet)];
             }
             else
             {
@@ -1134,6 +1136,10 @@ namespace FarPoint.Web.Spread
                     if (isNewSheet)
                     {
                         spread.Sheets.Add(sheetView);
+                        if (excelSheetIndex != -1)
+                        {
+                            spreadSheetIndex = spread.Sheets.Count - 1;
+                        }
                     }
                     sheetView.deserializing = true;
                     // The active sheet index is applied as soon as enough sheets exist to hold it.

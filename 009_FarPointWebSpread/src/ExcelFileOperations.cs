@@ -354,7 +354,7 @@ namespace FarPoint.Web.Spread
             // No Excel sheet chosen and no Spread sheet chosen means every workbook sheet is
             // loaded. The grid's named styles and sheets are cleared first. If only a Spread sheet
             // was chosen, the first Excel sheet (0) is loaded into it.
-            if (excelSheetIndex == -1 && spread != null)
+            if (openedSheet && excelSheetIndex == -1 && spread != null)
             {
                 if (spreadSheetIndex == -1)
                 {

@@ -683,7 +683,8 @@ namespace FarPoint.Web.Spread
                             {
                                 MemoryStream ptgExp = new MemoryStream(ptgExpFormula);
                                 BinaryReader readerPtgExp = new BinaryReader(ptgExp);
-                                ExcelFormula ptgExpFormulaReader = new ExcelFormula(readerPtgExp, null, sheet, row, column, isA1RefStyle);
+                                BinaryReader readerPtgExpExtra = ptgExpExtraInfo != null ? new BinaryReader(new MemoryStream(ptgExpExtraInfo)) : null;
+                                ExcelFormula ptgExpFormulaReader = new ExcelFormula(readerPtgExp, readerPtgExpExtra, sheet, row, column, isA1RefStyle);
                                 CalcError ptgExpError = null;
                                 ptgExpFormulaReader.HasExternNames = hasExternNames;
                                 Expression ptgExpExpr = ptgExpFormulaReader.ToSpreadExpression(externSheets, customNames, sharedFormulas, sources, false, ref ptgExpError);
@@ -700,6 +701,10 @@ namespace FarPoint.Web.Spread
                                     stopParsing = true;
                                 }
                                 readerPtgExp.Close();
+                                if (readerPtgExpExtra != null)
+                                {
+                                    readerPtgExpExtra.Close();
+                                }
                             }
                             else {
                                 // look for it in a shared formula later
@@ -744,7 +749,8 @@ namespace FarPoint.Web.Spread
                                 {
                                     if (!((SupBook)supbookList[supBookCt]).isCurrentBook)
                                     {
-                                        if (externSheets[diffExternSheetIndex] == null ||
+                                        if (externSheets == null || diffExternSheetIndex >= externSheets.Count ||
+                                            externSheets[diffExternSheetIndex] == null ||
                                             externNameIndex >= ((ArrayList)externSheets[diffExternSheetIndex]).Count)
                                         {
                                             break;
@@ -829,6 +835,10 @@ namespace FarPoint.Web.Spread
                                     {
                                         string s0 = ReadFormulaString(formulaExtraReader, 2);
                                         array[i / actCols, i % actCols] = s0;
+                                    }
+                                    else
+                                    {
+                                        formulaExtraReader.ReadBytes(8);
                                     }
                                 }
                                 ArrayExpression arrayExpr = new ArrayExpression(array);

@@ -532,10 +532,9 @@ namespace FarPoint.Web.Spread
 				{
 					totalSize += ((byte[])extraParsedData[i]).Length;
 				}
-				// The buffer is sized for the extra data plus b.Length bytes. Only the extra data
-				// is copied in, so the last b.Length bytes stay zero. For example, extras of 4 and
-				// 6 bytes with an 8-byte b give an 18-byte buffer, with extras at offsets 0 and 4.
-				p = new byte[totalSize + b.Length];
+				// The buffer is sized for the extra data alone. For example, extras of 4 and 6
+				// bytes give a 10-byte buffer, with extras at offsets 0 and 4.
+				p = new byte[totalSize];
 				current = 0;
 
 				for (i = 0; i < count; i++)

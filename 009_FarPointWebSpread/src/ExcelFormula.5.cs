@@ -1871,7 +1871,10 @@ namespace FarPoint.Web.Spread
                     listBytes.Add(buffer);
                     // The argument count is one more than numFnParams because the name token
                     // written above counts as an extra argument.
-                    SetFn(listBytes, Xlf.ExternCustom, numFnParams + 1);
+                    if (numFnParams != 0)
+                    {
+                        SetFn(listBytes, Xlf.ExternCustom, numFnParams + 1);
+                    }
 
                     // Closing the writer also closes the MemoryStream. buffer was already added to
                     // listBytes and keeps its contents after the close.

@@ -178,9 +178,10 @@ namespace FarPoint.Web.Spread
 					case (int)Xlf.Dsum:			BuildFn(stack, new FarPoint.CalcEngine.DSumFunctionInfo(), 3); break;
 					case (int)Xlf.Dvar:			BuildFn(stack, new FarPoint.CalcEngine.DVarFunctionInfo(), 3); break;
 					case (int)Xlf.Dvarp:		BuildFn(stack, new FarPoint.CalcEngine.DVarPFunctionInfo(), 3); break;
-					// From this line on, functions are kept by name only, each with a count of 1
-					// however many arguments the original formula had.
-					case (int)Xlf.Text:			BuildFn(stack, "TEXT", 1); break;
+					// From this line on, functions are kept by name only. TEXT takes its two
+					// arguments; each other has a count of 1 however many arguments the original
+					// formula had.
+					case (int)Xlf.Text:			BuildFn(stack, "TEXT", 2); break;
 					case (int)Xlf.Absref:		BuildFn(stack, "ABSREF", 1); break;
 					case (int)Xlf.ActiveCell:	BuildFn(stack, "ACTIVECELL", 1); break;
 					case (int)Xlf.AddBar:		BuildFn(stack, "ADDBAR", 1); break;
@@ -825,9 +826,10 @@ namespace FarPoint.Web.Spread
 						case Xlf.Percentrank: BuildFn(stack, new FarPoint.CalcEngine.PercentRankFunctionInfo(), cparams); break;
 						case Xlf.Prob: BuildFn(stack, new FarPoint.CalcEngine.ProbFunctionInfo(), cparams); break;
 						default: 
-							// The #NAME error value is pushed on top of any arguments already on
-							// the stack, and nothing is removed here. This keeps the formula
-							// parseable while marking the call as unknown.
+							// The call's arguments are removed from the stack and the #NAME error
+							// value takes their place. This keeps the formula parseable while
+							// marking the call as unknown.
+							stack.RemoveRange(stack.Count - cparams, cparams);
 							stack.Add(new FarPoint.CalcEngine.ErrorExpression(FarPoint.CalcEngine.CalcError.Name));
 							if (name != null) error = ExcelFormulaWarning(FarPoint.Excel.ExcelWarningCode.UnsupportedFunctionFound, "FuncVarV:Unsupported function found: " + tab.ToString(CultureInfo.InvariantCulture), name);
 							else error = ExcelFormulaWarning(FarPoint.Excel.ExcelWarningCode.UnsupportedFunctionFound, "FuncVarV:Unsupported function found: " + tab.ToString(CultureInfo.InvariantCulture), sheet, row, column);

@@ -709,7 +709,7 @@ namespace FarPoint.Web.Spread
 		{
 			// The outer list is indexed by extern sheet and each inner list by name;
 			// externNames[externSheetIndex] is cast to an ArrayList.
-			if (externNames.Count > externSheetIndex && externNames[externSheetIndex] != null && ((ArrayList)externNames[externSheetIndex]).Count >= externNameIndex)
+			if (externNames.Count > externSheetIndex && externNames[externSheetIndex] != null && ((ArrayList)externNames[externSheetIndex]).Count > externNameIndex)
 			{
 				// The argument count includes the operand that names the function, so only cp - 1
 				// operands become real arguments.

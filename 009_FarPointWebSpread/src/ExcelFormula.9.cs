@@ -167,10 +167,9 @@ namespace FarPoint.Web.Spread
 						}
 						else
 						{
-							// The last row and column look up offsets by the externSheetSources
-							// index, while the first row and column use sourceIndex; the two lists
-							// need not share an order.
-							u2 += (ushort)(int)columnHeaderRowOffsets[(int)source];
+							// The last row and column look up offsets by sourceIndex, as the first
+							// row and column do.
+							u2 += (ushort)(int)columnHeaderRowOffsets[sourceIndex];
 						}
 						bw.Write((ushort) u2);
 
@@ -187,7 +186,7 @@ namespace FarPoint.Web.Spread
 						}
 						else
 						{
-							u3 += (ushort)(int)rowHeaderColumnOffsets[(int)source];
+							u3 += (ushort)(int)rowHeaderColumnOffsets[sourceIndex];
 						}
 						u3 = (ushort) ((externExpr.RowRelative ? 0x8000 : 0) + (externExpr.ColumnRelative ? 0x4000 : 0) + (u3 & 0x3FFF));  
 						bw.Write((ushort) u3);

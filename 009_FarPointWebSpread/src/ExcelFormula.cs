@@ -426,7 +426,7 @@ namespace FarPoint.Web.Spread {
                                 int sheet;
                                 short row;
                                 int col;
-                                sbyte column;
+                                int column;
                                 bool rowRel, colRel;
                                 string coord;
                                 ExcelExternSheet externSheet;
@@ -438,7 +438,7 @@ namespace FarPoint.Web.Spread {
                                 // 8.91.5 RELATIVE REFERENCES WITHIN FORMULAS AND NAMES
                                 row = formulaReader.ReadInt16();
                                 col = formulaReader.ReadInt16();
-                                column = (sbyte)(col & 0xff);
+                                column = col & 0xff;
                                 rowRel = (col & 0x8000) == 0x8000;
                                 colRel = (col & 0x4000) == 0x4000;
                                 if (sheet < 0 || sheet >= externSheetList.Count) {
@@ -456,6 +456,7 @@ namespace FarPoint.Web.Spread {
                                     operands.Add(sb.ToString());
                                 }
                                 else {
+                                    sb.Append("'");
                                     sb.Append("[");
                                     sb.Append(externSheet.fileName);
                                     sb.Append("]");
@@ -496,6 +497,7 @@ namespace FarPoint.Web.Spread {
                                 rowLast = formulaReader.ReadInt16();
                                 columnFirst = formulaReader.ReadInt16();
                                 columnLast = formulaReader.ReadInt16();
+                                operands.Add("#REF!");
                                 break;
                             }
                         case Ptg.RefErr:

@@ -535,8 +535,8 @@ namespace FarPoint.Web.Spread
 
         /// <summary>
         /// Counts are applied first, through the current data model, and any stored models then
-        /// replace the fields directly. The data model assigned here is not subscribed to change
-        /// events, unlike one assigned through LayoutDataModel.
+        /// replace the fields directly. The data model is assigned through LayoutDataModel, so it
+        /// is subscribed to change events.
         /// </summary>
         internal void SetObjectData(Hashtable state)
         {
@@ -554,7 +554,7 @@ namespace FarPoint.Web.Spread
             }
             if (state.ContainsKey("dm"))
             {
-                this.layoutDataModel = (FarPoint.Web.Spread.Model.ISheetDataModel)state["dm"];
+                LayoutDataModel = (FarPoint.Web.Spread.Model.ISheetDataModel)state["dm"];
             }
             if (state.ContainsKey("ram"))
             {

@@ -588,6 +588,12 @@ namespace FarPoint.Web.Spread.Model
                             view.Select(args, new DataSourceViewSelectCallback(this.OnDataSourceViewSelectCallback));
                             this.totalRowCount = args.TotalRowCount;
                         }
+                        else
+                        {
+                            RemoveDataSource(tempLinqDataSource);
+                            this.ignoreDataSourceViewChanged = false;
+                            throw;
+                        }
                     }
 
                     RemoveDataSource(tempLinqDataSource);
@@ -710,6 +716,7 @@ namespace FarPoint.Web.Spread.Model
                 if (ds != null)
                 {
                     cachedView = ds.GetView(dataMemberInternal);
+                    cachedView.DataSourceViewChanged -= new EventHandler(OnDataSourceViewChanged);
                     cachedView.DataSourceViewChanged += new EventHandler(OnDataSourceViewChanged);
                 }
 	        }
@@ -885,11 +892,11 @@ namespace FarPoint.Web.Spread.Model
         }
 
         /// <summary>
-        /// Returning true marks any update exception as handled, so it is not rethrown.
+        /// Returning false for an update exception leaves it unhandled, so the view rethrows it.
         /// </summary>
         private bool dataSourceCallback(int rows, Exception e)
         {
-            return true;
+            return e == null;
         }
       #endregion
         #region IArraySupport

@@ -610,7 +610,7 @@ namespace FarPoint.Web.Spread.Model
                     int dc = GetDataColumnFromModelColumn(column);
                     int dr = GetDataRowFromModelRow(row);
 
-                    if (dc >= 0 && dr >= 0)
+                    if (dc >= 0 && dr >= 0 && dr < dataView.Count)
                     {
                         DataColumn tableColumn = dataView.Table.Columns[dc];
                         if (!tableColumn.ReadOnly)

@@ -319,9 +319,6 @@ namespace FarPoint.Web.Spread.Model
             DataTable dataTable = GetDataTable();
             if (dataTable != null)
             {
-                // This flag stays set while this method edits the source itself. The finally block
-                // clears it even when the insert throws.
-                ignoreListChange = true;
                 DataView dataView = GetDataView();
                 // The view count is captured before the insert. A larger count afterwards shows
                 // the filter let the new row through.
@@ -355,7 +352,8 @@ namespace FarPoint.Web.Spread.Model
                             if (parentModel is IDataSourceSupport)
                             {
                                 // get the value
-                                object oo = ((IDataSourceSupport)parentModel).GetDataView(true)[ParentRowIndex][column.ColumnName];
+                                int parentViewIndex = ((IDataSourceSupport)parentModel).GetDataRowFromModelRow(ParentRowIndex);
+                                object oo = ((IDataSourceSupport)parentModel).GetDataView(true)[parentViewIndex][column.ColumnName];
                                 if (relation.ChildColumns.GetValue(k) is DataColumn)
                                 {
                                     row2[(DataColumn)relation.ChildColumns.GetValue(k)] = oo;
@@ -393,6 +391,9 @@ namespace FarPoint.Web.Spread.Model
                     }
                 }
 
+                // This flag stays set while this method edits the source itself. The finally block
+                // clears it even when the insert throws.
+                ignoreListChange = true;
                 try
                 {
                     // add new row to the model datasource

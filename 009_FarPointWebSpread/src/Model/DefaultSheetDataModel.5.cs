@@ -272,6 +272,23 @@ namespace FarPoint.Web.Spread.Model
 
             // move dependent formulas
 
+            int checkRow = (fromRow == -1) ? 0 : fromRow;
+            int checkTargetRow = (toRow == -1) ? 0 : toRow;
+            int checkRowCount = (fromRow == -1) ? this.rowCount : rowCount;
+            int checkCol = (fromColumn == -1) ? 0 : fromColumn;
+            int checkTargetCol = (toColumn == -1) ? 0 : toColumn;
+            int checkColCount = (fromColumn == -1) ? this.columnCount : columnCount;
+            if ((checkCol <= checkTargetCol) && (checkTargetCol < checkCol + checkColCount) &&
+                (checkRow <= checkTargetRow) && (checkTargetRow < checkRow + checkRowCount))
+            {
+                return;
+            }
+            if ((checkTargetCol <= checkCol) && (checkCol < checkTargetCol + checkColCount) &&
+                (checkTargetRow <= checkRow) && (checkRow < checkTargetRow + checkRowCount))
+            {
+                return;
+            }
+
             if (fromRow == -1)
             {
                 UnlinkColumnExpressions(fromColumn, columnCount, true);
@@ -307,9 +324,8 @@ namespace FarPoint.Web.Spread.Model
             }
 
             // Overlapping blocks cannot be swapped, so the call returns with nothing else done.
-            // These checks come after the -1 branches, though, so whole-row or whole-column swaps
-            // that overlap have already unlinked expressions and exchanged row or column formulas
-            // by this point.
+            // Whole-row and whole-column swaps that overlap were already turned away before the
+            // -1 branches, so nothing has been unlinked or exchanged for them.
             if ((fromColumn <= toColumn) && (toColumn < fromColumn + columnCount) &&
                 (fromRow <= toRow) && (toRow < fromRow + rowCount))
             {

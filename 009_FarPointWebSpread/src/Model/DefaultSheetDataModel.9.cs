@@ -1134,6 +1134,12 @@ namespace FarPoint.Web.Spread.Model
 				return hashCode;
 			}
 
+			public override bool Equals(object obj)
+			{
+				RowListenerEntry other = obj as RowListenerEntry;
+				return (other != null) && Equals(other.row, other.column, other.rowCount, other.columnCount, other.listener);
+			}
+
 			public override string ToString()
 			{
 				System.Text.StringBuilder s = new System.Text.StringBuilder();
@@ -1240,6 +1246,12 @@ namespace FarPoint.Web.Spread.Model
 				hashCode = 31 * hashCode + columnCount;
 				hashCode = 31 * hashCode + listener.GetHashCode();
 				return hashCode;
+			}
+
+			public override bool Equals(object obj)
+			{
+				ColumnListenerEntry other = obj as ColumnListenerEntry;
+				return (other != null) && Equals(other.row, other.column, other.rowCount, other.columnCount, other.listener);
 			}
 
 			public override string ToString()

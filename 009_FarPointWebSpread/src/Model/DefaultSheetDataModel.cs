@@ -160,10 +160,9 @@ namespace FarPoint.Web.Spread.Model
 					this.columns = new SparseArray(this.columnCount,(Array) (object[])info.GetValue("columnBindings", typeof(object[])));
 					this.loadColumnFormulas = new SparseArray(this.columnCount,(Array) (object[])info.GetValue("columnFormulas", typeof(object[])));
 					this.columnAggTypes = new SparseArray(this.columnCount,(Array) (object[])info.GetValue("columnAggTypes", typeof(object[])));
-					// The row formulas are wrapped at the column count rather than the row count,
-					// so a stream in array form keeps only as many row formulas as there are
-					// columns.
-					this.loadRowFormulas = new SparseArray(this.columnCount,(Array) (object[])info.GetValue("rowFormulas", typeof(object[])));
+					// The row formulas are wrapped at the row count, so a stream in array form
+					// keeps one row formula slot for each row.
+					this.loadRowFormulas = new SparseArray(this.rowCount,(Array) (object[])info.GetValue("rowFormulas", typeof(object[])));
 					this.table = new SparseMatrix(this.rowCount, this.columnCount, (object[,])info.GetValue("cellValues", typeof(object[,])));
 					this.loadCellFormulas = new SparseMatrix(this.rowCount, this.columnCount, (object[,])info.GetValue("cellFormulas", typeof(object[,])));
 					this.cellnotes = new SparseMatrix(this.rowCount, this.columnCount, (object[,])info.GetValue("cellNotes", typeof(object[,])));

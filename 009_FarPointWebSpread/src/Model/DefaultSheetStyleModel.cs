@@ -1654,7 +1654,7 @@ namespace FarPoint.Web.Spread.Model
             }
             else 
             {
-                destInfo.CopyFrom(o);
+                destInfo.CopyFrom(o is string ? namedStyles.Find((string)o) : o);
             }
             return destInfo;
         }

@@ -104,6 +104,17 @@ namespace FarPoint.Web.Spread.Model
 					{
 						obj1 = Convert.ToDouble(obj1, CultureInfo.InvariantCulture);
 					}
+					else if (obj2 is Int32)
+					{
+						obj2 = Convert.ToDouble(obj2, CultureInfo.InvariantCulture);
+						try
+						{
+							obj1 = Convert.ChangeType(obj1, obj2.GetType());
+						}
+						catch
+						{
+						}
+					}
 					// try change obj2
 					try
 					{

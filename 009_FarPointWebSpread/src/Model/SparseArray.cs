@@ -1105,10 +1105,14 @@ namespace FarPoint.Web.Spread.Model
                 index++;
                 while (index < mnused && marray[index] == null)
                     index++;
-                // At the end of the used part the search stops without moving into the packed
-                // list.
+                // At the end of the used part the search moves on to the first packed entry.
                 if (index < mnused)
                     return marray[index];
+                else if (mnelements_packed > 0)
+                {
+                    index = mpacked[0].Index;
+                    return mpacked[0].Data;
+                }
                 else
                 {
                     index = -1;
@@ -1135,6 +1139,8 @@ namespace FarPoint.Web.Spread.Model
                     index++;
                 if (index < mnused)
                     return index;
+                else if (mnelements_packed > 0)
+                    index = mpacked[0].Index;
                 else
                     index = -1;
             }
@@ -1149,10 +1155,10 @@ namespace FarPoint.Web.Spread.Model
                 // This is a packed position, not an array index; passing index -1 makes it -1.
                 int nextFullSlot = index > -1 ? BinaryInsertEx(index) : -1; // the witnessed slot
 
-                // The loop body is empty: index stays at index+1 and m is never advanced.
+                // The loop advances index and m together while the packed entries are consecutive.
                 for (int m = BinaryInsertEx(index+=1);
-                    index < mnlength && mpacked[m].Index == nextFullSlot+1; // we insert only consecutive elements, since it's the existing next slot all along
-                    nextFullSlot++);
+                    index < mnlength && m < mnelements_packed && mpacked[m].Index == index; // we insert only consecutive elements, since it's the existing next slot all along
+                    index++, m++);
 
                 if (index < mnlength)
                     return index;
@@ -1268,12 +1274,13 @@ namespace FarPoint.Web.Spread.Model
                     for (i = 0; i < length && loadindexes[i] < MAX_UNPACKED_LENGTH; i++) ;
 
                     // optimized packing (binary search on non-int would be less efficient)
-                    ResizeArray(i);
-                    // mnused is not set on this path, so mnused keeps its default value.
+                    ResizeArray(i > 0 ? loadindexes[i-1] + 1 : 0);
+                    // mnused is set to the highest loaded index plus one.
                     for (int j = 0; j < i; j++)
                         marray[loadindexes[j]] = loadpacked[j];
 
                     mnelements_array = i; 
+                    mnused = i > 0 ? loadindexes[i-1] + 1 : 0;
                 
                     if (i < length)
                     {
@@ -1324,7 +1331,8 @@ namespace FarPoint.Web.Spread.Model
                 if (mnelements_packed>0)
                 {
                     // mpacked is rebuilt from the parallel arrays saved by GetObjectData.
-                    ResizePacked(mnelements_packed);
+                    mpacked = new Element[CalcNewAlloc(mnelements_packed)];
+                    mnalloc_packed = mpacked.Length;
                     for (int i=0; i < mnelements_packed; i++)
                     {
                         mpacked[i].Index = loadindexes[i];
@@ -1436,9 +1444,9 @@ namespace FarPoint.Web.Spread.Model
                     }
                     else if (mnindex >= marray.MAX_UNPACKED_LENGTH) 
                     {
-                        // This is the packed position at or after mnindex; it is never -1, and
-                        // with no entry at mnindex it points to the next entry or past the end.
-                        int m = marray.BinaryInsertEx(mnindex);
+                        // This is the packed position of mnindex, or -1 when no value is stored
+                        // there.
+                        int m = marray.BinarySearch(mnindex);
                         if (m == -1)
                             return null;
                         

@@ -522,10 +522,12 @@ namespace FarPoint.Web.Spread.Model
                 {
                     if (array[column+1] != null)
                     {
-                        // Only the row's count is updated here; a row that reaches zero keeps its
+                        // Only the row's count is updated here; a row that reaches zero drops its
                         // array.
                         DecrementRowUsed(array);
                         array[column+1] = null;
+                        if (GetRowUsed(array) == 0)
+                            mrows[index] = null;
                     }
                     array = (SparseArray)mrows.NextNonNull(ref index);
                 }
@@ -1046,7 +1048,7 @@ namespace FarPoint.Web.Spread.Model
                     tArray = (SparseArray)transposed[j];
                     array = (SparseArray)mrows[i];
 
-                    if (tArray == null)
+                    if (tArray == null && array[j] != null)
                     {
                         tArray = new SparseArray(mnrows+1, true);
                         tArray.MaxUnpackedLength = (int)16384;
@@ -1055,7 +1057,8 @@ namespace FarPoint.Web.Spread.Model
 
                     // The offset by one maps straight across, so old cell (r, c), at [r+1][c+1],
                     // becomes new [c+1][r+1].
-                    tArray[i] = array[j];
+                    if (tArray != null)
+                        tArray[i] = array[j];
                     
                     mrows.NextNonNull(ref i);
                 }

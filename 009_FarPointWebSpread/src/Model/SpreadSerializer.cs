@@ -1290,15 +1290,15 @@ namespace FarPoint.Web.Spread.Model
                     for (j = column + columnCount; j < (column + tempColumnCount) && j < sheetView.ColumnCount; j++)
                     {
                         if ((sheetView.ColumnHeaderDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j)) != null)
-                                && (j + 1 > columnCount))
+                                && (j + 1 - column > columnCount))
                         {
-                            columnCount = j + 1;
+                            columnCount = j + 1 - column;
                         }
                         if (formulas && sheetView.ColumnHeaderDataModel is IExpressionSupport
                                 && ((IExpressionSupport)(sheetView.ColumnHeaderDataModel)).GetFormula(i, sheetView.GetModelColumnFromViewColumn(j)) != null
-                                && (j + 1 > columnCount))
+                                && (j + 1 - column > columnCount))
                         {
-                            columnCount = j + 1;
+                            columnCount = j + 1 - column;
                         }
                     }
                 }
@@ -1334,15 +1334,15 @@ namespace FarPoint.Web.Spread.Model
                     for (j = column + columnCount; j < (column + tempColumnCount) && j < sheetView.ColumnCount; j++)
                     {
                         if ((sheetView.ColumnFooterDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j)) != null)
-                                && (j + 1 > columnCount))
+                                && (j + 1 - column > columnCount))
                         {
-                            columnCount = j + 1;
+                            columnCount = j + 1 - column;
                         }
                         if (formulas && sheetView.ColumnFooterDataModel is IExpressionSupport
                                 && ((IExpressionSupport)(sheetView.ColumnFooterDataModel)).GetFormula(i, sheetView.GetModelColumnFromViewColumn(j)) != null
-                                && (j + 1 > columnCount))
+                                && (j + 1 - column > columnCount))
                         {
-                            columnCount = j + 1;
+                            columnCount = j + 1 - column;
                         }
                     }
                 }

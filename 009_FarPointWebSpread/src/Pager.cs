@@ -708,7 +708,7 @@ namespace FarPoint.Web.Spread
             return true;
         }
         /// <summary>
-        /// Stops only when the reader runs out or an Appearance read moves it forward; end tags
+        /// Stops at the closing HierBarInfo tag or when the reader runs out; other end tags
         /// never cause an early return here, unlike in PagerInfo.
         /// </summary>
         public bool Deserialize(XmlNodeReader r)
@@ -760,6 +760,10 @@ namespace FarPoint.Web.Spread
                         }
                         break;
                     case XmlNodeType.EndElement:
+                        if (r.Name.Equals("HierBarInfo"))
+                        {
+                            return true;
+                        }
                         if (showParentRowElement && r.Name.Equals("ShowParentRow"))
                         {
                             showParentRowElement = false;

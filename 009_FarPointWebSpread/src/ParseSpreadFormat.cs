@@ -294,7 +294,7 @@ namespace FarPoint.Web.Spread
 			string inputFormat = ((GeneralCellType)cellType).FormatString;
 
 			// An empty format maps to General (0) with a null string.
-			if( inputFormat.Length == 0 )
+			if( inputFormat == null || inputFormat.Length == 0 )
 			{
 				excelFormatID = 0;
 			}		
@@ -456,6 +456,13 @@ namespace FarPoint.Web.Spread
 			else if (inputFormat.Equals("mm:ss.f"))       //47    0   mm:ss.0	
 			{
 				excelFormatID = 47;
+			}
+			else if( inputFormat.Equals( "s" ) )    // s -> sortable
+			{
+				if( osDateTimeFormat != null && osDateTimeFormat.SortableDateTimePattern!=null && osDateTimeFormat.SortableDateTimePattern.Length > 0 )
+					retVal = osDateTimeFormat.SortableDateTimePattern;	// from cellType
+				if( retVal == null )
+					retVal = curDateTimeFormat.SortableDateTimePattern; // from OS
 			}
 			else
 			{

@@ -235,7 +235,7 @@ namespace FarPoint.Web.Spread
                 for (int j = 0; j < sheetView.RowHeader.ColumnCount; j++)
                 {
                     sheetView.RowHeaderStyleModel.GetCompositeInfo(row, j,
-                        j % sheetView.RowHeaderStyleModel.AltRowCount, style);
+                        row % sheetView.RowHeaderStyleModel.AltRowCount, style);
                     style.GetAppearance(cs);
                     cs.Page = sheetView.RalraNo.Page;
                     cs.Spread = sheetView.RalraNo;
@@ -310,7 +310,7 @@ namespace FarPoint.Web.Spread
             for (int i = 0; i < sheetView.NonEmptyColumnCount; i++)
             {
                 sheetView.StyleModel.GetCompositeInfo(row, i,
-                     i % sheetView.StyleModel.AltRowCount, style);
+                     row % sheetView.StyleModel.AltRowCount, style);
                 style.GetAppearance(cs);
                 cs.Page = sheetView.RalraNo.Page;
                 cs.Spread = sheetView.RalraNo;
@@ -515,13 +515,13 @@ namespace FarPoint.Web.Spread
                 {
                     hMargin = 0;
                 }
-                if (r != null)
+                if (r != null && r is IPdfSupport)
                 {
                     size = new Size((sheetView.ColumnAxisModel.GetVisible(mColumn) ?
                         sheetView.ColumnAxisModel.GetSize(mColumn) : 0), (sheetView.RowAxisModel.GetVisible(mRow2) ?
                         sheetView.RowAxisModel.GetSize(mRow2) : 0));
                     size.Width = Math.Max(size.Width, (int)columnWidth);
-                    // The renderer is cast without a type check here.
+                    // The renderer is cast once the type check above has passed.
                     size = ((IPdfSupport)r).GetPreferredSize(g, size, cs, sheetView.Cells[actualVRow2, column].Value, 1f, sheetView.PrintInfo.BestFitCols, sheetView.PrintInfo.BestFitRows);
                     if (size.Width > 0)
                     {
@@ -1002,11 +1002,11 @@ namespace FarPoint.Web.Spread
                                 // Span offsets use the same row heights as the viewport, measured
                                 // or set depending on BestFitRows, so the header cells line up
                                 // with the data rows.
-                                viewY -= System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, j) : sheetView.GetRowHeight(j)) * factorZoom);
+                                viewY -= sheetView.GetRowVisible(j) ? System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, j) : sheetView.GetRowHeight(j)) * factorZoom) : 0;
                             }
                             for (int j = rowStart; j < mr.Row; j++)
                             {
-                                viewY += System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, j) : sheetView.GetRowHeight(j)) * factorZoom);
+                                viewY += sheetView.GetRowVisible(j) ? System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, j) : sheetView.GetRowHeight(j)) * factorZoom) : 0;
                             }
                             for (int j = mr.Column; j < mr.Column + mr.ColumnCount && j < sheetView.RowHeader.ColumnCount; j++)
                             {
@@ -1015,7 +1015,7 @@ namespace FarPoint.Web.Spread
                             }
                             for (int j = mr.Row; j < mr.Row + mr.RowCount && j < sheetView.RowCount; j++)
                             {
-                                top += System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, j) : sheetView.GetRowHeight(j)) * factorZoom);
+                                top += sheetView.GetRowVisible(j) ? System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, j) : sheetView.GetRowHeight(j)) * factorZoom) : 0;
                             }
 
                             // A span reaching past PrintInfo.row2 is cut to end there. For
@@ -1071,8 +1071,8 @@ namespace FarPoint.Web.Spread
                                 rowH++;
                             }
                         }
-                        // With no visible footer rows, no corner cell is added.
-                        if (rowH > 0)
+                        // With no visible footer rows, or none laid out, no corner cell is added.
+                        if (rowH > 0 && tmpLayout != null)
                         {
                             cellLayoutModel.Add(new CellLayout(tmpLayout.Row, columnLayoutModel[0].Column, rowH, columnLayoutModel.Count, viewX, tmpLayout.Y, left, top));
                         }

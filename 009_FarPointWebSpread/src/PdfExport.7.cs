@@ -272,7 +272,13 @@ namespace FarPoint.Web.Spread
                     // and that span includes the "/P" code.
                     tempWidth = work.Length - workText.Length;
                     workText.Remove(0, 1);
-                    switch (workText[0])
+                    if (workText.Length == 0)
+                    {
+                        // A slash at the very end closes the segment before it and is not printed.
+                        signflg = true;
+                        work = work.Substring(0, tempWidth);
+                    }
+                    switch (workText.Length != 0 ? workText[0] : '\0')
                     {
                         case 'N':
                         case 'n':
@@ -900,20 +906,20 @@ namespace FarPoint.Web.Spread
                 case PrintType.CellRange:
                     // Negative range bounds mean the range is open at that end: a start of -1
                     // begins at row or column 0, and an end of -1 keeps the full sheet count.
-                    printNoteRow = sheetView.PrintInfo.RowStart <= -1 ? 0 : sheetView.PrintInfo.RowStart;
-                    printNoteCol = sheetView.PrintInfo.ColStart <= -1 ? 0 : sheetView.PrintInfo.ColStart;
                     if (sheetView.PrintInfo.RowEnd > -1)
                         printRowCount = sheetView.PrintInfo.RowEnd + 1;
                     if (sheetView.PrintInfo.ColEnd > -1)
                         printColCount = sheetView.PrintInfo.ColEnd + 1;
+                    ResumeNoteStart(sheetView.PrintInfo.RowStart <= -1 ? 0 : sheetView.PrintInfo.RowStart,
+                        sheetView.PrintInfo.ColStart <= -1 ? 0 : sheetView.PrintInfo.ColStart, printRowCount);
                     break;
                 case PrintType.CurrentPage:
                     // For the current page, notes are limited to the cells laid out on the first
                     // page of the page layout.
-                    printNoteRow = sheetView.PrintInfo.pageLayoutModel[0].RowStart;
-                    printNoteCol = sheetView.PrintInfo.pageLayoutModel[0].ColumnStart;
                     printRowCount = sheetView.PrintInfo.pageLayoutModel[0].RowEnd + 1;
                     printColCount = sheetView.PrintInfo.pageLayoutModel[0].ColumnEnd + 1;
+                    ResumeNoteStart(sheetView.PrintInfo.pageLayoutModel[0].RowStart,
+                        sheetView.PrintInfo.pageLayoutModel[0].ColumnStart, printRowCount);
                     break;
                 // For a page range, the position saved from the previous call is kept, so printing
                 // continues from where the last page stopped.
@@ -1065,6 +1071,23 @@ namespace FarPoint.Web.Spread
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Starts at the range start unless the saved position lies inside the range, in which
+        /// case printing continues from the saved position.
+        /// </summary>
+        private void ResumeNoteStart(int rowStart, int colStart, int rowCount)
+        {
+            if (printNoteRow < rowStart || printNoteRow >= rowCount)
+            {
+                printNoteRow = rowStart;
+                printNoteCol = colStart;
+            }
+            else if (printNoteCol < colStart)
+            {
+                printNoteCol = colStart;
+            }
         }
     }
 }

@@ -581,6 +581,7 @@ namespace FarPoint.Web.Spread
                         {
                             landscapeRuleOn = false;
                             pd.DefaultPageSettings.Landscape = false;
+                            pageBounds = pd.DefaultPageSettings.Bounds;
                             if (sheetView.PrintInfo.Orientation == PrintOrientation.Landscape && !pd.DefaultPageSettings.Landscape)
                             {
                                 rect.Height = (float)(pageBounds.Width - (Math.Max(sheetView.PrintInfo.Margin.Left, expansionX / 2) + Math.Max(sheetView.PrintInfo.Margin.Right, expansionX / 2)));

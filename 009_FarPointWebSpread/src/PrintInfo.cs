@@ -2771,9 +2771,9 @@ namespace FarPoint.Web.Spread
             if (cls != null && cls.Count > 0)
             {
                 ArrayList colors = new ArrayList();
-                foreach (string s in cls)
+                foreach (object s in cls)
                 {
-                    colors.Add(Model.Serializer.DeserializeColorValue(s));
+                    colors.Add(s is Color ? s : (object)Model.Serializer.DeserializeColorValue((string)s));
                 }
                 this.colorList = (Color[])colors.ToArray(typeof(Color));
             }

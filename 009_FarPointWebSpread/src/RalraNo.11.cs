@@ -417,7 +417,7 @@ namespace FarPoint.Web.Spread
             // coordinates by that pane's own offsets.
             if (brPane != null)
             {
-                IEnumerator enumerator = brPane.GetMergeCells(row - topRow, column - frozenColumnCount, rowCount, columnCount);
+                IEnumerator enumerator = brPane.GetMergeCells(row - (topRow == 0 ? frozenRowCount : topRow), column - frozenColumnCount, rowCount, columnCount);
                 GetMergeCells(list, (topRow == 0 ? frozenRowCount : topRow), frozenColumnCount, enumerator);
             }
             if (fPane != null)
@@ -432,7 +432,7 @@ namespace FarPoint.Web.Spread
             }
             if (lPane != null)
             {
-                IEnumerator enumerator = lPane.GetMergeCells(row - topRow, column, rowCount, columnCount);
+                IEnumerator enumerator = lPane.GetMergeCells(row - (topRow == 0 ? frozenRowCount : topRow), column, rowCount, columnCount);
                 GetMergeCells(list, (topRow == 0 ? frozenRowCount : topRow), 0, enumerator);
 
             }

@@ -291,6 +291,8 @@ namespace FarPoint.Web.Spread
                                 flagAllowHeaderResize = false;
                             else if (flagUseClipboard && r.Name.Equals("UseClipboard"))
                                 flagUseClipboard = false;
+                            else if (flagSaveViewToSession && r.Name.Equals("SaveViewStateToSession"))
+                                flagSaveViewToSession = false;
                             else if (flagSheets && r.Name.Equals("Sheets"))
                                 flagSheets = false;
                             else if (workbookFound && r.Name.Equals("Workbook"))

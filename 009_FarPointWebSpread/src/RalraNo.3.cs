@@ -113,6 +113,7 @@ namespace FarPoint.Web.Spread
                             // Resume grouping
                             SuspendGrouping(gs, false);
                             ActiveSheetView.DataModel.Changed -= ModelChangedOnUpdate;
+                            IgnoreDataSourceViewChanged(ActiveSheetView.DataModel, false);
                             if (topSpread.bc != null)
                                 topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", key));
                             dirtyRows = null;
@@ -149,6 +150,7 @@ namespace FarPoint.Web.Spread
                                         // Resume grouping
                                         SuspendGrouping(gs, false);
                                         ActiveSheetView.DataModel.Changed -= ModelChangedOnUpdate;
+                                        IgnoreDataSourceViewChanged(ActiveSheetView.DataModel, false);
 
                                         string message = "UpdateFailed";
                                         if (cachedException != null)

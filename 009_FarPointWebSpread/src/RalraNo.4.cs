@@ -376,7 +376,7 @@ namespace FarPoint.Web.Spread
             {
                 if (includeTags)
                 {
-                    return this.Sheets[sheetIndex].Cells[foundRowIndex, foundColumnIndex].Tag as string;
+                    return this.Sheets[sheetIndex].Cells[foundRowIndex, foundColumnIndex].Tag.ToString();
                 }
             }
             return null;

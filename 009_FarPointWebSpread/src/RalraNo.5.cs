@@ -43,8 +43,8 @@ namespace FarPoint.Web.Spread
                 if (num2 <= 0)
                     return;
                 // Rows per data page exclude the fixed rows. For example, RowCount 25, 2 fixed
-                // rows and PageSize 10 give 8 rows per page, and (25 - 2) / 8 gives page index 2.
-                int gotoPageNumberIndex = (this.ActiveSheetView.RowCount - num1) / num2;
+                // rows and PageSize 10 give 8 rows per page, and (25 - 2 - 1) / 8 gives page index 2.
+                int gotoPageNumberIndex = (this.ActiveSheetView.RowCount - num1 - 1) / num2;
                 this.GotoPage(gotoPageNumberIndex);
             }
         }
@@ -207,9 +207,9 @@ namespace FarPoint.Web.Spread
             bool flag = false;
             if (this.Page != null)
             {
-                flag = this.firefox = this.Page.Request.UserAgent.ToLower(CultureInfo.InvariantCulture).IndexOf("firefox") >= 0;
+                flag = this.firefox = (this.Page.Request.UserAgent ?? string.Empty).ToLower(CultureInfo.InvariantCulture).IndexOf("firefox") >= 0;
                 if (!this.firefox)
-                    flag = this.firefox = this.safari = this.Page.Request.UserAgent.ToLower(CultureInfo.InvariantCulture).IndexOf("safari") >= 0;
+                    flag = this.firefox = this.safari = (this.Page.Request.UserAgent ?? string.Empty).ToLower(CultureInfo.InvariantCulture).IndexOf("safari") >= 0;
                 if (!this.firefox)
                 {
                     HttpBrowserCapabilities browser = this.Page.Request.Browser;

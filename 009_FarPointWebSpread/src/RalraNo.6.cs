@@ -486,6 +486,7 @@ namespace FarPoint.Web.Spread
                     tbl.CellSpacing = 0;
                     tbl.BorderWidth = 0;
                     tc.Controls.Add(tbl);
+                    TableRow outerRow = tmpRow;
 
                     tmpRow = new TableRow();
                     tbl.Rows.Add(tmpRow);
@@ -512,6 +513,7 @@ namespace FarPoint.Web.Spread
                     rowH.Width = rowHeaderW + ActiveSheetView.CellSpacing;
                     rowH.Attributes.CssStyle.Add("overflow", "hidden");
                     tc.Controls.Add(rowH);
+                    tmpRow = outerRow;
 
 
                 }

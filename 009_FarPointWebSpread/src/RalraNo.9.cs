@@ -353,7 +353,10 @@ namespace FarPoint.Web.Spread
 						sb.Append("<style>");
 						foreach (StyleInfo info in styleBuffer.Keys) {
 							CssName cssName = (CssName)styleBuffer[info];
-							string tran = "table#"+cssName.Prefix+" td."+cssName.Name; 
+							string tran = "table#"+cssName.Prefix+" td";
+							if (!cssName.IsDefault) {
+								tran += "."+cssName.Name;
+							}
 							sb.Append(GetCssStyle(tran, info));
 						}
 						sb.Append("</style>");

@@ -247,7 +247,10 @@ namespace FarPoint.Web.Spread
                         if ((cbed != null) && cbed.UseValue)
                         {
                             int iVal = cbed.Values.IndexOf(val);
-                            s = cbed.Items[iVal] as string;
+                            if (iVal >= 0)
+                            {
+                                s = cbed.Items[iVal] as string;
+                            }
                         }
                         ComboBoxCellType cbt = editor as ComboBoxCellType;
                         if ((cbt != null) && cbt.UseValue)

@@ -66,9 +66,9 @@ namespace FarPoint.Web.Spread.Renderer
                 }
                 if (!fixedPoint && s != null && s.Length > 0)
                 {
-                    // Without a NumberFormat, the trimming falls back to "." and 2 decimal digits.
-                    string decimalSymbol = ".";
-                    int decimalLength = 2;
+                    // Without a NumberFormat, the trimming uses the current culture's separator and decimal digits.
+                    string decimalSymbol = NumberFormatInfo.CurrentInfo.CurrencyDecimalSeparator;
+                    int decimalLength = NumberFormatInfo.CurrentInfo.CurrencyDecimalDigits;
                     if (NumberFormat != null) 
                     {
                         decimalLength = NumberFormat.CurrencyDecimalDigits;

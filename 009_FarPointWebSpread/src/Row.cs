@@ -243,7 +243,7 @@ namespace FarPoint.Web.Spread
                 ISheetDataModel sheetDataModel = GetDataModel();
 				if (sheetDataModel != null && sheetDataModel is IExpressionSupport && IsValid(viewrow))
 				{
-					string formula = ((IExpressionSupport)sheetDataModel).GetFormula(viewrow, -1);
+					string formula = ((IExpressionSupport)sheetDataModel).GetFormula(row, -1);
 					if (formula != null)
 						return formula;
 				}

@@ -233,12 +233,17 @@ namespace FarPoint.Web.Spread
 
 
         /// <summary>
-        /// Unlike the other Init methods, this one never unhooks the old corner style before
-        /// replacing it. A handler already attached to a previous style object stays attached.
+        /// Like the other Init methods, this one unhooks the old corner style before replacing
+        /// it, so a handler is not left attached to a previous style object.
         /// </summary>
         internal void InitSheetCornerStyle() {
             String styleName = null;
             NamedStyle ns = null;
+
+            if (sheetCornerStyle != null)
+            {
+                sheetCornerStyle.Changed -= sheetCornerStyle_Changed;
+            }
 
             styleName = SheetCornerStyleName;
             // styleName.Length is read before any null check, so a null SheetCornerStyleName
@@ -277,9 +282,9 @@ namespace FarPoint.Web.Spread
                     sheetCornerStyleModel.SetDirectInfo(-1, -1, sheetCornerStyle);
                 }
             }
-            // This runs unguarded. If deserialization left sheetCornerStyle null and no named
-            // style was found, this line throws, whereas the other Init methods check for null
-            // first.
+            // sheetCornerStyle can still be null here when deserializing and no named style was
+            // found. The null check keeps that case from throwing.
+            if (sheetCornerStyle != null)
             sheetCornerStyle.Changed += sheetCornerStyle_Changed;
 
 
@@ -540,11 +545,10 @@ namespace FarPoint.Web.Spread
                         // after the new one is stored, so each step works on its own header row.
                         columnHeaderAutoFilterIndex = value;
                         
-                        for (int i = 0; i < columns.Length; i++)
+                        for (int i = 0; filterCombos != null && i < columns.Length; i++)
                         {
                             // filterCombos is null when the filter does not implement
-                            // IRowFilterComboSupport. This loop then throws if there are any
-                            // filtered columns.
+                            // IRowFilterComboSupport, and then no combos are added.
                             filterCombos.AddRowFilterCombo(columns[i]);
                         }
                     }

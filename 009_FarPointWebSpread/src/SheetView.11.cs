@@ -179,8 +179,8 @@ namespace FarPoint.Web.Spread
         {
             // Ignore Any events during loading
             loadingSelf = true;
-            // Both flags suppress event handling while the sheet rebuilds itself. If an exception
-            // escapes below, they are not reset and stay true.
+            // Both flags suppress event handling while the sheet rebuilds itself. If opening,
+            // loading or deserializing fails below, they are reset before the exception escapes.
             loadingDataOnly = true;
             System.IO.FileStream fs = null;
             try
@@ -192,6 +192,8 @@ namespace FarPoint.Web.Spread
             }
             catch
             {
+                loadingSelf = false;
+                loadingDataOnly = false;
                 throw;
             }
             finally
@@ -210,6 +212,8 @@ namespace FarPoint.Web.Spread
             }
             catch (Exception)
             {
+                loadingSelf = false;
+                loadingDataOnly = false;
                 throw;
             }
             // The Sheet element may be preceded by the XML declaration or comments, so siblings
@@ -232,6 +236,8 @@ namespace FarPoint.Web.Spread
             catch (Exception ex)
             {
                 while (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
+                loadingSelf = false;
+                loadingDataOnly = false;
                 throw ex;
             }
             // Formulas are reloaded only after deserialization has finished, so references see the
@@ -258,8 +264,8 @@ namespace FarPoint.Web.Spread
             }
             // Ignore Any events during loading
             loadingSelf = true;
-            // Set before parsing so that no events fire during the load. They are reset only on
-            // the success path.
+            // Set before parsing so that no events fire during the load. They are reset on
+            // success and before a parsing or deserialization exception escapes.
             loadingDataOnly = true;
             XmlDocument doc = new XmlDocument();
             doc.XmlResolver = null;
@@ -269,6 +275,8 @@ namespace FarPoint.Web.Spread
             }
             catch (Exception)
             {
+                loadingSelf = false;
+                loadingDataOnly = false;
                 throw;
             }
             // Matches Open(string): the document node is skipped past the declaration to the first
@@ -290,6 +298,8 @@ namespace FarPoint.Web.Spread
             catch (Exception ex)
             {
                 while (ex is TargetInvocationException && ex.InnerException != null) ex = ex.InnerException;
+                loadingSelf = false;
+                loadingDataOnly = false;
                 throw ex;
             }
             LoadFormulas(false);

@@ -610,7 +610,8 @@ namespace FarPoint.Web.Spread
 					sheetAssembly = System.Reflection.Assembly.Load(sheetState.assembly);
 				}
 				childSheet = (SheetView)sheetAssembly.CreateInstance(sheetState.sheet);
-				this.namedStyles = new NamedStyleCollection();
+				if (this.namedStyles == null)
+					this.namedStyles = new NamedStyleCollection();
                 this.childViews.Add(childSheet);
                 // The parent link is set before the child loads its own state, so the child can
                 // reach its parent while it restores.

@@ -128,7 +128,7 @@ namespace FarPoint.Web.Spread
                                     {
                                         IExpressionSupport temp = (IExpressionSupport)dataModel;
                                         obj = temp.GetExpression(modelRowIndex, modelColumnIndex);
-                                        temp.SetFormula(modelRowIndex, modelColumnIndex, temp.GetFormula(modelRowIndex2, modelColumnIndex));
+                                        temp.SetExpression(modelRowIndex, modelColumnIndex, temp.GetExpression(modelRowIndex2, modelColumnIndex));
                                         temp.SetExpression(modelRowIndex2, modelColumnIndex, (Expression)obj);
                                     }
 

@@ -25,8 +25,8 @@ namespace FarPoint.Web.Spread {
         {
             // The default deserializer is tried first. Any non-null result it gives is returned as
             // is.
-            prop = Model.Serializer.DefaultDeserializeProp(prop, s);
-            if (prop != null) return prop;
+            Object result = Model.Serializer.DefaultDeserializeProp(prop, s);
+            if (result != null) return result;
             // The enum branches below compare the text exactly and case-sensitively. Text that
             // matches no name leaves prop unchanged.
             if (prop is HeaderAutoText)

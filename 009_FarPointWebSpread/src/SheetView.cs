@@ -574,7 +574,7 @@ namespace FarPoint.Web.Spread
                         if (theChildSheet.RelationName == relation) {
                             for (int col = 0; col < theChildSheet.ColumnCount; col++) {
                                 if (theChildSheet.ColumnAxisModel.IsPropertySet(col, SheetAxisProperty.Size)) {
-                                    childView.ColumnAxisModel.SetSize(col, (theChildSheet.GetVisible(ColumnAxisModel, col) ? theChildSheet.ColumnAxisModel.GetSize(col) : 0));
+                                    childView.ColumnAxisModel.SetSize(col, (theChildSheet.GetVisible(theChildSheet.ColumnAxisModel, col) ? theChildSheet.ColumnAxisModel.GetSize(col) : 0));
                                 }
                             }
                             break;//found the same relation child sheet, quit

@@ -174,6 +174,10 @@ namespace FarPoint.Web.Spread
                     }
                 }
                 bool hasDataSourceSupport = dataSourceSupport != null;
+                if (hasDataSourceSupport)
+                {
+                    dataSource = dataSourceSupport.DataSource;
+                }
                 // The type is matched by name, so no reference to its assembly is needed here. Its
                 // data source is dropped before state is saved.
                 if (hasDataSourceSupport && ((dataSource != null) && (dataSource.GetType().Name == "LinqDataSource")))

@@ -441,9 +441,9 @@ namespace FarPoint.Web.Spread{
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType) {
 			if (destinationType == typeof(InstanceDescriptor)) {
 				SmartPrintRule rule = (SmartPrintRule)value;
-				// These two rules share the same constructor shape: either no arguments, or one
+				// These three rules share the same constructor shape: either no arguments, or one
 				// ResetOption.
-				if (value is BestFitColumnRule || value is LandscapeRule) {
+				if (value is BestFitColumnRule || value is LandscapeRule || value is SmartPaperRule) {
 					if (rule.ResetOption.Equals(ResetOption.None)) {
 						return new InstanceDescriptor(value.GetType().GetConstructor(Type.EmptyTypes), null);
 					}

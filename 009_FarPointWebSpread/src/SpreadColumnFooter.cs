@@ -166,10 +166,10 @@ namespace FarPoint.Web.Spread
                 table.GridLines = GridLines.None;
             }
 
-            // Rows start at the view's firstRow. visibleRowIndex counts only visible rows, because
+            // Footer rows start at 0. visibleRowIndex counts only visible rows, because
             // the layout model is built over visible rows.
             int iVisibleRow = 0;
-            int start = view.firstRow;
+            int start = 0;
             for (int i = start; i < (start + view.ColumnFooter.RowCount); i++)
             {
                 if (view.ColumnFooterRowAxisModel.GetVisible(i))

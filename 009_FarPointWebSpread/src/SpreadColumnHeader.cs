@@ -444,7 +444,7 @@ namespace FarPoint.Web.Spread
 				{
 					// The image URL is placed before the cursor keyword so that keyword acts as
 					// the fallback.
-					grayAreaCursorType = "url('" + theSpread.ActiveSheetView.GrayAreaCursorImageUrl + "')" + grayAreaCursorType;
+					grayAreaCursorType = "url('" + theSpread.ActiveSheetView.GrayAreaCursorImageUrl + "'), " + (grayAreaCursorType.Length == 0 || grayAreaCursorType == "notset" ? "auto" : grayAreaCursorType);
 				}
 				// The value "auto" is sent as "default", and "notset" or an empty value adds no
 				// cursor style.

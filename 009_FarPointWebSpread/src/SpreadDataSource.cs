@@ -173,8 +173,8 @@ namespace FarPoint.Web.Spread {
 		protected override void OnLoad(EventArgs e) {
 			base.OnLoad(e);
 			// Installing again here, after OnInit, hooks up to a sheet that could not be found
-			// during init. Both calls add the handler when the sheet is found, so one change event
-			// can run it more than once.
+			// during init. Installing removes any earlier copy first, so the handler is attached
+			// only once.
 			this.InstallListener();
 		}
 
@@ -209,6 +209,7 @@ namespace FarPoint.Web.Spread {
 		private void InstallListener() {
 			SheetView sheetView = this.SheetView;
 			if (sheetView != null) {
+				sheetView.DataModel.Changed -= new SheetDataModelEventHandler(this.DataModel_Changed);
 				sheetView.DataModel.Changed += new SheetDataModelEventHandler(this.DataModel_Changed);
 			}
 		}

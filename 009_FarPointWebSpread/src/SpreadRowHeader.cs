@@ -584,6 +584,10 @@ namespace FarPoint.Web.Spread
             else
             {
                 SheetView childView = theView.GetChildView(row, relationIndex);
+                if (childView == null)
+                {
+                    return null;
+                }
                 if (childSpread.ActiveSheetView != childView)
                 {
                     childSpread.Sheets.Clear();

@@ -595,6 +595,12 @@ namespace FarPoint.Web.Spread
                 tr.Cells.Add(grayArea);
             }
 
+            if (grayArea == null)
+            {
+                BackColor = theSpread.BackColor;
+                return;
+            }
+
             int maxoffsetX = 0;
             int firstRow = sheet.firstRow;
             int firstCol = sheet.firstCol;
@@ -634,7 +640,7 @@ namespace FarPoint.Web.Spread
             if (si.IsPropertySet(SheetStyleProperty.Border))
             {
                 Border b = si.Border;
-                // grayArea is always non-null here, because all three branches above create it.
+                // grayArea is always non-null here, because the method returns earlier when no cell was created.
                 Border.ApplyBorder(grayArea, b);
             }
 

@@ -53,6 +53,7 @@ namespace FarPoint.Web.Spread
                 // from the wildcard text; Find compiles it only when no regex exists yet.
                 isRegExPatternUserSet = true;
                 regExPattern = value;
+                regEx = null;
             }
         }
 
@@ -109,9 +110,9 @@ namespace FarPoint.Web.Spread
                         {
                             regExpr.Append(".*");
                         }
-                        // In exact mode a '*' appends nothing; it only records whether the
-                        // wildcard sat at the start or end, which picks the word-boundary anchor
-                        // below.
+                        // In exact mode a leading or trailing '*' appends nothing; it only
+                        // records whether the wildcard sat at the start or end, which picks the
+                        // word-boundary anchor below. An inner one spans a gap within one word.
                         if (i == 0)  // if a wildcard is at the beginning of the pattern, remember it so the pattern can be fixed later
                         {
                             prefixStar = true;
@@ -119,6 +120,10 @@ namespace FarPoint.Web.Spread
                         else if (i == pattern.Length - 1)  // if a wildcard is at the end of the pattern
                         {
                             newPattern = true;
+                        }
+                        else if (matchExact)
+                        {
+                            regExpr.Append(isGreedy ? "\\S*" : "\\S*?");
                         }
                         else if (!isGreedy && i < pattern.Length - 1)
                         {

@@ -213,6 +213,7 @@ namespace FarPoint.Web.Spread
                         {
                             inStyle = new NamedStyle();
                             inStyle.Deserialize(Serializer.ExtractNode(r));
+                            inStyle.Changed += new EventHandler(this.OnNamedStyleChanged);
                             // ExtractNode consumes the whole style element and leaves the reader
                             // on the node after it. Clearing readNext stops the loop from calling
                             // Read, which would skip that node, such as a FilteredOutStyle that
@@ -223,6 +224,7 @@ namespace FarPoint.Web.Spread
                         {
                             outStyle = new NamedStyle();
                             outStyle.Deserialize(Serializer.ExtractNode(r));
+                            outStyle.Changed += new EventHandler(this.OnNamedStyleChanged);
                             readNext = false;
                         }
                         else if (r.Name.Equals("FilterColumnDefinitions"))

@@ -103,15 +103,15 @@ namespace FarPoint.Web.Spread
             {
                 state.Add("textColor", textColor);
             }
-            // The back colour default is White, yet only Empty and Transparent are skipped, so
-            // White is still written. A Transparent back colour is dropped and restored as White.
-            if (!crBackColor.IsEmpty && crBackColor != Color.Transparent)
+            // The back colour default is White, yet only Empty is skipped, so White is still
+            // written. A Transparent back colour is stored like any other colour.
+            if (!crBackColor.IsEmpty)
             {
                 state.Add("backColor", crBackColor);
             }
-            // Same rule as the back colour: a Transparent border is not stored and comes back as
+            // Same rule as the back colour: only an Empty border is not stored and comes back as
             // Black.
-            if (!crBorderColor.IsEmpty && crBorderColor != Color.Transparent)
+            if (!crBorderColor.IsEmpty)
             {
                 state.Add("borderColor", crBorderColor);
             }

@@ -2253,6 +2253,7 @@ namespace FarPoint.Web.Spread
 			}
 			// The corner is built only once per render, by the first header row.
 			cornerCreated = false;
+			footerCornerCreated = false;
 			if(!theSpread.IsPrint) 
 				this.BackColor = theView.BackColor;
 
@@ -4905,6 +4906,10 @@ namespace FarPoint.Web.Spread
 							// the next one.
 							Controls.Add(new LiteralControl("<br>" + "<br>" + "<br>"));
 						}
+					}
+					else
+					{
+						theView.AllowPage = allowPaging;
 					}
 				}
 			}

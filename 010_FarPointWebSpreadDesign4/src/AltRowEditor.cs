@@ -555,7 +555,7 @@ namespace FarPoint.Web.Spread.Design4
 
 				for (int count = 0; count < _previewSpread.Sheets[0].AlternatingRows.Count; count++)
 				{
-					TranslateAltRow("ToPreviewAlternatingRow", null, mainSpead.ActiveSheetView.AlternatingRows[count],
+					TranslateAltRow("ToPreviewAlternatingRow", null, mainSpead.ActiveSheetView.AlternatingRows[count % mainSpead.ActiveSheetView.AlternatingRows.Count],
 							_previewSpread.ActiveSheetView.AlternatingRows[count]);
 				}
 				#endregion
@@ -572,7 +572,7 @@ namespace FarPoint.Web.Spread.Design4
 
 				for (int count = 0; count < _previewSpread.Sheets[0].AlternatingRows.Count; count++)
 				{
-					TranslateAltRow("ToAlternatingRow", editingAltRows[count], _previewSpread.ActiveSheetView.AlternatingRows[count], null);
+					TranslateAltRow("ToAlternatingRow", editingAltRows[count % editingAltRows.Count], _previewSpread.ActiveSheetView.AlternatingRows[count], null);
 				}
 				#endregion
 			}

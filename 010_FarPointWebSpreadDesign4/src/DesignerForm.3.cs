@@ -504,6 +504,7 @@ namespace FarPoint.Web.Spread.Design4
             // is set, so the old value does not remain alongside it.
             if (_formulaTextBox.Text.StartsWith("="))
             {
+                string t = _formulaTargetCell.Text;
                 _formulaTargetCell.Text = string.Empty;
                 string f = _formulaTargetCell.Formula;
                 try
@@ -513,6 +514,8 @@ namespace FarPoint.Web.Spread.Design4
                 catch
                 {
                     _formulaTargetCell.Formula = f;
+                    if (string.IsNullOrEmpty(f))
+                        _formulaTargetCell.Text = t;
                     _formulaTextBox.Text = "=" + f;
                 }
             }

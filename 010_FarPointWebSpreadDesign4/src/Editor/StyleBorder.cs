@@ -75,7 +75,7 @@ namespace FarPoint.Web.Spread.Design4.Editor
                     string.Format(CultureInfo.InvariantCulture,
                         "{0} {1} {2}",
                         GetClientSelectedBorderStyle(),
-                        unitEditor1.Value.Value,
+                        unitEditor1.Value.Unit != null ? unitEditor1.Value.ToString() : unitEditor1.Value.Value,
                         ColorTranslator.ToHtml(colorPicker11.Color).ToLowerInvariant()));
             }
         }

@@ -92,10 +92,15 @@ namespace FarPoint.Web.Spread.Design4
                 if (Uri.TryCreate(new Uri(BaseUrl), pwzRelativeUrl, out uri))
                 {
                     var result = uri.AbsoluteUri;
+                    if (result.Length + 1 > cchResult)
+                    {
+                        pcchResult = result.Length + 1;
+                        return 1;
+                    }
                     Marshal.Copy(result.ToCharArray(), 0, pwzResult, result.Length);
                     // Writes the terminating null after the UTF-16 characters; pcchResult counts
                     // it, so "ab" reports 3.
-                    Marshal.WriteInt32(pwzResult, result.Length * 2, (int)0);
+                    Marshal.WriteInt16(pwzResult, result.Length * 2, (short)0);
                     pcchResult = result.Length + 1;
                     return 0;
                 }

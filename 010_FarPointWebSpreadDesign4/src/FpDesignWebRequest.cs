@@ -160,7 +160,7 @@ namespace FarPoint.Web.Spread.Design4
                 {
                     lock (s_requestLock)
                     {
-                        _response = GetPageResponse();
+                        _response = GetPageResponse() ?? CreateNotFoundResponse();
                         _response.ContentType = @"text/html; charset=utf-8";
                     }
                 }
@@ -170,7 +170,7 @@ namespace FarPoint.Web.Spread.Design4
                     {
                         lock (s_requestLock)
                         {
-                            _response = GetResourceResponse();
+                            _response = GetResourceResponse() ?? CreateNotFoundResponse();
                             path = RequestUri.AbsolutePath;
 
                             // Extensions are matched case-sensitively. Other resource types get no
@@ -205,6 +205,14 @@ namespace FarPoint.Web.Spread.Design4
                 _response.ContentLength = _response.GetResponseStream().Length;
             }
             return _response;
+        }
+
+        private WebResponse CreateNotFoundResponse()
+        {
+            var notFound = new FpDesignWebResponse(RequestUri);
+            notFound.StatusCode = 404;
+            notFound.StatusDescription = "Not Found";
+            return notFound;
         }
 
         private WebResponse GetResourceResponse()
@@ -498,15 +506,16 @@ namespace FarPoint.Web.Spread.Design4
 
             public override void SendResponseFromFile(IntPtr handle, long offset, long length)
             {
-                // The FileStream takes ownership of the handle and closes it when disposed.
-                using (var file = new FileStream(new SafeFileHandle(handle, true), FileAccess.Read))
+                // The handle stays owned by the caller; disposing the FileStream does not close it.
+                using (var file = new FileStream(new SafeFileHandle(handle, false), FileAccess.Read))
                 {
                     // Each write gets a fresh response stream preloaded with earlier output, so
                     // successive writes append.
                     using (Stream responseStream = _response.GetResponseStream())
                     {
                         var bytes = new byte[length];
-                        file.Read(bytes, (int) offset, (int) length);
+                        file.Seek(offset, SeekOrigin.Begin);
+                        file.Read(bytes, 0, (int) length);
                         responseStream.Write(bytes, 0, bytes.Length);
                     }
                 }
@@ -519,7 +528,8 @@ namespace FarPoint.Web.Spread.Design4
                     using (Stream responseStream = _response.GetResponseStream())
                     {
                         var bytes = new byte[length];
-                        file.Read(bytes, (int) offset, (int) length);
+                        file.Seek(offset, SeekOrigin.Begin);
+                        file.Read(bytes, 0, (int) length);
                         responseStream.Write(bytes, 0, bytes.Length);
                     }
                 }

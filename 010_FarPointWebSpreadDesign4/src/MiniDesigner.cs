@@ -168,9 +168,9 @@ namespace FarPoint.Web.Spread.Design4
             RowIndex = _sheet.ActiveRow;
             ColIndex = _sheet.ActiveColumn;
 
-            // This reads LayoutMode after SetProperty has set it to CellLayoutMode, so it cannot
-            // see the row-template mode that BackupPropery saved in _layoutMode.
-            if (_sheet.LayoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode)
+            // SetProperty has already set LayoutMode to CellLayoutMode, so this reads the
+            // layout mode that BackupPropery saved in _layoutMode.
+            if (_layoutMode == SheetView.LayoutModeType.RowTemplateLayoutMode)
             {
                 IsRowTemplateMode = true;
             }
@@ -232,7 +232,7 @@ namespace FarPoint.Web.Spread.Design4
         {
             // If the embedded designer fails to start, the dialog closes before any service, event
             // or server is wired up.
-            if (!webBasedDesigner1.Initialize())
+            if (_sheet == null || !webBasedDesigner1.Initialize())
             {
                 Close();
                 Dispose();
@@ -813,7 +813,7 @@ namespace FarPoint.Web.Spread.Design4
         {
             // Cancel, including Esc and the close box, which leave DialogResult as Cancel,
             // restores the snapshot and saved settings and pushes them to the main control.
-            if (DialogResult == DialogResult.Cancel)
+            if (DialogResult == DialogResult.Cancel && _sheet != null)
             {
                 Util.RestoreBackup(_sheet, _sb);
                 RestoreProperty();

@@ -29,6 +29,7 @@ namespace FarPoint.Web.Spread.Design4
         private static PropertyFilter s_instance;
 
         private PropertyFilter()
+            : base(TypeDescriptor.GetProvider(typeof(object)))
         {
         }
 
@@ -68,7 +69,7 @@ namespace FarPoint.Web.Spread.Design4
 
         /// <summary>
         /// Descriptors are cached per type when there is no instance, and per instance otherwise.
-        /// Null is cached too when objectType has no filter. A filter changed after the first
+        /// The parent provider's descriptor is cached when objectType has no filter. A filter changed after the first
         /// lookup therefore takes effect only after Clear. The instance cache is keyed by the
         /// instance's Equals and GetHashCode and holds its keys strongly until Clear.
         /// </summary>
@@ -79,7 +80,7 @@ namespace FarPoint.Web.Spread.Design4
             {
                 if (!s_typeCache.TryGetValue(objectType, out descriptor))
                 {
-                    descriptor = CreateTypeDescriptor(objectType, instance);
+                    descriptor = CreateTypeDescriptor(objectType, instance) ?? base.GetTypeDescriptor(objectType, instance);
                     s_typeCache.Add(objectType, descriptor);
                 }
             }
@@ -87,7 +88,7 @@ namespace FarPoint.Web.Spread.Design4
             {
                 if (!s_instanceCache.TryGetValue(instance, out descriptor))
                 {
-                    descriptor = CreateTypeDescriptor(objectType, instance);
+                    descriptor = CreateTypeDescriptor(objectType, instance) ?? base.GetTypeDescriptor(objectType, instance);
                     s_instanceCache.Add(instance, descriptor);
                 }
             }
@@ -279,6 +280,7 @@ namespace FarPoint.Web.Spread.Design4
             private TypeConverter _converterCache;
             private PropertyDescriptorCollection _propCache;
             private PropertyDescriptorCollection _filteredPropCache;
+            private Attribute[] _filteredPropAttrs;
             private PropertyDescriptor _defaultPropCahce;
             private readonly Dictionary<Type, object> _editorCache = new Dictionary<Type, object>();
 
@@ -287,6 +289,26 @@ namespace FarPoint.Web.Spread.Design4
                 _type = type;
                 _obj = instance;
                 _filter = filter;
+            }
+
+            private static bool SameAttributes(Attribute[] a, Attribute[] b)
+            {
+                if (a == b)
+                {
+                    return true;
+                }
+                if (null == a || null == b || a.Length != b.Length)
+                {
+                    return false;
+                }
+                for (int i = 0; i < a.Length; i++)
+                {
+                    if (!object.Equals(a[i], b[i]))
+                    {
+                        return false;
+                    }
+                }
+                return true;
             }
 
             private PropertyDescriptorCollection GetProperties(Attribute[] attributes)
@@ -485,13 +507,14 @@ namespace FarPoint.Web.Spread.Design4
 
             PropertyDescriptorCollection ICustomTypeDescriptor.GetProperties(Attribute[] attributes)
             {
-                if (null == _filteredPropCache)
+                if (null == _filteredPropCache || !SameAttributes(_filteredPropAttrs, attributes))
                 {
                     TypeDescriptor.RemoveProvider(Instance, _type);
                     // Both private GetProperties overloads query TypeDescriptor for _type, so they
-                    // must only run inside this remove/add pair. The first result is kept and
-                    // returned for every later call, whatever attributes are passed then.
+                    // must only run inside this remove/add pair. The result is kept and returned
+                    // for later calls with the same attributes.
                     _filteredPropCache = GetProperties(attributes);
+                    _filteredPropAttrs = attributes;
                     TypeDescriptor.AddProvider(Instance, _type);
                 }
                 return _filteredPropCache;

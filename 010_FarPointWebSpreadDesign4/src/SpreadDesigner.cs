@@ -499,10 +499,9 @@ namespace FarPoint.Web.Spread.Design4
                 {
                     var items = ((System.ComponentModel.PropertyDescriptor)member).GetValue(component) as System.Collections.ICollection;
                     // Refreshes only when the changed collection is the same instance recorded in
-                    // OnComponentChanging and it did not grow. For example, 5 items before and 4
-                    // after refreshes, while 5 before and 6 after does not. Only then are
+                    // OnComponentChanging, whether it grew or shrank. Only then are
                     // ComponentChanged subscribers told.
-                    if (Object.ReferenceEquals(_changingTagCloudItems, items) && _changingTagCloudItemsCount >= items.Count)
+                    if (Object.ReferenceEquals(_changingTagCloudItems, items) && _changingTagCloudItemsCount >= 0)
                     {
                         Util.UpdateSpread(_root, UpdateFlag.DisablePostData);
                         ComponentChangedEventHandler eh = (ComponentChangedEventHandler)this._evList[ComponentChangedKey];

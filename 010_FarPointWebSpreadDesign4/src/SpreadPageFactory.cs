@@ -70,7 +70,7 @@ namespace FarPoint.Web.Spread.Design4
         bool IPageFactory.OnError(Exception ex)
         {
             bool saved = false;
-            string path = @"C:\spread_designer_crash.xml";
+            string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "spread_designer_crash.xml");
             string errorMessage = string.Empty;
             try
             {

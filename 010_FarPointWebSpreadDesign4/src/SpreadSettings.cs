@@ -132,7 +132,7 @@ namespace FarPoint.Web.Spread.Design4
         {
             _init = true;
 
-            RalraNo spread = Util.GetSpread(_root);
+            RalraNo spread = Util.GetSpread(_root) ?? _preSpread;
             if (spread != null)
             {
                 chbAllowHeaderResize.Checked = spread.AllowHeaderResize;
@@ -340,8 +340,8 @@ namespace FarPoint.Web.Spread.Design4
                     spread.ActiveSheetView.TitleInfo.Text = txtSubtitleText.Text;
                 }
 
-                // This expects a selected item in each list. Init sets one only when a spread was
-                // found.
+                // This expects a selected item in each list. Init sets one from the designed spread,
+                // or from the preview spread when none was found.
                 spread.Pager.Mode = (PagerMode)Enum.Parse(typeof(PagerMode), ccbPageMode.SelectedItem.ToString());
                 spread.Pager.Position = (PagerPosition)Enum.Parse(typeof(PagerPosition), ccbPagePosition.SelectedItem.ToString());
                 spread.Pager.ForeColor = cpPageColor.Color;

@@ -142,6 +142,9 @@ namespace FarPoint.Web.Spread.Design4 {
             if (OnValidate()) {
                 OnApply();
             }
+            else {
+                this.DialogResult = DialogResult.None;
+            }
         }
 
         private void ForEachPage(Action<IStyleEditorControl> action) {

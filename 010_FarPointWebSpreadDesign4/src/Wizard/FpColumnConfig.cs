@@ -141,7 +141,7 @@ namespace FarPoint.Web.Spread.Design4.Wizard
             cbc.Items.Clear();
             // "(Unbound)" is always the first choice, ahead of any field names.
             cbc.Items.Add(unbound);
-            if (sheetView.DataSource != null && sheetView.DataSourceID != null)
+            if (sheetView.DataSourceID != null && colDataSets != null)
             {
                 listFieldNames(cbc, sheetView.DataSourceID, sheetView.DataMember);
             }
@@ -154,7 +154,8 @@ namespace FarPoint.Web.Spread.Design4.Wizard
             {
                 DataSet ds = comp as DataSet;
                 // The DataSet's table is chosen by the sheet's DataMember.
-                DataTable dt = ds.Tables[dataMember];
+                DataTable dt = string.IsNullOrEmpty(dataMember) ? (ds.Tables.Count > 0 ? ds.Tables[0] : null) : ds.Tables[dataMember];
+                if (dt != null)
                 foreach (DataColumn dc in dt.Columns)
                 {
                     cbbc.Items.Add(dc.ColumnName);
@@ -320,7 +321,7 @@ namespace FarPoint.Web.Spread.Design4.Wizard
                 dataField = (string)dataGridView[e.ColumnIndex, e.RowIndex].Value;
                 if (dataField != null)
                 {
-                    sheetView.Columns[e.RowIndex].DataField = dataField;
+                    sheetView.Columns[e.RowIndex].DataField = dataField == unbound ? "" : dataField;
                 }
             }
             else if (e.ColumnIndex == 3)

@@ -301,6 +301,7 @@ namespace FarPoint.Web.Spread.Design4.Wizard
                 IEnumerable en = sheet.DataModel as IEnumerable;
 
                 dataSource = currentDataSource.Site.Name;
+                string currentMember = WizardController.Spread.DataMember;
                 this.cbbDataSource.Text = dataSource;
                 // Setting Text on a DropDownList leaves SelectedIndex at -1 when the name is not
                 // listed, so the step falls back to (None).
@@ -309,11 +310,13 @@ namespace FarPoint.Web.Spread.Design4.Wizard
                     this.cbbDataSource.SelectedIndex = 0;
                 }
 
-                dataMenber = WizardController.Spread.DataMember;
+                dataMenber = currentMember;
                 if (dataMenber != null)
                 {
                     cbbDataMember.Text = dataMenber;
                 }
+                dataMenber = currentMember;
+                WizardController.Spread.DataMember = currentMember;
             }
             else
             {
@@ -487,6 +490,14 @@ namespace FarPoint.Web.Spread.Design4.Wizard
         {
             dataMenber = cbbDataMember.Text;
             SetButtonstate();
+            if (this.cbbDataMember.SelectedIndex >= 0 && this.cbbDataSource.SelectedIndex > 0)
+            {
+                if (!this.initing && this.Spread.ActiveSheetView != null)
+                {
+                    this.Spread.ActiveSheetView.AutoGenerateColumns = true;
+                }
+                ApplytoSpread();
+            }
         }
 
         #endregion

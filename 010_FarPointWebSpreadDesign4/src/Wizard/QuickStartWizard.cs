@@ -208,6 +208,12 @@ namespace FarPoint.Web.Spread.Design4.Wizard
                                     //Refresh active step highlight view.
                                     _view.HightlightActiveStep(index);
                                 }
+                                else if (_data.ActiveStepIndex >= 0 && _data.ActiveStepIndex < _data.Steps.Count)
+                                {
+                                    StepBase current = _data.Steps[_data.ActiveStepIndex] as StepBase;
+                                    if (current != null)
+                                        current.Active(this);
+                                }
                             }
                         }
                     }

@@ -171,7 +171,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                                     {
                                         throw new Exception(string.Format("A respondent ({0}) could not be located in the demographics file.", resp.RespondentID));
                                     }
-                                    if (!respfilter.IsQualified(adDemographicData))
+                                    if ((respfilter != null) && !respfilter.IsQualified(adDemographicData))
                                     {
                                         continue;   // Skip this respondent.
                                     }

@@ -118,7 +118,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
 
                             // Filtered-out respondents are skipped before any count or weight is
                             // added, so they affect neither totals nor tallies.
-                            if ( !respfilter.IsQualified( values ) )
+                            if ( respfilter != null && !respfilter.IsQualified( values ) )
                                 continue;
 
                             // A weight is applied only when demographic data exists. Otherwise

@@ -86,7 +86,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                             }
                             // Unqualified respondents are skipped before any count or progress
                             // step, so they add nothing to the totals.
-                            if (!respfilter.IsQualified(demographicValues))
+                            if (respfilter != null && !respfilter.IsQualified(demographicValues))
                             {
                                 continue;
                             }

@@ -443,6 +443,8 @@ namespace BRASATEC.MBC.HB
                     filAlp.Close();
                 if (filLog != null)
                     filLog.Close();
+                filAlp = null;
+                filLog = null;
             }
 
             return bError ? EstimationResult.Error : (bCancel ? EstimationResult.Canceled : EstimationResult.Completed);
@@ -453,6 +455,7 @@ namespace BRASATEC.MBC.HB
             ICurBetas = CurrentBetas.Create(IData.NumRespondents, IData.UseCovariates ? IData.Covariates.Length : 1, IData.NumVariables);
             IDraws = CumulativeDraws.Create(IData.NumRespondents, IData.NumDrawsToSave, IData.NumVariables);
             oMVNormals = new MultivariateNormals(rand);
+            lstFirstColumnInGroup.Clear();
             m_aadLambda = new double[IData.NumVariables, IData.NumVariables];
             m_aadLambdaInverse = new double[IData.NumVariables, IData.NumVariables];
             adSumBetas = new double[IData.NumVariables];
@@ -572,7 +575,7 @@ namespace BRASATEC.MBC.HB
                 // A respondent without demographics contributes Z = {1} to ZpZ[0,0] only. With
                 // covariates on, such a respondent's Z has length 1 while the other arrays expect
                 // iNumCovariates.
-                if (resp.Demographics == null || resp.Demographics.Length == 0)
+                if (!IData.UseCovariates || resp.Demographics == null || resp.Demographics.Length == 0)
                 {
                     adZ = new double[] { 1 };
                     m_aadZpZ[0, 0] += 1;

@@ -268,16 +268,18 @@ internal class BiffWriter2
 				}
 			}
 			writer.WriteByte2(options);
-			// data is null for empty text on this path, so WriteBytes would throw.
-			writer.WriteBytes(data);
+			// data is null for empty text, so then only the options byte is written.
+			if (data != null && data.Length != 0)
+			{
+				writer.WriteBytes(data);
+			}
 		}
 		else
 		{
 			if (writeLength)
 			{
-				// An empty string falls to the else branch and gets a two-byte length even when
-				// lengthSize is 1.
-				if (lengthSize == 1 && num > 0)
+				// The length field takes one byte when lengthSize is 1, including for an empty string.
+				if (lengthSize == 1)
 				{
 					BiffWriter2.WriteByteTo((byte)num, target);
 				}

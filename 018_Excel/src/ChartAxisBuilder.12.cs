@@ -236,6 +236,10 @@ internal partial class ChartAxisBuilder {
                     // set position and size
                     excelRead.ExcelChartReader.ExcelSetChartPosAndSize(sheetIndex, shapeID, sData, anchor, ref rect);
 
+                    // A package without a chart style part is read with an empty style, so that
+                    // every style entry is missing.
+                    if (beChartStyle == null) beChartStyle = new CT_ChartStyle();
+
                     // set chartSpace - ChartArea
                     ApplyChartAreaStyle(excelRead.ExcelChartReader, sheetIndex, shapeID, objChartSpace, beStyleSheetInfo,
                         beChartStyle.chartArea, beColorStyle);

@@ -562,7 +562,7 @@ internal partial class ChartAxisBuilder
                         {
                             if (candidate != null && candidate is ValueAxisSettings && ((ValueAxisSettings)candidate).TickCount == crossingAxis.Index)
                             {
-                                categoryAxis.IsAutoMax = crossingAxis.IsTickMarksVisible;
+                                ((ValueAxisSettings)candidate).IsAutoMax = crossingAxis.IsTickMarksVisible;
                             }
                         }
                     }

@@ -614,9 +614,12 @@ internal partial class ChartAxisBuilder
             Dictionary<AxisBase, CellTextFormat> secondaryAxis = new Dictionary<AxisBase, CellTextFormat>();
 
             AxisBase axisX2 = BuildCategoryAxisModel(writer, sheetIndex, plotAreaIndex, 0, plotAreaType, seriesType);
-            axisX2.Precision = 10;
+            if (axisX2 != null)
+            {
+                axisX2.Precision = 10;
 
-            secondaryAxis.Add(axisX2, null);
+                secondaryAxis.Add(axisX2, null);
+            }
 
             if (radarAxis.Count > 0 || secondaryAxis.Count > 0)
             {

@@ -691,10 +691,10 @@ internal partial class ChartAxisBuilder
         else if (axisType == AxisType.ValueAxis)
         {
             bool isSpread = supportedProduct != null && supportedProduct.Product == SupportedProduct.SpreadWin;
-            // This has the same precedence as FillAxis, so for SpreadWin a false
-            // isIntersectionAtMaximum alone selects the bottom/top branch. otherAxis must then be
-            // non-null.
-            if (isSpread && ((otherAxis.p_h || (settings.Location == AxisLocation.AtMaximum)) && !settings.IsLabelsVisible || !isIntersectionAtMaximum))
+            // This has the same precedence as FillAxis, so for SpreadWin with an other axis a false
+            // isIntersectionAtMaximum alone selects the bottom/top branch. Without an other axis
+            // the left/right branch is used.
+            if (isSpread && otherAxis != null && ((otherAxis.p_h || (settings.Location == AxisLocation.AtMaximum)) && !settings.IsLabelsVisible || !isIntersectionAtMaximum))
             {
                 axis.axPos.val = ST_AxPos.b;
                 // The axis moves to the top when the other axis has p_h and this axis is not at

@@ -104,9 +104,8 @@ internal class ChartGroup : ChartRecordBase
 
     public bool UseDefaultStyle
     {
-        // The assigned value is ignored; any assignment turns the flag on, and it cannot be turned
-        // off again.
-        set { _useDefaultStyle = true; }
+        // The assigned value is stored as the flag.
+        set { _useDefaultStyle = value; }
     }
 
     /// <summary>
@@ -208,9 +207,9 @@ internal class ChartGroup : ChartRecordBase
             record = (UndefinedBiff8Structure)records[index + count];
         }
 
-        // Every trailing END is consumed, so END records that close enclosing blocks are absorbed
-        // into this group too.
-        while (record.Type == BiffRec.END)
+        // Only the END that closes this group is consumed; END records of enclosing blocks are
+        // left for their owners.
+        if (record.Type == BiffRec.END)
         {
             End End = new End();
             p_f.Add(m_a(End));

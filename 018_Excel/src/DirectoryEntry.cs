@@ -67,6 +67,7 @@ internal class DirectoryEntry
 		}
 		set
 		{
+			this.nameChars = new char[this.nameChars.Length];
 			int num = 0;
 			while (num < this.nameChars.Length && num < value.Length)
 			{

@@ -75,9 +75,9 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 	{
 		for (int i = 0; i < this.entries.Count; i++)
 		{
-			// The match ignores case and compares by prefix on the trimmed query, and the first
-			// hit wins. For example, "Work" finds "Workbook".
-			if (this.entries[i].Name.ToUpper().StartsWith(a.Trim().ToUpper()))
+			// The match ignores case and compares the whole name with the trimmed query, and the
+			// first hit wins. For example, "Work" does not find "Workbook".
+			if (this.entries[i].Name.ToUpper() == a.Trim().ToUpper())
 			{
 				return i;
 			}
@@ -94,11 +94,11 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 	{
 		bool result = false;
 		int num = 0;
-		// Every prefix match is removed. The index stays put after a removal because the next
+		// Every exact name match is removed. The index stays put after a removal because the next
 		// entry shifts into it. The query is not trimmed here.
 		while (num < this.entries.Count)
 		{
-			if (this.entries[num].Name.ToUpper().StartsWith(a.ToUpper()))
+			if (this.entries[num].Name.ToUpper() == a.ToUpper())
 			{
 				this.entries.RemoveAt(num);
 				result = true;

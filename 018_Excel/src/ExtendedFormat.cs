@@ -110,7 +110,7 @@ class ExtendedFormat : ExcelXFormat
         this.MergeCell = mergeCell;
 
         //Reading order
-        this.ReadingOrder = (byte)(ushort1 & 0x00C0);
+        this.ReadingOrder = (byte)((ushort1 & 0x00C0) >> 6);
 
 
         //Used attribute group (All 6 bits)

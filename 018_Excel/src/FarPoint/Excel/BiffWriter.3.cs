@@ -423,7 +423,7 @@ namespace FarPoint.Excel
                 int alignment = (xf.AlignHorz & 0x07) | (xf.Wrap ? 0x08 : 0) | ((xf.AlignVert & 0x07) << 4) | (xf.JustLast ? 0x80 : 0);
                 w.Write((byte)alignment);
                 w.Write(xf.Rotation);
-                int indent = (xf.Indent & 0x0F) | (xf.ShrinkToFit ? 0x10 : 0) | (xf.MergeCell ? 0x20 : 0) | (xf.ReadingOrder & 0xC0);
+                int indent = (xf.Indent & 0x0F) | (xf.ShrinkToFit ? 0x10 : 0) | (xf.MergeCell ? 0x20 : 0) | ((xf.ReadingOrder & 0x03) << 6);
                 w.Write((byte)indent);
                 int used = isStyle ? 0 : 0xFC;
                 w.Write((byte)used);

@@ -85,6 +85,10 @@ namespace FarPoint.Excel
             {
                 _e.Write(writer);
             }
+            else
+            {
+                writer.Write((ushort)0);
+            }
         }
         /// <summary>
         /// Gets type of this structure.
@@ -98,8 +102,8 @@ namespace FarPoint.Excel
         /// </summary>
         public int Size
         {
-            // Six fixed bytes plus the formula; without a formula 2 bytes are counted but none are
-            // written.
+            // Six fixed bytes plus the formula; without a formula 2 bytes for an empty formula
+            // length are counted and written.
             get { return 6 + (_e != null ? _e.Size : 2); }
         }
     }

@@ -594,8 +594,8 @@ namespace FarPoint.Excel
         }
 
         /// <summary>
-        /// After cxi, this method only allocates rggrbit. The array is left zero-filled, and no
-        /// further bytes are consumed from the reader.
+        /// After cxi, this method reads rggrbit from the reader, using the chunk count derived
+        /// from cxi.
         /// </summary>
         public void Read(BinaryReader reader)
         {
@@ -603,7 +603,7 @@ namespace FarPoint.Excel
             // _cxi / 8 is already integer division, so Math.Floor does not change the result. For
             // example, cxi = 10 gives 10/8 = 1, plus 1, so 2 bytes. cxi = 16 gives 3 bytes.
             int numChunks = (int)Math.Floor((double)(_cxi / 8)) + 1;
-            _rggrbit = new byte[numChunks];
+            _rggrbit = reader.ReadBytes(numChunks);
         }
 
         public void Write(BinaryWriter writer)

@@ -2548,7 +2548,7 @@ namespace FarPoint.Excel
 			bool f_DisplayRowColumnHeadings = (options & 0x0004) == 0x0004;
 			bool f_isFrozen = (options & 0x0008) == 0x0008;
 			bool f_DisplayZeroValues = (options & 0x0010) == 0x0010;
-			bool f_DefaultHeader = (options & 0x0040) == 0x0040;
+			bool f_DefaultHeader = (options & 0x0020) == 0x0020;
 			Color rowColHeaderGridlineColor = Color.Empty;
 			if (gridlineColor != 64)
 			{

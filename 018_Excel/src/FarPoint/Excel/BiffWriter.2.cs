@@ -610,6 +610,7 @@ namespace FarPoint.Excel
                                     }
                                     else
                                     {//empty CellValue in NCalc
+                                        value = string.Empty;
                                         isBlank = true;
                                         BiffWriter2.WriteByteTo(0x00, ms);
                                         BiffWriter2.WriteByteTo(0x00, ms);
@@ -772,6 +773,10 @@ namespace FarPoint.Excel
                                     {
                                         dt = dt.Add((TimeSpan)value);
                                         value = dt.ToOADate();
+                                    }
+                                    else
+                                    {
+                                        value = 0d;
                                     }
                                 }
 

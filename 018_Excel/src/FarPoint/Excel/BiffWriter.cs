@@ -670,6 +670,7 @@ namespace FarPoint.Excel
                             b.rgst[j] = new XLUnicodeString();
                             b.rgst[j].Text = s[j];
                         }
+                        break;
                     }
                     else if (a.Count > 0)
                     {

@@ -1266,7 +1266,7 @@ internal class CellReader
                     {
                         object sharedFormulaColumns;
                         optimizedExcel.ExcelSetCellFormula(this._SheetIndex, this._rowIndex, column, f.Value, flag, f.si, out sharedFormulaColumns, out styleItem);
-                        if (styleItem != null)
+                        if (styleItem != null && num8 < num4)
                         {
                             // A value slot filled by the formula call counts as new only when the
                             // cell had no value already, so a cell with both a value and a formula

@@ -231,12 +231,15 @@ namespace FarPoint.Excel
             while (undefinedBiff8Structure.Type == BiffRec.FRTFONTLIST)
             {
                 FontRecordGroup fontGroup = new FontRecordGroup(this, records, offset + num);
-                // A sub-group that consumes nothing is not added, and the loop re-reads the same
-                // record; the next record type decides whether the loop ends.
+                // A sub-group that consumes nothing is not added, and the loop ends there.
                 if (fontGroup.ewq > 0)
                 {
                     num += fontGroup.ewq;
                     p_f.Add(fontGroup);
+                }
+                else
+                {
+                    break;
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }

@@ -1009,8 +1009,8 @@ namespace FarPoint.Excel
         }
 
         /// <summary>
-        /// The same CrtLine and LineFormat instances are used for the drop line and again for the
-        /// high-low line. Their fields are overwritten for the second pair.
+        /// The drop line and the high-low line each get their own CrtLine and LineFormat
+        /// instances.
         /// </summary>
         private void WriteCrtLines()
         {
@@ -1041,6 +1041,8 @@ namespace FarPoint.Excel
             // High-low lines are written for every stock type, whether or not HighLine was set.
             if (_seriesCache.SeriesType == SeriesType.HLCStock || _seriesCache.SeriesType == SeriesType.OHLCStock || _seriesCache.SeriesType == SeriesType.VOHLCStock)
             {
+                pCl = new CrtLine();
+                plf = new LineFormat();
                 pCl.id = 1;
                 p_f.Add(m_a(pCl));
                 if (_seriesCache.HighBorderLine != null)
@@ -1115,8 +1117,8 @@ namespace FarPoint.Excel
             var pdf = new SeriesFormatBlock(this);
             pdf.VaryByPoint = true;
             // Because && binds tighter than ||, this branch takes bubbles with 3D bubbles, or any
-            // Scatter. Other types skip to the stock test.
-            if (_seriesCache.SeriesType == SeriesType.Bubble && _seriesCache.SeriesPattern.Bubbles3D || _seriesCache.SeriesType == SeriesType.Scatter)
+            // Scatter or smooth-line scatter. Other types skip to the stock test.
+            if (_seriesCache.SeriesType == SeriesType.Bubble && _seriesCache.SeriesPattern.Bubbles3D || _seriesCache.SeriesType == SeriesType.Scatter || _seriesCache.SeriesType == SeriesType.ScatterSmoothLine)
             {
                 // The cache's pattern object itself is attached, so flags set below also change
                 // the cache.

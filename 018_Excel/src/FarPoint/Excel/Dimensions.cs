@@ -35,7 +35,7 @@ namespace FarPoint.Excel
 			set 
 			{ 
 				// Valid rows run from 0 to 65535; the upper bound is exclusive.
-				if (this._rwMic < 0 || this._rwMic > 65535)
+				if (value < 0 || value > 65535)
 				{
 					throw new ArgumentOutOfRangeException(PriraLioResource.resourceManager.GetString("PriraLio.RwMicOutOfRange"));
 				}
@@ -52,7 +52,7 @@ namespace FarPoint.Excel
 			set 
 			{ 
 				// rwMac is one past the last row, so 65536 is allowed here.
-				if (this._rwMic < 0 || this._rwMic > 65536)
+				if (value < 0 || value > 65536)
 				{
 					throw new ArgumentOutOfRangeException(PriraLioResource.resourceManager.GetString("PriraLio.RwMacOutOfRange"));
 				}
@@ -68,7 +68,7 @@ namespace FarPoint.Excel
 			get { return this._colMic; }
 			set 
 			{ 
-				if (this._colMic < 0 || this._colMic > 255)
+				if (value < 0 || value > 255)
 				{
 					throw new ArgumentOutOfRangeException(PriraLioResource.resourceManager.GetString("PriraLio.RwMacOutOfRange"));
 				}
@@ -86,7 +86,7 @@ namespace FarPoint.Excel
 			{ 
 				// colMax is one past the last column, so 256 is allowed, while colMic stops at
 				// 255.
-				if (this._colMax < 0 || this._colMax > 256)
+				if (value < 0 || value > 256)
 				{
 					throw new ArgumentOutOfRangeException(PriraLioResource.resourceManager.GetString("PriraLio.RwMacOutOfRange"));
 				}

@@ -303,7 +303,7 @@ namespace FarPoint.Excel
             // A strict call copies in 4092-byte chunks. A non-strict call copies one byte at a
             // time so that as much as possible has been written before a failure.
             int bufferSize = (strict ? 4092 : 1);
-            System.IO.Compression.DeflateStream deflateStream = new System.IO.Compression.DeflateStream(memoryStream, System.IO.Compression.CompressionLevel.Optimal);
+            ICSharpCode.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream deflateStream = new ICSharpCode.SharpZipLib.Zip.Compression.Streams.DeflaterOutputStream(memoryStream);
             byte[] array = new byte[bufferSize];
             try
             {

@@ -13,7 +13,7 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
     public class MatrixElement
     {
         private MatrixProperties mPrField;
-        private CT_OMathArg[][] mrField;
+        private MatrixRow[] mrField;
         [System.Xml.Serialization.XmlElementAttribute("mPr")]
         public MatrixProperties Properties
         {
@@ -27,9 +27,8 @@ namespace FarPoint.Excel.EntityClassLibrary.DrawingVML
             }
         }
 
-        [System.Xml.Serialization.XmlArrayAttribute("mr")]
-        [System.Xml.Serialization.XmlArrayItemAttribute("e", typeof(CT_OMathArg), IsNullable = false)]
-        public CT_OMathArg[][] Rows
+        [System.Xml.Serialization.XmlElementAttribute("mr")]
+        public MatrixRow[] Rows
         {
             get
             {

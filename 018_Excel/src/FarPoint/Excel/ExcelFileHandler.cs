@@ -614,6 +614,10 @@ namespace FarPoint.Excel{
 			
 			bool returnValue;
 			bool FileSC = writer.m_c( saveFlags );
+			if( !FileSC )
+			{
+				return -1;
+			}
 
             // The writer decides whether to emit a FILEPASS record. Encryption is applied only
             // when one is found in what it wrote.
@@ -668,8 +672,8 @@ namespace FarPoint.Excel{
 
 			try
 			{
-				// Only Save failures are turned into -1. The writer's own result is not reflected
-				// in the return value here.
+				// Save failures are turned into -1 here. A writer failure has already returned -1
+				// above.
 				xlsObject.Save( stream );
 			}
 			catch
@@ -1366,9 +1370,9 @@ namespace FarPoint.Excel{
 		{
 			bool ret = true;
 
-			// The result of SaveBiff is ignored. This overload returns true even when the save
-			// failed.
+			// The result of SaveBiff decides the return value of this overload.
 			long l = SaveBiff( stream, ExcelSaveFlags.NoFlagsSet );
+			ret = ( l == 0 );
 
 			biffWriter.Finish();
 
@@ -1421,6 +1425,11 @@ namespace FarPoint.Excel{
 
 			// Finish runs before encryption, so the writer is finished whatever happens next.
 			biffWriter.Finish();
+
+			if( l != 0 )
+			{
+				return false;
+			}
 
 			bool doXlsxEncryption = ( saveFlags & ExcelSaveFlags.UseOOXMLFormat ) == ExcelSaveFlags.UseOOXMLFormat;
 			// This condition matches the one that redirected stream to the buffer above. Password

@@ -182,9 +182,14 @@ namespace FarPoint.Excel
 		/// <returns></returns>
 		public override int GetHashCode()
 		{
-			// Uses reference identity while Equals compares values, so equal fonts can hash
-			// differently in hashed collections.
-			return(base.GetHashCode ());
+			// Built from values that Equals compares, so equal fonts hash alike.
+			unchecked
+			{
+				int hash = this.dyHeight;
+				hash = hash * 31 + this.bls;
+				hash = hash * 31 + (this.FamilyName != null ? this.FamilyName.GetHashCode() : 0);
+				return(hash);
+			}
 		}
 		#region IBiff8Structure Members
 

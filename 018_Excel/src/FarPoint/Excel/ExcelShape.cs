@@ -1414,12 +1414,16 @@ namespace FarPoint.Excel
 
                         if (isWin)
                         {
-                            // Only the cell indices are kept here. The offsets parsed above are
-                            // not stored on this path.
+                            // The cell indices are kept here, each offset as the computed position
+                            // minus its index: a position of 3.25 at index 3 gives 0.25.
                             Top_New = topRow;
                             Left_New = leftColumn;
                             Bottom_New = bottomRow;
                             Right_New = rightColumn;
+                            TopOffset = win_top - topRow;
+                            LeftOffset = win_left - leftColumn;
+                            BottomOffset = win_bottom - bottomRow;
+                            RightOffset = win_right - rightColumn;
                         }
                         else
                         {

@@ -212,11 +212,11 @@ namespace FarPoint.Excel
                             Frame frame = structure as Frame;
                             pattern.AutoSize = frame.fAutoSize;
                             pattern.AutoPosition = frame.fAutoPosition;
-                            // frt 0 means a shadow, and frt 4 means a shadow with rounded corners.
-                            // Any other value leaves both off.
+                            // frt 0 means an ordinary rectangle with no shadow, and frt 4 means a
+                            // shadow with rounded corners. Any other value leaves both off.
                             if (frame.frt == 0)
                             {
-                                pattern.ShowShadow = true;
+                                pattern.ShowShadow = false;
                             }
                             else if(frame.frt == 4)
                             {
@@ -303,7 +303,7 @@ namespace FarPoint.Excel
             frame.fAutoPosition = pattern.AutoPosition;
 
             // Only 4 or 0 is ever written. A shadow without rounded corners, or no shadow at all,
-            // becomes 0, and Load reads 0 back as a shadow.
+            // becomes 0, and Load reads 0 back as no shadow.
             if (pattern.ShowShadow && pattern.ShowCornerRound)
             {
                 frame.frt = 4;

@@ -89,6 +89,10 @@ namespace FarPoint.Excel
             {
                 _a.Write(writer);
             }
+            else
+            {
+                new LongRGB().Write(writer);
+            }
             // Written back through short and ushort so the 16-bit value is kept unchanged,
             // including values outside the enum.
             writer.Write((ushort)(short)_b);

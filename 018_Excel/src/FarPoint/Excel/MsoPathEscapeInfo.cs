@@ -61,7 +61,7 @@ namespace FarPoint.Excel
 
             if ((pathType == MsoPathType.ClientEscape) || (pathType == MsoPathType.Escape))
             {
-                buf = (ushort)(buf | ((byte)escape));
+                buf = (ushort)(buf | ((byte)escape << 8));
                 buf = (ushort)(buf | (segments << 5));
             }
             else buf = (ushort)(buf | segments);

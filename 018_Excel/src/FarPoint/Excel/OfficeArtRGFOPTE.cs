@@ -282,7 +282,7 @@ namespace FarPoint.Excel
 				}
 				if( fopteList[ i ].fComplex )
 				{
-					complexOffset += fopteList[ i ].OperandValue;
+					complexOffset += this.CalcOpFix( fopteList[ i ].OptionId, fopteList[ i ].OperandValue, complexOffset, this.complexData );
 				}
 			}
 			if( ! isAdded )

@@ -64,7 +64,7 @@ namespace FarPoint.Excel
                     string target = value[0];
                     //if target file name is like "../sharedStrings.xml"
                     //should change it to "xl/sharedStrings.xml"
-                    if (target.IndexOf('/')!=0 && !IsAbsolutePath(target))
+                    if (target.IndexOf('/')!=0 && !IsAbsolutePath(target) && target.IndexOf("://") < 0)
                     {
                         // Relative targets are resolved against the folder of the current part.
                         // For "worksheets/sheet1.xml" under "xl\workbook.xml" this gives

@@ -54,8 +54,10 @@ namespace FarPoint.Excel
 			{
 				//VT_LPSTR, VT_LPWSTR
 				case PropertyType.Lpstr: 
-				case PropertyType.Lpwstr:
                     result = SerializeString(property.Value);
+					break;
+				case PropertyType.Lpwstr:
+                    result = SerializeWideString(property.Value);
 					break;
 
 				//VT_BOOL
@@ -156,7 +158,7 @@ namespace FarPoint.Excel
             ByteBuffer result = new ByteBuffer();
 			string newval = val as string;
 			System.Text.Encoder enc =System.Text.Encoding.UTF8.GetEncoder();                		
-			// Null or empty becomes a single NUL char. Lpstr and Lpwstr are both encoded as UTF-8.
+			// Null or empty becomes a single NUL char. Lpstr is encoded as UTF-8.
 			char [] charval = (System.String.IsNullOrEmpty(newval)) ? new char[1]: newval.ToCharArray();
 			int count =charval.Length + 1; 
 			// Reserves 4 bytes per char. "abc" gives 4, plus 0, times 4, so 16. An empty string
@@ -173,6 +175,17 @@ namespace FarPoint.Excel
             result.m_a(System.BitConverter.GetBytes((uint)count));
             result.m_a(dest);
             return result;
+		}
+
+		// producing UTF-16 string structures, prefixed by the char count including the terminator
+		static private ByteBuffer SerializeWideString(object val)
+		{
+			ByteBuffer result = new ByteBuffer();
+			string newval = (val as string) ?? String.Empty;
+			byte[] dest = System.Text.Encoding.Unicode.GetBytes(newval + "\0");
+			result.m_a(System.BitConverter.GetBytes((uint)(newval.Length + 1)));
+			result.m_a(dest);
+			return result;
 		}
     }
 }

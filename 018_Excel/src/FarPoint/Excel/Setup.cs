@@ -1970,9 +1970,9 @@ namespace FarPoint.Excel
         /// </summary>
         public int Size
         {
-            // Size uses a newly constructed string, so it does not change with the length of
-            // stPivotTable. The 7 covers rt, unused, reserved and the one-byte cch: 2 + 2 + 2 + 1.
-            get { return 7 + new XLUnicodeStringNoCch().Size; }
+            // Size uses the current stPivotTable, so it follows the length of the string. The 7
+            // covers rt, unused, reserved and the one-byte cch: 2 + 2 + 2 + 1.
+            get { return 7 + (_stPivotTable != null ? _stPivotTable.Size : new XLUnicodeStringNoCch().Size); }
         }
         #endregion 
     }

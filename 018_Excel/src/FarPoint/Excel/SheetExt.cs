@@ -70,9 +70,15 @@ namespace FarPoint.Excel
       set
       {
 
-        // The setter updates only _xclrType, so while an optional tail exists the getter keeps
-        // returning the tail's colour.
+        // The setter updates _xclrType and, while an optional tail exists, the tail's colour too,
+        // as an untinted RGB colour (the only kind CFColor.Color can be given).
         this._xclrType = (int)ColorPalette.ConvertColorFPToXLS(value,0x7F);
+        if (this._sheetExtOptional != null)
+        {
+          this._sheetExtOptional.cfColor.xclrType = XColorType.XCLRRGB;
+          this._sheetExtOptional.cfColor.numTint = 0;
+          this._sheetExtOptional.cfColor.Color = value;
+        }
       }
     }
 

@@ -804,9 +804,9 @@ internal partial class ChartAxisBuilder
     }
 
     /// <summary>
-    /// chartStyle must be non-null. Its axisTitle, seriesAxis, gridlineMajor, gridlineMinor and
-    /// categoryAxis entries are read without checks. A title object is always created here,
-    /// carrying the style's font and color even when the axis has no title element.
+    /// chartStyle must be non-null, but any of its entries may be missing (an empty style stands
+    /// for a missing chart style part). A title object is always created here, carrying the
+    /// style's font and color even when the axis has no title element.
     /// </summary>
     private static void ReadExAxis(DrawingEx.CT_Axis extAxis, DrawingML.CT_OfficeStyleSheet styleSheet, out AxisBase axis, out CellTextFormat title, List<SeriesCache> seriesList, DrawingEx.CT_ChartStyle chartStyle, DrawingEx.CT_ColorStyle colorStyle)
     {
@@ -865,7 +865,7 @@ internal partial class ChartAxisBuilder
             }
             ApplyNumberFormat(extAxis.numFmt, axis);
             axis.Origin = GetTickLabelSkip(null);
-            axis.Format.TopBorder = CreateExtLineBorder(chartStyle.seriesAxis.spPr, styleSheet);
+            axis.Format.TopBorder = CreateExtLineBorder(chartStyle.seriesAxis?.spPr, styleSheet);
             axis.Format.IsHidden = ParseExtTickMarks(extAxis.majorTickMarks);
             axis.Format.IsLocked = ParseExtTickMarks(extAxis.minorTickMarks);
             if (extAxis.spPr != null)
@@ -873,7 +873,7 @@ internal partial class ChartAxisBuilder
                 // Explicit shape properties replace the line border taken from the chart style.
                 axis.Format.TopBorder = CreateLineBorder(extAxis.spPr, styleSheet);
             }
-            axis.Format.BottomBorder = CreateExtLineBorder(chartStyle.gridlineMajor.spPr, styleSheet);
+            axis.Format.BottomBorder = CreateExtLineBorder(chartStyle.gridlineMajor?.spPr, styleSheet);
             if (axis.Format.BottomBorder == null)
             {
                 axis.Format.BottomBorder = new CellBorder();
@@ -881,7 +881,7 @@ internal partial class ChartAxisBuilder
             // The style's gridline border is kept but hidden. It only becomes visible when the
             // axis has its own gridline element, which may also replace it outright.
             axis.Format.BottomBorder.IsVisible = false;
-            axis.Format.LeftBorder = CreateExtLineBorder(chartStyle.gridlineMinor.spPr, styleSheet);
+            axis.Format.LeftBorder = CreateExtLineBorder(chartStyle.gridlineMinor?.spPr, styleSheet);
             if (axis.Format.LeftBorder == null)
             {
                 axis.Format.LeftBorder = new CellBorder();

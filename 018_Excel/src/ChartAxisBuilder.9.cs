@@ -30,10 +30,10 @@ internal partial class ChartAxisBuilder
         }
         axis.axPos = new CT_AxPos();
         bool isSpread = supportedProduct != null && supportedProduct.Product == SupportedProduct.SpreadWin;
-        // && binds tighter than ||, so for SpreadWin a false isIntersectionAtMaximum alone selects
-        // the left/right branch. otherAxis is dereferenced only when isSpread is true, so it must
-        // be non-null for SpreadWin.
-        if (isSpread && ((otherAxis.p_h || (settings.Location == AxisLocation.AtMaximum)) && !settings.IsReversed || !isIntersectionAtMaximum))
+        // && binds tighter than ||, so for SpreadWin with an other axis a false
+        // isIntersectionAtMaximum alone selects the left/right branch. Without an other axis the
+        // bottom/top branch is used.
+        if (isSpread && otherAxis != null && ((otherAxis.p_h || (settings.Location == AxisLocation.AtMaximum)) && !settings.IsReversed || !isIntersectionAtMaximum))
         {
             axis.axPos.val = ST_AxPos.l;
             // The axis starts on the left and moves right when it is placed at the maximum and the

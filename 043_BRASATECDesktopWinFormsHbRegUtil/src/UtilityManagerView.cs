@@ -27,6 +27,9 @@ namespace BRASATEC.Desktop.WinForms.HbReg.Utilities
 			};
 			browserReport.CreationProperties = props;
 			await browserReport.EnsureCoreWebView2Async();
+
+			// show the content for the current selection now that the browser is ready
+			lvRuns_SelectedIndexChanged(this, EventArgs.Empty);
 		}
 
 		public delegate string ViewSettingsHandler(string strArchive);
@@ -117,7 +120,7 @@ namespace BRASATEC.Desktop.WinForms.HbReg.Utilities
 			// Display settings for selected run
 			if (lvRuns.SelectedItems.Count == 1)
 			{
-				if (ViewSettings != null)
+				if (ViewSettings != null && browserReport.CoreWebView2 != null)
 				{
 					this.Invoke((MethodInvoker)(() =>
 					{
@@ -125,7 +128,7 @@ namespace BRASATEC.Desktop.WinForms.HbReg.Utilities
 					}));
 				}
 			}
-			else
+			else if (browserReport.CoreWebView2 != null)
 			{
 				browserReport.NavigateToString("<html><body><p style='font-family:arial'>Select a run to view settings</p></body></html>");
 			}

@@ -133,24 +133,38 @@ namespace BRASATEC.Data.MBC
 
     public override bool Equals(object o)
     {
-      return VariableDependency.Equals(this, (VariableDependency)o);
+      // Null or objects of other types are never equal to a dependency.
+      VariableDependency other = o as VariableDependency;
+      return !ReferenceEquals(other, null) && VariableDependency.Equals(this, other);
     }
 
     public override int GetHashCode()
     {
-      // Uses reference identity, so two dependencies that compare equal can hash differently in a
-      // dictionary or set.
-      return base.GetHashCode();
+      // Combines the same values that Equals compares, so equal instances hash alike.
+      unchecked
+      {
+        int hash = Variable1 * 31 + Variable2;
+        if (Categories != null)
+        {
+          foreach (int c in Categories)
+            hash = hash * 31 + c;
+        }
+        return hash;
+      }
     }
 
     public static bool operator ==(VariableDependency vd1, VariableDependency vd2)
     {
+      if (ReferenceEquals(vd1, vd2))
+        return true;
+      if (ReferenceEquals(vd1, null) || ReferenceEquals(vd2, null))
+        return false;
       return VariableDependency.Equals(vd1, vd2);
     }
 
     public static bool operator !=(VariableDependency vd1, VariableDependency vd2)
     {
-      return !VariableDependency.Equals(vd1, vd2);
+      return !(vd1 == vd2);
     }
 
     public VariableDependency()

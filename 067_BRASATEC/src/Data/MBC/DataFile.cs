@@ -474,12 +474,12 @@ namespace BRASATEC.Data.MBC
                     Func<string, bool> isheader = s =>
                     {
                         double r;
-                        return (!double.TryParse(s, out r));
+                        return (!double.TryParse(s, NumberStyles.Float | NumberStyles.AllowThousands, locale, out r));
                     };
 
-                    // The first row counts as a header if any cell does not parse as a number.
-                    // TryParse uses the current thread culture here, not locale.
-                    return lstTokens.Where(l => isheader(l)).Count() > 0;
+                    // The first row counts as a header if any variable cell (column 0 holds the
+                    // respondent ID) does not parse as a number in the file's locale.
+                    return lstTokens.Skip(1).Where(l => isheader(l)).Count() > 0;
                 }
                 else
                 {

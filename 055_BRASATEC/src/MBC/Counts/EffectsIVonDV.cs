@@ -272,7 +272,7 @@ namespace BRASATEC.MBC.Counts
                                 // Respondents who fail the filter are skipped before they are
                                 // counted, so they add nothing to respondent counts, weights or
                                 // tallies.
-                                if (respfilter.IsQualified(adRespondent) == false)
+                                if (respfilter != null && respfilter.IsQualified(adRespondent) == false)
                                 {
                                     continue;
                                 }

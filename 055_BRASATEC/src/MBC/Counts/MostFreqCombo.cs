@@ -139,7 +139,7 @@ namespace BRASATEC.MBC.Counts
 							// The filter and the weight are both evaluated on this respondent's
 							// demographic values. Respondents that fail the filter add nothing to
 							// any total.
-							if (!respfilter.IsQualified(respondentweights)) continue;
+							if (respfilter != null && !respfilter.IsQualified(respondentweights)) continue;
 							currRespondentWeight = respweights.GetRespondentWeight(respondentweights);
 						}
 

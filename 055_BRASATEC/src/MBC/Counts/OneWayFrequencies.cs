@@ -129,7 +129,7 @@ namespace BRASATEC.MBC.Counts
 
                             // Disqualified respondents are skipped before any counter moves, so
                             // they add nothing to totals or frequencies.
-                            if (!respfilter.IsQualified(demogs))
+                            if (respfilter != null && !respfilter.IsQualified(demogs))
                                 continue;
 
                             // Calculate weight

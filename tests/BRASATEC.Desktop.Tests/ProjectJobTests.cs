@@ -63,6 +63,25 @@ namespace BRASATEC.Desktop.Tests
         }
 
         [Fact]
+        public void HeaderlessDataFileKeepsItsFirstRowAsData()
+        {
+            using (var study = new Study())
+            {
+                // No header line; the respondent IDs in column 0 are not numbers.
+                string file = Path.Combine(study.Folder, "noheader.csv");
+                File.WriteAllText(file, string.Join("\n", File.ReadAllLines(study.DataFile).Skip(1)) + "\n");
+
+                using (DataFile data = DataFile.OpenFile(file, CultureInfo.InvariantCulture))
+                {
+                    Respondent first;
+                    Assert.True(data.ReadNextRespondent(out first));
+                    Assert.Equal("r1", first.RespondentID);
+                    Assert.Equal(3, first.Tasks.Length);
+                }
+            }
+        }
+
+        [Fact]
         public void CategoryValuesImportIntoTheVariableTable()
         {
             using (var study = new Study())

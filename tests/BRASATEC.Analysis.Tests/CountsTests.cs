@@ -1,6 +1,8 @@
+using System.IO;
 using System.Linq;
 using BRASATEC.Analysis.Mbc.Counts;
 using BRASATEC.Analysis.Tests.Support;
+using BRASATEC.Desktop.Legacy.Demographics;
 using BRASATEC.Desktop.Licensing.LicenseManager;
 using Xunit;
 
@@ -49,6 +51,30 @@ namespace BRASATEC.Analysis.Tests
                 var detail = grid.Rows.Select(r => r.Where(c => c != null).ToList()).Where(r => r.Count == 2).ToList();
                 Assert.Equal("3.00*", detail.First(r => (string)r[0] == "Relationship Chi-Square")[1]);
                 Assert.Equal(System.Math.Exp(-1.5), (double)detail.First(r => (string)r[0] == "P-value")[1], 6);
+            }
+        }
+
+        [Fact]
+        public void CountsRunWithADemographicsFileAndNoRespondentFilter()
+        {
+            using (var study = new ChoiceStudy())
+            {
+                string file = Path.Combine(study.Folder, "demographics.csv");
+                File.WriteAllText(file, "ID,Age\nr1,25\nr2,40\n");
+                var demographics = new DemographicData { ApplicationSettings = study.Settings, DemographicsFile = file };
+
+                var oneWay = new RecordingReportGrid();
+                OneWayFrequencies.Run(new LicenseManager(), study.Data, demographics, study.Variables, study.Data, null, new NoWeighting(), oneWay, 2, study.Settings, new SilentProgress());
+                Assert.Equal(1, oneWay.RowsStartingWith("Respondents Included").Single()[1]);
+
+                var effects = new RecordingReportGrid();
+                EffectsIVonDV.Run(new LicenseManager(), study.Data, demographics, study.Variables, study.Data, null, new NoWeighting(),
+                    new[] { ChoiceStudy.Buy }, 0.05, 0.05, effects, 2, study.Settings, new SilentProgress());
+                Assert.Equal("0.22*", effects.RowsStartingWith("Price").Single()[1]);
+
+                var combos = new RecordingReportGrid();
+                MostFreqCombo.Run(new LicenseManager(), study.Data, demographics, study.Variables, study.Data, null, new NoWeighting(), 5, combos, 2, study.Settings, new SilentProgress());
+                Assert.Equal(1, combos.RowsStartingWith("Respondents Included").Single()[1]);
             }
         }
 

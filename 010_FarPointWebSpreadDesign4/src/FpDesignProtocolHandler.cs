@@ -138,7 +138,7 @@ namespace FarPoint.Web.Spread.Design4
                 else
                 {
                     Marshal.Copy(result.ToCharArray(), 0, pwzResult, result.Length);
-                    Marshal.WriteInt32(pwzResult, result.Length * 2, (int)0);
+                    Marshal.WriteInt16(pwzResult, result.Length * 2, (short)0);
                     pcchResult = result.Length + 1;
                     return 0;
                 }

@@ -63,6 +63,22 @@ namespace FarPoint.Web.Spread.Design4.Tests
         }
 
         [Fact]
+        public void AnInvalidFormulaKeepsTheCellsValue()
+        {
+            using (DesignerForm form = Open(Control()))
+            {
+                const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+                SheetView sheet = (SheetView)Dialogs.Find<PropertyGrid>(form, "propertyGrid1").SelectedObject;
+                sheet.Cells[1, 1].Text = "12";
+                form.GetType().GetMethod("UpdateFormulaEditor", Private, null, new[] { typeof(int), typeof(int) }, null).Invoke(form, new object[] { 1, 1 });
+                ((ToolStripItem)form.GetType().GetField("_formulaTextBox", Private).GetValue(form)).Text = "=SUM(";
+                Item(form, "applyValueButton").PerformClick();
+                Assert.Equal("12", sheet.Cells[1, 1].Text);
+                form.Close();
+            }
+        }
+
+        [Fact]
         public void CellTypeItemOpensTheStyleEditorOnItsPageAndSetsTheSelectedCells()
         {
             using (DesignerForm form = Open(Control()))

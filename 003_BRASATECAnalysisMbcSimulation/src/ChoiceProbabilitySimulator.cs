@@ -955,7 +955,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
             reportgrid.Write("Respondent Filters:", ReportGridContentType.Text, null, ReportGridAlignment.Right, ReportGridCellStyles.Bold);
             if (bHBRuns)
             {
-                if (Scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
+                if (Scenario.Settings.RespondentFilterInfo != null && Scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
                 {
                     reportgrid.Write(Scenario.Settings.RespondentFilterInfo.GetFilterSummary(false,
                         new DemographicVariableInfoAdapter(demoinfo)));

@@ -431,7 +431,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                         reportgrid.LineFeed();
 
                         reportgrid.Write("Respondent Filters:", ReportGridContentType.Text, null, ReportGridAlignment.Right, ReportGridCellStyles.Bold);
-                        if (scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
+                        if (scenario.Settings.RespondentFilterInfo != null && scenario.Settings.RespondentFilterInfo.Enabled && demoinfo.IsDemographicDataAvailable)
                         {
                             reportgrid.Write(Scenario.Settings.RespondentFilterInfo.GetFilterSummary(false, new DemographicVariableInfoAdapter(demoinfo)));
                             reportgrid.LineFeed();

@@ -339,7 +339,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                   // Mean betas fill in respondents who are absent from points.csv, so every data
                   // respondent still gets a utilities row.
                   archive.ExtractFile("meanbeta.csv", strBetasFile, delegate (string str) { return true; });
-                  means = (await new CsvFileAggregateUtilitiesProvider(strBetasFile, System.Globalization.CultureInfo.InvariantCulture, CancellationToken.None).GetUtilitiesAsync(null).ConfigureAwait(false)).Utilities;
+                  means = (await new CsvFileAggregateUtilitiesProvider(strBetasFile, System.Globalization.CultureInfo.InvariantCulture, CancellationToken.None).GetUtilitiesAsync(null)).Utilities;
                   try { File.Delete(strBetasFile); }
                   catch { }
                   strBetasFile = null;

@@ -30,7 +30,7 @@ namespace BRASATEC.Analysis.Tests
             public string[] Covariates => null;
             public bool ALP => false;
             public bool PRC => false;
-            public bool LOG => true;
+            public bool LOG { get; set; } = true;
             public IEnumerable<string> VariableLabels => new[] { "Price", "Brand" };
             public int NumVariables => 2;
             public int[] VariableGroups => new[] { 1, 1 };
@@ -89,6 +89,19 @@ namespace BRASATEC.Analysis.Tests
             Assert.True(mean[0] > 1 && mean[1] < -0.3, string.Join(", ", mean));
             Assert.True(System.IO.File.Exists(result.Model.LogFile));
             System.IO.File.Delete(result.Model.LogFile);
+        }
+
+        [Fact]
+        public void HbRunsAgainOnTheSameInstanceWithTheLogSwitchedOff()
+        {
+            var provider = new Provider(GeneratedChoices.Respondent(new[] { 2.0, -1.0 }, 300, 5));
+            var hb = new MbcHb(provider);
+            System.IO.File.Delete(hb.Estimate(new Progress()).Model.LogFile);
+            provider.LOG = false;
+
+            var result = hb.Estimate(new Progress());
+
+            Assert.Equal(OperationResultStatus.Success, result.Status);
         }
     }
 }

@@ -27,14 +27,14 @@ namespace BRASATEC.Legacy.Tests
             };
         }
 
-        private static string Convert(string strDialog, string strCho, string strResponses)
+        private static string Convert(string strDialog, string strCho, string strResponses, CultureInfo culture = null)
         {
             string strReport = null;
             using (var form = ExampleForm.CreateDialog(strDialog))
             {
                 if (form is ChoToChsConverterForm chsForm)
                 {
-                    chsForm.CurrentCulture = CultureInfo.InvariantCulture;
+                    chsForm.CurrentCulture = culture ?? CultureInfo.InvariantCulture;
                     chsForm.ReportToUser += r => strReport = r;
                 }
                 if (form is ChoToCSVConverterForm csvForm)
@@ -86,6 +86,42 @@ namespace BRASATEC.Legacy.Tests
 
                 Assert.Equal("The following error occurred: The respondent (102) was not found in the response file.",
                     Convert("ChoToChs", strCho, strCsv));
+            }
+        }
+
+        [Fact]
+        public void ChoToChsReadsAHeaderlessFileWhoseFirstRowLeavesAnAllocationBlank()
+        {
+            using (StudyFiles files = new StudyFiles())
+            {
+                string strCho = files.Write("study.cho", Cho("0"));
+                string strCsv = files.Write("alloc.csv", "101,70,,40,60", "102,100,0,50,50");
+                string strChs = Path.Combine(files.Folder, "study.chs");
+
+                Assert.Equal(string.Format("The file '{0}' has been written successfully.", strChs), Convert("ChoToChs", strCho, strCsv));
+                LegacyChoFile chs = LegacyChoFile.OpenFile(strChs);
+                CBCRespondent resp;
+                Assert.True(chs.ReadNextRespondent(out resp));
+                chs.Close();
+                Assert.Equal(new[] { 70.0, 0, 40, 60 }, resp.Tasks.SelectMany(t => t.Responses));
+            }
+        }
+
+        [Fact]
+        public void ChoToChsReadsTheAllocationsInTheChosenLocale()
+        {
+            using (StudyFiles files = new StudyFiles())
+            {
+                string strCho = files.Write("study.cho", Cho("0"));
+                string strCsv = files.Write("alloc.csv", "Resp;T1C1;T1C2;T2C1;T2C2", "101;70,5;29,5;40;60", "102;100;0;50;50");
+                string strChs = Path.Combine(files.Folder, "study.chs");
+
+                Assert.Equal(string.Format("The file '{0}' has been written successfully.", strChs), Convert("ChoToChs", strCho, strCsv, new CultureInfo("de-DE")));
+                LegacyChoFile chs = LegacyChoFile.OpenFile(strChs);
+                CBCRespondent resp;
+                Assert.True(chs.ReadNextRespondent(out resp));
+                chs.Close();
+                Assert.Equal(new[] { 70.5, 29.5, 40, 60 }, resp.Tasks.SelectMany(t => t.Responses));
             }
         }
 

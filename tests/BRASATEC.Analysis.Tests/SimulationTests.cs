@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using BRASATEC.Analysis.Mbc.Simulation;
 using BRASATEC.Analysis.Tests.Support;
+using BRASATEC.Desktop.Data.Mbc.Core;
 using BRASATEC.Desktop.Licensing.LicenseManager;
 using Xunit;
 
@@ -49,6 +50,28 @@ namespace BRASATEC.Analysis.Tests
                 string no = study.Variables.GetVariableCategoryLabel(ChoiceStudy.Buy, 1);
                 Assert.Equal(YesAtPrice10, (double)grid.RowsStartingWith(yes).Single()[1], 6);
                 Assert.Equal(1 - YesAtPrice10, (double)grid.RowsStartingWith(no).Single()[1], 6);
+            }
+        }
+
+        [Fact]
+        public void IndividualResultsStayUnderTheirVariablesColumnsWhenAnotherVariableHasNone()
+        {
+            using (var study = new ChoiceStudy())
+            {
+                study.Variables.SetVariableType(ChoiceStudy.Brand, MbcVariableType.Dependent);
+                study.Variables.SetVariableCategoryOffstate(ChoiceStudy.Brand, 1, true);
+                UtilityRun.Save(study, "Logit", 0, -2, "brand", ChoiceStudy.Brand);
+                var scenario = Scenario(SimulatorType.ChoiceProbability, "10");
+                scenario.Settings.SetUtilitySet(ChoiceStudy.Brand, "brand");
+                scenario.Settings.SaveIndividualResults = true;
+
+                var grid = Simulate(study, scenario, "HB");
+
+                // Brand's logit run has no individual results: its two columns stay empty.
+                var row = grid.RowsStartingWith("r1").Single();
+                Assert.Null(row[1]);
+                Assert.Null(row[2]);
+                Assert.Equal(YesAtPrice10, (double)row[3], 6);
             }
         }
 

@@ -16,15 +16,15 @@ namespace BRASATEC.Analysis.Tests.Support
     {
         public const string Name = "run1";
 
-        public static UtilityManager Save(ChoiceStudy study, string generator, double constant, double price)
+        public static UtilityManager Save(ChoiceStudy study, string generator, double constant, double price, string name = Name, int dependentVariable = ChoiceStudy.Buy)
         {
             var utilities = new UtilityManager("study", study.Folder, study.Variables, null);
-            var model = new Model { DependentVariable = ChoiceStudy.Buy, IncludeAlternativeSpecificConstant = true };
+            var model = new Model { DependentVariable = dependentVariable, IncludeAlternativeSpecificConstant = true };
             model.AddVariableSpec(ChoiceStudy.Price, AttributeCodingMethod.Linear, new[] { 0 });
             string values = string.Format(CultureInfo.InvariantCulture, "{0},{1}", constant, price);
 
-            var info = new UtilityArchiveInfo { Generator = generator, Project = "study", DependentVariable = ChoiceStudy.Buy, Created = DateTime.Now };
-            using (var archive = utilities.CreateArchive(Name))
+            var info = new UtilityArchiveInfo { Generator = generator, Project = "study", DependentVariable = dependentVariable, Created = DateTime.Now };
+            using (var archive = utilities.CreateArchive(name))
             {
                 archive.AddFile(utilities.DefaultProjectIDFile, info.ToString(), Encoding.UTF8);
                 archive.AddFile(utilities.DefaultSettingsFile, ((IModel)model).SerializeModel(), Encoding.UTF8);

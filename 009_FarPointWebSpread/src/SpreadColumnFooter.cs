@@ -567,7 +567,7 @@ namespace FarPoint.Web.Spread
                     string strCursorType = RalraNo.EnumConvorterToString(theSpread.ActiveSheetView.GrayAreaCursorType);
                     if (theSpread.ActiveSheetView.GrayAreaCursorImageUrl != null && theSpread.ActiveSheetView.GrayAreaCursorImageUrl.Length > 0)
                     {
-                        strCursorType = "url('" + theSpread.ActiveSheetView.GrayAreaCursorImageUrl + "')" + strCursorType;
+                        strCursorType = "url('" + theSpread.ActiveSheetView.GrayAreaCursorImageUrl + "'), " + (strCursorType.Length == 0 || strCursorType == "notset" ? "auto" : strCursorType);
                     }
                     // The CSS cursor "auto" is written as "default".
                     if (strCursorType.ToLowerInvariant() == "auto")

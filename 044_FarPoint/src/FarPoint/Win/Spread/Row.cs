@@ -515,7 +515,7 @@ namespace FarPoint.Win.Spread
         var dataModel = this.GetDataModel();
         if (dataModel != null && (dataModel is IExpressionSupport) && this.TryMapRow(this.viewrow))
         {
-          string formula = (dataModel as IExpressionSupport).GetFormula(this.viewrow, -1);
+          string formula = (dataModel as IExpressionSupport).GetFormula(this._rowIndex, -1);
           if (formula != null)
             return formula;
         }

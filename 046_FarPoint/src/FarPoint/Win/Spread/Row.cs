@@ -1962,8 +1962,8 @@ namespace FarPoint.Win.Spread
 		}
 
 		/// <summary>
-		/// The getter reads the formula at viewrow (a view index). An empty string stands for no
-		/// formula or no expression support.
+		/// The getter reads the formula at the model row mapped from viewrow. An empty string
+		/// stands for no formula or no expression support.
 		/// </summary>
 		internal virtual string FormulaText
 		{
@@ -1972,7 +1972,7 @@ namespace FarPoint.Win.Spread
 				ISheetDataModel dm = GetSheetDataModel();
 				if (dm != null && dm is IExpressionSupport && TryMapToModelRow(viewrow))
 				{
-					string s = ((IExpressionSupport)dm).GetFormula(viewrow, -1);
+					string s = ((IExpressionSupport)dm).GetFormula(modelrow, -1);
 					if (s != null)
 						return s;
 				}

@@ -288,6 +288,7 @@ namespace FarPoint.Win.Spread
                     {
                         this.inStyle = new NamedStyle();
                         this.inStyle.Deserialize(Serializer.ExtractNode(r));
+                        this.inStyle.Changed += new EventHandler(this.OnNamedStyleChanged);
                         // The nested reader has already moved on, so setting flag to false makes
                         // the next pass inspect the current node instead of reading past it.
                         flag = false;
@@ -297,6 +298,7 @@ namespace FarPoint.Win.Spread
                     {
                         this.outStyle = new NamedStyle();
                         this.outStyle.Deserialize(Serializer.ExtractNode(r));
+                        this.outStyle.Changed += new EventHandler(this.OnNamedStyleChanged);
                         flag = false;
                         continue;
                     }

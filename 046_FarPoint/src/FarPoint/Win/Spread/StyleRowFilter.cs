@@ -289,11 +289,11 @@ namespace FarPoint.Win.Spread
                         }
                         else if (r.Name.Equals("FilteredInStyle"))
                         {
-                            // The loaded styles replace the current fields, but Changed handlers
-                            // are attached only if a FilterColumnDefinitions element later leads
-                            // to Init. The styles are also not registered with the workbook here.
+                            // The loaded styles replace the current fields and get the Changed
+                            // handler. The styles are not registered with the workbook here.
                             inStyle = new NamedStyle();
                             inStyle.Deserialize(Serializer.ExtractNode(r));
+                            inStyle.Changed += new EventHandler(OnNamedStyleChanged);
                             // ExtractNode and the base call move the reader on by themselves, so
                             // the next pass must handle the current node without another Read, or
                             // a node would be skipped.
@@ -303,6 +303,7 @@ namespace FarPoint.Win.Spread
                         {
                             outStyle = new NamedStyle();
                             outStyle.Deserialize(Serializer.ExtractNode(r));
+                            outStyle.Changed += new EventHandler(OnNamedStyleChanged);
                             bFirst = false;
                         }
                           else if( r.Name.Equals( "FilterByStrings" ) ) {

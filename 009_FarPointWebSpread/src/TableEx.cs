@@ -97,7 +97,7 @@ namespace FarPoint.Web.Spread {
 					}
 
 					// advance the start one col if the first column is not visible
-					while (!sheetView.GetColumnVisible(colStart) && colStart < colStop) {
+					while (colStart < colStop && !sheetView.GetColumnVisible(colStart)) {
 						colStart++;
 					}
 

@@ -989,7 +989,7 @@ namespace FarPoint.Web.Spread
 			int count = Count;
 			for (int i = 0; i < count; i++)
 			{
-				array.SetValue(this[i], i);
+				array.SetValue(this[i], index + i);
 			}
 		}
 

@@ -276,10 +276,9 @@ namespace FarPoint.Web.Spread
 		void System.Collections.ICollection.CopyTo(Array array, int index)
 		{
 			int count = this.Count;
-			// Copies from array index 0; the index parameter is not used.
 			for (int i = 0; i < count; i++)
 			{
-				array.SetValue(this[i], i);
+				array.SetValue(this[i], index + i);
 			}
 		}
 

@@ -206,13 +206,10 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        /// <summary>
-        /// Writes from array position 0 and ignores the index argument.
-        /// </summary>
         void ICollection.CopyTo(Array array, int index)
         {
             for (int i = 0, c = Count; i < c; i++)
-                array.SetValue(this[i], i);
+                array.SetValue(this[i], index + i);
         }
 
         /// <summary>

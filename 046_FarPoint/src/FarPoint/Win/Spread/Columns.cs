@@ -373,9 +373,7 @@ namespace FarPoint.Win.Spread
 			int n = Count;
 			for (i = 0; i < n; i++) 
 			{
-				// The second argument is ignored, so items are always written from position 0 of
-				// the target array. The array must hold at least Count elements.
-				a.SetValue(this[i], i);
+				a.SetValue(this[i], b + i);
 			}
 		}
 

@@ -321,15 +321,14 @@ namespace FarPoint.Win.Spread
 		}
 
 		/// <summary>
-		/// destIndex is ignored and rows are always written from position 0. A Row value must be
-		/// storable in dest's element type.
+		/// Rows are written from destIndex on. A Row value must be storable in dest's element type.
 		/// </summary>
 		void System.Collections.ICollection.CopyTo(System.Array dest, int destIndex)
 		{
 			int numberOfRows = this.Count;
 			for (int row = 0; row < numberOfRows; row++)
 			{
-				dest.SetValue(this[row], row);
+				dest.SetValue(this[row], destIndex + row);
 			}
 		}
 

@@ -739,7 +739,7 @@ internal sealed class StyledSpreadCell : Cell
                                     // Skips the rows already covered by the span just rebuilt.
                                     y += r.RowCount - 1;
                                 }
-                                else if (value != 1)
+                                else if (r == null && value != 1)
                                 {
                                     span.Add(rowField, columnField, 1, value);
                                 }
@@ -808,7 +808,7 @@ Browsable( true )
                                     // Skips the columns already covered by the rebuilt span.
                                     x += r.ColumnCount - 1;
                                 }
-                                else if (value != 1)
+                                else if (r == null && value != 1)
                                 {
                                     // Before a new single-column span is added, any spans in the
                                     // cells it will cover are removed.

@@ -1038,6 +1038,7 @@ namespace FarPoint.Win.Spread
 								if (array[i].Length <= this.Text.Length && string.Compare(this.Text, 0, array[i], 0, array[i].Length, true, CultureInfo.InvariantCulture) == 0)
 								{
 									this.Text = null;
+									IsValid(viewrow, viewcolumn);
 									break;
 								}
 							}

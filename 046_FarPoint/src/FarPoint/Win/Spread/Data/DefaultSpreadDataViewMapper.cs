@@ -186,7 +186,7 @@ namespace FarPoint.Win.Spread.Data
 
         public void OnDataModelRowRemoved(int index)
         {
-            if (index <= _modelDataSourceRange.Row)
+            if (index < _modelDataSourceRange.Row)
             {
                 _modelDataSourceRange = new CellRange(_modelDataSourceRange.Row - 1, _modelDataSourceRange.Column, _modelDataSourceRange.RowCount, _modelDataSourceRange.ColumnCount);
             }

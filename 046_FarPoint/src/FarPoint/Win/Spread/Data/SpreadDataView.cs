@@ -239,7 +239,7 @@ namespace FarPoint.Win.Spread.Data
                 else
                 {
                     // A removed row outside the range only shifts the range; with the default
-                    // mapper a row at or above the start moves it up by one.
+                    // mapper a row above the start moves it up by one.
                     Mapper.OnDataModelRowRemoved(i);
                 }
 

@@ -1958,8 +1958,8 @@ internal class FormatConverter
                             break;
                         }
                     // With no recognized negative section, the negative pattern follows the
-                    // positive one: "$n" becomes "-$n" (1), "n$" becomes "(n$)" (4), "$ n" becomes
-                    // "($ n)" (14) and "n $" becomes "(n $)" (15).
+                    // positive one with a minus sign: "$n" becomes "-$n" (1), "n$" becomes "-n$"
+                    // (5), "$ n" becomes "-$ n" (9) and "n $" becomes "-n $" (8).
                     default:		// General action first.
                         switch (numberFormat.CurrencyPositivePattern)
                         {
@@ -1967,13 +1967,13 @@ internal class FormatConverter
                                 numberFormat.CurrencyNegativePattern = 1;
                                 break;
                             case 1:
-                                numberFormat.CurrencyNegativePattern = 4;
+                                numberFormat.CurrencyNegativePattern = 5;
                                 break;
                             case 2:
-                                numberFormat.CurrencyNegativePattern = 14;
+                                numberFormat.CurrencyNegativePattern = 9;
                                 break;
                             case 3:
-                                numberFormat.CurrencyNegativePattern = 15;
+                                numberFormat.CurrencyNegativePattern = 8;
                                 break;
                         }
 

@@ -997,6 +997,13 @@ internal class FormatConverter
             array[count++] = format;
     }
 
+    private static bool IsMinuteBeforeSecond(string format, int index)
+    {
+        while (index < format.Length && format[index] == 'm')
+            index++;
+        return index + 1 < format.Length && format[index] == ':' && format[index + 1] == 's';
+    }
+
     /// <summary>
     /// GetColor - Get color value and condition flags in [...].
     /// </summary>
@@ -1449,10 +1456,9 @@ internal class FormatConverter
                         monthCount++;
                         break;
                     // Lower-case 'm' counts as a month until an 'h' or 'H' has been seen, and as
-                    // minutes after that. So "mm:ss" with no hour is still counted as a month
-                    // here; the later rewrite of NumStr uses the same hour-first rule.
+                    // minutes after that or when seconds follow it, as in "mm:ss".
                     case 25:			// 'm'
-                        if (hourCount == 0)
+                        if (hourCount == 0 && !IsMinuteBeforeSecond(str, i))
                         {
                             useMaxDigit = true;
                             if (monthCount == 0)

@@ -688,7 +688,8 @@ internal partial class FormulaParser
                             {
                                 MemoryStream ptgExp = new MemoryStream(ptgExpFormula);
                                 BinaryReader readerPtgExp = new BinaryReader(ptgExp);
-                                FormulaParser ptgExpFormulaReader = new FormulaParser(readerPtgExp, null, currentIndex, originRow, columnOrigin, useLocalSheet);
+                                BinaryReader readerPtgExpExtra = ptgExpExtraInfo != null ? new BinaryReader(new MemoryStream(ptgExpExtraInfo)) : null;
+                                FormulaParser ptgExpFormulaReader = new FormulaParser(readerPtgExp, readerPtgExpExtra, currentIndex, originRow, columnOrigin, useLocalSheet);
                                 CalcError ptgExpError = null;
                                 ptgExpFormulaReader.IsInitialized = isInitialized;
                                 Expression ptgExpExpr = ptgExpFormulaReader.ParseExpression(externSheets, customNames, sharedFormulas, sources, false, ref ptgExpError, icallback);
@@ -705,6 +706,10 @@ internal partial class FormulaParser
                                     stopParsing = true;
                                 }
                                 readerPtgExp.Close();
+                                if (readerPtgExpExtra != null)
+                                {
+                                    readerPtgExpExtra.Close();
+                                }
                             }
                             else {
                                 // look for it in a shared formula later
@@ -811,6 +816,10 @@ internal partial class FormulaParser
                                     {
                                         string s0 = m_y(arrayConstantReader, 2);
                                         array[i / actCols, i % actCols] = s0;
+                                    }
+                                    else
+                                    {
+                                        arrayConstantReader.ReadBytes(8);
                                     }
                                 }
                                 ArrayExpression arrayExpr = new ArrayExpression(array);

@@ -1505,9 +1505,10 @@ internal partial class FormulaParser
                     case (int)Xlf.Dsum:            SetFunction(stack, new FarPoint.CalcEngine.DSumFunctionInfo(), 3); break;
                     case (int)Xlf.Dvar:            SetFunction(stack, new FarPoint.CalcEngine.DVarFunctionInfo(), 3); break;
                     case (int)Xlf.Dvarp:        SetFunction(stack, new FarPoint.CalcEngine.DVarPFunctionInfo(), 3); break;
-                    // From this line on, functions are kept by name only, each with a count of 1
-                    // however many arguments the original formula had.
-                    case (int)Xlf.Text:            BuildFn(stack, "TEXT", 1); break;
+                    // From this line on, functions are kept by name only. TEXT takes its two
+                    // arguments; each other has a count of 1 however many arguments the original
+                    // formula had.
+                    case (int)Xlf.Text:            BuildFn(stack, "TEXT", 2); break;
                     case (int)Xlf.Absref:        BuildFn(stack, "ABSREF", 1); break;
                     case (int)Xlf.ActiveCell:    BuildFn(stack, "ACTIVECELL", 1); break;
                     case (int)Xlf.AddBar:        BuildFn(stack, "ADDBAR", 1); break;

@@ -768,7 +768,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         else if (useReportFooterColumn && value != null)
         {
             // Footer values bypass style handling. Numbers become doubles, dates become OLE
-            // automation serials, and TimeSpans become tick counts.
+            // automation serials, and TimeSpans become day counts.
             if (value is int || value is short || value is float || value is double || value is decimal || value is long || value is uint || value is ushort || value is ulong)
             {
                 value = Convert.ToDouble(value);
@@ -779,7 +779,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             }
             else if (value is TimeSpan)
             {
-                value = ((TimeSpan)value).Ticks;
+                value = ((TimeSpan)value).TotalDays;
             }
             else if (value is FarPoint.CalcEngine.CalcError)
             {

@@ -582,11 +582,11 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 		StyleInfo styleInfo = null;
 		SheetView fpSheet = GetSheetView(nSheetId);
 
-		// Grows the row count so that it equals Row, with refresh suppressed during the change.
+		// Grows the row count so that it holds Row, with refresh suppressed during the change.
 		if (fpSheet.RowCount <= Row)
 		{
 			fpSheet.deserializing = false;
-			fpSheet.RowCount = Row;
+			fpSheet.RowCount = Row + 1;
 			fpSheet.deserializing = true;
 		}
 

@@ -304,7 +304,7 @@ internal class ExcelFileOperations
 
         // With no Excel sheet chosen the whole control is reset before import. Otherwise only the
         // target sheet is cleared, and only if nothing has failed yet.
-        if (excelSheetIndex == -1 && spread != null)
+        if (successfulOpen && excelSheetIndex == -1 && spread != null)
         {
             if (spread.InvokeRequired == true)
                 spread.Invoke(new Action(() => spread.ResetInternal(false, suspendFpl, false)));

@@ -1,0 +1,71 @@
+using System;
+using System.IO;
+using FarPoint.CalcEngine;
+using FarPoint.Excel;
+using Xunit;
+
+namespace FarPoint.Web.Spread.Tests
+{
+    /// <summary>Cases for the reviewed mends of the web grid's files (issue 48).</summary>
+    public class ReviewMendsATests
+    {
+        private static SheetView Reopened(RalraNo spread, ExcelSaveFlags flags)
+        {
+            var file = new MemoryStream();
+            Assert.True(spread.SaveExcel(file, flags, null));
+            var opened = new RalraNo();
+            opened.Sheets.Add(new SheetView());
+            Assert.True(opened.OpenExcel(new MemoryStream(file.ToArray())));
+            return opened.Sheets[0];
+        }
+
+        private static RalraNo GridOf(out SheetView sheet)
+        {
+            var spread = new RalraNo();
+            sheet = new SheetView { RowCount = 3, ColumnCount = 3 };
+            spread.Sheets.Add(sheet);
+            return spread;
+        }
+
+        [Fact]
+        public void TheDefaultColumnWidthComesBackFromXlsx()
+        {
+            RalraNo spread = GridOf(out SheetView sheet);
+            sheet.SetValue(0, 0, 1);
+            sheet.DefaultColumnWidth = 150;
+
+            Assert.Equal(150, Reopened(spread, ExcelSaveFlags.UseOOXMLFormat).DefaultColumnWidth);
+        }
+
+        [Fact]
+        public void ANumberErrorComesBackFromXlsAsANumberError()
+        {
+            RalraNo spread = GridOf(out SheetView sheet);
+            sheet.SetValue(0, 0, CalcError.Number);
+
+            Assert.Equal(CalcError.Number, Reopened(spread, ExcelSaveFlags.NoFlagsSet).GetValue(0, 0));
+        }
+
+        [Fact]
+        public void ATimeSpanIsSavedAsDaysInADataOnlyFile()
+        {
+            RalraNo spread = GridOf(out SheetView sheet);
+            sheet.SetValue(0, 0, TimeSpan.FromHours(12));
+
+            Assert.Equal(0.5, Convert.ToDouble(Reopened(spread, ExcelSaveFlags.UseOOXMLFormat | ExcelSaveFlags.DataOnly).GetValue(0, 0)));
+        }
+
+        [Fact]
+        public void SettingAMergedCellsColumnSpanAgainKeepsItsRows()
+        {
+            GridOf(out SheetView sheet);
+            sheet.Cells[0, 0].RowSpan = 2;
+            sheet.Cells[0, 0].ColumnSpan = 2;
+
+            sheet.Cells[0, 0].ColumnSpan = 2;
+            Assert.Equal(2, sheet.Cells[0, 0].RowSpan);
+            sheet.Cells[0, 0].RowSpan = 2;
+            Assert.Equal(2, sheet.Cells[0, 0].ColumnSpan);
+        }
+    }
+}

@@ -320,7 +320,7 @@ namespace FarPoint.Web.Spread
             SheetView view = null;
             if (this.spread != null)
             {
-                view = this.spread.Sheets[sheet];
+                view = this.spread.Sheets[IndexMap(sheet)];
             }
             else
             {

@@ -67,5 +67,26 @@ namespace FarPoint.Web.Spread.Tests
             sheet.Cells[0, 0].RowSpan = 2;
             Assert.Equal(2, sheet.Cells[0, 0].ColumnSpan);
         }
+
+        [Theory]
+        [InlineData(ExcelSaveFlags.NoFlagsSet)]
+        [InlineData(ExcelSaveFlags.UseOOXMLFormat)]
+        public void ASecondWorkbookSheetsConditionalFormatGoesIntoTheChosenGridSheet(ExcelSaveFlags flags)
+        {
+            var spread = new RalraNo();
+            spread.Sheets.Add(new SheetView { RowCount = 2, ColumnCount = 2 });
+            var second = new SheetView { RowCount = 2, ColumnCount = 2 };
+            spread.Sheets.Add(second);
+            second.SetValue(0, 1, 7);
+            second.SetConditionalFormat(0, 1, new NamedStyle("red") { BackColor = System.Drawing.Color.Red }, ComparisonOperator.GreaterThan, "5");
+            var file = new MemoryStream();
+            Assert.True(spread.SaveExcel(file, flags, null));
+
+            var opened = new RalraNo();
+            for (int i = 0; i < 3; i++)
+                opened.Sheets.Add(new SheetView());
+            Assert.True(opened.OpenExcel(new MemoryStream(file.ToArray()), 2, 1));
+            Assert.Equal(ComparisonOperator.GreaterThan, Assert.Single(opened.Sheets[2].GetConditionalFormats(0, 1)).ComparisonOperator);
+        }
     }
 }

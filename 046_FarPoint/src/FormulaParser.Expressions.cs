@@ -2239,11 +2239,11 @@ internal partial class FormulaParser
             }
 
             Expression[] args = new Expression[argCount];
-            // args[0] receives the topmost stack entry, so the array is filled from the last
-            // pushed operand backwards. The stack must hold at least argCount entries.
+            // args[argCount - 1] receives the topmost stack entry, so the array is filled from the
+            // last slot backwards. The stack must hold at least argCount entries.
             for (int i = 0; i < argCount; i++)
             {
-                args[i] = (Expression)stack[stack.Count - 1];
+                args[argCount - 1 - i] = (Expression)stack[stack.Count - 1];
                 stack.RemoveAt(stack.Count - 1);
             }
 

@@ -361,7 +361,7 @@ internal partial class FormulaParser2
 		int tempInt;
 		int externalSheetIndex;
 		int columnWord;
-		sbyte refColumn;
+		int refColumn;
 		string referenceR1C1;
 		ExternalSheetRef _ext;
 		StringBuilder sb;
@@ -615,7 +615,7 @@ internal partial class FormulaParser2
 						externalSheetIndex = formulaReader.ReadInt16();
 						tempShort4 = formulaReader.ReadInt16();
 						columnWord = formulaReader.ReadInt16();
-						refColumn = (sbyte)(columnWord & 0xFF);
+						refColumn = columnWord & 0xFF;
 						rowRelative = (columnWord & 0x8000) == 0x8000;
 						colRelative = (columnWord & 0x4000) == 0x4000;
 						if (extSheets == null || externalSheetIndex < 0 || externalSheetIndex >= extSheets.Count)
@@ -637,7 +637,7 @@ internal partial class FormulaParser2
 						}
 						else
 						{
-							sb.Append("[");
+							sb.Append("'[");
 							sb.Append(_ext._sName);
 							sb.Append("]");
 							sb.Append(_ext._sUrlSheetName);

@@ -635,9 +635,9 @@ internal partial class FormulaParser
                             int iWhere = reader.ReadInt16();
                             short row = reader.ReadInt16();
                             int num7 = reader.ReadInt16();
-                            // Only the low 8 bits are kept for the column, read as signed. The
-                            // relative flags still come from bits 15 and 14.
-                            sbyte col = (sbyte)(num7 & 0xFF);
+                            // Only the low 8 bits are kept for the column. The relative flags
+                            // still come from bits 15 and 14.
+                            int col = num7 & 0xFF;
                             bool fRowRel = (num7 & 0x8000) == 32768;
                             bool fColRel = (num7 & 0x4000) == 16384;
                             // An external sheet index outside the supplied list cannot be
@@ -693,8 +693,8 @@ internal partial class FormulaParser
                         num = reader.ReadDouble();
                         arrayList.Add("#REF!");
                         break;
-                    // The operand bytes are consumed to keep the stream aligned. Nothing is pushed
-                    // onto the stack for this token.
+                    // The operand bytes are consumed to keep the stream aligned, and #REF! stands
+                    // in for the operand.
                     case Ptg.AreaErr3d:
                     case Ptg.AreaErr3dV:
                     case Ptg.AreaErr3dA:
@@ -704,6 +704,7 @@ internal partial class FormulaParser
                             short num10 = reader.ReadInt16();
                             int num11 = reader.ReadInt16();
                             int num12 = reader.ReadInt16();
+                            arrayList.Add("#REF!");
                             break;
                         }
 

@@ -113,6 +113,17 @@ internal class SortComparer : IComparer
 				{
 					valA = Convert.ToDouble(valA, CultureInfo.InvariantCulture);
 				}
+				else if (valB is int)
+				{
+					valB = Convert.ToDouble(valB, CultureInfo.InvariantCulture);
+					try 
+					{
+						valA = Convert.ChangeType(valA, valB.GetType());
+					} 
+					catch 
+					{
+					}
+				}
 				try 
 				{					
 					try 

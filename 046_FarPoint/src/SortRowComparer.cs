@@ -95,6 +95,12 @@ internal class SortRowComparer : IComparer
                 // compares numerically.
                 if (value is int)
                     value = Convert.ToDouble(value, CultureInfo.InvariantCulture);
+                else if (value2 is int)
+                {
+                    value2 = Convert.ToDouble(value2, CultureInfo.InvariantCulture);
+                    try { value = Convert.ChangeType(value, value2.GetType()); }
+                    catch { }
+                }
 
                 // Tries converting the second value to the first's type, then the reverse, and
                 // last compares both as strings.

@@ -1306,6 +1306,17 @@ namespace FarPoint.Win.Spread.Model
                 if (rowCount2 == 0 || columnCount2 == 0)
                     return;
 
+                int checkRow = fromRow == -1 ? 0 : fromRow;
+                int checkToRow = toRow == -1 ? 0 : toRow;
+                int checkRowCount = fromRow == -1 ? rowCount2 : rowCount;
+                int checkColumn = fromColumn == -1 ? 0 : fromColumn;
+                int checkToColumn = toColumn == -1 ? 0 : toColumn;
+                int checkColumnCount = fromColumn == -1 ? columnCount2 : columnCount;
+                if (checkColumn <= checkToColumn && checkToColumn < checkColumn + checkColumnCount && checkRow <= checkToRow && checkToRow < checkRow + checkRowCount)
+                    return;
+                if (checkToColumn <= checkColumn && checkColumn < checkToColumn + checkColumnCount && checkToRow <= checkRow && checkRow < checkToRow + checkRowCount)
+                    return;
+
                 if (fromRow == -1)
                 {
 
@@ -1341,8 +1352,8 @@ namespace FarPoint.Win.Spread.Model
                     columnCount = columnCount2;
                 }
 
-                // Overlapping ranges are not swapped. The method returns after the row or column
-                // formulas above have already been swapped and detached.
+                // Overlapping ranges are not swapped. Whole-row and whole-column swaps that overlap
+                // were already turned away before the row or column formulas were touched.
                 if (fromColumn <= toColumn && toColumn < fromColumn + columnCount && fromRow <= toRow && toRow < fromRow + rowCount)
                     return;
                 if (toColumn <= fromColumn && fromColumn < toColumn + columnCount && toRow <= fromRow && fromRow < toRow + rowCount)

@@ -1233,8 +1233,6 @@ namespace FarPoint.Win.Spread.Model
                 //
                 // add this row to the data source
                 //
-                addingRow = true;
-
                 // The view count before insert tells whether the new row shows in the view; a
                 // filter may hide it.
                 int count = GetDataView().Count;
@@ -1268,8 +1266,9 @@ namespace FarPoint.Win.Spread.Model
 
                             if (parentModel is IDataSourceSupport)
                             {
+                                int parentRow = ((IDataSourceSupport)parentModel).GetDataRowFromModelRow(ParentRowIndex);
                                 Object parentRowValue =
-                                    ((IDataSourceSupport)parentModel).GetDataView(true)[ParentRowIndex][parentColumn.ColumnName];
+                                    ((IDataSourceSupport)parentModel).GetDataView(true)[parentRow][parentColumn.ColumnName];
 
                                 if (relationship.ChildColumns.GetValue(index) is DataColumn)
                                 {
@@ -1305,6 +1304,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                     }
                 }
+                addingRow = true;
                 try
                 {
                     table.Rows.InsertAt(row1, dataindex);

@@ -622,7 +622,7 @@ namespace FarPoint.Win.Spread.Model
 					// When the DataSet does not enforce constraints, null is allowed even into a
 					// non-null column.
 					bool enforceConstraints = dataView.Table.DataSet != null && dataView.Table.DataSet.EnforceConstraints;
-					if (dataColumnIndex >= 0 && dataRowIndex >= 0)
+					if (dataColumnIndex >= 0 && dataRowIndex >= 0 && dataRowIndex < dataView.Count)
 					{
 						DataColumn dataColumn = dataView.Table.Columns[dataColumnIndex];
 						if (!dataColumn.ReadOnly)

@@ -2049,7 +2049,7 @@ namespace FarPoint.Win.Spread.Model
 			}
 			else
 			{
-				destInfo.CopyFrom(ret);
+				destInfo.CopyFrom(ret is string ? NamedStyleStore.Find((string)ret) : ret);
 			}
 			return destInfo;
 		}

@@ -633,6 +633,8 @@ internal partial class SparseMatrix : ISerializable, IDeserializationCallback
                 {
                     this.DecrementNodeCount(cell);
                     cell[column + 1] = null;
+                    if (GetNodeCount(cell) == 0)
+                        rows[row] = null;
                 }
                 cell = (SparseArray2)rows.GetNext(ref row);
             }
@@ -1146,13 +1148,14 @@ internal partial class SparseMatrix : ISerializable, IDeserializationCallback
             {
                 SparseArray2 node = (SparseArray2)transpose[i];
                 var node2 = (SparseArray2)rows[row];
-                if (node == null)
+                if (node == null && node2[i] != null)
                 {
                     node = new SparseArray2(RowCountValue + 1);
                     node.UnpackedLength = 16384;
                     transpose[i] = node;
                 }
-                node[row] = node2[i];
+                if (node != null)
+                    node[row] = node2[i];
                 rows.GetNext(ref row);
             }
         }

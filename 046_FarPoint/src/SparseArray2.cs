@@ -87,9 +87,9 @@ class SparseArray2 : ISerializable, IDeserializationCallback {
                     return null;
                 }
 
-                // Above the limit FindSparseIndex gives a position, not a match. Whatever entry is
-                // at that position is returned as it stands.
-                int index = this.owner.FindSparseIndex(currentIndex);
+                // Above the limit FindSparseEntry gives the entry at this index, or -1 when no
+                // value is stored there.
+                int index = this.owner.FindSparseEntry(currentIndex);
 
                 if (index == -1)
                     return null;
@@ -1738,12 +1738,13 @@ class SparseArray2 : ISerializable, IDeserializationCallback {
                 for (packedTotal = 0; packedTotal < total && this.savedIndexes[packedTotal] < UnpackedLimit; ++packedTotal)
                 ;
 
-                EnsurePackedCapacity(packedTotal);
+                EnsurePackedCapacity(packedTotal > 0 ? this.savedIndexes[packedTotal - 1] + 1 : 0);
 
                 for (index = 0; index < packedTotal; ++index)
                     this.PackedValues[this.savedIndexes[index]] = this.savedValues[index];
 
                 this.PackedCount = packedTotal;
+                this.PackedLength = packedTotal > 0 ? this.savedIndexes[packedTotal - 1] + 1 : 0;
                 
                 if (packedTotal < total) {
                     EnsureSparseCapacity(total - packedTotal);

@@ -1548,17 +1548,17 @@ namespace FarPoint.Win.Spread.Model
                     // again. It never goes past the originally asked count or the sheet width.
                     for (j = startColumn + columnCount; (j < startColumn + origColumnCount) && (j < sheetView.ColumnCount); j++)
                     {
-                        if(sheetView.ColumnHeaderDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j))!= null && j + 1 > columnCount)
+                        if(sheetView.ColumnHeaderDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j))!= null && j + 1 - startColumn > columnCount)
                         {
-                            columnCount = j + 1;
+                            columnCount = j + 1 - startColumn;
                         }
 
                         if (saveFormulas 
                             && (sheetView.ColumnHeaderDataModel as IExpressionSupport) != null 
                             && ((IExpressionSupport)sheetView.ColumnHeaderDataModel).GetFormula(i, sheetView.GetModelColumnFromViewColumn(j)) != null 
-                            && j + 1 > columnCount)
+                            && j + 1 - startColumn > columnCount)
                         {
-                            columnCount = j + 1;
+                            columnCount = j + 1 - startColumn;
                         }
                     }
                 }
@@ -1594,14 +1594,14 @@ namespace FarPoint.Win.Spread.Model
                 {
                     for (j = startColumn + columnCount;( j < startColumn + origColumnCount) && (j < sheetView.ColumnCount); j++)
                     {
-                        if (sheetView.ColumnFooterDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j))!= null && j + 1 > columnCount)
+                        if (sheetView.ColumnFooterDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j))!= null && j + 1 - startColumn > columnCount)
                         {
-                            columnCount = j + 1;
+                            columnCount = j + 1 - startColumn;
                         }
                         if (saveFormulas && (sheetView.ColumnFooterDataModel as IExpressionSupport) != null && ((IExpressionSupport)sheetView.ColumnFooterDataModel).GetFormula(i, sheetView.GetModelColumnFromViewColumn(j)) != null
-                            && j + 1 > columnCount)
+                            && j + 1 - startColumn > columnCount)
                         {
-                            columnCount = j + 1;
+                            columnCount = j + 1 - startColumn;
                         }
                     }
                 }

@@ -1312,15 +1312,15 @@ namespace FarPoint.Web.Spread.Model
                     for (i = row + rowCount; i < (row + tempRowCount) && i < sheetView.RowCount; i++)
                     {
                         if ((sheetView.RowHeaderDataModel.GetValue(sheetView.GetModelRowFromViewRow(i), j) != null)
-                                && (i + 1 > rowCount))
+                                && (i + 1 - row > rowCount))
                         {
-                            rowCount = i + 1;
+                            rowCount = i + 1 - row;
                         }
                         if (formulas && sheetView.RowHeaderDataModel is IExpressionSupport
                                 && ((IExpressionSupport)(sheetView.RowHeaderDataModel)).GetFormula(sheetView.GetModelRowFromViewRow(i), j) != null
-                                && (i + 1 > rowCount))
+                                && (i + 1 - row > rowCount))
                         {
-                            rowCount = i + 1;
+                            rowCount = i + 1 - row;
                         }
                     }
                 }

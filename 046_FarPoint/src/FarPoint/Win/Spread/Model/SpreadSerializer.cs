@@ -1572,17 +1572,17 @@ namespace FarPoint.Win.Spread.Model
                 {
                     for (i = startRow + rowCount; (i < startRow + origRowCount) && (i < sheetView.RowCount); i++)
                     {
-                        if (sheetView.RowHeaderDataModel.GetValue(sheetView.GetModelRowFromViewRow(i), j) != null && i + 1 > rowCount)
+                        if (sheetView.RowHeaderDataModel.GetValue(sheetView.GetModelRowFromViewRow(i), j) != null && i + 1 - startRow > rowCount)
                         {
-                            rowCount = i + 1;
+                            rowCount = i + 1 - startRow;
                         }
 
                         if (saveFormulas 
                             && (sheetView.RowHeaderDataModel as IExpressionSupport) != null
                             && ((IExpressionSupport)sheetView.RowHeaderDataModel).GetFormula(sheetView.GetModelRowFromViewRow(i), j) != null 
-                            && i + 1 > rowCount)
+                            && i + 1 - startRow > rowCount)
                         {
-                            rowCount = i + 1;
+                            rowCount = i + 1 - startRow;
                         }
                     }
                 }

@@ -1,0 +1,29 @@
+using System.IO;
+using System.Text;
+using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.Model;
+using Xunit;
+
+public class ReviewMendsBTests
+{
+    [Fact]
+    public void ATextExportFromALaterColumnKeepsToTheAskedColumns()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 1;
+        sheet.ColumnCount = 6;
+        sheet.SetValue(0, 0, "a");
+        sheet.SetValue(0, 1, "b");
+        sheet.SetValue(0, 2, "c");
+        sheet.ColumnHeader.Cells[0, 3].Value = "D";
+
+        // Columns 2 to 4 are asked for; data ends at column 2 and a header label stands in column 3, so columns 2
+        // and 3 are written, and not columns 2 to 5.
+        var stream = new MemoryStream();
+        Assert.True(sheet.SaveTextFileRange(0, 2, 1, 3, stream, TextFileFlags.Unformatted, IncludeHeaders.ColumnHeadersCustomOnly, "\n", ",", "'", Encoding.UTF8));
+        string[] lines = new StreamReader(new MemoryStream(stream.ToArray())).ReadToEnd().Split('\n');
+        Assert.Equal(2, lines[0].Split(',').Length);
+        Assert.Contains("D", lines[0]);
+        Assert.Equal(2, lines[1].Split(',').Length);
+    }
+}

@@ -92,9 +92,9 @@ namespace FarPoint.Excel
     public void Read(BinaryReader reader)
     {
       int reserved1 = (int)reader.ReadInt32();
-      // Low 5 bits hold the colour index, so values range from 0 to 31.
-      this._icvPlain12 = (byte)(reserved1 & 0x1F);
-      // Bit 7 carries fCondFmtCalc and bit 8 fNotPublished; bits 5 and 6 and those above 8 are
+      // Low 7 bits hold the colour index, so values range from 0 to 127.
+      this._icvPlain12 = (byte)(reserved1 & 0x7F);
+      // Bit 7 carries fCondFmtCalc and bit 8 fNotPublished; bits above 8 are
       // discarded on read.
       this._fCondFmtCalc = (byte)((reserved1 >> 7) & 0x01);
       this._fNotPublished = (byte)((reserved1 >> 8) & 0x01);
@@ -108,7 +108,7 @@ namespace FarPoint.Excel
     public void Write(BinaryWriter writer)
     {
       int reserved = 0;
-      // icvPlain12 is OR'd in without masking, so a value above 31 spills into the neighbouring
+      // icvPlain12 is OR'd in without masking, so a value above 127 spills into the neighbouring
       // bits.
       reserved |= _icvPlain12;
       reserved |= _fCondFmtCalc << 7;

@@ -33,10 +33,10 @@ namespace FarPoint.Excel
 				else 
 				{
 					// Even with fHighByte clear, any byte above 127 switches decoding to two bytes
-					// per character.
+					// per character when rgb holds at least cch*2 bytes.
 					for (Int32 i = 0; i < rgb.Length; i++)
 					{
-						if (rgb[i] > 0b_1111_111)
+						if (rgb[i] > 0b_1111_111 && rgb.Length >= cch * 2)
 						{
 							isUnicode = true;
 							break;
@@ -48,7 +48,7 @@ namespace FarPoint.Excel
 				if (isUnicode)
 					arrChars = Encoding.Unicode.GetChars(rgb, 0, cch*2);
 				else
-					arrChars = Encoding.ASCII.GetChars(rgb, 0, cch);
+					arrChars = Encoding.GetEncoding("iso-8859-1").GetChars(rgb, 0, cch);
 				return new String(arrChars);
 			}
 			// Set fHighByte before assigning text, since it decides the encoding. cch is a byte,
@@ -62,7 +62,7 @@ namespace FarPoint.Excel
 				}
 				else
 				{
-					rgb = Encoding.ASCII.GetBytes(value);
+					rgb = Encoding.GetEncoding("iso-8859-1").GetBytes(value);
 					cch = (Byte)(rgb.Length);
 				}
 			}

@@ -40,10 +40,15 @@ namespace FarPoint.Excel
 			int reserved,
 			out UCOMIStorage storage);
 
-		[DllImport("ole32.dll", CharSet=CharSet.Unicode)]
-		public static extern void ReleaseStgMedium(
+		public static void ReleaseStgMedium(
 			int type, 
-			IntPtr stgMedium);
+			IntPtr stgMedium)
+		{
+			ReleaseStgMediumNative(stgMedium);
+		}
+
+		[DllImport("ole32.dll", EntryPoint="ReleaseStgMedium")]
+		private static extern void ReleaseStgMediumNative(IntPtr stgMedium);
 
         #endregion
     }

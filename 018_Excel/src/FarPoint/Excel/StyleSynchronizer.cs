@@ -269,13 +269,14 @@ namespace FarPoint.Excel
 
 			if (cellFormatList.Count > 0)
 			{
-				// The first style's font is always font 0. It also becomes the shared DefaultFont,
-				// and the char width is reset to -1 so it is measured again.
-				fonts.Add(m_GetFont(((JalneFenXF)cellFormatList[0]).Font, ((JalneFenXF)cellFormatList[0]).ForeColor));
+				// The first style's font is always font 0. It also becomes the shared DefaultFont
+				// (Arial 10 when the style has none, as in the binary writer), and the char width is
+				// reset to -1 so it is measured again.
+				DefaultFont = ((JalneFenXF)cellFormatList[0]).Font ?? new Font("Arial", 10f);
+				fonts.Add(m_GetFont(DefaultFont, ((JalneFenXF)cellFormatList[0]).ForeColor));
 				sourceFonts.Add(((JalneFenXF)cellFormatList[0]).Font);
 				fontColors.Add(((JalneFenXF)cellFormatList[0]).ForeColor);
 				fontIds[0] = (short)(fonts.Count - 1);
-				DefaultFont = ((JalneFenXF)cellFormatList[0]).Font;
 				DefaultFontCharWidth = -1;
 			}
 
@@ -302,7 +303,7 @@ namespace FarPoint.Excel
 					if (!isFind)
 					{
 						//合致しない場合
-						fonts.Add(m_GetFont(xf.Font, xf.ForeColor));
+						fonts.Add(m_GetFont(xf.Font ?? DefaultFont, xf.ForeColor));
 						sourceFonts.Add(xf.Font);
 						fontColors.Add(xf.ForeColor);
 						fontIds[i] = fonts.Count - 1;

@@ -167,10 +167,9 @@ namespace FarPoint.Excel
 
 			icvText_ = reader.ReadInt16();
 			val = reader.ReadInt16();
-			// dlp is the low 4 bits. The reading order is masked with bits 13 and 14 but shifted
-			// by 14, so bit 13 never reaches iReadingOrder.
+			// dlp is the low 4 bits. The reading order is bits 14 and 15.
 			dlp_ = (byte) (val & 15);
-			iReadingOrder_ = (byte) ((val & 24576) >> 14);
+			iReadingOrder_ = (byte) ((val & 49152) >> 14);
 			trot_ = reader.ReadUInt16();
 		}
 		
@@ -204,7 +203,7 @@ namespace FarPoint.Excel
 			val = 0;
 			val |= dlp_ ;
 			// Write shifts iReadingOrder by 14 to match Read. Through the shown code it only ever
-			// holds 0 or 1.
+			// holds 0 to 3.
 			val |= (iReadingOrder_ << 14);
 			writer.Write((short)val);
 			writer.Write(trot_);

@@ -105,7 +105,7 @@ namespace FarPoint.Excel
                 bool multiByte = false;
                 char[] ch = null;
                 // When fHighByte is 1, rgb holds UTF-16 and cch*2 bytes are decoded. When it is 0,
-                // both branches below decode cch bytes as ASCII.
+                // cch bytes are decoded as Latin-1 if any exceeds 0x7F, otherwise as ASCII.
                 if (fHighByte == 0x01)
                     multiByte = true;
                 else
@@ -124,7 +124,7 @@ namespace FarPoint.Excel
                 {
                     if (fHighByte == 0x0)
                     {
-                        System.Text.Encoding encoding = System.Text.Encoding.ASCII;
+                        System.Text.Encoding encoding = System.Text.Encoding.GetEncoding(28591);
                         ch = encoding.GetChars(rgb, 0, cch);
                     }
                     else

@@ -248,10 +248,9 @@ namespace FarPoint.Excel
 		/// </remarks>
 		internal void Write(string value)
 		{
-			// Two bytes are counted per character. BinaryWriter encodes chars as UTF-8 by default,
-			// so this count matches only ASCII text. With other text the buffer overflows or holds
-			// trailing zeros.
-			int size = value.Length * System.Runtime.InteropServices.Marshal.SizeOf(typeof(char));
+			// Two bytes are counted per character, or the UTF-8 size when that is larger. BinaryWriter
+			// encodes chars as UTF-8 by default, so the buffer may hold trailing zeros.
+			int size = Math.Max(value.Length * System.Runtime.InteropServices.Marshal.SizeOf(typeof(char)), System.Text.Encoding.UTF8.GetByteCount(value));
 			char[] chars = new char[value.Length];
 			byte[] bytes = new byte[size];
 			MemoryStream ms = new MemoryStream(bytes);
@@ -295,7 +294,7 @@ namespace FarPoint.Excel
             int size = value.ToByteArray(out bytes);
             memStream.SetLength(memStream.Length + size);
             BinaryWriter bw = new BinaryWriter((Stream)memStream);
-            bw.Write(bytes);
+            bw.Write(bytes, 0, size);
         }
 
 		/// <summary>

@@ -25,8 +25,8 @@ namespace FarPoint.Excel
 
 
         /// <summary>
-        /// Turns a serial day number into a 1-based day, month and year. Year counting always
-        /// starts at 1900, and each pass of the year loop strips off one whole year of 365 or 366
+        /// Turns a serial day number into a 1-based day, month and year. Year counting starts
+        /// at 1900, or at 1904 in the 1904 system, and each pass of the year loop strips off one whole year of 365 or 366
         /// days.
         /// </summary>
         public static void dmyFromJulian(long julianDate, short julianStartYear, ref short day, ref short month, ref short year)
@@ -38,16 +38,17 @@ namespace FarPoint.Excel
 
             switch (julianStartYear)
             {
-                // The 1904 serial is used as the offset with no adjustment.
+                // The 1904 serial is used as the offset from 1 January 1904 with no adjustment.
                 case 1904:
+                    year = 1904;
                     break;
 
                 default:
                     // In the 1900 system the serial is made a 0-based day offset from 1 January
-                    // 1900. Serials above 366 lose one more day, so the count skips an extra day.
+                    // 1900. Serials above 60 lose one more day, so the count skips an extra day.
                     // For example, 32 becomes 31, which is 1 February 1900, and 367 becomes 365,
                     // which is 1 January 1901.
-                    if (julianDate <= 366)
+                    if (julianDate <= 60)
                         --julianDate;
                     else
                         julianDate -= 2;

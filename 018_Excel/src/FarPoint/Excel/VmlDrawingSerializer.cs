@@ -446,12 +446,13 @@ namespace FarPoint.Excel
                 int indexStroke = elementNames.IndexOf(ItemsChoiceType9.stroke);
                 DashStyle spreadDashStyle = DashStyle.Solid;
                 Color lineColor = Color.Black;
+                opacity = string.Empty;
                 if (indexStroke != -1)
                 {
                     CT_Stroke strokeValue = (CT_Stroke)shape.Items[indexStroke];
                     string strstrokeStyle = strokeValue.dashstyle;
                     // From here on, opacity holds the stroke's opacity. Without a stroke element,
-                    // the fill's opacity is still held here and is applied to the line colour.
+                    // it stays empty.
                     opacity = strokeValue.opacity;
 
                     if (!string.IsNullOrEmpty(strstrokeStyle))
@@ -1226,7 +1227,7 @@ namespace FarPoint.Excel
                     claintDataValues.Add(ST_TrueFalseBlank.Item);
                     clentDataValueTyps.Add(ItemsChoiceType8.ColHidden);
                 }
-                if (((ExcelNoteShape)shape).Show == true)
+                if (((ExcelNoteShape)shape).Show == true && wb is ISupportedProduct && ((ISupportedProduct)wb).Product == SupportedProduct.SpreadWin)
                 {
                     claintDataValues.Add(ST_TrueFalseBlank.Item);
                     clentDataValueTyps.Add(ItemsChoiceType8.Visible);

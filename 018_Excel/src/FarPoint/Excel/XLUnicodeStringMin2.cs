@@ -96,9 +96,11 @@ namespace FarPoint.Excel
     {
       get
       {
-        // Size multiplies the count by the size of a freshly constructed string, so strings whose
-        // size differs from that are not reflected.
-        return 2 + (this.Strings.Length) * (new XLUnicodeStringNoCch().Size);
+        // Size sums the sizes of the strings held in Strings.
+        int size = 2;
+        foreach (XLUnicodeStringNoCch item in this.Strings)
+          size += item.Size;
+        return size;
       }
     }
     #endregion

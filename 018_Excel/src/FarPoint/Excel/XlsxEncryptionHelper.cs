@@ -103,25 +103,24 @@ namespace FarPoint.Excel
                     int num_bat_per_xbat = xbat_count2 * 128 + 109;
                     int j = 0;
 
+                    int k = 0;
                     for (i = 0; i < num_bat_per_xbat; i++)
                     {
-
-                        if (i < bat_blocks)
+                        // Is it the time to put link to next XBAT in's
+                        // queue? We reserve last entry of each XBAT sector for this
+                        int pos = i - 109;
+                        // Is it the time to enter p of XBAT
+                        if (pos >= 0 && pos % 128 == 127)
                         {
-
-                            // Is it the time to put link to next XBAT in's
-                            // queue? We reserve last entry of each XBAT sector for this
-                            // First time (when i=109,) optimal placement would be some less, it's ok
-                            int pos = i - 109;
-                            // Is it the time to enter p of XBAT
-                            if (pos > 0 && pos % 128 == 0)
-                            {
-                                j++;
-                                bats.Add(j);
-                            }
+                            j++;
+                            bats.Add(j < xbat_count2 ? j : -2);
+                        }
+                        else if (k < bat_blocks)
+                        {
                             // BAT sectors come straight after the XBAT sectors in the file, so
                             // their sector numbers are shifted by xbat_count2.
-                            bats.Add(i + xbat_count2); // enter actual bat index value
+                            bats.Add(k + xbat_count2); // enter actual bat index value
+                            k++;
                         }
                         else
                         {

@@ -39,7 +39,9 @@ namespace FarPoint.Excel
                 return false;
             ZipEntry entry = new ZipEntry(fileName);
             byte[] buffer = new byte[fileStream.Length];
-            fileStream.Read(buffer, 0, (int)fileStream.Length);
+            int total = 0, n;
+            while (total < buffer.Length && (n = fileStream.Read(buffer, total, buffer.Length - total)) > 0)
+                total += n;
             entry.DateTime = DateTime.Now;
             entry.Size = fileStream.Length;
             // The same Crc32 is reused across entries, so it must be reset, or the previous

@@ -133,7 +133,7 @@ internal class LegendGroup : ChartRecordBase
             structure = (UndefinedBiff8Structure) a[b + num];
         }
         // Future-record blocks may repeat, and each one may be closed by its own END. That END is
-        // consumed here so the loop can see a following block.
+        // consumed here only when another block follows it, so the loop can see that block.
         while (structure.Type == BiffRec.CRTMLFRT)
         {
             CrtMlFrtBlock item = new CrtMlFrtBlock(this, a, b + num);
@@ -143,7 +143,7 @@ internal class LegendGroup : ChartRecordBase
                 p_f.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
-            if (structure.Type == BiffRec.END)
+            if ((structure.Type == BiffRec.END) && (((UndefinedBiff8Structure) a[b + num + 1]).Type == BiffRec.CRTMLFRT))
             {
                 num++;
                 structure = (UndefinedBiff8Structure) a[b + num];

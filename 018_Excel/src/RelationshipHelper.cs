@@ -110,6 +110,7 @@ class RelationshipHelper
                     if (!string.IsNullOrEmpty(rel.Target))
                     {
                         if (rel.Target.StartsWith("http://", StringComparison.OrdinalIgnoreCase) ||
+                            rel.Target.StartsWith("https://", StringComparison.OrdinalIgnoreCase) ||
                             rel.Target.StartsWith("file:///", StringComparison.OrdinalIgnoreCase) ||
                             (rel.Target.EndsWith(".xlsm", StringComparison.OrdinalIgnoreCase) &&
                              rel.Type.EndsWith("externalLinkPath", StringComparison.OrdinalIgnoreCase)))

@@ -122,8 +122,8 @@ internal class SeriesChartGroup : ChartRecordBase
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
-		// A reference with a zero count is not added. The loop then sees the same record again, so
-		// a BRAI that fails to parse repeats forever.
+		// A reference with a zero count is not added. The loop then skips that record and moves on
+		// to the next one.
 		while (undefinedBiff8Structure.Type == BiffRec.BRAI)
 		{
 			SeriesValueRecord reference = new SeriesValueRecord(this, records, index + consumed);
@@ -136,9 +136,13 @@ internal class SeriesChartGroup : ChartRecordBase
 					this.hasCustomSeries = true;
 				}
 			}
+			else
+			{
+				consumed++;
+			}
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
-		// A data format that parses to nothing repeats the same way as a failed reference above.
+		// A data format that parses to nothing is skipped the same way as a failed reference above.
 		while (undefinedBiff8Structure.Type == BiffRec.DATAFORMAT)
 		{
 			SeriesFormatBlock format = new SeriesFormatBlock(this, records, index + consumed);
@@ -146,6 +150,10 @@ internal class SeriesChartGroup : ChartRecordBase
 			{
 				consumed += format.ewq;
 				base.p_f.Add(format);
+			}
+			else
+			{
+				consumed++;
 			}
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}

@@ -555,7 +555,7 @@ internal class ShapeFill : ChartRecordBase
         {
             GelFrame frt = new GelFrame();
             frt.OPT1 = CreatePrimaryOptions(30, 180);
-            frt.OPT2 = CreateTertiaryOptions(10, 60);
+            frt.OPT2 = CreateTertiaryOptions(11, 66);
 
             // The record size is the sum of both option blocks. It has to be set after both blocks
             // are built.

@@ -212,7 +212,7 @@ internal class SheetCellData : ChartRecordBase
                         AddString(boolErr.CellField.Column, s);
                     }
                     else if (siindex.numIndex == 3) // log chart
-                        AddLogNumber(boolErr.CellField.Column, boolErr.BoolOrError.bBoolErr);
+                        AddLogNumber(boolErr.CellField.Column, BoolErrToDouble(boolErr.BoolOrError.bBoolErr));
                 }
                 // Read Blank
                 else if (undefined.Type == BiffRec.BLANK)
@@ -286,6 +286,13 @@ internal class SheetCellData : ChartRecordBase
 
                         return o;
                     }
+
+                    if (r != null)
+                    {
+                        r.Close();
+                    }
+
+                    return o;
                 }
             }
         } // while (undefined.Type == BiffRec.SIINDEX)
@@ -326,15 +333,15 @@ internal class SheetCellData : ChartRecordBase
     private string BoolErrToText(byte a, byte b) // BOOLERR.bBoolErr: BOOLERR.fError
     {
         string s = string.Empty;
-        // A first byte of 0x01 always reads as "True". Otherwise the second byte selects an error
-        // text, and any code not listed gives "False".
-        if (a == 0x01)
+        // A second byte of 0x00 marks a boolean: "True" for a first byte of 0x01, else "False".
+        // Otherwise the first byte selects an error text, and any code not listed gives "False".
+        if (b == 0x00)
         {
-            s = "True";
+            s = (a == 0x01) ? "True" : "False";
         }
         else
         {
-            switch (b)
+            switch (a)
             {
                 case 0x00:
                     s = "#NULL!";

@@ -117,7 +117,7 @@ internal partial class ChartAxisBuilder
                 seriesOffset += chartSeries.Count;
             }
 
-            if (seriesType == SeriesType.Line && lineFound == false)
+            if (seriesType == SeriesType.Bar && lineFound == false)
             {
                 firstLineDirection = isColumn;
                 lineFound = true;
@@ -126,7 +126,7 @@ internal partial class ChartAxisBuilder
             typeIndex++;
         }
 
-        // Only the first chart that reports SeriesType.Line decides the returned direction. If no
+        // Only the first chart that reports SeriesType.Bar decides the returned direction. If no
         // chart does, isColumn is returned as true, even when the last chart was a horizontal bar.
         // is3D and seriesType are left as the last chart in the array set them.
         isColumn = firstLineDirection;

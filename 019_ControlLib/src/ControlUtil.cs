@@ -238,9 +238,12 @@ namespace ControlLib
 
             using (FileStream fs = new FileStream(Filename, FileMode.Open, FileAccess.Read))
             {
-                // The stream is closed when the using block ends, yet GDI+ may need the stream for
-                // the image's whole lifetime.
-                img = Image.FromStream(fs);
+                // The file is copied into memory because GDI+ may need the stream for the image's
+                // whole lifetime, and the file stream is closed when the using block ends.
+                MemoryStream ms = new MemoryStream();
+                fs.CopyTo(ms);
+                ms.Position = 0;
+                img = Image.FromStream(ms);
             }
             return img;
         }

@@ -482,17 +482,14 @@ namespace BRASATEC.Analysis.HbReg.Engine
                         dRunningJumpSize = 0.99 * dRunningJumpSize + 0.01 * dJumpSize;
                     }
 
-                    // Sums the upper triangle of Lambda per row into adMeanBeta. The summary later
+                    // Sums the diagonal of Lambda per row into adMeanBeta. The summary later
                     // divides this by SavedDrawCount.
                     if (bHasBurnedIn && bSaveThisDraw) 
                     {
-                        // Accumulate the upper triangle of the covariance matrix
+                        // Accumulate the diagonal of the covariance matrix
                         for (int iVariable = 0; iVariable < Provider.VariableCount; iVariable++) 
                         {
-                            for (int iDimension = iVariable; iDimension < Provider.VariableCount; iDimension++) 
-                            {
-                                adMeanBeta [iVariable] += mtrxLambda [iVariable] [iDimension];
-                            }
+                            adMeanBeta [iVariable] += mtrxLambda [iVariable] [iVariable];
                         }
                     }
 
@@ -1698,6 +1695,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
 
             for (int resp = 0; resp < Provider.RespondentCount; resp++)
             {
+                if (progress != null)
                 progress.SetStatusMessage (
                     string.Format ("Calculating t-ratios ({0}/{1})...", resp + 1, Provider.RespondentCount), 
                     ((double)resp + 1) / Provider.RespondentCount);
@@ -1790,6 +1788,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
 
                 for (int iRespondent = 0; iRespondent < Provider.RespondentCount; iRespondent++)
                 {
+                    if (progress != null)
                     progress.SetStatusMessage (
                         string.Format ("Writing case ({0}/{1})...", iRespondent + 1, Provider.RespondentCount), 
                         ((double)iRespondent + 1) / Provider.RespondentCount);
@@ -1836,6 +1835,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
                     for (int iRespondent = 0; iRespondent < Provider.RespondentCount; iRespondent++) 
                     {
                         // Update progress...
+                        if (progress != null)
                         progress.SetStatusMessage (
                             string.Format ("Writing case ({0}/{1})...", iRespondent + 1, Provider.RespondentCount), 
                             ((double)iRespondent + 1) / Provider.RespondentCount);
@@ -1882,6 +1882,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
                     for (int iRespondent = 0; iRespondent < Provider.RespondentCount; iRespondent++)
                     {
                         // Update progress...
+                        if (progress != null)
                         progress.SetStatusMessage(
                             String.Format("Writing case ({0}/{1})...", iRespondent + 1, Provider.RespondentCount),
                             ((double)iRespondent + 1) / Provider.RespondentCount);
@@ -1923,6 +1924,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
                 for (int iRespondent = 0; iRespondent < Provider.RespondentCount; iRespondent++)
                 {
                     // Update progress..
+                    if (progress != null)
                     progress.SetStatusMessage(
                         String.Format("Writing case ({0}/{1})...", iRespondent + 1, Provider.RespondentCount),
                         ((double)iRespondent + 1) / Provider.RespondentCount);

@@ -60,9 +60,9 @@ namespace BRASATEC.Files.Csv.CultureConverter {
                 return listfield.ToArray();
             }
             catch(Exception){
-                // Any read failure returns null, which ends the copy loop just as end of file
-                // does.
-                return null;
+                // Any read failure is passed on to the caller, so the copy stops with an error
+                // rather than looking like end of file.
+                throw;
             }
         }
 

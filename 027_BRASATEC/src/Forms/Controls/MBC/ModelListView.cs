@@ -50,6 +50,7 @@ namespace BRASATEC.Forms.Controls.MBC
         {
             // Each call rebuilds the list from varinfo. An item's Index is the variable's position
             // in varinfo, not its position in the list.
+            UnsubscribeVariableInfo();
             VariableInfo = varinfo;
             VariableInfo.VariableTypeChanged += new VariableTypeChangedHandler(VariableTypeChanged);
             VariableInfo.VariableLabelChanged += VariableChanged;
@@ -107,6 +108,16 @@ namespace BRASATEC.Forms.Controls.MBC
                 {
                     MessageBox.Show((ex.InnerException ?? ex).Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 }
+            }
+        }
+
+        private void UnsubscribeVariableInfo()
+        {
+            if (VariableInfo != null)
+            {
+                VariableInfo.VariableTypeChanged -= new VariableTypeChangedHandler(VariableTypeChanged);
+                VariableInfo.VariableLabelChanged -= VariableChanged;
+                VariableInfo.VariableOffstateChanged -= VariableInfo_VariableOffstateChanged;
             }
         }
 
@@ -180,6 +191,10 @@ namespace BRASATEC.Forms.Controls.MBC
         /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                UnsubscribeVariableInfo();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -182,7 +182,7 @@ internal class AffixedNumericUpDown : NumericUpDown
                 this.EditBox.SelectionLength = this.selectionLength;
                 this.updating = initializing;
             }
-            else if (!(string.IsNullOrEmpty(base.Text) || (base.Text == CultureInfo.CurrentCulture.NumberFormat.NegativeSign)))
+            else if (!(string.IsNullOrEmpty(base.Text) || (base.Text == CultureInfo.CurrentCulture.NumberFormat.NegativeSign) || this.IsPartialBelowMinimum(base.Text)))
             {
                 this.updating = true;
                 base.Text = this.lastText;
@@ -191,6 +191,18 @@ internal class AffixedNumericUpDown : NumericUpDown
                 this.updating = false;
             }
         }
+    }
+
+    /// <summary>
+    /// True when the text is a non-negative number below Minimum that typing more digits may
+    /// still bring into range; OnValidating settles it when editing ends.
+    /// </summary>
+    private bool IsPartialBelowMinimum(string text)
+    {
+        decimal value;
+        return decimal.TryParse(this.StripSuffix(text), out value)
+            && (!this.IntegerOnly || (value == Math.Truncate(value)))
+            && (value >= 0M) && (value < base.Minimum);
     }
 
     private TextBox EditBox

@@ -86,8 +86,8 @@ internal static class AxisGeometry
 				}
 			}
 			result = Math.Max(Math.Min(result, maximum), minimum) - minimum;
-			// A range with equal maximum and minimum divides by zero here.
-			result /= maximum - minimum;
+			// A range with equal maximum and minimum leaves the result at 0.
+			result = ((maximum == minimum) ? 0.0 : (result / (maximum - minimum)));
 		}
 		return result;
 	}
@@ -185,7 +185,7 @@ internal static class AxisGeometry
 		switch (type)
 		{
 		case AxisInfo.AxisType.X:
-			result = source._z._i;
+			result = source._z != null && source._z._i;
 			break;
 		case AxisInfo.AxisType.Y:
 			if (source.pl)

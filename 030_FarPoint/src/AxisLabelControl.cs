@@ -137,6 +137,7 @@ internal class AxisLabelControl : UserControl {
 		Axis targetAxis = settings.TargetAxis;
 		if (targetAxis is ValueAxis || targetAxis is RadarValueAxis) {
 			checkBoxLabelNegativeRed.Enabled = settings.LabelVisible;
+			checkBoxLabelNegativeRed.Visible = true;
 			checkBoxMultiLevel.Visible = false;
 			return;
 		}
@@ -246,11 +247,13 @@ internal class AxisLabelControl : UserControl {
 					((IDisposable)axisLabelFormatter).Dispose();
 				}
 				axisLabelFormatter = null;
+				settings.LabelFormatter = null;
 			}
 			// A null Formatter empties the box. Through saveSettings, an empty box is stored as an
 			// empty number-format string.
 			textBoxLabelFormat.Text = dialog.Formatter == null ? string.Empty : dialog.Formatter.ToString();
 			textBoxLabelFormat.ReadOnly = false;
+			saveSettings();
 		}
 	}
 

@@ -230,10 +230,10 @@ internal static class AxisLayoutHelper
             case AxisLocation.Near:
             case AxisLocation.Origin:
             case AxisLocation.Value:
-            case AxisLocation.Maximum:
+            case AxisLocation.Minimum:
                 return AngleLocation + (num * s1);
             case AxisLocation.Far:
-            case AxisLocation.Minimum:
+            case AxisLocation.Maximum:
                 return AngleLocation - (num * s1);
         }
         return AngleLocation - (num * s1);
@@ -245,7 +245,7 @@ internal static class AxisLayoutHelper
         switch (aIndex)
         {
             case AxisInfo.AxisType.X:
-                flag = rangeInfo.AxisRange.Inverted;
+                flag = rangeInfo.AxisRange != null && rangeInfo.AxisRange.Inverted;
                 break;
             case AxisInfo.AxisType.Y:
                 if (rangeInfo.IsLogarithmic)

@@ -148,6 +148,7 @@ internal partial class AxisOptionsPanel : UserControl
   
     public void LoadAxis(Axis axis)
     {
+        this.axis = null;
         this.txtLocationCustomValue.Location = new System.Drawing.Point(this.rbCustom.Location.X + this.rbCustom.Width + 30, this.rbCustom.Location.Y);
 
        

@@ -116,7 +116,7 @@ internal class BoundedMaskedTextBox
 		{
 			if (string.IsNullOrEmpty(this.StoredText))
 			{
-				throw(new ArgumentException("value"));
+				return false;
 			}
 		}
 		else

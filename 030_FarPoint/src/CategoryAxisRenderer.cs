@@ -103,7 +103,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
             if (series is ICompositeSeries)
             {
                 ICompositeSeries composite = (ICompositeSeries)series;
-                firstSeries = (YSeries)composite.Series[0];
+                firstSeries = composite.Series.Count > 0 ? (YSeries)composite.Series[0] : null;
             }
             else
                 firstSeries = series;
@@ -310,6 +310,7 @@ internal class CategoryAxisRenderer : AxisPainterBase
     {
         // With no Graphics supplied, as in the 3D path, a Graphics is created from the current
         // OpenGL device context so labels can still be measured.
+        bool ownsGraphics = g == null;
         if (g == null)
         {
             g = Graphics.FromHdc(NativeOpenGl.GetCurrentDC());
@@ -351,6 +352,8 @@ internal class CategoryAxisRenderer : AxisPainterBase
                 offsets[depth] = new Tuple<float, float>(offsets[depth - 1].Item1 + offsets[depth - 1].Item2 + 10, maxExtent);
             }
         }
+        if (ownsGraphics)
+            g.Dispose();
         return offsets;
     }
 

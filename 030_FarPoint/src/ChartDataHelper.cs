@@ -1075,7 +1075,7 @@ internal static class ChartDataHelper
                             seriesList = (series2 as IMixSeries).Series;
                         }
 
-                        if (seriesList.Contains(series))
+                        if (seriesList.Contains(series) || (((object)series2) == ((object)item)))
                         {
                             names = area2.Series;
                         }

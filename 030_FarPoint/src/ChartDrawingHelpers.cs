@@ -362,7 +362,12 @@ internal static class ChartDrawingHelpers
         // The texture is built for a rectangle of the given size at the origin. It is rotated
         // first and then moved to the first path point, because the Append order applies the
         // rotation about the origin before the translation.
-        TextureBrush textureBrush = (TextureBrush)ChartDrawingHelpers.CreateBrush(a, new RectangleF(PointF.Empty, b));
+        Brush brush = ChartDrawingHelpers.CreateBrush(a, new RectangleF(PointF.Empty, b));
+        TextureBrush textureBrush = brush as TextureBrush;
+        if (textureBrush == null)
+        {
+          return brush;
+        }
         if (c != 0f)
         {
           textureBrush.RotateTransform(c, MatrixOrder.Append);

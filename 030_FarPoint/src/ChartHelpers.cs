@@ -1376,7 +1376,7 @@ internal static class ChartHelpers
 				string label = string.Empty;
 				if (level != -1)
 				{
-					series.categoryData.TryGetBoundText(level, index, out label);
+					series.categoryData.TryGetBoundText(index, level, out label);
 				}
 				else
 				{
@@ -1607,7 +1607,7 @@ internal static class ChartHelpers
 		object item = list[index];
 		if (string.IsNullOrEmpty(propertyName))
 		{
-			list[index] = item;
+			list[index] = value;
 		}
 		else
 		{
@@ -1694,7 +1694,7 @@ internal static class ChartHelpers
 		object item = list[index];
 		if (string.IsNullOrEmpty(propertyName))
 		{
-			list[index] = item;
+			list[index] = value;
 		}
 		else
 		{

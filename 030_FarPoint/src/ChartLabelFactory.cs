@@ -964,10 +964,18 @@ internal static class ChartLabelFactory
 					IChartSupportDataSource iChartSupportDataSource = (IChartSupportDataSource)treeData.Categories.DataSource;
 					if (iChartSupportDataSource.CanConvertToDateTime())
 					{
-						// Here the category text is parsed as a double using the current culture.
-						// A non-numeric category throws a FormatException.
-						double value = double.Parse(treeData.Nodes[index].Category);
-						return Formatter.FormatDouble(value);
+						// Here the category text is parsed as a double using the current culture,
+						// or else as a date. Text that is neither is shown as it is.
+						double value;
+						if (double.TryParse(treeData.Nodes[index].Category, out value))
+						{
+							return Formatter.FormatDouble(value);
+						}
+						DateTime dateValue;
+						if (DateTime.TryParse(treeData.Nodes[index].Category, out dateValue))
+						{
+							return Formatter.FormatDouble(dateValue.ToOADate());
+						}
 					}
 				}
 				// A node with a null or empty category falls back to its 1-based position.

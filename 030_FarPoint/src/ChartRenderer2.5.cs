@@ -98,18 +98,17 @@ static partial class ChartRenderer2
             float czb0 = cz - bz * sa;
             float czb1 = cz - bz * sb;
 
-            // l1 and l2 scale the side normals at the two edges of a segment; the normal leans by
-            // the difference between the two radii, so a cone-shaped side is shaded as sloping.
-            // When ratio1 equals ratio2 the normal is purely radial.
-            float l1 = (float)System.Math.Sqrt(System.Math.Pow((bz - az) * ca, 2) + System.Math.Pow((bx - ax) * sa, 2));
-            float l2 = (float)System.Math.Sqrt(System.Math.Pow((bz - az) * cb, 2) + System.Math.Pow((bx - ax) * sb, 2));
-            // If ratio1 equals ratio2, bz-az and bx-ax are zero and so are l1 and l2, so these
-            // divisions give NaN normals.
-            float c0x = System.Math.Abs(bz - az) * ca / l1; float c0y = 0;
-            float c1x = System.Math.Abs(bz - az) * cb / l2;
+            // l1 and l2 scale the side normals at the two edges of a segment; the normal follows
+            // the ellipse's shape taken from the box extents and has no y component.
+            float l1 = (float)System.Math.Sqrt(System.Math.Pow((z2 - z1) * ca, 2) + System.Math.Pow((x2 - x1) * sa, 2));
+            float l2 = (float)System.Math.Sqrt(System.Math.Pow((z2 - z1) * cb, 2) + System.Math.Pow((x2 - x1) * sb, 2));
+            // The box extents do not depend on the ratios, so l1 and l2 stay nonzero even when
+            // ratio1 equals ratio2.
+            float c0x = (z2 - z1) * ca / l1; float c0y = 0;
+            float c1x = (z2 - z1) * cb / l2;
 
-            float c0z = -(System.Math.Abs(bx - ax) * sa) / l1;
-            float c1z = -(System.Math.Abs(bx - ax) * sb) / l2;
+            float c0z = -((x2 - x1) * sa) / l1;
+            float c1z = -((x2 - x1) * sb) / l2;
 
 
             OpenGlNative.glBegin(QuadsPrimitive);
@@ -334,13 +333,13 @@ static partial class ChartRenderer2
             float czb1 = cz + bz * sa;
             float czb2 = cz + bz * sb;
 
-            float l1 = (float)System.Math.Sqrt(System.Math.Pow((bz - az) * ca, 2) + System.Math.Pow((by - ay) * sa, 2));
-            float l2 = (float)System.Math.Sqrt(System.Math.Pow((bz - az) * cb, 2) + System.Math.Pow((by - ay) * sb, 2));
+            float l1 = (float)System.Math.Sqrt(System.Math.Pow((z2 - z1) * ca, 2) + System.Math.Pow((y2 - y1) * sa, 2));
+            float l2 = (float)System.Math.Sqrt(System.Math.Pow((z2 - z1) * cb, 2) + System.Math.Pow((y2 - y1) * sb, 2));
             float c0x = 0; float c1x = 0;
-            float c0y = System.Math.Abs(bz - az) * ca / l1;
-            float c1y = System.Math.Abs(bz - az) * cb / l2;
-            float c0z = System.Math.Abs(by - ay) * sa / l1;
-            float c1z = System.Math.Abs(by - ay) * sb / l2;
+            float c0y = (z2 - z1) * ca / l1;
+            float c1y = (z2 - z1) * cb / l2;
+            float c0z = (y2 - y1) * sa / l1;
+            float c1z = (y2 - y1) * sb / l2;
 
             OpenGlNative.glBegin(QuadsPrimitive);
 

@@ -334,11 +334,12 @@ static partial class ChartRenderer2
 		OpenGlNative.glVertex3f(x2, y2, z2);
 		OpenGlNative.glVertex3f(x3, y3, z3);
 		OpenGlNative.glVertex3f(x4, y4, z4);
-		// Eight vertices are always emitted, as the caller's primitive expects.
+		// Eight vertices are always emitted, as the caller's primitive expects. The corners come
+		// as 1-2 over 3-4 (a surface cell), so the edges are 1-2, 3-4, 1-3 and 2-4.
 		OpenGlNative.glVertex3f(x1, y1, z1);
 		OpenGlNative.glVertex3f(x3, y3, z3);
 		OpenGlNative.glVertex3f(x2, y2, z2);
-		OpenGlNative.glVertex3f(x2, y2, z2);
+		OpenGlNative.glVertex3f(x4, y4, z4);
 	}
 
 	//

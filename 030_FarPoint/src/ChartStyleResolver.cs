@@ -318,6 +318,10 @@ internal class ChartStyleResolver
                 line = new NoLine();
             }
         }
+        if (line == null)
+        {
+            line = GrayLine;
+        }
         return ChartDrawingHelpers.ToGrayscaleLine(line, dimmed);
     }
 
@@ -1576,7 +1580,7 @@ internal class ChartStyleResolver
             // colour.
             fill = SeriesFills[((pointIndex != -1) ? pointIndex : seriesIndex) % SeriesFills.Length];
         }
-        return fill;
+        return ChartDrawingHelpers.ToGrayscaleFill(fill, dimmed);
     }
 
     /// <summary>

@@ -156,6 +156,7 @@ internal class ChartTreeData : ICloneable
         this.mobjYFormulaList = treeData.Values;
         this.BuildMode = treeData.BuildMode;
         this.bIsVertical = treeData.bIsVertical;
+        this.Separator = treeData.Separator;
         this.isTree = true;
         AddHandler();
     }
@@ -224,6 +225,7 @@ internal class ChartTreeData : ICloneable
         this.mintRootTreeNode.PointIndex = -1;
         lastLevel = 0;
         this.mlstPointIndexMap = new List<ChartTreeNode>();
+        this.realSequenceIndexes = new List<int>();
         int maxPointIndex = 0;
         int maxColumnCount = mobjXFormulaList1.MaxColumnCount;
         int Count = mobjXFormulaList1.Count;

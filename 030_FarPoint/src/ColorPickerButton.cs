@@ -80,9 +80,9 @@ internal class ColorPickerButton : Button
 
     protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
     {
-        // A fresh bitmap is loaded at the new scale, but old and new colours here are the same, so
-        // no pixels are recoloured.
-        ReplaceSwatchColor(FarPoint.Win.DPISupporting.DPIUtils.GetBitmap(Assembly.GetAssembly(typeof(ColorPickerButton)), imageResourceName, factor.Width), SelectedColor, SelectedColor);
+        // A fresh bitmap is loaded at the new scale and its placeholder pixels are recoloured to
+        // the selected colour.
+        ReplaceSwatchColor(FarPoint.Win.DPISupporting.DPIUtils.GetBitmap(Assembly.GetAssembly(typeof(ColorPickerButton)), imageResourceName, factor.Width), placeholderColor, SelectedColor);
         base.ScaleControl(factor, specified);
     }
 

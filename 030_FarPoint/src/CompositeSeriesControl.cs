@@ -132,6 +132,8 @@ internal class CompositeSeriesControl : System.Windows.Forms.UserControl
 				this.pnlStackedSeries.Visible = false;
 				this.pnlClusterdSeries.Visible = true;
 				this.fpNumericUpDownClusteredGapDepth.Enabled = this.trackBarClusteredGapDepth.Enabled = labelClusteredGapDepth.Enabled = (this.viewType == FarPoint.Win.Chart.ChartViewType.View3D);
+				labelOrigin.Enabled = checkBoxAutoOrigin.Enabled = true;
+				trackBarOverlap.Enabled = labelOverlap.Enabled = fpNumericUpDownOverlap.Enabled = true;
 			}
 			else if(this.series is FarPoint.Win.Chart.ClusteredBoxWhiskerSeries)
 			{

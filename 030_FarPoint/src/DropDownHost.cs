@@ -202,8 +202,8 @@ internal class DropDownHost : DropDownBase
 
                     // Details is expected as six comma-separated values; items 2 and 3 are drawn
                     // after the margin labels, offset by round_gap. Other counts draw only the
-                    // labels. A null Details throws here.
-                    var arr = si.Details.Split(',');
+                    // labels, as does a null Details.
+                    var arr = (si.Details ?? string.Empty).Split(',');
 
                     if (arr.Length == 6)
                     {

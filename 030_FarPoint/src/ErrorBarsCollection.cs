@@ -49,7 +49,7 @@ class ErrorBarsCollection {
 	}
 
 	public ErrorBars CreateErrorBars(ErrorBarType type, ErrorBarDirection direction, int index) {
-		ErrorBars bars = new ErrorBars(this.series, direction, ErrorBarType.Both, ErrorBarValueType.StandardError, false);
+		ErrorBars bars = new ErrorBars(this.series, direction, type, ErrorBarValueType.StandardError, false);
 		// The indexer setter also points the new bars at this collection's series.
 		this[index] = bars;
 		this.series?.m_h();

@@ -654,6 +654,10 @@ namespace FarPoint.Win.Chart
             this.fillValue = (Fill)info.GetValue("fill", typeof(Fill));
             this.borderValue = (Line)info.GetValue("border", typeof(Line));
             this.valueCollection = (DoubleCollection)info.GetValue("values", typeof(DoubleCollection));
+            this.valueCollection.Changed += OnValuesChanged;
+            this.categoryData.Changed += OnCategoriesChanged;
+            this.seriesData = new SeriesDataBuilder(CategoryNames, valueCollection);
+            this.seriesData.SeriesDataChanged += new EventHandler(this.OnSeriesDataModified);
         }
 
         internal override void ValidateLabelTextDirection(TextDirection _direct)

@@ -321,7 +321,7 @@ namespace FarPoint.Win.Chart
             for (int k = 0; k < count; k++)
             {
                 MarkerElement marker = layout.Markers[k];
-                int pointIndex = marker.Order;
+                int pointIndex = marker != null ? marker.Order : -1;
                 if (marker != null)
                 {
                     if (layout.IndexLists != null)
@@ -507,7 +507,7 @@ namespace FarPoint.Win.Chart
                 MarkerElement marker = data.Markers[i];
                 if (marker != null && marker.IsVisible)
                 {
-                    int trend = series.IsTotal(i) ? 0 : series.Values[i] >= 0.0 ? 1 : -1;
+                    int trend = series.IsTotal(i) ? 0 : series.Values[marker.Order] >= 0.0 ? 1 : -1;
                     Line line = this.styleProvider.ResolveWaterfallBorderByTrend(series, trend, i, true);
                     Fill fill = this.styleProvider.ResolveWaterfallFill(series, trend, i);
                     var anchorHelper = hit.Value as SeriesInfo;

@@ -320,7 +320,7 @@ namespace FarPoint.Win.Chart
             }
             if (autoLabelUnit)
             {
-                labelUnit = ChartHelpers.GetFixedUnit(maximum, minimum, majorUnit);
+                labelUnit = ChartHelpers.GetFixedUnit(minimum, maximum, majorUnit);
             }
             // Floor and ceiling snapping run only for automatic bounds, so a fixed Minimum or
             // Maximum is shown exactly as it was set.

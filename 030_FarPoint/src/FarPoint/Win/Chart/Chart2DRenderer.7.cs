@@ -367,13 +367,13 @@ namespace FarPoint.Win.Chart
 									// A begin arrow survives only on the first piece of the first
 									// segment, unless the previous point draws its own arrows;
 									// this keeps arrows from repeating at every joint.
-									if ((k != 0 && (previousHasArrows || j != 1)) || (j != 1 && previousHasArrows))
+									if (k != 0 || (j != 1 && previousHasArrows))
 									{
 										segmentLine.BeginArrowType = ArrowType.NoArrow;
 									}
 									// The end arrow follows the same rule, mirrored for the last
 									// piece of the last segment and the next point's style.
-									if ((k != group.Points.Length - 1 && (nextHasArrows || j != count - 1)) || (j != count - 1 && nextHasArrows))
+									if (k != group.Points.Length - 1 || (j != count - 1 && nextHasArrows))
 									{
 										segmentLine.EndArrowType = ArrowType.NoArrow;
 									}

@@ -738,7 +738,7 @@ namespace FarPoint.Win.Chart
 									}
 									else
 									{
-										if (ChartDrawingHelpers.IsPointInQuadMirror(x, y, y1, zero, x1, zero1, y2, x2))
+										if (ChartDrawingHelpers.IsPointInQuadMirror(x, y, zero, y1, x1, zero1, y2, x2))
 										{
 											return new SeriesHitTest(area2D, series, areaSeries, ((OrderedItem)group).Order);
 										}
@@ -1091,7 +1091,7 @@ namespace FarPoint.Win.Chart
 						}
 						else
 						{
-							if (ChartDrawingHelpers.IsPointNearSegment(x, y, lineY1, lineX, lineY3, lineX))
+							if (ChartDrawingHelpers.IsPointNearSegment(x, y, lineY1, lineX, lineY3, lineY2))
 							{
 								return new SeriesHitTest(area2D, null, series, closeMarker.TextDirectionValue);
 							}

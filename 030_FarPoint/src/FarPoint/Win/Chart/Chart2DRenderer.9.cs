@@ -194,14 +194,14 @@ namespace FarPoint.Win.Chart
 					{
 						if (ChartDrawingHelpers.IsPointNearSegment(hitX, hitY, x1, y1, x2, y2))
 						{
-							// The hit reports slot index i, not the data index, even when an index
-							// map is active.
-							return new SeriesHitTest(yPlotArea, null, series, i);
+							// The hit reports the data index carried by the part, even when an
+							// index map is active.
+							return new SeriesHitTest(yPlotArea, null, series, openRenderer.TextDirectionValue);
 						}
 					}
 					else if (ChartDrawingHelpers.IsPointNearSegment(hitX, hitY, y1, x1, y2, x2))
 					{
-						return new SeriesHitTest(yPlotArea, null, series, i);
+						return new SeriesHitTest(yPlotArea, null, series, openRenderer.TextDirectionValue);
 					}
 				}
 				if (hiloRenderer != null && hiloRenderer.IsVisible)
@@ -214,12 +214,12 @@ namespace FarPoint.Win.Chart
 					{
 						if (ChartDrawingHelpers.IsPointNearSegment(hitX, hitY, x1, y1, x2, y2))
 						{
-							return new SeriesHitTest(yPlotArea, null, series, i);
+							return new SeriesHitTest(yPlotArea, null, series, hiloRenderer.TextDirectionValue);
 						}
 					}
 					else if (ChartDrawingHelpers.IsPointNearSegment(hitX, hitY, y1, x1, y2, x2))
 					{
-						return new SeriesHitTest(yPlotArea, null, series, i);
+						return new SeriesHitTest(yPlotArea, null, series, hiloRenderer.TextDirectionValue);
 					}
 				}
 				if (closeRenderer != null && closeRenderer.IsVisible)
@@ -232,12 +232,12 @@ namespace FarPoint.Win.Chart
 					{
 						if (ChartDrawingHelpers.IsPointNearSegment(hitX, hitY, x1, y1, x2, y2))
 						{
-							return new SeriesHitTest(yPlotArea, null, series, i);
+							return new SeriesHitTest(yPlotArea, null, series, closeRenderer.TextDirectionValue);
 						}
 					}
 					else if (ChartDrawingHelpers.IsPointNearSegment(hitX, hitY, y1, x1, y2, x2))
 					{
-						return new SeriesHitTest(yPlotArea, null, series, i);
+						return new SeriesHitTest(yPlotArea, null, series, closeRenderer.TextDirectionValue);
 					}
 				}
 			}
@@ -348,7 +348,7 @@ namespace FarPoint.Win.Chart
 					// A label exists only when the point's values were finite. The label itself
 					// only requires high to be in range, so any of these three parts can still be
 					// null here.
-					if (hiloRenderer.IsVisible || openRenderer.IsVisible || closeRenderer.IsVisible)
+					if ((hiloRenderer != null && hiloRenderer.IsVisible) || (openRenderer != null && openRenderer.IsVisible) || (closeRenderer != null && closeRenderer.IsVisible))
 					{
 						// Slot i is mapped back to the data index the same way the layout did.
 						int dataIndex = pa.Scale.UseDateValues ? pa.Scale.Indexes[i] : i;
@@ -522,8 +522,7 @@ namespace FarPoint.Win.Chart
 					{
 						if (ChartDrawingHelpers.IsPointNearSegment(hitX, hitY, x1, y1, x2, y2))
 						{
-							// Candlestick hits report the data index carried by the part, unlike
-							// the OHLC and high-low bar hits, which report the slot.
+							// Candlestick hits report the data index carried by the part.
 							return new SeriesHitTest(yPlotArea, null, series, hiloRenderer.TextDirectionValue);
 						}
 					}
@@ -641,7 +640,7 @@ namespace FarPoint.Win.Chart
 				{
 					// A candlestick label can exist with only one of wick or body present, so
 					// either of them may be null here.
-					if (hiloRenderer.IsVisible || bodyRenderer.IsVisible)
+					if ((hiloRenderer != null && hiloRenderer.IsVisible) || (bodyRenderer != null && bodyRenderer.IsVisible))
 					{
 						int dataIndex = pa.Scale.UseDateValues ? pa.Scale.Indexes[i] : i;
 
@@ -1103,8 +1102,8 @@ namespace FarPoint.Win.Chart
 				BoxElement barRenderer = renderInfo.Items[i];
 				if (barRenderer != null && barRenderer.IsVisible)
 				{
-					// The left edge is read from Order, and the same Order is cast back below as
-					// the point index.
+					// The left edge is read from BoxElement.Order, which returns left; the base
+					// OrderedItem.Order is cast back below as the point index.
 					float x1 = barRenderer.Order;
 					float y1 = barRenderer.Top;
 					float x2 = barRenderer.Right;

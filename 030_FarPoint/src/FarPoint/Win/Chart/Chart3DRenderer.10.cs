@@ -142,7 +142,7 @@ namespace FarPoint.Win.Chart
 			double logBase=axis.LogarithmicBase;
 			// Same scan as for the Y scale, but it reads Z values.
 			foreach(XYZSeries series in plotArea.Series){
-				if(series.YAxisId==axis.AxisId&&(autoMin||autoMax)){
+				if(series.ZAxisId==axis.AxisId&&(autoMin||autoMax)){
 					if(series is XYZPointSeries){
 						XYZPointSeries pointSeries=(XYZPointSeries)series;
 						for(int index=0;index<pointSeries.Count;index++){

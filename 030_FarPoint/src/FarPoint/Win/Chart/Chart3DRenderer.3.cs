@@ -679,9 +679,8 @@ namespace FarPoint.Win.Chart
                 if (plotArea is YPlotArea && !((YPlotArea)plotArea).Vertical)
                 {
                     labelBounds.Location = ChartRenderer2.ProjectToScreen(rulerY, rulerX, depth);
-                    // On a horizontal plot area the far corner's first coordinate is rulerEnd -
-                    // rulerY, not rulerEnd.
-                    PointF corner = ChartRenderer2.ProjectToScreen(rulerEnd - rulerY, rulerX, depth);
+                    // On a horizontal plot area the far corner's first coordinate is rulerEnd.
+                    PointF corner = ChartRenderer2.ProjectToScreen(rulerEnd, rulerX, depth);
                     labelBounds.Width = corner.X - labelBounds.X;
                     labelBounds.Height = corner.Y - labelBounds.Y;
                 }

@@ -867,12 +867,12 @@ namespace FarPoint.Win.Chart
                                 else
                                     ChartRenderer2.DrawFilledDepthEdges(y1, x1, z1, y2, x2, z2, firstPortion, lastPortion, new SolidFill(color), baseRect);
                             }
-                            else if (yPlotArea.Vertical)
+                            else if (!this.pickMode && yPlotArea.Vertical)
                             {
                                 ChartRenderer2.DrawFilledBarEdges(x1, y1, z1, x2, y2, z2, firstPortion, lastPortion, fill, baseRect);
                                 ChartRenderer2.DrawBarEdges(x1, y1, z1, x2, y2, z2, firstPortion, lastPortion, border);
                             }
-                            else
+                            else if (!this.pickMode)
                             {
                                 ChartRenderer2.DrawFilledDepthEdges(y1, x1, z1, y2, x2, z2, firstPortion, lastPortion, fill, baseRect);
                                 ChartRenderer2.DrawDepthEdges(y1, x1, z1, y2, x2, z2, firstPortion, lastPortion, border);
@@ -903,7 +903,7 @@ namespace FarPoint.Win.Chart
                         ++this.pickCounter;
                         System.Drawing.Color color = GetPickColor(this.pickCounter);
                         ulong savedBits = this.pickIdBits;
-                        this.pickIdBits |= PickIdFlag | (ulong)((long)seriesIndex << 40) | (ulong)((long)index << 20);
+                        this.pickIdBits |= PickIdFlag | (ulong)((long)seriesIndex << 40) | (ulong)((long)pointIndex << 20);
                         this.pickIdMap.Add(this.pickCounter, this.pickIdBits);
                         this.pickIdBits = savedBits;
                         if (yPlotArea.Vertical)

@@ -335,7 +335,7 @@ namespace FarPoint.Win.Chart
 							pickCounter++;
 							ulong previousBits = pickIdBits;
 							pickIdBits |= PickIdFlag | ((ulong)i << 20);
-							pickIdBits |= (uint)l;
+							pickIdBits |= (uint)pointIndex;
 							pickIdMap.Add(pickCounter, pickIdBits);
 							Color color = GetPickColor(pickCounter);
 							pickIdBits = previousBits;

@@ -434,8 +434,8 @@ namespace FarPoint.Win.Chart
                             for (int l = 0; l < 7; l++)
                             {
                                 // Without X values, the X of a smoothed point is the spline
-                                // parameter itself, so it stays linear in the index.
-                                float xNext = mapper.ToDisplayX(hasXValues ? xSplines[k - 1].Evaluate(k - 1 + ((l + 1) / 8.0)) : (k - 1 + ((l + 1) / 8.0)));
+                                // parameter plus one, matching the 1-based point positions.
+                                float xNext = mapper.ToDisplayX(hasXValues ? xSplines[k - 1].Evaluate(k - 1 + ((l + 1) / 8.0)) : (k + ((l + 1) / 8.0)));
                                 float yNext = mapper.ToPixels(ySplines[k - 1].Evaluate(k - 1 + ((l + 1) / 8.0)));
                                 // A sub-part is skipped when either end is not finite. x1/y1 still
                                 // move on afterwards, so later parts start from the spline point

@@ -770,7 +770,15 @@ namespace FarPoint.Win.Chart
                 int pointIndex = seriesInfo.PointIndex;
                 if (pointIndex < layout.Markers.Length)
                 {
-                    MarkerElement marker = layout.Markers[pointIndex];
+                    MarkerElement marker = null;
+                    foreach (MarkerElement candidate in layout.Markers)
+                    {
+                        if (candidate != null && candidate.Order == pointIndex)
+                        {
+                            marker = candidate;
+                            break;
+                        }
+                    }
                     if (marker != null)
                     {
                         list.Clear();
@@ -1719,7 +1727,7 @@ namespace FarPoint.Win.Chart
                         }
                         else
                         {
-                            prevPt = AngleMarkRenderer.CollectSimpleHandles(metrics, size, list, prevPt);
+                            prevPt = AngleMarkRenderer.CollectDoubleHandles(metrics, size, list, prevPt);
                         }
                         for (int k = 0; k < list.Count; k++)
                         {

@@ -87,7 +87,7 @@ namespace FarPoint.Win.Chart
                 // the plot area, not by its own index.
                 if (si.SeriesGroup == null)
                     idx = si.SeriesIndex;
-                else if (si.TargetObject is ICompositeSeries || si.TargetObject is IMixSeries)
+                else if (si.TargetObject is ICompositeSeries || si.SeriesGroup is IMixSeries)
                     idx = si.SeriesGroupIndex;
                 else
                     idx = si.SeriesIndex;

@@ -575,7 +575,7 @@ namespace FarPoint.Win.Chart.Design
 
         private void numRotationAngle_ValueChanged(object sender, EventArgs e)
         {
-            if (!attached)
+            if (!attached || !numAngleCustomValue.Enabled)
                 return;
 
             this.RotationAngle = Convert.ToInt32(numAngleCustomValue.Value);

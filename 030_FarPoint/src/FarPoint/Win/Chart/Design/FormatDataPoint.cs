@@ -339,25 +339,28 @@ namespace FarPoint.Win.Chart.Design
         /// </summary>
         private void InitializeHighLowBar()
         {
-            // Unlike the other dialogs, HighLowBar recreates its editors and panels on every call
-            // with no null checks. After a series change, the old editors keep their handlers
-            // while the new ones have none.
+            // HighLowBar creates its editors and panels together, only on the first call, so the
+            // editors wired by SetupEventListeners are kept after a series change.
             this.Text = DefaultResources.FormatHighLowBarDataPoint;
-            // bevel
-            this._topBevelEditor = new BevelEditor();
-            this._bottomBevelEditor = new BevelEditor();
+            bool create = this._topBevelEditor == null;
+            if (create)
+            {
+                // bevel
+                this._topBevelEditor = new BevelEditor();
+                this._bottomBevelEditor = new BevelEditor();
 
-            // border
-            this._barBorderEditor = new BorderControl();
+                // border
+                this._barBorderEditor = new BorderControl();
 
-            // fill
-            this._barFillEditor = new FillControl();
+                // fill
+                this._barFillEditor = new FillControl();
 
-            // labels
-            this._bottomBevel = new BorderedPanel();
-            this._barBorder = new BorderedPanel();
-            this._topBevel = new BorderedPanel();
-            this._barFill = new BorderedPanel();
+                // labels
+                this._bottomBevel = new BorderedPanel();
+                this._barBorder = new BorderedPanel();
+                this._topBevel = new BorderedPanel();
+                this._barFill = new BorderedPanel();
+            }
 
             // add the labels to the list box
             this.propertyList.Items.AddRange(new object[] {
@@ -366,10 +369,13 @@ namespace FarPoint.Win.Chart.Design
                         DefaultResources.BarBorder,
                         DefaultResources.BarFill});
 
-            this.AddPropertyPanel(this._bottomBevel, this._bottomBevelEditor, DefaultResources.BottomBevel);
-            this.AddPropertyPanel(this._barBorder, this._barBorderEditor, DefaultResources.BarBorder);
-            this.AddPropertyPanel(this._topBevel, this._topBevelEditor, DefaultResources.TopBevel);
-            this.AddPropertyPanel(this._barFill, this._barFillEditor, DefaultResources.BarFill);
+            if (create)
+            {
+                this.AddPropertyPanel(this._bottomBevel, this._bottomBevelEditor, DefaultResources.BottomBevel);
+                this.AddPropertyPanel(this._barBorder, this._barBorderEditor, DefaultResources.BarBorder);
+                this.AddPropertyPanel(this._topBevel, this._topBevelEditor, DefaultResources.TopBevel);
+                this.AddPropertyPanel(this._barFill, this._barFillEditor, DefaultResources.BarFill);
+            }
 
             // update the properties from the series
 
@@ -1463,7 +1469,7 @@ namespace FarPoint.Win.Chart.Design
         protected override void OnPropertySelectedChanged(EventArgs e)
         {
             // show/hide the controls
-            if (_series != null)
+            if (_series != null && this.propertyList.SelectedItem != null)
             {
                 // SelectedItem is null when nothing is selected, for example when an empty list is
                 // rebuilt, and ToString would then throw.
@@ -1764,6 +1770,10 @@ namespace FarPoint.Win.Chart.Design
             {
                 ((WaterfallSeries)this._series).Fills[this._pointIndex] = this._barFillEditor.CurrentFill;
             }
+            else if (this._series is BoxWhiskerSeries)
+            {
+                ((BoxWhiskerSeries)this._series).Fill = this._barFillEditor.CurrentFill;
+            }
         }
 
         private void upLine_Changed(object sender, EventArgs e)
@@ -1931,9 +1941,8 @@ namespace FarPoint.Win.Chart.Design
             // The list is cleared before re-initializing because every Initialize method appends
             // its page names with AddRange. Without this, the names would be duplicated.
             propertyList.Items.Clear();
-            // Editors that already exist are kept by the null checks in most Initialize methods,
-            // so only the page list and the editor values are refreshed. InitializeHighLowBar
-            // instead creates and adds all of its editors again every time.
+            // Editors that already exist are kept by the null checks in the Initialize methods,
+            // so only the page list and the editor values are refreshed.
             InitializeFormatDialog();
 
             this.ResumeLayout();

@@ -228,9 +228,14 @@ namespace FarPoint.Win.Chart.Design
                 string symbol = !string.IsNullOrEmpty(currencyInfo.DisplayName)
                     ? currencyInfo.DisplayName
                     : ci.NumberFormat.CurrencySymbol;
+                int nameSep = symbol.IndexOf(" - ");
+                if (nameSep >= 0)
+                {
+                    symbol = symbol.Substring(0, nameSep);
+                }
                 // "{0}{1}" puts the symbol directly before the number. With DisplayName "$" and 2
-                // places the result is "$#,##0.00". For the other cultures the whole display text,
-                // including the " - name" part, becomes the prefix.
+                // places the result is "$#,##0.00". For the other cultures only the symbol before
+                // the " - name" part becomes the prefix.
                 return string.Format(m_currencyFormat, symbol, number);
             }
 

@@ -103,6 +103,10 @@ namespace FarPoint.Win.Chart
 		{
 			get
 			{
+				if (m_objOuterCollection == null)
+				{
+					m_objOuterCollection = new List<float>();
+				}
 				return ((ICollection)(m_objOuterCollection)).SyncRoot;
 			}
 		}

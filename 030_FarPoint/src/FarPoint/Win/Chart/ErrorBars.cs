@@ -319,12 +319,12 @@ namespace FarPoint.Win.Chart
 		}
 
         /// <summary>
-        /// The errorBarType argument is ignored: new bars always get Both, StandardError and end
+        /// New bars get the given errorBarType, StandardError and end
         /// caps. Any bars already in that slot are replaced without being detached from the series.
         /// </summary>
         public ErrorBars Add (ErrorBarType errorBarType ,ErrorBarDirection barDirection,int index)
 		{
-			ErrorBars o = new ErrorBars(_series, barDirection, ErrorBarType.Both, ErrorBarValueType.StandardError, false);
+			ErrorBars o = new ErrorBars(_series, barDirection, errorBarType, ErrorBarValueType.StandardError, false);
 			this[index] = o;
 			_series?.RaiseChanged();
 			return o;

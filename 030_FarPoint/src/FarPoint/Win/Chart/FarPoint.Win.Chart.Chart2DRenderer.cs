@@ -704,7 +704,7 @@ namespace FarPoint.Win.Chart
                                     // Element hits report the statistic key stored during layout.
                                     // For an outlier or inner point, that is its index in the
                                     // statistics.
-                                    return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[pointIndex][point]);
+                                    return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[i][point]);
                                 }
                             }
                         }
@@ -723,7 +723,7 @@ namespace FarPoint.Win.Chart
                             float y1 = line.Y;
                             float x2 = line.Width;
                             float y2 = line.Height;
-                            Dictionary<ElementKey, int> elementKeys = layout.PointIndexes[pointIndex];
+                            Dictionary<ElementKey, int> elementKeys = layout.PointIndexes[i];
                             // Lines without a stored key are skipped, so the lookup below cannot
                             // throw.
                             if (!elementKeys.ContainsKey(line))
@@ -738,12 +738,12 @@ namespace FarPoint.Win.Chart
                                     continue;
                                 }
 
-                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[pointIndex][line]);
+                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[i][line]);
                             }
 
                             if (ChartDrawingHelpers.IsPointNearSegment(x, y, y1, x1, y2, x2))
                             {
-                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[pointIndex][line]);
+                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[i][line]);
                             }
                         }
                     }
@@ -759,15 +759,15 @@ namespace FarPoint.Win.Chart
                             float bottom = meanMarker.BottomMargin;
                             if (ChartDrawingHelpers.IsPointInRegion(x, y, left, top, right, bottom))
                             {
-                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[pointIndex][meanMarker]);
+                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[i][meanMarker]);
                             }
                         }
                     }
 
                     if (box != null && box.IsVisible)
                     {
-                        LayoutRectangle upperEdge = layout.LeftPoints[pointIndex];
-                        LayoutRectangle lowerEdge = layout.RightPoints[pointIndex];
+                        LayoutRectangle upperEdge = layout.LeftPoints[i];
+                        LayoutRectangle lowerEdge = layout.RightPoints[i];
                         BarShape boxShape = BarShape.Box;
                         float left = box.Left;
                         float right = box.Right;
@@ -781,12 +781,12 @@ namespace FarPoint.Win.Chart
                             {
                                 if (ChartDrawingHelpers.IsPointNearSegment(x, y, upperEdge.X, upperEdge.Y, upperEdge.Width, upperEdge.Height))
                                 {
-                                    return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[pointIndex][upperEdge]);
+                                    return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[i][upperEdge]);
                                 }
 
                                 if (ChartDrawingHelpers.IsPointNearSegment(x, y, lowerEdge.X, lowerEdge.Y, lowerEdge.Width, lowerEdge.Height))
                                 {
-                                    return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[pointIndex][lowerEdge]);
+                                    return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[i][lowerEdge]);
                                 }
 
                                 return new SeriesHitTest(plotArea, clusteredSeries, boxWhiskerSeries, -1);
@@ -796,12 +796,12 @@ namespace FarPoint.Win.Chart
                         {
                             if (ChartDrawingHelpers.IsPointNearSegment(x, y, upperEdge.Y, upperEdge.X, upperEdge.Height, upperEdge.Width))
                             {
-                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[pointIndex][upperEdge]);
+                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[i][upperEdge]);
                             }
 
                             if (ChartDrawingHelpers.IsPointNearSegment(x, y, lowerEdge.Y, lowerEdge.X, lowerEdge.Height, lowerEdge.Width))
                             {
-                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[pointIndex][lowerEdge]);
+                                return new SeriesElementHitTest(plotArea, clusteredSeries, boxWhiskerSeries, pointIndex, layout.PointIndexes[i][lowerEdge]);
                             }
 
                             return new SeriesHitTest(plotArea, clusteredSeries, boxWhiskerSeries, -1);

@@ -978,7 +978,7 @@ namespace FarPoint.Win.Chart {
 					// generated from the previous source. The collection is empty afterwards
 					// rather than restored to earlier manual content.
 					if ( this.dataSource == null ) {
-						this.items.Clear();
+						this.items = new List<StringCollectionItem>();
 					}
 					// needsRefresh is still true from construction or from the last change, so
 					// this builds the items from the new source immediately.
@@ -1310,12 +1310,13 @@ namespace FarPoint.Win.Chart {
 		/// Removes all elements from the <see cref="StringCollectionCollection" />.
 		/// </summary>
 		public void Clear() {
-			// With a data source set, Clear only detaches and drops the source. The generated
-			// items stay in the list, and because RefreshItems now returns early they remain
-			// visible through Count and the indexer.
+			// With a data source set, Clear detaches and drops the source and discards the
+			// generated items, leaving an empty writable list.
 			if ( this.dataSource != null ) {
 				DetachBindingList();
 				this.dataSource = null;
+				this.items = new List<StringCollectionItem>();
+				this.maxColumnCount = 0;
 				OnChanged( EventArgs.Empty );
 				return;
 			}
@@ -1345,8 +1346,9 @@ namespace FarPoint.Win.Chart {
 			if ( index != -1 ) {
 				item.Changed -= OnItemChanged;
 				// The maximum is rescanned only when the removed item had the widest count; a
-				// narrower item cannot lower it. The scan runs before RemoveAt, so the removed
-				// item is still in the list during the scan.
+				// narrower item cannot lower it. The scan runs after RemoveAt, so the removed
+				// item is no longer in the list during the scan.
+				this.items.RemoveAt( index );
 				if ( item.Count == this.maxColumnCount ) {
 					this.maxColumnCount = 0;
 					foreach ( StringCollectionItem aItem in this.items ) {
@@ -1355,7 +1357,6 @@ namespace FarPoint.Win.Chart {
 						}
 					}
 				}
-				this.items.RemoveAt( index );
 				OnChanged( EventArgs.Empty );
 				return true;
 			} else
@@ -1383,10 +1384,12 @@ namespace FarPoint.Win.Chart {
 			if ( this.dataSource != null ) {
 				throw new NotSupportedException();
 			}
-			this.items[ index ].Changed -= OnItemChanged;
+			StringCollectionItem removed = this.items[ index ];
+			removed.Changed -= OnItemChanged;
+			this.items.RemoveAt( index );
 			// This uses the same rule as Remove: a rescan happens only when the item being removed
 			// was the widest.
-			if ( this.items[ index ].Count == this.maxColumnCount ) {
+			if ( removed.Count == this.maxColumnCount ) {
 				this.maxColumnCount = 0;
 				foreach ( StringCollectionItem aItem in this.items ) {
 					if ( aItem.Count > this.maxColumnCount ) {
@@ -1394,7 +1397,6 @@ namespace FarPoint.Win.Chart {
 					}
 				}
 			}
-			this.items.RemoveAt( index );
 			OnChanged( EventArgs.Empty );
 		}
 

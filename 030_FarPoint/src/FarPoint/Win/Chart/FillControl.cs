@@ -82,13 +82,14 @@ namespace FarPoint.Win.Chart
 
         /// <summary>
         /// Sets the label text. An empty or null caption hides the label and moves every child
-        /// control up by 20 pixels. The move is applied again on each such call.
+        /// control up by 20 pixels. The move is applied only the first time the label is hidden.
         /// </summary>
         void UpdateCaption(string text)
         {
             labelFill.Text = text;
-            if (String.IsNullOrEmpty(text))
+            if (String.IsNullOrEmpty(text) && !captionHidden)
             {
+                captionHidden = true;
                 labelFill.Visible = false;
                 foreach (Control c in Controls)
                 {
@@ -97,6 +98,7 @@ namespace FarPoint.Win.Chart
             }
         }
 
+        bool captionHidden;
         bool isLoaded;
         bool isSyncing;
 

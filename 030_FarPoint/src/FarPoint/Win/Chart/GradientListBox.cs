@@ -402,7 +402,7 @@ namespace FarPoint.Win.Chart
                     defValue = (int)this.SelectedIndex;
                     // Down on the last item wraps to the first. Both the old and the new rows are
                     // invalidated so the old highlight is cleared and the new one is painted.
-                    if (defValue == this.Items.Count - 1)
+                    if (defValue >= 0 && defValue == this.Items.Count - 1)
                     {
                         this.SelectedIndex = 0;
                         Rectangle selectedRect = this.GetItemRectangle(defValue);
@@ -454,7 +454,7 @@ namespace FarPoint.Win.Chart
                 }
             }
 
-            if (a.KeyData == Keys.Down)
+            if (a.KeyData == Keys.Down && this.SelectedIndex >= 0)
             {
                 int defValue;
                 defValue = (int)this.SelectedIndex;
@@ -468,7 +468,7 @@ namespace FarPoint.Win.Chart
                 selectedRect = this.GetItemRectangle(0);
                 this.Invalidate(selectedRect);
             }
-            else if (a.KeyData == Keys.Up)
+            else if (a.KeyData == Keys.Up && this.SelectedIndices.Count > 0)
             {
                 int a2 = (int)this.SelectedIndices[0] - 1;
                 if (a2 < 0)

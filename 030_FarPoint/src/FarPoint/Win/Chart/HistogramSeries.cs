@@ -993,6 +993,19 @@ namespace FarPoint.Win.Chart
         	this.m_binOption = (BinOption)info.GetValue(c_binOption, typeof(BinOption));
 			this.m_series = (SeriesCollection)info.GetValue(c_series, typeof(SeriesCollection));
 			this.m_values = (DoubleCollection)info.GetValue(c_values, typeof(DoubleCollection));
+			CalculatedValues = new DoubleCollection();
+			binApperances = new List<BinApperance>();
+			m_values.Changed += new System.EventHandler(this.HistogramValueSeries_Changed);
+			base.CategoryNames.Changed += new System.EventHandler(this.m_PieCategoryNames_Changed);
+			m_binOption.Changed += new EventHandler(m_BinOptionChanged);
+			this.m_series.ListChanged += new System.ComponentModel.ListChangedEventHandler(this.m_GroupSeries_ListChanged);
+			HistogramBar bar = this.internalBar;
+			if(bar != null)
+			{
+				bar.ErrorBarsChanged += new EventHandler(this.m_BarCountChanged);
+				bar.Values.Changed += new EventHandler(this.barValueSeries_Changed);
+				bar.CategoryNames.Changed += new EventHandler(this.barCategoryNamesSeries_Changed);
+			}
             
         }
 

@@ -633,8 +633,8 @@ namespace FarPoint.Win.Chart
 				{
 					newHandler = (EventHandler)System.Delegate.Combine(handler, value);
 				}
-				while (handler != System.Threading.Interlocked.CompareExchange(
-					ref _changed, newHandler, handler));
+				while (handler != (handler = System.Threading.Interlocked.CompareExchange(
+					ref _changed, newHandler, handler)));
 			}
 			remove
 			{
@@ -645,8 +645,8 @@ namespace FarPoint.Win.Chart
 				{
 					newHandler = (EventHandler)System.Delegate.Remove(handler, value);
 				}
-				while (handler != System.Threading.Interlocked.CompareExchange(
-					ref _changed, newHandler, handler));
+				while (handler != (handler = System.Threading.Interlocked.CompareExchange(
+					ref _changed, newHandler, handler)));
 			}
 		}
 
@@ -819,8 +819,8 @@ namespace FarPoint.Win.Chart
 		}
 
 		/// <summary>
-		/// Series are held in _dummySeries and added to _series only in OnDeserialization; no
-		/// handlers are attached to the collections here.
+		/// Series are held in _dummySeries and added to _series only in OnDeserialization; the
+		/// handlers are attached to the new collections here.
 		/// </summary>
 		internal PlotArea(SerializationInfo info, StreamingContext context)
 		{
@@ -837,6 +837,11 @@ namespace FarPoint.Win.Chart
 			_dummySeries = (Series[])info.GetValue("Series", typeof(Series[]));
 			_series = new SeriesCollection();
 			_size1 = (SizeF)info.GetValue("Size", typeof(SizeF));
+
+			_series.SeriesEvent += new StateChangedHandler(Series_StateChanged);
+			_series.Changed += new EventHandler(ChildObject_Changed);
+			_series.ListChanged += new ListChangedEventHandler(Series_ListChanged);
+			_lights.Changed += new EventHandler(ChildObject_Changed);
 		}
 
 		internal virtual void GetObjectData(SerializationInfo info, StreamingContext context)

@@ -440,6 +440,7 @@ namespace FarPoint.Win.Chart
 				EventHandler newHandler;
 				do
 				{
+					handler = _changed;
 					newHandler = (EventHandler)System.Delegate.Combine(handler, value);
 				}
 				while (handler != System.Threading.Interlocked.CompareExchange(
@@ -451,6 +452,7 @@ namespace FarPoint.Win.Chart
 				EventHandler newHandler;
 				do
 				{
+					handler = _changed;
 					newHandler = (EventHandler)System.Delegate.Remove(handler, value);
 				}
 				while (handler != System.Threading.Interlocked.CompareExchange(
@@ -497,6 +499,7 @@ namespace FarPoint.Win.Chart
 				ListChangedEventHandler newHandler;
 				do
 				{
+					handler = _listChanged;
 					newHandler = (ListChangedEventHandler)System.Delegate.Combine(handler, value);
 				}
 				while (handler != System.Threading.Interlocked.CompareExchange(
@@ -508,6 +511,7 @@ namespace FarPoint.Win.Chart
 				ListChangedEventHandler newHandler;
 				do
 				{
+					handler = _listChanged;
 					newHandler = (ListChangedEventHandler)System.Delegate.Remove(handler, value);
 				}
 				while (handler != System.Threading.Interlocked.CompareExchange(

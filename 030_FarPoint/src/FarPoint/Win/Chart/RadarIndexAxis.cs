@@ -1577,11 +1577,11 @@ namespace FarPoint.Win.Chart
             writer.WriteAttributeString("MinorTickLength", singleConverter.ToInvariantString(minorTickLength));
             writer.WriteAttributeString("LabelNumberFormat", labelNumberFormat);
             writer.WriteAttributeString("LabelTextDirection", LabelTextDirection.ToString());
-            writer.WriteAttributeString("LabelRotationAngle", LabelRotationAngle.ToString());
-            // Angles use the current culture's ToString here but are parsed with the invariant
-            // culture on read.
+            writer.WriteAttributeString("LabelRotationAngle", LabelRotationAngle.ToString(CultureInfo.InvariantCulture));
+            // Angles are written with the invariant culture, matching how they are parsed on
+            // read.
             writer.WriteAttributeString("TitleTextDirection", TitleTextDirection.ToString());
-            writer.WriteAttributeString("TitleRotationAngle", TitleRotationAngle.ToString());
+            writer.WriteAttributeString("TitleRotationAngle", TitleRotationAngle.ToString(CultureInfo.InvariantCulture));
 
             // Writes either the data source or the Title attribute, so that ReadXml can restore
             // whichever one applies.

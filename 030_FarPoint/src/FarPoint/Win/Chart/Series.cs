@@ -176,6 +176,7 @@ namespace FarPoint.Win.Chart
                 {
                     this._labelFormatter = series._labelFormatter;
                 }
+                this._labelFormatter.Changed += new EventHandler(this.OnLabelFormatterChanged);
             }
             // The error bar collection is cloned with this series as owner, so bars of the copy
             // refer back to the copy.

@@ -196,9 +196,12 @@ namespace FarPoint.Win.Chart
 
 		public override int GetHashCode()
 		{
-			// The hash is by reference, so two SeriesInfo objects that compare equal can still
-			// hash differently.
-			return base.GetHashCode();
+			// The hash is built from the same members that Equals compares.
+			int hash = this.PointIndex;
+			hash = (hash * 31) + ((this.PlotArea != null) ? this.PlotArea.GetHashCode() : 0);
+			hash = (hash * 31) + ((this.SeriesGroup != null) ? this.SeriesGroup.GetHashCode() : 0);
+			hash = (hash * 31) + ((this.Series != null) ? this.Series.GetHashCode() : 0);
+			return hash;
 		}
 
 	}

@@ -222,9 +222,9 @@ namespace FarPoint.Win.Chart
 		{
 			get
 			{
-				// When nothing has been stored yet the backing list is null, so this cast fails
-				// instead of reporting false.
-				return ((ICollection)(m_objBaseCollection)).IsSynchronized;
+				// When nothing has been stored yet the backing list is null, and false is
+				// reported.
+				return m_objBaseCollection != null && ((ICollection)(m_objBaseCollection)).IsSynchronized;
 			}
 		}
 
@@ -232,7 +232,7 @@ namespace FarPoint.Win.Chart
 		{
 			get
 			{
-				return ((ICollection)(m_objBaseCollection)).SyncRoot;
+				return this;
 			}
 		}
 

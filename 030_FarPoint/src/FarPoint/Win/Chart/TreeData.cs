@@ -135,7 +135,7 @@ namespace FarPoint.Win.Chart
 
 		/// <summary>
 		/// The copy shares the same category and value collections as the source and adds its own
-		/// handlers to them. Stacked is not copied, so the clone builds as not stacked.
+		/// handlers to them. Stacked is copied, so the clone builds the same way as the source.
 		/// </summary>
 		public TreeData(TreeData data)
 		{
@@ -147,6 +147,7 @@ namespace FarPoint.Win.Chart
 			this.category = data.Categories;
 			this.values = data.Values;
 			this.Sort = data.Sort;
+			this.Stacked = data.Stacked;
 			this.useValue = data.useValue;
 			this.TreeDirty = true;
 			AddHandlers();

@@ -187,9 +187,11 @@ namespace FarPoint.Win.Chart
 		protected TreemapPlotArea( SerializationInfo info, StreamingContext context )
             : base( info, context )
 		{
-			// The restored wall has no Changed handler attached here, unlike the other
+			// The restored wall gets the same Changed handler as in the other
 			// constructors.
 			_backWall = ( Wall ) info.GetValue( "BackWall", typeof ( Wall ) );
+			if (_backWall != null)
+				_backWall.Changed += new EventHandler(OnPropertyChanged);
 		}
 
 		/// <summary>

@@ -45,7 +45,7 @@ namespace FarPoint.Win.Chart
 		{
 			// An empty stack gives a null action. The cancel event is still raised for it, but the
 			// call returns false.
-			return Undo(PopUndo());
+			return Undo(CanUndo ? (UndoAction)undoList[undoList.Count - 1] : null);
 		}
 		
 		/// <summary>
@@ -89,7 +89,7 @@ namespace FarPoint.Win.Chart
 			// enables consumers to cancel it				
 			UndoRedoCancelEventArgs e = new UndoRedoCancelEventArgs(action);
 			if (UndoPerforming != null)	UndoPerforming(this.chart, e);
-			// A cancel leaves the action on its stack; when this call came from Undo(), the action
+			// A cancel leaves the action on its stack; when this call came from Undo(int), the action
 			// was already popped and is lost.
 			if (e.Cancel) return ret;		
 			
@@ -159,9 +159,9 @@ namespace FarPoint.Win.Chart
 		/// <returns>A value indicating whether the action was redone.</returns>
 		public bool Redo()
 		{
-			// Pops from the redo stack. An empty stack gives a null action, and the call returns
+			// Takes the top of the redo stack. An empty stack gives a null action, and the call returns
 			// false.
-			return Redo(PopRedo());
+			return Redo(CanRedo ? (UndoAction)redoList[redoList.Count - 1] : null);
 		}
 
 		protected bool Redo(int count)

@@ -188,6 +188,7 @@ namespace FarPoint.Win.Chart
                     _axes[index].Changed -= new EventHandler(this.OnValueAxisCollectionItem_Changed);
                     _axes[index].PositionChanged -= new EventHandler(this.OnValueAxisCollectionItem_PositionChanged);
                     _axes[index] = value;
+                    value.AxisInfoType = AxisInfoType;
                     _axes[index].PositionChanged += new EventHandler(this.OnValueAxisCollectionItem_PositionChanged);
                     _axes[index].Changed += new EventHandler(this.OnValueAxisCollectionItem_Changed);
                     OnChanged(System.EventArgs.Empty);

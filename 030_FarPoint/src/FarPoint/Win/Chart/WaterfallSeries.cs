@@ -673,8 +673,8 @@ namespace FarPoint.Win.Chart
 			info.AddValue("totals", totals.ToArray());
 		}
 		/// <summary>
-		/// Events are not rewired to the deserialized collections here, so changes to Values,
-		/// CategoryNames, Borders or Fills on such an instance do not raise OnChanged.
+		/// Events are rewired to the deserialized collections here, so changes to Values,
+		/// CategoryNames, Borders or Fills on such an instance raise OnChanged.
 		/// </summary>
 		internal WaterfallSeries(SerializationInfo info, StreamingContext context)
 			: base(info, context)
@@ -697,6 +697,16 @@ namespace FarPoint.Win.Chart
 			gapWidth = (float)info.GetValue("gapWidth", typeof(float));
 			fills = new FillCollection();
 			fills.AddRange(fillarray);
+			CategoryNames.Changed += OnValueChanged;
+			values.Changed += OnValueChanged;
+			borders.Changed += delegate(object sender, EventArgs a)
+			{
+				this.OnChanged(EventArgs.Empty);
+			};
+			fills.Changed += delegate(object sender, EventArgs a)
+			{
+				this.OnChanged(EventArgs.Empty);
+			};
 			// Uses the property setter, so OnChanged runs during deserialization when the stored
 			// value is false.
 			LabelContainsValue = (bool)info.GetValue("LabelContainsValue", typeof(bool));

@@ -83,10 +83,10 @@ namespace FarPoint.Win.Chart
                 }
                 else
                 {
-                    // A plain series overwrites the running maximum rather than comparing against
-                    // it, so the value left is the last series' count, unless a later composite
-                    // raises it.
-                    maxCategories = series.CategoryNames.Count;
+                    // A plain series raises the running maximum to its own count when that count
+                    // is larger.
+                    if (series.CategoryNames.Count > maxCategories)
+                        maxCategories = series.CategoryNames.Count;
                 }
             }
             int tickCount = scale.DateTickValues.Count;
@@ -612,9 +612,9 @@ internal class TreeNodeBox : LayoutNode
             children = new List<TreeNodeBox>();
             for (int index = 0; index < items.Count; index++)
             {
-                // Item offsets come from the treemap layout relative to the box. The horizontal
-                // gap shifts every child, while the vertical gap shifts only non-root children.
-                RectangleF itemBounds = new RectangleF(bounds.X + (float)items[index].x + horizontalGap, bounds.Y + (float)items[index].y + (!isRoot ? verticalGap : 0), (float)items[index].width, (float)items[index].height);
+                // Item offsets come from the treemap layout relative to the box. Both gaps shift
+                // only non-root children.
+                RectangleF itemBounds = new RectangleF(bounds.X + (float)items[index].x + (!isRoot ? horizontalGap : 0), bounds.Y + (float)items[index].y + (!isRoot ? verticalGap : 0), (float)items[index].width, (float)items[index].height);
                 // node.ChildNodes[index] assumes the layout returns items in the same order and
                 // number as the child nodes.
                 TreeNodeBox child = new TreeNodeBox(itemBounds, node.ChildNodes[index], isRoot ? horizontalGap : 0, isRoot ? verticalGap : 0);

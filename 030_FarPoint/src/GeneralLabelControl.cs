@@ -260,6 +260,10 @@ internal class GeneralLabelControl : UserControl
         {
             this._AddCheckBoxes(new CheckBox[] { this.checkBoxLblIndX, this.checkBoxLblIndY, this.checkBoxLblIndZ });
         }
+        else
+        {
+            this._AddCheckBoxes(new CheckBox[0]);
+        }
 
         // All eleven boxes are loaded, including those not shown for this series type, because
         // UpdateLabelSettings writes every box back; hidden boxes thus carry their loaded values
@@ -285,6 +289,7 @@ internal class GeneralLabelControl : UserControl
         }
         else
         {
+            this.textBoxLablesNumberFormat.ReadOnly = false;
             this.textBoxLablesNumberFormat.Text = this._generalLabelController.LabelNumberFormat;
         }
 
@@ -295,6 +300,14 @@ internal class GeneralLabelControl : UserControl
     }
     private void _AddCheckBoxes(CheckBox[] availableCheckBoxes)
     {
+        if (_availableCheckBoxes != null)
+        {
+            foreach (CheckBox oldCheckBox in _availableCheckBoxes)
+            {
+                oldCheckBox.CheckedChanged -= new EventHandler(CheckedChanged_EventHandler);
+                this.Controls.Remove(oldCheckBox);
+            }
+        }
         _availableCheckBoxes = availableCheckBoxes;
         bool enabled = this.checkBoxLablesVisibel.Checked;
         // Spacing is taken from the designer layout. With the visible box at 28 and height 17

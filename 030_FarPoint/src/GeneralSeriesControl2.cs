@@ -10,6 +10,7 @@ internal class GeneralSeriesControl2 : UserControl
     private ChartViewType _viewType;
     private bool _reducedOptions;
     private bool _eventsEnabled;
+    private int? _rowSpacing;
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.TrackBar trackBarGapDepth;
     private System.Windows.Forms.CheckBox checkBoxSmoothedLine;
@@ -120,6 +121,7 @@ internal class GeneralSeriesControl2 : UserControl
     /// </summary>
     internal void ApplySeriesLayout()
     {
+        this.checkBoxSmoothedLine.Text = GetResourceManager().GetString("checkBoxSmoothedLine");
         if (this.CurrentSeries is PieSeries)
         {
             this.LayoutOptions(true, new bool[4]
@@ -408,9 +410,13 @@ internal class GeneralSeriesControl2 : UserControl
     public void LayoutOptions(bool showCheckBoxes, bool[] checkBoxVisibility, bool showOrigin, bool showGapDepth, bool showGapWidth, bool showBubble)
     {
         this.SetCheckBoxesVisible(showCheckBoxes);
-        // Row pitch comes from the controls' current positions. With the designer layout, spacing
-        // = 55 - (27 + 21) = 7 and rowHeight = 21 + 7 = 28.
-        int spacing = this.checkBoxSmoothedLine.Top - this.checkBoxVaryColors.Bottom;
+        // Row pitch comes from the controls' designer positions, read on the first call. With the
+        // designer layout, spacing = 55 - (27 + 21) = 7 and rowHeight = 21 + 7 = 28.
+        if (!this._rowSpacing.HasValue)
+        {
+            this._rowSpacing = this.checkBoxSmoothedLine.Top - this.checkBoxVaryColors.Bottom;
+        }
+        int spacing = this._rowSpacing.Value;
         int rowHeight = this.checkBoxVaryColors.Height + spacing;
         // With no checkboxes, the first row starts one row pitch down (28) so it clears the
         // header.

@@ -631,7 +631,7 @@ internal class HoverListView : ListView
 	/// <summary>
 	/// Measures the vertical gap between adjacent groups from the first pair whose last and first
 	/// items have consecutive indices. It returns 0 with fewer than two groups or no such pair. A
-	/// group with no items would make the index lookup throw.
+	/// pair that includes a group with no items is skipped.
 	/// </summary>
 	private int GetGroupGap()
 	{
@@ -647,6 +647,10 @@ internal class HoverListView : ListView
 		count--;
 		for (int i = 0; i < count; i++)
 		{
+			if (base.Groups[i].Items.Count == 0 || base.Groups[i + 1].Items.Count == 0)
+			{
+				continue;
+			}
 			ListViewItem lastItem = base.Groups[i].Items[base.Groups[i].Items.Count - 1];
 			ListViewItem firstItem = base.Groups[i + 1].Items[0];
 			if (lastItem.Index + 1 == firstItem.Index)

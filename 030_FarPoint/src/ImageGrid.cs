@@ -300,7 +300,9 @@ internal class ImageGrid : Control
     private Int32 GetIndexFromMousePos(Point p)
     {
         // Cell size comes from the current control size divided evenly. With Rows of 0, that is an
-        // empty Items list, this divides by zero.
+        // empty Items list, no cell lies under the pointer.
+        if (this.Rows == 0)
+            return -1;
         var x = p.X / (this.Width / this.Columns);
         var y = p.Y / (this.Height / this.Rows);
 
@@ -361,8 +363,8 @@ internal class ImageGrid : Control
         // Layout uses a 5-pixel margin and gap. Example: 7 items, 3 columns, 24-pixel tiles give 3
         // * 29 + 5 = 92 high.
         this._controlHeight = (this.Rows * (this.ItemHeight + 5)) + 5;
-        // Example: 3 columns of 24 give 3 * 34 - 5 = 97 wide; a single column subtracts nothing.
-        this._controlWidth = (this.Columns * (this.ItemWidth + Spacing)) - ((this.Columns != 1) ? 5 : 0);
+        // Example: 3 columns of 24 give 3 * 29 + 5 = 92 wide.
+        this._controlWidth = (this.Columns * (this.ItemWidth + 5)) + 5;
 
         //サイズを変更
         this.Size = new System.Drawing.Size(this._controlWidth, this._controlWidth);

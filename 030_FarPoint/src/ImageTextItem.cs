@@ -270,7 +270,7 @@ internal class ImageTextItem : Control
 
                 // Values follow each label, shifted by that column's label width: values 0, 2, 4
                 // on the left and 1, 3, 5 on the right. Other counts skip them.
-                var arr = this._details.Split(',');
+                var arr = (this._details ?? string.Empty).Split(',');
 
                 if (arr.Length == 6)
                 {

@@ -37,7 +37,7 @@ internal class IndexAxisPainter : AxisPainterBase
 		this.GetAxisPlacement(indexAxis, near, out wallPosition, out verticalPosition, out alignY, out offsetX, out offsetY);
 		position = wallPosition;
 		float align = near ? 0f : 1f;
-		x = this.mapper.ToDisplayX(wallPosition, false);
+		x = this.mapper.ToDisplayX(wallPosition, false) + offsetX;
 		// alignY holds the direction returned by GetAxisPlacement until it is overwritten below,
 		// so this offset uses -1 at Near and 1 otherwise.
 		y = this.mapper.ToPixels(verticalPosition, false) + offsetY + ((LabelTextRenderer)this).FontScale * alignY * (indexAxis.RulerOffset + indexAxis.LabelOffset);

@@ -808,10 +808,10 @@ internal partial class LabelNumberFormatDialog : Form
                 culture = Culture;
             }
             string numberFormat = BuildNumberFormat(culture, decimalPlaces, true);
-            // DisplayName is used as the currency prefix, so for ko-KR and other cultures it
-            // carries " - " and the culture name into the code. The culture fetched above is not
+            // The symbol part of DisplayName, before any " - ", is used as the currency prefix.
+            // The culture fetched above is not
             // passed on, because BuildNumberFormat reads the dialog culture's separators.
-            return string.Format(this._currencyFormat, !string.IsNullOrEmpty(option.DisplayName) ? option.DisplayName : culture.NumberFormat.CurrencySymbol, numberFormat);
+            return string.Format(this._currencyFormat, !string.IsNullOrEmpty(option.DisplayName) ? option.DisplayName.Split(new string[] { " - " }, StringSplitOptions.None)[0] : culture.NumberFormat.CurrencySymbol, numberFormat);
         }
 
         internal CultureInfo[] GetSupportedCultures()

@@ -156,10 +156,15 @@ internal class LabelScaleControl : UserControl
     /// </summary>
     private void axis_Changed(object sender, EventArgs e)
     {
+        // Refilling the controls raises their change events; loaded stays false meanwhile so
+        // SetTag does not write half-refreshed values back into the axis.
+        bool wasLoaded = this.loaded;
+        this.loaded = false;
         this.labelScaleAxis = new ScaleOptions(this.axis);
 
         this.SetControlValue();
         this.DisabledControl();
+        this.loaded = wasLoaded;
     }
 
     /// <summary>

@@ -648,6 +648,7 @@ internal class LabelTextRenderer : TextRendererBase, IActivatable {
 		GraphicsPath gp = new GraphicsPath(p, new byte[4]{(byte)PathPointType.Start, (byte)PathPointType.Line, (byte)PathPointType.Line, (byte)PathPointType.Line});
 		brs = ChartDrawingHelpers.CreatePathBrush(fill, size, degrees, gp);
 		g.FillPath(brs, gp);
+		brs.Dispose();
 		gp.Dispose();
 	}
 
@@ -669,6 +670,7 @@ internal class LabelTextRenderer : TextRendererBase, IActivatable {
 	private static void FillRectangleShape(Graphics g, RectangleF r, Brush brs, Fill fill){
 		brs = ChartDrawingHelpers.CreateBrush(fill, r);
 		g.FillRectangle(brs, r);
+		brs.Dispose();
 	}
 
 	/// <summary>

@@ -82,15 +82,14 @@ internal class LineSegment3 {
             return result;
         }
 
-        // Half of |denominator| is added away from zero before dividing, shifting the result by
-        // 0.5 away from zero, e.g. numerator 10, denominator 4 gives (10+2)/4 = 3, not 2.5.
-        float offset = (denominator < 0.0f) ? -denominator / 2 : denominator / 2;
+        // Floating-point division gives the exact crossing, so no rounding offset is applied,
+        // e.g. numerator 10, denominator 4 gives 10/4 = 2.5.
         float numerator = b1 * c2 - b2 * c1;
 
-        float x = (numerator < 0.0f) ? (numerator - offset) / denominator : (numerator + offset) / denominator;
+        float x = numerator / denominator;
 
         numerator = a2 * c1 - a1 * c2;
-        float y = (numerator < 0.0f) ? (numerator - offset) / denominator : (numerator + offset) / denominator;
+        float y = numerator / denominator;
 
         return new System.Drawing.PointF(x, y);
     }

@@ -126,6 +126,7 @@ internal class MarkerControl : System.Windows.Forms.UserControl
         // The marker is stored and MarkerChanged raised before the widgets are updated, so this
         // raises the event even though the user made no edit.
         CurrentMarker = marker;
+        _initialized = false;
         // _initialized is set only after the widgets are updated. While it is false, the
         // CheckedChanged and StoredTextChanged handlers fired by these updates do not rebuild the
         // marker and overwrite the one just set.

@@ -631,7 +631,17 @@ internal static class OpenGlNative
     public static extern void glGetDoublev(uint name, double[] values);
 
     [DllImport(OpenGlLibrary, EntryPoint = "glGetFloatv")]
-    public static extern void glGetFloatv(uint name, double[] values);
+    private static extern void glGetFloatvNative(uint name, float[] values);
+
+    public static void glGetFloatv(uint name, double[] values)
+    {
+        float[] floats = values == null ? null : new float[values.Length];
+        glGetFloatvNative(name, floats);
+        for (int i = 0; floats != null && i < floats.Length; i++)
+        {
+            values[i] = floats[i];
+        }
+    }
 
     /// <summary>
     /// Same sizing rule as glGetDoublev. The native side writes that many ints into the array.
@@ -663,7 +673,12 @@ internal static class OpenGlNative
     /// current, and without one the result is null.
     /// </summary>
     [DllImport(OpenGlLibrary, EntryPoint = "glGetString")]
-    public static extern string glGetString(uint name);
+    private static extern IntPtr glGetStringNative(uint name);
+
+    public static string glGetString(uint name)
+    {
+        return Marshal.PtrToStringAnsi(glGetStringNative(name));
+    }
 
     [DllImport(OpenGlLibrary, EntryPoint = "glClear")]
     public static extern void glClear(uint mask);
@@ -687,7 +702,7 @@ internal static class OpenGlNative
     [DllImport(OpenGlLibrary, EntryPoint = "glColor3f")]
     public static extern void glColor3f(float red, float green, float blue);
 
-    [DllImport(OpenGlLibrary, EntryPoint = "glColor4f")]
+    [DllImport(OpenGlLibrary, EntryPoint = "glColor3f")]
     public static extern void glColor4f(float red, float green, float blue);
 
     [DllImport(OpenGlLibrary, EntryPoint = "glColor4f")]
@@ -859,8 +874,22 @@ internal static class OpenGlNative
     [DllImport(OpenGlLibrary, EntryPoint = "glViewport")]
     public static extern void glViewport(int x, int y, int width, int height);
 
-    [DllImport(OpenGlLibrary, EntryPoint = "glSelectBuffer", SetLastError = true)]
-    public static extern void glSelectBuffer(int size, uint[] buffer);
+    private static GCHandle selectBufferHandle;
+
+    public unsafe static void glSelectBuffer(int size, uint[] buffer)
+    {
+        if (selectBufferHandle.IsAllocated)
+        {
+            selectBufferHandle.Free();
+        }
+        if (buffer == null)
+        {
+            glSelectBuffer(size, (uint*) null);
+            return;
+        }
+        selectBufferHandle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
+        glSelectBuffer(size, (uint*) selectBufferHandle.AddrOfPinnedObject());
+    }
 
     /// <summary>
     /// Select mode writes hit records into this buffer later, not during this call. The memory must

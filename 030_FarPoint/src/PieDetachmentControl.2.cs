@@ -69,6 +69,7 @@ class PieDetachmentControl : UserControl {
 		Series = series;
 		// The field is written directly, so binding raises no event for the index.
 		this.detachmentIndex = index;
+		this.isBound = false;
 		Synchronize();
 		// isBound is set only after Synchronize, so the initial track bar update does not write
 		// back to the series.

@@ -122,9 +122,9 @@ internal partial class PieDetachmentControl : System.Windows.Forms.UserControl
             // A missing entry or NaN means no detachment, shown as 0.
             float detachment = _selectedRow < this.TargetSeries.PieDetachments.Count ? !float.IsNaN(this.TargetSeries.PieDetachments[this._selectedRow]) ? this.TargetSeries.PieDetachments[this._selectedRow] : 0f : 0f;
 
-            // The slider works in thousandths, so 1.25 becomes 1250. A value above 4 goes past the
-            // slider's Maximum of 4000.
-            this.trackBarDetachment.Value = (int)Math.Round(detachment * 1000);
+            // The slider works in thousandths, so 1.25 becomes 1250. A value outside the slider's
+            // range is shown at its nearest end.
+            this.trackBarDetachment.Value = (int)Math.Round(Math.Max(this.trackBarDetachment.Minimum, Math.Min(this.trackBarDetachment.Maximum, detachment * 1000d)));
         }
     }
     #endregion

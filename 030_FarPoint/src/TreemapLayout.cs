@@ -248,7 +248,7 @@ internal class TreemapLayout
                 }
 
                 // find the aspect ratio of the item.
-                maxAR = System.Math.Max( _items[i].stripThickness / _items[i].stripSize, _items[i].stripSize / _items[i].stripThickness );
+                maxAR = System.Math.Max( maxAR, System.Math.Max( _items[i].stripThickness / _items[i].stripSize, _items[i].stripSize / _items[i].stripThickness ) );
 
             }
         }

@@ -144,11 +144,11 @@ internal class ValueAxisPainter : AxisPainterBase
 				{
 					bounds = RectangleF.Union(bounds, rectangleF);
 				}
-				// Returning early here skips restoring the fill, which only matters when a label
-				// turned it red.
+				// The fill is restored before returning early, in case a label turned it red.
 				if (hitTest && rectangleF.Contains(x, y))
 				{
 					bounds = RectangleF.Empty;
+					_d = savedFill;
 					return true;
 				}
 			}

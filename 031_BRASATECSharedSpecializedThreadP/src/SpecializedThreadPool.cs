@@ -84,13 +84,13 @@ namespace BRASATEC.Shared.SpecializedThreadPool
                             // Only the head item is checked, so a large estimate holds back
                             // smaller items behind it. The estimate is compared in bytes against
                             // free virtual memory, polled once a second.
-                            while (_pool.PeekMemoryEstimate > MemoryInfo.AvailableVirtualMemory)
+                            while (_keepRunning && _pool.PeekMemoryEstimate > MemoryInfo.AvailableVirtualMemory)
                             {
                                 System.Threading.Thread.Sleep(1000);
                             }
 
                             // Another worker may have emptied the queue during the memory wait.
-                            if (_pool.QueueLength == 0)
+                            if (!_keepRunning || _pool.QueueLength == 0)
                             {
                                 break;
                             }
@@ -208,6 +208,7 @@ namespace BRASATEC.Shared.SpecializedThreadPool
             // Wakes the first idle worker. If none is idle, adds a worker while below _maxThreads.
             // Otherwise the item waits until a busy worker loops back to the queue.
             var bQueued = false;
+            lock (_threadsLock)
             foreach (var thread in _threads)
             {
                 if (thread.Busy == false)
@@ -268,6 +269,7 @@ namespace BRASATEC.Shared.SpecializedThreadPool
             {
                 try
                 {
+                    lock (_threadsLock)
                     foreach (var thread in _threads)
                     {
                         if (thread.Busy == false)

@@ -6,9 +6,9 @@ static class AxisDirectionClassifier
     {
         xLocked = false;
         yLocked = false;
-        // A shallow angle under 20° locks to X. The test uses signed dy/dx, so any negative angle
-        // also passes, and atan never exceeds 90°.
-        if (dx != 0 && Math.Atan((double)dy / (double)dx) / 3.1415926535897931 * 180.0 < 20.0)
+        // A shallow angle under 20° locks to X. The test uses the magnitude of dy/dx, so the signs
+        // of the movement do not matter, and atan never exceeds 90°.
+        if (dx != 0 && Math.Atan(Math.Abs((double)dy / (double)dx)) / 3.1415926535897931 * 180.0 < 20.0)
         {
             xLocked = true;
         }
@@ -19,7 +19,7 @@ static class AxisDirectionClassifier
             yLocked = true;
             return;
         }
-        if (Math.Atan((double)dy / (double)dx) / 3.1415926535897931 * 180.0 > 75.0 && Math.Atan((double)dy / (double)dx) / 3.1415926535897931 * 180.0 < 105.0)
+        if (Math.Atan(Math.Abs((double)dy / (double)dx)) / 3.1415926535897931 * 180.0 > 75.0 && Math.Atan(Math.Abs((double)dy / (double)dx)) / 3.1415926535897931 * 180.0 < 105.0)
         {
             yLocked = true;
         }

@@ -239,6 +239,7 @@ internal class DateFieldEditor {
 				}
 				this._newPos = 1;
 			} else {
+				newDataBuilder[0] = this._keyVal;
 				this._newPos = 1;
 			}
 		} else {

@@ -43,6 +43,7 @@ namespace FarPoint.Win
 			// Localization must run after InitializeComponent, because the labels and buttons it
 			// writes to are created there. It replaces the designer's English texts.
 			InitializeLocalization();
+			SetBorder(border);
 		}
 
 		private void InitializeLocalization()
@@ -249,19 +250,29 @@ namespace FarPoint.Win
 			{
 				BevelBorderType bType1 = (PrimaryBevelCombo.SelectedIndex == 0)?BevelBorderType.Lowered:BevelBorderType.Raised;
 				BevelBorderType bType2 = (SecondaryBevelCombo.SelectedIndex == 0)?BevelBorderType.Lowered:BevelBorderType.Raised;
-				// The compound case always builds both layers as bevels from the current field
-				// values. The outside layer comes from the primary fields and the inside layer
-				// from the secondary fields.
-				BevelBorder outside =  new BevelBorder(bType1, PrimaryHilightColor.BackColor, 
+				// The compound case builds each layer with the kind of the layer shown in the
+				// preview, from the current field values. The outside layer comes from the primary
+				// fields and the inside layer from the secondary fields.
+				CompoundBorder shown = PreviewControl.Border as CompoundBorder;
+				IBorder outside = BuildLayer(shown != null ? shown.Outside : null, bType1, PrimaryHilightColor.BackColor, 
 					PrimaryShadowColor.BackColor, 
 					Convert.ToInt32(PrimaryThickness.Text));
-				BevelBorder inside =  new BevelBorder(bType2, SecondaryHilightColor.BackColor, 
+				IBorder inside = BuildLayer(shown != null ? shown.Inside : null, bType2, SecondaryHilightColor.BackColor, 
 					SecondaryShadowColor.BackColor, 
 					Convert.ToInt32(SecondaryThickness.Text));
 				CompoundBorder comp = new CompoundBorder(outside, inside);
 				newBorder = comp;
 			}
 			return newBorder;
+		}
+
+		private IBorder BuildLayer(IBorder shown, BevelBorderType bType, Color hilight, Color shadow, int thickness)
+		{
+			if(shown is RoundedLineBorder)
+				return new RoundedLineBorder(hilight, thickness);
+			if(shown is LineBorder)
+				return new LineBorder(hilight, thickness);
+			return new BevelBorder(bType, hilight, shadow, thickness);
 		}
 
 		private void ApplyButtonClick(object sender, System.EventArgs e)

@@ -119,6 +119,7 @@ namespace FarPoint.Win
             // it emptied.
             set
             {
+                ArrayList copy = (ArrayList)value.Clone();
                 if (_captions == null)
                 {
                     _captions = new ArrayList();
@@ -127,7 +128,7 @@ namespace FarPoint.Win
                 {
                     _captions.Clear();
                 }
-                _captions = (ArrayList)value.Clone();
+                _captions = copy;
             }
         }
         #endregion

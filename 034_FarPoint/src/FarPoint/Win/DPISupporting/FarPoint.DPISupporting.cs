@@ -138,7 +138,7 @@ namespace FarPoint.Win.DPISupporting
                 if (scaleFactors[i] == 1f)
                     resourceNames[i] = resourcePath;
                 else
-                    resourceNames[i] = Path.Combine(dir, fileName + "." + scaleFactors[i] + "x" + ext);
+                    resourceNames[i] = Path.Combine(dir, fileName + "." + scaleFactors[i].ToString(System.Globalization.CultureInfo.InvariantCulture) + "x" + ext);
             }
 
             return resourceNames;
@@ -314,8 +314,8 @@ namespace FarPoint.Win.DPISupporting
                     postscaledBitmap = postscaleProcessing.Process(scaledImage);
                     
                     // The scaled image is always new here, so after post-processing it is
-                    // disposed.
-                    if (originalBitmap != scaledImage)
+                    // disposed unless the processor returned it.
+                    if (postscaledBitmap != scaledImage)
                         scaledImage.Dispose();
                 }
                 else
@@ -358,12 +358,11 @@ namespace FarPoint.Win.DPISupporting
             {
                 try
                 {
-                    // Image.FromStream may need its stream for the image's lifetime, yet the
-                    // stream is closed here.
+                    // Image.FromStream may need its stream for the image's lifetime, so the
+                    // stream is closed only when loading fails.
                     return Image.FromStream(imageStream);
                 }
-                catch { }
-                finally
+                catch
                 {
                     imageStream.Close();
                 }

@@ -971,7 +971,7 @@ namespace FarPoint.Win
 			{
 				if (picture != value)
 				{
-					picture = (System.Drawing.Image)value.Clone();
+					picture = value == null ? null : (System.Drawing.Image)value.Clone();
 					pictureSet = true;
 				}
 			}
@@ -1013,7 +1013,7 @@ namespace FarPoint.Win
 			{
 				if (foregroundImage != value)
 				{
-					foregroundImage = (Picture)value.Clone();
+					foregroundImage = value == null ? null : (Picture)value.Clone();
 					this.foregroundImageSet = true;
 				}
 			}
@@ -1048,7 +1048,7 @@ namespace FarPoint.Win
 			{
 				if (this.backgroundImage != value)
 				{
-					this.backgroundImage = (Picture)value.Clone();
+					this.backgroundImage = value == null ? null : (Picture)value.Clone();
 					this.backgroundImageSet = true;
 				}
 			}
@@ -1086,7 +1086,7 @@ namespace FarPoint.Win
 			}
 			set
 			{
-				this.font = (Font)value.Clone();
+				this.font = value == null ? null : (Font)value.Clone();
 				this.fontSet = true;
 			}
 		}
@@ -1118,7 +1118,7 @@ namespace FarPoint.Win
 			}
 			set
 			{
-				this.text = (string)value.Clone();
+				this.text = value == null ? null : (string)value.Clone();
 				this.textSet = true;
 			}
 		}
@@ -1158,7 +1158,7 @@ namespace FarPoint.Win
 			}
 			set
 			{
-				this.styleName = (string)value.Clone();
+				this.styleName = value == null ? null : (string)value.Clone();
 				this.styleNameSet = true;
 			}
 		}

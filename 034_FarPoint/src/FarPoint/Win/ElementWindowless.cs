@@ -179,9 +179,8 @@ namespace FarPoint.Win
             }
             foreach (IStateNotify f in c.StateNotifyList)
             {
-                // BinarySearch assumes a sorted list and comparable items; it is used here only as
-                // a duplicate check before adding each notify target.
-                if (stateNotifyList.BinarySearch(f) < 0)
+                // Contains is used here only as a duplicate check before adding each notify target.
+                if (!stateNotifyList.Contains(f))
                 {
                     stateNotifyList.Add(f);
                 }
@@ -1354,9 +1353,8 @@ namespace FarPoint.Win
 
 		public virtual bool ShouldSerializeFont()
 		{
-			// Serialized only when name or size differ from the default control font; a change of
-			// style alone is not persisted.
-			return font != null && (font.Name != Control.DefaultFont.Name || font.Size != Control.DefaultFont.Size);
+			// Serialized only when name, size or style differ from the default control font.
+			return font != null && (font.Name != Control.DefaultFont.Name || font.Size != Control.DefaultFont.Size || font.Style != Control.DefaultFont.Style);
 		}
 
 		public virtual void ResetFont()
@@ -1763,11 +1761,17 @@ namespace FarPoint.Win
 						if (!paintingPriv)
 						{
 							paintingPriv = true;
-							// Background is painted before the foreground so that text and
-							// pictures land on top of it.
-							OnPaintBackground(g, Rectangle);
-							OnPaint(g, Rectangle);
-							paintingPriv = false;
+							try
+							{
+								// Background is painted before the foreground so that text and
+								// pictures land on top of it.
+								OnPaintBackground(g, Rectangle);
+								OnPaint(g, Rectangle);
+							}
+							finally
+							{
+								paintingPriv = false;
+							}
 						}
 					}
 				}
@@ -2075,6 +2079,7 @@ namespace FarPoint.Win
         [Browsable(false)]
         protected virtual void ResetParent()
 		{
+			DetachListeners();
 			parentPriv = null;
 		}
 
@@ -2123,8 +2128,8 @@ namespace FarPoint.Win
 			cancelMousePriv = false;
 			selectablePriv = true;
 			focused = false;
-			// Clears the parent field without detaching listeners, so handlers already on the old
-			// control stay attached.
+			// ResetParent detaches the listeners from the old control before clearing the parent
+			// field.
 			ResetParent();
 			drawFocusRect = DrawFocusRectangle.Default;
 

@@ -823,7 +823,7 @@ namespace FarPoint.Win
 
 		public virtual bool MoveNext()
 		{
-			int n = elements != null ? elements.Count : 0;
+			int n = elements != null ? Math.Min(elements.Count - 1, max) + 1 : 0;
 			if (elements == null)
 			{
 				return false;

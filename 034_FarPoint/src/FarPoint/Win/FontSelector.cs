@@ -156,6 +156,12 @@ namespace FarPoint.Win
 					itemWidth = w1 + w2;
 				}
                 
+				if (fFont != fAlt)
+					fFont.Dispose();
+				fAlt.Dispose();
+				fFamily.Dispose();
+				g.Dispose();
+
 				if (this.fontImage != null)
 					itemWidth += this.fontImage.Width * 2;
 
@@ -191,6 +197,7 @@ namespace FarPoint.Win
 				{
 					this.itemFont = fAlt;
 				}
+				fFamily.Dispose();
 				// Centres the text vertically, e.g. a 20 px row with a 14 px font starts 3 px
 				// down.
 				int arialabeStart = e.Bounds.Y + (e.Bounds.Height - this.itemFont.Height) / 2;
@@ -199,6 +206,7 @@ namespace FarPoint.Win
 					Graphics g = this.CreateGraphics();
 					// size of the arial label
 					int arialabeMeasureStart = (int)g.MeasureString(arialabe, fAlt).Width;
+					g.Dispose();
 					if ((e.State & DrawItemState.Focus) == 0) 
 					{
 						e.Graphics.FillRectangle(new SolidBrush(SystemColors.Window), e.Bounds.X + imgwidth, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height);
@@ -227,6 +235,8 @@ namespace FarPoint.Win
 				}
 				if (this.fontImage != null)
 					e.Graphics.DrawImage(fontImage, new Point(e.Bounds.X, e.Bounds.Y));
+				if (this.itemFont != fAlt)
+					this.itemFont.Dispose();
 			}
 			base.OnDrawItem(e);
 		}
@@ -235,6 +245,7 @@ namespace FarPoint.Win
 		{
 			// The extra 30 px leaves space for the drop-down's scroll bar and margin.
 			this.DropDownWidth = this.maxItemWidth + 30;
+			base.OnDropDown(e);
 		}
 	}
 }

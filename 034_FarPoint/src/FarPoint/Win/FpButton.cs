@@ -352,7 +352,7 @@ namespace FarPoint.Win
         }
 
         ///<include file='..\..\Doc\FpButton.xml' path='/doc/member[@name="WordWrap"]/*' />
-        [DefaultValue(true),
+        [DefaultValue(false),
         PropertyKey("FpButton.WordWrap")]
         public virtual bool WordWrap
         {
@@ -361,7 +361,7 @@ namespace FarPoint.Win
         }
         
         ///<include file='..\..\Doc\FpButton.xml' path='/doc/member[@name="ShadowSize"]/*' />
-        [DefaultValue(0),
+        [DefaultValue(1),
         PropertyKey("FpButton.ShadowSize")]
         public int ShadowSize
         {
@@ -449,7 +449,7 @@ namespace FarPoint.Win
             }
         }
         ///<include file='..\..\Doc\FpButton.xml' path='/doc/member[@name="TextAlign"]/*' />
-        [DefaultValue(ButtonTextAlign.TextLeftPictRight),
+        [DefaultValue(ButtonTextAlign.TextBottomPictTop),
         PropertyKey("FpButton.TextAlign")]
         public ButtonTextAlign TextAlign
         {
@@ -895,6 +895,7 @@ namespace FarPoint.Win
                 {
                     g = g,
                     r = r,
+                    rectTextIn = r,
                     backColor = backColor,
                     foreColor = foreColor,
                     font = font,
@@ -983,7 +984,7 @@ namespace FarPoint.Win
             // and hover state, and always lays out left-to-right.
             DoPaint(
                 new FpButtonPaintArgs(){
-                    g=g, r=r, backColor=backColor, foreColor=foreColor, font=font, halign=halign, valign=valign,
+                    g=g, r=r, rectTextIn=r, backColor=backColor, foreColor=foreColor, font=font, halign=halign, valign=valign,
                     pressed=pressed, focus=focus, text=text, textDown=textDown, nAlign=nAlign, textOrientation=textOrientation,
                     wordWrap=wordWrap, shadowSize=shadowSize, darkColor=darkColor, lightColor=lightColor,
                     pictUp=pictUp, pictDown=pictDown, bLocked=bLocked, prefix=prefix, style=style,

@@ -460,13 +460,21 @@ namespace FarPoint.Win {
                 switch (value)
                 {
                     case CheckState.Checked:
-                        Value = m_nVal = CheckValue.True;
+                        Value = CheckValue.True;
                         break;
                     case CheckState.Unchecked:
-                        Value = m_nVal = CheckValue.False;
+                        Value = CheckValue.False;
                         break;
                     case CheckState.Indeterminate:
-                        Value = m_nVal = CheckValue.Indeterminate;
+                        // Taken with ThreeState off too, as a designer sets CheckState before
+                        // ThreeState; Value would ignore it then.
+                        if (m_nVal != CheckValue.Indeterminate)
+                        {
+                            m_nVal = CheckValue.Indeterminate;
+                            OnCheckStateChanged(System.EventArgs.Empty);
+                            OnCheckedChanged(System.EventArgs.Empty);
+                        }
+                        Invalidate();
                         break;
                 }
             }

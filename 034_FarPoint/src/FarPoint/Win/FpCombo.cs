@@ -1800,7 +1800,7 @@ namespace FarPoint.Win
                     // whose first letter sorts at or after the typed letter.
                     start_index = this.m_selected_index + 1;
 
-                    for (int i = start_index; i < this.m_list.Count; i++)
+                    for (int i = start_index; i < this.m_list_box.Items.Count; i++)
                     {
                         string text;
                         text = this.m_list_box.Items[i] == null ? string.Empty :

@@ -182,7 +182,12 @@ namespace FarPoint.Win
 		public string Link
 		{
 			get { return this._strLink[0]; }
-			set { this._strLink[0] = value; }
+			set
+			{
+				if (this._strLink.Length == 0)
+					this._strLink = new string[1];
+				this._strLink[0] = value;
+			}
 		}
 
 		/// <summary>
@@ -191,7 +196,12 @@ namespace FarPoint.Win
 		public LinkArea LinkArea
 		{
 			get { return this._areas[0]; }
-			set { this._areas[0] = value; }
+			set
+			{
+				if (this._areas.Length == 0)
+					this.LinkAreas = new LinkArea[1];
+				this._areas[0] = value;
+			}
 		}
 
 		/// <summary>
@@ -200,7 +210,12 @@ namespace FarPoint.Win
 		public bool Visited
 		{
 			get { return this._bVisited[0]; }
-			set { this._bVisited[0] = value; }
+			set
+			{
+				if (this._bVisited.Length == 0)
+					this._bVisited = new bool[1];
+				this._bVisited[0] = value;
+			}
 		}
 
 		/// <summary>
@@ -508,6 +523,17 @@ namespace FarPoint.Win
 			if (text != null && text.Length > 0)
 			{
 				LinkArea[] la = new LinkArea[Math.Max(areas.Length, 1)];
+				if (rightToLeft)
+				{
+					if (horizontalAlignment == HorizontalAlignment.Left)
+					{
+						horizontalAlignment = HorizontalAlignment.Right;
+					}
+					else if (horizontalAlignment == HorizontalAlignment.Right)
+					{
+						horizontalAlignment = HorizontalAlignment.Left;
+					}
+				}
 				if (areas.Length == 0)
 				{
 					la[0].Start = 0;
@@ -539,7 +565,10 @@ namespace FarPoint.Win
 					SizeF s = new SizeF(r.Width, r.Height);
 					s = GetPreferredSize(g, f, text);
 					if (horizontalAlignment == HorizontalAlignment.Left)
+					{
 						x1 += 1;
+						w = Math.Min(w, s.Width);
+					}
 					else if (horizontalAlignment == HorizontalAlignment.Center)
 					{
 						x1 += (w - s.Width) / 2;

@@ -549,6 +549,7 @@ namespace FarPoint.Win
         /// <include file='doc\FpMultiOption_MouseEvents.uex' path='docs/mthd_OnMouseMove/*'/>
         protected override void OnMouseMove(MouseEventArgs e)
         {
+            base.OnMouseMove(e);
             // During capture, only the pressed look toggles as the pointer leaves or re-enters the
             // pressed item. Otherwise the hovered item is tracked for the hot look.
             if (this.Capture == true && focusedItem != -1)
@@ -565,7 +566,7 @@ namespace FarPoint.Win
                 mouseItem = -1;
                 for (int i = 0; i < this.List.Count; i++)
                 {
-                    if (rcItems != null && rcItems[i].Contains(e.X, e.Y))
+                    if (rcItems != null && i < rcItems.Length && rcItems[i].Contains(e.X, e.Y))
                     {
                         mouseItem = i;
                         break;

@@ -458,9 +458,9 @@ namespace FarPoint.Win
 			}
 			set
 			{
-				// Values above 255 are ignored. Zero or negative values are accepted here but
-				// stall the tick loops in DoPaint.
-				if (value > 255)
+				// Values above 255, and zero or negative values, are ignored, since the tick loops
+				// in DoPaint need a positive spacing.
+				if (value > 255 || value <= 0)
 				{
 					return;
 				}

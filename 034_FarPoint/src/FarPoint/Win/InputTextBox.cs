@@ -310,7 +310,7 @@ namespace FarPoint.Win
 
 			{
 
-				location.X = System.Math.Min(ClientSize.Height + charWidth, location.X);
+				location.Y = System.Math.Max(ClientSize.Height + charWidth, location.Y);
 
 			}
 

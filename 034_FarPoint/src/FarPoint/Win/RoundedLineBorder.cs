@@ -148,17 +148,17 @@ namespace FarPoint.Win
 			// A zero thickness would give an empty arc rectangle, so the corners are skipped.
 			if (thickness > 0)
 			{
-				// A full 360-degree circle of diameter 2*thickness fills the corner. Only the
-				// quarter inside the element shows through the clip, and only when both adjoining
+				// A quarter arc of a circle of diameter 2*thickness fills the corner, facing
+				// outward, and only when both adjoining
 				// sides are drawn.
 				if ((rightToLeft ? Right : Left) && Top)
-					g.DrawArc(pen1, x, y, thickness * 2, thickness * 2, 0, 360);
+					g.DrawArc(pen1, x, y, thickness * 2, thickness * 2, 180, 90);
 				if (Top && (rightToLeft ? Left : Right))
-					g.DrawArc(pen1, x + width - (thickness * 2), y, thickness * 2, thickness * 2, 0, 360);
+					g.DrawArc(pen1, x + width - (thickness * 2), y, thickness * 2, thickness * 2, 270, 90);
 				if ((rightToLeft ? Left : Right) && Bottom)
-					g.DrawArc(pen1, x + width - (thickness * 2), y + height - (thickness * 2), thickness * 2, thickness * 2, 0, 360);
+					g.DrawArc(pen1, x + width - (thickness * 2), y + height - (thickness * 2), thickness * 2, thickness * 2, 0, 90);
 				if (Bottom && (rightToLeft ? Right : Left))
-					g.DrawArc(pen1, x, y + height - (thickness * 2), thickness * 2, thickness * 2, 0, 360);
+					g.DrawArc(pen1, x, y + height - (thickness * 2), thickness * 2, thickness * 2, 90, 90);
 			}
 			pen1.Dispose();
 			pen.Dispose();

@@ -73,9 +73,8 @@ namespace FarPoint.Win.SuperEdit
 
 		public char CustomMaskCharacter
 		{
-			// Converts the index as a character code, so index 3 yields the character with code 3,
-			// not the digit '3'.
-			get{return Convert.ToChar(customMaskIndex).ToString()[00];}
+			// Converts the index to its digit character, so index 3 yields the digit '3'.
+			get{return customMaskIndex.ToString()[00];}
 		}
 
 		public int CustomMaskIndex

@@ -434,6 +434,7 @@ namespace FarPoint.Win.SuperEdit{
 						else
 						{
 							fCurrency = true;
+							iParsIdx += iParsLen - 1;
 						}
 					}
 					else if(szConvertFormat[iParsIdx] == '%')
@@ -849,9 +850,9 @@ namespace FarPoint.Win.SuperEdit{
 							decFmtVal *= 10;
 							numFmt2.PercentDecimalDigits++;
 						}
-					}catch(System.InvalidCastException){
+					}catch(System.SystemException){
 						double dblPreVal = System.Convert.ToDouble(iFinalPreDecimalValue);
-						while(!((Math.Abs(dblPreVal) % 1) == 0))
+						while((Math.Abs(dblPreVal) % 1) > 0)
 						{
 							dblPreVal *= 10;
 							numFmt2.PercentDecimalDigits++;
@@ -1761,10 +1762,10 @@ namespace FarPoint.Win.SuperEdit{
 				return false;
 			}
 
-			// The last character of the format is never examined, which keeps the lookahead after
-			// '\\' in range. The first occurrence of each letter fixes its position, so
+			// A character after '\\' is skipped as a literal. The first occurrence of each letter
+			// fixes its position, so
 			// "dd/MM/yyyy" gives d, m, y.
-			for(iIdx = 0; iIdx < szFormatString.Length - 1; iIdx++)
+			for(iIdx = 0; iIdx < szFormatString.Length; iIdx++)
 			{
 				if(szFormatString[iIdx] == '\\')
 				{
@@ -2174,9 +2175,8 @@ namespace FarPoint.Win.SuperEdit{
 						break;
 
 					case 's':
-						// Seconds are read only when fewer time parts were entered than allowed.
-						// This is the case when the designator's slot is unused.
-						if(pParams.TimePartsCount < pParams.TimePartsAllowed)
+						// Seconds are read only when a time part is left for them.
+						if(countNeededParsedValues < pParams.TimePartsCount)
 						{
 							Second = pParams.TimeParts[countNeededParsedValues];
 							countNeededParsedValues++;
@@ -2202,9 +2202,8 @@ namespace FarPoint.Win.SuperEdit{
 				return false;
 			}
 
-			// The 12-hour adjustment is applied to every time, so hour 12 without PM becomes 0
-			// even in 24-hour input.
-			if(!fNotMidnight && Hour == 12)
+			// The 12-hour adjustment turns hour 12 into 0 only when AM was entered.
+			if(!fNotMidnight && pParams.IsAM && Hour == 12)
 			{
 				Hour = 0;
 			}else if(fNotMidnight && Hour < 12){

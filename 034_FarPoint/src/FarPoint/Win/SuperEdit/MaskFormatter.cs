@@ -179,8 +179,9 @@ namespace FarPoint.Win.SuperEdit
 		public bool HasNegativeSign(string text)
 		{
 			// Requires a parsed mask that implements IManageFmtInput; ManageInput returns null
-			// otherwise.
-			return ManageInput.IsNegative(text);
+			// otherwise, and the result is then false.
+			IManageFmtInput input = ManageInput;
+			return input != null && input.IsNegative(text);
 		}
 
 

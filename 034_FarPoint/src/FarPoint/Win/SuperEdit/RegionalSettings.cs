@@ -664,6 +664,7 @@ namespace FarPoint.Win.SuperEdit
 					_abbrvDayNames = _parentRegionSettings.AbbreviatedDayNames;
 				else if(_cultureInfo!=null)
 					_abbrvDayNames=_cultureInfo.DateTimeFormat.AbbreviatedDayNames;
+				_abbrvDayNames = CopyNames(_abbrvDayNames, 7);
 
 				// Null clears the names but the flag is still set, so the getter returns null
 				// instead of falling back.
@@ -706,6 +707,7 @@ namespace FarPoint.Win.SuperEdit
 					_abbrvMonthNames = _parentRegionSettings.AbbreviatedMonthNames;
 				else if(_cultureInfo!=null)
 					_abbrvMonthNames=_cultureInfo.DateTimeFormat.AbbreviatedMonthNames;
+				_abbrvMonthNames = CopyNames(_abbrvMonthNames, 13);
 
 				if(value == null)
 					_abbrvMonthNames = value;
@@ -747,6 +749,7 @@ namespace FarPoint.Win.SuperEdit
 					_dayNames = _parentRegionSettings.DayNames;
 				else if(_cultureInfo!=null)
 					_dayNames=_cultureInfo.DateTimeFormat.DayNames;
+				_dayNames = CopyNames(_dayNames, 7);
 
 				if(value == null)
 					_dayNames = value;
@@ -786,6 +789,7 @@ namespace FarPoint.Win.SuperEdit
 					_monNames = _parentRegionSettings.MonthNames;
 				else if(_cultureInfo!=null)
 					_monNames=_cultureInfo.DateTimeFormat.MonthNames;
+				_monNames = CopyNames(_monNames, 13);
 
 				if(value == null)
 					_monNames = value;
@@ -1103,6 +1107,17 @@ namespace FarPoint.Win.SuperEdit
 		protected void ResetAll()
 		{
 			_setProps = null;
+		}
+
+		/// <summary>
+		/// Returns a private copy of names, or a new array of len entries when names is null.
+		/// </summary>
+		private static string[] CopyNames(string[] names, int len)
+		{
+			if(names == null)
+				return new string[len];
+
+			return (string[])names.Clone();
 		}
 		#endregion
 

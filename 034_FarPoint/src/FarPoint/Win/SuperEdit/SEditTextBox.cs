@@ -167,7 +167,7 @@ namespace FarPoint.Win.SuperEdit
                         ((MaskFormatter)_formatter).MaskType == MaskType.Decimal ||
                         ((MaskFormatter)_formatter).MaskType == MaskType.Float)
                     {
-                        if (newText.EndsWith("."))
+                        if (newText != null && newText.EndsWith("."))
                         {
                             newText = newText.Remove(newText.Length - 1, 1);
                         }

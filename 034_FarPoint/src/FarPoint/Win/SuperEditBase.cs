@@ -4509,7 +4509,7 @@ namespace FarPoint.Win
                 else
                     nextCtrl = parent.GetNextControl(this, forward);
                 if (nextCtrl == null)
-                    nextCtrl = parent.GetNextControl(null, false);
+                    nextCtrl = parent.GetNextControl(null, forward);
 
                 if (nextCtrl == null || nextCtrl == this || nextCtrl == TextboxPriv)
                     return;

@@ -616,7 +616,7 @@ namespace FarPoint.Win
                 return;
             }
             //If it isn't movable, get out.
-            if (index > tabCount || newIndex > tabCount)
+            if (index >= tabCount || newIndex >= tabCount)
             {
                 return;
             }

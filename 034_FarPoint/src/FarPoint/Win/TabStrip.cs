@@ -788,6 +788,10 @@ namespace FarPoint.Win
             {
                 this.firstVisibleTab = 0;
             }
+            if (this.firstVisibleTab > count - 1)
+                this.firstVisibleTab = count - 1;
+            if (this.lastVisibleTab > count - 1)
+                this.lastVisibleTab = count - 1;
             if (this.firstVisibleTab > 0)
             {
                 // The slot before the first visible tab holds a thin triangle against the
@@ -1001,6 +1005,7 @@ namespace FarPoint.Win
                     }
                     e.Graphics.DrawString(text, this.tabManager.GetTabFont(index), foreBrush, (float)bounds.X, (float)(bounds.Y + bounds.Height / 2 - this.tabManager.GetTabFont(index).Height / 2));
                     e.Graphics.ResetClip();
+                    e.Graphics.ResetTransform();
                     backBrush.Dispose();
                     foreBrush.Dispose();
                 }
@@ -1124,6 +1129,7 @@ namespace FarPoint.Win
                 }
                 e.Graphics.DrawString(text, this.tabManager.GetTabFont(selectedTab), foreBrush, (float)bounds.X, (float)(bounds.Y + bounds.Height / 2 - this.tabManager.GetTabFont(selectedTab).Height / 2));
                 e.Graphics.ResetClip();
+                e.Graphics.ResetTransform();
                 backBrush.Dispose();
                 foreBrush.Dispose();
             }
@@ -1527,6 +1533,7 @@ namespace FarPoint.Win
                 return;
 
             this.firstVisibleTab = 0;
+            this.layoutValid = false;
             base.Invalidate(new System.Drawing.Rectangle(this.navButtonsRect.Right, this.navButtonsRect.Y, base.Width - (this.navButtonsRect.X + this.navButtonsRect.Width), this.navButtonsRect.Height));
         }
 
@@ -1536,6 +1543,7 @@ namespace FarPoint.Win
             if (this.firstVisibleTab <= 0)
                 return;
             this.firstVisibleTab--;
+            this.layoutValid = false;
             base.Invalidate(new System.Drawing.Rectangle(this.navButtonsRect.Right, this.navButtonsRect.Y, base.Width - (this.navButtonsRect.X + this.navButtonsRect.Width), this.navButtonsRect.Height));
         }
 
@@ -1548,6 +1556,7 @@ namespace FarPoint.Win
                 return;
 
             this.firstVisibleTab++;
+            this.layoutValid = false;
             base.Invalidate(new System.Drawing.Rectangle(this.navButtonsRect.Right, this.navButtonsRect.Y, base.Width - (this.navButtonsRect.X + this.navButtonsRect.Width), this.navButtonsRect.Height));
         }
 
@@ -1563,6 +1572,7 @@ namespace FarPoint.Win
                 return;
 
             this.firstVisibleTab = this.Count - 1;
+            this.layoutValid = false;
             base.Invalidate(new System.Drawing.Rectangle(this.navButtonsRect.Right, this.navButtonsRect.Y, base.Width - (this.navButtonsRect.Width + this.navButtonsRect.X), this.navButtonsRect.Height));
         }
 
@@ -1853,7 +1863,7 @@ namespace FarPoint.Win
                         // Dropping past the end moves the dragged tab to the last position.
                         this.MoveTab(this.dragTab, this.Count - 1);
                     }
-                    else
+                    else if (dropTab != -1)
                     {
                         // Any other release selects the tab under the pointer, unless a
                         // TabStripSelect handler sets Cancel.

@@ -1166,6 +1166,13 @@ namespace FarPoint.Win.Text
                         && textOrientation != TextOrientation.TextTopDown
                         && textOrientation != TextOrientation.TextTopDownRTL)
                     {
+                        if (bounds.Width <= 0 || bounds.Height <= 0)
+                        {
+                            graphics.Restore(state);
+                            format.Dispose();
+                            brush.Dispose();
+                            return;
+                        }
                         if (textOrientation == TextOrientation.TextVertical
                             || textOrientation == TextOrientation.TextVerticalFlipped)
                             bitmap = new Bitmap(bounds.Height, bounds.Width);
@@ -1441,7 +1448,7 @@ namespace FarPoint.Win.Text
                 if (textOrientation == TextOrientation.TextTopDown)
                     step_width = 0;
                 else
-                    step_width = linex_sizeF[linex_length_int - 1].Width;
+                    step_width = linex_sizeF[0].Width;
                 while (hitnewline_num < linex_length_int)
                 {
                     string line2 = string.Empty;
@@ -1503,7 +1510,7 @@ namespace FarPoint.Win.Text
                     if (textOrientation == TextOrientation.TextTopDown)
                         step_width += linex_sizeF[hitnewline_num].Width;
                     else
-                        step_width += linex_sizeF[linex_length_int - 1 - hitnewline_num].Width;
+                        step_width += linex_sizeF[Math.Min(hitnewline_num + 1, linex_length_int - 1)].Width;
                     hitnewline_num++;
                 }
             }
@@ -3396,7 +3403,7 @@ namespace FarPoint.Win.Text
                                         linex_sizeF[index] = g.MeasureString(line, font, int.MaxValue, format);
                                     }
                                 }
-                                if (index == 0)
+                                if (index == 0 && !isNewLine)
                                 {
                                     if (!isNewLine)
                                     {
@@ -4270,7 +4277,7 @@ namespace FarPoint.Win.Text
         /// <summary>
         /// Returns true if Uniscribe itemizes any run of the string with either of the two flags
         /// tested here. A failure in the native call also counts as complex. The item buffer is
-        /// sized at one item per character and freed in every case.
+        /// sized at one item per character plus the terminating item and freed in every case.
         /// </summary>
         public static bool IsComplexString(string s)
         {
@@ -4285,7 +4292,7 @@ namespace FarPoint.Win.Text
                 IntPtr items = IntPtr.Zero;
                 try
                 {
-                    items = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(ScriptNative._e)) * s.Length);
+                    items = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(ScriptNative._e)) * (s.Length + 1));
                     ScriptNative.m_d(s, s.Length, s.Length, ref control, ref state, items, ref itemCount);
                     long address = items.ToInt64();
                     for (int i = 0; i < itemCount; i++)

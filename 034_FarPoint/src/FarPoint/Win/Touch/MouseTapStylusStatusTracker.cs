@@ -135,7 +135,7 @@ namespace FarPoint.Win.Touch
 			{
                 // Purges dead references first, so only live trackers are notified.
                 UpdateStatus();
-                foreach ( WeakReference r in _instances )
+                foreach ( WeakReference r in _instances.ToArray() )
                 {
                     if (r.IsAlive)
 					{
@@ -151,7 +151,7 @@ namespace FarPoint.Win.Touch
 			protected void NotifyDeviceTypeChanged(EventArgs e)
 			{
 				UpdateStatus();
-                foreach (WeakReference r in _instances)
+                foreach (WeakReference r in _instances.ToArray())
                 {
                     if (r.IsAlive)
 					{

@@ -310,9 +310,9 @@ internal class MaskFormatter2 : MaskFormatterBase, IManageFmtInput
 	}
 
 	/// <summary>
-	/// Writes ins over the input positions from pos onward, skipping literal positions and keeping
-	/// existing characters where ins has a rejected character. Example: mask "##-##", ins "1a23"
-	/// gives "12-3" plus the old fifth character.
+	/// Writes ins over the input positions from pos onward, skipping literal positions and the
+	/// characters of ins that are rejected; positions past the end of ins keep the existing
+	/// characters. Example: mask "##-##", ins "1a23" gives "12-3" plus the old fifth character.
 	/// </summary>
 	protected virtual bool MergeInput(
 		string str, int pos, string ins,
@@ -358,7 +358,9 @@ internal class MaskFormatter2 : MaskFormatterBase, IManageFmtInput
 			// accepted character.
 			if(res == false && ch != promptChar)
 			{
-				builder.Append(str[i]);
+				// Skip the rejected input character and retry this mask position with the next one.
+				inspos++;
+				i--;
 				continue;
 			}
 			if(res != false)

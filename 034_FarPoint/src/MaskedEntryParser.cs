@@ -245,9 +245,9 @@ internal class MaskedEntryParser
 				stringBuilder[0] = this.pendingChar;
 				this.filledLength = 1;
 				// Keeps an existing second digit valid after the first one changes: "00" turns
-				// into "01", and "1x" is capped at the maximum. text must be non-null here, since
-				// a null text reaches this point only when it is already empty.
-				if (this.text.Length == 2)
+				// into "01", and "1x" is capped at the maximum. A null text has no second digit
+				// to keep.
+				if (this.text != null && this.text.Length == 2)
 				{
 					if (this.pendingChar == '0' && stringBuilder[1] == '0')
 					{
@@ -418,7 +418,7 @@ internal class MaskedEntryParser
 				this.filledLength = 1;
 				// Keeps the stored second digit consistent: "00" turns into "01", and a 3 followed
 				// by more than 1 is capped at "31".
-				if (this.text.Length == 2)
+				if (this.text != null && this.text.Length == 2)
 				{
 					if (this.pendingChar == '0' && stringBuilder[1] == '0')
 					{
@@ -574,7 +574,7 @@ internal class MaskedEntryParser
 				}
 				stringBuilder[0] = this.pendingChar;
 				this.filledLength = 1;
-				if (this.text.Length == 2 && this.pendingChar == '2' && stringBuilder[1] > '3')
+				if (this.text != null && this.text.Length == 2 && this.pendingChar == '2' && stringBuilder[1] > '3')
 				{
 					stringBuilder[1] = '3';
 				}

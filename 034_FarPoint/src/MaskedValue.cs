@@ -1752,8 +1752,9 @@ internal class MaskedValue
                     }
                     else if (cal1 is JapaneseCalendar)
                     {
-                        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+                        System.Globalization.CultureInfo culture = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.CurrentCulture.Clone();
                         culture.DateTimeFormat.Calendar = cal1;                        
+                        retValue = dt.ToString(strPattern, culture).Replace("年", string.Empty);
                     }
                     else
                     {
@@ -3010,7 +3011,7 @@ internal class MaskedValue
             valDate = (DateTime)pMaxValue;
         }
 
-        CalendarInfo.m_c(CalendarSetting, valDate, ref EraPart, ref YearPart, ref month, ref day);
+        CalendarInfo.m_c(CalendarSetting, valDate, ref EraPart, ref YearPart, ref MonthPart, ref DayPart);
         UpdateDayOfWeek(); // calc the day of week
 
         return true;

@@ -760,9 +760,9 @@ internal sealed class AffineMatrix : Matrix2
     /// <param name="sy"><c>y</c>-coordination. Moves point in <c>x</c> axis when <c>sy</c> axis</param>
     public void ShearBy(double sx, double sy, MatrixOrder h)
     {
-        // Shear alone has zeros on the diagonal, so a point is not kept but replaced: (x, y) maps
-        // to (sx·y, sy·x).
-        AffineMatrix kj = new AffineMatrix(0, sy, sx, 0);
+        // Shear keeps ones on the diagonal, so a point is offset rather than replaced: (x, y) maps
+        // to (x + sx·y, sy·x + y).
+        AffineMatrix kj = new AffineMatrix(1, sy, sx, 1);
         if (h == MatrixOrder.Prepend)
         {
             PreMultiply(kj);

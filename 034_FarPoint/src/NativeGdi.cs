@@ -387,7 +387,15 @@ internal class NativeGdi
     public static extern int TextOut(IntPtr hdc, int x, int y, string text, int length);
 
     [DllImport("user32.dll", EntryPoint = "DrawText", CharSet = CharSet.Unicode)]
-    public static extern int DrawText(IntPtr hDC, string lpString, int nCount, ref Rectangle lpRect, uint uFormat);
+    private static extern int DrawTextNative(IntPtr hDC, string lpString, int nCount, ref NativeRect lpRect, uint uFormat);
+
+    public static int DrawText(IntPtr hDC, string lpString, int nCount, ref Rectangle lpRect, uint uFormat)
+    {
+        NativeRect rect = new NativeRect(lpRect);
+        int result = DrawTextNative(hDC, lpString, nCount, ref rect, uFormat);
+        lpRect = NativeRect.ToRectangle(rect);
+        return result;
+    }
 
     [DllImport("gdi32.dll", EntryPoint = "MoveToEx")]
     public static extern bool MoveToEx(IntPtr hdc, int x, int y, IntPtr previous);

@@ -333,6 +333,7 @@ internal class TextBoxCaretHelper
 					{
 						previous = 0;
 					}
+					startIndex = textBox.SelectionStart;
 				}
 				//行をまたがないかどうか。
 				if (textBox.Multiline == true)

@@ -296,6 +296,7 @@ internal class TextBoxCaretHelper
                 int charIdx = index - 1;
                 if (index == -1)
                 {
+                    index = t.SelectionStart;
                     if (t.SelectionStart > 0)
                     {
                         charIdx = t.SelectionStart - 1;

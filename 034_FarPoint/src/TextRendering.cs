@@ -1541,6 +1541,7 @@ internal class TextRendering
                 }
                 this._segment = null;
                 this._subSegments = null;
+                this.Repeal(int.MaxValue);
                 this._repealingActions.Clear();
                 this._processedSegmentLength = 0;
                 ++this._version;
@@ -2067,6 +2068,11 @@ internal class TextRendering
                             {
                                 this._underlineNext = true;
                                 i++;
+                                if (fontChanged)
+                                {
+                                    NativeGdi.SelectObject((context as TextRendering.IDrawingTarget).DeviceContext, originalFont);
+                                    NativeGdi.DeleteObject(underlineFont);
+                                }
                                 continue;
                             }
                             if (((TextRendering.Layout.RenderContext)context).HotkeyMode == HotkeyPrefix.Hide)
@@ -2107,8 +2113,8 @@ internal class TextRendering
                             x += advance;
                         }
                         i++;
-                        // The underline font is restored and freed on each character, including
-                        // the "&" that set the flag, which skips it through continue.
+                        // The underline font is restored and freed on each character. A "&" that
+                        // skips this through continue frees it before continuing.
                         if (fontChanged)
                         {
                             NativeGdi.SelectObject((context as TextRendering.IDrawingTarget).DeviceContext, originalFont);
@@ -2541,9 +2547,11 @@ internal class TextRendering
                                     break;
                                 case 20:
                                     // A pop-directional-formatting mark closes the innermost
-                                    // embedding. This assumes a matching push was seen earlier in
-                                    // the text.
-                                    embeddings.RemoveAt(embeddings.Count - 1);
+                                    // embedding. A mark with no matching push is ignored.
+                                    if (embeddings.Count > 0)
+                                    {
+                                        embeddings.RemoveAt(embeddings.Count - 1);
+                                    }
                                     break;
                                 case 13:
                                     embeddings.Add('\u202b');

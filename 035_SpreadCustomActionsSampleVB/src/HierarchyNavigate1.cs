@@ -275,7 +275,7 @@ namespace SpreadCustomActionsSampleVB
 						// Go to: *, dogs, cats
 						if (srcView.ChildRelationCount > 0)
 						{
-							for (int i = 0; i <= srcView.ChildRelationCount - 2; i++)
+							for (int i = 0; i < srcView.ChildRelationCount; i++)
 							{
 								// Find first None Empty Child
 								view = srcView.GetChildView(srcRow, i);
@@ -476,14 +476,14 @@ namespace SpreadCustomActionsSampleVB
 			pets.Rows.Add(new object[] { "Kitkat", "Cat", "Gray", "Male", 0 });
 			pets.Rows.Add(new object[] { "Sweetie", "Cat", "Black/White Tabby", "Female", 0 });
 			pets.Rows.Add(new object[] { "Fido", "Dog", "Black", "Male", 1 });
-			pets.Rows.Add(new object[] { "Herbie", "Hamster", "Brown", 2 });
-			pets.Rows.Add(new object[] { "Ricky", "Rhinoseros", "Black", 3 });
-			pets.Rows.Add(new object[] { "Freddy", "Penguin", "Black and White", 4 });
-			pets.Rows.Add(new object[] { "Kermit", "Frog", "Green", 5 });
-			pets.Rows.Add(new object[] { "Fozzy", "Bear", "Brown", 6 });
-			pets.Rows.Add(new object[] { "Tim", "Turtle", "Green", 7 });
-			pets.Rows.Add(new object[] { "Wanda", "Fish", "Rainbow", 8 });
-			pets.Rows.Add(new object[] { "Bruce", "Dog", "Brown", 9 });
+			pets.Rows.Add(new object[] { "Herbie", "Hamster", "Brown", null, 2 });
+			pets.Rows.Add(new object[] { "Ricky", "Rhinoseros", "Black", null, 3 });
+			pets.Rows.Add(new object[] { "Freddy", "Penguin", "Black and White", null, 4 });
+			pets.Rows.Add(new object[] { "Kermit", "Frog", "Green", null, 5 });
+			pets.Rows.Add(new object[] { "Fozzy", "Bear", "Brown", null, 6 });
+			pets.Rows.Add(new object[] { "Tim", "Turtle", "Green", null, 7 });
+			pets.Rows.Add(new object[] { "Wanda", "Fish", "Rainbow", null, 8 });
+			pets.Rows.Add(new object[] { "Bruce", "Dog", "Brown", null, 9 });
 
 			// Create DataRelations.			
 			aDataSet.Relations.Add(new DataRelation("OfficePerson",

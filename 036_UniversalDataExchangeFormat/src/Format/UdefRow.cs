@@ -181,9 +181,12 @@ namespace UniversalDataExchangeFormat.Format
                 // Holds the unterminated tail of the previous chunk, so a line that crosses a 1 MB
                 // boundary is joined before splitting.
                 string restString = null;
+                var decoder = udefObject.Encoding.GetDecoder();
                 while (readData.Length != 0)
                 {
-                    var testString = new string(udefObject.Encoding.GetChars(readData));
+                    var chars = new char[decoder.GetCharCount(readData, 0, readData.Length)];
+                    decoder.GetChars(readData, 0, readData.Length, chars, 0, false);
+                    var testString = new string(chars);
                     if (restString != null)
                         testString = restString + testString;
 

@@ -80,6 +80,10 @@ namespace BRASATEC.Analysis.Utilities.Providers.Aggregate.Csv
                 // exception as the inner exception.
                 throw new System.IO.IOException(string.Format("The file '{0}' could not be opened.  It may be open in another application.", strFile), ex);
             }
+            catch (OperationCanceledException)
+            {
+                throw;
+            }
             catch (Exception ex)
             {
                 throw new Exception(string.Format("An error occurred reading the utility file.  The file may be corrupted or have non-numeric values (excluding the header row).\n\nMore information: {0}", ex.Message));

@@ -56,19 +56,21 @@ namespace FarPoint.PDF.Tests
 		}
 
 		/// <summary>
-		/// The bitmap info is not part of the fixed fields: the bits follow the 80 bytes of them.
+		/// The bitmap info is not part of the fixed fields: it follows their 80 bytes, and the bits
+		/// are taken from offBitsSrc, counted from the start of the record.
 		/// </summary>
 		[Fact]
-		public void StretchDibitsCopiesBitsAfterTheFixedFields()
+		public void StretchDibitsCopiesBitsFromTheirOffset()
 		{
 			byte[] buf = Bytes(w =>
 			{
-				w.Write(81); w.Write(84);
+				w.Write(81); w.Write(88);
 				for (int i = 0; i < 4; i++) w.Write(0);
 				for (int i = 0; i < 6; i++) w.Write(0);
-				w.Write(0); w.Write(0); w.Write(0); w.Write(4);
+				w.Write(80); w.Write(4); w.Write(84); w.Write(4);
 				w.Write(0); w.Write(0xCC0020);
 				w.Write(10); w.Write(10);
+				w.Write(new byte[] { 1, 2, 3, 4 });
 				w.Write(new byte[] { 9, 8, 7, 6 });
 			});
 			EMR_STRETCHDIBITS r = new EMR_STRETCHDIBITS();

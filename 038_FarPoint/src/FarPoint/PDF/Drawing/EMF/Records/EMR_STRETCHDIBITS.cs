@@ -116,27 +116,29 @@ namespace FarPoint.PDF.Drawing.EMF.Records
 
 		/// <summary>
 		/// Reads the fixed fields through base.Read and then copies cbBitsSrc bytes of pixel data
-		/// starting right where those fields end.
+		/// starting offBitsSrc bytes from the start of the record.
 		/// </summary>
 		public override int Read(byte[] buf, int pos, int len)
 		{
 			int readLen = 0;
+			int start = pos;
 			// cbBitsSrc is only known after this call, so the check and copy below must follow it.
 			int tmp = base.Read(buf, pos, len);
 			pos += tmp;
 			readLen += tmp;
 
 			// cbBitsSrc is a signed int, so a value with the top bit set reads as negative and is
-			// rejected along with any size larger than the bytes left after pos. The long cast
-			// keeps the subtraction from wrapping.
-			if (cbBitsSrc < 0 || (long)cbBitsSrc > (long)buf.Length - pos)
+			// rejected along with any size larger than the bytes left after the bits offset. The long
+			// arithmetic keeps the subtraction from wrapping.
+			long srcPos = (long)start + offBitsSrc;
+			if (cbBitsSrc < 0 || (long)cbBitsSrc > (long)buf.Length - srcPos)
 			{
 				throw new ArgumentException("The bitmap size exceeds the record data.", "buf");
 			}
 			// A zero cbBitsSrc gives an empty array and copies nothing.
 			this.BitsSrc = new byte[cbBitsSrc];
-			// BmiSrc の次の位置から読み込む。
-			Array.Copy(buf, pos, this.BitsSrc, 0, cbBitsSrc);
+			// offBitsSrc の位置から読み込む。
+			Array.Copy(buf, (int)srcPos, this.BitsSrc, 0, cbBitsSrc);
 			// pos is advanced only for symmetry with the other readers; it is local and not
 			// returned.
 			pos += cbBitsSrc;

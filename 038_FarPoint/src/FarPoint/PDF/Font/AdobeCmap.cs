@@ -41,14 +41,14 @@ namespace FarPoint.PDF.Font
 					// Example: from code 0, the entry 0x0302,0x0100 skips codes 0..2 and maps
 					// codes 3..5 to CIDs 256..258.
 					charRange = charRange + nonMapChars;
-					int charRangeWord = charRange >> 8;
-					// Records only the first entry whose run starts in each new high byte. Rows
+					int charRangeWord = (charRange + hit) >> 8;
+					// Records only the first entry whose run ends in each new high byte. Rows
 					// never written stay (0,0), so lookups for them scan from the start.
 					if (charRangeWord != charRangePrev >> 8)
 					{
 						this.SegmentTable[charRangeWord, 0] = (ushort)charRange2;
 						this.SegmentTable[charRangeWord, 1] = (ushort)i;
-						charRangePrev = charRange;
+						charRangePrev = charRange + hit;
 					}
 					charRange += hit + 1;
 				}
@@ -470,14 +470,14 @@ namespace FarPoint.PDF.Font
 					{
 						// The skip count only fits in the first chunk, so later chunks of a long
 						// run reset it to 0.
-						sw.Write("\\x{0:X4}\\x{1:X4}", (nonMapCount << 8) | (diff & 0xFF), dstFrom);
+						sw.Write("\\x{0:X4}\\x{1:X4}", (nonMapCount << 8) | Math.Min(diff, 0xFF), dstFrom);
 						if (++nline % 150 == 0)
 						{
 							sw.Write("\"+\r\n\"");
 						}
-						diff -= 0xFF;
+						diff -= 0x100;
 						nonMapCount = 0;
-						dstFrom += 0xFF;
+						dstFrom += 0x100;
 					}
 					// Despite the name, this holds the next source code after the run. The
 					// following gap is measured from it.

@@ -219,6 +219,7 @@ namespace FarPoint.PDF.Objects
 				m_FilterType = enum_FilterType.Flate;
 
 				BinaryStreamObject p = new BinaryStreamObject(imageParameters.colorspace);
+				m_ColorSpace = imageParameters.colorspace;
 				m_Collect.Add(p);
 				Dictionary["ColorSpace"] = new ReferenceObject(p);
 
@@ -933,12 +934,13 @@ namespace FarPoint.PDF.Objects
 			{
 				// Block Size：読み飛ばす
 				istr.ReadByte();
-				// フラグ：読み飛ばす
-				istr.ReadByte();
+				// フラグ
+				int flags = istr.ReadByte();
 				// ディレイ：読み飛ばす
 				ReadUInt16(istr);
 				// 透過色のインデックス
-				m_Params.TransparentIndex = istr.ReadByte();
+				int transparentIndex = istr.ReadByte();
+				m_Params.TransparentIndex = (flags & 0x01) != 0 ? transparentIndex : -1;
 				// ターミネータ：読み飛ばす
 				istr.ReadByte();
 			}

@@ -292,7 +292,7 @@ namespace FarPoint.PDF.Objects
             StringBuilder sb = new StringBuilder();
             if (!string.IsNullOrEmpty(text)) {
                 sb.Append("/" + Name + " 1 Tf (");
-                sb.Append(text);
+                sb.Append(text.Replace("\\", "\\\\").Replace("(", "\\(").Replace(")", "\\)"));
             }
 
             if (sb.Length > 0) {

@@ -25,7 +25,7 @@ namespace FarPoint.PDF.Objects
 		/// Gets or sets Title
 		/// </summary>
 		public string Title {
-			get { return (string)Get("Title"); }
+			get { return GetString("Title"); }
 			set { Set("Title", value); }
 		}
 
@@ -33,7 +33,7 @@ namespace FarPoint.PDF.Objects
 		/// Gets or sets Author
 		/// </summary>
 		public string Author {
-			get { return (string)Get("Author"); }
+			get { return GetString("Author"); }
 			set { Set("Author", value); }
 		}
 
@@ -41,7 +41,7 @@ namespace FarPoint.PDF.Objects
 		/// Gets or sets Subject
 		/// </summary>
 		public string Subject {
-			get { return (string)Get("Subject"); }
+			get { return GetString("Subject"); }
 			set { Set("Subject", value); }
 		}
 
@@ -49,7 +49,7 @@ namespace FarPoint.PDF.Objects
 		/// Gets or sets Creator
 		/// </summary>
 		public string Creator {
-			get { return (string)Get("Creator"); }
+			get { return GetString("Creator"); }
 			set { Set("Creator", value); }
 		}
 
@@ -57,7 +57,7 @@ namespace FarPoint.PDF.Objects
 		/// Gets or sets Producer
 		/// </summary>
 		public string Producer {
-			get { return (string)Get("Producer"); }
+			get { return GetString("Producer"); }
 			set { Set("Producer", value); }
 		}
 
@@ -65,9 +65,9 @@ namespace FarPoint.PDF.Objects
 		/// Gets or sets CreationDate
 		/// </summary>
 		public System.DateTime CreationDate {
-            // The stored value is in PDF date form, so this parse depends on DateTime.Parse
-            // accepting that text.
-            get { return System.DateTime.Parse(((StringObject)Get("CreationDate")).Value); }
+            // The stored value is in PDF date form, so it is parsed with the same pattern Set
+            // writes.
+            get { return System.DateTime.ParseExact(((StringObject)Get("CreationDate")).Value, "'D':yyyyMMddHHmmss", null); }
 			set { Set("CreationDate", value); }
 		}
 
@@ -80,6 +80,12 @@ namespace FarPoint.PDF.Objects
 			// A missing entry reads as an empty string, so CreationDate cannot parse it once it is
 			// removed.
 			return "";
+		}
+
+		private string GetString(string item) {
+			object tmp = Get(item);
+			StringObject so = tmp as StringObject;
+			return so != null ? so.Value : (string)tmp;
 		}
 
 		/// <summary>

@@ -87,7 +87,8 @@ namespace FarPoint.Excel
             {
                 return true;
             }
-            if (path.StartsWith("http://", System.StringComparison.OrdinalIgnoreCase))
+            if (path.StartsWith("http://", System.StringComparison.OrdinalIgnoreCase) ||
+                path.StartsWith("https://", System.StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }

@@ -151,15 +151,12 @@ internal class SheetCellData : ChartRecordBase
             }
             catch
             {
-                if (i + o >= data.Count)
+                if (r != null)
                 {
-                    if (r != null)
-                    {
-                        r.Close();
-                    }
-
-                    return o;
+                    r.Close();
                 }
+
+                return o;
             }
 
             //read data till no more data to read; current BiffRec is not part of data anymore

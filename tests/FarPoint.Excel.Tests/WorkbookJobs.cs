@@ -146,6 +146,27 @@ namespace FarPoint.Excel.Tests
         }
 
         [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void XlsxSavesFormatsThatGiveNoFontInTheDefaultFont(bool hasDefaultFormat)
+        {
+            // A host may list no format at all, or formats that set only a number format.
+            WorkbookHost host = new WorkbookHost();
+            if (hasDefaultFormat)
+                host.Formats.Add(new ExcelXFormat { FormatID = -1, Format = "0.00" });
+            else
+                host.Formats.Clear();
+            WorkbookHost.Sheet sheet = host.AddSheet("Plain");
+            sheet[0, 0].Value = 2.5;
+            sheet[0, 0].Style = hasDefaultFormat ? 1 : 0;
+
+            WorkbookHost read = SaveAndOpen(host, ExcelSaveFlags.UseOOXMLFormat);
+
+            Assert.Equal(2.5, read.Sheets.Single().Find(0, 0).Value);
+            Assert.All(read.ReadStyles.Values, style => Assert.Equal(new Font("Arial", 10f).Name, style.Font.Name));
+        }
+
+        [Theory]
         [InlineData(ExcelSaveFlags.NoFlagsSet)]
         [InlineData(ExcelSaveFlags.UseOOXMLFormat)]
         public void BothSheetsOfATwoSheetFileAreRead(ExcelSaveFlags format)

@@ -84,11 +84,9 @@ internal class BoundedMaskedTextBox
 		// Equals is used rather than ==, because NaN == NaN is always false.
 		if (!float.TryParse(this.Text, out val) || (val.Equals(Single.NaN)))
 		{
-			// Bad input with nothing accepted yet has no value to revert to, so it throws instead
-			// of being silently ignored.
 			if (string.IsNullOrEmpty(this.StoredText))
 			{
-				throw(new ArgumentException("value"));
+				return false;
 			}
 		}
 		else
@@ -144,7 +142,7 @@ internal class BoundedMaskedTextBox
 		{
 			if (string.IsNullOrEmpty(this.StoredText))
 			{
-				throw(new ArgumentException("value"));
+				return false;
 			}
 		}
 		else

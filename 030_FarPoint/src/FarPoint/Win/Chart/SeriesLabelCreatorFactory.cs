@@ -995,11 +995,18 @@ namespace FarPoint.Win.Chart
                         IChartSupportDataSource dataSource = (IChartSupportDataSource)categoryNames.Categories.DataSource;
                         if (dataSource.CanConvertToDateTime())
                         {
-                            // Tree categories must parse as a double when the data source reports
-                            // that values can be converted to DateTime. The parse uses the current
-                            // culture and throws on text it cannot read.
-                            double val = double.Parse(categoryNames.Nodes[dataPointIndex].Category);
-                            return this.LabelFormat.Format(val);
+                            // The category text is parsed as a double using the current culture, or
+                            // else as a date. Text that is neither is shown as it is.
+                            double val;
+                            if (double.TryParse(categoryNames.Nodes[dataPointIndex].Category, out val))
+                            {
+                                return this.LabelFormat.Format(val);
+                            }
+                            DateTime dateValue;
+                            if (DateTime.TryParse(categoryNames.Nodes[dataPointIndex].Category, out dateValue))
+                            {
+                                return this.LabelFormat.Format(dateValue.ToOADate());
+                            }
                         }
                     }
 

@@ -114,8 +114,8 @@ internal static class AxisLayoutHelper
             }
 
             num = (System.Math.Max(System.Math.Min(num, max), min) - min);
-            // If max equals min this divides by zero, and the result is NaN.
-            num /= (max - min);
+            // A range with equal max and min leaves the result at 0.
+            num = (max == min ? 0 : num / (max - min));
         }
 
         return num;

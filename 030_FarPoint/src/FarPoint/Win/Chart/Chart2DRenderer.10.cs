@@ -338,7 +338,7 @@ namespace FarPoint.Win.Chart
                                 {
                                     // The element's value index comes from the per-point index
                                     // map, keyed by the hit element.
-                                    return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[pointIndex][element]);
+                                    return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[k][element]);
                                 }
                             }
                         }
@@ -353,7 +353,7 @@ namespace FarPoint.Win.Chart
                                 float y1 = whisker.Y;
                                 float x2 = whisker.Width;
                                 float y2 = whisker.Height;
-                                Dictionary<ElementKey, int> indexes = layout.PointIndexes[pointIndex];
+                                Dictionary<ElementKey, int> indexes = layout.PointIndexes[k];
                                 // Whiskers that have no entry in the point's index map are ignored
                                 // for hit-testing.
                                 if (indexes.ContainsKey(whisker))
@@ -365,11 +365,11 @@ namespace FarPoint.Win.Chart
                                             continue;
                                         }
 
-                                        return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[pointIndex][whisker]);
+                                        return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[k][whisker]);
                                     }
                                     if (ChartDrawingHelpers.IsPointNearSegment(posx, posy, y1, x1, y2, x2))
                                     {
-                                        return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[pointIndex][whisker]);
+                                        return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[k][whisker]);
                                     }
                                 }
                             }
@@ -386,15 +386,15 @@ namespace FarPoint.Win.Chart
                             float bottom = meanMarker.BottomMargin;
                             if (ChartDrawingHelpers.IsPointInRegion(posx, posy, left, top, right, bottom))
                             {
-                                return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[pointIndex][meanMarker]);
+                                return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[k][meanMarker]);
                             }
                         }
                     }
                 }
                 if (marker != null && marker.IsVisible)
                 {
-                    LayoutRectangle leftLine = layout.LeftPoints[pointIndex];
-                    LayoutRectangle rightLine = layout.RightPoints[pointIndex];
+                    LayoutRectangle leftLine = layout.LeftPoints[k];
+                    LayoutRectangle rightLine = layout.RightPoints[k];
                     BarShape barBoxShape = BarShape.Box;
                     float left = marker.Left;
                     float right = marker.Right;
@@ -409,11 +409,11 @@ namespace FarPoint.Win.Chart
                         {
                             if (ChartDrawingHelpers.IsPointNearSegment(posx, posy, leftLine.X, leftLine.Y, leftLine.Width, leftLine.Height))
                             {
-                                return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[pointIndex][leftLine]);
+                                return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[k][leftLine]);
                             }
                             if (ChartDrawingHelpers.IsPointNearSegment(posx, posy, rightLine.X, rightLine.Y, rightLine.Width, rightLine.Height))
                             {
-                                return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[pointIndex][rightLine]);
+                                return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[k][rightLine]);
                             }
                             return new SeriesHitTest(pa, null, series, -1);
                         }
@@ -422,11 +422,11 @@ namespace FarPoint.Win.Chart
                     {
                         if (ChartDrawingHelpers.IsPointNearSegment(posx, posy, leftLine.Y, leftLine.X, leftLine.Height, leftLine.Width))
                         {
-                            return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[pointIndex][leftLine]);
+                            return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[k][leftLine]);
                         }
                         if (ChartDrawingHelpers.IsPointNearSegment(posx, posy, rightLine.Y, rightLine.X, rightLine.Height, rightLine.Width))
                         {
-                            return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[pointIndex][rightLine]);
+                            return new SeriesElementHitTest(pa, null, series, pointIndex, layout.PointIndexes[k][rightLine]);
                         }
                         return new SeriesHitTest(pa, null, series, -1);
                     }

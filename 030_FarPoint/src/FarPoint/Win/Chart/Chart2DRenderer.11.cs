@@ -703,10 +703,9 @@ namespace FarPoint.Win.Chart
                             cache.Segments[i] = new LineSegmentGroup(8);
                             for (int j = 0; j < 7; j++)
                             {
-                                // Without X values, the X positions of the samples are the
-                                // fractional indexes themselves. This matches the 1-based
-                                // placement shown by the offset i - 1 + t against point i.
-                                float nextX = mapper.ToValueY(mapper.ToDisplayX(hasXValues ? xSegments[i - 1].Evaluate((i - 1) + ((j + 1) / 8.0)) : ((i - 1) + ((j + 1) / 8.0))));
+                                // Without X values, the X of a sample is the spline parameter
+                                // plus one, matching the 1-based point positions.
+                                float nextX = mapper.ToValueY(mapper.ToDisplayX(hasXValues ? xSegments[i - 1].Evaluate((i - 1) + ((j + 1) / 8.0)) : (i + ((j + 1) / 8.0))));
                                 float nextY = mapper.ToValueX(mapper.ToPixels(ySegments[i - 1].Evaluate((i - 1) + ((j + 1) / 8.0))));
                                 if (ChartHelpers.IsFiniteValue(startX) && ChartHelpers.IsFiniteValue(startY) && ChartHelpers.IsFiniteValue(nextX) && ChartHelpers.IsFiniteValue(nextY))
                                 {

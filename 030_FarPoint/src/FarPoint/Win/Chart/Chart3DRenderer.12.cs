@@ -435,7 +435,7 @@ namespace FarPoint.Win.Chart
                         pickIdBits = oldSeed;
                         ChartRenderer2.DrawFilledQuad(x1, y1, z1, x2, y2, z2, new SolidFill(color), containerRect);
                     }
-                    else
+                    else if (!pickMode)
                     {
                         ChartRenderer2.DrawFilledQuad(x1, y1, z1, x2, y2, z2, fill, containerRect);
                         ChartRenderer2.DrawLineRectangle(x1, y1, z1, x2, y2, z2, line);

@@ -581,13 +581,13 @@ namespace FarPoint.Win.Chart
 						ulong savedBits = pickIdBits;
 						// This uses the same packing as the point markers: series index from bit
 						// 40, segment index from bit 20. Segments with NoFill get no pick entry
-						// and fall through to the normal drawing path.
+						// and are not drawn in pick mode.
 						pickIdBits = pickIdBits | PickIdFlag | ((ulong)seriesIndex << 40) | ((ulong)i << 20);
 						pickIdMap.Add(pickCounter, pickIdBits);
 						pickIdBits = savedBits;
 						ChartRenderer2.DrawFilledQuad(x1, y1, z1, x2, y2, z2, new SolidFill(color), bounds);
 					}
-					else
+					else if (!pickMode)
 					{
 						ChartRenderer2.DrawFilledQuad(x1, y1, z1, x2, y2, z2, fill, bounds);
 						ChartRenderer2.DrawLineRectangle(x1, y1, z1, x2, y2, z2, line);

@@ -301,12 +301,12 @@ namespace FarPoint.Win.Chart
 									ChartRenderer2.DrawFilledDepthEdges(y1, x1, z1, y2, x2, z2, xBegin, xEnd, new SolidFill(color), bounds);
 								}
 							}
-							else if (plotArea.Vertical)
+							else if (!pickMode && plotArea.Vertical)
 							{
 								ChartRenderer2.DrawFilledBarEdges(x1, y1, z1, x2, y2, z2, xBegin, xEnd, fill, bounds);
 								ChartRenderer2.DrawBarEdges(x1, y1, z1, x2, y2, z2, xBegin, xEnd, line);
 							}
-							else
+							else if (!pickMode)
 							{
 								ChartRenderer2.DrawFilledDepthEdges(y1, x1, z1, y2, x2, z2, xBegin, xEnd, fill, bounds);
 								ChartRenderer2.DrawDepthEdges(y1, x1, z1, y2, x2, z2, xBegin, xEnd, line);

@@ -525,8 +525,8 @@ namespace FarPoint.Win.Chart
                             float x2 = part.Bottom;
                             float y2 = part.Width;
                             float z2 = part.Height;
-                            // In pick mode, a part whose fill is NoFill falls through to the
-                            // normal draw and gets no pick ID, so it cannot be selected.
+                            // In pick mode, a part whose fill is NoFill is not drawn and gets no
+                            // pick ID, so it cannot be selected.
                             if (this.pickMode && !(fillAreas is NoFill))
                             {
                                 this.pickCounter += 1u;
@@ -537,7 +537,7 @@ namespace FarPoint.Win.Chart
                                 this.pickIdBits = savedBits;
                                 ChartRenderer2.DrawFilledQuad(x1, y1, z1, x2, y2, z2, new SolidFill(pickColor), shadowColor);
                             }
-                            else
+                            else if (!this.pickMode)
                             {
                                 ChartRenderer2.DrawFilledQuad(x1, y1, z1, x2, y2, z2, fillAreas, shadowColor);
                                 ChartRenderer2.DrawLineRectangle(x1, y1, z1, x2, y2, z2, lineAreaBorders);

@@ -1499,9 +1499,9 @@ namespace FarPoint.Win.Chart
             writer.WriteAttributeString("MinorTickLength", floatConverter.ToInvariantString(this.minorTickLength));
 			writer.WriteAttributeString("LabelNumberFormat", this.labelNumberFormat);
             writer.WriteAttributeString("LabelTextDirection", this.LabelTextDirection.ToString());
-            writer.WriteAttributeString("LabelRotationAngle", this.LabelRotationAngle.ToString());
+            writer.WriteAttributeString("LabelRotationAngle", this.LabelRotationAngle.ToString(System.Globalization.CultureInfo.InvariantCulture));
             writer.WriteAttributeString("TitleTextDirection", this.TitleTextDirection.ToString());
-            writer.WriteAttributeString("TitleRotationAngle", this.TitleRotationAngle.ToString());
+            writer.WriteAttributeString("TitleRotationAngle", this.TitleRotationAngle.ToString(System.Globalization.CultureInfo.InvariantCulture));
             writer.WriteAttributeString("AxisType", this.axisType.ToString());
             writer.WriteAttributeString("TickBetween", this.tickBetween.ToString());
             writer.WriteAttributeString("MultiLevel", this.multiLevel.ToString());

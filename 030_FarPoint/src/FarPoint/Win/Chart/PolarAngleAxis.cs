@@ -949,9 +949,9 @@ namespace FarPoint.Win.Chart
 			writer.WriteAttributeString("MinorTickLength", floatEntry.ToInvariantString(minorTickLength));
 			writer.WriteAttributeString("LabelNumberFormat", labelNumberFormat);
 			writer.WriteAttributeString("LabelTextDirection", LabelTextDirection.ToString());
-			writer.WriteAttributeString("LabelRotationAngle", LabelRotationAngle.ToString());
+			writer.WriteAttributeString("LabelRotationAngle", LabelRotationAngle.ToString(CultureInfo.InvariantCulture));
 			writer.WriteAttributeString("TitleTextDirection", TitleTextDirection.ToString());
-			writer.WriteAttributeString("TitleRotationAngle", TitleRotationAngle.ToString());
+			writer.WriteAttributeString("TitleRotationAngle", TitleRotationAngle.ToString(CultureInfo.InvariantCulture));
 
 			// Writes either the data source or the literal title, which ReadXml reads back in that
 			// order.

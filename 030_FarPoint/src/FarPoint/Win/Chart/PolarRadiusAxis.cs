@@ -1331,9 +1331,9 @@ namespace FarPoint.Win.Chart
 
 			writer.WriteAttributeString("LabelNumberFormat", this.labelNumberFormat);
 			writer.WriteAttributeString("LabelTextDirection", this.LabelTextDirection.ToString());
-			writer.WriteAttributeString("LabelRotationAngle", this.LabelRotationAngle.ToString());
+			writer.WriteAttributeString("LabelRotationAngle", this.LabelRotationAngle.ToString(System.Globalization.CultureInfo.InvariantCulture));
 			writer.WriteAttributeString("TitleTextDirection", this.TitleTextDirection.ToString());
-			writer.WriteAttributeString("TitleRotationAngle", this.TitleRotationAngle.ToString());
+			writer.WriteAttributeString("TitleRotationAngle", this.TitleRotationAngle.ToString(System.Globalization.CultureInfo.InvariantCulture));
 
 			// The title is written either as the bound data source or as plain text; ReadXml
 			// restores the text only when no data source comes back.

@@ -1614,9 +1614,9 @@ namespace FarPoint.Win.Chart
             writer.WriteAttributeString("MinorTickLength", converter4.ToInvariantString(_minorTickLength));
             writer.WriteAttributeString("LabelNumberFormat", _labelNumberFormat);
             writer.WriteAttributeString("LabelTextDirection", this.LabelTextDirection.ToString());
-            writer.WriteAttributeString("LabelRotationAngle", this.LabelRotationAngle.ToString());
+            writer.WriteAttributeString("LabelRotationAngle", this.LabelRotationAngle.ToString(CultureInfo.InvariantCulture));
             writer.WriteAttributeString("TitleTextDirection", this.TitleTextDirection.ToString());
-            writer.WriteAttributeString("TitleRotationAngle", this.TitleRotationAngle.ToString());
+            writer.WriteAttributeString("TitleRotationAngle", this.TitleRotationAngle.ToString(CultureInfo.InvariantCulture));
            
             // This writes either the bound data source or the plain title under "Title".
             // ReadDataSourceXml reads it back on load.

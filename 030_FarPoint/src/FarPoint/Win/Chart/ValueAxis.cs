@@ -1598,9 +1598,9 @@ namespace FarPoint.Win.Chart
             writer.WriteAttributeString("MinorTickLength", floatConverter.ToInvariantString(this.minorTickLength));
 			writer.WriteAttributeString("LabelNumberFormat", this.labelNumberFormat);
             writer.WriteAttributeString("LabelTextDirection", this.LabelTextDirection.ToString());
-            writer.WriteAttributeString("LabelRotationAngle", this.LabelRotationAngle.ToString());
+            writer.WriteAttributeString("LabelRotationAngle", this.LabelRotationAngle.ToString(System.Globalization.CultureInfo.InvariantCulture));
             writer.WriteAttributeString("TitleTextDirection", this.TitleTextDirection.ToString());
-            writer.WriteAttributeString("TitleRotationAngle", this.TitleRotationAngle.ToString());
+            writer.WriteAttributeString("TitleRotationAngle", this.TitleRotationAngle.ToString(System.Globalization.CultureInfo.InvariantCulture));
             writer.WriteAttributeString("Location", this.location.ToString());
 			// Written with the invariant culture so the value parses the same way on any machine's
 			// locale.

@@ -21,4 +21,35 @@ public class UndoTests
             Assert.Same(legend, model.LegendAreas[0]);
         }
     }
+
+    [Fact]
+    public void ADeletedParetoBarRemovesItsGroupAndComesBackOnUndo()
+    {
+        ParetoSeries first = new ParetoSeries();
+        ParetoSeries second = new ParetoSeries();
+        YPlotArea area = new YPlotArea();
+        ValueAxis lineAxis = new ValueAxis();
+        lineAxis.AxisId = 1;
+        lineAxis.Location = AxisLocation.Far;
+        area.YAxes.Add(lineAxis);
+        first.ParetoLine.YAxisId = 1;
+        second.ParetoLine.YAxisId = 1;
+        area.Series.Add(first);
+        area.Series.Add(second);
+        ChartModel model = new ChartModel();
+        model.PlotAreas.Add(area);
+
+        using (RallaTec chart = new RallaTec())
+        {
+            chart.Model = model;
+            SeriesInfo selected = new SeriesInfo(area, second, second.Bar, -1);
+            Assert.True(chart.UndoManager.PerformUndoAction(new DeleteUndoAction(model, selected)));
+            Assert.Same(first, Assert.Single(area.Series));
+
+            Assert.True(chart.UndoManager.Undo());
+            Assert.Equal(2, area.Series.Count);
+            Assert.Same(first, area.Series[0]);
+            Assert.Same(second, area.Series[1]);
+        }
+    }
 }

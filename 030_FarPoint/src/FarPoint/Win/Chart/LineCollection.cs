@@ -98,8 +98,8 @@ namespace FarPoint.Win.Chart
 		{
 			get
 			{
-				// When nothing has been stored yet the backing list is null, so this cast fails.
-				return ((ICollection)(m_objOuterCollection)).IsSynchronized;
+				// A list that was never created is treated as an unsynchronized empty list.
+				return m_objOuterCollection != null && ((ICollection)(m_objOuterCollection)).IsSynchronized;
 			}
 		}
 
@@ -107,6 +107,10 @@ namespace FarPoint.Win.Chart
 		{
 			get
 			{
+				if (m_objOuterCollection == null)
+				{
+					m_objOuterCollection = new List<Line>();
+				}
 				return ((ICollection)(m_objOuterCollection)).SyncRoot;
 			}
 		}

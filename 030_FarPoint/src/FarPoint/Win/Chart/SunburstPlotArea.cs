@@ -161,9 +161,10 @@ namespace FarPoint.Win.Chart
 			:
 			base( info, context )
 		{
-			// The wall comes back without a Changed subscription, so its edits are not re-raised
-			// after binary deserialization.
+			// The wall gets the same Changed subscription as in the other constructors.
 			m_backWall = (Wall)info.GetValue( "BackWall", typeof(Wall) );
+			if (m_backWall != null)
+				m_backWall.Changed += new EventHandler(OnBackWallChanged);
 		}
 
 		/// <summary>指定された<see cref="System.Runtime.Serialization.SerializationInfo"/> を使用して <see cref="SunburstPlotArea"/> クラスのインスタンスをシリアル化します。</summary>

@@ -108,6 +108,8 @@ internal partial class PieDetachmentControl : System.Windows.Forms.UserControl
         // Set straight to the field, not through DetachmentIndex, so no second DetachmentChanged
         // event is raised.
         this._selectedRow = index;
+        // Cleared while the slider is loaded, so a later call does not write it back to the series.
+        _completeInit = false;
         DrawControls();
 
         _completeInit = true;

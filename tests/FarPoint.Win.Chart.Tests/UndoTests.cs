@@ -52,4 +52,34 @@ public class UndoTests
             Assert.Same(second, area.Series[1]);
         }
     }
+
+    [Fact]
+    public void ACancelledUndoOrRedoStaysOnItsStack()
+    {
+        ChartModel model = new ChartModel();
+        LegendArea legend = new LegendArea();
+        model.LegendAreas.Add(legend);
+
+        using (RallaTec chart = new RallaTec())
+        {
+            chart.Model = model;
+            bool cancel = true;
+            chart.UndoManager.UndoPerforming += (sender, e) => e.Cancel = cancel;
+            chart.UndoManager.RedoPerforming += (sender, e) => e.Cancel = cancel;
+            chart.UndoManager.PerformUndoAction(new DeleteUndoAction(model, legend));
+
+            Assert.False(chart.UndoManager.Undo());
+            Assert.True(chart.UndoManager.CanUndo);
+            cancel = false;
+            Assert.True(chart.UndoManager.Undo());
+            Assert.Same(legend, model.LegendAreas[0]);
+
+            cancel = true;
+            Assert.False(chart.UndoManager.Redo());
+            Assert.True(chart.UndoManager.CanRedo);
+            cancel = false;
+            Assert.True(chart.UndoManager.Redo());
+            Assert.Empty(model.LegendAreas);
+        }
+    }
 }

@@ -337,11 +337,11 @@ namespace FarPoint.Win.DPISupporting
             {
                 try
                 {
-                    // The stream is closed after the bitmap is created; decode errors yield null.
+                    // The bitmap may need its stream for its lifetime, so the stream is closed
+                    // only when loading fails; decode errors yield null.
                     return new Bitmap(imageStream);
                 }
-                catch { }
-                finally
+                catch
                 {
                     imageStream.Close();
                 }

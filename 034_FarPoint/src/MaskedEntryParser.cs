@@ -355,6 +355,7 @@ internal class MaskedEntryParser
 			}
 			else
 			{
+				stringBuilder[0] = this.pendingChar;
 				this.filledLength = 1;
 			}
 		}

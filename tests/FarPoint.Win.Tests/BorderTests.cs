@@ -52,6 +52,32 @@ public class BorderTests
     }
 
     [Fact]
+    public void RoundedCornersStayInTheCornerAndTheEditorAppliesItsBorder()
+    {
+        using (Bitmap bmp = Paint(new RoundedLineBorder(Color.Red, 4)))
+        {
+            Assert.True(Same(Color.Red, bmp.GetPixel(1, 1)));
+            Assert.True(Same(Color.White, bmp.GetPixel(6, 6)));
+        }
+        IBorder applied = null;
+        using (BorderEditorUI ui = new BorderEditorUI(new LineBorder(Color.Red, 2)))
+        {
+            ui.ApplyChanged += (s, e) => applied = e.Border;
+            ui.Show();
+            ((System.Windows.Forms.Button)ui.Controls["ApplyButton"]).PerformClick();
+        }
+        Assert.Equal(new LineBorder(Color.Red, 2), applied);
+        CompoundBorder lines = new CompoundBorder(new LineBorder(Color.Red, 1), new LineBorder(Color.Green, 2));
+        using (BorderEditorUI ui = new BorderEditorUI(lines))
+        {
+            ui.ApplyChanged += (s, e) => applied = e.Border;
+            ui.Show();
+            ((System.Windows.Forms.Button)ui.Controls["ApplyButton"]).PerformClick();
+        }
+        Assert.Equal(lines, applied);
+    }
+
+    [Fact]
     public void BordersCompareByValueAndNeverEqualAnotherKind()
     {
         Assert.Equal(new LineBorder(Color.Red, 2), new LineBorder(Color.Red, 2));

@@ -634,6 +634,7 @@ namespace FarPoint.Win
             if (target < this.firstVisibleTab - 1 || target > this.lastVisibleTab)
             {
                 this.firstVisibleTab = target;
+                this.layoutValid = false;
                 this.RefreshTab(this.firstVisibleTab);
             }
         }

@@ -1848,7 +1848,7 @@ namespace FarPoint.Win.SuperEdit{
 				return false;
 			}
 
-			for(iIdx = 0; iIdx < szFormatString.Length - 1; iIdx++)
+			for(iIdx = 0; iIdx < szFormatString.Length; iIdx++)
 			{
 				if(szFormatString[iIdx] == '\\')
 				{

@@ -1285,7 +1285,7 @@ namespace FarPoint.Win.Text
                             linex_sizeF[num] = graphics.MeasureString(line, font, int.MaxValue, format);
                         }
                     }
-                    if (num == 0)
+                    if (num == 0 && !hitnewline)
                     {
                         if (!hitnewline)
                         {

@@ -696,7 +696,11 @@ namespace FarPoint.Win.SuperEdit{
 					if(fDecimalChar)
 					{
 						numFmt.CurrencyDecimalDigits = 2;
-						pVar = System.Convert.ToDecimal(iFinalPreDecimalValue);
+						try{
+							pVar = System.Convert.ToDecimal(iFinalPreDecimalValue);
+						}catch(System.OverflowException){
+							pVar = iFinalPreDecimalValue;
+						}
 					}else{
 						numFmt.CurrencyDecimalDigits = 0;
 						if((iFinalPreDecimalValue <= (long)System.Int32.MaxValue) 

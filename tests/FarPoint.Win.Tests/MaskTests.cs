@@ -21,6 +21,19 @@ public class MaskTests
     }
 
     [Fact]
+    public void PictureMaskTakesPastedTextWithItsLiterals()
+    {
+        MaskFormatter phone = new MaskFormatter(MaskType.PicMask, "###-####");
+        Assert.Equal("1234567", phone.FromUnformattedString("123-4567"));
+
+        IManageFmtInput input = phone.ManageInput;
+        string text;
+        int pos;
+        Assert.True(input.ChangeText(input.GetInitialText(), 0, 0, "123-4567", out text, out pos, false));
+        Assert.Equal("123-4567", text);
+    }
+
+    [Fact]
     public void DateMaskFormatsAndReadsBackTheDate()
     {
         MaskFormatter date = new MaskFormatter(MaskType.Date, "yyyy/MM/dd");

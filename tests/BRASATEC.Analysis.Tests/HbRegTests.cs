@@ -112,8 +112,9 @@ namespace BRASATEC.Analysis.Tests
             public bool STD => false;
             public bool PRC => false;
             public bool ALP => false;
-            public bool COV => false;
-            public bool LOG => false;
+            public bool COV => LogAndCovariances;
+            public bool LOG => LogAndCovariances;
+            public bool LogAndCovariances { get; set; }
             public int VariableCount => 3;
             public IEnumerable<string> VariableLabels => new[] { "Constant", "Size", "Age" };
             public IEnumerable<int> VariableGroups => new[] { 1, 1, 1 };
@@ -164,6 +165,32 @@ namespace BRASATEC.Analysis.Tests
             Assert.Equal(1.0, betas[0], 0.15);
             Assert.Equal(2.0, betas[1], 0.15);
             Assert.Equal(-1.0, betas[2], 0.15);
+        }
+
+        /// <summary>
+        /// Without a progress reporter the run still succeeds, and the log's mean variance of each
+        /// variable is the mean of its saved variance draws: the diagonal of the COV file's draws.
+        /// </summary>
+        [Fact]
+        public void LogMeanVarianceIsTheMeanOfTheSavedVarianceDraws()
+        {
+            var files = new Dictionary<string, string>();
+            string results = null;
+
+            var result = new HBRegEngineImpl().Estimate(new Provider { LogAndCovariances = true }, null, ref files, ref results);
+
+            Assert.Equal(OperationResultStatus.Success, result.Status);
+            var cov = File.ReadAllLines(files["COV"]).Select(l => l.Split(',')).ToArray();
+            var log = File.ReadAllLines(files["LOG"]).ToList();
+            foreach (var f in files.Values) File.Delete(f);
+            int summary = log.IndexOf("Variable        Beta  Variance");
+            string[] labels = { "Constant", "Size", "Age" };
+            for (int v = 0; v < labels.Length; v++)
+            {
+                int column = Array.IndexOf(cov[0], labels[v]);
+                double mean = cov.Skip(1).Average(r => double.Parse(r[column], System.Globalization.CultureInfo.InvariantCulture));
+                Assert.Equal(mean, double.Parse(log[summary + 1 + v].Substring(20, 10)), 0.001);
+            }
         }
     }
 }

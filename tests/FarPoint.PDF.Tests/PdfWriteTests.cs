@@ -54,5 +54,20 @@ namespace FarPoint.PDF.Tests
 				Assert.True(blank.R > 240 && blank.G > 240 && blank.B > 240, "blank " + blank);
 			}
 		}
+
+		/// <summary>
+		/// The document information reads back what was set: texts and the creation date.
+		/// </summary>
+		[Fact]
+		public void DocumentInfoReadsBackWhatWasSet()
+		{
+			Document doc = new Document();
+			System.DateTime created = new System.DateTime(2024, 1, 31, 9, 30, 0);
+			doc.Info.Title = "Sales (2024)";
+			doc.Info.CreationDate = created;
+			Assert.Equal("Sales (2024)", doc.Info.Title);
+			Assert.Equal(created, doc.Info.CreationDate);
+			doc.Dispose();
+		}
 	}
 }

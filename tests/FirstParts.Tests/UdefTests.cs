@@ -75,4 +75,18 @@ public class UdefTests
 
         Assert.Throws<UdefException>(() => UdefRow.WriteData(udef, new MemoryStream(), new UdefRow[0]));
     }
+
+    [Fact]
+    public void Utf8CharacterAcrossTheOneMegabyteReadIsKept()
+    {
+        var xml = new MemoryStream();
+        UdefObject.WriteDescription(Description(2), xml);
+        var udef = UdefObject.ReadDescription(new MemoryStream(Encoding.UTF8.GetBytes(Encoding.UTF8.GetString(xml.ToArray()).Replace("windows-1251", "utf-8"))));
+
+        // The two bytes of the last letter lie on both sides of the first 1 MB read.
+        string region = new string('x', 1024 * 1024 - 1) + "Ж";
+        byte[] data = Encoding.UTF8.GetBytes(region + "#1" + Environment.NewLine + "46#2" + Environment.NewLine);
+        var rows = UdefRow.GetDataEnumerable(udef, () => new MemoryStream(data)).ToList();
+        Assert.Equal(region, rows[0][udef.GetDataColumnByKspCodeOrNull("OKATO")]);
+    }
 }

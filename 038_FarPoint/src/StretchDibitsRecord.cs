@@ -40,19 +40,21 @@ internal class StretchDibitsRecord : Record
 	public override int Read(byte[] buf, int pos, int len)
 	{
 		int num = 0;
+		long src = pos;
 		int num2 = base.Read(buf, pos, len);
 		pos += num2;
 		num += num2;
+		src += BitsOffset;
 		// A negative size is rejected before allocating, and so is any size larger than the bytes
-		// left after the base fields.
-		if (BitsSize < 0 || pos < 0 || pos > buf.Length || BitsSize > buf.Length - pos)
+		// left after the bits offset.
+		if (BitsSize < 0 || src < 0 || src > buf.Length || BitsSize > buf.Length - src)
 		{
 			throw new ArgumentException("Bitmap data size exceeds the record data.");
 		}
 		Bits = new byte[BitsSize];
-		// The bits are taken straight after the base fields. Len is not reduced here, unlike in
-		// the other readers.
-		Array.Copy(buf, pos, Bits, 0, BitsSize);
+		// The bits are taken from BitsOffset, counted from the start of the record. Len is not
+		// reduced here, unlike in the other readers.
+		Array.Copy(buf, (int)src, Bits, 0, BitsSize);
 		pos += BitsSize;
 		num += BitsSize;
 		return num;

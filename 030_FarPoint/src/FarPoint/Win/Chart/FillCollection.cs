@@ -90,9 +90,8 @@ namespace FarPoint.Win.Chart
         {
             get
             {
-                // Reads the backing list directly with no null check, so it is only usable after
-                // the first write has created the list.
-                return ((ICollection)_items).IsSynchronized;
+                // A list that was never created is treated as an unsynchronized empty list.
+                return ( _items != null ) && ((ICollection)_items).IsSynchronized;
             }
         }
 
@@ -100,6 +99,10 @@ namespace FarPoint.Win.Chart
         {
             get
             {
+                if ( _items == null )
+                {
+                    _items = new List<Fill>();
+                }
                 return ((ICollection)_items).SyncRoot;
             }
         }

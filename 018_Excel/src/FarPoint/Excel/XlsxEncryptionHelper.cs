@@ -86,7 +86,7 @@ namespace FarPoint.Excel
                             xbat_count1 = xbat_count1 + 1;
                         }
                         //Is there room for XBAT links on last XBAT sector?
-                        if (tail1 + 4 * xbat_count1 > 512)
+                        if (tail1 == 0 || tail1 + 4 * xbat_count1 > 512)
                         {
                             xbat_count1 = xbat_count1 + 1;
                         }

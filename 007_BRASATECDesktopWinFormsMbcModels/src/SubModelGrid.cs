@@ -233,11 +233,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
             this._variableInfo.VariableTypeChanged     += this.VariableTypeChanged;
             this._variableInfo.VariableLabelChanged += this.VariableChanged;
             // Cached here; VariableChanged rebuilds this list along with the combo items.
-            this._variableLabels.Clear();
-            for (int i = 0; i < this._variableInfo.VariableCount; i++)
-            {
-                this._variableLabels.Add(this._variableInfo.GetVariableLabel(i));
-            }
+            this.LoadVariableLabels();
 
             // Must run before the CategoryColumnCount check below, because LoadDependentCategories
             // sets ColumnCount and fills the lookup.
@@ -442,13 +438,17 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Models
 
         private void VariableChanged(object sender, EventArgs e)
         {
+            this.LoadVariableLabels();
+            this.LoadIndependentVariables();
+        }
+
+        private void LoadVariableLabels()
+        {
             this._variableLabels.Clear();
             for (int i = 0; i < this._variableInfo.VariableCount; i++)
             {
                 this._variableLabels.Add(this._variableInfo.GetVariableLabel(i));
             }
-
-            this.LoadIndependentVariables();
         }
 
         private void VariableOffstateChanged(int iVariable, int iCategory, bool bOffstate)

@@ -122,11 +122,19 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                     if (this.Provider.GetVariableType(row) == VariableType.Categorical)
                     {
                         var categories = this.Provider.GetCategoryLabels(row).ToList();
-                        // The value cell holds a category label, so the label's position in the
-                        // category labels picks the value reported to the host, not the label
-                        // text.
-                        var value = this.Provider.GetCategoryValue(row, categories.IndexOf(Convert.ToString(this.gridOptions[e.ColumnIndex, e.RowIndex].Value)));
-                        this.ValueChanged.Invoke(row, value);
+                        // A category label in the value cell is reported as its category's value,
+                        // found by the label's position in the category labels. Anything else (a
+                        // value loaded from the scenario or put there from the level list, a
+                        // formula) is reported as it stands.
+                        var index = categories.IndexOf(Convert.ToString(this.gridOptions[e.ColumnIndex, e.RowIndex].Value));
+                        if (index >= 0)
+                        {
+                            this.ValueChanged.Invoke(row, this.Provider.GetCategoryValue(row, index));
+                        }
+                        else
+                        {
+                            this.ValueChanged.Invoke(row, this.gridOptions[e.ColumnIndex, e.RowIndex].Value);
+                        }
                     }
                     else
                     {

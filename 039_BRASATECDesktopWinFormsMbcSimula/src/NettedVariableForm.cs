@@ -187,6 +187,11 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
                     // one.
                     v.Label = e.Label.Trim();
                     this.netinfo.SetVariable(sOldLabel, v);
+                    if (string.Compare(v.Label, e.Label) != 0)
+                    {
+                        e.CancelEdit = true;
+                        lvVariables.Items[e.Item].Text = v.Label;
+                    }
                 }
             }
             catch (Exception ex)

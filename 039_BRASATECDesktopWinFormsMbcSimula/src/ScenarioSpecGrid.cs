@@ -163,7 +163,9 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             if (column >= 0 && _provider.GetVariableType(column) != VariableType.Continuous && lvLevelValues.SelectedIndices.Count == 1)
             {
                 double value = _provider.GetCategoryValue(column, lvLevelValues.SelectedIndices[0]);
-                gridOptions.CurrentCell.Value = value;
+                gridOptions.CurrentCell.Value = _provider.GetVariableType(column) == VariableType.Categorical
+                    ? (object)_provider.GetCategoryLabels(column).ElementAt(lvLevelValues.SelectedIndices[0])
+                    : value;
                 ValueChanged?.Invoke(gridOptions.CurrentCellAddress.Y, gridOptions.CurrentCellAddress.X, value);
             }
         }

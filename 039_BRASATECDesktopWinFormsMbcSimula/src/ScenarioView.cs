@@ -322,7 +322,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             }
 
             // variable option not specified?
-            if (_scenario.Option.Variables
+            if (_scenario.Option != null && _scenario.Option.Variables != null && _scenario.Option.Variables
                 .Select((v, i) => new {Var = v, Index = i})
                 .Any(v =>
                     (!_variableInfo.DependentVariables.Contains(v.Index)) &&

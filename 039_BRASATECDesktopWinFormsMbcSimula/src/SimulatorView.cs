@@ -144,16 +144,23 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
             // The toolbar and scenario list stay disabled until the task returned by the handler
             // completes. The handler gets the checked scenarios, the grid to fill and the
             // precision chosen at click time.
-            await SimulateScenario?.Invoke(viewScenarios.CheckedScenarios, gridReport, Precision);
-
-            viewScenarios.Enabled = true;
-            toolStripSimulator.Enabled = true;
-            // Simulate is enabled when the list holds exactly one scenario or at least one is
-            // checked. This is recomputed after the run, in step with Initialize and the
-            // list-change handler.
-            tsbtSimulate.Enabled = viewScenarios.NumScenarios == 1 || viewScenarios.CheckedScenarios.Any();
-            // Saving is enabled only when the grid has at least one tab.
-            tsbtSaveResults.Enabled = ShowSaveResultsMenu;
+            try
+            {
+                var task = SimulateScenario?.Invoke(viewScenarios.CheckedScenarios, gridReport, Precision);
+                if (task != null)
+                    await task;
+            }
+            finally
+            {
+                viewScenarios.Enabled = true;
+                toolStripSimulator.Enabled = true;
+                // Simulate is enabled when the list holds exactly one scenario or at least one is
+                // checked. This is recomputed after the run, in step with Initialize and the
+                // list-change handler.
+                tsbtSimulate.Enabled = viewScenarios.NumScenarios == 1 || viewScenarios.CheckedScenarios.Any();
+                // Saving is enabled only when the grid has at least one tab.
+                tsbtSaveResults.Enabled = ShowSaveResultsMenu;
+            }
         }
 
         private void tsbtClear_Click(object sender, EventArgs e)

@@ -180,14 +180,14 @@ namespace FarPoint.PluginCalendar.WinForms
 		{
 			bool changeFont = false;
 			bool changeFore = false;
-			// Unlike the other paint overrides this casts without checking, so the cell must have
+			// Like the other paint overrides this uses the calendar defaults only when the cell has
 			// an VelnoRex parent.
-			if (((VelnoRex)Parent).DefaultElementFont != null && this.Font == null)
+			if (this.Parent is VelnoRex && ((VelnoRex)Parent).DefaultElementFont != null && this.Font == null)
 			{
 				this.FontPriv = ((VelnoRex)Parent).DefaultElementFont;
 				changeFont = true;
 			}
-			if (((VelnoRex)Parent).DefaultElementForeColor != Color.Empty && !_foreColorIsCustom)
+			if (this.Parent is VelnoRex && ((VelnoRex)Parent).DefaultElementForeColor != Color.Empty && !_foreColorIsCustom)
 			{
 				this.ForeColorPriv = ((VelnoRex)Parent).DefaultElementForeColor;
 				changeFore = true;

@@ -70,10 +70,10 @@ namespace FarPoint.PluginCalendar.WinForms
 			if (rhs is MonthElement)
 			{
 				MonthElement m = (MonthElement)rhs;
-				// Month is copied before monthNames, so the text picked here comes from this
-				// instance's own name table.
+				// monthNames is copied before Month, so the text picked here comes from the
+				// copied name table.
+				monthNames = (string[])m.monthNames.Clone();
 				this.Month = m.Month;
-				monthNames = m.monthNames;
 				// The text counts as custom only if it matches neither the month number, the
 				// default name nor the custom name for that month.
 				if (m.Month.ToString() != m.Text &&
@@ -148,6 +148,7 @@ namespace FarPoint.PluginCalendar.WinForms
 				// anyone.
 				if (value >= 1 && value <= 12 && this.text != value)
 				{
+					this._tempMonth = this.text;
 					this.text = value;
 					if (!this.overrideText)
 					{

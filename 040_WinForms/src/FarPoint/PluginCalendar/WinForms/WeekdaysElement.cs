@@ -41,6 +41,13 @@ namespace FarPoint.PluginCalendar.WinForms
 		internal WeekdaysElement(object rhs)
 			: base(rhs)
 		{
+			WeekdaysElement src = rhs as WeekdaysElement;
+			if (src != null)
+			{
+				this.firstDayOfWeek = src.firstDayOfWeek;
+				this._backColorIsCustom = src._backColorIsCustom;
+				this._foreColorIsCustom = src._foreColorIsCustom;
+			}
 		}
 
 		/// <summary>

@@ -51,16 +51,15 @@ namespace FarPoint.PluginCalendar.WinForms
         this.m_alYearChangingNotifyList = new ArrayList();
       foreach (IYearChangingNotify yearChangingNotify in ((YearElement) obj).YearChangingNotifyList)
       {
-        // BinarySearch assumes a sorted list of mutually comparable items. Listeners are added
-        // unsorted, so this duplicate check depends on the listener type and order.
-        if (this.m_alYearChangingNotifyList.BinarySearch((object) yearChangingNotify) < 0)
+        // A listener already in the list is not added a second time.
+        if (!this.m_alYearChangingNotifyList.Contains((object) yearChangingNotify))
           this.m_alYearChangingNotifyList.Add((object) yearChangingNotify);
       }
       if (this.m_alYearChangedNotifyList == null)
         this.m_alYearChangedNotifyList = new ArrayList();
       foreach (IYearChangedNotify yearChangedNotify in ((YearElement) obj).YearChangedNotifyList)
       {
-        if (this.m_alYearChangedNotifyList.BinarySearch((object) yearChangedNotify) < 0)
+        if (!this.m_alYearChangedNotifyList.Contains((object) yearChangedNotify))
           this.m_alYearChangedNotifyList.Add((object) yearChangedNotify);
       }
     }
@@ -294,8 +293,8 @@ namespace FarPoint.PluginCalendar.WinForms
       else
       {
         Rectangle workingArea = Screen.GetWorkingArea(this.Parent);
-        int num1 = workingArea.X + workingArea.Width / 2;
-        int num2 = workingArea.Y + workingArea.Height / 2;
+        int num1 = workingArea.Width / 2;
+        int num2 = workingArea.Height / 2;
         Graphics graphics = Graphics.FromHwnd(this.Parent.Handle);
         float num3 = 0.0f;
         float emSize = 0.0f;

@@ -336,8 +336,8 @@ namespace SolveDex
 		}
 
 		/// <summary>
-		/// Executes tQuery through GetConSrt on a fresh connection; the returned value does not
-		/// distinguish success from an exception.
+		/// Executes tQuery through GetConSrt on a fresh connection; returns false when an
+		/// exception occurs.
 		/// </summary>
 		public static bool CustomNonQuery(string tQuery)
 		{
@@ -373,7 +373,7 @@ namespace SolveDex
 			catch (System.Exception ex)
 			{
 				Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
-				result = true;
+				result = false;
 				vbLateBindingFlag = tempCon.State.Equals(ConnectionState.Open);
 				if (vbLateBindingFlag)
 				{
@@ -421,7 +421,7 @@ namespace SolveDex
 			catch (System.Exception ex)
 			{
 				Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
-				result = true;
+				result = false;
 				vbLateBindingFlag = tempCon.State.Equals(ConnectionState.Open);
 				if (vbLateBindingFlag)
 				{

@@ -26,17 +26,19 @@ namespace SolveDex
 		{
 			long totBytes = 0;
 			bool result = default(bool);
+			WebResponse myWResp = null;
+			Stream st = null;
+			FileStream so = null;
 			try
 			{
 				WebRequest myWReq;
-				WebResponse myWResp;
 				int bytesSize;
 				byte[] downBytes = new byte[1024 + 1];
 				myWReq = WebRequest.Create(tORI_URL);
 				myWResp = myWReq.GetResponse();
 				long fileSize = myWResp.ContentLength;
-				Stream st = myWResp.GetResponseStream();
-				FileStream so = new FileStream(tDES_FILENAME, FileMode.Create);
+				st = myWResp.GetResponseStream();
+				so = new FileStream(tDES_FILENAME, FileMode.Create);
 				while (true)
 				{
 					bytesSize = st.Read(downBytes, 0, 1024);
@@ -65,6 +67,7 @@ namespace SolveDex
 			{
 				Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
 				System.Exception pEx = ex;
+				try { so?.Close(); st?.Close(); myWResp?.Close(); } catch { }
 				Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
 			}
 			return result;
@@ -79,10 +82,12 @@ namespace SolveDex
 			long totBytes = 0;
 			bool result = default(bool);
 			Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
+			WebResponse myWResp = null;
+			Stream st = null;
+			FileStream so = null;
 			try
 			{
 				WebRequest myWReq;
-				WebResponse myWResp;
 				int bytesSize;
 				byte[] downBytes = new byte[1024 + 1];
 				string DESFOLDER;
@@ -91,9 +96,9 @@ namespace SolveDex
 				myWReq = WebRequest.Create(tORI_URL);
 				myWResp = myWReq.GetResponse();
 				long fileSize = myWResp.ContentLength;
-				Stream st = myWResp.GetResponseStream();
+				st = myWResp.GetResponseStream();
 				DeleteFileDES(tDES_FILENAME);
-				FileStream so = new FileStream(tDES_FILENAME, FileMode.Create);
+				so = new FileStream(tDES_FILENAME, FileMode.Create);
 				int percent;
 				while (true)
 				{
@@ -104,7 +109,7 @@ namespace SolveDex
 						totBytes += bytesSize;
 						// Percent is the ratio rounded to two decimals, then scaled: 512 of 2048
 						// bytes gives 0.25, so 25.
-						percent = checked((int) Math.Round(Conversions.ToDouble(Strings.Format((double) totBytes / (double) fileSize, "#.00")) * 100.0));
+						percent = fileSize > 0 ? checked((int) Math.Round(Conversions.ToDouble(Strings.Format((double) totBytes / (double) fileSize, "#.00")) * 100.0)) : 0;
 						lblTitle.Text = new StringBuilder().Append("[ ").Append(tDES_FILENAME).Append(" ]  ").Append(Conversions.ToString(totBytes)).Append(" / ").Append(Conversions.ToString(fileSize)).Append("    ").Append(Conversions.ToString(percent)).Append(" %").ToString();
 						progBar.Text = Conversions.ToString(percent);
 						Application.DoEvents();
@@ -123,6 +128,7 @@ namespace SolveDex
 			catch (System.Exception ex)
 			{
 				Microsoft.VisualBasic.CompilerServices.ProjectData.SetProjectError(ex);
+				try { so?.Close(); st?.Close(); myWResp?.Close(); } catch { }
 				Microsoft.VisualBasic.CompilerServices.ProjectData.ClearProjectError();
 			}
 			return result;

@@ -73,7 +73,7 @@ namespace SolveDex
 				RemoteWReq.Credentials = new NetworkCredential(FTP_ID, FTP_PASS);
 				RemoteWReq.Proxy = null;
 				OutStream = RemoteWReq.GetRequestStream();
-				F_Stream = File.Open(OrifilePATH, FileMode.Open);
+				F_Stream = File.Open(OrifilePATH, FileMode.Open, FileAccess.Read, FileShare.Read);
 				xbytes = new byte[4097];
 				Framesize = F_Stream.Length;
 				Pbar.Value = 0;

@@ -27,7 +27,7 @@ namespace SolveDex
 
         SqlParameter[] parms;
         SqlCommand vsCommand;
-        SqlConnection vsConn;
+        SqlConnection vsConn = null;
         bool blnExec = false;
 
         try
@@ -97,6 +97,10 @@ namespace SolveDex
         {
             return blnExec;
         }
+        finally
+        {
+            if (vsConn != null) vsConn.Dispose();
+        }
         return blnExec;
         }
 
@@ -118,7 +122,7 @@ namespace SolveDex
         {
             SqlParameter[] parms;
             SqlCommand vsCommand;
-            SqlConnection vsConn;
+            SqlConnection vsConn = null;
             bool blnExec = false;
 
             try
@@ -188,6 +192,10 @@ namespace SolveDex
             {
                 return blnExec;
             }
+            finally
+            {
+                if (vsConn != null) vsConn.Dispose();
+            }
             return blnExec;
         }
 
@@ -198,7 +206,7 @@ namespace SolveDex
         {
             SqlParameter[] parms;
             SqlCommand vsCommand;
-            SqlConnection vsConn;
+            SqlConnection vsConn = null;
             bool blnExec = false;
 
             try
@@ -229,6 +237,10 @@ namespace SolveDex
             catch (Exception)
             {
                 return blnExec;
+            }
+            finally
+            {
+                if (vsConn != null) vsConn.Dispose();
             }
             return blnExec;
         }

@@ -28,9 +28,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      using (SqlConnection sqlConnection = new SqlConnection())
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         // Reset inside the try so the method returns true only if it reaches the line after
         // ExecuteNonQuery.
@@ -116,9 +116,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      using (SqlConnection sqlConnection = new SqlConnection())
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         flag = false;
         sqlConnection.ConnectionString = MOD_DB.GetConSrt();
@@ -177,9 +177,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      using (SqlConnection sqlConnection = new SqlConnection())
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         flag = false;
         sqlConnection.ConnectionString = MOD_DB.GetConSrt();

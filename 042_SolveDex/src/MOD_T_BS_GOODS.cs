@@ -21,9 +21,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      SqlConnection sqlConnection = new SqlConnection();
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         flag = false;
         sqlConnection.ConnectionString = MOD_DB.GetConSrt();
@@ -64,6 +64,10 @@ namespace SolveDex
         ProjectData.SetProjectError(ex);
         ProjectData.ClearProjectError();
       }
+      finally
+      {
+        sqlConnection.Dispose();
+      }
       return flag;
     }
 
@@ -81,9 +85,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      SqlConnection sqlConnection = new SqlConnection();
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         flag = false;
         sqlConnection.ConnectionString = MOD_DB.GetConSrt();
@@ -117,6 +121,10 @@ namespace SolveDex
         ProjectData.SetProjectError(ex);
         ProjectData.ClearProjectError();
       }
+      finally
+      {
+        sqlConnection.Dispose();
+      }
       return flag;
     }
 
@@ -127,9 +135,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      SqlConnection sqlConnection = new SqlConnection();
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         flag = false;
         sqlConnection.ConnectionString = MOD_DB.GetConSrt();
@@ -151,6 +159,10 @@ namespace SolveDex
       {
         ProjectData.SetProjectError(ex);
         ProjectData.ClearProjectError();
+      }
+      finally
+      {
+        sqlConnection.Dispose();
       }
       return flag;
     }

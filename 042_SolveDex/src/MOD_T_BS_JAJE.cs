@@ -19,9 +19,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      SqlConnection sqlConnection = new SqlConnection();
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         flag = false;
         sqlConnection.ConnectionString = MOD_DB.GetConSrt();
@@ -57,6 +57,10 @@ namespace SolveDex
         ProjectData.SetProjectError(ex);
         ProjectData.ClearProjectError();
       }
+      finally
+      {
+        sqlConnection.Dispose();
+      }
       return flag;
     }
 
@@ -72,9 +76,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      SqlConnection sqlConnection = new SqlConnection();
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         flag = false;
         sqlConnection.ConnectionString = MOD_DB.GetConSrt();
@@ -104,6 +108,10 @@ namespace SolveDex
         ProjectData.SetProjectError(ex);
         ProjectData.ClearProjectError();
       }
+      finally
+      {
+        sqlConnection.Dispose();
+      }
       return flag;
     }
 
@@ -114,9 +122,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      SqlConnection sqlConnection = new SqlConnection();
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         flag = false;
         sqlConnection.ConnectionString = MOD_DB.GetConSrt();
@@ -140,6 +148,10 @@ namespace SolveDex
         ProjectData.SetProjectError(ex);
         ProjectData.ClearProjectError();
       }
+      finally
+      {
+        sqlConnection.Dispose();
+      }
       return flag;
     }
 
@@ -150,9 +162,9 @@ namespace SolveDex
     {
       ProjectData.ClearProjectError();
       bool flag = false;
+      SqlConnection sqlConnection = new SqlConnection();
       try
       {
-        SqlConnection sqlConnection = new SqlConnection();
         SqlCommand sqlCommand = new SqlCommand();
         flag = false;
         sqlConnection.ConnectionString = MOD_DB.GetConSrt();
@@ -177,6 +189,10 @@ namespace SolveDex
       {
         ProjectData.SetProjectError(ex);
         ProjectData.ClearProjectError();
+      }
+      finally
+      {
+        sqlConnection.Dispose();
       }
       return flag;
     }

@@ -14,8 +14,9 @@ namespace SolveDex
             bool bOK = false;
             try
             {
-                SqlConnection SQLCon = new SqlConnection();
-                SqlCommand SQLCmd = new SqlCommand();
+                using (SqlConnection SQLCon = new SqlConnection())
+                using (SqlCommand SQLCmd = new SqlCommand())
+                {
                 SQLCon.ConnectionString = MOD_DB.GetConSrt();
                 SQLCon.Open();
                 SQLCmd.CommandTimeout = 600;
@@ -53,6 +54,7 @@ namespace SolveDex
                 SQLCmd.Parameters.AddRange(paradata);
                 SQLCmd.ExecuteNonQuery();
                 bOK = true;
+                }
             }
             catch (Exception ex)
             {
@@ -69,8 +71,9 @@ namespace SolveDex
             bool bOK = false;
             try
             {
-                SqlConnection SQLCon = new SqlConnection();
-                SqlCommand SQLCmd = new SqlCommand();
+                using (SqlConnection SQLCon = new SqlConnection())
+                using (SqlCommand SQLCmd = new SqlCommand())
+                {
                 SQLCon.ConnectionString = MOD_DB.GetConSrt();
                 SQLCon.Open();
                 SQLCmd.CommandTimeout = 600;
@@ -108,6 +111,7 @@ namespace SolveDex
                 SQLCmd.Parameters.AddRange(paradata);
                 SQLCmd.ExecuteNonQuery();
                 bOK = true;
+                }
             }
             catch (Exception ex)
             {
@@ -124,8 +128,9 @@ namespace SolveDex
             bool bOK = false;
             try
             {
-                System.Data.SqlClient.SqlConnection SQLCon = new System.Data.SqlClient.SqlConnection();
-                System.Data.SqlClient.SqlCommand SQLCmd = new System.Data.SqlClient.SqlCommand();
+                using (System.Data.SqlClient.SqlConnection SQLCon = new System.Data.SqlClient.SqlConnection())
+                using (System.Data.SqlClient.SqlCommand SQLCmd = new System.Data.SqlClient.SqlCommand())
+                {
                 SQLCon.ConnectionString = MOD_DB.GetConSrt();
                 SQLCon.Open();
                 SQLCmd.CommandTimeout = 600;
@@ -139,6 +144,7 @@ namespace SolveDex
                 SQLCmd.Parameters.AddRange(paradata);
                 SQLCmd.ExecuteNonQuery();
                 bOK = true;
+                }
             }
             catch (Exception ex)
             {

@@ -785,7 +785,7 @@ new RunSpan(index, len, sec.Cumulative - (sec.Start + sec.Count - index) * coeff
 			{
 				return false;
 			}
-			return this.GetBegin(startIndex + 1, true) > 0;
+			return this.spans[startIndex + 1].Start < idx + width && this.GetBegin(startIndex + 1, true) > 0;
 		}
 		return true;
 	}
@@ -921,6 +921,10 @@ new RunSpan(index, len, sec.Cumulative - (sec.Start + sec.Count - index) * coeff
 		}
 
 		int newSecStartIndex = this.Find(toIndex);
+		if (newSecStartIndex < 0)
+		{
+			newSecStartIndex = ~newSecStartIndex;
+		}
 
 		/* delete copied sections */
 		RunSpan[] tempSections = null;

@@ -139,6 +139,14 @@ internal class AutoFilterList
                 }
                 return result;
             }
+            if (Kind == NumberKind)
+            {
+                int numberResult = Number.CompareTo(other.Number);
+                if (numberResult != 0)
+                {
+                    return numberResult;
+                }
+            }
             return string.Compare(Text, other.Text, StringComparison.CurrentCultureIgnoreCase);
         }
 

@@ -41,7 +41,7 @@ internal class ItemFilter : GrapeCity.Spreadsheet.Win.AutoFilter.BaseFilter, IFi
     {
         // An empty range marks nothing. This check runs before the negative bounds are widened
         // below.
-        if (row > row2)
+        if (row2 >= 0 && row > row2)
             return;
 
         IIntFilter3 filterItem = filter as IIntFilter3;

@@ -60,9 +60,9 @@ internal class AxisBandList : List<AxisBand>
         {
             return columnRHDI;
         }
-        // A band at list position 1 skips this scan, so list position 0 is never examined from
-        // there and null is returned.
-        if ((column - 1) > 0)
+        // Scan backward from the previous list position, down to list position 0, for a band
+        // with a size.
+        if ((column - 1) >= 0)
         {
             for (int i = (column - 1); i >= 0; i--)
             {

@@ -254,6 +254,7 @@ internal class BorderExtensionData : SpreadWinBorderExtendData
                 if (thisTableBorder == null)
                 {
                     thisTableBorder = new TableBorder();
+                    this.Data = thisTableBorder;
                 }
                 // A side outside borderSides takes the source's inner line, matching
                 // CloneInternal.
@@ -416,6 +417,8 @@ internal class BorderExtensionData : SpreadWinBorderExtendData
                 if (thisTableBorder == null)
                 {
                     thisTableBorder = new TableBorder();
+                    if (this.Data == null)
+                        this.Data = thisTableBorder;
                 }
                 if (thisTableBorder.LeftSide == null)
                     thisTableBorder.LeftSide = ((int)borderSides & (int)BorderSides.Left) != 0 ? sourceTableBorder.LeftSide : sourceTableBorder.VerticalSide;

@@ -142,6 +142,8 @@ internal class CalculatorControl : ControlBase
 
 	private bool savedAutoSize;
 
+	private bool refreshingDisplay;
+
 	private MouseTapStylusStatusTracker tapTracker;
 
 	private float scaleFactor = 1.5f;
@@ -487,10 +489,10 @@ internal class CalculatorControl : ControlBase
 	{
 		if (IsTouchMode)
 		{
-			if (Parent is Form form && !form.AutoSize)
+			if (Parent is Form form)
 			{
+				savedAutoSize = form.AutoSize;
 				form.AutoSize = true;
-				savedAutoSize = false;
 			}
 			autoSizeSuspended = true;
 		}
@@ -726,7 +728,18 @@ internal class CalculatorControl : ControlBase
 	{
 		get
 		{
-			UpdateDisplay(state);
+			if (!refreshingDisplay)
+			{
+				refreshingDisplay = true;
+				try
+				{
+					UpdateDisplay(state);
+				}
+				finally
+				{
+					refreshingDisplay = false;
+				}
+			}
 			double result = 0.0;
 			if (!double.TryParse(display.Text, NumberStyles.Any, (IFormatProvider)CultureInfo.CurrentCulture, out result))
 			{
@@ -861,7 +874,7 @@ internal class CalculatorControl : ControlBase
 			decimalPlaces = 0;
 			flag = true;
 		}
-		else if (state == CalcState.OperandEntry || state == CalcState.OperatorPending)
+		else if (state == CalcState.OperandEntry || state == CalcState.OperatorPending || state == CalcState.UnaryResult || state == CalcState.MemoryRecall)
 		{
 			entryValue = 0.0;
 			decimalPlaces = 0;
@@ -1068,9 +1081,9 @@ internal class CalculatorControl : ControlBase
 	private void OnPercentClick(object sender, EventArgs e)
 	{
 		// Percent is taken of the stored result. For example, with storedResult 200 and entryValue
-		// 15 the result is 30. entryValue is used as it stands, without dividing by
-		// 10^decimalPlaces, and the state is not changed.
-		currentOperand = storedResult / 100.0 * entryValue;
+		// 15 the result is 30. entryValue is first divided by 10^decimalPlaces, and the state
+		// is not changed.
+		currentOperand = storedResult / 100.0 * (entryValue / Math.Pow(10.0, decimalPlaces));
 		entryValue = currentOperand;
 		UpdateDisplay(CalcState.UnaryResult);
 		Focus();
@@ -1181,12 +1194,12 @@ internal class CalculatorControl : ControlBase
 	}
 
 	/// <summary>
-	/// Stores entryValue as it stands, without scaling by decimalPlaces, then clears the entry and
+	/// Stores entryValue, scaled by decimalPlaces during entry, then clears the entry and
 	/// switches to MemoryRecall so that the next operator uses the stored value.
 	/// </summary>
 	private void OnMemoryStoreClick(object sender, EventArgs e)
 	{
-		memoryValue = entryValue;
+		memoryValue = (state == CalcState.Idle || state == CalcState.DecimalEntry) ? entryValue / Math.Pow(10.0, decimalPlaces) : entryValue;
 		memoryIndicator.Text = "M";
 		entryValue = 0.0;
 		currentOperand = memoryValue;
@@ -1284,7 +1297,7 @@ internal class CalculatorControl : ControlBase
 		}
 		// Removing a fraction digit lowers the precision. When the last fraction digit is gone,
 		// the state returns to Idle and the number is again an integer entry.
-		if (decimalPlaces > 0)
+		if ((state == CalcState.Idle || state == CalcState.DecimalEntry) && decimalPlaces > 0)
 		{
 			decimalPlaces--;
 			if (decimalPlaces == 0)

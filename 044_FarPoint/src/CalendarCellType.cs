@@ -63,9 +63,9 @@ internal class CalendarCellType : FarPoint.Win.Spread.CellType.EditBaseCellType
 			return;
 		}
 		System.Windows.Forms.ButtonState buttonState = System.Windows.Forms.ButtonState.Normal;
-		// A true value draws the button raised and any other value draws it pushed; a value that
-		// cannot convert to a Boolean throws.
-		if (System.Convert.ToBoolean(value))
+		// A date or a true value draws the button raised and any other value draws it pushed; any
+		// other value that cannot convert to a Boolean throws.
+		if (value is System.DateTime || System.Convert.ToBoolean(value))
 		{
 			buttonState = System.Windows.Forms.ButtonState.Normal;
 		}

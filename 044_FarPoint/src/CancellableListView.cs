@@ -87,7 +87,7 @@ internal class CancellableListView : ListView
 
             // Deselection branch: raises the event once; a veto sets _cancel so the matching
             // select notification that follows is refused too.
-            if (nm_listview.OldState == 0x2 || nm_listview.NewState == 0)
+            if ((nm_listview.OldState & LVIS_SELECTED) != 0 && (nm_listview.NewState & LVIS_SELECTED) == 0)
             {
                 if (_cancel)
                 {
@@ -99,9 +99,8 @@ internal class CancellableListView : ListView
 
                 else
                 {
-                    // Items[nm_listview.Item] assumes a valid index; a notification with index -1
-                    // would throw here.
-                    ItemStateChangingEventArgs e = new ItemStateChangingEventArgs(nm_listview.Item, Items[nm_listview.Item]);
+                    // A notification with index -1 covers all items, so no single item is passed.
+                    ItemStateChangingEventArgs e = new ItemStateChangingEventArgs(nm_listview.Item, nm_listview.Item >= 0 ? Items[nm_listview.Item] : null);
                     OnItemStateChanging(e);
                     if (e.Cancel)
                     {

@@ -40,7 +40,7 @@ internal class CellDateTimeConverter : TypeConverter
         CultureInfo culture, 
         object value)
     {
-        FarPoint.Win.Spread.CellType.DateTimeCellType dtct = context.Instance as FarPoint.Win.Spread.CellType.DateTimeCellType;
+        FarPoint.Win.Spread.CellType.DateTimeCellType dtct = context != null ? context.Instance as FarPoint.Win.Spread.CellType.DateTimeCellType : null;
         bool flag = true;
 
         if (dtct != null)
@@ -82,7 +82,7 @@ internal class CellDateTimeConverter : TypeConverter
         object value,
         Type destinationType)
     {
-        FarPoint.Win.Spread.CellType.DateTimeCellType dtct = context.Instance as FarPoint.Win.Spread.CellType.DateTimeCellType;
+        FarPoint.Win.Spread.CellType.DateTimeCellType dtct = context != null ? context.Instance as FarPoint.Win.Spread.CellType.DateTimeCellType : null;
         if (dtct != null)
         {
             if (dtct.dateNow)

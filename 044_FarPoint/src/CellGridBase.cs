@@ -175,22 +175,33 @@ internal abstract class CellGridBase : System.Windows.Forms.Control
         {
             // Moving off either end wraps by ItemCount. A vertical wrap also shifts one column so
             // Up and Down step through every column in turn. With 10 items and 4 columns, Up from
-            // 1 gives -3, then 7, then 6, the last cell of the column to its left.
+            // 1 gives 8, the last cell of the column to its left.
             int moved = index + delta;
             if (moved < 0)
             {
-                moved += this.ItemCount;
-                if (delta == -this.ColumnCount && moved % this.ColumnCount != 0)
+                if (delta == -this.ColumnCount)
                 {
-                    moved -= 1;
+                    int column = Math.Max(index % this.ColumnCount - 1, 0);
+                    moved = (this.ItemCount - 1) / this.ColumnCount * this.ColumnCount + column;
+                    if (moved >= this.ItemCount)
+                    {
+                        moved -= this.ColumnCount;
+                    }
+                }
+                else
+                {
+                    moved += this.ItemCount;
                 }
             }
             else if (moved >= this.ItemCount)
             {
-                moved -= this.ItemCount;
-                if (delta == this.ColumnCount && (moved + 1) % this.ColumnCount != 0)
+                if (delta == this.ColumnCount)
                 {
-                    moved += 1;
+                    moved = Math.Min(Math.Min(index % this.ColumnCount + 1, this.ColumnCount - 1), this.ItemCount - 1);
+                }
+                else
+                {
+                    moved -= this.ItemCount;
                 }
             }
             return moved;

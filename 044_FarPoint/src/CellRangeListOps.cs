@@ -27,9 +27,9 @@ internal class CellRangeConverter2
 	        }
 	        else if (range.Column >= column)
 	        {
-	            // A range starting at or after the insert point grows by count when extend is set,
+	            // A range starting at the insert point grows by count when extend is set,
 	            // and otherwise moves right by count.
-	            if (extend)
+	            if (extend && range.Column == column)
 	            {
 	                range.ColumnCount += count;
 	                changed = true;

@@ -167,7 +167,7 @@ internal class CellSnapshot
 					}
 					else
 					{
-						if (gcUnHandleFormula && worksheet.IsSpilledCell(viewRowIndex, viewColIndex))
+						if (gcUnHandleFormula && worksheet.IsSpilledCell(modelRow, modelColumn))
 						{
 							values[viewRowIndex - startRow][viewColIndex - startColumn] = null;
 						}

@@ -331,8 +331,8 @@ internal partial class CellTypeDialog : Form {
             // The date part and the time of day are combined into one instant for each bound, so
             // that both bounds can be compared as a whole.
             DateTime time = new DateTime(Convert.ToInt32(type5.MaximumDate.Year), Convert.ToInt32(type5.MaximumDate.Month), Convert.ToInt32(type5.MaximumDate.Day), Convert.ToInt32(type5.MaximumTime.Hours), Convert.ToInt32(type5.MaximumTime.Minutes), Convert.ToInt32(type5.MaximumTime.Seconds), type5.MaximumTime.Milliseconds);
-            // MinimumTime is read here before it is set from the picker below, so this check uses
-            // the value the type had before.
+            // MinimumTime is set from the picker first, so this check uses the chosen value.
+            type5.MinimumTime = this.DateTimePicker1.Value.TimeOfDay;
             DateTime time2 = new DateTime(Convert.ToInt32(type5.MinimumDate.Year), Convert.ToInt32(type5.MinimumDate.Month), Convert.ToInt32(type5.MinimumDate.Day), Convert.ToInt32(type5.MinimumTime.Hours), Convert.ToInt32(type5.MinimumTime.Minutes), Convert.ToInt32(type5.MinimumTime.Seconds), type5.MinimumTime.Milliseconds);
             if (time < time2) {
                 MessageBox.Show(Resources.GetString("GenericMinMaxError"), this.spread.MessageBoxCaption);
@@ -341,8 +341,8 @@ internal partial class CellTypeDialog : Form {
             }
             // The Japanese calendar does not go back before a fixed start date. Any earlier
             // minimum is raised to that date.
-            if ((type5.Calendar is JapaneseCalendar) && (type5.MinimumDate < new DateTime(0x736, 9, 8))) {
-                type5.MinimumDate = new DateTime(0x736, 9, 8);
+            if ((type5.Calendar is JapaneseCalendar) && (type5.MinimumDate < type5.Calendar.MinSupportedDateTime)) {
+                type5.MinimumDate = type5.Calendar.MinSupportedDateTime;
             }
             type5.MinimumTime = this.DateTimePicker1.Value.TimeOfDay;
             type5.SpinButton = this.CheckBox73.Checked;
@@ -674,10 +674,10 @@ internal partial class CellTypeDialog : Form {
             type11.ReadOnly = this.CheckBox68.Checked;
             this.isInitialized = Convert.ToBoolean(this.CheckBox68.Checked);
             // Custom mask characters are taken from the first ten rows only when the helper sheet
-            // holds data past row 0. The array always has ten entries, so rows that are not filled
+            // holds any data. The array always has ten entries, so rows that are not filled
             // give empty strings.
             int num3 = Convert.ToInt32(this.SheetView5.GetLastNonEmptyRow(NonEmptyItemFlag.Data));
-            if (num3 > 0) {
+            if (num3 >= 0) {
                 this.choices = new string[10];
                 int num7 = 0;
                 while (num7 <= 9) {

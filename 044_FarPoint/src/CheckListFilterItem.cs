@@ -21,8 +21,7 @@ internal class CheckListFilterItem : BaseFilterItem, IListFilterItem, IFilterIte
 	private bool filterBlank;
 
 	/// <summary>
-	/// Never returns null: the collection is created on first read, since the collection-taking
-	/// constructor can leave it unset.
+	/// Never returns null: the collection is created on first read if it is unset.
 	/// </summary>
 	public FilterItemValueCollection HasWorksheetData
 	{
@@ -72,10 +71,10 @@ internal class CheckListFilterItem : BaseFilterItem, IListFilterItem, IFilterIte
 	}
 
 	/// <summary>
-	/// A null argument leaves the list unset here; the property getter creates it on first read,
-	/// but Deserialize, Filter and Clone use the field directly.
+	/// A null argument keeps the empty list created by the default constructor.
 	/// </summary>
 	public CheckListFilterItem(FilterItemValueCollection values)
+		: this()
 	{
 		if (values != null)
 		{
@@ -85,14 +84,13 @@ internal class CheckListFilterItem : BaseFilterItem, IListFilterItem, IFilterIte
 
 	public override bool Equals(object obj)
 	{
-		// Compares against MultiValuesFilterItem rather than this class, so the comparison only
-		// succeeds for that type.
-		if (!(obj is MultiValuesFilterItem) || !base.Equals(obj))
+		// Only another filter of this class can compare equal.
+		if (!(obj is CheckListFilterItem) || !base.Equals(obj))
 		{
 			return false;
 		}
-		MultiValuesFilterItem multiValuesFilterItem = (MultiValuesFilterItem)obj;
-		return FilterBlank == multiValuesFilterItem.FilterBlank && FilterItemValueCollection.ContentEquals(HasWorksheetData, multiValuesFilterItem.FilterItems);
+		CheckListFilterItem multiValuesFilterItem = (CheckListFilterItem)obj;
+		return FilterBlank == multiValuesFilterItem.FilterBlank && FilterItemValueCollection.ContentEquals(HasWorksheetData, multiValuesFilterItem.HasWorksheetData);
 	}
 
 	public override int GetHashCode()
@@ -219,14 +217,13 @@ internal class CheckListFilterItem : BaseFilterItem, IListFilterItem, IFilterIte
 
 	public override int[] Filter(int column)
 	{
-		// Both overloads hand -1 for the row bounds on to the next one, so the whole sheet is
-		// always scanned, whatever bounds the caller passes.
+		// Passes -1 for the row bounds, so the whole sheet is scanned.
 		return ((IIntFilter3)this).Filter(column, -1, -1);
 	}
 
 	int[] IIntFilter3.Filter(int column, int startRow, int endRow)
 	{
-		return ((IIntFilter4)this).Filter(column, -1, -1, false);
+		return ((IIntFilter4)this).Filter(column, startRow, endRow, false);
 	}
 
 	/// <summary>
@@ -280,11 +277,11 @@ internal class CheckListFilterItem : BaseFilterItem, IListFilterItem, IFilterIte
 		{
 			rowUsage = (IOptimizedEnumerationSupport)dataModel;
 		}
-		// The IsRowUsed check tests the current row before stepping, so that path starts at the
-		// first row itself.
+		// The IsRowUsed path also steps past the current row first, so it starts one row before
+		// the first as well.
 		if (!useNextNonEmpty && useRowUsed)
 		{
-			row = startRow;
+			row = startRow - 1;
 		}
 		IOptimizedFilterStyleModel filterStyleModel = OwnerSheet.StyleModel as IOptimizedFilterStyleModel;
 		bool hasFilterStyleModel = filterStyleModel != null;
@@ -305,9 +302,9 @@ internal class CheckListFilterItem : BaseFilterItem, IListFilterItem, IFilterIte
 			{
 				// Unused rows are skipped without being added, even when blanks are kept; only the
 				// next-non-empty path adds the rows it jumps over.
-				if (!rowUsage.IsRowUsed(row))
+				row++;
+				if (row < rowLimit && !rowUsage.IsRowUsed(row))
 				{
-					row++;
 					continue;
 				}
 			}

@@ -36,7 +36,7 @@ internal class ClockSubEditor : FpClock, ISubEditor
     private DateTime DefaultCurrentTime;
 
     /// <summary>
-    /// Updated only through OnTimeChanged, and GetValue reads the time of day from here rather than
+    /// Updated through OnTimeChanged and SetValue, and GetValue reads the time of day from here rather than
     /// from CurrentTime.
     /// </summary>
     private DateTime localCalendarTime = DateTime.Now;
@@ -186,6 +186,7 @@ internal class ClockSubEditor : FpClock, ISubEditor
             current = this.DefaultCurrentTime;
         }
         this.CurrentTime = current;
+        this.localCalendarTime = current;
 
         this.Text = current.ToString("hh:mm:ss", this.dfi);
         this.isfiring = false;

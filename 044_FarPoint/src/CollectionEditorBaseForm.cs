@@ -391,7 +391,7 @@ internal abstract class CollectionEditorBaseForm<T> : Form, ICollectionHost<T> w
         this.itemsListBox.Items.Clear();
         foreach (T item in this.items)
         {
-            this.itemsListBox.Items.Add(this.GetItemName(item));
+            this.itemsListBox.Items.Add(this.GetItemName(item) ?? "");
         }
         if (this.itemsListBox.Items.Count > 0)
         {

@@ -471,7 +471,7 @@ internal abstract class CollectionEditorFormBase<a> : Form, ICollectionEditorFor
         foreach (a obj in _items)
         {
             // GetItemName returns null for a type not in the catalog.
-            _itemsListBox.Items.Add(GetItemName(obj));
+            _itemsListBox.Items.Add(GetItemName(obj) ?? "");
         }
         if (_itemsListBox.Items.Count > 0)
         {

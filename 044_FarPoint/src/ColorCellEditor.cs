@@ -25,6 +25,7 @@ using FarPoint.Win.Spread.CellType;
 			// Each editor owns its own picker, unlike the shared file and font dialogs.
 			_cp = new FarPoint.Win.ColorPicker(color,true);
 			_cp.ColorChanged += new EventHandler(OnColorChanged);
+			this.Controls.Add(_cp);
 		}
 
 		private FarPoint.Win.ColorPicker _cp;

@@ -842,8 +842,9 @@ internal class ColorPicker2 : Control
 
         GrapeCity.Spreadsheet.Color e = GrapeCity.Spreadsheet.Color.Empty;
         // The ref flags record which area was clicked. A More Colors click sets mbButtonMouseDown,
-        // and an Automatic click sets mbMouseRecentColorNull.
-        Point p = HitTest(a.Location, ref mbButtonMouseDown, ref this.mbMouseRecentColorNull);
+        // and an Automatic click sets autoHit. Picking a colour releases the Automatic button.
+        bool autoHit = false;
+        Point p = HitTest(a.Location, ref mbButtonMouseDown, ref autoHit);
         if (p.X != -1 && p.Y != -1)
         {
             // Rows below RowCount come from the palette. Row 7 indexes recentColors, and HitTest
@@ -857,6 +858,7 @@ internal class ColorPicker2 : Control
                 e = recentColors[p.X];
             }
 
+            mbMouseRecentColorNull = false;
             SelectedColor = e;
 
         }
@@ -866,12 +868,13 @@ internal class ColorPicker2 : Control
             if (ShowColorDialog(out color))
             {
                 e = GrapeCity.Spreadsheet.Color.FromArgb(color.ToArgb());
+                mbMouseRecentColorNull = false;
                 SelectedColor = e;
             }
             // The pressed state is cleared whether or not the dialog returned a color.
             mbButtonMouseDown = false;
         }
-        else if (mbMouseRecentColorNull)
+        else if (autoHit)
         {
             // Selecting Auto sets the pressed flag in UpdateSelection. The cell is cleared again
             // here so no swatch stays highlighted.
@@ -1273,17 +1276,16 @@ internal class ColorPicker2 : Control
 
     {
 
-        // All sizes are rebuilt from the scale-1 base values, except extraHeight, which multiplies
-        // its current value.
+        // All sizes are rebuilt from the scale-1 base values.
         this.scaleFactor = DPIUtils.ScaleFactor;
         this.swatchSize = (int)(this.scaleFactor * 13F);
         this.buttonHeight = (int)(this.scaleFactor * 22F);
         this.swatchMargin = (int)(this.scaleFactor * 5f);
         this.controlWidth = (int)(this.scaleFactor * 185f);
         this.controlHeight = (int)(this.scaleFactor * 180F);
-        this.extraHeight = (int)(this.scaleFactor * (float)this.extraHeight);
         this.innerPadding = (int)(this.scaleFactor * 2.0F);
         this.borderWidth = (int)(this.scaleFactor * 1.0F);
+        this.extraHeight = RecentCount > 0 ? this.buttonHeight + this.swatchSize + 4 * innerPadding : 0;
         // Derived rows at scale 1: themeRowTop = 2*13+2*2 = 30, shadeRowTop = 30+13+4 = 47,
         // standardRowTop = 47+5*13+22+4 = 138 and recentRowTop = 138+13+22+8 = 181. These equal
         // the field defaults.

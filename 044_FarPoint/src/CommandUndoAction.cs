@@ -308,7 +308,7 @@ internal class CommandUndoAction : UndoAction
                     // Without interaction the text is written straight to the cell as a formula.
                     if (!string.IsNullOrEmpty(text))
                     {
-                        ((Worksheet)activeSheet).SetFormula(selection.Row, selection.Column, selection.Row, selection.Column, text, false, true);
+                        ((Worksheet)activeSheet).SetFormula(row, column, row, column, text, false, true);
                     }
                 }
                 break;

@@ -162,6 +162,7 @@ internal class ThreadedCommentPopup : AutoHidePopup
         SuspendLayout();
         focusOwnerOnShow = true;
         Controls.Clear();
+        threadedCommentControl?.Dispose();
         Padding = new Padding(4);
         AutoSize = true;
         AutoSizeMode = AutoSizeMode.GrowAndShrink;

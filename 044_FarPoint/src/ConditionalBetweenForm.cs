@@ -457,7 +457,7 @@ internal class ConditionalBetweenForm : CondFormatDialogBase
         else
         {
             // Each tick count is divided before adding, so the sum cannot overflow long.
-            long ticks = minDate.Ticks / 4 + 3 * maxDate.Ticks / 4;
+            long ticks = minDate.Ticks / 4 + maxDate.Ticks / 4 * 3;
 
             System.DateTime dt = new System.DateTime((long)ticks);
             return dt.ToString("yyyy-MM-dd");
@@ -499,8 +499,8 @@ internal class ConditionalBetweenForm : CondFormatDialogBase
         {
             this.suppressStyleChange = true;
             spread.ShowCollectionEditor(spread, FarPoint.Win.Spread.CollectionEditorOptions.NamedStyles);
-            this.suppressStyleChange = false;
             PopulateStyles(this.cbNameStyle, customFormatItem, spread);
+            this.suppressStyleChange = false;
 
             return;
         }

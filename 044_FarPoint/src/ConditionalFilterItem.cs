@@ -334,11 +334,11 @@ class ConditionalFilterItem : BaseFilterItem, IListFilterItem, IFilterItem, IClo
 
 
 
-        // The IsRowUsed path begins at row 0 because it tests the current row before moving on.
-        // The other paths increment first from start - 1.
+        // The IsRowUsed path begins at start - 1 like the other paths, because it also increments
+        // before testing a row.
         if (!isro && isronf)
         {
-            row = 0;
+            row = start - 1;
         }
         while (true)
         {
@@ -355,13 +355,12 @@ class ConditionalFilterItem : BaseFilterItem, IListFilterItem, IFilterItem, IClo
             }
             else if (isronf)
             {
-                // This path skips unused rows, but it never checks them against
-                // firstConditionAlwaysTrue's gap fill in the same way. Every row that is used
-                // still reaches the bound check below.
-                if (!ronf.IsRowUsed(row))
+                // This path skips unused rows up to the next used row or endRow, so the skipped
+                // rows go through the same gap fill as NextNonEmptyRow.
+                row++;
+                while (row < endRow && !ronf.IsRowUsed(row))
                 {
                     row++;
-                    continue;
                 }
             }
             else
@@ -395,11 +394,11 @@ class ConditionalFilterItem : BaseFilterItem, IListFilterItem, IFilterItem, IClo
                         ren = ((IStyleCompositor)osm).GetCompositeInfo(row, column, 0, si, ignoreOrFilter).Renderer;
                     }
                     else {
-                        ren = osm.GetCompositeInfo(row, column, row % Am, si).Renderer;
+                        ren = osm.GetCompositeInfo(row, column, Am > 0 ? row % Am : 0, si).Renderer;
                     }
                 }
                 else {
-                    ren = sheetStyleModel.GetCompositeInfo(row, column, row % Am, si).Renderer;
+                    ren = sheetStyleModel.GetCompositeInfo(row, column, Am > 0 ? row % Am : 0, si).Renderer;
                 }
                 // Password cells are masked before matching, so filtering cannot reveal their
                 // hidden contents.

@@ -809,7 +809,7 @@ internal static class ConditionalFormatBridge
         // whole-column or whole-sheet meaning through to the engine.
         if (ecf == null)
         {
-            ecf = new FarPoint.Win.Spread.ConditionalFormatting(new FarPoint.Win.Spread.Model.CellRange(i, j, i < 0 ? -1 : i + 1, j < 0 ? -1 : j + 1));
+            ecf = new FarPoint.Win.Spread.ConditionalFormatting(new FarPoint.Win.Spread.Model.CellRange(i, j, i < 0 ? -1 : 1, j < 0 ? -1 : 1));
             sheet.FormatConditionSet.Add(
                 new GrapeCity.Spreadsheet.Reference[1]
                 {

@@ -49,8 +49,11 @@ internal class ConditionalFormatCellsRuleEditor : RuleEditorBase
         this.FormatButton.Text = FormatButtonText;
 
         
-        this.inlineStyle = a.inlineStyle;
-        this.gradientFillEffect = a.gradientFillEffect;
+        if (a != null)
+        {
+            this.inlineStyle = a.inlineStyle;
+            this.gradientFillEffect = a.gradientFillEffect;
+        }
 
     }
     #endregion

@@ -31,7 +31,7 @@ internal class RuleEditorBase : System.Windows.Forms.UserControl
 		: this()
 	{
 		Host = a;
-		ActiveSheetView = a.ActiveSheet;
+		ActiveSheetView = a?.ActiveSheet;
 	}
 
 	public virtual void ApplyStyleFormat(StyleFormat a)

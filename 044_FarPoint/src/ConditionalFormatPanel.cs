@@ -587,7 +587,7 @@ internal class ConditionalFormatPanel : UserControl
             return;
         }
 
-        // Every early return after this point leaves panel1 with redraw still disabled.
+        // Every early return after this point restores redraw on panel1 first.
         LockList();
         int selectedIndex = SelectedIndex;
         int index;
@@ -618,6 +618,7 @@ internal class ConditionalFormatPanel : UserControl
 
         if (!flag)
         {
+            LockList_None();
             return;
         }
 
@@ -636,9 +637,9 @@ internal class ConditionalFormatPanel : UserControl
 
         // The selection moves to the first surviving row after the deleted block. For example,
         // with rows 1 and 2 deleted and row 2 selected, index is 1 and list[1]-1 gives 1, the row
-        // that was 3. If the selection was past every deleted row, index equals list.Count,
-        // list[index] throws, and so this relies on that case not reaching here.
-        selectedIndex = list[index] - index;
+        // that was 3. If the selection was past every deleted row, index equals list.Count and
+        // the selection shifts up by the number of deleted rows.
+        selectedIndex = index < list.Count ? list[index] - index : selectedIndex - index;
         for (int j = list.Count - 1; j >= 0; j--)
         {
             plCFList.Controls.RemoveAt(list[j]);

@@ -286,7 +286,7 @@ internal partial class ConditionalFormatRuleEditor : UserControl, IItemCollectio
   private void m_moveDownBtn_Click(object sender, EventArgs e)
   {
     int selectedIndex = m_itemsListBox.SelectedIndex;
-    if (selectedIndex < m_itemsListBox.Items.Count - 1)
+    if (selectedIndex != -1 && selectedIndex < m_itemsListBox.Items.Count - 1)
     {
       object selectedText = m_itemsListBox.Items[selectedIndex];
       if (selectedText == null)
@@ -453,6 +453,10 @@ internal partial class ConditionalFormatRuleEditor : UserControl, IItemCollectio
 
   private void m_textBox1_TextChanged(object sender, EventArgs e)
   {
+    if (m_itemsListBox.SelectedIndex == -1)
+    {
+      return;
+    }
     (m_itemCollection[m_itemsListBox.SelectedIndex]).Value1 = m_textBox1.Text;
     (m_itemCollection[m_itemsListBox.SelectedIndex]).Value2 = m_textBox2.Text;
     RefreshItems();
@@ -460,6 +464,10 @@ internal partial class ConditionalFormatRuleEditor : UserControl, IItemCollectio
 
   private void m_textBox2_TextChanged(object sender, EventArgs e)
   {
+    if (m_itemsListBox.SelectedIndex == -1)
+    {
+      return;
+    }
     (m_itemCollection[m_itemsListBox.SelectedIndex]).Value1 = m_textBox1.Text;
     (m_itemCollection[m_itemsListBox.SelectedIndex]).Value2 = m_textBox2.Text;
     RefreshItems();

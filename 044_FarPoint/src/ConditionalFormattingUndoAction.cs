@@ -108,8 +108,9 @@ internal class ConditionalFormattingUndoAction : UndoAction
                 }
                 else if (r.ChangeKind == Orientation2.Auto)
                 {
-                    // An Auto state added its whole ConditionalFormatting, so undo removes the
-                    // formatting from the sheet model rather than a single rule.
+                    // An Auto state added its whole ConditionalFormatting, so undo takes the rule
+                    // out of it and removes the formatting from the sheet model.
+                    r.Owner.Remove(r.Rule);
                     v1.Models.ConditionalFormattings.Remove(r.Owner);
                     r.Owner.InvalidateUI();
                 }

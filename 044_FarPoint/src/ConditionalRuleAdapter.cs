@@ -48,8 +48,8 @@ internal class ConditionalRuleAdapter : SpreadCfRule, IRuleProvider
   public ConditionalRuleAdapter(ConditionalRuleAdapter clone, FormulaEngine condition, FormulaEngine conditionClone)
     : base((CfRule) clone, condition, conditionClone)
   {
-    // The clone's rule must be a pre-paint rule; any other kind makes the cast yield null.
-    this.rule = clone.rule.Clone() as FarPoint.Win.Spread.IPrePaintConditionalFormattingRule;
+    // The clone's rule keeps its own kind, whether pre-paint, text pre-paint or plain.
+    this.rule = clone.rule.Clone() as FarPoint.Win.Spread.IConditionalFormattingRule;
   }
 
   internal override void SetStopIfTrue(bool value)

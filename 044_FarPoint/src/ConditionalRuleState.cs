@@ -212,7 +212,7 @@ internal class ConditionalRuleState : IComparable<ConditionalRuleState>
 
     /// <summary>
     /// Clones the source rule so edits stay off the live rule until applied. With a null
-    /// formatting, reading RangesInternal throws before the null check below.
+    /// formatting, Ranges and OriginalRanges are left null.
     /// </summary>
     public ConditionalRuleState(SheetView sheet, ConditionalFormatting formatting, IConditionalFormattingRule sourceRule, Orientation2 kind, GrapeCity.Spreadsheet.StyleFormat format, GrapeCity.Spreadsheet.GradientFillEffect gradient)
     {
@@ -228,7 +228,7 @@ internal class ConditionalRuleState : IComparable<ConditionalRuleState>
         {
             originalStopIfTrue = ((IStopablePrePaintConditionalFormattingRule)sourceRule).StopIfTrue;
         }
-        ranges = formatting.RangesInternal;
+        ranges = formatting == null ? null : formatting.RangesInternal;
         changeKind = kind;
         rule = sourceRule == null ? null : sourceRule.Clone() as IConditionalFormattingRule;
         if (formatting != null && formatting.RangesInternal != null)

@@ -43,6 +43,7 @@ internal class CustomCharacterFilter : TextFilter
         // Literals are pulled out first so that base.ParseFormat sees only class letters and does
         // not throw on them.
         this.onlyCustomChars = false;
+        this.Matching.Clear();
         string remaining = this.ExtractCustomChars(format);
         if (this.Matching.Count != 0)
         {

@@ -137,7 +137,7 @@ internal class CustomDataManager : SpreadDataManagerBase
 					DataColumn parentColumn = (DataColumn)columnOrKey;
 					if (this.childModel is FarPoint.Win.Spread.Model.IDataSourceSupport)
 					{
-						object parentValue = ((FarPoint.Win.Spread.Model.IDataSourceSupport)this.childModel).GetDataView(true)[this.ParentRowIndex][parentColumn.ColumnName];
+						object parentValue = ((FarPoint.Win.Spread.Model.IDataSourceSupport)this.childModel).GetDataView(true)[((FarPoint.Win.Spread.Model.IDataSourceSupport)this.childModel).GetDataRowFromModelRow(this.ParentRowIndex)][parentColumn.ColumnName];
 						if (rel.ChildColumns.GetValue(i) is System.Data.DataColumn)
 						{
 							newRow[(System.Data.DataColumn)rel.ChildColumns.GetValue(i)] = parentValue;
@@ -284,7 +284,10 @@ internal class CustomDataManager : SpreadDataManagerBase
 		if (this._suspendTheModelSheetEventCount == 0)
 		{
 			SpreadWorksheetAdapter view = (SpreadWorksheetAdapter)(this.Worksheet);
-			view.BoundDataModel.FireFileEvent = this._suppendFireEvent;
+			if (view.BoundDataModel != null)
+			{
+				view.BoundDataModel.FireFileEvent = this._suppendFireEvent;
+			}
 			var localEventMgr = view.BookSet.SheetEventManager;
 			if (localEventMgr != null)
 			{

@@ -99,6 +99,7 @@ internal class CustomMenuRenderer : BaseMenuRenderer
 				if (r.X != e.ArrowRectangle.X)
 				{
 					System.Windows.Forms.ToolStripArrowRenderEventArgs toolStripArrowRenderEventArgs = new System.Windows.Forms.ToolStripArrowRenderEventArgs(e.Graphics, e.Item, r, e.ArrowColor, e.Direction);
+					base.OnRenderArrow(toolStripArrowRenderEventArgs);
 				}
 				else
 				{
@@ -188,13 +189,15 @@ internal class CustomMenuRenderer : BaseMenuRenderer
 		if (e.Item is System.Windows.Forms.ToolStripComboBox || e.Item is System.Windows.Forms.ToolStripLabel)
 		{
 			// Otherwise the difference in height causes visible repainting artefacts (leftovers)
-			e.Graphics.FillRectangle(System.Drawing.Brushes.Red, e.Item.ContentRectangle);
+			using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(this.ColorTable.ToolStripDropDownBackground))
+			{
+				e.Graphics.FillRectangle(brush, e.Item.ContentRectangle);
+			}
 		}
 		else
 		{
 			base.OnRenderItemBackground(e);
 		}
-		e.Graphics.FillRectangle(System.Drawing.Brushes.Red, e.Item.ContentRectangle);
 	}
 
 	protected override void OnRenderImageMargin(System.Windows.Forms.ToolStripRenderEventArgs e)

@@ -40,7 +40,9 @@ internal class DashedFocusIndicatorRenderer : FarPoint.Win.Spread.MarqueeFocusIn
 
     public override void Paint(Graphics g, int x, int y, int width, int height, bool left, bool top, bool right, bool bottom)
     {
-        // A zero width or height throws in DivRem before the size check below.
+        // A zero width or height would throw in DivRem, so such cells are skipped first.
+        if (width <= 0 || height <= 0)
+            return;
         int remainder;
         System.Math.DivRem(this.step, width, out remainder);
         // Horizontal edges shift by step modulo width; step 7 and width 5 gives offset 3.

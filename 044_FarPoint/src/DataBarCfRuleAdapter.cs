@@ -35,7 +35,7 @@ internal class DataBarCfRuleAdapter : SpreadDataBarCfRule, IRuleProvider
     if (((CfRule) clone).IsAttachedWorksheet())
       this.databarRule.SetPriority(((CfRule) clone).GetPriority(), false);
     else
-      this.databarRule.SetPriority(clone.databarRule.Priority, false);
+      this.databarRule.SetPriority(((DatabarConditionalFormattingRule) clone.Rule).Priority, false);
     this.databarRule.OwnerRule = this;
   }
 

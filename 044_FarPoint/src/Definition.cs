@@ -151,7 +151,7 @@ class SegmentList : List<SheetSegment>
 		{
 			return ret;
 		}
-		else if (i - 1 > 0)
+		else if (i - 1 >= 0)
 		{
 			for (int j = i - 1; j >= 0; j--)
 			{

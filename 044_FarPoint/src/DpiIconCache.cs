@@ -7,7 +7,7 @@ internal class DpiIconCache
 
 	private static System.Reflection.Assembly _defaultAssembly;
 
-	private static System.Reflection.Assembly _assembly;
+	private System.Reflection.Assembly _assembly;
 
 	public const float MinScaleFactor = 0.8f;
 

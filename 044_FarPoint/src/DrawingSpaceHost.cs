@@ -109,6 +109,7 @@ internal class DrawingSpaceHost : UserControl
     {
         // Bounds follow the client area only while empty; once an object is shown, ExpandToFit
         // owns the container size.
+        base.OnSizeChanged(e);
         if (_container.ContainedObjects.Count == 0)
         {
             _container.SetBounds(ClientRectangle);

@@ -160,7 +160,7 @@ internal class DropDownFormulaTextBox : FormulaTextBox, IFormulaEditor2, IRichTe
     {
         get
         {
-            // Built once per editor instance from the column's earlier entries and sorted
+            // Built once per edit from the column's earlier entries and sorted
             // case-insensitively for the current culture. When there are none it is an empty
             // array, never null.
             if (pickupItems == null)
@@ -753,6 +753,7 @@ internal class DropDownFormulaTextBox : FormulaTextBox, IFormulaEditor2, IRichTe
             if (rt != null)
             {
                 LoadRichText(worksheet.Workbook, rt);
+                return;
             }
             var s = r as string ?? r.ToString();
             try
@@ -965,6 +966,8 @@ internal class DropDownFormulaTextBox : FormulaTextBox, IFormulaEditor2, IRichTe
         worksheet = null;
         formatter = null;
         suggestionList = null;
+        suggestionListLoaded = false;
+        pickupItems = null;
     }
 
     public void ApplyStyle(ref StyleFormat resultFormat)

@@ -67,7 +67,7 @@ internal sealed class DropDownInteraction : ControlInteraction<DropDown>
             items.SetItems(view.Owner, ctrl.Items, null);
 
             items.ApplyScale(view.GetSheetView().ZoomFactor);
-            items.CurrentIndex = dd.ListIndex;
+            items.CurrentIndex = dd.ListIndex - 1;
 
             items.Width = (int)Math.Round(drawBounds.Width);
             GridLayout sl = view.GetRowHeaderPane(true);

@@ -30,9 +30,9 @@
     /// </summary>
     public override bool Equals(object obj)
     {
-      if (!(obj is DynamicFilterItem) || !base.Equals(obj))
+      if (!(obj is DynamicFilterRowItem) || !base.Equals(obj))
         return false;
-      return this.filterType == ((DynamicFilterItem) obj).Type;
+      return this.filterType == ((DynamicFilterRowItem) obj).filterType;
     }
 
     public override int GetHashCode()
@@ -196,7 +196,7 @@
       // Frozen rows are added to the skip set only when the row filter reports it does not filter
       // frozen rows and the sheet has leading or trailing frozen rows.
       bool includeFrozenRows = rowFilter != null && rowFilter is IRowFilterFrozenSupport && (!((IRowFilterFrozenSupport) rowFilter).FilterFrozenRows && (this.OwnerSheet.FrozenRowCount > 0 || this.OwnerSheet.FrozenTrailingRowCount > 0));
-      int[] unfilteredRows = rowFilter.UnfilteredRows;
+      int[] unfilteredRows = rowFilter.UnfilteredRows ?? new int[0];
       if (startRow < 0)
         startRow = 0;
       if (endRow < 0)
@@ -459,8 +459,8 @@
         }
         return (int[]) null;
       }
-      // With alternating rows turned off, the alternating-row count is 0.
-      int altRowCount       = noAltRows ? 0 : styleModel.AltRowCount;
+      // With alternating rows turned off, the alternating-row count is 1, so every row uses index 0.
+      int altRowCount       = noAltRows ? 1 : styleModel.AltRowCount;
       double integralSum    = 0.0;
       double fractionalSum  = 0.0;
       while (true)

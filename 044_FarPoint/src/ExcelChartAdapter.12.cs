@@ -111,7 +111,7 @@ internal partial class ExcelChartAdapter : JalneFenChartReader2, JalneFenChartRe
             case MarkerType.Picture: return FarPoint.Win.Chart.MarkerShape.Star;
             case MarkerType.Plus: return FarPoint.Win.Chart.MarkerShape.Plus;
             case MarkerType.Rectangle: return FarPoint.Win.Chart.MarkerShape.Square;
-            case MarkerType.Square: return FarPoint.Win.Chart.MarkerShape.Circle;
+            case MarkerType.Square: return FarPoint.Win.Chart.MarkerShape.Square;
             default: return FarPoint.Win.Chart.MarkerShape.Diamond;
         }
     }
@@ -248,6 +248,7 @@ internal partial class ExcelChartAdapter : JalneFenChartReader2, JalneFenChartRe
                     else if (itemType != series.GetType())
                     {
                         result = false;
+                        itemType = null;
                         break;
                     }
                 }

@@ -211,9 +211,12 @@ internal partial class ExcelChartAdapter: FarPoint.Excel.JalneFenChartReader2, F
 				}
 				// A hole size above zero selects doughnut for the series; otherwise the series
 				// maps to pie.
-				if (plotArea.HoleSize > 0 && !types.Contains(FarPoint.Excel.SeriesType.Doughnut))
+				if (plotArea.HoleSize > 0)
 				{
-					types.Add(FarPoint.Excel.SeriesType.Doughnut);
+					if (!types.Contains(FarPoint.Excel.SeriesType.Doughnut))
+					{
+						types.Add(FarPoint.Excel.SeriesType.Doughnut);
+					}
 				}
 				else if (!types.Contains(FarPoint.Excel.SeriesType.Pie))
 				{

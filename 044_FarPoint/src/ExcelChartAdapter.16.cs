@@ -550,7 +550,6 @@ internal partial class ExcelChartAdapter : FarPoint.Excel.JalneFenChartReader2, 
 			// up with its high, low or close series. errDir is cleared so that direction is not
 			// written for these bars.
 			if (!(seriesGroup.sib.IsEmpty)) {
-				serieses.ErrorBars = new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ErrBars[3];
 				if ((seriesGroup.HighErrorBars != null)) {
 					FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ErrBars errBar = this.ConvertErrorBars(seriesGroup.HighErrorBars);
 					errBar.errDir = null;
@@ -663,7 +662,6 @@ internal partial class ExcelChartAdapter : FarPoint.Excel.JalneFenChartReader2, 
 			// Open, high, low and close error bars go to idx..idx+3, matching the order the value
 			// slots are filled below.
 			if (!(seriesGroup.sib.IsEmpty)) {
-				serieses.ErrorBars = new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ErrBars[4];
 				if ((seriesGroup.OpenErrorBars != null)) {
 					FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ErrBars errBar = this.ConvertErrorBars(seriesGroup.OpenErrorBars);
 					errBar.errDir = null;

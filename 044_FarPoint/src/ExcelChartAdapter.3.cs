@@ -149,7 +149,7 @@ internal partial class ExcelChartAdapter
                 ApplyPieSeriesBorderAndFill(series, cache.SeriesPattern.Border, cache.SeriesPattern.Fill, defaultBorder);
             }
             // add explosion for PieSeries
-            if (cache.SeriesPattern.PieExplode > 0)
+            if (cache.SeriesPattern != null && cache.SeriesPattern.PieExplode > 0)
             {
                 // Every slice gets the same explosion here. Per-point patterns further down can
                 // replace single entries.
@@ -194,7 +194,7 @@ internal partial class ExcelChartAdapter
                         else
                         {
                             pattern = new Pattern();
-                            if (cache.SeriesPattern.PieExplode > 0)
+                            if (cache.SeriesPattern != null && cache.SeriesPattern.PieExplode > 0)
                             {
                                 pattern.PieExplode = Math.Min(4.0F, cache.SeriesPattern.PieExplode);
                             }

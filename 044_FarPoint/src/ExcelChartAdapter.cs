@@ -417,8 +417,8 @@ internal partial class ExcelChartAdapter : JalneFenChartReader2, JalneFenChartRe
             // and from.x 0.1 gives x = 120.
             x = Math.Min(containerRect.Left + (int)(data.from.x * containerRect.Width), Int32.MaxValue);
             y = Math.Min(containerRect.Top + (int)(data.from.y * containerRect.Height), Int32.MaxValue);
-            w = Math.Min((int)(data.to.x * (containerRect.Width + containerRect.Left)) - x, Int32.MaxValue);
-            h = Math.Min((int)(data.to.y * (containerRect.Height + containerRect.Top)) - y, Int32.MaxValue);
+            w = Math.Min(containerRect.Left + (int)(data.to.x * containerRect.Width) - x, Int32.MaxValue);
+            h = Math.Min(containerRect.Top + (int)(data.to.y * containerRect.Height) - y, Int32.MaxValue);
 
         }
 
@@ -683,7 +683,7 @@ internal partial class ExcelChartAdapter : JalneFenChartReader2, JalneFenChartRe
 
     public bool ExcelSetChartPosAndSize(short index, int chartIndex,
         int startColumn, int endColumn, int startRow, int endRow,
-        double startColumnFraction, double startRowFraction, double endColumnFraction, double endRowFraction) {
+        double startColumnFraction, double endColumnFraction, double startRowFraction, double endRowFraction) {
         SheetView sheet = GetSheetView(index);
         if (sheet != null) {
             SpreadChart chart = sheet.Charts[chartIndex];

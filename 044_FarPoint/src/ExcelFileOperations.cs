@@ -667,7 +667,7 @@ internal class ExcelFileOperations
         }
 
         GrapeCity.Spreadsheet.WorkbookSet wbSet = null;
-        if (this.spread != null && sheetNo == -1)
+        if (this.spread != null)
         {
             wbSet = ((GrapeCity.Spreadsheet.Workbook)this.spread.an_).WorkbookSet;
         }
@@ -986,14 +986,14 @@ internal class ExcelFileOperations
         {
             if (this.engine == null)
             {
-                this.engine = new SpreadExcelEngine(this.spread);
+                this.engine = this.spread != null ? new SpreadExcelEngine(this.spread) : new SpreadExcelEngine(this.sheetView);
             }
             if ((saveFlags & ExcelSaveFlags.XLSXFileFormat) == ExcelSaveFlags.XLSXFileFormat)
                 this.engine.dqi = SpreadExcelEngine.SaveMode.b;
             else
                 this.engine.dqi = SpreadExcelEngine.SaveMode.a;
 
-            if (spread.Sheets.Count <= 0)
+            if (spread != null && spread.Sheets.Count <= 0)
             {
                 this.engine._cm.AddWarning("Spread must contain at least one sheet to save to an Excel format file.", ExcelWarningCode.ExcelFileNotFound);
                 retVal = false;
@@ -1048,6 +1048,8 @@ internal class ExcelFileOperations
     private bool HasVisibleSheet()
     {
         bool hasVisibleSheet = false;
+        if (spread == null)
+            return this.sheetView != null && this.sheetView.Visible;
         for (int i = 0; i < spread.Sheets.Count; i++)
         {
             if (spread.Sheets[i].Visible)

@@ -781,6 +781,7 @@ internal class ExcelSheetImporter
 
 					while (styleEnumerator.MoveNext())
 					{
+						row = styleEnumerator.RowIndex;
 						var csf = styleEnumerator.CurrentStyleFormat;
 
 						ICellType orgctype = StyleBridge.GetCellType(ref csf);
@@ -1322,7 +1323,7 @@ internal class ExcelSheetImporter
 			// The copy covers only rows below the frozen rows, up to the last row with data or
 			// style. For example, 2 frozen rows with the last used row at 9 copy rows 2 to 9,
 			// eight rows in all.
-			cellRange = new CellRange(frozenRowCount, 0, Math.Min(rowCount + 1, sheet.RowCount) - frozenRowCount, frozenColumnCount);
+			cellRange = new CellRange(frozenRowCount, 0, Math.Max(0, Math.Min(rowCount + 1, sheet.RowCount) - frozenRowCount), frozenColumnCount);
 			data = sheet.GetAllClipData(false, cellRange);
 
 			rowHeaders = (CellInfoRange)data.GetData(typeof(CellInfoRange));
@@ -2033,8 +2034,8 @@ internal class ExcelSheetImporter
 							int index;
 							// A string that is not an item but parses as an index within range is
 							// replaced by that item's text. For example, "2" with items {a,b,c}
-							// becomes "c". Negative numbers are not rejected here.
-							if (!isFound && int.TryParse((string)oldobj, out index) && comboxCellType.Items != null && comboxCellType.Items.Length > index)
+							// becomes "c". Negative numbers are rejected here.
+							if (!isFound && int.TryParse((string)oldobj, out index) && index >= 0 && comboxCellType.Items != null && comboxCellType.Items.Length > index)
 							{
 								newobj = comboxCellType.Items[index];
 							}

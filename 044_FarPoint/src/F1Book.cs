@@ -95,8 +95,8 @@ internal class CalendarEditorForm : System.Windows.Forms.Form, FarPoint.Win.Spre
             pCalendar1.DayNames = CalendarDayName;
         else
             pCalendar1.DayNames = null;
-        // MonthNames is passed on without the 12-entry check used for the day names.
-        pCalendar1.MonthNames = MonName;
+        // MonthNames gets the same 12-entry check used for the day names.
+        pCalendar1.MonthNames = _months;
 
         pButton1.Location = new System.Drawing.Point(5, 205);
         pButton1.Size = new System.Drawing.Size(60, 22);
@@ -204,17 +204,17 @@ internal class CalendarEditorForm : System.Windows.Forms.Form, FarPoint.Win.Spre
         pButton3.Click += new System.EventHandler(this.TodayButton_Click);
         pButton2.KeyUp += new System.Windows.Forms.KeyEventHandler(this.CancelButton_KeyUp);
         pButton1.KeyUp += new System.Windows.Forms.KeyEventHandler(this.AcceptButton_KeyUp);
-        if (!(DayName == null)) {
+        if (!(_days == null)) {
             // This writes into the caller's DateTimeFormatInfo. A read-only instance, such as one
             // taken from a read-only culture, would throw here.
-            mDateTimeFormatInfo.DayNames = DayName;
+            mDateTimeFormatInfo.DayNames = _days;
         }
-        if (!(MonName == null)) {
+        if (!(_months == null)) {
             // DateTimeFormatInfo.MonthNames needs exactly 13 entries. The 13th is for 13-month
             // calendars and is left empty. For example, 12 names plus "" gives 13.
             string[] mExprTemp = new string[13];
-            for (int mLength = 0; mLength < MonName.Length; mLength++) {
-                mExprTemp[mLength] = MonName[mLength];
+            for (int mLength = 0; mLength < _months.Length && mLength < 12; mLength++) {
+                mExprTemp[mLength] = _months[mLength];
             }
             mExprTemp[12] = "";
             mDateTimeFormatInfo.MonthNames = mExprTemp;

@@ -261,9 +261,13 @@ internal class PivotValueFilterDialog : Form
 				return;
 			}
 		}
+		GrapeCity.Spreadsheet.PivotTables.IPivotField dataField = this.dataFieldComboBox.SelectedValue as GrapeCity.Spreadsheet.PivotTables.IPivotField;
+		if (dataField == null) {
+			return;
+		}
 		// The filter goes through the undo manager, so it can be undone. The data field is passed
 		// by its Position, not by its index in the list.
-		GrapeCity.Spreadsheet.Commands.Command command = GrapeCity.Spreadsheet.Commands.PivotTables.PivotTableCommand.Filter (this.pivotTable, this.pivotField.Index, filterType, value1, value2, ((GrapeCity.Spreadsheet.PivotTables.IPivotField)this.dataFieldComboBox.SelectedValue).Position, false);
+		GrapeCity.Spreadsheet.Commands.Command command = GrapeCity.Spreadsheet.Commands.PivotTables.PivotTableCommand.Filter (this.pivotTable, this.pivotField.Index, filterType, value1, value2, dataField.Position, false);
 		this.spread.UndoManager.Execute (command);
 		// DialogResult is set only after the command runs; the early returns above leave the
 		// dialog open.

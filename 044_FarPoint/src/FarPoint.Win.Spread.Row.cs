@@ -147,11 +147,11 @@ internal sealed class RangeRow : Row
 					    }
 					    if(!s.NoteIndicatorPosition.Equals(this.style.NoteIndicatorPosition))
                         {
-						    this.style.ResetNoteIndicatorColor();
+						    this.style.ResetNoteIndicatorPosition();
 					    }
 					    if(!s.NoteIndicatorSize.Equals(this.style.NoteIndicatorSize))
                         {
-						    this.style.ResetNoteIndicatorColor();
+						    this.style.ResetNoteIndicatorSize();
 					    }
 					    if(!s.NoteStyle.Equals(this.style.NoteStyle))
                         {
@@ -176,11 +176,9 @@ internal sealed class RangeRow : Row
 				    }
 				    else
                     {
-					    // A row with no direct style clears the whole merged style. The break also
-					    // ends the loop, so rows after it are not compared for page break, height,
-					    // label or the other properties.
+					    // A row with no direct style clears the whole merged style. Rows after it
+					    // are still compared for page break, height, label and the other properties.
 					    this.style.Reset();
-                        break;
 				    }
 			    }
             }
@@ -353,7 +351,10 @@ internal sealed class RangeRow : Row
 			{
 				// The handler is taken off the old padding before it is replaced, so the old
 				// object no longer pushes changes to the rows.
-				this.style.CellPadding.PropertyChanged -= new PropertyChangedEventHandler(this.OnStyleCellPaddingChanged);
+				if(this.style.CellPadding != null)
+				{
+					this.style.CellPadding.PropertyChanged -= new PropertyChangedEventHandler(this.OnStyleCellPaddingChanged);
+				}
 				this.style.CellPadding = base.CellPaddingInternal;
 				this.style.CellPadding.PropertyChanged += new PropertyChangedEventHandler(this.OnStyleCellPaddingChanged);
 			}
@@ -371,7 +372,7 @@ internal sealed class RangeRow : Row
     private bool ShouldSerializeCellPadding()
     {
         // Padding is serialized only when there is a merged style whose padding is not empty.
-        return this.style != null && !this.style.CellPadding.IsEmpty;
+        return this.style != null && this.style.CellPadding != null && !this.style.CellPadding.IsEmpty;
     }
 
 	[DefaultValue(null)]

@@ -883,7 +883,7 @@ namespace FarPoint.Excel
                         serieCache.CategoryCollectionValueList.Insert(0, rowValueList as IList<string>);
                     }
 
-                    serieCache.CategoryCount = serieCache.CategoryValueList.Count;
+                    serieCache.CategoryCount = source.MaxColumnCount;
                 }
             }
         }

@@ -143,8 +143,8 @@ namespace FarPoint.Win.Spread.Actions
                     // the event reads them.
                     startAnchorPoint.RowOffset = Math.Max(startAnchorPoint.RowOffset, 0.0);
                     startAnchorPoint.ColumnOffset = Math.Max(startAnchorPoint.ColumnOffset, 0.0);
-                    e.TopLeft = shape.StartAnchorPoint = startAnchorPoint;
-                    e.BottomRight = shape.EndAnchorPoint;
+                    this.TopLeft = e.TopLeft = shape.StartAnchorPoint = startAnchorPoint;
+                    this.BottomRight = e.BottomRight = shape.EndAnchorPoint;
                     e.Shape = shape;
                     // GetChartContainer's result is cast to GraphicFrame, so a chart container
                     // must exist whenever addToChart is set.

@@ -240,8 +240,7 @@ namespace FarPoint.Win.Spread
                                         }
                                         else
                                         {
-                                            Expression expression = ((IExpressionSupport)dataModel).GetExpression(rowField, columnField);
-                                            ((IExpressionSupport)dataModel).SetExpression(rowField, columnField, expression);
+                                            ((IExpressionSupport)dataModel).SetFormula(rowField, columnField, value);
                                         }
                                     }
                                 }

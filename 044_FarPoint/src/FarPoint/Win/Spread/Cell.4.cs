@@ -1021,6 +1021,7 @@ namespace FarPoint.Win.Spread
                                                 ISparkline sparklineClone = (ISparkline)((ICloneable)sparkline.Data).Clone();
                                                 sparklineClone.Row = j;
                                                 sparklineClone.Column = k;
+                                                sparklineInfo.Group.Remove(sparklineInfo.Data);
                                                 sparkline.Group.Add(sparklineClone);
                                                 // The group is added to the container each time a
                                                 // cell joins it.

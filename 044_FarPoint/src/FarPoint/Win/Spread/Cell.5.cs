@@ -493,7 +493,7 @@ namespace FarPoint.Win.Spread
 
 		internal bool ShouldSerializeTextIndent()
 		{
-			if (TextIndent != 0)
+			if (StyleName != string.Empty)
 			{
 				return false;
 			}
@@ -609,6 +609,7 @@ namespace FarPoint.Win.Spread
 				}
 				return false;
 			}
+			LoadDirectStyle();
 			return this.styleInfo.IsPropertySet(SheetStyleProperty.ImeMode);
 		}
 

@@ -967,7 +967,7 @@ namespace FarPoint.Win.Spread
                                         {
                                             sheetView.customRenderers = new ArrayList();
                                         }
-                                        sheetView.customRenderers.Add(new FarPoint.Win.Spread.Model.CellRange(viewrow, viewcolumn, 1, 1));
+                                        sheetView.customRenderers.Add(new FarPoint.Win.Spread.Model.CellRange(i, j, 1, 1));
                                     }
                                     else
                                     {

@@ -629,7 +629,7 @@ namespace FarPoint.Win.Spread
                     return style.Formatter.Format( value );
                 }
 
-                return value.ToString();
+                return value != null ? value.ToString() : string.Empty;
             }
         }
 

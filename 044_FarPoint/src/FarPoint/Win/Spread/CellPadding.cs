@@ -471,12 +471,13 @@ namespace FarPoint.Win.Spread
         {
             bool more = true;
             bool bLeft = false, bTop = false, bRight = false, bBottom = false;
+            int depth = r.Depth;
 
             if (r.IsEmptyElement)
                 return true;
 
-            // The loop stops only when the reader runs out of nodes; more is never set to false,
-            // so it consumes the reader past the closing padding element.
+            // The loop stops at the end element that closes the padding element, leaving the
+            // reader positioned on it.
             while (more && r.Read())
             {
                 more = true;
@@ -513,7 +514,9 @@ namespace FarPoint.Win.Spread
 
                     case XmlNodeType.EndElement:
 
-                        if (bLeft && r.Name.Equals("Left"))
+                        if (r.Depth == depth)
+                            more = false;
+                        else if (bLeft && r.Name.Equals("Left"))
                             bLeft = false;
                         else if (bTop && r.Name.Equals("Top"))
                             bTop = false;

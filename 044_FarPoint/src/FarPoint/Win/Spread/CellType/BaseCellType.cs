@@ -485,7 +485,7 @@ namespace FarPoint.Win.Spread.CellType
 				Workbook workbook = worksheet.Workbook;
 				if (workbook.Styles.IsFlattenStyles)
 				{
-					GrapeCity.Spreadsheet.IFormatter formatter = ((Worksheet)(object)worksheet.ColumnFooter).GetNumberFormat(settings.Row, settings.Column).GetFormatter((IWorkbook)workbook, ((WorkbookBase)workbook).WorkbookSet.Culture);
+					GrapeCity.Spreadsheet.IFormatter formatter = ((settings.Location == PaintingLocation.ColumnFooter) ? (Worksheet)(object)worksheet.ColumnFooter : worksheet).GetNumberFormat(settings.Row, settings.Column).GetFormatter((IWorkbook)workbook, ((WorkbookBase)workbook).WorkbookSet.Culture);
 					return formatter.Format(value, workbook.FormatOptions);
 				}
 			}
@@ -1261,7 +1261,7 @@ namespace FarPoint.Win.Spread.CellType
 					{
 						ralraNo.UnregisterReusableEditor(irec);
 					}
-					else if (irec is IReuseEditorControl2 && ((IReuseEditorControl2)irec).IsReusable(control))
+					else if (!(irec is IReuseEditorControl2) || ((IReuseEditorControl2)irec).IsReusable(control))
 					{
 						// Reused and new editors start at an empty size; the caller sizes them.
 						control.Size = System.Drawing.Size.Empty;

@@ -475,10 +475,9 @@ namespace FarPoint.Win.Spread.CellType
 			}
 			if (isHighlighted && !string.IsNullOrEmpty(text))
 			{
-				// The highlight font is a copy with the same style as the original, so
-				// ActiveFontStyle is not applied here. It is created only when there is text to
-				// draw, and disposed after the base call.
-				highlightFont = new Font(font.Name, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+				// The highlight font is a copy of the original that uses ActiveFontStyle. It is
+				// created only when there is text to draw, and disposed after the base call.
+				highlightFont = new Font(font.Name, font.Size, this.ActiveFontStyle, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 			}
 			// Focus is forced off so the base renderer never draws a focus cue on flat headers.
 			focus = false;

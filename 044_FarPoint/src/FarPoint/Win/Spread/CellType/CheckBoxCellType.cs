@@ -199,12 +199,13 @@ namespace FarPoint.Win.Spread.CellType
 
             // A CheckBoxPicture holds nine image slots, indexed 0 to 8; the same bound is used
             // when serializing and deserializing.
+            clone.picture = new CheckBoxPicture();
             for (int i = 0; i < 9; i++)
             {
                 if (this.Picture != null && this.Picture[i] != null)
                 {
-                    // The clone got the same picture set from the base clone, so this writes
-                    // copies into the shared CheckBoxPicture that the source also uses.
+                    // The clone has its own picture set, so these copies leave the source's
+                    // images untouched.
                     clone.Picture[i] = (System.Drawing.Image)this.Picture[i].Clone();
                 }
             }

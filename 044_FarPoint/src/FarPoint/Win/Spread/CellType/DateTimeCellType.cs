@@ -2466,9 +2466,9 @@ namespace FarPoint.Win.Spread.CellType
                 if (this._userFmtString.IndexOfAny(dayMonthYearChars) == -1)      // no date specification in format
                     this._type = this.SimpleEdit ? MaskType.ScrollingText : MaskType.Time;
                 else if (this._userFmtString.IndexOfAny(timeChars) == -1)    // no time specification in format
-                    this._type = this.SimpleEdit ? MaskType.Date : MaskType.ScrollingTextWithLiterals;
+                    this._type = this.SimpleEdit ? MaskType.ScrollingTextWithLiterals : MaskType.Date;
                 else    // date and time specified in format
-                    this._type = this.SimpleEdit ? MaskType.DateTime : MaskType.ScrollingDateTime;
+                    this._type = this.SimpleEdit ? MaskType.ScrollingDateTime : MaskType.DateTime;
             }
 
             // A new formatter is created with the mask type chosen here. An existing one is
@@ -3423,9 +3423,9 @@ namespace FarPoint.Win.Spread.CellType
                                                                                                                                                         if (this.MonthNames == null)
                                                                                                                                                             this.MonthNames = new string[13] { "", "", "", "", "", "", "", "", "", "", "", "", "" };
                                                                                                                                                         this.MonthNames[imonthcount++] = Serializer.DeserializeString(r);
-                                                                                                                                                        // Reaching twelve month names rebuilds the formatter
-                                                                                                                                                        // and returns at once, so elements after the twelfth
-                                                                                                                                                        // month name are not read.
+                                                                                                                                                        // Reaching twelve month names rebuilds the formatter,
+                                                                                                                                                        // and reading then goes on with the elements after the
+                                                                                                                                                        // twelfth month name.
                                                                                                                                                         if (imonthcount == 12)
                                                                                                                                                         {
 
@@ -3446,7 +3446,7 @@ namespace FarPoint.Win.Spread.CellType
                                                                                                                                                             SetNewFormat();
 
 
-                                                                                                                                                            return true;
+                                                                                                                                                            break;
                                                                                                                                                         }
                                                                                                                                                     }
                                                                                                                                                     else

@@ -491,6 +491,7 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			// The region handle from GetHrgn is owned here and deleted after the format pass; the
 			// clip is selected into the raw device context since GDI+ clipping does not reach it.
+			Region oldClip = printGraphics.Clip;
 			printGraphics.SetClip(printBounds);
 			IntPtr printRegionHandle = printGraphics.Clip.GetHrgn(printGraphics);
 		
@@ -521,6 +522,8 @@ namespace FarPoint.Win.Spread.CellType
 			DeleteObject(printRegionHandle);
 			SelectClipRgn(hdcPageImg, IntPtr.Zero);
 			printGraphics.ReleaseHdc(hdcPageImg);
+			printGraphics.Clip = oldClip;
+			oldClip.Dispose();
 			// Releases the cached formatting data after the range has been drawn; it comes after
 			// ReleaseHdc, so the control must not touch that device context again.
 			SendMessage(Handle, EM_FORMATRANGE, 0, new IntPtr(0));

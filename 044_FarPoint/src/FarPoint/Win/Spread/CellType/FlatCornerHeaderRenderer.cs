@@ -186,6 +186,7 @@ namespace FarPoint.Win.Spread.CellType
             this.gridLineColor = gridLineColor;
             this.triangleSize = triangleSize;
             this.gradientGrid = gradientGrid;
+            this.normalBackColor = flatCornerHeaderRendererBackColor;
         }
 
         /// <summary>

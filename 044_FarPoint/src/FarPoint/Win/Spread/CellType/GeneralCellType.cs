@@ -399,13 +399,18 @@ namespace FarPoint.Win.Spread.CellType
                             }
                         }
 
-                        s = this.m_formatter.FormatSafely(obj, true);
-
-                        // If FormatSafely throws, this restore is skipped and the formatter keeps
-                        // the borrowed parse format.
-                        this.m_formatter.SetFormatString(prevFormatString, prevIsDateFormat);
-                        this.m_formatter.DateTimeFormat = prevDateFormatInfo;
-                        this.m_formatter.NumberFormat = prevNumberFormatInfo;
+                        try
+                        {
+                            s = this.m_formatter.FormatSafely(obj, true);
+                        }
+                        finally
+                        {
+                            // Restored even if FormatSafely throws, so the formatter does not keep
+                            // the borrowed parse format.
+                            this.m_formatter.SetFormatString(prevFormatString, prevIsDateFormat);
+                            this.m_formatter.DateTimeFormat = prevDateFormatInfo;
+                            this.m_formatter.NumberFormat = prevNumberFormatInfo;
+                        }
                     }
                     catch
                     {
@@ -778,8 +783,8 @@ namespace FarPoint.Win.Spread.CellType
 
         void ISpreadWinFormatter.GetParseFormat(out IFormatProvider info, out string formatString)
         {
-            // Always returns the date provider, even in number mode.
-            info = this.DateTimeFormat;
+            // Returns the date provider in date mode and the number provider otherwise.
+            info = this.IsDateFormat ? (IFormatProvider)this.DateTimeFormat : (IFormatProvider)this.NumberFormat;
             formatString = this.FormatString;
         }
 

@@ -30,9 +30,11 @@ namespace FarPoint.Win.Spread.CellType
             if (this.BackgroundImage != null) {
                 container.BackgroundImage = (Picture)this.BackgroundImage.Clone();
             }
-            // base.Clone gives a shallow copy whose LinkAreas is the same array as this one's, so
-            // these writes land in the shared array. LinkArea is a struct, so the copy has the
-            // same values either way.
+            // base.Clone gives a shallow copy, so the link and area arrays are copied here and
+            // the clone no longer shares them with this instance. LinkArea is a struct, so the
+            // copy has the same values either way.
+            container.mlinks = mlinks == null ? null : (string[])mlinks.Clone();
+            container.mlinkAreas = mlinkAreas == null ? null : (LinkArea[])mlinkAreas.Clone();
             for (int i = 0; i < mlinkAreas.Length; i++) {
                 if (!mlinkAreas[i].IsEmpty) {
                     container.LinkAreas[i] = new LinkArea(mlinkAreas[i].Start, mlinkAreas[i].Length);
@@ -378,7 +380,7 @@ namespace FarPoint.Win.Spread.CellType
             // A (0,0) area counts as unset. The areas are saved if at least one of them has a
             // start or length that is not zero.
             bool result = this.mlinkAreas != null && this.mlinkAreas.Length > 0;
-            for (int i = 0; i < this.mlinkAreas.Length; i++)
+            for (int i = 0; this.mlinkAreas != null && i < this.mlinkAreas.Length; i++)
             {
                 if ((this.mlinkAreas[i].Start == 0) && (this.mlinkAreas[i].Length == 0))
                 {

@@ -519,12 +519,17 @@ namespace FarPoint.Win.Spread.CellType
             // The incoming size is ignored. With no image the result is only the padding. For
             // example, a 40x20 image at zoom 1.5 gives 60x30 plus the scaled padding.
             size = Size.Empty;
-            // Goes through GetImage, which gives no disposal flag, so an image built here from
-            // bytes or a path is not disposed after it is measured.
-            Image image = GetImage(value);
+            // Goes through ToImage, so an image built here from bytes or a path is disposed
+            // after it is measured.
+            bool isDisposeImage;
+            Image image = ToImage(value, out isDisposeImage);
             if (image != null)
             {
                 size = new Size((int)(image.Width * zoomFactor), (int)(image.Height * zoomFactor));
+                if (isDisposeImage)
+                {
+                    image.Dispose();
+                }
             }
             if (appearance != null)
                 size = BaseCellType.AddCellPaddingToSize(size, appearance.CellPadding, zoomFactor);

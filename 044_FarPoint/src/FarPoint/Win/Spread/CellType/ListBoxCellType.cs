@@ -456,9 +456,8 @@ namespace FarPoint.Win.Spread.CellType
             switch (this.editorValue)
             {
                 case EditorValue.String:
-                    // This gets no guard for an empty selection; callers should expect
-                    // SelectedItem to be null when nothing is picked.
-                    return this.ActiveEditor.SelectedItem.ToString();
+                    // SelectedItem is null when nothing is picked, and then no value is given.
+                    return (this.ActiveEditor.SelectedItem == null) ? null : this.ActiveEditor.SelectedItem.ToString();
 
                 case EditorValue.Index:
                     return this.ActiveEditor.SelectedIndex;
@@ -1326,7 +1325,7 @@ namespace FarPoint.Win.Spread.CellType
             }
             list.BackColor = backColor;
             list.SelectionMode = this.selectionMode;
-            int itemHeight = (this.itemHeight == -1) ? appearance.Font.Height : this.itemHeight;
+            int itemHeight = (this.itemHeight == -1) ? ((appearance.Font != null) ? appearance.Font : Control.DefaultFont).Height : this.itemHeight;
             // This compares to -1, not 1, so the item height is multiplied by the zoom factor even
             // at 1; the cast truncates, so 17 at 1.5 gives 25.
             if (zoomFactor != -1)

@@ -123,13 +123,20 @@ public class MaskCellType : EditBaseCellType, ISerializable, IReuseEditorControl
 		formatter = new MaskFormatter(MaskType.Mask, maskFormatString);
 		((MaskFormatter)formatter).MaskChar = maskCharacter;
 		alignment = EnumeratedType.VAlignTopRightJustify;
-		// Only version 2 and later carry customMask; for older streams the array stays null and no
-		// CustomMask handler is attached.
+		// Only version 2 and later carry customMask; older streams start with ten empty slots.
 		if (@int > 1)
 		{
 			customMaskCharacters = (string[])info.GetValue("customMask", typeof(string[]));
-			((MaskFormatter)formatter).CustomMask += OnCustomMaskCharacter;
 		}
+		else
+		{
+			customMaskCharacters = new string[10];
+			for (int i = 0; i < 10; i++)
+			{
+				customMaskCharacters[i] = string.Empty;
+			}
+		}
+		((MaskFormatter)formatter).CustomMask += OnCustomMaskCharacter;
 	}
 
 	[SecurityPermission(SecurityAction.Demand, SerializationFormatter = true)]

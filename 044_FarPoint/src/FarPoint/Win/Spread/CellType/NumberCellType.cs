@@ -228,6 +228,7 @@ namespace FarPoint.Win.Spread.CellType
             this.AutoCompleteMode = type.AutoCompleteMode;
             this.AutoCompleteSource = type.AutoCompleteSource;
             this.AutoCompleteCustomSource = type.AutoCompleteCustomSource;
+            this._fractRenderOnly = type._fractRenderOnly;
             this.FractionMode = type.FractionMode;
             this.FractionConvertWholeNumbers = type.FractionConvertWholeNumbers;
             this.FractionCustomFormat = type.FractionCustomFormat;
@@ -720,6 +721,7 @@ namespace FarPoint.Win.Spread.CellType
             if (this.maskFormatter == null)
             {
                 this.maskFormatter = new MaskFormatter(MaskType.Number, newFormat);
+                this.ApplyNegativeFormat();
             }
             else
             {

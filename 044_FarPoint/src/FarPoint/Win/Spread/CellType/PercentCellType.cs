@@ -259,6 +259,8 @@ namespace FarPoint.Win.Spread.CellType
 			( ( MaskFormatter )mMaskFormatter ).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
 			maskedText = c.maskedText;
 			mpositiveFormat = c.mpositiveFormat;
+			mpercentsign = c.mpercentsign;
+			( ( MaskFormatter )mMaskFormatter ).RegionSettings.PercentSign = GetPercentSignString();
 			this.EnumeratedType = EnumeratedType.Percent;
 			ApplyPositiveFormat();
 			ApplyNegativeFormat();

@@ -550,7 +550,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (controlRichTextEditor.Text.Length > controlRichTextEditor.MaxLength)
                 {
                     int selectionStart = Math.Min(controlRichTextEditor.SelectionStart, controlRichTextEditor.MaxLength);
-                    int selectionLength = Math.Min(controlRichTextEditor.SelectionLength, controlRichTextEditor.MaxLength - controlRichTextEditor.SelectionStart);
+                    int selectionLength = Math.Min(controlRichTextEditor.SelectionLength, controlRichTextEditor.MaxLength - selectionStart);
                     controlRichTextEditor.SelectionStart = controlRichTextEditor.MaxLength;
                     controlRichTextEditor.SelectionLength = controlRichTextEditor.Text.Length - controlRichTextEditor.MaxLength;
                     controlRichTextEditor.SelectedText = "";
@@ -1014,7 +1014,7 @@ namespace FarPoint.Win.Spread.CellType
                     // laid out.
                     screenHeight = (int)(screenHeight / renderZoom);
                     screenHeight += appearance.defaultUnits;
-                    Size measuredSize = MeasureText(g, new Size(width, r.Height), value, MeasureEditor.Font, zoomFactor, appearance.ScaleDimensionX, this.readOnly, this._scrollBars, this._maxLength, this.isMultiLine, this.isWrap, appearance.RightToLeft ? RightToLeft.Yes : RightToLeft.No, false, true);
+                    Size measuredSize = MeasureText(g, new Size(width, r.Height), value, MeasureEditor.Font, zoomFactor, appearance.ScaleDimensionX, this.readOnly, this._scrollBars, this._maxLength, this.isMultiLine, this.isWrap, appearance.RightToLeft ? RightToLeft.Yes : RightToLeft.No, true, true);
                     if (MeasureEditor.WordWrap)
                     {
                         MeasureEditor.SetRenderDimensions(renderWidth, screenHeight);

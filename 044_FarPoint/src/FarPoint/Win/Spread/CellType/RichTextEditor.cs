@@ -1049,13 +1049,13 @@ namespace FarPoint.Win.Spread.CellType
         public Bitmap BitmapPaint(Picture imgBackground, Rectangle r, float zoomFactor)
         {
             int width = renderWidth; 
-            Rectangle clientRect = new Rectangle(0, 0, width, renderHeight);
+            Rectangle clientRect = new Rectangle(0, 0, Math.Max(1, width), Math.Max(1, renderHeight));
             // Destination size is the render size scaled and rounded up, but at least 1 pixel each
             // way so the Bitmap constructor never gets zero. Example: 100x20 at zoom 1.25 gives
             // 125x25; at zoom 0 it gives 1x1. GetScaledBounds computes the same size.
             Rectangle destRect = new Rectangle(0, 0, Math.Max(1, (int)Math.Ceiling(width * zoomFactor)), Math.Max(1, (int)Math.Ceiling(renderHeight * zoomFactor)));
             // A zero or negative renderWidth or renderHeight, for example after scroll bar
-            // deduction in SetRenderDimensions, makes this Bitmap constructor throw.
+            // deduction in SetRenderDimensions, is raised to 1 pixel in clientRect above.
             Bitmap tempbmp = new Bitmap(clientRect.Width, clientRect.Height);
             Bitmap retValue = new Bitmap(destRect.Width, destRect.Height);
             if (tempbmp != null && retValue != null)

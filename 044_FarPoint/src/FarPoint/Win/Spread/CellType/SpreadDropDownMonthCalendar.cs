@@ -44,7 +44,7 @@ namespace FarPoint.Win.Spread.CellType
 			if (Parent != null)
 			{
 				Form form = FindForm();
-				if (form != parentForm)
+				if (form != parentForm || parentForm != null)
 				{
 					if (parentForm != null)
 					{

@@ -117,11 +117,11 @@ namespace FarPoint.Win.Spread
                             {
                                 // The footer, column header and corner use the row index as it
                                 // stands, and the row header, corner and data area use the column
-                                // index as it stands. Every other index goes from view to model
-                                // order, so a sorted or moved row still finds its own tag.
-                                int r = (_footer || _colHeader || _corner) ? row : _sheetView.GetModelRowFromViewRow(row);
-                                int c = (_rowHeader || _corner) ? col : _sheetView.GetModelColumnFromViewColumn(col);
-                                if (tag.Equals(model.GetTag(r, c)))
+                                // index as it stands. Every other index goes from model to view
+                                // order, so a sorted or moved row still returns its own cell.
+                                int r = (_footer || _colHeader || _corner) ? row : _sheetView.GetViewRowFromModelRow(row);
+                                int c = (_rowHeader || _corner) ? col : _sheetView.GetViewColumnFromModelColumn(col);
+                                if (tag.Equals(model.GetTag(row, col)))
                                 {
                                     return new Cell(_sheetView, r, c, _rowHeader, _colHeader, _corner, _footer);
                                 }
@@ -145,7 +145,7 @@ namespace FarPoint.Win.Spread
                                 int c = (_rowHeader) ? col : _sheetView.GetModelColumnFromViewColumn(col);
                                 if (tag.Equals(model.GetTag(r, c)))
                                 {
-                                    return new Cell(_sheetView, r, c, _rowHeader, _colHeader, _corner, _footer);
+                                    return new Cell(_sheetView, row, col, _rowHeader, _colHeader, _corner, _footer);
                                 }
                             }
                         }

@@ -306,7 +306,7 @@ namespace FarPoint.Win.Spread.Chart
                 // The title strip is resized to match the merged data's width or height so the
                 // highlighted title lines up with the data block. A count of -1 means a whole row
                 // or column, so the start index is reset to -1 as well.
-                var sameColumn = ((SheetCellRange)m_cacheInd.SeriesName).ToReference().Column == ((SheetCellRange)ret[0].Data[0]).ToReference().Column;
+                var sameColumn = ((SheetCellRange)ret[0].Data[0]) != null ? ((SheetCellRange)m_cacheInd.SeriesName).ToReference().Column == ((SheetCellRange)ret[0].Data[0]).ToReference().Column : false;
                 if (sameColumn)
                 {
                     m_cacheInd.SeriesName.ColumnCount = ret1.ColumnCount;

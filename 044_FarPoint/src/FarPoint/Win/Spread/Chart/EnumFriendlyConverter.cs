@@ -104,7 +104,7 @@ namespace FarPoint.Win.Spread.Chart
                 if ( this.elementsRef != null )  
                 {
                     Hashtable elements = (Hashtable)this.elementsRef.Target;
-                    object friendlyName = elements[enumValue];
+                    object friendlyName = elements != null ? elements[enumValue] : null;
                     if ( friendlyName != null )
                     {
                         return (string)friendlyName;
@@ -116,7 +116,8 @@ namespace FarPoint.Win.Spread.Chart
                 {
                     // Property-level EnumFriendly attributes are a fallback, checked only when the
                     // enum's own table has no entry for the value.
-                    var attrs = context.Instance.GetType().GetProperty(context.PropertyDescriptor.Name).GetCustomAttributes(typeof(EnumFriendlyAttribute), true);
+                    var prop = context.PropertyDescriptor != null ? context.Instance.GetType().GetProperty(context.PropertyDescriptor.Name) : null;
+                    var attrs = prop != null ? prop.GetCustomAttributes(typeof(EnumFriendlyAttribute), true) : new object[0];
                     foreach ( EnumFriendlyAttribute a in attrs )
                     {
                         if (a is EnumFriendlyAttribute)
@@ -227,6 +228,7 @@ namespace FarPoint.Win.Spread.Chart
                         Hashtable elements = (Hashtable)elementsRef.Target;
                         // Display names are searched in a linear scan. If two keys share a display
                         // name, whichever the Hashtable lists first wins.
+                        if ( elements != null )
                         foreach ( string key in elements.Keys )
                         {
                             string diplayName = (string)elements[key];

@@ -491,18 +491,20 @@ internal class DateTimeFormatEditor2 : System.Windows.Forms.UserControl {
             this.ignoreSelectionChanged = true;
             // Initialize control from Excel format code.
             b.ParseFormatCode(a, out this.formatCode, out cultureInfo);
-            // When parsing changed nothing there is no prefix, quote or escape to reflect, so the
-            // controls keep their selection and no change is raised.
+            // When parsing changed nothing there is no prefix, quote or escape to reflect, so
+            // only the pattern is selected and no change is raised.
             if (this.formatCode != a) {
                 // Different originalFormatCode and formatCode.
                 if (cultureInfo != null) {
                     this.SelectLocale(cultureInfo.LCID);
-                    if (cultureInfo.Calendar != null) {
-                        this.SelectCalendar(cultureInfo.Calendar, 0);
+                    if (cultureInfo.DateTimeFormat.Calendar != null) {
+                        this.SelectCalendar(cultureInfo.DateTimeFormat.Calendar, 0);
                     }
                 }
                 this.SelectPattern(this.formatCode);
                 this.RaiseChanged(true);
+            } else {
+                this.SelectPattern(this.formatCode);
             }
             return;
         } catch {
@@ -723,7 +725,12 @@ internal class DateTimeFormatterPlugin : FarPoint.Win.Chart.Design.ILabelFormatt
         DateTimeFormatterPlugin plugin = new DateTimeFormatterPlugin();
 
         // clone dat
-        plugin.SetFormatCode(this.GetFormatCode());
+        string code = this.GetFormatCode();
+        if (((DateTimeFormatEditor2)this.EditingControl).GetFormatInfo() != null) {
+            string uiCode = this.GetUIFormatCode();
+            code = uiCode.Substring(0, uiCode.IndexOf(']') + 1) + code;
+        }
+        plugin.SetFormatCode(code);
         return plugin;
     }
 

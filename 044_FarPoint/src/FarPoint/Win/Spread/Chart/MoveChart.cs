@@ -189,7 +189,7 @@ namespace FarPoint.Win.Spread.Chart
             else
             {
                 targetSheetName = (string)comboBoxObjectIn.SelectedItem;
-                targetSheetIndex = comboBoxObjectIn.SelectedIndex;
+                targetSheetIndex = spread.Sheets.IndexOf(spread.Sheets[targetSheetName]);
                 useNewSheet = false;
             }
 

@@ -93,9 +93,8 @@ namespace FarPoint.Win.Spread.Chart
 				this.dataSetting = new ChartDataSetting(setting.EmptyValueStyle, setting.ShowHiddenData, setting.NotANumberAsZero);
 			}
 			this.category = category;
-			// This sets the passed setting itself through DataSetting, pushing it onto each field;
-			// a null setting leaves every field and dataSetting null.
-			this.DataSetting = setting;
+			// This pushes the kept setting onto each field.
+			this.SetDataSettingInternal(this.dataSetting, true);
 		}
 
 		internal void SetDirty()
@@ -282,7 +281,7 @@ namespace FarPoint.Win.Spread.Chart
                         // field, then from the series name.
                         if (category.Spread == null)
                         {
-                            RalraNo spread = Data.Count > 0 ? Data[0].Spread : null;
+                            RalraNo spread = Data != null && Data.Count > 0 ? Data[0].Spread : null;
                             if (spread == null && SeriesName != null)
                             {
                                 spread = SeriesName.Spread;

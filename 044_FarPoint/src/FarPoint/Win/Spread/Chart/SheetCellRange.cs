@@ -81,23 +81,30 @@ public class SheetCellRange : CellRange, ISerializable, ISerializeSupport
             return null;
         }
 
-        // Whether this range was whole-row or whole-column is captured before the next step
-        // overwrites Row and Column, so the -1 markers can be put back on the result.
+        // Whether this range was whole-row or whole-column is captured before the expansion
+        // below, so the -1 markers can be put back on the result.
         bool bColumnWholeRow = this.Column == -1;
         bool bRowWholeColumn = this.Row == -1;
 
         // A -1 in Row or Column means the range spans every row or column. When a sheet is
-        // attached, this instance's own bounds are expanded to the sheet's full size so the
-        // numeric comparisons below work.
+        // attached, a copy of this instance is expanded to the sheet's full size and combined, so
+        // the numeric comparisons below work and this instance is left as it is.
         if (sheetView != null)
 	        {
-	        if (this.Row == -1)
+	        if (this.Row == -1 || this.Column == -1)
 		        {
-		        this.Row = 0; RowCount = sheetView.RowCount;
-		        }
-	        if (this.Column == -1)
-		        {
-		        this.Column = 0; ColumnCount = sheetView.ColumnCount;
+		        SheetCellRange expanded = ToReference();
+		        expanded.sheetName = sheetName;
+		        SheetCellRange combined = expanded.Combine(cellRange);
+		        if (combined != null && bColumnWholeRow)
+			        {
+			        combined.Column = combined.ColumnCount = -1;
+			        }
+		        if (combined != null && bRowWholeColumn)
+			        {
+			        combined.Row = combined.RowCount = -1;
+			        }
+		        return combined;
 		        }
 	        }
 
@@ -290,8 +297,10 @@ public class SheetCellRange : CellRange, ISerializable, ISerializeSupport
     [EditorBrowsable(EditorBrowsableState.Never), Browsable(false)]
     public SheetCellRange Clone()
     {
-        // The copy is built from the sheet, so a detached range's name is not carried over.
-        return new SheetCellRange(sheetView, this.Row, this.Column, RowCount, ColumnCount);
+        // The copy is built from the sheet and carries the stored name, so a detached range keeps it.
+        SheetCellRange copy = new SheetCellRange(sheetView, this.Row, this.Column, RowCount, ColumnCount);
+        copy.sheetName = sheetName;
+        return copy;
     }
 
     /// <summary>Initializes a new instance of the SheetCellRange class.</summary>

@@ -97,8 +97,10 @@ namespace FarPoint.Win.Spread.Chart
 				{
 					this.ContextMenuStrip.PerformLayout();  //force width and height to be set
 				}
+				p = this.Parent.PointToClient(Cursor.Position);
 			}
-			this.ContextMenuStrip.Show(p);
+			p = GetDisplayLocationContextMenu(this.ContextMenuStrip, p);
+			this.ContextMenuStrip.Show(this.Parent.PointToScreen(p));
 		}
 
 		protected override void OnChartActionComplete(object sender, UndoRedoEventArgs e)

@@ -260,7 +260,7 @@ namespace FarPoint.Win.Spread.Chart
 						stream.Position = 0L;
 						// The stream is rewound first because the image brush reads it from the
 						// start.
-						context.DrawRectangle(new GrapeCity.Drawing.ImageBrush(stream, "image/jpeg"), (GrapeCity.Drawing.Pen)null, rect);
+						context.DrawRectangle(new GrapeCity.Drawing.ImageBrush(stream, "image/png"), (GrapeCity.Drawing.Pen)null, rect);
 						break;
 					}
 				}
@@ -362,7 +362,7 @@ namespace FarPoint.Win.Spread.Chart
 			// Reaching this point needs a stored chart unless the option bit is set. CanExport
 			// also allows the option bit alone, and in that case chart can be null here.
 			FarPoint.Excel.BlipChart chart = FarPoint.Excel.WorkbookSynchronizer.GetChart(Name, context);
-			XmlElement[] elements = chart.GraphicalObject.graphicData.Any;
+			XmlElement[] elements = chart != null ? chart.GraphicalObject.graphicData.Any : new XmlElement[0];
 			for (int i = 0; i < elements.Length; i++)
 			{
 				// Copies only the first "chart" element of the stored graphic data, as raw XML.
@@ -3844,13 +3844,12 @@ namespace FarPoint.Win.Spread.Chart
 				SpreadChartExtension ext = SpreadChartExtension.Instance;
 				ChartIndicatorAdapter adapter = new ChartIndicatorAdapter(this);
 				adapter.CreateIndicator();
-				// The combined formula goes through formulaAfterConstructor, so it stays set even
-				// when the Formula setter throws.
-				formulaAfterConstructor = ext.GetFormula(adapter.GetCategory()) + "," + value + "," + ext.GetFormula(adapter.CombineData());
+				// The combined formula is built from the current category and data ranges.
+				string formula = ext.GetFormula(adapter.GetCategory()) + "," + value + "," + ext.GetFormula(adapter.CombineData());
 				adapter.DestoryIndicator();
 				try
 				{
-					Formula = formulaAfterConstructor;
+					Formula = formula;
 					InvalidateChartShape();
 					OnPropertyChanged(this, new PropertyChangedEventArgs("SeriesNameFormula"));
 				}

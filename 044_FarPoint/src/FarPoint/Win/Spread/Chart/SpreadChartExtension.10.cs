@@ -26,6 +26,8 @@ namespace FarPoint.Win.Spread.Chart
 
             bool hasRows = false;
             bool hasColumns = false;
+            bool seriesRows = false;
+            bool seriesColumns = false;
 
             SeriesDataSource seriesDataSource = Instance.CreateSeriesDataSource(series, chart);
 
@@ -49,6 +51,7 @@ namespace FarPoint.Win.Spread.Chart
             {
                 if (dataField != null && dataField.Segments != null)
                 {
+                    hasRows = hasColumns = hasSheetCellRange = false;
                     foreach (ISegmentData segmentData in dataField.Segments)
                     {
                         if (segmentData is ArraySegmentData)
@@ -113,10 +116,16 @@ namespace FarPoint.Win.Spread.Chart
                         layoutChanged = true;
                         dataField.Visible = !dataField.Visible;
                     }
+
+                    seriesRows |= hasRows;
+                    seriesColumns |= hasColumns;
                 }
             }
 
-            // hasRows and hasColumns carry over from field to field and are never reset. When
+            hasRows = seriesRows;
+            hasColumns = seriesColumns;
+
+            // hasRows and hasColumns hold what any of the fields found. When
             // there are several fields and the first one is hidden, the whole series counts as
             // hidden no matter what later fields found.
             if (seriesDataSource.Data.Count > 1 && !seriesDataSource.Data[0].Visible)

@@ -849,15 +849,14 @@ namespace FarPoint.Win.Spread.Chart
             else if (dest is XYZSurfaceSeries)
             {
                 // Surface destinations ignore the gathered slots. They rebuild Values from the
-                // source's own collections, and only when useselect is off.
+                // source's own collections, only when useselect is off and the source is a surface.
                 XYZSurfaceSeries xyzsDest = (XYZSurfaceSeries)dest;
-                if (!useselect)
+                if (!useselect && src is XYZSurfaceSeries)
                 {
                     // Clearing first keeps the collection count equal to the source's, not
                     // appended to it.
                     xyzsDest.Values.Clear();
-                    // The source is cast straight to XYZSurfaceSeries here, whatever the source
-                    // kind.
+                    // The source is known to be an XYZSurfaceSeries here.
                     foreach (DoubleCollection i in ((XYZSurfaceSeries)src).Values)
                         xyzsDest.Values.Add(new DoubleCollection(i));
 

@@ -25,9 +25,9 @@ namespace FarPoint.Win.Spread.Chart
             if (flag)
             {
                 bool autoModelRefresh = chart.AutoModelRefresh;
-                // Refresh is forced on while the series is swapped and the caller's setting is
+                // Refresh is suppressed while the series is swapped and the caller's setting is
                 // restored near the end.
-                chart.AutoModelRefresh = true;
+                chart.AutoModelRefresh = false;
                 bool flag2 = false;
                 int num = -1;
                 FarPoint.Win.Chart.PlotArea result = null;

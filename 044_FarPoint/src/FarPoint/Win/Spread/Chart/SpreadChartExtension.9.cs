@@ -121,9 +121,8 @@ namespace FarPoint.Win.Spread.Chart
 				}
 			}
 
-			// The range is rejected only when both dimensions are empty. A range with one empty
-			// dimension passes this check.
-			if (data.ColumnCount <= 0 && data.RowCount <= 0)
+			// The range is rejected when either dimension is empty.
+			if (data.ColumnCount <= 0 || data.RowCount <= 0)
 			{
 				throw new System.ArgumentException(FarPoint.Win.Spread.DesignTime.RalraNoResource.DesignTimeExceptionStrings.GetString("RalraNo.SpreadChart.EmptyDataRef"), "data");
 			}
@@ -514,8 +513,8 @@ namespace FarPoint.Win.Spread.Chart
 					string valueStr = formulaParser.Unparse(dataRangeExp, 0, 0, r1c1ReferenceStyle);
 					SeriesDataField xDataField2 = new SeriesDataField(spread, "DataFieldValue", valueStr);
 
-					// The loop stops at index 2, so the first two plot areas are kept.
-					for (int i2 = chart.Model.PlotAreas.Count - 1; i2 > 1; --i2)
+					// The loop stops at index 1, so only the first plot area is kept.
+					for (int i2 = chart.Model.PlotAreas.Count - 1; i2 > 0; --i2)
 					{
 						chart.Model.PlotAreas.RemoveAt(i2);
 					}
@@ -540,8 +539,8 @@ namespace FarPoint.Win.Spread.Chart
 					}
 					else
 					{
-						// The loop stops at index 2, so the first two series are kept.
-						for (int i2 = plotArea.Series.Count - 1; i2 > 1; --i2)
+						// The loop stops at index 1, so only the first series is kept.
+						for (int i2 = plotArea.Series.Count - 1; i2 > 0; --i2)
 						{
 							plotArea.Series.RemoveAt(i2);
 						}

@@ -201,6 +201,7 @@ namespace FarPoint.Win.Spread.Chart
             FarPoint.Win.Chart.ChartModel clonedModel = (FarPoint.Win.Chart.ChartModel)sourceModel.Clone();
             SeriesDataSource clonedDataSource = null;
             SeriesDataSource sourceDataSource = null;
+            SeriesDataSource clonedFromDataSource = null;
 
             for (int plotIndex = 0; plotIndex < sourceModel.PlotAreas.Count; plotIndex++)
             {
@@ -236,6 +237,7 @@ namespace FarPoint.Win.Spread.Chart
                             // holding the last one's clone. sourceDataSource holds whatever the
                             // last series visited produced.
                             clonedDataSource = sourceDataSource.Clone();
+                            clonedFromDataSource = sourceDataSource;
                             AssignDataSource(targetSeries, clonedDataSource);
                         }
                         else
@@ -249,7 +251,7 @@ namespace FarPoint.Win.Spread.Chart
             // A single label area bound to the same field object as the source series name is
             // pointed at the cloned series name. Otherwise it would keep reading the source
             // model's field.
-            if (clonedDataSource != null && clonedModel.LabelAreas.Count == 1 && clonedModel.LabelAreas[0].TextDataSource is SeriesDataField && object.ReferenceEquals(sourceDataSource.SeriesName, clonedModel.LabelAreas[0].TextDataSource))
+            if (clonedDataSource != null && clonedModel.LabelAreas.Count == 1 && clonedModel.LabelAreas[0].TextDataSource is SeriesDataField && object.ReferenceEquals(clonedFromDataSource.SeriesName, clonedModel.LabelAreas[0].TextDataSource))
             {
                 clonedModel.LabelAreas[0].TextDataSource = clonedDataSource.SeriesName;
             }

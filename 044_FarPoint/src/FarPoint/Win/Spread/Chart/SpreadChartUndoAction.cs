@@ -780,10 +780,12 @@ namespace FarPoint.Win.Spread.Chart
 						RalraNo spread = this.targetSheetView != null && this.targetSheetView.DrawingContainer != null ? (RalraNo)this.targetSheetView.DrawingContainer.Parent : null;
 						// Hyperlink handling is turned on just while the duplicate is added, then
 						// set back.
-						bool enableViewChanging = spread.isHyperlinkEnabled;
-						spread.isHyperlinkEnabled = true;
+						bool enableViewChanging = spread != null && spread.isHyperlinkEnabled;
+						if (spread != null)
+							spread.isHyperlinkEnabled = true;
 						ApplyDuplicate(this.targetSheetView, this.TargetChart, this.newBounds, false);
-						spread.isHyperlinkEnabled = enableViewChanging;
+						if (spread != null)
+							spread.isHyperlinkEnabled = enableViewChanging;
 						break;
 
 					case ActionType.ChartModel:

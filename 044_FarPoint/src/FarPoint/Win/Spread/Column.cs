@@ -4805,7 +4805,7 @@ namespace FarPoint.Win.Spread
                 int labelRow = OwnerSheet.ColumnHeaderAutoTextIndex;
                 if (labelRow == -1)
                     labelRow = OwnerSheet.ColumnHeaderRowCount - 1;
-                OwnerSheet.SetColumnLabel(viewcolumn, labelRow, null);
+                OwnerSheet.SetColumnLabel(labelRow, viewcolumn, null);
             }
         }
 

@@ -255,11 +255,11 @@ namespace FarPoint.Win.Spread
             if (ownerSheet.sheetSkin != null)
             {
                 // With a skin, Visible is written only when it differs from the skin's
-                // ShowColumnHeader flag. Without a skin, it is written only when false, although
-                // the DefaultValue attribute says false.
+                // ShowColumnHeader flag. Without a skin, it is written only when true, matching
+                // the DefaultValue attribute of false.
                 return (Visible != ownerSheet.sheetSkin.ShowColumnHeader);
             }
-            return !Visible;
+            return Visible;
         }
 
 

@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread
                     // The string form is the base text followed by ", [color]". ConvertFrom parses
                     // this same shape, so changing one side breaks round trips through the
                     // property grid.
-                    return base.ConvertTo(context, culture, value, destinationType) + ", [" + member.ToString() + "]";
+                    return base.ConvertTo(context, culture, value, destinationType) + ", [" + new ColorConverter().ConvertToString(context, culture, member.Color) + "]";
                 }
                 else if (destinationType == typeof(InstanceDescriptor))
                 {

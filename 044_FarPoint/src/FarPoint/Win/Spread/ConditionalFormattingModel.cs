@@ -630,9 +630,9 @@ namespace FarPoint.Win.Spread
         [Obsolete, EditorBrowsable(EditorBrowsableState.Never)]
         public void Clear()
         {
-            // References are gathered before clearing because the list is empty afterwards. An
-            // owner sheet is required.
-            GrapeCity.Spreadsheet.Worksheet worksheet = OwnerSheet.Worksheet;
+            // References are gathered before clearing because the list is empty afterwards.
+            // Without an owner sheet no notification is sent.
+            GrapeCity.Spreadsheet.Worksheet worksheet = OwnerSheet?.Worksheet;
             List<GrapeCity.Spreadsheet.Reference> b = new List<GrapeCity.Spreadsheet.Reference>();
             if (_list.Count > 0)
             {
@@ -1074,10 +1074,10 @@ namespace FarPoint.Win.Spread
                 {
                     ConditionalFormatting cfmt =
                         (ConditionalFormatting)info.GetValue("ConditionalFormattings[" + i.ToString() + "]", typeof(ConditionalFormatting));
-                    // Uses the public Add, so rules are renumbered from the current maximum rather
-                    // than restored as saved. Because no owner sheet is set yet, the ranges are
+                    // true keeps the priorities that were saved instead of renumbering them.
+                    // Because no owner sheet is set yet, the ranges are
                     // indexed only when one is assigned.
-                    Add(cfmt);
+                    AddInternal(false, cfmt, true);
                 }
             }
         }

@@ -555,7 +555,7 @@ namespace FarPoint.Win.Spread
                     // Invariant culture is tried first so "1.5" parses everywhere; current culture
                     // is the fallback. Any text that parses as neither becomes a formula.
                     if (Double.TryParse(str, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite |
-                           NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowThousands |
+                           NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint |
                            NumberStyles.AllowExponent, NumberFormatInfo.InvariantInfo, out d) ||
                         Double.TryParse(str, NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite |
                            NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint  | NumberStyles.AllowThousands |

@@ -1040,6 +1040,7 @@ namespace FarPoint.Win.Spread.Controls
                     {
                         ColorSetSelector selector = GetColorSetSelector();
                         selector.Controls.Remove(_recentSelector);
+                        _recentSelector = null;
                     }
                 }
                 else if (!CreateRecentColorSelector(value))

@@ -424,8 +424,10 @@ namespace FarPoint.Win.Spread.Controls
 				System.Windows.Forms.ToolStripItem toolItem = parent.OwnerItem;
 				while (toolItem != null)
 				{
-					parent = toolItem.Owner as System.Windows.Forms.ToolStripDropDown;
-					toolItem = parent?.OwnerItem;
+					if (!(toolItem.Owner is System.Windows.Forms.ToolStripDropDown ownerDropDown))
+						break;
+					parent = ownerDropDown;
+					toolItem = parent.OwnerItem;
 				}
 				parent?.Close();
 			}

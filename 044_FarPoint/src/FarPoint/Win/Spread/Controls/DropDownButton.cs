@@ -222,9 +222,9 @@ namespace FarPoint.Win.Spread.Controls
 				}
 				else
 				{
-					// The arrow area is computed from Bounds, which is in parent coordinates,
-					// while e.X and e.Y are client coordinates.
-					if (DropDownOnButton && !m_calendarButtonRect(Bounds).Contains(e.X, e.Y))
+					// The arrow area is computed from ClientRectangle, in the same client
+					// coordinates as e.X and e.Y.
+					if (DropDownOnButton && !m_calendarButtonRect(ClientRectangle).Contains(e.X, e.Y))
 						return;
 					ShowDropDown();
 				}
@@ -263,7 +263,7 @@ namespace FarPoint.Win.Spread.Controls
 			Keys mod = keyData & (Keys.Shift | Keys.Control | Keys.Alt);
 			// Alt+Down and Shift+Alt+Down are left alone; any other Down, including plain and
 			// Ctrl+Down, opens the menu.
-			if (key == Keys.Down && (mod != Keys.Alt && mod != (Keys.Shift | Keys.Alt)))
+			if (m_dropDown != null && key == Keys.Down && (mod != Keys.Alt && mod != (Keys.Shift | Keys.Alt)))
 			{
 				ShowDropDown();
 			}

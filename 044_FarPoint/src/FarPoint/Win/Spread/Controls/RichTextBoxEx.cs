@@ -190,7 +190,8 @@ namespace FarPoint.Win.Spread.Controls
 			// is applied on OK.
 			if (activeTextBox is IRichTextEditor activeRichTextEditor)
             {
-                if (ActiveComment == null)
+                Comment comment = activeTextBox is RichTextBoxEx sourceBox ? sourceBox.ActiveComment : ActiveComment;
+                if (comment == null)
                 {
                     BuiltInDialogs.FormatCells(activeRichTextEditor);
                 }
@@ -203,7 +204,7 @@ namespace FarPoint.Win.Spread.Controls
                         // a different instance from this one.
                         rt.IsFormatDialogOpen = true;
                     }
-                    FormatCells dialog = BuiltInDialogs.CreateCommentFormatDialog(ActiveComment, true, FormatCells.FormatCellsTab.Font);
+                    FormatCells dialog = BuiltInDialogs.CreateCommentFormatDialog(comment, true, FormatCells.FormatCellsTab.Font);
                     if (dialog.ShowDialog(this.TopLevelControl) == DialogResult.OK)
                     {
                         activeRichTextEditor.SelectionFont = dialog.StyleFormat.Font;

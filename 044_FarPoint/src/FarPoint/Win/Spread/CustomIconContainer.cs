@@ -146,6 +146,7 @@ namespace FarPoint.Win.Spread
             if (index >= 0 && index < Count)
             {
                 _icons.Remove(_names[index]);
+                _indexes.Remove(_names[index]);
                 _names.RemoveAt(index);
                 int count = _names.Count;
                 // Names after the removed position move down one place. For example, removing
@@ -293,11 +294,11 @@ namespace FarPoint.Win.Spread
                     case XmlNodeType.Text:
                         if (isName)
                         {
-                            if (reader.Name.Equals("Name"))
+                            if (reader.HasValue)
                             {
                                 // The name's text becomes the key, and its position in the list
                                 // becomes its index.
-                                string key = reader.ReadString();
+                                string key = reader.Value;
                                 _names.Add(key);
                                 _indexes[key] = _names.Count - 1;
                             }

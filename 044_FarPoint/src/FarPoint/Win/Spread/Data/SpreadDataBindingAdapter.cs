@@ -483,8 +483,10 @@ namespace FarPoint.Win.Spread.Data
 
                 if (table != null)
                 {
-                    DataRow row = table.Rows[e.OldIndex];
+                    object[] values = table.Rows[e.OldIndex].ItemArray;
                     table.Rows.RemoveAt(e.OldIndex);
+                    DataRow row = table.NewRow();
+                    row.ItemArray = values;
                     table.Rows.InsertAt(row, e.NewIndex);
                 }
                 else

@@ -165,13 +165,12 @@ namespace FarPoint.Win.Spread
             }
 
             // check if filterInRowList contains a value that matches the internal filter string
+            int viewColumn = this.OwnerSheet.GetViewColumnFromModelColumn(columnIndex);
             for (int i = 0; i < filteredInRowList.Length; i++)
             {
                 int viewRow = filteredInRowList[i];
-                // The column is mapped again on every pass, so with more than one row the index is
-                // re-mapped from an already mapped value. Only non-empty text can match.
-                columnIndex = this.OwnerSheet.GetModelColumnFromViewColumn(columnIndex);
-                string val = this.OwnerSheet.GetText(viewRow, columnIndex);
+                // The column is mapped once before the loop. Only non-empty text can match.
+                string val = this.OwnerSheet.GetText(viewRow, viewColumn);
 
                 if (val != null && val.Length > 0 && CheckValue(val))
                 {
@@ -221,11 +220,10 @@ namespace FarPoint.Win.Spread
                 {
                     if (this.OwnerSheet.DataModel as FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport != null)
                     {
-                        // IOptimizedEnumerationSupport checks the current row before advancing, so
-                        // the scan starts at 0. Every other path advances before reading, so it
-                        // starts at -1. For example, NextNonEmptyRow(-1) returns the first used
-                        // row.
-                        modelRow = 0;
+                        // Every path, IOptimizedEnumerationSupport included, advances before
+                        // reading, so the scan starts at -1. For example, NextNonEmptyRow(-1)
+                        // returns the first used row.
+                        modelRow = -1;
                     }
                 }
             }
@@ -267,17 +265,14 @@ namespace FarPoint.Win.Spread
                             FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport iOpti = this.OwnerSheet.DataModel as FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport;
                             if (iOpti != null)
                             {
+                                modelRow++;
+                                if (modelRow >= modelRowCount)
+                                {
+                                    break;
+                                }
                                 if (!iOpti.IsRowUsed(modelRow))
                                 {
-                                    modelRow++;
-                                    if (modelRow < modelRowCount)
-                                    {
-                                        continue;
-                                    }
-                                    else
-                                    {
-                                        break;
-                                    }
+                                    continue;
                                 }
                             }
                             else

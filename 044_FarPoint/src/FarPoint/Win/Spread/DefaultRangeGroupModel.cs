@@ -478,6 +478,7 @@ namespace FarPoint.Win.Spread
                           foreach (RangeGroupInfo info in arrGroups)
                           {
                               int end = info.Start + info.Length - 1;
+                              ArrayList groupStates = GetIndexStates(info.Start, end, isRowGroup);
                               
                               for (int i = info.Start; i <= end; i++)
                                   ExpandsInternal(i, isRowGroup, expand, false);
@@ -490,7 +491,7 @@ namespace FarPoint.Win.Spread
                               SuppressUpdates = true;
 
 
-                              int[] rows = (int[])GetIndexChanged(info.Start, end, isRowGroup, range).ToArray(typeof(int));
+                              int[] rows = (int[])GetIndexChanged(info.Start, end, isRowGroup, groupStates).ToArray(typeof(int));
                               ArrayList arrayGroups = new ArrayList();
                               arrayGroups.Add(info);
                               RaiseChanged(new RangeGroupModelEventArgs(arrayGroups, expand, isRowGroup, rows, RangeGroupModelEventType.Expand));

@@ -437,6 +437,7 @@ namespace FarPoint.Win.Spread.Design
                 #region Add new sheets in design-time
                 listAddNewSheetView = new List<SheetView>();
                 oldActiveSheet = ((SheetViewCollection)value).SpreadView.ActiveSheetIndex;
+                activeSheetIndex = oldActiveSheet;
                 if (oldActiveSheet >= 0)
                 {
                     SheetView activeSheet = ((SheetViewCollection)value).SpreadView.Owner.Sheets[oldActiveSheet];

@@ -1060,13 +1060,13 @@ namespace FarPoint.Win.Spread.Design
       string componentName = null;
       if (nameCreationService != null)
       {
-        string name = sheetView.Site != null ? sheetView.Site.Name + "_SpreadChart" : null;
+        string name = sheetView.Site != null ? sheetView.Site.Name + "_SpreadChart" : "SpreadChart";
         int x = 0;
         // The search starts at 1 and counts up until the designer accepts the component name and
         // no shape on the sheet already has "SpreadChart" plus the same number. Example: if
         // SpreadChart1 and SpreadChart2 exist, x ends at 3, giving componentName
         // "<site>_SpreadChart3" and chartName "SpreadChart3". When the sheet has no Site, name is
-        // null, so componentName is just the number.
+        // "SpreadChart", so componentName equals chartName.
         do
         {
           x++;
@@ -1123,7 +1123,7 @@ namespace FarPoint.Win.Spread.Design
       }
 
       // Charts created here are validated by the same handler as the existing shapes.
-      // DetachElementWindowlessNameChanging unhooks them through Charts or originalInstances.
+      // They are unhooked again when the editor closes.
       spreadChart.NameChanging += this.SpreadChartCollectionEditor_NameChanging;
 
       return spreadChart;
@@ -1197,6 +1197,13 @@ namespace FarPoint.Win.Spread.Design
       // for the whole dialog, and its earlier value, saved in ic, is put back only after the
       // dialog closes.
       object result = base.EditValue(context, provider, value);
+      if (this.newInstances != null)
+      {
+        foreach (SpreadChart item in this.newInstances)
+        {
+          item.NameChanging -= SpreadChartCollectionEditor_NameChanging;
+        }
+      }
       charts.InternalChange = false;
       foreach (SpreadChart item in charts)
       {

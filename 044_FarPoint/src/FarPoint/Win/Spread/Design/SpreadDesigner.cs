@@ -578,7 +578,7 @@ namespace FarPoint.Win.Spread.Design
 				object service = GetService(typeof(ITypeDiscoveryService));
 				FieldInfo info = service.GetType().GetField("_project", BindingFlags.Instance | BindingFlags.NonPublic);
 				object o = info.GetValue(service);
-				object prop = TypeDescriptor.GetProperties(o)["FileName"];
+				object prop = TypeDescriptor.GetProperties(o)["FileName"].GetValue(o);
 				return (prop is string) ? (string)prop : string.Empty;
 			}
 			catch
@@ -768,10 +768,11 @@ namespace FarPoint.Win.Spread.Design
                 }
             }
 
-            RaiseComponentChanging(null);
             if (DesignUtilities.IsInherited(spread))
             {
                 MessageBox.Show(SpreadResources.HelpStrings.GetString("RalraNo.SpreadDesignerNotAvailableForInheritedControl"));
+                if (ue != null)
+                    ue.Enabled = restoreUndoEngineValue;
                 return;
             }
             foreach (SheetView sheet in spread.Sheets)
@@ -779,9 +780,12 @@ namespace FarPoint.Win.Spread.Design
                 if (DesignUtilities.IsInherited(sheet))
                 {
                     MessageBox.Show(SpreadResources.HelpStrings.GetString("RalraNo.SpreadDesignerNotAvailableForControlContainingInheritedSheet"));
+                    if (ue != null)
+                        ue.Enabled = restoreUndoEngineValue;
                     return;
                 }
             }
+            RaiseComponentChanging(null);
 
             Assembly designerAsm = null;
             
@@ -1206,6 +1210,7 @@ namespace FarPoint.Win.Spread.Design
 				SheetView sheetView = spread.ActiveSheet;
 				// The chart rectangle does not include the row and column headers, so the point is
 				// shifted by the header sizes before testing.
+				point = spread.PointToClient(point);
 				point.Offset(-spread.GetRootWorkbook().GetRowHeaderWidth(), -spread.GetRootWorkbook().GetColumnHeaderHeight());
 				Chart.SpreadChart floatingObj = (Chart.SpreadChart)spread.ActiveWindowlessObject;
 				Rectangle r = floatingObj.Rectangle;

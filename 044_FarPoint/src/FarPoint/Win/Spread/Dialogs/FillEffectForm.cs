@@ -413,7 +413,7 @@ namespace FarPoint.Win.Spread.Dialogs
 						GradientHelper.GetGradientEndColors(gradientBrush.Variant, gradientBrush.GradientStyle, gradientBrush.GradientStops, out startColor, out endColor);
 						SetColors(workbook.WorkbookSet.ColorManager.ToColor(workbook, startColor), workbook.WorkbookSet.ColorManager.ToColor(workbook, endColor));
 						LoadGradient(gradientBrush);
-						this.gradientRotateCheckBox.Checked = gradientBrush.RotateWithShape;
+						RotateWithShape = gradientBrush.RotateWithShape;
 					}
 					else if (imageBrush != null)
 					{

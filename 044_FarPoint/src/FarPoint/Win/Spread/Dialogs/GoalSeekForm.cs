@@ -186,6 +186,7 @@ namespace FarPoint.Win.Spread.Dialogs
       // one it confirms and closes.
       if (!this._hasFindSolution)
       {
+        this.DialogResult = DialogResult.None;
         Worksheet activeSheetView = this.spread.ActiveSheet.Worksheet;
         TextBoxBase activeTextBox = (TextBoxBase)this.txtSetCell.TextBox;
         int row;
@@ -229,13 +230,13 @@ namespace FarPoint.Win.Spread.Dialogs
             else
             {
               // The old value is saved before the command runs, so OnFormClosing can restore it
-              // when undo is off. It is read from the active sheet at the changing cell's row and
+              // when undo is off. It is read from the changing cell's sheet at its row and
               // column.
               this.Text = this._resourceManager.GetString("TitleStatus");              
               string text = this.txtToValue.Text;
               this.btnOk.Focus();
               this.SetToStatus();
-              this._oldValue = activeSheetView.Cells[this._row, this._col].Value;
+              this._oldValue = sheet2.Cells[this._row, this._col].Value;
               this._sourceSheet = (IWorksheet) sheet2;
               SpreadView spreadView = this.spread.GetRootWorkbook();
               GoalSeekCommand command = new GoalSeekCommand((IWorksheet) sheet1, row, col, toValue, (IWorksheet) sheet2, this._row, this._col);

@@ -89,7 +89,7 @@ namespace FarPoint.Win.Spread.Dialogs
             int index = this.lbSheets.IndexFromPoint(e.Location);
             if (index != -1)
             {
-                UnhideSelectedSheets();
+                OnOkButtonClick(this, EventArgs.Empty);
                 // Handlers are detached before Close so that selection changes during teardown do
                 // not re-enter.
                 this.lbSheets.MouseDoubleClick -= new MouseEventHandler(OnSheetsDoubleClick);

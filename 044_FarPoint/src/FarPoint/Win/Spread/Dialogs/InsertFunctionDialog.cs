@@ -240,8 +240,11 @@ internal class InsertFunctionDialog : Form
                 {
                     var entry = list[i];
                     var fh = workbook.FormulaEngine.GetFunction(entry.Name);
-                    // Only functions known to the formula engine are compared by category here.
-                    if (fh.Category == category)
+                    // Functions the formula engine does not know are looked up through the custom
+                    // function resolver before their category is compared.
+                    if (!fh.IsAttached)
+                        fh = _spread.CustomFunctionResolver.Resolve(entry.Name);
+                    if (fh != null && fh.Category == category)
                         items.Add(entry);
                 }
             }

@@ -220,7 +220,7 @@ namespace FarPoint.Win.Spread.Dialogs
         {
             var workbooks = sheets.WorkbookSet.Workbooks;
             // The workbook is looked up by the name shown in the combo.
-            var workbook = workbooks[cbBooks.SelectedItem.ToString()];
+            var workbook = cbBooks.SelectedItem != null ? workbooks[cbBooks.SelectedItem.ToString()] : null;
             var fpworkbook = workbook as RalraNoWorkbook;
             var farpointSpread = fpworkbook != null ? fpworkbook.SpreadControl : null;
             if (farpointSpread != null)

@@ -70,6 +70,7 @@ namespace FarPoint.Win.Spread.Dialogs
             this.ActiveControl = control;
             // Setting the property, not the field, also writes the title.
             this.CurrentStep = 0; // no interruption check
+            UpdateButtons();
         }
         void Init()
         {

@@ -348,6 +348,7 @@ namespace FarPoint.Win.Spread.Drawing
 
                     // dispose used bitmaps
                     newBitmap.Dispose();
+                    bitmapUpper.Dispose();
 
                     // This uses +left/+top, while the plain path at line 299 uses the negated
                     // shadow limits.
@@ -561,6 +562,7 @@ namespace FarPoint.Win.Spread.Drawing
                                 temp = blured;
                             }
                             g.DrawImage(temp, 0, lineTop);
+                            temp.Dispose();
                             // Bands are taken and placed every LineHeight, but each band is
                             // singleLineHeight tall, so they may overlap or leave gaps.
                             lineTop += tb.LineHeight;
@@ -744,7 +746,9 @@ namespace FarPoint.Win.Spread.Drawing
                     {
                         var groupRect = graphic.Bounds;
                         Point cShpCenter = new Point(groupRect.Width / 2, groupRect.Height / 2);
+                        var unrotated = bmp;
                         bmp = RotateBitmap(bmp, -angle, chdBounds, cShpCenter, ref location);
+                        unrotated.Dispose();
                     }
 
                     location.Offset(chdBounds.Location);

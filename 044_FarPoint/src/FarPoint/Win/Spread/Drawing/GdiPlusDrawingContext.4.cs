@@ -600,6 +600,7 @@ namespace FarPoint.Win.Spread.Drawing
                     textureBrush.ScaleTransform(size.Width, size.Height);
                 }
 
+                image.Dispose();
                 return textureBrush;
             }
 

@@ -377,7 +377,11 @@ namespace FarPoint.Win.Spread.Drawing
             float height = (float) rect.Height;
             // Drawing is limited to the part of the enlarged image that overlaps the frame rc.
             var bnds = GrapeCity.Drawing.Rectangle.Intersect(rc, new Rectangle(x, y, x + width, y + height));
-            graphics.DrawImage(image, (float) bnds.X, (float) bnds.Y, (float) bnds.Width, (float) bnds.Height);
+            var oldClip = graphics.Clip;
+            graphics.SetClip(new RectangleF((float) bnds.X, (float) bnds.Y, (float) bnds.Width, (float) bnds.Height), CombineMode.Intersect);
+            graphics.DrawImage(image, x, y, width, height);
+            graphics.Clip = oldClip;
+            oldClip.Dispose();
             var pen = imageDrawing.Stroke;
             if (pen != null)
                 this.DrawRectangle(null, pen, rc);
@@ -771,9 +775,9 @@ namespace FarPoint.Win.Spread.Drawing
                 var attributes = CreateGrayscaleImageAttributes();
                 int left = (int) Math.Round(iconRect.X, MidpointRounding.AwayFromZero);
                 int top = (int) Math.Round(iconRect.Y, MidpointRounding.AwayFromZero);
-                // The disabled path takes a size-by-size source region and draws it at the rounded
-                // position with grayscale attributes.
-                this.graphics.DrawImage(sourceImage, new System.Drawing.Rectangle(left, top, length, length), 0, 0, length, length, GraphicsUnit.Pixel, attributes);
+                // The disabled path takes the whole icon as the source region and draws it at the
+                // rounded position with grayscale attributes.
+                this.graphics.DrawImage(sourceImage, new System.Drawing.Rectangle(left, top, length, length), 0, 0, sourceImage.Width, sourceImage.Height, GraphicsUnit.Pixel, attributes);
                 attributes.Dispose();
             }
             else

@@ -616,6 +616,7 @@ namespace FarPoint.Win.Spread.Drawing
 
             var blur = BitmapBlur.CreateShadowMask(bmpBk, shadowColor);
             var execlcut = (Bitmap)source.Clone();
+            var maskPadding = blurRadius;
             if (shape.IsTextBlock)
             {
                 // For text blocks the blur is rescaled after the mask is built, by ScalePercent
@@ -626,7 +627,7 @@ namespace FarPoint.Win.Spread.Drawing
             blur = BitmapBlur.BlurShadow(blur, shadowColor, blurRadius, 0, 1f);
             // Clipping to a copy of the source keeps the shadow inside the shape's own pixels,
             // which is what makes it an inner shadow.
-            blur = BitmapBlur.ClipToSource(execlcut, -blurRadius, -blurRadius, blur);
+            blur = BitmapBlur.ClipToSource(execlcut, -maskPadding, -maskPadding, blur);
 
             return blur;
         }

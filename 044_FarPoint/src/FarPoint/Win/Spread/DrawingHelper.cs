@@ -1237,8 +1237,8 @@ namespace FarPoint.Win.Spread
             for (int i = 0; i < this.entries.Count; i++)
             {
                 ActionMapEntry act = (ActionMapEntry)this.entries[i];
-                // Lookup uses Equals, while Put and Remove match only by reference, so keys that
-                // are equal but different objects are found here but not replaced there.
+                // Lookup uses Equals, as Put and Remove do, so keys that are equal but different
+                // objects match the same binding.
                 if ((key == act.Key) || ((key != null) && key.Equals(act.Key)))
                 {
                     // Actions that implement ICloneable are returned as a new clone on every
@@ -1270,7 +1270,7 @@ namespace FarPoint.Win.Spread
             {
                 ActionMapEntry act = (ActionMapEntry)this.entries[i];
                 // A null action removes an existing binding and adds nothing new.
-                if (key == act.Key)
+                if ((key == act.Key) || ((key != null) && key.Equals(act.Key)))
                 {
                     if (action != null)
                     {
@@ -1298,7 +1298,7 @@ namespace FarPoint.Win.Spread
             for (int i = 0; i < this.entries.Count; i++)
             {
                 ActionMapEntry act = (ActionMapEntry)this.entries[i];
-                if (key == act.Key)
+                if ((key == act.Key) || ((key != null) && key.Equals(act.Key)))
                 {
                     this.entries.RemoveAt(i);
                     return;

@@ -654,7 +654,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     // carries no coordinates.
                     System.Drawing.Point mP = AdjustPointForViewport(owner.PointToClient(Control.MousePosition), true);
                     Control mC = HitTestChild(mP, designMode);
-                    if (mC is IEmbeddedControlSupport && ((IEmbeddedControlSupport)mC).ActivationPolicy == ChildActivationPolicy.Click)
+                    if (mC is IEmbeddedControlSupport && ((IEmbeddedControlSupport)mC).ActivationPolicy == ChildActivationPolicy.None)
                         return;
                     Control curactivechild = null;
                     if (owner != null && owner != null && owner.ActiveChildControl != null)
@@ -2564,6 +2564,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     FarPoint.Win.Spread.Model.CellRange oldRange = new FarPoint.Win.Spread.Model.CellRange(loc.p_a, loc.p_b, loc.p_e - loc.p_a + (loc.p_g > 0 ? 1 : 0), loc.p_f - loc.p_b + (loc.p_h > 0 ? 1 : 0));
                     RemoveChildLocator(ctl);
                     AddChildLocator(ctl);
+                    loc = locators.GetByKey(ctl.Name);
                     FarPoint.Win.Spread.Model.CellRange newRange = new FarPoint.Win.Spread.Model.CellRange(loc.p_a, loc.p_b, loc.p_e - loc.p_a + (loc.p_g > 0 ? 1 : 0), loc.p_f - loc.p_b + (loc.p_h > 0 ? 1 : 0));
                     FireChildControlChanged(this, new ObjectChangedEventArgs(oldRange, newRange, ctl));
                 }
@@ -2596,6 +2597,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
                 else if (TopRow < (oldTopRow - TopRow))
                 {
+                    scrollY = 0;
                     for (int i = 0; i < TopRow; i++)
                     {
                         scrollY += sheet.GetRowHeight(i);
@@ -2627,6 +2629,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
                 else if (LeftColumn < (oldLeftCol - LeftColumn))
                 {
+                    scrollX = 0;
                     for (int i = 0; i < LeftColumn; i++)
                     {
                         scrollX += sheet.GetColumnWidth(i);
@@ -3376,7 +3379,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             owner.Controls.Remove(actrl);
                             if (oldRange != null)
                             {
-                                FireChildControlRemoved(this, new ObjectChangedEventArgs(oldRange, null, ctl));
+                                FireChildControlRemoved(this, new ObjectChangedEventArgs(oldRange, null, actrl));
                             }
                             ret = true;
                             break;

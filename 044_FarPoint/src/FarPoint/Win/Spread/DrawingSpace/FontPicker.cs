@@ -412,6 +412,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             get
             {
+                if (TextAndFontFontSelector.SelectedIndex == -1)
+                {
+                    return null;
+                }
                 return TextAndFontFontSelector.Items[TextAndFontFontSelector.SelectedIndex].ToString();
             }
             set
@@ -687,21 +691,18 @@ namespace FarPoint.Win.Spread.DrawingSpace
             ToolStripItemClickedEventArgs tbaa = null;
             if (e.KeyChar == 'b' || e.KeyChar == 'B')
             {
-                ((ToolStripButton)StyleToolBar.Items[_boldNumber]).Checked = !((ToolStripButton)StyleToolBar.Items[_boldNumber]).Checked;
                 tbaa = new ToolStripItemClickedEventArgs(StyleToolBar.Items[_boldNumber]);
                 this.ToolBar_ButtonClick(this, tbaa);
                 this.ToolBar1_ButtonClicked(this, tbaa);
             }
             else if (e.KeyChar == 'i' || e.KeyChar == 'I')
             {
-                ((ToolStripButton)StyleToolBar.Items[_italicNumber]).Checked = !((ToolStripButton)StyleToolBar.Items[_italicNumber]).Checked;
                 tbaa = new ToolStripItemClickedEventArgs(StyleToolBar.Items[_italicNumber]);
                 this.ToolBar_ButtonClick(this, tbaa);
                 this.ToolBar1_ButtonClicked(this, tbaa);
             }
             else if (e.KeyChar == 'u' || e.KeyChar == 'U')
             {
-                ((ToolStripButton)StyleToolBar.Items[_underlineNumber]).Checked = !((ToolStripButton)StyleToolBar.Items[_underlineNumber]).Checked;
                 tbaa = new ToolStripItemClickedEventArgs(StyleToolBar.Items[_underlineNumber]);
                 this.ToolBar_ButtonClick(this, tbaa);
                 this.ToolBar1_ButtonClicked(this, tbaa);

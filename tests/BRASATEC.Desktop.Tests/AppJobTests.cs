@@ -69,6 +69,35 @@ namespace BRASATEC.Desktop.Tests
         }
 
         [Fact]
+        public void ScenarioGridTakesAValueOrACategoryLabelForACategoricalVariable()
+        {
+            using (var study = new Study())
+            using (var form = new Form())
+            {
+                var project = study.CreateProject();
+                var scenario = new MBCScenario { Label = "Scenario1", Option = new ScenarioOption(3) };
+                scenario.Option.Variables[Study.Price].Value = "20";
+                project.ScenarioManager.AddScenario(scenario);
+                var view = new ScenarioView();
+                form.Controls.Add(view);
+                form.Show();
+                view.Initialize(false, scenario, project.ScenarioManager, project.VariableInfo, project.NettedVariableManager,
+                    project.DemographicData, project.UtilityManager, null);
+                var grid = (MBCScenarioSpecGrid)typeof(ScenarioView).GetField("gridMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(view);
+                var cellValueChanged = typeof(MBCScenarioSpecGrid).GetMethod("gridOptions_CellValueChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                // What the grid raises when an entry in the Price cell is committed.
+                grid[Study.Price] = "30";
+                cellValueChanged.Invoke(grid, new object[] { null, new DataGridViewCellEventArgs(1, Study.Price) });
+                Assert.Equal("30", scenario.Option.Variables[Study.Price].Value);
+
+                grid[Study.Price] = "Category 1";
+                cellValueChanged.Invoke(grid, new object[] { null, new DataGridViewCellEventArgs(1, Study.Price) });
+                Assert.Equal("10", scenario.Option.Variables[Study.Price].Value);
+            }
+        }
+
+        [Fact]
         public void PastedTypesAndValuesReachTheVariableTable()
         {
             using (var study = new Study())

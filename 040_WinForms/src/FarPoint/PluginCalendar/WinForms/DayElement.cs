@@ -37,10 +37,13 @@ namespace FarPoint.PluginCalendar.WinForms
 		internal DayElement(object rhs)
 			: base(rhs)
 		{
-			// Copies only the day number; the name and text come from the base copy.
+			// Copies the day number and the custom colour flags; the name and text come from the
+			// base copy.
 			if (rhs != null && rhs is DayElement)
 			{
 				this.day = ((DayElement)rhs).Day;
+				this._backColorIsCustom = ((DayElement)rhs)._backColorIsCustom;
+				this._foreColorIsCustom = ((DayElement)rhs)._foreColorIsCustom;
 			}
 		}
 

@@ -85,6 +85,8 @@ namespace FarPoint.PluginCalendar.WinForms
 				}
 				else
 					this.overrideText = false;
+				this._backColorIsCustom = m._backColorIsCustom;
+				this._foreColorIsCustom = m._foreColorIsCustom;
 				if (changingNotifyMonthElements == null)
 					this.changingNotifyMonthElements = new ArrayList();
 				// Listeners are shared with the source, not copied; duplicates are skipped so a

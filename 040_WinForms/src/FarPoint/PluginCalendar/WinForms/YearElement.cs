@@ -47,6 +47,8 @@ namespace FarPoint.PluginCalendar.WinForms
         this._bSetText = false;
       else
         this._bSetText = true;
+      this.m_bBackColorSet = ((YearElement) obj).m_bBackColorSet;
+      this.m_bForeColorSet = ((YearElement) obj).m_bForeColorSet;
       if (this.m_alYearChangingNotifyList == null)
         this.m_alYearChangingNotifyList = new ArrayList();
       foreach (IYearChangingNotify yearChangingNotify in ((YearElement) obj).YearChangingNotifyList)

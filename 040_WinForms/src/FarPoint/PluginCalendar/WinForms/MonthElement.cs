@@ -375,8 +375,8 @@ namespace FarPoint.PluginCalendar.WinForms
 			// Half the working area is the upper bound that the cell size is compared against
 			// below.
 			Rectangle desktop = Screen.GetWorkingArea(this.Parent);
-			int width = desktop.X + desktop.Width / 2;
-			int height = desktop.Y + desktop.Height / 2;
+			int width = desktop.Width / 2;
+			int height = desktop.Height / 2;
 			int maxW = 0;
 			int maxH = 0;
 			int index = 0;

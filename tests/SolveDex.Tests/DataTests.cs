@@ -126,6 +126,12 @@ namespace SolveDex.Tests
         }
 
         [Fact]
+        public void NonQueryOnAFailingStatementGivesFalse()
+        {
+            Assert.False(MOD_DB.CustomNonQuery("insert into NO_SUCH_TABLE (GCODE) values (1)"));
+        }
+
+        [Fact]
         public void SelectQueryOnAFailingStatementGivesAnEmptyTable()
         {
             DataTable table = MOD_DB.CustomSelectQuery("select * from NO_SUCH_TABLE");

@@ -69,6 +69,25 @@ namespace BRASATEC.Desktop.Tests
         }
 
         [Fact]
+        public void NettedVariableFormListsARenamedVariableUnderItsTrimmedLabel()
+        {
+            using (var study = new Study())
+            using (var form = new NettedVariableForm())
+            {
+                var project = study.CreateProject();
+                project.NettedVariableManager.AddVariable(new NettedVariable { Label = "Any" });
+                form.Initialize(project.VariableInfo, project.NettedVariableManager);
+
+                typeof(NettedVariableForm).GetMethod("lvVariables_AfterLabelEdit", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(form, new object[] { null, new LabelEditEventArgs(0, " Either ") });
+
+                var list = (ListView)typeof(NettedVariableForm).GetField("lvVariables", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                Assert.Equal(new[] { "Either" }, project.NettedVariableManager.VariableLabels);
+                Assert.Equal("Either", list.Items[0].Text);
+            }
+        }
+
+        [Fact]
         public void ScenarioGridTakesAValueOrACategoryLabelForACategoricalVariable()
         {
             using (var study = new Study())

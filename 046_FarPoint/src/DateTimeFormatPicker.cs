@@ -375,19 +375,21 @@ using System.Windows.Forms;
             {
                 mIsAutomaticChanged = true;
                 parserImp.ParseFormatString(format, out mExcelFormat, out cultureInfo);
-                // When parsing changes nothing, no escapes or locale tag were present, and the
-                // controls keep their current selection.
+                // When parsing changes nothing, no escapes or locale tag were present, so only
+                // the pattern is selected.
                 if (mExcelFormat != format)
                 {
                     if (cultureInfo != null)
                     {
                         SelectLocaleLCID(cultureInfo.LCID);
-                        if (cultureInfo.Calendar != null)
-                            SelectCalendar(cultureInfo.Calendar, 0);
+                        if (cultureInfo.DateTimeFormat.Calendar != null)
+                            SelectCalendar(cultureInfo.DateTimeFormat.Calendar, 0);
                     }
                     SelectPredefineItem(mExcelFormat);
                     DoExcelFormatChanged(true);//512851 po
                 }
+                else
+                    SelectPredefineItem(mExcelFormat);
             }
             catch
             {

@@ -181,7 +181,7 @@ internal class Calculator : ControlBase
     private bool isScaled;
 
     /// <summary>
-    /// Stays false unless SuspendFormAutoSize had to switch the parent form's AutoSize on.
+    /// The parent form's AutoSize from before SuspendFormAutoSize switched it on.
     /// RestoreUnscaledLayout writes it back.
     /// </summary>
     private bool formAutoSize;
@@ -610,8 +610,8 @@ internal class Calculator : ControlBase
     }
 
     /// <summary>
-    /// Makes the parent form grow to fit the enlarged layout. It records that the form did not
-    /// already auto-size, so restore can switch it back. It also sets isScaled, which
+    /// Makes the parent form grow to fit the enlarged layout. It records whether the form already
+    /// auto-sized, so restore can put that back. It also sets isScaled, which
     /// RestoreUnscaledLayout depends on.
     /// </summary>
     internal void SuspendFormAutoSize()
@@ -619,10 +619,10 @@ internal class Calculator : ControlBase
         if (this.IsTouchInput)
         {
             Form form = base.Parent as Form;
-            if (form != null && !form.AutoSize)
+            if (form != null)
             {
+                this.formAutoSize = form.AutoSize;
                 form.AutoSize = true;
-                this.formAutoSize = false;
             }
             this.isScaled = true;
         }
@@ -964,7 +964,7 @@ internal class Calculator : ControlBase
             this.decimalPlaces = 0;
             flag = true;
         }
-        else if (this.state == CalculatorState.OperandStored || this.state == CalculatorState.OperatorPending)
+        else if (this.state == CalculatorState.OperandStored || this.state == CalculatorState.OperatorPending || this.state == CalculatorState.ResultShown || this.state == CalculatorState.MemoryRecalled)
         {
             this.currentValue = 0.0;
             this.decimalPlaces = 0;
@@ -1191,11 +1191,11 @@ internal class Calculator : ControlBase
 
     /// <summary>
     /// Percent of the accumulator. For example, 200 + 10 % makes the operand 200 / 100 * 10 = 20.
-    /// It uses currentValue without removing the decimal scaling, and it does not change state.
+    /// It removes the decimal scaling from currentValue first, and it does not change state.
     /// </summary>
     private void OnPercentClick(object sender, EventArgs e)
     {
-        this.operand = this.accumulator / 100.0 * this.currentValue;
+        this.operand = this.accumulator / 100.0 * (this.currentValue / Math.Pow(10.0, (double)this.decimalPlaces));
         this.currentValue = this.operand;
         this.UpdateDisplay(CalculatorState.ResultShown);
         base.Focus();
@@ -1308,12 +1308,12 @@ internal class Calculator : ControlBase
     }
 
     /// <summary>
-    /// Stores the current entry in memory and shows the "M" indicator. currentValue is stored as
-    /// is, without removing the decimal scaling. The display is not refreshed.
+    /// Stores the current entry in memory and shows the "M" indicator. While typing, the decimal
+    /// scaling is removed from currentValue first. The display is not refreshed.
     /// </summary>
     private void OnMemoryStoreClick(object sender, EventArgs e)
     {
-        this.memory = this.currentValue;
+        this.memory = (this.state == CalculatorState.Idle || this.state == CalculatorState.Typing) ? this.currentValue / Math.Pow(10.0, (double)this.decimalPlaces) : this.currentValue;
         this.memoryIndicator.Text = "M";
         this.currentValue = 0.0;
         this.operand = this.memory;
@@ -1416,9 +1416,9 @@ internal class Calculator : ControlBase
                 this.currentValue = Math.Ceiling(this.currentValue / 10.0);
             }
         }
-        // This runs in every state, because decimalPlaces also holds the shown decimal count.
-        // Reaching 0 returns to Idle so that new digits are whole numbers again.
-        if (this.decimalPlaces > 0)
+        // Only a typed number loses a decimal place; elsewhere decimalPlaces holds the shown
+        // decimal count. Reaching 0 returns to Idle so that new digits are whole numbers again.
+        if ((this.state == CalculatorState.Idle || this.state == CalculatorState.Typing) && this.decimalPlaces > 0)
         {
             this.decimalPlaces--;
             if (this.decimalPlaces == 0)

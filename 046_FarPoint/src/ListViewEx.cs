@@ -95,7 +95,7 @@ internal class CheckableListView : ListView
         {
             // Deselection: a veto answers 1 and sets _stopEdit so the selection move that follows
             // is blocked too.
-            if (d.OldState == LVIS_SELECTED || d.NewState == LVIS_NONE)
+            if ((d.OldState & LVIS_SELECTED) != 0 && (d.NewState & LVIS_SELECTED) == 0)
             {
                 // A change still pending from an earlier veto is refused once and the flag
                 // cleared, without raising the event again.
@@ -106,7 +106,8 @@ internal class CheckableListView : ListView
                     _stopEdit = false;                        
                     return;
                 }
-                ListViewItem item = Items[d.Item];
+                // A notification with index -1 covers all items, so no single item is passed.
+                ListViewItem item = d.Item >= 0 ? Items[d.Item] : null;
                 ItemCheckingEventArgs e = new ItemCheckingEventArgs(d.Item, item);
                 this.OnItemChecking(e);
                 if (e.Cancel)

@@ -129,11 +129,12 @@ internal class BorderExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinBorderEx
 		if (other.Payload is TableBorder tableBorder)
 		{
 			// When this instance has no TableBorder, the sides are written into a new TableBorder,
-			// which is never assigned to Payload here.
+			// which becomes the Payload.
 			TableBorder tableBorder2 = Payload as TableBorder;
 			if (tableBorder2 == null)
 			{
 				tableBorder2 = new TableBorder();
+				Payload = tableBorder2;
 			}
 			ComplexBorderSide complexBorderSide = (((borderSides & BorderSides.Top) != 0) ? tableBorder.TopSide : tableBorder.HorizontalSide);
 			if (complexBorderSide != null)
@@ -219,6 +220,10 @@ internal class BorderExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinBorderEx
 			if (tableBorder2 == null)
 			{
 				tableBorder2 = new TableBorder();
+				if (Payload == null)
+				{
+					Payload = tableBorder2;
+				}
 			}
 			if (tableBorder2.TopSide == null)
 			{

@@ -98,7 +98,7 @@ internal class RangeSnapshot
                     int modelColumn = sheetView.GetModelColumnFromViewColumn(c);
                     bool isDynamicFormulaCell;
 
-                    // Formulas are read by model position, while spill and value lookups below use
+                    // Formulas and spills are read by model position, while value lookups below use
                     // view position.
                     var formula = sheetView.Worksheet.GetFormula(modelRow, modelColumn, out isDynamicFormulaCell, true);
                     // For a spill cell the value slot stays null and hasFormula is set, so
@@ -166,7 +166,7 @@ internal class RangeSnapshot
                             }
                         }
                     }
-                    else if (isDynamic && ((Worksheet)worksheet).IsSpilledCell(r, c))
+                    else if (isDynamic && ((Worksheet)worksheet).IsSpilledCell(modelRow, modelColumn))
                     {
                         this.values[r - row][c - column] = null;
                     }

@@ -929,11 +929,11 @@ internal partial class CellTypeEditorForm : Form
             suppressEvents = FilterThirdCheckBox.Checked;
             mask.ReadOnly = FilterFourthCheckBox.Checked;
             isLoaded = FilterFourthCheckBox.Checked;
-            // The custom mask characters are replaced only when the sheet has data past row 0.
-            // Exactly rows 0..9 are then copied, including empty cells. Otherwise the earlier
-            // listItems array, if any, is reused.
+            // The custom mask characters are replaced only when the sheet holds any data. Exactly
+            // rows 0..9 are then copied, including empty cells. Otherwise the earlier listItems
+            // array, if any, is reused.
             int lastRow = FilterRangeThirdSheet.GetLastNonEmptyRow(FarPoint.Win.Spread.NonEmptyItemFlag.Data);
-            if (lastRow > 0)
+            if (lastRow >= 0)
             {
                 listItems = new string[10];
                 for (int row = 0; row <= 9; row++)

@@ -136,10 +136,10 @@ internal class CheckListFilterItem : FarPoint.Win.Spread.BaseFilterItem, IFilter
 		} else if (useRowUsed) {
 			rowUsedSupport = (FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport)dataModel;
 		}
-		// With IsRowUsed the loop checks the current row before advancing, so it starts on
-		// startRow itself rather than one before.
+		// With IsRowUsed the loop also advances before checking, so it starts one row before
+		// startRow as well.
 		if (!useNextRow && useRowUsed) {
-			row = startRow;
+			row = startRow - 1;
 		}
 		FarPoint.Win.Spread.Model.IOptimizedFilterStyleModel filterStyleModel = sheetView.StyleModel as FarPoint.Win.Spread.Model.IOptimizedFilterStyleModel;
 		bool hasFilterStyleModel = filterStyleModel != null;
@@ -157,8 +157,8 @@ internal class CheckListFilterItem : FarPoint.Win.Spread.BaseFilterItem, IFilter
 			} else if (useRowUsed) {
 				// An unused row is stepped past and never added, even when blanks are kept,
 				// because previousRow is reset on every pass.
-				if (!rowUsedSupport.IsRowUsed(row)) {
-					row++;
+				row++;
+				if (row < stopRow && !rowUsedSupport.IsRowUsed(row)) {
 					continue;
 				}
 			} else {

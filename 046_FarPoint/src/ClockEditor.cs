@@ -140,6 +140,7 @@ internal class ClockEditor : FpClock, ISubEditor
             time = defaultTime;
         }
         CurrentTime = time;
+        currentValue = time;
         // The text uses a 12-hour format without AM or PM.
         Text = time.ToString("hh:mm:ss", dateTimeFormat);
         suppressTimeChanged = false;

@@ -458,7 +458,7 @@ namespace FarPoint.Win.Spread
             itemsListBox.Items.Clear();
             foreach (T obj3 in m_collection)
             {
-                itemsListBox.Items.Add(this.GetItemName(obj3));
+                itemsListBox.Items.Add(this.GetItemName(obj3) ?? "");
             }
             if (itemsListBox.Items.Count > 0)
             {

@@ -112,9 +112,9 @@ internal class ColorPickerControl : Control
         cellSpacing = (int)(scaleFactor * 5);
         controlWidth = (int)(scaleFactor * 185);
         baseHeight = (int)(scaleFactor * 180);
-        recentRowHeight = (int)(scaleFactor * recentRowHeight);
         padding = (int)(scaleFactor * 2);
         lineWidth = (int)(scaleFactor * 1);
+        recentRowHeight = RecentColorCount > 0 ? buttonHeight + cellSize + 4 * padding : 0;
         // The row tops chain from one another. At scale 1 (cellSize 13, padding 2, buttonHeight
         // 22): theme row 26+4=30, tints 30+13+4=47, standard 47+65+22+4=138 (five tint rows plus a
         // header), recent 138+13+22+8=181.
@@ -596,9 +596,10 @@ internal class ColorPickerControl : Control
     {
         base.OnMouseClick(e);
         GrapeCity.Spreadsheet.Color color = GrapeCity.Spreadsheet.Color.Empty;
-        // HitTest writes moreColorsClicked and automaticSelected directly, which picks the branch
-        // below. A cell hit clears both flags.
-        System.Drawing.Point p = HitTest(e.Location, ref this.moreColorsClicked, ref this.automaticSelected);
+        // HitTest writes moreColorsClicked and automaticHit, which picks the branch below. A click
+        // on no area leaves the automatic button as it was; picking a colour releases it.
+        bool automaticHit = false;
+        System.Drawing.Point p = HitTest(e.Location, ref this.moreColorsClicked, ref automaticHit);
         if (p.X != -1 && p.Y != -1)
         {
             if (p.Y < PaletteRowCount)
@@ -609,6 +610,7 @@ internal class ColorPickerControl : Control
             {
                 color = recentColors[p.X];
             }
+            automaticSelected = false;
             SelectedColor = color;
         }
         else if(moreColorsClicked)
@@ -617,13 +619,14 @@ internal class ColorPickerControl : Control
             if(ShowColorDialog(out clr))
             {
                 color = GrapeCity.Spreadsheet.Color.FromArgb(clr.ToArgb());
+                automaticSelected = false;
                 SelectedColor = color;
             }
             // The flag is reset even when the dialog is cancelled, so the button's pressed look
             // does not persist.
             moreColorsClicked = false;
         }
-        else  if (automaticSelected)
+        else  if (automaticHit)
         {
             // Auto is undefined, so UpdateSelection marks the automatic button as selected.
             SelectedColor = GrapeCity.Spreadsheet.Color.Auto;

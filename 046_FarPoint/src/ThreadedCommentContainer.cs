@@ -149,13 +149,14 @@ internal class ThreadedCommentContainer : CellPopupForm
     }
 
     /// <summary>
-    /// Clearing the controls drops the previous thread panel, so each call starts with a new panel.
+    /// The previous thread panel is removed and disposed, so each call starts with a new panel.
     /// </summary>
     internal void LoadThread(IWorkbook wookbook, ICommentThreaded threadedComment, int row, int column, ToolStripRenderer render, bool move = false)
     {
         SuspendLayout();
         focusOnShow = true;
         this.Controls.Clear();
+        threadedCommentList?.Dispose();
 
         Padding = new Padding(4);
         AutoSize = true;

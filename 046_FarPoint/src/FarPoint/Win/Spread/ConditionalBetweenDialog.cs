@@ -397,7 +397,7 @@ namespace FarPoint.Win.Spread
                 // With no numeric range, the default lower bound is a quarter of the way from the
                 // minimum to the maximum date, by ticks. Each tick count is divided before adding,
                 // so the sum cannot overflow a long.
-                long d1 = (this.maxDate.Ticks / 4) + (3 * minDate.Ticks / 4);
+                long d1 = (this.maxDate.Ticks / 4) + (minDate.Ticks / 4 * 3);
                 bool sfirstCT = ConditionalFormattingUtils.TryGetUniformCellType(this.startSheet, this.targetRanges, out this.firstCT);
                 DateTime d_1 = new DateTime(d1);
                 if (sfirstCT && firstCT != null)
@@ -431,9 +431,9 @@ namespace FarPoint.Win.Spread
                     return d2.ToString("#0");
                 }
             }
-            // The date upper bound is three quarters of the way by ticks. Here 3 * maxDate.Ticks
-            // is formed before the division, so this product is larger than the lower-bound terms.
-            long d3 = 3 * this.maxDate.Ticks / 4 + minDate.Ticks / 4;
+            // The date upper bound is three quarters of the way by ticks. maxDate.Ticks is divided
+            // before it is tripled, so the sum cannot overflow a long.
+            long d3 = this.maxDate.Ticks / 4 * 3 + minDate.Ticks / 4;
             bool ssecondCT2 = ConditionalFormattingUtils.TryGetUniformCellType(this.startSheet, this.targetRanges, out this.secondCT);
             DateTime d_3 = new DateTime(d3);
             if (ssecondCT2 && secondCT != null)

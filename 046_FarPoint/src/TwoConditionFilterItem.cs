@@ -271,10 +271,6 @@ internal class TwoConditionFilterItem : BaseFilterItem, IFilterListItem, IFilter
       supportNoneEmptyRowMethod = (FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport2)dataModel;
     else if (bOpUsedRow)
       supportUsedRowMethod = (FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport)dataModel;
-    // Used-row mode tests startRow itself before advancing, so it starts at the first row. The
-    // other modes advance before use and so start one row earlier.
-    if (!bOpNoneEmptyRow && bOpUsedRow)
-      startRow = 0;
 
     while (true)
     {
@@ -290,12 +286,11 @@ internal class TwoConditionFilterItem : BaseFilterItem, IFilterListItem, IFilter
       }
       else if (bOpUsedRow)
       {
-        if (!supportUsedRowMethod.IsRowUsed(startRow))
-        {
+        // Advances like the other modes, then skips unused rows up to the next used row or
+        // endRowModel, so the skipped rows get the same empty-row handling below.
+        startRow++;
+        while (startRow < endRowModel && !supportUsedRowMethod.IsRowUsed(startRow))
           startRow++;
-          continue;
-        }
-
       }
       else
         startRow++;
@@ -318,10 +313,10 @@ internal class TwoConditionFilterItem : BaseFilterItem, IFilterListItem, IFilter
           if (optStyleModel is FarPoint.Win.Spread.Model.ICompositeStyleSource)
             cellRenderer = ((FarPoint.Win.Spread.Model.ICompositeStyleSource)optStyleModel).GetCompositeInfo(startRow, index, 0, styleinfo, flag).Renderer;
           else
-            cellRenderer = optStyleModel.GetCompositeInfo(startRow, index, startRow % altRowCount, styleinfo).Renderer;
+            cellRenderer = optStyleModel.GetCompositeInfo(startRow, index, altRowCount > 0 ? startRow % altRowCount : 0, styleinfo).Renderer;
         }
         else
-          cellRenderer = styleModel.GetCompositeInfo(startRow, index, startRow % altRowCount, styleinfo).Renderer;
+          cellRenderer = styleModel.GetCompositeInfo(startRow, index, altRowCount > 0 ? startRow % altRowCount : 0, styleinfo).Renderer;
 
         // Applies the cell renderer's formatting so raw-value conditions compare what the cell
         // type produces.

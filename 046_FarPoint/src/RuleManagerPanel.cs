@@ -519,6 +519,7 @@ class RuleManagerPanel : UserControl
         }
         if (!anyChecked)
         {
+            ResumeRedraw();
             return;
         }
         // The removed list is in ascending order because the scan above runs from index 0.

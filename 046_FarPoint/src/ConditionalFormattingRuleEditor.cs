@@ -322,7 +322,7 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 	private void moveDownBtn_Click(object sender, System.EventArgs e)
 	{
 		int selectedIndex = this.itemsListBox.SelectedIndex;
-		if (selectedIndex < this.itemsListBox.Items.Count - 1)
+		if (selectedIndex != -1 && selectedIndex < this.itemsListBox.Items.Count - 1)
 		{
 			object item = this.itemsListBox.Items[selectedIndex];
 			if (item == null)
@@ -498,6 +498,10 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 
 	private void textBox1_TextChanged(object sender, EventArgs e)
 	{
+		if (this.itemsListBox.SelectedIndex == -1)
+		{
+			return;
+		}
 		this._items[this.itemsListBox.SelectedIndex].Value1 = this.textBox1.Text;
 		this._items[this.itemsListBox.SelectedIndex].Value2 = this.textBox2.Text;
 		this.RefreshItemCollection();
@@ -505,6 +509,10 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 
 	private void textBox2_TextChanged(object sender, EventArgs e)
 	{
+		if (this.itemsListBox.SelectedIndex == -1)
+		{
+			return;
+		}
 		this._items[this.itemsListBox.SelectedIndex].Value1 = this.textBox1.Text;
 		this._items[this.itemsListBox.SelectedIndex].Value2 = this.textBox2.Text;
 		this.RefreshItemCollection();

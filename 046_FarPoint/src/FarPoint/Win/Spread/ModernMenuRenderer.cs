@@ -141,14 +141,15 @@ namespace FarPoint.Win.Spread
         {
             if (e.Item is ToolStripComboBox || e.Item is ToolStripLabel)
             {
-                e.Graphics.FillRectangle(Brushes.Red, e.Item.ContentRectangle);
+                using (SolidBrush brush = new SolidBrush(this.ColorTable.ToolStripDropDownBackground))
+                {
+                    e.Graphics.FillRectangle(brush, e.Item.ContentRectangle);
+                }
             }
             else
             {
                 base.OnRenderItemBackground(e);
             }
-
-            e.Graphics.FillRectangle(Brushes.Red, e.Item.ContentRectangle);
         }
 
         protected override void OnRenderItemImage(ToolStripItemImageRenderEventArgs e)

@@ -131,6 +131,7 @@ internal class DrawingSurface2: UserControl
 	{
         // With a shape shown, the container keeps the size EnsureScrollableSize gave it rather
         // than following the control.
+        base.OnSizeChanged(e);
         if (_psContainer.ContainedObjects.Count == 0)
         {
             _psContainer.SetBounds(this.ClientRectangle);

@@ -284,7 +284,7 @@ internal sealed class DropDownInteraction : ControlInteraction<DropDown>
             form.MaxVisibleItems = dropDownLines;
             form.SetItems(view.Owner, drawingObject.Items, null);
             form.ApplyScale(view.GetSheetView().ZoomFactor);
-            form.CurrentIndex = drawingObject.ListIndex;
+            form.CurrentIndex = drawingObject.ListIndex - 1;
             form.Width = (int)Math.Round(hitRect.Width);
 
             // The viewport layout is refreshed before converting the hit rectangle so pane offsets

@@ -5,15 +5,15 @@ namespace GrapeCity.Spreadsheet.FormControls
     /// <summary>A drop-down (combo box) form control: the chosen item's 1-based number is kept in the linked cell.</summary>
     public class DropDown : ScrollableControl
     {
-        private int listIndex = -1;
+        private int listIndex;
 
         public DropDown(ControlShape shape)
             : base(shape, FormControl.ComboBox)
         {
         }
 
-        /// <summary>The chosen item (0-based), -1 when none.</summary>
-        public int ListIndex => GetLinkedValue() is double d ? (int)d - 1 : listIndex;
+        /// <summary>The chosen item (1-based), 0 when none.</summary>
+        public int ListIndex => GetLinkedValue() is double d ? (int)d : listIndex;
 
         /// <summary>True while the list is open.</summary>
         public bool IsDroppedDown { get; private set; }
@@ -23,7 +23,7 @@ namespace GrapeCity.Spreadsheet.FormControls
         {
             listIndex = index;
             IsDroppedDown = false;
-            if (updateLinkedCell) SetLinkedValue(index < 0 ? null : (object)(double)(index + 1));
+            if (updateLinkedCell) SetLinkedValue(index <= 0 ? null : (object)(double)index);
         }
 
         /// <summary>Opens or closes the list.</summary>

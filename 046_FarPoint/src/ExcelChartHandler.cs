@@ -459,10 +459,10 @@ JalneFenChartDesingTime
             // (100,50,400,200) with from.x 0.25 gives left 100 + 100 = 200.
             left = Math.Min(shapeRect.Left + (int)(relSizeAnchor.from.x * shapeRect.Width), int.MaxValue);
             top = Math.Min(shapeRect.Top + (int)(relSizeAnchor.from.y * shapeRect.Height), int.MaxValue);
-            // The right edge here is to.x times (Left + Width), not Left + to.x * Width. With the
-            // example above and to.x 0.75 that is 375, so the width is 375 - 200 = 175.
-            width = Math.Min((int)(relSizeAnchor.to.x * (shapeRect.Width + shapeRect.Left)) - left, int.MaxValue);
-            height = Math.Min((int)(relSizeAnchor.to.y * (shapeRect.Height + shapeRect.Top)) - top, int.MaxValue);
+            // The right edge is Left + to.x * Width. With the example above and to.x 0.75 that is
+            // 400, so the width is 400 - 200 = 200.
+            width = Math.Min(shapeRect.Left + (int)(relSizeAnchor.to.x * shapeRect.Width) - left, int.MaxValue);
+            height = Math.Min(shapeRect.Top + (int)(relSizeAnchor.to.y * shapeRect.Height) - top, int.MaxValue);
         }
         spreadChart.Rectangle = new Rectangle(left, top, width, height);
 
@@ -769,22 +769,22 @@ JalneFenChartDesingTime
     /// Each double has a whole part that is a cell index and a fractional part that is the offset
     /// inside that cell; 3.25 means cell 3, a quarter of the way in.
     /// </summary>
-    public bool ExcelSetChartPosAndSize(short sheetIndex, int chartIndex, double dLeftGraph, double dTopGraph, double dRightGraph, double dBottomGraph)
+    public bool ExcelSetChartPosAndSize(short sheetIndex, int chartIndex, double dLeftGraph, double dRightGraph, double dTopGraph, double dBottomGraph)
     {
         return ExcelSetChartPosAndSize(sheetIndex, chartIndex,
             (int)dLeftGraph,//grain
-            (int)dTopGraph,
             (int)dRightGraph,
+            (int)dTopGraph,
             (int)dBottomGraph,
             dLeftGraph - (int)dLeftGraph,//position offset
-            dTopGraph - (int)dTopGraph,
             dRightGraph - (int)dRightGraph,
+            dTopGraph - (int)dTopGraph,
             dBottomGraph - (int)dBottomGraph);
     }
 
     public bool ExcelSetChartPosAndSize(short sheetIndex, int chartIndex,
-        int leftIndex, int topIndex, int rightIndex, int bottomIndex,
-        double dLeftOffset, double dTopOffset, double dRightOffset, double dBottomOffset)
+        int leftIndex, int rightIndex, int topIndex, int bottomIndex,
+        double dLeftOffset, double dRightOffset, double dTopOffset, double dBottomOffset)
     {
 
         var sheetView = this.GetSheetView(sheetIndex);

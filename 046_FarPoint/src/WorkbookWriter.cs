@@ -725,6 +725,7 @@ internal class WorkbookWriter
                styleEnum.SetRange(row, column, num12, num13);
                while (styleEnum.MoveNext())
                {
+                  rowNoChanged = styleEnum.RowIndex;
                   StyleFormat formatCurrent = styleEnum.CurrentStyleFormat;
                   ICellType currentCellType = CellPainter.GetCellType(ref formatCurrent);
                   if (currentCellType != null && currentCellType != comboBox)
@@ -1214,7 +1215,7 @@ internal class WorkbookWriter
 
          // Copies the frozen columns from the first unfrozen row through the last non-empty row.
          // The header paste below uses the same height.
-         cellRange = new CellRange(frozenRows, 0, Math.Min(lastNonEmptyRow + 1, sheetView.RowCount) - frozenRows, frozenColumns);
+         cellRange = new CellRange(frozenRows, 0, Math.Max(0, Math.Min(lastNonEmptyRow + 1, sheetView.RowCount) - frozenRows), frozenColumns);
          dataObject = sheetView.CreateClipDataObject(false, cellRange);
          cellRangeExcel = (CellInfoRange)dataObject.GetData(typeof(CellInfoRange));
          cellRangeExcel.RowHeader = cellRangeExcel;

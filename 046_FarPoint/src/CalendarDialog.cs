@@ -72,7 +72,7 @@ internal class CalendarDialog : Form, ISubEditor
 		// The calendar grid shows the abbreviated day names, not the full ones. The same length
 		// check of at least 7 applies.
 		calendar.DayNames = ((abbreviatedDayNames != null && abbreviatedDayNames.Length > 6) ? abbreviatedDayNames : null);
-		calendar.MonthNames = monthNames;
+		calendar.MonthNames = this.monthNames;
 		okButton.Location = new Point(5, 205);
 		okButton.Size = new Size(60, 22);
 		cancelButton.Location = new Point(135, 205);
@@ -165,20 +165,18 @@ internal class CalendarDialog : Form, ISubEditor
 		todayButton.Click += OnTodayClick;
 		cancelButton.KeyUp += OnCancelKeyUp;
 		okButton.KeyUp += OnOkKeyUp;
-		if (dayNames != null)
+		if (this.dayNames != null)
 		{
-			this.formatInfo.DayNames = dayNames;
+			this.formatInfo.DayNames = this.dayNames;
 		}
 		// DateTimeFormatInfo.MonthNames needs 13 entries, with the 13th for calendars that have a
-		// thirteenth month. Here it is left empty. monthNames is the raw parameter, so it is not
-		// length-checked. If it has more than 12 entries the copy overruns the array, and if it
-		// has fewer the missing slots stay null.
-		if (monthNames != null)
+		// thirteenth month. Here it is left empty.
+		if (this.monthNames != null)
 		{
 			string[] array = new string[13];
-			for (int i = 0; i < monthNames.Length; i++)
+			for (int i = 0; i < this.monthNames.Length && i < 12; i++)
 			{
-				array[i] = monthNames[i];
+				array[i] = this.monthNames[i];
 			}
 			array[12] = "";
 			this.formatInfo.MonthNames = array;

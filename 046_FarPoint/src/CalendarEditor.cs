@@ -114,7 +114,7 @@ internal class CalendarEditor : VelnoRex, ISubEditor
         // The weekday header shows short day names, while the full day names go only into the
         // format used for the text.
         DayNames = shortDayNames != null && shortDayNames.Length > 6 ? shortDayNames : null;
-        MonthNames = monthNames;
+        MonthNames = this.monthNames;
 
         dateTimeFormat = format;
         // Under the Japanese calendar the earliest date becomes the start of the era range, so
@@ -123,18 +123,18 @@ internal class CalendarEditor : VelnoRex, ISubEditor
         {
             DateMin = new DateTime(1868, 9, 8);
         }
-        if (dayNames != null)
+        if (this.dayNames != null)
         {
-            dateTimeFormat.DayNames = dayNames;
+            dateTimeFormat.DayNames = this.dayNames;
         }
         // The format's MonthNames takes thirteen entries, so the twelve names are copied and the
         // thirteenth is left empty.
-        if (monthNames != null)
+        if (this.monthNames != null)
         {
             string[] names = new string[13];
-            for (int index = 0; index < monthNames.Length; index++)
+            for (int index = 0; index < this.monthNames.Length && index < 12; index++)
             {
-                names[index] = monthNames[index];
+                names[index] = this.monthNames[index];
             }
             names[12] = string.Empty;
             dateTimeFormat.MonthNames = names;

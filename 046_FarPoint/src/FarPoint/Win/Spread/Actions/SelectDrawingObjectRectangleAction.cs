@@ -195,8 +195,8 @@ namespace FarPoint.Win.Spread.Actions
 					// shape and the event report the same top-left.
 					anchor.RowOffset = Math.Max(anchor.RowOffset, 0);
 					anchor.ColumnOffset = Math.Max(anchor.ColumnOffset, 0);
-					e.TopLeft = shape.StartAnchorPoint = anchor;
-					e.BottomRight = shape.EndAnchorPoint;
+					TopLeft = e.TopLeft = shape.StartAnchorPoint = anchor;
+					BottomRight = e.BottomRight = shape.EndAnchorPoint;
 					e.Shape = shape;
 
 					// addToChart assumes the sheet's chart container is a GraphicFrame holding a

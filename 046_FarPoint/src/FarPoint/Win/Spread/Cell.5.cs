@@ -973,9 +973,9 @@ namespace FarPoint.Win.Spread
                                     }
                                     else if ((sparkline2.Group != sparkline.Group) && (sparkline2.Data == sparkline.Data))
                                     {
-                                        // The data is shared but the group differs. The copy goes
-                                        // into the new group, and the group is added to the
-                                        // container. The old entry is not removed on this path.
+                                        // The data is shared but the group differs. The old entry
+                                        // leaves its group, the copy goes into the new group, and
+                                        // the group is added to the container.
                                         if ((sparkline.Group == null) || (sparkline.Data == null))
                                         {
                                             sparkline2.Group.Remove(sparkline2.Data);
@@ -985,6 +985,7 @@ namespace FarPoint.Win.Spread
                                             ISparkline spark = (ISparkline) sparkline.Data.Clone();
                                             spark.Row = num;
                                             spark.Column = num2;
+                                            sparkline2.Group.Remove(sparkline2.Data);
                                             sparkline.Group.Add(spark);
                                             this.sheetView.SparklineContainer.Add(sparkline.Group);
                                         }

@@ -47,6 +47,27 @@ public class EditorTests
         }
     }
 
+    // Calendar month names given short of a year are left out, as the day names are: the calendar still opens,
+    // with the culture's month names.
+    [Fact]
+    public void CalendarOpensWithTooFewMonthNames()
+    {
+        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+        try
+        {
+            DateTimeCellType date = new DateTimeCellType();
+            date.SetCalendarText(null, new[] { "Jan", "Feb" }, null, null, "OK", "Cancel", "Today");
+            GeneralEditor editor = (GeneralEditor)date.GetEditorControl(new Appearance(), 1f);
+            editor.SubEditor.SetValue(new System.DateTime(2024, 3, 5));
+            Assert.Equal("Tuesday, March 5, 2024", ((Form)editor.SubEditor).Text);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
     [Fact]
     public void FocusPositionReachesTheEditor()
     {

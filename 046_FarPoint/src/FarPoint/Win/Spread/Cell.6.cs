@@ -419,13 +419,9 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        /// <summary>
-        /// This guard tests the indent value instead of the style name, so a nonzero TextIndent
-        /// always returns false.
-        /// </summary>
         internal bool ShouldSerializeTextIndent()
         {
-            if (this.TextIndent != 0)
+            if (this.StyleName != string.Empty)
                 return false;
             if (useExtendData)
             {
@@ -541,7 +537,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                // This branch queries styleInfo without calling LoadDirectStyle first.
+                LoadDirectStyle();
                 return styleInfo.IsPropertySet(SheetStyleProperty.ImeMode);
             }
         }

@@ -489,7 +489,6 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public string FormattedValue
         {
-            // Without a formatter this calls ToString on the value, so a null value throws.
             get
             {
                 if (style != null && style.Formatter != null)
@@ -497,7 +496,7 @@ namespace FarPoint.Win.Spread
                     //using real value
                     return style.Formatter.Format(value);
                 }
-                return value.ToString();
+                return value != null ? value.ToString() : string.Empty;
             }
         }
 

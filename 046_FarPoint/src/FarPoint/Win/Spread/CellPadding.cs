@@ -494,6 +494,7 @@ namespace FarPoint.Win.Spread
             bool isTop = false;
             bool isRight = false;
             bool isBottom = false;
+            int depth = r.Depth;
 
             // A self-closing element carries no sides, and reading on would move past the element
             // into its siblings.
@@ -503,7 +504,8 @@ namespace FarPoint.Win.Spread
             }
 
             // doRead is always true when the condition is tested, so every pass reads one node.
-            // Reading stops only at the end of the reader's input.
+            // Reading stops at the end element that closes the padding element, leaving the
+            // reader on it.
             while (!doRead || r.Read())
             {
                 doRead = true;
@@ -551,6 +553,10 @@ namespace FarPoint.Win.Spread
                         break;
 
                     case XmlNodeType.EndElement:
+                        if (r.Depth == depth)
+                        {
+                            return true;
+                        }
                         if (isLeft && r.Name.Equals("Left"))
                         {
                             isLeft = false;

@@ -445,7 +445,7 @@ namespace FarPoint.Win.Spread.CellType {
 
         /// <summary>
         /// Returns an editor control for irec. Under RalraNo, a previously cached control is
-        /// reused when irec reports it reusable. Disposed or non-reusable cached controls are
+        /// reused unless irec reports it not reusable. Disposed or non-reusable cached controls are
         /// dropped from the cache. Under any other parent, a new control is created and added to
         /// parent.Controls. Throws for a null irec or parent. Returns null when GetEditorControl
         /// returns null.
@@ -472,7 +472,7 @@ namespace FarPoint.Win.Spread.CellType {
                     {
                         fp.RemoveReusedEditor(irec);
                     }
-                    else if (irec is IReuseEditorControl2 && ((IReuseEditorControl2)irec).IsReusable(c))
+                    else if (!(irec is IReuseEditorControl2) || ((IReuseEditorControl2)irec).IsReusable(c))
                     {
                         // some control may retain it's size from last time
                         c.Size = System.Drawing.Size.Empty;
@@ -1170,9 +1170,9 @@ namespace FarPoint.Win.Spread.CellType {
                 GrapeCity.Spreadsheet.Workbook book = ws.Workbook;
                 if (book.Styles.IsFlattenStyles)
                 {
-                    // The number format is read through ColumnFooter cast to Worksheet, at the
-                    // cell's row and column.
-                    GrapeCity.Spreadsheet.IFormatter formatter = ((GrapeCity.Spreadsheet.Worksheet)ws.ColumnFooter).GetNumberFormat(settings.Row, settings.Column).GetFormatter(book, ((GrapeCity.Spreadsheet.WorkbookBase)book).WorkbookSet.Culture);
+                    // The number format is read from the area the cell is painted in (the column
+                    // footer or the sheet), at the cell's row and column.
+                    GrapeCity.Spreadsheet.IFormatter formatter = ((settings.Location == PaintingLocation.ColumnFooter) ? (GrapeCity.Spreadsheet.Worksheet)ws.ColumnFooter : ws).GetNumberFormat(settings.Row, settings.Column).GetFormatter(book, ((GrapeCity.Spreadsheet.WorkbookBase)book).WorkbookSet.Culture);
                     return formatter.Format(value, book.FormatOptions);
                 }
             }

@@ -641,10 +641,9 @@ namespace FarPoint.Win.Spread.CellType
             #region Determine font to override default font                
             if (showActiveSelection && !string.IsNullOrEmpty(text))
             {
-                // The copy uses the same style as font, not ActiveFontStyle. The copy exists only
-                // for active or selected headers with text, and it is disposed after painting. The
-                // caller's font is never disposed.
-                activeFont = new Font(font.Name, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+                // The copy uses ActiveFontStyle. The copy exists only for active or selected headers
+                // with text, and it is disposed after painting. The caller's font is never disposed.
+                activeFont = new Font(font.Name, font.Size, this.ActiveFontStyle, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
             }
             #endregion
 

@@ -74,6 +74,7 @@ namespace FarPoint.Win.Spread.CellType
                 return this;
             if (BackgroundImage != null)
                 c.BackgroundImage = (Picture)BackgroundImage.Clone();
+            c.mpicture = new CheckBoxPicture();
             for (int i = 0; i < 9; i++)
             {
                 if (Picture != null && Picture[i] != null)

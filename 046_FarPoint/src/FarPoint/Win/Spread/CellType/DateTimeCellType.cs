@@ -1749,11 +1749,11 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 else if (userFormat.IndexOfAny(timeChars) == -1)
                 {
-                    maskType = simpleEdit ? MaskType.Date : MaskType.SimpleDate;
+                    maskType = simpleEdit ? MaskType.SimpleDate : MaskType.Date;
                 }
                 else
                 {
-                    maskType = simpleEdit ? MaskType.DateTime : MaskType.SimpleDateTime;
+                    maskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                 }
             }
             // A new formatter takes its mask type from dateTimeFormat. For UserDefined it uses the
@@ -2492,7 +2492,6 @@ namespace FarPoint.Win.Spread.CellType
                                 ((MaskFormatter)formatter).RegionSettings.TimeSeparator = GetTimeSeparatorString();
                                 enumeratedType = EnumeratedType.Custom_Cell_Type;
                                 this.SetNewFormat();
-                                return true;
                             }
                             continue;
                         }

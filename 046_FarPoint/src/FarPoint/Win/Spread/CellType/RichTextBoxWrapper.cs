@@ -527,7 +527,9 @@ namespace FarPoint.Win.Spread.CellType
 
         internal void PrintRange(Graphics destGraphics, Graphics gRender, Rectangle bounds, Rectangle toBounds)
         {
-            // Clipping to bounds keeps the formatted text from drawing outside the cell.
+            // Clipping to bounds keeps the formatted text from drawing outside the cell; the
+            // caller's clip is put back afterwards.
+            Region oldClip = destGraphics.Clip;
             destGraphics.SetClip(bounds);
             IntPtr hClipRegion = destGraphics.Clip.GetHrgn(destGraphics);
 
@@ -564,6 +566,8 @@ namespace FarPoint.Win.Spread.CellType
             DeleteObject(hClipRegion);
             SelectClipRgn(hdc, IntPtr.Zero);
             destGraphics.ReleaseHdc(hdc);
+            destGraphics.Clip = oldClip;
+            oldClip.Dispose();
 
             // Releases the control's cached formatting information after drawing.
             SendMessage(this.Handle, EM_FORMATRANGE, 0, new System.IntPtr(0));

@@ -306,10 +306,16 @@ namespace FarPoint.Win.Spread.CellType
                                 }
                             }
                         }
-                        text = innerFormatter.FormatValueSafe(obj, true);
-                        innerFormatter.SetFormatString(str, flag);
-                        innerFormatter.DateTimeFormat = info;
-                        innerFormatter.NumberFormat = info2;
+                        try
+                        {
+                            text = innerFormatter.FormatValueSafe(obj, true);
+                        }
+                        finally
+                        {
+                            innerFormatter.SetFormatString(str, flag);
+                            innerFormatter.DateTimeFormat = info;
+                            innerFormatter.NumberFormat = info2;
+                        }
                     }
                     catch
                     {
@@ -677,7 +683,7 @@ namespace FarPoint.Win.Spread.CellType
 
         void ISpreadWinFormatter.GetParseFormat(out IFormatProvider formatProvider, out string formatString)
         {
-            formatProvider = this.DateTimeFormat;
+            formatProvider = this.IsDateFormat ? (IFormatProvider)this.DateTimeFormat : (IFormatProvider)this.NumberFormat;
             formatString = this.FormatString;
         }
 

@@ -70,13 +70,14 @@ namespace FarPoint.Win.Spread.CellType
             {
                 obj.BackgroundImage = (Picture)BackgroundImage.Clone();
             }
+            // base.Clone gives a shallow copy, so the link and area arrays are copied here and
+            // the clone no longer shares them with this instance.
+            obj.mlinks = mlinks == null ? null : (string[])mlinks.Clone();
+            obj.mlinkAreas = mlinkAreas == null ? null : (LinkArea[])mlinkAreas.Clone();
             for (int i = 0; i < mlinkAreas.Length; i++)
             {
                 if (!mlinkAreas[i].IsEmpty)
                 {
-                    // obj.LinkAreas may be the same array as this instance's, depending on
-                    // base.Clone. Writing into it would then change both instances, and the loop
-                    // assumes obj's array is at least as long as this one.
                     obj.LinkAreas[i] = new LinkArea(mlinkAreas[i].Start, mlinkAreas[i].Length);
                 }
             }
@@ -489,7 +490,7 @@ namespace FarPoint.Win.Spread.CellType
         private bool ShouldSerializeLinkAreas()
         {
             bool returnValue = (mlinkAreas != null && mlinkAreas.Length > 0);
-            for (int i = 0; i < mlinkAreas.Length; i++)
+            for (int i = 0; mlinkAreas != null && i < mlinkAreas.Length; i++)
             {
                 // An area of (0, 0) counts as unset. The arrays are saved only if at least one
                 // area is not (0, 0).

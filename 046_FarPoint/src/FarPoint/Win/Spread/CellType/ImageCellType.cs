@@ -375,10 +375,15 @@ namespace FarPoint.Win.Spread.CellType
         public override Size GetPreferredSize(Graphics g, Size size, Appearance appearance, object value, float zoomFactor)
         {
             size = Size.Empty;
-            Image image1 = GetImage(value);
+            bool needsDispose;
+            Image image1 = LoadImage(value, out needsDispose);
             if (image1 != null)
             {
                 size = new Size((int) (image1.Width * zoomFactor), (int) (image1.Height * zoomFactor));
+                if (needsDispose)
+                {
+                    image1.Dispose();
+                }
             }
             if (appearance != null)
             {

@@ -1667,9 +1667,9 @@ namespace FarPoint.Win.Spread.CellType
                 backColor = Color.FromArgb(255, backColor);
             list.BackColor = backColor;
             list.SelectionMode = selectionMode;
-            // appearance.Font is assumed to be non-null here, unlike in PaintCell and
+            // A null appearance.Font falls back to the default font, as in PaintCell and
             // GetPreferredSize.
-            int itemHeight = this.itemHeight == -1 ? appearance.Font.Height : this.itemHeight;
+            int itemHeight = this.itemHeight == -1 ? ((appearance.Font != null) ? appearance.Font : System.Windows.Forms.Control.DefaultFont).Height : this.itemHeight;
             // This tests -1, not 1, so a zoom of 1 multiplies by 1 and any real zoom scales the
             // height. For example, 13 at 1.5 becomes 19 after truncation.
             if (zoomFactor != -1f)

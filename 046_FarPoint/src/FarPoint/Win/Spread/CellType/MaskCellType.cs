@@ -146,13 +146,21 @@ namespace FarPoint.Win.Spread.CellType
             ((MaskFormatter)formatter).MaskChar = m_maskChar;
 
             enumeratedType = EnumeratedType.SavesDefaultValue;
-            // The custom character sets and the custom-mask handler are read and attached only for
-            // data saved at version 2 or later.
+            // The custom character sets are read only for data saved at version 2 or later; older
+            // data starts with ten empty sets.
             if (dataVersion>1)
             {
                 this.m_customCharDef = (string[])info.GetValue("customMask",typeof(string[]));
-                ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
             }
+            else
+            {
+                this.m_customCharDef = new string[10];
+                for (int i = 0; i < 10; i++)
+                {
+                    this.m_customCharDef[i] = string.Empty;
+                }
+            }
+            ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
         }
         #endregion
 

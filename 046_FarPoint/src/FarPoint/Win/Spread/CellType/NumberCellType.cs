@@ -85,6 +85,7 @@ namespace FarPoint.Win.Spread.CellType
 			AutoCompleteMode = source.AutoCompleteMode;
 			AutoCompleteSource = source.AutoCompleteSource;
 			AutoCompleteCustomSource = source.AutoCompleteCustomSource;
+			_fractionRenderOnly = source._fractionRenderOnly;
 			FractionMode = source.FractionMode;
 			FractionConvertWholeNumbers = source.FractionConvertWholeNumbers;
 			FractionCustomFormat = source.FractionCustomFormat;
@@ -623,6 +624,7 @@ namespace FarPoint.Win.Spread.CellType
 			if (formatter == null)
 			{
 				formatter = new MaskFormatter(MaskType.Double, format);
+				ApplyNegativeFormat();
 			}
 			else
 			{

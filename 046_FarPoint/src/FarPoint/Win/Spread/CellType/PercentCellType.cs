@@ -123,6 +123,7 @@ namespace FarPoint.Win.Spread.CellType
             ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
             ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
             symbolstr = srcCelltype.symbolstr;
+            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentSign = GetPercentSignString();
 
             this.enumeratedType = EnumeratedType.Percent; 
             //takes current format into account

@@ -499,7 +499,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (editorControl.Text.Length > editorControl.MaxLength)
                 {
                     int selectionStart = Math.Min(editorControl.SelectionStart, editorControl.MaxLength);
-                    int selectionLength = Math.Min(editorControl.SelectionLength, editorControl.MaxLength - editorControl.SelectionStart);
+                    int selectionLength = Math.Min(editorControl.SelectionLength, editorControl.MaxLength - selectionStart);
                     editorControl.SelectionStart = editorControl.MaxLength;
                     editorControl.SelectionLength = editorControl.Text.Length - editorControl.MaxLength;
                     editorControl.SelectedText = "";

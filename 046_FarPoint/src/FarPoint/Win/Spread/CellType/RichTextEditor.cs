@@ -906,7 +906,7 @@ namespace FarPoint.Win.Spread.CellType
         public Bitmap BitmapPaint(Picture imgBackground, Rectangle r, float zoomFactor)
 		{
 			int w = renderWidth;
-			Rectangle rcDest = new Rectangle(0, 0, w, renderHeight);
+			Rectangle rcDest = new Rectangle(0, 0, Math.Max(1, w), Math.Max(1, renderHeight));
             Rectangle scaledSize = new Rectangle(0, 0, Math.Max(1, (int)Math.Ceiling(w * zoomFactor)), Math.Max(1, (int)Math.Ceiling(renderHeight * zoomFactor)));
 
 			Bitmap bitmap = new Bitmap(rcDest.Width, rcDest.Height);

@@ -37,7 +37,7 @@ namespace FarPoint.Win.Spread.CellType {
             base.OnParentChanged(e);
             if ((base.Parent != null)) {
                 System.Windows.Forms.Form form = base.FindForm();
-                if ((form != this.parentForm)) {
+                if ((form != this.parentForm) || (this.parentForm != null)) {
                     if ((this.parentForm != null)) {
                         this.parentForm.VisibleChanged -= new System.EventHandler(OnFormVisiblChanged);
                     }

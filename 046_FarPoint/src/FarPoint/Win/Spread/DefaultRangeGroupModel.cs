@@ -450,6 +450,7 @@ namespace FarPoint.Win.Spread
 					foreach (RangeGroupInfo group in changingGroups)
 					{
 						int groupEnd = group.Start + group.Length - 1;
+						ArrayList groupStates = GetCollapsedStates(group.Start, groupEnd, isRowGroup);
 						for (int j = group.Start; j <= groupEnd; j++)
 						{
 							ExpandsInternal(j, isRowGroup, expand, false);
@@ -460,9 +461,9 @@ namespace FarPoint.Win.Spread
 						IsUpdating = wasUpdating;
 						ValidateGroupStateCore((isRowGroup ? rowGroup : columnGroup), group.Start, group.Length, isRowGroup, true);
 						IsUpdating = true;
-						// The changed indexes come from diffing against the snapshot taken before
-						// any change, so only positions that really flipped are reported.
-						int[] changedIndexes = (int[])GetChangedIndexes(group.Start, groupEnd, isRowGroup, collapsedStates).ToArray(typeof(int));
+						// The changed indexes come from diffing against the snapshot of this group
+						// taken before its change, so only positions that really flipped are reported.
+						int[] changedIndexes = (int[])GetChangedIndexes(group.Start, groupEnd, isRowGroup, groupStates).ToArray(typeof(int));
 						ArrayList groups = new ArrayList();
 						groups.Add(group);
 						OnChanged(new RangeGroupModelEventArgs(groups, expand, isRowGroup, changedIndexes, RangeGroupModelEventType.Expand));

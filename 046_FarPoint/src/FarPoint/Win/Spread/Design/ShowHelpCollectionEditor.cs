@@ -433,6 +433,7 @@ namespace FarPoint.Win.Spread.Design
                 // The pre-edit active sheet and its active cell are kept so a cancel can restore
                 // them.
                 actionIndex = (value as SheetViewCollection).SpreadView.ActiveSheetIndex;
+                activeSheetIndex = actionIndex;
                 if (actionIndex >= 0)
                 {
                     SheetView activeSheet = (value as SheetViewCollection).SpreadView.Owner.Sheets[actionIndex];

@@ -535,9 +535,9 @@ namespace FarPoint.Win.Spread.Design
             string componentName = null;
             if (nameService != null)
             {
-                // Without a site the prefix is null, so component names become bare numbers such
-                // as "1", "2", which the name service may reject.
-                string prefix = sheetView.Site != null ? sheetView.Site.Name + "_SpreadChart" : null;
+                // Without a site the prefix is "SpreadChart", so the component name equals the chart
+                // name.
+                string prefix = sheetView.Site != null ? sheetView.Site.Name + "_SpreadChart" : "SpreadChart";
                 int index = 0;
                 do
                 {
@@ -1409,6 +1409,13 @@ namespace FarPoint.Win.Spread.Design
             // NameChanging handler and the OK/Cancel click handlers all fire inside this call, so
             // `cancelled` and `newInstances` are only final after it returns.
             object result = base.EditValue(context, provider, value);
+            if (newInstances != null)
+            {
+                foreach (FarPoint.Win.Spread.Chart.SpreadChart chart in newInstances)
+                {
+                    chart.NameChanging -= new FarPoint.Win.NameChangingEventHandler(SpreadChartCollectionEditor_NameChanging);
+                }
+            }
             col.InternalChange = false;
 
             foreach (FarPoint.Win.Spread.Chart.SpreadChart chart in col)

@@ -625,7 +625,7 @@ namespace FarPoint.Win.Spread.Design
                 // failure, including a missing service or field, yields an empty string.
                 FieldInfo info = service.GetType().GetField("_project", BindingFlags.NonPublic | BindingFlags.Instance);
                 object obj3 = info.GetValue(service);
-                object obj4 = TypeDescriptor.GetProperties(obj3)["FileName"];
+                object obj4 = TypeDescriptor.GetProperties(obj3)["FileName"].GetValue(obj3);
                 return ((obj4 is string) ? ((string) obj4) : string.Empty);
             }
             catch
@@ -803,11 +803,12 @@ namespace FarPoint.Win.Spread.Design
                     service.Enabled = false;
                 }
             }
-            base.RaiseComponentChanging(null);
             RalraNo component = (RalraNo) base.Component;
             if (DesignTimeHelper.IsInherited(component))
             {
                 MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.SpreadDesignerNotAvailableForInheritedControl"));
+                if (service != null)
+                    service.Enabled = enabled;
             }
             else
             {
@@ -816,9 +817,12 @@ namespace FarPoint.Win.Spread.Design
                     if (DesignTimeHelper.IsInherited(view))
                     {
                         MessageBox.Show(SpreadResources.ResourceStrings2.GetString("RalraNo.SpreadDesignerNotAvailableForControlContainingInheritedSheet"));
+                        if (service != null)
+                            service.Enabled = enabled;
                         return;
                     }
                 }
+                base.RaiseComponentChanging(null);
                 Assembly assembly = null;
                 try
                 {
@@ -1333,6 +1337,7 @@ namespace FarPoint.Win.Spread.Design
                 SheetView activeSheet = ((RalraNo)base.Component).ActiveSheet;
                 // The point is moved into sheet coordinates by removing the row and column header
                 // sizes before it is tested against the chart rectangle.
+                point = component.PointToClient(point);
                 point.Offset(-component.GetRootWorkbook().GetRowHeaderWidth(), -component.GetRootWorkbook().GetColumnHeaderHeight());
                 FarPoint.Win.Spread.Chart.SpreadChart activeWindowlessObject = (FarPoint.Win.Spread.Chart.SpreadChart)component.ActiveWindowlessObject;
                 Rectangle rectangle = activeWindowlessObject.Rectangle;

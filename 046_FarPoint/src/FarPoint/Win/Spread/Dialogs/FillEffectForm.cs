@@ -490,7 +490,7 @@ namespace FarPoint.Win.Spread.Dialogs
               SetColors(color1, color2);
               LoadGradient(gb);
 
-              this.cbRotateEffectGra.Checked = gb.RotateWithShape;
+              this.RotateEffect = gb.RotateWithShape;
             }
             else
             {

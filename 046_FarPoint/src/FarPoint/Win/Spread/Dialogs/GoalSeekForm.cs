@@ -180,6 +180,7 @@ namespace FarPoint.Win.Spread.Dialogs
 			// is set, the next press closes with DialogResult.OK and keeps the result.
 			if (!this.isSeekDone)
 			{
+				base.DialogResult = DialogResult.None;
 				Worksheet activeSheet = this.spread.ActiveSheet.Worksheet;
 				FormulaTextBox setCellBox = this.setCellTextBox.TextBox;
 				TextBoxBase setCellInput = setCellBox;

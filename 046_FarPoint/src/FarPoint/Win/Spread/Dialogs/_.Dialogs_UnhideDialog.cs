@@ -104,7 +104,7 @@ namespace FarPoint.Win.Spread.Dialogs
             int hittedIndex = this.lbSheets.IndexFromPoint(e.Location);
             if (hittedIndex != ListBox.NoMatches)
             {
-                m_HandleOkButton();
+                TextInputOkButton_Click(this, EventArgs.Empty);
                 // The handlers are detached before Close so that no further events from the list
                 // reach the dialog while it closes.
                 this.lbSheets.MouseDoubleClick -= new System.Windows.Forms.MouseEventHandler(this.lbSheets_MouseDoubleClick);

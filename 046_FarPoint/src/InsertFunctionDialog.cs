@@ -211,10 +211,13 @@ internal class InsertFunctionDialog : Form
                 {
                     IntelliSenseItems.Entry item = items[i];
                     Function function = book.FormulaEngine.GetFunction(item.Name);
-                    // Uses only the formula engine lookup, with no resolver fallback, so functions
-                    // that need the resolver are filtered by whatever GetFunction returns for
-                    // them.
-                    if (function.Category == category)
+                    // Functions the formula engine does not attach are looked up through the
+                    // sheet's custom function resolver before their category is compared.
+                    if (!function.IsAttached)
+                    {
+                        function = ((IFunctionResolver)_sheet.CalcFunctionResolver).Resolve(item.Name);
+                    }
+                    if (function != null && function.Category == category)
                     {
                         itemCollection.Add(item);
                     }

@@ -231,7 +231,7 @@ namespace FarPoint.Win.Spread.Dialogs
     private void  OnSelectedWorkbookChanged(object sender, EventArgs e)
     {
       IWorkbooks _books = _sheets.WorkbookSet.Workbooks;
-      var book = _books[(this._cbBooks.SelectedItem.ToString())];
+      var book = this._cbBooks.SelectedItem != null ? _books[(this._cbBooks.SelectedItem.ToString())] : null;
       var bookx = book as SpreadWorkbookImpl;
       var spreadBook = bookx?.spreadControl;
 

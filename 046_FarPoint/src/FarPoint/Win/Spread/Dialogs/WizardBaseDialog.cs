@@ -49,6 +49,7 @@ namespace FarPoint.Win.Spread.Dialogs {
             ActiveControl = first;
             // Goes through the setter so the title shows step one before the user acts.
             ActiveInnerTextBox = 0;
+            PopulateButtons();
         }
 
         #endregion API

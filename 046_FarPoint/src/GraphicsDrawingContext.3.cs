@@ -768,7 +768,9 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
             {
                 Rectangle b = wbase.Bounds;
                 Point center = new Point(b.Width / 2, b.Height / 2);
+                Bitmap unrotated = bm1;
                 bm1 = RotateBitmap(bm1, -rt, bounds, center, ref childPos);
+                unrotated.Dispose();
             }
             childPos.Offset(bounds.Location);
             bm = MergeImages(bm, pos, bm1, childPos, out pos);

@@ -613,6 +613,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 			{
 				textureBrush.ScaleTransform(sizeF.Width, sizeF.Height);
 			}
+			image.Dispose();
 			result = textureBrush;
 		}
 		return result;

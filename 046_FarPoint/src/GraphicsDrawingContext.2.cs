@@ -857,15 +857,16 @@ internal sealed partial class GraphicsDrawingContext : DrawingContext
 
         var shadow = FarPoint.Win.Spread.BitmapEffects.MaskWithColor(canvas, color);
         var copy = (Bitmap)source.Clone();
+        int margin = radius;
         if (shape.IsTextChild())
         {
             radius = (int)(radius * shape.FontSizeValue / 50);
         }
 
         shadow = FarPoint.Win.Spread.BitmapEffects.AddGlow(shadow, color, radius, 0, 1);
-        // The glowing mask is laid over a copy of the source at -radius, which undoes the margin
+        // The glowing mask is laid over a copy of the source at -margin, which undoes the margin
         // added to the canvas.
-        shadow = FarPoint.Win.Spread.BitmapEffects.OverlayImage(copy, -radius, -radius, shadow);
+        shadow = FarPoint.Win.Spread.BitmapEffects.OverlayImage(copy, -margin, -margin, shadow);
         return shadow;
     }
 

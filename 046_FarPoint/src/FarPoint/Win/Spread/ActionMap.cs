@@ -127,8 +127,8 @@ namespace FarPoint.Win.Spread
 			for( int i = 0; i < _keys.Count; ++i )
 			{
 				ActionMapEntry keyValue = (ActionMapEntry) _keys[i];
-				// Get matches keys with Equals, while Put and Remove compare references only, so
-				// an equal but separate key object is added as a new entry.
+				// Get matches keys with Equals, as Put and Remove do, so an equal but separate key
+				// object matches the same binding.
 				if( key == keyValue.Key || ( key != null && key.Equals( keyValue.Key ) ) )
 				{
 					// Cloneable actions are handed out as fresh copies so callers cannot change
@@ -163,7 +163,7 @@ namespace FarPoint.Win.Spread
 				ActionMapEntry keyValue = (ActionMapEntry) _keys[i];
 				// Putting a null action removes an existing binding; a null action for a new key
 				// adds nothing.
-				if( key == keyValue.Key )
+				if( key == keyValue.Key || ( key != null && key.Equals( keyValue.Key ) ) )
 				{
 					if( action != null )
 					{
@@ -193,7 +193,7 @@ namespace FarPoint.Win.Spread
 			for( int i = 0; i < _keys.Count; ++i )
 			{
 				ActionMapEntry keyValue = (ActionMapEntry) _keys[i];
-				if( key == keyValue.Key )
+				if( key == keyValue.Key || ( key != null && key.Equals( keyValue.Key ) ) )
 				{
 					_keys.RemoveAt( i );
 					return;

@@ -3761,7 +3761,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         owner.Controls.Remove(ctlMoved);
                         if (oldRange != null)
                         {
-                            FireChildControlRemoved(this, new ObjectChangedEventArgs(oldRange, null, ctlTemp));
+                            FireChildControlRemoved(this, new ObjectChangedEventArgs(oldRange, null, ctlMoved));
                         }
                         bSuccess = true;
                         break;

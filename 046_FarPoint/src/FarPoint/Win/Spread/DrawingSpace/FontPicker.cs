@@ -469,6 +469,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             get
             {
+                if (_fontSelector.SelectedIndex == -1)
+                {
+                    return null;
+                }
                 return _fontSelector.Items[_fontSelector.SelectedIndex].ToString();
             }
             set
@@ -739,7 +743,6 @@ namespace FarPoint.Win.Spread.DrawingSpace
             ToolStripItemClickedEventArgs button = null;
             if (e.KeyChar == 'b' || e.KeyChar == 'B')
             {
-                (styleToolStrip.Items[BoldIndex] as ToolStripButton).Checked = !(styleToolStrip.Items[BoldIndex] as ToolStripButton).Checked;
                 // The key handler builds the same event arguments a mouse click would produce and
                 // routes them through the click and notify handlers.
                 button = new ToolStripItemClickedEventArgs(styleToolStrip.Items[BoldIndex]);
@@ -748,14 +751,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
             else if (e.KeyChar == 'i' || e.KeyChar == 'I')
             {
-                (styleToolStrip.Items[ItalicIndex] as ToolStripButton).Checked = !(styleToolStrip.Items[ItalicIndex] as ToolStripButton).Checked;
                 button = new ToolStripItemClickedEventArgs(styleToolStrip.Items[ItalicIndex]);
                 ToolBar1_ButtonClick(this, button);
                 ToolBar1_NotifyFontSelected(this, button);
             }
             else if (e.KeyChar == 'u' || e.KeyChar == 'U')
             {
-                (styleToolStrip.Items[UnderlinedIndex] as ToolStripButton).Checked = !(styleToolStrip.Items[UnderlinedIndex] as ToolStripButton).Checked;
                 button = new ToolStripItemClickedEventArgs(styleToolStrip.Items[UnderlinedIndex]);
                 ToolBar1_ButtonClick(this, button);
                 ToolBar1_NotifyFontSelected(this, button);

@@ -129,17 +129,16 @@ namespace FarPoint.Win.Spread
                             int c = -1;
                             while ((c = model.EnumTags.NextNonEmptyColumnInRow(rows, c)) != -1)
                             {
-                                // The enumerator yields view positions, so they are turned into
-                                // model positions. Footer, column header and corner rows are used
+                                // The enumerator yields model positions, so they are turned into
+                                // view positions for the cell. Footer, column header and corner rows are used
                                 // as they are. Only row-header and data rows go through the
                                 // sheet's row mapping.
-                                int row = this._isFooterCell || this._isHeaderColumnCell || this._isCornerCell ? rows : this._sheetView.GetModelRowFromViewRow(rows);
+                                int row = this._isFooterCell || this._isHeaderColumnCell || this._isCornerCell ? rows : this._sheetView.GetViewRowFromModelRow(rows);
                                 // Row header and corner columns are used as they are. All other
                                 // columns go through the sheet's column mapping.
-                                int col = this._isHeaderRowCell || this._isCornerCell ? c : this._sheetView.GetModelColumnFromViewColumn(c);
+                                int col = this._isHeaderRowCell || this._isCornerCell ? c : this._sheetView.GetViewColumnFromModelColumn(c);
 
-                                // The result carries model coordinates, not view ones.
-                                if (tag.Equals(dataModel.GetTag(row, col)))
+                                if (tag.Equals(dataModel.GetTag(rows, c)))
                                     return new Cell(this._sheetView, row, col, this._isHeaderRowCell, this._isHeaderColumnCell, this._isCornerCell, this._isFooterCell);
                             }
                         }
@@ -157,7 +156,7 @@ namespace FarPoint.Win.Spread
                                 int c = this._isHeaderRowCell ? col : this._sheetView.GetModelColumnFromViewColumn(col);
 
                                 if (tag.Equals(dataModel.GetTag(r, c)))
-                                    return new Cell(this._sheetView, r, c, this._isHeaderRowCell, this._isHeaderColumnCell, this._isCornerCell, this._isFooterCell);
+                                    return new Cell(this._sheetView, row, col, this._isHeaderRowCell, this._isHeaderColumnCell, this._isCornerCell, this._isFooterCell);
                             }
                         }
                     }

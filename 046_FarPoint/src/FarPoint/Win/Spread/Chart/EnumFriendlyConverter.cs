@@ -47,12 +47,12 @@ namespace FarPoint.Win.Spread.Chart
                 // Check whether table is set with friendly names.
                 if (this.elementsRef != null)
                 {
-                    // The table was just prepared and is still referenced by elementsRef, so
-                    // Target is read right after the rebuild.
+                    // The table is held only weakly, so it can be collected again between the
+                    // rebuild and this read; a null Target falls through.
                     var dic = (Hashtable)this.elementsRef.Target;
                     // Keys are enum member names; a value with no entry, such as a combined flags
                     // value, gives null and falls through.
-                    var friendlyText = dic[text];
+                    var friendlyText = dic != null ? dic[text] : null;
 
                     if (friendlyText != null)
                     {
@@ -65,9 +65,9 @@ namespace FarPoint.Win.Spread.Chart
                 {
                     var instanceType = context.Instance.GetType();
                     // Property-level attributes can only be reached through the property being
-                    // edited, so this needs a PropertyDescriptor in the context.
-                    var propertyInfo = instanceType.GetProperty(context.PropertyDescriptor.Name);
-                    var attributes = propertyInfo.GetCustomAttributes(typeof(EnumFriendlyAttribute), true);
+                    // edited, so they are read only when the context has a PropertyDescriptor.
+                    var propertyInfo = context.PropertyDescriptor != null ? instanceType.GetProperty(context.PropertyDescriptor.Name) : null;
+                    var attributes = propertyInfo != null ? propertyInfo.GetCustomAttributes(typeof(EnumFriendlyAttribute), true) : new object[0];
 
                     foreach (object attribute in attributes)
                     {
@@ -185,6 +185,7 @@ namespace FarPoint.Win.Spread.Chart
                     var dic = (Hashtable)this.elementsRef.Target;
                     // Linear search by display text; when two names share a text, Hashtable order
                     // decides which one wins.
+                    if (dic != null)
                     foreach (string enumName in dic.Keys)
                     {
                         var friendlyText = (string)dic[enumName];

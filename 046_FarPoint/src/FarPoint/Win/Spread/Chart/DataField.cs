@@ -202,9 +202,8 @@ namespace FarPoint.Win.Spread.Chart
             }
 
 			this.category = category;
-			// Runs after all fields are assigned so the setter can push the setting onto them; the
-			// same reference is then stored, replacing the copy made above.
-			DataSetting = setting;
+			// Runs after all fields are assigned so the kept setting is pushed onto them.
+			SetDataSettingInternal(this.dataSetting, true);
 
 		}
 
@@ -361,7 +360,7 @@ namespace FarPoint.Win.Spread.Chart
 						if (category.Spread == null) {
 							// The category takes the spread of the first data field, falling back
 							// to the series name, only when it has none of its own.
-							RalraNo spread = this.Data.Count > 0 ? this.Data[0].Spread : null;
+							RalraNo spread = this.Data != null && this.Data.Count > 0 ? this.Data[0].Spread : null;
 							if (spread == null && this.SeriesName != null) {
 								spread = this.SeriesName.Spread;
 							}

@@ -170,17 +170,22 @@ public class SheetCellRange : CellRange, ISerializable, ISerializeSupport, ISegm
         bool fullRow = Row == -1;
         if (_sheetView != null)
         {
-            // This expansion changes this instance itself, not a copy, so after the call a -1 Row
-            // or Column on this range has been replaced by 0 and the full sheet extent.
-            if (Row == -1)
+            // A copy of this range is expanded to the full sheet extent and combined, so this
+            // instance keeps its -1 Row or Column.
+            if (Row == -1 || Column == -1)
             {
-                Row = 0;
-                RowCount = _sheetView.RowCount;
-            }
-            if (Column == -1)
-            {
-                Column = 0;
-                ColumnCount = _sheetView.ColumnCount;
+                SheetCellRange expanded = ToReference();
+                expanded._sheetName = _sheetName;
+                SheetCellRange combined = expanded.Combine(cellRange);
+                if (combined != null && fullCol)
+                {
+                    combined.Column = combined.ColumnCount = -1;
+                }
+                if (combined != null && fullRow)
+                {
+                    combined.Row = combined.RowCount = -1;
+                }
+                return combined;
             }
         }
 
@@ -315,9 +320,11 @@ public class SheetCellRange : CellRange, ISerializable, ISerializeSupport, ISegm
     [EditorBrowsableAttribute(EditorBrowsableState.Never)]
     public SheetCellRange Clone()
     {
-        // The copy is bound to the same view; a range that holds only a name and no view loses
-        // that name in the copy.
-        return new SheetCellRange(_sheetView, Row, Column, RowCount, ColumnCount);
+        // The copy is bound to the same view and carries the name, so a range that holds only a
+        // name and no view keeps it.
+        SheetCellRange copy = new SheetCellRange(_sheetView, Row, Column, RowCount, ColumnCount);
+        copy._sheetName = _sheetName;
+        return copy;
     }
     #region ISerializeSupport Members
 

@@ -212,7 +212,7 @@ namespace FarPoint.Win.Spread.Chart
 							bmp.Save(ms, cice[i], ep);
 							// The stream is rewound so the image brush reads from the start.
 							ms.Position = 0;
-							dc.DrawRectangle(new GrapeCity.Drawing.ImageBrush(ms, "image/jpeg"), null, b);
+							dc.DrawRectangle(new GrapeCity.Drawing.ImageBrush(ms, "image/png"), null, b);
 							break;
 						}
 					}
@@ -293,8 +293,7 @@ namespace FarPoint.Win.Spread.Chart
 		bool IGraphicAssociatedObject.CanExport(ExportContext context)
 		{
 			// Export is possible for the clipboard, for snapshots, or when the workbook
-			// synchronizer holds a chart under this name. Export relies on that, because it
-			// dereferences the lookup result.
+			// synchronizer holds a chart under this name.
 			return context.Clipboard
 				|| (context.Options & ExportOptions.ExportAsSpreadSnapshot) != 0
 				|| FarPoint.Excel.WorkbookSynchronizer.GetChart(Name, context) != null;
@@ -315,8 +314,9 @@ namespace FarPoint.Win.Spread.Chart
 			}
 			
 			var blipChart = FarPoint.Excel.WorkbookSynchronizer.GetChart(Name, context);
-			// Only the first element named chart in the synchronized graphic data is copied.
-			foreach (var elem in blipChart.GraphicalObject.graphicData.Any)
+			// Only the first element named chart in the synchronized graphic data is copied; a
+			// snapshot export can come here with no synchronized chart.
+			foreach (var elem in blipChart != null ? blipChart.GraphicalObject.graphicData.Any : new System.Xml.XmlElement[0])
 			{
 				// Found target chart mode
 				if (elem.LocalName == "chart")
@@ -3498,13 +3498,12 @@ namespace FarPoint.Win.Spread.Chart
 				var adapter = new ChartIndicatorAdapter(this);
 
 				adapter.CreateIndicator();
-				// The combined formula goes into _formula first, so it survives even if the setter
-				// below throws.
-				this._formula = ext.GetFormula(adapter.GetCategory()) + "," + value + "," + ext.GetFormula(adapter.CombineData());
+				// The combined formula is built from the current category and data ranges.
+				string formula = ext.GetFormula(adapter.GetCategory()) + "," + value + "," + ext.GetFormula(adapter.CombineData());
 				adapter.DestoryIndicator();
 				try
 				{
-					this.Formula = this._formula;
+					this.Formula = formula;
 					OnChanged();
 					OnPropertyChanged(this, new PropertyChangedEventArgs("SeriesNameFormula"));
 				}

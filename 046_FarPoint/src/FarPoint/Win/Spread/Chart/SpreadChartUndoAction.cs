@@ -685,15 +685,17 @@ namespace FarPoint.Win.Spread.Chart
                             // Chart events are suppressed while the clone is added so adding it
                             // raises none, and the previous setting is restored afterwards.
                             RalraNo ralraNo = (RalraNo)this.targetSheetView?.DrawingContainer?.Parent;
-                            bool suppressChartEvents = ralraNo.SuppressChartEvents;
-                            ralraNo.SuppressChartEvents = true;
+                            bool suppressChartEvents = ralraNo != null && ralraNo.SuppressChartEvents;
+                            if (ralraNo != null)
+                                ralraNo.SuppressChartEvents = true;
                             SpreadChart chartClone = (SpreadChart)this.TargetChart.Clone();
                             // The clone gets a dynamic name; the name it actually ends with is
                             // recorded for undo to find it.
                             chartClone.Name = ElementWindowless.DYNAMICNAME;
                             this.ApplyCopy(this.targetSheetView, chartClone, this.newBounds, false);
                             this.savedChartName = chartClone.Name;
-                            ralraNo.SuppressChartEvents = suppressChartEvents;
+                            if (ralraNo != null)
+                                ralraNo.SuppressChartEvents = suppressChartEvents;
                             break;
                         }
                     case ActionType.ChartModel:

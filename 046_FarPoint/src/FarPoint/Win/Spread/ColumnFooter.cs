@@ -396,7 +396,7 @@ namespace FarPoint.Win.Spread
 
         /// <summary>
         /// With a sheet skin applied, Visible is written only when it differs from the skin's
-        /// ShowColumnHeader. Without one, it is written only when it is false.
+        /// ShowColumnHeader. Without one, it is written only when it is true, as DefaultValue(false) says.
         /// </summary>
         private bool ShouldSerializeVisible()
         {
@@ -406,7 +406,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                return (!Visible);
+                return (Visible);
             }
 
         }

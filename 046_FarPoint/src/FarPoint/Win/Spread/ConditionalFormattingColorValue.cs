@@ -142,7 +142,7 @@ namespace FarPoint.Win.Spread
                     ConditionalFormattingColorValue colorValue = (ConditionalFormattingColorValue)value;
                     // The display text is the base text followed by ", [color]", for example
                     // "Number 50, [Red]", which ConvertFrom splits apart again.
-                    return string.Concat(base.ConvertTo(context, culture, value, destinationType), ", [", colorValue.ToString(), "]");
+                    return string.Concat(base.ConvertTo(context, culture, value, destinationType), ", [", new ColorConverter().ConvertToString(context, culture, colorValue.Color), "]");
                 }
                 if (destinationType == typeof(InstanceDescriptor))
                 {

@@ -967,8 +967,9 @@ namespace FarPoint.Win.Spread
                         return new ConditionalFormattingValue(CalcConvert.ToDouble(str.Substring(0, str.Length - 2).Trim()), ConditionalFormattingValueType.Percentile);
                     }
                     double result;
-                    // Invariant parsing is tried before current-culture parsing.
-                    if ((double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.InvariantInfo, out result)) || double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.CurrentInfo, out result))
+                    // Invariant parsing, without thousands separators, is tried before
+                    // current-culture parsing, so a decimal comma such as "1,5" is not read as 15.
+                    if ((double.TryParse(str, NumberStyles.Float, NumberFormatInfo.InvariantInfo, out result)) || double.TryParse(str, NumberStyles.Float | NumberStyles.AllowThousands, NumberFormatInfo.CurrentInfo, out result))
                     {
                         return new ConditionalFormattingValue(result, ConditionalFormattingValueType.Number);
                     }

@@ -897,8 +897,7 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Items are added through Add, so their rule priorities are numbered again in the order
-        /// they were loaded.
+        /// Items are added keeping the rule priorities they were saved with.
         /// </summary>
         private ConditionalFormattingModel(SerializationInfo info, StreamingContext context)
             : this()
@@ -910,7 +909,7 @@ namespace FarPoint.Win.Spread
                 for (int i = 0; i < cfCount; i++)
                 {
                     model = (ConditionalFormatting)info.GetValue("ConditionalFormattings[" + i.ToString() + "]", typeof(ConditionalFormatting));
-                    this.Add(model);
+                    this.AddFormatting(false, model, true);
                 }
             }
         }

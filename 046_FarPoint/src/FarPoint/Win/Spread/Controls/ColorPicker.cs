@@ -883,14 +883,15 @@ namespace FarPoint.Win.Spread.Controls
             }
             set
             {
-                // A null or empty array removes the existing row from its palette and leaves the
-                // colours unchanged.
+                // A null or empty array removes the existing row from its palette, so a later
+                // list builds a new row.
                 if (value == null || value.Length == 0)
                 {
                     if (_recentColors != null)
                     {
                         ColorSetSelector recentColorSelector = GetRecentColorSelector();
                         recentColorSelector.Controls.Remove(_recentColors);
+                        _recentColors = null;
                     }
                     return;
                 }

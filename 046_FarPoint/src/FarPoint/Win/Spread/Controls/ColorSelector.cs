@@ -523,10 +523,10 @@ namespace FarPoint.Win.Spread.Controls
             ToolStripDropDown d = this.Parent as ToolStripDropDown;
             if (d != null)
             {
-                // The loop stops when an owner is not itself a drop-down, which leaves d null, and
-                // then nothing is closed.
-                for (ToolStripItem ddi = d.OwnerItem; ddi != null; ddi = d?.OwnerItem)
-                    d = ddi.Owner as ToolStripDropDown;
+                // The loop stops when an owner is not itself a drop-down, leaving d at the last
+                // drop-down reached, which is closed.
+                for (ToolStripItem ddi = d.OwnerItem; ddi != null && ddi.Owner is ToolStripDropDown; ddi = d.OwnerItem)
+                    d = (ToolStripDropDown)ddi.Owner;
                 if (d != null)
                     d.Close();
             }

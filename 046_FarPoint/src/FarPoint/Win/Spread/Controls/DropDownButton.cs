@@ -269,7 +269,7 @@ namespace FarPoint.Win.Spread.Controls
 			// alone, with Shift, or with Control opens the menu, but not with Alt or Alt+Shift.
 			Keys keys = (Keys)((int)keyData & 0xFFFF);
 			Keys keys2 = (Keys)((int)keyData & 0x70000);
-			if (keys == Keys.Down && keys2 != Keys.Alt && keys2 != (Keys.Alt | Keys.Shift))
+			if (_dropDown != null && keys == Keys.Down && keys2 != Keys.Alt && keys2 != (Keys.Alt | Keys.Shift))
 			{
 				ShowDropDown();
 			}

@@ -223,7 +223,8 @@ namespace FarPoint.Win.Spread.Controls
 			IRichTextEditor editor = target as IRichTextEditor;
 			if (editor != null)
 			{
-				if (PendingComment == null)
+				Comment comment = target is RichTextBoxEx source ? source.PendingComment : PendingComment;
+				if (comment == null)
 				{
 					FarPoint.Win.Spread.Dialogs.BuiltInDialogs.FormatCells(editor);
 				}
@@ -234,7 +235,7 @@ namespace FarPoint.Win.Spread.Controls
 					// back on after it closes.
 					if (editorEx != null)
 						editorEx.SuppressFormatting = true;
-					using (FormatCells dlg = FarPoint.Win.Spread.Dialogs.BuiltInDialogs.CreateCommentFormatCells(PendingComment, true, FormatCells.FormatCellsTab.Font))
+					using (FormatCells dlg = FarPoint.Win.Spread.Dialogs.BuiltInDialogs.CreateCommentFormatCells(comment, true, FormatCells.FormatCellsTab.Font))
 					{
 						if (dlg.ShowDialog(TopLevelControl) == System.Windows.Forms.DialogResult.OK)
 						{

@@ -197,14 +197,12 @@ namespace FarPoint.Win.Spread
             {
                 return true;
             }
+            // The model column is mapped once to the view column the text is read from.
+            int viewColumn = sheetView.GetViewColumnFromModelColumn(columnIndex);
             for (int i = 0; i < filteredInRowList.Length; i++)
             {
                 int rowIndex = filteredInRowList[i];
-                // This reassigns the parameter on every pass, so from the second row on the column
-                // already mapped is mapped again. Results are correct only when view and model
-                // column order are the same.
-                columnIndex = sheetView.GetModelColumnFromViewColumn(columnIndex);
-                string text = sheetView.GetText(rowIndex, columnIndex);
+                string text = sheetView.GetText(rowIndex, viewColumn);
                 // Empty cells are skipped, so an item whose match text is empty can never appear
                 // through this loop.
                 if (text != null && text.Length > 0)

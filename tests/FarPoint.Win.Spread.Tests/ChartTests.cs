@@ -1,4 +1,8 @@
+using System.Drawing;
 using System.IO;
+using System.Text;
+using System.Xml;
+using System.Xml.Serialization;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Chart;
@@ -54,5 +58,70 @@ public class ChartTests
         var opened = (SeriesDataField)formatter.Deserialize(stream);
         Assert.Equal(EmptyValueStyle.Gaps, opened.DataSetting.EmptyValueStyle);
         Assert.True(opened.DataSetting.ShowHiddenData);
+    }
+
+    // A chart duplicated on a sheet that no control shows.
+    [Fact]
+    public void AChartIsDuplicatedAndUndoneOnASheetWithoutAControl()
+    {
+        var sheet = new SheetView();
+        sheet.SheetName = "Prices";
+        sheet.RowCount = 3;
+        sheet.ColumnCount = 2;
+        for (int r = 0; r < 3; r++)
+        {
+            sheet.SetText(r, 0, "n" + r);
+            sheet.SetValue(r, 1, 3.0 + r);
+        }
+        SpreadChart chart = sheet.AddChart(new CellRange(0, 0, 3, 2), typeof(BarSeries), 200, 150, 10, 10);
+
+        var action = new SpreadChartUndoAction(sheet, chart, new Rectangle(40, 40, 200, 150));
+        Assert.True(action.PerformUndoAction(null));
+        Assert.Equal(2, sheet.Charts.Count);
+        Assert.True(action.Undo(null));
+        Assert.Single(sheet.Charts);
+    }
+
+    // A chart data source made without a data setting (the setting is optional).
+    [Fact]
+    public void ASourceMadeWithoutASettingWritesItsXml()
+    {
+        var field = new SeriesDataField(null, "Values", "Prices!$B$1:$B$3", SegmentDataType.Number);
+        var source = new SeriesDataSource(null, null, null, new[] { field });
+
+        var text = new StringBuilder();
+        using (XmlWriter writer = XmlWriter.Create(text))
+        {
+            ((IXmlSerializable)source).WriteXml(writer);
+        }
+        Assert.Contains("emptyValueStyle", text.ToString());
+    }
+
+    // Chart ranges of whole columns, and ranges that hold only a sheet name.
+    [Fact]
+    public void CombiningWholeColumnsLeavesTheFirstRangeAsItIs()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 5;
+        sheet.ColumnCount = 4;
+        var first = new SheetCellRange(sheet, -1, 0, -1, 1);
+        var second = new SheetCellRange(sheet, -1, 1, -1, 1);
+
+        SheetCellRange combined = first.Combine(second);
+        Assert.NotNull(combined);
+        Assert.Equal(-1, combined.Row);
+        Assert.Equal(0, combined.Column);
+        Assert.Equal(2, combined.ColumnCount);
+        Assert.Equal(-1, first.Row);
+        Assert.Equal(-1, first.RowCount);
+    }
+
+    [Fact]
+    public void ACopyOfARangeWithOnlyASheetNameKeepsTheName()
+    {
+        var range = new SheetCellRange("Prices", 0, 1, 3, 1);
+        SheetCellRange copy = range.Clone();
+        Assert.Equal("Prices", copy.SheetName);
+        Assert.True(copy == range);
     }
 }

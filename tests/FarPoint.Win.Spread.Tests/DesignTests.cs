@@ -1,4 +1,6 @@
+using System.ComponentModel;
 using System.Windows.Forms;
+using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Design.Wizard;
 using Xunit;
 
@@ -37,5 +39,17 @@ public class DesignTests
     private static Button Find(Form form, string name)
     {
         return (Button)form.Controls.Find(name, true)[0];
+    }
+
+    // The column footer as the designer writes it into the form's code.
+    [Fact]
+    public void AShownFooterIsWrittenByTheDesignerAndAHiddenOneIsNot()
+    {
+        var sheet = new SheetView();
+        PropertyDescriptor visible = TypeDescriptor.GetProperties(sheet.ColumnFooter)["Visible"];
+        Assert.False(visible.ShouldSerializeValue(sheet.ColumnFooter));
+
+        sheet.ColumnFooter.Visible = true;
+        Assert.True(visible.ShouldSerializeValue(sheet.ColumnFooter));
     }
 }

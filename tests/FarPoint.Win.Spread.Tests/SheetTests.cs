@@ -194,4 +194,52 @@ public class SheetTests
         sheet.MoveRange(0, 0, 2, 1, 1, 1, false);
         Assert.Equal("mailto:someone@example.org", worksheet.GetHyperlink(2, 1).Address);
     }
+
+    // The Win grid finding a cell by its tag after the rows are sorted.
+    [Fact]
+    public void ATaggedCellIsFoundAtItsRowAfterASort()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 3;
+        sheet.ColumnCount = 2;
+        for (int row = 0; row < 3; row++)
+            sheet.SetValue(row, 0, 3 - row);
+        sheet.Cells[0, 1].Tag = "total";
+
+        Assert.True(sheet.SortRows(0, true, false));
+        Cell cell = sheet.Cells["total"];
+        Assert.NotNull(cell);
+        Assert.Equal(2, cell.Row.Index);
+        Assert.Equal("total", cell.Tag);
+    }
+
+    // A column filter's drop-down list after the columns are sorted.
+    private sealed class TextItem : DefaultFilterItem
+    {
+        public TextItem(SheetView sheet, string text) : base(sheet)
+        {
+            FilterByString = text;
+        }
+    }
+
+    [Fact]
+    public void AnItemOfAMovedColumnIsOfferedForItsText()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 3;
+        sheet.ColumnCount = 2;
+        string[] first = { "a", "b", "c" };
+        string[] second = { "x", "y", "z" };
+        for (int r = 0; r < 3; r++)
+        {
+            sheet.SetText(r, 0, first[r]);
+            sheet.SetText(r, 1, second[r]);
+        }
+        Assert.True(sheet.SortColumns(0, false));
+        Assert.Equal("x", sheet.GetText(0, 0));
+
+        // Model column 1 ("x", "y", "z") now stands in view column 0.
+        Assert.True(new TextItem(sheet, "y").ShowInDropDown(1, new[] { 0, 1, 2 }));
+        Assert.False(new TextItem(sheet, "b").ShowInDropDown(1, new[] { 0, 1, 2 }));
+    }
 }

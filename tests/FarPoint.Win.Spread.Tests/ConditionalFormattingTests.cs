@@ -1,12 +1,15 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using FarPoint.Win.Spread;
+using FarPoint.Win.Spread.Model;
 using Xunit;
 
-/// <summary>Conditional format thresholds written as text in the property grid and read back.</summary>
-public class ConditionalFormattingValueTextTests
+/// <summary>Conditional formats: thresholds written as text in the property grid and read back, and rules saved in binary form.</summary>
+public class ConditionalFormattingTests
 {
     [Fact]
     public void AColorThresholdReadsBackItsColor()
@@ -37,5 +40,27 @@ public class ConditionalFormattingValueTextTests
         {
             Thread.CurrentThread.CurrentCulture = culture;
         }
+    }
+
+    // The conditional formats of a sheet saved and read back in binary form.
+    [Fact]
+    public void RulesKeepTheirPrioritiesThroughABinarySave()
+    {
+        var model = new ConditionalFormattingModel();
+        var first = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.GreaterThan, 1, false);
+        var second = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.LessThan, 0, false);
+        model.Add(new ConditionalFormatting(new CellRange(0, 0, 2, 1), first));
+        model.Add(new ConditionalFormatting(new CellRange(0, 1, 2, 1), second));
+        first.Priority = 5;
+        second.Priority = 2;
+
+        var formatter = new BinaryFormatter();
+        var stream = new MemoryStream();
+        formatter.Serialize(stream, model);
+        stream.Position = 0;
+        var opened = (ConditionalFormattingModel)formatter.Deserialize(stream);
+
+        Assert.Equal(5, System.Linq.Enumerable.First(opened[0].Rules).Priority);
+        Assert.Equal(2, System.Linq.Enumerable.First(opened[1].Rules).Priority);
     }
 }

@@ -136,11 +136,6 @@ internal class CheckListFilterItem : FarPoint.Win.Spread.BaseFilterItem, IFilter
 		} else if (useRowUsed) {
 			rowUsedSupport = (FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport)dataModel;
 		}
-		// With IsRowUsed the loop also advances before checking, so it starts one row before
-		// startRow as well.
-		if (!useNextRow && useRowUsed) {
-			row = startRow - 1;
-		}
 		FarPoint.Win.Spread.Model.IOptimizedFilterStyleModel filterStyleModel = sheetView.StyleModel as FarPoint.Win.Spread.Model.IOptimizedFilterStyleModel;
 		bool hasFilterStyleModel = filterStyleModel != null;
 		bool sortResult = sheetView.HasHorizontalGridLines;

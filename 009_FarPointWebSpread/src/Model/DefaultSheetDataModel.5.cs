@@ -272,6 +272,9 @@ namespace FarPoint.Web.Spread.Model
 
             // move dependent formulas
 
+            // Overlapping blocks cannot be swapped, so the call returns with nothing else done.
+            // The check reads -1 as the whole span, so it runs before the -1 branches below
+            // unlink expressions or exchange row or column formulas.
             int checkRow = (fromRow == -1) ? 0 : fromRow;
             int checkTargetRow = (toRow == -1) ? 0 : toRow;
             int checkRowCount = (fromRow == -1) ? this.rowCount : rowCount;
@@ -321,20 +324,6 @@ namespace FarPoint.Web.Spread.Model
                 fromColumn = 0;
                 toColumn = 0;
                 columnCount = this.columnCount;
-            }
-
-            // Overlapping blocks cannot be swapped, so the call returns with nothing else done.
-            // Whole-row and whole-column swaps that overlap were already turned away before the
-            // -1 branches, so nothing has been unlinked or exchanged for them.
-            if ((fromColumn <= toColumn) && (toColumn < fromColumn + columnCount) &&
-                (fromRow <= toRow) && (toRow < fromRow + rowCount))
-            {
-                return;
-            }
-            if ((toColumn <= fromColumn) && (fromColumn < toColumn + columnCount) &&
-                (toRow <= fromRow) && (fromRow < toRow + rowCount))
-            {
-                return;
             }
 
             if ((GetDataView() != null) || (GetListSource() != null))

@@ -1306,6 +1306,8 @@ namespace FarPoint.Win.Spread.Model
                 if (rowCount2 == 0 || columnCount2 == 0)
                     return;
 
+                // Overlapping ranges are not swapped. The check reads -1 as the whole span, so it runs
+                // before the row or column formulas are touched below.
                 int checkRow = fromRow == -1 ? 0 : fromRow;
                 int checkToRow = toRow == -1 ? 0 : toRow;
                 int checkRowCount = fromRow == -1 ? rowCount2 : rowCount;
@@ -1352,12 +1354,6 @@ namespace FarPoint.Win.Spread.Model
                     columnCount = columnCount2;
                 }
 
-                // Overlapping ranges are not swapped. Whole-row and whole-column swaps that overlap
-                // were already turned away before the row or column formulas were touched.
-                if (fromColumn <= toColumn && toColumn < fromColumn + columnCount && fromRow <= toRow && toRow < fromRow + rowCount)
-                    return;
-                if (toColumn <= fromColumn && fromColumn < toColumn + columnCount && toRow <= fromRow && fromRow < toRow + rowCount)
-                    return;
                 if (GetDataView() != null || GetListSource() != null)
                 {
                     // Both ranges are buffered before any write, so each side receives the other's

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
-using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -39,16 +38,6 @@ namespace FarPoint.Excel.Tests
             }
         }
 
-        private static T SaveAndOpen<T>(T host) where T : WorkbookHost, new()
-        {
-            MemoryStream file = new MemoryStream();
-            Assert.True(new ExcelFileHandler(host).Save(file, ExcelSaveFlags.NoFlagsSet));
-            file.Position = 0;
-            T read = new T();
-            Assert.True(new ExcelFileHandler(read).Open(null, file, null, -1, ExcelOpenFlags.NoFlagsSet, null));
-            return read;
-        }
-
         [Fact]
         public void AListOfNoItemsKeepsItsCells()
         {
@@ -56,7 +45,7 @@ namespace FarPoint.Excel.Tests
             ListHost host = new ListHost { Items = new string[0], Range = new[] { 3, 4, 2, 2 } };
             host.AddSheet("Plan")[0, 0].Value = "Item";
 
-            ListHost read = SaveAndOpen(host);
+            ListHost read = WorkbookJobs.SaveAndOpen(host, ExcelSaveFlags.NoFlagsSet);
 
             Assert.Equal(new[] { new Point(2, 3), new Point(2, 4) }, read.ReadLists.Keys.OrderBy(p => p.Y));
             Assert.All(read.ReadLists.Values, items => Assert.Equal(new[] { "" }, items));
@@ -74,7 +63,7 @@ namespace FarPoint.Excel.Tests
             sheet[0, 0].Value = "abc";
             sheet[0, 0].Style = 0;
 
-            WorkbookHost read = SaveAndOpen(host);
+            WorkbookHost read = WorkbookJobs.SaveAndOpen(host, ExcelSaveFlags.NoFlagsSet);
 
             Assert.Equal(readingOrder, read.ReadXFs[read.Sheets.Single().Find(0, 0).Style].ReadingOrder);
         }

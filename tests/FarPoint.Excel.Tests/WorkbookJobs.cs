@@ -31,12 +31,12 @@ namespace FarPoint.Excel.Tests
             return host;
         }
 
-        private static WorkbookHost SaveAndOpen(WorkbookHost host, ExcelSaveFlags flags)
+        internal static T SaveAndOpen<T>(T host, ExcelSaveFlags flags) where T : WorkbookHost, new()
         {
             MemoryStream file = new MemoryStream();
             Assert.True(new ExcelFileHandler(host).Save(file, flags));
             file.Position = 0;
-            WorkbookHost read = new WorkbookHost();
+            T read = new T();
             Assert.True(new ExcelFileHandler(read).Open(null, file, null, -1, ExcelOpenFlags.NoFlagsSet, null));
             return read;
         }

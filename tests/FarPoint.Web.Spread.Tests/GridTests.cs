@@ -98,7 +98,7 @@ namespace FarPoint.Web.Spread.Tests
 
     public class GridExcelSheetTests
     {
-        private static SheetView Reopened(RalraNo spread, ExcelSaveFlags flags)
+        internal static SheetView Reopened(RalraNo spread, ExcelSaveFlags flags)
         {
             var file = new MemoryStream();
             Assert.True(spread.SaveExcel(file, flags, null));

@@ -9,16 +9,6 @@ namespace FarPoint.Web.Spread.Tests
     /// <summary>Cases for the reviewed mends of the web grid's files (issue 48).</summary>
     public class ReviewMendsATests
     {
-        private static SheetView Reopened(RalraNo spread, ExcelSaveFlags flags)
-        {
-            var file = new MemoryStream();
-            Assert.True(spread.SaveExcel(file, flags, null));
-            var opened = new RalraNo();
-            opened.Sheets.Add(new SheetView());
-            Assert.True(opened.OpenExcel(new MemoryStream(file.ToArray())));
-            return opened.Sheets[0];
-        }
-
         private static RalraNo GridOf(out SheetView sheet)
         {
             var spread = new RalraNo();
@@ -34,7 +24,7 @@ namespace FarPoint.Web.Spread.Tests
             sheet.SetValue(0, 0, 1);
             sheet.DefaultColumnWidth = 150;
 
-            Assert.Equal(150, Reopened(spread, ExcelSaveFlags.UseOOXMLFormat).DefaultColumnWidth);
+            Assert.Equal(150, GridExcelSheetTests.Reopened(spread, ExcelSaveFlags.UseOOXMLFormat).DefaultColumnWidth);
         }
 
         [Fact]
@@ -43,7 +33,7 @@ namespace FarPoint.Web.Spread.Tests
             RalraNo spread = GridOf(out SheetView sheet);
             sheet.SetValue(0, 0, CalcError.Number);
 
-            Assert.Equal(CalcError.Number, Reopened(spread, ExcelSaveFlags.NoFlagsSet).GetValue(0, 0));
+            Assert.Equal(CalcError.Number, GridExcelSheetTests.Reopened(spread, ExcelSaveFlags.NoFlagsSet).GetValue(0, 0));
         }
 
         [Fact]
@@ -52,7 +42,7 @@ namespace FarPoint.Web.Spread.Tests
             RalraNo spread = GridOf(out SheetView sheet);
             sheet.SetValue(0, 0, TimeSpan.FromHours(12));
 
-            Assert.Equal(0.5, Convert.ToDouble(Reopened(spread, ExcelSaveFlags.UseOOXMLFormat | ExcelSaveFlags.DataOnly).GetValue(0, 0)));
+            Assert.Equal(0.5, Convert.ToDouble(GridExcelSheetTests.Reopened(spread, ExcelSaveFlags.UseOOXMLFormat | ExcelSaveFlags.DataOnly).GetValue(0, 0)));
         }
 
         [Fact]

@@ -195,15 +195,22 @@ public class SheetTests
         Assert.Equal("mailto:someone@example.org", worksheet.GetHyperlink(2, 1).Address);
     }
 
-    // The Win grid finding a cell by its tag after the rows are sorted.
-    [Fact]
-    public void ATaggedCellIsFoundAtItsRowAfterASort()
+    // Three rows counting down (3, 2, 1) in column 0, so an ascending sort moves row 0 to row 2.
+    private static SheetView RowsCountingDown()
     {
         var sheet = new SheetView();
         sheet.RowCount = 3;
         sheet.ColumnCount = 2;
         for (int row = 0; row < 3; row++)
             sheet.SetValue(row, 0, 3 - row);
+        return sheet;
+    }
+
+    // The Win grid finding a cell by its tag after the rows are sorted.
+    [Fact]
+    public void ATaggedCellIsFoundAtItsRowAfterASort()
+    {
+        var sheet = RowsCountingDown();
         sheet.Cells[0, 1].Tag = "total";
 
         Assert.True(sheet.SortRows(0, true, false));
@@ -211,6 +218,20 @@ public class SheetTests
         Assert.NotNull(cell);
         Assert.Equal(2, cell.Row.Index);
         Assert.Equal("total", cell.Tag);
+    }
+
+    // The Win grid's row formula after the rows are sorted.
+    [Fact]
+    public void ARowFormulaIsReadAtItsRowAfterASort()
+    {
+        var sheet = RowsCountingDown();
+        sheet.Rows[0].Formula = "2+4";
+        string formula = sheet.Rows[0].Formula;
+        Assert.NotEqual(string.Empty, formula);
+
+        Assert.True(sheet.SortRows(0, true, false));
+        Assert.Equal(formula, sheet.Rows[2].Formula);
+        Assert.Equal(string.Empty, sheet.Rows[0].Formula);
     }
 
     // A column filter's drop-down list after the columns are sorted.

@@ -29,17 +29,18 @@ public class EditorTests
         }
     }
 
-    // The date cell's calendar dialog titles itself with the date it shows, in the cell type's calendar format.
-    [Fact]
-    public void CalendarTitleShowsItsDate()
+    // The title of a date cell's calendar dialog showing 5 March 2024, the cell type made, set and read under en-US.
+    private static string CalendarTitle(System.Action<DateTimeCellType> set)
     {
         System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
         System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
         try
         {
-            GeneralEditor editor = (GeneralEditor)new DateTimeCellType().GetEditorControl(new Appearance(), 1f);
+            DateTimeCellType date = new DateTimeCellType();
+            set(date);
+            GeneralEditor editor = (GeneralEditor)date.GetEditorControl(new Appearance(), 1f);
             editor.SubEditor.SetValue(new System.DateTime(2024, 3, 5));
-            Assert.Equal("Tuesday, March 5, 2024", ((Form)editor.SubEditor).Text);
+            return ((Form)editor.SubEditor).Text;
         }
         finally
         {
@@ -47,25 +48,20 @@ public class EditorTests
         }
     }
 
+    // The date cell's calendar dialog titles itself with the date it shows, in the cell type's calendar format.
+    [Fact]
+    public void CalendarTitleShowsItsDate()
+    {
+        Assert.Equal("Tuesday, March 5, 2024", CalendarTitle(date => { }));
+    }
+
     // Calendar month names given short of a year are left out, as the day names are: the calendar still opens,
     // with the culture's month names.
     [Fact]
     public void CalendarOpensWithTooFewMonthNames()
     {
-        System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
-        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
-        try
-        {
-            DateTimeCellType date = new DateTimeCellType();
-            date.SetCalendarText(null, new[] { "Jan", "Feb" }, null, null, "OK", "Cancel", "Today");
-            GeneralEditor editor = (GeneralEditor)date.GetEditorControl(new Appearance(), 1f);
-            editor.SubEditor.SetValue(new System.DateTime(2024, 3, 5));
-            Assert.Equal("Tuesday, March 5, 2024", ((Form)editor.SubEditor).Text);
-        }
-        finally
-        {
-            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
-        }
+        Assert.Equal("Tuesday, March 5, 2024",
+            CalendarTitle(date => date.SetCalendarText(null, new[] { "Jan", "Feb" }, null, null, "OK", "Cancel", "Today")));
     }
 
     [Fact]

@@ -20,8 +20,8 @@ public class ChartTests
         Assert.Equal("Prices!$A$1:$A$3", ((SeriesDataField)series.CategoryNames.DataSource).Formula);
     }
 
-    [Fact]
-    public void ChartOverCellsSavesAndOpensWithTheSheet()
+    // The sheet "Prices": three rows of a name and a price, the cells the charts are made over.
+    private static SheetView PriceSheet()
     {
         var sheet = new SheetView();
         sheet.SheetName = "Prices";
@@ -33,6 +33,13 @@ public class ChartTests
             sheet.SetText(r, 0, names[r]);
             sheet.SetValue(r, 1, 3.0 + r);
         }
+        return sheet;
+    }
+
+    [Fact]
+    public void ChartOverCellsSavesAndOpensWithTheSheet()
+    {
+        var sheet = PriceSheet();
 
         SpreadChart chart = sheet.AddChart(new CellRange(0, 0, 3, 2), typeof(BarSeries), 200, 150, 10, 10);
         Assert.Same(chart, Assert.Single(sheet.Charts));
@@ -64,15 +71,7 @@ public class ChartTests
     [Fact]
     public void AChartIsDuplicatedAndUndoneOnASheetWithoutAControl()
     {
-        var sheet = new SheetView();
-        sheet.SheetName = "Prices";
-        sheet.RowCount = 3;
-        sheet.ColumnCount = 2;
-        for (int r = 0; r < 3; r++)
-        {
-            sheet.SetText(r, 0, "n" + r);
-            sheet.SetValue(r, 1, 3.0 + r);
-        }
+        var sheet = PriceSheet();
         SpreadChart chart = sheet.AddChart(new CellRange(0, 0, 3, 2), typeof(BarSeries), 200, 150, 10, 10);
 
         var action = new SpreadChartUndoAction(sheet, chart, new Rectangle(40, 40, 200, 150));

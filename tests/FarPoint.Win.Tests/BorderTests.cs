@@ -21,6 +21,19 @@ public class BorderTests
         return a.ToArgb() == b.ToArgb();
     }
 
+    // The border the editor, opened on the given one, hands out when its Apply button is clicked.
+    private static IBorder Applied(IBorder border)
+    {
+        IBorder applied = null;
+        using (BorderEditorUI ui = new BorderEditorUI(border))
+        {
+            ui.ApplyChanged += (s, e) => applied = e.Border;
+            ui.Show();
+            ((System.Windows.Forms.Button)ui.Controls["ApplyButton"]).PerformClick();
+        }
+        return applied;
+    }
+
     [Fact]
     public void BevelLineCompoundAndComplexBordersPaintTheirEdges()
     {
@@ -59,22 +72,9 @@ public class BorderTests
             Assert.True(Same(Color.Red, bmp.GetPixel(1, 1)));
             Assert.True(Same(Color.White, bmp.GetPixel(6, 6)));
         }
-        IBorder applied = null;
-        using (BorderEditorUI ui = new BorderEditorUI(new LineBorder(Color.Red, 2)))
-        {
-            ui.ApplyChanged += (s, e) => applied = e.Border;
-            ui.Show();
-            ((System.Windows.Forms.Button)ui.Controls["ApplyButton"]).PerformClick();
-        }
-        Assert.Equal(new LineBorder(Color.Red, 2), applied);
+        Assert.Equal(new LineBorder(Color.Red, 2), Applied(new LineBorder(Color.Red, 2)));
         CompoundBorder lines = new CompoundBorder(new LineBorder(Color.Red, 1), new LineBorder(Color.Green, 2));
-        using (BorderEditorUI ui = new BorderEditorUI(lines))
-        {
-            ui.ApplyChanged += (s, e) => applied = e.Border;
-            ui.Show();
-            ((System.Windows.Forms.Button)ui.Controls["ApplyButton"]).PerformClick();
-        }
-        Assert.Equal(lines, applied);
+        Assert.Equal(lines, Applied(lines));
     }
 
     [Fact]

@@ -89,40 +89,38 @@ namespace BRASATEC.Legacy.Tests
             }
         }
 
-        [Fact]
-        public void ChoToChsReadsAHeaderlessFileWhoseFirstRowLeavesAnAllocationBlank()
+        /// <summary>
+        /// Converts the study with an allocation file of the given lines, read in the given culture (the
+        /// invariant one if none), and gives the first respondent's allocations from the .chs file written.
+        /// </summary>
+        private static IEnumerable<double> FirstRespondentsAllocations(CultureInfo culture, params string[] allocationLines)
         {
             using (StudyFiles files = new StudyFiles())
             {
                 string strCho = files.Write("study.cho", Cho("0"));
-                string strCsv = files.Write("alloc.csv", "101,70,,40,60", "102,100,0,50,50");
+                string strCsv = files.Write("alloc.csv", allocationLines);
                 string strChs = Path.Combine(files.Folder, "study.chs");
 
-                Assert.Equal(string.Format("The file '{0}' has been written successfully.", strChs), Convert("ChoToChs", strCho, strCsv));
+                Assert.Equal(string.Format("The file '{0}' has been written successfully.", strChs), Convert("ChoToChs", strCho, strCsv, culture));
                 LegacyChoFile chs = LegacyChoFile.OpenFile(strChs);
                 CBCRespondent resp;
                 Assert.True(chs.ReadNextRespondent(out resp));
                 chs.Close();
-                Assert.Equal(new[] { 70.0, 0, 40, 60 }, resp.Tasks.SelectMany(t => t.Responses));
+                return resp.Tasks.SelectMany(t => t.Responses).ToList();
             }
+        }
+
+        [Fact]
+        public void ChoToChsReadsAHeaderlessFileWhoseFirstRowLeavesAnAllocationBlank()
+        {
+            Assert.Equal(new[] { 70.0, 0, 40, 60 }, FirstRespondentsAllocations(null, "101,70,,40,60", "102,100,0,50,50"));
         }
 
         [Fact]
         public void ChoToChsReadsTheAllocationsInTheChosenLocale()
         {
-            using (StudyFiles files = new StudyFiles())
-            {
-                string strCho = files.Write("study.cho", Cho("0"));
-                string strCsv = files.Write("alloc.csv", "Resp;T1C1;T1C2;T2C1;T2C2", "101;70,5;29,5;40;60", "102;100;0;50;50");
-                string strChs = Path.Combine(files.Folder, "study.chs");
-
-                Assert.Equal(string.Format("The file '{0}' has been written successfully.", strChs), Convert("ChoToChs", strCho, strCsv, new CultureInfo("de-DE")));
-                LegacyChoFile chs = LegacyChoFile.OpenFile(strChs);
-                CBCRespondent resp;
-                Assert.True(chs.ReadNextRespondent(out resp));
-                chs.Close();
-                Assert.Equal(new[] { 70.5, 29.5, 40, 60 }, resp.Tasks.SelectMany(t => t.Responses));
-            }
+            Assert.Equal(new[] { 70.5, 29.5, 40, 60 },
+                FirstRespondentsAllocations(new CultureInfo("de-DE"), "Resp;T1C1;T1C2;T2C1;T2C2", "101;70,5;29,5;40;60", "102;100;0;50;50"));
         }
 
         [Fact]

@@ -24,8 +24,6 @@ namespace FarPoint.Win.Spread.Chart
         {
             bool isVisible = false;
 
-            bool hasRows = false;
-            bool hasColumns = false;
             bool seriesRows = false;
             bool seriesColumns = false;
 
@@ -45,13 +43,13 @@ namespace FarPoint.Win.Spread.Chart
                 columnCount = sheetView.ColumnCount;
             }
 
-            bool hasSheetCellRange = false;
-
             foreach (SeriesDataField dataField in seriesDataSource.Data)
             {
                 if (dataField != null && dataField.Segments != null)
                 {
-                    hasRows = hasColumns = hasSheetCellRange = false;
+                    bool hasRows = false;
+                    bool hasColumns = false;
+                    bool hasSheetCellRange = false;
                     foreach (ISegmentData segmentData in dataField.Segments)
                     {
                         if (segmentData is ArraySegmentData)
@@ -122,20 +120,17 @@ namespace FarPoint.Win.Spread.Chart
                 }
             }
 
-            hasRows = seriesRows;
-            hasColumns = seriesColumns;
-
-            // hasRows and hasColumns hold what any of the fields found. When
+            // seriesRows and seriesColumns hold what any of the fields found. When
             // there are several fields and the first one is hidden, the whole series counts as
             // hidden no matter what later fields found.
             if (seriesDataSource.Data.Count > 1 && !seriesDataSource.Data[0].Visible)
             {
-                hasColumns = hasRows = false;
+                seriesColumns = seriesRows = false;
             }
 
             // With ShowHiddenData on, hidden rows and columns do not hide the series, so only the
             // series' own Visible flag counts.
-            isVisible = seriesDataSource.DataSetting != null && seriesDataSource.DataSetting.ShowHiddenData ? series.Visible : series.Visible && hasRows && hasColumns;
+            isVisible = seriesDataSource.DataSetting != null && seriesDataSource.DataSetting.ShowHiddenData ? series.Visible : series.Visible && seriesRows && seriesColumns;
 
             return isVisible;
         }

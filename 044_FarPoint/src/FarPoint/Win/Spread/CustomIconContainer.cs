@@ -294,14 +294,11 @@ namespace FarPoint.Win.Spread
                     case XmlNodeType.Text:
                         if (isName)
                         {
-                            if (reader.HasValue)
-                            {
-                                // The name's text becomes the key, and its position in the list
-                                // becomes its index.
-                                string key = reader.Value;
-                                _names.Add(key);
-                                _indexes[key] = _names.Count - 1;
-                            }
+                            // The name's text becomes the key, and its position in the list
+                            // becomes its index.
+                            string key = reader.Value;
+                            _names.Add(key);
+                            _indexes[key] = _names.Count - 1;
                         }
                         break;
                 }

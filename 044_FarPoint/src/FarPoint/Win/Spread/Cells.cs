@@ -115,14 +115,14 @@ namespace FarPoint.Win.Spread
                             int col = -1;
                             while ((col = defaultSheete.EnumTags.NextNonEmptyColumnInRow(row, col)) != -1)
                             {
-                                // The footer, column header and corner use the row index as it
-                                // stands, and the row header, corner and data area use the column
-                                // index as it stands. Every other index goes from model to view
-                                // order, so a sorted or moved row still returns its own cell.
-                                int r = (_footer || _colHeader || _corner) ? row : _sheetView.GetViewRowFromModelRow(row);
-                                int c = (_rowHeader || _corner) ? col : _sheetView.GetViewColumnFromModelColumn(col);
                                 if (tag.Equals(model.GetTag(row, col)))
                                 {
+                                    // The footer, column header and corner use the row index as it
+                                    // stands, and the row header, corner and data area use the
+                                    // column index as it stands. Every other index goes from model to
+                                    // view order, so a sorted or moved row still returns its own cell.
+                                    int r = (_footer || _colHeader || _corner) ? row : _sheetView.GetViewRowFromModelRow(row);
+                                    int c = (_rowHeader || _corner) ? col : _sheetView.GetViewColumnFromModelColumn(col);
                                     return new Cell(_sheetView, r, c, _rowHeader, _colHeader, _corner, _footer);
                                 }
                             }

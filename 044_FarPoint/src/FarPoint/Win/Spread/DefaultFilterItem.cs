@@ -207,26 +207,14 @@ namespace FarPoint.Win.Spread
             {
                 return items;
             }
+            // Every path, IOptimizedEnumerationSupport included, advances before reading, so the
+            // scan starts at -1. For example, NextNonEmptyRow(-1) returns the first used row.
             int modelRow = -1;
             object val = null;
             bool a_ = false;
             // When the sheet is bound to a DataSource, the optimized enumeration paths are skipped
             // and every row is walked.
             a_ = this.OwnerSheet.DataSource != null;
-            if (!a_)
-            {
-
-                if (this.OwnerSheet.DataModel as FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport2 == null)
-                {
-                    if (this.OwnerSheet.DataModel as FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport != null)
-                    {
-                        // Every path, IOptimizedEnumerationSupport included, advances before
-                        // reading, so the scan starts at -1. For example, NextNonEmptyRow(-1)
-                        // returns the first used row.
-                        modelRow = -1;
-                    }
-                }
-            }
             int modelRowCount = this.OwnerSheet.RowCount;
             // For an unbound worksheet model, an enumerator over the single column range walks
             // only stored cells, and its Current value is used in place of GetValue.

@@ -241,8 +241,8 @@ class ConditionalFilterItem : BaseFilterItem, IListFilterItem, IFilterItem, IClo
         {
             return null;
         }
-        // row starts one before start because the plain path increments before using it. endRow is
-        // one past the last row, as an exclusive bound.
+        // row starts one before start because every path, the IsRowUsed one included, increments
+        // before using it. endRow is one past the last row, as an exclusive bound.
         int row = start - 1;
         int endRow = end + 1;
         List<int> matchedRows = new List<int>();
@@ -334,12 +334,6 @@ class ConditionalFilterItem : BaseFilterItem, IListFilterItem, IFilterItem, IClo
 
 
 
-        // The IsRowUsed path begins at start - 1 like the other paths, because it also increments
-        // before testing a row.
-        if (!isro && isronf)
-        {
-            row = start - 1;
-        }
         while (true)
         {
             // This saves the last row examined, so the loop can tell which rows were skipped.

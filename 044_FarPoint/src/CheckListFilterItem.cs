@@ -257,8 +257,8 @@ internal class CheckListFilterItem : BaseFilterItem, IListFilterItem, IFilterIte
 		{
 			return null;
 		}
-		// Starts one row before the first, because the next-non-empty search and the plain counter
-		// both step past the current row first.
+		// Starts one row before the first, because the next-non-empty search, the used-row walk
+		// and the plain counter all step past the current row first.
 		int row = startRow - 1;
 		int rowLimit = endRow + 1;
 		int viewColumn = -1;
@@ -276,12 +276,6 @@ internal class CheckListFilterItem : BaseFilterItem, IListFilterItem, IFilterIte
 		else if (useRowUsed)
 		{
 			rowUsage = (IOptimizedEnumerationSupport)dataModel;
-		}
-		// The IsRowUsed path also steps past the current row first, so it starts one row before
-		// the first as well.
-		if (!useNextNonEmpty && useRowUsed)
-		{
-			row = startRow - 1;
 		}
 		IOptimizedFilterStyleModel filterStyleModel = OwnerSheet.StyleModel as IOptimizedFilterStyleModel;
 		bool hasFilterStyleModel = filterStyleModel != null;

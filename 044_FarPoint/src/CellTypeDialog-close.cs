@@ -344,7 +344,6 @@ internal partial class CellTypeDialog : Form {
             if ((type5.Calendar is JapaneseCalendar) && (type5.MinimumDate < type5.Calendar.MinSupportedDateTime)) {
                 type5.MinimumDate = type5.Calendar.MinSupportedDateTime;
             }
-            type5.MinimumTime = this.DateTimePicker1.Value.TimeOfDay;
             type5.SpinButton = this.CheckBox73.Checked;
             type5.SimpleEdit = this.CheckBox80.Checked;
             type5.StringTrim = (StringTrimming)this.ComboBox77.SelectedIndex;

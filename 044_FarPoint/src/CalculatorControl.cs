@@ -1294,15 +1294,15 @@ internal class CalculatorControl : ControlBase
 			{
 				entryValue = Math.Ceiling(entryValue / 10.0);
 			}
-		}
-		// Removing a fraction digit lowers the precision. When the last fraction digit is gone,
-		// the state returns to Idle and the number is again an integer entry.
-		if ((state == CalcState.Idle || state == CalcState.DecimalEntry) && decimalPlaces > 0)
-		{
-			decimalPlaces--;
-			if (decimalPlaces == 0)
+			// Removing a fraction digit lowers the precision. When the last fraction digit is
+			// gone, the state returns to Idle and the number is again an integer entry.
+			if (decimalPlaces > 0)
 			{
-				state = CalcState.Idle;
+				decimalPlaces--;
+				if (decimalPlaces == 0)
+				{
+					state = CalcState.Idle;
+				}
 			}
 		}
 		UpdateDisplay(state);

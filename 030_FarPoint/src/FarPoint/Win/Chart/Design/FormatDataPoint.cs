@@ -342,8 +342,7 @@ namespace FarPoint.Win.Chart.Design
             // HighLowBar creates its editors and panels together, only on the first call, so the
             // editors wired by SetupEventListeners are kept after a series change.
             this.Text = DefaultResources.FormatHighLowBarDataPoint;
-            bool create = this._topBevelEditor == null;
-            if (create)
+            if (this._topBevelEditor == null)
             {
                 // bevel
                 this._topBevelEditor = new BevelEditor();
@@ -360,6 +359,11 @@ namespace FarPoint.Win.Chart.Design
                 this._barBorder = new BorderedPanel();
                 this._topBevel = new BorderedPanel();
                 this._barFill = new BorderedPanel();
+
+                this.AddPropertyPanel(this._bottomBevel, this._bottomBevelEditor, DefaultResources.BottomBevel);
+                this.AddPropertyPanel(this._barBorder, this._barBorderEditor, DefaultResources.BarBorder);
+                this.AddPropertyPanel(this._topBevel, this._topBevelEditor, DefaultResources.TopBevel);
+                this.AddPropertyPanel(this._barFill, this._barFillEditor, DefaultResources.BarFill);
             }
 
             // add the labels to the list box
@@ -368,14 +372,6 @@ namespace FarPoint.Win.Chart.Design
                         DefaultResources.BottomBevel,
                         DefaultResources.BarBorder,
                         DefaultResources.BarFill});
-
-            if (create)
-            {
-                this.AddPropertyPanel(this._bottomBevel, this._bottomBevelEditor, DefaultResources.BottomBevel);
-                this.AddPropertyPanel(this._barBorder, this._barBorderEditor, DefaultResources.BarBorder);
-                this.AddPropertyPanel(this._topBevel, this._topBevelEditor, DefaultResources.TopBevel);
-                this.AddPropertyPanel(this._barFill, this._barFillEditor, DefaultResources.BarFill);
-            }
 
             // update the properties from the series
 

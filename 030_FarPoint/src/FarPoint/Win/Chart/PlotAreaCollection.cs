@@ -440,11 +440,10 @@ namespace FarPoint.Win.Chart
 				EventHandler newHandler;
 				do
 				{
-					handler = _changed;
 					newHandler = (EventHandler)System.Delegate.Combine(handler, value);
 				}
-				while (handler != System.Threading.Interlocked.CompareExchange(
-					ref _changed, newHandler, handler));
+				while (handler != (handler = System.Threading.Interlocked.CompareExchange(
+					ref _changed, newHandler, handler)));
 			}
 			remove
 			{
@@ -452,11 +451,10 @@ namespace FarPoint.Win.Chart
 				EventHandler newHandler;
 				do
 				{
-					handler = _changed;
 					newHandler = (EventHandler)System.Delegate.Remove(handler, value);
 				}
-				while (handler != System.Threading.Interlocked.CompareExchange(
-					ref _changed, newHandler, handler));
+				while (handler != (handler = System.Threading.Interlocked.CompareExchange(
+					ref _changed, newHandler, handler)));
 			}
 		}
 
@@ -499,11 +497,10 @@ namespace FarPoint.Win.Chart
 				ListChangedEventHandler newHandler;
 				do
 				{
-					handler = _listChanged;
 					newHandler = (ListChangedEventHandler)System.Delegate.Combine(handler, value);
 				}
-				while (handler != System.Threading.Interlocked.CompareExchange(
-					ref _listChanged, newHandler, handler));
+				while (handler != (handler = System.Threading.Interlocked.CompareExchange(
+					ref _listChanged, newHandler, handler)));
 			}
 			remove
 			{
@@ -511,11 +508,10 @@ namespace FarPoint.Win.Chart
 				ListChangedEventHandler newHandler;
 				do
 				{
-					handler = _listChanged;
 					newHandler = (ListChangedEventHandler)System.Delegate.Remove(handler, value);
 				}
-				while (handler != System.Threading.Interlocked.CompareExchange(
-					ref _listChanged, newHandler, handler));
+				while (handler != (handler = System.Threading.Interlocked.CompareExchange(
+					ref _listChanged, newHandler, handler)));
 			}
 		}
 

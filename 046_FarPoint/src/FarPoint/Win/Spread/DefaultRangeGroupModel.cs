@@ -327,11 +327,10 @@ namespace FarPoint.Win.Spread
 		/// </summary>
 		internal virtual void ExpandsInternal(int index, bool isRowGroup, bool expand, bool notifyGroups)
 		{
-			ArrayList collapsedStates = null;
 			ArrayList changingGroups = null;
 			if (notifyGroups)
 			{
-				changingGroups = GetChangingGroups(index, 1, isRowGroup, expand, ref collapsedStates);
+				changingGroups = GetChangingGroups(index, 1, isRowGroup, expand);
 			}
 			SortedList collapsed = isRowGroup ? rowCollapsed : columnCollapsed;
 			bool changed = false;
@@ -372,12 +371,10 @@ namespace FarPoint.Win.Spread
 		/// <summary>
 		/// Collects the groups lying wholly inside the span whose state differs from the target
 		/// state. When expanding, it also adds every ancestor not yet Expanded, because expanding a
-		/// child has to open the parents too. It also fills collapsedStates with a snapshot of the
-		/// span taken before any change, for use in later diffs.
+		/// child has to open the parents too.
 		/// </summary>
-		private ArrayList GetChangingGroups(int startIndex, int count, bool isRowGroup, bool expand, ref ArrayList collapsedStates)
+		private ArrayList GetChangingGroups(int startIndex, int count, bool isRowGroup, bool expand)
 		{
-			collapsedStates = GetCollapsedStates(startIndex, startIndex + count - 1, isRowGroup);
 			int groupLevels = GetGroupLevels(isRowGroup);
 			int endExclusive = startIndex + count;
 			ArrayList groups = new ArrayList();
@@ -430,11 +427,10 @@ namespace FarPoint.Win.Spread
 		/// </summary>
 		internal virtual void ExpandsInternal(int startIndex, int count, bool isRowGroup, bool expand, bool notifyGroups)
 		{
-			ArrayList collapsedStates = null;
 			ArrayList changingGroups = null;
 			if (notifyGroups)
 			{
-				changingGroups = GetChangingGroups(startIndex, count, isRowGroup, expand, ref collapsedStates);
+				changingGroups = GetChangingGroups(startIndex, count, isRowGroup, expand);
 			}
 			bool wasUpdating = IsUpdating;
 			IsUpdating = true;

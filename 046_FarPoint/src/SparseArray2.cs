@@ -1738,13 +1738,15 @@ class SparseArray2 : ISerializable, IDeserializationCallback {
                 for (packedTotal = 0; packedTotal < total && this.savedIndexes[packedTotal] < UnpackedLimit; ++packedTotal)
                 ;
 
-                EnsurePackedCapacity(packedTotal > 0 ? this.savedIndexes[packedTotal - 1] + 1 : 0);
+                // The dense part reaches one past the last index below the limit.
+                int packedLength = packedTotal > 0 ? this.savedIndexes[packedTotal - 1] + 1 : 0;
+                EnsurePackedCapacity(packedLength);
 
                 for (index = 0; index < packedTotal; ++index)
                     this.PackedValues[this.savedIndexes[index]] = this.savedValues[index];
 
                 this.PackedCount = packedTotal;
-                this.PackedLength = packedTotal > 0 ? this.savedIndexes[packedTotal - 1] + 1 : 0;
+                this.PackedLength = packedLength;
                 
                 if (packedTotal < total) {
                     EnsureSparseCapacity(total - packedTotal);

@@ -67,15 +67,23 @@ namespace FarPoint.Win.Spread.CellType
         {
             formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
             ((MaskFormatter)formatter).MaskChar = m_maskChar;
-            // Ten slots, one per custom mask position, start out empty, which means every
-            // character is accepted.
-            this.m_customCharDef = new string[10];
-            for (int i = 0; i < 10; i++)
-            {
-                this.m_customCharDef[i] = string.Empty;
-            }
+            this.m_customCharDef = CreateEmptyCustomCharDef();
             ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
             enumeratedType = EnumeratedType.SavesDefaultValue;
+        }
+
+        /// <summary>
+        /// Ten slots, one per custom mask position, start out empty, which means every character
+        /// is accepted.
+        /// </summary>
+        private static string[] CreateEmptyCustomCharDef()
+        {
+            string[] customCharDef = new string[10];
+            for (int i = 0; i < 10; i++)
+            {
+                customCharDef[i] = string.Empty;
+            }
+            return customCharDef;
         }
 
         /// <summary>Constructor </summary>
@@ -154,11 +162,7 @@ namespace FarPoint.Win.Spread.CellType
             }
             else
             {
-                this.m_customCharDef = new string[10];
-                for (int i = 0; i < 10; i++)
-                {
-                    this.m_customCharDef[i] = string.Empty;
-                }
+                this.m_customCharDef = CreateEmptyCustomCharDef();
             }
             ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
         }

@@ -324,15 +324,11 @@ namespace FarPoint.Web.Spread {
                 // A trailing entry with a null index carries the default column width and root
                 // style. It is added only when there are fewer than 256 columns.
                 if (max > 0 && max < 256) {
-                    bool hasStyleElement=false;
                     styleIndexList.Add(rootIndex);
-                    hasStyleElement=true;
                     int size=axisModel.GetSize(-1);
                     sizeList.Add(size);
                     hiddenList.Add(false);
                     indexList.Add(null);
-                    if (!hasStyleElement)
-                        styleIndexList.Add((short)-1);
                 }
             } 
             return true;

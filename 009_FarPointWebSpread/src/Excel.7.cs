@@ -125,12 +125,15 @@ namespace FarPoint.Web.Spread
                     bool hasRowStyle = false;
                     // AltRowCount is used as a modulus here, so it must be non-zero.
                     bool hasAltRowStyle = styleModel.GetDirectAltRowInfo(row % styleModel.AltRowCount, null) != null;
+                    // Data rows exported in view order are read from the model row that the view
+                    // row maps to; header rows and other exports use the row as it is.
+                    int modelRow = (useViewOrder && !isRowHeader && !isColumnHeader) ? target.GetModelRowFromViewRow(row) : row;
                     // A row is skipped only when both models can enumerate sparsely and both
                     // report the row unused. Header rows, spanned rows and rows with alternating
                     // styles that are being saved are always visited.
                     if (!isColumnHeader && !isRowHeader && !(hasAltRowStyle && saveAltRowStyles) && !rowHasSpans
-                        && (dataModel is IOptimizedEnumerationSupport) && !dataModel.IsRowUsed(useViewOrder ? target.GetModelRowFromViewRow(row) : row)
-                        && (styleModel is IOptimizedEnumerationSupport) && !styleModel.IsRowUsed(useViewOrder ? target.GetModelRowFromViewRow(row) : row))
+                        && (dataModel is IOptimizedEnumerationSupport) && !dataModel.IsRowUsed(modelRow)
+                        && (styleModel is IOptimizedEnumerationSupport) && !styleModel.IsRowUsed(modelRow))
                     {
                         continue;
                     }
@@ -157,10 +160,7 @@ namespace FarPoint.Web.Spread
                     }
                     // Up to this point row is the view position; from here on it is the model row.
                     // index stays in view order, so output rows follow the visible order.
-                    if (useViewOrder && ((!isRowHeader && !isColumnHeader)))
-                    {
-                        row = target.GetModelRowFromViewRow(row);
-                    }
+                    row = modelRow;
                     if (!dataOnly)
                     {
                         styleInfo = styleModel.GetDirectInfo(row, -1, null);

@@ -161,10 +161,6 @@ namespace FarPoint.Web.Spread
             {
                 object dataSource = null;
                 IDataSourceSupport dataSourceSupport = DataModel as IDataSourceSupport;
-                if (dataSourceSupport != null)
-                {
-                    dataSource = dataSourceSupport.DataSource;
-                }
                 if (dataSourceSupport == null)
                 {
                     IGroupSupport groupSupport = DataModel as IGroupSupport;

@@ -1287,11 +1287,8 @@ namespace FarPoint.Win.Text
                     }
                     if (num == 0 && !hitnewline)
                     {
-                        if (!hitnewline)
-                        {
-                            itemWidth = Math.Max(itemWidth, linex_sizeF[num].Width);
-                            itemHeight = Math.Max(itemHeight, linex_sizeF[num].Height);
-                        }
+                        itemWidth = Math.Max(itemWidth, linex_sizeF[num].Width);
+                        itemHeight = Math.Max(itemHeight, linex_sizeF[num].Height);
                     }
                     else
                     {
@@ -3405,11 +3402,8 @@ namespace FarPoint.Win.Text
                                 }
                                 if (index == 0 && !isNewLine)
                                 {
-                                    if (!isNewLine)
-                                    {
-                                        itemWidth = Math.Max(itemWidth, linex_sizeF[index].Width);
-                                        itemHeight = Math.Max(itemHeight, linex_sizeF[index].Height);
-                                    }
+                                    itemWidth = Math.Max(itemWidth, linex_sizeF[index].Width);
+                                    itemHeight = Math.Max(itemHeight, linex_sizeF[index].Height);
                                 }
                                 else if (isNewLine || (wordWrap && itemHeight + linex_sizeF[index].Height >= rectangle.Height))
                                 {

@@ -6,12 +6,6 @@ static class AxisDirectionClassifier
     {
         xLocked = false;
         yLocked = false;
-        // A shallow angle under 20° locks to X. The test uses the magnitude of dy/dx, so the signs
-        // of the movement do not matter, and atan never exceeds 90°.
-        if (dx != 0 && Math.Atan(Math.Abs((double)dy / (double)dx)) / 3.1415926535897931 * 180.0 < 20.0)
-        {
-            xLocked = true;
-        }
         // Purely vertical movement locks to Y. This also keeps the division below from dividing by
         // zero.
         if (dx == 0)
@@ -19,7 +13,15 @@ static class AxisDirectionClassifier
             yLocked = true;
             return;
         }
-        if (Math.Atan(Math.Abs((double)dy / (double)dx)) / 3.1415926535897931 * 180.0 > 75.0 && Math.Atan(Math.Abs((double)dy / (double)dx)) / 3.1415926535897931 * 180.0 < 105.0)
+        // The angle uses the magnitude of dy/dx, so the signs of the movement do not matter, and
+        // atan never exceeds 90°.
+        double angle = Math.Atan(Math.Abs((double)dy / (double)dx)) / 3.1415926535897931 * 180.0;
+        // A shallow angle under 20° locks to X.
+        if (angle < 20.0)
+        {
+            xLocked = true;
+        }
+        if (angle > 75.0 && angle < 105.0)
         {
             yLocked = true;
         }

@@ -1118,7 +1118,7 @@ namespace FarPoint.Win
 			}
 			set
 			{
-				this.text = value == null ? null : (string)value.Clone();
+				this.text = value;
 				this.textSet = true;
 			}
 		}
@@ -1158,7 +1158,7 @@ namespace FarPoint.Win
 			}
 			set
 			{
-				this.styleName = value == null ? null : (string)value.Clone();
+				this.styleName = value;
 				this.styleNameSet = true;
 			}
 		}

@@ -1542,7 +1542,6 @@ internal class TextRendering
                 this._segment = null;
                 this._subSegments = null;
                 this.Repeal(int.MaxValue);
-                this._repealingActions.Clear();
                 this._processedSegmentLength = 0;
                 ++this._version;
                 this._currentIndex = -1;

@@ -274,16 +274,6 @@ internal class SheetCellData : ChartRecordBase
                 }
                 catch
                 {
-                    if (i + o >= data.Count)
-                    {
-                        if (r != null)
-                        {
-                            r.Close();
-                        }
-
-                        return o;
-                    }
-
                     if (r != null)
                     {
                         r.Close();

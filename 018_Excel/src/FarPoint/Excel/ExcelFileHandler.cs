@@ -621,7 +621,7 @@ namespace FarPoint.Excel{
 
             // The writer decides whether to emit a FILEPASS record. Encryption is applied only
             // when one is found in what it wrote.
-            if( FileSC && IsPasswordProtectedBiff( streamToWrite ) )
+            if( IsPasswordProtectedBiff( streamToWrite ) )
 			{
 				// This tests biffReader rather than biffWriter, so the default password is applied
 				// on save only when the reader supports protection.

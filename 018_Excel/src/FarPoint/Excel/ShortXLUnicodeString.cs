@@ -30,13 +30,13 @@ namespace FarPoint.Excel
 				Char[] arrChars = null;
 				if (fHighByte)
 					isUnicode = true;
-				else 
+				else if (rgb.Length >= cch * 2)
 				{
 					// Even with fHighByte clear, any byte above 127 switches decoding to two bytes
 					// per character when rgb holds at least cch*2 bytes.
 					for (Int32 i = 0; i < rgb.Length; i++)
 					{
-						if (rgb[i] > 0b_1111_111 && rgb.Length >= cch * 2)
+						if (rgb[i] > 0b_1111_111)
 						{
 							isUnicode = true;
 							break;

@@ -1190,6 +1190,8 @@ namespace FarPoint.Excel
             // Note is the default type. It is switched to Pict only in the picture branch at the
             // end.
             cd.ObjectType = ST_ObjectType.Note;
+            bool isDesktop = false;
+            isDesktop = wb is ISupportedProduct && ((ISupportedProduct)wb).Product == SupportedProduct.SpreadWin;
             
             #region ClientDataValues in correct place
             // These two lists must stay parallel, one value per element name in the same position.
@@ -1227,7 +1229,7 @@ namespace FarPoint.Excel
                     claintDataValues.Add(ST_TrueFalseBlank.Item);
                     clentDataValueTyps.Add(ItemsChoiceType8.ColHidden);
                 }
-                if (((ExcelNoteShape)shape).Show == true && wb is ISupportedProduct && ((ISupportedProduct)wb).Product == SupportedProduct.SpreadWin)
+                if (((ExcelNoteShape)shape).Show == true && isDesktop)
                 {
                     claintDataValues.Add(ST_TrueFalseBlank.Item);
                     clentDataValueTyps.Add(ItemsChoiceType8.Visible);
@@ -1237,8 +1239,6 @@ namespace FarPoint.Excel
 
             }
             #endregion
-            bool isDesktop = false;
-            isDesktop = wb is ISupportedProduct && ((ISupportedProduct)wb).Product == SupportedProduct.SpreadWin;
 
             JalneFenXml6 web6 = wb as JalneFenXml6;
 

@@ -1184,10 +1184,7 @@ namespace BRASATEC.Analysis.Mbc.Simulation
                         }
                         else
                         {
-                            for (int iChoice = 0; iChoice < choices; iChoice++)
-                            {
-                                reportgrid.NextColumn();
-                            }
+                            reportgrid.NextColumn(choices);
                         }
                     }
 

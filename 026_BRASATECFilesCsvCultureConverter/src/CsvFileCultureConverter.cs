@@ -44,26 +44,20 @@ namespace BRASATEC.Files.Csv.CultureConverter {
 		}
 
         private static string[] ReadRecord(this CsvReader reader, CultureInfo locale) {
-            try{
-                if(!reader.Read()) 
-                    return null;
-                var listfield = new List<string>();
-                // The count comes from the raw parsed row, so rows of different lengths keep their
-                // own lengths.
-                for(int i = 0;i<reader.Context.Parser.Record.Length; i++){
-                    var s = reader[i];
-                    if(s != null)
-                        listfield.Add(s);
-                    else
-                        listfield.Add(reader[i].ToString(locale));
-                }
-                return listfield.ToArray();
+            // Null only at the end of the file; a read failure is passed on to the caller.
+            if(!reader.Read()) 
+                return null;
+            var listfield = new List<string>();
+            // The count comes from the raw parsed row, so rows of different lengths keep their
+            // own lengths.
+            for(int i = 0;i<reader.Context.Parser.Record.Length; i++){
+                var s = reader[i];
+                if(s != null)
+                    listfield.Add(s);
+                else
+                    listfield.Add(reader[i].ToString(locale));
             }
-            catch(Exception){
-                // Any read failure is passed on to the caller, so the copy stops with an error
-                // rather than looking like end of file.
-                throw;
-            }
+            return listfield.ToArray();
         }
 
 		private static void WriteRecord(this CsvWriter writer, params object[] fields){

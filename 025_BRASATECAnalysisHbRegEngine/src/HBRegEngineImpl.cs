@@ -1695,8 +1695,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
 
             for (int resp = 0; resp < Provider.RespondentCount; resp++)
             {
-                if (progress != null)
-                progress.SetStatusMessage (
+                progress?.SetStatusMessage (
                     string.Format ("Calculating t-ratios ({0}/{1})...", resp + 1, Provider.RespondentCount), 
                     ((double)resp + 1) / Provider.RespondentCount);
 
@@ -1788,8 +1787,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
 
                 for (int iRespondent = 0; iRespondent < Provider.RespondentCount; iRespondent++)
                 {
-                    if (progress != null)
-                    progress.SetStatusMessage (
+                    progress?.SetStatusMessage (
                         string.Format ("Writing case ({0}/{1})...", iRespondent + 1, Provider.RespondentCount), 
                         ((double)iRespondent + 1) / Provider.RespondentCount);
 
@@ -1835,8 +1833,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
                     for (int iRespondent = 0; iRespondent < Provider.RespondentCount; iRespondent++) 
                     {
                         // Update progress...
-                        if (progress != null)
-                        progress.SetStatusMessage (
+                        progress?.SetStatusMessage (
                             string.Format ("Writing case ({0}/{1})...", iRespondent + 1, Provider.RespondentCount), 
                             ((double)iRespondent + 1) / Provider.RespondentCount);
 
@@ -1882,8 +1879,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
                     for (int iRespondent = 0; iRespondent < Provider.RespondentCount; iRespondent++)
                     {
                         // Update progress...
-                        if (progress != null)
-                        progress.SetStatusMessage(
+                        progress?.SetStatusMessage(
                             String.Format("Writing case ({0}/{1})...", iRespondent + 1, Provider.RespondentCount),
                             ((double)iRespondent + 1) / Provider.RespondentCount);
 
@@ -1924,8 +1920,7 @@ namespace BRASATEC.Analysis.HbReg.Engine
                 for (int iRespondent = 0; iRespondent < Provider.RespondentCount; iRespondent++)
                 {
                     // Update progress..
-                    if (progress != null)
-                    progress.SetStatusMessage(
+                    progress?.SetStatusMessage(
                         String.Format("Writing case ({0}/{1})...", iRespondent + 1, Provider.RespondentCount),
                         ((double)iRespondent + 1) / Provider.RespondentCount);
 

@@ -284,10 +284,7 @@ namespace BRASATEC.Shared.SpecializedThreadPool
                             {
                                 thread.ShutDown();
 
-                                lock (_threadsLock)
-                                {
-                                    _threads.Remove(thread);
-                                }
+                                _threads.Remove(thread);
 
                                 // Leaves the foreach because the list was just modified. At most
                                 // one thread is retired per one-second pass.

@@ -519,16 +519,19 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			{
 				((ToolStripButton)(ToolBar.Items[_nBoldIndex])).Checked = !((ToolStripButton)(ToolBar.Items[_nBoldIndex])).Checked;
 				_otbtsTextAndFont_ButtonClick(this, new ToolStripItemClickedEventArgs(ToolBar.Items[_nBoldIndex]));
+				ToolStrip_ItemClicked(this, new ToolStripItemClickedEventArgs(ToolBar.Items[_nBoldIndex]));
 			}
 			else if(e.KeyChar == 'i' || e.KeyChar == 'I')
 			{
 				((ToolStripButton)(ToolBar.Items[_nItalicIndex])).Checked = !((ToolStripButton)(ToolBar.Items[_nItalicIndex])).Checked;				
 				_otbtsTextAndFont_ButtonClick(this, new ToolStripItemClickedEventArgs(ToolBar.Items[_nItalicIndex]));
+				ToolStrip_ItemClicked(this, new ToolStripItemClickedEventArgs(ToolBar.Items[_nItalicIndex]));
 			}
 			else if(e.KeyChar == 'u' || e.KeyChar == 'U')
 			{
 				((ToolStripButton)(ToolBar.Items[_nUnderlineIndex])).Checked = !((ToolStripButton)(ToolBar.Items[_nUnderlineIndex])).Checked;				
 				_otbtsTextAndFont_ButtonClick(this, new ToolStripItemClickedEventArgs(ToolBar.Items[_nUnderlineIndex]));
+				ToolStrip_ItemClicked(this, new ToolStripItemClickedEventArgs(ToolBar.Items[_nUnderlineIndex]));
 			}
 		}
 

@@ -2410,7 +2410,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
             float old = zoomFactor;
             zoomFactor = _tempZoomFactor = 1f;
 
-            Scale(zoomFactor);
+            Scale(1f / old);
             UpdateZoomRect();
             return old;
         }

@@ -127,6 +127,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 		public bool Deserialize(System.Xml.XmlNodeReader r)
 		{
 			bool bStartedFirst = false, bStartStyle = false, bStartedSections = false;
+			int iChildDepth = -1;
 
 			object gradSection;
 			System.Collections.ArrayList alstSections = new System.Collections.ArrayList();
@@ -143,10 +144,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
 					case XmlNodeType.Element:
 						if(r.Name.Equals("Name"))
 						{
+							iChildDepth = r.Depth;
 							Name = Serializer.DeserializeString(r);
 						}
 						else if(r.Name.Equals("GradientStyle"))
 						{
+							iChildDepth = r.Depth;
 							bStartStyle = true;
 						}
 						else if(r.Name.Equals("GradientSections"))
@@ -179,10 +182,16 @@ namespace FarPoint.Win.Spread.DrawingSpace
 						}
 						else if(bStartedSections && r.Name.Equals("GradientSections"))
 						{
-							// Sections are replaced only when the end of GradientSections is
-							// reached. Otherwise the existing array is kept.
+							// Sections are replaced when the end of GradientSections is reached,
+							// or with an empty array when the gradient ends without them.
 							_goSections = new GradientSection[alstSections.Count];
 							alstSections.CopyTo(_goSections);
+							return true;
+						}
+						else if(iChildDepth >= 0 && r.Depth < iChildDepth)
+						{
+							if(!bStartedSections)
+								_goSections = new GradientSection[0];
 							return true;
 						}
 						break;

@@ -1033,6 +1033,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 this.isPainting = true;
                 Rectangle clientRectangle = this.GetClientRectangle(rectInput);
                 bool usesDragImage = false;
+                bool reusesDragImage = false;
                 if ((this.rotating == 0) && (this.resizeHandle == -1))
                 {
                     Image sourceImage;
@@ -1074,6 +1075,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             {
                                 image = this.dragImage;
                                 usesDragImage = true;
+                                reusesDragImage = true;
                             }
                             else
                             {
@@ -1100,13 +1102,19 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             float angle = this.rotatedAngle % 360f;
                             if (this.FlipHorizontal)
                             {
-                                image.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                                if (!reusesDragImage)
+                                {
+                                    image.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                                }
                                 // Mirroring reverses the direction of rotation.
                                 angle = -1f * angle;
                             }
                             if (this.FlipVertical)
                             {
-                                image.RotateFlip(RotateFlipType.Rotate180FlipX);
+                                if (!reusesDragImage)
+                                {
+                                    image.RotateFlip(RotateFlipType.Rotate180FlipX);
+                                }
                                 angle = 360f - angle;
                             }
                             angle = angle % 360f;
@@ -1136,6 +1144,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 this.dragImage = null;
                             }
                             g.Restore(gstate);
+                        }
+                        if ((sourceImage != null) && (sourceImage != this.cachedImage))
+                        {
+                            sourceImage.Dispose();
                         }
                     }
                 }
@@ -3119,10 +3131,25 @@ namespace FarPoint.Win.Spread.DrawingSpace
             return true;
         }
 
+        private bool MarkNameVisited(ref Hashtable visited, object scope, object name)
+        {
+            if (visited == null)
+            {
+                visited = new Hashtable();
+            }
+            DictionaryEntry key = new DictionaryEntry(scope, name);
+            if (visited.ContainsKey(key))
+            {
+                return false;
+            }
+            visited.Add(key, null);
+            return true;
+        }
+
         /// <summary>
         /// Follows defined names until a non-name expression is reached, using the sheet's model
-        /// scope first and then workbook names. It does not stop on a name that refers back to
-        /// itself.
+        /// scope first and then workbook names. A name that refers back to itself resolves to
+        /// null.
         /// </summary>
         private Expression ResolveNameExpression(Expression expression, Hashtable customNames)
         {
@@ -3130,6 +3157,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 Expression resolved = null;
                 NameExpression nameExpression = (NameExpression)expression;
+                if (!this.MarkNameVisited(ref customNames, this.ownerSheet.DataModel, nameExpression.Name))
+                {
+                    return null;
+                }
                 if (this.ownerSheet.DataModel is IEnhancedCustomNameSupport)
                 {
                     IEnhancedCustomNameSupport nameSupport = (IEnhancedCustomNameSupport)this.ownerSheet.DataModel;
@@ -3146,6 +3177,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 Expression resolved = null;
                 ExternalNameExpression externalName = (ExternalNameExpression)expression;
                 IEnhancedCustomNameSupport source = (IEnhancedCustomNameSupport)externalName.Source;
+                if (!this.MarkNameVisited(ref customNames, externalName.Source, externalName.Name))
+                {
+                    return null;
+                }
                 resolved = source.GetModelScopeCustomName(externalName.Name);
                 if (resolved == null)
                 {

@@ -747,7 +747,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
             FarPoint.Win.Spread.Chart.ChartShape.ChartBoundingShape boundingShape = null;
 
-            PSObject select = ( PSObject )spread.windowlessElement;
+            PSObject select = spread.windowlessElement as PSObject;
 
             foreach ( ShapeAnchor shapeInfo in this.anchorRegistry )
             {
@@ -854,7 +854,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     else
                     {
-                        rect = ( RectangleF )select.Rectangle;
+                        rect = select.ZoomedRectangle;
                         rect.X = rect.X / ZoomFactor;
                         rect.Y = rect.Y / ZoomFactor;
                         rect.Width = rect.Width / ZoomFactor;
@@ -1159,6 +1159,20 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     if ( transform )
                     {
                         this.accumulatedY -= axisMapper.m_i ( TopRow, previousTopRow - TopRow );
+                    }
+
+                    if ( hasChildRelations && Parent != null )
+                    {
+                        for ( int row = TopRow; row < previousTopRow; row++ )
+                        {
+                            int childHeight = GetChildRowsHeight ( row );
+                            this.absoluteY -= childHeight;
+
+                            if ( transform )
+                            {
+                                this.accumulatedY -= childHeight;
+                            }
+                        }
                     }
                 }
             }

@@ -963,9 +963,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			width = 0;
 			for (int col = vValue.StartColumn; col <= vValue.EndColumn; col++)
 			{
-				// Passes verify1, the row flag, rather than verify2, so column widths follow the
-				// hidden-row result.
-				int esWidth = this.GetColumnExtent(col, horzTrue ? false : verify1);
+				// Passes verify2, the column flag, so column widths follow the hidden-column
+				// result.
+				int esWidth = this.GetColumnExtent(col, horzTrue ? false : verify2);
 				if (vValue.StartColumn == vValue.EndColumn)
 				{
 					width = esWidth >= vValue.EndColumnOffset ? vValue.EndColumnOffset : esWidth - vValue.StartColumnOffset;

@@ -392,7 +392,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         int UTF32 = char.ConvertToUtf32(text, 0);
                         if (UTF32 == characterCode)
                         {
-                            symbolDGV.Rows[i].Cells[j].Selected = true;
+                            symbolDGV.CurrentCell = symbolDGV.Rows[i].Cells[j];
                             return;
                         }
                     }
@@ -677,7 +677,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         // "00A9" matches and "a9" does not.
                         if (textBoxCharCode.Text == UTF16.ToString("X4"))
                         {
-                            symbolDGV.Rows[i].Cells[j].Selected = true;
+                            symbolDGV.CurrentCell = symbolDGV.Rows[i].Cells[j];
                             return;
                         }
                     }
@@ -690,7 +690,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // Recomputes how many 30-pixel columns fit, leaving 20 pixels for the vertical scroll
             // bar; a 476-pixel grid gives (476-20)/30 = 15. The grid is rebuilt only when that
             // count changes.
-            m_Columns = (symbolDGV.Width - 20) / 30;
+            m_Columns = (symbolDGV.Width - 20) / (int)(30f * _percent);
             if (m_Columns != m_OldColumns)
             {
                 // Rebuilding clears and refills every cell, then reselects m_InitSymbol, which is

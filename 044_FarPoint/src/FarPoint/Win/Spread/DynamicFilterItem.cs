@@ -192,6 +192,7 @@ namespace FarPoint.Win.Spread
             {
                // SortedIntSets.Union needs both inputs sorted. rangeToAdd is ascending by
                // construction, but UnfilteredRows has no guaranteed order.
+               if (unfilteredRows == null) unfilteredRows = new int[0];
                Array.Sort<int>(unfilteredRows);
                List<int> rangeToAdd = new List<int>();
 

@@ -129,7 +129,7 @@ namespace FarPoint.Win.Spread
                     int count = sparklineGroup.Count;
                     // With a date axis the raw range is recomputed from the truncated, re-sorted
                     // values, because the source's Min and Max cover values that were dropped.
-                    if (dates != null && sparklineGroup.MinAxisType != GrapeCity.Spreadsheet.SparkScale.Group)
+                    if (dates != null && sparklineGroup.MinAxisType != GrapeCity.Spreadsheet.SparkScale.Group && sparklineGroup.MaxAxisType != GrapeCity.Spreadsheet.SparkScale.Group)
                     {
                         CalcHelper.MinMax(values, out minimum, out maximum);
                     }

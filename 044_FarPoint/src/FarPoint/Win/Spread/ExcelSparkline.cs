@@ -279,9 +279,9 @@ namespace FarPoint.Win.Spread
                     GrapeCity.Spreadsheet.SparklineDataSource ds = clone.DataRange;
                     if (ds != null) 
                     {
-                        // The source's row and column are passed, so the A1 text keeps referring
-                        // to the same cells as at the original position.
-                        ds.SetRefersTo(this.Row, this.Column, formula);
+                        // The text is moved from the source cell to the target cell, so its
+                        // relative references shift with the copy.
+                        ds.Formula = formula = ds.MovedFormula(this.Row, this.Column, row, column);
                     }
                 }	     
             }

@@ -1654,7 +1654,7 @@ namespace FarPoint.Win.Spread
             // Passing false forces R1C1 text whenever a worksheet is available, so the stored
             // formula does not depend on the workbook's display style. Without a worksheet, A1
             // text is written.
-            info.AddValue("Formula", GetFormulaText(this.sparklineGroup, this.Storage?.Worksheet, false));
+            info.AddValue("Formula", this.sparklineGroup != null ? GetFormulaText(this.sparklineGroup, this.Storage?.Worksheet, false) : this.formula);
             info.AddValue("HighMarkerColor", this.HighMarkerColor, typeof(Color));
             info.AddValue("LastMarkerColor", this.LastMarkerColor, typeof(Color));
             // The raw group weight is saved here, not the value clamped by the LineWeight getter.

@@ -97,7 +97,7 @@ namespace FarPoint.Win.Spread
       // The base reads up to the first element it does not own. Candidates is then picked up by
       // this loop.
       base.Deserialize(r);
-      bool needToRead = true;
+      bool needToRead = false;
       bool ca = false;
       bool c = false;
 

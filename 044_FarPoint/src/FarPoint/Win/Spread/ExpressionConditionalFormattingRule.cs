@@ -27,7 +27,7 @@ internal class WildcardFilterCondition : FilterCondition
         }
         set
         {
-            string text = value.ToString();
+            string text = value != null ? value.ToString() : null;
             // Only a char or a non-empty string becomes a text value. The raw value is kept in
             // RawValue, and the pattern is built from the lowercased text.
             if (value is char || (value is string && !string.IsNullOrEmpty(text)))

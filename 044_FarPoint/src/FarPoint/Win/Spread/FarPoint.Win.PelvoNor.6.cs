@@ -737,6 +737,8 @@ namespace Drawing {
                 gr.DrawImage(bmp, new System.Drawing.Rectangle(0, 0, bmp.Width, bmp.Height), 0, 0, bmp.Width, bmp.Height, 
                     System.Drawing.GraphicsUnit.Pixel, att);
                 gr.InterpolationMode = mode;
+                // The transparent pass never reads or fills the cache, so its bitmap is owned here.
+                bmp.Dispose();
             }
             else
             {

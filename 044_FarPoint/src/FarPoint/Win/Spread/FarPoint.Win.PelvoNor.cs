@@ -221,6 +221,7 @@ namespace FarPoint.Win.Spread
 					}
 					return;
 				}
+				int rangeEnd = m_rangeList[startPos].End;
 				m_rangeList[startPos] = new LinearRange(m_rangeList[startPos].Start, index - 1);
 				if (m_rangeList[endPos].End == end)
 				{
@@ -239,7 +240,7 @@ namespace FarPoint.Win.Spread
 				}
 				else
 				{
-					m_rangeList.Insert(startPos + 1, new LinearRange(end + 1, m_rangeList[startPos].End));
+					m_rangeList.Insert(startPos + 1, new LinearRange(end + 1, rangeEnd));
 					m_rangeList[startPos] = new LinearRange(m_rangeList[startPos].Start, index - 1);
 				}
 			}

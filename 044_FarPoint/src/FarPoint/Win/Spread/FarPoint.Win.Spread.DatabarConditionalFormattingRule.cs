@@ -1704,9 +1704,8 @@ namespace FarPoint.Win.Spread
 
         string IFormulaAccessor.GetFormula(int index)
         {
-            // The bound is checked against IExpressionConsumer.FormulaCount, not this interface's
-            // count of 2.
-            if (index < 0 || index >= ((IExpressionConsumer)this).FormulaCount)
+            // The bound is checked against this interface's count of 2.
+            if (index < 0 || index >= ((IFormulaAccessor)this).FormulaCount)
             {
                 throw new ArgumentOutOfRangeException();
             }
@@ -1720,7 +1719,7 @@ namespace FarPoint.Win.Spread
 
         void IFormulaAccessor.SetFormula(int index, string formula)
         {
-            if (index < 0 || index >= ((IExpressionConsumer)this).FormulaCount)
+            if (index < 0 || index >= ((IFormulaAccessor)this).FormulaCount)
             {
                 throw new ArgumentOutOfRangeException();
             }

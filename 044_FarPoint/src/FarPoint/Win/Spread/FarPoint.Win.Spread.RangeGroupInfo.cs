@@ -950,7 +950,7 @@ namespace FarPoint.Win.Spread
             if (m_a == null) return;
             foreach (RangeGroupInfo thisG in children)
             {
-                found = thisG.LineSegment.m_b(m_a);
+                found = found || thisG.LineSegment.m_b(m_a);
                 thisG.AddGroup(thisG.LineSegment.m_e(m_a));
             }
             if (!found)

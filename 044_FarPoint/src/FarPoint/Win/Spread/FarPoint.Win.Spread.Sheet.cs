@@ -405,7 +405,7 @@ namespace FarPoint.Win.Spread
 											anyRowVisible = true;
 										}
 									}
-									bool anyColumnVisible = true;
+									bool anyColumnVisible = false;
 									int columnEnd = autoRange.Column + autoRange.ColumnCount;
 									for (int column = autoRange.Column; !anyColumnVisible && column < columnEnd; column++)
 									{

@@ -49,7 +49,7 @@ namespace FarPoint.Win.Spread
                     // rounded up, so a zoomed drag never lands one unit short. The sign of the
                     // subtraction depends on layout direction because the gripper's minimum and
                     // maximum swap meaning in right-to-left mode.
-                    int width = (int)Math.Ceiling((double)((IsLeftToRight() ? horizontalGripper.MinimumWidth - horizontalGripper.SizingWidth : horizontalGripper.MaximumWidth - horizontalGripper.MinimumWidth) / ScaleDimensionX));
+                    int width = (int)Math.Ceiling((double)((IsLeftToRight() ? horizontalGripper.SizingWidth - horizontalGripper.MinimumWidth : horizontalGripper.MaximumWidth - horizontalGripper.SizingWidth) / ScaleDimensionX));
                     // The value -2 marks a drag on the row header's own column, which is sized in
                     // header units and is not halved for formula display.
                     if (dragTarget != -2)
@@ -468,21 +468,11 @@ namespace FarPoint.Win.Spread
                                     height = Math.Max((int)sheet.MeasurePreferredRowHeight(i, o, true, false, false, false), preferredHeight);
                                 }
 
-                                // Each row gets its own undo action here, and then the whole set
-                                // is applied again as one action below. A failed single action
-                                // cancels the resize.
+                                // With undo all heights are collected and applied by one
+                                // multi-height action below, so one undo step restores every row.
                                 if (UndoEnabled)
                                 {
                                     heights.Add(height);
-                                    resized = UndoManager.PerformUndoAction(new RowResizeUndoAction(
-                                        sheet,
-                                        new RowHeightChangeExtents[] { new RowHeightChangeExtents(i, i) },
-                                        height,
-                                        false));
-                                    if (!resized)
-                                    {
-                                        CancelRowResizing();
-                                    }
                                 }
                                 else if (sheet.GetRowSizeable(i) && sheet.GetRowHeight(i) != height)
                                 {
@@ -515,6 +505,18 @@ namespace FarPoint.Win.Spread
                         if (!resized)
                         {
                             CancelRowResizing();
+                        }
+                        else if ((spreadControl.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0)
+                        {
+                            // The fitted rows are marked automatic, as the loop does without undo.
+                            int k = 0;
+                            foreach (RowHeightChangeExtents extents in rows)
+                            {
+                                for (int i = extents.FirstRow; i <= extents.LastRow; i++)
+                                {
+                                    sheet.Worksheet.SpreadLayout.SetAutoRowHeight(i, heights[k++]);
+                                }
+                            }
                         }
                     }
                 }

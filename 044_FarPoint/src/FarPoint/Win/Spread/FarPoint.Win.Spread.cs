@@ -177,10 +177,10 @@ namespace FarPoint.Win.Spread {
             if (formattingArray != null) {
                 int length = formattingArray.Length;
                 int[] runtimeIDs = new int[length];
-                // Only a model that is not a ConditionalFormattingHost is trimmed in place on cut.
-                // For a host, the formats are copied and runtimeIDs stay zero.
+                // Only a ConditionalFormattingHost model is trimmed in place on cut.
+                // For any other model, the formats are copied and runtimeIDs stay zero.
                 if (isCut) {
-                    if (!(conditionalFormatting is ConditionalFormattingHost)) {
+                    if (conditionalFormatting is ConditionalFormattingHost) {
                         this.ReapplyConditionalFormattings(conditionalFormatting, row, column, rowCount, columnCount, ref formattingArray, ref runtimeIDs, length);
                     } else {
                         for (int i = 0; i < length; i++) {

@@ -276,12 +276,14 @@ namespace FarPoint.Win.Spread
           // set behaviors in the extendata. 
           object objectExtendData = worksheetAutoFilter[worksheetAutoFilter.Range.Row == -1 ? this.ColumnIndex - worksheetAutoFilter.Range.Column : this.ColumnIndex].GetObjectExtendData();
           
-          // Existing data is written back unchanged here. The new value is only used when no data
-          // object is stored yet.
+          // Existing data gets the new value. A new data object is created when none is stored
+          // yet.
           if (objectExtendData == null)
           {
             objectExtendData = new ColumnFilterExtendData(value);
           }
+          else
+            ((ColumnFilterExtendData)objectExtendData).ListBehavior = value;
           worksheetAutoFilter.SetObjectExtendData(columnIndex, objectExtendData);
 
           return;

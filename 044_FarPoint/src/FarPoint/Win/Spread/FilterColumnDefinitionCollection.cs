@@ -27,7 +27,7 @@ namespace FarPoint.Win.Spread
     /// </summary>
     internal void SetRowFilter(DefaultRowFilter value, bool updateSummaryRowButtonRect, bool forceUpdateInCCMode = false)
     {
-      if (rowFilter != null)
+      if (HasAttachToWorksheet)
       {
         DetachFromWorksheet();
       }
@@ -328,7 +328,7 @@ namespace FarPoint.Win.Spread
           }
           else if (size > value)
           {
-            this.rowFilter.SpreadCommonAutoFilter.RemoveColumnsInternal(prevFirst, value - size);
+            this.rowFilter.SpreadCommonAutoFilter.RemoveColumnsInternal(prevFirst, size - value);
           }
           return;
         }
@@ -413,10 +413,16 @@ namespace FarPoint.Win.Spread
 
         // Replaces as one logical step, with change events held back throughout.
         processing = true;
-        Remove(fcdFrom);
-        RemoveDuplicate(value);
-        Insert(index, value);
-        processing = false;
+        try
+        {
+          Remove(fcdFrom);
+          RemoveDuplicate(value);
+          Insert(index, value);
+        }
+        finally
+        {
+          processing = false;
+        }
       }
     }
 

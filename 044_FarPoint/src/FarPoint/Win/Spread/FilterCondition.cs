@@ -311,17 +311,19 @@ namespace FarPoint.Win.Spread
                         }
                         break;
                     default:
-                        // TimeSpan and DateTimeOffset become DateTime kind, but NumericValue is
-                        // not updated here, while the numeric matchers compare against it.
+                        // TimeSpan and DateTimeOffset become DateTime kind, and NumericValue is
+                        // filled from DateValue, since the numeric matchers compare against it.
                         if (@value is TimeSpan)
                         {
                             DateValue = CalcConvert.ToDateTime(((TimeSpan)@value).TotalDays);
                             ValueKind = ValueKind2.DateTime;
+                            NumericValue = CalcConvert.ToDouble(DateValue);
                         }
                         else if (@value is DateTimeOffset)
                         {
                             DateValue = ((DateTimeOffset)@value).DateTime;
                             ValueKind = ValueKind2.DateTime;
+                            NumericValue = CalcConvert.ToDouble(DateValue);
                         }
                         else if (@value is CalcError)
                         {
@@ -887,7 +889,7 @@ namespace FarPoint.Win.Spread
 
         public bool Serialize(XmlTextWriter w)
         {
-            Serializer.SerializeEnum(@operator, "filterOperator", w);
+            Serializer.SerializeEnum(Operator, "filterOperator", w);
             if (Value != null)
             {
                 Serializer.SerializeObject(Value, "Value", w);

@@ -120,12 +120,18 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Uses the reference hash while Equals compares values, so equal instances can hash
-        /// differently in hashed collections.
+        /// Hashes the same fields that Equals compares, so equal instances hash alike.
         /// </summary>
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            switch (valueType)
+            {
+                case ValueType.DateTime:
+                    return dateValue.GetHashCode() ^ groupingType.GetHashCode();
+                case ValueType.String:
+                    return stringValue == null ? 0 : stringValue.GetHashCode();
+            }
+            return 0;
         }
 
         public bool Serialize(System.Xml.XmlTextWriter w)

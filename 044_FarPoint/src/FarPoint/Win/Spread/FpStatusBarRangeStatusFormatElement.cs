@@ -131,7 +131,7 @@ namespace FarPoint.Win.Spread
                 // a second time.
                 if (fomatter != FormatterCellType)
                 {
-                    FormatterCellType = fomatter;
+                    CellFormatter = fomatter;
                     FireOnChanged("Value");
                 }
 

@@ -302,7 +302,7 @@ internal sealed class IconCatalog
 			case ConditionalFormattingIconSetStyle.FourGrayArrows:
 			case ConditionalFormattingIconSetStyle.FourRatings:
 			case ConditionalFormattingIconSetStyle.FourTrafficLights:
-				return 12;
+				return 14;
 
 			case ConditionalFormattingIconSetStyle.FiveRatings:
 			case ConditionalFormattingIconSetStyle.FiveQuarters:

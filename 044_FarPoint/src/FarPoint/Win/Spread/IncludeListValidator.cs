@@ -83,7 +83,8 @@ namespace FarPoint.Win.Spread
                         {
                             if (r.Name.Equals("c"))
                             {
-                                b_candidatetag = true;
+                                a_candidates.Add(string.Empty);
+                                b_candidatetag = !r.IsEmptyElement;
                             }
                         }
                         break;
@@ -91,7 +92,7 @@ namespace FarPoint.Win.Spread
                     case XmlNodeType.Text:
                         if (b_candidatetag)
                         {
-                            a_candidates.Add(r.Value);
+                            a_candidates[a_candidates.Count - 1] += r.Value;
                         }
                         break;
                     case XmlNodeType.EndElement:

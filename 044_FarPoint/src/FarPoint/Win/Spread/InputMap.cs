@@ -486,18 +486,22 @@ namespace FarPoint.Win.Spread
         public bool Deserialize(XmlNodeReader r)
         {
             bool needRead = true;
+            int depth = r.Depth;
             // The attribute is read before moving off the start element, because GetAttribute
             // works on the current element only.
             isParentDefault = (r.GetAttribute("IsParentDefault") == "True");
             // An empty element holds no entries or parent, so there is nothing more to read.
             if (r.IsEmptyElement) return true;
-            // Reading goes on to the end of the reader's input, since this loop has no case that
-            // returns on an end element.
+            // Reading stops at the end element that closes this map's own start element.
             while (needRead ? r.Read( ): true)
             {
                 needRead = true;
                 switch (r.NodeType)
                 {
+                    case XmlNodeType.EndElement:
+                        if (r.Depth == depth)
+                            return true;
+                        break;
                     case XmlNodeType.Element:
                         if (r.Name.Equals("Entry"))
                         {

@@ -313,12 +313,12 @@ namespace FarPoint.Win.Spread.Model
             _colCount += colAmount << 1;
             if (_row < 0)
             {
-                _rowCount -= _row;
+                _rowCount += _row;
                 _row = 0;
             }
             if (_col < 0)
             {
-                _colCount -= _col;
+                _colCount += _col;
                 _col = 0;
             }
         }

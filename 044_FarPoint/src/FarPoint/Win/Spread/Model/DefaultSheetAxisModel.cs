@@ -627,7 +627,8 @@ namespace FarPoint.Win.Spread.Model
             }
             else if (type == SheetAxisModelEventType.ItemsAdded)
             {
-                this.visibleCount += count;
+                if (this.visibleCount >= 0)
+                    this.visibleCount += count;
             }
             else if (type == SheetAxisModelEventType.ItemsRemoved)
             {
@@ -660,6 +661,7 @@ namespace FarPoint.Win.Spread.Model
 					visibleCount = -1;
 				}
 				individualInfo.ResetRange(index, count);
+				visibleCount = -1;
 				FireChanged(index, count, SheetAxisModelEventType.LayoutItemsUpdated);
 			}
 		}
@@ -777,17 +779,17 @@ namespace FarPoint.Win.Spread.Model
 			w.WriteAttributeString("orientation", this.Orientation.ToString());
 			w.WriteAttributeString("count", this.Count.ToString(CultureInfo.InvariantCulture));
 
-			Serializer.SerializeObject(this.Parent, "Parent", w);
-		
-			int maxentries = 0;
-			AxisInfo2 info = null;
-			
             // The default size is also written as an attribute, and Deserialize reads it before
             // the Item elements. The default entry is still written again as Item index -1.
             if (defaultInfo.HasSize())
             {
                 w.WriteAttributeString("defaultSize", defaultInfo.Size.ToString(CultureInfo.InvariantCulture));
             }
+
+			Serializer.SerializeObject(this.Parent, "Parent", w);
+		
+			int maxentries = 0;
+			AxisInfo2 info = null;
 
 			maxentries = individualInfo.UsedLength;
 			bool temp = false;

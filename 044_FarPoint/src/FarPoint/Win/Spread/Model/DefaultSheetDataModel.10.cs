@@ -154,7 +154,7 @@ namespace FarPoint.Win.Spread.Model
 		
 		private void ResetRows(int row, int count)
 		{
-			for (int r = 0;r < row + count;r++)
+			for (int r = row;r < row + count;r++)
 			{
 				RowCalc rowCalc = GetRowObject(r, false);
 				if (rowCalc != null)
@@ -167,7 +167,7 @@ namespace FarPoint.Win.Spread.Model
 		
 		private void ResetColumns(int column, int count)
 		{
-			for (int c = 0;c < column + count;c++)
+			for (int c = column;c < column + count;c++)
 			{
 				ColumnCalc columnCalc = GetColumnObject(c, false);
 				if (columnCalc != null)
@@ -292,6 +292,7 @@ namespace FarPoint.Win.Spread.Model
 					this.activeNameKeys.Remove(externalKey);
 					return externalResult;
 				}
+				this.activeNameKeys.Remove(externalKey);
 				return null;
 			}
 			else

@@ -1008,6 +1008,8 @@ namespace FarPoint.Win.Spread.Model
         /// Reports whether the expression uses a subtotal function anywhere, including inside names
         /// it refers to. References and constants always give false.
         /// </summary>
+        private System.Collections.Generic.HashSet<string> subtotalNames;
+
         bool ContainsSubtotalFunction(FarPoint.CalcEngine.Expression expression)
         {
             bool result = false;
@@ -1043,8 +1045,24 @@ namespace FarPoint.Win.Spread.Model
             else if (expression is FarPoint.CalcEngine.NameExpression)
             {
                 var name = (FarPoint.CalcEngine.NameExpression)expression;
-                // A name is followed through its stored expression.
-                result = ContainsSubtotalFunction(GetCustomName(name.Name));
+                // A name is followed through its stored expression. A name already being followed
+                // is not followed again.
+                if (subtotalNames == null)
+                {
+                    subtotalNames = new System.Collections.Generic.HashSet<string>();
+                }
+
+                if (subtotalNames.Add(name.Name))
+                {
+                    try
+                    {
+                        result = ContainsSubtotalFunction(GetCustomName(name.Name));
+                    }
+                    finally
+                    {
+                        subtotalNames.Remove(name.Name);
+                    }
+                }
             }
 
             return result;

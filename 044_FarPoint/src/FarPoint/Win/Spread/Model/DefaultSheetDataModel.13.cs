@@ -431,7 +431,8 @@ namespace FarPoint.Win.Spread.Model
                     activeNames.Remove(k);
                     return result;
                 }
-                // An unknown source sheet returns here without removing k from activeNames.
+                // An unknown source sheet removes k from activeNames and returns #NAME?.
+                activeNames.Remove(k);
                 return CalcError.Name;
             }
             else if (expr is NameExpression)

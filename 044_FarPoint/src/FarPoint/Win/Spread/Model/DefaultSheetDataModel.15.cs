@@ -1057,7 +1057,8 @@ namespace FarPoint.Win.Spread.Model
 
             public override int GetHashCode()
             {
-                return base.GetHashCode();
+                int h = this.name == null ? 0 : this.name.GetHashCode();
+                return h ^ System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this.item);
             }
         }
 
@@ -1202,13 +1203,13 @@ namespace FarPoint.Win.Spread.Model
             public CalcSettings(CalcSettings context)
             {
                 autoRecalc = context.autoRecalc;
-                functions = new Hashtable(context.functions);
-                NamedFormulas = new Hashtable(context.NamedFormulas);
+                functions = new Hashtable(context.functions, StringComparer.Create(CultureInfo.CurrentCulture, true));
+                NamedFormulas = new Hashtable(context.NamedFormulas, StringComparer.Create(CultureInfo.CurrentCulture, true));
                 isDirty = context.isDirty;
                 maximumChange = context.maximumChange;
                 maxIterations = context.maxIterations;
                 referenceStyle = context.referenceStyle;
-                sheetNames = new Hashtable(context.sheetNames);
+                sheetNames = new Hashtable(context.sheetNames, StringComparer.Create(CultureInfo.CurrentCulture, true));
             }
         }
     }

@@ -745,7 +745,7 @@ namespace FarPoint.Win.Spread.Model
                     {
                         result = new ErrorExpression(CalcError.Reference);
                     }
-                    else if (source == target && sheetModel != target && !sheetModel.AtTargetPosition)
+                    else if (source == target && sheetModel != null && sheetModel != target && !sheetModel.AtTargetPosition)
                     {
                         result = new ErrorExpression(CalcError.Reference);
                     }

@@ -356,10 +356,10 @@ namespace FarPoint.Win.Spread.Model {
 
                         break;
                     case DataModelEnumeratorType.Formulas:
-                        // Row -1 stands for the column formula row. That lookup is passed result,
-                        // which is still -1 at this point, rather than the column argument.
+                        // Row -1 stands for the column formula row. That lookup is passed the
+                        // column argument, so the search continues after the given column.
                         if (row == -1) {
-                            result = model2.columnFormulas2.m_aj(result);
+                            result = model2.columnFormulas2.m_aj(column);
                         }
                         else if ((0 <= row && row < rowcount) && (-1 <= column && column < columncount)) {
                             result = model2.cellFormulas2.m_ai(row, column);

@@ -93,7 +93,7 @@ namespace FarPoint.Win.Spread.Model
 
                 keys = new String[ht.Count];
                 vals = new String[ht.Count];
-                vals2 = new String[ht2.Count];
+                vals2 = new String[ht.Count];
 
 
                 ht.Keys.CopyTo(keys, 0);
@@ -623,7 +623,7 @@ namespace FarPoint.Win.Spread.Model
             {
                 MultiRangeExpression mulRangeExpr = (MultiRangeExpression)expr;
                 CollectTableReferences(modelRow, modelColumn, mulRangeExpr.FirstReference, tableRange);
-                CollectTableReferences(modelRow, modelColumn, mulRangeExpr.FirstReference, tableRange);
+                CollectTableReferences(modelRow, modelColumn, mulRangeExpr.LastReference, tableRange);
             }
             else if (expr is FunctionExpression)
             {

@@ -355,16 +355,24 @@ namespace FarPoint.Win.Spread.Model
             // The sheet leaves its old context first; the remaining sheets, through the first one,
             // are then moved to the new context, so all sheets of the old context end up sharing.
             this.calcContext.UnregisterSheet(this);
-            if (this.calcContext.Sheets.Count > 0)
+            try
             {
-                DefaultSheetDataModel source = (DefaultSheetDataModel)this.calcContext.Sheets[0];
-                if (source != null)
+                if (this.calcContext.Sheets.Count > 0)
                 {
-                    // Table names must not clash between the two contexts; a clash throws before
-                    // any sheet is moved.
-                    this.CheckTableNameConflicts(model.calcContext.Lookup, source.calcContext.Lookup);
-                    source.ShareCalculations(model);
+                    DefaultSheetDataModel source = (DefaultSheetDataModel)this.calcContext.Sheets[0];
+                    if (source != null)
+                    {
+                        // Table names must not clash between the two contexts; a clash throws before
+                        // any sheet is moved.
+                        this.CheckTableNameConflicts(model.calcContext.Lookup, source.calcContext.Lookup);
+                        source.ShareCalculations(model);
+                    }
                 }
+            }
+            catch
+            {
+                this.calcContext.RegisterSheet(this);
+                throw;
             }
             // Functions, names and sheet names of the old context are merged into the new one so
             // existing formulas still resolve there.

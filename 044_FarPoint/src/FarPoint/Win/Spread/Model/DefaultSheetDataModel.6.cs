@@ -641,14 +641,14 @@ namespace FarPoint.Win.Spread.Model
 					}
 				}
 
-				// For the header row this returns straight away. It returns the first column
-				// formula at or after column - 1, which replaces any bound-data result found
+				// For the header row this returns straight away. It returns the last column
+				// formula before column, which replaces any bound-data result found
 				// above. Because the return is inside try, the finally still restores the exclude
 				// flags.
 				if (row == -1)
 				{
 					result = column - 1;
-					result = columnFormulas2.GetNextNonNull(result);
+					result = columnFormulas2.GetPreviousNonNull(column);
 					return result;
 				}
 

@@ -36,10 +36,9 @@ namespace FarPoint.Win.Spread.Model
                             // replacement, in absolute form at origin 0,0, so it can be parsed
                             // again without an anchor cell.
                             hashtable.Add(name.Name, parser.Unparse(name.Expression, 0, 0, true));
-                            // This table is keyed by the DefinedName2 object, while the formula
-                            // table above is keyed by name text. The model-level loop below keys
-                            // both tables by name text.
-                            comments.Add(name, this.GetNameDescription(name.Name));
+                            // This table is keyed by name text, like the formula table above and
+                            // the tables in the model-level loop below.
+                            comments.Add(name.Name, this.GetNameDescription(name.Name));
                             if (name.ExpressionDependents != null)
                             {
                                 foreach (CalcNode node in name.ExpressionDependents)
@@ -206,10 +205,10 @@ namespace FarPoint.Win.Spread.Model
                     DefaultSheetDataModel rowSheet = this.rowQueue.Sheet;
                     int rowIndex = this.rowQueue.Row;
                     Expression rowFormula = (Expression) rowSheet.rowFormulas3[rowIndex];
-                    if (rowFormula != null)
+                    if ((rowFormula != null) && !(sheet.NotRecalculateDependentFormulas && ReferenceEquals(sheet, rowSheet)))
                     {
-                        // Unlike the cell and column loops, rows on sheet itself are not skipped
-                        // here. Row -1 in SetFormulaInternal, GetFormula and SetCellExpression
+                        // As in the cell and column loops, rows on sheet itself are skipped in
+                        // this mode. Column -1 in SetFormulaInternal, GetFormula and SetCellExpression
                         // stands for the whole row.
                         if (sheet.NotRecalculateDependentFormulas)
                         {

@@ -321,10 +321,10 @@ namespace FarPoint.Win.Spread.Model
                             (Array)info.GetValue("columnBindings", typeof(System.Object[])));
                         columnFormulas3 = new SparseArray2(columnCount2,
                             (Array)info.GetValue("columnFormulas", typeof(System.Object[])));
-                        // rowFormulas2 is sized here with columnCount2, not rowCount2; the
+                        // rowFormulas2 is sized here with rowCount2; the
                         // row-formula loop in LoadFormulasInternal still bounds each index by
                         // RowCount.
-                        rowFormulas2 = new SparseArray2(columnCount2,
+                        rowFormulas2 = new SparseArray2(rowCount2,
                             (Array)info.GetValue("rowFormulas", typeof(System.Object[])));
                         cellValues = new SparseMatrix(rowCount2, columnCount2,
                             (Object[,])info.GetValue("cellValues", typeof(System.Object[,])));

@@ -66,12 +66,11 @@ namespace FarPoint.Win.Spread.Model
         }
 
         /// <summary>
-        /// The source argument is not read; this re-applies this model's own current list to its
-        /// attached view.
+        /// This applies the source model's current list to this model's attached view.
         /// </summary>
         internal void CopySelectionsFrom(DefaultSheetSelectionModel source)
         {
-            var values = GetSelectionList();
+            var values = source.GetSelectionList();
             ApplySelections(values);
         }
 
@@ -428,12 +427,12 @@ namespace FarPoint.Win.Spread.Model
             {
                 ((GrapeCity.Spreadsheet.Worksheet)sheet).View.GetActiveCell(out var activeRow, out var activeColumn);
                 var clearedAll = false;
-                // A single overlapped selection is cleared entirely instead of being split; this
-                // path computes end indexes without handling a count of -1.
+                // A single overlapped selection is cleared entirely instead of being split; a
+                // count of -1 keeps the end index at -1.
                 if (Count == 1)
                 {
                     var reference = ((GrapeCity.Spreadsheet.Worksheet)sheet).View.GetSelection(0);
-                    if (reference.IsOverlapped(row, column, (row + rowCount - 1), (column + columnCount - 1)))
+                    if (reference.IsOverlapped(row, column, (rowCount == -1) ? -1 : (row + rowCount - 1), (columnCount == -1) ? -1 : (column + columnCount - 1)))
                     {
                         ((GrapeCity.Spreadsheet.Worksheet)sheet).View.ClearSelections(false);
                         flag = true;

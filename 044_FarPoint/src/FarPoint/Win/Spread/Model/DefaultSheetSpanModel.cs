@@ -74,6 +74,7 @@ namespace FarPoint.Win.Spread.Model
             if (MergedStorage != null)
             {
                 MergedStorage.Find(0, 0, int.MaxValue, int.MaxValue, ref spans, out count);
+                Array.Resize(ref spans, count);
             }
             else if (OwnerSheet != null)
             {
@@ -132,6 +133,7 @@ namespace FarPoint.Win.Spread.Model
                     Reference[] spans = null;
                     int count = 0;
                     defaultSpanModel.MergedStorage.Find(0, 0, int.MaxValue, int.MaxValue, ref spans, out count);
+                    Array.Resize(ref spans, count);
                     this.MergedStorage = new MergedCellStorage(0);
                     if ((spans != null) && (spans.Length != 0))
                     {

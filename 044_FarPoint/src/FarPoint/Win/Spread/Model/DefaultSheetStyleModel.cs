@@ -1586,6 +1586,10 @@ namespace FarPoint.Win.Spread.Model
                     break;
                 }
                 StyleInfo styleInfoFromObject = this.GetStyleInfoFromObject(this.rowInfo[row]);
+                if (styleInfoFromObject == null)
+                {
+                    continue;
+                }
                 if (useForeColor)
                 {
                     if (!this.ResolveForeColor(styleInfoFromObject).IsEmpty)
@@ -2896,8 +2900,8 @@ namespace FarPoint.Win.Spread.Model
                     this.parseFormats.ClearRange(0, 0, this.rowCount - 1, this.columnCount - 1);
                 }
                 this.altRowCount = 2;
-                object[] values = new SparseArray2[this.altRowCount];
-                this.altRowInfo = (SparseArray2) values;
+                SparseArray2 values = new SparseArray2(this.altRowCount);
+                this.altRowInfo = values;
                 this.sheetInfo2 = null;
                 this.sheetConditionalFormats.Clear();
             }

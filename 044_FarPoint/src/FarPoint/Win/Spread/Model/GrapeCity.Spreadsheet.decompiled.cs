@@ -1705,7 +1705,7 @@ namespace FarPoint.Win.Spread.Model
 						}
 						row = new List<string>();
 						rows.Add(row);
-						if (text[i] == newLine[1])
+						if (newLine.Length > 1 && i < length && text[i] == newLine[1])
 						{
 							i++;
 						}
@@ -2669,8 +2669,8 @@ namespace FarPoint.Win.Spread.Model
 		}
 
 		/// <summary>
-		/// With applyRowFilter false, this delegates to the unfiltered writer. That writer still
-		/// passes true for the filter, so both paths end up filtering.
+		/// With applyRowFilter false, this delegates to the unfiltered writer. That writer passes
+		/// false for the filter, so no rows are dropped.
 		/// </summary>
 		internal static bool SaveTextToFile(SheetView sheetView, int row, int column, int rowCount, int columnCount, string fileName, bool unformatted, IncludeHeaders includeHeaders, bool includeFooter, string rowDelimiter, string columnDelimiter, string cellDelimiter, bool forceCellDelimiter, Encoding encoding, bool includeFormulas, bool applyRowFilter)
 		{
@@ -2724,7 +2724,7 @@ namespace FarPoint.Win.Spread.Model
 			try
 			{
 				StreamWriter streamWriter = new StreamWriter(fileName, false, encoding);
-				streamWriter.Write(SpreadSerializer.BuildSheetText(sheetView, row, column, rowCount, columnCount, unformatted, includeHeaders, includeFooter, rowDelimiter, columnDelimiter, cellDelimiter, forceCellDelimiter, includeFormulas, true));
+				streamWriter.Write(SpreadSerializer.BuildSheetText(sheetView, row, column, rowCount, columnCount, unformatted, includeHeaders, includeFooter, rowDelimiter, columnDelimiter, cellDelimiter, forceCellDelimiter, includeFormulas, false));
 				streamWriter.Close();
 				streamWriter.Dispose();
 			}
@@ -2743,7 +2743,7 @@ namespace FarPoint.Win.Spread.Model
 			try
 			{
 				StreamWriter streamWriter = new StreamWriter(stream, encoding);
-				streamWriter.Write(SpreadSerializer.BuildSheetText(sheetView, row, column, rowCount, columnCount, unformatted, includeHeaders, includeFooter, rowDelimiter, columnDelimiter, cellDelimiter, forceCellDelimiter, includeFormulas, true));
+				streamWriter.Write(SpreadSerializer.BuildSheetText(sheetView, row, column, rowCount, columnCount, unformatted, includeHeaders, includeFooter, rowDelimiter, columnDelimiter, cellDelimiter, forceCellDelimiter, includeFormulas, false));
 				streamWriter.Flush();
 			}
 			catch (Exception)
@@ -2816,9 +2816,9 @@ namespace FarPoint.Win.Spread.Model
 					// sheet's column count.
 					for (int j = column + columnCount; j < column + fullColumnCount && j < sheetView.ColumnCount; j++)
 					{
-						if (sheetView.ColumnHeaderDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j)) != null && j + 1 > columnCount)
+						if (sheetView.ColumnHeaderDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j)) != null && j - column + 1 > columnCount)
 						{
-							columnCount = j + 1;
+							columnCount = j - column + 1;
 						}
 						if (includeFormulas && sheetView.ColumnHeaderDataModel is IExpressionSupport && ((IExpressionSupport)sheetView.ColumnHeaderDataModel).GetFormula(i, sheetView.GetModelColumnFromViewColumn(j)) != null && j + 1 > columnCount)
 						{
@@ -2833,9 +2833,9 @@ namespace FarPoint.Win.Spread.Model
 				{
 					for (int i = row + rowCount; i < row + fullRowCount && i < sheetView.RowCount; i++)
 					{
-						if (sheetView.RowHeaderDataModel.GetValue(sheetView.GetModelRowFromViewRow(i), j) != null && i + 1 > rowCount)
+						if (sheetView.RowHeaderDataModel.GetValue(sheetView.GetModelRowFromViewRow(i), j) != null && i - row + 1 > rowCount)
 						{
-							rowCount = i + 1;
+							rowCount = i - row + 1;
 						}
 						if (includeFormulas && sheetView.RowHeaderDataModel is IExpressionSupport && ((IExpressionSupport)sheetView.RowHeaderDataModel).GetFormula(sheetView.GetModelRowFromViewRow(i), j) != null && i + 1 > rowCount)
 						{

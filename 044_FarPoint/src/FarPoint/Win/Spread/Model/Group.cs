@@ -269,6 +269,7 @@ namespace FarPoint.Win.Spread.Model
             // When false, the next pass skips Read() because the nested deserializer has already
             // moved the reader past its element.
             bool flag4 = true;
+            int depth = ((XmlReader) r).Depth;
             while (true)
             {
                 if (flag4)
@@ -340,6 +341,10 @@ namespace FarPoint.Win.Spread.Model
                         continue;
 
                     case XmlNodeType.EndElement:
+                        if (((XmlReader) r).Depth == depth)
+                        {
+                            return true;
+                        }
                         if (((XmlReader) r).Name.Equals("column"))
                         {
                             flag = false;

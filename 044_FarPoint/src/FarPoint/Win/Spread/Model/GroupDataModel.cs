@@ -110,6 +110,7 @@ namespace FarPoint.Win.Spread.Model
                 {
                     groupingPolicy = value;
                     this.Group(sortInfo, groupComparer);
+                    this.UpdateGroupingPolicy(value);
                 }
             }
         }
@@ -526,6 +527,8 @@ namespace FarPoint.Win.Spread.Model
 
             if (n == 0)
             {   
+                this.sortInfo = sortInfo;
+                this.groupComparer = groupComparer;
                 bool needReset = displayRows.Count > 0;
                 displayRows.Clear();
                 cachedGroups.Clear();
@@ -549,10 +552,9 @@ namespace FarPoint.Win.Spread.Model
             this.SuspendFireChanged = true;
             try
             {
-                // Assigning GroupingPolicy sets policyAssigned, and it is never cleared here. So
-                // once assigned, every later regroup counts as a sort change and reapplies the
-                // policy, overwriting expanded states that were carried over from before.
-                bool sortInfoChanged = (sortInfo != this.sortInfo) || (groupComparer != this.groupComparer) || this.policyAssigned;
+                // The policy is reapplied only when the sort keys change or no groups existed
+                // before, so expanded states carried over from before are kept on a regroup.
+                bool sortInfoChanged = (sortInfo != this.sortInfo) || (groupComparer != this.groupComparer) || this.groups.Count == 0;
 
                 SortComparer tempRows = new SortComparer(target, sortInfo);
 

@@ -73,7 +73,7 @@ namespace FarPoint.Win.Spread.Model
                                 bool result = false;
                                 Expression[] args = new Expression[fe.ArgCount];
                                 // Arguments the function reports it ignores the values of are not
-                                // visited. Their slots in the new array are not filled from the
+                                // visited. Their slots in the new array are filled from the
                                 // original.
                                 for (int i = 0; i < fe.ArgCount; i++)
                                     if (fi == null || !fi.IgnoresValues(i))
@@ -84,6 +84,8 @@ namespace FarPoint.Win.Spread.Model
                                             result = true;
                                         args[i] = newArg;
                                     }
+                                    else
+                                        args[i] = fe.GetArg(i);
                                 // A new function node is built only if at least one visited
                                 // argument was replaced.
                                 if (result)
@@ -237,6 +239,10 @@ namespace FarPoint.Win.Spread.Model
                         }
                         array[i] = expression6;
                     }
+                    else
+                    {
+                        array[i] = functionExpression.GetArg(i);
+                    }
                 }
                 if (flag)
                 {
@@ -339,6 +345,10 @@ namespace FarPoint.Win.Spread.Model
                             flag = true;
                         }
                         array[i] = expression6;
+                    }
+                    else
+                    {
+                        array[i] = functionExpression.GetArg(i);
                     }
                 }
                 if (flag)

@@ -742,8 +742,8 @@ namespace FarPoint.Win.Spread.Model
                     if (Owner.position >= Owner.text.Length)
                         return false;
                     // An apostrophe escapes the next character, which is taken as is even when
-                    // special. The escape is not used on the last character of the text.
-                    if (Owner.ConsumeChar('\'') && Owner.position < (Owner.text.Length - 1))
+                    // special. An apostrophe that is the last character of the text is not an escape.
+                    if (Owner.position < (Owner.text.Length - 1) && Owner.ConsumeChar('\''))
                     {
                         ch = Owner.text[Owner.position];
                         Owner.position++;

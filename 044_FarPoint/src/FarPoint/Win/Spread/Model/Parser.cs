@@ -115,10 +115,6 @@ namespace FarPoint.Win.Spread.Model
 					info = functionTable["ERRORTYPE"] as FunctionInfo;
 				}
 			}
-			else
-			{
-				info = new UndefinedFunctionInfo(name);
-			}
 			return info;
 		}
 
@@ -1149,7 +1145,7 @@ namespace FarPoint.Win.Spread.Model
 
 		private ExternalReferenceExpression CreateExternalAxisReference(object source, string text, int baseRow, int baseColumn, bool r1c1, ArrayList sources)
 		{
-			ReferenceExpression expression = ParseCellReference(text, baseRow, baseColumn, r1c1);
+			ReferenceExpression expression = ParseReference(text, baseRow, baseColumn, r1c1);
 			if (expression != null)
 			{
 				if (expression is CellExpression)

@@ -882,6 +882,8 @@ namespace FarPoint.Win.Spread.Model
             Parser.LocalSupport.ignoreLocalSupport = true;
             GrapeCity.CalcEngine.FormulaEngine fe = null;
             bool oldIsRequiredFullSyntax = false;
+            GrapeCity.Spreadsheet.ReferenceStyle? oldRefType = null;
+            bool formulaParsingSuspended = false;
             try
             {                
                 #region get rows and columns and childnodes
@@ -928,12 +930,13 @@ namespace FarPoint.Win.Spread.Model
                 fe.SetIsRequiredFullSyntax(true);
                 fe.SetExplicitCulture(CultureInfo.InvariantCulture);
                 // The formulas read below are collected while the calculation engine uses the R1C1 reference style.
-                GrapeCity.Spreadsheet.ReferenceStyle oldRefType = _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle;
+                oldRefType = _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle;
                 _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle = GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
                 // Formulas are collected into a fresh grid with parsing suspended, and are parsed
                 // later by LoadFormulas.
                 model.cellFormulas = new SparseMatrix(RowCount, ColumnCount);
                 model.SuspendFormulaParsing();
+                formulaParsingSuspended = true;
                 SparseMatrix dataOrFormula = this.model.cellFormulas;
 
                 // When loopRead is false the previous deserialize call has already moved the
@@ -1215,8 +1218,6 @@ namespace FarPoint.Win.Spread.Model
                     } // switch (r.NodeType)
                     #endregion
                 }
-                _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle = oldRefType;
-                model.ResumeFormulaParsing();
                 #endregion
             }
             finally
@@ -1226,6 +1227,14 @@ namespace FarPoint.Win.Spread.Model
                     fe.SetIsRequiredFullSyntax(oldIsRequiredFullSyntax);
                     fe.RestoreDefaultCulture();
                 }                    
+                if (oldRefType.HasValue)
+                {
+                    _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle = oldRefType.Value;
+                }
+                if (formulaParsingSuspended)
+                {
+                    model.ResumeFormulaParsing();
+                }
                 Parser.LocalSupport.ignoreLocalSupport = oldIgnoreFlag;
             }
 

@@ -516,7 +516,7 @@ namespace FarPoint.Win.Spread.Model
                         worksheet.ColumnCount = columns;
                         break;
                     case SelectionMode2.Multiple:
-                        (worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet).SetRowCount(columns, false);
+                        (worksheet.RowHeader as GrapeCity.Spreadsheet.Worksheet).ColumnCount = columns;
                         worksheet.RowCount = rows;
                         break;
                 }

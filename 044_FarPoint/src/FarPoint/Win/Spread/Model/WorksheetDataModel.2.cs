@@ -485,7 +485,7 @@ namespace FarPoint.Win.Spread.Model
                         this.loadCustomFuncs = new object[source.customFunctions.Length];
                         if (source is WorksheetDataModel)
                         {
-                            Array.Copy(this.loadCustomFuncs, source.customFunctions, source.customFunctions.Length);
+                            Array.Copy(source.customFunctions, this.loadCustomFuncs, source.customFunctions.Length);
                         }
                         else if (source is FarPoint.Win.Spread.Model.DefaultSheetDataModel)
                         {
@@ -978,9 +978,16 @@ namespace FarPoint.Win.Spread.Model
             {
                 bool tmp = this.ChangeEventsSuspended;
                 this.ChangeEventsSuspended = true;
-                if (DataSource != null)
+                try
                 {
-                    FireChanged(-1, -1, -1, -1, SheetDataModelEventType.ModelUpdated);
+                    if (DataSource != null)
+                    {
+                        FireChanged(-1, -1, -1, -1, SheetDataModelEventType.ModelUpdated);
+                    }
+                }
+                finally
+                {
+                    this.ChangeEventsSuspended = tmp;
                 }
             }
         }

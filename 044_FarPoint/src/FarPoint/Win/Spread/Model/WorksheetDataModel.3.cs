@@ -633,16 +633,22 @@ namespace FarPoint.Win.Spread.Model
                     // ignoreItemChanged is set around the write so the list change raised by this
                     // assignment is not processed as an outside edit.
                     ignoreItemChanged = true;
-                    DataRowView drv = dv[dataRow];
-                    // BeginEdit is called only if the row is not already being edited, so an open
-                    // edit stays in progress and is not committed here.
-                    if (!drv.IsEdit)
+                    try
                     {
-                        drv.BeginEdit();
+                        DataRowView drv = dv[dataRow];
+                        // BeginEdit is called only if the row is not already being edited, so an open
+                        // edit stays in progress and is not committed here.
+                        if (!drv.IsEdit)
+                        {
+                            drv.BeginEdit();
+                        }
+                        drv[dataColumn] = value;
+                        dvNewCount = dv.Count;
                     }
-                    drv[dataColumn] = value;
-                    dvNewCount = dv.Count;
-                    ignoreItemChanged = false;
+                    finally
+                    {
+                        ignoreItemChanged = false;
+                    }
                     return;
                 }
             }
@@ -834,7 +840,10 @@ namespace FarPoint.Win.Spread.Model
                 return;
             if (0 <= row && row < RowCount && 0 <= column && column < ColumnCount)
             {
-                _worksheet.SetValue(row, column, value);
+                if (IsRowBound(row) && IsColumnBound(column) || _worksheet.ShouldAssignCellValue(row, column, value, false))
+                {
+                    _worksheet.SetValue(row, column, value);
+                }
             }
         }
 

@@ -517,8 +517,8 @@ namespace FarPoint.Win.Spread.Model {
                 }
 
                 //check overlap
-                if (fromColumn <= toColumn && toColumn < (fromColumn + columnCount) &&
-                    fromRow <= toRow && toRow < (fromRow + rowCount)) {
+                if (toColumn < (fromColumn + columnCount) && fromColumn < (toColumn + columnCount) &&
+                    toRow < (fromRow + rowCount) && fromRow < (toRow + rowCount)) {
                     return;
                 }
 
@@ -835,8 +835,8 @@ namespace FarPoint.Win.Spread.Model {
                 var rowlist = iman.getRowIndexs();//dataSourceの行数と一致するのでここではコピーしない。
 
                 // For row -1 this loop does not run. For a row at or beyond the length of the row
-                // list, the first read is outside the list.
-                for (var i = row - 1; i >= 0; i--) {
+                // list, the search starts at the last entry of the list.
+                for (var i = Math.Min(row - 1, rowlist.Count - 1); i >= 0; i--) {
                     if (rowlist[i] != -1) {
                         datarow = i;
                         break;

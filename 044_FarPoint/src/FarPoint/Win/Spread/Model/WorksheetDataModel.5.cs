@@ -164,7 +164,7 @@ namespace FarPoint.Win.Spread.Model
 				if(row==-1)
 				{
 					previousNonEmptyColumnInRow = column-1;
-					previousNonEmptyColumnInRow = columnFormulas.NextNonEmptyIndex(previousNonEmptyColumnInRow);
+					previousNonEmptyColumnInRow = columnFormulas.PreviousNonEmptyIndex(column);
 				}
 				else if (0 <= row && row < RowCount && -1 <= column && column < ColumnCount)
 				{
@@ -291,6 +291,8 @@ namespace FarPoint.Win.Spread.Model
             Parser.LocalSupport.ignoreLocalSupport = true;
 			GrapeCity.CalcEngine.FormulaEngine formulaEngine = null;
 			bool requiredFullSyntax = false;
+			GrapeCity.Spreadsheet.ReferenceStyle? xmlReferenceStyle = null;
+			bool formulaParsingSuspended = false;
 			try
 			{
 				if (r.MoveToAttribute("rows"))
@@ -321,7 +323,7 @@ namespace FarPoint.Win.Spread.Model
 				requiredFullSyntax = formulaEngine.GetIsRequiredFullSyntax();
 				formulaEngine.SetIsRequiredFullSyntax(true);
 				formulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
-				GrapeCity.Spreadsheet.ReferenceStyle xmlReferenceStyle = ReferenceStyleSC;
+				xmlReferenceStyle = ReferenceStyleSC;
 				ReferenceStyleSC = GrapeCity.Spreadsheet.ReferenceStyle.R1C1;
 				customNameKeys = null;
 				aliasNames = null;
@@ -331,6 +333,7 @@ namespace FarPoint.Win.Spread.Model
 				cellFormulas = new SparseMatrix(RowCount, ColumnCount);
 
 				SuspendFormulaParsing();
+				formulaParsingSuspended = true;
 
                 while (true)
 				{
@@ -899,15 +902,15 @@ namespace FarPoint.Win.Spread.Model
 								{
 									if (modelNameAndValues.Count > 0)
 									{
-                                        if (modelNameAndComments.Count > 0)
-                                        {
-                                            this.modelNameKeys = new string[modelNameAndValues.Count];
-                                            modelExpressionValues = new string[modelNameAndValues.Count];
-                                            modelNameComments = new string[modelNameAndComments.Count];
+                                        this.modelNameKeys = new string[modelNameAndValues.Count];
+                                        modelExpressionValues = new string[modelNameAndValues.Count];
+                                        modelNameComments = new string[modelNameAndValues.Count];
 
-                                            modelNameAndValues.Keys.CopyTo(this.modelNameKeys, 0);
-                                            modelNameAndValues.Values.CopyTo(modelExpressionValues, 0);
-                                            modelNameAndComments.Values.CopyTo(modelNameComments, 0);
+                                        modelNameAndValues.Keys.CopyTo(this.modelNameKeys, 0);
+                                        modelNameAndValues.Values.CopyTo(modelExpressionValues, 0);
+                                        for (int c = 0; c < this.modelNameKeys.Length; c++)
+                                        {
+                                            modelNameComments[c] = (modelNameAndComments[this.modelNameKeys[c]] as string) ?? string.Empty;
                                         }
 									}
 								}
@@ -927,7 +930,8 @@ namespace FarPoint.Win.Spread.Model
 					}
 				}
 				// Restore the reference style, now we are finished.
-				ReferenceStyleSC = xmlReferenceStyle;
+				ReferenceStyleSC = xmlReferenceStyle.Value;
+				xmlReferenceStyle = null;
 
                 if (dataSource != null)
 				{
@@ -951,9 +955,18 @@ namespace FarPoint.Win.Spread.Model
 					}
 				}
 				ResumeFormulaParsing();
+				formulaParsingSuspended = false;
 			}
 			finally
 			{
+				if (xmlReferenceStyle.HasValue)
+				{
+					ReferenceStyleSC = xmlReferenceStyle.Value;
+				}
+				if (formulaParsingSuspended)
+				{
+					ResumeFormulaParsing();
+				}
 				if (formulaEngine != null)
 				{
 					formulaEngine.SetIsRequiredFullSyntax(requiredFullSyntax);

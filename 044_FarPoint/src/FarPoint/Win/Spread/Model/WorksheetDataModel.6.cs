@@ -354,15 +354,20 @@ namespace FarPoint.Win.Spread.Model
                 // With only columns the range is whole columns, for example "A:C"; with only rows
                 // it is whole rows, for example "2:5"; with both it is a block, for example
                 // "B3:D7". In R1C1 style the same block reads "R3C2:R7C4".
+                bool rowFirst = this.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.R1C1;
+                if (hasRows && rowFirst)
+                    fb.Append(GetRowLetter(row));
                 if (hasCols)
                     fb.Append(GetColumnLetter(column));
-                if (hasRows)
+                if (hasRows && !rowFirst)
                     fb.Append(GetRowLetter(row));
                 fb.Append(":");
 
+                if (hasRows && rowFirst)
+                    fb.Append(GetRowLetter(row + rowCount - 1));
                 if (hasCols)
                     fb.Append(GetColumnLetter(column + columnCount - 1));
-                if (hasRows)
+                if (hasRows && !rowFirst)
                     fb.Append(GetRowLetter(row + rowCount - 1));
 
                 fb.Append(")");

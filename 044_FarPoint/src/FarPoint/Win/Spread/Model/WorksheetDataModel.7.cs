@@ -577,6 +577,7 @@ internal partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAd
                         int index = custmNamesList.Count - 1;
 
                         formulasDict[index] = (string)modelNameValues[j];
+                        scopesDict[index] = WS_NAME;
 
                         commentsDict[index] = modelNameComments[j];
                     }
@@ -603,6 +604,7 @@ internal partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAd
                         int index = custmNamesList.Count - 1;
 
                         formulasDict[index] = (string)this.customNameValues[j];
+                        scopesDict[index] = String.Empty;
                         commentsDict[index] = customNameComments[j];
                     }
                 }
@@ -795,9 +797,11 @@ internal partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAd
             {
                 for (int j = 0; j < modelNameKeys.Length; j++)
                 {
-                    // A comment and scope are added for every model name, but a formula only when
-                    // one exists. The lists can then drift, so a formula index may not match its
-                    // name.
+                    // A model name with neither an expression nor a value is skipped, so every
+                    // list gets one entry per stored name and the indexes stay matched.
+                    if (!((modelExpressionValues != null) && (modelExpressionValues.Length > j) && (modelExpressionValues[j] != null))
+                        && !((modelNameValues != null) && (modelNameValues.Length > j) && (modelNameValues[j] != null)))
+                        continue;
                     customNameList.Add(modelNameKeys[j]);
                     commentList.Add(string.Empty);
                     scopeList.Add(WS_NAME);
@@ -817,6 +821,9 @@ internal partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAd
             {
                 for (int j = 0; j < customNameKeys.Length; j++)
                 {
+                    if (!((aliasNames != null) && (aliasNames.Length > j) && (aliasNames[j] != null))
+                        && !((this.customNameValues != null) && (this.customNameValues.Length > j) && (this.customNameValues[j] != null)))
+                        continue;
                     customNameList.Add(customNameKeys[j]);
                     commentList.Add(customNameComments[j]);
 

@@ -129,7 +129,7 @@ namespace FarPoint.Win.Spread.Model
                 if (dataView != null)
                 {
                     int dataSourceNext = this.NextNonEmptyDataSourceRow(row);
-                    modelNext = dataSourceNext;
+                    modelNext = -1;
                     // Walks the data-source rows, skipping DBNull cells. The walk stops without a
                     // match on an unmapped column, a row outside the view, or an exception, and
                     // the exception case discards the candidate row.
@@ -438,9 +438,9 @@ namespace FarPoint.Win.Spread.Model
                     {
                         this._columns = new SparseArray2(this.columnCount, (Array)info.GetValue("columnBindings", typeof(object[])));
                         this.columnFormulas3 = new SparseArray2(this.columnCount, (Array)info.GetValue("columnFormulas", typeof(object[])));
-                        // Row formulas are wrapped using columnCount rather than rowCount, as the
-                        // code stands. Check this before relying on the row length.
-                        this.rowFormulas2 = new SparseArray2(this.columnCount, (Array)info.GetValue("rowFormulas", typeof(object[])));
+                        // Row formulas are wrapped using rowCount, so the row length matches the
+                        // saved row count.
+                        this.rowFormulas2 = new SparseArray2(this.rowCount, (Array)info.GetValue("rowFormulas", typeof(object[])));
                         this._table = new SparseMatrix(this.rowCount, this.columnCount, (object[,])info.GetValue("cellValues", typeof(object[,])));
                         this.cellFormulas = new SparseMatrix(this.rowCount, this.columnCount, (object[,])info.GetValue("cellFormulas", typeof(object[,])));
                         this.cellNotes = new SparseMatrix(this.rowCount, this.columnCount, (object[,])info.GetValue("cellNotes", typeof(object[,])));

@@ -4209,6 +4209,7 @@ namespace FarPoint.Win.Spread.Model
 
             if (source.alternatingCount > 0)
             {
+                this.alternatingCount = source.alternatingCount;
                 this.alternatingStyleIds = new int[source.alternatingCount];
                 Array.Copy(source.alternatingStyleIds, this.alternatingStyleIds, source.alternatingCount);
             }

@@ -88,7 +88,7 @@ namespace FarPoint.Win.Spread
                     // window in the activation change.
                     return;
                 case WM_SYSCOMMAND:
-                    global::NativeMethods.WindowCommand nType = (global::NativeMethods.WindowCommand)(int)m.WParam;
+                    global::NativeMethods.WindowCommand nType = (global::NativeMethods.WindowCommand)((int)m.WParam & 0xFFF0);
                     // The owner handles the command before the tool window is hidden or shown, so
                     // the check below acts on an owner that is already minimized or restored.
                     base.WndProc(ref m);

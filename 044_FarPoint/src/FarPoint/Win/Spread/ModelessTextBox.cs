@@ -333,11 +333,11 @@ namespace FarPoint.Win.Spread
             {
                 if ( !this.Enabled )
                 {
-                    this.formulaTextBox.Text = this.disableText;
+                    this.Text = this.disableText;
                 }
                 else
                 {
-                    this.formulaTextBox.Text = "";
+                    this.Text = "";
                 }
             }
 

@@ -117,7 +117,7 @@ public class NameBox : System.Windows.Forms.ComboBox
                     // applies. An empty child array would fail at index 0.
                     if (childs.Length > 1)
                         selectedShape = null;
-                    else
+                    else if (childs.Length == 1)
                         selectedShape = childs[0];
                 }
             }
@@ -1622,7 +1622,7 @@ public class NameBox : System.Windows.Forms.ComboBox
                 else if (showReference)
                 {
                     if (_spreadSheet.EditMode)
-                        ShowCellReference(sheet.ActiveRowIndex, range.Column);
+                        ShowCellReference(range.Row, range.Column);
                     else
                         ShowCellReference(sheet.ActiveRowIndex, sheet.ActiveColumnIndex);
                 }

@@ -665,7 +665,7 @@ namespace FarPoint.Win.Spread
                                 // Removing a same-named style at another position shifts later
                                 // entries, so a replacement at the last position is refused rather
                                 // than indexing past the shrunk list.
-                                if (index >= this.Count - 1)
+                                if (pos != -1 && index >= this.Count - 1)
                                 {
                                     throw new IndexOutOfRangeException();
                                 }
@@ -677,8 +677,7 @@ namespace FarPoint.Win.Spread
                                 }
                             }
                         }
-                        if (pos != index)
-                            existingStyle = (NamedStyle)list[index];
+                        existingStyle = (NamedStyle)list[index];
 
                         EnsureList(ref list, index);
 

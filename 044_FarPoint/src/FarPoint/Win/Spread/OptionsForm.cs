@@ -369,7 +369,7 @@ namespace FarPoint.Win.Spread
                 for(int i =0; i < tblOption.RowCount; i++)
                     tblOption.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 
-                // Each choice is added at column 0 and row j. The control index of each choice in
+                // Each choice is added at column j % column and row j / column. The control index of each choice in
                 // tblOption therefore equals its index in options, which EnableItems, CheckItems
                 // and GetCheckedIndices rely on.
                 for (int j = 0; j < options.Length; j++)
@@ -377,9 +377,9 @@ namespace FarPoint.Win.Spread
                     // One group holds only one control type, which is why the casts in CheckItems
                     // and GetCheckedIndices hold.
                     if (chkOrRdiBtn)
-                        tblOption.Controls.Add(new CheckBox { Text = options[j], AutoSize = true }, 0, j);
+                        tblOption.Controls.Add(new CheckBox { Text = options[j], AutoSize = true }, j % column, j / column);
                     else
-                        tblOption.Controls.Add(new RadioButton { Text = options[j], AutoSize = true }, 0, j);
+                        tblOption.Controls.Add(new RadioButton { Text = options[j], AutoSize = true }, j % column, j / column);
                 }
                 AutoSize = true;
                 AutoSizeMode = AutoSizeMode.GrowAndShrink;

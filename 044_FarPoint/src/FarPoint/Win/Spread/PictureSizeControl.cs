@@ -683,6 +683,9 @@ internal class PictureSizeControl : UserControl
                     SetWidthHeight((double)intScaleHeight, false, true, graphic.RelativeOriginalSize);
                 }
             }
+
+            // SetWidthHeight leaves the value handlers attached; AttachHandlers attaches them below.
+            ToggleValueHandlers(false);
         }
 
         // Handlers are attached only here. Calling BindGraphic a second time would attach them

@@ -2247,7 +2247,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// The column footer is printed on every page unless it is limited to the last page of each
         /// column of pages. In OverThenDown order, that is the last row of pages. For example, with
-        /// 3 across and 2 down, pages 5 and 6 (index 4 and 5, since 2*(3-1)=4 &lt; index+1)
+        /// 3 across and 2 down, pages 4 to 6 (index 3 to 5, since 3*(2-1)=3 &lt; index+1)
         /// qualify. Otherwise, the page index plus one must be a multiple of pageCountAcross.
         /// pageCountAcross must be nonzero on that path, or the modulo throws.
         /// </summary>
@@ -2256,7 +2256,7 @@ namespace FarPoint.Win.Spread
             if (_showColumnFooterEachPage) return true;
             if (PageOrder == PrintPageOrder.OverThenDown)
             {
-                if (pageCountDown * (pageCountAcross - 1) < pageNumber + 1)
+                if (pageCountAcross * (pageCountDown - 1) < pageNumber + 1)
                     return true;
                 else
                     return false;
@@ -3766,7 +3766,7 @@ namespace FarPoint.Win.Spread
             xmlTextWriter.WriteElementString("SmartPrintPagesWide", this.SmartPrintPagesWide.ToString(CultureInfo.InvariantCulture));
             xmlTextWriter.WriteElementString("HeaderHeight", this.HeaderHeight.ToString(CultureInfo.InvariantCulture));
             xmlTextWriter.WriteElementString("FooterHeight", this.FooterHeight.ToString(CultureInfo.InvariantCulture));
-            xmlTextWriter.WriteElementString("PdfFileName", this.PdfFileName.ToString(CultureInfo.InvariantCulture));
+            xmlTextWriter.WriteElementString("PdfFileName", this.PdfFileName);
             xmlTextWriter.WriteElementString("PrintToPdf", this.PrintToPdf.ToString(CultureInfo.InvariantCulture));
             xmlTextWriter.WriteElementString("PdfWriteMode", ((int)this.PdfWriteMode).ToString(CultureInfo.InvariantCulture));
             xmlTextWriter.WriteElementString("PdfWriteTo", ((int)this.PdfWriteTo).ToString(CultureInfo.InvariantCulture));

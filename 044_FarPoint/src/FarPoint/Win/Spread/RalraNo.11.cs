@@ -356,11 +356,15 @@ namespace FarPoint.Win.Spread
                     catch (InvalidPrinterException)
                     {
                         // With an invalid printer, the no-printer bounds are used when no bounds
-                        // were set yet. measureGraphics can stay null in this case.
+                        // were set yet. Measurement then uses a control's graphics.
                         if (rectangle.IsEmpty)
                         {
                             rectangle = info.NoPrinterSetting.Bounds;
                         }
+
+                        var invalidPrinterLbl = new Control("", -900, -1200, 850, 1100);
+                        measureGraphics = invalidPrinterLbl.CreateGraphics();
+                        invalidPrinterLbl.Dispose();
                     }
                     catch
                     {
@@ -707,7 +711,7 @@ namespace FarPoint.Win.Spread
                                 // Scaling steps down from StartFactor by Interval until the page
                                 // fits or the factor falls below EndFactor. Example: Start 1.0,
                                 // Interval 0.1, End 0.5 tries 1.0, 0.9, ..., 0.5. An Interval of 0
-                                // or less never goes below EndFactor.
+                                // or less stops after the first try.
                                 var scaleRule = (ScaleRule) rule;
                                 printScale = scaleRule.StartFactor;
                                 var scaleTimes = 0;
@@ -735,6 +739,11 @@ namespace FarPoint.Win.Spread
                                         true, true);
                                     if (!dividedByWidth)
                                     {
+                                        if (scaleRule.Interval <= 0)
+                                        {
+                                            break;
+                                        }
+
                                         ++scaleTimes;
                                         printScale = scaleRule.StartFactor - scaleTimes * scaleRule.Interval;
                                     }

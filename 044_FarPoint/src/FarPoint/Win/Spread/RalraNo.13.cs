@@ -462,44 +462,63 @@ namespace FarPoint.Win.Spread
             else
             {
                 result = _viewportHost.m_e(null, inputStream, sheetId, sheetId2, bookOrSheetId, bookOrSheetId2, openFlags, warningList, password, isClearInputMapKey);
-                if (result && FormulaNameBox != null)
+                NameBox nameBox = FormulaNameBox;
+                if (result && nameBox != null)
                 {
-                    FormulaNameBox.RefreshNameList();
+                    if (nameBox.InvokeRequired)
+                    {
+                        nameBox.Invoke(new Action(() => nameBox.RefreshNameList()));
+                    }
+                    else
+                    {
+                        nameBox.RefreshNameList();
+                    }
                 }
             }
             if (result)
             {
-                // After a successful open, each sheet's View is synced from its worksheet view
-                // type. In design mode, sheets without a site are registered as components so the
-                // designer can see them.
-                bool designMode = DesignMode;
-                for (int i = 0; i < SheetCount; i++)
+                Action afterOpen = () =>
                 {
-                    SheetView sheet = Sheets[i];
-                    sheet.View = ((GrapeCity.Spreadsheet.Worksheet)Sheets[i].Worksheet).View.Type;
-                    if (designMode && sheet.Site == null)
+                    // After a successful open, each sheet's View is synced from its worksheet view
+                    // type. In design mode, sheets without a site are registered as components so the
+                    // designer can see them.
+                    bool designMode = DesignMode;
+                    for (int i = 0; i < SheetCount; i++)
                     {
-                        Sheets.RegisterSheetComponent(sheet, i);
-                        if ((object)sheet.DrawingContainer != null)
+                        SheetView sheet = Sheets[i];
+                        sheet.View = ((GrapeCity.Spreadsheet.Worksheet)Sheets[i].Worksheet).View.Type;
+                        if (designMode && sheet.Site == null)
                         {
-                            sheet.DrawingContainer.m_cd();
+                            Sheets.RegisterSheetComponent(sheet, i);
+                            if ((object)sheet.DrawingContainer != null)
+                            {
+                                sheet.DrawingContainer.m_cd();
+                            }
                         }
                     }
-                }
-                // The status bar must be refreshed on the UI thread, so calls from another thread
-                // are marshalled through Invoke.
-                if (SheetViewDefaults)
+                    // The status bar must be refreshed on the UI thread, so calls from another thread
+                    // are marshalled through Invoke.
+                    if (SheetViewDefaults)
+                    {
+                        if (InvokeRequired)
+                        {
+                            Invoke(new Action(m_od));
+                        }
+                        else
+                        {
+                            statusBar.m_d();
+                        }
+                    }
+                    Invalidate();
+                };
+                if (InvokeRequired)
                 {
-                    if (InvokeRequired)
-                    {
-                        Invoke(new Action(m_od));
-                    }
-                    else
-                    {
-                        statusBar.m_d();
-                    }
+                    Invoke(afterOpen);
                 }
-                Invalidate();
+                else
+                {
+                    afterOpen();
+                }
             }
             // The handler is dropped after the open unless a flag asks to keep it, so the next
             // call builds a fresh one. The secondary-spread path also keeps it.

@@ -252,7 +252,7 @@ namespace FarPoint.Win.Spread {
 					} else if (columnFooter) {
 						worksheet = ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).ColumnFooter as GrapeCity.Spreadsheet.Worksheet;
 					} else {
-						worksheet = sheet.Worksheet;
+						worksheet = (GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet;
 					}
 					if (worksheet != null) {
 						worksheet.OnCellClick(row, column);

@@ -581,7 +581,7 @@ namespace FarPoint.Win.Spread
 								// null
 								if (r.IsEmptyElement)
 								{
-									this.SelectionRenderer = null;
+									this.FocusRenderer = null;
 								}
 								else
 								{

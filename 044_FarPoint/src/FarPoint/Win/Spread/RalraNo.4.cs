@@ -62,6 +62,7 @@ namespace FarPoint.Win.Spread {
 				// Drops everything up to and including the slash, so output[0] is now the code
 				// letter.
 				output.Remove(0, first + 1);
+				if (output.Length == 0) break;
 
 				if (output[0] == 'p' || output[0] == 'P')
 				{ // /p or /pc
@@ -137,7 +138,7 @@ namespace FarPoint.Win.Spread {
     			// page 3 of 12 gives "Page 3 of 12".
     			for (int i = 0; i < length; i++)
     			{
-    				if (output[0] == '/' && (output[1] == 'p' || output[1] == 'P'))
+    				if (output[0] == '/' && output.Length > 1 && (output[1] == 'p' || output[1] == 'P'))
     				{ // /p or /pc
     					output.Remove(0, 1);
     					i++;
@@ -167,7 +168,7 @@ namespace FarPoint.Win.Spread {
     					continue;
     				}
 
-    				if (output[0] == '/' && (output[1] == 't' || output[1] == 'T'))
+    				if (output[0] == '/' && output.Length > 1 && (output[1] == 't' || output[1] == 'T'))
     				{ // /tl or /ts
     					output.Remove(0, 1);
     					i++;
@@ -192,7 +193,7 @@ namespace FarPoint.Win.Spread {
     					continue;
     				}
 
-		if (output[0] == '/' && (output[1] == 'd' || output[1] == 'D'))
+		if (output[0] == '/' && output.Length > 1 && (output[1] == 'd' || output[1] == 'D'))
 		{ // /ds or /dl
 			output.Remove(0, 1);
 			i++;
@@ -218,7 +219,7 @@ namespace FarPoint.Win.Spread {
 		}
 
 		// An escaped slash consumes two source characters and emits one.
-		if (output[0] == '/' && output[1] == '/')
+		if (output[0] == '/' && output.Length > 1 && output[1] == '/')
 		{
 			s2.Append('/');
 			i++;

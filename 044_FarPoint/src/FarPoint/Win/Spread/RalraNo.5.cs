@@ -99,7 +99,7 @@ namespace FarPoint.Win.Spread
 
 			// A leading NUL character skips parsing entirely; only the accumulated height (zero
 			// here) is returned.
-			if (text[0] != (char)'\0')
+			if (text.Length != 0 && text[0] != (char)'\0')
 			{
 				// Initialize current values to the font's values
 				fontName = font.Name;
@@ -412,6 +412,7 @@ namespace FarPoint.Win.Spread
 								{
 									size = images[imageIndex].Size;
 									left+=images[imageIndex].Size.Width;
+									displayString = null;
 									height=Math.Max(height,(int)Math.Ceiling(size.Height));
 								}
 								else

@@ -266,9 +266,9 @@ namespace FarPoint.Win.Spread
                             alreadyPageBreak = true;
                             break;
                         }
-                        // fromCache is true only when the height was just measured and stored. The
-                        // preview height is then added and stored once, so cached values already
-                        // include it and are never increased twice.
+                        // fromCache is true only when the height was just measured and stored.
+                        // Cached values hold the row height alone, as in the main loop, so the
+                        // preview height is added on every pass.
                         bool fromCache = false;
                         if (sheetView.PrintInfo.BestFitRows)
                         {
@@ -291,11 +291,7 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheetView.PrintInfo.BestFitRows)
                             {
-                                if (fromCache)
-                                {
-                                    rowHeight += (sheetView.MeasurePreviewRowHeight(g, y) * printScale);
-                                    d[y] = rowHeight;
-                                }
+                                rowHeight += (sheetView.MeasurePreviewRowHeight(g, y) * printScale);
                             }
                             else
                             {
@@ -948,7 +944,7 @@ namespace FarPoint.Win.Spread
                         PrintInfo pi = LayoutCache.PrintInfo;
                         // PageStart and PageEnd are 1-based, and -1 means the first or last page.
                         // Notes start at the smallest row and column found in the chosen pages.
-                        int start = pi.PageStart == -1 ? 1 : pi.PageStart;
+                        int start = Math.Min(pi.PageStart == -1 ? 1 : pi.PageStart, sheet.PrintInfo.printState.Count);
                         int end = pi.PageEnd == -1 ? sheet.PrintInfo.printState.Count : pi.PageEnd;
                         noteStartRow = sheet.PrintInfo.printState[start - 1].p_a;
                         noteStartCol = sheet.PrintInfo.printState[start - 1].p_b;
@@ -1145,10 +1141,10 @@ namespace FarPoint.Win.Spread
                         pendingCount = commentDataModel.NextNonEmptyRow(pendingCount);
                     }
                     sheet.PrintInfo.zoomFactorCache++;
-                    // The row loop ends either because it ran out of notes (cursor < 0) or because
-                    // the page filled. In the second case the cursor goes back to the last row
-                    // visited.
-                    if (pendingCount < 0)
+                    // The row loop ends either because it ran out of notes (cursor < 0 or past the
+                    // block) or because the page filled. In the second case the cursor goes back
+                    // to the last row visited.
+                    if (pendingCount < 0 || pendingCount >= lastRowToPrint)
                     {
                         pendingCount = rowCount;
                     }

@@ -362,9 +362,8 @@ namespace FarPoint.Win.Spread
 						throw exception;
 					}
 				}
-				// Reached with a null name when the handler took the first error, and then Length
-				// throws.
-				if (info.PdfFileName.Length == 0 && info.PdfWriteMode == PdfWriteMode.Override)
+				// Checked only when a name is set, so a null name is reported once.
+				else if (info.PdfFileName.Length == 0 && info.PdfWriteMode == PdfWriteMode.Override)
 				{
 					Exception exception2 = new ArgumentException(global::SpreadResources.Strings.GetString("RalraNo.FileNameRequired"), "PdfFileName");
 					if (!m_kv(spreadView, false, EditError.None, -1, -1, exception2.Message, exception2, false))
@@ -683,6 +682,17 @@ namespace FarPoint.Win.Spread
 						}
 						if (num2 == -1)
 						{
+							IsPrinting = false;
+							LayoutCache.OverrideVisible = null;
+							LayoutCache.DefaultPaperSize = null;
+							LayoutCache.DefaultPaperSource = null;
+							LayoutCache.CurrentPageIndex = (LayoutCache.CurrentSheetIndex = -2);
+							if (printDocument != null && !isInitialized)
+							{
+								m_fi();
+								printDocument.Dispose();
+								printDocument = null;
+							}
 							return num2;
 						}
 						num += num2;

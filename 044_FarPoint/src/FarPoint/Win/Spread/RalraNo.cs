@@ -456,11 +456,14 @@ namespace FarPoint.Win.Spread {
                 }
             } catch {
             }
-            // Names match case-insensitively, so "sum" and "SUM" share one key. Add throws on a
-            // duplicate name, so two auto-loaded functions with the same name across the scanned
-            // assemblies make the static constructor fail, and the type becomes unusable.
+            // Names match case-insensitively, so "sum" and "SUM" share one key. When two
+            // auto-loaded functions share a name, the first one found in scan order is kept and
+            // later ones are skipped.
             var table = new Dictionary<string, GrapeCity.CalcEngine.Function>(StringComparer.OrdinalIgnoreCase);
             foreach (GrapeCity.CalcEngine.Function function in functions) {
+                if (table.ContainsKey(function.Name)) {
+                    continue;
+                }
                 // Each function is marked attached before it goes into the table.
                 GrapeCity.Spreadsheet.Win.FunctionResolver.MarkAttached(function);
                 table.Add(function.Name, function);

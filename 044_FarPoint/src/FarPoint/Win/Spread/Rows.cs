@@ -377,11 +377,13 @@ namespace FarPoint.Win.Spread
         /// </summary>
 		public virtual void Clear()
 		{
-            // A row header or footer has no branch here and clears the sheet's data rows.
+            // A row header has no branch here and clears the sheet's data rows.
             if (this._isCorner)
 				this._sheet.Models.SheetCornerData.RowCount = 0;
             else if (this._isColumnHeader)
                 this._sheet.Models.ColumnHeaderData.RowCount = 0;
+            else if (this._isFooter)
+                this._sheet.ColumnFooterDataModel.RowCount = 0;
 			else
 				this._sheet.Models.Data.RowCount = 0;
 		}

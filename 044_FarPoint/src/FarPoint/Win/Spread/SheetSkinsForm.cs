@@ -393,7 +393,7 @@ namespace FarPoint.Win.Spread {
                         predefinedList.SelectedIndex = skinIndex;
                     }
                     else {
-                        savedList.SelectedIndex = (skinIndex - DefaultSkins.Count);
+                        savedList.SelectedIndex = savedList.Items.IndexOf(skins[skinIndex].Name);
                         tabControl.SelectedIndex = 1;
                     }
                 }
@@ -745,7 +745,11 @@ namespace FarPoint.Win.Spread {
                 }
                 else {
                     if (((tabControl.SelectedIndex == 1) && (savedList.SelectedIndex >= 0))) {
-                        selectedSkin = skins[(DefaultSkins.Count + savedList.SelectedIndex)];
+                        for (int index = DefaultSkins.Count; (index < skins.Length); index++) {
+                            if (skins[index].Name.Equals(savedList.Items[savedList.SelectedIndex])) {
+                                selectedSkin = skins[index];
+                            }
+                        }
                     }
                     else {
                         if ((tabControl.SelectedIndex == 2)) {

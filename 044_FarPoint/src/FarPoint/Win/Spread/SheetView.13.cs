@@ -170,12 +170,20 @@ namespace FarPoint.Win.Spread
                     // instead of throwing.
                     if (row < this.FrozenRowCount || this.RowCount - this.FrozenTrailingRowCount <= row)
                     {
+                        if (DrawingContainer != null)
+                        {
+                            DrawingContainer.InvokeExpandEnd(false);
+                        }
                         return;
                     }
 
                     int i = this.GetModelRowFromViewRow(row);
                     if (rowFlags[i] != null && (int)rowFlags[i] == -1)
                     {
+                        if (DrawingContainer != null)
+                        {
+                            DrawingContainer.InvokeExpandEnd(false);
+                        }
                         return;
                     }
 
@@ -250,7 +258,8 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            // This is reached only on a normal completion, or on the early returns inside the try.
+            // This is reached only on a normal completion; the early returns inside the try call
+            // InvokeExpandEnd themselves.
             // If an exception is thrown, InvokeExpandEnd is skipped even though InvokeExpandBegin
             // ran.
             if (DrawingContainer != null)
@@ -798,7 +807,10 @@ namespace FarPoint.Win.Spread
                 // TitleInfo.
                 if ((!object.ReferenceEquals(value, titleInfo)))
                 {
-                    titleInfo.Changed -= new PropertyChangeHandler(OnModelPropertyChanged);
+                    if (titleInfo != null)
+                    {
+                        titleInfo.Changed -= new PropertyChangeHandler(OnModelPropertyChanged);
+                    }
                     titleInfo = value;
                     if (titleInfo != null)
                     {

@@ -166,7 +166,7 @@ namespace FarPoint.Win.Spread
 					NamedStyleCollection dn=mm.NamedStyles;
 					if(dn==null || dn==old || (dn != null && dn.Count == 0))
 					{
-						mm.NamedStyles=value;
+						mm.NamedStyles=this.namedStyles;
 					}
 					this.RefreshRowHeaderStyle();
 				}
@@ -176,7 +176,7 @@ namespace FarPoint.Win.Spread
 					NamedStyleCollection dn=mm.NamedStyles;
 					if(dn==null || dn==old || (dn != null && dn.Count == 0))
 					{
-						mm.NamedStyles=value;
+						mm.NamedStyles=this.namedStyles;
 					}
 					this.RefreshColumnHeaderStyle();
 				}
@@ -185,7 +185,7 @@ namespace FarPoint.Win.Spread
 					NamedStyleCollection dn=FilterBarInnerStyleModel.NamedStyles;
 					if(dn==null || dn==old || (dn != null && dn.Count==0))
 					{
-						FilterBarInnerStyleModel.NamedStyles=value;
+						FilterBarInnerStyleModel.NamedStyles=this.namedStyles;
 					}
 					FilterBar.UpdateNamedStyle();
 				}
@@ -195,7 +195,7 @@ namespace FarPoint.Win.Spread
 					NamedStyleCollection dn=mm.NamedStyles;
 					if(dn==null || dn==old || (dn != null && dn.Count == 0))
 					{
-						mm.NamedStyles=value;
+						mm.NamedStyles=this.namedStyles;
 					}
 					RefreshColumnFooterStyle();
 				}
@@ -205,7 +205,7 @@ namespace FarPoint.Win.Spread
 					NamedStyleCollection dn=mm.NamedStyles;
 					if(dn==null || dn==old || (dn != null && dn.Count == 0))
 					{
-						mm.NamedStyles=value;
+						mm.NamedStyles=this.namedStyles;
 					}
 					this.RefreshSheetCornerStyle();
 				}
@@ -808,6 +808,7 @@ namespace FarPoint.Win.Spread
             CloseModelessForms();
             FileStream fileStream = null;
             bool result = false;
+            bool savedAutoCalculation = AutoCalculation;
             AutoCalculation = false;
             headerColumnSpan = 1;
             headerRowSpan = 1;
@@ -825,11 +826,17 @@ namespace FarPoint.Win.Spread
                 this.Reset();
 
                 // Formulas in the file are parsed with the invariant culture. The default culture
-                // is restored after reading, but that step runs only when reading does not throw.
+                // is restored after reading, even when reading throws.
                 worksheet.SpreadBook.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
                 
-                result = ReadSpreadStream(fileStream);
-                worksheet.SpreadBook.FormulaEngine.RestoreDefaultCulture();
+                try
+                {
+                    result = ReadSpreadStream(fileStream);
+                }
+                finally
+                {
+                    worksheet.SpreadBook.FormulaEngine.RestoreDefaultCulture();
+                }
 
                 fileStream.Close();
             }
@@ -848,7 +855,7 @@ namespace FarPoint.Win.Spread
                     fileStream.Close();
                 }
             }
-            AutoCalculation = allowDragDrop;
+            AutoCalculation = savedAutoCalculation;
             // Cached row and column lists and names built during the load are dropped so that
             // later lookups rebuild from the loaded data.
             this.ReleaseCachedLists();
@@ -892,7 +899,7 @@ namespace FarPoint.Win.Spread
                         int protectVersion = (int)binaryReader.ReadInt32();
                         
                         // Only a second header byte of 4 selects the binary record format. Any
-                        // other value makes the first buffer be parsed as tab-delimited text
+                        // other value makes the whole file be parsed as tab-delimited text
                         // instead.
                         if(4 == (int)array[1])
                         {
@@ -927,7 +934,15 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            result = ReadTextData(array);
+                            byte[] allData = new byte[(int)stream.Length + bufferSize];
+                            Array.Copy(array, allData, bytesRead);
+                            int total = bytesRead;
+                            int n;
+                            while (total < stream.Length && (n = stream.Read(allData, total, (int)stream.Length - total)) > 0)
+                            {
+                                total += n;
+                            }
+                            result = ReadTextData(allData);
                         }
                         binaryReader.Close();
                     }

@@ -125,7 +125,7 @@ namespace FarPoint.Win.Spread
                             // the reference into #REF! instead of throwing.
                             if (views != null && 0 <= sheetIndex && sheetIndex < views.Count)
                             {
-                                stack.Push(new ExternalCellExpression(views[sheetIndex].DataModel, row, column, columnRelative, relative));
+                                stack.Push(new ExternalCellExpression(views[sheetIndex].DataModel, row, column, relative, columnRelative));
                             }
                             else
                             {
@@ -377,9 +377,9 @@ namespace FarPoint.Win.Spread
                         }
                         break;
                     case ExpressionTag.False:
-                        // This token carries four payload bytes that are counted against the
-                        // budget but never read from the stream.
-                        length -= 4;
+                        // This token carries four payload bytes that are read, skipped and
+                        // counted against the budget.
+                        reader.ReadInt32(); length -= 4;
                         break;
                     case ExpressionTag.RefErr:
                         {

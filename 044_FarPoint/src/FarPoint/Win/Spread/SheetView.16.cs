@@ -383,7 +383,7 @@ namespace FarPoint.Win.Spread
 						g = Graphics.FromHwnd(IntPtr.Zero);
 						try
 						{
-							bool flag1 = true;
+							bool flag1 = false;
 							Font f = this.ColumnHeaderStyleModel.GetCompositeInfo(0, 0, -1, null).Font;
 							if (f == null)
 							{

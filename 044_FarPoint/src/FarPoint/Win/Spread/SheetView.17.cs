@@ -169,8 +169,6 @@ namespace FarPoint.Win.Spread
             }
             set
             {
-                // The assignment is ignored unless IsCalculationSuspended is true.
-                if (!IsCalculationSuspended) return;
                 // During initialization the value is only stored in dataTag, for use after
                 // initialization, so the model is not rebound while other properties are still
                 // loading.

@@ -210,10 +210,9 @@ namespace FarPoint.Win.Spread
 
         internal bool ShouldSerializeAllowNoteEdit()
         {
-            // This dereferences NotesContainer without a null check, so it is only meaningful once
-            // a container exists. It persists the value only when editing is turned off, which is
-            // the non-default state.
-            return !isRowDirty && !NotesContainer.AllowNoteEdit;
+            // Returns false when no notes container exists. It persists the value only when editing
+            // is turned off, which is the non-default state.
+            return !isRowDirty && NotesContainer != null && !NotesContainer.AllowNoteEdit;
         }
 
         /// <summary>

@@ -888,6 +888,10 @@ namespace FarPoint.Win.Spread
                             int remainingColumns = ColumnCount;
                             foreach (SpreadView view in spreadViews)
                             {
+                                if (view.GetSheetView() != this)
+                                {
+                                    continue;
+                                }
                                 for (int pane = 0; pane < ViewportInfo.ColumnPaneCount; pane++)
                                 {
                                     int leftColumn = ViewportInfo.LeftColumn[pane];

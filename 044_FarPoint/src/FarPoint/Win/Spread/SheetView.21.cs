@@ -120,10 +120,10 @@ namespace FarPoint.Win.Spread
                         }
                     }
 
-                    // The seek runs on the axis state, but the loop walks the layout; the start
-                    // index therefore comes from the state.
+                    // Both the seek and the loop use the layout, so the start index comes from
+                    // the layout.
                     first = -1;
-                    this.columnAxisState.SeekNextValue(ref first);
+                    this.columnLayout.SeekNextValue(ref first);
                     if (first >= 0)
                     {
                         for (k = first; k < this.columnLayout.UsedLength; k++)
@@ -804,7 +804,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (row + count <= UnBoundNewRowIndex)
                         UnBoundNewRowIndex = UnBoundNewRowIndex - count;
-                    else if (row + count <= UnBoundNewRowIndex || row > UnBoundNewRowIndex || UnBoundNewRowIndex == -1)
+                    else
                         UnBoundNewRowIndex = UnBoundNewRowIndex - (UnBoundNewRowIndex - row);
                 }
             }

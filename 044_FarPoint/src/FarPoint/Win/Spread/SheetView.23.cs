@@ -562,7 +562,10 @@ namespace FarPoint.Win.Spread
                     && rowAxisModel2 is FarPoint.Win.Spread.Model.WorksheetAxisModel)
                     ((FarPoint.Win.Spread.Model.WorksheetAxisModel)rowAxisModel2).CopyFrom(value as FarPoint.Win.Spread.Model.WorksheetAxisModel);
                 else if (rowAxisModel2 is FarPoint.Win.Spread.Model.WorksheetAxisModel)
-                    ((FarPoint.Win.Spread.Model.WorksheetAxisModel)rowAxisModel2).AttachModel(value, isFreezing);
+                {
+                    if (!((FarPoint.Win.Spread.Model.WorksheetAxisModel)rowAxisModel2).AttachModel(value, isFreezing))
+                        rowAxisModel2 = documentModels.ColumnAxisModel2 = value;
+                }
                 else if (!(value is FarPoint.Win.Spread.Model.WorksheetAxisModel))
                     rowAxisModel2 = documentModels.ColumnAxisModel2 = value;
 
@@ -717,7 +720,7 @@ namespace FarPoint.Win.Spread
                             dataModel.CopySelectionsFrom(newModel);
                             selectionModel = documentModels.SelectionModel2 = dataModel;
                         }
-                        newModel.Changed += new FarPoint.Win.Spread.Model.SheetSelectionModelEventHandler(OnSelectionModelChanged);
+                        ((FarPoint.Win.Spread.Model.DefaultSheetSelectionModel)selectionModel).Changed += new FarPoint.Win.Spread.Model.SheetSelectionModelEventHandler(OnSelectionModelChanged);
                     }
                     else
                         selectionModel = documentModels.SelectionModel2 = value;

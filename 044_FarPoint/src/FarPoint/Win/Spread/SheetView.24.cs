@@ -529,7 +529,7 @@ namespace FarPoint.Win.Spread
         {
             RalraNo worksheetView = this.RalraNo;
             SpreadSkin skin = worksheetView?.ActiveSkin;
-            int defaultWidth = skin.DefaultRowHeaderColumnWidth;
+            int defaultWidth = skin != null ? skin.DefaultRowHeaderColumnWidth : 0;
 
             // With no rows, or with a default wider than maxWidth, nothing is measured. For
             // example, a default of 40 with a maximum of 30 returns 30.
@@ -856,6 +856,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
+                col = -1;
                 for (int c = startCol; c <= endCol; c++)
                 {
                     if (GetValue(row, c) != null)

@@ -736,7 +736,7 @@ namespace FarPoint.Win.Spread
 
                     scaled = scaledCell;
 
-                    if (renderer == null && (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0)
+                    if (renderer == null && useStyleModel)
                     {
                         renderer = UniversalCellType.Instance;
                     }

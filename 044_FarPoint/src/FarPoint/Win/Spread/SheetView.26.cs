@@ -498,7 +498,7 @@ namespace FarPoint.Win.Spread
         {
             Size t_dc = Size.Empty;
             RalraNo t_bx = RalraNo;
-            SpreadView t_bz = t_bx.GetRootWorkbook();
+            SpreadView t_bz = t_bx?.GetRootWorkbook();
             SpreadSkin t_cl = t_bx?.ActiveSkin;
 
             Graphics t_an = p_cb.Graphics;
@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread
                         bool t_showFormula = p_cc != null && ((Worksheet)worksheet).View.DisplayFormulas && t_uct.SupportDisplayFormulas;
                         // With Display Formulas on, the formula text may take the place of the
                         // value, so the column fits what is actually shown.
-                        t_bz.TryGetFormulaDisplay(this, p_b, p_c, t_showFormula, ref p_ch.Format, ref p_cc);
+                        t_bz?.TryGetFormulaDisplay(this, p_b, p_c, t_showFormula, ref p_ch.Format, ref p_cc);
 
                         t_dc = t_uct.GetPreferredSize(p_cb, t_dc, p_cc, ref p_ch);
                     }
@@ -575,7 +575,7 @@ namespace FarPoint.Win.Spread
                 {
                     IEnhancedRenderer t_renderer = p_cd as IEnhancedRenderer;
                     bool t_showFormula = p_cc != null && ((Worksheet)worksheet).View.DisplayFormulas && p_cd is IDisplayFormulaSupport;
-                    t_bz.TryGetFormulaDisplay(this, p_b, p_c, t_showFormula, ref p_ch.Format, ref p_cc);
+                    t_bz?.TryGetFormulaDisplay(this, p_b, p_c, t_showFormula, ref p_ch.Format, ref p_cc);
 
                     if (t_renderer != null)
                         t_dc = t_renderer.GetPreferredSize(t_an, t_dc, p_ce, p_cc, p_cl, p_ck);

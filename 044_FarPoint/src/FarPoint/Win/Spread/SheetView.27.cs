@@ -31,7 +31,7 @@ namespace FarPoint.Win.Spread
             StyleInfo style = new StyleInfo();
 
             RalraNo sp = this.RalraNo;
-            SpreadView root = sp.GetRootWorkbook();
+            SpreadView root = sp != null ? sp.GetRootWorkbook() : null;
             bool rtl = sp != null && sp.RightToLeft == RightToLeft.Yes;
             Appearance app = new Appearance();
 
@@ -60,9 +60,9 @@ namespace FarPoint.Win.Spread
 
 
             SpreadSkin skin = sp?.ActiveSkin;
-            // skin is read here without a null check although sp?.ActiveSkin can yield null; later
+            // sp?.ActiveSkin can yield null, in which case -1 is used as the default; later
             // uses of skin still guard against null.
-            int defaultRowHeight = skin.DefaultColumnHeaderRowHeight;
+            int defaultRowHeight = skin != null ? skin.DefaultColumnHeaderRowHeight : -1;
 
             // A screen device context (window handle zero) is used only for text measurement and
             // is released in the finally block, even when measuring throws.

@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread
             StyleInfo style = new StyleInfo();
             var spread = this.RalraNo;
             bool rtol = spread != null && spread.RightToLeft == RightToLeft.Yes;
-            bool archN = (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0;
+            bool archN = spread != null && (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0;
 
             Appearance appearance = new Appearance();
 

@@ -594,7 +594,7 @@ namespace FarPoint.Win.Spread
                             drawBottom = false;
                             drawLeft = false;
                             drawRight = false;
-                            // A single-row range draws Bottom on its first cell, Top on its last,
+                            // A single-row range draws Right on its first cell, Left on its last,
                             // and both in between.
                             if ((i == row) && (i == ((row + rowCount) - 1)))
                             {
@@ -602,18 +602,18 @@ namespace FarPoint.Win.Spread
                                 {
                                     if (j == column)
                                     {
-                                        drawBottom = true;
+                                        drawRight = true;
                                         changed = true;
                                     }
                                     else if (j == ((column + columnCount) - 1))
                                     {
-                                        drawTop = true;
+                                        drawLeft = true;
                                         changed = true;
                                     }
                                     else
                                     {
-                                        drawBottom = true;
-                                        drawTop = true;
+                                        drawRight = true;
+                                        drawLeft = true;
                                         changed = true;
                                     }
                                 }

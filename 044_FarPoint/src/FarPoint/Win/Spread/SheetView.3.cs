@@ -1676,13 +1676,19 @@ namespace FarPoint.Win.Spread
                                         value = null;
                                     if (value != null)
                                     {
-                                        // With All, only cells already recorded in lCell are
-                                        // blanked here. Without All, the password is checked
+                                        // With All, cells already recorded in lCell are blanked
+                                        // here, and other protected cells are blanked and
+                                        // recorded. Without All, the password is checked
                                         // directly.
                                         if (hideFormulaTags)
                                         {
                                             if (lCell.Contains(new Point(i, j)))
                                                 value = null;
+                                            else if (CellHasPassword(i, j))
+                                            {
+                                                value = null;
+                                                lCell.Add(new Point(i, j));
+                                            }
                                         }
                                         else
                                             if (CellHasPassword(i, j))

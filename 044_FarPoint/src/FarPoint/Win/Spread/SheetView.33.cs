@@ -341,13 +341,13 @@ namespace FarPoint.Win.Spread
                                     }
                                     else if (IsAccessor)
                                     {
-                                        objData1 = dataModelE.GetExpression(modelRowFrom, modelColumn);
+                                        FarPoint.CalcEngine.Expression expr1 = dataModelE.GetExpression(modelRowFrom, modelColumn);
                                         FarPoint.CalcEngine.Expression expr2 = dataModelE.GetExpression(modelRowTo, modelColumn);
                                         
-                                        if (objData1 != null)
+                                        if (expr1 != null)
                                         {
                                             hasEx1 = true;
-                                            dataModelE.SetExpression(modelRowTo, modelColumn, (FarPoint.CalcEngine.Expression)objData1);
+                                            dataModelE.SetExpression(modelRowTo, modelColumn, expr1);
                                         }
                                         if (expr2 != null)
                                         {
@@ -537,13 +537,13 @@ namespace FarPoint.Win.Spread
                                     }
                                     else if (IsAccessor)
                                     {
-                                        objData1 = dataModelE.GetExpression(modelRow, modelColumn);
+                                        FarPoint.CalcEngine.Expression expr1 = dataModelE.GetExpression(modelRow, modelColumn);
                                         FarPoint.CalcEngine.Expression expr2 = dataModelE.GetExpression(modelRow, modelColumn2);
 
-                                        if (objData1 != null)
+                                        if (expr1 != null)
                                         {
                                             hasEx1 = true;
-                                            dataModelE.SetExpression(modelRow, modelColumn2, (FarPoint.CalcEngine.Expression)objData1);
+                                            dataModelE.SetExpression(modelRow, modelColumn2, expr1);
                                         }
                                         if (expr2 != null)
                                         {

@@ -215,8 +215,8 @@ namespace FarPoint.Win.Spread
                                     int dataRowIndex1 = src.GetDataRowFromModelRow(index1);
                                     int dataRowIndex2 = src.GetDataRowFromModelRow(index2);
                                     System.Data.DataRowView drvNow = null;
-                                    // Only the first data row index is range-checked before
-                                    // indexing the view.
+                                    // Each data row index is range-checked before indexing the
+                                    // view.
                                     if ((dataRowIndex1 >= 0) && (dataRowIndex1 < dv2.Count))
                                     {
                                         // This flag records whether the first EndEdit failed. If
@@ -228,8 +228,11 @@ namespace FarPoint.Win.Spread
                                             drvNow = dv2[dataRowIndex1];
                                             drvNow.EndEdit();
                                             cancleEndEditOps = false;
-                                            drvNow = dv2[dataRowIndex2];
-                                            drvNow.EndEdit();
+                                            if ((dataRowIndex2 >= 0) && (dataRowIndex2 < dv2.Count))
+                                            {
+                                                drvNow = dv2[dataRowIndex2];
+                                                drvNow.EndEdit();
+                                            }
                                         }
                                         catch
                                         {
@@ -692,8 +695,6 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            DrawingContainer.BeginUpdateShape();
-
             // A -1 start row means every model row, counted from 0.
             bool needClearOrder = (row == -1);
             row = ((needClearOrder) ? (0) : (row));
@@ -716,6 +717,8 @@ namespace FarPoint.Win.Spread
                     }
                 }
             }
+
+            DrawingContainer.BeginUpdateShape();
 
             bool ret = false;
             if (!applyOrder)
@@ -993,12 +996,12 @@ namespace FarPoint.Win.Spread
                         columnAxisState[arrayOfColumns[index - column]] = index;
                     }
                     // When the sort returned fewer entries than columnCount, the remaining slots
-                    // receive consecutive indexes counted from the number of returned entries. For
-                    // example, column 2, count 4 and 2 returned entries give slots 4 and 5 the
-                    // values 2 and 3.
+                    // receive consecutive indexes counted from column plus the number of returned
+                    // entries. For example, column 2, count 4 and 2 returned entries give slots 4
+                    // and 5 the values 4 and 5.
                     if (max < columnCount)
                     {
-                        int i2 = max;
+                        int i2 = column + max;
                         num2 = column + columnCount;
                         for (int index = column + max; index < num2; index++)
                         {

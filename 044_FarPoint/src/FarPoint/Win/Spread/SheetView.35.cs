@@ -811,10 +811,10 @@ namespace FarPoint.Win.Spread
 
             {
 
-                // With a Parent, this returns and sets the Parent's ZoomFactor, not a minimum.
+                // With a Parent, this returns and sets the Parent's MinZoomFactor.
                 if (Parent != null)
 
-                    return Parent.ZoomFactor;
+                    return Parent.MinZoomFactor;
 
                 else
 
@@ -828,7 +828,7 @@ namespace FarPoint.Win.Spread
 
                 if (Parent != null)
 
-                    Parent.ZoomFactor = value;
+                    Parent.MinZoomFactor = value;
 
                 else if (minZoomFactor != value)
 

@@ -354,9 +354,10 @@ namespace FarPoint.Win.Spread
                             if (reader.IsEmptyElement)
                                 continue;
 
-                            // ReadInnerXml already moves past the element, so continue avoids the
-                            // extra Read at the top of the loop.
+                            // ReadInnerXml already moves past the element, so bRun is cleared to
+                            // avoid the extra Read at the top of the loop.
                             string strInnerXml = reader.ReadInnerXml();
+                            bRun = false;
                             if (strInnerXml == null)
                                 continue;
                             XmlReaderSettings settings = new XmlReaderSettings();

@@ -1084,6 +1084,7 @@ namespace FarPoint.Win.Spread
                                         try
                                         {
                                             StringBuilder stringBuilder2 = new StringBuilder();
+                                            stringBuilder = new StringBuilder();
                                             // Each line is split into leading row-header fields
                                             // and body fields, which are pasted separately.
                                             for (int index = bodyStart; index < Math.Min(lines.Length, RowCount + bodyStart); index++)

@@ -545,12 +545,15 @@ namespace FarPoint.Win.Spread {
                     continue;
                 }
                 // Any TableView that fails to deserialize aborts the whole load and returns false.
-                // This happens before EndInit runs and before isFreezing is cleared, and table
-                // ranges already added stay in tableRanges.
+                // Table ranges already added are cleared, then EndInit runs and isFreezing is
+                // cleared before returning.
                 object o38 = FarPoint.Win.Spread.Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(FarPoint.Win.Spread.Model.ITableRange), typeof(FarPoint.Win.Spread.ISerializePresentation)) as FarPoint.Win.Spread.Model.ITableRange;
                 if (o38 != null) {
                     this.tableRanges.Add(o38 as FarPoint.Win.Spread.Model.ITableRange);
                 } else {
+                    this.tableRanges.Clear();
+                    ((System.ComponentModel.ISupportInitialize)(this)).EndInit();
+                    this.isFreezing = false;
                     return false;
                 }
                 flag1 = false;

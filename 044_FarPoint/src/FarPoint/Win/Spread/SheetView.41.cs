@@ -250,14 +250,14 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// The result of the default deserializer is returned as soon as it is not null. The value
-        /// parameter is overwritten by that result.
+        /// The result of the default deserializer is returned as soon as it is not null. In that
+        /// case the value parameter is overwritten by that result.
         /// </summary>
         private object DeserializePropertyValue(ref object value, string prop)
         {
-            value = Serializer.DefaultDeserializeProp(value, prop);
-            if (value != null)
-                return value;
+            object result = Serializer.DefaultDeserializeProp(value, prop);
+            if (result != null)
+                return value = result;
 
             if (value is HeaderAutoText)
             {

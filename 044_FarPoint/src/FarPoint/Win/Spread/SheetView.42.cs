@@ -158,8 +158,8 @@ namespace FarPoint.Win.Spread
             // Each column name joins the non-empty column header texts from every header row with
             // "_", then turns spaces into "_". For headers "Unit" and "Sale Price" in column 3 the
             // name is "Unit_Sale_Price". A column whose headers are all empty gets an empty name,
-            // which DataTable replaces with a generated one. Two columns with equal joined text
-            // make Columns.Add throw.
+            // which DataTable replaces with a generated one. A column whose joined text repeats an
+            // earlier name also gets a generated name.
             for (col = 0; col < colCnt; col++)
             {
                 StringBuilder nameBuilder = new StringBuilder();
@@ -177,7 +177,14 @@ namespace FarPoint.Win.Spread
                 }
 
                 nameBuilder.Replace(" ", "_");
-                dataTable.Columns.Add(nameBuilder.ToString());
+                try
+                {
+                    dataTable.Columns.Add(nameBuilder.ToString());
+                }
+                catch (DuplicateNameException)
+                {
+                    dataTable.Columns.Add(string.Empty);
+                }
             }
 
             // row and col start at -1 so that both the optimized enumerator and the plain

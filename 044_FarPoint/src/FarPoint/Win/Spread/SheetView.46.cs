@@ -1153,9 +1153,11 @@ namespace FarPoint.Win.Spread
 		{
 			// The counter is raised by each nested BeginInit, so inner EndInit calls return early
 			// and the deferred setup runs only once, at the outermost call.
-			this.selectedCount--;
 			if (this.selectedCount > 0)
+			{
+				this.selectedCount--;
 				return;
+			}
 
 			// Raised again so the setter calls below know setup is still running; only the
 			// outermost EndInit, the one that brings the nesting count down to zero, gets past the
@@ -1213,6 +1215,7 @@ namespace FarPoint.Win.Spread
                         int modelColumn = this.GetModelColumnFromViewColumn(range.Column);
                         // The alternating-row index is the view row modulo AltRowCount; with
                         // AltRowCount of 3, view row 7 uses alternate index 1.
+                        info = new StyleInfo();
                         this.styleModel.GetCompositeInfo(modelRow, modelColumn, range.Row % this.styleModel.AltRowCount, info);
                         if (info != null && info.Formatter is IParseFormatSupport)
                         {
@@ -1356,10 +1359,10 @@ namespace FarPoint.Win.Spread
                // calls below use these names in that swapped form.
                NamedStyle inStyle = filter.OutStyle as NamedStyle;
                NamedStyle outStyle = filter.InStyle as NamedStyle;
-               // With neither style present there is nothing to apply, so the rest of EndInit,
-               // including the deserialized event and the print info step, is skipped.
-               if (inStyle == null && outStyle == null) return;
-
+               // With neither style present there is nothing to apply, so the style step is
+               // skipped.
+               if (inStyle != null || outStyle != null)
+               {
                ApplyFilteredRowStyles((DefaultRowFilter)RowFilter, outStyle, inStyle);
 
                if (this.tableRanges3 != null)
@@ -1376,6 +1379,7 @@ namespace FarPoint.Win.Spread
                         ApplyFilteredRowStyles(t.View.TableRowFilterInternal, outStyle, inStyle);
                      }
                   }
+               }
                }
             }
             // The deserialized event is not raised while deserialization is still in progress.

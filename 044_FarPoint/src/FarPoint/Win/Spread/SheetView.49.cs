@@ -555,8 +555,11 @@ namespace FarPoint.Win.Spread
 				{
 					conditionalFormats = ((IConditionalFormatSupport)this.styleModel).GetCellConditionalFormats(ref modelRowFromViewRow, ref modelColumnFromViewColumn, findNext);
 				}
-				// This call replaces any result from the earlier cell lookup.
-				conditionalFormats = ((IConditionalFormatSupport)this.styleModel).GetConditionalFormats(ref modelRowFromViewRow, ref modelColumnFromViewColumn, findNext);
+				else
+				{
+					// Otherwise the general lookup is used.
+					conditionalFormats = ((IConditionalFormatSupport)this.styleModel).GetConditionalFormats(ref modelRowFromViewRow, ref modelColumnFromViewColumn, findNext);
+				}
 				if (conditionalFormats != null && this.dataModel is IExpressionSupport)
 				{
 					FarPoint.Win.Spread.Model.Parser localSupport = FarPoint.Win.Spread.Model.Parser.LocalSupport;
@@ -731,6 +734,8 @@ namespace FarPoint.Win.Spread
 		private void MoveColumnsCore(int fromIndex, int toIndex, bool moveContent, bool reserved, bool checkRestricted, bool useLegacyProtect = false)
 		{
 			this.isMoveInProgress = true;
+			try
+			{
 			int columnCount = this.ColumnCount;
 			string msgInvalidFromIndex = "Invalid fromIndex (must be between {0} and {1}).";
 			string msgInvalidToIndex = "Invalid toIndex (must be between {0} and {1}).";
@@ -1054,7 +1059,11 @@ namespace FarPoint.Win.Spread
 					}
 				}
 			}
-			this.isMoveInProgress = false;
+			}
+			finally
+			{
+				this.isMoveInProgress = false;
+			}
 		}
 	
 	}

@@ -485,9 +485,9 @@ namespace FarPoint.Win.Spread
 					{
 						if (rowFilter == null)
 						{
-							// This index comes from the view column, unlike the model-column index
-							// used for the IsColumnFiltered check above.
-							baseAutoFilter.Clear(column - baseAutoFilter.Range.Column, true, true, false);
+							// This is the same model-column index used for the IsColumnFiltered
+							// check above.
+							baseAutoFilter.Clear(columnIndex, true, true, false);
 							return;
 						}
 						ApplyFilterColumn(autofilter, column, rowFilter.AllString, 0, controlKey, applyToHeader, true, -1, false);

@@ -147,8 +147,8 @@ namespace FarPoint.Win.Spread
 						RaiseCellChanged(table.DataRange.Row, table.DataRange.Column, table.DataRange.RowCount, 1);
 						break;
 					case "LastColumn":
-						// This repaints the same first-column area as the FirstColumn case.
-						RaiseCellChanged(table.DataRange.Row, table.DataRange.Column, table.DataRange.RowCount, 1);
+						// Only the last column of the data range is repainted here.
+						RaiseCellChanged(table.DataRange.Row, table.DataRange.Column + table.DataRange.ColumnCount - 1, table.DataRange.RowCount, 1);
 						break;
 					case "FilterButtonVisible":
 						// Filter buttons live in the first row of the data range, so only that row

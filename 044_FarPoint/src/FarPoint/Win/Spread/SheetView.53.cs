@@ -718,9 +718,8 @@ namespace FarPoint.Win.Spread
                         }
                     }
 
-                    // Same early exit as before. This check does not include sparklinesCleared, so
-                    // an uncleared sparkline container does not stop the return here.
-                    if (column >= 0 && columnHeaderCleared && dataCleared && columnFooterCleared && (considerFilter || (columnHeaderStyleCleared && columnHeaderSpanCleared && columnFooterStyleCleared && columnFooterSpanCleared && columnAxisCleared && styleCleared && spanCleared)))
+                    // Same early exit as before, checked again after the ranged passes.
+                    if (column >= 0 && columnHeaderCleared && dataCleared && columnFooterCleared && (considerFilter || (columnHeaderStyleCleared && columnHeaderSpanCleared && columnFooterStyleCleared && columnFooterSpanCleared && sparklinesCleared && columnAxisCleared && styleCleared && spanCleared)))
                     {
                         if (!considerFilter)
                         {
@@ -1230,12 +1229,12 @@ namespace FarPoint.Win.Spread
                             if (this.spanModel is FarPoint.Win.Spread.Model.IRangeSupport)
                             {
                                 // The range Clear call is skipped when the span model is exactly
-                                // DefaultSheetSpanModel, yet the spans still count as cleared.
+                                // DefaultSheetSpanModel; its spans are then cleared by the passes below.
                                 if (this.spanModel.GetType() != typeof(FarPoint.Win.Spread.Model.DefaultSheetSpanModel))
                                 {
                                     (this.spanModel as FarPoint.Win.Spread.Model.IRangeSupport).Clear(row, -1, rowCount, -1);
+                                    spanCleared = true;
                                 }
-                                spanCleared = true;
                             }
                             if (this.sparklineContainer is FarPoint.Win.Spread.Model.IRangeSupport && !sparklinesCleared)
                             {
@@ -1500,7 +1499,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     if (this.dataModel is FarPoint.Win.Spread.Model.IExpressionSupport)
                                     {
-                                        (this.dataModel as FarPoint.Win.Spread.Model.IExpressionSupport).SetExpression(modelRow, -1, (this.dataModel as FarPoint.Win.Spread.Model.IExpressionSupport).GetExpression(modelRow, -1));
+                                        (this.dataModel as FarPoint.Win.Spread.Model.IExpressionSupport).SetExpression(modelRow, -1, null);
                                     }
                                     for (int columnIndex = 0; columnIndex < this.dataModel.ColumnCount; columnIndex++)
                                     {
@@ -1545,7 +1544,7 @@ namespace FarPoint.Win.Spread
                             for (int viewRow = startRow; viewRow < endRow; viewRow++)
                             {
                                 int modelRow = this.GetModelRowFromViewRow(viewRow);
-                                (this.dataModel as FarPoint.Win.Spread.Model.IExpressionSupport).SetExpression(modelRow, -1, (this.dataModel as FarPoint.Win.Spread.Model.IExpressionSupport).GetExpression(modelRow, -1));
+                                (this.dataModel as FarPoint.Win.Spread.Model.IExpressionSupport).SetExpression(modelRow, -1, null);
                                 for (int columnIndex = 0; columnIndex < this.dataModel.ColumnCount; columnIndex++)
                                 {
                                     (this.dataModel as FarPoint.Win.Spread.Model.IExpressionSupport).SetExpression(modelRow, columnIndex, null);

@@ -452,7 +452,7 @@ namespace FarPoint.Win.Spread
                             // The first successful column sets dataCopied. Later columns then skip
                             // this block, so a model that offers IRangeSupport is copied for one
                             // column only on this path.
-                            if (!dataCopied && dataModel is IRangeSupport)
+                            if ((flags & ModifierFlags.Shift) == ModifierFlags.Shift && !valuesOnly && !dataCopied && dataModel is IRangeSupport)
                             {
                                 // API already copies the data
                                 if (!isWorksheetModel)
@@ -461,7 +461,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 dataCopied = true;
                             }
-                            if (!styleCopied && styleModel is IRangeSupport)
+                            if ((flags & ModifierFlags.Control) == ModifierFlags.Control && !styleCopied && styleModel is IRangeSupport)
                             {
                                 if (!(styleModel is WorksheetStyleModel))
                                 {

@@ -11,8 +11,9 @@ namespace FarPoint.Win.Spread
         {
             for (int i = 0; i < count; i++)
             {
-                bool expand = !RangeGroupModel.IsCollapsed(fromIndex + i, isRow);
-                RangeGroupModel.Expands(toIndex + i, isRow, expand);
+                int j = toIndex > fromIndex ? count - 1 - i : i;
+                bool expand = !RangeGroupModel.IsCollapsed(fromIndex + j, isRow);
+                RangeGroupModel.Expands(toIndex + j, isRow, expand);
             }
         }
 

@@ -359,12 +359,10 @@ namespace FarPoint.Win.Spread
                                         otherValue = columnHeaderModel.GetValue(row, otherModelColumn);
                                         // The header's editor is taken from the composite style at
                                         // the destination cell, so a value is written only where
-                                        // that editor accepts it. The footer style lookup writes
-                                        // into the same info object, so whatever it sets is what
-                                        // the editor check sees. The alternating-row index is the
-                                        // header row modulo AltRowCount.
+                                        // that editor accepts it. Only the header style is
+                                        // consulted for the editor check. The alternating-row
+                                        // index is the header row modulo AltRowCount.
                                         columnHeaderStyleModel.GetCompositeInfo(row, otherModelColumn, row % columnHeaderStyleModel.AltRowCount, info);
-                                        columnFooterStyleModel.GetCompositeInfo(row, otherModelColumn, row % columnFooterStyleModel.AltRowCount, info);
                                         editor = info.Editor;
                                         if (editor == null || editor.IsValid(value))
                                         {
@@ -382,7 +380,6 @@ namespace FarPoint.Win.Spread
                                             }
                                         }
                                         columnHeaderStyleModel.GetCompositeInfo(row, modelColumn, row % columnHeaderStyleModel.AltRowCount, info);
-                                        columnFooterStyleModel.GetCompositeInfo(row, modelColumn, row % columnFooterStyleModel.AltRowCount, info);
                                         editor = info.Editor;
                                         if (editor == null || editor.IsValid(otherValue))
                                         {
@@ -1307,10 +1304,10 @@ namespace FarPoint.Win.Spread
                                     {
                                         ((IRangeSupport)spanModel).Swap(modelRow, modelColumn, otherModelRow, otherModelColumn, 1, 1);
                                     }
-                                    // Per-cell sparklines are handled with Move rather than Swap,
-                                    // and only for non-worksheet models.
+                                    // Per-cell sparklines are swapped only for non-worksheet
+                                    // models.
                                     if (!isDataManager && sparklineContainer is IRangeSupport && !sparklinesSwapped)
-                                        ((IRangeSupport)sparklineContainer).Move(modelRow, modelColumn, otherModelRow, otherModelColumn, 1, 1);
+                                        ((IRangeSupport)sparklineContainer).Swap(modelRow, modelColumn, otherModelRow, otherModelColumn, 1, 1);
                                 }
                                 viewColumn += columnStep;
                                 otherViewColumn += columnStep;

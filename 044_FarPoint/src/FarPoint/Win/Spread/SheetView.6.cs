@@ -260,7 +260,9 @@ namespace FarPoint.Win.Spread
         internal void ChangeChartBehavior(bool autoUpdate)
         {
             // This reads the chartList field directly, which stays null until Charts is first
-            // read, and iterating a null list throws.
+            // read, so a null list is skipped.
+            if (this.chartList == null)
+                return;
             foreach (var chart in this.chartList)
             {
                 chart.suspendAutoUpdate = autoUpdate;
@@ -899,7 +901,7 @@ namespace FarPoint.Win.Spread
                 newCellRange = newCellRange.ToReference();
                 cellRanges = new FarPoint.Win.Spread.Model.CellRange[] { newCellRange };
             }
-            else if (trimCellRangeList.Count != cellRanges.Length)
+            else
             {
                 cellRanges = trimCellRangeList.ToArray();
             }

@@ -47,7 +47,7 @@ namespace FarPoint.Win.Spread
             }
             if (parent != null && parent.worksheet != null && parent.worksheet.SpreadBook != null)
             {
-                parent.worksheet.SpreadBook.CopyNamedStyles(sheet.SpreadBook);
+                parent.worksheet.SpreadBook.CopyNamedStyles(this.worksheet.SpreadBook);
             }
         }
 
@@ -132,7 +132,10 @@ namespace FarPoint.Win.Spread
                         worksheetStyleModel.NamedStyles.SetWorkbook(newSheet.SpreadBook);
                     }
                 }
-                this.namedStyles.SetWorkbook(newSheet.SpreadBook);
+                if (this.namedStyles != null)
+                {
+                    this.namedStyles.SetWorkbook(newSheet.SpreadBook);
+                }
             }
             else
             {

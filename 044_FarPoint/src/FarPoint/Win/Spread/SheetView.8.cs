@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread
 
             // Version 0 saved the auto sort and indicator lists as BitArrays. They are converted
             // to SparseArray2 of boxed bools with the same length. For example, a BitArray of 3
-            // bits becomes a 3-item array of true or false. An empty BitArray skips CopyTo and
+            // bits becomes a 3-item array of true or false. An empty BitArray skips the copy and
             // gives an empty SparseArray2.
             if (zoomLevel == 0x00000000)
             {
@@ -396,7 +396,7 @@ namespace FarPoint.Win.Spread
                     object[] bitArrayItems = new object[allowAutoSortBitArray.Length];
                     if (allowAutoSortBitArray.Length > 0)
                     {
-                        allowAutoSortBitArray.CopyTo(bitArrayItems, 0);
+                        for (int i = 0; i < allowAutoSortBitArray.Length; i++) bitArrayItems[i] = allowAutoSortBitArray[i];
                     }
                     allowAutoSort = new SparseArray2(allowAutoSortBitArray.Length, bitArrayItems);
                 }
@@ -406,7 +406,7 @@ namespace FarPoint.Win.Spread
                     object[] bitArrayItems = new object[indicatorBitArray.Length];
                     if (indicatorBitArray.Length > 0)
                     {
-                        indicatorBitArray.CopyTo(bitArrayItems, 0);
+                        for (int i = 0; i < indicatorBitArray.Length; i++) bitArrayItems[i] = indicatorBitArray[i];
                     }
                     columnIndexBackup = new SparseArray2(indicatorBitArray.Length, bitArrayItems);
                 }

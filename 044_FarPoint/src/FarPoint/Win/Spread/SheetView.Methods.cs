@@ -62,10 +62,12 @@ namespace FarPoint.Win.Spread
 
             // Batching is opened here and closed by TerminateBatching at the end of the method, so
             // that workbook recalculation is deferred until the whole block has been written.
-            GrapeCity.Spreadsheet.IWorkbookSet worksets = ((GrapeCity.Spreadsheet.WorkbookBase)spread.Workbook).WorkbookSet;
-            // TerminateBatching is only reached on normal completion. If an exception escapes the
-            // try block, the batch stays open.
+            GrapeCity.Spreadsheet.IWorkbookSet worksets = spread != null ? ((GrapeCity.Spreadsheet.WorkbookBase)spread.Workbook).WorkbookSet : ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.Workbook).WorkbookSet;
+            // TerminateBatching runs in the outer finally block, so the batch is closed even if an
+            // exception escapes the try block.
             worksets.InitializeBatching();
+            try
+            {
             try
             {
                 BeginSuppressRangeUpdates();
@@ -3180,7 +3182,11 @@ namespace FarPoint.Win.Spread
             {
                 styleModel.SetDirectInfo(-1, -1, range.DefaultStyle);
             }
-            worksets.TerminateBatching();
+            }
+            finally
+            {
+                worksets.TerminateBatching();
+            }
             // The formula bar is refreshed for the active cell, because its content may have been
             // replaced by the paste.
             if (spread != null && spread.FormulaTextBox != null)

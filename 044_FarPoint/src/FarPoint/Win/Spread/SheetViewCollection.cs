@@ -413,8 +413,8 @@ namespace FarPoint.Win.Spread
 
         /// <summary>
         /// m_bInCollectionClear guards against re-entry: a nested removal started by the events or
-        /// cleanup below returns at once. The flag is set before the inheritance check, and that
-        /// early return leaves it set, so later removals on this collection do nothing.
+        /// cleanup below returns at once. The flag is set before the inheritance check and is
+        /// cleared on every exit, including that early return.
         /// </summary>
         internal void RemoveSheetAt(int index, bool bRaiseEvents, bool bResetWorksheet, bool bCoreUpdate = true)
         {
@@ -425,7 +425,8 @@ namespace FarPoint.Win.Spread
             if (0 <= index && index < Count)
             {
                 this.m_bInCollectionClear = true;
-
+                try
+                {
                 SheetView sheet = (SheetView)InnerList[index];
 
                 // Inherited sheets are not removed unless they are the wrapper type. The sheet
@@ -531,7 +532,7 @@ namespace FarPoint.Win.Spread
                         foreach (SheetView sv in _owner.Sheets)
                         {
                             if (sv.StyleModel is DefaultSheetStyleModel)
-                                ((DefaultSheetStyleModel)sv.StyleModel).UnshareConditionalFormatCalculations(((DefaultSheetDataModel)sheet.DataModel).Name, (DefaultSheetDataModel)sheet.DataModel);
+                                ((DefaultSheetStyleModel)sv.StyleModel).UnshareConditionalFormatCalculations(dataModel.Name, dataModel);
                         }
                     }
                 }
@@ -591,7 +592,11 @@ namespace FarPoint.Win.Spread
                     }
                 }
 
-                this.m_bInCollectionClear = false;
+                }
+                finally
+                {
+                    this.m_bInCollectionClear = false;
+                }
             }
             else
             {
@@ -1170,7 +1175,7 @@ namespace FarPoint.Win.Spread
 
                     // If the active sheet would be removed, the active index moves to the last
                     // remaining one, e.g. value 2 gives index 1.
-                    if (_spreadView.ActiveSheetIndex > value)
+                    if (_spreadView.ActiveSheetIndex >= value)
                         _spreadView.ActiveSheetIndex = Math.Max(0, value - 1);
 
                     for (int i = 0; i < count; i++)

@@ -45,6 +45,8 @@ namespace FarPoint.Win.Spread
         /// cell type submenu must be built before any of those items can be clicked.
         /// </summary>
         private ArrayList _lazyCellTypeSettingList = null;
+        private CancelEventHandler _tabStripOpening;
+        private ToolStripItemClickedEventHandler _tabStripItemClicked;
 
         /// <summary>
         /// Bit flags combined into the value that GetPasteFlags returns and that is cached in the
@@ -1515,7 +1517,7 @@ namespace FarPoint.Win.Spread
             bool isAvailable = sheet.ProtectionMode != ProtectionMode.UserInterface;
             // Single | on booleans, so this is just "unprotected or legacy protect".
             filterEnabled = !isAvailable | legacyProtect;
-            sortEnabled = (!isAvailable | legacyProtect || (sheet.Locks & WorksheetLocks.Sort) != 0 && !HasLockedCells) && !IsGroupedData;
+            sortEnabled = (!isAvailable | legacyProtect || (sheet.Locks & WorksheetLocks.Sort) == 0 && !HasLockedCells) && !IsGroupedData;
             filter = sheet.AutoFilter;
             if (!(filterEnabled | sortEnabled)) return;
 
@@ -1577,8 +1579,10 @@ namespace FarPoint.Win.Spread
             this.ItemClicked -= OnColumnHeaderItemClicked;
             this.ItemClicked -= OnShapeItemClicked;
             this.Opened -= OnShapeMenuOpened;
-            this.Opening -= _owner.ActiveView.OnTabStripContextMenuOpening;
-            this.ItemClicked -= _owner.ActiveView.OnTabStripMenuItemClicked;
+            this.Opening -= _tabStripOpening;
+            this.ItemClicked -= _tabStripItemClicked;
+            _tabStripOpening = null;
+            _tabStripItemClicked = null;
         }
         /// <summary>
         /// Creates and initializes Spreads's Context Menu Strip.
@@ -1662,8 +1666,10 @@ namespace FarPoint.Win.Spread
                     if (_owner.EditMode && IsFormulaEditing()) return;
                     var tabstrip = BuiltInDialogs.GetContextMenuStrip(_owner, ContextMenuType.TabStrip);
                     TabStripItems = ToItemArray(tabstrip);
-                    this.Opening += _owner.ActiveView.OnTabStripContextMenuOpening;
-                    this.ItemClicked += _owner.ActiveView.OnTabStripMenuItemClicked;
+                    _tabStripOpening = _owner.ActiveView.OnTabStripContextMenuOpening;
+                    _tabStripItemClicked = _owner.ActiveView.OnTabStripMenuItemClicked;
+                    this.Opening += _tabStripOpening;
+                    this.ItemClicked += _tabStripItemClicked;
                     for (int z = 0; z < TabStripItems.Length; z++)
                         this.Items.Add(TabStripItems[z]);
                     break;

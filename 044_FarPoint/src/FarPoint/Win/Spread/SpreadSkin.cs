@@ -62,11 +62,11 @@ namespace FarPoint.Win.Spread
 		/// </summary>
 		public SpreadSkin(string name, RalraNo spread)
 		{
-			this.m_name = name;
 			if (spread != null && spread.Skin != null)
 			{
                 this.CopyFrom(spread.Skin, false);
             }
+			this.m_name = name;
 		}
 
 		/// <summary>
@@ -950,7 +950,8 @@ namespace FarPoint.Win.Spread
 					}
 				}
 
-				sheet.Owner.OnSkinApplied();
+				if (sheet.Owner != null)
+					sheet.Owner.OnSkinApplied();
 				sheet.ResetLayout();
 			}
 			applying = false;
@@ -1545,21 +1546,21 @@ namespace FarPoint.Win.Spread
                             break;
                         }
 
-                        if (r.Name.Equals("HeaderSelectedStyle"))                    
+                        if (r.Name.Equals("HeaderSelectedStyle") || r.Name.Equals("headerSelectedStyle"))
 						{
 							this.HeaderContainsSelectedStyle = (StyleInfo)Serializer.CreateObjectInstanceAndDeserialize(Serializer.ExtractNode(r), typeof(StyleInfo));
 							moveToNextNode = false;
 							break;
 						}
 
-						if (r.Name.Equals("HeaderActiveStyle"))
+						if (r.Name.Equals("HeaderActiveStyle") || r.Name.Equals("headerActiveStyle"))
 						{
 							this.HeaderSelectedStyle = (StyleInfo)Serializer.CreateObjectInstanceAndDeserialize(Serializer.ExtractNode(r), typeof(StyleInfo));
 							moveToNextNode = false;
 							break;
 						}
 
-						if (r.Name.Equals("HeaderHoverStyle"))
+						if (r.Name.Equals("HeaderHoverStyle") || r.Name.Equals("headerHoverStyle"))
 						{
 							this.HeaderHoverStyle = (StyleInfo)Serializer.CreateObjectInstanceAndDeserialize(Serializer.ExtractNode(r), typeof(StyleInfo));
 							moveToNextNode = false;

@@ -564,7 +564,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        this.listBoxSaved.SelectedIndex = index - indexOffset;
+                        this.listBoxSaved.SelectedIndex = this.listBoxSaved.Items.IndexOf(skins[index].Name);
                         this.tabControl.SelectedIndex = 1;
                     }
                 }
@@ -588,7 +588,7 @@ namespace FarPoint.Win.Spread
                             }
                             else
                             {
-                                this.listBoxSaved.SelectedIndex = i - indexOffset;
+                                this.listBoxSaved.SelectedIndex = this.listBoxSaved.Items.IndexOf(current.Name);
                                 this.tabControl.SelectedIndex = 1;
                             }
                         }

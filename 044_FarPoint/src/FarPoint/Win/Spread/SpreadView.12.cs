@@ -128,23 +128,23 @@ namespace FarPoint.Win.Spread
 
                         // Same pane rule for the active column. -1 is the leading frozen columns,
                         // ColumnPaneCount is the trailing frozen columns, and scrolling columns
-                        // are 0..count-1. The row pane passed in is the one saved before the row
+                        // are 0..count-1. The row pane passed in is the one left by the row
                         // fix-up above.
                         if (this.cachedActiveColumn >= 0 && this.cachedActiveColumn < frozenColumnCount && oldLocalRowPaneRelative != -1)
                         {
-                            SetActivePane(oldLocalRowPane, -1, true);
+                            SetActivePane(GetActiveRowPane(), -1, true);
                         }
                         else if (sheet.ColumnCount - this.frozenTrailingColumnCount <= this.cachedActiveColumn && oldLocalRowPaneRelative != oldLocalColumnPaneRelative)
                         {
-                            SetActivePane(oldLocalRowPane, oldLocalColumnPaneRelative, true);
+                            SetActivePane(GetActiveRowPane(), oldLocalColumnPaneRelative, true);
                         }
                         else if (frozenColumnCount <= this.cachedActiveColumn && oldLocalRowPaneRelative == -1)
                         {
-                            SetActivePane(oldLocalRowPane, 0, true);
+                            SetActivePane(GetActiveRowPane(), 0, true);
                         }
                         else if (this.cachedActiveColumn >= 0 && this.cachedActiveColumn < sheet.ColumnCount - this.frozenTrailingColumnCount && oldLocalRowPaneRelative == oldLocalColumnPaneRelative)
                         {
-                            SetActivePane(oldLocalRowPane, oldLocalColumnPaneRelative - 1, true);
+                            SetActivePane(GetActiveRowPane(), oldLocalColumnPaneRelative - 1, true);
                         }
 
                         // This is computed before detaching, while cachedSheetView still refers to
@@ -563,7 +563,7 @@ namespace FarPoint.Win.Spread
                                             {
                                                 // suppressBindingEvents keeps the position change
                                                 // from echoing back into the view. When the setter
-                                                // throws, the catch runs and the flag stays true.
+                                                // throws, the catch runs and the flag is cleared after it.
                                                 suppressBindingEvents = true;
                                                 if (bindingManager.Position != dataRow)
                                                 {
@@ -576,8 +576,8 @@ namespace FarPoint.Win.Spread
                                                 // Validation-type failures, such as a bad argument,
                                                 // index or constraint, or a disallowed null, are
                                                 // reported as edit errors on the old cell, and the
-                                                // position set is tried once more. In this handler
-                                                // that retry is not guarded.
+                                                // position set is tried once more. A failure of
+                                                // that retry is ignored, as the error is reported next.
                                                 if ((ex is System.ArgumentException)
                                                     || (ex is System.IndexOutOfRangeException)
                                                     || (ex is ArgumentOutOfRangeException)
@@ -585,7 +585,13 @@ namespace FarPoint.Win.Spread
                                                     || (ex is InvalidConstraintException)
                                                     || (ex is NoNullAllowedException))
                                                 {
-                                                    bindingManager.Position = dataRow;
+                                                    try
+                                                    {
+                                                        bindingManager.Position = dataRow;
+                                                    }
+                                                    catch (Exception)
+                                                    {
+                                                    }
 
                                                     if (!this.spreadControl.RaiseEditErrorWithException(this, true, EditError.None, this.cachedActiveRow, this.cachedActiveColumn, ex.Message, ex, false))
                                                     {
@@ -607,6 +613,10 @@ namespace FarPoint.Win.Spread
                                                     return;
                                                 }
                                                 InvalidateCells(this.cachedActiveRow, -1, 1, -1);
+                                            }
+                                            finally
+                                            {
+                                                suppressBindingEvents = false;
                                             }
                                         }
                                     }
@@ -652,9 +662,9 @@ namespace FarPoint.Win.Spread
                         InvalidateCachedRangeCells();
                         UpdateActiveSelection(false);
                         // The row and column scroll positions are updated with the pane values
-                        // saved on entry. The row call is passed FrozenTrailingColumnCount, not
-                        // FrozenTrailingRowCount, as it stands.
-                        UpdateRowScrollPosition(sheet, oldLocalRowPane, oldLocalRowPaneRelative, oldLocalColumnPane, sheet.FrozenRowCount, sheet.FrozenTrailingColumnCount, row);
+                        // saved on entry. The row call is passed FrozenTrailingRowCount and the
+                        // column call FrozenTrailingColumnCount.
+                        UpdateRowScrollPosition(sheet, oldLocalRowPane, oldLocalRowPaneRelative, oldLocalColumnPane, sheet.FrozenRowCount, sheet.FrozenTrailingRowCount, row);
                         UpdateColumnScrollPosition(sheet, oldLocalRowPane, oldLocalRowPaneRelative, oldLocalColumnPaneRelative, sheet.FrozenColumnCount, sheet.FrozenTrailingColumnCount, column);
 
                         RefreshFormulaTextBox(false);

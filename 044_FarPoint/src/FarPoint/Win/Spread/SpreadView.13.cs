@@ -601,7 +601,7 @@ namespace FarPoint.Win.Spread
 
         internal void RefreshBindingPosition()
         {
-            // Moving the position back one step and then forward again makes the currency manager
+            // Moving the position one step away and then back again makes the currency manager
             // raise its position notifications again without ending on a different row. Binding
             // events are suppressed while this happens, so the view does not react to its own
             // nudge.
@@ -609,8 +609,16 @@ namespace FarPoint.Win.Spread
 
             suppressBindingEvents = true;
             bindingUpdating = true;
-            bindingManager.Position--;
-            bindingManager.Position++;
+            if (bindingManager.Position > 0)
+            {
+                bindingManager.Position--;
+                bindingManager.Position++;
+            }
+            else
+            {
+                bindingManager.Position++;
+                bindingManager.Position--;
+            }
             bindingUpdating = false;
             suppressBindingEvents = false;
         }

@@ -155,8 +155,8 @@ namespace FarPoint.Win.Spread
         public void Invalidate()
         {
             // A whole-view repaint is skipped while layout is suspended, while repainting is
-            // deferred, or when HasSheetView is true.
-            if (LayoutSuspended || invalidationDeferred || HasSheetView())
+            // deferred, or while a sheet change is pending.
+            if (LayoutSuspended || invalidationDeferred || pendingSheet != null)
             {
                 return;
             }
@@ -204,8 +204,8 @@ namespace FarPoint.Win.Spread
             {
                 // A child view's rectangle is in its own client coordinates. It is shifted by this
                 // view's client origin before it goes to the parent, so a view at (100, 40) turns
-                // r at (120, 50) into (20, 10).
-                r.Offset(-clientBounds.Left, -clientBounds.Top);
+                // r at (20, 10) into (120, 50).
+                r.Offset(clientBounds.Left, clientBounds.Top);
                 parentView.Invalidate(r);
                 return;
             }

@@ -205,6 +205,11 @@ namespace FarPoint.Win.Spread
                                     // The frozen pane (-1) is still drawn in that case.
                                     if ((col >= 0 && printArea.Width == 0) || (row >= 0 && printArea.Height == 0))
                                     {
+                                        g.Restore(savedGraphics);
+                                        if (savedPdfGraphics != null)
+                                        {
+                                            pdfGraphics.Restore(savedPdfGraphics);
+                                        }
                                         continue;
                                     }
 
@@ -531,6 +536,10 @@ namespace FarPoint.Win.Spread
                                     }
 
                                     g.Restore(savedGraphics);
+                                    if (savedPdfGraphics != null)
+                                    {
+                                        pdfGraphics.Restore(savedPdfGraphics);
+                                    }
                                     // The regions are created for this pane only and are released
                                     // before the next pane.
                                     if (clipRegion != null)
@@ -598,8 +607,8 @@ namespace FarPoint.Win.Spread
                             int columnSplitEndIndex = spreadControl.LayoutCache._l[sheetIndex];
                             // As with shapes, the frozen block is printed first, and only when the
                             // page begins at the freeze index.
-                            if ((columnFreezeIndex != -1 && cplist[0].Index == columnFreezeIndex) ||
-                                (columnFreezeEndIndex != -1 && rplist[0].Index == columnFreezeEndIndex))
+                            if ((columnFreezeIndex != -1 && cplist.Count > 0 && cplist[0].Index == columnFreezeIndex) ||
+                                (columnFreezeEndIndex != -1 && rplist.Count > 0 && rplist[0].Index == columnFreezeEndIndex))
                             {
                                 controlContainer.SetViewport(
                                     (columnFreezeIndex == -1 ? drawColumn : columnFreezeIndex),
@@ -724,13 +733,13 @@ namespace FarPoint.Win.Spread
                             // Any frozen edges on this page are narrowed first and the notes
                             // printed. The right and bottom edges change only when the matching
                             // first band is the frozen index.
-                            if ((columnFreezeIndex != -1 && cplist[0].Index == columnFreezeIndex) ||
-                                (columnFreezeEndIndex != -1 && rplist[0].Index == columnFreezeEndIndex))
+                            if ((columnFreezeIndex != -1 && cplist.Count > 0 && cplist[0].Index == columnFreezeIndex) ||
+                                (columnFreezeEndIndex != -1 && rplist.Count > 0 && rplist[0].Index == columnFreezeEndIndex))
                             {
-                                notesContainer.LeftColumn = (columnFreezeIndex == -1 || cplist[0].Index != columnFreezeIndex ? notesContainer.LeftColumn : columnFreezeIndex);
-                                notesContainer.TopRow = (columnFreezeEndIndex == -1 || rplist[0].Index != columnFreezeEndIndex ? notesContainer.TopRow : columnFreezeEndIndex);
-                                notesContainer.RightColumn = (columnSplitIndex == -1 || cplist[0].Index != columnFreezeIndex ? notesContainer.RightColumn : columnSplitIndex);
-                                notesContainer.BottomRow = (columnSplitEndIndex == -1 || rplist[0].Index != columnFreezeEndIndex ? notesContainer.BottomRow : columnSplitEndIndex);
+                                notesContainer.LeftColumn = (columnFreezeIndex == -1 || cplist.Count == 0 || cplist[0].Index != columnFreezeIndex ? notesContainer.LeftColumn : columnFreezeIndex);
+                                notesContainer.TopRow = (columnFreezeEndIndex == -1 || rplist.Count == 0 || rplist[0].Index != columnFreezeEndIndex ? notesContainer.TopRow : columnFreezeEndIndex);
+                                notesContainer.RightColumn = (columnSplitIndex == -1 || cplist.Count == 0 || cplist[0].Index != columnFreezeIndex ? notesContainer.RightColumn : columnSplitIndex);
+                                notesContainer.BottomRow = (columnSplitEndIndex == -1 || rplist.Count == 0 || rplist[0].Index != columnFreezeEndIndex ? notesContainer.BottomRow : columnSplitEndIndex);
 
                                 if (pdfGraphics != null)
                                 {

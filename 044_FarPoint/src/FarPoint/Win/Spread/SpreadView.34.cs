@@ -93,7 +93,7 @@ namespace FarPoint.Win.Spread
             OperationMode operationMode = this.OperationMode;
             GridLayout viewport = GetRowHeaderPane(true);
             int viewportOffsetX = GetViewportX(viewportIndex);
-            int viewportOffsetY = viewport.RowCountPerPage + viewport.ColumnsScrolled;
+            int viewportOffsetY = GetColumnHeaderBottom() + GetColumnHeaderHeight();
             int viewportWidth = GetViewportWidth(viewportIndex, true);
             int viewportHeight = viewport.ExtraHeight;
 

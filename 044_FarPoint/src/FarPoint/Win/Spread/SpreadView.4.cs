@@ -104,11 +104,11 @@ namespace FarPoint.Win.Spread
                     {
                         isReadOnly = ((IReadOnlySupport)activeEditor).ReadOnly;
                     }
-                    // When the editor implements both interfaces, Static overwrites the ReadOnly
-                    // result, so Static alone decides.
+                    // When the editor implements both interfaces, either ReadOnly or Static
+                    // prevents the write.
                     if (activeEditor is IStaticSupport)
                     {
-                        isReadOnly = ((IStaticSupport)activeEditor).Static;
+                        isReadOnly = isReadOnly || ((IStaticSupport)activeEditor).Static;
                     }
                     if (isReadOnly == false)
                     {

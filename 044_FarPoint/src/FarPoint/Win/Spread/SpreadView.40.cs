@@ -123,7 +123,7 @@ namespace FarPoint.Win.Spread
 
             appearance.DrawPrimaryButton = this.ShouldDrawButton(viewportLayoutRow, viewportLayoutColumn);
 
-            if (graphicsPdf != null)
+            if (graphicsPdf == null)
             {
                 appearance.DrawSecondaryButton = this.IsSecondaryButtonCell(viewportLayoutRow, viewportLayoutColumn);
             }

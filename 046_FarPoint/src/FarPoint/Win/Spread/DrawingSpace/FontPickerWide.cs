@@ -553,16 +553,19 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 ((ToolStripButton)this.toolBar.Items[this.boldIndex]).Checked = !((ToolStripButton)this.toolBar.Items[this.boldIndex]).Checked;
                 this.ToolBar1_ButtonClick(this, new ToolStripItemClickedEventArgs(this.toolBar.Items[this.boldIndex]));
+                this.OnToolBarItemClicked(this, new ToolStripItemClickedEventArgs(this.toolBar.Items[this.boldIndex]));
             }
             else if ((e.KeyChar == 'i') || (e.KeyChar == 'I'))
             {
                 ((ToolStripButton)this.toolBar.Items[2]).Checked = !((ToolStripButton)this.toolBar.Items[2]).Checked;
                 this.ToolBar1_ButtonClick(this, new ToolStripItemClickedEventArgs(this.toolBar.Items[2]));
+                this.OnToolBarItemClicked(this, new ToolStripItemClickedEventArgs(this.toolBar.Items[2]));
             }
             else if ((e.KeyChar == 'u') || (e.KeyChar == 'U'))
             {
                 ((ToolStripButton)this.toolBar.Items[4]).Checked = !((ToolStripButton)this.toolBar.Items[4]).Checked;
                 this.ToolBar1_ButtonClick(this, new ToolStripItemClickedEventArgs(this.toolBar.Items[4]));
+                this.OnToolBarItemClicked(this, new ToolStripItemClickedEventArgs(this.toolBar.Items[4]));
             }
         }
 

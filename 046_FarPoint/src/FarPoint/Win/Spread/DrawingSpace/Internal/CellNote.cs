@@ -2237,7 +2237,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
             float oldZoomFactor = zoomFactor;
             zoomFactor = _tempZoomFactor = 1;
 
-            Scale(zoomFactor);
+            Scale(1f / oldZoomFactor);
             UpdateZoomRect();
 
             return oldZoomFactor;

@@ -155,7 +155,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
             Serializer.SerializeEnum(this.style, "GradientStyle", w);
             // A null or empty section array writes no GradientSections element; loading then
-            // leaves the two default sections in place.
+            // gives an empty array.
             if ((this.sections != null) && (this.sections.Length > 0))
             {
                 w.WriteStartElement("GradientSections");
@@ -183,6 +183,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             bool flag = false;
             bool flag3 = false;
             bool flag4 = false;
+            int depth = -1;
             object obj2;
             ArrayList list = new ArrayList();
             while (true)
@@ -203,10 +204,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     case System.Xml.XmlNodeType.Element:
                         if (r.Name.Equals("Name"))
                         {
+                            depth = r.Depth;
                             this.Name = Serializer.DeserializeString(r);
                         }
                         else if (r.Name.Equals("GradientStyle"))
                         {
+                            depth = r.Depth;
                             flag3 = true;
                         }
                         else if (r.Name.Equals("GradientSections"))
@@ -238,11 +241,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         {
                             flag3 = false;
                         }
-                        else if (flag4 && r.Name.Equals("GradientSections"))
+                        else if ((flag4 && r.Name.Equals("GradientSections")) || (depth >= 0 && r.Depth < depth))
                         {
-                            // Sections are replaced only when the closing GradientSections element
-                            // is reached. If input ends earlier, the defaults remain and true is
-                            // still returned.
+                            // Sections are replaced when the closing GradientSections element is
+                            // reached, or by none when the gradient ends without that element (it
+                            // was saved with none). If input ends earlier, the defaults remain and
+                            // true is still returned.
                             this.sections = new GradientSection[list.Count];
                             list.CopyTo(this.sections);
                             return true;

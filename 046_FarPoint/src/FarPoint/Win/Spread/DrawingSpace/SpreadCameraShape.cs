@@ -1046,6 +1046,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 isPainting = true;
                 Rectangle rc = GetClientRectangle(rectInput);
                 bool capturedForPaintingPhrase = false;
+                bool useDragImage = false;
                 // During rotation or resize only the outline is painted, so no capture is taken on
                 // every mouse move.
                 if (rotating == 0 && resizeHandle == -1)
@@ -1060,6 +1061,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             // grayscale printing the converted copy serves as the clone.
                             image = spread.IsPrinting && IsGrayscale ? ElementWindowless.ToGrayscale(this.m_cachedImage) : (System.Drawing.Image)this.m_cachedImage.Clone();
                         }
+                        System.Drawing.Image copy = image;
                         SpreadView view = spread.GetRootWorkbook();
                         RectangleF rcDraw = OriginalBounds;
                         SizeF newSize = GetShapeSize();
@@ -1076,7 +1078,6 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             // 100 x 50 shown at 200 x 50 with zoom 1 gives 2.
                             float zoomFactor = Math.Max(ZoomFactor * scaleX, ZoomFactor * scaleY);
 
-                            bool useDragImage = false;
                             // During a drag the previous capture is reused so the range is not
                             // re-rendered on every mouse move.
                             if (!isExporting && (this.m_mouseMove || view.IsDragingAndMove) && this.m_imageDraw != null && !view.IsMouseUp)
@@ -1112,12 +1113,18 @@ namespace FarPoint.Win.Spread.DrawingSpace
                             float rotateAngle = rotatedAngle % 360;
                             if (this.FlipHorizontal)
                             {
-                                image.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                                if (!useDragImage)
+                                {
+                                    image.RotateFlip(RotateFlipType.RotateNoneFlipX);
+                                }
                                 rotateAngle = -1 * rotateAngle;
                             }
                             if (this.FlipVertical)
                             {
-                                image.RotateFlip(RotateFlipType.RotateNoneFlipY);
+                                if (!useDragImage)
+                                {
+                                    image.RotateFlip(RotateFlipType.RotateNoneFlipY);
+                                }
                                 rotateAngle = 360 - rotateAngle;
                             }
                             rotateAngle = rotateAngle % 360;
@@ -1150,6 +1157,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                 m_imageDraw = null;
                             }
                             g.Restore(gState);
+                        }
+                        if (copy != null)
+                        {
+                            copy.Dispose();
                         }
                     }
                 }

@@ -3173,9 +3173,24 @@ namespace FarPoint.Win.Spread.DrawingSpace
             return true;
         }
 
+        private bool MarkNameVisited(ref Hashtable visited, object scope, object name)
+        {
+            if (visited == null)
+            {
+                visited = new Hashtable();
+            }
+            DictionaryEntry key = new DictionaryEntry(scope, name);
+            if (visited.ContainsKey(key))
+            {
+                return false;
+            }
+            visited.Add(key, null);
+            return true;
+        }
+
         /// <summary>
         /// Replaces a name with its definition, repeating until the result is no longer a name; a
-        /// name without definition yields null.
+        /// name without definition, or one that refers back to itself, yields null.
         /// </summary>
         private FarPoint.CalcEngine.Expression UnparseExpressionIfItsANameExpression(FarPoint.CalcEngine.Expression ce, Hashtable functions)
         {
@@ -3183,6 +3198,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 FarPoint.CalcEngine.Expression newcEpr = null;
                 FarPoint.CalcEngine.NameExpression nameExpression = (FarPoint.CalcEngine.NameExpression)ce;
+                if (!MarkNameVisited(ref functions, m_sheet.DataModel, nameExpression.Name))
+                {
+                    return null;
+                }
                 if (m_sheet.DataModel is FarPoint.Win.Spread.Model.IEnhancedCustomNameSupport)
                 {
                     FarPoint.Win.Spread.Model.IEnhancedCustomNameSupport cn = (FarPoint.Win.Spread.Model.IEnhancedCustomNameSupport)m_sheet.DataModel;
@@ -3199,6 +3218,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 FarPoint.CalcEngine.Expression newcEpr = null;
                 FarPoint.CalcEngine.ExternalNameExpression nameExpression = (FarPoint.CalcEngine.ExternalNameExpression)ce;
                 FarPoint.Win.Spread.Model.IEnhancedCustomNameSupport cn = (FarPoint.Win.Spread.Model.IEnhancedCustomNameSupport)nameExpression.Source;
+                if (!MarkNameVisited(ref functions, nameExpression.Source, nameExpression.Name))
+                {
+                    return null;
+                }
 
                 newcEpr = cn.GetModelScopeCustomName(nameExpression.Name);
 

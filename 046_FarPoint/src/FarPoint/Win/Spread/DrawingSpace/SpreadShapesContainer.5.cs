@@ -859,7 +859,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			float dpiScaleX = g.DpiX / 96;
 
 			FarPoint.Win.Spread.Chart.ChartShape.ChartBoundingShape largestCBS = null;
-			PSObject editControl = (PSObject)my_Parent.windowlessElement;
+			PSObject editControl = my_Parent.windowlessElement as PSObject;
 
 			foreach (CellAnchor masterRange in this.cellAnchors)
             {
@@ -953,7 +953,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 					}
 					else
 					{
-						r = editControl.Rectangle;
+						r = editControl.ZoomedRectangle;
 						r.X /= ZoomFactor;
 						r.Y /= ZoomFactor;
 						r.Width /= ZoomFactor;

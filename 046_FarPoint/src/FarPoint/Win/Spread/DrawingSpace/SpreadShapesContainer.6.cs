@@ -106,6 +106,18 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     cachedTopPixels -= sheetView.CachedLinearRangeAxisManager.GetZoomedRowSpan(TopRow, value1 - TopRow);
                     if (hasFractionalZoom)
                         printVerticalOffset -= axisSizeCache.GetZoomedRowSpan(TopRow, value1 - TopRow);
+
+                    if (hasChildRelations && Parent != null)
+                    {
+                        int temp;
+                        for (int i = TopRow; i < value1; i++)
+                        {
+                            temp = GetChildRowExtent(i);
+                            cachedTopPixels -= temp;
+                            if (hasFractionalZoom)
+                                printVerticalOffset -= temp;
+                        }
+                    }
                 }
             }
 

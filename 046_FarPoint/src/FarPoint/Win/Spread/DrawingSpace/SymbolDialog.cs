@@ -266,7 +266,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         nCode = char.ConvertToUtf32(text, 0); 
                         if (nCode == symbol)
                         {
-                            this.dataGridViewSymbolTable.Rows[i].Cells[j].Selected = true;
+                            this.dataGridViewSymbolTable.CurrentCell = this.dataGridViewSymbolTable.Rows[i].Cells[j];
                             return;
                         }
                     }
@@ -521,7 +521,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         // lowercase input selects nothing.
                         if (this.textBoxCharCode.Text == nCode.ToString("X4"))
                         {
-                            this.dataGridViewSymbolTable.Rows[i].Cells[j].Selected = true;
+                            this.dataGridViewSymbolTable.CurrentCell = this.dataGridViewSymbolTable.Rows[i].Cells[j];
                             return;
                         }
                     }
@@ -533,7 +533,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // One symbol column is 30 pixels wide, and 20 pixels are kept back for the vertical
             // scroll bar. A width of 476 gives 15 columns. The grid is rebuilt only when this
             // count changes.
-            this._columnCount = (this.dataGridViewSymbolTable.Width - 20) / 30;
+            this._columnCount = (this.dataGridViewSymbolTable.Width - 20) / (int)(30f * this._scaleFactor);
             if (this._columnCount != this._lastColumnCount)
             {
                 this.RefreshGrid();

@@ -431,6 +431,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Frozen rows are merged in here because this filter leaves them out of its
                     // own filtering; sorting the base list first keeps the merge ordered.
+                    if (originalRows == null) originalRows = new int[0];
                     Array.Sort<int>(originalRows);
                     List<int> extras = new List<int>();
                     // Leading frozen rows run from modelRowStart up to FrozenRowCount; when

@@ -58,15 +58,15 @@ namespace FarPoint.Win.Spread
         public override bool Deserialize(XmlNodeReader r)
         {
             base.Deserialize(r);
-            bool b_notread = true;
+            bool b_notread = false;
             bool b_candidatestag = false;
             bool b_candidatetag = false;
             // An empty validator element holds no candidates; returning here leaves the current
             // list as it is instead of replacing it with an empty one.
             if (r.IsEmptyElement) return true;
             List<string> a_candidates = new List<string>();
-            // The loop always advances the reader, since b_notread is set back to true on every
-            // pass. Text is collected only while inside both a Candidates element and a c element,
+            // The first pass looks at the node the base stopped on; every later pass advances the
+            // reader. Text is collected only while inside both a Candidates element and a c element,
             // so text elsewhere in the node is ignored.
             while (b_notread ? r.Read() : true)
             {

@@ -141,7 +141,7 @@ namespace FarPoint.Win.Spread
       // where the base stopped.
       base.Deserialize(r);
 
-      bool needToRead = true; //This flag is to prevent from reading to the next because of read action in the below while statement.
+      bool needToRead = false; //This flag is to prevent from reading to the next because of read action in the below while statement.
       bool pe = false;
       bool rt = false;
       bool niv = false;

@@ -373,7 +373,7 @@ internal class WildcardFilterCondition : FarPoint.Win.Spread.FilterCondition
 		}
 		set
 		{
-			string str = value.ToString();
+			string str = value != null ? value.ToString() : null;
 			if (value is char || (value is string && !string.IsNullOrEmpty(str)))
 			{
 				RawValue = value;

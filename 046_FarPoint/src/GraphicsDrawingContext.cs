@@ -813,6 +813,8 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 			gg.DrawImage(d2d!, new System.Drawing.Rectangle(0, 0, d2d!.Width, d2d.Height),
 				0, 0, d2d.Width, d2d.Height, GraphicsUnit.Pixel, ia);
 			gg.InterpolationMode = figureOldMode;
+			// A ghosted pass never reads or fills the snapshot, so its bitmap is owned here.
+			d2d.Dispose();
 		}
 		else
 		{

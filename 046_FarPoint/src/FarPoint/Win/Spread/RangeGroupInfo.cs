@@ -1063,9 +1063,9 @@ namespace FarPoint.Win.Spread
 
             foreach (RangeGroupInfo item in m_Children)
             {
-                // isEncompassed reflects only the last child. The line is also handed down to
-                // every child, clipped to that child's span.
-                isEncompassed = item.LineSegment.IsEncompassing(line);
+                // isEncompassed is set once any child holds the whole line. The line is also
+                // handed down to every child, clipped to that child's span.
+                isEncompassed = isEncompassed || item.LineSegment.IsEncompassing(line);
                 item.AddRangeSegment(item.LineSegment.Split(line));
             }
 

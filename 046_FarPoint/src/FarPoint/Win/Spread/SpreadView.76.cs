@@ -482,16 +482,11 @@ namespace FarPoint.Win.Spread
                                 {
                                     size = Math.Max((int)view.ComputePreferredRowHeightCore(i, preferredSizeRowOptions, true, false, false, false), defaultRowHeight);
                                 }
-                                // With undo on, each row is also submitted on its own, and the
-                                // whole set is submitted again after the loop.
+                                // With undo on, the heights are collected and submitted as one
+                                // action after the loop, so one undo restores every row.
                                 if (AllowUndoInternal) 
                                 {
                                     list.Add(size);
-                                    changed = UndoManager.PerformUndoAction(new RowResizeUndoAction(view, new RowHeightChangeExtents[]{new RowHeightChangeExtents(i, i)}, size, false));
-                                    if (!changed)
-                                    {
-                                        CancelRowResizing();
-                                    }
                                 }
                                 else if (view.GetRowSizeable(i) && (view.GetRowHeight(i) != size))
                                 {
@@ -522,6 +517,19 @@ namespace FarPoint.Win.Spread
                         if (!changed)
                         {
                             CancelRowResizing();
+                        }
+                        else if ((this.spreadControl.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0)
+                        {
+                            // The fitted rows are recorded as auto-sized, as the loop does without
+                            // undo.
+                            int k = 0;
+                            foreach (RowHeightChangeExtents extents in rowExtents)
+                            {
+                                for (int i = extents.FirstRow; i <= extents.LastRow; i++)
+                                {
+                                    ((LayoutManager)view.Worksheet.LayoutManager).SetAutoRowHeight(i, list[k++]);
+                                }
+                            }
                         }
                     }
                 }

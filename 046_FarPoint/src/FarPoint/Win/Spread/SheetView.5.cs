@@ -188,13 +188,13 @@ namespace FarPoint.Win.Spread
 			int[] array2 = new int[num];
 			if (isCut)
 			{
-				if (!(conditionalFormatting is SheetConditionalFormattingModel))
+				if (conditionalFormatting is SheetConditionalFormattingModel)
 				{
 					ReinsertConditionalFormats(conditionalFormatting, row, column, rowCount, columnCount, ref array, ref array2, num);
 				}
 				else
 				{
-					// When cutting with this model, the formats are only cloned, and the runtime
+					// When cutting with any other model, the formats are only cloned, and the runtime
 					// IDs are left at zero.
 					for (int i = 0; i < num; i++)
 					{

@@ -37,7 +37,7 @@ namespace FarPoint.Win.Spread
         {
             // Leaving an attached state first copies the worksheet column entries back into the
             // local list, so no definitions are lost.
-            if (this.rowFilter != null)
+            if (HasAttachToWorksheet)
             {
                 DetachFromWorksheet();
             }
@@ -497,10 +497,16 @@ namespace FarPoint.Win.Spread
 				// Remove, the duplicate check and Insert run as one change, with Changed
 				// suppressed until the end.
 				singleChanging = true;
-				Remove(oldValue);
-				RemoveDuplicateColumn(value);
-				this.Insert(index, value);
-				singleChanging = false;
+				try
+				{
+					Remove(oldValue);
+					RemoveDuplicateColumn(value);
+					this.Insert(index, value);
+				}
+				finally
+				{
+					singleChanging = false;
+				}
 			}
 		}
 

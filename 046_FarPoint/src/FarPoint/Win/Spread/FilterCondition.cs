@@ -1044,7 +1044,7 @@ namespace FarPoint.Win.Spread
         {
             // The operator is always written before the value. Deserialize depends on this order
             // because it returns as soon as it reads Value.
-            Serializer.SerializeEnum(OperatorType, "filterOperator", w);
+            Serializer.SerializeEnum(Operator, "filterOperator", w);
 
             // A null value is not written. After reading, such a condition keeps its default
             // value.

@@ -129,9 +129,15 @@ namespace FarPoint.Win.Spread
         /// <returns></returns>
         public override int GetHashCode()
 		{
-			// The hash is by reference while Equals is by value, so equal items do not hash alike;
-			// List.Contains, which the collection uses, relies on Equals only.
-			return base.GetHashCode();
+			// The hash covers the same fields that Equals compares, so equal items hash alike.
+			switch (this.valueType)
+			{
+				case ValueType.DateTime:
+					return this.dateValue.GetHashCode() ^ this.groupingType.GetHashCode();
+				case ValueType.String:
+					return this.stringValue == null ? 0 : this.stringValue.GetHashCode();
+			}
+			return 0;
 		}
 
 		/// <summary>

@@ -333,7 +333,7 @@ namespace FarPoint.Win.Spread
                 IFormatter formatter = sv.ActiveCell != null ? sv.ActiveCell.Formatter : null;
                 if (formatter != this.activeFormatter)
                 {
-                    activeFormatter = formatter;
+                    Formatter = formatter;
                     FireOnChanged("Value");
                 }
             }

@@ -86,14 +86,15 @@ namespace FarPoint.Win.Spread
                         {
                             if (r.Name.Equals("c"))
                             {
-                                _cElementFound = true;
+                                candidateList.Add(string.Empty);
+                                _cElementFound = !r.IsEmptyElement;
                             }
                         }
                         break;
                     case XmlNodeType.Text:
                         if (_cElementFound)
                         {
-                            candidateList.Add(r.Value);
+                            candidateList[candidateList.Count - 1] += r.Value;
                         }
                         break;
                     case XmlNodeType.EndElement:

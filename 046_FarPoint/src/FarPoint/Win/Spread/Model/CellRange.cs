@@ -315,12 +315,12 @@ namespace FarPoint.Win.Spread.Model
 
             if ( m_row < 0 )
             {
-                m_rowCount -= m_row;
+                m_rowCount += m_row;
                 m_row = 0;
             }
             if ( m_column < 0 )
             {
-                m_columnCount -= m_column;
+                m_columnCount += m_column;
                 m_column = 0;
             }
         }

@@ -795,7 +795,10 @@ namespace FarPoint.Win.Spread.Model
             if (type == SheetAxisModelEventType.ModelUpdated || index < 0)
                 _visibleItemsCount = -1;
             else if (type == SheetAxisModelEventType.ItemsAdded)
-                _visibleItemsCount += count;
+            {
+                if (_visibleItemsCount >= 0)
+                    _visibleItemsCount += count;
+            }
             else if (type == SheetAxisModelEventType.ItemsRemoved)
                 _visibleItemsCount -= count;
             base.FireChanged(index, count, type);
@@ -956,10 +959,10 @@ namespace FarPoint.Win.Spread.Model
                     defaultInfo.Reset();
                     index = 0;
                     count = this.Count;
-                    _visibleItemsCount = -1;
                 }
 
                 individualInfo.ClearRange(index, count);
+                _visibleItemsCount = -1;
 
                 FireChanged(index, count, SheetAxisModelEventType.LayoutItemsUpdated);
             }
@@ -1037,9 +1040,6 @@ namespace FarPoint.Win.Spread.Model
 
             w.WriteAttributeString("orientation", this.Orientation.ToString());
             w.WriteAttributeString("count", this.Count.ToString(CultureInfo.InvariantCulture));
-            // Parent is written as a nested element; Deserialize restores it before the Items
-            // block.
-            Serializer.SerializeObject(Parent, "Parent", w);
             
             int numItems = 0;
             AxisExtensionCopy range = null;
@@ -1048,6 +1048,9 @@ namespace FarPoint.Win.Spread.Model
 			{
                 w.WriteAttributeString("defaultSize", defaultInfo.Size.ToString(CultureInfo.InvariantCulture));
 			}
+            // Parent is written as a nested element, after the attributes; Deserialize restores it
+            // before the Items block.
+            Serializer.SerializeObject(Parent, "Parent", w);
             numItems = individualInfo.PopulatedEnd;
             bool defaultNeedsWriting = false;
             // Index -1 stands for the default entry and is written first; Deserialize maps it back

@@ -474,12 +474,11 @@ namespace FarPoint.Win.Spread.Model
         }
 
         /// <summary>
-        /// Iteration starts at 0, not at row, so every row before the span is invalidated too. For
-        /// row 5 and rows 2 this covers rows 0 through 6.
+        /// Iteration covers the span only. For row 5 and rows 2 this covers rows 5 and 6.
         /// </summary>
         private void ResetRows(int row, int rows)
         {
-            for (int i = 0; i < (row + rows); i++)
+            for (int i = row; i < (row + rows); i++)
             {
                 RowCalc entry = GetRowState(i, false);
                 if (entry != null)
@@ -490,11 +489,11 @@ namespace FarPoint.Win.Spread.Model
         }
 
         /// <summary>
-        /// As in ResetRows, every column from 0 up to column + columns is notified.
+        /// As in ResetRows, every column from column up to column + columns is notified.
         /// </summary>
         private void ResetColumns(int column, int columns)
         {
-            for (int i = 0; i < (column + columns); i++)
+            for (int i = column; i < (column + columns); i++)
             {
                 ColumnCalc entry = this.GetColumnState(i, false);
                 if (entry != null)

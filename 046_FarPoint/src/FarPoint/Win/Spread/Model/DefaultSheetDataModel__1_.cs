@@ -914,6 +914,12 @@ namespace FarPoint.Win.Spread.Model
 		}
 
 		/// <summary>
+		/// The names ContainsSubtotal is expanding, so a name that refers back to itself is not
+		/// expanded again.
+		/// </summary>
+		private System.Collections.Generic.HashSet<string> subtotalNames;
+
+		/// <summary>
 		/// Reports whether a SUBTOTAL call appears anywhere in the expression, including inside
 		/// custom names. References and constants count as false.
 		/// </summary>
@@ -954,7 +960,21 @@ namespace FarPoint.Win.Spread.Model
 				FarPoint.CalcEngine.NameExpression nameExpression = (FarPoint.CalcEngine.NameExpression) expression;
 				// Names are expanded to their definitions, so a subtotal hidden behind a name is
 				// still found.
-				hasSample = ContainsSubtotal(GetCustomName(nameExpression.Name));
+				if (subtotalNames == null)
+				{
+					subtotalNames = new System.Collections.Generic.HashSet<string>();
+				}
+				if (subtotalNames.Add(nameExpression.Name))
+				{
+					try
+					{
+						hasSample = ContainsSubtotal(GetCustomName(nameExpression.Name));
+					}
+					finally
+					{
+						subtotalNames.Remove(nameExpression.Name);
+					}
+				}
 			}
 			return hasSample;
 		}

@@ -416,10 +416,10 @@ namespace FarPoint.Win.Spread.Model
 
             public override int GetHashCode()
             {
-                // The hash comes from object identity, not from key and value. Entries that are
-                // equal under Equals can therefore hash differently, which matters when they are
-                // put in hashed collections.
-                return base.GetHashCode();
+                // The hash comes from the key and the value's identity, the same parts that Equals
+                // compares, so equal entries hash alike.
+                int hash = this.key == null ? 0 : this.key.GetHashCode();
+                return hash ^ System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this.value);
             }
         }
 
@@ -553,15 +553,15 @@ namespace FarPoint.Win.Spread.Model
             public CalcSettings(DefaultSheetDataModel.CalcSettings source)
             {
                 this.autoCalculate = source.autoCalculate;
-                // The Hashtable copy constructor does not carry over the source comparer, so these
-                // copies match keys case-sensitively.
-                this.functions = new Hashtable(source.functions);
-                this.cells = new Hashtable(source.cells);
+                // The Hashtable copy constructor does not carry over the source comparer, so the
+                // copies are given the same case-insensitive comparer as the originals.
+                this.functions = new Hashtable(source.functions, StringComparer.Create(CultureInfo.CurrentCulture, true));
+                this.cells = new Hashtable(source.cells, StringComparer.Create(CultureInfo.CurrentCulture, true));
                 this.iterationEnabled = source.iterationEnabled;
                 this.iterationThreshold = source.iterationThreshold;
                 this.maxIterations = source.maxIterations;
                 this.notationStyle = source.notationStyle;
-                this.pendingNames = new Hashtable(source.pendingNames);
+                this.pendingNames = new Hashtable(source.pendingNames, StringComparer.Create(CultureInfo.CurrentCulture, true));
             }
         }
 

@@ -478,11 +478,11 @@ namespace FarPoint.Win.Spread.Model {
 					DefaultSheetDataModel source = this.AsSheetModel(external.Source);
 					// A formula on another sheet that points into the removed sheet becomes #REF!.
 					// A formula on the removed sheet that points elsewhere becomes #REF! unless
-					// that source reports AtTargetPosition. References from the removed sheet to
-					// itself stay as they are.
+					// that source is no sheet model or reports AtTargetPosition. References from
+					// the removed sheet to itself stay as they are.
 					if (owner != removedSheet & source == removedSheet) {
 						result = new FarPoint.CalcEngine.ErrorExpression(FarPoint.CalcEngine.CalcError.Reference);
-					} else if (owner == removedSheet & source != removedSheet && !source.AtTargetPosition) {
+					} else if (owner == removedSheet & source != removedSheet && source != null && !source.AtTargetPosition) {
 						result = new FarPoint.CalcEngine.ErrorExpression(FarPoint.CalcEngine.CalcError.Reference);
 					}
 				} else if (expression is FarPoint.CalcEngine.ExternalNameExpression) {

@@ -390,7 +390,7 @@ namespace FarPoint.Win.Spread.Model
                         // A row of -1 addresses the column formulas instead of a sheet row.
                         if (row == -1)
                         {
-                            nextColumn = this.model.columnFormulas2.NextNonNullIndexOf(nextColumn);
+                            nextColumn = this.model.columnFormulas2.NextNonNullIndexOf(column);
                         }
                         else if (((0 <= row) && (row < rowCount)) && ((-1 <= column) && (column < columnCount)))
                         {

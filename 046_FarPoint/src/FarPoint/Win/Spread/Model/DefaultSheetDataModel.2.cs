@@ -47,11 +47,11 @@ namespace FarPoint.Win.Spread.Model
 						}
 					}
 				}
-				// nameComments is sized from comments.Count but indexed up to values.Count, so
-				// comments must hold at least as many entries as values.
+				// nameComments is indexed like names, so it is sized from values.Count; comments
+				// may hold fewer entries than values.
 				string[] names = new string[values.Count];
 				string[] nameValues = new string[values.Count];
-				string[] nameComments = new string[comments.Count];
+				string[] nameComments = new string[values.Count];
 				values.Keys.CopyTo(names, 0);
 				for (int j = 0; j < names.Length; j++)
 				{
@@ -549,7 +549,7 @@ namespace FarPoint.Win.Spread.Model
 			{
 				MultiRangeExpression multiRangeExpression = (MultiRangeExpression)expression;
 				this.CollectTableReferences(row, column, multiRangeExpression.FirstReference, tableData);
-				this.CollectTableReferences(row, column, multiRangeExpression.FirstReference, tableData);
+				this.CollectTableReferences(row, column, multiRangeExpression.LastReference, tableData);
 				return;
 			}
 			if (expression is FunctionExpression)

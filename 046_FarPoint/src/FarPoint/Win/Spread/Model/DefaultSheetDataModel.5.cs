@@ -437,15 +437,24 @@ namespace FarPoint.Win.Spread.Model
                 // The first sheet on the old controller is shared recursively, moving the rest of
                 // that controller's sheets too; their table names must not clash with the
                 // target's.
-                if (CalcController.sheets.Count > 0)
+                try
                 {
-                    DefaultSheetDataModel mmm = (DefaultSheetDataModel)CalcController.sheets[0];
-                    if (mmm != null)
+                    if (CalcController.sheets.Count > 0)
                     {
-                        CheckTableNameConflicts(model.CalcController.CellLookup, mmm.CalcController.CellLookup);
-                        mmm.ShareCalculations(model);
-                    }
+                        DefaultSheetDataModel mmm = (DefaultSheetDataModel)CalcController.sheets[0];
+                        if (mmm != null)
+                        {
+                            CheckTableNameConflicts(model.CalcController.CellLookup, mmm.CalcController.CellLookup);
+                            mmm.ShareCalculations(model);
+                        }
 
+                    }
+                }
+                catch
+                {
+                    // A clash leaves this sheet on its old controller, not detached from all.
+                    CalcController.AttachModel(this);
+                    throw;
                 }
                 // Functions, names and pending name definitions go to the target controller so
                 // formulas here still resolve after the switch.

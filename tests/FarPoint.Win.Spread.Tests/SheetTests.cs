@@ -263,4 +263,19 @@ public class SheetTests
         Assert.True(new TextItem(sheet, "y").ShowInDropDown(1, new[] { 0, 1, 2 }));
         Assert.False(new TextItem(sheet, "b").ShowInDropDown(1, new[] { 0, 1, 2 }));
     }
+
+    [Fact]
+    public void AnAxisWithAParentAndADefaultSizeSaves()
+    {
+        var orientation = FarPoint.Win.Spread.Model.SheetAxisOrientation.Vertical;
+        var parent = new FarPoint.Win.Spread.Model.DefaultSheetAxisModel(3, orientation);
+        var axis = new FarPoint.Win.Spread.Model.DefaultSheetAxisModel(3, orientation, parent);
+        axis.SetSize(-1, 30);
+        var text = new System.IO.StringWriter();
+        var w = new System.Xml.XmlTextWriter(text);
+        w.WriteStartElement("Axis");
+        Assert.True(axis.Serialize(w));
+        w.WriteEndElement();
+        Assert.Contains("defaultSize=\"30\"", text.ToString());
+    }
 }

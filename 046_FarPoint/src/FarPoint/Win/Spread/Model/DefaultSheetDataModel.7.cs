@@ -772,7 +772,7 @@ namespace FarPoint.Win.Spread.Model
 
                 if (row == -1)
                 {
-                    dataColumn = columnFormulas2.NextNonNullIndexOf(column - 1);
+                    dataColumn = columnFormulas2.PreviousNonNullIndexOf(column);
                 }
                 else if (0 <= row && row < this.rowCount2 && -1 <= column && column < this.columnCount2)
                 {

@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread.Model
                             // The replacement result is used only to detect that this name refers
                             // to the sheet.
                             hashtable.Add(name.Name, parser.Unparse(name.Expression, 0, 0, true));
-                            hashtable2.Add(name, this.GetNameDescription(name.Name));
+                            hashtable2.Add(name.Name, this.GetNameDescription(name.Name));
                             if (name.customDependents != null)
                             {
                                 foreach (global::CalcLink link in name.customDependents)
@@ -196,10 +196,10 @@ namespace FarPoint.Win.Spread.Model
                     DefaultSheetDataModel rowSheet = this.dirtyRows.Sheet;
                     int rowIndex = this.dirtyRows.RowIndex;
                     FarPoint.CalcEngine.Expression expression6 = (FarPoint.CalcEngine.Expression) rowSheet.rowFormulas2[rowIndex];
-                    if (expression6 != null)
+                    if (expression6 != null && !(sheet.NotRecalculateDependentFormulas && sheet == rowSheet))
                     {
-                        // There is no same-sheet check here, unlike the cell and column loops, so
-                        // row formulas on the changed sheet are re-stored as well.
+                        // As in the cell and column loops, row formulas on the changed sheet are
+                        // skipped in this mode.
                         if (sheet.NotRecalculateDependentFormulas)
                         {
                             ReferenceStyle savedStyle2 = this.ReferenceNotation;

@@ -386,8 +386,8 @@ namespace FarPoint.Win.Spread.Model
 
                         ColumnBindings = new global::SparseArray2(columnCount2, (Array)info.GetValue("columnBindings",typeof(object[])));
                         ColumnFormulas2 = new global::SparseArray2(columnCount2,(Array)info.GetValue("columnFormulas",typeof(object[])));
-                        // The row formula array is wrapped using columnCount2 as its length.
-                        RowFormulas2 = new global::SparseArray2(columnCount2,(Array)info.GetValue("rowFormulas",typeof(object[])));
+                        // The row formula array is wrapped using rowCount2 as its length.
+                        RowFormulas2 = new global::SparseArray2(rowCount2,(Array)info.GetValue("rowFormulas",typeof(object[])));
 
                         cellValues = new global::SparseMatrix(rowCount2,columnCount2,(object[,])info.GetValue("cellValues",typeof(object[,])));
                         cellFormulaTexts = new global::SparseMatrix(rowCount2,columnCount2,(object[,])info.GetValue("cellFormulas",typeof(object[,])));

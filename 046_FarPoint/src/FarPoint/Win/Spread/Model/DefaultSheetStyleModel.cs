@@ -1473,6 +1473,8 @@ namespace FarPoint.Win.Spread.Model
 				if (row < 0)
 					break;
 				StyleInfo tempSi = GetStyleInfoFromObject(RowInfo[row]);
+				if (tempSi == null)
+					continue;
 				if (isRow)
 				{
 					if (!this.ResolveForeColor(tempSi).IsEmpty)

@@ -1614,9 +1614,9 @@ namespace FarPoint.Win.Spread.Model
 					i++;
 					if (isNewLine)
 					{
-						// This reads the character after the newline's first character. It assumes
-						// that character exists when the text ends right after it.
-						if (text[i] == newLine[1])
+						// This reads the character after the newline's first character, when the
+						// newline has two and the text goes on.
+						if (newLine.Length > 1 && i < length && text[i] == newLine[1])
 						{
 							i++;
 						}

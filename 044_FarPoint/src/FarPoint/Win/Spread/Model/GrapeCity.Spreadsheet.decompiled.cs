@@ -2820,9 +2820,9 @@ namespace FarPoint.Win.Spread.Model
 						{
 							columnCount = j - column + 1;
 						}
-						if (includeFormulas && sheetView.ColumnHeaderDataModel is IExpressionSupport && ((IExpressionSupport)sheetView.ColumnHeaderDataModel).GetFormula(i, sheetView.GetModelColumnFromViewColumn(j)) != null && j + 1 > columnCount)
+						if (includeFormulas && sheetView.ColumnHeaderDataModel is IExpressionSupport && ((IExpressionSupport)sheetView.ColumnHeaderDataModel).GetFormula(i, sheetView.GetModelColumnFromViewColumn(j)) != null && j - column + 1 > columnCount)
 						{
-							columnCount = j + 1;
+							columnCount = j - column + 1;
 						}
 					}
 				}
@@ -2837,9 +2837,9 @@ namespace FarPoint.Win.Spread.Model
 						{
 							rowCount = i - row + 1;
 						}
-						if (includeFormulas && sheetView.RowHeaderDataModel is IExpressionSupport && ((IExpressionSupport)sheetView.RowHeaderDataModel).GetFormula(sheetView.GetModelRowFromViewRow(i), j) != null && i + 1 > rowCount)
+						if (includeFormulas && sheetView.RowHeaderDataModel is IExpressionSupport && ((IExpressionSupport)sheetView.RowHeaderDataModel).GetFormula(sheetView.GetModelRowFromViewRow(i), j) != null && i - row + 1 > rowCount)
 						{
-							rowCount = i + 1;
+							rowCount = i - row + 1;
 						}
 					}
 				}
@@ -2850,13 +2850,13 @@ namespace FarPoint.Win.Spread.Model
 				{
 					for (int j = column + columnCount; j < column + fullColumnCount && j < sheetView.ColumnCount; j++)
 					{
-						if (sheetView.ColumnFooterDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j)) != null && j + 1 > columnCount)
+						if (sheetView.ColumnFooterDataModel.GetValue(i, sheetView.GetModelColumnFromViewColumn(j)) != null && j - column + 1 > columnCount)
 						{
-							columnCount = j + 1;
+							columnCount = j - column + 1;
 						}
-						if (includeFormulas && sheetView.ColumnFooterDataModel is IExpressionSupport && ((IExpressionSupport)sheetView.ColumnFooterDataModel).GetFormula(i, sheetView.GetModelColumnFromViewColumn(j)) != null && j + 1 > columnCount)
+						if (includeFormulas && sheetView.ColumnFooterDataModel is IExpressionSupport && ((IExpressionSupport)sheetView.ColumnFooterDataModel).GetFormula(i, sheetView.GetModelColumnFromViewColumn(j)) != null && j - column + 1 > columnCount)
 						{
-							columnCount = j + 1;
+							columnCount = j - column + 1;
 						}
 					}
 				}

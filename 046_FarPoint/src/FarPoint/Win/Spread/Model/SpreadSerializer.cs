@@ -1390,8 +1390,8 @@ namespace FarPoint.Win.Spread.Model
             string rowDelimiter, string columnDelimiter, string cellDelimiter, bool formulaSurround, 
             Encoding encoding, bool saveFormulas, bool saveInvisible)
         {
-            // Without saveInvisible the export goes through WriteTextFile. Both paths call
-            // BuildSheetText with saveInvisible true.
+            // Without saveInvisible the export goes through WriteTextFile, which calls
+            // BuildSheetText with saveInvisible false.
             if (!saveInvisible)
                 return WriteTextFile(sheetView, startRow, startColumn, rowCount, columnCount, fileName, unformatted, includeHeaders, includeFooter, rowDelimiter, columnDelimiter, cellDelimiter, formulaSurround, encoding, saveFormulas);
 
@@ -1450,7 +1450,7 @@ namespace FarPoint.Win.Spread.Model
             try
             {
                 System.IO.StreamWriter sw = new System.IO.StreamWriter(fileName, false, encoding);
-                sw.Write(BuildSheetText(sheetView, startRow, startColumn, rowCount, columnCount, unformatted, includeHeaders, includeFooter, rowDelimiter, columnDelimiter, cellDelimiter, formulaSurround, saveFormulas, true));
+                sw.Write(BuildSheetText(sheetView, startRow, startColumn, rowCount, columnCount, unformatted, includeHeaders, includeFooter, rowDelimiter, columnDelimiter, cellDelimiter, formulaSurround, saveFormulas, false));
                 sw.Close();
                 sw.Dispose();
             }
@@ -1469,7 +1469,7 @@ namespace FarPoint.Win.Spread.Model
             try
             {
 				StreamWriter sw = new System.IO.StreamWriter(stream, encoding);
-                sw.Write(BuildSheetText(sheetView, startRow, startColumn, rowCount, columnCount, unformatted, includeHeaders, includeFooter, rowDelimiter, columnDelimiter, cellDelimiter, formulaSurround, saveFormulas, true));
+                sw.Write(BuildSheetText(sheetView, startRow, startColumn, rowCount, columnCount, unformatted, includeHeaders, includeFooter, rowDelimiter, columnDelimiter, cellDelimiter, formulaSurround, saveFormulas, false));
                 sw.Flush();
             }
             catch (Exception)

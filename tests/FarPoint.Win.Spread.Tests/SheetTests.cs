@@ -160,6 +160,25 @@ public class SheetTests
     }
 
     [Fact]
+    public void TextExportFiltersRowsOnlyWithTheFilterFlag()
+    {
+        var sheet = NewSheet();
+        string[] names = { "pear", "apple", "fig", "apple" };
+        for (int r = 0; r < names.Length; r++)
+            sheet.SetText(r, 0, names[r]);
+        sheet.Columns[0].AllowAutoFilter = true;
+        sheet.AutoFilterColumn(0, "apple", -1);
+        string Export(TextFileFlags flags)
+        {
+            var stream = new System.IO.MemoryStream();
+            Assert.True(sheet.SaveTextFileRange(0, 0, 4, 1, stream, flags, FarPoint.Win.Spread.Model.IncludeHeaders.None, "\n", ",", "", System.Text.Encoding.UTF8));
+            return System.Text.Encoding.UTF8.GetString(stream.ToArray());
+        }
+        Assert.Contains("pear", Export(TextFileFlags.None));
+        Assert.DoesNotContain("pear", Export(TextFileFlags.FilterRows));
+    }
+
+    [Fact]
     public void ShapeCopiesAsAPicture()
     {
         var worksheet = (GrapeCity.Spreadsheet.Worksheet)NewSheet().AsWorksheet();

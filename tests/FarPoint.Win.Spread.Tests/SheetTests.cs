@@ -179,6 +179,18 @@ public class SheetTests
     }
 
     [Fact]
+    public void ASelectionModelOfAnotherSheetBringsItsSelections()
+    {
+        string Ranges(SheetView sheet) => string.Join(";", System.Linq.Enumerable.Select(sheet.GetSelections(), r => $"{r.Row},{r.Column},{r.RowCount},{r.ColumnCount}"));
+        var first = NewSheet();
+        first.AddSelection(1, 1, 2, 2);
+        var second = NewSheet();
+        second.Models.Selection = first.Models.Selection;
+        Assert.Contains("1,1,2,2", Ranges(second));
+        Assert.Equal(Ranges(first), Ranges(second));
+    }
+
+    [Fact]
     public void ShapeCopiesAsAPicture()
     {
         var worksheet = (GrapeCity.Spreadsheet.Worksheet)NewSheet().AsWorksheet();

@@ -67,6 +67,7 @@ namespace FarPoint.Win.Spread.Model
                 {
                     m_groupingPolicy = value;
                     Group(m_sortInfo, m_groupComparer);
+                    ApplyGroupingPolicy(value);
                 }
             }
         }
@@ -433,6 +434,8 @@ namespace FarPoint.Win.Spread.Model
             // When there is NO row to be grouped, then exit.
             if (dataModelRowCount == 0)
             {
+                this.m_sortInfo = sortInfo;
+                this.m_groupComparer = groupComparer;
                 bool modifiedGroupAtModelEmpty = visibleRows.Count > 0;
 
                 visibleRows.Clear();
@@ -460,7 +463,7 @@ namespace FarPoint.Win.Spread.Model
                 // Determine whether the grouping policy is changed.
                 bool groupingChanged = sortInfo != m_sortInfo
                     || groupComparer != m_groupComparer
-                    || this.policyChanged;
+                    || m_groups.Count == 0;
 
                 // Create the grouping comparer specified.
                 //
@@ -661,9 +664,9 @@ namespace FarPoint.Win.Spread.Model
 
                 this.RaiseChanged(-1, -1, -1, -1, SheetDataModelEventType.ModelUpdated);
 
-                // The policy is applied only when the keys, comparer or policy changed. A plain
-                // data refresh therefore keeps the expanded states the user set, which were
-                // restored above.
+                // The policy is applied only when the keys or comparer changed or there were no
+                // groups before (a new policy is applied by its setter). A plain data refresh
+                // therefore keeps the expanded states the user set, which were restored above.
                 if (groupingChanged)
                     ApplyGroupingPolicy(this.GroupingPolicy);
             }

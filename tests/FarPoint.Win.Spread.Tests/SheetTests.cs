@@ -191,6 +191,16 @@ public class SheetTests
     }
 
     [Fact]
+    public void GroupingAskedOfAnEmptyModelGroupsTheRowsAddedLater()
+    {
+        var target = new FarPoint.Win.Spread.Model.DefaultSheetDataModel(0, 2);
+        var model = new FarPoint.Win.Spread.Model.GroupDataModel(target);
+        model.Group(new[] { new SortInfo(0, true) });
+        target.RowCount = 2;
+        Assert.True(model.IsGroup(0));
+    }
+
+    [Fact]
     public void ShapeCopiesAsAPicture()
     {
         var worksheet = (GrapeCity.Spreadsheet.Worksheet)NewSheet().AsWorksheet();

@@ -155,15 +155,16 @@ internal class DefinedName2
 			Expression[] aa = new Expression[x.ArgCount];
 			for (int i = 0; i < x.ArgCount; i++)
 			{
-				// Arguments whose values the function ignores are not rewritten and stay null in
-				// the new argument array; a function with unknown info has every argument
-				// rewritten.
+				// Arguments whose values the function ignores are not rewritten and keep the
+				// original in the new argument array; a function with unknown info has every
+				// argument rewritten.
 				if (function == null || !function.IgnoresValues(i))
 				{
 					Expression z = GetUpdatedExpression(x.GetArg(i), newName, oldName, source);
 					if (z != x.GetArg(i)) y = true;
 					aa[i] = z;
 				}
+				else aa[i] = x.GetArg(i);
 			}
 			// A rebuilt call keeps the resolved function when there is one, otherwise only its
 			// name, so unresolved functions stay unresolved.

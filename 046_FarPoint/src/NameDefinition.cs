@@ -168,7 +168,7 @@ class NameDefinition
             bool changedChild = false;
             Expression[] newArgs = new Expression[nodeFuncExpr.ArgCount];
             // Arguments for which the function reports IgnoresValues are skipped. Their slot in
-            // newArgs stays null, and only the other arguments are recursed into.
+            // newArgs keeps the original argument, and only the other arguments are recursed into.
             for (int i = 0; i < nodeFuncExpr.ArgCount; i++)
             {
                 if (functionInfo == null || !functionInfo.IgnoresValues(i))
@@ -178,6 +178,8 @@ class NameDefinition
                         changedChild = true;
                     newArgs[i] = arg;
                 }
+                else
+                    newArgs[i] = nodeFuncExpr.GetArg(i);
             }
             if (changedChild)
             {

@@ -28,6 +28,23 @@ public class FormulaEngineTests
             Assert.Equal(expected, System.Convert.ToDouble(sheet.GetValue(5, 2)), 4);
         }
     }
+
+    private sealed class TwiceFunctionInfo : FarPoint.CalcEngine.FunctionInfo
+    {
+        public override string Name => "TWICE";
+        public override int MinArgs => 1;
+        public override int MaxArgs => 1;
+        public override object Evaluate(object[] args) => args[0];
+    }
+
+    [Fact]
+    public void TheModelParserKeepsACustomFunction()
+    {
+        var twice = new TwiceFunctionInfo();
+        var custom = new System.Collections.Hashtable { { "TWICE", twice } };
+        var expression = new FarPoint.Win.Spread.Model.Parser().Parse("TWICE(2)", 0, 0, false, custom, null, null);
+        Assert.Same(twice, Assert.IsType<FarPoint.CalcEngine.FunctionExpression>(expression).Function);
+    }
 }
 
 public class FormulaEngineContextTests

@@ -843,6 +843,7 @@ namespace FarPoint.Win.Spread.Model
             Parser.LocalSupport.ignoreLocalSupport = true;
             GrapeCity.CalcEngine.FormulaEngine engine = null;
             bool oldIsRequiredFullSyntax = false;
+            GrapeCity.Spreadsheet.ReferenceStyle? oldRowReferenceStyle = null;
             try
             {
 
@@ -893,7 +894,7 @@ namespace FarPoint.Win.Spread.Model
                 // the engine is switched to match while reading.
                 engine.SetIsRequiredFullSyntax(true);
                 GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
-                var oldRowReferenceStyle = _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle;
+                oldRowReferenceStyle = _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle;
                 _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle = GrapeCity.Spreadsheet.ReferenceStyle.A1;
                 model.cellFormulaTexts = new SparseMatrix(RowCount, ColumnCount);
                 // Formula texts are gathered into formulaFromLoadTable and only parsed later by
@@ -1193,14 +1194,6 @@ namespace FarPoint.Win.Spread.Model
                     else
                         break;
                 }
-                // The saved engine reference style is put back before formula parsing resumes. A
-                // ReferenceStyle element read during the load replaces that saved value, so the
-                // loaded style is the one that stays on the engine. The engine was forced to A1
-                // only for the duration of the load.
-                _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle = oldRowReferenceStyle;
-                // Resuming parsing happens only on a successful read. An early return false skips
-                // it, so the inner model can be left with formula parsing suspended.
-                model.ResumeFormulaParsing();
             }
             finally
             {
@@ -1208,6 +1201,15 @@ namespace FarPoint.Win.Spread.Model
                 {
                     engine.SetIsRequiredFullSyntax(oldIsRequiredFullSyntax);
                     GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
+                }
+                // The saved engine reference style is put back before formula parsing resumes. A
+                // ReferenceStyle element read during the load replaces that saved value, so the
+                // loaded style is the one that stays on the engine. The engine was forced to A1
+                // only for the duration of the load, an early return false included.
+                if (oldRowReferenceStyle.HasValue)
+                {
+                    _worksheet.WorkbookSet.CalculationEngine.ReferenceStyle = oldRowReferenceStyle.Value;
+                    model.ResumeFormulaParsing();
                 }
                 Parser.LocalSupport.ignoreLocalSupport = ignoreLocalSupport;
             }

@@ -530,7 +530,7 @@ namespace FarPoint.Win.Spread.Model
 						theWorksheet.ColumnCount = columns;
 						break;
 					case Side.Side2:
-						theWorksheet.RowHeader.SetRowCount(columns, false);
+						theWorksheet.RowHeader.ColumnCount = columns;
 						theWorksheet.RowCount = rows;
 						break;
 				}

@@ -874,11 +874,13 @@ namespace FarPoint.Win.Spread.Model
 
             if (this.DataSource != null && AutoGenerateColumns)
             {
+                bool isModelUpdating = IsModelUpdating;
                 IsModelUpdating = true;
                 if (this.DataSource != null)
                 {
                     this.FireChanged(-1, -1, -1, -1, SheetDataModelEventType.ModelUpdated);
                 }
+                IsModelUpdating = isModelUpdating;
             }
         }
         /// <summary>

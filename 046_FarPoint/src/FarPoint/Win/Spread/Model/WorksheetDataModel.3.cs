@@ -633,14 +633,20 @@ namespace FarPoint.Win.Spread.Model
                         {
                             dvOldCount = dv.Count;
                             this.ignoreItemChanged = true;
-                            DataRowView drv = dv[dataRow];
-                            // BeginEdit is called only when the row is not already in edit, so an
-                            // open edit is not restarted; the edit is not ended here.
-                            if (!drv.IsEdit)
-                                drv.BeginEdit();
-                            drv[dataColumn] = value;
-                            dvNewCount = dv.Count;                            
-                            this.ignoreItemChanged = false;
+                            try
+                            {
+                                DataRowView drv = dv[dataRow];
+                                // BeginEdit is called only when the row is not already in edit, so an
+                                // open edit is not restarted; the edit is not ended here.
+                                if (!drv.IsEdit)
+                                    drv.BeginEdit();
+                                drv[dataColumn] = value;
+                                dvNewCount = dv.Count;                            
+                            }
+                            finally
+                            {
+                                this.ignoreItemChanged = false;
+                            }
                         }
                     }
                 }

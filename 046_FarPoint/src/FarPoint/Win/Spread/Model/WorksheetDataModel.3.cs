@@ -890,11 +890,11 @@ namespace FarPoint.Win.Spread.Model
             if (!IsEditable(row, column))
                 return;
 
-            // Unlike the other typed overloads, a float is written without asking
-            // ShouldAssignCellValue, so it can overwrite an unbound cell in every case.
             if (0 <= row && row < RowCount && 0 <= column && column < ColumnCount)
             {
-                this._worksheet.SetValue(row, column, value);
+                if( (IsRowBound(row) && IsColumnBound(column)) || 
+                    this._worksheet.ShouldAssignCellValue(row, column, value, false ))
+                    this._worksheet.SetValue(row, column, value);
             }
         }
 

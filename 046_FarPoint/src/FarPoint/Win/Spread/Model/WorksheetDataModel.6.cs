@@ -544,16 +544,10 @@ namespace FarPoint.Win.Spread.Model
                 {
                     allRows = false;
                 }
-                if (fromColumn <= toColumn && toColumn < fromColumn + columnCount && fromRow <= toRow && toRow < fromRow + rowCount)
-                {
-                    return;
-                }
-
-                // Two ranges of equal size overlap exactly when the top-left corner of one lies
-                // inside the other, so these two corner tests cover every overlap. For example, a
-                // 3x3 range at (2,2) and one at (3,3) overlap because 2 <= 3 < 5 on both axes.
-                // Overlapping swaps return quietly without raising an error.
-                if (toColumn <= fromColumn && fromColumn < toColumn + columnCount && toRow <= fromRow && fromRow < toRow + rowCount)
+                // Two ranges of equal size overlap when they share cells on both axes; a 3x3 range
+                // at (2,4) and one at (3,2) overlap too. Overlapping swaps return quietly without
+                // raising an error.
+                if (toColumn < fromColumn + columnCount && fromColumn < toColumn + columnCount && toRow < fromRow + rowCount && fromRow < toRow + rowCount)
                 {
                     return;
                 }

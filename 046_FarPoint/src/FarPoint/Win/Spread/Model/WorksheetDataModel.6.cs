@@ -899,7 +899,7 @@ namespace FarPoint.Win.Spread.Model
             {
                 DataBindingManager ad = (DataBindingManager)_worksheet.DataManager;                
                 List<int> rowIndexs = ad.getRowIndexs();
-                for (int i = row - 1; i >= 0; i--)
+                for (int i = Math.Min(row - 1, rowIndexs.Count - 1); i >= 0; i--)
                 {
                     if (rowIndexs[i] != -1)
                     {

@@ -239,8 +239,7 @@ namespace FarPoint.Win.Spread.Model
                 // overwritten.
                 if (-1 == row)
                 {
-                    retVal = column - 1;
-                    retVal = this.columnFormulas.NextNonEmptyIndex(retVal);
+                    retVal = this.columnFormulas.PreviousNonEmptyIndex(column);
                     return retVal;
                 }
 

@@ -635,14 +635,14 @@ namespace FarPoint.Win.Spread.Model
                                     {
                                         if (modelNameValueList.Count > 0)
                                         {
-                                            if (modelNameCommentList.Count > 0)
+                                            ModelNameList = new string[modelNameValueList.Count];
+                                            ModelScopeValues = new string[modelNameValueList.Count];
+                                            ModelCommentList = new string[modelNameValueList.Count];
+                                            modelNameValueList.Keys.CopyTo(ModelNameList, 0);
+                                            modelNameValueList.Values.CopyTo(ModelScopeValues, 0);
+                                            for (int i = 0; i < ModelNameList.Length; i++)
                                             {
-                                                ModelNameList = new string[modelNameValueList.Count];
-                                                ModelScopeValues = new string[modelNameValueList.Count];
-                                                ModelCommentList = new string[modelNameCommentList.Count];
-                                                modelNameValueList.Keys.CopyTo(ModelNameList, 0);
-                                                modelNameValueList.Values.CopyTo(ModelScopeValues, 0);
-                                                modelNameCommentList.Values.CopyTo(ModelCommentList, 0);
+                                                ModelCommentList[i] = (modelNameCommentList[ModelNameList[i]] as string) ?? string.Empty;
                                             }
                                         }
                                     }

@@ -64,10 +64,11 @@ namespace FarPoint.Win.Spread.Model
 
             GrapeCity.CalcEngine.FormulaEngine fe = null;
             bool preserveNAInFormula = false;
+            GrapeCity.Spreadsheet.ReferenceStyle? oldReferenceStyle = null;
+            bool formulaParsingSuspended = false;
             try
             {
                 DataBindingManager dm = null;
-                GrapeCity.Spreadsheet.ReferenceStyle oldReferenceStyle;
                 if (r.MoveToAttribute("rows"))
                     rowErrorTexts.Length = cellErrorTexts.RowCount = cellNotes.RowCount = cellTags.RowCount = RowCount = XmlConvert.ToInt32(r.Value);
                 else
@@ -99,6 +100,7 @@ namespace FarPoint.Win.Spread.Model
                 cellFormulaTexts = new SparseMatrix(RowCount, ColumnCount);
 
                 this.SuspendFormulaParsing();
+                formulaParsingSuspended = true;
 
                 while (true)
                 {
@@ -659,7 +661,8 @@ namespace FarPoint.Win.Spread.Model
                             break;
                     }
                 }
-                this.ReferenceStyleSC = oldReferenceStyle;
+                this.ReferenceStyleSC = oldReferenceStyle.Value;
+                oldReferenceStyle = null;
 
                 if (DataSource2 != null)
                 {
@@ -685,9 +688,18 @@ namespace FarPoint.Win.Spread.Model
                 }
 
                 this.ResumeFormulaParsing();
+                formulaParsingSuspended = false;
             }
             finally
             {
+                if (oldReferenceStyle.HasValue)
+                {
+                    this.ReferenceStyleSC = oldReferenceStyle.Value;
+                }
+                if (formulaParsingSuspended)
+                {
+                    this.ResumeFormulaParsing();
+                }
                 if (fe != null)
                 {
                     fe.SetIsRequiredFullSyntax(preserveNAInFormula);

@@ -275,20 +275,30 @@ namespace FarPoint.Win.Spread.Model
                     {
                         throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidArgument"));
                     }
+                    // In R1C1 style the row part comes first: "R3C2:R5C3".
+                    bool rowFirst = this.ReferenceStyle == ReferenceStyle.R1C1;
+                    if (rowHasValue && rowFirst)
+                    {
+                        sb.Append(GetRowLetter(row));
+                    }
                     if (colHasValue)
                     {
                         sb.Append(GetColumnLetter(column));
                     }
-                    if (rowHasValue)
+                    if (rowHasValue && !rowFirst)
                     {
                         sb.Append(GetRowLetter(row));
                     }
                     sb.Append(":");
+                    if (rowHasValue && rowFirst)
+                    {
+                        sb.Append(GetRowLetter(row + rowCount - 1));
+                    }
                     if (colHasValue)
                     {
                         sb.Append(GetColumnLetter(column + columnCount - 1));
                     }
-                    if (rowHasValue)
+                    if (rowHasValue && !rowFirst)
                     {
                         sb.Append(GetRowLetter(row + rowCount - 1));
                     }

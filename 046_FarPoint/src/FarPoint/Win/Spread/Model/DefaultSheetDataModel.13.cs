@@ -281,20 +281,30 @@ namespace FarPoint.Win.Spread.Model
 				{
 					throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidArgument"));
 				}
+				// In R1C1 style the row part comes first: "R3C2:R5C3".
+				bool rowFirst = this.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.R1C1;
+				if (hasValidRow && rowFirst)
+				{
+					builder.Append(this.RowReferenceText(row));
+				}
 				if (hasValidColumn)
 				{
 					builder.Append(this.ColumnReferenceText(column));
 				}
-				if (hasValidRow)
+				if (hasValidRow && !rowFirst)
 				{
 					builder.Append(this.RowReferenceText(row));
 				}
 				builder.Append(":");
+				if (hasValidRow && rowFirst)
+				{
+					builder.Append(this.RowReferenceText(row + rowCount - 1));
+				}
 				if (hasValidColumn)
 				{
 					builder.Append(this.ColumnReferenceText(column + columnCount - 1));
 				}
-				if (hasValidRow)
+				if (hasValidRow && !rowFirst)
 				{
 					builder.Append(this.RowReferenceText(row + rowCount - 1));
 				}

@@ -238,20 +238,30 @@ namespace FarPoint.Win.Spread.Model
                     {
                         throw new System.ArgumentException(SpreadResources.Strings.GetString("RalraNo.InvalidArgument"));
                     }
+                    // In R1C1 style the row part comes first: "R2C2:R5C4".
+                    bool rowFirst = ReferenceStyle == ReferenceStyle.R1C1;
+                    if (verttcalColumn && rowFirst)
+                    {
+                        sb.Append(GetRowReference(row));
+                    }
                     if (horicolumn)
                     {
                         sb.Append(GetColumnReference(column));
                     }
-                    if (verttcalColumn)
+                    if (verttcalColumn && !rowFirst)
                     {
                         sb.Append(GetRowReference(row));
                     }
                     sb.Append(":");
+                    if (verttcalColumn && rowFirst)
+                    {
+                        sb.Append(GetRowReference(row + rowCount - 1));
+                    }
                     if (horicolumn)
                     {
                         sb.Append(GetColumnReference(column + columnCount - 1));
                     }
-                    if (verttcalColumn)
+                    if (verttcalColumn && !rowFirst)
                     {
                         sb.Append(GetRowReference(row + rowCount - 1));
                     }

@@ -463,11 +463,15 @@ namespace FarPoint.Web.Spread.Model
                     throw new ArgumentException();
                 StringBuilder builder = new StringBuilder();
                 builder.Append(string.Format(CultureInfo.InvariantCulture, "SUBTOTAL({0},", (int)aggType));
+                // In R1C1 style the row part comes first: "R2C2:R5C4".
+                bool rowFirst = ReferenceStyle == ReferenceStyle.R1C1;
+                if (hasRow && rowFirst) builder.Append(RowReferenceText(row));
                 if (hasColumn) builder.Append(ColumnReferenceText(column));
-                if (hasRow) builder.Append(RowReferenceText(row));
+                if (hasRow && !rowFirst) builder.Append(RowReferenceText(row));
                 builder.Append(":");
+                if (hasRow && rowFirst) builder.Append(RowReferenceText(row + rowCount - 1));
                 if (hasColumn) builder.Append(ColumnReferenceText(column + columnCount - 1));
-                if (hasRow) builder.Append(RowReferenceText(row + rowCount - 1));
+                if (hasRow && !rowFirst) builder.Append(RowReferenceText(row + rowCount - 1));
                 builder.Append(")");
                 formula = builder.ToString();
             }

@@ -514,6 +514,7 @@ namespace FarPoint.Win.Spread.Model
                             list.Add(this.ModelNameList[i]);
                             int num = list.Count - 1;
                             dictionary_1[num] = (string)this.ModelScopeObjects[i];
+                            dictionary_3[num] = WS_NAME;
                             dictionary_2[num] = this.ModelCommentList[i];
                         }
                     }
@@ -535,6 +536,7 @@ namespace FarPoint.Win.Spread.Model
                             list.Add(this.CustomNames[i]);
                             int num = list.Count - 1;
                             dictionary_1[num] = (string)this.customNameObjects[i];
+                            dictionary_3[num] = string.Empty;
                             dictionary_2[num] = this.customNameComments[i];
                         }
                     }

@@ -711,6 +711,11 @@ namespace FarPoint.Win.Spread.Model
                 {
                     for (int i = 0; i < this.ModelNameList.Length; i++)
                     {
+                        // A name with neither a value nor an object is skipped, so the lists stay
+                        // in line.
+                        if (!(this.ModelScopeValues != null && this.ModelScopeValues.Length > i && this.ModelScopeValues[i] != null)
+                            && !(this.ModelScopeObjects != null && this.ModelScopeObjects.Length > i && this.ModelScopeObjects[i] != null))
+                            continue;
                         list.Add(this.ModelNameList[i]);
                         list4.Add(string.Empty);
                         list3.Add(WS_NAME);
@@ -728,6 +733,9 @@ namespace FarPoint.Win.Spread.Model
                 {
                     for (int i = 0; i < this.CustomNames.Length; i++)
                     {
+                        if (!(this.customNameValues != null && this.customNameValues.Length > i && this.customNameValues[i] != null)
+                            && !(this.customNameObjects != null && this.customNameObjects.Length > i && this.customNameObjects[i] != null))
+                            continue;
                         list.Add(this.CustomNames[i]);
                         list4.Add(this.customNameComments[i]);
                         // scopeNames is indexed in step with CustomNames, so it must be at least
@@ -740,8 +748,6 @@ namespace FarPoint.Win.Spread.Model
                         {
                             list3.Add(string.Empty);
                         }
-                        // When a name has neither a value nor an object, list2 gets no entry, and
-                        // its indexes fall out of line with list.
                         if (this.customNameValues != null && this.customNameValues.Length > i && this.customNameValues[i] != null)
                         {
                             list2.Add(this.customNameValues[i]);

@@ -157,7 +157,6 @@ namespace FarPoint.Win.Spread.Model
                 if (dv != null)
                 {
                     int rowIndex = NextNonEmptyDataSourceRow(row);
-                    retrow = rowIndex;
                     while (rowIndex > -1)
                     {
                         int databasedrow = GetDataRowFromModelRow(rowIndex);

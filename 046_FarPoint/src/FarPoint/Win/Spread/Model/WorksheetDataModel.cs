@@ -429,7 +429,7 @@ namespace FarPoint.Win.Spread.Model
                     {
                         _columns = new SparseArray2(columnCount, (Array)info.GetValue("columnBindings", typeof(object[])));
                         ColumnFormulas2 = new SparseArray2(columnCount, (Array)info.GetValue("columnFormulas", typeof(object[])));
-                        RowFormulas2 = new SparseArray2(columnCount, (Array)info.GetValue("rowFormulas", typeof(object[])));
+                        RowFormulas2 = new SparseArray2(rowCount, (Array)info.GetValue("rowFormulas", typeof(object[])));
                         _table = new SparseMatrix(rowCount, columnCount, (object[,])info.GetValue("cellValues", typeof(object[,])));
                         cellFormulaTexts = new SparseMatrix(rowCount, columnCount, (object[,])info.GetValue("cellFormulas", typeof(object[,])));
                         cellNotes = new SparseMatrix(rowCount, columnCount, (object[,])info.GetValue("cellNotes", typeof(object[,])));

@@ -3704,6 +3704,7 @@ namespace FarPoint.Win.Spread.Model
 
             if (source.alternatingCount > 0)
             {
+                alternatingCount = source.alternatingCount;
                 alternatingStyleIds = new int[source.alternatingCount];
                 System.Array.Copy(source.alternatingStyleIds, alternatingStyleIds, source.alternatingCount);
             }

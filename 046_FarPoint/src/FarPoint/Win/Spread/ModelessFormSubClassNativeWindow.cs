@@ -69,7 +69,7 @@ namespace FarPoint.Win.Spread
                         base.WndProc(ref m);
                     break;
                 case 274: //0x0112
-                    NativeMethods2.WindowCommand g = (NativeMethods2.WindowCommand)(int)m.WParam;
+                    NativeMethods2.WindowCommand g = (NativeMethods2.WindowCommand)((int)m.WParam & 0xFFF0);
                     // The owner changes state before the tool window is hidden or shown.
                     base.WndProc(ref m);
                     switch (g)

@@ -235,11 +235,11 @@ namespace FarPoint.Win.Spread
 			{
 				if (Enabled == false)
 				{
-					_textBox.Text = DisableText;
+					Text = DisableText;
 				}
 				else
 				{
-					_textBox.Text = "";
+					Text = "";
 				}
 			}
 

@@ -156,7 +156,7 @@ namespace FarPoint.Win.Spread
                     {
                         selectedShape = null;
                     }
-                    else
+                    else if (childShape.Length == 1)
                     {
                         selectedShape = childShape[0] as GrapeCity.Spreadsheet.Drawing.Shape;
                     }

@@ -1667,7 +1667,7 @@ namespace FarPoint.Win.Spread
                         int col;
                         if (_spread.EditMode)
                         {
-                            row = _spread.ActiveSheet.ActiveRowIndex;
+                            row = r.Row;
                             col = r.Column;
                         }
                         else

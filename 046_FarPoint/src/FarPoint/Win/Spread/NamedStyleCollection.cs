@@ -647,20 +647,15 @@ namespace FarPoint.Win.Spread
                                 // Moving a name onto a different slot is refused when index is the
                                 // last slot, since removing the other entry would leave index past
                                 // the end.
-                                if (index >= Count - 1) throw new IndexOutOfRangeException();
+                                if (newIndex != -1 && index >= Count - 1) throw new IndexOutOfRangeException();
                                 if (newIndex != -1)
                                 {
                                     RemoveAt(newIndex);
                                 }
                             }
                         }
-                        if (newIndex != index)
-                        {
-                            old = (NamedStyle)styles[index];
-                        }
+                        old = (NamedStyle)styles[index];
                         EnsureCapacity(ref styles, index);
-                        // old is null whenever the new style's name already sits at index, so this
-                        // line dereferences it before the null check below.
                         string name = old.Name;
                         if (old != null)
                         {

@@ -443,13 +443,12 @@ namespace FarPoint.Win.Spread
                     // SetItemsChecked and GetCheckedItems rely on.
                     if(MultiSelect)
                     {
-                        // Each item is placed at column 0, row i, so items stack one per row even
-                        // when more than one column is set.
-                        _body.Controls.Add(new CheckBox { Text = ItemNames[i], AutoSize = true }, 0, i);
+                        // Each item is placed at column i % numParameterPerRow, row i / numParameterPerRow.
+                        _body.Controls.Add(new CheckBox { Text = ItemNames[i], AutoSize = true }, i % numParameterPerRow, i / numParameterPerRow);
                     }
                     else
                     {
-                        _body.Controls.Add(new RadioButton { Text = ItemNames[i], AutoSize = true }, 0, i);
+                        _body.Controls.Add(new RadioButton { Text = ItemNames[i], AutoSize = true }, i % numParameterPerRow, i / numParameterPerRow);
                     }
                 }
 

@@ -314,6 +314,8 @@ internal class PictureSize : UserControl
 					this.ApplyScale(scaleHeight.Value, false, true, picture.RelativeOriginalSize);
 				}
 			}
+			// ApplyScale leaves the value handlers attached; AttachHandlers attaches them below.
+			this.HookValueChanged(false);
 		}
 		this.AttachHandlers();
 	}

@@ -2360,8 +2360,8 @@ namespace FarPoint.Win.Spread
 
         /// <summary>
         /// Decides whether the current page prints column footers when they are not shown on every
-        /// page. Example with 3 pages across and 2 down in OverThenDown: 2 × (3 − 1) = 4, so only
-        /// indices 4 and 5 (pages 5 and 6) qualify. Otherwise it picks pages whose 1-based number
+        /// page. Example with 3 pages across and 2 down in OverThenDown: 3 × (2 − 1) = 3, so
+        /// indices 3 to 5 (pages 4 to 6) qualify. Otherwise it picks pages whose 1-based number
         /// is a multiple of pagesAcross.
         /// </summary>
         internal bool IsColumnFooterPage()
@@ -2374,7 +2374,7 @@ namespace FarPoint.Win.Spread
             {
                 if (this.PageOrder == PrintPageOrder.OverThenDown)
                 {
-                    if (this.pagesDown * (this.pagesAcross - 1) < this.currentPageIndex + 1)
+                    if (this.pagesAcross * (this.pagesDown - 1) < this.currentPageIndex + 1)
                     {
                         return true;
                     }

@@ -3943,7 +3943,7 @@ namespace FarPoint.Win.Spread
             writer.WriteElementString("SmartPrintPagesWide", this.SmartPrintPagesWide.ToString(CultureInfo.InvariantCulture));
             writer.WriteElementString("HeaderHeight", this.HeaderHeight.ToString(CultureInfo.InvariantCulture));
             writer.WriteElementString("FooterHeight", this.FooterHeight.ToString(CultureInfo.InvariantCulture));
-            writer.WriteElementString("PdfFileName", this.PdfFileName.ToString(CultureInfo.InvariantCulture));
+            writer.WriteElementString("PdfFileName", this.PdfFileName);
             writer.WriteElementString("PrintToPdf", this.PrintToPdf.ToString(CultureInfo.InvariantCulture));
             writer.WriteElementString("PdfWriteMode", ((int)this.PdfWriteMode).ToString(CultureInfo.InvariantCulture));
             writer.WriteElementString("PdfWriteTo", ((int)this.PdfWriteTo).ToString(CultureInfo.InvariantCulture));

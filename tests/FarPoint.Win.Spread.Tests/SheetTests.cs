@@ -319,4 +319,18 @@ public class SheetTests
         w.WriteEndElement();
         Assert.Contains("defaultSize=\"30\"", text.ToString());
     }
+
+    [Fact]
+    public void TheLastNamedStyleOfASheetCanBeReplacedByANewName()
+    {
+        var sheet = NewSheet();
+        sheet.NamedStyles = new NamedStyleCollection();
+        NamedStyleCollection styles = sheet.NamedStyles;
+        styles.Add(new NamedStyle("first"));
+        styles.Add(new NamedStyle("last"));
+        int count = styles.Count;
+        styles[count - 1] = new NamedStyle("other");
+        Assert.Equal("other", styles[count - 1].Name);
+        Assert.Equal(count, styles.Count);
+    }
 }

@@ -46,4 +46,15 @@ public class FileTests
         Assert.Equal(10, System.Convert.ToInt32(range.MaxValue));
         Assert.Null(opened.GetValidators(1, 1, 1, 1));
     }
+
+    [Fact]
+    public void ASheetWithoutAPdfFileNameSavesToXml()
+    {
+        var sheet = FilledSheet();
+        sheet.PrintInfo.PdfFileName = null;
+        var stream = new MemoryStream();
+        Assert.True(sheet.Save(stream, false));
+        stream.Position = 0;
+        Assert.True(new SheetView().Open(stream));
+    }
 }

@@ -315,6 +315,9 @@ namespace FarPoint.Win.Spread
                     {
                         if (printerDefBounds.IsEmpty)
                             printerDefBounds = mainSheetInfo.NoPrinterSetting.Bounds;
+                        Control control = new Control("", -900, -1200, 850, 1100);
+                        graphics = control.CreateGraphics();
+                        control.Dispose();
                     }
                     catch
                     {

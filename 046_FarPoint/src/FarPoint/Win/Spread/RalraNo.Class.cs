@@ -638,7 +638,7 @@ namespace FarPoint.Win.Spread
                                 bool landscape = searchingForPrinter ? doc.DefaultPageSettings.Landscape : isLandscap;
                                 Rectangle pagebounds = searchingForPrinter ? doc.DefaultPageSettings.Bounds : defaultBounds;
                                 // The loop only ends when a zoom fits or falls below EndFactor.
-                                // With Interval 0 and no fit, it would never end.
+                                // With Interval 0 or less it stops after the first try.
                                 while ((printZoomOverride >= scaleRule.EndFactor) && !stopPrint)
                                 {
                                     sheetView1.PrintInfo.PrintingZoomFactor = printZoomOverride;
@@ -651,6 +651,10 @@ namespace FarPoint.Win.Spread
 
                                     if (!stopPrint)
                                     {
+                                        if (scaleRule.Interval <= 0)
+                                        {
+                                            break;
+                                        }
                                         multiIndex++;
                                         printZoomOverride = (scaleRule.StartFactor - (multiIndex * scaleRule.Interval));
                                     }

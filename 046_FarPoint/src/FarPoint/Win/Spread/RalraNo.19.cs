@@ -497,41 +497,44 @@ namespace FarPoint.Win.Spread
             else
             {
                 res = this.cachedState.OpenWorkbookCore(null, stream, sourceSheetIndex, sourceSheetName, targetSheetIndex, targetSheetName, openFlags, warningList, password, isClearInputMapKey);
-                if (res && this.NameBoxControl != null)
-                    this.NameBoxControl.RefreshNameList();
+                NameBox nameBox = this.NameBoxControl;
+                if (res && nameBox != null)
+                {
+                    if (nameBox.InvokeRequired)
+                        nameBox.Invoke(new System.Action(delegate { nameBox.RefreshNameList(); }));
+                    else
+                        nameBox.RefreshNameList();
+                }
             }
             if (res)
             {
-                var designmode = DesignMode;
-                for (int n = 0; n < this.SheetCount; n++)
+                System.Action afterOpen = delegate
                 {
-                    var s = this.Sheets[n];
-                    // Each sheet's view type is synced from its underlying worksheet after a
-                    // successful open.
-                    s.View = ((GrapeCity.Spreadsheet.Worksheet)Sheets[n].Worksheet).View.Type;
-                    // In design mode, sheets without a site are registered so the designer can see
-                    // them and their drawings.
-                    if (designmode && s.Site == null)
+                    var designmode = DesignMode;
+                    for (int n = 0; n < this.SheetCount; n++)
                     {
-                        this.Sheets.RegisterSheetComponent(s, n);
-                        if (s.DrawingContainer != null)
-                            s.DrawingContainer.EnsureChartNames();
+                        var s = this.Sheets[n];
+                        // Each sheet's view type is synced from its underlying worksheet after a
+                        // successful open.
+                        s.View = ((GrapeCity.Spreadsheet.Worksheet)Sheets[n].Worksheet).View.Type;
+                        // In design mode, sheets without a site are registered so the designer can see
+                        // them and their drawings.
+                        if (designmode && s.Site == null)
+                        {
+                            this.Sheets.RegisterSheetComponent(s, n);
+                            if (s.DrawingContainer != null)
+                                s.DrawingContainer.EnsureChartNames();
+                        }
                     }
-                }
-                if (this.showStatusBar)
-                {
-                    // The status bar refresh is marshalled to the UI thread when the open runs on
-                    // another thread.
-                    if (InvokeRequired)
-                    {
-                        this.Invoke(new System.Action(this.RefreshStatusBar));
-                    }
-                    else
-                    {
-                        this.statusBar.RecalculateElements();
-                    }
-                }
-                this.Invalidate();
+                    if (this.showStatusBar)
+                        this.RefreshStatusBar();
+                    this.Invalidate();
+                };
+                // Off the UI thread, the sheet sync, status bar refresh and repaint are marshalled to it.
+                if (this.InvokeRequired)
+                    this.Invoke(afterOpen);
+                else
+                    afterOpen();
             }
             // The cached state is dropped unless a flag asks to keep it, so the next call builds a
             // new one.

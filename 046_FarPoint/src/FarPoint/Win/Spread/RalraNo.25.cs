@@ -422,7 +422,7 @@ namespace FarPoint.Win.Spread
                                 isFirstTime = false;
                             }
                             else if (reader.Name.Equals("FocusRenderer")) {
-                                if (reader.IsEmptyElement) this.SelectionRenderer = null;
+                                if (reader.IsEmptyElement) this.FocusRenderer = null;
                                 else {
                                     if (reader.Read()) {
                                         if (reader.Name.Equals("IFocusRenderer")) {

@@ -217,7 +217,7 @@ namespace FarPoint.Win.Spread
             {
                 b = b.Substring(0, (b.Length - 1));
             }
-            if (b[0] != '\0')
+            if (b.Length != 0 && b[0] != '\0')
             {
                 float num22 = d.Size;
                 bool bold = d.Bold;

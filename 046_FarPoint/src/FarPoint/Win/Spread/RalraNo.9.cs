@@ -510,6 +510,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     ef = i[num18].Size;
                                     num3 += i[num18].Size.Width;
+                                    s = null;
                                     num2 = Math.Max(num2, (int)Math.Ceiling((double)ef.Height));
                                 }
                                 else

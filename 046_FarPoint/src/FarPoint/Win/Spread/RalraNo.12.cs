@@ -315,7 +315,6 @@ namespace FarPoint.Win.Spread
 						break;
 					}
 
-					bool rowDone = false;
 					if (sv.PrintInfo.BestFitRows)
 					{
 						object o = rowHeights[r];
@@ -327,7 +326,6 @@ namespace FarPoint.Win.Spread
 						{
 							rowHeight = sv.GetRowVisible(r) ? sv.GetRowHeightForRender(painter, r, isSpan) * this.printZoomOverride : 0f;
 							rowHeights[r] = rowHeight;
-							rowDone = true;
 						}
 					}
 					else
@@ -339,14 +337,9 @@ namespace FarPoint.Win.Spread
 					{
 						if (sv.PrintInfo.BestFitRows)
 						{
-							// The preview height is added only when this pass measured the row. A
-							// cached height already includes it, and adding it again would count
-							// it twice.
-							if (rowDone)
-							{
-								rowHeight += sv.MeasurePreviewRowHeight(g, r) * this.printZoomOverride;
-								rowHeights[r] = rowHeight;
-							}
+							// Cached heights hold the row alone, as in the loop below, so the
+							// preview height is added on every pass.
+							rowHeight += sv.MeasurePreviewRowHeight(g, r) * this.printZoomOverride;
 						}
 						else
 						{

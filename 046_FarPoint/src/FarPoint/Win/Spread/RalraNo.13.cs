@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread
                     // Page numbers are 1-based; -1 means the first page or the last page. For
                     // example, PageStart 2 and PageEnd 4 on a 3-page session cover indexes 1 and
                     // 2.
-                    var num = (printInfo.PageStart == -1) ? 1 : printInfo.PageStart;
+                    var num = Math.Min((printInfo.PageStart == -1) ? 1 : printInfo.PageStart, spread.PrintInfo.printSession.Count);
                     var num2 = ((printInfo.PageEnd == -1) ? spread.PrintInfo.printSession.Count : printInfo.PageEnd);
                     y3 = spread.PrintInfo.printSession[num - 1].StartRow;
                     y2 = spread.PrintInfo.printSession[num - 1].StartColumn;

@@ -338,9 +338,9 @@ namespace FarPoint.Win.Spread
                     // On this path the column counter advances once per quadrant pass.
                     spread.PrintInfo.currentCol++;
 
-                    // A negative cursor means no non-empty row is left. Setting it to rowCount
-                    // makes the final test report the listing as finished.
-                    if (lastClickRow < 0)
+                    // A negative cursor or one past the window means no non-empty row is left.
+                    // Setting it to rowCount makes the final test report the listing as finished.
+                    if (lastClickRow < 0 || lastClickRow >= viewReqRowCount)
                     {
                         lastClickRow = rowCount;
                     }

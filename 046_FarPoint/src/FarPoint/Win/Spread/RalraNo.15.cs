@@ -292,9 +292,13 @@ namespace FarPoint.Win.Spread
               num2 = PrintSheetView(sheetView, print, this.printDocument);
           }
 
-          // -1 on error.
+          // -1 on error: the print state is still reset below, and -1 is returned with no merged file.
           if (num2 == -1)
-            return num2;
+          {
+            totalPages = -1;
+            endsWithEnd = false;
+            break;
+          }
           // Only non-negative page counts reach this line, so the total stays a true page count.
           totalPages += num2;
         }

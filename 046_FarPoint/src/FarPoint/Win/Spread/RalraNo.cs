@@ -370,7 +370,7 @@ namespace FarPoint.Win.Spread
                 {
                     var asm = tp.Assembly;
                     // Skips an assembly already scanned above; scanning it again would add the
-                    // same functions twice and make dic.Add throw.
+                    // same functions twice.
                     if (asm != entryAssembly && asm != thisAssembly && asm != callingAssembly)
                     {
                         RegisterAutoLoadFunctions(asm, xlsFunctions);
@@ -381,9 +381,8 @@ namespace FarPoint.Win.Spread
             {
 
             }
-            // Names are matched ignoring case, so "SUM" and "sum" are one key. dic.Add throws
-            // ArgumentException if two loaded functions share a name in any casing, and that
-            // exception leaves this method with FunctionTable unassigned.
+            // Names are matched ignoring case, so "SUM" and "sum" are one key. When two loaded
+            // functions share a name, the first one found in scan order is kept.
             var dic = new Dictionary<string, Function>(StringComparer.OrdinalIgnoreCase);
             var len = xlsFunctions.Count;
             if (len != 0)
@@ -391,6 +390,8 @@ namespace FarPoint.Win.Spread
                 for (int i = 0; i < len; i++)
                 {
                     Function f = xlsFunctions[i];
+                    if (dic.ContainsKey(f.Name))
+                        continue;
                     // Every function is marked attached before it enters the table.
                     FunctionResolver.MarkAttached(f);
                     dic.Add(f.Name, f);

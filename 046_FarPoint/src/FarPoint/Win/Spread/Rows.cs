@@ -372,12 +372,14 @@ namespace FarPoint.Win.Spread
 
 		public virtual void Clear()
 		{
-			// Only the sheet corner and column header are zeroed in their own model. The row
-			// header and the column footer both fall through and clear the main data rows.
+			// The sheet corner, column header and column footer are zeroed in their own model. The
+			// row header falls through and clears the main data rows.
 			if (this._sheetCorner)
 				this._sheet.Models.SheetCornerData.RowCount = 0;
 			else if (this._columnHeader)
 				this._sheet.Models.ColumnHeaderData.RowCount = 0;
+			else if (this._columnFooter)
+				this._sheet.ColumnFooterDataModel.RowCount = 0;
 			else
 				this._sheet.Models.Data.RowCount = 0;
 		}

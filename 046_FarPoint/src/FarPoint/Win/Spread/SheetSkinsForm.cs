@@ -602,8 +602,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Array.IndexOf uses SheetSkin.Equals, so the target's active skin can match a
                     // built-in or loaded skin it merely equals. Below DefaultSkins.Count it
-                    // selects in listBox1, otherwise in listBox2, shifted by DefaultSkins.Count
-                    // (e.g. with 10 built-ins, m_Skins[12] is listBox2 item 2).
+                    // selects in listBox1, otherwise in listBox2.
                     int nIndex = Array.IndexOf(m_Skins, skin);
                     if (nIndex < DefaultSkins.Count)
                     {
@@ -611,9 +610,8 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        // listBox2 is Sorted, so this index only lines up when the saved skins
-                        // were loaded in the same order the list sorts them.
-                        listBox2.SelectedIndex = nIndex - DefaultSkins.Count;
+                        // listBox2 is Sorted, so the entry is found by the skin's name.
+                        listBox2.SelectedIndex = listBox2.Items.IndexOf(m_Skins[nIndex].Name);
                         tabControl1.SelectedIndex = 1;
                     }
                 }

@@ -154,8 +154,7 @@ namespace FarPoint.Win.Spread
                     NamedStyleCollection dynamicNamedSyles = iNamedStyleSupport.NamedStyles;
                     if (dynamicNamedSyles == null || dynamicNamedSyles == hold)
                     {
-                        // The data-area model receives this.namedStyles, which may be a copy. The
-                        // header, footer, filter-bar and corner models receive value as passed.
+                        // Every model receives this.namedStyles, which may be a copy.
                         iNamedStyleSupport.NamedStyles = this.namedStyles;
                     }
                     else if (dynamicNamedSyles != null && dynamicNamedSyles.Count == 0)
@@ -171,11 +170,11 @@ namespace FarPoint.Win.Spread
                     NamedStyleCollection rowHeaderStyleSyles = iNamedStyleSupport.NamedStyles;
                     if (rowHeaderStyleSyles == null || rowHeaderStyleSyles == hold)
                     {
-                        iNamedStyleSupport.NamedStyles = value;
+                        iNamedStyleSupport.NamedStyles = this.namedStyles;
                     }
                     else if (rowHeaderStyleSyles != null && rowHeaderStyleSyles.Count == 0)
                     {
-                        iNamedStyleSupport.NamedStyles = value;
+                        iNamedStyleSupport.NamedStyles = this.namedStyles;
                     }
                     BindRowHeaderStyle();
                 }
@@ -185,11 +184,11 @@ namespace FarPoint.Win.Spread
                     NamedStyleCollection columnHeaderStyleSyles = iNamedStyleSupport.NamedStyles;
                     if (columnHeaderStyleSyles == null || columnHeaderStyleSyles == hold)
                     {
-                        iNamedStyleSupport.NamedStyles = value;
+                        iNamedStyleSupport.NamedStyles = this.namedStyles;
                     }
                     else if (columnHeaderStyleSyles != null && columnHeaderStyleSyles.Count == 0)
                     {
-                        iNamedStyleSupport.NamedStyles = value;
+                        iNamedStyleSupport.NamedStyles = this.namedStyles;
                     }
                     BindColumnHeaderStyle();
                 }
@@ -199,11 +198,11 @@ namespace FarPoint.Win.Spread
                     NamedStyleCollection filterBarStyleSyles = this.FilterBarInnerStyleModel.NamedStyles;
                     if (filterBarStyleSyles == null || filterBarStyleSyles == hold)
                     {
-                        this.FilterBarInnerStyleModel.NamedStyles = value;
+                        this.FilterBarInnerStyleModel.NamedStyles = this.namedStyles;
                     }
                     else if (filterBarStyleSyles != null && filterBarStyleSyles.Count == 0)
                     {
-                        this.FilterBarInnerStyleModel.NamedStyles = value;
+                        this.FilterBarInnerStyleModel.NamedStyles = this.namedStyles;
                     }
                     this.FilterBar.ApplyNamedStyle();
                 }
@@ -214,11 +213,11 @@ namespace FarPoint.Win.Spread
                     NamedStyleCollection columnFooterStyleSyles = iNamedStyleSupport.NamedStyles;
                     if (columnFooterStyleSyles == null || columnFooterStyleSyles == hold)
                     {
-                        iNamedStyleSupport.NamedStyles = value;
+                        iNamedStyleSupport.NamedStyles = this.namedStyles;
                     }
                     else if (columnFooterStyleSyles != null && columnFooterStyleSyles.Count == 0)
                     {
-                        iNamedStyleSupport.NamedStyles = value;
+                        iNamedStyleSupport.NamedStyles = this.namedStyles;
                     }
                     BindColumnFooterStyle();
                 }
@@ -229,11 +228,11 @@ namespace FarPoint.Win.Spread
                     NamedStyleCollection cornerStyleSyles = iNamedStyleSupport.NamedStyles;
                     if (cornerStyleSyles == null || cornerStyleSyles == hold)
                     {
-                        iNamedStyleSupport.NamedStyles = value;
+                        iNamedStyleSupport.NamedStyles = this.namedStyles;
                     }
                     else if (cornerStyleSyles != null && cornerStyleSyles.Count == 0)
                     {
-                        iNamedStyleSupport.NamedStyles = value;
+                        iNamedStyleSupport.NamedStyles = this.namedStyles;
                     }
                     BindCornerStyle();
                 }

@@ -874,8 +874,8 @@ namespace FarPoint.Win.Spread
         /// <returns>読み込み成功か</returns>
         public bool OpenSpreadFile(string fileName)
         {
-            // Formula culture is set to invariant during the load and restored only after a
-            // successful read. AutoCalculation is off during the load, and the formula editor is
+            // Formula culture is set to invariant during the load and restored after it, even when
+            // the read throws. AutoCalculation is off during the load, and the formula editor is
             // detached and then reattached on both success and failure.
             CloseModelessForms();
             System.IO.FileStream fileStream = null;
@@ -896,8 +896,14 @@ namespace FarPoint.Win.Spread
                 fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 Reset();
                 GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
-                result = LoadWorkbookStream(fileStream);
-                GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
+                try
+                {
+                    result = LoadWorkbookStream(fileStream);
+                }
+                finally
+                {
+                    GrapeCity.CalcEngine.FormulaEngine.RestoreDefaultCulture();
+                }
                 fileStream.Close();
             }
             catch

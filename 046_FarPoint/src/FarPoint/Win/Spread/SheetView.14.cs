@@ -880,6 +880,7 @@ namespace FarPoint.Win.Spread
             CloseModelessForms();
             System.IO.FileStream fileStream = null;
             bool result = false;
+            bool autoCalculation = AutoCalculation;
             AutoCalculation = false;
             FrozenColumnCount2 = 1;
             FrozenRowCount2 = 1;
@@ -924,7 +925,7 @@ namespace FarPoint.Win.Spread
 
             // Runs only after a load without exceptions. Span caches are dropped because the
             // loaded content replaced the cells.
-            AutoCalculation = AllowSelection;
+            AutoCalculation = autoCalculation;
             ReleaseSpanCaches();
             if (textBox != null)
             {

@@ -964,8 +964,8 @@ namespace FarPoint.Win.Spread
                         byte ver = fileReader.ReadByte();
                         int rowCount = fileReader.ReadInt32();
                         // Checks the second header byte, the one read into ver. Only the value 4
-                        // selects the record format; any other value makes the whole first block
-                        // load as tab-delimited text.
+                        // selects the record format; any other value makes the whole file load as
+                        // tab-delimited text.
                         if (4 == buffer[1])
                         {
                             blockLengthTmp = ReadRecords(fileReader, type);
@@ -995,7 +995,15 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            bSucess = LoadTextData(buffer);
+                            byte[] allData = new byte[(int)fileStream.Length + blockLengthMax];
+                            Array.Copy(buffer, allData, blockLength);
+                            int total = blockLength;
+                            int n;
+                            while (total < fileStream.Length && (n = fileStream.Read(allData, total, (int)fileStream.Length - total)) > 0)
+                            {
+                                total += n;
+                            }
+                            bSucess = LoadTextData(allData);
                         }
                         fileReader.Close();
                     }

@@ -333,4 +333,14 @@ public class SheetTests
         Assert.Equal("other", styles[count - 1].Name);
         Assert.Equal(count, styles.Count);
     }
+
+    [Fact]
+    public void ClearingTheColumnFooterRowsLeavesTheSheetRows()
+    {
+        var sheet = NewSheet();
+        sheet.ColumnFooter.RowCount = 2;
+        sheet.ColumnFooter.Rows.Clear();
+        Assert.Equal(4, sheet.RowCount);
+        Assert.Equal(0, sheet.ColumnFooter.RowCount);
+    }
 }

@@ -57,4 +57,25 @@ public class FileTests
         stream.Position = 0;
         Assert.True(new SheetView().Open(stream));
     }
+
+    [Fact]
+    public void ATabDelimitedFileLongerThanOneBlockOpensWhole()
+    {
+        var text = new System.Text.StringBuilder();
+        for (int i = 0; i < 1000; i++)
+            text.Append("r" + i.ToString("000") + "\tx\r\n");
+        string path = Path.GetTempFileName();
+        try
+        {
+            File.WriteAllText(path, text.ToString());
+            var sheet = new SheetView();
+            Assert.True(sheet.OpenSpreadFile(path));
+            Assert.Equal("r000", sheet.GetText(0, 0));
+            Assert.Equal("r999", sheet.GetText(999, 0));
+        }
+        finally
+        {
+            File.Delete(path);
+        }
+    }
 }

@@ -390,6 +390,7 @@ namespace FarPoint.Win.Spread
                         break;
 
 					case 11: /* unknown parse ptg */
+						reader.ReadInt32();
 						len -= 4;
 						break;
 

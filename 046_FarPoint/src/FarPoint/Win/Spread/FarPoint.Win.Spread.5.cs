@@ -363,7 +363,7 @@ namespace FarPoint.Win.Spread
                         graphics = Graphics.FromHwnd(IntPtr.Zero);
                         try
                         {
-                            bool ownsFont = true;
+                            bool ownsFont = false;
                             Font font = this.ColumnHeaderStyleModel.GetCompositeInfo(0, 0, -1, null).Font;
                             if (font == null)
                             {

@@ -214,7 +214,7 @@ namespace FarPoint.Win.Spread
 
 		internal bool ShouldSerializeAllowNoteEdit()
 		{
-			return !this.filterBarStyleLocked && !NotesContainer.AllowNoteEdit;
+			return !this.filterBarStyleLocked && NotesContainer != null && !NotesContainer.AllowNoteEdit;
 		}
 
 		/// <summary>

@@ -863,6 +863,8 @@ namespace FarPoint.Win.Spread
                         var cc = this.ColumnCount;
                         foreach (SpreadView view in this.spreadViews)
                         {
+                            if (view.GetSheetView() != this)
+                                continue;
                             for (int i = 0; i < this.ViewportInfo.ColumnPaneCount; i++)
                             {
                                 int leftCol = this.ViewportInfo.LeftColumn[i];
@@ -890,8 +892,7 @@ namespace FarPoint.Win.Spread
                             EnsureActiveCell();
                         change = true;
                         OnRemoveRows(e.Row, e.RowCount);
-                        // Rows follow the same clamping rule, but only views that show this sheet
-                        // are touched.
+                        // Rows follow the same clamping rule in the views that show this sheet.
                         var rc = this.RowCount;
                         foreach (SpreadView view in spreadViews)
                         {

@@ -125,7 +125,7 @@ namespace FarPoint.Win.Spread
                     }
 
                     index = -1;
-                    ColumnViewIndexes.GetNext(ref index);
+                    ColumnIndexes.GetNext(ref index);
                     if (index >= 0)
                     {
                         i = index;

@@ -750,15 +750,17 @@ namespace FarPoint.Win.Spread
 				{
 					((INotifySheetAxisModelChanging)this.columnAxisModel).Changing -= new SheetAxisModelChangingEventHandler(HandleColumnAxisModelChanging);
 				}
-				// Unlike the row axis, the result of AttachModel is ignored here, so the current
-				// worksheet model is always kept.
+				// As for the row axis, the field changes only if AttachModel returns false.
 				if (value is WorksheetAxisModel && this.columnAxisModel is WorksheetAxisModel)
 				{
 					((WorksheetAxisModel)this.columnAxisModel).CopyFrom(value as WorksheetAxisModel);
 				}
 				else if (this.columnAxisModel is WorksheetAxisModel)
 				{
-					((WorksheetAxisModel)this.columnAxisModel).AttachModel(value, deserializing);
+					if (!((WorksheetAxisModel)this.columnAxisModel).AttachModel(value, deserializing))
+					{
+						this.columnAxisModel = documentModels.ColumnAxisModel2 = value;
+					}
 				}
 				else if (!(value is WorksheetAxisModel))
 				{

@@ -44,7 +44,7 @@ namespace FarPoint.Win.Spread
                         m_val.CopySelectionsFrom((DefaultSheetSelectionModel)value);
                         selectionModel = documentModels.SelectionModel2 = m_val;
                     }
-                    ((DefaultSheetSelectionModel)value).Changed += new SheetSelectionModelEventHandler(OnSelectionModelChanged);
+                    ((DefaultSheetSelectionModel)selectionModel).Changed += new SheetSelectionModelEventHandler(OnSelectionModelChanged);
                 }
                 else
                     selectionModel = documentModels.SelectionModel2 = value;

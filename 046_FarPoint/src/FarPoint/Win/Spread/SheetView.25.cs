@@ -973,8 +973,7 @@ namespace FarPoint.Win.Spread
             }
 
             var skin = ralraNo?.ActiveSkin;
-            // skin is dereferenced here without a null check.
-            int rowHeaderDefaultWidth = skin.DefaultRowHeaderColumnWidth;
+            int rowHeaderDefaultWidth = skin != null ? skin.DefaultRowHeaderColumnWidth : 0;
             try
             {
                 for (int i = 0; i < RowCount; i++)

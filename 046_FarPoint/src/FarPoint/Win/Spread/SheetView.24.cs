@@ -923,8 +923,8 @@ namespace FarPoint.Win.Spread
 					scaled = cellScaled;
 					// Under the non-legacy style behavior, a missing renderer falls back to the
 					// universal cell type. Note that this branch also skips the CalcError
-					// conversion, and it dereferences spread without a null check.
-					if ((renderer == null) && ((spread.LegacyBehaviors & LegacyBehaviors.Style) == 0))
+					// conversion.
+					if ((renderer == null) && useDefaultStyle)
 					{
 						renderer = FarPoint.Win.Spread.CellType.UniversalCellType.Instance;
 					}

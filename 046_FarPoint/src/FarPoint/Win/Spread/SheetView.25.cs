@@ -820,7 +820,7 @@ namespace FarPoint.Win.Spread
             var size = System.Drawing.Size.Empty;
 
             RalraNo ralraNo = this.RalraNo;
-            var book = ralraNo.GetRootWorkbook();
+            var book = ralraNo?.GetRootWorkbook();
             var skin = ralraNo?.ActiveSkin;
             var g = context.Graphics;
             if (renderer == null)
@@ -883,7 +883,7 @@ namespace FarPoint.Win.Spread
                             size.Width = -size.Width;
 
                             var displayFormulas = (value != null && ((GrapeCity.Spreadsheet.Worksheet)worksheet).View.DisplayFormulas && universalRenderer.SupportDisplayFormulas);
-                            book.TryGetFormulaDisplay(this, r, c, displayFormulas, ref executedResult.Format, ref value);
+                            book?.TryGetFormulaDisplay(this, r, c, displayFormulas, ref executedResult.Format, ref value);
 
                             size = universalRenderer.GetPreferredSize(context, size, value, ref executedResult);
                         }
@@ -896,7 +896,7 @@ namespace FarPoint.Win.Spread
                     {
                         var enhancedRenderer = renderer as IEnhancedRenderer;
                         var displayFormulas = (value != null && ((GrapeCity.Spreadsheet.Worksheet)worksheet).View.DisplayFormulas && (renderer is IDisplayFormulaSupport));
-                        book.TryGetFormulaDisplay(this, r, c, displayFormulas, ref executedResult.Format, ref value);
+                        book?.TryGetFormulaDisplay(this, r, c, displayFormulas, ref executedResult.Format, ref value);
 
                         if (enhancedRenderer != null)
                         {

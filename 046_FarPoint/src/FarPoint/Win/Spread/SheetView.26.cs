@@ -168,8 +168,7 @@ namespace FarPoint.Win.Spread
             int columnWidth = 0;
             StyleInfo lastStyle = new StyleInfo();
             RalraNo owner = this.RalraNo;
-            // Unlike the footer method, owner is dereferenced here without a null check.
-            SpreadView rootWorkbook = owner.GetRootWorkbook();
+            SpreadView rootWorkbook = owner != null ? owner.GetRootWorkbook() : null;
             bool rtl = owner != null && owner.RightToLeft == RightToLeft.Yes;
             Appearance appr = new Appearance();
             FarPoint.Win.Spread.CellType.IRenderer cellTypRend;
@@ -193,7 +192,7 @@ namespace FarPoint.Win.Spread
                 modelCaptionIndex = ColumnHeaderRowCount - 1;
 
             SpreadSkin skin = owner?.ActiveSkin;
-            int headerRowHeight = skin.DefaultColumnHeaderRowHeight;
+            int headerRowHeight = skin != null ? skin.DefaultColumnHeaderRowHeight : -1;
             g = Graphics.FromHwnd(IntPtr.Zero);
 
             try

@@ -38,9 +38,7 @@ namespace FarPoint.Win.Spread
             // SubDefaultSheetStyleModel path used.
             bool fastMode = owner != null && (owner.LegacyBehaviors & LegacyBehaviors.Style) == 0;
             SpreadSkin skin = owner?.ActiveSkin;
-            // Read without a null check; skin is null when there is no owner, so this throws in
-            // that case.
-            int footerRowHeight = skin.DefaultColumnFooterRowHeight;
+            int footerRowHeight = skin != null ? skin.DefaultColumnFooterRowHeight : -1;
 
             // Screen device context used only to measure; disposed in the finally block.
             g = Graphics.FromHwnd(IntPtr.Zero);

@@ -787,7 +787,7 @@ namespace FarPoint.Win.Spread
             // flag directly.
             bool ru = r != null && (r.LegacyBehaviors & LegacyBehaviors.Style) == 0;
             SpreadSkin rv = r?.ActiveSkin;
-            int rw = rv.DefaultColumnFooterRowHeight;
+            int rw = rv != null ? rv.DefaultColumnFooterRowHeight : -1;
             rl = Graphics.FromHwnd ((IntPtr)0);
             try {
                 for (int rx = 0; rx < ColumnCount; rx++) {

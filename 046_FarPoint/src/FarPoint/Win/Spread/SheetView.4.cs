@@ -1658,6 +1658,11 @@ namespace FarPoint.Win.Spread
                                             {
                                                 value = null;
                                             }
+                                            else if (this.IsPasswordCell(i, j) == true)
+                                            {
+                                                value = null;
+                                                copiedCells.Add(new System.Drawing.Point(i, j));
+                                            }
                                         }
                                         else
                                         {

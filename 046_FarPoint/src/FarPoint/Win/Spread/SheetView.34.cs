@@ -206,7 +206,8 @@ namespace FarPoint.Win.Spread
                                     {
                                         view[firstDataRow].EndEdit();
                                         failedOnFirst = false;
-                                        view[secondDataRow].EndEdit();
+                                        if (secondDataRow >= 0 && secondDataRow < view.Count)
+                                            view[secondDataRow].EndEdit();
                                     }
                                     catch
                                     {

@@ -392,8 +392,11 @@ namespace FarPoint.Win.Spread
                                                 drv = view[nData1];
                                                 drv.EndEdit();
                                                 first = false;
-                                                drv = view[nData2];
-                                                drv.EndEdit();
+                                                if (nData2 >= 0 && nData2 < view.Count)
+                                                {
+                                                    drv = view[nData2];
+                                                    drv.EndEdit();
+                                                }
                                             }
                                             catch
                                             {

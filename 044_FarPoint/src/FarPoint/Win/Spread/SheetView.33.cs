@@ -425,8 +425,11 @@ namespace FarPoint.Win.Spread
                                                 tRV.EndEdit();
                                                 throwException = false;
 
-                                                tRV = tDV[dataRowTo];
-                                                tRV.EndEdit();
+                                                if (dataRowTo >= 0 && dataRowTo < tDV.Count)
+                                                {
+                                                    tRV = tDV[dataRowTo];
+                                                    tRV.EndEdit();
+                                                }
                                             }
                                             catch
                                             {

@@ -558,7 +558,6 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            DrawingContainer.ClearShapeRanges();
             bool allRows = row == -1;
             row = allRows ? 0 : row;
             count = allRows ? modelRowCount : count;
@@ -579,6 +578,7 @@ namespace FarPoint.Win.Spread
                 }
             }
 
+            DrawingContainer.ClearShapeRanges();
             bool sorted = false;
             if (!restore)
             {

@@ -781,7 +781,7 @@ namespace FarPoint.Win.Spread
                     newOrder = (int[])sort.Apply(false, true);
 
                 // Columns beyond what Apply returned are filled with model indexes counting up
-                // from sortedCount.
+                // from column + sortedCount.
                 if (newOrder != null)
                 {
                     int sortedCount = newOrder.Length;
@@ -793,7 +793,7 @@ namespace FarPoint.Win.Spread
                     }
                     if (sortedCount < columnCount)
                     {
-                        int modelColumn = sortedCount;
+                        int modelColumn = column + sortedCount;
                         end = column + columnCount;
                         for (int i = column + sortedCount; i < end; i++)
                         {

@@ -343,4 +343,20 @@ public class SheetTests
         Assert.Equal(4, sheet.RowCount);
         Assert.Equal(0, sheet.ColumnFooter.RowCount);
     }
+
+    [Fact]
+    public void APasswordCellIsLeftOutOfACopyAfterASort()
+    {
+        var sheet = NewSheet();
+        sheet.Columns[0].CellType = new FarPoint.Win.Spread.CellType.TextCellType { PasswordChar = '*' };
+        sheet.SetText(0, 0, "secret");
+        sheet.SetText(0, 1, "b");
+        sheet.SetText(1, 1, "a");
+        Assert.True(sheet.SortRows(1, true, false));
+
+        sheet.ClipboardCopy(new FarPoint.Win.Spread.Model.CellRange(0, 0, 2, 2), ClipboardCopyOptions.All);
+        var cells = (CellInfoRange)System.Windows.Forms.Clipboard.GetDataObject().GetData(typeof(CellInfoRange).FullName);
+        Assert.Equal("b", cells[1, 1].Value);
+        Assert.Null(cells[1, 0]?.Value);
+    }
 }

@@ -403,6 +403,7 @@ namespace FarPoint.Win.Spread
                                     // read again as a standalone fragment, ignoring comments and
                                     // whitespace.
                                     sBuiltInValidationString = reader.ReadInnerXml();
+                                    read = false;
                                     if (sBuiltInValidationString != null)
                                     {
                                         System.Xml.XmlReaderSettings readerSettings = new System.Xml.XmlReaderSettings();

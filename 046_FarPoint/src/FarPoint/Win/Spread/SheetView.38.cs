@@ -84,8 +84,8 @@ namespace FarPoint.Win.Spread
 			TableRanges.Clear();
 			((System.ComponentModel.ISupportInitialize)this).BeginInit();
 
-			// The deserializing flag is cleared together with EndInit after the loop. An early
-			// return false leaves both the flag set and the BeginInit unmatched.
+			// The deserializing flag is cleared together with EndInit after the loop, and also on
+			// the early return false, which first drops the table ranges already read.
 			deserializing = true;
 			while (true)
 			{
@@ -628,6 +628,9 @@ namespace FarPoint.Win.Spread
 								if (obj != null) {
 									TableRanges.Add((FarPoint.Win.Spread.Model.ITableRange)obj);
 								} else {
+									TableRanges.Clear();
+									((System.ComponentModel.ISupportInitialize)this).EndInit();
+									this.deserializing = false;
 									return false;
 								}
 

@@ -661,8 +661,8 @@ namespace FarPoint.Win.Spread
       column = 0;
       // A column's name is its non-empty column header texts from top to bottom, joined with "_",
       // with spaces then replaced by "_". For example, "Sales" over "Q1 Total" gives
-      // "Sales_Q1_Total". A column with no header text gets an empty name, which DataTable
-      // replaces with its own default column name.
+      // "Sales_Q1_Total". A column with no header text, or whose name repeats an earlier one,
+      // gets an empty name, which DataTable replaces with its own default column name.
       while (column < lastColumn)
       {
         var columnName = new StringBuilder();
@@ -680,7 +680,14 @@ namespace FarPoint.Win.Spread
         }
 
         columnName.Replace(" ", "_");
-        dataTable.Columns.Add(columnName.ToString());
+        try
+        {
+          dataTable.Columns.Add(columnName.ToString());
+        }
+        catch (DuplicateNameException)
+        {
+          dataTable.Columns.Add(string.Empty);
+        }
         column++;
       }
 

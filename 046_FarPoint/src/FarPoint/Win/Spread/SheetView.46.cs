@@ -31,9 +31,11 @@ namespace FarPoint.Win.Spread {
         {
             // Nested BeginInit/EndInit pairs are counted, and only the outermost EndInit runs the
             // finishing work; inner calls just decrement and return.
-            this.initNestCount--;
             if (this.initNestCount > 0)
+            {
+                this.initNestCount--;
                 return;
+            }
 
             // While isLoading is set, the Bind*Style methods keep direct style settings instead of
             // re-reading them from the style models, so settings that have no style name are not
@@ -90,6 +92,7 @@ namespace FarPoint.Win.Spread {
                         // view row.
                         int modelRow = this.GetModelRowFromViewRow(range.Row);
                         int column = this.GetModelColumnFromViewColumn(range.Column);
+                        info = new StyleInfo();
                         this.styleModel.GetCompositeInfo(modelRow, column, range.Row % this.styleModel.AltRowCount, info);
                         if ((info != null) && (info.Formatter is IParseFormatSupport))
                         {
@@ -242,10 +245,10 @@ namespace FarPoint.Win.Spread {
                 StyleRowFilter filter = (StyleRowFilter) this.RowFilter;
                 NamedStyle outStyle = filter.OutStyle as NamedStyle;
                 NamedStyle newStyle = filter.InStyle as NamedStyle;
-                // With neither an in nor an out named style there is nothing to apply, and the
-                // method ends here.
-                if (outStyle == null && newStyle == null)
-                    return;
+                // With neither an in nor an out named style there is nothing to apply, so the
+                // style step is skipped.
+                if (outStyle != null || newStyle != null)
+                {
                 this.ApplyFilteredRowStyles((DefaultRowFilter) this.RowFilter, newStyle, outStyle);
                 if (this.TableModel != null)
                 {
@@ -259,6 +262,7 @@ namespace FarPoint.Win.Spread {
                             this.ApplyFilteredRowStyles(table.TableView.TableRowFilterInternal, newStyle, outStyle);
                         }
                     }
+                }
                 }
             }
 

@@ -805,9 +805,11 @@ namespace FarPoint.Win.Spread
                 {
                     conditionalFormats = ((IConditionalFormatSupport)this.styleModel).GetCellConditionalFormats(ref modelRowFromViewRow, ref modelColumnFromViewColumn, findNext);
                 }
-                // This search result is the one returned, whether or not the row == -1 branch ran
-                // first.
-                conditionalFormats = ((IConditionalFormatSupport)this.styleModel).GetConditionalFormats(ref modelRowFromViewRow, ref modelColumnFromViewColumn, findNext);
+                else
+                {
+                    // Otherwise the general lookup is used.
+                    conditionalFormats = ((IConditionalFormatSupport)this.styleModel).GetConditionalFormats(ref modelRowFromViewRow, ref modelColumnFromViewColumn, findNext);
+                }
                 if ((conditionalFormats != null) && (this.dataModel is IExpressionSupport))
                 {
                     FarPoint.Win.Spread.Model.Parser localSupport = FarPoint.Win.Spread.Model.Parser.LocalSupport;

@@ -23,8 +23,8 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
             {
                 if (item == null)
                 {
-                    // The filtered check uses the model column, but Clear below uses the view
-                    // column. Both are made relative to the start of the filter range.
+                    // The filtered check and Clear below both use the model column, made
+                    // relative to the start of the filter range.
                     if (rangeModel.IsColumnFiltered(GetModelColumnFromViewColumn(column) - rangeModel.Range.Column))
                     {
                         // With no row filter, clearing the range model removes the column's
@@ -32,7 +32,7 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
                         // entry at index 0.
                         if (this.rowFilter == null)
                         {
-                            rangeModel.Clear(column - rangeModel.Range.Column, true, true, false);
+                            rangeModel.Clear(GetModelColumnFromViewColumn(column) - rangeModel.Range.Column, true, true, false);
                         }
                         else
                         {

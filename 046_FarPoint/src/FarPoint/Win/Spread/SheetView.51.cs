@@ -824,7 +824,7 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
                 this.RaiseTablePropertyChanged(table, e.PropertyName);
 
                 // Only style-related properties repaint cells and raise a Style change.
-                // FirstColumn and LastColumn both refresh only the first data column.
+                // FirstColumn refreshes only the first data column, LastColumn only the last.
                 // FilterButtonVisible refreshes only the first data row.
                 bool invalidCell = true;
                 switch (e.PropertyName)
@@ -838,7 +838,7 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
                         RaiseCellChanged(table.DataRange.Row, table.DataRange.Column, table.DataRange.RowCount, 1);
                         break;
                     case "LastColumn":
-                        RaiseCellChanged(table.DataRange.Row, table.DataRange.Column, table.DataRange.RowCount, 1);
+                        RaiseCellChanged(table.DataRange.Row, table.DataRange.Column + table.DataRange.ColumnCount - 1, table.DataRange.RowCount, 1);
                         break;
                     case "FilterButtonVisible":
                         RaiseCellChanged(table.DataRange.Row, table.DataRange.Column, 1, table.DataRange.ColumnCount);

@@ -691,7 +691,7 @@ namespace FarPoint.Win.Spread
                         }
                         if ((column >= 0) & columnHeaderDone & dataCleared & columnFooterDone)
                         {
-                            if (dataOnly || (columnHeaderStyleDone & columnHeaderSpanDone & columnFooterStyleDone & columnFooterSpanDone & columnAxisDone & styleDone & spanDone))
+                            if (dataOnly || (columnHeaderStyleDone & columnHeaderSpanDone & columnFooterStyleDone & columnFooterSpanDone & sparklinesDone & columnAxisDone & styleDone & spanDone))
                             {
                                 if (!dataOnly)
                                 {
@@ -1180,12 +1180,12 @@ namespace FarPoint.Win.Spread
                                 if (this.spanModel is FarPoint.Win.Spread.Model.IRangeSupport)
                                 {
                                     // A span model whose exact type is DefaultSheetSpanModel is
-                                    // skipped here but still marked as done.
+                                    // skipped here and cleared by the row passes below.
                                     if (this.spanModel.GetType() != typeof(FarPoint.Win.Spread.Model.DefaultSheetSpanModel))
                                     {
                                         ((FarPoint.Win.Spread.Model.IRangeSupport)this.spanModel).Clear(row, -1, rowCount, -1);
+                                        spanDone = true;
                                     }
-                                    spanDone = true;
                                 }
                                 if ((this.sparklineContainer is FarPoint.Win.Spread.Model.IRangeSupport) && !sparklinesDone)
                                 {
@@ -1468,7 +1468,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         if (this.dataModel is FarPoint.Win.Spread.Model.IExpressionSupport)
                                         {
-                                            ((FarPoint.Win.Spread.Model.IExpressionSupport)this.dataModel).SetExpression(modelRow, -1, ((FarPoint.Win.Spread.Model.IExpressionSupport)this.dataModel).GetExpression(modelRow, -1));
+                                            ((FarPoint.Win.Spread.Model.IExpressionSupport)this.dataModel).SetExpression(modelRow, -1, null);
                                         }
                                         for (viewColumn = 0; viewColumn < this.dataModel.ColumnCount; viewColumn++)
                                         {
@@ -1514,7 +1514,7 @@ namespace FarPoint.Win.Spread
                                 for (viewRow = startRow; viewRow < endRow; viewRow++)
                                 {
                                     modelRow = GetModelRowFromViewRow(viewRow);
-                                    ((FarPoint.Win.Spread.Model.IExpressionSupport)this.dataModel).SetExpression(modelRow, -1, ((FarPoint.Win.Spread.Model.IExpressionSupport)this.dataModel).GetExpression(modelRow, -1));
+                                    ((FarPoint.Win.Spread.Model.IExpressionSupport)this.dataModel).SetExpression(modelRow, -1, null);
                                     for (viewColumn = 0; viewColumn < this.dataModel.ColumnCount; viewColumn++)
                                     {
                                         ((FarPoint.Win.Spread.Model.IExpressionSupport)this.dataModel).SetExpression(modelRow, viewColumn, null);

@@ -359,15 +359,15 @@ namespace FarPoint.Win.Spread
                                     copied = (bool)(GrapeCity.Spreadsheet.ActionResult<object>)Worksheet.ColumnFooter.Copy(-1, i_0, -1, i_1, -1, 1, opt, (GrapeCity.Spreadsheet.Worksheet)null);
                             }
                             // The range-capable data, style and axis models are copied only on the
-                            // first column of the loop and then marked done. Later columns do not
-                            // repeat that work.
-                            if (!dataDone && dataModel is FarPoint.Win.Spread.Model.IRangeSupport)
+                            // first column of the loop, and only when their option is set, and then
+                            // marked done. Later columns do not repeat that work.
+                            if ((options & ModifierFlags.Shift) == ModifierFlags.Shift && !copyValueAndFormatOnly && !dataDone && dataModel is FarPoint.Win.Spread.Model.IRangeSupport)
                             {
                                 if (!isWorksheetModel)
                                     ((FarPoint.Win.Spread.Model.IRangeSupport)dataModel).Copy(-1, i_0, -1, i_1, -1, 1);
                                 dataDone = true;
                             }
-                            if (!styleDone && styleModel is FarPoint.Win.Spread.Model.IRangeSupport)
+                            if ((options & ModifierFlags.Control) == ModifierFlags.Control && !styleDone && styleModel is FarPoint.Win.Spread.Model.IRangeSupport)
                             {
                                 if (!(styleModel is FarPoint.Win.Spread.Model.WorksheetStyleModel))
                                     ((FarPoint.Win.Spread.Model.IRangeSupport)styleModel).Copy(-1, i_0, -1, i_1, -1, 1);

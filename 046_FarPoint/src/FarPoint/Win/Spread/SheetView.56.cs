@@ -6,13 +6,14 @@ namespace FarPoint.Win.Spread
     public partial class SheetView
     {
         /// <summary>
-        /// Copies each line's collapsed state from the source to the target position. Ranges that
-        /// overlap in a forward direction can read lines already overwritten.
+        /// Copies each line's collapsed state from the source to the target position. A forward
+        /// copy walks from the last line back, so overlapping lines are read before they are written.
         /// </summary>
         private void CopyGroupCollapseState(int sourceStart, int destStart, int count, bool isRow) {
             for (int i = 0; i < count; i++) {
-                bool expanded = !RangeGroupModel.IsCollapsed(sourceStart + i, isRow);
-                RangeGroupModel.Expands(destStart + i, isRow, expanded);
+                int j = destStart > sourceStart ? count - 1 - i : i;
+                bool expanded = !RangeGroupModel.IsCollapsed(sourceStart + j, isRow);
+                RangeGroupModel.Expands(destStart + j, isRow, expanded);
             }
         }
 

@@ -496,11 +496,9 @@ namespace FarPoint.Win.Spread
                                         tmp2 = columnHeaderDataModel.GetValue(row, mi);
 
                                         // AltRowCount is used as the divisor here, so it must not
-                                        // be zero. Note that the footer call refills toInfo after
-                                        // the header call, so the editor check uses the footer's
-                                        // composite info.
+                                        // be zero. Only the header's composite info is used for the
+                                        // editor check.
                                         columnHeaderStyleModel.GetCompositeInfo(row, mi, row % columnHeaderStyleModel.AltRowCount, toInfo);
-                                        columnFooterStyleModel.GetCompositeInfo(row, mi, row % columnFooterStyleModel.AltRowCount, toInfo);
                                         editor = toInfo.Editor;
                                         // A value is written only if the target cell's editor is
                                         // absent or accepts it. A rejected value stays in place,
@@ -520,7 +518,6 @@ namespace FarPoint.Win.Spread
                                         }
 
                                         columnHeaderStyleModel.GetCompositeInfo(row, vi, row % columnHeaderStyleModel.AltRowCount, toInfo);
-                                        columnFooterStyleModel.GetCompositeInfo(row, vi, row % columnFooterStyleModel.AltRowCount, toInfo);
                                         editor = toInfo.Editor;
                                         if (editor == null || editor.IsValid(tmp2))
                                         {
@@ -1578,7 +1575,7 @@ namespace FarPoint.Win.Spread
 
                                     if (!callsermodelswap && sparklineContainer is IRangeSupport && !sparklinefinished)
                                     {
-                                        (sparklineContainer as IRangeSupport).Move(vri, vci, mri, mci, 1, 1);
+                                        (sparklineContainer as IRangeSupport).Swap(vri, vci, mri, mci, 1, 1);
                                     }
                                 }
                             }

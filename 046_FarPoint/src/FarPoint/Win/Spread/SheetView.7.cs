@@ -866,7 +866,7 @@ namespace FarPoint.Win.Spread
                 cellRanges = new CellRange[] { temp };
             }
             // 有効な範囲なら再構築
-            else if (validCellRangeList.Count != cellRanges.Length)
+            else
             {
                 cellRanges = validCellRangeList.ToArray();
             }

@@ -83,7 +83,7 @@ namespace FarPoint.Win.Spread
 
 		    if(parent!=null && parent.worksheet!=null && parent.worksheet.WorkbookImpl!=null )
 		    {
-		       parent.worksheet.WorkbookImpl.CopyNamedStyles((GrapeCity.Spreadsheet.Workbook)w.WorkbookImpl);
+		       parent.worksheet.WorkbookImpl.CopyNamedStyles((GrapeCity.Spreadsheet.Workbook)worksheet.WorkbookImpl);
 		    }
 		}
 
@@ -170,9 +170,9 @@ namespace FarPoint.Win.Spread
                         worksheetStyleModel.NamedStyles.AttachWorkbook(sheet.WorkbookImpl);
                 }
 
-                // Unlike the remap branch, namedStyles is used here without a null check, so
-                // keepStyleIds requires named styles to be set.
-                namedStyles.AttachWorkbook(sheet.WorkbookImpl);
+                // As in the remap branch, a view without named styles has none to attach.
+                if (namedStyles != null)
+                    namedStyles.AttachWorkbook(sheet.WorkbookImpl);
                 
             }
             else

@@ -424,7 +424,7 @@ namespace FarPoint.Win.Spread
                 {
                     object[] temp = new object[allowAutoSortTemp.Length];
                     if (allowAutoSortTemp.Length > 0)
-                        allowAutoSortTemp.CopyTo(temp, 0);
+                        for (int i = 0; i < allowAutoSortTemp.Length; i++) temp[i] = allowAutoSortTemp[i];
                     AllowAutoSort2 = new global::SparseArray2(allowAutoSortTemp.Length, temp);
                 }
                 System.Collections.BitArray showIndicatorTemp = (System.Collections.BitArray)info.GetValue("showIndicator", typeof(System.Collections.BitArray));
@@ -432,7 +432,7 @@ namespace FarPoint.Win.Spread
                 {
                     object[] temp = new object[showIndicatorTemp.Length];
                     if (showIndicatorTemp.Length > 0)
-                        showIndicatorTemp.CopyTo(temp, 0);
+                        for (int i = 0; i < showIndicatorTemp.Length; i++) temp[i] = showIndicatorTemp[i];
                     ShowIndicator2 = new global::SparseArray2(showIndicatorTemp.Length, temp);
                 }
             }

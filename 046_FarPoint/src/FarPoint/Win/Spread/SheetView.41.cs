@@ -82,10 +82,12 @@ namespace FarPoint.Win.Spread
             // Flattened styles are used unless the spread asks for the legacy style behaviour.
             // With no owning spread, the workbook setting decides.
             bool flatten = (spread != null ? ((spread.LegacyBehaviors & LegacyBehaviors.Style) == 0) : ((GrapeCity.Spreadsheet.Workbook)worksheet.Workbook).Styles.IsFlattenStyles);
-            GrapeCity.Spreadsheet.IWorkbookSet wkSet = ((GrapeCity.Spreadsheet.WorkbookBase)spread.Workbook).WorkbookSet;
+            GrapeCity.Spreadsheet.IWorkbookSet wkSet = spread != null ? ((GrapeCity.Spreadsheet.WorkbookBase)spread.Workbook).WorkbookSet : ((GrapeCity.Spreadsheet.WorkbookBase)worksheet.Workbook).WorkbookSet;
             // Batching groups all the edits below into one recalculation, ended by
-            // TerminateBatching at the end.
+            // TerminateBatching in the outer finally block.
             wkSet.InitializeBatching();
+            try
+            {
 
             // The cell area is pasted only when neither header is the target.
             bool pasteCellArea = !(pasteToRowHeader | pasteToColumnHeader);
@@ -3312,9 +3314,12 @@ namespace FarPoint.Win.Spread
             {
                 this.styleModel.SetDirectInfo(-1, -1, cells.DefaultStyle);
             }
-            // Batching opened at the start ends here. This call is not in a finally block, so an
-            // exception above skips it.
+            }
+            finally
+            {
+            // Batching opened at the start ends here, even when an exception escapes above.
             wkSet.TerminateBatching();
+            }
 
             if (spread != null && spread.FormulaEditor != null)
             {

@@ -488,6 +488,8 @@ namespace FarPoint.Win.Spread
                 {
                     return;
                 }
+                try
+                {
                 view.ClearControls();
                 var sheetStyleModel = view.Models.Style;
                 if (sheetStyleModel is WorksheetStyleModel)
@@ -585,7 +587,7 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheet.StyleModel is DefaultSheetStyleModel)
                             {
-                                ((DefaultSheetStyleModel)sheet.StyleModel).UnshareConditionalFormatCalculations(((DefaultSheetDataModel)view.DataModel).Name, (DefaultSheetDataModel)view.DataModel);
+                                ((DefaultSheetStyleModel)sheet.StyleModel).UnshareConditionalFormatCalculations(model.Name, model);
                             }
                         }
                     }
@@ -641,7 +643,11 @@ namespace FarPoint.Win.Spread
                 {
                     view.SetAllChartsFlag(false);
                 }
-                m_removing = false;
+                }
+                finally
+                {
+                    m_removing = false;
+                }
             }
             else
             {
@@ -1325,10 +1331,10 @@ namespace FarPoint.Win.Spread
                     // steps and the Changed events still have the removed views.
                     InnerList.CopyTo(value, tmpSheets, 0, cnt);
 
-                    // When shrinking, an active index past the new count is moved back. Example:
-                    // shrinking to 2 with sheet 4 active makes sheet 1 active. Shrinking to 0
-                    // gives index 0.
-                    if (m_spreadView.ActiveSheetIndex > value)
+                    // When shrinking, an active index at or past the new count is moved back.
+                    // Example: shrinking to 2 with sheet 4 active makes sheet 1 active. Shrinking
+                    // to 0 gives index 0.
+                    if (m_spreadView.ActiveSheetIndex >= value)
                     {
                         m_spreadView.ActiveSheetIndex = Math.Max(0, value - 1);
                     }

@@ -78,4 +78,15 @@ public class FileTests
             File.Delete(path);
         }
     }
+
+    [Fact]
+    public void XmlDataSavesWithTwoEqualColumnHeaders()
+    {
+        var sheet = FilledSheet();
+        sheet.ColumnHeader.Cells[0, 0].Text = "Sale";
+        sheet.ColumnHeader.Cells[0, 1].Text = "Sale";
+        var xml = new MemoryStream();
+        Assert.True(sheet.SaveXml(xml, null));
+        Assert.Contains("north", System.Text.Encoding.UTF8.GetString(xml.ToArray()));
+    }
 }

@@ -126,6 +126,18 @@ public class SheetTests
     }
 
     [Fact]
+    public void SpecialClipPastesIntoASheetWithoutControl()
+    {
+        var sheet = NewSheet();
+        sheet.SetText(0, 0, "a");
+        RowClipInfoRange rows = null;
+        ColumnClipInfoRange columns = null;
+        var clip = CellInfoRange.FromCellRange(sheet, new FarPoint.Win.Spread.Model.CellRange(0, 0, 1, 1), ref rows, ref columns);
+        sheet.SetClipSpecial(2, 1, 1, 1, clip, ClipboardPasteOptions.Values, false, false, false);
+        Assert.Equal("a", sheet.GetText(2, 1));
+    }
+
+    [Fact]
     public void ClipboardTextPastesIntoRange()
     {
         var sheet = NewSheet();

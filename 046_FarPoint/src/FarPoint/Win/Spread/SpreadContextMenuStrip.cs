@@ -36,6 +36,8 @@ namespace FarPoint.Win.Spread
 
 		private bool? _pivotCellState;
 		private ArrayList _pluginCellTypeSettings;
+		private CancelEventHandler _tabStripOpening;
+		private ToolStripItemClickedEventHandler _tabStripItemClicked;
 
 		// Flags describing which paste options are available.
 		private const int PasteFlag = 1;
@@ -1605,9 +1607,9 @@ namespace FarPoint.Win.Spread
 
 			bool isProtected = sheet.ProtectionMode != ProtectionMode.None;
 			filterEnabled = !isProtected | legacyProtect;
-			// On a protected sheet, sort is allowed only when the Sort lock bit is set and no cell
+			// On a protected sheet, sort is allowed only when the Sort lock bit is clear and no cell
 			// is locked; group data models never sort.
-			sortEnabled = ( !isProtected | legacyProtect || ( sheet.Locks & WorksheetLocks.Sort ) != 0 && !HasLockedCell ) && !IsGroupModel;
+			sortEnabled = ( !isProtected | legacyProtect || ( sheet.Locks & WorksheetLocks.Sort ) == 0 && !HasLockedCell ) && !IsGroupModel;
 			autoFilter = sheet.AutoFilter;
 
 			if (filterEnabled | sortEnabled)
@@ -1677,8 +1679,10 @@ namespace FarPoint.Win.Spread
 			ItemClicked -= OnColumnHeaderItemClicked;
 			ItemClicked -= SpreadMenu_Clicked;
 			Opened -= SetOnClickStates;
-			Opening -= _spread.ActiveView.OnContextMenuOpening;
-			ItemClicked -= _spread.ActiveView.OnMenuItemClicked;
+			Opening -= _tabStripOpening;
+			ItemClicked -= _tabStripItemClicked;
+			_tabStripOpening = null;
+			_tabStripItemClicked = null;
 		}
 
 		/// <summary>
@@ -1796,8 +1800,10 @@ namespace FarPoint.Win.Spread
 
 					ContextMenuStrip tabMenu = BuiltInDialogs.GetContextMenuStrip( _spread, ContextMenuType.TabStrip );
 					TabStripItems = ToolStripItems( tabMenu );
-					Opening += _spread.ActiveView.OnContextMenuOpening;
-					ItemClicked += _spread.ActiveView.OnMenuItemClicked;
+					_tabStripOpening = _spread.ActiveView.OnContextMenuOpening;
+					_tabStripItemClicked = _spread.ActiveView.OnMenuItemClicked;
+					Opening += _tabStripOpening;
+					ItemClicked += _tabStripItemClicked;
 
 					for (int i = 0; i < TabStripItems.Length; i++)
 						Items.Add( TabStripItems[i] );

@@ -100,13 +100,13 @@ namespace FarPoint.Win.Spread
 
         public SpreadSkin(string name, RalraNo spread)
         {
-            skinName = name;
             // A null spread, or a spread without a skin, leaves only the name set and every
             // renderer and style null.
             if(spread != null && spread.Skin != null)
             {
                 CloneFrom(spread.Skin);               
             }
+            skinName = name;
         }
         /// <summary>
         /// Provides a programming interface to create a fully-functional skin. For use with third-party renderers as well as FarPoint's renderers.
@@ -1235,7 +1235,8 @@ namespace FarPoint.Win.Spread
                         views.Add(reference);
                     }
                 }
-                view.Owner.OnSkinApplied();
+                if (view.Owner != null)
+                    view.Owner.OnSkinApplied();
                 view.ResetLayout();
             }
             this.applying = false;

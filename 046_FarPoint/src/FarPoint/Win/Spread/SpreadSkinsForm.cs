@@ -535,9 +535,9 @@ namespace FarPoint.Win.Spread
             this.skins = new SpreadSkin[list.Count];
             list.CopyTo(this.skins, 0);
 
-            // Saved skins sit after the "(none)" slot and the built-in skins in this.skins, so
-            // list row k of listSaved maps to this.skins[noOfDefaults + k]. With 10 built-in
-            // skins, noOfDefaults is 11 and saved row 0 is skins[11].
+            // Saved skins sit after the "(none)" slot and the built-in skins in this.skins. With 10
+            // built-in skins, noOfDefaults is 11 and the first saved skin is skins[11]. listSaved
+            // is sorted, so its rows are matched to skins by name, not by position.
             for (int index = noOfDefaults; index < this.skins.Length; index++)
             {
                 this.listSaved.Items.Add(this.skins[index].Name);
@@ -571,7 +571,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        this.listSaved.SelectedIndex = index - noOfDefaults;
+                        this.listSaved.SelectedIndex = this.listSaved.Items.IndexOf(this.skins[index].Name);
                         this.tabControl.SelectedIndex = 1;
                     }
                 }
@@ -592,7 +592,7 @@ namespace FarPoint.Win.Spread
                             }
                             else
                             {
-                                this.listSaved.SelectedIndex = index - noOfDefaults;
+                                this.listSaved.SelectedIndex = this.listSaved.Items.IndexOf(s.Name);
                                 this.tabControl.SelectedIndex = 1;
                             }
                         }
@@ -1093,9 +1093,14 @@ namespace FarPoint.Win.Spread
             }
             else if (this.tabControl.SelectedIndex == 1 && this.listSaved.SelectedIndex >= 0)
             {
-                // This indexing assumes the sorted listSaved order matches the order of entries in
-                // skins.
-                ss_custom_skin = this.skins[DefaultSpreadSkins.Count + this.listSaved.SelectedIndex];
+                // Looked up by name, because listSaved is sorted and skins is in load/save order.
+                for (int i = DefaultSpreadSkins.Count; i < this.skins.Length; i++)
+                {
+                    if (this.skins[i].Name.Equals(this.listSaved.Items[this.listSaved.SelectedIndex]))
+                    {
+                        ss_custom_skin = this.skins[i];
+                    }
+                }
             }
             else if (this.tabControl.SelectedIndex == 2)
             {

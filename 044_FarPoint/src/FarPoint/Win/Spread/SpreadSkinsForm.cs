@@ -1077,8 +1077,14 @@ namespace FarPoint.Win.Spread
             }
             else if (tabControl.SelectedIndex == 1 && listBoxSaved.SelectedIndex >= 0)
             {
-                // Saved lookup here is positional rather than by name, unlike the other handlers.
-                selected = skins[DefaultSpreadSkins.Count + this.listBoxSaved.SelectedIndex];
+                // Saved lookup here is by name, as in the other handlers, because the list is sorted.
+                for (int i = DefaultSpreadSkins.Count; i < skins.Length; i++)
+                {
+                    if (skins[i].Name.Equals(listBoxSaved.Items[listBoxSaved.SelectedIndex]))
+                    {
+                        selected = skins[i];
+                    }
+                }
             }
             else if (tabControl.SelectedIndex == 2)
             {

@@ -585,9 +585,10 @@ namespace FarPoint.Win.Spread
                                                 // an invalid-cell-data error is raised. Other
                                                 // exceptions repaint the old row and are rethrown
                                                 // wrapped unless a handler takes them, and the
-                                                // handler then returns early. If an exception is
-                                                // thrown, suppressPositionSync is not reset by the
-                                                // try block.
+                                                // handler then returns early. A failure of the
+                                                // second position set is ignored, as the error is
+                                                // reported next; suppressPositionSync is reset in
+                                                // every case.
                                                 if (exception is ArgumentException
                                                     || exception is IndexOutOfRangeException
                                                     || exception is ArgumentOutOfRangeException
@@ -595,7 +596,13 @@ namespace FarPoint.Win.Spread
                                                     || exception is InvalidConstraintException
                                                     || exception is NoNullAllowedException)
                                                 {
-                                                    bindingManager.Position = pos;
+                                                    try
+                                                    {
+                                                        bindingManager.Position = pos;
+                                                    }
+                                                    catch (Exception)
+                                                    {
+                                                    }
                                                     if (!this.spreadControl.RaiseErrorWithDefaults(this, true, default(EditError),
                                                         cachedActiveRow, cachedActiveColumn, exception.Message, exception, false))
                                                     {
@@ -613,6 +620,10 @@ namespace FarPoint.Win.Spread
                                                     return;
                                                 }
                                                 this.InvalidateCells(cachedActiveRow, -1, 1, -1);
+                                            }
+                                            finally
+                                            {
+                                                this.suppressPositionSync = false;
                                             }
                                         }
                                     }
@@ -661,10 +672,8 @@ namespace FarPoint.Win.Spread
                         InvalidateSpanCells();
                         RefreshSelection(false);
 
-                        // AdjustRowScroll is passed FrozenTrailingColumnCount, not a row count, as
-                        // its trailing argument.
                         AdjustRowScroll(sheetView, activeRowPane, activeColumnPane, rowPaneCount, sheetView.FrozenRowCount,
-                            sheetView.FrozenTrailingColumnCount, activeRow);
+                            sheetView.FrozenTrailingRowCount, activeRow);
                         AdjustColumnScroll(sheetView, activeRowPane, activeColumnPane, columnPaneCount, sheetView.FrozenColumnCount,
                             sheetView.FrozenTrailingColumnCount, activeColumn);
 

@@ -540,15 +540,22 @@ namespace FarPoint.Win.Spread
                 return;
             }
             this.suppressPositionSync = true;
-            // Position is stepped back and then forward so the binding manager raises its position
+            // Position is stepped away and then back so the binding manager raises its position
             // events for the current row, and it ends on the same index it started at. Both flags
             // stay set for the whole step so the round trip is not echoed back into the sheet's
             // active row.
             this.positionSyncing = true;
-            // When Position is already 0, the decrement is expected to leave it at 0, so the
-            // increment then moves to row 1 and the final position differs from the starting one.
-            this.bindingManager.Position--;
-            this.bindingManager.Position++;
+            // At position 0 the step goes forward first, as a step back would stay at 0.
+            if (this.bindingManager.Position > 0)
+            {
+                this.bindingManager.Position--;
+                this.bindingManager.Position++;
+            }
+            else
+            {
+                this.bindingManager.Position++;
+                this.bindingManager.Position--;
+            }
             this.positionSyncing = false;
             this.suppressPositionSync = false;
         }

@@ -88,11 +88,11 @@ namespace FarPoint.Win.Spread
                     flag3 = ((IReadOnlySupport)this.activeEditor).ReadOnly;
                 }
 
-                // When the editor implements both interfaces, the Static value replaces the
-                // ReadOnly value read above.
+                // When the editor implements both interfaces, either ReadOnly or Static
+                // prevents the write.
                 if (this.activeEditor is IStaticSupport)
                 {
-                    flag3 = ((IStaticSupport)this.activeEditor).Static;
+                    flag3 = flag3 || ((IStaticSupport)this.activeEditor).Static;
                 }
 
                 if (!flag3)

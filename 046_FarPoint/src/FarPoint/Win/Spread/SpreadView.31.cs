@@ -78,9 +78,8 @@ namespace FarPoint.Win.Spread
                                 }
                                 System.Drawing.Rectangle rectangle2 = new System.Drawing.Rectangle(x, y, width, height);
                                 // Both the GDI+ and PDF states are saved before the pane clip is
-                                // set. The GDI+ state is restored further down; the PDF state
-                                // taken here is only compared against null, to decide whether the
-                                // PDF clip is set too.
+                                // set, and both are restored further down. The PDF state is also
+                                // compared against null, to decide whether the PDF clip is set too.
                                 System.Drawing.Drawing2D.GraphicsState gstate = graphics.Save();
                                 object state = (pdfgfx == null) ? null : ((IBorderGraphics)pdfgfx).Save();
                                 if ((rectangle2.Width > 0) && (rectangle2.Height > 0))
@@ -474,11 +473,6 @@ namespace FarPoint.Win.Spread
                                             if (pdfgfx != null)
                                                 pdfgfx.TranslateTransform((float)(-size3.Width), (float)(-size3.Height));
                                         }
-                                        // Restoring the pane state also undoes the clip and
-                                        // translation applied to graphics. The PDF transform is
-                                        // reversed by hand above because its saved state is not
-                                        // restored here.
-                                        graphics.Restore(gstate);
                                         if (region != null)
                                         {
                                             region.Dispose();
@@ -491,6 +485,13 @@ namespace FarPoint.Win.Spread
                                             state1.Dispose();
                                             state1 = null;
                                         }
+                                    }
+                                    // Restoring the pane state also undoes the clip and
+                                    // translation applied to graphics and to the PDF.
+                                    graphics.Restore(gstate);
+                                    if (state != null)
+                                    {
+                                        ((IBorderGraphics)pdfgfx).Restore(state);
                                     }
                                 }
                                 num4++;
@@ -545,10 +546,9 @@ namespace FarPoint.Win.Spread
                             int columnSplit = this.spreadControl.PageState.RowStarts[sheetIndex];
                             int rowSplitBottom = this.spreadControl.PageState.ColumnBreaks[sheetIndex];
                             int columnSplitRight = this.spreadControl.PageState.ColumnStarts[sheetIndex];
-                            // Embedded controls follow the same pane walk. This code does not
-                            // index-guard vzs[0] and wns[0] here, so it assumes both layouts have
-                            // at least one segment.
-                            if (((rowSplit != -1) && (vzs[0].Index == rowSplit)) || ((columnSplit != -1) && (wns[0].Origin == columnSplit)))
+                            // Embedded controls follow the same pane walk. As in the shapes pass,
+                            // an empty vzs or wns layout never matches a split.
+                            if (((rowSplit != -1) && (vzs.Count > 0) && (vzs[0].Index == rowSplit)) || ((columnSplit != -1) && (wns.Count > 0) && (wns[0].Origin == columnSplit)))
                             {
                                 controlContainer.SetViewport((rowSplit == -1) ? maxRows : rowSplit, (columnSplit == -1) ? maxColumns : columnSplit, (rowSplitBottom == -1) ? index4 : rowSplitBottom, (columnSplitRight == -1) ? index5 : columnSplitRight);
                                 if ((clipRect.Width > 0) && (clipRect.Height > 0))
@@ -666,12 +666,12 @@ namespace FarPoint.Win.Spread
                             notesContainer.BottomRow = (num4 == -1) ? (Math.Min(this.spreadControl.PageState.ColumnWidths[sheetIndex], paintView.RowCount) - 1) : paintView.PrintInfo.printSession[paintView.PrintInfo.currentPageIndex].EndRow;
                             // When the page starts at a split range, notes in the split range are
                             // printed first. Then the page's own range is set again and printed.
-                            if (((rowSplit != -1) && (vzs[0].Index == rowSplit)) || ((columnSplit != -1) && (wns[0].Origin == columnSplit)))
+                            if (((rowSplit != -1) && (vzs.Count > 0) && (vzs[0].Index == rowSplit)) || ((columnSplit != -1) && (wns.Count > 0) && (wns[0].Origin == columnSplit)))
                             {
-                                notesContainer.LeftColumn = ((rowSplit != -1) && (vzs[0].Index == rowSplit)) ? rowSplit : notesContainer.LeftColumn;
-                                notesContainer.TopRow = ((columnSplit != -1) && (wns[0].Origin == columnSplit)) ? columnSplit : notesContainer.TopRow;
-                                notesContainer.RightColumn = ((rowSplitBottom != -1) && (vzs[0].Index == rowSplit)) ? rowSplitBottom : notesContainer.RightColumn;
-                                notesContainer.BottomRow = ((num23 != -1) && (wns[0].Origin == columnSplit)) ? num23 : notesContainer.BottomRow;
+                                notesContainer.LeftColumn = ((rowSplit != -1) && (vzs.Count > 0) && (vzs[0].Index == rowSplit)) ? rowSplit : notesContainer.LeftColumn;
+                                notesContainer.TopRow = ((columnSplit != -1) && (wns.Count > 0) && (wns[0].Origin == columnSplit)) ? columnSplit : notesContainer.TopRow;
+                                notesContainer.RightColumn = ((rowSplitBottom != -1) && (vzs.Count > 0) && (vzs[0].Index == rowSplit)) ? rowSplitBottom : notesContainer.RightColumn;
+                                notesContainer.BottomRow = ((num23 != -1) && (wns.Count > 0) && (wns[0].Origin == columnSplit)) ? num23 : notesContainer.BottomRow;
                                 if (pdfgfx != null)
                                 {
                                     notesContainer.Print(pdfgfx, rectangle3, printingZoomFactor);

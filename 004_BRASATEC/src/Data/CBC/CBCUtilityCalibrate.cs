@@ -160,7 +160,8 @@ namespace BRASATEC.Data.CBC
                         adCalibratedUtilities[i] = resp.Utilities[i] * iScalingScale;
                         // The offset is split evenly across attributes so that a concept, which
                         // sums one level per attribute, gains the whole offset; e.g. offset 3 with
-                        // 3 attributes adds 1 per utility.
+                        // 3 attributes adds 1 per utility. Interaction cells, which a concept sums
+                        // in addition, get no share.
                         if (i < iMainEnd || i >= iInterEnd)
                             adCalibratedUtilities[i] += iScalingOffset / iNumAttributes;
                     }

@@ -1274,13 +1274,14 @@ namespace FarPoint.Web.Spread.Model
                     for (i = 0; i < length && loadindexes[i] < MAX_UNPACKED_LENGTH; i++) ;
 
                     // optimized packing (binary search on non-int would be less efficient)
-                    ResizeArray(i > 0 ? loadindexes[i-1] + 1 : 0);
-                    // mnused is set to the highest loaded index plus one.
+                    // The used length, and so mnused, is the highest loaded index plus one.
+                    int usedLength = i > 0 ? loadindexes[i-1] + 1 : 0;
+                    ResizeArray(usedLength);
                     for (int j = 0; j < i; j++)
                         marray[loadindexes[j]] = loadpacked[j];
 
                     mnelements_array = i; 
-                    mnused = i > 0 ? loadindexes[i-1] + 1 : 0;
+                    mnused = usedLength;
                 
                     if (i < length)
                     {

@@ -947,6 +947,15 @@ namespace FarPoint.Web.Spread
 
         #region CreatePrintRowHeaderCellLayoutModel
         /// <summary>
+        /// The zoomed height a row takes in a row-header span: measured or set depending on
+        /// BestFitRows, and 0 for a hidden row, as the viewport gives it.
+        /// </summary>
+        private int GetPrintSpanRowHeight(SheetView sheetView, Graphics g, int row, float factorZoom)
+        {
+            return sheetView.GetRowVisible(row) ? System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, row) : sheetView.GetRowHeight(row)) * factorZoom) : 0;
+        }
+
+        /// <summary>
         /// Lays out the row-header spans that touch the placed rows and columns. When the column
         /// footer prints on this page, it also adds one cell across all row-header columns, beside
         /// the footer rows.
@@ -1002,11 +1011,11 @@ namespace FarPoint.Web.Spread
                                 // Span offsets use the same row heights as the viewport, measured
                                 // or set depending on BestFitRows, so the header cells line up
                                 // with the data rows.
-                                viewY -= sheetView.GetRowVisible(j) ? System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, j) : sheetView.GetRowHeight(j)) * factorZoom) : 0;
+                                viewY -= GetPrintSpanRowHeight(sheetView, g, j, factorZoom);
                             }
                             for (int j = rowStart; j < mr.Row; j++)
                             {
-                                viewY += sheetView.GetRowVisible(j) ? System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, j) : sheetView.GetRowHeight(j)) * factorZoom) : 0;
+                                viewY += GetPrintSpanRowHeight(sheetView, g, j, factorZoom);
                             }
                             for (int j = mr.Column; j < mr.Column + mr.ColumnCount && j < sheetView.RowHeader.ColumnCount; j++)
                             {
@@ -1015,7 +1024,7 @@ namespace FarPoint.Web.Spread
                             }
                             for (int j = mr.Row; j < mr.Row + mr.RowCount && j < sheetView.RowCount; j++)
                             {
-                                top += sheetView.GetRowVisible(j) ? System.Convert.ToInt32(((sheetView.PrintInfo.BestFitRows) ? GetPreferredPrintRowHeight(sheetView, g, j) : sheetView.GetRowHeight(j)) * factorZoom) : 0;
+                                top += GetPrintSpanRowHeight(sheetView, g, j, factorZoom);
                             }
 
                             // A span reaching past PrintInfo.row2 is cut to end there. For

@@ -82,14 +82,8 @@ internal class BoundedMaskedTextBox
 		bool _isValid = false;
 		float val = 0;
 		// Equals is used rather than ==, because NaN == NaN is always false.
-		if (!float.TryParse(this.Text, out val) || (val.Equals(Single.NaN)))
-		{
-			if (string.IsNullOrEmpty(this.StoredText))
-			{
-				return false;
-			}
-		}
-		else
+		// Text that does not parse is rejected; OnValidating puts StoredText back.
+		if (float.TryParse(this.Text, out val) && !val.Equals(Single.NaN))
 		{
 			if (!this._checkMax || this._isInMax_f(val))
 			{
@@ -110,14 +104,7 @@ internal class BoundedMaskedTextBox
 	{
 		bool _isValid = false;
 		double val = 0;
-		if (!double.TryParse(this.Text, out val) || (val.Equals(Double.NaN)))
-		{
-			if (string.IsNullOrEmpty(this.StoredText))
-			{
-				return false;
-			}
-		}
-		else
+		if (double.TryParse(this.Text, out val) && !val.Equals(Double.NaN))
 		{
 			if (!this._checkMax || this._isInMax_d(val))
 			{
@@ -138,14 +125,7 @@ internal class BoundedMaskedTextBox
 	{
 		bool _isValid = false;
 		int val = 0;
-		if (!int.TryParse(this.Text, out val))
-		{
-			if (string.IsNullOrEmpty(this.StoredText))
-			{
-				return false;
-			}
-		}
-		else
+		if (int.TryParse(this.Text, out val))
 		{
 			if (!this._checkMax || this._isInMax_i(val))
 			{

@@ -40,19 +40,17 @@ internal class DashedFocusIndicatorRenderer : FarPoint.Win.Spread.MarqueeFocusIn
 
     public override void Paint(Graphics g, int x, int y, int width, int height, bool left, bool top, bool right, bool bottom)
     {
-        // A zero width or height would throw in DivRem, so such cells are skipped first.
-        if (width <= 0 || height <= 0)
-            return;
-        int remainder;
-        System.Math.DivRem(this.step, width, out remainder);
-        // Horizontal edges shift by step modulo width; step 7 and width 5 gives offset 3.
-        float dashOffset = width - remainder;
-
-        System.Math.DivRem(this.step, height, out remainder);
-        float dashOffsetTop = height - remainder;
-
+        // A zero width or height would throw in DivRem, so such cells are skipped before it.
         if (width > 0 && height > 0)
         {
+            int remainder;
+            System.Math.DivRem(this.step, width, out remainder);
+            // Horizontal edges shift by step modulo width; step 7 and width 5 gives offset 3.
+            float dashOffset = width - remainder;
+
+            System.Math.DivRem(this.step, height, out remainder);
+            float dashOffsetTop = height - remainder;
+
             // Thickness is clamped to the smaller side so a tiny cell does not get a border wider
             // than itself.
             int thickness1 = System.Math.Min(this.thickness, System.Math.Min(width, height));

@@ -647,7 +647,6 @@ namespace FarPoint.Win.Spread.Model
 				// flags.
 				if (row == -1)
 				{
-					result = column - 1;
 					result = columnFormulas2.GetPreviousNonNull(column);
 					return result;
 				}

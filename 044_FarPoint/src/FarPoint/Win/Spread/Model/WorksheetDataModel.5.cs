@@ -163,7 +163,6 @@ namespace FarPoint.Win.Spread.Model
 				
 				if(row==-1)
 				{
-					previousNonEmptyColumnInRow = column-1;
 					previousNonEmptyColumnInRow = columnFormulas.PreviousNonEmptyIndex(column);
 				}
 				else if (0 <= row && row < RowCount && -1 <= column && column < ColumnCount)

@@ -1004,12 +1004,14 @@ namespace FarPoint.Win.Spread.Model
             }
         }
 
+        // Names ContainsSubtotalFunction is following at the moment, so a name that refers back
+        // to itself is not followed again.
+        private System.Collections.Generic.HashSet<string> subtotalNames;
+
         /// <summary>
         /// Reports whether the expression uses a subtotal function anywhere, including inside names
         /// it refers to. References and constants always give false.
         /// </summary>
-        private System.Collections.Generic.HashSet<string> subtotalNames;
-
         bool ContainsSubtotalFunction(FarPoint.CalcEngine.Expression expression)
         {
             bool result = false;

@@ -347,13 +347,12 @@ namespace FarPoint.Win.Spread
               /// </summary>
               internal virtual void ExpandsInternal(int index, bool isRowGroup, bool expand, bool bRaisEvents)
               {
-                  ArrayList arrRanges = null;
                   ArrayList arrGroups = null;
 
                   // The affected groups are captured before the list changes, because
                   // GetRelatedRangeGroups compares the group states with the target state.
                   if (bRaisEvents)
-                      arrGroups = GetRelatedRangeGroups(index, 1, isRowGroup, expand, out arrRanges);
+                      arrGroups = GetRelatedRangeGroups(index, 1, isRowGroup, expand);
 
                   SortedList list = isRowGroup ? rowCollapsedIndexes : colCollapsedIndexes;
                   bool modified = false;
@@ -397,13 +396,9 @@ namespace FarPoint.Win.Spread
               /// <param name="rowCount">The number of indexes.</param>
               /// <param name="isRowGroup">True for row groups, false for column groups.</param>
               /// <param name="expand">True to expand, false to collapse.</param>
-              /// <param name="rowRanges">Receives the collapsed state of each index before the change.</param>
               /// <returns>The affected range groups.</returns>
-              private ArrayList GetRelatedRangeGroups(int curIndex,int rowCount,bool isRowGroup,bool expand, out ArrayList rowRanges)
+              private ArrayList GetRelatedRangeGroups(int curIndex,int rowCount,bool isRowGroup,bool expand)
               {
-                  // The collapsed flags are snapshotted first, so that GetIndexChanged can later
-                  // report which indexes actually flipped.
-                  rowRanges = GetIndexStates(curIndex, curIndex + rowCount - 1, isRowGroup);
                   int groupLevel = GetGroupLevels(isRowGroup);
                   int toIndex = curIndex + rowCount;
                   
@@ -457,10 +452,9 @@ namespace FarPoint.Win.Spread
               /// </summary>
               internal virtual void ExpandsInternal(int startIndex, int count, bool isRowGroup, bool expand, bool bRaiseEvents)
               {
-                  ArrayList range = null;
                   ArrayList arrGroups = null;
                   if (bRaiseEvents)
-                      arrGroups = GetRelatedRangeGroups(startIndex, count, isRowGroup, expand, out range);
+                      arrGroups = GetRelatedRangeGroups(startIndex, count, isRowGroup, expand);
 
                   // The caller's SuppressUpdates value is saved and restored, not forced to false.
                   // A caller that is already suppressing, such as MoveInternal, therefore stays

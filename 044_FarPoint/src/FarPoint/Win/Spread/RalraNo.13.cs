@@ -496,21 +496,14 @@ namespace FarPoint.Win.Spread
                             }
                         }
                     }
-                    // The status bar must be refreshed on the UI thread, so calls from another thread
-                    // are marshalled through Invoke.
                     if (SheetViewDefaults)
                     {
-                        if (InvokeRequired)
-                        {
-                            Invoke(new Action(m_od));
-                        }
-                        else
-                        {
-                            statusBar.m_d();
-                        }
+                        statusBar.m_d();
                     }
                     Invalidate();
                 };
+                // The sheet sync, the status bar and the repaint must run on the UI thread, so
+                // calls from another thread are marshalled through Invoke.
                 if (InvokeRequired)
                 {
                     Invoke(afterOpen);

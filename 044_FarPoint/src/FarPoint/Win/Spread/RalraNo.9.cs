@@ -682,17 +682,7 @@ namespace FarPoint.Win.Spread
 						}
 						if (num2 == -1)
 						{
-							IsPrinting = false;
-							LayoutCache.OverrideVisible = null;
-							LayoutCache.DefaultPaperSize = null;
-							LayoutCache.DefaultPaperSource = null;
-							LayoutCache.CurrentPageIndex = (LayoutCache.CurrentSheetIndex = -2);
-							if (printDocument != null && !isInitialized)
-							{
-								m_fi();
-								printDocument.Dispose();
-								printDocument = null;
-							}
+							EndPrintJob();
 							return num2;
 						}
 						num += num2;
@@ -703,19 +693,7 @@ namespace FarPoint.Win.Spread
 					sheetView.ResetPrintState();
 				}
 			}
-			// Shared print state is reset so the next job starts with the PrintType range and
-			// default paper.
-			IsPrinting = false;
-			LayoutCache.OverrideVisible = null;
-			LayoutCache.DefaultPaperSize = null;
-			LayoutCache.DefaultPaperSource = null;
-			LayoutCache.CurrentPageIndex = (LayoutCache.CurrentSheetIndex = -2);
-			if (printDocument != null && !isInitialized)
-			{
-				m_fi();
-				printDocument.Dispose();
-				printDocument = null;
-			}
+			EndPrintJob();
 			// Combined PDFs are written only here, after every sheet has been rendered.
 			if (flag2)
 			{
@@ -729,6 +707,25 @@ namespace FarPoint.Win.Spread
 				}
 			}
 			return num;
+		}
+
+		/// <summary>
+		/// Shared print state is reset so the next job starts with the PrintType range and
+		/// default paper. Runs at the end of every print job, also one that a sheet ended with -1.
+		/// </summary>
+		private void EndPrintJob()
+		{
+			IsPrinting = false;
+			LayoutCache.OverrideVisible = null;
+			LayoutCache.DefaultPaperSize = null;
+			LayoutCache.DefaultPaperSource = null;
+			LayoutCache.CurrentPageIndex = (LayoutCache.CurrentSheetIndex = -2);
+			if (printDocument != null && !isInitialized)
+			{
+				m_fi();
+				printDocument.Dispose();
+				printDocument = null;
+			}
 		}
 
 		/// <summary>

@@ -266,10 +266,8 @@ namespace FarPoint.Win.Spread
                             alreadyPageBreak = true;
                             break;
                         }
-                        // fromCache is true only when the height was just measured and stored.
                         // Cached values hold the row height alone, as in the main loop, so the
                         // preview height is added on every pass.
-                        bool fromCache = false;
                         if (sheetView.PrintInfo.BestFitRows)
                         {
                             object ht = d[y];
@@ -281,7 +279,6 @@ namespace FarPoint.Win.Spread
                             {
                                 rowHeight = sheetView.GetRowVisible(y) ? sheetView.CalcPreferredRowHeight(context, y, bestFit) * printScale : 0;
                                 d[y] = rowHeight;
-                                fromCache = true;
                             }
                         }
                         else

@@ -70,10 +70,10 @@ namespace FarPoint.Win.Spread.CellType
             {
                 obj.BackgroundImage = (Picture)BackgroundImage.Clone();
             }
-            // base.Clone gives a shallow copy, so the link and area arrays are copied here and
-            // the clone no longer shares them with this instance.
+            // base.Clone gives a shallow copy, so the clone gets its own link array and a new
+            // area array, which the loop below fills; it no longer shares them with this instance.
             obj.mlinks = mlinks == null ? null : (string[])mlinks.Clone();
-            obj.mlinkAreas = mlinkAreas == null ? null : (LinkArea[])mlinkAreas.Clone();
+            obj.mlinkAreas = new LinkArea[mlinkAreas.Length];
             for (int i = 0; i < mlinkAreas.Length; i++)
             {
                 if (!mlinkAreas[i].IsEmpty)

@@ -129,7 +129,6 @@ namespace FarPoint.Win.Spread.Model
                 if (dataView != null)
                 {
                     int dataSourceNext = this.NextNonEmptyDataSourceRow(row);
-                    modelNext = -1;
                     // Walks the data-source rows, skipping DBNull cells. The walk stops without a
                     // match on an unmapped column, a row outside the view, or an exception, and
                     // the exception case discards the candidate row.

@@ -114,7 +114,7 @@ public class NameBox : System.Windows.Forms.ComboBox
                 if (childs != null)
                 {
                     // When several children of a group or chart are selected, no single name
-                    // applies. An empty child array would fail at index 0.
+                    // applies. An empty child array leaves the group itself selected.
                     if (childs.Length > 1)
                         selectedShape = null;
                     else if (childs.Length == 1)

@@ -556,8 +556,8 @@ namespace FarPoint.Win.Spread
                     found = true;
                     int index = allSkins.IndexOf(displaySkin);
 
-                    // Indexes below indexOffset are "(none)" or predefined; the rest are mapped
-                    // into the saved list by subtracting indexOffset.
+                    // Indexes below indexOffset are "(none)" or predefined; the rest are found
+                    // in the saved list by name, because that list is sorted.
                     if (index < indexOffset)
                     {
                         this.listBoxPredefined.SelectedIndex = index;

@@ -363,11 +363,11 @@ namespace FarPoint.Win.Spread
                         graphics = Graphics.FromHwnd(IntPtr.Zero);
                         try
                         {
-                            bool ownsFont = false;
+                            // The font belongs to the header style or the control, so it is only
+                            // measured here, never disposed.
                             Font font = this.ColumnHeaderStyleModel.GetCompositeInfo(0, 0, -1, null).Font;
                             if (font == null)
                             {
-                                ownsFont = false;
                                 if (this.spreadViews.Count > 0)
                                 {
                                     font = ((SpreadView)this.spreadViews[0]).Owner.Font;
@@ -430,10 +430,6 @@ namespace FarPoint.Win.Spread
                                     column -= this.FrozenRowCount2;
                                 }
                                 this.ColumnAxisModel.SetSize(column, Convert.ToInt32(width));
-                            }
-                            if (ownsFont && font != null)
-                            {
-                                font.Dispose();
                             }
                         }
                         catch

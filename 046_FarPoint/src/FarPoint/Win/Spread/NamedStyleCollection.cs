@@ -644,12 +644,12 @@ namespace FarPoint.Win.Spread
                             newIndex = IndexOfName(value.Name);
                             if (newIndex != index)
                             {
-                                // Moving a name onto a different slot is refused when index is the
-                                // last slot, since removing the other entry would leave index past
-                                // the end.
-                                if (newIndex != -1 && index >= Count - 1) throw new IndexOutOfRangeException();
                                 if (newIndex != -1)
                                 {
+                                    // Moving a name onto a different slot is refused when index is the
+                                    // last slot, since removing the other entry would leave index past
+                                    // the end.
+                                    if (index >= Count - 1) throw new IndexOutOfRangeException();
                                     RemoveAt(newIndex);
                                 }
                             }

@@ -530,9 +530,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
         }
         private void OnDialogSizeChanged(object sender, EventArgs e)
         {
-            // One symbol column is 30 pixels wide, and 20 pixels are kept back for the vertical
-            // scroll bar. A width of 476 gives 15 columns. The grid is rebuilt only when this
-            // count changes.
+            // One symbol column is 30 pixels wide times the DPI scale factor, as the columns are
+            // sized, and 20 pixels are kept back for the vertical scroll bar. At scale 1 a width
+            // of 476 gives 15 columns. The grid is rebuilt only when this count changes.
             this._columnCount = (this.dataGridViewSymbolTable.Width - 20) / (int)(30f * this._scaleFactor);
             if (this._columnCount != this._lastColumnCount)
             {

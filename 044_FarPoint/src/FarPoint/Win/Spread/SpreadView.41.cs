@@ -100,7 +100,7 @@ namespace FarPoint.Win.Spread
                         // pending, or when the span's p_e is 2 and its own rectangle (p_l, p_m,
                         // p_p, p_q) meets the clip. The same test is repeated for bands after
                         // scrolling has started.
-                        if (!band.Intersects(clipRect) && (span == null || (span.p_e != 2 && !pendingSpans.Contains(span)) || (span.p_e == 2 && !clipRect.IntersectsWith(new Rectangle(span.p_l, span.p_m, span.p_p, span.p_q)))))
+                        if (!band.Intersects(clipRect) && (span == null || (span.p_e != 2 && (pendingSpans == null || !pendingSpans.Contains(span))) || (span.p_e == 2 && !clipRect.IntersectsWith(new Rectangle(span.p_l, span.p_m, span.p_p, span.p_q)))))
                             continue;
 
                         // These record, in band-list positions, the first and last bands that
@@ -115,7 +115,7 @@ namespace FarPoint.Win.Spread
                         if ((rowSegment.Size == 0 || band.Size == 0) && span == null)
                             continue;
                     }
-                    else if ((!band.Intersects(clipRect) || rowSegment.Size == 0 || band.Size == 0) && (span == null || (span.p_e != 2 && !pendingSpans.Contains(span)) || (span.p_e == 2 && !clipRect.IntersectsWith(new Rectangle(span.p_l, span.p_m, span.p_p, span.p_q)))))
+                    else if ((!band.Intersects(clipRect) || rowSegment.Size == 0 || band.Size == 0) && (span == null || (span.p_e != 2 && (pendingSpans == null || !pendingSpans.Contains(span))) || (span.p_e == 2 && !clipRect.IntersectsWith(new Rectangle(span.p_l, span.p_m, span.p_p, span.p_q)))))
                         continue;
                 }
 
@@ -513,7 +513,11 @@ namespace FarPoint.Win.Spread
                                 // A state that should not paint is still kept in states so the run
                                 // passes can find it, but it gets no background.
                                 if (!shouldPaint)
+                                {
+                                    if (savedState != null)
+                                        graphics.Restore(savedState);
                                     continue;
+                                }
 
                                 if (paintDirect)
                                 {
@@ -531,7 +535,7 @@ namespace FarPoint.Win.Spread
                     else
                     {
                         CellPaintState runState = CreateCellRenderState(context, false, isScrollable, graphics, rowViewport, columnViewport, layout, rowSegment, band, span, sheet, rightToLeft, spread, hasFocus, rowOffset, columnOffset, rowBands, groupIndent, visualStyles, zoom, columns, spanVisible, activeColumn, activeRow, appearance, ref cfResult, paintOverflow, rowIndex, columnIndex, ref cellX, ref cellY, ref cellWidth, ref cellHeight, operationMode, selectionModel, clipLeft, clipTop, clipRight, clipBottom, gridWidth, gridHeight, gridInset, border, isPrinting, isPrintPreview, isTrailingEdge, isLeadingEdge, padLeft, padRight, padTop, isRunEnd, value, modelRow, modelColumn, valueFlag, rendererSettings, isSpanOverflow, spanStartsHere, spanEndsHere, out shouldPaint, clippedToViewport);
-                        states.Add(column, runState);
+                        states[column] = runState;
                         if (shouldPaint)
                         {
                             if (paintDirect)
@@ -1029,6 +1033,7 @@ namespace FarPoint.Win.Spread
 
                         cellAppearance.HorizontalAlignment = ResolveHorizontalAlignment(cellAppearance, cellValue, ref format);
                         cellValue = FormatCellValue(cellValue, ref format, sheet.Worksheet);
+                        state.tag = cellValue;
                     }
 
                     PaintCellContent(context, renderer, isEnabled, selectionStyle, spread, drawSelection, leading, trailing, contentRect, rightToLeft, isPrinting, state);

@@ -54,6 +54,7 @@ public partial class SpreadView
         // appears in one pane only.
         if ((bRowPinned && paintStartRowIndex != -1) || (!bRowPinned && activeRow >= sheet.FrozenRowCount && paintStartRowIndex == -1))
         {
+          g.Restore(state);
           return;
         }
 
@@ -64,6 +65,7 @@ public partial class SpreadView
         // Same one-pane rule as for rows, using pinned columns and FrozenColumnCount.
         if ((bColumnPinned && paintStartColumnIndex != -1) || (!bColumnPinned && activeCol >= sheet.FrozenColumnCount && paintStartColumnIndex == -1))
         {
+          g.Restore(state);
           return;
         }
 

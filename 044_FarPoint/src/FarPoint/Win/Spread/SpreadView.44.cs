@@ -876,6 +876,7 @@ namespace FarPoint.Win.Spread
 			if(this.PendingFilterColumn != colIndex || this.FilterRangeStart > rowIndex || rowIndex > this.FilterRangeEnd)
 			{
 				this.isAutoCompleteStale = true;
+				this.PendingFilterColumn = -1;
                 if (this.autoCompleteCache != null)
                 {
                     this.autoCompleteCache.Clear();
@@ -1085,12 +1086,18 @@ namespace FarPoint.Win.Spread
 							// undone and no state change is raised.
 							if (!this.StopCellEditing())
 							{
-								this.modelessFormDepth-=1;
+								if (bOld)
+								{
+									this.modelessFormDepth-=1;
+								}
 								return;
 							}
 							if (!this.StopFilterBarEditing())
 							{
-								this.modelessFormDepth-=1;
+								if (bOld)
+								{
+									this.modelessFormDepth-=1;
+								}
 								return;
 							}
 

@@ -1016,8 +1016,8 @@ namespace FarPoint.Win.Spread
                     viewport.GetSmallestBand(true);
                 if (expandedRangeColumn != null)
                 {
-                    // Unlike the row version, this test uses range.End + 1 for both edges.
-                    if (range.End + 1 >= expandedRangeColumn.Index)
+                    // As in the row version, the test uses the neighbour column on the edge being considered.
+                    if ((consideringFirstColumnRange && endColumnIndexInDisplay >= expandedRangeColumn.Index) || (!consideringFirstColumnRange && endColumnIndexInDisplay <= expandedRangeColumn.Index))
                     {
                         hitTestInfoCoordinate = !(this.IsLeftToRight() ^ consideringFirstColumnRange) ? 
                             expandedRangeColumn.Start + expandedRangeColumn.Size : 

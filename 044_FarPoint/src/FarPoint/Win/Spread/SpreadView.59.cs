@@ -304,8 +304,13 @@ namespace FarPoint.Win.Spread {
 									success = UndoManager.Execute(editCommands);
 								}
 							}
-						} catch {
+						} catch (Exception ex) {
 							success = false;
+							EditError editError = formulaEditingStr != null ? EditError.InvalidCellFormula : EditError.InvalidCellValue;
+							if (!spreadControl.RaiseEditError(this, true, editError, ActiveRow, ActiveColumn,
+									global::ResourceHolder.Resources.GetString(formulaEditingStr != null ? "EditError.InvalidFormula" : "EditError.InvalidCellValue"), ex, false)) {
+								spreadControl.ShowEditErrorMessage(this, editError, ActiveRow, ActiveColumn);
+							}
 						}
 					} else if (formulaEditingStr != null) {
 						try {

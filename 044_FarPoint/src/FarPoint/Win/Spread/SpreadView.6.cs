@@ -975,7 +975,7 @@ namespace FarPoint.Win.Spread
 			}
 			set
 			{
-				if (this.Parent == null)
+				if (this.Parent == null && this.spreadControl != null && this.spreadControl.Workbook != null)
 					((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).ActiveSheetIndex = value;
 				else
 					this.activeSheetIndex = value;

@@ -220,13 +220,13 @@ namespace FarPoint.Win.Spread
                 // change, and the caller then clears undo history.
                 int row = sheet.GetModelRowFromViewRow(ActiveRow);
                 int col = sheet.GetModelColumnFromViewColumn(ActiveColumn);
-                object oldValue = sheet.ValidationsInternal.Results != null ? sheet.ValidationsInternal.Results[ActiveRow, ActiveColumn] : null;
+                object oldValue = sheet.ValidationsInternal.Results != null ? sheet.ValidationsInternal.Results[row, col] : null;
                 // Validation is given the stored cell value and the editor's current value,
                 // resolved the same way a commit would resolve it, so rules see what would be
-                // written. Row and column are mapped to model indexes for the check, while Results
-                // is read with view indexes.
+                // written. Row and column are mapped to model indexes for the check, and Results
+                // is read with the same model indexes.
                 bool passed = sheet.ValidationsInternal.ValidateValue(row, col, true, ValidateReasons.CellValidating, sheet.GetValue(ActiveRow, ActiveColumn), ResolveEditValue(GetEditorCellValue(activeEditor, editorControl, ActiveRow, ActiveColumn)), out context, flags);
-                object newValue = sheet.ValidationsInternal.Results != null ? sheet.ValidationsInternal.Results[ActiveRow, ActiveColumn] : null;
+                object newValue = sheet.ValidationsInternal.Results != null ? sheet.ValidationsInternal.Results[row, col] : null;
                 if (oldValue != newValue)
                 {
                     valueChanged = true;

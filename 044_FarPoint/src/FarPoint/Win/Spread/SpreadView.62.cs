@@ -128,7 +128,7 @@ namespace FarPoint.Win.Spread
                                             // The left column is only partly visible, and the
                                             // target still overflows. Stepping one column right
                                             // lets the target fit entirely.
-                                            if (leftOffset > 0 && column - 1 == viewportLeftColumn && offset < -(DoubleMath.CeilToInt(sv.GetColumnWidth(column) * maxFactor * ScaleDimensionX) - leftOffset))
+                                            if (leftOffset > 0 && column - 1 == viewportLeftColumn && offset < -(DoubleMath.CeilToInt(sv.GetColumnWidth(viewportLeftColumn) * maxFactor * ScaleDimensionX) - leftOffset))
                                             {
                                                 column++;
                                                 break;

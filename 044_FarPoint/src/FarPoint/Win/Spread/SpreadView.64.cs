@@ -158,8 +158,8 @@ namespace FarPoint.Win.Spread
                             {
                                 UndoManager.PerformUndoAction(((FarPoint.Win.Spread.UndoRedo.UndoAction)action).Clone());
                             }
-
-                            action.PerformAction(this);
+                            else
+                                action.PerformAction(this);
                         }
                         return true;
                     }

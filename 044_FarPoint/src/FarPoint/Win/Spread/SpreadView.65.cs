@@ -981,6 +981,7 @@ namespace FarPoint.Win.Spread
                             else
                             {
                                 CancelColumnResizing();
+                                return;
                             }
                         }
                     }

@@ -174,6 +174,8 @@ namespace FarPoint.Win.Spread
 			do
 			{
 				flag = false;
+				spannedRowCount = Math.Max(spannedRowCount, num3);
+				spannedColumnCount2 = Math.Max(spannedColumnCount2, num4);
 				for (int i = num; i < num + spannedRowCount; i++)
 				{
 					for (int j = num2; j < num2 + spannedColumnCount2; j++)

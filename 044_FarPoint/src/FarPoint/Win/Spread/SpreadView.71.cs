@@ -202,8 +202,8 @@ namespace FarPoint.Win.Spread
 
                 CellRange span = sheet.ColumnHeaderSpanModel.Find(row, column);
                 // When the hit lies inside a header span, the action is moved to the span's anchor
-                // cell. A span whose anchor is on the same row keeps the hit row and column.
-                if (span != null && span.Row != row)
+                // cell, both when it spans several rows and when it spans several columns.
+                if (span != null && (span.Row != row || span.Column != column))
                 {
                     row = span.Row;
                     column = span.Column;

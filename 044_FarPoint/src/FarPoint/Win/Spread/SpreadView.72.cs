@@ -568,7 +568,7 @@ namespace FarPoint.Win.Spread
                 // An editor still open for ordinary editing must close before the selection moves,
                 // and a refusal cancels the press. While a formula is picking a reference, the
                 // editor is kept open.
-                if (formulaTextBox != null && !formulaTextBox.IsReferenceInsertPoint && !StopCellEditing())
+                if ((formulaTextBox == null || !formulaTextBox.IsReferenceInsertPoint) && !StopCellEditing())
                 {
                     return;
                 }

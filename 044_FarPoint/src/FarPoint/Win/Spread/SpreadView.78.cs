@@ -290,6 +290,9 @@ namespace FarPoint.Win.Spread
 				l_bl.p_f = System.Drawing.StringAlignment.Near;
 
 				SheetView sv = GetSheetView();
+				l_bl.p_a = sv != null ? (int)(e * sv.ScaleDimensionX) : e;
+				if (sv != null)
+					l_bl.p_c = sv.ScaleDimensionX;
 
 				// Note styling applies only when a view row and column are given (both 0 or more)
 				// and the sheet has notes; colours equal to the system tip defaults or transparent
@@ -341,10 +344,6 @@ namespace FarPoint.Win.Spread
 					}
 				}
 
-				// This width scaling overwrites the note width set above and runs when the sheet
-				// view is null too.
-				l_bl.p_a = (int)(e * sv.ScaleDimensionX);
-				l_bl.p_c = sv.ScaleDimensionX;
 				l_bl.Text = c;
 				l_bo = a;
 				// Height is measured again only when autosize is off and the text or the old

@@ -289,7 +289,7 @@ namespace FarPoint.Win.Spread
                                     }
                                     else
                                     {
-                                        groupX -= (102 * this.GroupbarColumnConnectLineWidth);
+                                        groupX -= (2 * this.GroupbarColumnConnectLineWidth);
                                     }
                                     // Groups nest through Rows[0]. A null there ends the walk with
                                     // the -2 result.

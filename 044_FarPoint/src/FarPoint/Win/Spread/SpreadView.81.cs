@@ -94,7 +94,7 @@ namespace FarPoint.Win.Spread
 							rootWorkbook.activeSpreadView.InvalidateRange(activesheetView.ActiveRowIndex, activesheetView.ActiveColumnIndex, 1, 1, true);
 						}
 					}
-					if (rootWorkbook.activeSpreadView.EditMode)
+					if (rootWorkbook.activeSpreadView != null && rootWorkbook.activeSpreadView.EditMode)
 					{
 						if (!rootWorkbook.activeSpreadView.StopCellEditing())
 							return;
@@ -199,14 +199,14 @@ namespace FarPoint.Win.Spread
 											break;
 									}
 								}
-								else if (e.Delta < 0)
-								{
-									view.ScrollViewportRightByWidth();
-								}
-								else
-								{
-									view.ScrollViewportLeftByWidth();
-								}
+							}
+							else if (e.Delta < 0)
+							{
+								view.ScrollViewportRightByWidth();
+							}
+							else
+							{
+								view.ScrollViewportLeftByWidth();
 							}
 						}
 					}

@@ -915,7 +915,7 @@ namespace FarPoint.Win.Spread
                             SheetSegment topViewport = GetRowSegmentByViewport(rowPane, args.Position.Y);
                             AxisBand leftViewport = GetColumnSegmentByViewport(columnPane, args.Position.X);
 
-                            if (topViewport != null && leftViewport != null && HasDrawingLayer && formulaTextBox.ReferenceTokenArray != null && formulaTextBox.ReferenceTokenArray.Length != 0)
+                            if (topViewport != null && leftViewport != null && HasDrawingLayer && formulaTextBox != null && formulaTextBox.ReferenceTokenArray != null && formulaTextBox.ReferenceTokenArray.Length != 0)
                             {
                                 foreach (FormulaReference helper in formulaTextBox.ReferenceTokenArray)
                                 {

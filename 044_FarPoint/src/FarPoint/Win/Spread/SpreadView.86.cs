@@ -502,7 +502,7 @@ namespace FarPoint.Win.Spread
                             GeneralEditor ge = editorControl as GeneralEditor;
                             // The editor is marked clean so that ending the edit does not write
                             // the displayed value back over the new totals formula.
-                            activeEditor.SetEditorValue(view.GetValue(tv.TotalRowIndex, col));
+                            activeEditor.SetEditorValue(view.GetValue(tv.TotalRowIndex, view.ActiveColumnIndex));
                             ge.SetDirty(false);
                             ge.EditorTextBox.Modified = false;
                         }

@@ -250,7 +250,7 @@ namespace FarPoint.Win.Spread
             // formula text box.
             FormulaReference[] references = model.ContainsFocus
                 ? model.References
-                : ownerEditor.ShouldCommit(false)
+                : ownerEditor == null || ownerEditor.ShouldCommit(false)
                     ? this.FormulaTextBox.TokenizeFormula(origString, spreadControl)
                     : null;
 

@@ -567,12 +567,12 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Like ResetInputMaps, but each built map is deep-copied. Later edits to this view's maps
         /// then do not reach the defaults built here. spreadControl is read for LegacyBehaviors
-        /// without the null check used one line above.
+        /// with the same null check used one line above.
         /// </summary>
         internal void ResetInputMapsWithDefaults(SpreadView.SetInputMapOption option)
         {
             bool useKEHomeEnd = this.spreadControl != null && this.spreadControl.UsesExcelKeyboardShortcuts;
-            bool legacyDefaults = ((this.spreadControl.LegacyBehaviors & LegacyBehaviors.PropertyDefaults) != LegacyBehaviors.None);
+            bool legacyDefaults = this.spreadControl != null && ((this.spreadControl.LegacyBehaviors & LegacyBehaviors.PropertyDefaults) != LegacyBehaviors.None);
             // Legacy property defaults decide whether the shared parent is attached to the shape
             // chain.
             this.normalInputMap = CreateShapeInputMapChain(useKEHomeEnd, legacyDefaults).DeepCopy();

@@ -271,7 +271,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        int num30 = ToPixels(b.GetRowVisible(num2) ? (b.CalcPreferredRowHeight(a, num2, flag) * num8) : 0f);
+                        float num30 = b.GetRowVisible(num2) ? (b.CalcPreferredRowHeight(a, num2, flag) * num8) : 0f;
                         val = ToPixels(num30);
                     }
                     if (val > printableMaxHeight)

@@ -987,8 +987,12 @@ namespace FarPoint.Win.Spread
                                                     blocked = true;
                                                     break;
                                                 }
-                                                this.ApplyViewportToContainer(sheetView, rowViewport, columnViewport);
-                                                System.Windows.Forms.Control hitControl = sheetView.ControlContainer.GetControlAt(e.Location);
+                                                System.Windows.Forms.Control hitControl = null;
+                                                if (sheetView.ControlContainer != null)
+                                                {
+                                                    this.ApplyViewportToContainer(sheetView, rowViewport, columnViewport);
+                                                    hitControl = sheetView.ControlContainer.GetControlAt(e.Location);
+                                                }
                                                 if (hitControl != null)
                                                 {
                                                     hoveringType = ChartDataIndicatorHoveringType.None;
@@ -1025,6 +1029,10 @@ namespace FarPoint.Win.Spread
                                                 break;
                                             }
                                             rangeIndex++;
+                                        }
+                                        if ((hoveringType != ChartDataIndicatorHoveringType.None) || blocked)
+                                        {
+                                            break;
                                         }
                                     }
                                 }

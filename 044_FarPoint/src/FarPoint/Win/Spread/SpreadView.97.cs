@@ -169,7 +169,7 @@ namespace FarPoint.Win.Spread
                 {
                     return;
                 }
-                internalLink = address.StartsWith("spread://", StringComparison.OrdinalIgnoreCase);
+                internalLink = address[0] == '#' || address.StartsWith("spread://", StringComparison.OrdinalIgnoreCase);
             }
             if (string.IsNullOrEmpty(address))
             {

@@ -884,7 +884,7 @@ namespace FarPoint.Win.Spread
                         if (rLayout != null)
                         {
                             rLayout.PaintGridlines = false;
-                            v.PaintSheetSection(context, printTransparently, false, false);
+                            v.PaintSheetSection(context, false, printTransparently, false);
                         }
                     }
 

@@ -696,7 +696,7 @@ namespace FarPoint.Win.Spread
         [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ScrollWindow", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
         private static extern bool ScrollWindow(IntPtr hWnd, int dx, int dy, ref System.Drawing.Rectangle scrollRect, ref System.Drawing.Rectangle clipRect);
 
-        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ScrollWindow", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
+        [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "ScrollWindowEx", CharSet = System.Runtime.InteropServices.CharSet.Unicode)]
         private static extern bool ScrollWindowEx(IntPtr hWnd, int dx, int dy, ref System.Drawing.Rectangle scrollRect, ref System.Drawing.Rectangle clipRect, IntPtr updateRegion, ref System.Drawing.Rectangle updateRect, int flags);
 
         [System.Runtime.InteropServices.DllImport("user32.dll", EntryPoint = "SendMessage", CharSet = System.Runtime.InteropServices.CharSet.Auto)]
@@ -946,7 +946,7 @@ namespace FarPoint.Win.Spread
             {
                 column = navigator.NextColumn(worksheet, column);
 
-                if(hasPinned && column >= f)
+                if(hasPinned && column > f)
                 {
                     column = f;
                 }
@@ -1035,7 +1035,7 @@ namespace FarPoint.Win.Spread
 
                 // Crossing the frozen boundary while pinned rows exist moves the position to the
                 // boundary, so the pinned rows are visited next.
-                if (hasPinned && row>=f)
+                if (hasPinned && row>f)
                 {
                     row = f;
                 }

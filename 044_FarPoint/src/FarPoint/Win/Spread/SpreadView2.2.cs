@@ -26,7 +26,7 @@ namespace FarPoint.Win.Spread
             // Bail out when there is no sheet or indicator host, or while a modeless form is open,
             // so nothing is painted over a state the user cannot interact with.
             SheetView sheetView = GetSheetView();
-            if (sheetView == null || indicatorHost == null || this.HasSheetView() || this.IsModelessFormShowing)
+            if (sheetView == null || indicatorHost == null || chartIndicator == null || this.HasSheetView() || this.IsModelessFormShowing)
                 return;
 
             int vl = GetViewportLeftColumn(viewColumnIndex);
@@ -532,14 +532,14 @@ namespace FarPoint.Win.Spread
                     ((IBorder3)border).Paint(pdfGraphics, x + indentOffset, y, clipWidth - indentOffset, clipHeight, false);
                 // With visual styles changed the themed renderer already draws the frame, so the
                 // border is not drawn again.
-                if (!visualStylesChanged)
+                if (pdfGraphics == null && !visualStylesChanged)
                     border.Paint(g, x + indentOffset, y, clipWidth - indentOffset, clipHeight);
             }
             else
             {
                 if (pdfGraphics != null && border is IBorder3 && pdfGraphics != null)
                     ((IBorder3)border).Paint(pdfGraphics, x, y, clipWidth - indentOffset, clipHeight, true);
-                if (!visualStylesChanged)
+                if (pdfGraphics == null && !visualStylesChanged)
                     border.Paint(g, x, y, clipWidth - indentOffset, clipHeight);
                     
             }

@@ -463,7 +463,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Mirrors the row pane choice; the frozen and trailing flags again take
                     // priority over the drag modes.
-                    int num7 = (allowFrozenColumnResize ? 0 : (allowTrailingColumnResize ? (GetColumnViewportCount() - 1) : (isColumnSelecting ? selectingColumnPane : (IsLayoutSuspended ? cellSelectingColumnPane : (isDragDropping ? cachedRowOffset : (IsDragFilling ? DragAnchorColumn : (IsNoteVisible ? MouseDownViewport : ((isDragging2 || isFormulaActive || hasActiveRangeSelection || IsCornerDragging || IsCellDragging) ? ActiveRowPane : ((IsPointerBusy) ? GetActiveViewportInfo().ActiveColumnPane : ((isTableResizing) ? TableResizeStartColumn : (-1)))))))))));
+                    int num7 = (allowFrozenColumnResize ? 0 : (allowTrailingColumnResize ? (GetColumnViewportCount() - 1) : (isColumnSelecting ? selectingColumnPane : (IsLayoutSuspended ? cellSelectingColumnPane : (isDragDropping ? cachedRowOffset : (IsDragFilling ? DragAnchorColumn : (IsNoteVisible ? MouseDownViewport : ((isDragging2 || isFormulaActive || hasActiveRangeSelection || IsCornerDragging || IsCellDragging) ? formulaPressColumnPane : ((IsPointerBusy) ? GetActiveViewportInfo().ActiveColumnPane : ((isTableResizing) ? TableResizeStartColumn : (-1)))))))))));
                     num2 = num7;
                     int viewportX = GetViewportX(num7);
                     int viewportWidth = GetViewportWidth(num7, true);

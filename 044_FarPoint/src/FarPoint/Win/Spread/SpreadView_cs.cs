@@ -1009,16 +1009,16 @@ namespace FarPoint.Win.Spread {
                     }
                 }
                 SheetView tempSheetView = GetSheetView();
-                if (tempSheetView.DrawingContainer.ColumnPane != columnViewportIndex) {
+                if (tempSheetView.DrawingContainer != null && tempSheetView.DrawingContainer.ColumnPane != columnViewportIndex) {
                     tempSheetView.DrawingContainer.ColumnPane = columnViewportIndex;
                 }
-                if (tempSheetView.NotesContainer.ColumnPane != columnViewportIndex) {
+                if (tempSheetView.NotesContainer != null && tempSheetView.NotesContainer.ColumnPane != columnViewportIndex) {
                     tempSheetView.NotesContainer.ColumnPane = columnViewportIndex;
                 }
-                if (tempSheetView.DrawingContainer.RowPane != rowViewportIndex) {
+                if (tempSheetView.DrawingContainer != null && tempSheetView.DrawingContainer.RowPane != rowViewportIndex) {
                     tempSheetView.DrawingContainer.RowPane = rowViewportIndex;
                 }
-                if (tempSheetView.NotesContainer.RowPane != rowViewportIndex) {
+                if (tempSheetView.NotesContainer != null && tempSheetView.NotesContainer.RowPane != rowViewportIndex) {
                     tempSheetView.NotesContainer.RowPane = rowViewportIndex;
                 }
 

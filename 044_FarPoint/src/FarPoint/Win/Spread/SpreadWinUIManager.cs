@@ -915,8 +915,7 @@ namespace FarPoint.Win.Spread
       RalraNo ralraNo = sheetView.RalraNo;
       if ((invalidateCategory & ViewportResetCategories) != 0 && ralraNo != null && (ralraNo.UsesEnhancedBorderCollapse() && sheetView == ralraNo.ActiveSheet))
         sheetView.ClearViewportInfos();
-      // This runs before the null check on ralraNo below.
-      if ((invalidateCategory & FormulaBarCategory) != 0)
+      if ((invalidateCategory & FormulaBarCategory) != 0 && ralraNo != null)
         ralraNo.ActiveView2.RefreshFormulaReadOnly();
       if (ralraNo == null)
         return;
@@ -1514,8 +1513,7 @@ namespace FarPoint.Win.Spread
         sheetView = adapter.ActiveView;
       else if (worksheet is SubWorksheetAdapter subSheet)
         sheetView = subSheet.CurrentSheetView;
-      // Passes rowCount in both the row-count and column slots, with the column argument omitted.
-      sheetView?.GetFirstOwner()?.OnRangeAutoFiltered(sheetView, row, rowCount, rowCount, coulumnCount);
+      sheetView?.GetFirstOwner()?.OnRangeAutoFiltered(sheetView, row, rowCount, column, coulumnCount);
     }
 
     protected override void Execute(object sender, object data)

@@ -389,9 +389,12 @@ namespace FarPoint.Win.Spread
         public override bool Deserialize(System.Xml.XmlNodeReader r)
         {
             // Clears any existing gripper first, so a document without a Gripper element leaves
-            // the thumb with none. Base values such as ChangeType are not read here.
+            // the thumb with none. Base values such as ChangeType are read in the same pass.
             _gripper = null;
             bool skipRead = false;
+            bool bChangeType = false;
+            bool bChangeValue = false;
+            bool bVisible = false;
 
             while (skipRead || r.Read())
             {
@@ -412,10 +415,28 @@ namespace FarPoint.Win.Spread
                                 _gripper.Parent = this;
                             skipRead = true;
                         }
+                        else if (r.Name.Equals("ChangeType"))
+                            bChangeType = true;
+                        else if (r.Name.Equals("ChangeValue"))
+                            bChangeValue = true;
+                        else if (r.Name.Equals("Visible"))
+                            bVisible = true;
                         break;
                     case System.Xml.XmlNodeType.Text:
+                        if (bChangeType)
+                            ChangeType = (ChangeType)Serializer.DeserializeEnumValue(r.Value, typeof(ChangeType));
+                        else if (bChangeValue)
+                            ChangeValue = System.Xml.XmlConvert.ToInt32(r.Value);
+                        else if (bVisible)
+                            Visible = System.Xml.XmlConvert.ToBoolean(r.Value.ToLower(System.Globalization.CultureInfo.InvariantCulture));
                         break;
                     case System.Xml.XmlNodeType.EndElement:
+                        if (bChangeType && r.Name.Equals("ChangeType"))
+                            bChangeType = false;
+                        else if (bChangeValue && r.Name.Equals("ChangeValue"))
+                            bChangeValue = false;
+                        else if (bVisible && r.Name.Equals("Visible"))
+                            bVisible = false;
                         break;
                 }
             }

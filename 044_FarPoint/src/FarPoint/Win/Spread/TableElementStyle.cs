@@ -478,7 +478,7 @@ namespace FarPoint.Win.Spread
 			{
 				info.AddValue("FontStyle", FontStyle);
 			}
-			if (_strikeoutFontStyle != 0)
+			if (StrikeOut != 0)
 			{
 				info.AddValue("StrikeOut", StrikeOut);
 			}
@@ -490,7 +490,7 @@ namespace FarPoint.Win.Spread
 			{
 				info.AddValue("BackColor", BackColor.ToArgb());
 			}
-			if (!_foreColor.IsEmpty)
+			if (!ForeColor.IsEmpty)
 			{
 				info.AddValue("ForeColor", ForeColor.ToArgb());
 			}
@@ -870,14 +870,14 @@ namespace FarPoint.Win.Spread
 
 					// Uses the four-argument constructor when strikeout and underline are both
 					// NotSet, which that constructor fills in itself.
-					if (es._strikeoutFontStyle == 0 && es._underlineFontStyle == 0)
+					if (es.StrikeOut == 0 && es.Underline == 0)
 					{
 						return new InstanceDescriptor(es.GetType().GetConstructor(new Type[] { typeof(TableBorder), typeof(Color), typeof(Color), typeof(RegularBoldItalicFontStyle) }),
-							new object[] { es._border, es._backColor, es._foreColor, es._regularBoldItalicFontStyle }, true);
+							new object[] { es.Border, es.BackColor, es.ForeColor, es.FontStyle }, true);
 					}
 
 					return new InstanceDescriptor(es.GetType().GetConstructor(new Type[] { typeof(TableBorder), typeof(Color), typeof(Color), typeof(RegularBoldItalicFontStyle), typeof(StrikeoutFontStyle), typeof(UnderlineFontStyle) }),
-						new object[] { es._border, es._backColor, es._foreColor, es._regularBoldItalicFontStyle, es._strikeoutFontStyle, es._underlineFontStyle }, true);
+						new object[] { es.Border, es.BackColor, es.ForeColor, es.FontStyle, es.StrikeOut, es.Underline }, true);
 				}
 				return base.ConvertTo(context, culture, value, destinationType);
 			}

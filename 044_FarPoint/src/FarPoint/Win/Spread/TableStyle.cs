@@ -1042,159 +1042,159 @@ namespace FarPoint.Win.Spread
 			{
 				this._secondColumnStripe = tempTableElementStyle;
 				this._secondColumnStripSize = this.SecondColumnStripSize;
-				this.SecondColumnStripe.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.FirstRowStripe) != null)
 			{
 				this._firstRowStripe = tempTableElementStyle;
 				this._firstRowStripSize = this.FirstRowStripSize;
-				this.FirstRowStripe.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.SecondRowStripe) != null)
 			{
 				this._secondRowStripe = tempTableElementStyle;
 				this._secondRowStripSize = this.SecondRowStripSize;
-				this.SecondRowStripe.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.LastColumn) != null)
 			{
 				this._lastColumn = tempTableElementStyle;
-				this.LastColumn.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.FirstColumn) != null)
 			{
 				this._firstColumn = tempTableElementStyle;
-				this.FirstColumn.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.HeaderRow) != null)
 			{
 				this._headerRow = tempTableElementStyle;
-				this.HeaderRow.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.TotalRow) != null)
 			{
 				this._totalRow = tempTableElementStyle;
-				this.TotalRow.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.FirstHeaderCell) != null)
 			{
                 this._firstHeaderCell = tempTableElementStyle;
-				this.FirstHeaderCell.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.LastHeaderCell) != null)
 			{
 				this._lastHeaderCell = tempTableElementStyle;
-				this.LastHeaderCell.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.FirstTotalCell) != null)
 			{
 				this._firstTotalCell = tempTableElementStyle;
-				this.FirstTotalCell.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.LastTotalCell) != null)
 			{
 				this._lastTotalCell = tempTableElementStyle;
-				this.LastTotalCell.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.ReportFilterLabels) != null)
 			{
 				this._reportFilterLabels = tempTableElementStyle;
-				this.ReportFilterLabels.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.ReportFilterValues) != null)
 			{
 				this._reportFilterValues = tempTableElementStyle;
-				this.ReportFilterValues.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.SubtotalColumn1) != null)
 			{
 				this._subtotalColumn1 = tempTableElementStyle;
-				this.SubtotalColumn1.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.SubtotalColumn2) != null)
 			{
 				this._subtotalColumn2 = tempTableElementStyle;
-				this.SubtotalColumn2.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.SubtotalColumn3) != null)
 			{
 				this._subtotalColumn3 = tempTableElementStyle;
-				this.SubtotalColumn3.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.BlankRow) != null)
 			{
 				this._blankRow = tempTableElementStyle;
-				this.BlankRow.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.SubtotalRow1) != null)
 			{
 				this._subtotalRow1 = tempTableElementStyle;
-				this.SubtotalRow1.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.SubtotalRow2) != null)
 			{
 				this._subtotalRow2 = tempTableElementStyle;
-				this.SubtotalRow2.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.SubtotalRow3) != null)
 			{
 				this._subtotalRow3 = tempTableElementStyle;
-				this.SubtotalRow3.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.ColumnSubheading1) != null)
 			{
                 this._columnSubheading1 = tempTableElementStyle;
-				this.ColumnSubheading1.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.ColumnSubheading2) != null)
 			{
                 this._columnSubheading2 = tempTableElementStyle;
-				this.ColumnSubheading2.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.ColumnSubheading3) != null)
 			{
                 this._columnSubheading3 = tempTableElementStyle;
-				this.ColumnSubheading3.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.RowSubheading1) != null)
 			{
 				this._rowSubheading1 = tempTableElementStyle;
-				this.RowSubheading1.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.RowSubheading2) != null)
 			{
 				this._rowSubheading2 = tempTableElementStyle;
-				this.RowSubheading2.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			if((tempTableElementStyle = this.RowSubheading3) != null)
 			{
 				this._rowSubheading3 = tempTableElementStyle;
-				this.RowSubheading3.Detach(true);
+				tempTableElementStyle.Detach(true);
 			}
 
 			// From here on, the getters must not run until IsAttached is false, because
@@ -1211,13 +1211,12 @@ namespace FarPoint.Win.Spread
 		}
 
 		/// <summary>
-		/// The hash uses the detached _name field. Equals compares using Name, which reads the
-		/// native name while attached. If the two names differ, equal objects can give different
-		/// hashes.
+		/// The hash uses Name, which reads the native name while attached, the same value Equals
+		/// compares.
 		/// </summary>
 		public override int GetHashCode()
 		{
-			return this._name.GetHashCode();
+			return this.Name.GetHashCode();
 		}
 
 		/// <summary>
@@ -1230,7 +1229,7 @@ namespace FarPoint.Win.Spread
 			if (obj is TableStyle)
 			{
 				// This throws if the other style's Name is null.
-				result = ((TableStyle)obj).Name.Equals(this._name);
+				result = ((TableStyle)obj).Name.Equals(this.Name);
 			}
 			else if (obj is string)
 			{
@@ -2536,11 +2535,16 @@ namespace FarPoint.Win.Spread
 		#region ISerializable Members
 
 		/// <summary>
-		/// This saves the detached fields directly, not the properties. For an attached style, what
-		/// is saved is whatever those fields held, not the native workbook formatting.
+		/// This saves the detached fields directly, not the properties. For an attached style, a
+		/// detached copy of its current native formatting is saved instead.
 		/// </summary>
 		void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
 		{
+			if (IsAttached)
+			{
+				((ISerializable)new TableStyle(this.Name, this)).GetObjectData(info, context);
+				return;
+			}
 			// store style name
 			info.AddValue("StyleName", this._name);
 

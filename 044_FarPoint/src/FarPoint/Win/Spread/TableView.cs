@@ -1410,15 +1410,15 @@ namespace FarPoint.Win.Spread
 		}
 
 		/// <summary>
-		/// Requires a bound table. Excludes the header and totals rows: rows 10..19 with both shown
+		/// Reads the bound table or the detached model. Excludes the header and totals rows: rows 10..19 with both shown
 		/// give rows 11..18 (8 rows) of the given column.
 		/// </summary>
 		internal FarPoint.Win.Spread.Model.CellRange GetDataRowRange(int column)
 		{
-			var firstRowIndex = BoundTable.Range.Row;
-			var firstColumnIndex = BoundTable.Range.Column;
-			var rowCount = BoundTable.Range.Row2 - firstRowIndex + 1;
-			var colCount = BoundTable.Range.Column2 - firstColumnIndex + 1;
+			var firstRowIndex = FirstRowIndex;
+			var firstColumnIndex = FirstColumnIndex;
+			var rowCount = LastRowIndex - firstRowIndex + 1;
+			var colCount = LastColumnIndex - firstColumnIndex + 1;
 			if (HeaderRowVisible)
 			{
 				firstRowIndex++;

@@ -513,6 +513,7 @@ namespace FarPoint.Win.Spread
 				{
 					// SortedIntSets.Union needs both inputs sorted; the frozen list is built in
 					// ascending order already.
+					array = array ?? new int[0];
 					Array.Sort<int>(array);
 					List<int> list = new List<int>();
 					int frozenRowCount = sheet.FrozenRowCount;
@@ -558,7 +559,7 @@ namespace FarPoint.Win.Spread
 			ISheetStyleModel styleModel = sheet.StyleModel;
 			IOptimizedFilterStyleModel optimizedFilterStyleModel = styleModel as IOptimizedFilterStyleModel;
 			bool flag3 = optimizedFilterStyleModel != null;
-			int num3 = visibleOnly ? 0 : styleModel.AltRowCount;
+			int num3 = styleModel.AltRowCount;
 			StyleInfo styleInfo = new StyleInfo();
 			ISheetDataModel dataModel = sheet.DataModel;
 			IOptimizedEnumerationSupport2 optimizedEnumerationSupport = dataModel as IOptimizedEnumerationSupport2;
@@ -764,7 +765,7 @@ namespace FarPoint.Win.Spread
 				int num14 = list2.Count;
 				if (num14 > num6)
 				{
-					// The list is largest first, so position num6-1 holds the N-th largest value.
+					// The list is ordered by rank, so position num6-1 holds the N-th ranked value.
 					double num15 = list2[num6 - 1];
 					value = num15;
 					if (getRowList && num15 != list2[num14 - 1])
@@ -785,7 +786,7 @@ namespace FarPoint.Win.Spread
 				}
 				else
 				{
-					// When no more values than the cap were collected, the smallest collected
+					// When no more values than the cap were collected, the last collected
 					// value is the cut-off. An empty list throws here.
 					value = list2[list2.Count - 1];
 				}
@@ -1307,10 +1308,10 @@ namespace FarPoint.Win.Spread
 			{
 				this.comparer = new Top10FilterItem.DescendingComparer();
 			}
-			// Keeps doubleList ordered largest first whatever the filter direction, so the kept
-			// prefix always holds the largest values seen so far and the last kept entry is the
-			// current cut-off.
-			int num = doubleList.BinarySearch(item, this.comparer);
+			// Keeps doubleList ordered largest first for top N and smallest first for bottom N, so
+			// the kept prefix always holds the best-ranked values seen so far and the last kept
+			// entry is the current cut-off.
+			int num = doubleList.BinarySearch(item, this.IsDescending ? (IComparer<double>)this.comparer : Comparer<double>.Default);
 			int count2 = doubleList.Count;
 			if (num < 0)
 			{

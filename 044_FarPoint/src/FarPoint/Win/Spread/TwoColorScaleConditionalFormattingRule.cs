@@ -216,11 +216,12 @@ namespace FarPoint.Win.Spread
 					}
 					ColorScaleCfRule colorScaleCfRule = spreadConditionalFormattingRule as ColorScaleCfRule;
 					colorScaleCfRule.SetColor(MaxIndex, value.Color.ToColorData());
-					// Unlike MinValue, an attached rule converts the value relative to row 0,
-					// column 0 rather than the top-left cell of the ranges.
+					// As in MinValue, an attached rule converts the value relative to the
+					// top-left cell of the ranges.
 					if (IsAttachedToWorksheet)
 					{
-						((CfRule)colorScaleCfRule).SetValue(MaxIndex, ConditionalFormatBridge.ToCfValue(value, ((CfRule)colorScaleCfRule).GetWorksheet(), 0, 0));
+						((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting).FindTopLeft(out int row, out int column);
+						((CfRule)colorScaleCfRule).SetValue(MaxIndex, ConditionalFormatBridge.ToCfValue(value, ((CfRule)colorScaleCfRule).GetWorksheet(), row, column));
 					}
 					else
 					{

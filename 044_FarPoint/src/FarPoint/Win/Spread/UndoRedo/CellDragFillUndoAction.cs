@@ -197,11 +197,11 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 // names back. Two tables with the same name would make Add throw.
                                 this.tableColumnNames.Add(table.Name, table.CaptureColumnNames());
                                 int v0;
-                                // A downward fill over a source that holds a table header row
-                                // widens the saved range to start at the source row and take in
-                                // fillCount extra columns to the left. This is done at most once,
+                                // A leftward fill over a source that holds a table header row
+                                // widens the saved range to start at the filled columns and take
+                                // in the source columns too. This is done at most once,
                                 // for the first such table.
-                                if (fillDirection == FillDirection.Down && !v)
+                                if (fillDirection == FillDirection.Left && !v)
                                 {
                                     v0 = table.HeaderRowIndex;
                                     if (v0 >= row && v0 <= row + rowCount)

@@ -304,9 +304,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                         oldValue = null;
                         oldIsFormula = false;
                         oldValues = new ArrayList();
-                        // The loop stops at RowCount - 1, so the last row's value is not captured;
-                        // Undo writes back only the captured entries.
-                        for (int i = 0; i < sheetView.RowCount - 1; i++)
+                        // The loop captures every row's value; Undo writes back only the captured
+                        // entries.
+                        for (int i = 0; i < sheetView.RowCount; i++)
                         {
                             oldValues.Add(sheetView.GetValue(i, column));
                         }
@@ -341,9 +341,8 @@ namespace FarPoint.Win.Spread.UndoRedo
                         oldValue = null;
                         oldIsFormula = false;
                         oldValues = new ArrayList();
-                        // As with columns, the loop stops one short of ColumnCount, so the last
-                        // column is not captured.
-                        for (int i = 0; i < sheetView.ColumnCount - 1; i++)
+                        // As with columns, the loop captures every column's value.
+                        for (int i = 0; i < sheetView.ColumnCount; i++)
                         {
                             oldValues.Add(sheetView.GetValue(row, i));
                         }

@@ -226,16 +226,23 @@ namespace FarPoint.Win.Spread.UndoRedo
 			if (this.sheetView == null && this.shape != null && this.spreadView != null)
 			{
 				System.Drawing.Rectangle decrect = shape.Rectangle;
-				if (this.spreadView.IsLeftToRight())
+				if (this.oldBounds != System.Drawing.Rectangle.Empty)
 				{
-					decrect.Offset(-dx, -dy);
+					decrect = this.oldBounds;
 				}
 				else
 				{
-					decrect.Offset(dx, -dy);
+					if (this.spreadView.IsLeftToRight())
+					{
+						decrect.Offset(-dx, -dy);
+					}
+					else
+					{
+						decrect.Offset(dx, -dy);
+					}
+					decrect.Width -= dw;
+					decrect.Height -= dh;
 				}
-				decrect.Width -= dw;
-				decrect.Height -= dh;
                 if (dr != 0 && shape is FarPoint.Win.Spread.DrawingSpace.PSObject)
                 {
                     FarPoint.Win.Spread.DrawingSpace.PSObject srcShape = (PSObject)shape;
@@ -428,6 +435,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         sr = shape.Rectangle;
                     }
 					System.Drawing.Rectangle rect = sr;
+					this.oldBounds = sr;
 					bool result = false;
 					bool flag2 = false;
                     bool flag3 = false;
@@ -537,6 +545,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                 if (elementsIndex != -1)
                 {
                     elements.Remove(this.shape);
+                    this.shape.Picture = null;
+                    this.shape.BackgroundImage = null;
+                    this.shape.ForegroundImage = null;
                     FarPoint.Win.Spread.Serializer.SetObjectXml(this.shape, xmlAfter, "xml");
                     if (elementsIndex < elements.Count)
                     {

@@ -105,7 +105,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 		protected override bool SaveUndoState()
 		{
 			// State is captured only on the first run, so a redo cuts the same sheet at the same
-			// index and keeps the dependent names captured then.
+			// index; dependent names dropped by Undo are captured again.
 			if (this.sheet == null && this.spreadView != null)
 			{
 				this.sheet = this.spreadView.GetSheetView();
@@ -117,6 +117,10 @@ namespace FarPoint.Win.Spread.UndoRedo
 					// depend on it.
 					this.dependentNames = this.sheet.GetDependentRanges(new global::FarPoint.Win.Spread.Model.CellRange(-1, -1, -1, -1));
 				}
+			}
+			else if (this.sheet != null && this.dependentNames == null)
+			{
+				this.dependentNames = this.sheet.GetDependentRanges(new global::FarPoint.Win.Spread.Model.CellRange(-1, -1, -1, -1));
 			}
 			return this.sheet != null;
 		}
@@ -137,8 +141,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 					{
 						((global::FarPoint.Win.Spread.Model.DefaultSheetDataModel)this.sheet.DataModel).NotRecalculateDependentFormulas = false;
 					}
-					// Dependent names are restored once and then dropped, so a second undo does
-					// not apply them again.
+					// Dependent names are restored and then dropped; a redo captures them again
+					// before the sheet is removed.
 					global::DependencyNameHelper.m_c(this.spreadView.Owner, this.dependentNames, null);
 					this.dependentNames = null;
 					if (this.spreadView.ActiveSheetIndex != this.sheetIndex)

@@ -704,7 +704,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             cutException = exception;
                         }
 
-                        if (successful)
+                        if (successful && spreadView != null)
                         {
                             var ralraNo = spreadView.Owner;
                             if (0 == (ralraNo.LegacyBehaviors & LegacyBehaviors.AutoRowHeight))
@@ -715,7 +715,8 @@ namespace FarPoint.Win.Spread.UndoRedo
                             }
                         }
 
-                        spreadView.ResetAllLayouts(false);
+                        if (spreadView != null)
+                            spreadView.ResetAllLayouts(false);
 
                         #region create undo action
                         var data = Clipboard.GetDataObject();
@@ -961,9 +962,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                         if (!hasCommand)
                         {
                             SheetView.RestoreConditionalAndValidation(m_formatAllInfo); 
-                            // This depends on m_LastSpreadView having been set by a previous
-                            // PerformUndoAction.
-                            DependencyNameHelper.RestoreDependentNames(m_LastSpreadView.Owner, m_formatInfo, null);
+                            // This uses m_LastSpreadView when a previous PerformUndoAction set it,
+                            // and the sender view otherwise.
+                            DependencyNameHelper.RestoreDependentNames((m_LastSpreadView ?? spreadView).Owner, m_formatInfo, null);
                         }
                         if(cellInfo != null)
                         { 

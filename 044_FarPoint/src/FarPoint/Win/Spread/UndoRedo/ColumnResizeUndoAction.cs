@@ -157,10 +157,10 @@ namespace FarPoint.Win.Spread.UndoRedo
                     }
                 }
 
-                // spreadView is dereferenced here, so sender must be a SpreadView even though
-                // earlier checks allow null.
-                var flatten = ((GrapeCity.Spreadsheet.Styles)spreadView.Owner.AsWorkbook().Styles).IsFlattenStyles;
-                var enhanced = spreadView.Owner.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced;
+                // spreadView may be null here, in which case flattened styles and the enhanced
+                // zero-resize mode are treated as off.
+                var flatten = spreadView != null && ((GrapeCity.Spreadsheet.Styles)spreadView.Owner.AsWorkbook().Styles).IsFlattenStyles;
+                var enhanced = spreadView != null && spreadView.Owner.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced;
                 var t = spreadView == null ? -1 : spreadView.Owner.ActiveSkin.DefaultRowHeaderColumnWidth;
                 var s = 0;
                 for (int i = 0; i < columns.Length; i++)

@@ -373,6 +373,7 @@ namespace FarPoint.Win.Spread.UndoRedo
             // crt is not reset for each range, so a range that matches no test keeps the type of
             // the range before it, or Sheet for the first.
             CellRangeType crt = CellRangeType.Sheet;
+            List<CellRangeType> restoredTypes = new List<CellRangeType>();
             foreach (CellRange cr in cellRanges)
             {
                 if (cr.Row == -1 && cr.Column == -1)
@@ -392,8 +393,13 @@ namespace FarPoint.Win.Spread.UndoRedo
                     crt = CellRangeType.Cell;
                 }
 
-                // Each range reapplies the whole stored list for its kind, not only the entries
-                // inside that range. Two ranges of the same kind therefore apply that list twice.
+                // The stored list for a kind holds the entries of every range of that kind, so it
+                // is reapplied once, for the first range of that kind only.
+                if (restoredTypes.Contains(crt))
+                {
+                    continue;
+                }
+                restoredTypes.Add(crt);
                 if (crt == CellRangeType.Sheet)
                 {
                     if (_sheetConditionalFormats != null)

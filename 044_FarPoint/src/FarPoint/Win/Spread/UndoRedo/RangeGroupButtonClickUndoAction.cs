@@ -162,12 +162,12 @@ namespace FarPoint.Win.Spread.UndoRedo
 							if (expandList.Count > 0)
 								previousIndex = Convert.ToInt32(expandList[expandList.Count - 1]);
 
-							expandList.Add(i);
 							// A gap from the last index closes the previous run. Example: changes
-							// at 3, 4 and 8 give 3, 4, 8, -1, then the final marker makes 3, 4, 8,
-							// -1, -1.
-							if (i > previousIndex + 1 && expandList.Count > 1 && previousIndex != -1)
+							// at 3, 4 and 8 give 3, 4, -1, 8, then the final marker makes 3, 4, -1,
+							// 8, -1.
+							if (i > previousIndex + 1 && expandList.Count > 0 && previousIndex != -1)
 								expandList.Add(-1);
+							expandList.Add(i);
 						}
 					}
 					else
@@ -181,9 +181,9 @@ namespace FarPoint.Win.Spread.UndoRedo
 							if (expandList.Count > 0)
 								previousIndex = Convert.ToInt32(expandList[expandList.Count - 1]);
 
-							expandList.Add(i);
-							if (i > previousIndex + 1 && expandList.Count > 1 && previousIndex != -1)
+							if (i > previousIndex + 1 && expandList.Count > 0 && previousIndex != -1)
 								expandList.Add(-1);
+							expandList.Add(i);
 						}
 					}
 				}

@@ -154,9 +154,8 @@ movingcount:   2  3  4  5  6 -> 2 to end
 								var fromIndex = this.list[i];//reverse
 								spreadView.Sheets.Move(offset + i, fromIndex);
 							}
-							// The last listed sheet is left out here. Only the first array_count -
-							// 1 sheets get TabSelected set back.
-							for (int i = 0; i < array_count - 1; i++)
+							// Every listed sheet gets TabSelected set back.
+							for (int i = 0; i < array_count; i++)
 							{
 								var fromIndex = this.list[i];
 								spreadView.Sheets[fromIndex].Worksheet.View.TabSelected = true;

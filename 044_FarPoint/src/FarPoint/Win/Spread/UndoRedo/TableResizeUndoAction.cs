@@ -190,11 +190,11 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 SaveColumnStates(tableView, 0, tableStartColumnIndex - sheetViewColumnIndex);
                             }
                             // Columns past the new last column drop out. The offset is
-                            // cellColumnStart - sheetViewColumnIndex, with a count of
+                            // cellColumnStart - sheetViewColumnIndex + 1, with a count of
                             // tableLastColumnIndex - cellColumnStart.
                             if (tableLastColumnIndex > cellColumnStart)
                             {
-                                SaveColumnStates(tableView, cellColumnStart - sheetViewColumnIndex, tableLastColumnIndex - cellColumnStart);
+                                SaveColumnStates(tableView, cellColumnStart - sheetViewColumnIndex + 1, tableLastColumnIndex - cellColumnStart);
                             }
                         }
                     }
@@ -498,7 +498,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 									}
 									if (cellColumnStart > tableColumnIndex)
 									{
-										RestoreColumnStates(currentTable, tableColumnIndex - sheetViewColumnIndex, cellColumnStart - tableColumnIndex);
+										RestoreColumnStates(currentTable, tableColumnIndex - sheetViewColumnIndex + 1, cellColumnStart - tableColumnIndex);
 									}
 								}
 

@@ -274,6 +274,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 					}
 					return result;
 				}
+				workbookSet.TerminateBatching();
 			}
 			return global::GrapeCity.Spreadsheet.Commands.CommandResult.Failed;
 		}

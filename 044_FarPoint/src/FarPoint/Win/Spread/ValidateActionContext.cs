@@ -135,12 +135,12 @@ namespace FarPoint.Win.Spread
         {
             if (cellGrid != null)
             {
-                // Only finds a list typed as List<AppearanceActionBase>. Lists created by
-                // AddAction are List<ConditionalAction>, so this cast yields null for them.
-                List<AppearanceActionBase> list = cellGrid[row, col] as List<AppearanceActionBase>;
-                if (list != null && list.Contains(appearanceActionBase))
+                // Finds the List<ConditionalAction> that AddAction created for this cell and drops
+                // the entries that wrap this action.
+                List<ConditionalAction> list = cellGrid[row, col] as List<ConditionalAction>;
+                if (list != null)
                 {
-                    list.Remove(appearanceActionBase);
+                    list.RemoveAll(entry => ReferenceEquals(entry._b, appearanceActionBase));
                 }
             }
         }

@@ -449,7 +449,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal override void PasteGroupInternal(RangeGroupInfo group, int pasteIndex, bool isRowGroup, bool isUndo = false)
         {
-            if (!isUndo && this.worksheet.ActiveView.HasViewIndexesInRange(group.Start, group.End, isRowGroup))
+            if (!isUndo && this.worksheet.ActiveView.HasViewIndexesInRange(pasteIndex, pasteIndex + group.Length - 1, isRowGroup))
             {
                 return;
             }

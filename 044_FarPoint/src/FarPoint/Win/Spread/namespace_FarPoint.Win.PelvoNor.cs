@@ -865,10 +865,10 @@ namespace FarPoint.Win.Spread {
 
         internal virtual System.Drawing.Color ForeColorValue {
             get {
-                // Unlike BackColor, the group check here also sends an invalid cell, or a row
-                // outside the group, to styleInfo without calling LoadDirectStyle.
-                if (IsValid(viewrow, viewcolumn) && !IsRowOutsideGroup(viewrow)) {
-                    if (this.useExtendData) {
+                // As with BackColor, a row outside the group reads from styleInfo after
+                // LoadDirectStyle; an invalid cell reads styleInfo directly.
+                if (IsValid(viewrow, viewcolumn)) {
+                    if (this.useExtendData && !IsRowOutsideGroup(viewrow)) {
                         if (HasPerCellStyle) {
                             System.Drawing.Color color;
                             if (ExtendDataStore.TryGetForeColor(GetStyleId(), out color)) {

@@ -191,7 +191,7 @@ namespace FarPoint.Win.Spread
                                                 // An existing note is shown when it is sticky, or
                                                 // when it is a popup note that is currently the
                                                 // active windowless element.
-                                                newNote.Visible = (noteStyle == NoteStyle.StickyNote) || (noteStyle == NoteStyle.PopupNote && activeNote == (object)newNote);
+                                                newNote.Visible = (noteStyle == NoteStyle.StickyNote) || (noteStyle == NoteStyle.PopupStickyNote && activeNote == (object)newNote);
                                                 newNote.Update();
                                             }
                                         }

@@ -1018,7 +1018,7 @@ namespace FarPoint.Win.Spread
                 result = false;
                 SpreadView rootWorkbook = this.GetRootWorkbook();
                 global::GridLayout simpleRenderInfo = rootWorkbook.GetRowHeaderPane(true);
-                for (int i = -1; i < simpleRenderInfo.ColumnCount; i++)
+                for (int i = -1; i <= simpleRenderInfo.ColumnCount; i++)
                 {
                     global::SegmentList renderRowHeights = rootWorkbook.GetRowPane(i, true);
                     if (renderRowHeights != null && renderRowHeights.Count > 0 && num >= renderRowHeights[0].Index && num <= renderRowHeights[renderRowHeights.Count - 1].Index)

@@ -224,9 +224,13 @@ internal sealed class FieldPickerListBox : ListBox
                         {
                             StringBuilder stringBuilder = StringBuilderCache.Acquire(16);
                             int length = array.Length;
-                            // An empty one-dimensional array gives num = -1, and GetValue(-1) then
-                            // throws.
+                            // An empty one-dimensional array gives num = -1 and is shown as empty
+                            // text.
                             int num = length - 1;
+                            if (num < 0)
+                            {
+                                return StringBuilderCache.GetStringAndRelease(stringBuilder);
+                            }
                             for (int i = 0; i < num; i++)
                             {
                                 value = array.GetValue(i);

@@ -29,9 +29,12 @@ internal class FileCellEditor : Control, ISubEditor
 		{
 			m_ofd = new OpenFileDialog ();
 		}
-		// Removing before adding keeps this instance from being subscribed twice if the same
-		// handler is attached again.
-		m_ofd.FileOk -= new System.ComponentModel.CancelEventHandler (this.OnFileOk);
+		// Removing the previous editor's handler before adding keeps only one editor subscribed.
+		if(m_owner != null)
+		{
+			m_ofd.FileOk -= new System.ComponentModel.CancelEventHandler (m_owner.OnFileOk);
+		}
+		m_owner = this;
 		m_ofd.FileOk += new System.ComponentModel.CancelEventHandler (this.OnFileOk);
 	}
 
@@ -66,6 +69,7 @@ internal class FileCellEditor : Control, ISubEditor
 	}
 
 	private static OpenFileDialog m_ofd;
+	private static FileCellEditor m_owner;
 	#region ISubEditor
 	public Control GetSubEditorControl()
 	{

@@ -103,7 +103,7 @@ internal class FillIconPicker : Control
         }
         _showHeader = showHeader;
         _itemSize = new Size(22, 22);
-        _selectedIndex = 0;
+        _selectedIndex = _icons.Count > 0 ? 0 : -1;
         _usesFills = false;
     }
 
@@ -144,7 +144,7 @@ internal class FillIconPicker : Control
                 _showHeader = true;
             }
         }
-        _selectedIndex = 0;
+        _selectedIndex = _fills.Count > 0 ? 0 : -1;
         _itemSize = new Size(22, 22);
         _usesFills = true;
     }
@@ -429,6 +429,7 @@ internal class FillIconPicker : Control
                 _scrollBar = null;
             }
         }
+        _layoutCached = false;
         Invalidate();
     }
 
@@ -449,7 +450,7 @@ internal class FillIconPicker : Control
             // them between paints.
             _cellBounds.Clear();
         }
-        Rectangle bounds = e.ClipRectangle;
+        Rectangle bounds = ClientRectangle;
         Brush brush = null;
         if (_showFrame)
         {

@@ -555,7 +555,7 @@ internal class FillSeriesBuilder
                 DateTime orginalDate = (value2 is DateTime) ? (DateTime)value2 : DateTime.FromOADate(Convert.ToDouble(value2));
                 if (orginalDate.Date != day.Date)
                 {
-                    day = day.AddDays(orginalDate.Subtract(day).Days);
+                    day = day.AddDays(orginalDate.Date.Subtract(day.Date).Days);
                 }
             }
             else

@@ -715,7 +715,7 @@ internal static class FilterConverter
         }
 
         // Example: b = 2, c = 6, a = {3, 5} gives 6 - 2 + 1 - 2 = 3 slots, filled with {2, 4, 6}.
-        int e = c - b + 1 - a.Length;
+        int e = c - b + 1 - a.Where(x => x >= b && x <= c).Distinct().Count();
         int[] f = new int[e];
         int g = 0;
 

@@ -1317,9 +1317,8 @@ internal class FilterDropDown : ScalableContextMenu
 				{
 					GrapeCity.Spreadsheet.CustomFilterCriteria crit = customFilter.Criteria1;
 
-					// This dereferences Value before the null checks below, so those checks never
-					// guard this line.
-					var isStrCriteria = ((IReadonlyPrimitiveValue)crit.Value).ValueType == PrimitiveValueType.String;
+					// A null Value is treated as a criterion that is not a string.
+					var isStrCriteria = crit.Value != null && ((IReadonlyPrimitiveValue)crit.Value).ValueType == PrimitiveValueType.String;
 
 					switch (crit.Operator)
 					{
@@ -1564,6 +1563,7 @@ internal class FilterDropDown : ScalableContextMenu
 		GrapeCity.Spreadsheet.Workbook workbook = sheet.SpreadBook;
 		if (isSortClick)
 		{
+			int modelColumn = _sheetView.HasMappedColumn ? _sheetView.GetModelColumnFromViewColumn(_colViewIndex) : _colViewIndex;
 			if (_sort == null)
 			{
 				// The sort is created on demand and covers the whole sheet, so field keys below
@@ -1581,12 +1581,12 @@ internal class FilterDropDown : ScalableContextMenu
 					// Colour sorts always add an ascending field, which the caller reads as "put
 					// this colour first"; each click appends a new field to _sort, which is kept
 					// between clicks.
-					var sortField = ((ISort)_sort).SortFields.Add(_colViewIndex - _sort.Range.Column, SortOn.FontColor, SortOrder.Ascending);
+					var sortField = ((ISort)_sort).SortFields.Add(modelColumn - _sort.Range.Column, SortOn.FontColor, SortOrder.Ascending);
 					sortField.SortOnValue = colorItem.SuppressCheckMark.PatternColor;
 				}
 				else
 				{
-					var sortField = ((ISort)_sort).SortFields.Add(_colViewIndex - _sort.Range.Column, SortOn.CellColor, SortOrder.Ascending);
+					var sortField = ((ISort)_sort).SortFields.Add(modelColumn - _sort.Range.Column, SortOn.CellColor, SortOrder.Ascending);
 					sortField.SortOnValue = colorItem.SuppressCheckMark;
 				}
 				RaiseSortChanged(true);
@@ -1595,28 +1595,28 @@ internal class FilterDropDown : ScalableContextMenu
 			else if (e.ClickedItem is ConditionalIconPainter)
 			{
 				ConditionalIconPainter cfIconItem = e.ClickedItem as ConditionalIconPainter;
-				var sortField = ((ISort)_sort).SortFields.Add(_colViewIndex - _sort.Range.Column, SortOn.Icon, SortOrder.Ascending);
+				var sortField = ((ISort)_sort).SortFields.Add(modelColumn - _sort.Range.Column, SortOn.Icon, SortOrder.Ascending);
 				sortField.SortOnValue = cfIconItem.SuppressCheckMark.ToCfIcon();
 				RaiseSortChanged(true);
 				return;
 			}
 			else if (e.ClickedItem.Name == "NoFill")
 			{
-				var sortField = ((ISort)_sort).SortFields.Add(_colViewIndex - _sort.Range.Column, SortOn.CellColor, SortOrder.Ascending);
+				var sortField = ((ISort)_sort).SortFields.Add(modelColumn - _sort.Range.Column, SortOn.CellColor, SortOrder.Ascending);
 				sortField.SortOnValue = Fill.NoFill;
 				RaiseSortChanged(true);
 				return;
 			}
 			else if (e.ClickedItem.Name == "Automatic")
 			{
-				var sortField = ((ISort)_sort).SortFields.Add(_colViewIndex - _sort.Range.Column, SortOn.FontColor, SortOrder.Ascending);
+				var sortField = ((ISort)_sort).SortFields.Add(modelColumn - _sort.Range.Column, SortOn.FontColor, SortOrder.Ascending);
 				sortField.SortOnValue = GrapeCity.Spreadsheet.Color.Auto;
 				RaiseSortChanged(true);
 				return;
 			}
 			else if (e.ClickedItem.Name == "NoCellIcon")
 			{
-				var sortField = ((ISort)_sort).SortFields.Add(_colViewIndex - _sort.Range.Column, SortOn.Icon, SortOrder.Ascending);
+				var sortField = ((ISort)_sort).SortFields.Add(modelColumn - _sort.Range.Column, SortOn.Icon, SortOrder.Ascending);
 				sortField.SortOnValue = GrapeCity.Spreadsheet.CfIcon.NoIcon;
 				RaiseSortChanged(true);
 				return;
@@ -1772,7 +1772,7 @@ internal class FilterDropDown : ScalableContextMenu
 				if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 				{
 					var color = (Fill)dlg.p_b;
-					var sortField = ((ISort)_sort).SortFields.Add(_colViewIndex - _sort.Range.Column, SortOn.CellColor, SortOrder.Ascending);
+					var sortField = ((ISort)_sort).SortFields.Add(modelColumn - _sort.Range.Column, SortOn.CellColor, SortOrder.Ascending);
 					sortField.SortOnValue = color;
 					RaiseSortChanged(true);
 				}
@@ -1816,7 +1816,7 @@ internal class FilterDropDown : ScalableContextMenu
 				if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 				{
 					var color = (Fill)dlg.p_b;
-					var sortField = ((ISort)_sort).SortFields.Add(_colViewIndex - _sort.Range.Column, SortOn.FontColor, SortOrder.Ascending);
+					var sortField = ((ISort)_sort).SortFields.Add(modelColumn - _sort.Range.Column, SortOn.FontColor, SortOrder.Ascending);
 					sortField.SortOnValue = color.PatternColor;
 					RaiseSortChanged(true);
 				}
@@ -1838,7 +1838,7 @@ internal class FilterDropDown : ScalableContextMenu
 				if (dlg.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 				{
 					var icon = (ConditionalFormattingIconSetIndex)dlg.p_b;
-					var sortField = ((ISort)_sort).SortFields.Add(_colViewIndex - _sort.Range.Column, SortOn.Icon, SortOrder.Ascending);
+					var sortField = ((ISort)_sort).SortFields.Add(modelColumn - _sort.Range.Column, SortOn.Icon, SortOrder.Ascending);
 					sortField.SortOnValue = icon.ToCfIcon();
 					RaiseSortChanged(true);
 				}

@@ -234,7 +234,10 @@ class FormulaManager
             pendingFormulas[index] = s_;
         }
         else
+        {
+            pendingFormulas[index] = null;
             ParseFormula(index, SheetModel.ReferenceStyle, s_);
+        }
     }
 
     /// <summary>

@@ -503,7 +503,7 @@ internal partial class FormulaParser2
 			if (argumentCount <= 0)
 			{
 				stringBuilder.Append("()");
-				operands[last] = stringBuilder.ToString();
+				operands.Add(stringBuilder.ToString());
 				return;
 			}
 			stringBuilder.Append("(");

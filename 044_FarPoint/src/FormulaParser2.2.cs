@@ -786,7 +786,7 @@ internal partial class FormulaParser2
                                         }
                                         else if (this.isVolatile)
                                         {
-                                            bool test = u8CellByteFirst > 0x80;
+                                            bool test = u8CellByteLast > 0x80;
                                             u8CellByteLast = test ? u8CellByteLast - 256 : u8CellByteLast - this._baseColumn;
                                         }
                                     }
@@ -816,7 +816,7 @@ internal partial class FormulaParser2
                                         }
                                         else if (this.isVolatile)
                                         {
-                                            bool test = areaCptgRowFirst > 0x8000;
+                                            bool test = areaCptgRowLast > 0x8000;
                                             areaCptgRowLast = test ? areaCptgRowLast - 65536 : areaCptgRowLast - this.baseColumn;
                                         }
                                     }
@@ -1168,6 +1168,10 @@ internal partial class FormulaParser2
                                 {
                                     string s1 = this.ReadFlaggedString(this.continueReader, 2);
                                     o1[c / num3, c % num3] = s1;
+                                }
+                                else
+                                {
+                                    this.continueReader.ReadBytes(8);
                                 }
                             }
                             ArrayExpression arrayDouble = new ArrayExpression(o1);

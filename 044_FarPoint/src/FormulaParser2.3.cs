@@ -557,7 +557,7 @@ internal partial class FormulaParser2
 			int len = 0;
 			for (int i = 0; i < cnt; i++)
 				len += ((byte[])pendingBytes[i]).Length;
-			byte[] byte1 = new byte[len + formula.Length];
+			byte[] byte1 = new byte[len];
 			int target = 0;
 			for (int i = 0; i < cnt; i++)
 			{

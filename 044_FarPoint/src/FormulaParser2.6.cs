@@ -1960,11 +1960,14 @@ internal partial class FormulaParser2
 					}
 					argumentTokens.Clear();
 				}
-				// The name token goes first, and then a custom-function entry declaring count + 1
-				// arguments, because the name token counts as the first argument. Three real
-				// arguments therefore declare 4.
+				// The name token goes first, and then, unless the 9-byte piece already holds it, a
+				// custom-function entry declaring count + 1 arguments, because the name token
+				// counts as the first argument. Three real arguments therefore declare 4.
 				arrayList.Add(array2);
-				AppendFunctionWithDefault(arrayList, FarPoint.Win.Spread.Xlf.ExternCustom, count + 1);
+				if (count != 0)
+				{
+					AppendFunctionWithDefault(arrayList, FarPoint.Win.Spread.Xlf.ExternCustom, count + 1);
+				}
 				// The writer wraps a MemoryStream over the fixed array2, so the bytes are already
 				// in array2 when it is added above. Closing it afterwards does not change what was
 				// appended.

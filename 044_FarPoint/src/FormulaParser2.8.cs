@@ -31,14 +31,14 @@ internal partial class FormulaParser2
 		Expression[] elements = new Expression[argCount];
 		for(int i = 0; i < argCount; i++)
 		{
-			// Arguments are popped from the end of the list, so elements end up in reverse order:
-			// the last argument becomes element 0.
-			elements[i] = (Expression)tokens[tokens.Count-1];
+			// Arguments are popped from the end of the list and stored from the back, so elements
+			// keep their original order.
+			elements[argCount-1-i] = (Expression)tokens[tokens.Count-1];
 			tokens.RemoveAt(tokens.Count-1);
 		}
-		// The function name is upper-cased with the current culture, so the stored name can depend
+		// The function name is upper-cased with the invariant culture, so the stored name does not depend
 		// on the thread's culture settings.
-		tokens.Add(new FunctionExpression(txt.ToUpper(CultureInfo.CurrentCulture),elements));
+		tokens.Add(new FunctionExpression(txt.ToUpper(CultureInfo.InvariantCulture),elements));
 	}
 
 	void AppendConstantBytes(ArrayList tokens, ConstantExpression constant)

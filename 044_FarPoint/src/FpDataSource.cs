@@ -241,9 +241,9 @@ internal class QuarterFillSeries : FillSeriesBase
     /// </summary>
     private static bool TryGetQuarter(string synonym, string formatString, string qtyString, out int query)
     {
-        // The check is case-sensitive against formatString, so the format must contain the
-        // lower-case prefix such as "q".
-        if (formatString.Contains(qtyString) && synonym.StartsWith(qtyString) &&
+        // The check ignores the case of formatString, so a prefix such as "Q" or "QTR" also
+        // matches.
+        if (formatString.ToLower().Contains(qtyString) && synonym.StartsWith(qtyString) &&
             synonym.Length > qtyString.Length)
         {
             //ex: qtrq1, Q1, QTR4 and etc
@@ -319,8 +319,8 @@ internal class DateFillSeries : FillSeriesBase
                 _indexValue = DateTime.FromOADate(v);
                 break;
             case GridMode.Mode8:
-                // With a single element, secondLast is MaxValue, so the step becomes Day - 31.
-                _incrValue = _indexValue.Day - secondLast.Day;
+                // With a single element, the step is one day.
+                _incrValue = elements.Count > 1 ? _indexValue.Day - secondLast.Day : 1;
 
                 IsRevertOrder(elements[0], setting.Ascending, isParsed);
                 _indexValue = _indexValue.AddDays((int)_incrValue);
@@ -328,7 +328,7 @@ internal class DateFillSeries : FillSeriesBase
                     elements[0].Hour, elements[0].Minute, elements[0].Second, elements[0].Millisecond);
                 break;
             case GridMode.Mode9:
-                _incrValue = (_indexValue.Month) - (secondLast.Month) + (12 * (_indexValue.Year - secondLast.Year));
+                _incrValue = elements.Count > 1 ? (_indexValue.Month) - (secondLast.Month) + (12 * (_indexValue.Year - secondLast.Year)) : 1;
 
                 IsRevertOrder(elements[0], setting.Ascending, isParsed);
                 _indexValue = new DateTime(_indexValue.Year, _indexValue.Month, _indexValue.Day,
@@ -337,7 +337,7 @@ internal class DateFillSeries : FillSeriesBase
 
                 break;
             case GridMode.Mode12:
-                _incrValue = (_indexValue.Month) - (secondLast.Month) + (12 * (_indexValue.Year - secondLast.Year));
+                _incrValue = elements.Count > 1 ? (_indexValue.Month) - (secondLast.Month) + (12 * (_indexValue.Year - secondLast.Year)) : 1;
 
                 IsRevertOrder(elements[0], setting.Ascending, isParsed);
                 // The day is pinned to 1 so that AddMonths never clamps; GetRowValue then moves to
@@ -347,7 +347,7 @@ internal class DateFillSeries : FillSeriesBase
                 _indexValue = _indexValue.AddMonths((int)_incrValue);
                 break;
             case GridMode.Mode10:
-                _incrValue = _indexValue.Year - secondLast.Year;
+                _incrValue = elements.Count > 1 ? _indexValue.Year - secondLast.Year : 1;
                 IsRevertOrder(elements[0], setting.Ascending, isParsed);
                 _indexValue = new DateTime(_indexValue.Year, _indexValue.Month, _indexValue.Day,
                     elements[0].Hour, elements[0].Minute, elements[0].Second, elements[0].Millisecond);

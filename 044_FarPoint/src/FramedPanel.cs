@@ -13,7 +13,7 @@ internal class FramedPanel : Control
 	protected override void OnPaint(PaintEventArgs e)
 	{
 		Graphics gr = e.Graphics;
-		Rectangle rc = e.ClipRectangle;
+		Rectangle rc = this.ClientRectangle;
 
 		gr.DrawRectangle(new Pen(System.Drawing.SystemColors.ControlDark, 4.0F), rc);
 		// Insets the white area 10 pixels on every side. For a full 500x375 repaint it fills

@@ -3388,9 +3388,10 @@ internal sealed class RalraNoWorkbook : GrapeCity.Spreadsheet.Win.SpreadWorkbook
 
             if (style.IsFormatterSet())
             {
-                // The number format is built here but is not placed in the format object. Only the
-                // applyment flag is set.
+                // The number format is built here and placed in the format object. The applyment
+                // flag is set only in flattened-style mode.
                 var nf = new GrapeCity.Spreadsheet.NumberFormat(null, (GrapeCity.Spreadsheet.ICellType)style.GetNumberFormatExtendData());
+                format.NumberFormat = nf;
                 if (flattenStyles)
                 {
                     format.Applyment |= GrapeCity.Spreadsheet.StyleFormatApplyment.NumberFormat;

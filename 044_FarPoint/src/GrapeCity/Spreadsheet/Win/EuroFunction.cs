@@ -42,7 +42,7 @@ namespace GrapeCity.Spreadsheet.Win
 
             double value;
 
-            value = GetLegacyCurrencyEuroRate(strCur, 2);
+            value = GetLegacyCurrencyEuroRate(strCur, 6);
 
             // A negative value is the not-found marker, so the cell shows a value error.
             if (value >= 0.0)

@@ -391,7 +391,7 @@ namespace GrapeCity.Spreadsheet.Win
                 return sp2.Workbook;
             }
 
-            return base.CreateIOWorkbook(workbook);
+            return base.CreateIOWorkbook(workbook, wbSet);
         }
 
         protected override ImportContext GetImportContext(Workbook workbook)
@@ -400,9 +400,9 @@ namespace GrapeCity.Spreadsheet.Win
             {
                 var sp = wb.SpreadControl;
                 // Imports at 96 units per inch. Style compatibility is on unless the Style legacy
-                // behavior is set. The control is dereferenced unconditionally, so a workbook with
-                // no control throws here.
-                var context = new WorkbookImportContext(new UnitConverter(96), new SheetImportState(sp, null, -1, null, -1, null, ExcelOpenFlags.NoFlagsSet, null), (sp.LegacyBehaviors & LegacyBehaviors.Style) == 0, null, true);
+                // behavior is set. A workbook with no control is treated as having no legacy
+                // behaviors.
+                var context = new WorkbookImportContext(new UnitConverter(96), new SheetImportState(sp, null, -1, null, -1, null, ExcelOpenFlags.NoFlagsSet, null), sp == null || (sp.LegacyBehaviors & LegacyBehaviors.Style) == 0, null, true);
                 return context;
             }
             return base.GetImportContext(workbook);

@@ -229,6 +229,10 @@ namespace GrapeCity.Spreadsheet.Win
 		protected override void DrawImage(GrapeCity.Spreadsheet.IGraphic image, GrapeCity.Drawing.Rect r, bool isGrayscale)
 		{
 			Graphics graphics = this.DeviceContext as Graphics;
+			if (graphics == null)
+			{
+				return;
+			}
 			ImageBrush imageBrush = null;
 			IMedia media = image as IMedia;
 			if (media != null)

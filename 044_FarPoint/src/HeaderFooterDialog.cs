@@ -189,9 +189,9 @@ internal class HeaderFooterDialog : UserControl
         currentEditor = txtLeft;
         RestoreFocus(currentEditor);
         currentEditor.SelectAll();
-        // The Format Picture button starts enabled whenever the left text holds a picture code,
-        // before any check of its stored picture.
-        btnFormatPicture.Enabled = HasPictureCode(currentEditor.Text);
+        // The Format Picture button starts enabled only when the left text holds a picture code
+        // and its stored picture has a size.
+        btnFormatPicture.Enabled = HasPictureCode(currentEditor.Text) && HasPicture(currentEditor);
     }
 
     /// <summary>OKボタン押下時に情報を格納する</summary>

@@ -377,7 +377,7 @@ class HeaderFooterSettings : UserControl
         }
 
 		text = string.Format("{0}, {1}", sheetName, pageText);
-		code = string.Format(resources.GetString("Predefined_CenterRightCode"), sheetCode, pageCode);
+		code = string.Format(resources.GetString("Predefined_CenterRightCode"), sheetCode, pageCodeText);
 		text = Localizer.Instance.GetLocalizedText(form, "HeaderFooter.SheetNamePage1", text);
 		combo.Items.Add(new Tuple<string, string>(text, code));
 

@@ -99,7 +99,7 @@ internal class IconSetCfRuleBridge : global::GrapeCity.Spreadsheet.Win.Condition
 		{
 			_rule.SetPriority(SCConditionFormattingExtensions.GetPriority((global::GrapeCity.Spreadsheet.CfRule)a), false);
 		}
-		else
+		else if (a._rule != null)
 		{
 			_rule.SetPriority(a._rule.Priority, false);
 		}

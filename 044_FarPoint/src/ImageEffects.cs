@@ -144,11 +144,11 @@ internal static class ImageEffects
     /// </summary>
     public static void ApplyBoxBlur(Bitmap bitmap, int radius, int firstChannel = 0, int lastChannel = 3)
     {
-        var bitmapData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height),
-            ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
         // The clone is only a scratch buffer of the same size. Each pass writes horizontally into
         // it, then vertically back into the bitmap.
         var buffer = bitmap.Clone() as Bitmap;
+        var bitmapData = bitmap.LockBits(new Rectangle(0, 0, bitmap.Width, bitmap.Height),
+            ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
         var bufferData = buffer.LockBits(new Rectangle(0, 0, buffer.Width, buffer.Height),
             ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
         var boxSizes = GetBoxSizes(radius, 3);
@@ -217,9 +217,8 @@ internal static class ImageEffects
     [System.Security.SecuritySafeCritical]
     private static unsafe void BoxBlurChannels(BitmapData source, BitmapData buffer, int width, int height, int radius, int firstChannel = 0, int lastChannel = 3)
     {
-        // A radius of 1 or less leaves both bitmaps untouched. Small sigmas whose boxes are 3 wide
-        // or less give no blur here.
-        if (radius <= 1)
+        // A radius below 1 leaves both bitmaps untouched. Boxes 1 wide give no blur here.
+        if (radius < 1)
         {
             return;
         }
@@ -247,16 +246,16 @@ internal static class ImageEffects
             {
                 for (var ch = firstChannel; ch <= lastChannel; ch++)
                 {
-                    sums[ch] += pixels[index + k * 4 + ch];
+                    sums[ch] += k < width ? pixels[index + k * 4 + ch] : lastValues[ch];
                 }
             }
-            for (var x = 0; x <= radius; x++)
+            for (var x = 0; x <= radius && x < width; x++)
             {
                 for (var ch = firstChannel; ch <= lastChannel; ch++)
                 {
                     // While the trailing edge is still off the left border, it removes a copy of
                     // the first pixel instead of a real one.
-                    sums[ch] += pixels[leading + ch] - firstValues[ch];
+                    sums[ch] += (x + radius < width ? pixels[leading + ch] : lastValues[ch]) - firstValues[ch];
                     // Integer division truncates. Repeated passes can therefore darken values
                     // slightly, unlike the rounded alpha blur.
                     bufferPixels[index + ch] = (byte)(sums[ch] / windowSize);
@@ -264,8 +263,8 @@ internal static class ImageEffects
                 leading += 4;
                 index += 4;
             }
-            // This middle loop only runs when width > 2 * radius + 1. The edge loops assume the
-            // image is at least that wide.
+            // This middle loop only runs when width > 2 * radius + 1. The edge loops also cover
+            // narrower images.
             for (var x = radius + 1; x < width - radius; x++)
             {
                 for (var ch = firstChannel; ch <= lastChannel; ch++)
@@ -277,7 +276,7 @@ internal static class ImageEffects
                 leading += 4;
                 index += 4;
             }
-            for (var x = width - radius; x < width; x++)
+            for (var x = System.Math.Max(width - radius, radius + 1); x < width; x++)
             {
                 for (var ch = firstChannel; ch <= lastChannel; ch++)
                 {
@@ -307,14 +306,14 @@ internal static class ImageEffects
             {
                 for (var ch = firstChannel; ch <= lastChannel; ch++)
                 {
-                    sums[ch] += bufferPixels[index + k * stride + ch];
+                    sums[ch] += k < height ? bufferPixels[index + k * stride + ch] : lastValues[ch];
                 }
             }
-            for (var y = 0; y <= radius; y++)
+            for (var y = 0; y <= radius && y < height; y++)
             {
                 for (var ch = firstChannel; ch <= lastChannel; ch++)
                 {
-                    sums[ch] += bufferPixels[leading + ch] - firstValues[ch];
+                    sums[ch] += (y + radius < height ? bufferPixels[leading + ch] : lastValues[ch]) - firstValues[ch];
                     pixels[index + ch] = (byte)(sums[ch] / windowSize);
                 }
                 leading += stride;
@@ -331,7 +330,7 @@ internal static class ImageEffects
                 leading += stride;
                 index += stride;
             }
-            for (var y = height - radius; y < height; y++)
+            for (var y = System.Math.Max(height - radius, radius + 1); y < height; y++)
             {
                 for (var ch = firstChannel; ch <= lastChannel; ch++)
                 {

@@ -22,15 +22,15 @@ internal sealed class ImageStreamConverter : IConvertible<Stream>
         get
         {
             ImageFormat num = Image.RawFormat;
-            if (num == ImageFormat.Jpeg)
+            if (num.Equals(ImageFormat.Jpeg))
                 return "image/jpeg";
-            if (num == ImageFormat.Png)
+            if (num.Equals(ImageFormat.Png))
                 return "image/png";
-            if (num == ImageFormat.Bmp)
+            if (num.Equals(ImageFormat.Bmp))
                 return "image/bmp";
-            if (num == ImageFormat.Gif)
+            if (num.Equals(ImageFormat.Gif))
                 return "image/gif";
-            if (num == ImageFormat.Tiff)
+            if (num.Equals(ImageFormat.Tiff))
                 return "image/tiff";
             return null;
         }

@@ -142,7 +142,7 @@ internal sealed class InsertFieldCommand : ICommand
                 {
                     // R1C1 form uses a relative offset from the target column back to the source
                     // column, in the same row.
-                    fieldReference = GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference(new GrapeCity.CalcEngine.CellReference(0, this.activeColumn - column, GrapeCity.CalcEngine.CellRelation.RelativeReference));
+                    fieldReference = GrapeCity.CalcEngine.FormulaEngine.UnparseR1C1Reference(new GrapeCity.CalcEngine.CellReference(0, sourceColumn - column, GrapeCity.CalcEngine.CellRelation.RelativeReference));
                 }
                 string value2 = encodeRequired ? fieldReference + ".[" + pname + "]" : fieldReference + "." + pname;
                 // Update data in spread

@@ -434,7 +434,7 @@ internal abstract class CollectionEditorBaseForm<T> : Form, IItemCollectionHolde
 	private void moveDownButton_Click(object sender, EventArgs e)
 	{
 		int selectedIndex = itemsListBox.SelectedIndex;
-		if (selectedIndex < itemsListBox.Items.Count - 1)
+		if (selectedIndex >= 0 && selectedIndex < itemsListBox.Items.Count - 1)
 		{
 			object movedItem = itemsListBox.Items[selectedIndex];
 			if (movedItem == null)
@@ -466,7 +466,7 @@ internal abstract class CollectionEditorBaseForm<T> : Form, IItemCollectionHolde
 		itemsListBox.Items.Clear();
 		foreach (T item in items)
 		{
-			itemsListBox.Items.Add(GetItemName(item));
+			itemsListBox.Items.Add(GetItemName(item) ?? "");
 		}
 
 		if (itemsListBox.Items.Count > 0)

@@ -75,5 +75,15 @@ class KeyedItemCollection : System.Collections.CollectionBase
         }
     }
 
+    protected override void OnClearComplete()
+    {
+        this._a.Clear();
+    }
+
+    protected override void OnRemoveComplete(int index, object value)
+    {
+        this._a.Remove(((ShapeAnchor)value).Name);
+    }
+
     private Dictionary<string, ShapeAnchor> _a= new Dictionary<string, ShapeAnchor>();
 }

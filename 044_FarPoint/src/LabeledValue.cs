@@ -61,7 +61,7 @@ internal class LabeledValue : IComparable<LabeledValue>, IEquatable<LabeledValue
                     if (this.Value is DateTime || this.Value is DateTimeOffset)
                         return CalcConvert.ToDouble(this.Value) == CalcConvert.ToDouble(lo.Value);
                     else
-                        return this.Value == lo.Value;
+                        return object.Equals(this.Value, lo.Value);
                 }
             }
         }
@@ -122,8 +122,8 @@ internal class LabeledValue : IComparable<LabeledValue>, IEquatable<LabeledValue
 
     bool IEquatable<LabeledValue>.Equals(LabeledValue other)
     {
-        // Equality here follows CompareTo, so any two non-date values count as equal.
-        return ((IComparable<LabeledValue>)this).CompareTo(other) == 0;
+        // Equality here follows Equals(object), so it stays consistent with GetHashCode.
+        return this.Equals((object)other);
     }
     #endregion
 }

@@ -13,9 +13,11 @@ internal class MnemonicCheckBox : CheckBox
     {
         if (Checked && Focused && Control.IsMnemonic(charCode, Text))
         {
-            FindForm().GetNextControl(this, true).Focus();
-            // Returning false reports the mnemonic as not processed, even though focus has already
-            // moved on.
+            Control next = FindForm().GetNextControl(this, true);
+            if (next != null)
+                next.Focus();
+            // Returning false reports the mnemonic as not processed, even though focus may already
+            // have moved on.
             return false;
         }
         return base.ProcessMnemonic(charCode);

@@ -928,6 +928,10 @@ internal class NumberFormatHelper
                             }
                             // The scan resumes at the ']', and the loop increment steps past it.
                             index = format.IndexOf("]", index);
+                            if (index == -1)
+                            {
+                                index = length;
+                            }
                             break;
                         }
                     // '_' swallows the following character, as in "_)" for padding. A following

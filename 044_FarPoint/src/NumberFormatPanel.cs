@@ -498,7 +498,7 @@ internal class NumberFormatPanel : UserControl
             }
             else
             {
-                foreach (ILabelEditor plugin in plugins)  // TextBox の文字列から推定
+                foreach (ILabelEditor plugin in plugins ?? new List<ILabelEditor>())  // TextBox の文字列から推定
                 {
                     // Only panel-less plugins are tried against typed text, so the general plugin
                     // wraps any non-empty code.
@@ -585,6 +585,8 @@ internal class NumberFormatPanel : UserControl
 
     private void InitializeLbFormatType()
     {
+        this.lbFormatType.Items.Clear();
+        lastSelectedIndex = -1;
         foreach (NumberFormatType value in Enum.GetValues(typeof(NumberFormatType)))
         {
             if (value == NumberFormatType.PlugIn)
@@ -602,13 +604,26 @@ internal class NumberFormatPanel : UserControl
                 this.lbFormatType.Items.Add(LocalizedText.Localize("NumberFormatType." + value.ToString()));
             }
         }
+        if (plugins != null)
+        {
+            foreach (ILabelEditor _pj in plugins)
+            {
+                if (_pj.LabelControl != null)
+                {
+                    this.lbFormatType.Items.Add(_pj);
+                }
+            }
+        }
         int _pluginMaxHeight;   // plugin aera
         int _pluginMaxWidth;
         // The out arguments are passed in swapped order, so _pluginMaxHeight here receives the
         // width.
         CalcMaxSize(out _pluginMaxWidth, out _pluginMaxHeight);
 
-        this.Size = new Size(this.lbFormatType.Size.Width + _pluginMaxHeight + 45, this.Size.Height);
+        if (_pluginMaxHeight > 0)
+        {
+            this.Size = new Size(this.lbFormatType.Size.Width + _pluginMaxHeight + 45, this.Size.Height);
+        }
 
         return;
     }

@@ -127,8 +127,7 @@ internal class PasteSpecialDialog : Form
                     {
                         StringBuilder builder = new StringBuilder(1024);
                         int length = global::GrapeCity.Spreadsheet.UI.Clipboard.GetClipboardFormatName(format, builder, 1024);
-                        if (length > 0)
-                            list1.Add(builder.ToString());
+                        list1.Add(length > 0 ? builder.ToString() : format.ToString());
                     }
                     else
                         list1.Add(manager.GetString(res));

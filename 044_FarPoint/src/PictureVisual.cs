@@ -63,7 +63,12 @@ internal sealed class PictureVisual : ShapeVisual, IDrawingVisual, IDisposable
                         MemoryStream memoryStream = new MemoryStream();
                         presentationPngBitmapEncoder.Save(memoryStream);
                         memoryStream.Seek(0L, SeekOrigin.Begin);
-                        image = Image.FromStream(memoryStream);
+                        using (Image decoded = Image.FromStream(memoryStream))
+                        {
+                            Bitmap copy = new Bitmap(decoded);
+                            copy.SetResolution(decoded.HorizontalResolution, decoded.VerticalResolution);
+                            image = copy;
+                        }
                         memoryStream.Dispose();
                         break;
                     }
@@ -190,11 +195,14 @@ internal sealed class PictureVisual : ShapeVisual, IDrawingVisual, IDisposable
         {
             return new ImageBrush(sourceStream, contentType);
         }
-        // A DIB-backed picture is copied into a temporary image first; the image used for the
-        // brush is always disposed once the PNG stream has been written.
+        // A DIB-backed picture is copied into a temporary image first; that temporary image is
+        // disposed once the PNG stream has been written.
         Image brushImage = ((dibSection != IntPtr.Zero) ? Image.FromHbitmap(dibSection) : image);
         MemoryStream memoryStream = SpreadDrawingContext.ToPngStream(brushImage);
-        brushImage.Dispose();
+        if (brushImage != image)
+        {
+            brushImage.Dispose();
+        }
         return new ImageBrush(memoryStream, "image/png");
     }
 
@@ -218,6 +226,7 @@ internal sealed class PictureVisual : ShapeVisual, IDrawingVisual, IDisposable
             image = Image.FromHbitmap(dibSection);
             NativeMethods.SelectObject(nativeHandle, previousBitmap);
             NativeMethods.DeleteObject(dibSection);
+            dibSection = IntPtr.Zero;
             NativeMethods.DeleteDC(nativeHandle);
             nativeHandle = IntPtr.Zero;
         }
@@ -231,11 +240,13 @@ internal sealed class PictureVisual : ShapeVisual, IDrawingVisual, IDisposable
             {
                 nint hdc2 = graphics.GetHdc();
                 nint hbitmap = bitmap.GetHbitmap();
-                NativeMethods.SelectObject(hdc2, hbitmap);
+                nint oldBitmap = NativeMethods.SelectObject(hdc2, hbitmap);
                 // The raster-op constant is passed to BitBlt unchanged; the compatible bitmap
                 // returned to the caller is not deleted here.
                 NativeMethods.BitBlt(hdc, 0, 0, bitmap.Width, bitmap.Height, hdc2, 0, 0, 13369376);
+                NativeMethods.SelectObject(hdc2, oldBitmap);
                 graphics.ReleaseHdc(hdc2);
+                NativeMethods.DeleteObject(hbitmap);
             }
             NativeMethods.DeleteDC(hdc);
             NativeMethods.ReleaseDC(IntPtr.Zero, screenDC);

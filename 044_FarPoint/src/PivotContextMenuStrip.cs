@@ -531,6 +531,7 @@ internal class PivotContextMenuStrip : FarPoint.Win.Spread.Controls.ContextMenuS
                 form.Dispose();
             }
         }
+        base.Dispose(disposing);
     }
     private static FarPoint.Win.Spread.Controls.ContextMenuStripEx GetOwnerMenu(object sender)
     {

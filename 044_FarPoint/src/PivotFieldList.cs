@@ -230,7 +230,9 @@ internal class PivotFieldList : ListBox
         // does not act on it.
         if (e.KeyCode == Keys.Space || e.KeyCode == Keys.Return)
         {
-            if (this.focusedIndex != -1)
+            // Reads the current item of the native list box, which follows arrow keys and clicks.
+            this.focusedIndex = (int)SendMessage(this.Handle, 0x019F/*LB_GETCARETINDEX*/, 0, 0);
+            if (this.focusedIndex != -1 && this.focusedIndex < this.Items.Count)
             {
                 this.openedItemIndex = this.focusedIndex;
                 Rectangle itemRectangle = this.GetItemRectangle(this.focusedIndex);

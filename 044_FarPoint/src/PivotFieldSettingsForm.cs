@@ -377,7 +377,7 @@ internal class PivotFieldSettingsForm : Form
                 ShowAllItems = chkShowItemsNoData.Checked;
             }
 
-            if (_numberFormat.FormatCode != field.NumberFormat)
+            if (!_numberFormat.IsEmpty() && _numberFormat.FormatCode != field.NumberFormat)
             {
                 hasChanged = true;
                 numberFormat = _numberFormat.FormatCode;

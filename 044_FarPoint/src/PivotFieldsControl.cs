@@ -126,13 +126,16 @@ internal class PivotFieldsControl : UserControl {
     internal void AttachSpread(RalraNo spread) {
         // The spread must be attached before any command runs, because every command goes through
         // its UndoManager.
+        if (_spread != null) {
+            _spread.Workbook.WorkbookSet.UIManager.StateChanged -= OnStateChanged;
+        }
         _spread = spread;
         _ptfCheckListBox.SetSpread(spread);
         _ptfListBoxColumns.SetSpread(spread);
         _ptfListBoxRows.SetSpread(spread);
         _ptfListBoxFilters.SetSpread(spread);
         _ptfListBoxValues.SetSpread(spread);
-        // Each call adds another StateChanged subscription. Dispose removes one.
+        // The previous StateChanged subscription is removed above, so only one exists. Dispose removes it.
         _spread.Workbook.WorkbookSet.UIManager.StateChanged += OnStateChanged;
     }
 
@@ -1211,8 +1214,8 @@ internal class PivotFieldsControl : UserControl {
         }
 
         else {
-            // Over empty space within an empty list the drop inserts at the top.
-            index = 0;
+            // Over empty space the drop appends, which is the top for an empty list.
+            index = listBox.Items.Count;
         }
 
         return index;
@@ -1309,7 +1312,7 @@ internal class PivotFieldsControl : UserControl {
                 else {
                     // Reordering goes through ChangePivotField, which sends ChangeField in live
                     // mode.
-                    this.ChangePivotField(destinationListBox2, pivotItem, index);
+                    this.ChangePivotField(destinationListBox2, pivotItem, index > sourceFieldIndex ? index - 1 : index);
                     return;
                 }
             }

@@ -108,9 +108,9 @@ internal class PivotFilterForm : Form
       this.isDateFilter = true;
     }
     this.spread = spread;
-    // Adds Culture to the workbook's own options, so a value restored from an existing filter is
-    // shown in current-culture form.
-    FormatOptions formatOptions = ((Workbook)this.spread.Workbook).FormatOptions | FormatOptions.Culture;
+    // Removes Culture from the workbook's own options, so a value restored from an existing filter
+    // is shown in the same form that OK parses.
+    FormatOptions formatOptions = ((Workbook)this.spread.Workbook).FormatOptions & ~FormatOptions.Culture;
     this.btnFirstCalendar.Visible = this.isDateFilter;
     this.ApplyTexts();
     // Built-in number formats 14 and 21 supply the date formatter and the time formatter for

@@ -194,7 +194,7 @@ internal class PivotTableHelper2
                             isDataLabel = anotherPivotCell.PivotCellType ==
                                           PivotCellType.DataLabel;
                             if (isDataLabel && columnPivotField != null &&
-                                columnPivotField.Orientation == PivotFieldOrientation.RowField &&
+                                columnPivotField.Orientation == PivotFieldOrientation.ColumnField &&
                                 columnPivotField.Position < cc - 1)
                             {
                                 dimIndex = cc - 1;

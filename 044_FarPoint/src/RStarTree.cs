@@ -490,7 +490,7 @@ internal class RStarTree<T> : RTree<T>
             long ya = (long)x.Bounds.Top + (long)x.Bounds.Bottom - this.centerY;
             long xb = (long)y.Bounds.Left + (long)y.Bounds.Right - this.centerX;
             long yb = (long)y.Bounds.Top + (long)y.Bounds.Bottom - this.centerY;
-            return (int)Math.Abs((xb * xb) + (yb * yb) - (xa * xa) - (ya * ya));
+            return Math.Sign((xb * xb) + (yb * yb) - (xa * xa) - (ya * ya));
         }
     }
 }

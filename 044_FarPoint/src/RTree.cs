@@ -919,12 +919,12 @@ internal class RTree<T>
         // Finds the stored entry by its exact old bounds and value. If the leaf holding it already
         // encloses the new bounds, the entry is updated in place. Otherwise the entry is removed
         // and inserted again.
-        Rect2 oldMBR = new Rect2(row, col, row + rowCount, col + colCount);
+        Rect2 oldMBR = new Rect2(row, col, row >= 0 ? row + rowCount : rowCount, col >= 0 ? col + colCount : colCount);
         Tuple<Leaf, int> deleteResult = DeleteHelper(Root, oldMBR, value);
 
         if (deleteResult != null)
         {
-            Rect2 newMBR = new Rect2(newRow, newCol, newRow + newRowCount, newCol + newColCount);
+            Rect2 newMBR = new Rect2(newRow, newCol, newRow >= 0 ? newRow + newRowCount : newRowCount, newCol >= 0 ? newCol + newColCount : newColCount);
             Leaf node = deleteResult.Item1;
 
             if (node.Bounds.Contains(newMBR))

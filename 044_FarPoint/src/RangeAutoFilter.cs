@@ -449,7 +449,7 @@ internal class RangeAutoFilter : SpreadAutoFilterBase
 		}
 		DefaultRowFilter rowFilter = GetRowFilter();
 		SheetView view = sheet.ActiveView;
-		int[] unfilterRows = (rowFilter != null) ? rowFilter.UnfilteredRows : null;
+		int[] unfilterRows = ((rowFilter != null) ? rowFilter.UnfilteredRows : null) ?? new int[0];
 
 		// Sorted so the binary searches below can test membership.
 		if (unfilterRows != null && unfilterRows.Length != 0)

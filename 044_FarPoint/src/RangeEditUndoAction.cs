@@ -202,7 +202,7 @@ internal class RangeEditUndoAction : UndoAction
 										col = colGroup[i - this.startRow][j - this.startColumn];
 										if (row > -1 && col > -1)
 										{
-											if (hasTargetWorksheet)
+											if (hasTargetWorksheet && hasCellValue)
 											{
 												targetWorksheet.SetValue(row, col, ref this.cellValue);
 

@@ -116,9 +116,9 @@ internal sealed class RichTextHeaderFooterParser2 : TextHeaderFooterParser
         ((IRichTextEditor)_currentEditor).ApplyFont(_font, this._currentEditor.CaretPosition, this._currentEditor.CaretPosition + 1);
         break;
       case Codes.Strikethrough:
-        // Strikethrough only flips the font state. No ApplyFont call follows, so it shows up only
-        // when a later code applies the font.
+        // Strikethrough flips the font state and applies it at the caret like the other style codes.
         _font.Strikethrough = !_font.Strikethrough;
+        ((IRichTextEditor)_currentEditor).ApplyFont(_font, this._currentEditor.CaretPosition, this._currentEditor.CaretPosition + 1);
         break;
       case Codes.Ampersand:
       case Codes.SheetName:

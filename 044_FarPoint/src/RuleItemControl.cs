@@ -60,13 +60,15 @@ internal class RuleItemControl : Control, IComparable<RuleItemControl>
 
     void OnRuleNameMouseEnter(object sender, EventArgs e)
     {
-        // Turning AutoSize on for a moment measures the full text width. Turning it back off
-        // restores the fixed column width.
+        // Turning AutoSize on for a moment measures the full text width. Turning it back off and
+        // resetting the width restores the fixed column width.
+        int columnWidth = lblRuleName.Width;
         lblRuleName.AutoSize = true;
         int fullWidth = lblRuleName.Width;
         lblRuleName.AutoSize = false;
+        lblRuleName.Width = columnWidth;
         // A tip is started only when the name is truncated.
-        if (fullWidth < lblRuleName.Width)
+        if (fullWidth > columnWidth)
         {
             // The first hover builds both objects. Later hovers reset a tip that is already
             // showing.
@@ -265,6 +267,7 @@ internal class RuleItemControl : Control, IComparable<RuleItemControl>
         if (shift)
         {
             //shift
+            if (selectedIndex == -1) selectedIndex = index;
             int first = Math.Min(selectedIndex, index);
             int last = Math.Max(selectedIndex, index);
             // Rows outside first to last are cleared, so a shift-click shrinks the selection as
@@ -640,8 +643,9 @@ internal class RuleItemControl : Control, IComparable<RuleItemControl>
         chkStopTrue.TabIndex = 3;
         chkStopTrue.TextAlign = ContentAlignment.MiddleCenter;
         chkStopTrue.UseVisualStyleBackColor = true;
+        chkStopTrue.AutoCheck = false;
         chkStopTrue.Enter += OnStopTrueEnter;
-        chkStopTrue.MouseClick += OnItemDoubleClick;
+        chkStopTrue.MouseDoubleClick += OnItemDoubleClick;
         chkStopTrue.MouseDown += OnStopTrueMouseDown;
         txtAppliedCellRange.DisableText = "";
         txtAppliedCellRange.IsCompact = false;

@@ -328,6 +328,7 @@ internal class ScalableContextMenu : ContextMenuStrip
                 return;
             case WM_EXITSIZEMOVE:
                 _resizing = false;
+                _hostHeightAdjustments = null;
                 base.WndProc(ref m);
                 for (int index = Items.Count - 1; index >= 0; index--)
                 {

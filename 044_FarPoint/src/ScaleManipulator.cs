@@ -109,6 +109,9 @@ internal class ScaleManipulator
             // offsets in OnAnimatorFrame.
             _animator.Start(_currentZoom, ComputeViewOffset(_currentOffset), _lastTranslation);
         }
+        else {
+            UpdateDisplay(true);
+        }
     }
 
     private double ComputeZoom(double scale, out double ratio)

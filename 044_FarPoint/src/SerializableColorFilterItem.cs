@@ -521,11 +521,11 @@ internal class SerializableColorFilterItem : BaseFilterItem, IListFilterItem, IF
                     if (optimizedModel is IStyleCompositor)
                         this.styleInfo = ((IStyleCompositor)optimizedModel).GetCompositeInfo(i, col, 0, this.styleInfo, groupBand);
                     else
-                        this.styleInfo = optimizedModel.GetCompositeInfo(i, col, viewRow % altRowCount, this.styleInfo);
+                        this.styleInfo = optimizedModel.GetCompositeInfo(i, col, altRowCount > 0 ? viewRow % altRowCount : 0, this.styleInfo);
                 }
                 else
                 {
-                    this.styleInfo = styleModel.GetCompositeInfo(i, col, viewRow % altRowCount, this.styleInfo);
+                    this.styleInfo = styleModel.GetCompositeInfo(i, col, altRowCount > 0 ? viewRow % altRowCount : 0, this.styleInfo);
                 }
 
                 object value;

@@ -130,12 +130,12 @@ internal sealed class SerializableColumn : Column
               this._style.ResetLocked();
             if (!direct.NoteIndicatorColor.Equals(this._style.NoteIndicatorColor))
               this._style.ResetNoteIndicatorColor();
-            // NoteIndicatorPosition and NoteIndicatorSize differences both reset
-            // NoteIndicatorColor.
+            // NoteIndicatorPosition and NoteIndicatorSize differences each reset their own
+            // setting.
             if (!direct.NoteIndicatorPosition.Equals(this._style.NoteIndicatorPosition))
-              this._style.ResetNoteIndicatorColor();
+              this._style.ResetNoteIndicatorPosition();
             if (!direct.NoteIndicatorSize.Equals(this._style.NoteIndicatorSize))
-              this._style.ResetNoteIndicatorColor();
+              this._style.ResetNoteIndicatorSize();
             if (!direct.NoteStyle.Equals(this._style.NoteStyle))
               this._style.ResetNoteStyle();
             if (!direct.TabStop.Equals(this._style.TabStop))
@@ -150,10 +150,9 @@ internal sealed class SerializableColumn : Column
           else
           {
             // A column with no direct style of its own clears the whole shared style, so no later
-            // column can add anything back; the loop ends here, which also skips the remaining
-            // non-style comparisons.
+            // column can add anything back; the loop goes on so the remaining non-style
+            // comparisons still run.
             this._style.Reset();
-            break;
           }
         }
       }
@@ -201,9 +200,8 @@ internal sealed class SerializableColumn : Column
     set
     {
       base.AllowAutoSortCore = value;
-      // This setter reads back through the public AllowAutoSort property rather than
-      // base.AllowAutoSortCore.
-      this._allowAutoSort = this.AllowAutoSort;
+      // This setter reads back through base.AllowAutoSortCore like the others.
+      this._allowAutoSort = base.AllowAutoSortCore;
     }
   }
 
@@ -434,10 +432,10 @@ internal sealed class SerializableColumn : Column
         return;
       // The handler is moved to the new CellPadding instance so edits to the replaced one are no
       // longer tracked.
-      this._style.CellPadding.PropertyChanged -= new PropertyChangedEventHandler(this.CellPadding_PropertyChanged);
-      // The new value is read back through the public CellPadding property, whose getter also
-      // hooks the handler on the same instance.
-      this._style.CellPadding = this.CellPadding;
+      if (this._style.CellPadding != null)
+        this._style.CellPadding.PropertyChanged -= new PropertyChangedEventHandler(this.CellPadding_PropertyChanged);
+      // The new value is read back through base.CellPaddingCore.
+      this._style.CellPadding = base.CellPaddingCore;
       this._style.CellPadding.PropertyChanged += new PropertyChangedEventHandler(this.CellPadding_PropertyChanged);
     }
   }
@@ -453,10 +451,9 @@ internal sealed class SerializableColumn : Column
   }
 
   /// <summary>
-  /// Relies on the CellPadding getter having created an instance; a null padding on a non-null
-  /// style would throw here.
+  /// A null padding on a non-null style is not serialised.
   /// </summary>
-  private bool ShouldSerializeCellPadding() => this._style != null && !this._style.CellPadding.IsEmpty;
+  private bool ShouldSerializeCellPadding() => this._style != null && this._style.CellPadding != null && !this._style.CellPadding.IsEmpty;
 
   [DefaultValue(null)]
   internal override ICellType CellTypeCore
@@ -490,8 +487,8 @@ internal sealed class SerializableColumn : Column
       base.FontCore = value;
       if (this._style == null)
         return;
-      // The font is read back through the public Font property rather than base.FontCore.
-      this._style.Font = this.Font;
+      // The font is read back through base.FontCore.
+      this._style.Font = base.FontCore;
     }
   }
 

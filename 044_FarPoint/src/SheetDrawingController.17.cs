@@ -513,6 +513,11 @@ internal sealed partial class SheetDrawingController
                 // A page measured at zero width or height has no body to print.
                 if ((columnArea >= 0 && pageBounds.Width == 0f) || (rowArea >= 0 && pageBounds.Height == 0f))
                 {
+                    g.Restore(outerState);
+                    if (outerPdfState != null)
+                    {
+                        ((FarPoint.Win.IBorderGraphics)pdfGraphics).Restore(outerPdfState);
+                    }
                     continue;
                 }
 
@@ -855,6 +860,10 @@ internal sealed partial class SheetDrawingController
                     g.TranslateTransform((float)(-translate.Width), (float)(-translate.Height));
                 }
                 g.Restore(bodyState);
+                if (bodyPdfState != null)
+                {
+                    ((FarPoint.Win.IBorderGraphics)pdfGraphics).Restore(bodyPdfState);
+                }
             }
         }
         // The row and column offsets and caches changed for each area are put back, so later cell

@@ -495,10 +495,10 @@ internal sealed partial class SheetDrawingController
 
     // A pending click can enter text editing only on an unprotected sheet or on a shape whose text
     // is not locked.
-    bool canEditText = clickPending && (worksheet.ProtectionMode == ProtectionMode.Unprotected || !editingTarget.LockedText);
+    bool canEditText = clickPending && (worksheet.ProtectionMode == ProtectionMode.Unprotected || editingTarget == null || !editingTarget.LockedText);
     if (editingShape == null & canEditText)
     {
-      if (editingTarget.LockedText || !clickPending)
+      if (editingTarget == null || editingTarget.LockedText || !clickPending)
       {
         clickPending = false;
         return true;

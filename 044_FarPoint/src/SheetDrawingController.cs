@@ -443,8 +443,12 @@ internal sealed partial class SheetDrawingController
         FarPoint.Win.Spread.RalraNo spread = spreadControl;
         GrapeCity.Spreadsheet.Drawing.WorksheetDrawing drawing = ((GrapeCity.Spreadsheet.Workbook)spread.Workbook).ActiveSheet.Drawing;
         drawing.StopCropping(isCancel);
-        // The mode is reset even on cancel, which ends any crop tracking.
-        editMode = TrackingMode.Mode0;
+        // The mode is reset even on cancel, which ends any crop tracking. Annotation tracking is
+        // left for its own finish.
+        if (editMode != TrackingMode.Reserved7)
+        {
+            editMode = TrackingMode.Mode0;
+        }
         // The sheet returns to the Select state only on commit, when no drawing object remains
         // selected and m_nt allows it.
         if (!isCancel && !drawing.ContainsSelectedDrawingObjects && spread.m_nt())

@@ -103,6 +103,8 @@ internal class SheetExportInfo : FarPoint.Excel.IExportExcelSheetInfo1, FarPoint
 		this.ExportFirstColumn = this.HeaderColumnCount + this.DataColumnCount;
 		this.ExportLastColumn = -1;
 
+		this._savedSpreadIgnoreFormula = GetIgnoreFormula(false, false);
+		this._savedColumnHeaderIgnoreFormula = GetIgnoreFormula(false, true);
 		if (this._isColumnHeaderIncluded && this._isRowHeaderIncluded)
 		{
 			// The corner is collected first. Each call saves the model's IgnoreFormula flag so
@@ -558,6 +560,12 @@ internal class SheetExportInfo : FarPoint.Excel.IExportExcelSheetInfo1, FarPoint
 		this._exportColumns = null;
 	}
 
+	private bool GetIgnoreFormula(bool isRowHeader, bool isColumnHeader)
+	{
+		DefaultSheetDataModel defaultDataModel = GetDataModel(isRowHeader, isColumnHeader) as DefaultSheetDataModel;
+		return defaultDataModel != null ? defaultDataModel.IgnoreFormula : true;
+	}
+
 	private void RestoreModel(bool isRowHeader, bool isColumnHeader, bool ignoreFormula)
 	{
 		ISheetDataModel dataModel = GetDataModel(isRowHeader, isColumnHeader);
@@ -579,9 +587,8 @@ internal class SheetExportInfo : FarPoint.Excel.IExportExcelSheetInfo1, FarPoint
 	#region "Export implementation"
 
 	/// <summary>
-	/// Returns null for the column header, or when the data model cannot list its used cells. In
-	/// data-only mode it also needs both a value query and a style query; since those are never set
-	/// in data-only mode, data-only always yields null here.
+	/// Returns null for the column header, or when the data model cannot list its used cells.
+	/// Outside data-only mode it also needs both a value query and a style query.
 	/// </summary>
 	private SheetExportInfo.ExportCellCursor CreateCellCursor(bool isRowHeader, bool isColumnHeader)
 	{
@@ -605,7 +612,7 @@ internal class SheetExportInfo : FarPoint.Excel.IExportExcelSheetInfo1, FarPoint
 		}
 		if (isSupported)
 		{
-			if (!this._isDataOnly || (hasValueQuery && hasStyleQuery))
+			if (this._isDataOnly || (hasValueQuery && hasStyleQuery))
 			{
 				bool useViewOrder = !isRowHeader && this._isViewOrder && this._sheetView.Models.IsAnyColumnViewIndexSet();
 				cursor = new SheetExportInfo.ExportCellCursor(valueQuery, styleQuery, this._sheetView, size.Width, isRowHeader, useViewOrder, this._isDataOnly);

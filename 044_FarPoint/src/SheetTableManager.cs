@@ -257,9 +257,9 @@ internal class SheetTableManager : SpreadTableManager, ITableRangeManager
                     int lastColumn = Math.Min(srcColumn + columnCount - 1, other.LastColumnIndex - columnOffset);
                     if (firstColumn <= lastColumn)
                     {
-                        // The last argument passed here is a column count. The cell-block calls
-                        // pass a last column index in the same place.
-                        if (!VerifyFormulaRange(-1, -1, firstColumn, lastColumn - firstColumn + 1))
+                        // The last argument passed here is a last column index, as in the
+                        // cell-block calls.
+                        if (!VerifyFormulaRange(-1, -1, firstColumn, lastColumn))
                         {
                             destinationTables = null;
                             movingTables = null;
@@ -371,7 +371,7 @@ internal class SheetTableManager : SpreadTableManager, ITableRangeManager
                     int lastColumn = Math.Min(srcColumn + columnCount - 1, other.LastColumnIndex - columnOffset);
                     if (firstColumn <= lastColumn)
                     {
-                        if (!VerifyFormulaRange(-1, -1, firstColumn, lastColumn - firstColumn + 1))
+                        if (!VerifyFormulaRange(-1, -1, firstColumn, lastColumn))
                         {
                             destinationTables = null;
                             sourceTables = null;

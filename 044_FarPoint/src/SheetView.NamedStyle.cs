@@ -243,6 +243,8 @@ internal class SheetNamedStyle : FarPoint.Win.Spread.NamedStyle, ISerializable
             if (this == OwnerSheet.ColumnHeaderDefault || this == OwnerSheet.RowHeaderDefault || this == OwnerSheet.ColumnFooterDefault)
             {
                 Font theFont = this.Font;
+                if (theFont == null)
+                    return false;
                 Font newFont = new Font(System.Windows.Forms.Control.DefaultFont, FontStyle.Bold | theFont.Style);
                 return newFont.Equals(theFont) == false;
             }

@@ -79,9 +79,9 @@ internal static class ShiftJisHelper
             ranges.Add(new ShiftJisHelper.KuRange(0x9140, 0x919E, "33区"));
             ranges.Add(new ShiftJisHelper.KuRange(0x919F, 0x91FC, "34区"));
             ranges.Add(new ShiftJisHelper.KuRange(0x9240, 0x929E, "35区"));
-            // This entry starts below the entries that come before it, which breaks the ascending
+            // This entry follows 35区 directly, keeping the ascending
             // order the binary search depends on.
-            ranges.Add(new ShiftJisHelper.KuRange(0x829F, 0x92FC, "36区"));
+            ranges.Add(new ShiftJisHelper.KuRange(0x929F, 0x92FC, "36区"));
             ranges.Add(new ShiftJisHelper.KuRange(0x9340, 0x939E, "37区"));
             ranges.Add(new ShiftJisHelper.KuRange(0x939F, 0x93FC, "38区"));
             ranges.Add(new ShiftJisHelper.KuRange(0x9440, 0x949E, "39区"));

@@ -416,7 +416,10 @@ internal class SparseArray2 : ISerializable, IDeserializationCallback
     internal void EnableAutoTrim()
     {
         isNeedPush = true;
-        firstMove();
+        if (SparseCount == 0)
+        {
+            firstMove();
+        }
     }
 
     /// <summary>
@@ -474,6 +477,7 @@ internal class SparseArray2 : ISerializable, IDeserializationCallback
                         EnsureDenseCapacity(Entries[i].Key + 1);
                     }
                     DenseValues[Entries[i].Key] = Entries[i].Value;
+                    NonNullDenseCount++;
                     DenseLength = Entries[i].Key + 1;
                     i++;
                 }
@@ -890,6 +894,7 @@ internal class SparseArray2 : ISerializable, IDeserializationCallback
             Array.Copy(dest.Entries, num4, array, num4 + num5, dest.SparseCount - num4);
         }
         dest.Entries = array;
+        dest.EntryCapacity = array.Length;
         dest.SparseCount += num5;
     }
 
@@ -1799,13 +1804,15 @@ internal class SparseArray2 : ISerializable, IDeserializationCallback
                 {
                     num2++;
                 }
-                EnsureDenseCapacity(num2);
+                int top = num2 > 0 ? pendingKeys[num2 - 1] + 1 : 0;
+                EnsureDenseCapacity(top);
                 int i;
                 for (i = 0; i < num2; i++)
                 {
                     DenseValues[pendingKeys[i]] = pendingValues[i];
                 }
                 NonNullDenseCount = num2;
+                DenseLength = top;
                 if (num2 < num)
                 {
                     EnsureEntryCapacity(num - num2);
@@ -2040,7 +2047,7 @@ internal class SparseArray2 : ISerializable, IDeserializationCallback
                     int num = owner.FindEntryIndex(position);
                     // FindEntryIndex never returns -1; a missing position gives the slot of the
                     // next larger key.
-                    if (num == -1)
+                    if (num >= owner.SparseCount || owner.Entries[num].Key != position)
                     {
                         return null;
                     }

@@ -123,6 +123,7 @@ internal class SparseMatrix : ISerializable, IDeserializationCallback
     void IDeserializationCallback.OnDeserialization(object sender)
     {
         int i = 0;
+        NonEmptyCount = 0;
         SparseArray2 list = (SparseArray2)RowStore.SeekNextValue(ref i);
 
         while (list != null)
@@ -373,6 +374,8 @@ internal class SparseMatrix : ISerializable, IDeserializationCallback
     internal int FindLastRowInColumn(int col)
     {
         int cnt = GetColumnCount(col);
+        if (cnt <= 0)
+            return -1;
         int r = -1;
         do
         {
@@ -1127,6 +1130,7 @@ internal class SparseMatrix : ISerializable, IDeserializationCallback
             }
         }
 
+        RowStore = cols;
         n = DataColumns;
         DataColumns = DataRows;
         DataRows = n;
@@ -1166,7 +1170,7 @@ internal class SparseMatrix : ISerializable, IDeserializationCallback
     {
         if (row == -1)
         {
-            row = Rows;
+            row = Rows + 1;
         }
         else
         {

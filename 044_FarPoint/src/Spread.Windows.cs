@@ -76,7 +76,7 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
             return null;
         }
         FarPoint.Excel.EntityClassLibrary.DrawingML.CT_BlipFillProperties cT_BlipFillProperties = CreateImageBlipFill(picture.Image, blips);
-        if (picture.Style == FarPoint.Win.RenderStyle.Tile)
+        if (cT_BlipFillProperties != null && picture.Style == FarPoint.Win.RenderStyle.Tile)
         {
             // Stretch and tile exclude each other in the fill, so the stretch set by
             // CreateImageBlipFill is removed.
@@ -642,20 +642,25 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
                     float arcWidth = (float)((double)ParseDouble(cT_Path2DArcTo.wR) * 2.0 * ColumnEmuFactor / 914400.0);
                     float arcHeight = (float)((double)ParseDouble(cT_Path2DArcTo.hR) * 2.0 * RowEmuFactor / 914400.0);
                     // AddArc rejects a zero-sized box, so an arc with either radius at zero is not
-                    // drawn and only resets the current point.
+                    // drawn and leaves the current point as it is.
                     if (arcWidth != 0f && arcHeight != 0f)
                     {
                         // Angles are stored in 60000ths of a degree, so 5400000 becomes 90
                         // degrees. That is the unit AddArc expects.
                         double startAngle = (double)ParseDouble(cT_Path2DArcTo.stAng) / 60000.0;
                         double sweepAngle = (double)ParseDouble(cT_Path2DArcTo.swAng) / 60000.0;
-                        // The arc box is placed with its corner at the current point, not centred
-                        // so that the arc continues from that point.
-                        graphicsPath.AddArc(empty.X, empty.Y, arcWidth, arcHeight, (float)startAngle, (float)sweepAngle);
+                        // The arc box is placed so that the arc starts at the current point.
+                        double startRadians = startAngle * System.Math.PI / 180.0;
+                        double radiusX = arcWidth / 2.0;
+                        double radiusY = arcHeight / 2.0;
+                        double radius = radiusX * radiusY / System.Math.Sqrt(System.Math.Pow(radiusY * System.Math.Cos(startRadians), 2.0) + System.Math.Pow(radiusX * System.Math.Sin(startRadians), 2.0));
+                        float boxX = (float)(empty.X - radius * System.Math.Cos(startRadians) - radiusX);
+                        float boxY = (float)(empty.Y - radius * System.Math.Sin(startRadians) - radiusY);
+                        graphicsPath.AddArc(boxX, boxY, arcWidth, arcHeight, (float)startAngle, (float)sweepAngle);
+                        // After an arc the current point moves to the arc's end point, so a
+                        // following line or curve continues from there.
+                        empty = graphicsPath.GetLastPoint();
                     }
-                    // After an arc the current point goes back to the origin instead of to the
-                    // arc's end point, so a following line or curve starts at (0,0).
-                    empty = System.Drawing.PointF.Empty;
                 }
                 else if (paths[i].Items[j] is FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Path2DClose)
                 {

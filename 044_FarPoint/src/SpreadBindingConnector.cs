@@ -119,8 +119,8 @@ internal class SpreadBindingConnector : IDisposable
 
     #region Inserting, Removing, Moving
     /// <summary>
-    /// Sets _rowMovered and never clears it, so source-side ItemMoved events are ignored after the
-    /// first insert. The sheet row is only inserted when the index lies in the mapped range. For a
+    /// Sets _rowMovered during the insert, so source-side ItemMoved events raised meanwhile are
+    /// ignored. The sheet row is only inserted when the index lies in the mapped range. For a
     /// DataView, it is also inserted only when the view and the table hold the same number of rows
     /// and the row is attached.
     /// </summary>
@@ -162,6 +162,7 @@ internal class SpreadBindingConnector : IDisposable
         }
         finally
         {
+            _rowMovered = false;
             _owner.SuppressListChanged = false;
         }
     }
@@ -193,20 +194,22 @@ internal class SpreadBindingConnector : IDisposable
     {
         try
         {
+            _owner.SuppressListChanged = true;
+
             // Moves are compared against the mapped row count. A move that leaves the range pushes
             // in a blank last row. A move that enters the range drops the last row. Indexes equal
-            // to RowCount go to the plain move branch.
-            if (oldIndex > _owner.MapperInfo.RowCount && newIndex > _owner.MapperInfo.RowCount)
+            // to RowCount count as outside the range.
+            if (oldIndex >= _owner.MapperInfo.RowCount && newIndex >= _owner.MapperInfo.RowCount)
                 return;
 
-            if (oldIndex < _owner.MapperInfo.RowCount && newIndex > _owner.MapperInfo.RowCount)
+            if (oldIndex < _owner.MapperInfo.RowCount && newIndex >= _owner.MapperInfo.RowCount)
             {
                 _owner.CurrentDataView.RemoveRow(oldIndex);
                 _owner.CurrentDataView.InsertRow(_owner.MapperInfo.RowCount - 1);
 
                 LoadRow(_owner.MapperInfo.RowCount - 1);
             }
-            else if (oldIndex > _owner.MapperInfo.RowCount && newIndex < _owner.MapperInfo.RowCount)
+            else if (oldIndex >= _owner.MapperInfo.RowCount && newIndex < _owner.MapperInfo.RowCount)
             { 
                 _owner.CurrentDataView.RemoveRow(_owner.MapperInfo.RowCount -1);
                 _owner.CurrentDataView.InsertRow(newIndex);
@@ -432,7 +435,7 @@ internal class SpreadBindingConnector : IDisposable
     /// <summary>
     /// Writes view row index back to the source and ends the edit. For read-only source properties,
     /// the sheet cell is set back to the source value when they differ, so the grid matches the
-    /// source. A null read-only source value throws on Equals.
+    /// source. A null read-only source value is compared like any other value.
     /// </summary>
     public void SaveRow(int index)
     {
@@ -454,7 +457,7 @@ internal class SpreadBindingConnector : IDisposable
                 {
 
                     object v = dataSourcePropertyDescriptorCollection[i].GetValue(_currencyManager.List[index]);
-                    if (!v.Equals(value))
+                    if (!object.Equals(v, value))
                     {
                         _owner.CurrentDataView.SheetView.SetValue(_owner.CurrentDataView.Mapper.GetModelRowFromDataViewRow(index),
                                                                  _owner.CurrentDataView.Mapper.GetModelColumnFromDataViewColumn(i),

@@ -232,6 +232,7 @@ internal class SpreadCheckedListBox : CheckedListBox
             // from the list's own check state.
             PivotFieldItem item = (PivotFieldItem)this.Items[selectedItemIndex];
             CheckState currentCheck = item.IsPlaced ? CheckState.Checked : CheckState.Unchecked;
+            this.m_checkMouseUpClicked = true;
             this.OnItemCheck(new ItemCheckEventArgs(selectedItemIndex,
                 item.IsPlaced ? CheckState.Unchecked : CheckState.Checked, currentCheck));
             return true;

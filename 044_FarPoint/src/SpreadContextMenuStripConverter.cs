@@ -86,6 +86,17 @@ internal class SpreadContextMenuStripConverter : ComponentConverter
             return StripName;
         }
 
+        if (destType == typeof(InstanceDescriptor) && value == SpreadContextMenuStrip.Default)
+        {
+            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static;
+            System.Reflection.MemberInfo member = (System.Reflection.MemberInfo)typeof(SpreadContextMenuStrip).GetProperty("Default", flags)
+                ?? typeof(SpreadContextMenuStrip).GetField("Default", flags);
+            if (member != null)
+            {
+                return new InstanceDescriptor(member, null);
+            }
+        }
+
         return base.ConvertTo(context, culture, value, destType);
     }
    public  override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)

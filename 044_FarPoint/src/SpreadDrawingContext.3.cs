@@ -31,6 +31,10 @@ internal sealed partial class SpreadDrawingContext : GcDrawing.IDrawingContext
             // Text glow scales with font size, using 50 as the reference size. A gap of 10 at font
             // size 25 becomes 5.
             state.MaxGap = (int)(state.MaxGap * shape.FontSize / 50d);
+            if (state.MaxGap == 0)
+            {
+                return bitmap;
+            }
         }
         double dRadius = state.MaxGap;
         state.Columns = bitmap.Width + state.MaxGap * 2;

@@ -565,6 +565,7 @@ internal sealed partial class SpreadDrawingContext : GrapeCity.Drawing.IDrawingC
 			{
 				graphicsPath = (GraphicsPath)graphicsPath.Clone();
 				this.ApplyTransform(ref graphicsPath, flipVertical, flipHorizontal, angle, threeDRotation, e.Bounds, bounds5, d);
+				flag = true;
 			}
 			if (a && geometry.FillMode != GeometryFillMode.NoFill)
 			{
@@ -620,7 +621,7 @@ internal sealed partial class SpreadDrawingContext : GrapeCity.Drawing.IDrawingC
 		}
 		// The shared surface has its state restored, while a Graphics made for the bitmap is
 		// disposed.
-		if (d)
+		if (d && !c)
 		{
 			graphics.SmoothingMode = smoothingMode;
 			graphics.SetClip(clip, CombineMode.Replace);

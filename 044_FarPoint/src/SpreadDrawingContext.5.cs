@@ -373,6 +373,8 @@ internal sealed partial class SpreadDrawingContext : GrapeCity.Drawing.IDrawingC
 					{
 						graphics.DrawImage(image, new System.Drawing.Rectangle(0, 0, width, height), 0, 0, width, height, System.Drawing.GraphicsUnit.Pixel, attributes);
 					}
+					attributes.Dispose();
+					image.Dispose();
 					image = adjustedImage;
 				}
 			}
@@ -520,7 +522,7 @@ internal sealed partial class SpreadDrawingContext : GrapeCity.Drawing.IDrawingC
 			for (var index = 0; index < count; index++)
 			{
 				var childBrushes = CreateBrushArray(workbook, combinedBrush[index], adjustBounds, shapeVisual, groupBrush, showColor, baseColor);
-				if (childBrushes != null)
+				if (childBrushes != null && childBrushes.Length > 0)
 				{
 					brushes[created++] = childBrushes[0];
 				}

@@ -892,6 +892,10 @@ internal sealed partial class SpreadDrawingContext : GrapeCity.Drawing.IDrawingC
 		target.PixelOffsetMode = pixelOffsetMode;
 		target.Transform = transform;
 		transform.Dispose();
+		if (!fromCache && (flag || DrawPlaceholderOutlines))
+		{
+			image.Dispose();
+		}
 		if (flag)
 		{
 			visual.Bounds = originalBounds;

@@ -591,7 +591,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
                             // The sequence /cl"n" is a color code, not a center-section switch.
                             // The index n selects an entry from colors and is written as &K
                             // followed by six hex RGB digits.
-                            if (i - 1 > 0 && i + 1 < s.Length - 4 && s.Substring(i - 1, 4) == "/cl\"")
+                            if (i - 1 >= 0 && i + 1 < s.Length - 4 && s.Substring(i - 1, 4) == "/cl\"")
                             {
                                 // don't break out of escaped mode need it for color part  &"-,Regular"&K000000
                                 int colorindex = i + 3;
@@ -1180,8 +1180,8 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
 
         /// <summary>
         /// This overload also maps PrintNotes to a byte (0 none, 1 as displayed, 2 at end), then
-        /// fills everything else through the fuller overload. When spreadControl is null, it uses
-        /// sheetView for the notes only; the inner call still reads spreadControl.
+        /// fills everything else through the fuller overload. When spreadControl is null, both
+        /// overloads use sheetView.
         /// </summary>
         public bool ExcelGetPageSetup(short sheet, ref short paperSize, ref short scale, ref short pageStart, ref short fitWidth, ref short fitHeight,
             ref bool leftToRight, ref bool portrait, ref bool noPls, ref bool noColor, ref bool noOrientation, ref byte printNotes,
@@ -1259,7 +1259,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
             ref bool useDocumentOrientation, ref bool fitToPagesInsteadOfScaling, ref bool printComments, ref short hResolution, ref short vResolution,
             ref double headerMargin, ref double footerMargin, ref short copy, ref bool useSmartPrint)
         {
-            SheetView view = spreadControl.Sheets[sheet];
+            SheetView view = spreadControl != null ? spreadControl.Sheets[sheet] : sheetView;
             paperSize = 0;
             if (view.PrintInfo != null && view.PrintInfo.PaperSize != null)
             {

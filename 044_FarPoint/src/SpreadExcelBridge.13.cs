@@ -36,8 +36,8 @@ partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBiffRead, J
                 else
                 {
                     ExcelNumberFormatter numberFormatter = new ExcelNumberFormatter();
-                    // Any NumberFormat given makes it a currency kind; with none it is general.
-                    formatString = numberFormatter.BuildNumberFormat(generalFormatter.NumberFormat, generalFormatter.NumberFormat != null ? ExcelNumberFormatter.FormatKind.Currency : ExcelNumberFormatter.FormatKind.General, false, false, false, FarPoint.Win.Spread.CellType.LeadingZero.No, ref formatIndex, !ignoreCellType);
+                    // Any NumberFormat given makes it a number kind; with none it is general.
+                    formatString = numberFormatter.BuildNumberFormat(generalFormatter.NumberFormat, generalFormatter.NumberFormat != null ? ExcelNumberFormatter.FormatKind.Number : ExcelNumberFormatter.FormatKind.None2, false, false, false, FarPoint.Win.Spread.CellType.LeadingZero.No, ref formatIndex, !ignoreCellType);
                 }
             }
             else if (formatter is GeneralCellType)

@@ -422,10 +422,13 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
             }
             else if (stA.CellType is FarPoint.Win.Spread.CellType.IOOXmlSupport)
             {
-                // This branch returns at once with the cell type's own verdict. For such types the
-                // border and font checks further down are never run.
+                // This branch defers to the cell type's own verdict. If it reports a match, the
+                // border and font checks further down still run.
                 FarPoint.Win.Spread.CellType.IOOXmlSupport ioox = (FarPoint.Win.Spread.CellType.IOOXmlSupport)stA.CellType;
-                return ioox.IsEquals(stB.CellType);
+                if (!ioox.IsEquals(stB.CellType))
+                {
+                    return false;
+                }
             }
         }
         // Borders are compared only when the caller says a border is set. stB's border presence

@@ -170,7 +170,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
         {
             sv = sheetView;
         }
-        System.Collections.ArrayList arL = CollectImageCellData(sheet);
+        System.Collections.ArrayList arL = CollectImageCellData(MapSheetIndex(sheet));
         System.Collections.ArrayList sl = new System.Collections.ArrayList();
         // Names start at ImageCell2, and the number goes up until the name is not already used by
         // a shape on the sheet.
@@ -447,7 +447,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
     /// </summary>
     System.Collections.ArrayList CollectImageCellData(int a)
     {
-        SheetView v = spreadControl.Sheets[a];
+        SheetView v = (spreadControl != null) ? spreadControl.Sheets[a] : sheetView;
         System.Collections.ArrayList sl = new System.Collections.ArrayList();
         // Without the row layout count, image cells are found through worksheet style enumerators.
         // With it, the legacy style model is scanned row by row.

@@ -544,6 +544,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
         else
         {
           excelShape = null;
+          return null;
         }
       }
 

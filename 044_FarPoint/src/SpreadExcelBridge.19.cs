@@ -907,7 +907,10 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
             drawing.twoCellAnchor = (newTwoCellAnchors.Count > 0) ?newTwoCellAnchors.ToArray() : null;
 
             // The list is cleared so the next sheet does not remove this sheet's anchors.
-            anchoredShapes.Clear();
+            if (anchoredShapes != null)
+            {
+                anchoredShapes.Clear();
+            }
         }
 
         return retValue;

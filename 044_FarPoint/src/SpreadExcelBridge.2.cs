@@ -34,6 +34,7 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
         this.SheetFlags = new Dictionary<SheetView, bool>();
         bool C = FarPoint.Win.Spread.Model.Parser.LocalSupport.ignoreLocalSupport;
         bool setIgnoreSupport = false;
+        bool sheetLayoutSuspended = false;
         try
         {
             // Formulas are parsed in invariant form while the workbook loads, so a file's formulas
@@ -122,6 +123,7 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
                 }
                 if (processUIManager != null)
                     processUIManager.SuspendProcessUIManager();
+                sheetLayoutSuspended = true;
             }
             this.openFlags = d;
             // When legacy named styles are present, a tick-based suffix is set so that style names
@@ -134,14 +136,14 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
             FarPoint.Excel.ExcelFileHandler excelFileHandler = FileHandler;
             r = excelFileHandler.Open(a, null, null, c, d, e, this.warnings);
             // Recalculation is cleared only when the caller asks for it. This path uses
-            // spreadControl directly, so it needs a control and not a lone sheet.
-            if ((d & FarPoint.Excel.ExcelOpenFlags.DoNotRecalculateAfterLoad) == FarPoint.Excel.ExcelOpenFlags.DoNotRecalculateAfterLoad)
+            // spreadControl directly, so it runs only when there is a control.
+            if (this.spreadControl != null && (d & FarPoint.Excel.ExcelOpenFlags.DoNotRecalculateAfterLoad) == FarPoint.Excel.ExcelOpenFlags.DoNotRecalculateAfterLoad)
             {
                 this.spreadControl.Workbook.WorkbookSet.CalculationEngine.Calculation = default(GrapeCity.Spreadsheet.Calculation);
             }
             // With document caching on, the parsed workbook and file are kept on the control.
             // SaveWorkbook later hands them back to the file handler.
-            if ((d & FarPoint.Excel.ExcelOpenFlags.DocumentCaching) == FarPoint.Excel.ExcelOpenFlags.DocumentCaching)
+            if (this.spreadControl != null && (d & FarPoint.Excel.ExcelOpenFlags.DocumentCaching) == FarPoint.Excel.ExcelOpenFlags.DocumentCaching)
             {
                 this.spreadControl.EditorControl2 = excelFileHandler.OpeningXlsWorkbook;
                 this.spreadControl.ComplexDataSource = excelFileHandler.OpeningXlsFile;
@@ -163,6 +165,7 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
                 }
                 if (processUIManager != null)
                     processUIManager.ResumeProcessUIManager();
+                sheetLayoutSuspended = false;
                 this.sheetView.UpdateNotes(-1, -1);
             }
 
@@ -263,6 +266,15 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
             // and failure.
             layoutSuspended.Clear();
             SheetFlags.Clear();
+            if (sheetLayoutSuspended)
+            {
+                foreach (SpreadView spreadView in this.sheetView.SpreadViews)
+                {
+                    spreadView.Owner.ResumeLayout();
+                }
+                if (processUIManager != null)
+                    processUIManager.ResumeProcessUIManager();
+            }
 
             if (this.spreadControl != null)
             {
@@ -367,14 +379,15 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
         this.ResetState();
         this.saveFlags = b;
         bool ignoreSupport = FarPoint.Win.Spread.Model.Parser.LocalSupport.ignoreLocalSupport;
-        var wbSet = spreadControl.AsWorkbook().WorkbookSet;
-        var previousLanguage = wbSet.LanguagePackage;
+        var wbSet = spreadControl?.AsWorkbook().WorkbookSet;
+        var previousLanguage = wbSet != null ? wbSet.LanguagePackage : GrapeCity.Spreadsheet.Localization.LanguagePackage.English;
         try
         {
             // The English language package is set for the whole save so that function names are
             // written in a fixed language. The finally block always restores the previous package,
             // even when the save throws.
-            wbSet.LanguagePackage = GrapeCity.Spreadsheet.Localization.LanguagePackage.English;
+            if (wbSet != null)
+                wbSet.LanguagePackage = GrapeCity.Spreadsheet.Localization.LanguagePackage.English;
 
             if (this.spreadControl != null)
             {
@@ -402,7 +415,8 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
         }
         finally
         {
-            wbSet.LanguagePackage = previousLanguage;
+            if (wbSet != null)
+                wbSet.LanguagePackage = previousLanguage;
             FarPoint.Win.Spread.Model.Parser.LocalSupport.ignoreLocalSupport = ignoreSupport;
 
             if (this.spreadControl != null)
@@ -622,6 +636,8 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
             {
                 throw;
             }
+            FarPoint.Excel.ExcelException openError = new FarPoint.Excel.ExcelException(string.Format(SpreadResources.Strings.GetString("RalraNo.OpenFileError2"), ex.Message), ex);
+            throw openError;
         }
         catch (Exception e2)
         {
@@ -721,13 +737,15 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
         {
             FarPoint.Win.Spread.Model.Parser.LocalSupport.ignoreLocalSupport = true;
             FarPoint.Excel.ExcelFileHandler excelFileHandler = FileHandler;
-            var wbSet = spreadControl.AsWorkbook().WorkbookSet;
-            var previousLanguage = wbSet.LanguagePackage;
+            var wbSet = spreadControl?.AsWorkbook().WorkbookSet;
+            var previousLanguage = wbSet != null ? wbSet.LanguagePackage : GrapeCity.Spreadsheet.Localization.LanguagePackage.English;
             // English function names are used only while the engine writes. If Save throws, the
             // language is not restored here, unlike the path in SaveWorkbook.
-            wbSet.LanguagePackage = GrapeCity.Spreadsheet.Localization.LanguagePackage.English;
+            if (wbSet != null)
+                wbSet.LanguagePackage = GrapeCity.Spreadsheet.Localization.LanguagePackage.English;
             r = excelFileHandler.Save(a, b, c);
-            wbSet.LanguagePackage = previousLanguage;
+            if (wbSet != null)
+                wbSet.LanguagePackage = previousLanguage;
         }
         finally
         {

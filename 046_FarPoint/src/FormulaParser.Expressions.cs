@@ -2247,8 +2247,8 @@ internal partial class FormulaParser
                 stack.RemoveAt(stack.Count - 1);
             }
 
-            // The name is upper-cased with the current culture, so the result can depend on the
-            // thread's culture.
-            stack.Add(new FunctionExpression(name.ToUpper(CultureInfo.CurrentCulture), args));
+            // The name is upper-cased with the invariant culture, so the result does not depend on
+            // the thread's culture.
+            stack.Add(new FunctionExpression(name.ToUpper(CultureInfo.InvariantCulture), args));
         }
 }

@@ -806,6 +806,6 @@ internal partial class FormulaParser
         {
             argumentCount = 2;
         }
-        WriteFunctionCall(stack, function.ToString().ToUpper(CultureInfo.CurrentCulture), argumentCount);
+        WriteFunctionCall(stack, function.ToString().ToUpper(CultureInfo.InvariantCulture), argumentCount);
     }
 }

@@ -1170,6 +1170,10 @@ internal partial class FormulaParser
                                         string text8 = m_y(arrayConstantReader, 2);
                                         text7 += text8;
                                     }
+                                    else
+                                    {
+                                        arrayConstantReader.ReadBytes(8);
+                                    }
 
                                     if (i + 1 < num37)
                                     {

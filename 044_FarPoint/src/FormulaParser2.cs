@@ -924,7 +924,7 @@ internal partial class FormulaParser2
 						{
 							if (firstRowRel)
 							{
-								firstRow += (sbyte)this.baseColumn;
+								firstRow += this.baseColumn;
 							}
 							if (firstColRel)
 							{
@@ -932,7 +932,7 @@ internal partial class FormulaParser2
 							}
 							if (lastRowRel)
 							{
-								lastRow += (sbyte)this.baseColumn;
+								lastRow += this.baseColumn;
 							}
 							if (lastColRel)
 							{
@@ -1117,6 +1117,10 @@ internal partial class FormulaParser2
 									// String constant
 									tempString1 = ReadFlaggedString(continueReader, 2);
 									arrayString += tempString1;
+								}
+								else if (tempByte2 == 0x00 || tempByte2 == 0x04 || tempByte2 == 0x10)
+								{
+									continueReader.ReadBytes(8);
 								}
 
 								// check for column/row end

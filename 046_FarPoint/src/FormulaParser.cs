@@ -971,7 +971,7 @@ internal partial class FormulaParser
                             {
                                 if (flag21)
                                 {
-                                    num28 += (sbyte)originRow;
+                                    num28 += originRow;
                                 }
 
                                 if (flag23)
@@ -981,7 +981,7 @@ internal partial class FormulaParser
 
                                 if (flag22)
                                 {
-                                    num29 += (sbyte)originRow;
+                                    num29 += originRow;
                                 }
 
                                 if (flag24)

@@ -818,7 +818,7 @@ namespace FarPoint.Win.Spread
                         isDragDropActive ? dragColumnPane : 
                         isCellEditLocked ? dragFillAnchorColumn :
                         columnGroupBar ? columnGroupAnchor :
-                        isInitialized2 || IsMovingRange || IsFormulaInputActive || IsChartUpdating || IsChartDragging ? MoveStartRow :
+                        isInitialized2 || IsMovingRange || IsFormulaInputActive || IsChartUpdating || IsChartDragging ? MoveStartColumn :
                         isChartLocked ? GetCurrentViewportInfo().ActiveColumnPane :
                         isClipboardBusy ? tableResizeStartColumn : -1;
                     nActiveColumnPane = nViewportIndex;

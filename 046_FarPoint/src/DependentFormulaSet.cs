@@ -149,6 +149,7 @@ class DependentFormulaSet
         }
         else
         {
+            this.pendingFormulas[index] = null;
             this.ParseFormula(index, this.model.ReferenceStyle, formula);
         }
     }

@@ -89,4 +89,24 @@ public class FileTests
         Assert.True(sheet.SaveXml(xml, null));
         Assert.Contains("north", System.Text.Encoding.UTF8.GetString(xml.ToArray()));
     }
+
+    [Fact]
+    public void ScrollBarThumbXmlKeepsBaseValues()
+    {
+        var thumb = new FpScrollBarThumb { ChangeType = ChangeType.LargeChange, ChangeValue = 3, Visible = false };
+        var text = new StringWriter();
+        var w = new System.Xml.XmlTextWriter(text);
+        w.WriteStartElement("Thumb");
+        thumb.Serialize(w);
+        w.WriteEndElement();
+        var doc = new System.Xml.XmlDocument();
+        doc.LoadXml(text.ToString());
+
+        var loaded = new FpScrollBarThumb();
+        loaded.Deserialize(new System.Xml.XmlNodeReader(doc.DocumentElement));
+        Assert.Equal(ChangeType.LargeChange, loaded.ChangeType);
+        Assert.Equal(3, loaded.ChangeValue);
+        Assert.False(loaded.Visible);
+        Assert.NotNull(loaded.ScrollGripper);
+    }
 }

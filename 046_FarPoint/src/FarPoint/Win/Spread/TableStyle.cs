@@ -1316,134 +1316,134 @@ namespace FarPoint.Win.Spread
             {
                 _secondColumnStripeStyle = element;
                 _secondColumnStripeSize = this.SecondColumnStripSize;
-                this.SecondColumnStripe.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.FirstRowStripe) != null)
             {
                 _firstRowStripeStyle = element;
                 _firstRowStripeSize = this.FirstRowStripSize;
-                this.FirstRowStripe.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.SecondRowStripe) != null)
             {
                 _secondRowStripeStyle = element;
                 _secondRowStripeSize = this.SecondRowStripSize;
-                this.SecondRowStripe.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.LastColumn) != null)
             {
                 _lastColumn = element;
-                this.LastColumn.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.FirstColumn) != null)
             {
                 _firstColumn = element;
-                this.FirstColumn.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.HeaderRow) != null)
             {
                 _headerRow = element;
-                this.HeaderRow.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.TotalRow) != null)
             {
                 _totalRow = element;
-                this.TotalRow.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.FirstHeaderCell) != null)
             {
                 _firstHeaderCell = element;
-                this.FirstHeaderCell.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.LastHeaderCell) != null)
             {
                 _lastHeaderCell = element;
-                this.LastHeaderCell.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.FirstTotalCell) != null)
             {
                 _firstTotalCell = element;
-                this.FirstTotalCell.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.LastTotalCell) != null)
             {
                 _lastTotalCell = element;
-                this.LastTotalCell.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.ReportFilterLabels) != null)
             {
                 _reportfilterlabels = element;
-                this.ReportFilterLabels.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.ReportFilterValues) != null)
             {
                 _reportfiltervalues = element;
-                this.ReportFilterValues.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.SubtotalColumn1) != null)
             {
                 _subtotalcolumn1 = element;
-                this.SubtotalColumn1.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.SubtotalColumn2) != null)
             {
                 _subtotalcolumn2 = element;
-                this.SubtotalColumn2.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.SubtotalColumn3) != null)
             {
                 _subtotalcolumn3 = element;
-                this.SubtotalColumn3.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.BlankRow) != null)
             {
                 _blankrow = element;
-                this.BlankRow.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.SubtotalRow1) != null)
             {
                 _subtotalrow1 = element;
-                this.SubtotalRow1.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.SubtotalRow2) != null)
             {
                 _subtotalrow2 = element;
-                this.SubtotalRow2.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.SubtotalRow3) != null)
             {
                 _subtotalrow3 = element;
-                this.SubtotalRow3.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.ColumnSubheading1) != null)
             {
                 _columnsubheading1 = element;
-                this.ColumnSubheading1.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.ColumnSubheading2) != null)
             {
                 _columnsubheading2 = element;
-                this.ColumnSubheading2.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.ColumnSubheading3) != null)
             {
                 _columnsubheading3 = element;
-                this.ColumnSubheading3.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.RowSubheading1) != null)
             {
                 _rowsubheading1 = element;
-                this.RowSubheading1.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.RowSubheading2) != null)
             {
                 _rowsubheading2 = element;
-                this.RowSubheading2.Unbind(true);
+                element.Unbind(true);
             }
             if ((element = this.RowSubheading3) != null)
             {
                 _rowsubheading3 = element;
-                this.RowSubheading3.Unbind(true);
+                element.Unbind(true);
             }
             styleOwner = null;
             // The native style is deleted only after every element has been copied out and unbound
@@ -1545,8 +1545,7 @@ namespace FarPoint.Win.Spread
         /// </returns>
         public override int GetHashCode()
         {
-            // The hash is taken from the _name field, not from the Name property.
-            return _name.GetHashCode();
+            return Name.GetHashCode();
         }
         /// <summary>
         /// Determines whether the specified object is equal to the current object.
@@ -1561,7 +1560,7 @@ namespace FarPoint.Win.Spread
             if (obj is TableStyle)
             {
                 // This throws NullReferenceException if the other style's Name is null.
-                ret = (((TableStyle)obj).Name.Equals(_name));
+                ret = (((TableStyle)obj).Name.Equals(Name));
             }
             else if (obj is string)
             {
@@ -2779,6 +2778,11 @@ namespace FarPoint.Win.Spread
         /// <param name="context">The <see cref="T:System.Runtime.Serialization.StreamingContext"/> that specifies the destination.</param>
         void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
         {
+            if (isBound)
+            {
+                ((ISerializable)new TableStyle(Name, this)).GetObjectData(info, context);
+                return;
+            }
             // StyleName
             info.AddValue("StyleName", _name);
 

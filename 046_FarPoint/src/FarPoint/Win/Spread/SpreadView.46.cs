@@ -508,6 +508,10 @@ namespace FarPoint.Win.Spread
 								spannedColumns.Add(index);
 								if (!visible)
 								{
+									if (savedState != null)
+									{
+										graphics.Restore(savedState);
+									}
 									continue;
 								}
 								if (standalone)
@@ -525,7 +529,7 @@ namespace FarPoint.Win.Spread
 					else
 					{
 						CellPaintContext cellContext = CreateCellPaintState(painter, false, inViewport, graphics, rowViewport, columnViewport, layout, rowBand, segment, span, sheet, rightToLeft, spread, allowEdit, frozenRow, frozenColumn, viewColumns, groupIndent, visualStyles, zoom, columns, spanActive, activeColumn, activeRow, appearance, ref result, allowOverflow, leftRow, rightColumn, ref cellX, ref cellY, ref cellWidth, ref cellHeight, operationMode, selectionModel, marginLeft, marginTop, marginRight, marginBottom, insetLeft, insetTop, insetRight, border, printing, opaque, leadingEdge, trailingEdge, offsetLeft, offsetRight, offsetTop, isBandEnd, value, parseRow, parseColumn, isLocked, extraSettings, inSegment, isSpanStart, isSpanEnd, out bool cellVisible, clipped);
-						contexts.Add(modelColumn, cellContext);
+						contexts[modelColumn] = cellContext;
 						if (cellVisible)
 						{
 							if (standalone)
@@ -990,6 +994,7 @@ namespace FarPoint.Win.Spread
 						}
 						cellAppearance.HorizontalAlignment = ResolveHorizontalAlignment(cellAppearance, cellValue, ref format);
 						cellValue = FormatCellValue(cellValue, ref format, sheet.Worksheet);
+						context.Context = cellValue;
 					}
 					PaintCellContent(painter, contextRenderer, paintSelection, selectionStyle, spread, hasFocus, firstOffset, secondOffset, contentRect, rightToLeft, printing, context);
 				}

@@ -127,8 +127,8 @@ namespace FarPoint.Win.Spread.UndoRedo
         }
 
         /// <summary>
-        /// Captures state once. A later call keeps the first sheet, index and formula snapshot, so
-        /// redo cuts the same sheet again.
+        /// Captures state once. A later call keeps the first sheet and index, so redo cuts the same
+        /// sheet again, and takes the formula snapshot again when Undo dropped it.
         /// </summary>
         protected override bool SaveUndoState()
         {
@@ -144,12 +144,16 @@ namespace FarPoint.Win.Spread.UndoRedo
                     this.dependentFormulas = this.sheet.GetDependentCells(new CellRange(-1, -1, -1, -1));
                 }
             }
+            else if ((this.sheet != null) && (this.dependentFormulas == null))
+            {
+                this.dependentFormulas = this.sheet.GetDependentCells(new CellRange(-1, -1, -1, -1));
+            }
             return (this.sheet != null);
         }
 
         /// <summary>
         /// Reinserts the removed sheet at its recorded index and restores the dependent formulas.
-        /// The snapshot is then dropped, so a second undo applies no formulas.
+        /// The snapshot is then dropped; a redo takes it again before the sheet is removed.
         /// </summary>
         public override bool Undo(object sender)
         {

@@ -306,6 +306,10 @@ internal sealed class FieldListBox : ListBox
 					// Elements are joined with ", ". A null element leaves an empty slot but keeps
 					// its separator, so {1,null,3} becomes "1, , 3".
 					int last = array.Length - 1;
+					if (last < 0)
+					{
+						return StringBuilderCache.GetStringAndRelease(builder);
+					}
 					for (int index = 0; index < last; index++)
 					{
 						value = array.GetValue(index);

@@ -245,7 +245,7 @@ internal class FillIconPicker : Control
         }
         this.cellSize = new Size(22, 22);
         // Preselects the first icon. The overloads below may replace this choice.
-        this.selectedIndex = 0;
+        this.selectedIndex = this.icons.Count > 0 ? 0 : -1;
         this.isFillMode = false;
     }
 
@@ -291,7 +291,7 @@ internal class FillIconPicker : Control
             }
         }
         this.cellSize = new Size(22, 22);
-        this.selectedIndex = 0;
+        this.selectedIndex = this.fills.Count > 0 ? 0 : -1;
         this.isFillMode = true;
     }
 
@@ -453,6 +453,7 @@ internal class FillIconPicker : Control
                 this.scrollBar = null;
             }
         }
+        this.layoutCached = false;
         base.Invalidate();
     }
 
@@ -466,15 +467,12 @@ internal class FillIconPicker : Control
     protected override void OnPaint(PaintEventArgs e)
     {
         int num = (int)(this.baseIconSize * this.scaleFactor);
-        // The header and cell rectangles are rebuilt only after a scroll. A resize alone keeps the
-        // old ones; layoutCached is set once at the end of the first paint.
+        // The header and cell rectangles are rebuilt only after a scroll or a resize.
         if (!this.layoutCached)
         {
             this.cellBounds.Clear();
         }
-        // Layout is based on the clip rectangle, so it is correct only when the whole control is
-        // repainted.
-        Rectangle rectangle = e.ClipRectangle;
+        Rectangle rectangle = base.ClientRectangle;
         Brush brush = null;
         if (this.showBorder)
         {

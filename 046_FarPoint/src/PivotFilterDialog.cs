@@ -138,8 +138,8 @@ internal partial class PivotFilterDialog : Form
                 break;
         }
         _owner = owner;
-        // Only the prefilled values use these options; calendar picks and OK parsing do not.
-        var options = _owner.Workbook.FormatOptions | FormatOptions.UseSystemDateTimeFormat;
+        // The prefilled values leave out the system date format, so OK's invariant parse reads them back.
+        var options = _owner.Workbook.FormatOptions & ~FormatOptions.UseSystemDateTimeFormat;
 
         _btnFirstCalendar.Visible = _showsCalendar;
         ApplyLocalizedText();

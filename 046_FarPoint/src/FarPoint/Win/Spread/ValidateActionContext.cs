@@ -218,17 +218,16 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Looks for a List of AppearanceActionBase, while AddCellAction stores a List of
-        /// ValidateActionState, so lists added there are not found here.
+        /// Drops the states that AddCellAction stored for this action in the cell's list.
         /// </summary>
         internal void RemoveCellAction(int x, int y, AppearanceActionBase action)
         {
             if (this.cellTable != null)
             {
-                List<AppearanceActionBase> list = this.cellTable[x, y] as List<AppearanceActionBase>;
-                if (list != null && list.Contains(action))
+                List<ValidateActionState> list = this.cellTable[x, y] as List<ValidateActionState>;
+                if (list != null)
                 {
-                    list.Remove(action);
+                    list.RemoveAll(state => ReferenceEquals(state.Action, action));
                 }
             }
         }

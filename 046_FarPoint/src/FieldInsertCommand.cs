@@ -128,7 +128,7 @@ internal sealed class FieldInsertCommand : ICommand
 				{
 					// In R1C1 style the reference is relative: the same row, offset back from the
 					// target column to the active column.
-					string reference = (spread.Workbook.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1) ? FormulaEngine.UnparseA1Reference(new CellReference(row, column, CellRelation.Relative)) : FormulaEngine.UnparseR1C1Reference(new CellReference(0, this.activeColumn - targetColumn, CellRelation.Relative));
+					string reference = (spread.Workbook.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1) ? FormulaEngine.UnparseA1Reference(new CellReference(row, column, CellRelation.Relative)) : FormulaEngine.UnparseR1C1Reference(new CellReference(0, column - targetColumn, CellRelation.Relative));
 					// Names that need encoding are wrapped in brackets.
 					string formula = encodeName ? (reference + ".[" + fieldName + "]") : (reference + "." + fieldName);
 					FarPoint.Win.Spread.Action action = activeView.BeginCellEdit(activeSheet, row, targetColumn, firstRow, targetColumn, lastRow, targetColumn, formula, true, false, true);

@@ -205,7 +205,7 @@ internal class RangeEditUndoAction : UndoAction
                                         // are skipped.
                                         if (internalRow > -1 && internalCol > -1)
                                         {
-                                            if (hasInternal)
+                                            if (hasInternal && isRowVal)
                                             {
                                                 target_model_worksheet.SetValue(internalRow, internalCol, ref undoValue);
                                             }

@@ -177,7 +177,7 @@ namespace FarPoint.Win.Spread
                                         // scrolled left column and its visible part would still
                                         // fit, keep the old left column; otherwise step one column
                                         // right so the target stays whole.
-                                        if (viewLeftOffset <= 0 || (column - 1) != viewportLeftColumn || viewWidth >= -(DoubleMath.CeilingRounded(sheetView.GetColumnWidth(column) * scale * this.ScaleDimensionX) - viewLeftOffset))
+                                        if (viewLeftOffset <= 0 || (column - 1) != viewportLeftColumn || viewWidth >= -(DoubleMath.CeilingRounded(sheetView.GetColumnWidth(viewportLeftColumn) * scale * this.ScaleDimensionX) - viewLeftOffset))
                                         {
                                             break;
                                         }

@@ -25,6 +25,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
 
         bool ignoreLocalSupport = FarPoint.Win.Spread.Model.Parser.LocalSupport.ignoreLocalSupport;
         bool except = false;
+        bool sheetSuspended = false;
         try
         {
             // Set flag to get model from workbook
@@ -86,6 +87,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                     spreadView.Owner.SuspendLayout();
                 }
                 if (customUIManager != null) customUIManager.SuspendProcessUIManager();
+                sheetSuspended = true;
             }
 
             openFlags = excelOpenFlag;
@@ -131,6 +133,7 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
                     spreadView.Owner.ResumeLayout();
                 }
                 if (customUIManager != null) customUIManager.ResumeProcessUIManager();
+                sheetSuspended = false;
                 activeSheet.UpdateNotes(-1, -1);
             }
 
@@ -231,6 +234,12 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
             FarPoint.Win.Spread.Model.Parser.LocalSupport.ignoreLocalSupport = ignoreLocalSupport;
             sheetGridFlags.Clear();
             pendingSheetFlags.Clear();
+            if (sheetSuspended)
+            {
+                foreach (SpreadView spreadView in activeSheet.SpreadViews)
+                    spreadView.Owner.ResumeLayout();
+                if (customUIManager != null) customUIManager.ResumeProcessUIManager();
+            }
 
             if (spreadControl != null)
             {
@@ -595,6 +604,8 @@ internal partial class SpreadExcelExporter : JalneFenWrite, JalneFenBiffWrite, J
             except = true;
             if (ex.Code == ExcelExceptionCode.IncorrectPassword)
                 throw;
+            ExcelException er = new ExcelException(string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.OpenFileError2"), ex.Message), ex);
+            throw er;
         }
         catch (Exception ex)
         {

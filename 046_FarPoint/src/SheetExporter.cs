@@ -87,6 +87,8 @@ internal class SheetExporter : IExportExcelSheetInfo1, IExportExcelSheetInfo, ID
 		ExportFirstColumn = RowHeaderColumns + DataColumns;
 		ExportLastColumn = -1;
 
+		dataIgnoreFormula = (SelectDataModel(false, false) as DefaultSheetDataModel)?.IgnoreFormula ?? true;
+		columnHeaderIgnoreFormula = (SelectDataModel(false, true) as DefaultSheetDataModel)?.IgnoreFormula ?? true;
 		if (exportColumnHeader && exportRowHeader)
 			CollectSpanBorders(true, true, out cornerBorders, out cornerIgnoreFormula);
 
@@ -381,8 +383,8 @@ internal class SheetExporter : IExportExcelSheetInfo1, IExportExcelSheetInfo, ID
 		}
 		if (supported)
 		{
-			// When formatting is ignored, a scanner is only built if both queries are available.
-			if (!ignoreFormat || hasValueQuery & hasStyleQuery)
+			// When formatting is not ignored, a scanner is only built if both queries are available.
+			if (ignoreFormat || hasValueQuery & hasStyleQuery)
 			{
 				bool useViewColumns = !rowHeader && useViewOrder && sheetView.Models.IsAnyColumnViewIndexSet();
 				scanner = new CellScanner(valueQuery, styleQuery, sheetView, size.Width, rowHeader, useViewColumns, ignoreFormat);

@@ -366,10 +366,10 @@ internal partial class SpreadExcelExporter :
         else if (source.CellType is IOOXmlSupport)
         {
           // Other cell types that can describe themselves for OOXML decide equality on their own.
-          // This branch returns at once, so the border and font comparisons below do not run for
-          // them.
+          // When they match, the border and font comparisons below still run.
           IOOXmlSupport ooxmlSupport = (IOOXmlSupport) source.CellType;
-          return ooxmlSupport.IsEquals(target.CellType);
+          if (!ooxmlSupport.IsEquals(target.CellType))
+            return false;
         }
       }
       if (checkBorder)

@@ -138,10 +138,8 @@ namespace FarPoint.Win.Spread.UndoRedo
                     }
                 }
 
-                // The spread is dereferenced here even when it is null, although the surrounding
-                // code checks it for null elsewhere.
-                bool flattenStyle = spread.Owner.AsWorkbook().Styles.IsFlattenStyles;
-                var enhancedZeroIndicator = spread.Owner.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced;
+                bool flattenStyle = spread != null && spread.Owner.AsWorkbook().Styles.IsFlattenStyles;
+                var enhancedZeroIndicator = spread != null && spread.Owner.ResizeZeroIndicator == ResizeZeroIndicator.Enhanced;
                 int headerdefault = spread == null ? -1 : spread.Owner.ActiveSkin.DefaultRowHeaderColumnWidth;
                 int index = 0;
                 for (int i = 0; i < columns.Length; i++)

@@ -575,6 +575,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 else
                 {
                     es = null;
+                    return null;
                 }
             }
 

@@ -26,6 +26,19 @@ public class UndoTests
         Assert.Equal(44, sheet.GetRowHeight(2));
     }
 
+    // The column resize action, like the row one, runs on the sheet alone when no view is given.
+    [Fact]
+    public void ColumnResizeRunsWithoutAView()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 4;
+        sheet.ColumnCount = 3;
+        var action = new ColumnResizeUndoAction(sheet, new[] { new ColumnWidthChangeExtents(1, 2) }, 90, false);
+
+        Assert.True(action.PerformUndoAction(null));
+        Assert.Equal(90, sheet.GetColumnWidth(2));
+    }
+
     // The context menu's sort (behind the licence) builds a one-key sort on the active column of the selection
     // and runs it with the range sort action; the sparklines of the sorted rows keep reading their own rows.
     [Fact]

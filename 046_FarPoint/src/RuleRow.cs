@@ -62,16 +62,17 @@ internal class RuleRow : Control, IComparable<RuleRow>
     }
 
     /// <summary>
-    /// Toggling AutoSize measures the width the text needs, then the fixed width is restored. For
-    /// example, text that needs 150 px in a 150 px label gives 150 &lt; 150, which is false, so no
-    /// tooltip is shown.
+    /// Toggling AutoSize measures the width the text needs, then the fixed width is restored. The
+    /// tooltip starts only when the text needs more than the fixed width.
     /// </summary>
     private void lblRuleName_MouseEnter(object sender, EventArgs e)
     {
+        int fixedWidth = this.lblRuleName.Width;
         this.lblRuleName.AutoSize = true;
         int preferredWidth = this.lblRuleName.Width;
         this.lblRuleName.AutoSize = false;
-        if (preferredWidth < this.lblRuleName.Width)
+        this.lblRuleName.Width = fixedWidth;
+        if (preferredWidth > fixedWidth)
         {
             // The first hover creates the tooltip and timer. Later hovers stop the running timer
             // and hide any visible tip before restarting.
@@ -283,10 +284,11 @@ internal class RuleRow : Control, IComparable<RuleRow>
     internal void SelectRange(bool a, bool b)
     {
         RuleManagerPanel parentControl = (RuleManagerPanel)this.parentPanel;
-        // The anchor is the panel's current selected index and can be -1; the range from
-        // Math.Min/Math.Max then starts at index 0.
+        // The anchor is the panel's current selected index; with none (-1) the clicked row is the
+        // anchor.
         int startIndex = parentControl.SelectedIndex;
         int index = parentControl.IndexOfRow(this);
+        if (startIndex == -1) startIndex = index;
         if (a)
         {
             // The anchor and the clicked row can be in either order, so the range is normalised.
@@ -695,8 +697,9 @@ internal class RuleRow : Control, IComparable<RuleRow>
         this.chkStopTrue.TabIndex = 3;
         this.chkStopTrue.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
         this.chkStopTrue.UseVisualStyleBackColor = true;
+        this.chkStopTrue.AutoCheck = false;
         this.chkStopTrue.Enter += new System.EventHandler(this.chkStopTrue_Enter);
-        this.chkStopTrue.MouseClick += new MouseEventHandler(lblRuleName_MouseDoubleClick);
+        this.chkStopTrue.MouseDoubleClick += new MouseEventHandler(lblRuleName_MouseDoubleClick);
         this.chkStopTrue.MouseDown += new MouseEventHandler(chkStopTrue_MouseDown);
         this.txtFormula.DisableText = "";
         this.txtFormula.IsCompact = false;

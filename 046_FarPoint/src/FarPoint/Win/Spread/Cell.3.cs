@@ -1056,16 +1056,15 @@ namespace FarPoint.Win.Spread
 		}
 
 		/// <summary>
-		/// Fore colour. Unlike BackColorValue, a row outside a group skips the direct-style load as
-		/// well and returns styleInfo as it stands.
+		/// Fore colour. As with BackColorValue, a row outside a group reads the direct style.
 		/// </summary>
 		internal virtual Color ForeColorValue
 		{
 			get
 			{
-				if (IsValid(viewrow, viewcolumn) && !IsRowOutsideGroup(viewrow))
+				if (IsValid(viewrow, viewcolumn))
 				{
-					if (useExtendData)
+					if (useExtendData && !IsRowOutsideGroup(viewrow))
 					{
 						if (IsMultiCell)
 						{

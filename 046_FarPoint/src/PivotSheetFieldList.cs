@@ -71,7 +71,7 @@ internal class AreaListBox : ListBox
         }
     }
     /// <summary>
-    /// Caret index kept here, because the native caret is only ever set and never read back.
+    /// Caret index kept here for Tab; Space and Enter read it back from the native caret.
     /// </summary>
     int itemTofocus;
     protected override void OnGotFocus(EventArgs e)
@@ -216,11 +216,12 @@ internal class AreaListBox : ListBox
     }
     protected override void OnKeyDown(KeyEventArgs e)
     {
-        // Space or Enter opens the menu for the caret item, matching a right-click. itemTofocus is
-        // 0 whenever focus arrives, so the check against -1 does not filter an empty list.
+        // Space or Enter opens the menu for the caret item, matching a right-click. The caret
+        // follows arrow keys and clicks, so it is read back from the list box first.
         if (e.KeyCode == Keys.Space || e.KeyCode == Keys.Enter)
         {
-            if (itemTofocus != -1)
+            itemTofocus = (int)SendMessage(this.Handle, 0x019F/*LB_GETCARETINDEX*/, 0, 0);
+            if (itemTofocus != -1 && itemTofocus < Items.Count)
             {
                 itemToRemove = itemTofocus;
                 var box = this.GetItemRectangle(itemTofocus);

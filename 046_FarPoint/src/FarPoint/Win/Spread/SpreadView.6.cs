@@ -957,8 +957,7 @@ namespace FarPoint.Win.Spread
 
         /// <summary>
         /// A top-level view, one with no Parent, keeps its active sheet in the workbook. A nested
-        /// view keeps it in its own field. The setter needs a spread control whenever Parent is
-        /// null.
+        /// view keeps it in its own field, as does a top-level view with no control or workbook.
         /// </summary>
         internal int activeSheet
         {
@@ -972,7 +971,7 @@ namespace FarPoint.Win.Spread
             }
             set
             {
-                if ((object)this.Parent == null)
+                if ((object)this.Parent == null && (object)this.spreadControl != null && (object)this.spreadControl.Workbook != null)
                 {
                     ((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).ActiveSheetIndex = value;
                 }

@@ -91,10 +91,7 @@ internal class PasteSpecialDialog : Form
                             // Unknown format; try to get its name
                             System.Text.StringBuilder sb = new System.Text.StringBuilder(1024);
                             int nLen = GrapeCity.Spreadsheet.UI.Clipboard.GetClipboardFormatName(clipFormat, sb, 1024);
-                            if (nLen > 0)
-                            {
-                                names.Add(sb.ToString());
-                            }
+                            names.Add(nLen > 0 ? sb.ToString() : clipFormat.ToString());
                         }
                         else
                         {

@@ -214,12 +214,14 @@ internal class SheetNamedStyle : FarPoint.Win.Spread.NamedStyle, System.Runtime.
         if (this.sheet != null && this.sheet.activeSkin != null)
         {
             // With bold header fonts on, a header or footer font is written only if it differs
-            // from a bold version of Control.DefaultFont that keeps the existing style flags. This
-            // assumes Font is not null for these styles.
+            // from a bold version of Control.DefaultFont that keeps the existing style flags. A
+            // null font, like elsewhere, is not written.
             if (this.sheet.activeSkin.HeaderFontBold &&
                 (this == this.sheet.ColumnHeaderDefault || this == this.sheet.RowHeaderDefault || this == this.sheet.ColumnFooterDefault))
             {
                 Font oldfont = Font;
+                if (oldfont == null)
+                    return false;
                 Font newfont = new Font(Control.DefaultFont, FontStyle.Bold | oldfont.Style);
                 return !newfont.Equals(oldfont);
             }

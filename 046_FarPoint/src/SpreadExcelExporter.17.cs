@@ -178,7 +178,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 			sheetView = activeSheet;
 		}
 	    
-		ArrayList imageTypeInfoFromRowAndColumn = CollectImageCells(sheetIndex);
+		ArrayList imageTypeInfoFromRowAndColumn = CollectImageCells(MapSheetIndex(sheetIndex));
 		ArrayList arrayList = new ArrayList();
 		int shapeNumber = 2;
 		for (int i = 0; i < imageTypeInfoFromRowAndColumn.Count; i++)

@@ -864,10 +864,9 @@ namespace FarPoint.Win.Spread
                 flag = false;
                 SpreadView rootWorkbook = this.GetRootWorkbook();
                 GridLayout2 viewportMetrics = rootWorkbook.GetViewportLayout(true);
-                // Row panes are searched from -1, but the trailing pane at RowCount is not
-                // included. The row counts as visible only if it starts before the end of its
-                // pane.
-                for (int c = -1; c < viewportMetrics.RowCount; ++c)
+                // Row panes are searched from -1 through the trailing pane at RowCount. The row
+                // counts as visible only if it starts before the end of its pane.
+                for (int c = -1; c <= viewportMetrics.RowCount; ++c)
                 {
                     RowSegmentList rowRangeList = rootWorkbook.GetRowPane(c, true);
                     if (rowRangeList != null && rowRangeList.Count > 0 && parentParentRowIndex >= rowRangeList[0].Origin && parentParentRowIndex <= rowRangeList[rowRangeList.Count - 1].Origin)

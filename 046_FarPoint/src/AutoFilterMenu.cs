@@ -1434,8 +1434,9 @@ internal class AutoFilterMenu : PaddedContextMenu
 
 		if (sortLabelMenu)
 		{
-			// A sort is created lazily and spans the whole sheet from (0, 0). So index minus
-			// Range.Column is simply the column index.
+			int sortColumn = sheetView.HasColumnMapping ? sheetView.GetModelColumnFromViewColumn(index) : index;
+			// A sort is created lazily and spans the whole sheet from (0, 0). So sortColumn minus
+			// Range.Column is simply the model column.
 			if (this._sort == null)
 			{
 				this._sort = ((GrapeCity.Spreadsheet.Win.Factory)sheet.OwnerWorkbookSet.Factory).GetSort((GrapeCity.Spreadsheet.Worksheet)sheet);
@@ -1449,12 +1450,12 @@ internal class AutoFilterMenu : PaddedContextMenu
 				bool btn = !cellColorLabel.Name.Contains("BackColor");
 				if (btn)
 				{
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Foreground, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue =
+					((ISort)this._sort).SortFields.Add(sortColumn - this._sort.Range.Column, SortOn.Foreground, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue =
 						cellColorLabel.SuppressCheckMark.PatternColor;
 				}
 				else
 				{
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Background, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue =
+					((ISort)this._sort).SortFields.Add(sortColumn - this._sort.Range.Column, SortOn.Background, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue =
 						cellColorLabel.SuppressCheckMark;
 				}
 				OnCustomSortChanged(true);
@@ -1462,23 +1463,23 @@ internal class AutoFilterMenu : PaddedContextMenu
 			else if (e.ClickedItem is ConditionalIconMenuItem)
 			{
 				var iconLabel = e.ClickedItem as ConditionalIconMenuItem;
-				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Icon, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue =
+				((ISort)this._sort).SortFields.Add(sortColumn - this._sort.Range.Column, SortOn.Icon, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue =
 					iconLabel.SuppressCheckMark.ToCfIcon();
 				OnCustomSortChanged(true);
 			}
 			else if (e.ClickedItem.Name == "NoFill")
 			{
-				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Background, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = Fill.NoFill;
+				((ISort)this._sort).SortFields.Add(sortColumn - this._sort.Range.Column, SortOn.Background, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = Fill.NoFill;
 				OnCustomSortChanged(true);
 			}
 			else if (e.ClickedItem.Name == "Automatic")
 			{
-				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Foreground, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = Color.Auto;
+				((ISort)this._sort).SortFields.Add(sortColumn - this._sort.Range.Column, SortOn.Foreground, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = Color.Auto;
 				OnCustomSortChanged(true);
 			}
 			else if (e.ClickedItem.Name == "NoCellIcon")
 			{
-				((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Icon, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = CfIcon.NoIcon;
+				((ISort)this._sort).SortFields.Add(sortColumn - this._sort.Range.Column, SortOn.Icon, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = CfIcon.NoIcon;
 				OnCustomSortChanged(true);
 			}
 			else if (e.ClickedItem.Name == "CustomSort")
@@ -1622,7 +1623,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 				if (cfForm.ShowDialog() == DialogResult.OK)
 				{
 					Fill labelFill = (Fill)cfForm.SelectedValue;
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Background, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = labelFill;
+					((ISort)this._sort).SortFields.Add(sortColumn - this._sort.Range.Column, SortOn.Background, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = labelFill;
 					OnCustomSortChanged(true);
 				}
 				else
@@ -1663,7 +1664,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 
 				if (cfForm.ShowDialog() == DialogResult.OK)
 				{
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Foreground, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = ((Fill)cfForm.SelectedValue).PatternColor;
+					((ISort)this._sort).SortFields.Add(sortColumn - this._sort.Range.Column, SortOn.Foreground, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = ((Fill)cfForm.SelectedValue).PatternColor;
 					OnCustomSortChanged(true);
 				}
 				else
@@ -1680,7 +1681,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 
 				if (cfForm.ShowDialog() == DialogResult.OK)
 				{
-					((ISort)this._sort).SortFields.Add(index - this._sort.Range.Column, SortOn.Icon, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = ((ConditionalFormattingIconSetIndex)cfForm.SelectedValue).ToCfIcon();
+					((ISort)this._sort).SortFields.Add(sortColumn - this._sort.Range.Column, SortOn.Icon, SheetSortOrder.Ascending, SortDataOption.Normal).SortOnValue = ((ConditionalFormattingIconSetIndex)cfForm.SelectedValue).ToCfIcon();
 					OnCustomSortChanged(true);
 				}
 				else
@@ -2108,7 +2109,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 	{
 
 		bool isHorizontalScroll = sheetView.HasColumnMapping;
-		// Sort keys use the model column, unlike the colour sort above, which uses the view index.
+		// Sort keys use the model column, as the colour sort above does.
 		int columnIndex = isHorizontalScroll ? sheetView.GetModelColumnFromViewColumn(this.index) : this.index;
 		if (null == _sort)
 		{

@@ -71,7 +71,7 @@ namespace FarPoint.Win.Spread
                             rootView.activeSpreadView.InvalidateCellRange(previousSheet.ActiveRowIndex, previousSheet.ActiveColumnIndex, 1, 1, true);
                         }
                     }
-                    if (rootView.activeSpreadView.EditMode && !rootView.activeSpreadView.StopCellEditing()) {
+                    if (rootView.activeSpreadView != null && rootView.activeSpreadView.EditMode && !rootView.activeSpreadView.StopCellEditing()) {
                         return;
                     }
                 }
@@ -107,22 +107,21 @@ namespace FarPoint.Win.Spread
                             int topRow = target.GetViewportTopRow(rowViewport);
                             double wheelLines = SystemInformation.MouseWheelScrollLines;
                             // SystemInformation.MouseWheelScrollLines is -1 when Windows is set to
-                            // scroll one screen per notch. Horizontal scrolling then stops with no
-                            // page scroll, unlike the vertical path below.
+                            // scroll one screen per notch. Horizontal scrolling then scrolls a
+                            // page, as the vertical path below does.
                             if (wheelLines == -1d) {
-                                break;
-                            }
-                            // One wheel notch is 120 units. A notch away from the user (Delta
-                            // -120) with 3 lines per notch gives +3, which scrolls right. A
-                            // partial notch such as Delta 20 rounds to 0 and falls through to a
-                            // page scroll.
-                            int columnLines = Convert.ToInt32(Math.Round(-e.Delta / 120d * SystemInformation.MouseWheelScrollLines));
-                            if (columnLines == 0) {
                                 if (e.Delta < 0) {
                                     target.ScrollPageRight();
                                 } else {
                                     target.ScrollPageLeft();
                                 }
+                                break;
+                            }
+                            // One wheel notch is 120 units. A notch away from the user (Delta
+                            // -120) with 3 lines per notch gives +3, which scrolls right. A
+                            // partial notch such as Delta 20 rounds to 0 and scrolls nothing.
+                            int columnLines = Convert.ToInt32(Math.Round(-e.Delta / 120d * SystemInformation.MouseWheelScrollLines));
+                            if (columnLines == 0) {
                                 break;
                             }
                             // The offset and left column from before the scroll are kept so the

@@ -399,7 +399,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
               case 'c':
                 // Matches /cl"N" only. The number is an index into clrArray and becomes &K
                 // followed by six hex digits. For example, 0xFFFF0000 becomes "&KFF0000".
-                if (index - 1 > 0 && index + 1 < string_Header.Length - 4 && string_Header.Substring(index - 1, 4) == "/cl\"")
+                if (index - 1 >= 0 && index + 1 < string_Header.Length - 4 && string_Header.Substring(index - 1, 4) == "/cl\"")
                 {
                   int colorStart = index + 3;
                   int colorEnd = string_Header.IndexOf("\"", colorStart);
@@ -1007,7 +1007,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
   public bool ExcelGetPageSetup(short int_Sheet, ref short int_PaperSize, ref short int_Scaling, ref short int_PageStart, ref short int_FitWidth, ref short int_FitHeight, ref bool bool_InOrder, ref bool bool_Portrait, ref bool bool_Horizontal, ref bool bool_Black_White, ref bool bool_PrintDraft, ref bool bool_PrintNotes, ref bool bool_AutoOrientation, ref bool bool_PrintCell, ref bool bool_NotesAtEnd, ref short int_LeftToRightPrintOrder, ref short int_TopToBottomPrintOrder, ref double db_HeadMargin, ref double db_FootMargin, ref short int_PageStartNum, ref bool bool_UseSmartPrint)
   {
-    SheetView sheet = this.spreadControl.Sheets[(int) int_Sheet];
+    SheetView sheet = this.spreadControl != null ? this.spreadControl.Sheets[(int) int_Sheet] : this.activeSheet;
     int_PaperSize = (short) 0;
     if (sheet.PrintInfo != null && sheet.PrintInfo.PaperSize != null)
     {

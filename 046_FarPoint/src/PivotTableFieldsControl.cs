@@ -1120,7 +1120,7 @@ internal class PivotTableFieldsControl : UserControl
 		}
 		else
 		{
-			testValue = 0;
+			testValue = listBox.Items.Count;
 		}
 		return testValue;
 	}
@@ -1213,7 +1213,7 @@ internal class PivotTableFieldsControl : UserControl
 					this._draggingSource = null;
 					return;
 				}
-				ChangeField((ListBox) sender, selectedField, targetListBoxIndex);
+				ChangeField((ListBox) sender, selectedField, targetListBoxIndex > index ? targetListBoxIndex - 1 : targetListBoxIndex);
 				return;
 			}
 

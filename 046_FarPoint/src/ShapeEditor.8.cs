@@ -207,6 +207,7 @@ internal sealed partial class ShapeEditor
 			if (tag.Item2 == null)
 			{
 				oldPath = null;
+				nextNode = new FreeFormNode?(tag.Item1);
 				newNode = builder.CreateAddingNode(tag.Item1.Location.X, tag.Item1.Location.Y, null, new FreeFormNode?(tag.Item1), false);
 			}
 			else if (tag.Item3 == null)
@@ -234,7 +235,7 @@ internal sealed partial class ShapeEditor
 			}
 			else
 			{
-				// This branch needs a next node; a node with neither neighbour would throw here.
+				// Without a previous node the new point goes before Item1, so Item1 is the next node.
 				builder.GetIndexes(nextNode.Value, out tag2, out item2);
 			}
 			action = new CommandAction(new ShapeActionsCommand(shape, newNode, tag2, subPath2, item2, shapeSize));

@@ -199,12 +199,12 @@ namespace FarPoint.Win.Spread
                 DialogResult result;
                 var viewRow = sheet.GetModelRowFromViewRow(editRow);
                 var viewColumn = sheet.GetModelColumnFromViewColumn(editColumn);
-                var old = sheet.ValidationsInternal.validationGrid != null ? sheet.ValidationsInternal.validationGrid[editRow, editColumn] : null;
+                var old = sheet.ValidationsInternal.validationGrid != null ? sheet.ValidationsInternal.validationGrid[viewRow, viewColumn] : null;
                 // Execution compares the stored model value with the converted editor value;
                 // CellActions is read before and after so any change in the cell's actions marks
                 // the result as changed.
                 bool b = sheet.ValidationsInternal.ValidateCell(viewRow, viewColumn, true, ValidateReasons.CellValidating, sheet.GetValue(editRow, editColumn), ConvertEditValue(GetEditorCellValue(activeEditor, editorControl, editRow, editColumn)), out context, target);
-                var current = sheet.ValidationsInternal.validationGrid != null ? sheet.ValidationsInternal.validationGrid[editRow, editColumn] : null;
+                var current = sheet.ValidationsInternal.validationGrid != null ? sheet.ValidationsInternal.validationGrid[viewRow, viewColumn] : null;
                 if (old != current)
                 {
                     changed = true;

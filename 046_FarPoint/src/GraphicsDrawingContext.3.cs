@@ -25,6 +25,8 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
         // Text glow scales with font size, so a radius of 10 at a 25-point font becomes 5 pixels.
         if (source.IsTextChild())
             ctx.MaxRunLength = (int)(ctx.MaxRunLength * source.FontSizeValue / 50d);
+        if (ctx.MaxRunLength == 0)
+            return img;
         // The scaled radius is captured here because ctx.MaxRunLength is the value the sweeps and
         // the falloff below compare against.
         double max = ctx.MaxRunLength;

@@ -542,6 +542,7 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
             {
                 path = (GraphicsPath)path.Clone();
                 ApplyPathTransform(ref path, flipVertical, flipHorizontal, rotation, rotation3D, shape.Bounds, referenceBounds, direct);
+                transformed = true;
             }
 
             if (drawFill && geometry.FillMode != GrapeCity.Spreadsheet.Drawing.GeometryFillMode.NoFill)

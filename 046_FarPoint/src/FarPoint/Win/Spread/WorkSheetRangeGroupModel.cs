@@ -458,7 +458,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (!isUndo)
 			{
-				if (worksheet.SheetView.HasViewIndexInRange(group.Start, group.End, isRowGroup))
+				if (worksheet.SheetView.HasViewIndexInRange(pasteIndex, pasteIndex + group.Length - 1, isRowGroup))
 					return;
 			}
 

@@ -573,7 +573,7 @@ namespace FarPoint.Win.Spread {
             }
 
             FormulaReference[] references = editor.ContainsFocus ? editor.SelectedRanges
-                : editorHost.TryCommit(false) ? FormulaTextBox.ParseFormulaRanges(text, this.spreadControl) : null;
+                : editorHost == null || editorHost.TryCommit(false) ? FormulaTextBox.ParseFormulaRanges(text, this.spreadControl) : null;
 
             // Needs non-empty text and at least one parsed reference. With the caret at 0 the
             // selection must span two or more characters, since a position inside the '=' alone

@@ -808,7 +808,7 @@ namespace FarPoint.Win.Spread {
                             BandRange du = FindRowPaneSegment(dn, a.Position.Y);
                             ColumnSegment ep = this.FindColumnPaneSegment(@do, a.Position.X);
                             if (((du != null)
-                                 && ((ep != null) && this.AllowInputingFormulas && (formulaEditor.FormulaRanges != null) && formulaEditor.FormulaRanges.Length != 0))) {
+                                 && ((ep != null) && this.AllowInputingFormulas && formulaEditor != null && (formulaEditor.FormulaRanges != null) && formulaEditor.FormulaRanges.Length != 0))) {
                                 foreach (FormulaReference fp in formulaEditor.FormulaRanges) {
                                     if ((fp.BelongsTo(av3) && !fp.IsInvalid)) {
                                         CellRange r = fp.ToCellRange(Owner);

@@ -1038,6 +1038,7 @@ namespace FarPoint.Win.Spread
 								else
 								{
 									CancelColumnResizing();
+									return;
 								}
 							}
 						}

@@ -97,4 +97,19 @@ public class ExcelOpenSaveTests
         Open("<xf numFmtId='14'/>", ExcelOpenFlags.PreferDateTime, "CreateNumberFormatExtendData");
         Assert.Equal(new DateTime(2024, 1, 2), Open("<xf numFmtId='14'/>", ExcelOpenFlags.PreferDateTime | ExcelOpenFlags.DataOnly, "FinalizeImporting").Workbook.Worksheets[0].GetValue(0, 0));
     }
+
+    [Fact]
+    public void ASheetOnlyExportReadsThePageSetupOfItsSheet()
+    {
+        var sheet = new FarPoint.Win.Spread.SheetView();
+        sheet.PrintInfo.Orientation = FarPoint.Win.Spread.PrintOrientation.Landscape;
+        sheet.PrintInfo.PaperSize = null;
+        var type = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter");
+        var exporter = Activator.CreateInstance(type, sheet);
+        var args = new object[] { (short)0, (short)0, (short)0, (short)0, (short)0, (short)0, false, false, false, false, false, (byte)0, false, false, (short)0, (short)0, 0.0, 0.0, (short)0, false };
+        var get = Array.Find(type.GetMethods(), m => m.Name == "ExcelGetPageSetup" && m.GetParameters()[11].ParameterType == typeof(byte).MakeByRefType());
+        Assert.True((bool)get.Invoke(exporter, args));
+        Assert.False((bool)args[7]);
+    }
+
 }

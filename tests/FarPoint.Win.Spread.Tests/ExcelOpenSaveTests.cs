@@ -112,4 +112,11 @@ public class ExcelOpenSaveTests
         Assert.False((bool)args[7]);
     }
 
+    [Fact]
+    public void AHeaderThatBeginsWithAColourCodeIsWrittenInThatColour()
+    {
+        var parse = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter").GetMethod("ParseHeaderFooterText", BindingFlags.Static | BindingFlags.NonPublic);
+        var text = (string)parse.Invoke(null, new object[] { "/cl\"0\"Title", null, false, null, new[] { System.Drawing.Color.Red }, null, false });
+        Assert.Equal("&L&KFF0000Title", text);
+    }
 }

@@ -440,6 +440,7 @@ namespace FarPoint.Win.Spread
                 if (hasUnfilteredRowsInFrozenRegion)
                 {
                     // uRows must be sorted before the frozen rows are appended.
+                    uRows = uRows ?? new int[0];
                     Array.Sort(uRows);
 
                     List<int> array = new List<int>();
@@ -499,7 +500,7 @@ namespace FarPoint.Win.Spread
             ISheetStyleModel styleModel = sheetView.StyleModel;
             IOptimizedFilterStyleModel osm = styleModel as IOptimizedFilterStyleModel;
             bool isOSM = osm != null;
-            int rk = getFormattedCellValues ? 0 : styleModel.AltRowCount;
+            int rk = styleModel.AltRowCount;
             StyleInfo currentStyle = new StyleInfo();
             ISheetDataModel dataModel = sheetView.DataModel;
             IOptimizedEnumerationSupport2 dm = dataModel as IOptimizedEnumerationSupport2;
@@ -1260,7 +1261,7 @@ namespace FarPoint.Win.Spread
             {
                 comparer = DescendingComparer.Instance;
             }
-            int idx = destinationArray.BinarySearch(d, comparer);
+            int idx = destinationArray.BinarySearch(d, IsDescending ? (IComparer<double>)comparer : Comparer<double>.Default);
             int endIndex = destinationArray.Count;
             if (idx < 0)
             {

@@ -86,7 +86,7 @@ internal partial class SpreadExcelExporter
             return null;
         }
         CT_BlipFillProperties item = CreateBlipFillFromImage(picture.Image, blips);
-        if (picture.Style == RenderStyle.Tile)
+        if ((item != null) && (picture.Style == RenderStyle.Tile))
         {
             // A fill takes either stretch or tile, so the stretch set up by
             // CreateBlipFillFromImage is removed before tiling.
@@ -734,21 +734,21 @@ internal partial class SpreadExcelExporter
                             // 914400, which is one inch, or 96 pixels when PixelsPerInch is 96.
                             float arcWidth = (float) (((ParseCoordinate(arcTo.wR) * 2.0) * ColumnWidthScale) / 914400.0);
                             float arcHeight = (float) (((ParseCoordinate(arcTo.hR) * 2.0) * PixelsPerInch) / 914400.0);
-                            // A zero radius on either axis adds no arc. The current point is still
-                            // reset below.
+                            // A zero radius on either axis adds no arc and leaves the current point.
                             if ((arcWidth != 0f) && (arcHeight != 0f))
                             {
                                 // DrawingML angles are in 60000ths of a degree, so an stAng of
                                 // 5400000 is 90 degrees. AddArc takes degrees, measured clockwise.
                                 double startAngle = ((double) ParseCoordinate(arcTo.stAng)) / 60000.0;
                                 double sweepAngle = ((double) ParseCoordinate(arcTo.swAng)) / 60000.0;
-                                // The current point becomes the top-left corner of the arc's
-                                // bounding box, not a point on the arc.
-                                path.AddArc(current.X, current.Y, arcWidth, arcHeight, (float) startAngle, (float) sweepAngle);
+                                // The bounding box is placed so that the arc starts at the current
+                                // point, and the arc's end point becomes the current point.
+                                double startRadians = startAngle * Math.PI / 180.0;
+                                double radiusX = arcWidth / 2.0, radiusY = arcHeight / 2.0;
+                                double radius = radiusX * radiusY / Math.Sqrt(Math.Pow(radiusY * Math.Cos(startRadians), 2.0) + Math.Pow(radiusX * Math.Sin(startRadians), 2.0));
+                                path.AddArc((float) (current.X - radius * Math.Cos(startRadians) - radiusX), (float) (current.Y - radius * Math.Sin(startRadians) - radiusY), arcWidth, arcHeight, (float) startAngle, (float) sweepAngle);
+                                current = path.GetLastPoint();
                             }
-                            // After an arc the current point goes back to (0,0), so a following
-                            // lineTo or bezier starts from the origin.
-                            current = PointF.Empty;
                         }
                         else if (paths[pathIndex].Items[itemIndex] is CT_Path2DClose)
                         {

@@ -759,9 +759,9 @@ namespace FarPoint.Win.Spread.UndoRedo
 							int oneBasedLastIndex = 0;
 							if (oneBasedAdjustmentList.Count > 0)
 								oneBasedLastIndex = Convert.ToInt32(oneBasedAdjustmentList[oneBasedAdjustmentList.Count - 1]);
-							oneBasedAdjustmentList.Add(i);
-							if (i > (oneBasedLastIndex + 1) && oneBasedAdjustmentList.Count > 1 && oneBasedLastIndex != -1)
+							if (i > (oneBasedLastIndex + 1) && oneBasedAdjustmentList.Count > 0 && oneBasedLastIndex != -1)
 								oneBasedAdjustmentList.Add(-1); //Separate sections will be processed by calling adjustment method separately
+							oneBasedAdjustmentList.Add(i);
 						}
 					}
 					else
@@ -774,9 +774,9 @@ namespace FarPoint.Win.Spread.UndoRedo
 							int oneBasedLastIndex = 0;
 							if (oneBasedAdjustmentList.Count > 0)
 								oneBasedLastIndex = Convert.ToInt32(oneBasedAdjustmentList[oneBasedAdjustmentList.Count - 1]);
-							oneBasedAdjustmentList.Add(i);
-							if (i > (oneBasedLastIndex + 1) && oneBasedAdjustmentList.Count > 1 && oneBasedLastIndex != -1)
+							if (i > (oneBasedLastIndex + 1) && oneBasedAdjustmentList.Count > 0 && oneBasedLastIndex != -1)
 								oneBasedAdjustmentList.Add(-1); //Separate sections will be processed by calling adjustment method separately
+							oneBasedAdjustmentList.Add(i);
 						}
 					}
 				}

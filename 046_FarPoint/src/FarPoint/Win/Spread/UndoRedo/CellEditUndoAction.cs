@@ -342,7 +342,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     this._headerValues = new ArrayList();
                     // The column's values are saved when there is no column formula, so Undo can
                     // write them back after setting the formula again.
-                    for (int i = 0; i < sheetView.RowCount - 1; i++)
+                    for (int i = 0; i < sheetView.RowCount; i++)
                     {
                         _headerValues.Add(sheetView.GetValue(i, column));
                     }
@@ -381,7 +381,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                     this._headerValues = new ArrayList();
                     // The row's values are saved when there is no row formula, so Undo can write
                     // them back.
-                    for (int i = 0; i < sheetView.ColumnCount - 1; i++)
+                    for (int i = 0; i < sheetView.ColumnCount; i++)
                     {
                         _headerValues.Add(sheetView.GetValue(row, i));
                     }

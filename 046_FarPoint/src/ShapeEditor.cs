@@ -418,7 +418,8 @@ internal sealed partial class ShapeEditor
         FarPoint.Win.Spread.RalraNo ralraNo = this.spread;
         GrapeCity.Spreadsheet.Drawing.WorksheetDrawing drawing = ((GrapeCity.Spreadsheet.Workbook)ralraNo.Workbook).ActiveSheet.Drawing;
         drawing.StopCropping(cancel);
-        this.CurrentInteraction = ShapeInteraction.None;
+        if (this.CurrentInteraction != ShapeInteraction.Annotating)
+            this.CurrentInteraction = ShapeInteraction.None;
         // The UI state is refreshed only after a committed crop that leaves nothing selected, and
         // only when a UI manager exists.
         if (cancel || drawing.ContainsSelectedDrawingObjects || !ralraNo.HasUIManager())

@@ -118,8 +118,8 @@ namespace FarPoint.Win.Spread
                         default:
                             throw new ArgumentOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("ConditionalFormatting.ColorScaleRule.MaxValue"));
                     }
-                    // Unlike the minimum, an attached rule converts the maximum relative to row 0, column 0.
-                    SetSlotValue(MaxIndex, value, false);
+                    // As for the minimum, an attached rule converts the maximum relative to the top-left cell of its ranges.
+                    SetSlotValue(MaxIndex, value, true);
                     OnPropertyChanged("MaxValue");
                 }
             }

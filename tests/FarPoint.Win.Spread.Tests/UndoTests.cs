@@ -93,4 +93,19 @@ public class UndoTests
         Assert.Throws<System.NullReferenceException>(() => action.PerformUndoAction(null));
         Assert.Equal("5b5 4b4 3b3 2b2 1b1", string.Join(" ", new[] { 0, 1, 2, 3, 4 }.Select(r => sheet.GetValue(r, 0) + "" + sheet.GetValue(r, 1))));
     }
+
+    // A whole-column formula entered and undone gives every row its old value back, the last row too.
+    [Fact]
+    public void ColumnFormulaUndoRestoresLastRow()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 3;
+        sheet.ColumnCount = 2;
+        sheet.SetValue(2, 1, 7.0);
+        var action = new CellEditUndoAction(sheet, -1, 1, "1+1", true, null, null, null, null, false);
+
+        Assert.True(action.PerformUndoAction(null));
+        Assert.True(action.Undo(null));
+        Assert.Equal(7.0, sheet.GetValue(2, 1));
+    }
 }

@@ -162,12 +162,12 @@ internal class PageSetupHeaderFooterForm : UserControl
         this.txtCenter.TextChanged += new EventHandler(this.text_TextChanged);
         this.txtRight.TextChanged += new EventHandler(this.text_TextChanged);
 
-        // The left section starts focused with all text selected. Format Picture is enabled from
-        // the text only, because the Tag pictures were just set.
+        // The left section starts focused with all text selected. Format Picture is enabled only
+        // when the text holds a picture code and the Tag holds a picture.
         this.currentEditor = this.txtLeft;
         this.SetFocus(this.currentEditor);
         this.currentEditor.SelectAll();
-        this.btnFormatPicture.Enabled = this.IsPictureExist(this.currentEditor.Text);
+        this.btnFormatPicture.Enabled = this.IsPictureExist(this.currentEditor.Text) && this.IsPictureExit(this.currentEditor);
     }
 
     /// <summary>

@@ -715,7 +715,7 @@ namespace FarPoint.Win.Spread
                         if (ae != null)
                         {
                             ae.PaintGridlines = false;
-                            view.PaintHeaderRenderer(vp, paintSelection, false, false);
+                            view.PaintHeaderRenderer(vp, false, paintSelection, false);
                         }
                     }
 

@@ -275,6 +275,8 @@ namespace GrapeCity.Spreadsheet.Win
         protected override void DrawImage(IGraphic image, Rect r, bool isGrayscale)
         {
             var g = this.DeviceContext as Graphics;
+            if (g == null)
+                return;
             ImageBrush img;
             if (image is IMedia media && media.Data is Stream stream)
             {

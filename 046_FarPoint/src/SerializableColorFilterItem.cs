@@ -579,12 +579,12 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 					}
 					else
 					{
-						ownStyle = conditionalFormattingStyleModelInterface.GetCompositeInfo(i, columnIndex, maskedColumnRow % altrowCount, ownStyle);
+						ownStyle = conditionalFormattingStyleModelInterface.GetCompositeInfo(i, columnIndex, altrowCount > 0 ? maskedColumnRow % altrowCount : 0, ownStyle);
 					}
 				}
 				else
 				{
-					ownStyle = styleModel.GetCompositeInfo(i, columnIndex, maskedColumnRow % altrowCount, ownStyle);
+					ownStyle = styleModel.GetCompositeInfo(i, columnIndex, altrowCount > 0 ? maskedColumnRow % altrowCount : 0, ownStyle);
 				}
 
 				object value = conditionalFormattingModelEmpty | isSheetView ? dataModel.GetValue(i, columnIndex) : null;
@@ -734,12 +734,12 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 					}
 					else
 					{
-						optimzedFilterSupportModel.GetCompositeInfo(modelRow, modelColumn, result[j] % virtualAltRowCount, ownStyle);
+						optimzedFilterSupportModel.GetCompositeInfo(modelRow, modelColumn, virtualAltRowCount > 0 ? result[j] % virtualAltRowCount : 0, ownStyle);
 					}
 				}
 				else
 				{
-					stylemodel.GetCompositeInfo(modelRow, modelColumn, result[j] % virtualAltRowCount, ownStyle);
+					stylemodel.GetCompositeInfo(modelRow, modelColumn, virtualAltRowCount > 0 ? result[j] % virtualAltRowCount : 0, ownStyle);
 				}
 				value = cfDataModel.GetValue(modelRow, modelColumn);
 				// normalize value for NumericRenderer, DateTimeRenderer

@@ -714,7 +714,7 @@ internal class PivotSelectionHelper
                 GrapeCity.Spreadsheet.PivotTables.IPivotField columnDataPivotField = pivotTable.DataPivotField;
                 GrapeCity.Spreadsheet.API.PivotTables.IPivotCell rowTailCell = sheet.Cells[cell.Range.Row, pivotTable.TableRange1.Column2].PivotCell;
                 isGrandTotal = rowTailCell.PivotCellType == GrapeCity.Spreadsheet.API.PivotTables.PivotCellType.GrandTotal;
-                if (isGrandTotal && columnDataPivotField != null && columnDataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Row && columnDataPivotField.Position < columnFieldCount - 1)
+                if (isGrandTotal && columnDataPivotField != null && columnDataPivotField.Orientation == GrapeCity.Spreadsheet.PivotTables.PivotFieldOrientation.Column && columnDataPivotField.Position < columnFieldCount - 1)
                     fieldIndex = columnFieldCount - 1;
                 else
                     fieldIndex = -2;

@@ -493,7 +493,7 @@ internal partial class FormulaParser
     /// <summary>
     /// Replaces the top operandCountCount strings with one call text. For example, "A1", "2", "3"
     /// with "SUM" give "SUM(A1,2,3)". "()" and "%" wrap or suffix only the top entry. A count of 0
-    /// turns the top entry into name followed by "()", replacing it rather than pushing.
+    /// pushes name followed by "()" as a new entry.
     /// </summary>
     private void WriteFunctionCall(ArrayList tokens, string theOperator, int operandCountCount)
     {
@@ -542,7 +542,7 @@ internal partial class FormulaParser
             return;
         }
         sb.Append("()");
-        tokens[stackTopIndex] = ((System.Text.StringBuilder)sb).ToString();
+        tokens.Add(((System.Text.StringBuilder)sb).ToString());
     }
 
     #endregion WriteFunctionCall method

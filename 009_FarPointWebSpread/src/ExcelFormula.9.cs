@@ -584,7 +584,7 @@ namespace FarPoint.Web.Spread
 			else
 			{
 				temp.Append("()");
-				stack[e] = temp.ToString();
+				stack.Add(temp.ToString());
 			}
 		}
 		

@@ -335,6 +335,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         return ret;
                     }
                 }
+                set.TerminateBatching();
             }
 
             return CommandResult.Failed;

@@ -43,7 +43,12 @@ internal sealed class PictureVisual : ShapeVisual, GrapeCity.Drawing.IDrawingVis
                     enc.Save(ms);
                     // The PNG has to be rewound before GDI+ reads it.
                     ms.Seek(0, System.IO.SeekOrigin.Begin);
-                    image = System.Drawing.Image.FromStream(ms);
+                    using (System.Drawing.Image decoded = System.Drawing.Image.FromStream(ms))
+                    {
+                        System.Drawing.Bitmap copy = new System.Drawing.Bitmap(decoded);
+                        copy.SetResolution(decoded.HorizontalResolution, decoded.VerticalResolution);
+                        image = copy;
+                    }
                     ms.Dispose();
                     break;
                 default:
@@ -170,11 +175,12 @@ internal sealed class PictureVisual : ShapeVisual, GrapeCity.Drawing.IDrawingVis
         }
         else
         {
-            // A DIB-backed visual is copied into a managed image first. The image is disposed
-            // after encoding, so a stored image cannot be used after this call.
+            // A DIB-backed visual is copied into a managed image first; that copy is disposed
+            // after encoding.
             System.Drawing.Image image = (dibSection != IntPtr.Zero) ? System.Drawing.Image.FromHbitmap(dibSection) : this.image;
             MemoryStream imgStream = GraphicsDrawingContext.ToPngStream(image);
-            image.Dispose();
+            if (image != this.image)
+                image.Dispose();
             return new GrapeCity.Drawing.ImageBrush(imgStream, "image/png");
         }
     }
@@ -200,6 +206,7 @@ internal sealed class PictureVisual : ShapeVisual, GrapeCity.Drawing.IDrawingVis
             image = System.Drawing.Image.FromHbitmap(dibSection);
             NativeMethods2.SelectObject(Handle, previousObject);
             NativeMethods2.DeleteObject(dibSection);
+            dibSection = IntPtr.Zero;
             NativeMethods2.DeleteDC(Handle);
             Handle = IntPtr.Zero;
         }
@@ -214,11 +221,13 @@ internal sealed class PictureVisual : ShapeVisual, GrapeCity.Drawing.IDrawingVis
             {
                 IntPtr draw = graphics.GetHdc();
                 IntPtr bmp = bitmap.GetHbitmap();
-                NativeMethods2.SelectObject(draw, bmp);
+                IntPtr oldBmp = NativeMethods2.SelectObject(draw, bmp);
                 // Copies the whole bitmap into the new handle; 13369376 is the source-copy raster
                 // operation.
                 NativeMethods2.BitBlt(memDC, 0, 0, bitmap.Width, bitmap.Height, draw, 0, 0, 13369376);
+                NativeMethods2.SelectObject(draw, oldBmp);
                 graphics.ReleaseHdc(draw);
+                NativeMethods2.DeleteObject(bmp);
             }
             NativeMethods2.DeleteDC(memDC);
             NativeMethods2.ReleaseDC(IntPtr.Zero, windowDC);

@@ -522,8 +522,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 			int dh,
 			float dr)
 		{
-			// This form records only a delta; Undo subtracts it and PerformUndoAction adds it, so
-			// both must see the same shape bounds to cancel out.
+			// This form records only a delta; PerformUndoAction adds it and keeps the bounds it
+			// started from, which Undo restores.
 			this.dx = dx;
 			this.dy = dy;
 			this.dw = dw;
@@ -624,13 +624,18 @@ namespace FarPoint.Win.Spread.UndoRedo
 
 			// In right-to-left layout the horizontal delta is mirrored, so the sign of dx flips to
 			// reverse it.
-			if (spreadView.IsLeftToRight())
-				tempbounds.Offset(-dx, -dy);
+			if (oldBounds != Rectangle.Empty)
+				tempbounds = oldBounds;
 			else
-				tempbounds.Offset(dx, -dy);
+			{
+				if (spreadView.IsLeftToRight())
+					tempbounds.Offset(-dx, -dy);
+				else
+					tempbounds.Offset(dx, -dy);
 
-			tempbounds.Width -= dw;
-			tempbounds.Height -= dh;
+				tempbounds.Width -= dw;
+				tempbounds.Height -= dh;
+			}
 			if (dr != 0 && shape is PSObject)
 			{
 				PSObject shape = (PSObject)this.shape;
@@ -802,6 +807,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 			}
 
 			Rectangle tempbounds = rect;
+			oldBounds = rect;
 			bool changed = false;
 			bool size_changed = false;
 			bool move_changed = false;
@@ -920,6 +926,9 @@ namespace FarPoint.Win.Spread.UndoRedo
 			if (idx != -1)
 			{
 				drawingObjects.Remove(this.shape);
+				this.shape.Picture = null;
+				this.shape.BackgroundImage = null;
+				this.shape.ForegroundImage = null;
 				Serializer.SetObjectXml(this.shape, this.xmlAfter, "xml");
 				if (idx < drawingObjects.Count)
 				{

@@ -911,6 +911,7 @@ class SparseArray2 : ISerializable, IDeserializationCallback {
         }
 
         destination.SparseEntries = entries;
+        destination.SparseCapacity = entries.Length;
         destination.SparseCount += delta;
     }
 

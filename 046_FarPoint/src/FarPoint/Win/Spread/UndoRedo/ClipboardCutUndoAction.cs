@@ -505,7 +505,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 						succeeded = false;
 						exception = e;
 					} 
-					if (succeeded) {
+					if (succeeded && spread != null) {
 						var lbos = spread.Owner;
 						if ((lbos.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0) {
 							// Unlike the other path, the last AutoFitRow argument here is true.
@@ -513,7 +513,8 @@ namespace FarPoint.Win.Spread.UndoRedo {
 						}
 					}
 					
-					spread.ResetAllLayouts(false);
+					if (spread != null)
+						spread.ResetAllLayouts(false);
 
 					var dataObject = Clipboard.GetDataObject();
 					if (dataObject != null) {
@@ -690,7 +691,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 						// undo restores them.
 						if (!autoRedo) {
 							SheetView.RestoreDataValidations(dataSnapshot);
-							global::FormulaSnapshot.ApplyToSpread(spreadView.Owner, formulaSnapshots, null);
+							global::FormulaSnapshot.ApplyToSpread((spreadView ?? spread).Owner, formulaSnapshots, null);
 						}
 						if (cellInfo != null) {
 							cellInfo.ClipboardBehavior &= ~ClipboardBehavior.Undo;

@@ -57,6 +57,7 @@ internal class FileDialogEditor :System.Windows.Forms.Control, FarPoint.Win.Spre
 	}
     
 	private static System.Windows.Forms.OpenFileDialog openFileDialog1;
+	private static FileDialogEditor dialogOwner;
       
 	public FileDialogEditor()
 	{
@@ -64,9 +65,11 @@ internal class FileDialogEditor :System.Windows.Forms.Control, FarPoint.Win.Spre
 		{
 			openFileDialog1=new OpenFileDialog();
 		}
-		// The dialog is static and shared by every instance. Removing the handler before adding it
-		// keeps this instance from subscribing twice.
-		openFileDialog1.FileOk -= new System.ComponentModel.CancelEventHandler(HandleFileOk);
+		// The dialog is static and shared by every instance. The previous instance's handler is
+		// removed before adding, so only the newest instance stays subscribed.
+		if (dialogOwner != null)
+			openFileDialog1.FileOk -= new System.ComponentModel.CancelEventHandler(dialogOwner.HandleFileOk);
+		dialogOwner = this;
 		openFileDialog1.FileOk += new System.ComponentModel.CancelEventHandler(HandleFileOk);
 	}
 

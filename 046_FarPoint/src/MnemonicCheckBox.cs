@@ -9,7 +9,7 @@ internal class MnemonicCheckBox : CheckBox
 			// control instead of toggling the box again.
 			if (base.Checked && Focused && Control.IsMnemonic(charCode, Text))
 			{
-				FindForm().GetNextControl(this, forward: true).Focus();
+				FindForm().GetNextControl(this, forward: true)?.Focus();
 				// Returning false leaves the mnemonic unhandled here.
 				return false;
 			}

@@ -688,6 +688,12 @@ namespace FarPoint.Win.Spread
                 tooltip.VerticalAlignment = StringAlignment.Near;
 
                 SheetView sheetView = GetSheetView();
+                // there is zooming with toolTip, so changing w.r.t zoom factor.
+                tooltip.TipWidth = sheetView != null ? (int)(tipWidth * sheetView.ScaleDimensionX) : tipWidth;
+                // The zoom factor is stored so the tip can scale its drawing; the width is scaled
+                // by the same factor.
+                if (sheetView != null)
+                    tooltip.ScaleFactor = sheetView.ScaleDimensionX;
 
                 // if we have a valid row & col index (from note indicator mouse over) and a sheetview, then:
                 // this is to change format of tooltip if it has the note based on cell's note indicator appearance
@@ -749,12 +755,6 @@ namespace FarPoint.Win.Spread
                         }
                     }
                 }
-                // there is zooming with toolTip, so changing w.r.t zoom factor.
-                tooltip.TipWidth = (int)(tipWidth * sheetView.ScaleDimensionX);
-                // The zoom factor is stored so the tip can scale its drawing; the width is scaled
-                // by the same factor.
-                tooltip.ScaleFactor = sheetView.ScaleDimensionX;
-
                 tooltip.Text = text;
                 p0 = location;
                 // The tip is remeasured only in single-line mode, and only when the text changed

@@ -1214,7 +1214,7 @@ internal partial class SparseMatrix : ISerializable, IDeserializationCallback
     {
         // -1 means the search starts from the last row.
         if (row == -1)
-            row = this.RowCountValue;
+            row = this.RowCountValue + 1;
         else
             row++;
         rows.PreviousNonNullIndex(ref row);

@@ -426,7 +426,7 @@ namespace FarPoint.Win.Spread
         {
             int selectedIndex = itemsListBox.SelectedIndex;
 
-            if (selectedIndex < (itemsListBox.Items.Count - 1))
+            if (selectedIndex >= 0 && selectedIndex < (itemsListBox.Items.Count - 1))
             {
                 object obj2 = itemsListBox.Items[selectedIndex];
                 if (obj2 == null)

@@ -179,13 +179,12 @@ namespace FarPoint.Win.Spread
 
                             return false;
                         }
-                        // Unlike the other paths, the action still runs after the undo clone is
-                        // recorded.
                         if (AllowUndoInternal && action is FarPoint.Win.Spread.UndoRedo.UndoAction)
                         {
                             UndoManager.PerformUndoAction(((FarPoint.Win.Spread.UndoRedo.UndoAction)(action)).Clone());
                         }
-                        action.PerformAction(this);
+                        else
+                            action.PerformAction(this);
                         return true;
                     }
                 }

@@ -580,7 +580,7 @@ namespace FarPoint.Win.Spread
                     // An open edit, or filter bar edit, must commit first; if it refuses, the
                     // click is ignored. While the caret is in a formula reference, the edit stays
                     // open so the click can pick cells.
-                    if (formulaEditor != null && formulaEditor.IsCaretInFormulaReference == false && !StopCellEditing())
+                    if ((formulaEditor == null || formulaEditor.IsCaretInFormulaReference == false) && !StopCellEditing())
                     {
                         return;
                     }

@@ -203,12 +203,11 @@ namespace FarPoint.Win.Spread
             Int32 maxRowExpansion = rowC;
             Int32 maxColumnExpansion = colC;
             Boolean expanded;
-            // The scan reads rowCnt and colCnt, not the expanded sizes, so growth only changes
-            // maxRowExpansion and maxColumnExpansion. Each pass still stops at the first growing
-            // span and rescans from the top.
             do
             {
                 expanded = false;
+                rowCnt = Math.Max(rowCnt, maxRowExpansion);
+                colCnt = Math.Max(colCnt, maxColumnExpansion);
                 for (int i = minRow; i < (minRow + rowCnt); i++)
                 {
                     for (int j = minCol; j < (minCol + colCnt); j++)

@@ -172,7 +172,7 @@ namespace FarPoint.Win.Spread
                             if (string.IsNullOrEmpty(text))
                                 return;
 
-                            if (text.StartsWith("spread://", StringComparison.OrdinalIgnoreCase))
+                            if (text[0] == '#' || text.StartsWith("spread://", StringComparison.OrdinalIgnoreCase))
                             {
                                 isLocal = true;
                                 continue;
@@ -209,7 +209,7 @@ namespace FarPoint.Win.Spread
                         if (string.IsNullOrEmpty(text))
                             return;
 
-                        if (!text.StartsWith("spread://", StringComparison.OrdinalIgnoreCase))
+                        if (text[0] != '#' && !text.StartsWith("spread://", StringComparison.OrdinalIgnoreCase))
                         {
                             isLocal = false;
                             continue;

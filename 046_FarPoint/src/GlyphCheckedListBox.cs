@@ -198,8 +198,9 @@ class GlyphCheckedListBox : System.Windows.Forms.CheckedListBox
             int idxItem = SelectedIndex == -1 ? 0 : SelectedIndex;
             CheckItem o = (CheckItem)Items[idxItem];
             System.Windows.Forms.CheckState oldValue = o.Checked ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Unchecked;
-            // Raised with the opposite of the item's stored state; allowCheck is normally true
-            // here, so the change goes through.
+            // Raised with the opposite of the item's stored state; allowCheck is set so the change
+            // goes through even after a click on the text.
+            allowCheck = true;
             OnItemCheck(new System.Windows.Forms.ItemCheckEventArgs(idxItem, o.Checked ? System.Windows.Forms.CheckState.Unchecked : System.Windows.Forms.CheckState.Checked, oldValue));
             return true;
         }

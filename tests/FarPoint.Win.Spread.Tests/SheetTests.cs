@@ -371,4 +371,13 @@ public class SheetTests
         Assert.Equal("b", cells[1, 1].Value);
         Assert.Null(cells[1, 0]?.Value);
     }
+
+    [Fact]
+    public void PreviousNonEmptyRowFromTheEndFindsTheLastRow()
+    {
+        var model = new FarPoint.Win.Spread.Model.DefaultSheetDataModel(4, 3);
+        model.SetValue(1, 0, "a");
+        model.SetValue(3, 0, "b");
+        Assert.Equal(3, model.PreviousNonEmptyRow(-1));
+    }
 }

@@ -163,9 +163,9 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public static void BoxBlur(Bitmap inputImage, int iradius, int startChannel = 0, int endChannel = 3)
         {
+            Bitmap inputCloned = inputImage.Clone() as Bitmap;
             BitmapData yfData = inputImage.LockBits(new Rectangle(0, 0, inputImage.Width, inputImage.Height),
                             ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb); 
-            Bitmap inputCloned = inputImage.Clone() as Bitmap;
             BitmapData yfData2 = inputCloned.LockBits(new Rectangle(0, 0, inputCloned.Width, inputCloned.Height),
                             ImageLockMode.ReadWrite, PixelFormat.Format32bppArgb);
             // Three box passes with the widths from GetBoxesForGaussian approximate a Gaussian
@@ -237,8 +237,8 @@ namespace FarPoint.Win.Spread
         unsafe static void BoxBlurChannels(BitmapData iData, BitmapData oData, int width, int height,  int radius, int start = 0,
            int end = 3)
         {
-            // A radius of 1 or less leaves both buffers untouched.
-            if (radius <= 1)
+            // A radius below 1 leaves both buffers untouched.
+            if (radius < 1)
             {
                 return;
             } 
@@ -272,18 +272,18 @@ namespace FarPoint.Win.Spread
                 {
                     for (p = start; p <= end; p++)
                     {
-                        firstPixelsSum[p] += inputPtr[rowHead + index * BytesPerPixel + p];
+                        firstPixelsSum[p] += index < width ? inputPtr[rowHead + index * BytesPerPixel + p] : lastPixelValue[p];
                     }
                 }
 
                 int x = 0; 
-                while (x <= radius)
+                while (x <= radius && x < width)
                 {
                     for (int y = start; y <= end; y++)
                     {
                         // While the window still hangs over the left edge, the clamped first value
                         // is what leaves the sum.
-                        firstPixelsSum[y] += inputPtr[rightEdgeHead + y] - firstPixelValue[y];
+                        firstPixelsSum[y] += (x + radius < width ? inputPtr[rightEdgeHead + y] : lastPixelValue[y]) - firstPixelValue[y];
                         outputPtr[rowHead + y] = (byte)(firstPixelsSum[y] / boxPixels);
                     }
                     x++;
@@ -303,7 +303,7 @@ namespace FarPoint.Win.Spread
                     rightEdgeHead += BytesPerPixel;
                     rowHead += BytesPerPixel;
                 }
-                int newWidth = width - radius;
+                int newWidth = Math.Max(width - radius, radius + 1);
                 while (newWidth < width)
                 {
                     for (int t = start; t <= end; t++)
@@ -341,15 +341,15 @@ namespace FarPoint.Win.Spread
                 {
                     for (q = start; q <= end; q++)
                     {
-                        firstPixelsSum[q] += outputPtr[head + p * byteWidth + q];
+                        firstPixelsSum[q] += p < height ? outputPtr[head + p * byteWidth + q] : lastPixelValue[q];
                     }
                 }
                 int r = 0;
-                while (r <= radius)
+                while (r <= radius && r < height)
                 {
                     for (int y = start; y <= end; y++)
                     {
-                        firstPixelsSum[y] += outputPtr[rightEdgeHead + y] - firstPixelValue[y];
+                        firstPixelsSum[y] += (r + radius < height ? outputPtr[rightEdgeHead + y] : lastPixelValue[y]) - firstPixelValue[y];
                         inputPtr[head + y] = (byte)(firstPixelsSum[y] / boxPixels);
                     }
                     r++;
@@ -369,7 +369,7 @@ namespace FarPoint.Win.Spread
                     rightEdgeHead += byteWidth;
                     head += byteWidth;
                 }
-                int newHeight = height - radius;
+                int newHeight = Math.Max(height - radius, radius + 1);
                 while (newHeight < height)
                 {
                     for (int t = start; t <= end; t++)

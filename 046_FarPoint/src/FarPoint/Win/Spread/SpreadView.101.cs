@@ -1134,6 +1134,10 @@ namespace FarPoint.Win.Spread
                                     }
                                     rangeIndex++;
                                 }
+                                if (hoverType != ChartDataIndicatorHoveringType.None || stopped)
+                                {
+                                    break;
+                                }
                             }
                         }
                         // If nothing hits, the hover type is None. rangeIndex then holds the count

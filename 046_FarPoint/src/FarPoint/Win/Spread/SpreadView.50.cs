@@ -920,6 +920,7 @@ namespace FarPoint.Win.Spread
             if (cachedColumn != col || this.pendingIndex > row || row > this.cachedLastRow)
             {
                 isQuickCompleteCacheStale = true;
+                cachedColumn = -1;
                 quickCompleteCache?.Clear();
             }
         }
@@ -1113,13 +1114,12 @@ namespace FarPoint.Win.Spread
 
                     var newState = value;
 
-                    // If cell or filter bar editing cannot be stopped, the change is undone by
-                    // decrementing the depth. On a show, this undoes the increment above. On the
-                    // final close the depth has already been decremented and drops one further,
-                    // and the cleanup below does not run.
+                    // If cell or filter bar editing cannot be stopped, a show is undone by
+                    // decrementing the depth, and the cleanup below does not run.
                     if (!StopCellEditing() || !this.StopFilterBarEditing())
                     {
-                        this.modelessFormDepth--;
+                        if (newState)
+                            this.modelessFormDepth--;
                         return;
                     }
 

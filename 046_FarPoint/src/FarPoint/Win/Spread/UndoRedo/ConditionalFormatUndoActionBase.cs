@@ -279,12 +279,13 @@ namespace FarPoint.Win.Spread.UndoRedo
         }
 
         /// <summary>
-        /// The type is found again for each range so the matching saved list is restored; several
-        /// ranges of one type restore that same list more than once.
+        /// The type is found again for each range so the matching saved list is restored; that list
+        /// holds every range of the type, so it is restored once, for the first range of the type.
         /// </summary>
         protected void RestoreConditionalFormat()
         {
             var type = CellRangeType.Sheet;
+            var restoredTypes = new List<CellRangeType>();
             foreach (DM.CellRange range in cellRanges)
             {
                 if (range.Row == -1 && range.Column == -1)
@@ -304,6 +305,11 @@ namespace FarPoint.Win.Spread.UndoRedo
                     type = CellRangeType.Cell;
                 }
 
+                if (restoredTypes.Contains(type))
+                {
+                    continue;
+                }
+                restoredTypes.Add(type);
                 if (type == CellRangeType.Sheet)
                 {
                     RestoreFormats(sheetFormats);

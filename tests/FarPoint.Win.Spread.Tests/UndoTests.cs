@@ -108,4 +108,20 @@ public class UndoTests
         Assert.True(action.Undo(null));
         Assert.Equal(7.0, sheet.GetValue(2, 1));
     }
+
+    // Undoing a clear of two separate column selections puts each saved format back once, not once per range.
+    [Fact]
+    public void UndoOfAClearOverTwoColumnRangesRestoresEachFormatOnce()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 4;
+        sheet.ColumnCount = 4;
+        Assert.True(sheet.SetConditionalFormat(-1, 0, new NamedStyle("s"), ComparisonOperator.EqualTo, "1"));
+        var action = new ClearConditionalFormatUndoAction(sheet, new[] { new CellRange(-1, 0, -1, 1), new CellRange(-1, 2, -1, 1) });
+
+        Assert.True(action.PerformUndoAction(null));
+        Assert.Empty(sheet.GetConditionalFormats(-1, 0) ?? new ConditionalFormat[0]);
+        Assert.True(action.Undo(null));
+        Assert.Single(sheet.GetConditionalFormats(-1, 0));
+    }
 }

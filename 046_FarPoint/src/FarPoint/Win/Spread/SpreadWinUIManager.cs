@@ -996,10 +996,8 @@ namespace FarPoint.Win.Spread
 					{
 						sheetView.ClearViewportInfos();
 					}
-					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.FormulaBar) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
+					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.FormulaBar) != GrapeCity.Spreadsheet.UI.ActionCategory.None && ralraNo != null)
 					{
-						// FormulaBar uses ralraNo before the null check below, so it assumes the
-						// view has a control.
 						ralraNo.ActiveView2.RefreshEditorReadOnly();
 					}
 					if (ralraNo != null)
@@ -1833,8 +1831,7 @@ namespace FarPoint.Win.Spread
 				RalraNo ralraNo = sheetView.GetFirstOwnerSpread();
 				if (ralraNo != null)
 				{
-					// The start row is passed in the column argument.
-					ralraNo.OnRangeAutoFiltered(sheetView, row, row2, row2, column2);
+					ralraNo.OnRangeAutoFiltered(sheetView, row, row2, column, column2);
 				}
 			}
 		}

@@ -493,6 +493,8 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 					{
 						graphics2.DrawImage(image, new System.Drawing.Rectangle(0, 0, width2, height2), 0, 0, width2, height2, System.Drawing.GraphicsUnit.Pixel, imageAttributes);
 					}
+					imageAttributes.Dispose();
+					image.Dispose();
 					image = bitmap3;
 				}
 			}
@@ -633,7 +635,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 				// Each child adds at most its first brush. Children that produce nothing are
 				// dropped, and the array is shrunk to the count actually filled.
 				System.Drawing.Brush[] array2 = GraphicsDrawingContext.CreateBrushes(a, combinedBrush.Brushes[i], c, d, e, f, g);
-				if (array2 != null)
+				if (array2 != null && array2.Length > 0)
 				{
 					array[num++] = array2[0];
 				}

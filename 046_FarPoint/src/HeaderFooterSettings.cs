@@ -307,7 +307,7 @@ internal class HeaderFooterSettings : UserControl
             a.Items.Add(new Tuple<string, string>(text3, item));
         }
         text3 = string.Format("{0}, {1}", name2, text2);
-        item = string.Format(resources.GetString("Predefined_CenterRightCode"), sheetCode, pageCode);
+        item = string.Format(resources.GetString("Predefined_CenterRightCode"), sheetCode, arg);
         text3 = Localizer.Instance.GetLocalizedText(form, "HeaderFooter.SheetNamePage1", text3);
         a.Items.Add(new Tuple<string, string>(text3, item));
         text3 = string.Format(resources.GetString("Predefined_LeftCenterRightText"), name2, resources.GetString("Confidential"), text2);

@@ -328,8 +328,8 @@ internal partial class PivotFieldSettingsForm : Form
             showAllItems = chkShowItemsNoData.Checked;
         }
         // _numberFormat stays NumberFormat.Empty unless the number format dialog was opened and
-        // confirmed; its FormatCode is compared as is against the field's code.
-        if (_numberFormat.FormatCode != field.NumberFormat)
+        // confirmed; an empty one leaves the field's format as it is.
+        if (!_numberFormat.IsEmpty() && _numberFormat.FormatCode != field.NumberFormat)
         {
             modified = true;
             format = _numberFormat.FormatCode;

@@ -62,7 +62,10 @@ namespace FarPoint.Win.Spread
                 if ((bActiveInRepeatRowRange && rowHeader != -1) || (
                     (!bActiveInRepeatRowRange) && ((nActiveRow >= worksheet.FrozenRowCount && rowHeader == -1) ||
                     (repeatrow && nActiveRow <= worksheet.FrozenRowCount && rowHeader != -1))))
+                {
+                    dc.Restore(dclevel);
                     return; // The active row is not displayed on the screen
+                }
 
                 bool bActiveInRepeatColRange = ContainsPinnedIndex(nActiveCol, maRepeatCols);
 
@@ -72,7 +75,10 @@ namespace FarPoint.Win.Spread
                     (!bActiveInRepeatColRange && (nActiveCol >= worksheet.FrozenColumnCount && colHeader == -1)
                     || repeatcol && nActiveCol <= worksheet.FrozenColumnCount && colHeader != -1)
                     )
+                {
+                    dc.Restore(dclevel);
                     return; // The active column is not displayed 
+                }
 
                 int left = 0;
                 int top = 0;

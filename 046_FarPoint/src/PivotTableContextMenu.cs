@@ -1836,6 +1836,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
             var form = PivotTableFieldsForm.FindOpenedForm();
             form?.Dispose();
         }
+        base.Dispose(disposing);
     }
     #endregion
 

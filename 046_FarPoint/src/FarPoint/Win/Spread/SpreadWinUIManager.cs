@@ -996,12 +996,12 @@ namespace FarPoint.Win.Spread
 					{
 						sheetView.ClearViewportInfos();
 					}
-					if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.FormulaBar) != GrapeCity.Spreadsheet.UI.ActionCategory.None && ralraNo != null)
-					{
-						ralraNo.ActiveView2.RefreshEditorReadOnly();
-					}
 					if (ralraNo != null)
 					{
+						if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.FormulaBar) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
+						{
+							ralraNo.ActiveView2.RefreshEditorReadOnly();
+						}
 						if ((category & GrapeCity.Spreadsheet.UI.ActionCategory.Comment) != GrapeCity.Spreadsheet.UI.ActionCategory.None)
 						{
 							ralraNo.ActiveView.UpdateCommentPopup(false);

@@ -542,7 +542,6 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
             {
                 path = (GraphicsPath)path.Clone();
                 ApplyPathTransform(ref path, flipVertical, flipHorizontal, rotation, rotation3D, shape.Bounds, referenceBounds, direct);
-                transformed = true;
             }
 
             if (drawFill && geometry.FillMode != GrapeCity.Spreadsheet.Drawing.GeometryFillMode.NoFill)
@@ -567,9 +566,9 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
                 target.DrawPath(strokePen, path);
                 target.SmoothingMode = previous;
             }
-            // Only clones made in this loop are disposed; the geometry's own path must stay alive.
-            if (transformed)
-                path.Dispose();
+            // By now path is always a clone made in this loop, never the geometry's own path, which
+            // must stay alive.
+            path.Dispose();
         }
 
         if (brushes != null)

@@ -1100,7 +1100,8 @@ internal class SparseMatrix : ISerializable, IDeserializationCallback
     }
 
     /// <summary>
-    /// Builds the swapped layout in a local array and swaps the dimension fields.
+    /// Builds the swapped layout in a local array, installs it as RowStore and swaps the dimension
+    /// fields.
     /// </summary>
     public void Transpose()
     {

@@ -469,8 +469,8 @@ internal sealed partial class SheetDrawingController
                     }
                 }
 
-                // Each Save here is matched by the Restore after the repeated-block pass, for the
-                // screen graphics and for the PDF graphics.
+                // Each Save here is matched by the Restore after the repeated-block pass, or by the
+                // one before an empty page is skipped, for the screen graphics and for the PDF graphics.
                 GraphicsState outerState = g.Save();
                 object outerPdfState = pdfGraphics == null ? null : ((FarPoint.Win.IBorderGraphics)pdfGraphics).Save();
                 g.SetClip(clip);

@@ -574,7 +574,6 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 }
                 else
                 {
-                    es = null;
                     return null;
                 }
             }

@@ -477,7 +477,8 @@ internal class NumberFormatPanel : UserControl
     {
         get
         {
-            // The plugins loop below assumes CalcMaxSize has already filled plugins.
+            // Until CalcMaxSize has filled plugins, the plugins loop below tries nothing and the
+            // trimmed text is returned.
             if (formatterAssigned) // Setterで直接Formatterを設定された場合
             {
                 return holder;

@@ -2044,10 +2044,9 @@ internal class SparseArray2 : ISerializable, IDeserializationCallback
                 }
                 if (position >= owner.PackedLimit)
                 {
-                    int num = owner.FindEntryIndex(position);
-                    // FindEntryIndex never returns -1; a missing position gives the slot of the
-                    // next larger key.
-                    if (num >= owner.SparseCount || owner.Entries[num].Key != position)
+                    // indexOfKey gives -1 when no entry holds this position.
+                    int num = owner.indexOfKey(position);
+                    if (num == -1)
                     {
                         return null;
                     }

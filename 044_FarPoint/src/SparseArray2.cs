@@ -406,7 +406,7 @@ internal class SparseArray2 : ISerializable, IDeserializationCallback
 
     /// <summary>
     /// Lets callers write many nulls without trimming the dense tail after each one; EnableAutoTrim
-    /// trims once at the end.
+    /// trims once at the end, when no entries exist.
     /// </summary>
     internal void DisableAutoTrim()
     {

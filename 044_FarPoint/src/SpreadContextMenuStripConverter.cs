@@ -86,15 +86,11 @@ internal class SpreadContextMenuStripConverter : ComponentConverter
             return StripName;
         }
 
+        // Default is a public static property, so the designer writes the value as a read of it.
         if (destType == typeof(InstanceDescriptor) && value == SpreadContextMenuStrip.Default)
         {
-            System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static;
-            System.Reflection.MemberInfo member = (System.Reflection.MemberInfo)typeof(SpreadContextMenuStrip).GetProperty("Default", flags)
-                ?? typeof(SpreadContextMenuStrip).GetField("Default", flags);
-            if (member != null)
-            {
-                return new InstanceDescriptor(member, null);
-            }
+            return new InstanceDescriptor(typeof(SpreadContextMenuStrip).GetProperty("Default",
+                System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static), null);
         }
 
         return base.ConvertTo(context, culture, value, destType);

@@ -449,10 +449,10 @@ internal class RangeAutoFilter : SpreadAutoFilterBase
 		}
 		DefaultRowFilter rowFilter = GetRowFilter();
 		SheetView view = sheet.ActiveView;
-		int[] unfilterRows = ((rowFilter != null) ? rowFilter.UnfilteredRows : null) ?? new int[0];
+		int[] unfilterRows = rowFilter?.UnfilteredRows ?? new int[0];
 
 		// Sorted so the binary searches below can test membership.
-		if (unfilterRows != null && unfilterRows.Length != 0)
+		if (unfilterRows.Length != 0)
 			Array.Sort(unfilterRows);
 
 		// add unfilterRows
@@ -461,7 +461,7 @@ internal class RangeAutoFilter : SpreadAutoFilterBase
 		// Frozen leading and trailing rows and explicitly unfiltered rows are merged into the
 		// sorted list so they stay visible; the compatibility behavior skips the frozen rows.
 		if ((rowBottom > 0 && !actualMaintainsHideRowFilter && (frozenRowCount > 0 || view.FrozenTrailingRowCount > 0))
-		  || (unfilterRows != null && unfilterRows.Length != 0))
+		  || unfilterRows.Length != 0)
 		{
 			if (rows.Count == 0)
 			{

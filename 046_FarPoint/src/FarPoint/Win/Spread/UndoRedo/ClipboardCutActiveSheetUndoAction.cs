@@ -135,16 +135,15 @@ namespace FarPoint.Win.Spread.UndoRedo
             if ((this.sheet == null) && (this.spreadView != null))
             {
                 this.sheet = this.spreadView.GetSheetView();
-                this.dependentFormulas = null;
                 if (this.sheet != null)
                 {
                     this.sheetIndex = this.spreadView.Sheets.IndexOf(this.sheet);
-                    // The (-1,-1,-1,-1) range is passed to collect the dependent cells. Undo
-                    // restores them with this snapshot after the sheet returns.
-                    this.dependentFormulas = this.sheet.GetDependentCells(new CellRange(-1, -1, -1, -1));
                 }
             }
-            else if ((this.sheet != null) && (this.dependentFormulas == null))
+            // The (-1,-1,-1,-1) range is passed to collect the dependent cells. Undo restores them
+            // with this snapshot after the sheet returns and drops it, so it is taken on the first
+            // run and again on each redo.
+            if ((this.sheet != null) && (this.dependentFormulas == null))
             {
                 this.dependentFormulas = this.sheet.GetDependentCells(new CellRange(-1, -1, -1, -1));
             }

@@ -109,16 +109,14 @@ namespace FarPoint.Win.Spread.UndoRedo
 			if (this.sheet == null && this.spreadView != null)
 			{
 				this.sheet = this.spreadView.GetSheetView();
-				this.dependentNames = null;
 				if (this.sheet != null)
 				{
 					this.sheetIndex = this.spreadView.Sheets.IndexOf(this.sheet);
-					// A range of all -1 values selects the whole sheet when collecting names that
-					// depend on it.
-					this.dependentNames = this.sheet.GetDependentRanges(new global::FarPoint.Win.Spread.Model.CellRange(-1, -1, -1, -1));
 				}
 			}
-			else if (this.sheet != null && this.dependentNames == null)
+			// A range of all -1 values selects the whole sheet when collecting names that depend
+			// on it.
+			if (this.sheet != null && this.dependentNames == null)
 			{
 				this.dependentNames = this.sheet.GetDependentRanges(new global::FarPoint.Win.Spread.Model.CellRange(-1, -1, -1, -1));
 			}

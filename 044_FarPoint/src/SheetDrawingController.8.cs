@@ -74,14 +74,12 @@ internal sealed partial class SheetDrawingController
                     FreeFormNode? node1 = tag.Item1;
                     FreeFormNode? node2 = tag.Item3;
                     FreeFormNode value;
-                    // With no previous node, the new node goes before Item1. node1 is cleared and
-                    // node2 is set to Item1 so that only Item1's index is looked up below, and
-                    // segIndex stays -1.
+                    // With no previous node, the new node goes before Item1. node1 is cleared so
+                    // that only Item1's index is looked up below, and segIndex stays -1.
                     if (!tag.Item2.HasValue)
                     {
                         value = builder.CreateAddingNode(tag.Item1.Location.X, tag.Item1.Location.Y, null, tag.Item1, false);
                         node1 = null;
-                        node2 = tag.Item1;
                     }
                     else
                     {
@@ -111,9 +109,9 @@ internal sealed partial class SheetDrawingController
                     }
                     else
                     {
-                        // node1 is null only in the branch above, and that branch always leaves
-                        // node2 set to Item1.
-                        builder.GetIndexes(node2.Value, out pathIndex, out segIndex2);
+                        // node1 is null only in the branch above, where the new node goes before
+                        // Item1.
+                        builder.GetIndexes(tag.Item1, out pathIndex, out segIndex2);
                     }
                     action = new CommandUndoAction(new ShapeActionsCommand(shape, value, pathIndex, segIndex, segIndex2, size));
                 }

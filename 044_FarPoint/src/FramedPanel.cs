@@ -16,7 +16,7 @@ internal class FramedPanel : Control
 		Rectangle rc = this.ClientRectangle;
 
 		gr.DrawRectangle(new Pen(System.Drawing.SystemColors.ControlDark, 4.0F), rc);
-		// Insets the white area 10 pixels on every side. For a full 500x375 repaint it fills
+		// Insets the white area 10 pixels on every side. For a 500x375 panel it fills
 		// 480x355 starting at (10,10), leaving part of the 4-pixel grey frame visible around it.
 		gr.FillRectangle(System.Drawing.Brushes.White, rc.Left+10, rc.Top+10, rc.Width-20,rc.Height-20);
 	}

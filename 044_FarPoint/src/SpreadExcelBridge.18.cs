@@ -543,7 +543,6 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
         }
         else
         {
-          excelShape = null;
           return null;
         }
       }

@@ -506,15 +506,8 @@ namespace FarPoint.Win.Spread
 								spanContext.Parent2 = firstContext;
 								contexts.Add(modelColumn, spanContext);
 								spannedColumns.Add(index);
-								if (!visible)
-								{
-									if (savedState != null)
-									{
-										graphics.Restore(savedState);
-									}
-									continue;
-								}
-								if (standalone)
+								// An invisible entry gets no background; the span clip is still restored below.
+								if (visible && standalone)
 								{
 									Rectangle paintRect = spanContext.IsHidden ? Rectangle.Intersect(spanContext.ClipBounds, viewportRect) : spanContext.ClipBounds;
 									PaintCellBackground(painter, value, renderer, CellPainter.IsLocked(ref result.Format, modernStyle), paintSelection, isLocked, selectionStyle, appearance, spread, hasFocus, zoom, 0, 0, 0, 0, paintRect, null, ref result);

@@ -1533,8 +1533,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 					// column-name prefix plus the view index.
 					if (this._checkSort.Range.Row == -1)
 					{
-						int fIndex1 = sheetView.HasColumnMapping ? sheetView.GetModelColumnFromViewColumn(index) : index;
-						if (this.sortRange != null && this.sortRange.IntersectColumn(fIndex1))
+						if (this.sortRange != null && this.sortRange.IntersectColumn(sortColumn))
 						{
 							for (int i = 0; i < sortRange.ColumnCount; i++)
 							{

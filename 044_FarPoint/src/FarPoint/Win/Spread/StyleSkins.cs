@@ -221,16 +221,23 @@ namespace FarPoint.Win.Spread
 			bool bChangeType = false;
 			bool bChangeValue = false;
 			bool bVisible = false;
+			bool skipRead = false;
 
 			// Reads to the end of the reader, which is assumed to hold just this button's node.
 			// Unknown elements are ignored, and missing elements leave the current values
-			// unchanged.
-			while (r.Read())
+			// unchanged. An element that DeserializeElement consumes leaves the reader on the
+			// next node, so skipRead keeps the loop from calling Read and skipping that node.
+			while (skipRead || r.Read())
 			{
+				skipRead = false;
 				switch (r.NodeType)
 				{
 					case System.Xml.XmlNodeType.Element:
-						if (r.Name.Equals("ChangeType"))
+						if (DeserializeElement(r))
+						{
+							skipRead = true;
+						}
+						else if (r.Name.Equals("ChangeType"))
 						{
 							bChangeType = true;
 						}
@@ -266,6 +273,15 @@ namespace FarPoint.Win.Spread
 				}
 			}
             return true;
+        }
+
+        /// <summary>
+        /// Reads a derived type's own element at the reader's position. Returns true when it
+        /// consumed the element and left the reader on the next node; the base reads none.
+        /// </summary>
+        internal virtual bool DeserializeElement(System.Xml.XmlNodeReader r)
+        {
+            return false;
         }
 
 		public virtual void GetObjectData(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
@@ -391,55 +407,20 @@ namespace FarPoint.Win.Spread
             // Clears any existing gripper first, so a document without a Gripper element leaves
             // the thumb with none. Base values such as ChangeType are read in the same pass.
             _gripper = null;
-            bool skipRead = false;
-            bool bChangeType = false;
-            bool bChangeValue = false;
-            bool bVisible = false;
+            return base.Deserialize(r);
+        }
 
-            while (skipRead || r.Read())
-            {
-                skipRead = false;
-                switch (r.NodeType)
-                {
-                    case System.Xml.XmlNodeType.Element:
-                        if (r.Name.Equals("Gripper"))
-                        {
-                            // ExtractNode consumes the subtree and leaves the reader on the next
-                            // node, so skipRead stops the loop from calling Read and skipping that
-                            // node.
-                            _gripper = (FpScrollBarGripper)Serializer.CreateObjectInstanceAndDeserialize(
-                                Serializer.ExtractNode(r),
-                                typeof(FpScrollBarGripper)
-                                );
-                            if (_gripper != null)
-                                _gripper.Parent = this;
-                            skipRead = true;
-                        }
-                        else if (r.Name.Equals("ChangeType"))
-                            bChangeType = true;
-                        else if (r.Name.Equals("ChangeValue"))
-                            bChangeValue = true;
-                        else if (r.Name.Equals("Visible"))
-                            bVisible = true;
-                        break;
-                    case System.Xml.XmlNodeType.Text:
-                        if (bChangeType)
-                            ChangeType = (ChangeType)Serializer.DeserializeEnumValue(r.Value, typeof(ChangeType));
-                        else if (bChangeValue)
-                            ChangeValue = System.Xml.XmlConvert.ToInt32(r.Value);
-                        else if (bVisible)
-                            Visible = System.Xml.XmlConvert.ToBoolean(r.Value.ToLower(System.Globalization.CultureInfo.InvariantCulture));
-                        break;
-                    case System.Xml.XmlNodeType.EndElement:
-                        if (bChangeType && r.Name.Equals("ChangeType"))
-                            bChangeType = false;
-                        else if (bChangeValue && r.Name.Equals("ChangeValue"))
-                            bChangeValue = false;
-                        else if (bVisible && r.Name.Equals("Visible"))
-                            bVisible = false;
-                        break;
-                }
-            }
+        internal override bool DeserializeElement(System.Xml.XmlNodeReader r)
+        {
+            if (!r.Name.Equals("Gripper"))
+                return false;
+            // ExtractNode consumes the subtree and leaves the reader on the next node.
+            _gripper = (FpScrollBarGripper)Serializer.CreateObjectInstanceAndDeserialize(
+                Serializer.ExtractNode(r),
+                typeof(FpScrollBarGripper)
+                );
+            if (_gripper != null)
+                _gripper.Parent = this;
             return true;
         }
         public override object Clone()

@@ -1673,8 +1673,7 @@ internal class FilterDropDown : ScalableContextMenu
 					// without a header label.
 					if (_targetSort.Range.Row == -1)
 					{
-						int speedviewIndex = _sheetView.HasMappedColumn ? _sheetView.GetModelColumnFromViewColumn(_colViewIndex) : _colViewIndex;
-						if (sortRange != null && sortRange.IntersectColumn(speedviewIndex))
+						if (sortRange != null && sortRange.IntersectColumn(modelColumn))
 						{
 							for (int i = 0; i < sortRange.ColumnCount; i++)
 							{

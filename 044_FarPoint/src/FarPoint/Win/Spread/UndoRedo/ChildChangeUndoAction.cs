@@ -221,8 +221,9 @@ namespace FarPoint.Win.Spread.UndoRedo
 			}
 
 			// The delta path applies only to actions built from deltas, which have no sheet. It
-			// reverses the move by subtracting the deltas. In right-to-left layout the x delta was
-			// applied mirrored, so it is added back instead.
+			// restores the bounds the last redo started from; without them it reverses the move by
+			// subtracting the deltas. In right-to-left layout the x delta was applied mirrored, so
+			// it is added back instead.
 			if (this.sheetView == null && this.shape != null && this.spreadView != null)
 			{
 				System.Drawing.Rectangle decrect = shape.Rectangle;

@@ -622,12 +622,14 @@ namespace FarPoint.Win.Spread.UndoRedo
 			// delta-only constructor.
 			Rectangle tempbounds = shape.Rectangle;
 
-			// In right-to-left layout the horizontal delta is mirrored, so the sign of dx flips to
-			// reverse it.
+			// The bounds the last redo started from are restored; without them the deltas are
+			// subtracted.
 			if (oldBounds != Rectangle.Empty)
 				tempbounds = oldBounds;
 			else
 			{
+				// In right-to-left layout the horizontal delta is mirrored, so the sign of dx flips
+				// to reverse it.
 				if (spreadView.IsLeftToRight())
 					tempbounds.Offset(-dx, -dy);
 				else

@@ -915,10 +915,10 @@ namespace FarPoint.Win.Spread
       RalraNo ralraNo = sheetView.RalraNo;
       if ((invalidateCategory & ViewportResetCategories) != 0 && ralraNo != null && (ralraNo.UsesEnhancedBorderCollapse() && sheetView == ralraNo.ActiveSheet))
         sheetView.ClearViewportInfos();
-      if ((invalidateCategory & FormulaBarCategory) != 0 && ralraNo != null)
-        ralraNo.ActiveView2.RefreshFormulaReadOnly();
       if (ralraNo == null)
         return;
+      if ((invalidateCategory & FormulaBarCategory) != 0)
+        ralraNo.ActiveView2.RefreshFormulaReadOnly();
       if ((invalidateCategory & CommentCategory) != 0)
         ralraNo.ActiveView.ShowCommentForActiveCell(false);
       // Table changes refresh the name box, which may list table names.

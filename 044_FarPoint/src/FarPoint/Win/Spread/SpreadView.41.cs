@@ -512,14 +512,7 @@ namespace FarPoint.Win.Spread
 
                                 // A state that should not paint is still kept in states so the run
                                 // passes can find it, but it gets no background.
-                                if (!shouldPaint)
-                                {
-                                    if (savedState != null)
-                                        graphics.Restore(savedState);
-                                    continue;
-                                }
-
-                                if (paintDirect)
+                                if (shouldPaint && paintDirect)
                                 {
                                     Rectangle backRect = overflowState.isDirtyPaint ? Rectangle.Intersect(overflowState.outerRect, viewportRect) : overflowState.outerRect;
                                     PaintCellBackground(context, value, renderer, StyleBridge.IsLocked(ref cfResult.Format, useStyles), isEnabled, valueFlag, selectionStyle, appearance, spread, drawSelection, zoom, 0, 0, 0, 0, backRect, null, ref cfResult);

@@ -224,11 +224,12 @@ internal class QuarterFillSeries : FillSeriesBase
     {
         string[] qtyStrings = new string[] { "quarter", "qtr", "q" };
         string synonym = word.ToLower();
+        string lowerFormat = formatString.ToLower();
         //The formatString could be like "QTR{0}" or even "Qtr{0}", hence the below 
         //foreach is added to be sure whether the word is recognized.
         for (int y = 0; y < qtyStrings.Length; y++)
         {
-            if (TryGetQuarter(synonym, formatString, qtyStrings[y], out quarterIndex))
+            if (TryGetQuarter(synonym, lowerFormat, qtyStrings[y], out quarterIndex))
                 return word.Substring(0, qtyStrings[y].Length);
         }
         quarterIndex = -1;
@@ -241,9 +242,9 @@ internal class QuarterFillSeries : FillSeriesBase
     /// </summary>
     private static bool TryGetQuarter(string synonym, string formatString, string qtyString, out int query)
     {
-        // The check ignores the case of formatString, so a prefix such as "Q" or "QTR" also
-        // matches.
-        if (formatString.ToLower().Contains(qtyString) && synonym.StartsWith(qtyString) &&
+        // formatString comes lower-cased from ParseQuarter, so a prefix such as "Q" or "QTR"
+        // also matches.
+        if (formatString.Contains(qtyString) && synonym.StartsWith(qtyString) &&
             synonym.Length > qtyString.Length)
         {
             //ex: qtrq1, Q1, QTR4 and etc

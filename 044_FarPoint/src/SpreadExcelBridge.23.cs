@@ -186,6 +186,11 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
         g.path = new CT_PathShadeProperties();
         g.path.path = ST_PathShadeType.circle;
         g.path.pathSpecified = true;
+        g.path.fillToRect = new CT_RelativeRect();
+        g.path.fillToRect.l = 50000;
+        g.path.fillToRect.r = 50000;
+        g.path.fillToRect.t = 50000;
+        g.path.fillToRect.b = 50000;
         break;
       case FarpointSpread.DrawingSpace.GradientStyle.RadialIntoCenter:
         g.path = new CT_PathShadeProperties();
@@ -209,9 +214,8 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
       for (int i = 0; i < list.Count; i++)
       {
         // Positions are spread evenly after reversing: four stops give 0, 33333, 66667 and 100000.
-        // With a single stop Count - 1 is zero and the double division gives NaN, which
-        // Convert.ToInt32 rejects with an exception.
-        list[i].pos = Convert.ToInt32((double)i / (list.Count - 1) * 100000);
+        // A single stop is placed at position zero.
+        list[i].pos = list.Count > 1 ? Convert.ToInt32((double)i / (list.Count - 1) * 100000) : 0;
       }
 
       g.gsLst = list.ToArray();
@@ -275,9 +279,9 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
     {
       CT_GradientStop stop = new CT_GradientStop();
       stop.srgbClr = ExcelXMLHelpers.GetDrawingColorByColor(sections[i].Color);
-      // Positions are spaced evenly by index, as in the reversed case; a single section again
-      // divides by zero and makes the conversion throw.
-      stop.pos = Convert.ToInt32((((double)i) / ((double)sections.Length - 1)) * 100000);
+      // Positions are spaced evenly by index, as in the reversed case; a single section is placed
+      // at position zero.
+      stop.pos = sections.Length > 1 ? Convert.ToInt32((((double)i) / ((double)sections.Length - 1)) * 100000) : 0;
       result.Add(stop);
     }
 
@@ -567,10 +571,11 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
 
     if (img is Metafile)
     {
-      // GetHenhmetafile leaves the Metafile object unusable afterwards, so the caller's image
-      // cannot be drawn again once this runs; the handle is released by DeleteEnhMetaFile below
+      // GetHenhmetafile leaves the Metafile object unusable afterwards, so it is called on a copy
+      // and the caller's image stays drawable; the handle is released by DeleteEnhMetaFile below
       // only on the success path.
-      IntPtr eHandle = (img as Metafile).GetHenhmetafile();
+      Metafile copy = (Metafile)img.Clone();
+      IntPtr eHandle = copy.GetHenhmetafile();
       // The first call passes a null buffer to learn the byte count, the second fills a buffer of
       // that size; a result of zero or less on the second call is treated as failure and throws.
       uint bsize = GetEnhMetaFileBits(eHandle, 0, null);

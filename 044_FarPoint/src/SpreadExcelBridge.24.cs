@@ -210,7 +210,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
 		int tempangle = (int)(Math.Atan(X / Y) * 180 / Math.PI);
 		if (direction == 1)
 		{
-			return tempangle;
+			return (int)(Math.Atan(Y / X) * 180 / Math.PI);
 		}
 		else if (direction == 2)
 		{
@@ -218,7 +218,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
 		}
 		else if (direction == 3)
 		{
-			return tempangle + 180;
+			return (int)(Math.Atan(Y / X) * 180 / Math.PI) + 180;
 		}
 		else if (direction == 4)
 		{
@@ -365,14 +365,14 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
 		{
 			// The sheet is grown so the anchor cell exists. isFreezing is cleared around the
 			// change so the count can be set, then it is set to true again.
-			if (temp.row > sv.RowCount)
+			if (temp.row >= sv.RowCount)
 			{
 				sv.isFreezing = false;
 				sv.RowCount = temp.row + 1;
 				sv.isFreezing = true;
 			}
 			
-			if (temp.col > sv.ColumnCount)
+			if (temp.col >= sv.ColumnCount)
 			{
 				sv.isFreezing = false;
 				sv.ColumnCount = temp.col + 1;

@@ -162,14 +162,14 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
                                         // created.
                                         if (!string.IsNullOrEmpty(ab.text))
                                         {
-                                            ag = new FarPoint.Win.Spread.TextConditionalFormattingRule(this.GetTextConditionOperator(ab.type), ab.text, false, true);
+                                            ag = new FarPoint.Win.Spread.TextConditionalFormattingRule(this.GetTextConditionOperator(ac), ab.text, false, true);
                                         }
                                         else
                                         {
                                             string[] aj = ab.formula;
                                             if (aj != null && aj.Length != 0)
                                             {
-                                                ag = new FarPoint.Win.Spread.TextConditionalFormattingRule(this.GetTextConditionOperator(ab.type), this.p_e.GetCorrectFormula(aj[aj.Length - 1]), true, true);
+                                                ag = new FarPoint.Win.Spread.TextConditionalFormattingRule(this.GetTextConditionOperator(ac), this.p_e.GetCorrectFormula(aj[aj.Length - 1]), true, true);
                                             }
                                             else
                                             {

@@ -314,9 +314,9 @@ internal partial class SpreadExcelBridge :
         if (oed == null)
             return;
 
-        // Returns without restoring anything when the data model or worksheet reference is
+        // Returns without restoring anything when the data model or style model reference is
         // missing.
-        if (oed._c == null || oed._d == null)
+        if (oed._c == null || oed._j == null)
             return;
 
         if (!multiWorkbook)

@@ -226,10 +226,13 @@ internal partial class SpreadExcelBridge
             }
             else if (iSheetIndex < spreadControl.Sheets.Count)
             {
-                // A sheet index at or past the sheet count adds no slot, which shifts every later
-                // reference index.
+                // A sheet index inside the sheet count gets the sheet's data model as its slot.
                 rangeNames.Add(spreadControl.Sheets[iSheetIndex].DataModel);  // sheet
 
+            }
+            else
+            {
+                rangeNames.Add(null); // #REF
             }
         }
         else if (sheetView != null)
@@ -676,9 +679,9 @@ internal partial class SpreadExcelBridge
 
     public bool ExcelSetZoom(Int16 iSheetIndex, float dblZoomFactor)
     {
-        // This uses the raw sheet index with no MapSheetIndex, unlike the other setters.
+        // The sheet index goes through MapSheetIndex, like the other setters.
         if (spreadControl != null)
-            spreadControl.Sheets[iSheetIndex].ZoomFactor = dblZoomFactor;
+            spreadControl.Sheets[MapSheetIndex(iSheetIndex)].ZoomFactor = dblZoomFactor;
         else
             sheetView.ZoomFactor = dblZoomFactor;
         return true;
@@ -709,7 +712,7 @@ internal partial class SpreadExcelBridge
         minColumn = -1;
         maxColumn = -1;
         // The filter columns are the first unbroken run of AllowAutoFilter columns. A run that
-        // reaches the last column leaves maxColumn at -1, and the method returns false.
+        // reaches the last column ends at the last column.
         for (int i = 0; i < sheet.Columns.Count; i++)
         {
             if (sheet.Columns[i].AllowAutoFilter && minColumn < 0)
@@ -720,6 +723,8 @@ internal partial class SpreadExcelBridge
                 break;
             }
         }
+        if (minColumn >= 0 && maxColumn < 0)
+            maxColumn = sheet.Columns.Count - 1;
         if (minColumn < 0 || maxColumn < 0)
             return false; // no valid filter
 
@@ -779,7 +784,7 @@ internal partial class SpreadExcelBridge
         bool fRefExpression2003 = ((openFlags & ImportTypes.RefExpression2003) == ImportTypes.RefExpression2003);
         bool fRefExpressionXP = ((openFlags & ImportTypes.RefExpressionXP) == ImportTypes.RefExpressionXP);
 
-        return SheetWriter.ApplyConditionalFormats(GetSheet(iSheetIndex), minColumn, maxRow, maxColumn, minRow, bOperation, si, beyond97, fontStyle, beyondFontColor,
+        return SheetWriter.ApplyConditionalFormats(GetSheet(iSheetIndex), minColumn, maxRow, maxColumn, minRow, bOperation, (xf != null ? resultStyle : null), beyond97, fontStyle, beyondFontColor,
              formula1, formula2, fRefExpression2003, fRefExpressionXP);
     }
     #endregion JalneFenRead Members

@@ -537,7 +537,7 @@ internal partial class SpreadExcelBridge
                     }
                     else
                     {
-                        cnt = middle - 1;
+                        cnt = middle;
                         flag = 0;
                     }
                 }
@@ -618,7 +618,7 @@ internal partial class SpreadExcelBridge
                 
                 // Tracks the list length without rereading Count after each insert.
                 count++;
-                if (!flag && curRow != -1 && curCol != -1)
+                if (flag && curRow != -1 && curCol != -1)
                 {
                     CellRange range = spanModel.Find(curRow, curCol);
                     if (range != null)
@@ -627,7 +627,7 @@ internal partial class SpreadExcelBridge
                         {
                             for (int m = curCol; m < range.Column + range.ColumnCount; m++)
                             {
-                                if (curRow != range.Row || curCol != range.Column)
+                                if (k != range.Row || m != range.Column)
                                 {
                                     TriCoordCellData cachedData = new TriCoordCellData(sheet, k, m);
                                     dataCache.Add(cachedData);

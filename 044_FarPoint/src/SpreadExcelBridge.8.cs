@@ -623,6 +623,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
                 FormulaParser2 formulaParser = new FormulaParser2((int)iSheet, (rowIndex < 0) ? 0 : rowIndex, (colIndex < 0) ? 0 : colIndex, firstColumns_, firstRows_, firstArrays_);
                 ArrayList arrayList5 = null;
                 FarPoint.CalcEngine.Expression expression;
+                ReferenceStyle referenceStyle = dataModel.ReferenceStyle;
                 formulaParser.ExternalSheets = this.customNameList;
                 formulaParser.ShortValues = this.nameSheetIndexes;
                 formulaParser.IsSharedFormula = this.compatibilityMode;
@@ -637,10 +638,9 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
                     }
                     if (conditionalFormat.ComparisonOperator == ComparisonOperator.IsFalse)
                     {
-                        // This wraps the original FirstConditionExpression, not the resolved one,
-                        // so the resolution above has no effect for IsFalse.
+                        // This wraps the resolved expression.
                         expression = new FunctionExpression(new NotFunctionInfo(), new FarPoint.CalcEngine.Expression[]
-                        {conditionalFormat.FirstConditionExpression});
+                        {expression});
                     }
                     else if (conditionalFormat.ComparisonOperator == ComparisonOperator.IsEmpty)
                     {
@@ -664,9 +664,8 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
                 }
                 else
                 {
-                    // This sets the data model's reference style to R1C1 and never changes it
-                    // back. The setting then carries over to later parsing on the same model,
-                    // including other formats and cells.
+                    // This sets the data model's reference style to R1C1 for this format. The
+                    // original style is restored after both conditions are built.
                     if (conditionalFormat.FirstConditionDeserializedFromExpression)
                     {
                         dataModel.ReferenceStyle = ReferenceStyle.R1C1;
@@ -734,11 +733,12 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
                     {
                         dataModel.ReferenceStyle = ReferenceStyle.R1C1;
                     }
-                    // A text second condition is always parsed in R1C1 at origin 0,0, whatever the
-                    // model's reference style is.
-                    arrayList5 = formulaParser.BuildFormula(iSheet, ParseFormulaExpression(conditionalFormat.LastCondition, 0, 0, dataModel, true), this.externNames, this.allSheetDataModels);
+                    // A text second condition is parsed in the model's reference style, like the
+                    // first condition.
+                    arrayList5 = formulaParser.BuildFormula(iSheet, ParseFormulaExpression(conditionalFormat.LastCondition, rowIndex, colIndex, dataModel, dataModel.ReferenceStyle == ReferenceStyle.R1C1), this.externNames, this.allSheetDataModels);
                 }
                 arrayList3.Add(arrayList5);
+                dataModel.ReferenceStyle = referenceStyle;
                 // The cell's composite style is merged with the format's style, because BIFF
                 // conditional formats are exported as full styles here.
                 StyleInfo styleInfo = sheetView.StyleModel.GetCompositeInfo(rowIndex, colIndex, -1, null);

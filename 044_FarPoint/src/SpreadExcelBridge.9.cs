@@ -61,7 +61,12 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
                 // every other case the raw expression is used and resolved just below.
                 if (this.ExportMode == SpreadExcelBridge.ExcelFormatVersion.Default2 & hasTables)
                 {
-                    formula = FarPoint.Win.Spread.TableUtils.ConvertTableReferences(null, row, column, this.ResolveFormulaExpression(expressionSupport.GetExpression(row, column) as SheetReferenceExpression, row, column, dataModel), true, null, new FarPoint.Win.Spread.Model.ConvertTableToRangeEventArgs(-1, -1), false, false);
+                    FarPoint.CalcEngine.Expression tableExpression = expressionSupport.GetExpression(row, column) as FarPoint.CalcEngine.Expression;
+                    if (tableExpression is SheetReferenceExpression)
+                    {
+                        tableExpression = (FarPoint.CalcEngine.Expression)this.ResolveFormulaExpression((SheetReferenceExpression)tableExpression, row, column, dataModel);
+                    }
+                    formula = FarPoint.Win.Spread.TableUtils.ConvertTableReferences(null, row, column, tableExpression, true, null, new FarPoint.Win.Spread.Model.ConvertTableToRangeEventArgs(-1, -1), false, false);
                 }
                 else
                 {
@@ -728,7 +733,7 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
         {
             // On the data-only path, numbers become double, DateTime becomes an OLE Automation
             // date (for example midnight on 1 January 1900 gives 2.0) and TimeSpan becomes its
-            // tick count; no formula or style is written.
+            // length in days; no formula or style is written.
             if (value is int || value is short || value is float || value is double || value is decimal || value is long || value is uint || value is ushort || value is ulong)
             {
                 value = System.Convert.ToDouble(value);
@@ -739,7 +744,7 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
             }
             else if (value is System.TimeSpan)
             {
-                value = ((System.TimeSpan)value).Ticks;
+                value = ((System.TimeSpan)value).TotalDays;
             }
             else if (value is FarPoint.CalcEngine.CalcError)
             {

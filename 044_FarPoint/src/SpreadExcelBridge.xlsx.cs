@@ -297,7 +297,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
 								for (int extensionIndex = 0; extensionIndex < extensionCount; extensionIndex++)
 								{
 									System.Xml.XmlElement extensionElement = shapeExtensions[extensionIndex].Any;
-									if (extensionElement.Name == "PSShape" && extensionElement.NamespaceURI == "http://schemas.grapecity.com/office/spreadsheet/2018/main")
+									if (extensionElement != null && extensionElement.Name == "PSShape" && extensionElement.NamespaceURI == "http://schemas.grapecity.com/office/spreadsheet/2018/main")
 									{
 										shapeExtension = extensionElement;
 										break;

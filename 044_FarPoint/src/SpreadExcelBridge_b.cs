@@ -644,7 +644,7 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
             ++this.sheetAddCount;
             if (this.spreadControl.Sheets.Count >= this.sheetAddCount)
             {
-                sheet = this.spreadControl.Sheets[this.defaultRowHeight];
+                sheet = this.spreadControl.Sheets[(this.activeSheetIndex == -1 || this.mappedSheetIndex == -1) ? this.sheetAddCount - 1 : this.mappedSheetIndex];
                 sheet.NamedStyles = this.spreadControl.NamedStyles;
                 addToSheets = false;
             }
@@ -1095,7 +1095,10 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
         List<Color> colors = sheet.PrintInfo.Colors != null ? new List<Color>((IEnumerable<Color>)sheet.PrintInfo.Colors) : new List<Color>();
         List<Image> images = sheet.PrintInfo.Images != null ? new List<Image>((IEnumerable<Image>)sheet.PrintInfo.Images) : new List<Image>();
 
-        return SpreadExcelBridge.BuildHeaderFooterText(text, ((GrapeCity.Spreadsheet.ISheet)sheet.AsWorksheet()).PageSetup, header, colors, images, false);
+        string result = SpreadExcelBridge.BuildHeaderFooterText(text, ((GrapeCity.Spreadsheet.ISheet)sheet.AsWorksheet()).PageSetup, header, colors, images, false);
+        sheet.PrintInfo.Colors = colors.ToArray();
+        sheet.PrintInfo.Images = images.ToArray();
+        return result;
     }
 
     public bool ExcelSetRowPageBreaks(short sheetIndex, int[] rowBreaks)
@@ -1112,9 +1115,9 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
         }
         for (int index = 0; index < rowBreaks.Length; ++index)
         {
-            // A break beyond the current row count grows the sheet first. A break at row 120 on a
+            // A break on or beyond the current row count grows the sheet first. A break at row 120 on a
             // 100-row sheet gives a RowCount of 121.
-            if (rowBreaks[index] > sheet.RowCount)
+            if (rowBreaks[index] >= sheet.RowCount)
             {
                 sheet.isFreezing = false;
                 sheet.RowCount = rowBreaks[index] + 1;

@@ -209,10 +209,13 @@ internal sealed class AppCommandManager : Spreadsheet.Commands.CommandManager
 
     public override GrapeCity.Spreadsheet.Commands.CommandResult Execute(Spreadsheet.Commands.Command command, Spreadsheet.IWorkbook wb = null, bool throwCommandFailedException = true)
     {
-        // The cast throws when wb is not an RalraNoWorkbook, and a null or default wb leads to a
-        // NullReferenceException; every command goes through the control's undo manager so it can
-        // be undone there.
-        var workbook = (RalraNoWorkbook)wb;
+        // Commands for an RalraNoWorkbook with a control go through the control's undo manager so
+        // they can be undone there; any other or default wb is handled by the base manager.
+        var workbook = wb as RalraNoWorkbook;
+        if (workbook == null || workbook.SpreadControl == null)
+        {
+            return base.Execute(command, wb, throwCommandFailedException);
+        }
         return workbook.SpreadControl.UndoManager.Execute(command);
     }
 }

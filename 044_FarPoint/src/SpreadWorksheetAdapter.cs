@@ -3361,7 +3361,7 @@ internal sealed class SpreadWorksheetAdapter : GrapeCity.Spreadsheet.Win.SpreadW
                                 {
                                     if (end != c - 1)
                                     {
-                                        AutoFitRowRange(mapRows, row, row2, column, column2, e);
+                                        AutoFitRowRange(mapRows, row, row2, start, end, e);
                                         end = start = c;
                                     }
                                     else
@@ -3376,7 +3376,7 @@ internal sealed class SpreadWorksheetAdapter : GrapeCity.Spreadsheet.Win.SpreadW
                             }
                             else if (end != current.Value - 1)
                             {
-                                AutoFitRowRange(mapRows, row, row2, column, column2, e);
+                                AutoFitRowRange(mapRows, row, row2, start, end, e);
                                 end = start = current.Value;
                             }
                             else
@@ -3388,7 +3388,7 @@ internal sealed class SpreadWorksheetAdapter : GrapeCity.Spreadsheet.Win.SpreadW
                     }
                     if (start != -1)
                     {
-                        AutoFitRowRange(mapRows, row, row2, column, column2, e);
+                        AutoFitRowRange(mapRows, row, row2, start, end, e);
                     }
                 }
                 result = true;

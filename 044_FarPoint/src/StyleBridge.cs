@@ -300,7 +300,7 @@ internal static class StyleBridge
 		if (cellType == null)
 		{
 			SpreadWinExtendData extendData = StyleUtils.GetExtendData(ref style);
-			if (extendData != null)
+			if (extendData is CellStyleInfo)
 			{
 				// The extend data is cloned before editing so other styles sharing the same
 				// instance keep their values.

@@ -135,9 +135,9 @@ internal class StyleInfoCollection : ICollection, IList, FarPoint.Win.ICanSerial
 		try
 		{
 			int num = this.items.UsedLength;
-			for (int i = index; i < num; i++)
+			for (int i = 0; i < num; i++)
 			{
-				array.SetValue(this.items[i], i);
+				array.SetValue(this.items[i], i + index);
 			}
 		}
 		catch

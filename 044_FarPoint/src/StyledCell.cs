@@ -97,6 +97,7 @@ internal sealed class StyledCell : Cell
 								}
 								else if (value != 1)
 								{
+									RemoveSpanRange(spanModel, rowField, columnField, rowField, columnField + value - 1);
 									spanModel.Add(rowField, columnField, 1, value);
 								}
 							}
@@ -696,7 +697,10 @@ internal sealed class StyledCell : Cell
 				}
 				else if (styleInfo != null)
 				{
-					styleInfo.CellPadding.PropertyChanged -= OnPaddingPropertyChanged;
+					if (styleInfo.CellPadding != null)
+					{
+						styleInfo.CellPadding.PropertyChanged -= OnPaddingPropertyChanged;
+					}
 					styleInfo.CellPadding = base.CellPaddingValue;
 					styleInfo.CellPadding.PropertyChanged += OnPaddingPropertyChanged;
 				}
@@ -2266,7 +2270,7 @@ internal sealed class StyledCell : Cell
 									if (cellExtendData == null)
 									{
 										extendData.ResetToDefaults();
-										break;
+										cellExtendData = new CellStyleInfo();
 									}
 									if (!cellExtendData.LockBackColor.Equals(extendData.LockBackColor))
 									{

@@ -218,16 +218,18 @@ internal sealed class SuffixNumericUpDown : NumericUpDown
         else if (CurrencyFormat)
         {
             CultureInfo currentCulture = CultureInfo.CurrentCulture;
-            NumberFormatInfo numberFormat = currentCulture.NumberFormat;
+            NumberFormatInfo numberFormat = (NumberFormatInfo)currentCulture.NumberFormat.Clone();
+            numberFormat.NumberGroupSeparator = numberFormat.CurrencyGroupSeparator;
+            numberFormat.NumberDecimalSeparator = numberFormat.CurrencyDecimalSeparator;
 
             // Example: ThousandsSeparator on, group ",", decimal ".", DecimalPlaces 2 gives
             // "0,0.##". 1234.5 then shows as "1,234.5". Trailing zeros are dropped, unlike the N/F
             // path.
             string numericFormat =
-                (this.ThousandsSeparator ? "0" + numberFormat.CurrencyGroupSeparator + "0" : "0")
-                + numberFormat.CurrencyDecimalSeparator + new string('#', this.DecimalPlaces);
+                (this.ThousandsSeparator ? "0,0" : "0")
+                + "." + new string('#', this.DecimalPlaces);
 
-            textValue = num.ToString(numericFormat, currentCulture);
+            textValue = num.ToString(numericFormat, numberFormat);
         }
         else
         {

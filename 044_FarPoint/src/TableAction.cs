@@ -62,8 +62,8 @@ internal class TableCreateUndoAction : UndoAction
     }
 
     /// <summary>
-    /// clipboardSaved makes the snapshot one-shot, so a redo after an undo does not capture cells
-    /// that already hold table content.
+    /// clipboardSaved makes the snapshot one-shot until the next undo, so a repeated save does not
+    /// capture cells that already hold table content.
     /// </summary>
     protected override bool SaveUndoState()
     {
@@ -280,6 +280,7 @@ internal class TableCreateUndoAction : UndoAction
                             // The snapshot is dropped so that a second undo without a redo between
                             // them pastes nothing.
                             this._m_ciRange = null;
+                            this.clipboardSaved = false;
                             this._sheetView.IsSerializationPending = spreadShiftClickProcessedOld;
                         }
                     }
@@ -304,6 +305,7 @@ internal class TableCreateUndoAction : UndoAction
                         finally
                         {
                             this._m_ciRange = null;
+                            this.clipboardSaved = false;
                             this._sheetView.IsSerializationPending = spreadShiftClickProcessedOld;
                         }
                     }
@@ -319,8 +321,8 @@ internal class TableCreateUndoAction : UndoAction
 
             if (_m_arrHeights != null)
             {
-                // Heights are written back starting at the captured row.
-                this._sheetView.Worksheet.SetAutoHeights(_m_arrHeights, _newTableRange.Row);
+                // Heights are written back starting at the range's first row.
+                this._sheetView.Worksheet.SetAutoHeights(_m_arrHeights, Math.Max(_m_range.Row, 0));
                 _sheetView.RefreshOwningViews();
             }
             this._sheetView.GetFirstOwner().m_nz();

@@ -95,7 +95,8 @@ partial class TableResizeForm
         this.Note.Name = "label2";
         this.Note.Size = new System.Drawing.Size(33, 13);
         this.Note.TabIndex = 5;
-        this.Note.Text = "Note: The headers must remain in the same row, and the resulting table range must overl\" +\r\n    \"ap the original table range.";
+        this.Note.Text = "Note: The headers must remain in the same row, and the resulting table range must overl" +
+    "ap the original table range.";
         
         //TableLayoutPanel
         mtb.ColumnCount = 4;

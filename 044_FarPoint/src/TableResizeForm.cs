@@ -223,6 +223,7 @@ internal partial class TableResizeForm : ModelessFormBase
         {
             DialogResult = DialogResult.None;
             Close();
+            return;
         }
 
         ResourceManager resources = SpreadResources.ResourceStrings2;

@@ -609,9 +609,8 @@ internal class TableStyleEditor : Form
 		{
 			StyleFormat x = StyleFormat.Empty;
 			GradientFillEffect y = GradientFillEffect.Empty;
-			// x, y and num are declared outside the loop. As a result, an element whose Formatting
-			// is null is stored with the StyleFormat and stripe size of the last element that had
-			// formatting. It is stored as Empty with size 1 only if no earlier element had any.
+			// x, y and num are reset for each element, so an element whose Formatting is null is
+			// stored as Empty with stripe size 1.
 			int num = 1;
 			foreach (object obj in Enum.GetValues(typeof(TableStyleElementType)))
 			{
@@ -620,6 +619,9 @@ internal class TableStyleEditor : Form
 				// LastTotalCell. Pivot-only types after that point are skipped here.
 				if (tableStyleElementType <= TableStyleElementType.LastTotalCell)
 				{
+					x = StyleFormat.Empty;
+					y = GradientFillEffect.Empty;
+					num = 1;
 					if (sts != null)
 					{
 						DifferentialFormat formatting = sts[tableStyleElementType].Formatting;
@@ -666,14 +668,17 @@ internal class TableStyleEditor : Form
 				TableStyleElementType.LastColumn,
 				TableStyleElementType.TotalRow
 			};
-			// This branch carries values over from the previous element, in the same way as the
-			// table branch above.
+			// This branch resets the values for each element, in the same way as the table
+			// branch above.
 			StyleFormat x2 = StyleFormat.Empty;
 			GradientFillEffect y2 = GradientFillEffect.Empty;
 			int num2 = 1;
 			for (int i = 0; i < array.Length; i++)
 			{
 				TableStyleElementType tableStyleElementType2 = array[i];
+				x2 = StyleFormat.Empty;
+				y2 = GradientFillEffect.Empty;
+				num2 = 1;
 				if (sts != null)
 				{
 					DifferentialFormat formatting2 = sts[tableStyleElementType2].Formatting;
@@ -1268,7 +1273,7 @@ internal class TableStyleEditor : Form
 				}
 				if (this.IsDefaultStyle)
 				{
-					spread.TableStyleCollection.DefaultStyle = name;
+					spread.TableStyleCollection.DefaultStyle = this.nameTextBox.Text;
 				}
 			}
 			else

@@ -106,6 +106,7 @@ internal class TextFilter : FilterBase
     protected virtual void ParseFormat(string maskingtring)
     {
         // Every parse starts again from a positive filter with no classes set.
+        bool previousMatching = base.Matching;
         base.Matching = true;
         FilterFlags previousSetting = this.validCharSetting;
         // The old setting is kept so that an invalid character can put it back before throwing.
@@ -140,6 +141,8 @@ internal class TextFilter : FilterBase
                     }
                     else
                     {
+                        this.validCharSetting = previousSetting;
+                        base.Matching = previousMatching;
                         throw new System.ArgumentException(SpreadResources.Strings.GetString("Exception.TextFilter.Format.Invalid"));
                     }
                     break;
@@ -213,9 +216,9 @@ internal class TextFilter : FilterBase
                     this.validCharSetting |= FilterFlags.Surrogate;
                     break;
                 default:
-                    // Restores the flags; base.Matching may already have been changed by a leading
-                    // '^' and is not restored.
+                    // Restores the flags and the positive/negative mode before throwing.
                     this.validCharSetting = previousSetting;
+                    base.Matching = previousMatching;
                     throw new System.ArgumentException(SpreadResources.Strings.GetString("Exception.TextFilter.Format.Invalid"));
             }
         }

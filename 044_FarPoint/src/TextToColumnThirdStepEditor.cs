@@ -154,7 +154,7 @@ internal class TextToColumnThirdStepEditor : UserControl
 
     private void SelectColumn(int p)
     {
-        if (_e.Length == 0)
+        if (_e.Length == 0 || p < 1)
         {
             return;
         }

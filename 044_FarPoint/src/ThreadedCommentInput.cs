@@ -219,8 +219,8 @@ internal class ThreadedCommentInput : System.Windows.Forms.UserControl
             int height = p.Height;
             int margin = 6;
             int top = 7;
-            // Disposing e.Graphics here leaves later paint handlers with a disposed object.
-            using (Graphics g = e.Graphics)
+            // e.Graphics belongs to the framework and is not disposed here.
+            Graphics g = e.Graphics;
             {
                 using (SolidBrush rectBrush = new SolidBrush(Color.FromArgb(138, 136, 134)))
                 {
@@ -506,14 +506,14 @@ internal class ThreadedCommentInput : System.Windows.Forms.UserControl
         int width = this.panelCommentContainer.Width;
         int height = this.panelCommentContainer.Height;
 
-        using (Graphics g = e.Graphics)
+        Graphics g = e.Graphics;
         {
             // Border color by priority: error red first, then dark while editing, else gray.
             using (SolidBrush penBrush =
                 new SolidBrush(this.errorShown ? Color.FromArgb(165, 0, 0) :
                     this.editing ? Color.FromArgb(50, 49, 48) : Color.FromArgb(138, 136, 134)))
             {
-                // The pen is disposed here, but the Graphics block disposes e.Graphics as well.
+                // The pen is disposed here; e.Graphics is left to the framework.
                 Pen rectPen = new Pen(penBrush, 1);
                 g.DrawRectangle(rectPen, 0, 0, width - 1, height - 1);
                 rectPen.Dispose();

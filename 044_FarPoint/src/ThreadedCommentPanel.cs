@@ -552,6 +552,8 @@ internal class ThreadedCommentPanel : UserControl
 
 	private void ApplyUnresolvedState()
 	{
+		headerView.Interactive = true;
+		threadView.Interactive = true;
 		UpdateHiddenLink();
 		SetSuspended(false);
 		input.Show();

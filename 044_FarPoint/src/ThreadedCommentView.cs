@@ -169,9 +169,8 @@ using System.Windows.Forms;
         /// </summary>
         private string NormalizeNewLines(string text)
         {
-            // Text that already holds "\r\n" becomes "\r\r\n", because every LF is replaced,
-            // including those already paired with CR.
-            return text?.Replace("\n", Environment.NewLine);
+            // Existing CR+LF pairs are first reduced to LF, so they are not given a second CR.
+            return text?.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
         }
 
         private Color AvatarColor

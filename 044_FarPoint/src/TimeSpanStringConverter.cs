@@ -46,11 +46,11 @@ internal class TimeSpanStringConverter : TypeConverter
     {
         if (destinationType == typeof(String))
         {
-            // The first eight characters of the default format keep hours, minutes and seconds,
-            // e.g. 09:30:15.5 becomes "09:30:15". Spans with a day part or negative sign are cut
-            // the same way, e.g. 1.02:03:04 becomes "1.02:03:". A span shorter than eight
-            // characters throws.
-            return ((TimeSpan)value).ToString().Substring(0, 8);
+            // Hours, minutes and seconds are kept and fractions dropped,
+            // e.g. 09:30:15.5 becomes "09:30:15". Days are folded into the hours and a
+            // negative span keeps its sign, e.g. 1.02:03:04 becomes "26:03:04".
+            TimeSpan span = (TimeSpan)value;
+            return (span < TimeSpan.Zero ? "-" : "") + ((int)Math.Abs(span.TotalHours)).ToString("00") + span.ToString(@"\:mm\:ss");
         }
     
         return TimeSpanConverter.ConvertTo(context, culture, value, destinationType);

@@ -177,7 +177,7 @@ internal class Top10FilterItemCore : BaseFilterItem, IListFilterItem, IFilterIte
                         else if (_rank)
                             rank = XmlConvert.ToInt32(xmlReader.Value.ToLower(CultureInfo.InvariantCulture));
                         else if (_baseValue)
-                            this.BaseValue = XmlConvert.ToInt32(xmlReader.Value.ToLower(CultureInfo.InvariantCulture));
+                            this.BaseValue = XmlConvert.ToDouble(xmlReader.Value);
 
                         break;
 
@@ -219,7 +219,7 @@ internal class Top10FilterItemCore : BaseFilterItem, IListFilterItem, IFilterIte
             xmlWriter.WriteElementString("isDescending", isDescending.ToString(CultureInfo.InvariantCulture));
             xmlWriter.WriteElementString("isPercent", isPercent.ToString(CultureInfo.InvariantCulture));
             xmlWriter.WriteElementString("rank", rank.ToString(CultureInfo.InvariantCulture));
-            xmlWriter.WriteElementString("baseValue", rank.ToString(CultureInfo.InvariantCulture));
+            xmlWriter.WriteElementString("baseValue", XmlConvert.ToString(this.BaseValue));
 
             xmlWriter.WriteEndElement();
         
@@ -328,8 +328,8 @@ internal class Top10FilterItemCore : BaseFilterItem, IListFilterItem, IFilterIte
         ISheetStyleModel style = this.OwnerSheet.StyleModel;
         IOptimizedFilterStyleModel optimizedStyle = style as IOptimizedFilterStyleModel;
         bool useOptimized = optimizedStyle != null;
-        // In arrange mode no alternating-row index is used, and 0 is passed to the compositor.
-        int altRowCount = arrangeMode ? 0 : style.AltRowCount;
+        // The compositor is passed 0 as the alternating-row index.
+        int altRowCount = style.AltRowCount;
         IRenderer renderer;
         StyleInfo st = new StyleInfo();
 

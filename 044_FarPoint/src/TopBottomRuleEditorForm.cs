@@ -551,6 +551,10 @@ internal class TopBottomRuleEditorForm : CondFormatDialogBase
 				obj.ShowDialog();
 				if (obj.DialogResult == DialogResult.OK)
 				{
+					if (namedStyle == null)
+					{
+						namedStyle = new NamedStyle();
+					}
 					namedStyle.Formatter = obj.Formatter;
 					namedStyle.ForeColor = obj.TextColor;
 					fontStyle = obj.FontStyle;

@@ -13,10 +13,11 @@ internal class VisualizerCellRenderer : ICellRenderer
     {
         var tipVis = result.FunctionVisualizer;
         // The cell is drawn through the visualizer only when it hides the normal content.
-        // Returning false in every case leaves normal rendering to go on.
+        // Returning false in other cases leaves normal rendering to go on.
         if (tipVis != null && tipVis.IsVisual && !tipVis.IsShowCell(content))
         {
             BaseCellType.PaintVisualizedCell(ctx, ref result, content, rect, ctx.Page.Worksheet, null);
+            return true;
         }
         return false;
     }

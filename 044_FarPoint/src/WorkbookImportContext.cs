@@ -491,7 +491,7 @@ internal class WorkbookImportContext : SpreadBaseImportContext
                         {
                             var colors = ((GrapeCity.Spreadsheet.IWorkbook)spreadSheet.SpreadBook).Colors;
 
-                            if (defaultRowAndColumnHeaderColors < colors.Count)
+                            if (defaultRowAndColumnHeaderColors >= 8 && defaultRowAndColumnHeaderColors - 8 < colors.Count)
                             {
                                 int color = ((GrapeCity.Spreadsheet.IWorkbook)spreadSheet.SpreadBook).Colors[defaultRowAndColumnHeaderColors - 8];
                                 ExcelReader.ExcelSetRowColGridColor((short)i, System.Drawing.Color.FromArgb(color));

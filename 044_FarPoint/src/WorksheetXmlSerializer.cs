@@ -361,7 +361,7 @@ internal static class WorksheetXmlSerializer
                             // with its range; the other cells of the range stay null.
                             if ((enumerator.RowIndex == arrayRange.Row) && (enumerator.ColumnIndex == arrayRange.Column))
                             {
-                                rc_formulas[enumerator.RowIndex, enumerator.ColumnIndex] = new DefaultSheetDataModel.FormulaEntry(sfm, FarPoint.Win.Spread.Model.ReferenceStyle.R1C1, array, arrayRange);
+                                rc_formulas[enumerator.RowIndex, enumerator.ColumnIndex] = new DefaultSheetDataModel.FormulaEntry(sfm, FarPoint.Win.Spread.Model.ReferenceStyle.A1, array, arrayRange);
                             }
                         }
                         else

@@ -42,6 +42,10 @@ internal class ZoomAnimator
                 OnFinished(cancel: false);
                 return;
             }
+            if (_timer != null) {
+                _timer.m_b();
+                _timer.e_a -= OnTimerTick;
+            }
             _timer = new FrameTimer();
             // A 15 ms interval gives roughly 13 frames across the 200 ms duration.
             _timer.p_a = TimeSpan.FromMilliseconds(15.0);

@@ -378,7 +378,7 @@ internal abstract class FloatingWindowBase : Form
                     break;
 
                 default:
-                    innerTarget.OnMessage(ref m);
+                    base.OnMessage(ref m);
                     break;
             }
         }

@@ -689,7 +689,7 @@ internal class ExportRowInfo : FarPoint.Excel.IExportExcelRowInfo1, FarPoint.Exc
             else
             {
                 this.NextMergedCell(index);
-                if (this._rangeEnabled && index < this._end)
+                if (this._rangeEnabled && index + 1 < this._end)
                     next = index + 1;
             }
 

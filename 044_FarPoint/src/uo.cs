@@ -86,9 +86,9 @@ internal class TextRotationCache
         }
         columnEnd = Math.Min(columnEnd, model.ColumnCount - 1);
         columnCount = columnEnd - column + 1;
-        // Only compares columnCount with ColumnCount - 1, so a full-width request of ColumnCount
-        // columns takes the per-row path below rather than this one.
-        bool allColumns = column == 0 && columnCount == model.ColumnCount - 1;
+        // A request covering every model column takes the full-width path; narrower requests take
+        // the per-row path below.
+        bool allColumns = column == 0 && columnCount == model.ColumnCount;
         int rowHeight = 0;
 
         if (allColumns)
@@ -654,6 +654,8 @@ internal class TextRotationCache
             return;
 
         int previousCount = 0;
+        int skipFirst = 0;
+        int skipLast = -1;
         if (previousRows != null && (previousCount = previousRows.Count) > 0)
         {
             int previousFirst = previousRows[0].Index;
@@ -674,9 +676,14 @@ internal class TextRotationCache
                             cache.ColumnRuns.SetEntries(r, columnEntries);
                     }
                 }
-                // Only one side of the overlap is rescanned; if the new rows extend past the old
-                // range on both sides, the far side is left unscanned.
-                if (overlapFirst > firstRow)
+                // Only the rows outside the overlap are rescanned; if the new rows extend past the
+                // old range on both sides, the overlap is skipped during the scan.
+                if (overlapFirst > firstRow && overlapLast < lastRow)
+                {
+                    skipFirst = overlapFirst;
+                    skipLast = overlapLast;
+                }
+                else if (overlapFirst > firstRow)
                     lastRow = overlapFirst - 1;
                 else
                     firstRow = overlapLast + 1;
@@ -694,6 +701,11 @@ internal class TextRotationCache
             int modelRow = viewRow;
             while ((viewRow = NextNonEmptyRow(sheet, viewRow, ref modelRow, model, enumeration, lastRow)) > -1)
             {
+                if (viewRow >= skipFirst && viewRow <= skipLast)
+                {
+                    viewRow = skipLast;
+                    continue;
+                }
                 rowHeight = FindRowHeight(rows, viewRow, 0, segmentCount - 1);
                 if (ScanRow(graphics, sheet, cache, -1, viewRow, modelRow, enumeration, model, rowHeight, zoom, lastColumn, forPrint, true, scope, rightToLeft))
                 {

@@ -50,6 +50,10 @@ internal static class InputMapXml
     public static Keys CharToKey(char ch)
     {
         short scan = VkKeyScan(ch);
+        if (scan == -1)
+        {
+            return Keys.None;
+        }
 
         byte modifierBits = (byte)((scan & 0xFF00) >> 8);
         byte keyCode = (byte)(scan & 0xFF);
@@ -463,9 +467,9 @@ internal static class InputMapXml
 
     public static void LoadInputMapFile(string fileName, SpreadView view, bool loadMode, bool loadChildFocus, bool loadShapeFocus, InputMapMode mapMode, OperationMode operationMode)
     {
-        // The default InputMapMode maps to the AncestorOfFocused scope, and any other value maps
+        // WhenAncestorOfFocused maps to the AncestorOfFocused scope, and any other value maps
         // to Focused.
-        if (mapMode == default(InputMapMode))
+        if (mapMode == InputMapMode.WhenAncestorOfFocused)
         {
             LoadInputMapFileWithScope(fileName, view, loadMode, loadChildFocus, loadShapeFocus, InputMapScope.AncestorOfFocused, operationMode);
         }
@@ -500,7 +504,7 @@ internal static class InputMapXml
 
     public static bool LoadInputMap(Stream stream, SpreadView view, bool loadMode, bool loadChildFocus, bool loadShapeFocus, InputMapMode mapMode, OperationMode operationMode)
     {
-        if (mapMode == default(InputMapMode))
+        if (mapMode == InputMapMode.WhenAncestorOfFocused)
         {
             return LoadInputMapWithScope(stream, view, loadMode, loadChildFocus, loadShapeFocus, InputMapScope.AncestorOfFocused, operationMode);
         }
@@ -568,10 +572,10 @@ internal static class InputMapXml
                                     }
                             }
                         }
-                        // For the mode maps, only the operation mode name is compared. The
-                        // InputMapMode attribute is not checked against the scope, so either scope
-                        // value accepts both WhenFocused and WhenAncestorOfFocused maps.
-                        if ((loadChildFocus && (mapName == "WhenChildHasFocus")) || ((loadShapeFocus && (mapName == "WhenShapeHasFocus")) || (loadMode && operationMode.ToString() == operationModeName && (scope == (InputMapScope.Focused | InputMapScope.AncestorOfFocused) || (scope == InputMapScope.AncestorOfFocused || scope == InputMapScope.Focused)))))
+                        // For the mode maps, the operation mode name is compared and the
+                        // InputMapMode attribute must match the scope. With both scope bits set,
+                        // both WhenFocused and WhenAncestorOfFocused maps are accepted.
+                        if ((loadChildFocus && (mapName == "WhenChildHasFocus")) || ((loadShapeFocus && (mapName == "WhenShapeHasFocus")) || (loadMode && operationMode.ToString() == operationModeName && (scope == (InputMapScope.Focused | InputMapScope.AncestorOfFocused) || (scope == InputMapScope.AncestorOfFocused && inputMapModeName == "WhenAncestorOfFocused") || (scope == InputMapScope.Focused && inputMapModeName == "WhenFocused")))))
                         {
                             ApplyInputMap(mapName, inputMapModeName, operationModeName, map, view);
 

@@ -62,13 +62,12 @@ namespace BRASATEC.Analysis.Build.Mbc
         /// </summary>
         public static Build Open(IData data, IDemographicData demographics, ITaskListInfo tasklist, IRespondentFilterInfo respfilters, IRespondentWeightInfo respweights, IAlphaMatrixInfo alphamatrix, IVariableInfo varinfo, IBuildModelInfoProvider model)
         {
+            Build build = new Build();
             try
             {
-                Build build = new Build();
 
                 // The data file is opened before validation runs. If a check below throws, the
-                // Build is never returned, so the caller never gets it to dispose and close the
-                // file.
+                // Build is disposed before the exception is passed on, so the file is closed.
                 build._dataFile = data.OpenDataFile();
 
                 build._demographicData = demographics;
@@ -159,6 +158,7 @@ namespace BRASATEC.Analysis.Build.Mbc
             }
             catch (Exception)
             {
+                build.Dispose();
                 throw;
             }
         }
@@ -680,8 +680,8 @@ namespace BRASATEC.Analysis.Build.Mbc
                 {
                     // This must match the filtering in CreateVariableGroupList, or the indexes
                     // into groups and firsts would point to the wrong blocks.
-                    // CreateVariableGroupList also skips specs whose variable is -1, but this loop
-                    // does not.
+                    // Like CreateVariableGroupList, this loop also skips specs whose variable is
+                    // -1.
                     AttributeCodingMethod coding = AttributeCodingMethod.PartWorth;
                     if (model.IsGroup(i))
                     {
@@ -695,6 +695,7 @@ namespace BRASATEC.Analysis.Build.Mbc
                         int v = -1;
                         int[] cs = null;
                         model.GetVariableSpec(i, ref v, ref coding, ref cs);
+                        if (v == -1) continue;
                     }
 
                     if (coding != AttributeCodingMethod.None)

@@ -92,6 +92,7 @@ internal class AltTextControl : UserControl, IDataAcceptor
 			this.textBox.Text = a
 				.Replace("\r\n", "\n")
 				.Replace("\n", (Environment.NewLine));
+			this.isTextModified = false;
 		}
 	}
 

@@ -111,6 +111,8 @@ internal class AxisExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinAxisExtend
         if (HasMergePolicy()) info.AddValue("MergePolicy", this.MergePolicy);
 		if (HasAutoFilterIndex())info.AddValue("AutoFilterIndex", this.AutoFilterIndex);
 		if (HasAutoSortIndex())info.AddValue("AutoSortIndex", this.AutoSortIndex);
+		if (HasResizable()) info.AddValue("Resizable", this.Resizable);
+		if (this.hasPageBreak) info.AddValue("PageBreak", this.PageBreak);
 	}
 
     public void Reset()
@@ -119,6 +121,8 @@ internal class AxisExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinAxisExtend
         this.tag = (object)null;
         this.sortIndicator = FarPoint.Win.Spread.Model.SortIndicator.None;
         this.hasResizable = false;
+        this.pageBreak = false;
+        this.hasPageBreak = false;
         this.hasMergePolicy = false;
         this.hasSortIndicator = false;
         this.autoFilterIndex = -1;

@@ -2069,6 +2069,9 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
             this.pictureBoxBarCode.Height = h - 2;
             this.pictureBoxBarCode.BackgroundImageLayout = ImageLayout.Center;
             this.m_BarCode = (BarCodeSettings)barcode.CloneSettings();
+            this.m_BarCode.barSize = new BarSize(this.m_BarCode.barSize.Width, this.m_BarCode.barSize.Height);
+            this.m_BarCode.moduleSize = new ModuleSize(this.m_BarCode.moduleSize.Narrow, this.m_BarCode.moduleSize.Broad);
+            this.m_BarCode.quiet = new Quiet(this.m_BarCode.quiet.Left, this.m_BarCode.quiet.Right);
             // The preview always fits its size to the picture box, whatever the cell's setting.
             this.m_BarCode.AdjustSize = true;
             this.m_BarCode.MessageFont = font;

@@ -416,10 +416,12 @@ internal class CalculatorForm : Form, ISubEditor, ISerializeSupport
                     {
                         isVisualStyles = false;
                     }
-
-                    // The first end element of any name ends the loop, so only one setting is read
-                    // per call. Later elements are left unread by this call.
-                    bFinished = true;
+                    else
+                    {
+                        // An end element that closes none of the settings ends the loop, so all
+                        // settings inside the enclosing element are read in one call.
+                        bFinished = true;
+                    }
 
                     break;
                 default:

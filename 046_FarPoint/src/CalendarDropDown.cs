@@ -30,6 +30,8 @@ internal class CalendarDropDown : System.Windows.Forms.Form, ISubEditor
     /// </summary>
     private bool _selChangeEventLock = false; 
 
+    private bool _closedUp = false;
+
     private System.DateTime _value = DateTime.Now;
 
     #endregion Fields
@@ -79,6 +81,7 @@ internal class CalendarDropDown : System.Windows.Forms.Form, ISubEditor
         {
             // The stored date is set before CloseUp fires, so handlers that read GetSelectedDate
             // see the new date.
+            _closedUp = true;
             _value = Convert.ToDateTime(e.SelectedDate);
 
             if (edtWebCalendar != null)
@@ -110,6 +113,7 @@ internal class CalendarDropDown : System.Windows.Forms.Form, ISubEditor
         {
             // Escape also takes the calendar's current date, just as Enter does, so it does not
             // restore the earlier value.
+            _closedUp = true;
             _value = Convert.ToDateTime(this.fpCal.CurrentDate);
 
             if (edtWebCalendar != null)
@@ -120,6 +124,7 @@ internal class CalendarDropDown : System.Windows.Forms.Form, ISubEditor
         }
         else if (e.KeyCode == System.Windows.Forms.Keys.Enter)
         {
+            _closedUp = true;
             _value = Convert.ToDateTime(this.fpCal.CurrentDate);
 
             if (edtWebCalendar != null)
@@ -136,6 +141,11 @@ internal class CalendarDropDown : System.Windows.Forms.Form, ISubEditor
     /// </summary>
     protected override void OnDeactivate(EventArgs e)
     {
+        if (_closedUp)
+        {
+            return;
+        }
+        _closedUp = true;
         _value = Convert.ToDateTime(this.fpCal.CurrentDate);
 
         if (edtWebCalendar != null)

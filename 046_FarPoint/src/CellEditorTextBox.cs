@@ -343,7 +343,7 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
             return this.cellValue;
         }
 
-        string rtf = this.Rtf;
+        string rtf = this.Text;
         RichText current = null;
 
         if (this.Modified == false) {
@@ -746,6 +746,8 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
         this.worksheet = null;
         this.formatter = null;
         this.suggestionList = null;
+        this.suggestionListLoaded = false;
+        this.pickupItems = null;
     }
 
     public void ApplyStyleFormat(ref StyleFormat format) {

@@ -60,8 +60,9 @@ internal class CellStyleCollectionEditor : UserControl, ICollectionHost<Appearan
         }
         set
         {
-            // SetStyles appends clones to the existing collection rather than replacing it, so the
-            // caller's styles are not edited in place until committed.
+            // The existing styles are cleared and SetStyles appends clones of the caller's styles,
+            // so the caller's styles are not edited in place until committed.
+            this._styles.Clear();
             this.SetStyles(value);
             this.SetItemsListBoxItems();
         }

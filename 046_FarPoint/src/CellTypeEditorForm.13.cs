@@ -916,9 +916,12 @@ internal partial class CellTypeEditorForm : Form
             MaskCellType mask = clonedType as MaskCellType ?? new MaskCellType();
             mask.AcceptsArrowKeys = (FarPoint.Win.SuperEdit.AcceptsArrowKeys)FilterFourthCombo.SelectedIndex;
             mask.Mask = SortDeepSeventhTextBox.Text;
-            // The mask character is the first character of the box, and an empty box throws
-            // IndexOutOfRangeException.
-            mask.MaskChar = SortDeepEighthTextBox.Text[0];
+            // The mask character is the first character of the box, and an empty box keeps the
+            // existing mask character.
+            if (SortDeepEighthTextBox.Text.Length > 0)
+            {
+                mask.MaskChar = SortDeepEighthTextBox.Text[0];
+            }
             mask.StringTrim = (StringTrimming)FilterThirdCombo.SelectedIndex;
             mask.TextOrientation = (FarPoint.Win.TextOrientation)FilterCombo.SelectedIndex;
             mask.WordWrap = FilterCheckBox.Checked;

@@ -78,7 +78,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
             {
                 object cell_type = setting;
                 object t_o = FindPluginSetting(selectedType);
-                if (t_o != null)
+                if (t_o != null && cell_type != null)
                 {
                     // Types are compared by FullName rather than by Type identity. Two types with
                     // the same name therefore match even if they come from different loads.

@@ -1,12 +1,14 @@
 using System;
 using System.Text;
 using System.ComponentModel;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using FarPoint.Win.Spread.CellType;
 
 internal partial class CellTypeEditorForm : Form
 {
+    private readonly HashSet<TabPage> dpiScaledTabPages = new HashSet<TabPage>();
     #region "Methods"
 
     private void ApplyCellType(object sender, System.EventArgs e)
@@ -20,7 +22,7 @@ internal partial class CellTypeEditorForm : Form
         System.Windows.Forms.TabPage tab = GetTabPage(style);
         // Tab pages are scaled by hand when the DPI factor is not 1, so their text matches the
         // size of the rest of the dialog.
-        if (dpiScaleFactor != 1)
+        if (dpiScaleFactor != 1 && dpiScaledTabPages.Add(tab))
         {
             tab.Font = new Font(tab.Font.FontFamily, tab.Font.Size * dpiScaleFactor);
         }

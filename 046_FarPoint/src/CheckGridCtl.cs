@@ -87,8 +87,8 @@ internal abstract class GridBase : Control
     {
         base.ScaleControl(factor, specified);
 
-        // Only the horizontal factor is stored, and it is used for both axes.
-        ScaleFactor = factor.Width;
+        // Only the horizontal factor is accumulated, and it is used for both axes.
+        ScaleFactor *= factor.Width;
     }
 
     /// <summary>

@@ -29,10 +29,19 @@ internal class Codabar : BarCodeRenderer
             {
                 byte[] dta = new byte[MaxLength];
                 i = 0;
-                while (i < MaxLength - dataBytes.Length)
+                int iStart = 0;
+                if (dataBytes.Length > 0)
+                {
+                    iSymbol = 0;
+                    while (CodabarSymbol.Symbols[iSymbol].Code != 0 && CodabarSymbol.Symbols[iSymbol].Code != dataBytes[0])
+                        iSymbol++;
+                    if (CodabarSymbol.Symbols[iSymbol].Value >= 16)
+                        dta[i++] = dataBytes[iStart++];
+                }
+                while (i < MaxLength - dataBytes.Length + iStart)
                     dta[i++] = (byte)'0';
-                foreach (byte x in dataBytes)
-                    dta[i++] = x;
+                for (; iStart < dataBytes.Length; iStart++)
+                    dta[i++] = dataBytes[iStart];
                 dataBytes = dta;
             }
         }

@@ -191,7 +191,7 @@ internal class Code128Barcode : BarCodeRenderer
                     if (codeSet != StartCodeA && codeSet != StartCodeB)
                     {
                         // Picks B when the byte after an FNC2-FNC4 lies in 96-127, otherwise A.
-                        codeSet = end <= this.dataBytes.Length && this.IsInComputerSetRange(this.dataBytes[scan + 1]) ? StartCodeB : StartCodeA;
+                        codeSet = scan + 1 < this.dataBytes.Length && this.IsInComputerSetRange(this.dataBytes[scan + 1]) ? StartCodeB : StartCodeA;
                     }
                 }
                 else if ((ch & 128) != 0)
@@ -328,6 +328,10 @@ internal class Code128Barcode : BarCodeRenderer
                             else if (ch == ExtendedFnc4)
                             {
                                 buffer[count++] = 101;
+                            }
+                            else
+                            {
+                                buffer[count++] = (byte)(ch + 64);
                             }
                         }
                         else

@@ -169,10 +169,10 @@ internal class Code39ExtendedBarcode : Code39Barcode
             throw new BarCodeException(BarCodeException.EnumErrorCode.NotHaveValue);
         }
 
-        // Pads before expanding. MaxLength is then cleared so the base class does not pad or limit
+        // Pads before expanding. MaxLength is cleared while the base class runs so it does not pad or limit
         // the expanded data, which can be up to twice as long.
         PadToFixedLength();
-        this.MaxLength = -1;
+        int savedMaxLength = this.MaxLength;
 
         string cs = "";
         // At most two output bytes per input byte.
@@ -210,7 +210,15 @@ internal class Code39ExtendedBarcode : Code39Barcode
             this.Caption = cs;
         }
         
-        base.Validate();
+        this.MaxLength = -1;
+        try
+        {
+            base.Validate();
+        }
+        finally
+        {
+            this.MaxLength = savedMaxLength;
+        }
     }
 
     /// <summary>

@@ -4,8 +4,8 @@ internal static partial class CodeRangeTable
 {
     /// <summary>
     /// Maps a base code point to a bit mask of the variation selectors it accepts, taken relative
-    /// to RangeStart. The mask is tested here only as an upper bound: any selector below RangeStart
-    /// plus the mask value matches.
+    /// to RangeStart. A selector matches when the bit at its offset from RangeStart is set in the
+    /// mask.
     /// </summary>
     private static readonly Dictionary<int, int> mappings = new Dictionary<int, int>{
     {917505,127},
@@ -181,9 +181,10 @@ internal static partial class CodeRangeTable
                 {
                     int mvs_char = char.ConvertToUtf32(a, b + base_char.Length);
 
-                    // For a mask of 17, selectors U+E0100 through U+E0110 are accepted. The
-                    // comparison uses the mask value as a count, not the individual bits.
-                    if (mvs_char >= RangeStart && mvs_char < (RangeStart + mvsCount))
+                    // For a mask of 17, selectors U+E0100 and U+E0104 are accepted. The
+                    // comparison tests the individual bits of the mask.
+                    int offset = mvs_char - RangeStart;
+                    if (offset >= 0 && offset < 32 && ((mvsCount >> offset) & 1) != 0)
                     {
                         c = c + base_char.Length;
                         // Every selector at or above RangeStart lies outside the BMP, so it always

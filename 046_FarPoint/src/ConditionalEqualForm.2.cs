@@ -92,6 +92,7 @@ internal class ConditionalEqualForm : ConditionalFormatBaseForm
 		// pass validation and makes the committed condition null.
 		if (selectedOperator == ComparisonOperator.IsEmpty ||
 		selectedOperator == ComparisonOperator.IsBlank ||
+		selectedOperator == ComparisonOperator.IsTrue ||
 		selectedOperator == ComparisonOperator.IsFalse)
 		{
 			m_isTrueOrFalse = true;
@@ -368,6 +369,7 @@ internal class ConditionalEqualForm : ConditionalFormatBaseForm
 
 	private void InitializeStyleList()
 	{
+		this._ac = true;
 		cbNameStyle.Items.Clear();
 		// With the newer style behaviour and a _ap dictionary, its keys are listed. Otherwise the
 		// spread's named styles come first, then the built-in ones.
@@ -402,7 +404,7 @@ internal class ConditionalEqualForm : ConditionalFormatBaseForm
 		cbNameStyle.Items.Add(m_customFormat);
 
 		// Clearing the items reset the selection to -1, so this raises SelectedIndexChanged, and
-		// the handler runs before _ac is cleared.
+		// the handler runs before _ac is cleared, so it ignores the change.
 		cbNameStyle.SelectedIndex = 0;
 		this._ac = false;
 	}

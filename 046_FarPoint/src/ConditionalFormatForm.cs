@@ -772,6 +772,7 @@ internal class ConditionalFormatForm : ModelessFormBase
     protected void ApplyConditionalFormats()
     {
         CellRangeType rangeType = CellRangeType.Sheet;
+        HashSet<CellRangeType> replayedTypes = new HashSet<CellRangeType>();
         foreach (CellRange range in this.targetRanges)
         {
             if ((range.Row == -1) && (range.Column == -1))
@@ -807,7 +808,7 @@ internal class ConditionalFormatForm : ModelessFormBase
             {
                 infos = this.rowFormats;
             }
-            if (infos != null)
+            if ((infos != null) && replayedTypes.Add(rangeType))
             {
                 foreach (ConditionalFormatInfo info in infos)
                 {

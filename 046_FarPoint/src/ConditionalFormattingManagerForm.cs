@@ -802,10 +802,16 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 			try
 			{
 				GrapeCity.CalcEngine.Expression expr = null;
-				engine.Parse(formula.Trim('='), out expr, false);
-				if (sheet != null)
+				try
 				{
-					engine.ExitContext();
+					engine.Parse(formula.Trim('='), out expr, false);
+				}
+				finally
+				{
+					if (sheet != null)
+					{
+						engine.ExitContext();
+					}
 				}
 				if (expr != null)
 				{

@@ -253,7 +253,7 @@ internal class ConditionalFormattingState : IComparable<ConditionalFormattingSta
         }
         // OriginalRanges holds the live list. The ranges field gets cloned copies, so later edits
         // do not alter the recorded originals.
-        this.originalRanges = formatting.RangesInternal;
+        this.originalRanges = formatting?.RangesInternal;
         this.changeKind = changeKind;
         // The working rule is a clone, so edits made through this state leave OriginalRule
         // unchanged. A non-null rule that is not ICloneable would throw here.

@@ -16,10 +16,10 @@ internal class ConditionalIconFilterItem : FarPoint.Win.Spread.BaseFilterItem, I
 	}
 
 	public override bool Equals(object obj) {
-		if (!(obj is FarPoint.Win.Spread.IconFilterItem)) {
+		if (!(obj is ConditionalIconFilterItem)) {
 			return false;
 		}
-		FarPoint.Win.Spread.IconFilterItem other = (FarPoint.Win.Spread.IconFilterItem)obj;
+		ConditionalIconFilterItem other = (ConditionalIconFilterItem)obj;
 		if ((object)this == (object)other) {
 			return true;
 		}
@@ -160,6 +160,9 @@ internal class ConditionalIconFilterItem : FarPoint.Win.Spread.BaseFilterItem, I
 			} else if (useRowUsed) {
 				// Unused rows are stepped past without being added, because previousRow is reset
 				// on every pass.
+				if (row >= stopRow) {
+					break;
+				}
 				if (!rowUsedSupport.IsRowUsed(row)) {
 					row++;
 					continue;
@@ -179,6 +182,9 @@ internal class ConditionalIconFilterItem : FarPoint.Win.Spread.BaseFilterItem, I
 			}
 			if (matchNone) {
 				rows.Add(sheetView.GetViewRowFromModelRow(row));
+			}
+			if (!useNextRow && useRowUsed) {
+				row++;
 			}
 		}
 		if (rows.Count > 0) {

@@ -561,7 +561,7 @@ internal class CustomAutoFilterDialog : Form
             // A value list fits this dialog only when it has at most two entries, or one entry
             // plus blanks; larger lists leave the defaults in place.
             int v = filter.DateGroupItemCount + filter.TextItemCount;
-            if ((filter.FilterByBlank && v < 2) || v < 3)
+            if (filter.FilterByBlank ? v < 2 : v < 3)
             {
                 string[] values = new string[2]
                                       {

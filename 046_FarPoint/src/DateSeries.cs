@@ -46,8 +46,8 @@ internal class DateSeries : FillSeriesBase
 
 
 			case Stage.Stage8:
-				// The day, month and year branches always subtract tempDateTime, so they need two
-				// or more seeds.
+				// The day branch always subtracts tempDateTime, so it needs two or more seeds; the
+				// month and year branches use a step of 1 for a single seed.
 				_init = _lastDateTime.Day - tempDateTime.Day;
 				Adjust(seeds[0], opt.IsForward, px);
 				_lastDateTime = _lastDateTime.AddDays((int)_init);
@@ -56,7 +56,7 @@ internal class DateSeries : FillSeriesBase
 
 			case Stage.Stage9:
 				// Month step counts years too: 2023-11 to 2024-01 gives 2.
-				_init = _lastDateTime.Month - tempDateTime.Month + (12 * (_lastDateTime.Year - tempDateTime.Year));
+				_init = seeds.Count > 1 ? _lastDateTime.Month - tempDateTime.Month + (12 * (_lastDateTime.Year - tempDateTime.Year)) : 1;
 				Adjust(seeds[0], opt.IsForward, px);
 				_lastDateTime = new DateTime(_lastDateTime.Year, _lastDateTime.Month, _lastDateTime.Day, seeds[0].Hour, seeds[0].Minute, seeds[0].Second, seeds[0].Millisecond);
 				_lastDateTime = _lastDateTime.AddMonths((int)_init);
@@ -72,7 +72,7 @@ internal class DateSeries : FillSeriesBase
 				break;
 
 			case Stage.Stage10:
-				_init = _lastDateTime.Year - tempDateTime.Year;
+				_init = seeds.Count > 1 ? _lastDateTime.Year - tempDateTime.Year : 1;
 				Adjust(seeds[0], opt.IsForward, px);
 				_lastDateTime = new DateTime(_lastDateTime.Year, _lastDateTime.Month, _lastDateTime.Day, seeds[0].Hour, seeds[0].Minute, seeds[0].Second, seeds[0].Millisecond);
 				_lastDateTime = _lastDateTime.AddYears((int)_init);

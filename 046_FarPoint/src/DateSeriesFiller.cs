@@ -58,9 +58,9 @@ class DateSeriesFiller : SeriesFillBase
                 _lastDate = DateTime.FromOADate(nextValue);
                 break;
             case DateUnit.Day:
-                // No single-value fallback: with one date the previous value is DateTime.MaxValue,
-                // and the day difference is taken from it.
-                _step = _lastDate.Day - previousDate.Day;
+                // With a single date, steps by one day; otherwise uses the whole-day distance
+                // between the two dates.
+                _step = dates.Count > 1 ? (_lastDate.Date - previousDate.Date).Days : 1;
                 ApplyDirection((object)(dates)[0], options.IsForward, useDateTime);
                 _lastDate = _lastDate.AddDays((int)_step);
                 _lastDate = new DateTime(_lastDate.Year, _lastDate.Month, _lastDate.Day, (dates)[0].Hour, (dates)[0].Minute, (dates)[0].Second, (dates)[0].Millisecond);
@@ -68,7 +68,7 @@ class DateSeriesFiller : SeriesFillBase
             case DateUnit.Month:
                 // Counts whole months across years, e.g. Nov 2023 to Feb 2024 gives 2 - 11 + 12 =
                 // 3.
-                _step = (_lastDate.Month - previousDate.Month + 12 * (_lastDate.Year - previousDate.Year));
+                _step = dates.Count > 1 ? (_lastDate.Month - previousDate.Month + 12 * (_lastDate.Year - previousDate.Year)) : 1;
                 ApplyDirection((object)(dates)[0], options.IsForward, useDateTime);
                 _lastDate = new DateTime(_lastDate.Year, _lastDate.Month, _lastDate.Day, (dates)[0].Hour, (dates)[0].Minute, (dates)[0].Second, (dates)[0].Millisecond);
                 _lastDate = _lastDate.AddMonths((int)_step);
@@ -82,7 +82,7 @@ class DateSeriesFiller : SeriesFillBase
                 _lastDate = _lastDate.AddMonths((int)_step);
                 break;
             case DateUnit.Year:
-                _step = (_lastDate.Year - previousDate.Year);
+                _step = dates.Count > 1 ? (_lastDate.Year - previousDate.Year) : 1;
                 ApplyDirection((object)(dates)[0], options.IsForward, useDateTime);
                 _lastDate = new DateTime(_lastDate.Year, _lastDate.Month, _lastDate.Day, (dates)[0].Hour, (dates)[0].Minute, (dates)[0].Second, (dates)[0].Millisecond);
                 _lastDate = _lastDate.AddYears((int)_step);

@@ -322,7 +322,7 @@ using System.Windows.Forms;
 				{
 					PropertyInfo prop = null;
                     int calendarID = FarPoint.Win.Serializer.GetCalendarID(((CalendarItem)cbCalendarType.SelectedItem).Calendar, ref prop);
-                    if (calendarID != FarPoint.Win.Serializer.GetCalendarID(preDefine.Culture.DateTimeFormat.Calendar, ref prop))
+                    if (calendarID != FarPoint.Win.Serializer.GetCalendarID(preDefine.Culture.Calendar, ref prop))
 					{
 						// The calendar ID goes in bits 16 to 23 above the LCID and is written only
 						// when it differs from the culture's default calendar; e.g. LCID 0x0411

@@ -69,9 +69,9 @@ static class TraceLogger
     public static void WriteSwitchLevel(string category, TraceLevel level, string format, params object[] args)
     {
         TraceLevel traceLevel = GetSwitchLevel(category);
-        // Comparison is reversed from WriteCategoryLevel: a message passes when the switch level
-        // is at most the message level.
-        if (traceLevel == TraceLevel.Off || traceLevel > level)
+        // Same comparison as WriteCategoryLevel: a message passes when the switch level
+        // is at least the message level.
+        if (traceLevel == TraceLevel.Off || traceLevel < level)
             return;
         TraceMessage(level, format, args);
     }
@@ -172,11 +172,11 @@ static class TraceLogger
         TraceLevel traceLevel;
         // The first lookup of a name creates a TraceSwitch, which reads its level from
         // configuration, and caches that level. Later lookups skip configuration.
-        if (!s_vtraceList.TryGetValue(headStr, out traceLevel))
+        if (!s_vtraceList.TryGetValue(headStr.ToLower(), out traceLevel))
         {
             TraceSwitch traceSwitch = new TraceSwitch(headStr, "");
             traceLevel = traceSwitch.Level;
-            s_vtraceList[headStr] = traceLevel;
+            s_vtraceList[headStr.ToLower()] = traceLevel;
         }
         return traceLevel;
     }

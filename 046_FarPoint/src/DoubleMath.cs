@@ -21,7 +21,7 @@ static class DoubleMath
 
     public static bool IsWithin(double value, double left, double right)
     {
-        return DoubleMath.IsLessOrEqual(value, left) && DoubleMath.IsGreaterOrEqual(value, right);
+        return DoubleMath.IsGreaterOrEqual(value, left) && DoubleMath.IsLessOrEqual(value, right);
     }
 
     /// <summary>

@@ -264,7 +264,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 		
                 // UnfilteredRows lists the rows the row filter reports. These rows are skipped
                 // here rather than classified.
-                int[] unfilteredRows = rowFilter.UnfilteredRows;
+                int[] unfilteredRows = (rowFilter != null ? rowFilter.UnfilteredRows : null) ?? new int[0];
 
 			if (startRow < 0)
 			{

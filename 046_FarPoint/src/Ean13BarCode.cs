@@ -113,10 +113,10 @@ internal class Ean13BarCode : BarCodeRenderer
                     break;
             }
             // The weights are counted from the rightmost position of the expanded form: odd
-            // positions from the right weigh 3 and even ones weigh 1. Position 0 is never summed.
+            // positions from the right weigh 3 and even ones weigh 1. Position 0 is the eleventh.
             k = 10;
             int sum = 0;
-            for (i = 1; i < 11; i++)
+            for (i = 1; i < 12; i++)
             {
                 sum += ay[k] * ((i % 2 != 0) ? 3 : 1);
                 k--;
@@ -503,7 +503,7 @@ internal class Ean13BarCode : BarCodeRenderer
         }
         k = 10;
         int sum = 0;
-        for (i = 1; i < 11; i++)
+        for (i = 1; i < 12; i++)
         {
             sum += ay[k] * ((i % 2 != 0) ? 3 : 1);
             k--;

@@ -561,7 +561,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 
           float num = legendSize.IsEmpty ? 0f : legendSize.Width;
           float num2 = legendPosion.X;
-          if (legendPosion.X + num / 2f > 1f)
+          if (legendPosion.X + num > 1f)
           {
             num2 = 1f - num;
           }
@@ -735,7 +735,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
     /// </summary>
     private bool ImportUserShapes(short sheetIndex, string shapeName, GrapeCity.IO.Packaging.PackagePart packagePart, GrapeCity.Spreadsheet.IO.OpenXml.ImportContext context, string partName)
     {
-        if ( this.Spread.Features.EnhancedShapeEngine )
+        if ( this.Spread != null && this.Spread.Features.EnhancedShapeEngine )
         {
             FarPoint.Win.Spread.SheetView sheet = this.GetSheetView(sheetIndex);
             var shape = sheet.Worksheet.Drawing.FindShape(shapeName, false);

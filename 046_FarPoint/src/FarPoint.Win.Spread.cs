@@ -269,13 +269,14 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
 		ArrayList axisList = new ArrayList();
 		bool result = ExcelGetAxisInfo(sheetIdx, styles, sizes, options, levels, flags, spans, axisList, extra, rowAxis, ref rowCount);
 
-		// Sizes are replaced in place by doubles. Rows and columns use different scales.
+		// Sizes are replaced in place by doubles (points). Row sizes come in twips and column sizes
+		// in pixels, so rows and columns use different scales.
 		for (int i = 0; i < sizes.Count; i++)
 		{
 			int size = (int)sizes[i];
 			double points = System.Convert.ToDouble(size, CultureInfo.InvariantCulture);
 			if (rowAxis)
-				points = 72 * points / 1440 / PixelsPerInch;
+				points = 72 * points / 1440;
 			else
 				points = points * 72 / ColumnWidthScale;
 			sizes[i] = points;

@@ -321,9 +321,9 @@ namespace FarPoint.Win.Spread
         {
             AlternatingRow result;
             Model.ISheetStyleModel a = GetStyleModel();
-            // Unlike the indexer, this always checks against the style model's AltRowCount, even
-            // when worksheet styles are in use.
-            if ((a != null) && ((0 <= index) && (index < a.AltRowCount)))
+            // Like the indexer, this checks against Count, so the bound follows the worksheet
+            // styles when they are in use.
+            if ((a != null) && ((0 <= index) && (index < Count)))
             {
                 result = new AlternatingRow(_sheetView, index, _isRowHeader, _isColumnHeader, _isCornerHeader, _isColumnFooter);
             }

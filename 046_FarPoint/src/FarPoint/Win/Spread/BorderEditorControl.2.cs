@@ -619,11 +619,11 @@ namespace FarPoint.Win.Spread
 												{
 													if (cell.Border is ComplexBorder)
 													{
-														complexBorder9 = new ComplexBorder(flag3 ? complexBorder9.Left : ((ComplexBorder)cell.Border).Left, flag5 ? complexBorder9.Top : ((ComplexBorder)cell.Border).Top, flag6 ? complexBorder9.Right : ((ComplexBorder)cell.Border).Right, flag2 ? complexBorder9.Bottom : ((ComplexBorder)cell.Border).Bottom, complexBorder9.Diagonal, complexBorder9.DiagonalUp, complexBorder9.DiagonalDown);
+														complexBorder9 = new ComplexBorder(flag3 ? complexBorder9.Left : ((ComplexBorder)cell.Border).Left, flag6 ? complexBorder9.Top : ((ComplexBorder)cell.Border).Top, flag5 ? complexBorder9.Right : ((ComplexBorder)cell.Border).Right, flag2 ? complexBorder9.Bottom : ((ComplexBorder)cell.Border).Bottom, complexBorder9.Diagonal, complexBorder9.DiagonalUp, complexBorder9.DiagonalDown);
 													}
 													else if (cell.Border == null || cell.Border is EmptyBorder)
 													{
-														complexBorder9 = new ComplexBorder(flag3 ? complexBorder9.Left : null, flag5 ? complexBorder9.Top : null, flag6 ? complexBorder9.Right : null, flag2 ? complexBorder9.Bottom : null, complexBorder9.Diagonal, complexBorder9.DiagonalUp, complexBorder9.DiagonalDown);
+														complexBorder9 = new ComplexBorder(flag3 ? complexBorder9.Left : null, flag6 ? complexBorder9.Top : null, flag5 ? complexBorder9.Right : null, flag2 ? complexBorder9.Bottom : null, complexBorder9.Diagonal, complexBorder9.DiagonalUp, complexBorder9.DiagonalDown);
 													}
 												}
 												cell.Border = complexBorder9;

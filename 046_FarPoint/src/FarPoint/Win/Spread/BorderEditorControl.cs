@@ -151,6 +151,7 @@ namespace FarPoint.Win.Spread
 			{
 				// Set before the grid is built so later steps treat the content as a table.
 				IsTableBorderMode = true;
+				TableBorderValue = value;
 				ComplexBorder tl, tr, bl, br;
 
 				// With no spread yet, a private 2x2 sheet holds the table so its inner lines have

@@ -954,7 +954,7 @@ namespace FarPoint.Win.Spread
                                             sparkline2.Group.Add(spark);
                                         }
                                     }
-                                    else if ((sparkline2.Group == sparkline.Group) && (sparkline2.Data != sparkline.Data))
+                                    else if ((sparkline2.Group != sparkline.Group) && (sparkline2.Data != sparkline.Data))
                                     {
                                         if (sparkline.Group == null)
                                         {
@@ -962,8 +962,6 @@ namespace FarPoint.Win.Spread
                                         }
                                         else
                                         {
-                                            sparkline.Data.Row = num;
-                                            sparkline.Data.Column = num2;
                                             sparkline2.Group.Remove(sparkline2.Data);
                                             ISparkline spark = (ISparkline) sparkline.Data.Clone();
                                             spark.Row = num;

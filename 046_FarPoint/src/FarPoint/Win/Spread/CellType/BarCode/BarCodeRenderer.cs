@@ -290,8 +290,8 @@ namespace FarPoint.Win.Spread.CellType.BarCode
 
 		/// <summary>
 		/// When text is shown, 4000 units (4 mm at -1 resolution, else that length in pixels) is
-		/// taken off CodeSize.Height before sizing and added back to CurrentSize. Each call
-		/// subtracts again.
+		/// taken off CodeSize.Height before sizing and added back to CurrentSize. CodeSize.Height
+		/// is restored afterwards.
 		/// </summary>
 		internal Size CalculateSize()
 		{
@@ -302,9 +302,17 @@ namespace FarPoint.Win.Spread.CellType.BarCode
 				num = ((ResolutionX == -1) ? 4000 : ConvertUnit(4000, ResolutionX));
 			}
 
+			int orgHeight = CodeSize.Height;
 			CodeSize.Height -= num;
-			EnsureValidated();
-			CurrentSize = (BaseSize = GetBaseSize());
+			try
+			{
+				EnsureValidated();
+				CurrentSize = (BaseSize = GetBaseSize());
+			}
+			finally
+			{
+				CodeSize.Height = orgHeight;
+			}
 			CurrentSize.Height += num;
 
 			return CurrentSize;

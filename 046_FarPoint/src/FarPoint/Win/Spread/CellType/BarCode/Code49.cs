@@ -78,9 +78,11 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                 if (t.Length > 6 && t.Substring(0, 6).ToLower(CultureInfo.CurrentCulture) == "group=")
                 {
                     _grouping = true;
-                    // The field is set directly, so the 0 to 8 check in GroupNo is not applied
-                    // here. Non-numeric text makes int.Parse throw FormatException.
+                    // The field is set directly, with the same 0 to 8 check as GroupNo.
+                    // Non-numeric text makes int.Parse throw FormatException.
                     _groupNo = int.Parse(t.Substring(6), CultureInfo.CurrentCulture);
+                    if (_groupNo < 0 || _groupNo > 8)
+                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("Code49.GroupNoExMsg"));
                 }
             }
         }

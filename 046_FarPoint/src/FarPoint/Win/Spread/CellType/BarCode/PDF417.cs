@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                 // Each setter runs its range check. A value outside its range throws here instead
                 // of producing an object.
                 b.ErrorLevel = (int)propertyValues["ErrorLevel"];
-                b.Column = (int)propertyValues["Col"];
+                b.Column = (int)propertyValues["Column"];
                 b.Row = (int)propertyValues["Row"];
                 b.Type = (PDF417Type)propertyValues["Type"];
                 return b;

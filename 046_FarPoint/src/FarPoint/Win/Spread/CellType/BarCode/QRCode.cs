@@ -346,7 +346,7 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                 b._version = (int)propertyValues["Version"];
                 b._mask = (QRCodeMask)propertyValues["Mask"];
                 b._connection = (bool)propertyValues["Connection"];
-                b._connectionno  = (int)propertyValues["ConnectionNo"];
+                b._connectionno  = (int)propertyValues["ConnectionNumber"];
                 return b;
             }
         }

@@ -20,8 +20,8 @@ namespace FarPoint.Win.Spread.CellType.BarCode
 		/// Shown when both sides are empty, and taken back as empty on parsing.
 		/// </summary>
 		internal const string DefaultText = "Standard";
-		string left;
-		string right;
+		string left = "";
+		string right = "";
 
 		/// <summary>
 		/// Goes through the setters so that null values become empty strings.

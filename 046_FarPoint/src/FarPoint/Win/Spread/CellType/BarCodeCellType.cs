@@ -915,7 +915,9 @@ namespace FarPoint.Win.Spread.CellType
         int cellW = (int)Math.Round(cellRect.Width * scale, MidpointRounding.AwayFromZero);
         int cellH = (int)Math.Round(cellRect.Height * scale, MidpointRounding.AwayFromZero);
         // Increase bar code resolution if too small.
-        double zoomFactor = Math.Max(MinBarWidthInPx / cellW, MinBarHeightInPx / cellH);
+        cellW = Math.Max(cellW, 1);
+        cellH = Math.Max(cellH, 1);
+        double zoomFactor = Math.Max((double)MinBarWidthInPx / cellW, (double)MinBarHeightInPx / cellH);
         // The bitmap is only enlarged here, never shrunk. For example, a 60x20 cell gives max(4,
         // 4) = 4, so a 240x80 bitmap is drawn.
         if (zoomFactor > 1)
@@ -1068,11 +1070,11 @@ namespace FarPoint.Win.Spread.CellType
     /// <summary>
     /// Obtains or sets a barcode type.
     /// </summary>
-    /// <value>A barcode type. The default is JAN13.</value>
+    /// <value>A barcode type. The default is UPC.</value>
     /// <exception cref="ArgumentNullException">A BarCodeType is null.</exception>
     /// <exception cref="BarCodeTypeUnsupportedException">An unsupported BarCodeType is set.</exception>
     /// <exception cref="System.IO.InvalidDataException">A barcode type and length are inconsistent.</exception>
-    [FpDescription("BarCodeCellType.BarType"), DefaultValue(typeof(BarCodeType), "JAN13")]
+    [FpDescription("BarCodeCellType.BarType"), DefaultValue(typeof(BarCodeType), "UPC")]
     [Editor(typeof(BarCodeSettings.BarCodeDropDownEditor), typeof(System.Drawing.Design.UITypeEditor))]
     [TypeConverter(typeof(BarCodeSettings.BarCodeTypeConverter))]
     public BarCodeType Type

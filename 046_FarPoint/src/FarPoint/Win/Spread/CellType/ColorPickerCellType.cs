@@ -144,6 +144,7 @@ namespace FarPoint.Win.Spread.CellType
             // on any locale. Deserialize lowercases booleans before XmlConvert.ToBoolean, which
             // accepts only "true"/"false"/"1"/"0".
             w.WriteElementString("FullOpen", fullOpen.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("AnyColor", anyColor.ToString(CultureInfo.InvariantCulture));
             w.WriteElementString("SolidColorOnly", solidColorOnly.ToString(CultureInfo.InvariantCulture));
             w.WriteElementString("AllowFullOpen", allowFullOpen.ToString(CultureInfo.InvariantCulture));
             Serializer.SerializeEnum(this.style, "Style", w);
@@ -249,7 +250,7 @@ namespace FarPoint.Win.Spread.CellType
                             valueCustomColorsFlag = false;
                         else if (valueStyleFlag && r.Name.Equals("Style"))
                             valueStyleFlag = false;
-                        else if (valueUnknownTextStyleFlag && r.Name.Equals("UnknownTextStyle"))
+                        else if (valueUnknownTextStyleFlag && (r.Name.Equals("UnknownTextStyle") || r.Name.Equals("TextStyle")))
                             valueUnknownTextStyleFlag = false;
                         else if (valueDropDownFlag && r.Name.Equals("DropDown"))
                             valueDropDownFlag = false;
@@ -343,11 +344,10 @@ namespace FarPoint.Win.Spread.CellType
             }
             picker.Text = caption;
             picker.DropDown = dropDown;
-            // A positive BoxWidth is scaled by the zoom. The zoom is cast to int before
-            // multiplying, so with a boxWidth of 20, a zoom of 1.5 gives 20 and a zoom of 0.5
-            // gives 0. Zero and -1 both pass -1 to the picker.
+            // A positive BoxWidth is passed unscaled: the picker scales it by its ZoomFactor when
+            // it paints, as the cell's own painting does. Zero and -1 both pass -1 to the picker.
             if (boxWidth>0)
-                picker.BoxWidth = (int)zoomFactor * boxWidth;
+                picker.BoxWidth = boxWidth;
             else
                 picker.BoxWidth = -1;
             picker.ZoomFactor = zoomFactor;

@@ -477,7 +477,7 @@ namespace FarPoint.Win.Spread.CellType
       /// <param name="e">A <see cref="System.Windows.Forms.MouseEventArgs"/> that contains the event data.</param>
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            base.OnMouseUp(e);
+            base.OnMouseDown(e);
 			// DropDown chooses between the in-cell palette and the standard color dialog.
 			if (this.DropDown)
 			{

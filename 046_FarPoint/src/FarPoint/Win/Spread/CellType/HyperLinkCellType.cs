@@ -109,6 +109,8 @@ namespace FarPoint.Win.Spread.CellType
             mlinks = (string[])c.mlinks.Clone();
             linkToolTips = (string[])c.linkToolTips.Clone();
             trimming = c.trimming;
+            useModelValueAsText = c.useModelValueAsText;
+            visitedLinks = c.visitedLinks != null ? (bool[])c.visitedLinks.Clone() : null;
         }
 
         // for serialize
@@ -303,7 +305,7 @@ namespace FarPoint.Win.Spread.CellType
         private bool ShouldSerializeLinks()
         {
             bool returnValue = (mlinks != null && mlinks.Length > 0);
-            for (int i = 0; i < mlinks.Length; i++)
+            for (int i = 0; mlinks != null && i < mlinks.Length; i++)
             {
                 if ((mlinks[i] == null || mlinks[i].Length == 0))
                 {

@@ -51,6 +51,7 @@ namespace FarPoint.Win.Spread.CellType
             if (BackgroundImage != null) { target.BackgroundImage = (Picture)BackgroundImage.Clone(); }
 			// RadioPicture holds four image slots. Each is cloned so the copy can dispose or
 			// replace images without touching the original's.
+			if (mpicture != null) { target.mpicture = new RadioPicture(); }
 			for(int i=0; i<4; ++i)
 			{
                 if(Picture != null && Picture[i] != null) { target.Picture[i] = (Image)Picture[i].Clone(); }

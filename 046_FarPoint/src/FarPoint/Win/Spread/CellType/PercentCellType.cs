@@ -465,7 +465,7 @@ namespace FarPoint.Win.Spread.CellType
                         // The editor value is captured before the format changes, so that
                         // SetNewFormat can re-mask it with the new pattern. It is cleared right
                         // after.
-                        percentValue = this.editor.Value.ToString();
+                        percentValue = this.editor.Value == null ? null : Convert.ToString(this.editor.Value, System.Globalization.CultureInfo.InvariantCulture);
                     }
                     pformat = value;
                     ApplyPositiveFormat();
@@ -990,7 +990,7 @@ namespace FarPoint.Win.Spread.CellType
             // without changing the shared culture settings.
             System.Globalization.NumberFormatInfo nfi = (NumberFormatInfo)CultureInfo.CurrentCulture.NumberFormat.Clone();
             if (this.DecimalSeparator != null)
-                nfi.CurrencyDecimalSeparator = this.DecimalSeparator;
+                nfi.NumberDecimalSeparator = this.DecimalSeparator;
             status = double.TryParse(s, System.Globalization.NumberStyles.Number, nfi, out d);
 
             if (status)

@@ -245,7 +245,7 @@ namespace FarPoint.Win.Spread.CellType
 
             // The same length and digit rules as Validate, but reported as false instead of
             // thrown, so a value can be tested without encoding it.
-            if (bytes.Length > MaxLength - (ShowMessage == false ? 0 : 1))
+            if (bytes.Length > ((MaxLength != 5 && MaxLength != 10 && MaxLength != 12) ? 12 : MaxLength) - (ShowMessage == false ? 0 : 1))
             {
                 return false;
             }

@@ -684,17 +684,17 @@ namespace FarPoint.Win.Spread.CellType
 		}
 		
 		/// <summary>
-		/// The base constructor builds the controls with the defaults first. The fields are then
-		/// overwritten directly, so the button texts and the first day of the week still show the
-		/// defaults after deserialization.
+		/// The base constructor builds the controls with the defaults first. The stored values are
+		/// then applied, partly through the property setters, so the button texts and the first
+		/// day of the week follow the restored values after deserialization.
 		/// </summary>
 		public SpreadMonthCalendar(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : this()
 		{
-			this.m_Local_okText = (string) info.GetValue("OKText", typeof(string));
-			this.m_Local_cancelText = (string) info.GetValue("CancelText", typeof(string));
+			this.OkText = (string) info.GetValue("OKText", typeof(string));
+			this.CancelText = (string) info.GetValue("CancelText", typeof(string));
 			this.m_Local_calendarFormat = (string) info.GetValue("CalFormat", typeof(string));
 			
-			this.m_Local_dateTimeInfo = (System.Globalization.DateTimeFormatInfo) info.GetValue("DateTimeFormatInfo", typeof(System.Globalization.DateTimeFormatInfo));
+			this.DateTimeInfo = (System.Globalization.DateTimeFormatInfo) info.GetValue("DateTimeFormatInfo", typeof(System.Globalization.DateTimeFormatInfo));
 			
 			this.m_Local_defaultDate = (System.DateTime) info.GetValue("DateDefault", typeof(System.DateTime));
 		}

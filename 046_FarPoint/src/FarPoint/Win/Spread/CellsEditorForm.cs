@@ -299,7 +299,7 @@ namespace FarPoint.Win.Spread
                         stream.SetLength(0L);
                         // Only the source sheet's flag is restored here. The copy's own parsing
                         // suspension is resumed later.
-                        newSheet.SuspendParseFormula = suspendParseFormula;
+                        selectedSheets[idx].SuspendParseFormula = suspendParseFormula;
                     }
 
                     // The copy of the sheet the dialog was opened for becomes the sheet whose
@@ -1060,7 +1060,7 @@ namespace FarPoint.Win.Spread
                             dialogResult = MessageBox.Show(this, this.changeAutoGenerateColumnsText, this.changeAutoGenerateColumnsTitle, MessageBoxButtons.YesNo);
                             if (dialogResult == DialogResult.Yes)
                             {
-                                string[] dataModelNames = new string[sourceSheet.ColumnCount];
+                                string[] dataModelNames = new string[editSheet.ColumnCount];
                                 // Names are read before AutoGenerateColumns is turned off, and
                                 // written back afterwards, so each column keeps its data column.
                                 for (i = 0; i < editSheet.ColumnCount; ++i)

@@ -57,9 +57,9 @@ namespace FarPoint.Win.Spread.Chart {
       get{ return this.data; }
       set{
         if (this.data != value) {
-          // This reports a data change as SeriesName, so handlers cannot tell data and series-name
+          // This reports a data change as Data, so handlers can tell data and series-name
           // changes apart by ChangeType.
-          IndicatorChangeType changeType = SetChangeType( IndicatorChangeType.SeriesName, this.data, value );
+          IndicatorChangeType changeType = SetChangeType( IndicatorChangeType.Data, this.data, value );
           this.data = value;
 
           RaiseIndicatorChanged( new IndicatorChangedEventArgs( this, changeType ) );

@@ -611,7 +611,7 @@ namespace FarPoint.Win.Spread.Chart
 					var graphicFrame = chartObj.Parent;
 					var placement = graphicFrame.Placement;
 					if (!value)
-						graphicFrame.Placement = placement == GrapeCity.Spreadsheet.Drawing.Placement.MoveAndSize ? GrapeCity.Spreadsheet.Drawing.Placement.Move : GrapeCity.Spreadsheet.Drawing.Placement.FreeFloating; // off, attempt to keep moving with cells
+						graphicFrame.Placement = placement == GrapeCity.Spreadsheet.Drawing.Placement.MoveAndSize ? GrapeCity.Spreadsheet.Drawing.Placement.Move : placement; // off, attempt to keep moving with cells
 					else if (placement != GrapeCity.Spreadsheet.Drawing.Placement.FreeFloating)
 						graphicFrame.Placement = GrapeCity.Spreadsheet.Drawing.Placement.MoveAndSize; // on, only when the chart already moves with cells
 				}
@@ -2184,7 +2184,7 @@ namespace FarPoint.Win.Spread.Chart
 						string xml = (string)e.Value;
 						if (string.IsNullOrEmpty(xml))
 							break;
-						XmlTextReader rdr = new XmlTextReader(xml);
+						XmlTextReader rdr = new XmlTextReader(new System.IO.StringReader(xml));
 						// DTD processing is prohibited for serialized series XML.
 						rdr.DtdProcessing = DtdProcessing.Prohibit;
 						lastModifiedSeries.ReadXml(rdr);

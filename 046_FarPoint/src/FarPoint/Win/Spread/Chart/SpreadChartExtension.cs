@@ -161,9 +161,12 @@ namespace FarPoint.Win.Spread.Chart
 			foreach (Series series in GetAllSeries(model))
 			{
 				var surfaceSeries = series as XYZSurfaceSeries;
-				if (surfaceSeries != null && surfaceSeries.Values.Count > 0)
+				if (surfaceSeries != null)
 				{
-					yield return series;
+					if (surfaceSeries.Values.Count > 0)
+					{
+						yield return series;
+					}
 				}
 				else if ((series as ICompositeSeries) != null)
 				{

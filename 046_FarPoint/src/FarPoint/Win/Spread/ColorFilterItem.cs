@@ -408,13 +408,12 @@ namespace FarPoint.Win.Spread
                     ColorFilter cf = this.spreadFilter as ColorFilter;
                     if (cf.ByFillColor)
                     {
-                        // Also needs sheetView to be set, unlike the Color getter, which allows a
-                        // null sheetView.
-                        c = cf.Fill.PatternColor.ToDrawingColor(this.sheetView.Worksheet.Workbook);
+                        // Like the Color getter, a null sheetView passes a null workbook.
+                        c = cf.Fill.PatternColor.ToDrawingColor(this.sheetView == null ? null : this.sheetView.Worksheet.Workbook);
                     }
                     else
                     {
-                        c = cf.FontColor.ToDrawingColor(this.sheetView.Worksheet.Workbook);
+                        c = cf.FontColor.ToDrawingColor(this.sheetView == null ? null : this.sheetView.Worksheet.Workbook);
                     }
                 }
                 // An empty colour is shown as an empty string rather than a Color value.

@@ -405,7 +405,7 @@ namespace FarPoint.Win.Spread
                 // Each tick count is divided before it is added, so the sum stays within long
                 // range for any pair of valid DateTime values. The result always lies between _ag
                 // and _af, so the DateTime constructor gets a valid tick count.
-                long tick = this._ag.Ticks / 4 + 3 * this._af.Ticks / 4;
+                long tick = this._ag.Ticks / 4 + 3 * (this._af.Ticks / 4);
                 DateTime dateTime = new DateTime(tick);
                 return dateTime.ToString("yyyy-MM-dd");
             }
@@ -432,7 +432,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                long tick = 3 * this._ag.Ticks / 4 + this._af.Ticks / 4;
+                long tick = 3 * (this._ag.Ticks / 4) + this._af.Ticks / 4;
                 DateTime dateTime = new DateTime(tick);
                 return dateTime.ToString("yyyy-MM-dd");
             }
@@ -447,7 +447,7 @@ namespace FarPoint.Win.Spread
             if (this._ac)
                 return;
             // The custom-format entry opens the named-style editor. _ac blocks re-entry while the
-            // list is refilled afterwards by m_o.
+            // editor is open; the refill by m_o then selects the first style, which is previewed.
             if (this.namedStyleComboBox.Text.Equals(customFormatText))
             {
                 this._ac = true;

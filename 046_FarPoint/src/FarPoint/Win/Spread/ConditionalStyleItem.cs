@@ -258,12 +258,12 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Numbers are tested as doubles, and any other value whose text parses as a double is
         /// tested as a number too. For example, the string "12" is compared as 12.0, while "abc" is
-        /// compared as text. A null value never matches.
+        /// compared as text. A null value can match only the null and empty tests.
         /// </summary>
         internal bool MatchesValue(object value, SpreadWinEvaluationContext ev)
         {
             if (value == null)
-                return false;
+                return (_op == ConditionalStyleOperator.IsNull || _op == ConditionalStyleOperator.IsEmpty) && IsMatched((string)null, ev);
             if (value is double)
                 return IsMatched((double)value, ev);
             double t;

@@ -228,7 +228,8 @@ namespace FarPoint.Win.Spread.Controls
 						}
 						// Half the image scaling width is added as room for the toolbar offset,
 						// e.g. 16 wide scaling adds 8.
-						w += ToolbarOffset;
+						if (w > 0)
+							w += ToolbarOffset;
 					}
 
 					maxWidth = w;

@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread.Controls
 		{
 			// Low 16 bits are the key code, bits 16 to 18 the modifiers; Down opens the menu
 			// unless Alt or Alt+Shift is held.
-			if (((Keys)(((int)keyData) & 0xFFFF)) == Keys.Down && ((Keys)((int)keyData & 0x70000)) != Keys.Alt && ((Keys)((int)keyData & 0x70000)) != (Keys.Alt | Keys.Shift))
+			if (_dropDown != null && ((Keys)(((int)keyData) & 0xFFFF)) == Keys.Down && ((Keys)((int)keyData & 0x70000)) != Keys.Alt && ((Keys)((int)keyData & 0x70000)) != (Keys.Alt | Keys.Shift))
 			{
 				ShowDropDown();
 			}

@@ -101,12 +101,18 @@ namespace FarPoint.Win.Spread.Data
 
                 int row = _ownerDataView.Mapper.GetModelRowFromDataViewRow(_ownerDataView.IndexOf(this));
                 int column = _ownerDataView.Mapper.GetModelColumnFromDataViewColumn(index);
-                // The previous flag is restored so nested writes keep the outer state; without
-                // try/finally it stays set if SetCellValue throws.
+                // The previous flag is restored so nested writes keep the outer state, also
+                // when SetCellValue throws.
                 bool save = _ownerDataView.isWritingValue;
                 _ownerDataView.isWritingValue = true;
-                _ownerDataView.Columns[index].Formatter.SetCellValue(_ownerDataView.SheetView.Cells[row, column], value);
-                _ownerDataView.isWritingValue = save;
+                try
+                {
+                    _ownerDataView.Columns[index].Formatter.SetCellValue(_ownerDataView.SheetView.Cells[row, column], value);
+                }
+                finally
+                {
+                    _ownerDataView.isWritingValue = save;
+                }
             }
         }
 

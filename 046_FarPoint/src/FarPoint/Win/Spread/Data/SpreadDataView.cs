@@ -371,10 +371,12 @@ namespace FarPoint.Win.Spread.Data
             // All bound rows are removed from the sheet in one call starting at the first mapped
             // model row.
             int startModelRow = Mapper.GetModelRowFromDataViewRow(0);
-            SheetView.Rows.Remove(startModelRow, Mapper.DataViewRowCount);
-            // The default mapper shrinks the row count by exactly one here, whatever the
-            // arguments.
-            Mapper.OnDataRowDeleted(0, Mapper.DataViewRowCount, e.PropertyDescriptor);
+            int removedRowCount = Mapper.DataViewRowCount;
+            SheetView.Rows.Remove(startModelRow, removedRowCount);
+            // The default mapper shrinks the row count by one per call, so it is called once
+            // for each removed row.
+            for (int i = removedRowCount - 1; i >= 0; i--)
+                Mapper.OnDataRowDeleted(i, -1, e.PropertyDescriptor);
             
             _modifyingSpreadModel = oldModifyingSpreadModel;
             isHandlingEvent = oldRaiseListChangedEvents;

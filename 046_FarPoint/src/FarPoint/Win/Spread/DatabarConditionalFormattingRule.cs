@@ -522,11 +522,12 @@ namespace FarPoint.Win.Spread
                     }
 
                     minimum = value;
-                    // Attached rules convert the value against the owning worksheet, and detached
-                    // ones without it. In both cases the anchor passed is row 0, column 0.
+                    // Attached rules convert the value against the owning worksheet, anchored at the
+                    // top-left cell of the formatted ranges, and detached ones without it at row 0, column 0.
                     if (IsAttachedToWorksheet)
                     {
-                        ((DatabarCfRule)worksheetRule).SetValue(0, CfValueConverter.ToValue(minimum, ConditionalFormatting.SheetView?.Worksheet, 0 ,0));                       
+                        SCConditionFormattingExtensions.FindTopLeft((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting, out var row, out var col);
+                        ((DatabarCfRule)worksheetRule).SetValue(0, CfValueConverter.ToValue(minimum, ConditionalFormatting.SheetView?.Worksheet, row, col));
                     }
                     else
                     {
@@ -613,7 +614,8 @@ namespace FarPoint.Win.Spread
                     maximum = value;
                     if (IsAttachedToWorksheet)
                     {
-                        ((DatabarCfRule)worksheetRule).SetValue(1, CfValueConverter.ToValue(maximum, ConditionalFormatting.SheetView?.Worksheet, 0, 0));                       
+                        SCConditionFormattingExtensions.FindTopLeft((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting, out int row, out int col);
+                        ((DatabarCfRule)worksheetRule).SetValue(1, CfValueConverter.ToValue(maximum, ConditionalFormatting.SheetView?.Worksheet, row, col));
                     }
                     else
                     {

@@ -118,8 +118,8 @@ namespace FarPoint.Win.Spread
             int cnt = columns.Length;
 
             // FilteredInRows is reordered only when filtered-out rows were also restored.
-            // FilterByStrings is swapped on every swap, so whenever the columns are out of order
-            // it must be non-null and hold at least one entry per filter column.
+            // FilterByStrings is swapped only when present, and then it must hold at least one
+            // entry per filter column.
             bool restoreManualFilter = (FilteredInRows != null && FilteredOutRows != null && FilteredOutRows.Count > 0);
 
             // This exchange sort keeps four parallel lists in the same order: the column indexes,
@@ -147,9 +147,12 @@ namespace FarPoint.Win.Spread
                             FilteredInRows[j] = tempFilterIn;
                         }
 
-                        string tempString = FilterByStrings[i];
-                        FilterByStrings[i] = FilterByStrings[j];
-                        FilterByStrings[j] = tempString;
+                        if (FilterByStrings != null)
+                        {
+                            string tempString = FilterByStrings[i];
+                            FilterByStrings[i] = FilterByStrings[j];
+                            FilterByStrings[j] = tempString;
+                        }
                     }
                 }
             }

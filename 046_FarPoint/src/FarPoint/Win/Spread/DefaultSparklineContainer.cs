@@ -547,11 +547,14 @@ namespace FarPoint.Win.Spread
             if (item is ExcelSparklineGroup excelSparklineGroup)
             {
                 SparklineGroup sparklineGroup = excelSparklineGroup.ToSparklineGroup();
-                // A group from another sheet is left in place and false is returned; _owner must
-                // be set.
-                if (sparklineGroup.Worksheet == _owner.Worksheet)
+                // A group from another sheet is left in place and false is returned. Without an
+                // owner the group has no sheet, so it is taken out of the container's storage.
+                if (sparklineGroup.Worksheet == _owner?.Worksheet)
                 {
-                    ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Delete();
+                    if (sparklineGroup.Worksheet != null)
+                        ((GrapeCity.Spreadsheet.ISparklineGroup)sparklineGroup).Delete();
+                    else
+                        Storage.RemoveGroup(sparklineGroup);
                     DetachStorage(excelSparklineGroup);
                     UnsubscribeGroup(excelSparklineGroup);
                     if (fireChanged)
@@ -609,8 +612,8 @@ namespace FarPoint.Win.Spread
 
         public bool Contains(ISparklineGroup item)
         {
-            // Only storage-backed groups can match, compared by identity with the underlying
-            // storage group.
+            // Storage-backed groups are compared by identity with the underlying storage group;
+            // other groups are looked up in the list.
             if (item is ExcelSparklineGroup excelSparklineGroup && excelSparklineGroup.Group != null)
             {
                 int i = 0;
@@ -621,6 +624,10 @@ namespace FarPoint.Win.Spread
                         return true;
                     }
                 }
+            }
+            if (_groups != null && _groups.Contains(item))
+            {
+                return true;
             }
             return false;
         }

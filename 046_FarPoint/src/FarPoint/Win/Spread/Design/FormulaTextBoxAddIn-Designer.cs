@@ -163,13 +163,16 @@ namespace FarPoint.Win.Spread.Design
             {
                 return;
             }
+            if (refGlyph == null)
+            {
+                return;
+            }
 
             if (selectionService.SelectionCount != 1)
             {
 
-                // refGlyph is created only when a BehaviorService was found, so this line assumes
-                // InitializeAdorner succeeded; ClearReferenceGlyph checks for null but this path
-                // does not.
+                // refGlyph is created only when a BehaviorService was found; the method returns
+                // early above when it was not.
                 if (refGlyph.HighlightedControl != null)
                 {
                     refGlyph.HighlightedControl = null;

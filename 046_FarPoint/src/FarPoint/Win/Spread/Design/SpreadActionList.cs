@@ -385,11 +385,23 @@ namespace FarPoint.Win.Spread.Design
                         transaction = designerHost.CreateTransaction("RenameRalraNo");
                     }
 
-                    nameProp.SetValue(spread, value);
-
-                    if (transaction != null)
+                    try
                     {
-                        transaction.Commit();
+                        nameProp.SetValue(spread, value);
+
+                        if (transaction != null)
+                        {
+                            transaction.Commit();
+                            transaction = null;
+                        }
+                    }
+                    finally
+                    {
+                        // If the transaction was not committed we will cancel it.
+                        if (transaction != null)
+                        {
+                            transaction.Cancel();
+                        }
                     }
                 }
 

@@ -1094,7 +1094,8 @@ namespace FarPoint.Win.Spread.Dialogs
       }
       else if (this.tabPattern == this.m_tabFillEffect.SelectedTab)
       {
-        CreatePatternBrush(Rectangle.Empty, this.previewPatternItems.FocusedIndex, false);
+        if (HasPatternSelection())
+          CreatePatternBrush(Rectangle.Empty, this.previewPatternItems.FocusedIndex, false);
       }
       else if (this.tabPicture == this.m_tabFillEffect.SelectedTab)
       {
@@ -1155,7 +1156,7 @@ namespace FarPoint.Win.Spread.Dialogs
       foreach (var pattern in this.m_PatternList)
       {
         this.m_shape.Fill.Patterned(pattern);
-        brshlist.Add(((Shape)this.m_shape).Brush);
+        brshlist.Add(((Shape)this.m_shape).Brush.Clone());
       }
       this.previewPatternItems.SetBrushes(brshlist);
     }

@@ -123,7 +123,7 @@ namespace FarPoint.Win.Spread.Dialogs
 				sheet.View.AddSelection(selections[i].Row, selections[i].Column, selections[i].Row2, selections[i].Column2, end: true, clearOldSelections: false);
 			}
 			sheet.View.ClearActiveCell();
-			sheet.View.SetActiveCell(activeRow, activeColumn, show: true, clearSelections: true);
+			sheet.View.SetActiveCell(activeRow, activeColumn, show: true, clearSelections: false);
 			if (base.DialogResult == DialogResult.OK && sheet is SpreadWorksheet2 spreadWorksheet)
 			{
 				RalraNo ralraNo = spreadWorksheet.SheetView.RalraNo;

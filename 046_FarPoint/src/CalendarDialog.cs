@@ -359,7 +359,7 @@ internal class CalendarDialog : Form, ISubEditor
 		if (monthNames != null)
 		{
 			string[] array = new string[13];
-			for (int i = 0; i < monthNames.Length; i++)
+			for (int i = 0; i < monthNames.Length && i < 12; i++)
 			{
 				array[i] = monthNames[i];
 			}
@@ -394,7 +394,7 @@ internal class CalendarDialog : Form, ISubEditor
 		if (monthNames != null)
 		{
 			string[] array = new string[13];
-			for (int i = 0; i < monthNames.Length; i++)
+			for (int i = 0; i < monthNames.Length && i < 12; i++)
 			{
 				array[i] = monthNames[i];
 			}
@@ -450,7 +450,7 @@ internal class CalendarDialog : Form, ISubEditor
 		if (monthNames != null)
 		{
 			string[] array = new string[13];
-			for (int i = 0; i < monthNames.Length; i++)
+			for (int i = 0; i < monthNames.Length && i < 12; i++)
 			{
 				array[i] = monthNames[i];
 			}
@@ -609,7 +609,7 @@ internal class CalendarDialog : Form, ISubEditor
 		if (monthNames != null)
 		{
 			string[] array = new string[13];
-			for (int i = 0; i < monthNames.Length; i++)
+			for (int i = 0; i < monthNames.Length && i < 12; i++)
 			{
 				array[i] = monthNames[i];
 			}

@@ -373,7 +373,7 @@ internal class CalendarEditor : VelnoRex, ISubEditor
         if (monthNames != null)
         {
             string[] names = new string[13];
-            for (int index = 0; index < monthNames.Length; index++)
+            for (int index = 0; index < monthNames.Length && index < 12; index++)
             {
                 names[index] = monthNames[index];
             }

@@ -436,9 +436,9 @@ internal class DateTimeFormatEditor2 : System.Windows.Forms.UserControl {
                 // Change Calendar
                 System.Reflection.PropertyInfo propertyInfo = null;
                 int newCID = FarPoint.Win.Serializer.GetCalendarID(((DateTimeFormatEditor2.CalendarItem)this.cbCalendarType.SelectedItem).Calendar, ref propertyInfo);
-                int currentCID = FarPoint.Win.Serializer.GetCalendarID(dateTimeFormatItem.Culture.DateTimeFormat.Calendar, ref propertyInfo);
+                int currentCID = FarPoint.Win.Serializer.GetCalendarID(dateTimeFormatItem.Culture.Calendar, ref propertyInfo);
                 // The calendar bits are added only when the chosen calendar differs from the
-                // culture's current one, so the default calendar gives a bare locale code.
+                // culture's default one, so the default calendar gives a bare locale code.
                 if (currentCID != newCID) {
                     // The calendar ID goes into the bits above the 16-bit locale ID, matching what
                     // ParseCultureCode reads back; for example LCID 0x0411 with calendar 3 gives

@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (sheetView != null ? sheetView.GetHashCode() : 0) ^ (viewrow * 397) ^ viewcolumn;
         }
 
         public override string ToString()

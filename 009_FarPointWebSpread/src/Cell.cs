@@ -1256,7 +1256,7 @@ namespace FarPoint.Web.Spread
 		/// <returns>A 32-bit signed integer hash code.</returns>
 		public override int GetHashCode()
 		{
-			return base.GetHashCode();
+			return (this.sheetView != null ? this.sheetView.GetHashCode() : 0) ^ (this.viewrow * 397) ^ this.viewcolumn;
 		}
 
 

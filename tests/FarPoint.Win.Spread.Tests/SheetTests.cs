@@ -380,4 +380,17 @@ public class SheetTests
         model.SetValue(3, 0, "b");
         Assert.Equal(3, model.PreviousNonEmptyRow(-1));
     }
+
+    // Two cell objects taken for the same position are equal, so a set holds them once.
+    [Fact]
+    public void TwoCellObjectsForOnePositionCountOnceInASet()
+    {
+        var sheet = NewSheet();
+        var cells = new System.Collections.Generic.HashSet<Cell>();
+        cells.Add(sheet.Cells[1, 2]);
+        cells.Add(sheet.Cells[1, 2]);
+        cells.Add(sheet.Cells[2, 1]);
+        Assert.Equal(2, cells.Count);
+        Assert.Contains(sheet.Cells[2, 1], cells);
+    }
 }

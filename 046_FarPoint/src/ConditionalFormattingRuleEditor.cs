@@ -459,7 +459,11 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 			this.numericUpDown1.DecimalPlaces = 0;
 		}
 		// Both values are written back from both spinners so the rule stays consistent whichever
-		// spinner changed; these handlers assume a rule is selected.
+		// spinner changed; these handlers write nothing when no rule is selected.
+		if (this.itemsListBox.SelectedIndex == -1)
+		{
+			return;
+		}
 		this._items[this.itemsListBox.SelectedIndex].Value1 = this.numericUpDown1.Value;
 		this._items[this.itemsListBox.SelectedIndex].Value2 = this.numericUpDown2.Value;
 		this.RefreshItemCollection();
@@ -477,6 +481,10 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 		{
 			this.numericUpDown2.DecimalPlaces = 0;
 		}
+		if (this.itemsListBox.SelectedIndex == -1)
+		{
+			return;
+		}
 		this._items[this.itemsListBox.SelectedIndex].Value1 = this.numericUpDown1.Value;
 		this._items[this.itemsListBox.SelectedIndex].Value2 = this.numericUpDown2.Value;
 		this.RefreshItemCollection();
@@ -484,6 +492,10 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 
 	private void dateTimePicker1_ValueChanged(object sender, EventArgs e)
 	{
+		if (this.itemsListBox.SelectedIndex == -1)
+		{
+			return;
+		}
 		this._items[this.itemsListBox.SelectedIndex].Value1 = this.dateTimePicker1.Value;
 		this._items[this.itemsListBox.SelectedIndex].Value2 = this.dateTimePicker2.Value;
 		this.RefreshItemCollection();
@@ -491,6 +503,10 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 
 	private void dateTimePicker2_ValueChanged(object sender, EventArgs e)
 	{
+		if (this.itemsListBox.SelectedIndex == -1)
+		{
+			return;
+		}
 		this._items[this.itemsListBox.SelectedIndex].Value1 = this.dateTimePicker1.Value;
 		this._items[this.itemsListBox.SelectedIndex].Value2 = this.dateTimePicker2.Value;
 		this.RefreshItemCollection();

@@ -261,10 +261,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             sheet = GetSheetView(sheetIndex);
         }
         ExcelDataHelper optimizeData = sheet.ExcelData;
-        // Nothing to finish when PerformSheetView never ran for this sheet or the style model (and,
-        // outside the optimized load, the worksheet link) was already cleared, so a second Stop
-        // call does nothing.
-        if (optimizeData == null || optimizeData.DataModel == null || optimizeData.StyleModel == null || (!isOptimized && optimizeData.Worksheet == null))
+        // Nothing to finish when PerformSheetView never ran for this sheet or the style model was
+        // already cleared, so a second Stop call does nothing.
+        if (optimizeData == null || optimizeData.DataModel == null || optimizeData.StyleModel == null)
             return;
 
         if (!isOptimized)

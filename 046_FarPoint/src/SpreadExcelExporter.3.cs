@@ -699,7 +699,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             sheetCounter++;
             if (spreadControl.Sheets.Count >= sheetCounter)
             {
-                sv = spreadControl.Sheets[currentSheetIndex];
+                sv = spreadControl.Sheets[(ActiveSheetIndex == -1 || existingSheetIndex == -1) ? sheetCounter - 1 : existingSheetIndex];
                 sv.NamedStyles = spreadControl.NamedStyles;
                 ret = false;
             }

@@ -1188,14 +1188,17 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
     /// <summary>
     /// Copies the sheet's existing print colors and images into fresh lists, so indexes written
-    /// into the converted text start after the entries already stored. Because the lists are
-    /// copies, entries added during conversion do not reach PrintInfo from here.
+    /// into the converted text start after the entries already stored. The lists, with the
+    /// entries added during conversion, are stored back into PrintInfo.
     /// </summary>
     private string ConvertPrintText(SheetView sv, string header, bool isHeader)
     {
         var colors = sv.PrintInfo.Colors != null ? new List<Color>(sv.PrintInfo.Colors) : new List<Color>();
         var images = sv.PrintInfo.Images != null ? new List<Image>(sv.PrintInfo.Images) : new List<Image>();
-        return ConvertHeaderFooterCodes(header, ((GrapeCity.Spreadsheet.ISheet)sv.AsWorksheet()).PageSetup, isHeader, colors, images);
+        var result = ConvertHeaderFooterCodes(header, ((GrapeCity.Spreadsheet.ISheet)sv.AsWorksheet()).PageSetup, isHeader, colors, images);
+        sv.PrintInfo.Colors = colors.ToArray();
+        sv.PrintInfo.Images = images.ToArray();
+        return result;
     }
 
     #region ExcelSetHeader()

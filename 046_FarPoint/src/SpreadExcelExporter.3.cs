@@ -1232,11 +1232,10 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             sv = activeSheet;
         }
 
-        // The row count is grown only when the break lies beyond it. A break equal to RowCount is
-        // set without growing the sheet.
+        // The row count is grown when the break lies on or beyond it, so the break row exists.
         for (var i = 0; i < pageBreaks.Length; i++)
         {
-            if (pageBreaks[i] > sv.RowCount)
+            if (pageBreaks[i] >= sv.RowCount)
             {
                 sv.deserializing = false;
                 sv.RowCount = (pageBreaks[i] + 1);

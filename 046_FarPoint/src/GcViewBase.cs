@@ -731,7 +731,7 @@ internal class RowExportInfo : FarPoint.Excel.IExportExcelRowInfo1, FarPoint.Exc
                 // Without the optimized lookup every column in the span is visited in turn. The
                 // range cursor is still moved along so that borders match.
                 GetNewRangeIntersection(previous);
-                if (_hasSettings && previous < _end)
+                if (_hasSettings && previous + 1 < _end)
                 {
                     next = previous + 1;
                 }

@@ -114,4 +114,17 @@ public class SparklineTests
         sheet.AddSparkline("Data!A1:D1", "F2", SparklineType.Line, new ExcelSparklineSetting());
         Assert.Equal(7.0, Model(sheet, 1, 5).DataRange.Values[2]);
     }
+
+    [Fact]
+    public void ASparklineOfAnotherGroupSetOnACellWithASparklineReplacesItsData()
+    {
+        var sheet = NewSheet();
+        sheet.AddSparkline(new SheetCellRange(sheet, 0, 0, 1, 4), new CellRange(0, 5, 1, 1), SparklineType.Line, new ExcelSparklineSetting());
+        sheet.AddSparkline(new SheetCellRange(sheet, 1, 0, 1, 4), new CellRange(1, 5, 1, 1), SparklineType.Line, new ExcelSparklineSetting());
+        Assert.Equal(new[] { 10.0, 11, 12, 13 }, Model(sheet, 1, 5).DataRange.Values);
+        sheet.Cells[1, 5].Sparkline = sheet.Cells[0, 5].Sparkline;
+        Assert.Equal(new[] { 0.0, 1, 2, 3 }, Model(sheet, 1, 5).DataRange.Values);
+        // The sparkline copied from stays where it was.
+        Assert.Equal(new[] { 0.0, 1, 2, 3 }, Model(sheet, 0, 5).DataRange.Values);
+    }
 }

@@ -150,4 +150,21 @@ public class CellTypeTests
         link.LinkAreas = null;
         Assert.Contains("HyperLink", Serializer.GetObjectXml(link, "HyperLink"));
     }
+
+    [Fact]
+    public void APercentWithItsOwnDecimalSeparatorParsesThatSeparator()
+    {
+        var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+        try
+        {
+            var percent = new PercentCellType();
+            percent.DecimalSeparator = ",";
+            Assert.Equal(0.125, Convert.ToDouble(percent.Parse("12,5%")), 10);
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
 }

@@ -168,6 +168,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 cT_GradientFillProperties.path = new CT_PathShadeProperties();
                 cT_GradientFillProperties.path.path = ST_PathShadeType.circle;
                 cT_GradientFillProperties.path.pathSpecified = true;
+                cT_GradientFillProperties.path.fillToRect = new CT_RelativeRect();
+                cT_GradientFillProperties.path.fillToRect.l = 50000;
+                cT_GradientFillProperties.path.fillToRect.r = 50000;
+                cT_GradientFillProperties.path.fillToRect.t = 50000;
+                cT_GradientFillProperties.path.fillToRect.b = 50000;
                 break;
             // RadialIntoCenter has no separate DrawingML form, so it is written as a circle path
             // with its stops reversed.

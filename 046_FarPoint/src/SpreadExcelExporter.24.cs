@@ -601,7 +601,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         MemoryStream memoryStream = null;
         if (image is Metafile)
         {
-            IntPtr henhmetafile = ((Metafile)image).GetHenhmetafile();
+            IntPtr henhmetafile = ((Metafile)image.Clone()).GetHenhmetafile();
             // Calling GetEnhMetaFileBits with a zero size and null buffer only asks for the byte
             // count, so the second call can fill an array of exactly that size.
             uint num = GetEnhMetaFileBits(henhmetafile, 0u, null);
@@ -615,7 +615,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
             memoryStream = new MemoryStream(array);
             // GetHenhmetafile hands the handle to this code, so it is released here once the bytes
-            // are copied; after the call the Metafile object can no longer be drawn.
+            // are copied; it is called on a copy, so the caller's Metafile can still be drawn.
             DeleteEnhMetaFile(henhmetafile);
         }
 

@@ -191,11 +191,13 @@ internal sealed class UnitNumericUpDown : NumericUpDown
 			else if (UseCurrencyFormat)
 			{
 				CultureInfo currentCulture = CultureInfo.CurrentCulture;
-				NumberFormatInfo numberFormat = currentCulture.NumberFormat;
+				NumberFormatInfo numberFormat = (NumberFormatInfo)currentCulture.NumberFormat.Clone();
+				numberFormat.NumberGroupSeparator = numberFormat.CurrencyGroupSeparator;
+				numberFormat.NumberDecimalSeparator = numberFormat.CurrencyDecimalSeparator;
 				// With two decimal places and a "," group separator the format is "0,0.##", so
 				// 1234.5 shows as "1,234.5" with no trailing zeros.
-				string format = ((!base.ThousandsSeparator) ? "0" : ("0" + numberFormat.CurrencyGroupSeparator + "0")) + numberFormat.CurrencyDecimalSeparator + new string('#', base.DecimalPlaces);
-				text = value.ToString(format, currentCulture);
+				string format = ((!base.ThousandsSeparator) ? "0" : "0,0") + "." + new string('#', base.DecimalPlaces);
+				text = value.ToString(format, numberFormat);
 			}
 			else
 			{

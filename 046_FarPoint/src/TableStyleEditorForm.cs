@@ -519,10 +519,8 @@ internal class TableStyleEditorForm : Form
 
     /// <summary>
     /// Builds one entry per element type, holding its formatting and stripe size, in the form the
-    /// flat commands expect. copy_all_style_format and stripe_size are declared outside the loop
-    /// and only overwritten when an element has formatting, so an element without formatting
-    /// receives the last copied values. With a null ts, every entry is StyleFormat.Empty with size
-    /// 1.
+    /// flat commands expect. An element without formatting, or every element with a null ts, gets
+    /// StyleFormat.Empty with size 1.
     /// </summary>
     Dictionary<TableStyleElementType, Tuple<StyleFormat, int>> CopyFromConditionalFormats(GrapeCity.Spreadsheet.TableStyle ts)
     {
@@ -541,6 +539,9 @@ internal class TableStyleEditorForm : Form
                 if (element_type > TableStyleElementType.LastTotalCell)
                     continue;
 
+                copy_all_style_format = StyleFormat.Empty;
+                copy_all_gradient = GradientFillEffect.Empty;
+                stripe_size = 1;
                 if (null != ts)
                 {
                     var format_all = ts[element_type].Formatting;
@@ -596,6 +597,9 @@ internal class TableStyleEditorForm : Form
             for (int i = 0, length = types.Length; i < length; i++)
             {
                 TableStyleElementType type = types[i];
+                copy_all_style_format = StyleFormat.Empty;
+                copy_all_gradient = GradientFillEffect.Empty;
+                stripe_size = 1;
                 if (null != ts)
                 {
                     var format_all = ts[type].Formatting;

@@ -1190,7 +1190,7 @@ internal class TableStyleEditorForm : Form
                 }
 
                 if (this.IsDefaultStyle)
-                    spread.TableStyleCollection.DefaultStyle = name;
+                    spread.TableStyleCollection.DefaultStyle = this.nameTextBox.Text;
             }
             else
             {

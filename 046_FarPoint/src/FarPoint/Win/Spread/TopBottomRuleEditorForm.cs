@@ -164,8 +164,10 @@ namespace FarPoint.Win.Spread
                 else
                 {
                     LegacyFormatDialog dialog = new LegacyFormatDialog();
-                    if (dialog.ShowDialog() == DialogResult.OK && this.nameStyle != null)
+                    if (dialog.ShowDialog() == DialogResult.OK)
                     {
+                        if (this.nameStyle == null)
+                            this.nameStyle = new NamedStyle();
                         this.nameStyle.Formatter = dialog.Formatter;
                         this.nameStyle.ForeColor = dialog.TextColor;
                         this.nameStyle.Border = dialog.CellBorder;

@@ -1167,6 +1167,10 @@ internal class Calculator : ControlBase
                     this.ApplyOperator(this.pendingOperator);
                     this.UpdateDisplay(CalculatorState.OperatorChosen);
                 }
+                else
+                {
+                    this.accumulator = this.operand;
+                }
             }
             else if (this.state == CalculatorState.OperandStored)
             {

@@ -109,7 +109,7 @@ internal class DrawingSurface2: UserControl
             // drawing up and left by the scrolled amount.
             int x = this.AutoScrollPosition.X;
             int y = this.AutoScrollPosition.Y;
-            Rectangle paintClip = new Rectangle(x, y, Width, Height);
+            Rectangle paintClip = new Rectangle(-x, -y, Width, Height);
           
             int dx = 0;
             int dy = 0;

@@ -77,6 +77,22 @@ public class CalculatorPopupTests
     }
 
     [Fact]
+    public void EqualsOnATypedNumberGivesThatNumber()
+    {
+        using (var calculator = (Control)Activator.CreateInstance(CalculatorType))
+        {
+            // 5 = with no operator is 5, and 5 = + 3 = is 8.
+            Digits(calculator, "5");
+            Press(calculator, "OnEqualsClick", "equalsButton");
+            Assert.Equal(5.0, Shown(calculator));
+            Press(calculator, "OnOperatorClick", "addButton");
+            Digits(calculator, "3");
+            Press(calculator, "OnEqualsClick", "equalsButton");
+            Assert.Equal(8.0, Shown(calculator));
+        }
+    }
+
+    [Fact]
     public void TheClockGivesBackTheCellsTimeUntilItsHandsMove()
     {
         Type clockType = typeof(SheetView).Assembly.GetType("ClockEditor");

@@ -119,4 +119,17 @@ public class ExcelOpenSaveTests
         var text = (string)parse.Invoke(null, new object[] { "/cl\"0\"Title", null, false, null, new[] { System.Drawing.Color.Red }, null, false });
         Assert.Equal("&L&KFF0000Title", text);
     }
+
+    [Fact]
+    public void ARadialFromCentreGradientIsReadBackAsSaved()
+    {
+        var type = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter");
+        var gradient = new FarPoint.Win.Spread.DrawingSpace.PSGradient();
+        gradient.Style = FarPoint.Win.Spread.DrawingSpace.GradientStyle.RadialFromCenter;
+        gradient.Sections = new[] { new FarPoint.Win.Spread.DrawingSpace.GradientSection(System.Drawing.Color.Red), new FarPoint.Win.Spread.DrawingSpace.GradientSection(System.Drawing.Color.Blue) };
+        var written = type.GetMethod("ConvertGradientToXml", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { gradient });
+        var read = (FarPoint.Win.Spread.DrawingSpace.PSGradient)type.GetMethod("ConvertGradientFromXml", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { written, null });
+        Assert.Equal(FarPoint.Win.Spread.DrawingSpace.GradientStyle.RadialFromCenter, read.Style);
+        Assert.Equal(2, read.Sections.Length);
+    }
 }

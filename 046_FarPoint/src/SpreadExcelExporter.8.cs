@@ -136,6 +136,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 FormulaParser parser = new FormulaParser((int)sheetIndex, row < 0 ? 0 : row, column < 0 ? 0 : column, sheetList, nameList, functionList);
                 ArrayList tokens = null;
                 CalcEngine.Expression expression = null;
+                FarPoint.Win.Spread.Model.ReferenceStyle referenceStyle = dataModel.ReferenceStyle;
                 parser.ParsedTokens = SharedFormulaIndexes;
                 parser.SheetIndexes = columnIndexes;
                 parser.IsArrayContext = compatibilityMode;
@@ -146,7 +147,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         expression = ConvertFormulaToExpression(expression as SheetExpression, row < 0 ? 0 : row, column < 0 ? 0 : column, dataModel);
                     if (format.ComparisonOperator == ComparisonOperator.IsFalse)
                     {
-                        expression = new FunctionExpression(new FarPoint.CalcEngine.NotFunctionInfo(), new CalcEngine.Expression[] { format.FirstConditionExpression });
+                        expression = new FunctionExpression(new FarPoint.CalcEngine.NotFunctionInfo(), new CalcEngine.Expression[] { expression });
                     }
                     else if (format.ComparisonOperator == ComparisonOperator.IsEmpty)
                     {
@@ -172,9 +173,8 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 }
                 else
                 {
-                    // The switch to R1C1 is made on the data model itself and stays after this
-                    // method returns. Later formats in this loop, and the last-condition parse
-                    // below, therefore also see R1C1.
+                    // The switch to R1C1 is made on the data model itself for this format. The
+                    // original style is restored after both conditions are built.
                     if (format.FirstConditionDeserializedFromExpression)
                         dataModel.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.R1C1;
                     expression = ParseFormulaExpression(format.FirstCondition, row, column, dataModel, dataModel.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.R1C1);
@@ -242,11 +242,12 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 {
                     if (format.FirstConditionDeserializedFromExpression)
                         dataModel.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.R1C1;
-                    // The last condition is always parsed at origin 0,0 with the R1C1 flag set,
-                    // whatever the data model's reference style is.
-                    tokens = parser.ConvertDefault(sheetIndex, ParseFormulaExpression(format.LastCondition, 0, 0, dataModel, true), SharedFormulaRecords, dataModels);
+                    // The last condition is parsed in the data model's reference style, like the
+                    // first condition.
+                    tokens = parser.ConvertDefault(sheetIndex, ParseFormulaExpression(format.LastCondition, row, column, dataModel, dataModel.ReferenceStyle == FarPoint.Win.Spread.Model.ReferenceStyle.R1C1), SharedFormulaRecords, dataModels);
                 }
                 lastList.Add(tokens);
+                dataModel.ReferenceStyle = referenceStyle;
                 // The written style is the cell's composite style at the anchor with the format's
                 // style layered on top. It is then converted relative to the sheet default.
                 StyleInfo style = sheet.StyleModel.GetCompositeInfo(row, column, -1, null);

@@ -87,9 +87,12 @@ internal static class InputMapPersistence
     /// <returns>The return value specifies a virtual-key code and shift state for the specified character. The low-order byte contains the virtual-key code, and the high-order byte contains the shift state, which can be a combination of the flags</returns>
     public static Keys GetKeysFromChar(char keyChar)
     {
-        // VkKeyScan returns -1 when no key produces the character, so both bytes become 0xFF: the
-        // key code is 255 and all three modifier flags are set.
+        // VkKeyScan returns -1 when no key produces the character; that gives no key.
         short vk = VkKeyScan(keyChar);
+        if (vk == -1)
+        {
+            return Keys.None;
+        }
 
         // The high byte holds the shift state: 1 is Shift, 2 is Ctrl and 4 is Alt. For example, a
         // result of 0x0141 gives key code 0x41 with Shift.

@@ -601,14 +601,14 @@ internal static class InputMapPersistence
                         }
 
                         // A map is applied when its name is a requested focus map, or when
-                        // operation modes are requested and its OperationMode attribute matches
-                        // the given mode under one of the three accepted filter values.
+                        // operation modes are requested, its OperationMode attribute matches
+                        // the given mode and its InputMapMode attribute matches the filter.
                         if ((loadInputMapWhenChildHasFocus && mapName == "WhenChildHasFocus") ||
                             (loadInputMapWhenShapeHasFocus && mapName == "WhenShapeHasFocus") ||
                             (loadOperationMode && (operationMode.ToString() == operationModeString &&
                                 (loadInputMapModeFlags == (InputMapModeFilter.WhenAncestorOfFocused2 | InputMapModeFilter.WhenFocused) ||
-                                loadInputMapModeFlags == InputMapModeFilter.WhenAncestorOfFocused2 ||
-                                loadInputMapModeFlags == InputMapModeFilter.WhenFocused))))
+                                (loadInputMapModeFlags == InputMapModeFilter.WhenAncestorOfFocused2 && inputMapModeString == "WhenAncestorOfFocused") ||
+                                (loadInputMapModeFlags == InputMapModeFilter.WhenFocused && inputMapModeString == "WhenFocused")))))
                         {
                             InputMapPersistence.m_LoadInputMap(mapName, inputMapModeString, operationModeString, inputMap, spreadLayout);
 

@@ -71,6 +71,25 @@ public class CellTypeTests
     }
 
     [Fact]
+    public void Code128KeepsAControlCharacterOfItsText()
+    {
+        // In code set A a tab is a symbol of its own, so "A\tB" is as wide as "A!B" (three data symbols each).
+        var cell = new BarCodeCellType { Type = new Code128() };
+        var withTab = (Bitmap)cell.CreateBitmap(96, "A\tB");
+        var plain = (Bitmap)cell.CreateBitmap(96, "A!B");
+        Assert.Equal(plain.Width, withTab.Width);
+    }
+
+    [Fact]
+    public void Code128TakesAFunctionCodeAtTheEndOfItsText()
+    {
+        // U+2001 stands for FNC2; as the last character, with no code set chosen yet, there is no byte after it to look at.
+        var cell = new BarCodeCellType { Type = new Code128() };
+        var bitmap = (Bitmap)cell.CreateBitmap(96, "\u2001");
+        Assert.True(bitmap.Width > 0);
+    }
+
+    [Fact]
     public void QrModel1DrawsASymbolForAText()
     {
         // A short text takes version 1 (21 modules); 200 characters take version 8 (49 modules), past version 7's 168.

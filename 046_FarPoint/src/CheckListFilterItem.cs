@@ -92,9 +92,8 @@ internal class CheckListFilterItem : FarPoint.Win.Spread.BaseFilterItem, IFilter
 	}
 
 	int[] IIntegerFilterB.Filter(int column, int startRow, int endRow) {
-		// Both interface overloads pass -1 for the bounds, so any startRow and endRow a caller
-		// supplies are dropped and the whole sheet is scanned.
-		return ((IIntegerFilterA)this).Filter(column, -1, -1, false);
+		// The bounds are passed through; -1 for either one means the start or end of the sheet.
+		return ((IIntegerFilterA)this).Filter(column, startRow, endRow, false);
 	}
 
 	/// <summary>

@@ -185,7 +185,7 @@ internal partial class SpreadExcelExporter: JalneFenRead, JalneFenXml, JalneFenB
 		int num2 = (int)(Math.Atan(dx / dy) * 180.0 / Math.PI);
 		if (num == 1)
 		{
-			return num2;
+			return (int)(Math.Atan(dy / dx) * 180.0 / Math.PI);
 		}
 		if (num == 2)
 		{
@@ -193,7 +193,7 @@ internal partial class SpreadExcelExporter: JalneFenRead, JalneFenXml, JalneFenB
 		}
 		if (num == 3)
 		{
-			return num2 + 180;
+			return (int)(Math.Atan(dy / dx) * 180.0 / Math.PI) + 180;
 		}
 		if (num == 4)
 		{

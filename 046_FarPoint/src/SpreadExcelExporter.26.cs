@@ -322,13 +322,13 @@ internal partial class SpreadExcelExporter: JalneFenRead, JalneFenXml, JalneFenB
 	{
 		if (sv != null && m != null)
 		{
-			if (m.row > sv.RowCount)
+			if (m.row >= sv.RowCount)
 			{
 				sv.deserializing = false;
 				sv.RowCount = m.row + 1;
 				sv.deserializing = true;
 			}
-			if (m.col > sv.ColumnCount)
+			if (m.col >= sv.ColumnCount)
 			{
 				sv.deserializing = false;
 				sv.ColumnCount = m.col + 1;

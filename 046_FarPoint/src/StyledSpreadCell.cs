@@ -741,6 +741,7 @@ internal sealed class StyledSpreadCell : Cell
                                 }
                                 else if (r == null && value != 1)
                                 {
+                                    RemoveSpanRange(span, rowField, columnField, rowField, columnField + value - 1);
                                     span.Add(rowField, columnField, 1, value);
                                 }
                             }

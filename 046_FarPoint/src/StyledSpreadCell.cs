@@ -1360,9 +1360,10 @@ DefaultValue( typeof( string ), "" )
                 }
                 else if (this._info != null)
                 {
-                    // In StyleInfo mode the current padding is assumed to be non-null here. That
-                    // holds after a call to the getter, which creates one.
-                    this._info.CellPadding.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
+                    if (this._info.CellPadding != null)
+                    {
+                        this._info.CellPadding.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
+                    }
                     this._info.CellPadding = base.CellPaddingValue;
                     this._info.CellPadding.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(this.MergePaddingCallback);
                 }

@@ -356,12 +356,11 @@ internal sealed class StyledSpreadCell : Cell
                                 {
                                     StyleExtendData eData = StyleUtils.GetExtendData(ref format) as StyleExtendData;
                                     // If this cell has no extended data, nothing in it can match,
-                                    // so the merged data is reset as a whole. The break leaves
-                                    // only the inner column loop; later rows are still visited.
+                                    // so the merged data is reset as a whole. The scan goes on
+                                    // with the rest of the row.
                                     if (eData == null)
                                     {
                                         extendData.Reset();
-                                        break;
                                     }
                                     else
                                     {

@@ -12,8 +12,8 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
     private int rowCount;
     private int columnCount;
     /// <summary>
-    /// Set after the first successful capture so that redo does not re-snapshot cells already
-    /// changed by the table.
+    /// Set after a successful capture and cleared by undo, so a redo captures the cells again
+    /// before the table is added.
     /// </summary>
     protected bool clipCaptured;
     private FarPoint.Win.Spread.CellInfoRange savedCells;
@@ -57,7 +57,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             if (this.fromSelection) {
                 if ((object)this.sheet != null) {
                     // Capture happens only while no windowless editor or object is active, and
-                    // only once per instance.
+                    // only while no snapshot is held.
                     if ((object)spread != null && (object)spread.ActiveWindowlessObject == null && savedCells == null) {
                         if (this.range == (FarPoint.Win.Spread.Model.CellRange)null) {
                             this.range = this.sheet.GetSelection(0);
@@ -194,6 +194,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                         this.sheet.PasteInternal(FarPoint.Win.Spread.ClipboardPasteOptions.All, selectionData, this.savedRange, true);
                     } finally {
                         savedCells = null;
+                        clipCaptured = false;
                         this.sheet.IsLoading = wasLoadingBefore;
                     }
                 }

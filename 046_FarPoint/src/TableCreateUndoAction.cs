@@ -204,9 +204,9 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 this.sheet.SelectionModel.AddSelection(this.range.Row, this.range.Column, this.range.RowCount, this.range.ColumnCount);
             }
             if (this.savedRowHeights != null) {
-                // Heights are written starting at savedRange.Row. In the explicit-range case that
-                // is the row below the table, not the table's first row.
-                GrapeCity.Spreadsheet.Win.WorksheetExtension.SetAutoHeights((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, this.savedRowHeights, this.savedRange.Row);
+                // Heights are written back starting at the range's first row, where they were
+                // captured.
+                GrapeCity.Spreadsheet.Win.WorksheetExtension.SetAutoHeights((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, this.savedRowHeights, System.Math.Max(this.range.Row, 0));
                 this.sheet.RefreshSpreadViews();
             }
             this.sheet.GetFirstOwnerSpread().NotifyCellFullUpdate();

@@ -208,9 +208,9 @@ internal partial class ThreadedCommentView : UserControl
 
 	private string NormalizeNewLines(string text)
 	{
-		// Null passes through as null. Only "\n" is replaced, so text that already uses "\r\n"
-		// would get an extra "\r" in front of each line break.
-		return text?.Replace("\n", Environment.NewLine);
+		// Null passes through as null. Existing "\r\n" pairs are first reduced to "\n", so they
+		// are not given a second "\r".
+		return text?.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
 	}
 
 	private Color IconColor

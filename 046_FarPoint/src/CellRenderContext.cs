@@ -88,9 +88,9 @@ internal class CellRenderContext
         }
         columnEnd = Math.Min(columnEnd, model.ColumnCount - 1);
         columnCount = columnEnd - column + 1;
-        // Only compares columnCount with ColumnCount - 1, so a full-width request of ColumnCount
-        // columns takes the per-row path below rather than this one.
-        bool allColumns = column == 0 && columnCount == model.ColumnCount - 1;
+        // A request covering every model column takes the full-width path; narrower requests take
+        // the per-row path below.
+        bool allColumns = column == 0 && columnCount == model.ColumnCount;
         int rowHeight = 0;
 
         if (allColumns)

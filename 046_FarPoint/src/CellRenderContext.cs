@@ -656,6 +656,8 @@ internal class CellRenderContext
             return;
 
         int previousCount = 0;
+        int skipFirst = 0;
+        int skipLast = -1;
         if (previousRows != null && (previousCount = previousRows.Count) > 0)
         {
             int previousFirst = previousRows[0].Origin;
@@ -676,9 +678,14 @@ internal class CellRenderContext
                             cache.SegmentLayouts.SetSpans(r, columnEntries);
                     }
                 }
-                // Only one side of the overlap is rescanned; if the new rows extend past the old
-                // range on both sides, the far side is left unscanned.
-                if (overlapFirst > firstRow)
+                // Only the rows outside the overlap are rescanned; if the new rows extend past the
+                // old range on both sides, the overlap is skipped during the scan.
+                if (overlapFirst > firstRow && overlapLast < lastRow)
+                {
+                    skipFirst = overlapFirst;
+                    skipLast = overlapLast;
+                }
+                else if (overlapFirst > firstRow)
                     lastRow = overlapFirst - 1;
                 else
                     firstRow = overlapLast + 1;
@@ -696,6 +703,11 @@ internal class CellRenderContext
             int modelRow = viewRow;
             while ((viewRow = NextNonEmptyRow(sheet, viewRow, ref modelRow, model, enumeration, lastRow)) > -1)
             {
+                if (viewRow >= skipFirst && viewRow <= skipLast)
+                {
+                    viewRow = skipLast;
+                    continue;
+                }
                 rowHeight = FindRowHeight(rows, viewRow, 0, segmentCount - 1);
                 if (ScanRow(graphics, sheet, cache, -1, viewRow, modelRow, enumeration, model, rowHeight, zoom, lastColumn, forPrint, true, scope, rightToLeft))
                 {

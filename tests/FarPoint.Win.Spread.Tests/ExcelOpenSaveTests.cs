@@ -132,4 +132,20 @@ public class ExcelOpenSaveTests
         Assert.Equal(FarPoint.Win.Spread.DrawingSpace.GradientStyle.RadialFromCenter, read.Style);
         Assert.Equal(2, read.Sections.Length);
     }
+
+    // A bottom-right shadow 4 across and 3 down is written into the shape's anchor at 36 degrees (the angle whose
+    // tangent is 3/4, whole degrees, in 60000ths), not at its complement 53.
+    [Fact]
+    public void ADiagonalShadowIsWrittenAtItsOwnAngle()
+    {
+        var sheet = new FarPoint.Win.Spread.SheetView();
+        var shape = new FarPoint.Win.Spread.DrawingSpace.RectangleShape();
+        shape.ShadowDirection = FarPoint.Win.Spread.DrawingSpace.ShadowDirection.BottomRight;
+        shape.ShadowOffsetX = 4;
+        shape.ShadowOffsetY = 3;
+        var type = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter");
+        var anchor = (FarPoint.Excel.EntityClassLibrary.DrawingML.CT_TwoCellAnchor)type.GetMethod("BuildShapeAnchor", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(Activator.CreateInstance(type, sheet), new object[] { sheet, shape, 1, new List<FarPoint.Excel.Blip>() });
+        Assert.Equal(36 * 60000, ((FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Shape2)anchor.Item).spPr.effectLst.outerShdw.dir);
+    }
 }

@@ -188,11 +188,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         // text is empty, taking the last one after GetCorrectFormula. With
                         // neither, the rule is null.
                         cfProgRules[j] = !string.IsNullOrEmpty(rule.text)
-                                           ? new TextConditionalFormattingRule(ToTextConditionOperator(rule.type), rule.text, false,
+                                           ? new TextConditionalFormattingRule(ToTextConditionOperator(cfType), rule.text, false,
                                                                                true)
                                            : (rule.formula != null && rule.formula.Length > 0
                                                   ? new TextConditionalFormattingRule(
-                                                        ToTextConditionOperator(rule.type), Helper.GetCorrectFormula(rule.formula[rule.formula.Length - 1]), true, true)
+                                                        ToTextConditionOperator(cfType), Helper.GetCorrectFormula(rule.formula[rule.formula.Length - 1]), true, true)
                                                   : null);
                         break;
                     case EntityClassLibrary.SpreadsheetML.ST_CfType.containsBlanks:

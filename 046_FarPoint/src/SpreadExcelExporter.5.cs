@@ -361,8 +361,8 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 		ExternSheetIndexes.Add(ixti);
 		if (spreadControl != null)
 		{
-			// -2, -1 and an iSupBook of -1 all map to no data model. An ixti at or beyond the
-			// sheet count adds no entry, so later indexes shift.
+			// -2, -1, an iSupBook of -1 and an ixti at or beyond the sheet count all map to no
+			// data model.
 			if (ixti == -2)
 			{
 				ExternSheetRanges.Add(null);
@@ -374,6 +374,10 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 			else if (ixti < spreadControl.Sheets.Count)
 			{
 				ExternSheetRanges.Add(spreadControl.Sheets[ixti].DataModel);
+			}
+			else
+			{
+				ExternSheetRanges.Add(null);
 			}
 		}
 		else if (activeSheet != null)
@@ -857,8 +861,7 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 	{
 		if (this.spreadControl != null)
 		{
-			// This indexes Sheets by nSheetId directly, without MapSheetIndex.
-			this.spreadControl.Sheets[nSheetId].ZoomFactor = zoom;
+			this.spreadControl.Sheets[this.MapSheetIndex(nSheetId)].ZoomFactor = zoom;
 		}
 		else
 		{
@@ -892,8 +895,8 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 		}
 		colFirst = -1;
 		colLast = -1;
-		// The filter range is the first contiguous run of columns that allow autofiltering. If the
-		// run reaches the last column, colLast stays -1 and the method returns false.
+		// The filter range is the first contiguous run of columns that allow autofiltering. A run
+		// that reaches the last column ends at the last column.
 		for (int column = 0; column < sheet.Columns.Count; column++)
 		{
 			if (sheet.Columns[column].AllowAutoFilter && colFirst < 0)
@@ -905,6 +908,10 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 				colLast = column - 1;
 				break;
 			}
+		}
+		if (colFirst >= 0 && colLast < 0)
+		{
+			colLast = sheet.Columns.Count - 1;
 		}
 		if (colFirst < 0 || colLast < 0)
 		{

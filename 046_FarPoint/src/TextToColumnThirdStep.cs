@@ -175,7 +175,7 @@ internal class TextToColumnThirdStep : UserControl
 
     private void SetGroupDataFormat(int columnIndex)
     {
-        if (this._columnDataTypes.Length == 0) return;
+        if (this._columnDataTypes.Length == 0 || columnIndex < 1) return;
         // A column past the last data column has no stored type, so the radios fall back to
         // General without touching the array or the highlight.
         if (this._columnDataTypes.Length < columnIndex)
@@ -187,7 +187,7 @@ internal class TextToColumnThirdStep : UserControl
         // _columnDataTypes.
         this._updating = true;
         // Sheet column N maps to slot N-1. Sheet column 0 is the 1-pixel gutter, so a click there
-        // gives index -1 and throws.
+        // is ignored above.
         switch (this._columnDataTypes[columnIndex - 1])
         {
             case ColumnDataType.General:

@@ -398,11 +398,11 @@ static class SheetSerializer
                         if (isArray)
                         {
                             // As in the XML path, an array formula is stored once, at the top-left
-                            // cell of its range, as an R1C1 FormulaEntry.
+                            // cell of its range, as an A1 FormulaEntry (the text is asked for in A1).
                             if (wde.RowIndex == arrayRange.Row && wde.ColumnIndex == arrayRange.Column)
                             {
                                 formulas[wde.RowIndex, wde.ColumnIndex] =
-                                    new DefaultSheetDataModel.FormulaEntry(formula, FarPoint.Win.Spread.Model.ReferenceStyle.R1C1,
+                                    new DefaultSheetDataModel.FormulaEntry(formula, FarPoint.Win.Spread.Model.ReferenceStyle.A1,
                                     isArray, arrayRange);
                             }
                         }

@@ -472,8 +472,8 @@ namespace FarPoint.Win.Spread.CellType
             if (o != null)
             {
                 // Validity compares the length of the displayed plain text, not the length of the
-                // rich text markup, with maxLen.
-                if (Format(o).Length > maxLen)
+                // rich text markup, with maxLen. A maxLen of 0 sets no limit, as in Parse.
+                if (maxLen > 0 && Format(o).Length > maxLen)
                     return false;
             }
 

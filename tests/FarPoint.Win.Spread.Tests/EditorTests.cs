@@ -104,4 +104,20 @@ public class EditorTests
         Assert.Equal("Pick", picker.Caption);
         Assert.Equal(33, picker.BoxWidth);
     }
+
+    // Opening the editor of a bar code cell measured in millimetres leaves the cell's own sizes as they were.
+    [Fact]
+    public void BarCodeEditorLeavesTheCellsSizes()
+    {
+        BarCodeCellType barCode = new BarCodeCellType();
+        barCode.Unit = FarPoint.Win.Spread.CellType.BarCode.Unit.Millimeter;
+        barCode.BarSize = new FarPoint.Win.Spread.CellType.BarCode.BarSize("20", "10");
+        barCode.ModuleSize = new FarPoint.Win.Spread.CellType.BarCode.ModuleSize("1", "2");
+        string barSize = barCode.BarSize.ToString(), moduleSize = barCode.ModuleSize.ToString();
+        using (Control editor = barCode.GetEditorControl(new Appearance(), 1f))
+        {
+            Assert.Equal(barSize, barCode.BarSize.ToString());
+            Assert.Equal(moduleSize, barCode.ModuleSize.ToString());
+        }
+    }
 }

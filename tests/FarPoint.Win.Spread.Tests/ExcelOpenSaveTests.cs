@@ -148,4 +148,24 @@ public class ExcelOpenSaveTests
             .Invoke(Activator.CreateInstance(type, sheet), new object[] { sheet, shape, 1, new List<FarPoint.Excel.Blip>() });
         Assert.Equal(36 * 60000, ((FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Shape2)anchor.Item).spPr.effectLst.outerShdw.dir);
     }
+
+    // A sheet whose auto-filter columns run to its last column hands that filter to the Excel writer.
+    [Fact]
+    public void AnAutoFilterReachingTheLastColumnIsExported()
+    {
+        var sheet = new FarPoint.Win.Spread.SheetView();
+        sheet.RowCount = 3;
+        sheet.ColumnCount = 3;
+        sheet.SetText(0, 0, "Name");
+        sheet.SetText(1, 0, "apple");
+        sheet.SetText(2, 0, "pear");
+        for (int c = 1; c < 3; c++)
+            sheet.Columns[c].AllowAutoFilter = true;
+        var type = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter");
+        var exporter = Activator.CreateInstance(type, sheet);
+        var args = new object[] { (short)0, 0, 0, 0, 0, null, null };
+        Assert.True((bool)type.GetMethod("ExcelGetAutoFilter").Invoke(exporter, args));
+        Assert.Equal(1, (int)args[1]);
+        Assert.Equal(2, (int)args[2]);
+    }
 }

@@ -381,8 +381,8 @@ internal class ThreadedCommentInput : UserControl
             int startOffset = 6;
             int startPos = 7;
 
-            // This using block disposes the Graphics owned by PaintEventArgs.
-            using (var graphic = e.Graphics)
+            // e.Graphics belongs to the framework and is not disposed here.
+            var graphic = e.Graphics;
             {
                 using (var solidColorBrush = new SolidBrush(Color.FromArgb(138, 136, 134)))
                 {
@@ -648,7 +648,7 @@ internal class ThreadedCommentInput : UserControl
         int offset = 1;
 
 
-        using (var graphic = e.Graphics)
+        var graphic = e.Graphics;
         {
             // The border colour follows priority: the red confirmation colour first, then the
             // darker expanded colour, then the default grey.

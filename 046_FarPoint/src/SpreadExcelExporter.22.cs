@@ -298,7 +298,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     for (int n = 0; n < extCount; n++)
                     {
                         XmlElement any = spExtensions[n].Any;
-                        if ((any.Name == "PSShape") && (any.NamespaceURI == "http://schemas.grapecity.com/office/spreadsheet/2018/main"))
+                        if ((any != null) && (any.Name == "PSShape") && (any.NamespaceURI == "http://schemas.grapecity.com/office/spreadsheet/2018/main"))
                         {
                             psShapeElement = any;
                             break;

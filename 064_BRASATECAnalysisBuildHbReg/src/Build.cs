@@ -32,11 +32,11 @@ namespace BRASATEC.Analysis.Build.HbReg
             IVariableInfo varinfo,
             IBuildModelInfoProvider model)
         {
-            // The catch only rethrows, so any exception leaves the data file opened below without
-            // a caller to close it.
+            // An exception disposes the Build before it is passed on, so the data file opened
+            // below is closed.
+            var build = new Build();
             try
             {
-                var build = new Build();
 
                 // data file file
                 build.Data = data.OpenDataFile();
@@ -139,6 +139,7 @@ namespace BRASATEC.Analysis.Build.HbReg
             }
             catch (Exception)
             {
+                build.Dispose();
                 throw;
             }
         }

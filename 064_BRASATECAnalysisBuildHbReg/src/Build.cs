@@ -482,9 +482,8 @@ namespace BRASATEC.Analysis.Build.HbReg
                     int iVariable = -1;
                     AttributeCodingMethod eCoding = AttributeCodingMethod.PartWorth;
                     model.GetVariableSpec(i, ref iVariable, ref eCoding);
-                    // This list keeps specs whose variable is -1, but the group list skips them;
-                    // positions stay aligned only when no such spec has a non-Zero coding.
-                    if (eCoding != AttributeCodingMethod.None)
+                    // Like the group list, this list skips specs whose variable is -1.
+                    if (iVariable != -1 && eCoding != AttributeCodingMethod.None)
                     {
                         listVariable.Add(model.GetVariableSpecID(i));
                     }

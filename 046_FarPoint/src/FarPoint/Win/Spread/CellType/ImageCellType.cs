@@ -254,7 +254,10 @@ namespace FarPoint.Win.Spread.CellType
                 byte[] buffer = value as byte[];
                 if (buffer != null)
                 {
-                    return GetImage(buffer) != null;
+                    using (Image image = GetImage(buffer))
+                    {
+                        return image != null;
+                    }
                 }
                 return false;
             }

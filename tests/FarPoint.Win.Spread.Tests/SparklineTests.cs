@@ -127,4 +127,23 @@ public class SparklineTests
         // The sparkline copied from stays where it was.
         Assert.Equal(new[] { 0.0, 1, 2, 3 }, Model(sheet, 0, 5).DataRange.Values);
     }
+
+    [Fact]
+    public void AContainerWithoutASheetRemovesAndClearsItsGroups()
+    {
+        // A sheet's container loaded on its own (deserialized) has no sheet.
+        var sheet = NewSheet();
+        sheet.AddSparkline(new[] { new SheetCellRange(sheet, 0, 0, 1, 4) }, new[] { new CellRange(0, 5, 1, 1) }, SparklineType.Line, new ExcelSparklineSetting());
+        sheet.AddSparkline(new[] { new SheetCellRange(sheet, 1, 0, 1, 4) }, new[] { new CellRange(1, 5, 1, 1) }, SparklineType.Column, new ExcelSparklineSetting());
+        var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+        var stream = new System.IO.MemoryStream();
+        formatter.Serialize(stream, sheet.SparklineContainer);
+        stream.Position = 0;
+        var container = (DefaultSparklineContainer)formatter.Deserialize(stream);
+        Assert.Equal(2, container.Count);
+        Assert.True(container.Remove(container[0]));
+        Assert.Equal(1, container.Count);
+        container.Clear();
+        Assert.Equal(0, container.Count);
+    }
 }

@@ -82,5 +82,21 @@ namespace BRASATEC.Analysis.Tests
                 }
             }
         }
+
+        [Fact]
+        public void ConstraintsSkipASpecWithoutAVariable()
+        {
+            using (var study = new ChoiceStudy())
+            {
+                // spec0 has no variable and adds no columns: ASC (1), Price (2), then Brand at column 3.
+                var model = new ModelSpec((-1, AttributeCodingMethod.PartWorth), (ChoiceStudy.Price, AttributeCodingMethod.PartWorth), (ChoiceStudy.Brand, AttributeCodingMethod.Linear));
+                var constraints = new BRASATEC.Desktop.Data.Mbc.Core.ConstraintInfo { Enabled = true };
+                constraints.AddConstraint(new BRASATEC.Desktop.Data.Mbc.Core.LinearZeroConstraint { Variable = "spec2", Comparator = BRASATEC.Desktop.Data.Mbc.Core.ConstraintComparator.GreaterThan });
+
+                var list = MbcBuild.CreateConstraintList(study.Variables, model, constraints);
+
+                Assert.Equal(new[] { 3, int.MaxValue }, Assert.Single(list));
+            }
+        }
     }
 }

@@ -77,12 +77,16 @@ internal sealed class UndoCommandManager : CommandManager
     #region public
 
     /// <summary>
-    /// requestWorkbook is cast straight to SpreadWorkbookImpl; the default of null, or any other
-    /// type, fails here. is_no_suspend_unlock is not used.
+    /// Commands for a SpreadWorkbookImpl with a control go through the control's undo manager; the
+    /// default of null, or any other workbook, is handled by the base manager.
     /// </summary>
     public override CommandResult Execute(Command command, IWorkbook requestWorkbook = null, bool is_no_suspend_unlock = true)
     {
-        var wrapper = (SpreadWorkbookImpl) requestWorkbook;
+        var wrapper = requestWorkbook as SpreadWorkbookImpl;
+        if (wrapper == null || wrapper.spreadControl == null)
+        {
+            return base.Execute(command, requestWorkbook, is_no_suspend_unlock);
+        }
         return wrapper.spreadControl.UndoManager.Execute(command);
     }
 

@@ -540,6 +540,8 @@ internal class ThreadedCommentPanel : UserControl
 
     private void UnlockForReopened()
     {
+        headerView.IsActive = true;
+        rootView.IsActive = true;
         PrepareReopen();
         SetLocked(false);
         input.Show();

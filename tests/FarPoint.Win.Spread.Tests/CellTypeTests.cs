@@ -70,6 +70,17 @@ public class CellTypeTests
         Assert.Equal("1011001111001011101101111110101110111010011110011010011111011001101111", modules(10));
     }
 
+    // A UPC-E code of number system 1: "1234567" stands for UPC-A 1 23456 00007, whose check digit counts the
+    // number system digit too (3 * (1+3+5+0+0+7) + (2+4+6+0+0) = 60, so 0). The editor shows the code with it.
+    [Fact]
+    public void UpcECheckDigitCountsTheNumberSystem()
+    {
+        var cell = new BarCodeCellType { Type = new UPC { Type = UPC.UPCType.UPC_E } };
+        var editor = cell.GetEditorControl(new FarPoint.Win.Spread.Appearance(), 1f);
+        cell.SetEditorValue("1234567");
+        Assert.Equal("12345670", editor.Text);
+    }
+
     [Fact]
     public void Code128KeepsAControlCharacterOfItsText()
     {

@@ -120,4 +120,20 @@ public class EditorTests
             Assert.Equal(moduleSize, barCode.ModuleSize.ToString());
         }
     }
+
+    // A color picker that takes any color keeps that setting through an XML save and load.
+    [Fact]
+    public void ColorPickerSavedToXmlKeepsAnyColor()
+    {
+        System.IO.StringWriter sw = new System.IO.StringWriter();
+        System.Xml.XmlTextWriter w = new System.Xml.XmlTextWriter(sw);
+        w.WriteStartElement("root");
+        new ColorPickerCellType { AnyColor = true }.Serialize(w);
+        w.WriteEndElement();
+        System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+        doc.LoadXml(sw.ToString());
+        ColorPickerCellType picker = new ColorPickerCellType();
+        picker.Deserialize(new System.Xml.XmlNodeReader(doc.DocumentElement));
+        Assert.True(picker.AnyColor);
+    }
 }

@@ -241,7 +241,6 @@ namespace FarPoint.Win.Spread
 				else
 				{
 					m_rangeList.Insert(startPos + 1, new LinearRange(end + 1, rangeEnd));
-					m_rangeList[startPos] = new LinearRange(m_rangeList[startPos].Start, index - 1);
 				}
 			}
 		}

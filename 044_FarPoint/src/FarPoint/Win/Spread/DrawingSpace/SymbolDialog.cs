@@ -76,6 +76,15 @@ namespace FarPoint.Win.Spread.DrawingSpace
         float _percent = 1.0f;
 
         /// <summary>
+        /// The side of a grid cell: 30 pixels at 96 DPI, scaled by the factor recorded in
+        /// ScaleControl. Column widths, row heights and the column count all use it.
+        /// </summary>
+        private int CellSize
+        {
+            get { return (int)(30f * _percent); }
+        }
+
+        /// <summary>
         /// Overrides for high DPI.
         /// </summary>
         protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
@@ -412,7 +421,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 column.ReadOnly = true;
                 // 30 pixels at 96 DPI; at 144 DPI, _percent is 1.5 and the column becomes 45
                 // pixels wide.
-                column.Width = (int)(30f * _percent);
+                column.Width = CellSize;
                 symbolDGV.Columns.Add(column);
             }
         }
@@ -522,7 +531,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 // Row height uses the same 30-pixel cell size as the columns, scaled by the DPI
                 // factor recorded in ScaleControl.
-                symbolDGV.Rows[i].Height = (int)(30f * _percent);
+                symbolDGV.Rows[i].Height = CellSize;
             }
         }
         /// <summary>
@@ -687,10 +696,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         private void SymbolDialog_SizeChanged(object sender, EventArgs e)
         {
-            // Recomputes how many 30-pixel columns fit, leaving 20 pixels for the vertical scroll
-            // bar; a 476-pixel grid gives (476-20)/30 = 15. The grid is rebuilt only when that
-            // count changes.
-            m_Columns = (symbolDGV.Width - 20) / (int)(30f * _percent);
+            // Recomputes how many columns of CellSize fit, leaving 20 pixels for the vertical
+            // scroll bar; at 96 DPI a 476-pixel grid gives (476-20)/30 = 15. The grid is rebuilt
+            // only when that count changes.
+            m_Columns = (symbolDGV.Width - 20) / CellSize;
             if (m_Columns != m_OldColumns)
             {
                 // Rebuilding clears and refills every cell, then reselects m_InitSymbol, which is

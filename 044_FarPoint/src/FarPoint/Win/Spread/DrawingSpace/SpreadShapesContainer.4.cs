@@ -1110,15 +1110,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     // add to the offset.
                     if ( hasChildRelations && Parent != null )
                     {
-                        for ( int row = previousTopRow; row < TopRow; row++ )
-                        {
-                            int childHeight = GetChildRowsHeight ( row );
-                            this.absoluteY += childHeight;
+                        int childHeight = GetChildRowsHeight ( previousTopRow, TopRow );
+                        this.absoluteY += childHeight;
 
-                            if ( transform )
-                            {
-                                this.accumulatedY += childHeight;
-                            }
+                        if ( transform )
+                        {
+                            this.accumulatedY += childHeight;
                         }
                     }
                 }
@@ -1140,15 +1137,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
                     if ( hasChildRelations && Parent != null )
                     {
-                        for ( int row = 0; row < TopRow; row++ )
-                        {
-                            int childHeight = GetChildRowsHeight ( row );
-                            this.absoluteY += childHeight;
+                        int childHeight = GetChildRowsHeight ( 0, TopRow );
+                        this.absoluteY += childHeight;
 
-                            if ( transform )
-                            {
-                                this.accumulatedY += childHeight;
-                            }
+                        if ( transform )
+                        {
+                            this.accumulatedY += childHeight;
                         }
                     }
                 }
@@ -1163,15 +1157,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
                     if ( hasChildRelations && Parent != null )
                     {
-                        for ( int row = TopRow; row < previousTopRow; row++ )
-                        {
-                            int childHeight = GetChildRowsHeight ( row );
-                            this.absoluteY -= childHeight;
+                        int childHeight = GetChildRowsHeight ( TopRow, previousTopRow );
+                        this.absoluteY -= childHeight;
 
-                            if ( transform )
-                            {
-                                this.accumulatedY -= childHeight;
-                            }
+                        if ( transform )
+                        {
+                            this.accumulatedY -= childHeight;
                         }
                     }
                 }
@@ -1264,6 +1255,21 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         height += activeView.MeasureViewWidth ( childView );
                     }
                 }
+            }
+
+            return height;
+        }
+
+        /// <summary>
+        /// The child view heights of the rows from firstRow up to, but not including, endRow.
+        /// </summary>
+        private int GetChildRowsHeight ( int firstRow, int endRow )
+        {
+            int height = 0;
+
+            for ( int row = firstRow; row < endRow; row++ )
+            {
+                height += GetChildRowsHeight ( row );
             }
 
             return height;

@@ -3149,15 +3149,15 @@ namespace FarPoint.Win.Spread.DrawingSpace
         /// <summary>
         /// Follows defined names until a non-name expression is reached, using the sheet's model
         /// scope first and then workbook names. A name that refers back to itself resolves to
-        /// null.
+        /// null; visitedNames holds the names already followed and starts null.
         /// </summary>
-        private Expression ResolveNameExpression(Expression expression, Hashtable customNames)
+        private Expression ResolveNameExpression(Expression expression, Hashtable visitedNames)
         {
             if (expression is NameExpression)
             {
                 Expression resolved = null;
                 NameExpression nameExpression = (NameExpression)expression;
-                if (!this.MarkNameVisited(ref customNames, this.ownerSheet.DataModel, nameExpression.Name))
+                if (!this.MarkNameVisited(ref visitedNames, this.ownerSheet.DataModel, nameExpression.Name))
                 {
                     return null;
                 }
@@ -3177,7 +3177,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 Expression resolved = null;
                 ExternalNameExpression externalName = (ExternalNameExpression)expression;
                 IEnhancedCustomNameSupport source = (IEnhancedCustomNameSupport)externalName.Source;
-                if (!this.MarkNameVisited(ref customNames, externalName.Source, externalName.Name))
+                if (!this.MarkNameVisited(ref visitedNames, externalName.Source, externalName.Name))
                 {
                     return null;
                 }
@@ -3190,7 +3190,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             }
             if ((expression is NameExpression) || (expression is ExternalNameExpression))
             {
-                return this.ResolveNameExpression(expression, customNames);
+                return this.ResolveNameExpression(expression, visitedNames);
             }
             return expression;
         }
@@ -3251,7 +3251,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     // From here on a failure counts as a bad formula rather than a parse error.
                     isInvalidFormula = true;
-                    expression = this.ResolveNameExpression(expression, allCustomNames);
+                    expression = this.ResolveNameExpression(expression, null);
                     if (expression is MultiRangeExpression)
                     {
                         expression = ExpressionResolver.ExpandMultiRange(0, 0, (MultiRangeExpression)expression, this.ownerSheet.DataModel);

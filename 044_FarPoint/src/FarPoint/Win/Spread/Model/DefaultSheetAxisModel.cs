@@ -620,7 +620,7 @@ namespace FarPoint.Win.Spread.Model
         {
             // A model-wide update, or any change to the default entry, invalidates the cached
             // visible count. Adds and removes shift it by the item count, which assumes the added
-            // or removed items are visible.
+            // or removed items are visible; an add leaves a stale (-1) count stale.
             if (type == SheetAxisModelEventType.ModelUpdated || index < 0)
             {
                 visibleCount = -1;

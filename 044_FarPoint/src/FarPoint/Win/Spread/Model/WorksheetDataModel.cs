@@ -130,8 +130,7 @@ namespace FarPoint.Win.Spread.Model
                 {
                     int dataSourceNext = this.NextNonEmptyDataSourceRow(row);
                     // Walks the data-source rows, skipping DBNull cells. The walk stops without a
-                    // match on an unmapped column, a row outside the view, or an exception, and
-                    // the exception case discards the candidate row.
+                    // match on an unmapped column, a row outside the view, or an exception.
                     while (dataSourceNext > -1)
                     {
                         int dataRow = this.GetDataRowFromModelRow(dataSourceNext);
@@ -156,7 +155,6 @@ namespace FarPoint.Win.Spread.Model
                         }
                         catch
                         {
-                            modelNext = -1;
                             break;
                         }
                     }

@@ -799,21 +799,18 @@ internal partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAd
                 {
                     // A model name with neither an expression nor a value is skipped, so every
                     // list gets one entry per stored name and the indexes stay matched.
-                    if (!((modelExpressionValues != null) && (modelExpressionValues.Length > j) && (modelExpressionValues[j] != null))
-                        && !((modelNameValues != null) && (modelNameValues.Length > j) && (modelNameValues[j] != null)))
+                    object refersR1C1;
+                    if ((modelExpressionValues != null) && (modelExpressionValues.Length > j) && (modelExpressionValues[j] != null))
+                        refersR1C1 = modelExpressionValues[j];
+                    else if ((modelNameValues != null) && (modelNameValues.Length > j) && (modelNameValues[j] != null))
+                        refersR1C1 = modelNameValues[j];
+                    else
                         continue;
                     customNameList.Add(modelNameKeys[j]);
                     commentList.Add(string.Empty);
                     scopeList.Add(WS_NAME);
 
-                    if ((modelExpressionValues != null) && (modelExpressionValues.Length > j) && (modelExpressionValues[j] != null))
-                    {
-                        refersR1C1List.Add(modelExpressionValues[j]);
-                    }
-                    else if ((modelNameValues != null) && (modelNameValues.Length > j) && (modelNameValues[j] != null))
-                    {
-                        refersR1C1List.Add((string)modelNameValues[j]);
-                    }
+                    refersR1C1List.Add((string)refersR1C1);
                 }
             }
 
@@ -821,8 +818,12 @@ internal partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAd
             {
                 for (int j = 0; j < customNameKeys.Length; j++)
                 {
-                    if (!((aliasNames != null) && (aliasNames.Length > j) && (aliasNames[j] != null))
-                        && !((this.customNameValues != null) && (this.customNameValues.Length > j) && (this.customNameValues[j] != null)))
+                    object refersR1C1;
+                    if ((aliasNames != null) && (aliasNames.Length > j) && (aliasNames[j] != null))
+                        refersR1C1 = aliasNames[j];
+                    else if ((this.customNameValues != null) && (this.customNameValues.Length > j) && (this.customNameValues[j] != null))
+                        refersR1C1 = this.customNameValues[j];
+                    else
                         continue;
                     customNameList.Add(customNameKeys[j]);
                     commentList.Add(customNameComments[j]);
@@ -834,14 +835,7 @@ internal partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAd
                     else
                         scopeList.Add(string.Empty);
 
-                    if ((aliasNames != null) && (aliasNames.Length > j) && (aliasNames[j] != null))
-                    {
-                        refersR1C1List.Add(aliasNames[j]);
-                    }
-                    else if ((this.customNameValues != null) && (this.customNameValues.Length > j) && (this.customNameValues[j] != null))
-                    {
-                        refersR1C1List.Add((string)this.customNameValues[j]);
-                    }
+                    refersR1C1List.Add((string)refersR1C1);
                 }
             }
         }

@@ -673,17 +673,25 @@ namespace FarPoint.Win.Spread {
             UpdateApplyButton();
         }
         /// <summary>
+        /// The saved skin named by the saved list's selection, or null. The selection must be set.
+        /// The search does not stop at the first hit, so the last entry with that name wins.
+        /// </summary>
+        private SheetSkin GetSelectedSavedSkin() {
+            SheetSkin skin = null;
+            for (int index = DefaultSkins.Count; (index < skins.Length); index++) {
+                if (skins[index].Name.Equals(savedList.Items[savedList.SelectedIndex])) {
+                    skin = skins[index];
+                }
+            }
+            return skin;
+        }
+        /// <summary>
         /// Looks the skin up by name without stopping at the first hit, so the last entry with that
         /// name wins. The editor keeps the skin's own name, so saving it overwrites the same file.
         /// </summary>
         private void OnSavedSelectedIndexChanged(object sender, System.EventArgs e) {
             if ((savedList.SelectedIndex > -1)) {
-                SheetSkin skin = null;
-                for (int index = DefaultSkins.Count; (index < skins.Length); index++) {
-                    if (skins[index].Name.Equals(savedList.Items[savedList.SelectedIndex])) {
-                        skin = skins[index];
-                    }
-                }
+                SheetSkin skin = GetSelectedSavedSkin();
                 if ((skin == null)) {
                     return;
                 }
@@ -745,11 +753,7 @@ namespace FarPoint.Win.Spread {
                 }
                 else {
                     if (((tabControl.SelectedIndex == 1) && (savedList.SelectedIndex >= 0))) {
-                        for (int index = DefaultSkins.Count; (index < skins.Length); index++) {
-                            if (skins[index].Name.Equals(savedList.Items[savedList.SelectedIndex])) {
-                                selectedSkin = skins[index];
-                            }
-                        }
+                        selectedSkin = GetSelectedSavedSkin();
                     }
                     else {
                         if ((tabControl.SelectedIndex == 2)) {

@@ -59,6 +59,19 @@ namespace FarPoint.Win.Spread.Model
         #region Internal Method
 
         /// <summary>
+        /// Every merge in the storage. Find fills a reusable buffer that can be longer than the
+        /// number of hits, so the array is trimmed to that number.
+        /// </summary>
+        private static Reference[] FindAllMerges(MergedCellStorage storage)
+        {
+            Reference[] spans = null;
+            int count = 0;
+            storage.Find(0, 0, int.MaxValue, int.MaxValue, ref spans, out count);
+            Array.Resize(ref spans, count);
+            return spans;
+        }
+
+        /// <summary>
         /// Clears every merge on the target sheet and then copies in every merge from this model's
         /// current source: its own storage if it has one, otherwise the attached sheet. Nothing is
         /// copied when neither is set.
@@ -70,11 +83,9 @@ namespace FarPoint.Win.Spread.Model
 
             //migrate from source
             Reference[] spans = null;
-            int count = 0;
             if (MergedStorage != null)
             {
-                MergedStorage.Find(0, 0, int.MaxValue, int.MaxValue, ref spans, out count);
-                Array.Resize(ref spans, count);
+                spans = FindAllMerges(MergedStorage);
             }
             else if (OwnerSheet != null)
             {
@@ -130,10 +141,7 @@ namespace FarPoint.Win.Spread.Model
                 }
                 else
                 {
-                    Reference[] spans = null;
-                    int count = 0;
-                    defaultSpanModel.MergedStorage.Find(0, 0, int.MaxValue, int.MaxValue, ref spans, out count);
-                    Array.Resize(ref spans, count);
+                    Reference[] spans = FindAllMerges(defaultSpanModel.MergedStorage);
                     this.MergedStorage = new MergedCellStorage(0);
                     if ((spans != null) && (spans.Length != 0))
                     {
@@ -282,11 +290,8 @@ namespace FarPoint.Win.Spread.Model
             Reference[] spans = null;
             if (OwnerSheet == null)
             {
-                int count = 0;
-                MergedStorage.Find(0, 0, int.MaxValue, int.MaxValue, ref spans, out count);
-                // Find fills a reusable buffer that can be longer than the number of hits.
-                // Trimming it to count keeps unused slots out of the serialized array.
-                Array.Resize(ref spans, count);
+                // Trimmed to the hits, so unused slots stay out of the serialized array.
+                spans = FindAllMerges(MergedStorage);
             }
             else
             {

@@ -427,12 +427,14 @@ namespace FarPoint.Win.Spread.Model
             {
                 ((GrapeCity.Spreadsheet.Worksheet)sheet).View.GetActiveCell(out var activeRow, out var activeColumn);
                 var clearedAll = false;
-                // A single overlapped selection is cleared entirely instead of being split; a
-                // count of -1 keeps the end index at -1.
+                // A count of -1 keeps the end index at -1.
+                var lastRow = (rowCount == -1) ? -1 : (row + rowCount - 1);
+                var lastColumn = (columnCount == -1) ? -1 : (column + columnCount - 1);
+                // A single overlapped selection is cleared entirely instead of being split.
                 if (Count == 1)
                 {
                     var reference = ((GrapeCity.Spreadsheet.Worksheet)sheet).View.GetSelection(0);
-                    if (reference.IsOverlapped(row, column, (rowCount == -1) ? -1 : (row + rowCount - 1), (columnCount == -1) ? -1 : (column + columnCount - 1)))
+                    if (reference.IsOverlapped(row, column, lastRow, lastColumn))
                     {
                         ((GrapeCity.Spreadsheet.Worksheet)sheet).View.ClearSelections(false);
                         flag = true;
@@ -441,7 +443,7 @@ namespace FarPoint.Win.Spread.Model
                 }
                 if (!clearedAll)
                 {
-                    flag = ((GrapeCity.Spreadsheet.Worksheet)sheet).View.Deselect(activeRow, activeColumn, row, column, (rowCount == -1) ? -1 : (row + rowCount - 1), (columnCount == -1) ? -1 : (column + columnCount - 1), false);
+                    flag = ((GrapeCity.Spreadsheet.Worksheet)sheet).View.Deselect(activeRow, activeColumn, row, column, lastRow, lastColumn, false);
                 }
                 if (flag)
                 {

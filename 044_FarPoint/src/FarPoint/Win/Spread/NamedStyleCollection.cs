@@ -660,21 +660,18 @@ namespace FarPoint.Win.Spread
                         if (!string.IsNullOrEmpty(value.Name))
                         {
                             pos = IndexOfName(value.Name);
-                            if (pos != index)
+                            // If a similar name is found at another position...
+                            if (pos != index && pos != -1)
                             {
                                 // Removing a same-named style at another position shifts later
                                 // entries, so a replacement at the last position is refused rather
                                 // than indexing past the shrunk list.
-                                if (pos != -1 && index >= this.Count - 1)
+                                if (index >= this.Count - 1)
                                 {
                                     throw new IndexOutOfRangeException();
                                 }
 
-                                // If a similar name is found...
-                                if (pos != -1)
-                                {
-                                    RemoveAt(pos);
-                                }
+                                RemoveAt(pos);
                             }
                         }
                         existingStyle = (NamedStyle)list[index];

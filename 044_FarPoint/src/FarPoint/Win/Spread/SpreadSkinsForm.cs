@@ -984,19 +984,28 @@ namespace FarPoint.Win.Spread
             lastTabIndex = tabControl.SelectedIndex;
             UpdateApplyButton();
         }
+        /// <summary>
+        /// Finds the saved skin named by the selected item of the saved list; the caller checks that
+        /// an item is selected. Returns null when none matches, and the last match when names repeat.
+        /// </summary>
+        private SpreadSkin FindSelectedSavedSkin()
+        {
+            SpreadSkin selected = null;
+            // Match by name, because the sorted list box order need not match skins order.
+            for (int i = DefaultSpreadSkins.Count; i < skins.Length; i++)
+            {
+                if (skins[i].Name.Equals(listBoxSaved.Items[listBoxSaved.SelectedIndex]))
+                {
+                    selected = skins[i];
+                }
+            }
+            return selected;
+        }
         private void ListBoxSaved_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (listBoxSaved.SelectedIndex > -1)
             {
-                SpreadSkin selected = null;
-                // Match by name, because the sorted list box order need not match skins order.
-                for (int i = DefaultSpreadSkins.Count; i < skins.Length; i++)
-                {
-                    if (skins[i].Name.Equals(listBoxSaved.Items[listBoxSaved.SelectedIndex]))
-                    {
-                        selected = skins[i];
-                    }
-                }
+                SpreadSkin selected = FindSelectedSavedSkin();
 
                 if (selected == null)
                 {
@@ -1078,13 +1087,7 @@ namespace FarPoint.Win.Spread
             else if (tabControl.SelectedIndex == 1 && listBoxSaved.SelectedIndex >= 0)
             {
                 // Saved lookup here is by name, as in the other handlers, because the list is sorted.
-                for (int i = DefaultSpreadSkins.Count; i < skins.Length; i++)
-                {
-                    if (skins[i].Name.Equals(listBoxSaved.Items[listBoxSaved.SelectedIndex]))
-                    {
-                        selected = skins[i];
-                    }
-                }
+                selected = FindSelectedSavedSkin();
             }
             else if (tabControl.SelectedIndex == 2)
             {

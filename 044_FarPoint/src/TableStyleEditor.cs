@@ -607,11 +607,8 @@ internal class TableStyleEditor : Form
 		Dictionary<TableStyleElementType, Tuple<StyleFormat, int>> dictionary = new Dictionary<TableStyleElementType, Tuple<StyleFormat, int>>();
 		if (this.PivotTable == null)
 		{
-			StyleFormat x = StyleFormat.Empty;
-			GradientFillEffect y = GradientFillEffect.Empty;
-			// x, y and num are reset for each element, so an element whose Formatting is null is
+			// x, y and num are declared for each element, so an element whose Formatting is null is
 			// stored as Empty with stripe size 1.
-			int num = 1;
 			foreach (object obj in Enum.GetValues(typeof(TableStyleElementType)))
 			{
 				TableStyleElementType tableStyleElementType = (TableStyleElementType)obj;
@@ -619,9 +616,9 @@ internal class TableStyleEditor : Form
 				// LastTotalCell. Pivot-only types after that point are skipped here.
 				if (tableStyleElementType <= TableStyleElementType.LastTotalCell)
 				{
-					x = StyleFormat.Empty;
-					y = GradientFillEffect.Empty;
-					num = 1;
+					StyleFormat x = StyleFormat.Empty;
+					GradientFillEffect y = GradientFillEffect.Empty;
+					int num = 1;
 					if (sts != null)
 					{
 						DifferentialFormat formatting = sts[tableStyleElementType].Formatting;
@@ -668,17 +665,14 @@ internal class TableStyleEditor : Form
 				TableStyleElementType.LastColumn,
 				TableStyleElementType.TotalRow
 			};
-			// This branch resets the values for each element, in the same way as the table
+			// This branch declares the values for each element, in the same way as the table
 			// branch above.
-			StyleFormat x2 = StyleFormat.Empty;
-			GradientFillEffect y2 = GradientFillEffect.Empty;
-			int num2 = 1;
 			for (int i = 0; i < array.Length; i++)
 			{
 				TableStyleElementType tableStyleElementType2 = array[i];
-				x2 = StyleFormat.Empty;
-				y2 = GradientFillEffect.Empty;
-				num2 = 1;
+				StyleFormat x2 = StyleFormat.Empty;
+				GradientFillEffect y2 = GradientFillEffect.Empty;
+				int num2 = 1;
 				if (sts != null)
 				{
 					DifferentialFormat formatting2 = sts[tableStyleElementType2].Formatting;

@@ -770,11 +770,12 @@ internal partial class SpreadExcelBridge
                             int beyondFontColor, string formula1, string formula2)
     {
         FarPoint.Win.Spread.StyleInfo si = null;
-        // Only colors, border and font are copied into resultStyle.
-        FarPoint.Win.Spread.StyleInfo resultStyle = new FarPoint.Win.Spread.StyleInfo();
+        // Only colors, border and font are copied into resultStyle. Without an xf it stays null.
+        FarPoint.Win.Spread.StyleInfo resultStyle = null;
         if (xf != null)
         {
             si = ToStyleInfo(xf);
+            resultStyle = new FarPoint.Win.Spread.StyleInfo();
             resultStyle.BackColor = si.BackColor;
             resultStyle.ForeColor = si.ForeColor;
             resultStyle.Border = si.Border;
@@ -784,7 +785,7 @@ internal partial class SpreadExcelBridge
         bool fRefExpression2003 = ((openFlags & ImportTypes.RefExpression2003) == ImportTypes.RefExpression2003);
         bool fRefExpressionXP = ((openFlags & ImportTypes.RefExpressionXP) == ImportTypes.RefExpressionXP);
 
-        return SheetWriter.ApplyConditionalFormats(GetSheet(iSheetIndex), minColumn, maxRow, maxColumn, minRow, bOperation, (xf != null ? resultStyle : null), beyond97, fontStyle, beyondFontColor,
+        return SheetWriter.ApplyConditionalFormats(GetSheet(iSheetIndex), minColumn, maxRow, maxColumn, minRow, bOperation, resultStyle, beyond97, fontStyle, beyondFontColor,
              formula1, formula2, fRefExpression2003, fRefExpressionXP);
     }
     #endregion JalneFenRead Members

@@ -159,12 +159,7 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
             this.generatedStyleNames.Clear();
             if (this.sheetView != null)
             {
-                foreach (SpreadView spreadView in this.sheetView.SpreadViews)
-                {
-                    spreadView.Owner.ResumeLayout();
-                }
-                if (processUIManager != null)
-                    processUIManager.ResumeProcessUIManager();
+                this.ResumeSheetViewLayout(processUIManager);
                 sheetLayoutSuspended = false;
                 this.sheetView.UpdateNotes(-1, -1);
             }
@@ -268,12 +263,7 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
             SheetFlags.Clear();
             if (sheetLayoutSuspended)
             {
-                foreach (SpreadView spreadView in this.sheetView.SpreadViews)
-                {
-                    spreadView.Owner.ResumeLayout();
-                }
-                if (processUIManager != null)
-                    processUIManager.ResumeProcessUIManager();
+                this.ResumeSheetViewLayout(processUIManager);
             }
 
             if (this.spreadControl != null)
@@ -309,6 +299,20 @@ internal partial class SpreadExcelBridge : FarPoint.Excel.JalneFenRead, FarPoint
             this.spreadControl.Sheets[this.mappedSheetIndex].DefaultStyleName = this.defaultStyleName;
         }
         return r;
+    }
+
+    /// <summary>
+    /// Undoes the lone sheet's suspension in OpenFile: the owner of every view resumes layout, then
+    /// the UI manager resumes.
+    /// </summary>
+    private void ResumeSheetViewLayout(FarPoint.Win.Spread.SpreadWinUIManager processUIManager)
+    {
+        foreach (SpreadView spreadView in this.sheetView.SpreadViews)
+        {
+            spreadView.Owner.ResumeLayout();
+        }
+        if (processUIManager != null)
+            processUIManager.ResumeProcessUIManager();
     }
 
     /// <summary>

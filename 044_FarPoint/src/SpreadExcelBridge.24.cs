@@ -205,12 +205,14 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
 				return 0;
 		}
 
-		// Y of zero gives a division by zero, which Atan takes to plus or minus 90 degrees, not an
-		// exception. The cast truncates toward zero, so 44.9 becomes 44.
+		// A divisor of zero gives a division by zero, which Atan takes to plus or minus 90 degrees,
+		// not an exception. The cast truncates toward zero, so 44.9 becomes 44. Directions 1 and 3
+		// measure from the horizontal, 2 and 4 from the vertical.
 		int tempangle = (int)(Math.Atan(X / Y) * 180 / Math.PI);
+		int horizontalAngle = (int)(Math.Atan(Y / X) * 180 / Math.PI);
 		if (direction == 1)
 		{
-			return (int)(Math.Atan(Y / X) * 180 / Math.PI);
+			return horizontalAngle;
 		}
 		else if (direction == 2)
 		{
@@ -218,7 +220,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
 		}
 		else if (direction == 3)
 		{
-			return (int)(Math.Atan(Y / X) * 180 / Math.PI) + 180;
+			return horizontalAngle + 180;
 		}
 		else if (direction == 4)
 		{

@@ -285,7 +285,6 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 
 		if (isRowFilterLbyte)
 		{
-			if (unfilteredRows == null) unfilteredRows = new int[0];
 			Array.Sort(unfilteredRows);
 			List<int> frozenBottomRows = new List<int>();
 			int i, count, j, countTrailing;

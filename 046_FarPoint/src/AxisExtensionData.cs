@@ -121,8 +121,7 @@ internal class AxisExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinAxisExtend
         this.tag = (object)null;
         this.sortIndicator = FarPoint.Win.Spread.Model.SortIndicator.None;
         this.hasResizable = false;
-        this.pageBreak = false;
-        this.hasPageBreak = false;
+        ResetPageBreak();
         this.hasMergePolicy = false;
         this.hasSortIndicator = false;
         this.autoFilterIndex = -1;

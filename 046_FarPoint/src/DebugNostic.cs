@@ -172,11 +172,12 @@ static class TraceLogger
         TraceLevel traceLevel;
         // The first lookup of a name creates a TraceSwitch, which reads its level from
         // configuration, and caches that level. Later lookups skip configuration.
-        if (!s_vtraceList.TryGetValue(headStr.ToLower(), out traceLevel))
+        string key = headStr.ToLower();
+        if (!s_vtraceList.TryGetValue(key, out traceLevel))
         {
             TraceSwitch traceSwitch = new TraceSwitch(headStr, "");
             traceLevel = traceSwitch.Level;
-            s_vtraceList[headStr.ToLower()] = traceLevel;
+            s_vtraceList[key] = traceLevel;
         }
         return traceLevel;
     }

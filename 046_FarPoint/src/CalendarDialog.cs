@@ -165,22 +165,7 @@ internal class CalendarDialog : Form, ISubEditor
 		todayButton.Click += OnTodayClick;
 		cancelButton.KeyUp += OnCancelKeyUp;
 		okButton.KeyUp += OnOkKeyUp;
-		if (this.dayNames != null)
-		{
-			this.formatInfo.DayNames = this.dayNames;
-		}
-		// DateTimeFormatInfo.MonthNames needs 13 entries, with the 13th for calendars that have a
-		// thirteenth month. Here it is left empty.
-		if (this.monthNames != null)
-		{
-			string[] array = new string[13];
-			for (int i = 0; i < this.monthNames.Length && i < 12; i++)
-			{
-				array[i] = this.monthNames[i];
-			}
-			array[12] = "";
-			this.formatInfo.MonthNames = array;
-		}
+		ApplyLocalizedNames();
 		// The title bar always shows the selected date, formatted with displayFormat. It starts at
 		// the current time.
 		Text = FormatDate(DateTime.Now);
@@ -189,6 +174,30 @@ internal class CalendarDialog : Form, ISubEditor
 		// ClientSize is set again after layout resumes. Auto-scaling to DPI can change the
 		// calendar's width, and this makes the form width follow it.
 		base.ClientSize = new Size(calendar.Size.Width, base.ClientSize.Height);
+	}
+
+	/// <summary>
+	/// Puts the localized day and month names into formatInfo, so the title formatted next uses
+	/// them.
+	/// </summary>
+	private void ApplyLocalizedNames()
+	{
+		if (dayNames != null)
+		{
+			formatInfo.DayNames = dayNames;
+		}
+		// DateTimeFormatInfo.MonthNames needs 13 entries, with the 13th for calendars that have a
+		// thirteenth month. Here it is left empty.
+		if (monthNames != null)
+		{
+			string[] array = new string[13];
+			for (int i = 0; i < monthNames.Length && i < 12; i++)
+			{
+				array[i] = monthNames[i];
+			}
+			array[12] = "";
+			formatInfo.MonthNames = array;
+		}
 	}
 
 	private string FormatDate(DateTime date)
@@ -351,21 +360,8 @@ internal class CalendarDialog : Form, ISubEditor
 			return;
 		}
 		// The localized names are put back into formatInfo before each title update, so the title
-		// uses them. The same pattern repeats in the handlers below.
-		if (dayNames != null)
-		{
-			formatInfo.DayNames = dayNames;
-		}
-		if (monthNames != null)
-		{
-			string[] array = new string[13];
-			for (int i = 0; i < monthNames.Length && i < 12; i++)
-			{
-				array[i] = monthNames[i];
-			}
-			array[12] = "";
-			formatInfo.MonthNames = array;
-		}
+		// uses them. The handlers below do the same.
+		ApplyLocalizedNames();
 		Text = FormatDate(selectedDate);
 	}
 
@@ -387,20 +383,7 @@ internal class CalendarDialog : Form, ISubEditor
 		}
 		DateTime dateTime = new DateTime(e.NewYear, calendar.Month, num);
 		calendar.CurrentDate = dateTime;
-		if (dayNames != null)
-		{
-			formatInfo.DayNames = dayNames;
-		}
-		if (monthNames != null)
-		{
-			string[] array = new string[13];
-			for (int i = 0; i < monthNames.Length && i < 12; i++)
-			{
-				array[i] = monthNames[i];
-			}
-			array[12] = "";
-			formatInfo.MonthNames = array;
-		}
+		ApplyLocalizedNames();
 		Text = FormatDate(dateTime);
 	}
 
@@ -443,20 +426,7 @@ internal class CalendarDialog : Form, ISubEditor
 			dateTime = calendar.DateMax;
 		}
 		calendar.CurrentDate = dateTime;
-		if (dayNames != null)
-		{
-			formatInfo.DayNames = dayNames;
-		}
-		if (monthNames != null)
-		{
-			string[] array = new string[13];
-			for (int i = 0; i < monthNames.Length && i < 12; i++)
-			{
-				array[i] = monthNames[i];
-			}
-			array[12] = "";
-			formatInfo.MonthNames = array;
-		}
+		ApplyLocalizedNames();
 		Text = FormatDate(dateTime);
 	}
 
@@ -602,20 +572,7 @@ internal class CalendarDialog : Form, ISubEditor
 			dateTime = calendar.DateMin;
 		}
 		calendar.CurrentDate = dateTime;
-		if (dayNames != null)
-		{
-			formatInfo.DayNames = dayNames;
-		}
-		if (monthNames != null)
-		{
-			string[] array = new string[13];
-			for (int i = 0; i < monthNames.Length && i < 12; i++)
-			{
-				array[i] = monthNames[i];
-			}
-			array[12] = "";
-			formatInfo.MonthNames = array;
-		}
+		ApplyLocalizedNames();
 		Text = FormatDate(dateTime);
 	}
 

@@ -343,13 +343,13 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
             return this.cellValue;
         }
 
-        string rtf = this.Text;
+        string editorText = this.Text;
         RichText current = null;
 
         if (this.Modified == false) {
             RichText text = ((WorksheetBase)this.worksheet).GetValue(row, col) as RichText;
             if (text != null
-                && text.Text == rtf) {
+                && text.Text == editorText) {
                 current = text;
             }
         }

@@ -711,30 +711,39 @@ namespace FarPoint.Win.Spread.Model
                 {
                     for (int i = 0; i < this.ModelNameList.Length; i++)
                     {
+                        object definition = null;
+                        if (this.ModelScopeValues != null && this.ModelScopeValues.Length > i && this.ModelScopeValues[i] != null)
+                        {
+                            definition = this.ModelScopeValues[i];
+                        }
+                        else if (this.ModelScopeObjects != null && this.ModelScopeObjects.Length > i && this.ModelScopeObjects[i] != null)
+                        {
+                            definition = this.ModelScopeObjects[i];
+                        }
                         // A name with neither a value nor an object is skipped, so the lists stay
                         // in line.
-                        if (!(this.ModelScopeValues != null && this.ModelScopeValues.Length > i && this.ModelScopeValues[i] != null)
-                            && !(this.ModelScopeObjects != null && this.ModelScopeObjects.Length > i && this.ModelScopeObjects[i] != null))
+                        if (definition == null)
                             continue;
                         list.Add(this.ModelNameList[i]);
                         list4.Add(string.Empty);
                         list3.Add(WS_NAME);
-                        if (this.ModelScopeValues != null && this.ModelScopeValues.Length > i && this.ModelScopeValues[i] != null)
-                        {
-                            list2.Add(this.ModelScopeValues[i]);
-                        }
-                        else if (this.ModelScopeObjects != null && this.ModelScopeObjects.Length > i && this.ModelScopeObjects[i] != null)
-                        {
-                            list2.Add((string)this.ModelScopeObjects[i]);
-                        }
+                        list2.Add((string)definition);
                     }
                 }
                 if (this.CustomNames != null && this.CustomNames.Length != 0)
                 {
                     for (int i = 0; i < this.CustomNames.Length; i++)
                     {
-                        if (!(this.customNameValues != null && this.customNameValues.Length > i && this.customNameValues[i] != null)
-                            && !(this.customNameObjects != null && this.customNameObjects.Length > i && this.customNameObjects[i] != null))
+                        object definition = null;
+                        if (this.customNameValues != null && this.customNameValues.Length > i && this.customNameValues[i] != null)
+                        {
+                            definition = this.customNameValues[i];
+                        }
+                        else if (this.customNameObjects != null && this.customNameObjects.Length > i && this.customNameObjects[i] != null)
+                        {
+                            definition = this.customNameObjects[i];
+                        }
+                        if (definition == null)
                             continue;
                         list.Add(this.CustomNames[i]);
                         list4.Add(this.customNameComments[i]);
@@ -748,14 +757,7 @@ namespace FarPoint.Win.Spread.Model
                         {
                             list3.Add(string.Empty);
                         }
-                        if (this.customNameValues != null && this.customNameValues.Length > i && this.customNameValues[i] != null)
-                        {
-                            list2.Add(this.customNameValues[i]);
-                        }
-                        else if (this.customNameObjects != null && this.customNameObjects.Length > i && this.customNameObjects[i] != null)
-                        {
-                            list2.Add((string)this.customNameObjects[i]);
-                        }
+                        list2.Add((string)definition);
                     }
                 }
             }

@@ -1148,7 +1148,8 @@ namespace FarPoint.Win.Spread.Dialogs
 
     /// <summary>
     /// Builds one brush per pattern, in list order, for the 8-column palette: 48 patterns make 6
-    /// rows. Each brush is read before the next Patterned call changes the shape.
+    /// rows. Each brush is cloned before the next Patterned call changes the shape, so no two
+    /// palette cells share one.
     /// </summary>
     private void LoadPatternBrushes()
     {

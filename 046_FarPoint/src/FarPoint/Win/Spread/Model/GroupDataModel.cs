@@ -460,7 +460,7 @@ namespace FarPoint.Win.Spread.Model
 
             try
             {
-                // Determine whether the grouping policy is changed.
+                // Determine whether the grouping is changed (keys, comparer, or no groups before).
                 bool groupingChanged = sortInfo != m_sortInfo
                     || groupComparer != m_groupComparer
                     || m_groups.Count == 0;

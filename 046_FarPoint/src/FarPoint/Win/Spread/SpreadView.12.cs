@@ -575,7 +575,6 @@ namespace FarPoint.Win.Spread
                                                 {
                                                     bindingManager.Position = pos;
                                                 }
-                                                this.suppressPositionSync = false;
                                             }
                                             catch (Exception exception)
                                             {

@@ -988,20 +988,29 @@ namespace FarPoint.Win.Spread
             Apply();
         }
 
+        /// <summary>
+        /// Finds the saved skin of the selected listSaved row, the last one of that name. The lookup
+        /// is by name rather than by position, because listSaved is sorted and skins is in
+        /// load/save order.
+        /// </summary>
+        private SpreadSkin FindSelectedSavedSkin()
+        {
+            SpreadSkin found = null;
+            for (int i = DefaultSpreadSkins.Count; i < this.skins.Length; i++)
+            {
+                if (this.skins[i].Name.Equals(this.listSaved.Items[this.listSaved.SelectedIndex]))
+                {
+                    found = this.skins[i];
+                }
+            }
+            return found;
+        }
+
         private void indexChanged(object sender, EventArgs e)
         {
             if (this.listSaved.SelectedIndex > -1)
             {
-                SpreadSkin s = null;
-                // The lookup is by name rather than by position, because listSaved is sorted and
-                // skins is in load/save order.
-                for (int i = DefaultSpreadSkins.Count; i < this.skins.Length; i++)
-                {
-                    if (this.skins[i].Name.Equals(this.listSaved.Items[this.listSaved.SelectedIndex]))
-                    {
-                        s = this.skins[i];
-                    }
-                }
+                SpreadSkin s = FindSelectedSavedSkin();
 
                 if (s == null)
                 {
@@ -1093,14 +1102,7 @@ namespace FarPoint.Win.Spread
             }
             else if (this.tabControl.SelectedIndex == 1 && this.listSaved.SelectedIndex >= 0)
             {
-                // Looked up by name, because listSaved is sorted and skins is in load/save order.
-                for (int i = DefaultSpreadSkins.Count; i < this.skins.Length; i++)
-                {
-                    if (this.skins[i].Name.Equals(this.listSaved.Items[this.listSaved.SelectedIndex]))
-                    {
-                        ss_custom_skin = this.skins[i];
-                    }
-                }
+                ss_custom_skin = FindSelectedSavedSkin();
             }
             else if (this.tabControl.SelectedIndex == 2)
             {

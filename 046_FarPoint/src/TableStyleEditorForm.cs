@@ -528,10 +528,6 @@ internal class TableStyleEditorForm : Form
 
         if (PivotTable == null)
         {
-            var copy_all_style_format = StyleFormat.Empty;
-            var copy_all_gradient = GradientFillEffect.Empty;
-            int stripe_size = 1;
-
             foreach (TableStyleElementType element_type in Enum.GetValues(typeof(TableStyleElementType)))
             {
                 // Only enum members up to LastTotalCell belong to table styles; later members are
@@ -539,9 +535,9 @@ internal class TableStyleEditorForm : Form
                 if (element_type > TableStyleElementType.LastTotalCell)
                     continue;
 
-                copy_all_style_format = StyleFormat.Empty;
-                copy_all_gradient = GradientFillEffect.Empty;
-                stripe_size = 1;
+                var copy_all_style_format = StyleFormat.Empty;
+                var copy_all_gradient = GradientFillEffect.Empty;
+                int stripe_size = 1;
                 if (null != ts)
                 {
                     var format_all = ts[element_type].Formatting;
@@ -590,16 +586,12 @@ internal class TableStyleEditorForm : Form
                 TableStyleElementType.TotalRow
             };
 
-            var copy_all_style_format = StyleFormat.Empty;
-            var copy_all_gradient = GradientFillEffect.Empty;
-            int stripe_size = 1;
-
             for (int i = 0, length = types.Length; i < length; i++)
             {
                 TableStyleElementType type = types[i];
-                copy_all_style_format = StyleFormat.Empty;
-                copy_all_gradient = GradientFillEffect.Empty;
-                stripe_size = 1;
+                var copy_all_style_format = StyleFormat.Empty;
+                var copy_all_gradient = GradientFillEffect.Empty;
+                int stripe_size = 1;
                 if (null != ts)
                 {
                     var format_all = ts[type].Formatting;

@@ -39,7 +39,6 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     private bool hasPendingStyles;
     private int sheetCounter;
     private Font DefaultFont;
-    private int currentSheetIndex;
     private bool compatibilityMode;
     private int pendingCellCount;
     private const int ArrowLineCap = 20;

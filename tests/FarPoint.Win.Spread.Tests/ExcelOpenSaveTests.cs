@@ -15,6 +15,8 @@ using Xunit;
 public class ExcelOpenSaveTests
 {
     private const string Rel = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
+    // The grid's Excel writer, internal to the grid.
+    private static readonly Type ExporterType = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter");
 
     private static PackagePart Part(Package package, string uri, string type, string xml)
     {
@@ -104,10 +106,9 @@ public class ExcelOpenSaveTests
         var sheet = new FarPoint.Win.Spread.SheetView();
         sheet.PrintInfo.Orientation = FarPoint.Win.Spread.PrintOrientation.Landscape;
         sheet.PrintInfo.PaperSize = null;
-        var type = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter");
-        var exporter = Activator.CreateInstance(type, sheet);
+        var exporter = Activator.CreateInstance(ExporterType, sheet);
         var args = new object[] { (short)0, (short)0, (short)0, (short)0, (short)0, (short)0, false, false, false, false, false, (byte)0, false, false, (short)0, (short)0, 0.0, 0.0, (short)0, false };
-        var get = Array.Find(type.GetMethods(), m => m.Name == "ExcelGetPageSetup" && m.GetParameters()[11].ParameterType == typeof(byte).MakeByRefType());
+        var get = Array.Find(ExporterType.GetMethods(), m => m.Name == "ExcelGetPageSetup" && m.GetParameters()[11].ParameterType == typeof(byte).MakeByRefType());
         Assert.True((bool)get.Invoke(exporter, args));
         Assert.False((bool)args[7]);
     }
@@ -115,7 +116,7 @@ public class ExcelOpenSaveTests
     [Fact]
     public void AHeaderThatBeginsWithAColourCodeIsWrittenInThatColour()
     {
-        var parse = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter").GetMethod("ParseHeaderFooterText", BindingFlags.Static | BindingFlags.NonPublic);
+        var parse = ExporterType.GetMethod("ParseHeaderFooterText", BindingFlags.Static | BindingFlags.NonPublic);
         var text = (string)parse.Invoke(null, new object[] { "/cl\"0\"Title", null, false, null, new[] { System.Drawing.Color.Red }, null, false });
         Assert.Equal("&L&KFF0000Title", text);
     }
@@ -123,12 +124,11 @@ public class ExcelOpenSaveTests
     [Fact]
     public void ARadialFromCentreGradientIsReadBackAsSaved()
     {
-        var type = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter");
         var gradient = new FarPoint.Win.Spread.DrawingSpace.PSGradient();
         gradient.Style = FarPoint.Win.Spread.DrawingSpace.GradientStyle.RadialFromCenter;
         gradient.Sections = new[] { new FarPoint.Win.Spread.DrawingSpace.GradientSection(System.Drawing.Color.Red), new FarPoint.Win.Spread.DrawingSpace.GradientSection(System.Drawing.Color.Blue) };
-        var written = type.GetMethod("ConvertGradientToXml", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { gradient });
-        var read = (FarPoint.Win.Spread.DrawingSpace.PSGradient)type.GetMethod("ConvertGradientFromXml", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { written, null });
+        var written = ExporterType.GetMethod("ConvertGradientToXml", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { gradient });
+        var read = (FarPoint.Win.Spread.DrawingSpace.PSGradient)ExporterType.GetMethod("ConvertGradientFromXml", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { written, null });
         Assert.Equal(FarPoint.Win.Spread.DrawingSpace.GradientStyle.RadialFromCenter, read.Style);
         Assert.Equal(2, read.Sections.Length);
     }
@@ -143,9 +143,8 @@ public class ExcelOpenSaveTests
         shape.ShadowDirection = FarPoint.Win.Spread.DrawingSpace.ShadowDirection.BottomRight;
         shape.ShadowOffsetX = 4;
         shape.ShadowOffsetY = 3;
-        var type = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter");
-        var anchor = (FarPoint.Excel.EntityClassLibrary.DrawingML.CT_TwoCellAnchor)type.GetMethod("BuildShapeAnchor", BindingFlags.Instance | BindingFlags.NonPublic)
-            .Invoke(Activator.CreateInstance(type, sheet), new object[] { sheet, shape, 1, new List<FarPoint.Excel.Blip>() });
+        var anchor = (FarPoint.Excel.EntityClassLibrary.DrawingML.CT_TwoCellAnchor)ExporterType.GetMethod("BuildShapeAnchor", BindingFlags.Instance | BindingFlags.NonPublic)
+            .Invoke(Activator.CreateInstance(ExporterType, sheet), new object[] { sheet, shape, 1, new List<FarPoint.Excel.Blip>() });
         Assert.Equal(36 * 60000, ((FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Shape2)anchor.Item).spPr.effectLst.outerShdw.dir);
     }
 
@@ -161,10 +160,9 @@ public class ExcelOpenSaveTests
         sheet.SetText(2, 0, "pear");
         for (int c = 1; c < 3; c++)
             sheet.Columns[c].AllowAutoFilter = true;
-        var type = typeof(SpreadBaseImportContext).Assembly.GetType("SpreadExcelExporter");
-        var exporter = Activator.CreateInstance(type, sheet);
+        var exporter = Activator.CreateInstance(ExporterType, sheet);
         var args = new object[] { (short)0, 0, 0, 0, 0, null, null };
-        Assert.True((bool)type.GetMethod("ExcelGetAutoFilter").Invoke(exporter, args));
+        Assert.True((bool)ExporterType.GetMethod("ExcelGetAutoFilter").Invoke(exporter, args));
         Assert.Equal(1, (int)args[1]);
         Assert.Equal(2, (int)args[2]);
     }

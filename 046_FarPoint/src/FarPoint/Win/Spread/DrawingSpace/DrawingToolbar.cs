@@ -3451,9 +3451,14 @@ namespace FarPoint.Win.Spread.DrawingSpace
             ResourceManager rm = global::SpreadResources.ResourceStrings2;
             tInput.Text = rm.GetString("Dialog.ThicknessCustom.Title");
             tInput.TextInputPrompt.Text = rm.GetString("Dialog.ThicknessCustom.Prompt");
-            // This reads the active object as a PSShape before the type check below, which comes
-            // only after the dialog.
-            tInput.TextInputInputBox.Text = ((PSShape)((IWindowlessChildSupport)sp).ActiveWindowlessObject).ShapeOutlineThickness.ToString();
+            // Only a shape has an outline thickness, so any other active object ends the command
+            // before the dialog.
+            PSShape activeShape = ((IWindowlessChildSupport)sp).ActiveWindowlessObject as PSShape;
+            if (activeShape == null)
+            {
+                return;
+            }
+            tInput.TextInputInputBox.Text = activeShape.ShapeOutlineThickness.ToString();
             tInput.NumbersOnly = true;
             tInput.AllowNegativeNumbers = false;
             if (tInput.ShowDialog(sp.FindForm()) == DialogResult.OK)

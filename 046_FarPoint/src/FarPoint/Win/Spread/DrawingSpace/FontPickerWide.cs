@@ -98,7 +98,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
         /// <summary>
         /// Replaces the placeholder label with a FontSelector at the same place, width and tab
-        /// order. It subscribes three handlers on top of the ones InitializeComponent wired, so a
+        /// order. It subscribes its own handlers on top of the ones InitializeComponent wired, so a
         /// toolbar click or a size edit runs both sets.
         /// </summary>
         private void CreateFontSelector(bool showAll)
@@ -112,7 +112,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // This handler only raises FontSelected; the designer-wired
             // TextAndFontSize_TextChanged rebuilds the font. Both fire on every size edit.
             this.sizeTextBox.TextChanged += new EventHandler(this.OnSizeTextChanged);
-            this.toolBar.ItemClicked += new ToolStripItemClickedEventHandler(this.OnToolBarItemClicked);
+            EventHandler forwardClick = (s, args) => this.OnToolBarItemClicked(s, new ToolStripItemClickedEventArgs((ToolStripItem)s));
+            this.boldButton.Click += forwardClick;
+            this.italicButton.Click += forwardClick;
+            this.underlineButton.Click += forwardClick;
             this.Controls.Remove(this.fontSelectorHolder);
             this.Controls.Add(this.fontSelector);
             // Aligns the bottoms of the toolbar and the selector. For example, a 24-pixel toolbar
@@ -178,7 +181,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
             this.toolBar.Size = new System.Drawing.Size(80, 24);
             this.toolBar.TabIndex = 5;
             this.toolBar.TabStop = true;
-            this.toolBar.ItemClicked += new System.Windows.Forms.ToolStripItemClickedEventHandler(this.ToolBar1_ButtonClick);
+            this.boldButton.Click += new System.EventHandler(this.ToolBarButton_Click);
+            this.italicButton.Click += new System.EventHandler(this.ToolBarButton_Click);
+            this.underlineButton.Click += new System.EventHandler(this.ToolBarButton_Click);
             this.toolBar.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.ToolBar1_KeyPress);
             // 
             // Bold
@@ -588,6 +593,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
             }
             this.UpdateSelectedFont();
+        }
+
+        private void ToolBarButton_Click(object sender, EventArgs e)
+        {
+            this.ToolBar1_ButtonClick(sender, new ToolStripItemClickedEventArgs((ToolStripItem)sender));
         }
 
         private void TextAndFontSize_KeyPress(object sender, KeyPressEventArgs e)

@@ -555,10 +555,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 // Without undo the preview is copied straight onto the shape, and its saved bounds
                 // are put back afterwards.
                 string txt = Serializer.GetObjectXml(this.preview, "PreviewShapeProps");
+                bool keepCopiedSize = elem is TextShape && this.preview.Text == this.elem.Text && this.preview.Font.Equals(this.elem.Font);
                 Serializer.SetObjectXml(this.elem, txt, "PreviewShapeProps");
 
                 // Serializer includes size.
-                if (elem is TextShape && this.preview.Text == this.elem.Text && this.preview.Font.Equals(this.elem.Font))
+                if (keepCopiedSize)
                 {
                     // A text shape with unchanged text and font keeps the size from the copy and
                     // only moves back; otherwise the full saved bounds are restored.

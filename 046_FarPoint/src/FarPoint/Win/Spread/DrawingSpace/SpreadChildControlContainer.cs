@@ -2911,6 +2911,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         // are recomputed from the control's new bounds.
                         RemoveChildLocator(ctlTemp);
                         AddChildLocator(ctlTemp);
+                        objLocator = locators.Find(ctlTemp.Name);
                         FarPoint.Win.Spread.Model.CellRange newRange = new FarPoint.Win.Spread.Model.CellRange(objLocator.StartRow, objLocator.StartColumn, objLocator.EndRow - objLocator.StartRow + (objLocator.RowSpanExtra > 0 ? 1 : 0), objLocator.EndColumn - objLocator.StartColumn + (objLocator.ColumnSpanExtra > 0 ? 1 : 0));
                         FireChildControlChanged(this, new ObjectChangedEventArgs(oldRange, newRange, ctlTemp));
                     }
@@ -2948,6 +2949,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     //scrolled down
                     if (TopRow < oldTopRow - TopRow)
                     {
+                        this.childYOffset = 0;
                         for (int iIndex = 0; iIndex < TopRow; iIndex++)
                         {
                             this.childYOffset += sheet.GetRowHeight(iIndex);
@@ -2985,6 +2987,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     //scrolled down
                     if (LeftColumn < oldLeftColumn - LeftColumn)
                     {
+                        this.childXOffset = 0;
                         for (int iIndex = 0; iIndex < LeftColumn; iIndex++)
                         {
                             this.childXOffset += sheet.GetColumnWidth(iIndex);

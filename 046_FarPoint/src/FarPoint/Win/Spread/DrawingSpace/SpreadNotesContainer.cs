@@ -515,7 +515,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			{
 				Point newp = new Point(pt.X, pt.Y);
 				ElementWindowless oldactive = ((IWindowlessChildSupport)Parent).ActiveWindowlessObject;
-				newp.Offset(-m_xOffset, -m_yOffset);
+				newp.Offset(-m_xOffset + m_leftOffset, -m_yOffset + m_topOffset);
 				foreach (PSObject note in this.ContainedObjects)
 				{
 					if (note == oldactive)
@@ -1355,7 +1355,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 
 		internal Point OffsetToParent(Point p)
 		{
-			return new Point(p.X + this.m_xOffset + this.m_leftOffset, p.Y + m_yOffset + this.m_topOffset);
+			return new Point(p.X + this.m_xOffset - this.m_leftOffset, p.Y + m_yOffset - this.m_topOffset);
 		}
 
 

@@ -524,11 +524,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
             for (current = first; current < count && (index <= position); current++)
             {
                 lastStart = index;
-                // Visibility is read for the model column, while the size is read by the view
-                // index.
+                // Visibility and size are both read for the model column.
                 int modelColumn = sheetView.GetModelColumnFromViewColumn(current);
                 bool vis = sheetView.ColumnAxisModel.GetVisible(modelColumn);
-                index += (vis||includeHidden) ? sheetView.ColumnAxisModel.GetSize(current) : 0;
+                index += (vis||includeHidden) ? sheetView.ColumnAxisModel.GetSize(modelColumn) : 0;
                 if (sheetView.FrozenTrailingColumnCount > 0 && current == nonFrozenCount - 1)
                     index += GetFrozenTrailingWidth();
 

@@ -166,10 +166,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     rvpCnt = spreadView.GetRowViewportCount();
                     cvpCnt = spreadView.GetColumnViewportCount();
                 }
-                // spreadView is used here without a null check. The earlier null guard does not
-                // cover this line.
-                int currentRow = spreadView.GetActiveRowViewportIndex();
-                int currentCol = spreadView.GetActiveColumnViewportIndex();
+                // Without a view, the container's own pane is taken as the current one.
+                int currentRow = spreadView != null ? spreadView.GetActiveRowViewportIndex() : activeRow;
+                int currentCol = spreadView != null ? spreadView.GetActiveColumnViewportIndex() : activeCol;
 
                 // Index -1 is the leading frozen pane and index Count is the trailing frozen pane.
                 // Each of these is visited only when the sheet has frozen rows or columns on that
@@ -226,7 +225,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     spreadView.NotifyShapeVisualChange(sender, this, e.Rectangle);
                 }
 
-                if (spreadView.HoverButton != null)
+                if (spreadView != null && spreadView.HoverButton != null)
                 {
                     if (!spreadView.HoverButton.Area2.IsEmpty)
                     {
@@ -629,10 +628,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 }
                 bool canDrawAlways = shape.DynamicMove;
                 bool fromCamera = (this.IsSizingIgnoredCamera(shape));
-                // This returns and does not continue, so the first shape matching this condition
-                // stops processing of every shape after it.
+                // A shape matching this condition is skipped, and the remaining shapes are still
+                // processed.
                 if (!canDrawAlways && !fromCamera || (!shape.Visible && shape.ShapeLocator == null))
-                    return;
+                    continue;
 
 
                 CellAnchor range = this.cellAnchors.Find(shape.UniqueIdentifier.ToString());

@@ -780,11 +780,12 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 if (spread != null && spread.ActiveView.IsModelessFormShowing) {
                     return;
                 }
-                if (captureTarget != null) {
+                bool hadCaptureTarget = captureTarget != null;
+                if (hadCaptureTarget) {
                     ClearCaptureTarget();
                 }
                 e = new MouseEventArgs(e.Button, e.Clicks, point.X, point.Y, e.Delta);
-                if ((object)activeChild == activeWindowlessObject || captureTarget != null) {
+                if ((object)activeChild == activeWindowlessObject || hadCaptureTarget) {
                     Rectangle viewportRectangle = spreadView == null ? Rectangle.Empty : spreadView.GetViewportRectangle(rowPane, columnPane, true);
                     Point pt = AdjustPointFromViewport(e.Location);
                     if (viewportRectangle.Contains(pt)) {

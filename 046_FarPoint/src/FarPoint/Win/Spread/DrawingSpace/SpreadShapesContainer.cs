@@ -342,7 +342,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 			// Mirrors the shape for right-to-left. Example at zoom 1: clip width 800, Left 100,
 			// Width 200 gives 400, so the shape drawn at 100 to 300 lands at 500 to 700, keeping
 			// 100 from the right edge.
-			float offset = (float)(clipRect.Width - (shape.Width + 2 * shape.Left) * zoom);
+			float offset = (float)(clipRect.Width / zoom - (shape.Width + 2 * shape.Left));
 			if (rightToLeft)
 			{
 				g.TranslateTransform(offset, 0f);

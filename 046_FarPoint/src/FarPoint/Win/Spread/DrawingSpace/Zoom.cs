@@ -414,6 +414,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     // On cell sheets, fit-to-selection goes through the built-in action, so it is
                     // undoable and skips the percentage command below.
                     this._ralraNo.UndoManager.Perform(action);
+                    return;
                 }                
             }
             else if (this.radioButtonZoomCustom.Checked)

@@ -178,7 +178,7 @@ namespace FarPoint.Win.Spread
                 }
 
                 // The brush is freed before RestoreDC; PaintEmbossedFrame selects it into the
-                // device context without restoring the previous brush.
+                // device context and restores the previous brush after each use.
                 NativeGdi.DeleteObject(brush);
             
             // Must run before ReleaseHdc so the device context goes back to GDI+ with its saved
@@ -216,7 +216,8 @@ namespace FarPoint.Win.Spread
             
             IntPtr oldBrush = NativeGdi.SelectObject(hdc,brush);
             VisualStyle.PatBlt(hdc, r.X, r.Y, r.Width, r.Height, src);
-            // Only the mix mode is put back; the brush stays selected in the device context.
+            // The previous brush and the mix mode are put back.
+            NativeGdi.SelectObject(hdc, oldBrush);
             VisualStyle.SetROP2(hdc, old);
         }
 

@@ -248,11 +248,11 @@ namespace FarPoint.Win.Spread
 
 		internal CellRange GetCellRange()
 		{
-			if (sparkline == null)
+			if (sparkline == null || sparkline.DataRange == null)
 			{
 				return null;
 			}
-			// The cast throws if DataRange is null or not a CellRangeDataSource<double>.
+			// The cast throws if DataRange is not a CellRangeDataSource<double>.
 			Reference reference = ((GrapeCity.Spreadsheet.Data.CellRangeDataSource<double>)sparkline.DataRange).Reference.Range;
 			if ((object)sparkline != null)
 			{
@@ -394,8 +394,8 @@ namespace FarPoint.Win.Spread
                         }
 						FireFormulaChanged();
 						// When attached, _formula is not updated by this setter, so the new-value
-						// argument of this event can hold stale text.
-						FirePropertyChanged("Formula", oldValue, _formula);
+						// argument of this event is the value just set.
+						FirePropertyChanged("Formula", oldValue, value);
 					}
 				}
 			}

@@ -526,13 +526,13 @@ namespace FarPoint.Win.Spread
 					{
 						if (byRows)
 						{
-							foundCol = j;
-							foundRow = i;
+							foundCol = i;
+							foundRow = j;
 						}
 						else
 						{
-							foundRow = j;
-							foundCol = i;
+							foundRow = i;
+							foundCol = j;
 						}
 						return result;
 					}

@@ -842,7 +842,7 @@ namespace FarPoint.Win.Spread {
          get {
             int index;
             index = this.table.GetColumnIndex(name);
-            if (index > 0) {
+            if (index >= 0) {
                return this[index];
             }
             

@@ -103,14 +103,14 @@ namespace FarPoint.Win.Spread
             bool origDeserializing = isDeserializing;
             isDeserializing = true;
             Stream workbookStream = null;
+            SpreadWinUIManager winMgr = null;
             try
             {
                 ((ISupportInitialize)this).BeginInit();
 
 				// The UI manager is suspended while sections are applied and resumed before
-				// EndInit; if a section throws, the resume is skipped because it is not in
-				// finally.
-				SpreadWinUIManager winMgr = ((CustomWorkbookSet)((GrapeCity.Spreadsheet.WorkbookBase) this.Workbook).WorkbookSet).WinUIManager;
+				// EndInit; both run in finally, so a section that throws still resumes it.
+				winMgr = ((CustomWorkbookSet)((GrapeCity.Spreadsheet.WorkbookBase) this.Workbook).WorkbookSet).WinUIManager;
 				winMgr?.SuspendProcessUIManager();
                 // The section handlers consume their own subtree, so they leave the reader already
                 // positioned on the next node; loopNextRead false skips one Read so that node is
@@ -186,11 +186,11 @@ namespace FarPoint.Win.Spread
 
                 formulaEngine.ExitContext();
 
-				winMgr?.ResumeProcessUIManager();
-				((ISupportInitialize)this).EndInit();
             }
             finally
             {
+				winMgr?.ResumeProcessUIManager();
+				((ISupportInitialize)this).EndInit();
                 isDeserializing = origDeserializing;
                 LocalSupport.ignoreLocalSupport = localOldValue;
 				if (spreadView != null)

@@ -172,9 +172,9 @@ public partial class SheetView : System.ComponentModel.Component,
                 // this call detaches them as it collects them.
                 delList.AddRange(GetSparklinesInRange(area));
             }
-            // With one sparkline or none, no group is made and null is returned. In the
-            // one-sparkline case it has still been removed from its group above.
-            if (delList.Count > 1)
+            // With no sparkline, no group is made and null is returned. Any sparkline found,
+            // even a single one, is placed in the new group.
+            if (delList.Count > 0)
             {
                 ExcelSparklineGroup excelGroup = new ExcelSparklineGroup(new ExcelSparklineSetting(), type);
                 foreach (var sp in delList)

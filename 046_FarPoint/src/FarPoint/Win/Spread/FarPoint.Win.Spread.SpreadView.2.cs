@@ -54,6 +54,8 @@ namespace FarPoint.Win.Spread
             // checks above see it next time.
             if (filterFields != null)
                 host = PivotFilterMenuState.ActiveMenu = new PivotFieldMenu(sheetView, filterFields);
+            if (host == null)
+                return;
 
             // The working area excludes the taskbar and is taken from the screen holding the
             // spread control.

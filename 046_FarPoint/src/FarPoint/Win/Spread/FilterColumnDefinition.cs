@@ -19,14 +19,21 @@ namespace FarPoint.Win.Spread
     public class FilterColumnDefinition : ISerializable
     {
         /// <summary>
-        /// The copy shares the source's filter collection rather than cloning it, so both
-        /// definitions see the same items.
+        /// The copy gets its own filter collection holding the source's items, so later edits
+        /// to one definition's collection do not reach the other.
         /// </summary>
         internal FilterColumnDefinition(FilterColumnDefinition source)
         {
             this.columnIndex = source.ColumnIndex;
             this.listBehavior = source.ListBehavior;
-            this.filters = source.Filters;
+            this.filters = new FilterItemCollection(this);
+            if (source.filters != null)
+            {
+                for (int i = 0; i < source.filters.Count; i++)
+                {
+                    this.filters.Add((IFilterItem)source.filters[i]);
+                }
+            }
         }
 
         /// <summary>

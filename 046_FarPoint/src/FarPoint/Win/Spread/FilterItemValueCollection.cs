@@ -126,13 +126,13 @@ namespace FarPoint.Win.Spread
                 // When both sides share the same arrays, they are equal without a per-item check.
                 if (left.textFilterItems == right.textFilterItems && left.dateFilterItems == right.dateFilterItems)
                     return true;
-                // textFilterItems and dateFilterItems are read in full here, without using
-                // textItemsLength or dateItemsLength.
-                if (left.textFilterItems.Length != right.textFilterItems.Length || left.dateFilterItems.Length != right.dateFilterItems.Length)
+                // textFilterItems and dateFilterItems are read only up to textItemsLength and
+                // dateItemsLength.
+                if (left.textItemsLength != right.textItemsLength || left.dateItemsLength != right.dateItemsLength)
 				{
 					return false;
 				}
-				for (int i = 0; i < left.textFilterItems.Length; i++)
+				for (int i = 0; i < left.textItemsLength; i++)
 				{
 					var item1 = left.textFilterItems[i];
 					var item2 = right.textFilterItems[i];
@@ -145,7 +145,7 @@ namespace FarPoint.Win.Spread
 						return false;
 					}
 				}
-				for (int i = 0; i < left.dateFilterItems.Length; i++)
+				for (int i = 0; i < left.dateItemsLength; i++)
 				{
 					var dateaItem1 = left.dateFilterItems[i];
 					var dateaItem2 = right.dateFilterItems[i];

@@ -1062,10 +1062,9 @@ namespace FarPoint.Win.Spread
         {
             if (!this.IsCommentMode)
             {
-                // Tab indexes 0 and 2 are the Number and Font pages in the designer order. This
-                // check relies on those pages keeping their positions, and on the Number tab not
-                // having been removed.
-                if (e.TabPageIndex == 0)
+                // The page being left is compared with the Number and Font pages themselves, so
+                // removed pages do not change which page is checked.
+                if (e.TabPage == this.tabPageNumber)
                 {
                     if (!this.numberEditorControl.m_aa())
                     {
@@ -1076,7 +1075,7 @@ namespace FarPoint.Win.Spread
                         return;
                     }
                 }
-                else if (e.TabPageIndex == 2)
+                else if (e.TabPage == this.tabPageFont)
                 {
                     if (!this.fontEditorControl.ValidateFontStyle())
                     {
@@ -1161,8 +1160,8 @@ namespace FarPoint.Win.Spread
                 this.formControlAlignmentTab.AcceptData(noteCopy);
                 StyleFormat fontFormat = StyleFormat.Empty;
                 this.fontEditorControl.TryApplyFont(ref fontFormat);
-                RichText richText = this.cellNote.Comment.RichText.Clone();
-                richText.Format(fontFormat.Font);
+                RichText richText = this.cellNote.Comment.RichText?.Clone();
+                richText?.Format(fontFormat.Font);
                 ShapeActionsCommand shapeActionsCommand = new ShapeActionsCommand(this.cellNote, noteCopy, richText);
                 this.Spread.UndoManager.Execute(shapeActionsCommand);
                 return true;

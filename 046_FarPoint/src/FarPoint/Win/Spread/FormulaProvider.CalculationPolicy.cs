@@ -687,6 +687,11 @@ namespace FarPoint.Win.Spread
             GC.SuppressFinalize(this);
         }
 
+        protected override void Dispose(bool disposing)
+        {
+            DisposeCore(disposing);
+        }
+
         ~FormulaProvider()
         {
             DisposeCore(false);
@@ -706,6 +711,8 @@ namespace FarPoint.Win.Spread
                     DetachItemEvents(item);
                     item.Dispose();
                 }
+
+                errorProvider.Dispose();
 
                 if (ownerForm != null)
                 {

@@ -5201,9 +5201,11 @@ namespace FarPoint.Win.Spread
             bool shown = hasValue && showOptions && argumentIndex >= 0;
             if (shown)
             {
-                // Uses formulaRanges indexed by argument position to get the current argument
-                // text.
-                GrapeCity.Spreadsheet.UI.IntelliSenseItems items = GrapeCity.Spreadsheet.UI.IntelliSenseItems.GetFunctionArgumentIntelliSense(ralraNo.Workbook, function, argumentIndex, this.formulaRanges[argumentIndex].Text);
+                // Uses the function entry's argument at the caret to get the current argument
+                // text from the highlighted formula.
+                GrapeCity.CalcEngine.SyntaxHighlightEntry argumentEntry = syntaxHighlightEntry[argumentIndex];
+                string argumentText = this.syntaxHighlight.Formula.Substring(argumentEntry.CharIndex, argumentEntry.CharLength);
+                GrapeCity.Spreadsheet.UI.IntelliSenseItems items = GrapeCity.Spreadsheet.UI.IntelliSenseItems.GetFunctionArgumentIntelliSense(ralraNo.Workbook, function, argumentIndex, argumentText);
                 shown = (items != null);
                 if (shown)
                 {

@@ -107,6 +107,10 @@ namespace FarPoint.Win.Spread
             // VisualStyles read and write through _impl.
             _impl = new ScrollBarAdapter(this);
             this._impl = new ScrollBarAdapter(this);
+            this.DoubleBuffered = true;
+            _impl.Scroll += new ScrollEventHandler(OnScrollImpl);
+            _impl.ValueChanged += new EventHandler(OnThumbTrack_ValueChanged);
+            _impl.ButtonClick += new FpScrollBarButtonClickEventHandler(impl_ButtonClick);
             // With bInit set, the Buttons setter only stores the collection. Button parents are
             // set later by OnDeserialization calling AttachButtons.
             bInit = true;
@@ -1107,6 +1111,7 @@ namespace FarPoint.Win.Spread
             // A null layout marks the cached geometry as out of date, so it is worked out again
             // for the new size.
             _impl.Layout = null;
+            base.OnSizeChanged(e);
         }
         /// <summary>
         /// Raises the MouseEnter event.

@@ -1454,7 +1454,7 @@ namespace FarPoint.Win.Spread
 			// The tooltip appears after 500 ms and shows even when the form is inactive.
 			toolTip.InitialDelay = 500;
 			base.Height = defaultHeight;
-			SetStyle(ControlStyles.UserPaint, false);
+			SetStyle(ControlStyles.UserPaint, true);
 			Dock = DockStyle.Bottom; // Defect8192 - Set Docking = bottom
 
 			editing = false;

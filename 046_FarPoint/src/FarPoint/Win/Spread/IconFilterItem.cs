@@ -215,9 +215,8 @@ namespace FarPoint.Win.Spread
                 return true;
 
             // DisplayName comes from a fixed resource string, so in practice this compares the
-            // local icon fields with ==. For items that keep their icon in the shared filter,
-            // those fields may not hold the current icon.
-            return DisplayName.Equals(other.DisplayName, StringComparison.CurrentCultureIgnoreCase) && _iconSetIndex == other._iconSetIndex;
+            // current icons by value, read through IconSetIndex so shared filter data is used.
+            return DisplayName.Equals(other.DisplayName, StringComparison.CurrentCultureIgnoreCase) && object.Equals(this.IconSetIndex, other.IconSetIndex);
         }
         
         /// <seealso cref="object.GetHashCode"/>

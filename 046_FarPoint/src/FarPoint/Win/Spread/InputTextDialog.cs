@@ -96,8 +96,8 @@ namespace FarPoint.Win.Spread
             ClientSize = new Size(ClientSize.Width, Height - 40);
 
             // Stretches the box to 25 scaled pixels short of the form's right edge; this reads
-            // Right, so Width must be set first.
-            TextInputInputBox.Width = Right - (int)(25 * currentScaleFactor.Width) - TextInputInputBox.Left;
+            // Width, so Width must be set first.
+            TextInputInputBox.Width = Width - (int)(25 * currentScaleFactor.Width) - TextInputInputBox.Left;
             TextInputCancelButton.Width = buttonwidth;
             TextInputOkButton.Width = buttonwidth;
             // Cancel lines up with the right edge of the input box and sits 10 pixels above the

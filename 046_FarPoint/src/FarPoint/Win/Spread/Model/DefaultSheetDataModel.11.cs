@@ -229,8 +229,8 @@ namespace FarPoint.Win.Spread.Model
                         }
                         num14 = this.columnBounds.NextNonNullIndexOf(num14);
                     }
-                    // In this case row state is updated only when registering dependents, through
-                    // InvalidateRows; the invalidate flag has no effect on row state.
+                    // In this case registering dependents updates row state through InvalidateRows;
+                    // the invalidate flag invalidates row state for each column of the range.
                     int num12 = this.dirtyRows.NextIndexInclusive(0);
                     while ((num12 != -1) && (num12 < this.rowCount2))
                     {
@@ -240,6 +240,13 @@ namespace FarPoint.Win.Spread.Model
                             if (registerDependents)
                             {
                                 entry2.InvalidateRows(-1, true);
+                            }
+                            if (invalidate)
+                            {
+                                for (int num13 = column; num13 < column + columns; num13++)
+                                {
+                                    entry2.Invalidate(num13);
+                                }
                             }
                         }
                         num12 = this.dirtyRows.NextNonNullIndexOf(num12);

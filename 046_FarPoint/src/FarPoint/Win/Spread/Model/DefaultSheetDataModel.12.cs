@@ -897,7 +897,7 @@ namespace FarPoint.Win.Spread.Model
 			MarkExpressionWithSpan(row, column, link, expression, registerNames, ranges, state, -2, -2 );
 		}
 		internal void MarkExpressionWithSpan( int row, int column, global::CalcLink link, global::FarPoint.CalcEngine.Expression expression, bool registerNames, System.Collections.Generic.List<CellRange> ranges, object state, int rowCountOverride, int columnCountOverride ) {
-			ApplyExpressionToRange(row, column, link, expression, registerNames, ranges, state, -2, -2, false );
+			ApplyExpressionToRange(row, column, link, expression, registerNames, ranges, state, rowCountOverride, columnCountOverride, false );
 		}
     }
 }

@@ -55,7 +55,7 @@ namespace FarPoint.Win.Spread.Model
                             {
                                 // A list with no item properties still gets one column, so simple
                                 // values have somewhere to show.
-                                ResetDimensions(GetListSource().Count, ((ItemPropertyCount > 1) ? ItemPropertyCount : 1));
+                                ResetDimensions(((GetListSource() != null) ? GetListSource().Count : 0), ((ItemPropertyCount > 1) ? ItemPropertyCount : 1));
                                 if (((DataSource2 is IBindingList)
                                             && (!(DataSource2 is DataViewManager))))
                                 {
@@ -604,6 +604,11 @@ namespace FarPoint.Win.Spread.Model
                 }
                 RaisePropertyChanging(new PropertyChangingEventArgs("DataSource", value));
 
+                // Setting the current source again stops here, before any formulas are unbound.
+                if (this.parentModel == null && this.DataSource2 == value)
+                {
+                    return;
+                }
                 // Formulas that depend on the old source are unbound first and bound again once
                 // the new source is loaded.
                 if (expressionConsumers != null)
@@ -631,9 +636,9 @@ namespace FarPoint.Win.Spread.Model
                         ((IBindingList)bs.DataSource).ListChanged -= new ListChangedEventHandler(OnBindingListChanged);
                     }
                 }
-                // A child model never takes a source of its own. Setting the current source again
-                // also stops here, after the unsubscriptions above have already run.
-                if (this.parentModel != null || this.DataSource2 == value)
+                // A child model never takes a source of its own: a set on it (a disposed child sheet
+                // sets null) only unhooks its lists above.
+                if (this.parentModel != null)
                 {
                     return;
                 }

@@ -722,7 +722,7 @@ namespace FarPoint.Win.Spread.Model
                 {
                     // A column that disallows DBNull is only written when the DataSet is not
                     // enforcing constraints. Otherwise the cell keeps its bound value.
-                    bool enforceConstraints = dataView.Table.DataSet.EnforceConstraints;
+                    bool enforceConstraints = dataView.Table.DataSet == null || dataView.Table.DataSet.EnforceConstraints;
                     // Rows are visited bottom-up. Each row's record is still looked up through
                     // GetDataRowFromModelRow.
                     for (int i = row + rowCount - 1; i >= row; i--)

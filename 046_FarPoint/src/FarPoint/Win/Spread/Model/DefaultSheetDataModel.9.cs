@@ -627,13 +627,14 @@ namespace FarPoint.Win.Spread.Model
                                 {
                                     if (modelNameTable.Count > 0)
                                     {
+                                        this.ModelNameList = new string[modelNameTable.Count];
+                                        this.ModelScopeValues = new string[modelNameTable.Count];
+                                        this.ModelCommentList = new string[modelNameTable.Count];
+                                        modelNameTable.Keys.CopyTo(this.ModelNameList, 0);
+                                        modelNameTable.Values.CopyTo(this.ModelScopeValues, 0);
                                         if (modelCommentTable.Count > 0)
                                         {
-                                            this.ModelNameList = new string[modelNameTable.Count];
-                                            this.ModelScopeValues = new string[modelNameTable.Count];
                                             this.ModelCommentList = new string[modelCommentTable.Count];
-                                            modelNameTable.Keys.CopyTo(this.ModelNameList, 0);
-                                            modelNameTable.Values.CopyTo(this.ModelScopeValues, 0);
                                             modelCommentTable.Values.CopyTo(this.ModelCommentList, 0);
                                         }
                                     }

@@ -715,7 +715,7 @@ namespace FarPoint.Win.Spread.Model
 							// A row of -1 (every row) is passed on as -1 so the span rules treat
 							// that axis as whole.
 							num = ((FarPoint.CalcEngine.ReferenceExpression) expression2).Row == -1 ? -1 : ((FarPoint.CalcEngine.ReferenceExpression) expression2).RowCount;
-							num2 = ((FarPoint.CalcEngine.ReferenceExpression) expression2).ColumnCount == -1 ? -1 : ((FarPoint.CalcEngine.ReferenceExpression) expression2).ColumnCount;
+							num2 = ((FarPoint.CalcEngine.ReferenceExpression) expression2).Column == -1 ? -1 : ((FarPoint.CalcEngine.ReferenceExpression) expression2).ColumnCount;
 						}
 						else if (expression2 is FarPoint.CalcEngine.ExternalReferenceExpression)
 						{

@@ -83,6 +83,7 @@ namespace FarPoint.Win.Spread.Model
                 // Searching 0..int.MaxValue on both axes returns every stored span; cnt is the
                 // number of valid entries.
                 MergedCells.Find(0, 0, int.MaxValue, int.MaxValue, ref references, out cnt);
+                Array.Resize(ref references, cnt);
             }
             else if (Sheet != null)
             {
@@ -140,6 +141,7 @@ namespace FarPoint.Win.Spread.Model
             GrapeCity.Spreadsheet.Reference[] references = null;
             int cnt = 0;
             spanModel.MergedCells.Find(0, 0, int.MaxValue, int.MaxValue, ref references, out cnt);
+            Array.Resize(ref references, cnt);
             // A new storage replaces the old one, so spans this model held before are discarded
             // rather than combined with the copied ones.
             MergedCells = new GrapeCity.Spreadsheet.Storages.MergedCellStorage(0);
@@ -246,6 +248,7 @@ namespace FarPoint.Win.Spread.Model
                 else if (entry.Name == "mergedCells")
                 {
                     var spans = (GrapeCity.Spreadsheet.Reference[])entry.Value;
+                    if (spans != null)
                     foreach (var span in spans)
                     {
                         MergedCells.Merge(span.Row, span.Column, span.Row2, span.Column2);

@@ -830,9 +830,8 @@ namespace FarPoint.Win.Spread.Model
 						count = 0;
 					else if (number.Substring(i).StartsWith(decimalSeperator))
 					{
-						// The skip covers multi-character decimal separators. The loop's own
-						// decrement then moves i past the separator.
-						i += (decimalSeperator.Length - 1);
+						// A match here is at the separator's first character, so the rest of
+						// it has already been scanned. The loop's own decrement moves i past it.
 						count = 0;
 					}
 					else
@@ -1085,7 +1084,7 @@ namespace FarPoint.Win.Spread.Model
 			// A one-character format that is not a standard date specifier cannot be a date
 			// format, so the date flag is cleared before parsing. This changes the instance's
 			// state for later calls.
-			if (this.isDateFormat && this.formatString.Length == 1 &&
+			if (this.isDateFormat && this.formatString != null && this.formatString.Length == 1 &&
 				DICHAR.IndexOf(this.formatString) == -1)
 				this.isDateFormat = false;
 

@@ -2354,8 +2354,9 @@ namespace FarPoint.Win.Spread.Model
                     {
                         if (column >= -1 && column < m_model.m_dataModel.ColumnCount - 1)
                         {
-                            // m_inner is used without a null check, so this path needs the source
-                            // to support optimized enumeration.
+                            // A source without optimized enumeration reports every next column.
+                            if (!m_isOpt)
+                                return column + 1;
                             return m_inner.NextNonEmptyColumnInRow(index, column);
                         }
 

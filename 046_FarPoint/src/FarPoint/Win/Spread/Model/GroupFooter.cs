@@ -30,11 +30,12 @@ namespace FarPoint.Win.Spread.Model
             get { return _model; }
             set
             {
+                if (_model != null)
+                    _model.Changed -= new SheetDataModelEventHandler(m_changed);
                 _model = value;
                 if (_model != null)
                 {
-                    // The previous model's handler is not removed here, so setting this twice can
-                    // leave the old one subscribed.
+                    // The previous model's handler is removed above, so only one stays subscribed.
                     _model.Changed += new SheetDataModelEventHandler(m_changed);
                 }
                 // Always raised, even when the model is set to null.

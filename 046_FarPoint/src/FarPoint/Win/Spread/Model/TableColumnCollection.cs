@@ -157,9 +157,9 @@ namespace FarPoint.Win.Spread.Model
             // bCallRead is false after a nested deserialize, because that call leaves the reader
             // on the next node already. Skipping one Read keeps that node from being lost.
             bool bCallRead = true;
-            // When bCallRead is false, the assignment resets it to true and the negation keeps the
+            // When bCallRead is false, the assignment resets it to true and keeps the
             // loop going without calling Read.
-            while (((bCallRead && r.Read()) || !(bCallRead = true)))
+            while (bCallRead ? r.Read() : (bCallRead = true))
             {
                 XmlNodeType n = r.NodeType;
                 if (n == XmlNodeType.Element)

@@ -485,7 +485,7 @@ partial class WorksheetDataModel : DefaultSheetDataModel, IUnboundRowAddNewRowSu
                     {
                         if (!worksheetMoveNext || (currentEnumerator == dataBindingEnumerator
                             && (dataBindingEnumerator.ColumnIndex != worksheetEnumerator.ColumnIndex
-                            || dataBindingEnumerator.RowIndex == worksheetEnumerator.RowIndex)))
+                            || dataBindingEnumerator.RowIndex != worksheetEnumerator.RowIndex)))
                         {
                             return null;
                         }

@@ -39,7 +39,7 @@ namespace FarPoint.Win.Spread.Model
 
             // When saved scope names exist and line up with the names, each name is registered on
             // the workbook, scoped to its sheet, or to the workbook when the scope is empty.
-            if (this.scopeNames != null && this.scopeNames.Length == this.CustomNames.Length)
+            if (this.scopeNames != null && this.CustomNames != null && this.scopeNames.Length == this.CustomNames.Length)
             {
                 if (this.CustomNames != null && this.customNameValues != null && this.CustomNames.Length == this.customNameValues.Length)
                 {

@@ -458,6 +458,12 @@ namespace FarPoint.Win.Spread.Model
                 {
                     // Only the top-left deferred entry is cleared here, because that is the only
                     // cell where the deferred path above stores an array formula.
+                    if (loadFormulas.RowCount < RowCount)
+                        loadFormulas.RowCount = RowCount;
+
+                    if (loadFormulas.ColumnCount < ColumnCount)
+                        loadFormulas.ColumnCount = ColumnCount;
+
                     loadFormulas[row, column] = null;
                 }
 

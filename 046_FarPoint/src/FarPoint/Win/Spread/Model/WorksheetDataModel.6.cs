@@ -340,8 +340,7 @@ namespace FarPoint.Win.Spread.Model
         {
             bool success = false;
             // This check sits outside the try block, so its ArgumentException reaches the caller.
-            // A failed worksheet move thrown inside the try is caught below and reported as a
-            // false result instead.
+            // A failed worksheet move thrown inside the try also reaches the caller.
             if (ShouldStopProcessingMove(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, true))
             {
                 return success;
@@ -375,6 +374,7 @@ namespace FarPoint.Win.Spread.Model
             catch
             {
                 success = false;
+                throw;
             }
             finally
             {
@@ -433,6 +433,7 @@ namespace FarPoint.Win.Spread.Model
                         }
                     }
                 }
+                ApplyValueForRange(fromRow, fromColumn, toRow, toColumn, temp);
             }
             catch (Exception e)
             {

@@ -202,7 +202,11 @@ namespace FarPoint.Win.Spread
                     // Once closing starts, activation messages and owner activation events are
                     // ignored, so the form is not re-shown or re-activated while it closes.
                     bIgnoreActivated = true;
-                    break;
+                    base.WndProc(ref m);
+                    // A cancelled close leaves the form open, so activation handling resumes.
+                    if (!IsDisposed)
+                        bIgnoreActivated = false;
+                    return;
 
                 case WM_ACTIVATE:
                     if (bIgnoreActivated)
@@ -745,7 +749,7 @@ namespace FarPoint.Win.Spread
         /// <param name="cellRange">The cell range.</param>
         protected void ShowSelectedCellRange(SeriesDataField cellRange)
         {
-            // This clears DefaultSelectionModel and not ModelessFormSelections. The ranges below
+            // This clears DefaultSelectionModel, the same as ModelessFormSelections. The ranges below
             // are added to each segment's own spread.
             ClearModelessSelection();
 

@@ -34,11 +34,14 @@ namespace FarPoint.Win.Spread
 		/// <param name="item"></param>
 		public MultiValuesFilterItem(MultiValuesFilterItem item)
 		{
-			// The copy shares the other instance's value collection rather than copying it, and
-			// that collection stays attached to the source item.
+			// The copy gets its own value collection, attached to the copy and holding the other
+			// instance's values.
 			displayAtTopOfList = item.displayAtTopOfList;
 			filterBlank = item.FilterBlank;
-			filterItems = item.FilterItems;
+			filterItems = new FilterItemValueCollection();
+			filterItems.AttachTo(this);
+			foreach (FilterItemValue value in item.FilterItems)
+				filterItems.Add(value);
 		}
 		private const int saveVerion = 1;
 
@@ -115,11 +118,11 @@ namespace FarPoint.Win.Spread
 			info.AddValue("MultiValuesFilterItem_saveVersion", saveVerion);
 			info.AddValue("displayAtTopOfList", displayAtTopOfList);
 			info.AddValue("filterBlank", FilterBlank);
-			info.AddValue("valueFilterItemsCount", filterItems.Count);
+			info.AddValue("valueFilterItemsCount", FilterItems.Count);
 			int loop = 0;
 			// The index written here must count up from 0 in the same order the constructor reads
 			// it back.
-			foreach (FilterItemValue item in filterItems)
+			foreach (FilterItemValue item in FilterItems)
 			{
 				info.AddValue("valueFilterItems_" + loop.ToString() + "_", item, typeof(FilterItemValue));
 				loop++;

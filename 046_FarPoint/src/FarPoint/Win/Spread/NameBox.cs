@@ -1624,7 +1624,7 @@ namespace FarPoint.Win.Spread
                     string candidate = FindMatchingName(new GrapeCity.Spreadsheet.Reference[] { (GrapeCity.Spreadsheet.Reference)r.ToRangeReference() });
                     if (candidate.Length > 0)
                     {
-                        Text = candidate;
+                        SetTextSilently(candidate);
                     }
                     else if (_spread.EditMode || r.Contains(_spread.ActiveSheet.ActiveRowIndex, _spread.ActiveSheet.ActiveColumnIndex))
                     {

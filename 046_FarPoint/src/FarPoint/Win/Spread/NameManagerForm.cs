@@ -735,7 +735,7 @@ namespace FarPoint.Win.Spread
 					this.updateButton.Enabled = false;
 					this.refersToTextBox.Text = "";
 					string text = this.FindItemByKey(this.selectedKey).SubItems[2].Text;
-					this.refersToTextBox.Text = "=" + text;
+					this.refersToTextBox.Text = text;
 					this.isRefersToDirty = false;
 					this.changesResolved = true;
 				}

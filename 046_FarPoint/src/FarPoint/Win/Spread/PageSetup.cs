@@ -683,7 +683,7 @@ currentPrinterSettings=doc.PrinterSettings;
 // string.Compare here is culture-sensitive and case-sensitive. The last size with a matching name
 // wins. If none matches, PaperSize is left as it was.
 foreach(PaperSize paperSize in this.currentPrinterSettings.PaperSizes){
-if(string.Compare(this.cmbPaperSize.SelectedItem.ToString(),paperSize.PaperName)==0){
+if(string.Compare(System.Convert.ToString(this.cmbPaperSize.SelectedItem),paperSize.PaperName)==0){
 spread.Sheets[printSheet].PrintInfo.PaperSize=paperSize;
 }
 }
@@ -770,7 +770,7 @@ currentPrinterSettings=doc.PrinterSettings;
 }
 // The lookup is by paper name only. If two sizes share a name, the last one wins.
 foreach(PaperSize item in this.currentPrinterSettings.PaperSizes){
-if(string.Compare(this.cmbPaperSize.SelectedItem.ToString(),item.PaperName)==0){
+if(string.Compare(System.Convert.ToString(this.cmbPaperSize.SelectedItem),item.PaperName)==0){
 paperSize=item;
 }
 }

@@ -50,12 +50,10 @@ namespace FarPoint.Win.Spread
 		private void OnEndPrint(object sender, System.Drawing.Printing.PrintEventArgs e)
 		{
 			int[] sheetIndexes = PageSheetIndexes;
-			// The loop bound comes from PageSheetIndexes but the sheet is taken by loop position,
-			// so the first PageSheetIndexes.Length sheets are reset, not the sheets the array
-			// names.
+			// Each sheet named by PageSheetIndexes is reset.
 			for (int i = 0; i < sheetIndexes.Length; i++)
 			{
-				SheetView sheetView = Sheets[i];
+				SheetView sheetView = Sheets[sheetIndexes[i]];
 				sheetView.ClearMeasureCaches();
 				sheetView.PrintInfo.CapturePrintingZoom();
 				// Per-sheet paging cursors go back to zero so the next print or preview starts
@@ -245,6 +243,10 @@ namespace FarPoint.Win.Spread
 						{
 							continue;
 						}
+					}
+					if (assembly == null)
+					{
+						continue;
 					}
 					System.Type[] exportedTypes = assembly.GetExportedTypes();
 					for (int k = 0; k <= exportedTypes.Length - 1; k++)
@@ -486,7 +488,7 @@ namespace FarPoint.Win.Spread
 			FarPoint.Win.Spread.SheetView sheetView = Sheets[printSheetIndex];
 			// A sheet with no session entries and no current row has nothing to print, so the next
 			// printable sheet is found and its orientation and paper applied.
-			if (sheetView.PrintInfo.printSession.Count + sheetView.PrintInfo.currentRow == 0)
+			if (sheetView.PrintInfo.printSession != null && sheetView.PrintInfo.printSession.Count + sheetView.PrintInfo.currentRow == 0)
 			{
 				if (FindNextPrintSheet(PrintSheetCount, ref CurrentPrintPage, out var nextSheet))
 				{

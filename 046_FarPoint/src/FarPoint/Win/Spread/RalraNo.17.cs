@@ -550,23 +550,23 @@ namespace FarPoint.Win.Spread
 
                 Reset();
                 AsWorkbook().WorkbookSet.CalculationEngine.CalcFeatures = GrapeCity.CalcEngine.CalcFeatures.None;
-                // This second SuspendLayout has no matching ResumeLayout in this method, so the
-                // suspend count stays one higher after a whole-workbook load.
+                // This second SuspendLayout is matched by a ResumeLayout once the sheets are
+                // loaded.
                 SuspendLayout();
 
                 GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
                 EnableCrossSheetReference = true;
 
                 int ano = ActiveSheetIndex;
+                bool autoCalc = Sheets[ano].AutoCalculation;
                 // Auto calculation is switched off during the read so formulas are not
                 // recalculated cell by cell.
                 Sheets[ano].AutoCalculation = false;
 
                 success = ReadSpreadFile(stream, sheetIndex);
 
-                // Afterwards it is set from AllowSelection, not from the value it had before the
-                // read.
-                Sheets[ano].AutoCalculation = Sheets[ano].AllowSelection;
+                // Afterwards it is set back to the value it had before the read.
+                Sheets[ano].AutoCalculation = autoCalc;
 
                 for (int i = 0; i < Sheets.Count; i++)
                 {
@@ -574,6 +574,7 @@ namespace FarPoint.Win.Spread
                     Sheets[i].ReleaseSpanCaches();
                 }
                 ActiveSheetIndex = 0;                
+                ResumeLayout();
 
                 Invalidate();
 

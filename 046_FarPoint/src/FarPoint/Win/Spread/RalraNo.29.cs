@@ -334,11 +334,11 @@ public partial class RalraNo : Control
 		{
 			DelegateResolveEventArgs delegateResolveEventArgs = new DelegateResolveEventArgs(a, b);
 			macroResolveHandler(this, delegateResolveEventArgs);
-			// The handler's result replaces the default delegate. Without a handler, null is
-			// returned rather than the default delegate b.
+			// The handler's result replaces the default delegate. Without a handler, the default
+			// delegate b is returned.
 			return delegateResolveEventArgs.Delegate;
 		}
-		return null;
+		return b;
 	}
 
 	internal Step2 EditState

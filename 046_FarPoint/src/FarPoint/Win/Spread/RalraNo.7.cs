@@ -646,7 +646,7 @@ namespace FarPoint.Win.Spread
                 }
                 return viewportInfo.LeftColumn[columnViewportIndex];
             }
-            else if (columnViewportIndex == viewportInfo.ColumnPaneCount)// Trailing
+            else if (viewportInfo != null && columnViewportIndex == viewportInfo.ColumnPaneCount)// Trailing
             {
                 // The trailing frozen area starts at ColumnCount minus FrozenTrailingColumnCount,
                 // but never before the leading frozen columns. Example: 20 columns, 3 trailing, 2
@@ -694,9 +694,9 @@ namespace FarPoint.Win.Spread
             }
             SpreadViewportInfo viewportInfo = this.spreadView.GetViewportInfo(sheetView);
             int ret;
-            // Unlike the overload that takes no sheet index, this one lets -1 through into
+            // Like the overload that takes no sheet index, this one keeps negative indexes out of
             // LeftColumn indexing.
-            if (viewportInfo != null && (-1 <= columnViewportIndex && columnViewportIndex < viewportInfo.ColumnPaneCount))
+            if (viewportInfo != null && (0 <= columnViewportIndex && columnViewportIndex < viewportInfo.ColumnPaneCount))
             {
                 ret = viewportInfo.LeftColumn[columnViewportIndex];
                 while (ret < sheetView.ColumnCount)

@@ -704,8 +704,10 @@ namespace FarPoint.Win.Spread {
             SpreadWorkbookImpl sourceWorkbook = this.Workbook;
             SpreadWorkbookImpl ralraNo = targetSpread.Workbook;
             // The style name must exist in the source; a missing name leaves tableStyle null. A
-            // style with the same name is added to the target.
+            // style with the same name is added to the target only when the source has one.
             GrapeCity.Spreadsheet.TableStyle tableStyle = ((GrapeCity.Spreadsheet.Workbook)sourceWorkbook).TableStyles[tableStyleName] as GrapeCity.Spreadsheet.TableStyle;
+            if (tableStyle == null)
+                return;
             GrapeCity.Spreadsheet.TableStyle add = ((GrapeCity.Spreadsheet.Workbook)ralraNo).TableStyles.Add(tableStyleName) as GrapeCity.Spreadsheet.TableStyle;
             // Only elements defined on the source are copied, so undefined elements keep the
             // target's defaults.

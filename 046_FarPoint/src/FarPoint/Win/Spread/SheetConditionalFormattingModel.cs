@@ -630,13 +630,14 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            int num = this.Count;
+            List<ConditionalFormatting> formattings = this.Formattings;
+            int num = formattings.Count;
             Assembly executingAssembly = Assembly.GetExecutingAssembly();
             try
             {
                 for (int i = 0; i < num; i++)
                 {
-                    Serializer.SerializeObject(this.Formattings[i], "ConditionalFormatting", writer, executingAssembly);
+                    Serializer.SerializeObject(formattings[i], "ConditionalFormatting", writer, executingAssembly);
                 }
             }
             finally
@@ -881,8 +882,8 @@ namespace FarPoint.Win.Spread
             {
                 return;
             }
-            // Change events stay suppressed from here on, and this method never puts the saved
-            // flag back.
+            // Change events stay suppressed while formattings move, and the saved flag is put
+            // back at the end.
             bool isUpdatingFlag = this.ChangedSuppressed;
             this.ChangedSuppressed = true;
             List<Model.CellRange> list = new List<Model.CellRange>();
@@ -896,9 +897,10 @@ namespace FarPoint.Win.Spread
             List<ConditionalFormatting> list3 = new List<ConditionalFormatting>();
             // This walks from the last formatting to the first. Formattings wholly inside both the
             // source and the target area are left alone, because moving keeps them whole.
-            for (int i = this.Count - 1; i >= 0; i--)
+            List<ConditionalFormatting> formattings = this.Formattings;
+            for (int i = formattings.Count - 1; i >= 0; i--)
             {
-                ConditionalFormatting cf = this.Formattings[i];
+                ConditionalFormatting cf = formattings[i];
                 bool flag4 = cf.IntersectsArea(fromRow, fromColumn, rowCount, columnCount);
                 bool flag5 = cf.IntersectsArea(toRow, toColumn, rowCount, columnCount);
                 if (flag4 || flag5)
@@ -941,6 +943,7 @@ namespace FarPoint.Win.Spread
                 }
                 this.NormalizePriorities();
             }
+            this.ChangedSuppressed = isUpdatingFlag;
         }
     }
 }

@@ -472,7 +472,10 @@ namespace FarPoint.Win.Spread
                         foreach (SpreadView view2 in this.spreadViews)
                         {
                             view2.CreateChildView(this, 0, 0, row, relationIndex, 0, 0, 0, 0);
-                            view2.Owner.RaiseChildViewCreated(childView);
+                            if (view2.Owner != null)
+                            {
+                                view2.Owner.RaiseChildViewCreated(childView);
+                            }
                         }
                     }
                     // The name uses the count after the child was added. The first child gets
@@ -975,8 +978,8 @@ namespace FarPoint.Win.Spread
             // 0 to 4 in use and view row 9 mapped to model row 2, the result is 9.
             int num2 = -1;
             int num3 = -1;
-            num2 = ((INonEmptyCells)this.dataModel).NonEmptyRowCount - 1;
-            num3 = ((INonEmptyCells)this.styleModel).NonEmptyRowCount - 1;
+            num2 = flag ? ((INonEmptyCells)this.dataModel).NonEmptyRowCount - 1 : -1;
+            num3 = flag2 ? ((INonEmptyCells)this.styleModel).NonEmptyRowCount - 1 : -1;
             num = this.RowCount - 1;
             while (num >= 0)
             {
@@ -1067,8 +1070,8 @@ namespace FarPoint.Win.Spread
             // range.
             int num2 = -1;
             int num3 = -1;
-            num2 = ((INonEmptyCells)this.dataModel).NonEmptyColumnCount - 1;
-            num3 = ((INonEmptyCells)this.styleModel).NonEmptyColumnCount - 1;
+            num2 = flag ? ((INonEmptyCells)this.dataModel).NonEmptyColumnCount - 1 : -1;
+            num3 = flag2 ? ((INonEmptyCells)this.styleModel).NonEmptyColumnCount - 1 : -1;
             num = this.ColumnCount - 1;
             while (num >= 0)
             {

@@ -705,7 +705,7 @@ namespace FarPoint.Win.Spread
                             isZoom = (ScaleDimensionX != zoomFactor);
                             // In non-legacy style mode a cell with no renderer is measured with
                             // the universal cell type.
-                            if (cellTypRend == null && (owner.LegacyBehaviors & LegacyBehaviors.Style) == 0)
+                            if (cellTypRend == null && fastMode)
                             {
                                 cellTypRend = FarPoint.Win.Spread.CellType.UniversalCellType.Instance;
                             }

@@ -424,7 +424,7 @@ namespace FarPoint.Win.Spread
                             }
                             else
                             {
-                                value = RowHeaderDataModel.GetValue(row, col);
+                                value = RowHeaderDataModel.GetValue(modelRow, col);
                                 if (value != null && value is GrapeCity.CalcEngine.CalcError)
                                 {
                                     GrapeCity.CalcEngine.CalcError calcError = (GrapeCity.CalcEngine.CalcError)value;

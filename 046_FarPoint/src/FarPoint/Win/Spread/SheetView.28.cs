@@ -127,7 +127,7 @@ namespace FarPoint.Win.Spread
           // the width is negated.
           size = fixedWidth ? new System.Drawing.Size(cellWidth, -cellHeight) : new System.Drawing.Size(-cellWidth, cellHeight);
           GrapeCity.Native.WindowsGraphics windowsGraphics = new GrapeCity.Spreadsheet.Win.SpreadWindowGraphics(graphics, 0);
-          var context = new SpreadCellPainter(windowsGraphics, graphics, this, ralraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false);
+          var context = new SpreadCellPainter(windowsGraphics, graphics, this, ralraNo != null && ralraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false);
           // When ScaleDimensionX differs from the zoom, the size is rescaled before the call and
           // scaled back afterwards. For example, with ScaleDimensionX 2 and zoom 1, a width of 100
           // is passed as 200 and the result is halved.
@@ -449,10 +449,10 @@ namespace FarPoint.Win.Spread
           cellType = this.GetCellType(row, column);
           if (cellType == null)
           {
-            cellType = this.RalraNo.ActiveSkin.Renderer as ICellType;
+            cellType = this.RalraNo != null ? this.RalraNo.ActiveSkin.Renderer as ICellType : null;
             if (cellType == null)
             {
-              if (this.RalraNo.Workbook.IsFlattenStyleMode())
+              if (this.RalraNo != null && this.RalraNo.Workbook.IsFlattenStyleMode())
                 cellType = UniversalCellType.Instance;
               else
               {

@@ -352,11 +352,11 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private object DeserializeProperty(ref object v, string sv)
         {
-            // v is replaced here, so the type checks below test the deserializer's result and not
-            // the incoming value.
+            // v is replaced here, so the type checks below test the incoming value kept in orig.
+            var orig = v;
             v = Serializer.DefaultDeserializeProp(v, sv);
             if (v != null) return v;
-            if (v is HeaderAutoText)
+            if (orig is HeaderAutoText)
             {
                 if (sv.Equals("Blank"))
                 {
@@ -371,7 +371,7 @@ namespace FarPoint.Win.Spread
                     v = HeaderAutoText.Letters;
                 }
             }
-            else if (v is OperationMode)
+            else if (orig is OperationMode)
             {
                 // These tests are independent ifs rather than else-ifs. That is harmless only
                 // because the names are distinct and compared exactly, which means case matters.
@@ -383,7 +383,7 @@ namespace FarPoint.Win.Spread
                 {
                     v = OperationMode.ReadOnly;
                 }
-                if (sv.Equals("RowMode"))
+                if (sv.Equals("Row") || sv.Equals("RowMode"))
                 {
                     v = OperationMode.RowMode;
                 }

@@ -958,6 +958,7 @@ namespace FarPoint.Win.Spread
                 // The sorted column is recorded only after the rows are sorted, so the indicator
                 // check above still sees the previously sorted column.
                 autoSortedColumn = column;
+                autoSortAscending = ascending;
                 // AutoSortedColumn is raised only for owners that were asked before the sort, once
                 // per owner.
                 foreach (RalraNo spread in spreads)

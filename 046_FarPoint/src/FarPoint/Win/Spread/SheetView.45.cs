@@ -116,9 +116,9 @@ namespace FarPoint.Win.Spread
                 if (this.columnHeaderDataModel != null && -1 <= value && value < this.columnHeaderDataModel.RowCount)
                 {
                     this.autoFilterColumnIndex = value;
-                    // This records the value through the getter, so it is the axis model's stored
-                    // index that gets recorded, read before SetAutoFilterIndex runs below.
-                    this.UpdatePropArray("ColumnHeaderAutoFilterIndex", (object)this.ColumnHeaderAutoFilterIndex);
+                    // This records the newly assigned value, so the recorded index matches the
+                    // one passed to SetAutoFilterIndex below.
+                    this.UpdatePropArray("ColumnHeaderAutoFilterIndex", (object)value);
                     // A change event is raised here only on the fallback path. With an axis model
                     // that supports the interface, notification is left to that model.
                     if (this.columnAxisModel is FarPoint.Win.Spread.Model.IAutoFilterIndexSupport)
@@ -869,8 +869,7 @@ namespace FarPoint.Win.Spread
         {
             int startRow = -1;
             int startColumn = -1;
-            // If cellToStart is not found, startRow stays -1, and the first Cells access below
-            // then uses row -1.
+            // If cellToStart is not found, the search starts from row 0, column 0.
             if (cellToStart != null)
             {
                 for (int rowIndex = 0; rowIndex < this.Rows.Count; ++rowIndex)
@@ -889,6 +888,11 @@ namespace FarPoint.Win.Spread
                     }
                     if (startRow != -1 && startColumn != -1)
                         break;
+                }
+                if (startRow == -1)
+                {
+                    startRow = 0;
+                    startColumn = 0;
                 }
             }
             else

@@ -252,8 +252,8 @@ namespace FarPoint.Win.Spread
             Rectangle bounds = Rectangle.Empty;
             if (note != null)
             {
-                // The scale is rounded up to a whole divisor: 1.25 divides by 2.
-                int factor = (int)Math.Ceiling((double)scale);
+                // The scale is used as given: 1.25 divides by 1.25.
+                float factor = scale;
                 if (rightToLeft)
                 {
                     // Right to left measures from the anchor's x to the note's right edge, and
@@ -262,9 +262,9 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    // Offsets from the anchor and the size are divided by the rounded scale with
-                    // integer division, so fractions are truncated.
-                    bounds = new Rectangle((note.Left - note.AnchorPoint.X) / factor, (note.Top - note.AnchorPoint.Y) / factor, note.Width / factor, note.Height / factor);
+                    // Offsets from the anchor and the size are divided by the scale, and
+                    // fractions are truncated.
+                    bounds = new Rectangle((int)((note.Left - note.AnchorPoint.X) / factor), (int)((note.Top - note.AnchorPoint.Y) / factor), (int)(note.Width / factor), (int)(note.Height / factor));
                 }
             }
             return bounds;
@@ -351,7 +351,7 @@ namespace FarPoint.Win.Spread
         {
             if (rowFilter == null) return;
             // Passing -1 as the column index refers to no single column.
-            ApplyAutoFilterChanges(((DefaultRowFilter)rowFilter).SpreadCommonAutoFilter, clear, forceInvalidate, -1);
+            ApplyAutoFilterChanges((rowFilter as DefaultRowFilter)?.SpreadCommonAutoFilter, clear, forceInvalidate, -1);
         }
 
         /// <summary>

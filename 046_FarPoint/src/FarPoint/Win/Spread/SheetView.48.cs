@@ -182,7 +182,7 @@ namespace FarPoint.Win.Spread
                 bool activeCellChanged = false;
                 // If filtering left no active row or column, the active cell moves to the first
                 // visible one. When no view exists, it moves to 0.
-                if (!this.IsRowVisibleAvailable && (row < 0))
+                if (this.IsRowVisibleAvailable && (row < 0))
                 {
                     row = (firstView == null) ? 0 : firstView.FindVisibleRow(0, false);
                     activeCellChanged = true;

@@ -24,6 +24,10 @@ namespace FarPoint.Win.Spread
             {
                 throw new InvalidOperationException(SpreadResources.ResourceStrings2.GetString("SheetView.MoveColumn.HaveTableNotSupportMoveIndex"));
             }
+            if ((tableOperateResult & Permission.Execute) != 0)
+            {
+                throw new InvalidOperationException(SpreadResources.ResourceStrings2.GetString("SheetView.MoveColumn.HaveFormulaArrayNotSupportMoveIndex"));
+            }
 
             if (!moveContent && this.TableModel.Count > 0)
             {

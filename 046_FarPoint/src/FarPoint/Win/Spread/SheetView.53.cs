@@ -1847,6 +1847,14 @@ namespace FarPoint.Win.Spread
                         {
                             if (dataOnly || (styleDone & sparklinesDone & spanDone))
                             {
+                                if (restoreGrouping && (groupSupport != null))
+                                {
+                                    groupSupport.SuspendGrouping = suspendGrouping;
+                                    if (!suspendGrouping)
+                                    {
+                                        RegroupAffectedRows(groupSupport, startColumn, endColumn, row, startRow, endRow);
+                                    }
+                                }
                                 return;
                             }
                         }

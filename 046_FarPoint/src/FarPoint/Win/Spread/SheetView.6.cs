@@ -61,10 +61,10 @@ namespace FarPoint.Win.Spread
                     if (range.Column == -1) { columnStart = 0; columnEnd = ColumnCount - 1; }
                     else { columnStart = range.Column; columnEnd = range.Column2; }
 
-                    // In the locked path an All paste keeps every option; any other format falls
-                    // back to values plus formulas, so formatting-only pastes also carry values
-                    // here.
-                    var clipOptions = (pasteFormat == ClipboardPasteOptions.All) ? pasteAllOptions : (pasteValuesOptions | pasteFormulasOption);
+                    // In the locked path explicit options win; otherwise Formatting and All keep
+                    // their own option sets and any other format falls back to values plus
+                    // formulas.
+                    var clipOptions = (options != 0) ? options : (pasteFormat == ClipboardPasteOptions.Formatting) ? pasteFormattingOptions : (pasteFormat == ClipboardPasteOptions.All) ? pasteAllOptions : (pasteValuesOptions | pasteFormulasOption);
 
                     GcExcel.Worksheet wsTemp = null;
 

@@ -185,8 +185,14 @@ namespace FarPoint.Win.Spread
 
 							// Filtered-out source rows are skipped. sourceOffset cycles through
 							// the source block, so the visible source rows repeat in order.
+							int skipped = 0;
 							while (RowFilter != null && RowFilter.IsRowFilteredOut(row + sourceOffset))
 							{
+								if (++skipped > rowCount)
+								{
+									return;
+								}
+
 								if (up)
 								{
 									sourceOffset--;

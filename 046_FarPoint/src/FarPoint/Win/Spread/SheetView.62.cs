@@ -503,7 +503,7 @@ namespace FarPoint.Win.Spread
 
                 if (!(this.dataModel is FarPoint.Win.Spread.Model.IGroupSupport) && !isMovingColumns)
                 {
-                    ControlContainer.OnColumnsRemoved(column, count, accumulatedSize);
+                    ControlContainer?.OnColumnsRemoved(column, count, accumulatedSize);
                 }
 
                 // Same flag save and restore as for rows.
@@ -649,7 +649,7 @@ namespace FarPoint.Win.Spread
                     break;
                 case RangeGroupModelEventType.Move:
                     var moveArgs = e as RangeGroupMoveEventArgs;
-                    var groupModel = (IRangeGroupModel3)this.RangeGroupModel;
+                    var groupModel = this.RangeGroupModel as IRangeGroupModel3;
                     if (moveArgs != null && groupModel != null)
                     {
                         // The refreshed span runs from the lower of the source and target to the

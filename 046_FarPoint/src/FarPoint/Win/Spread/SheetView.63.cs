@@ -208,6 +208,10 @@ namespace FarPoint.Win.Spread
                                 ((WorkSheetRangeGroupModel)this.RangeGroupModelPart).ChangeWorksheet(this.owner.worksheet, false);
                             }
                         }
+                        else
+                        {
+                            r.Skip();
+                        }
                     }
                 }
 

@@ -1008,11 +1008,14 @@ namespace FarPoint.Win.Spread
                 var gi = (ImageAdapter)image.Data2;
                 if (gi == null)
                 {
-                    // A null value does nothing when the picture has not been decoded yet, so the
-                    // existing stream picture remains.
+                    // A null value clears the picture even when it has not been decoded yet.
                     if (value != null)
                     {
                         image.Data2 = new ImageAdapter(value);
+                    }
+                    else
+                    {
+                        worksheet.SetBackgroundPicture((Stream)null, null);
                     }
                 }
                 else

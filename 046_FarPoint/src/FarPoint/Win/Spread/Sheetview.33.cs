@@ -470,7 +470,7 @@ namespace FarPoint.Win.Spread
                                     mrow1 = GetModelRowFromViewRow(row1);
                                     value2 = dataModel.GetValue(mrow1, col2);
                                     value3 = dataModel.GetValue(mrow1, mcol2);
-                                    if (styleModel is IParseFormatSupport && (!isWorksheetData || notVisible))
+                                    if (styleModel is IParseFormatSupport && (!isWorksheetData || visibleOnly))
                                     {
                                         IParseFormatSupport temp1 = (IParseFormatSupport)styleModel;
                                         provider1 = null;

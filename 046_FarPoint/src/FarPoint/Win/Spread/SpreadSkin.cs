@@ -1039,9 +1039,10 @@ namespace FarPoint.Win.Spread
                 // Indexed from the end instead of foreach. ApplyToView removes this view's entry
                 // through RemoveView and appends a new one, and an ArrayList enumerator would
                 // throw on that change.
-                for (int i = views.Count - 1; i >= 0; i--)
+                ArrayList snapshot = new ArrayList(views);
+                for (int i = snapshot.Count - 1; i >= 0; i--)
                 {
-                    WeakReference reference = views[i] as WeakReference;
+                    WeakReference reference = snapshot[i] as WeakReference;
                     if(reference != null)
                     {
                         if(reference.IsAlive == false || reference.Target == null)

@@ -974,7 +974,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 else
                                 {
-                                    float columnWidth = view.GetColumnVisible(i) ? view.MeasureColumnWidth(printContext, i, spanBestfit, adjustedColumnWidthCache) : 0;
+                                    float columnWidth = view.GetColumnVisible(i) ? view.MeasureColumnWidth(printContext, i, spanBestfit, adjustedColumnWidthCache) * wb : 0;
                                     iPrintColumnWidth = RoundToInt(columnWidth);
                                 }
                                 if (iPrintColumnWidth > locwidth)
@@ -1036,7 +1036,7 @@ namespace FarPoint.Win.Spread
                             }
                             else
                             {
-                                float columnWidth = view.GetColumnVisible(i) ? view.MeasureColumnWidth(printContext, i, spanBestfit, adjustedColumnWidthCache) : 0;
+                                float columnWidth = view.GetColumnVisible(i) ? view.MeasureColumnWidth(printContext, i, spanBestfit, adjustedColumnWidthCache) * wb : 0;
                                 iPrintColumnWidth = RoundToInt(columnWidth);
                             }
                             if (iPrintColumnWidth > locwidth)

@@ -140,10 +140,16 @@ namespace FarPoint.Win.Spread
               num2 = PrintSheetByIndex(sheetAt, true, this.printDocument, sheetIndices);
             else
               num2 = PrintSheetView(sheetView, true, this.printDocument);
-            // A negative page count skips this sheet's PDF output. Note that the later -1 check is
-            // not reached through this path.
+            // A negative page count skips this sheet's PDF output, and -1 ends the job as an error.
             if (num2 < 0)
-              continue;
+            {
+              this.IsWritingPdf = false;
+              if (num2 != -1)
+                continue;
+              totalPages = -1;
+              endsWithEnd = false;
+              break;
+            }
             
             // Orientation and paper come from the page currently being printed, which in a linked
             // job may belong to another sheet, found through PageSheetIndexes.
@@ -472,9 +478,9 @@ namespace FarPoint.Win.Spread
           Rectangle output3;
           j = (RectangleF)this.GetPageRectangle(e, d.DefaultPageSettings, out output3);
           num2 = output + d.DefaultPageSettings.Margins.Left;
-          int num6 = num2 + output + d.DefaultPageSettings.Margins.Right;
+          int num6 = num2 + num5 + d.DefaultPageSettings.Margins.Right;
           num3 = width1 + d.DefaultPageSettings.Margins.Top;
-          int num7 = num3 + width1 + d.DefaultPageSettings.Margins.Bottom;
+          int num7 = num3 + height + d.DefaultPageSettings.Margins.Bottom;
           // Margins are in hundredths of an inch. For example, 100 becomes 1 inch, which is 96
           // pixels at 96 DPI.
           l = (int)Math.Round(UnitConverter.InchesToPixels((double)num6 / 100.0, 96), MidpointRounding.AwayFromZero);

@@ -534,6 +534,7 @@ namespace FarPoint.Win.Spread
                                     sheetIndex = XmlConvert.ToInt32(reader.Value);
                                 }
                                 else {
+                                    ResumeCheckProtectedStructure();
                                     return false;
                                 }
                                 // index counts sheets, not positions. It assumes saved sheets are

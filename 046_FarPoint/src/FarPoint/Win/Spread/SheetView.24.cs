@@ -686,9 +686,9 @@ namespace FarPoint.Win.Spread
 							// which keeps the list in ascending order. For example, with data at 3
 							// and style at 5, row 3 is added, then 5.
 							currentRow = Math.Min(endRow, Math.Max(nextDataRow, nextStyledRow));
-							if (nextDataRow == currentRow)
+							if (nextDataRow >= currentRow)
 							{
-								// nextDataRow equals currentRow here, so any styled rows still
+								// nextDataRow is at or past currentRow here, so any styled rows still
 								// lagging behind it are added before currentRow.
 								while (nextStyledRow != -1 && nextStyledRow < currentRow)
 								{
@@ -698,7 +698,7 @@ namespace FarPoint.Win.Spread
 							}
 							else
 							{
-								// nextStyledRow is the current one here, so pending data rows
+								// nextStyledRow is at or past currentRow here, so pending data rows
 								// earlier than it are flushed first.
 								while (nextDataRow != -1 && nextDataRow < currentRow)
 								{

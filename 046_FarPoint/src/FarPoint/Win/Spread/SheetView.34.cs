@@ -61,9 +61,9 @@ namespace FarPoint.Win.Spread
             }
             styleModel.Changed -= OnStyleModelChanged;
 
-            // This is a direct cast, so a data model that is not a DefaultSheetDataModel throws
-            // here, before any cell is touched.
-            Model.DefaultSheetDataModel defaultModel = (Model.DefaultSheetDataModel)dataModel;
+            // A data model that is not a DefaultSheetDataModel gives null here, and automatic
+            // calculation is then left as it is.
+            Model.DefaultSheetDataModel defaultModel = dataModel as Model.DefaultSheetDataModel;
             // Automatic calculation is paused only for non-worksheet default models, so formulas
             // are not recomputed half-way through the swaps. The finally block restores it even if
             // a swap throws.

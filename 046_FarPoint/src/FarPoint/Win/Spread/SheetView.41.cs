@@ -1206,6 +1206,8 @@ namespace FarPoint.Win.Spread
                                         // and a range mapped to rows or columns stops the paste
                                         // with NotSupportedException.
                                         tmpScope = tmpScope.IntersectWith(targetArea);
+                                        if (tmpScope == null)
+                                            continue;
                                         if (IsColumnRangeMapped(tmpScope.Column, tmpScope.Column + tmpScope.ColumnCount - 1) ||
                                             IsRowRangeMapped(tmpScope.Row, tmpScope.Row + tmpScope.RowCount - 1))
                                             throw new NotSupportedException(global::SpreadResources.ResourceStrings2.GetString("ArrayFormula.SetArrayFormula.NotSuccess"));

@@ -393,4 +393,20 @@ public class SheetTests
         Assert.Equal(2, cells.Count);
         Assert.Contains(sheet.Cells[2, 1], cells);
     }
+
+    [Fact]
+    public void AnAscendingAutoSortStaysAscendingWhenTheFrozenRowSettingResorts()
+    {
+        var sheet = NewSheet();
+        string[] names = { "pear", "apple", "fig", "kiwi" };
+        for (int r = 0; r < names.Length; r++)
+            sheet.SetText(r, 0, names[r]);
+
+        sheet.AutoSortColumn(0, true, true);
+        Assert.Equal("apple", sheet.GetText(0, 0));
+        // The setter sorts the last auto-sorted column again, in the direction it was sorted.
+        sheet.AutoSortFrozenRows = !sheet.AutoSortFrozenRows;
+        Assert.Equal("apple", sheet.GetText(0, 0));
+        Assert.Equal("pear", sheet.GetText(3, 0));
+    }
 }

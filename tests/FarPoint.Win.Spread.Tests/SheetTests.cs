@@ -409,4 +409,15 @@ public class SheetTests
         Assert.Equal("apple", sheet.GetText(0, 0));
         Assert.Equal("pear", sheet.GetText(3, 0));
     }
+
+    [Fact]
+    public void ACellOfAnotherSheetStartsTheTagSearchAtTheTop()
+    {
+        var sheet = NewSheet();
+        sheet.Cells[2, 1].Tag = "total";
+        Cell found = sheet.GetCellFromTag(NewSheet().Cells[0, 0], "total");
+        Assert.NotNull(found);
+        Assert.Equal(2, found.Row.Index);
+        Assert.Equal(1, found.Column.Index);
+    }
 }

@@ -420,4 +420,15 @@ public class SheetTests
         Assert.Equal(2, found.Row.Index);
         Assert.Equal(1, found.Column.Index);
     }
+
+    [Fact]
+    public void AColumnHoldingAnArrayFormulaIsNotMovedAlone()
+    {
+        var sheet = NewSheet();
+        sheet.SetValue(0, 1, 1);
+        sheet.SetValue(1, 1, 2);
+        sheet.Cells[0, 0, 1, 0].FormulaArray = "B1:B2*2";
+        Assert.Throws<System.InvalidOperationException>(() => sheet.MoveColumn(0, 2, true));
+        Assert.Equal("B1:B2*2", sheet.Cells[0, 0].FormulaArray);
+    }
 }

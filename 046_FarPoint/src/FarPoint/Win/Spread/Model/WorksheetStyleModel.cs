@@ -1861,8 +1861,13 @@ namespace FarPoint.Win.Spread.Model
 		int IOptimizedFilterStyleModel.NextNonEmptyRow(int row, bool foreColor)
 		{
 			var enumerator = _worksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Row);
+			int startRow = row;
+			row = -1;
 			while (enumerator.MoveNext())
 			{
+				if (enumerator.RowIndex <= startRow)
+					continue;
+
 				row = enumerator.RowIndex;
 
 				StyleInfo sinfo = GetStyleInfoFromObject(enumerator.CurrentStyleInfo);
@@ -1895,6 +1900,8 @@ namespace FarPoint.Win.Spread.Model
 							break;
 					}
 				}
+
+				row = -1;
 			}
 
 			return row;

@@ -692,16 +692,22 @@ namespace FarPoint.Win.Spread
                             old.Changed -= new EventHandler(item_Changed);
                         }
                         EnsureCapacity(ref styles, index);
+                        NamedStyle prev = (NamedStyle)styles[index];
+                        if (prev != null)
+                        {
+                            nameLookup.Remove(prev.Name);
+                            prev.Changed -= new EventHandler(item_Changed);
+                        }
                         styles[index] = value;
 
-                        // Hashtable.Add throws when the name is null. The unique name is assigned
-                        // only after this line.
-                        nameLookup.Add(value.Name, index);
-                        value.Changed += new EventHandler(item_Changed);
+                        // Hashtable.Add throws when the name is null, so the unique name is
+                        // assigned first.
                         if (value.Name == null || value.Name.Length == 0)
                         {
                             value.Name = GetDefaultUniqueIdentifier();
                         }
+                        nameLookup.Add(value.Name, index);
+                        value.Changed += new EventHandler(item_Changed);
                     }
                     OnChanged(new NamedStyleCollectionEventArgs(NamedStyleCollectionEventType.ItemChanged, old, value));
                     return;

@@ -347,6 +347,19 @@ public class SheetTests
     }
 
     [Fact]
+    public void ANamedStyleCanBeReplacedByOneOfTheSameName()
+    {
+        var styles = new NamedStyleCollection();
+        styles.Add(new NamedStyle("first"));
+        styles.Add(new NamedStyle("last"));
+        var replacement = new NamedStyle("first");
+        styles[0] = replacement;
+        Assert.Same(replacement, styles[0]);
+        Assert.Same(replacement, styles.Find("first"));
+        Assert.Equal(2, styles.Count);
+    }
+
+    [Fact]
     public void ClearingTheColumnFooterRowsLeavesTheSheetRows()
     {
         var sheet = NewSheet();

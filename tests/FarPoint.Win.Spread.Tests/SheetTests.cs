@@ -360,6 +360,17 @@ public class SheetTests
     }
 
     [Fact]
+    public void ACopiedValuesFilterKeepsItsOwnValues()
+    {
+        var source = new MultiValuesFilterItem(new[] { new FilterItemValue("a"), new FilterItemValue("b") });
+        var copy = new MultiValuesFilterItem(source);
+        copy.FilterItems.Clear();
+        copy.FilterItems.Add(new FilterItemValue("c"));
+        Assert.Equal(2, source.FilterItems.Count);
+        Assert.Single(copy.FilterItems);
+    }
+
+    [Fact]
     public void ClearingTheColumnFooterRowsLeavesTheSheetRows()
     {
         var sheet = NewSheet();

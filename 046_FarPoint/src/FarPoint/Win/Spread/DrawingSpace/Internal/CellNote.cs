@@ -326,9 +326,9 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
                     // 1.5 on top of 2.
                     if (sv.ScaleDimensionX != zoomFactor)
                     {
-                        if (base.ZoomFactor != 1)
+                        if (zoomFactor != 1)
                         {
-                            float revertZoom = 1 / base.ZoomFactor;
+                            float revertZoom = 1 / zoomFactor;
                             Scale(revertZoom);
                             UpdateZoomRect();
                         }

@@ -107,7 +107,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             this.dataGridViewSymbolTable.DoubleClick += new System.EventHandler(this.OnGridDoubleClick);
             this.dataGridViewSymbolTable.TabIndex = 4;
             this.dataGridViewSymbolTable.Scroll += new System.Windows.Forms.ScrollEventHandler(this.OnGridScroll);
-            this.dataGridViewSymbolTable.KeyUp += new System.Windows.Forms.KeyEventHandler(this.OnGridKeyUp);
+            this.dataGridViewSymbolTable.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OnGridKeyUp);
             // textBoxCharCode
             this.textBoxCharCode.TextChanged += new System.EventHandler(this.OnCharCodeTextChanged);
             this.textBoxCharCode.Location = new System.Drawing.Point(107, 283);
@@ -202,6 +202,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             if (e.KeyCode == Keys.Enter)
             {
+                e.Handled = true;
                 OnInsertClick(null, null);
             }
         }

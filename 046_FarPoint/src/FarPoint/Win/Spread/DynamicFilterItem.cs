@@ -480,9 +480,9 @@ namespace FarPoint.Win.Spread
 
             int filterRowsCount = (filterRows != null) ? filterRows.Length : 0;
 
-            // The IsRowUsed path checks the current row before advancing it, so it starts at
-            // modelRowStart. The other two paths advance first, so they start one row earlier.
-            row = (!useSupport2 && useSupport) ? (modelRowStart) : (modelRowStart - 1);
+            // Every path advances the row before checking it, so each starts one row before
+            // modelRowStart.
+            row = modelRowStart - 1;
             int modelStart = modelRowEnd + 1;
 
             int rowAlt = styleModel.AltRowCount;
@@ -504,11 +504,10 @@ namespace FarPoint.Win.Spread
                 }
                 else if (useSupport)
                 {
-                    // Unused rows are skipped by stepping forward here, because this path does not
-                    // advance the row on its own.
-                    if (!support.IsRowUsed(row))
+                    // The row is advanced first and unused rows are skipped.
+                    row++;
+                    if (row < modelStart && !support.IsRowUsed(row))
                     {
-                        row++;
                         continue;
                     }
                 }

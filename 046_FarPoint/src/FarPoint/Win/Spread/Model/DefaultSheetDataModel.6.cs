@@ -834,7 +834,7 @@ namespace FarPoint.Win.Spread.Model
                 DataView dataView = GetDataView();
                 if (dataView != null)
                 {
-                    bool enforceConstraints = dataView.Table.DataSet.EnforceConstraints;
+                    bool enforceConstraints = dataView.Table.DataSet == null || dataView.Table.DataSet.EnforceConstraints;
                     for (int i = row; i < row + rowCount; i++)
                     {
                         DataRowView dataRowView = null;

@@ -2183,6 +2183,8 @@ namespace FarPoint.Win.Spread.Model
 				this.alternatingCount = 2;
 				this.alternatingInfo = new SparseArray2(alternatingCount);
 				this.SheetLevelInfo = null;
+				fetchedSheetNamedStyle = null;
+				idOfFetchedSheetNamedStyle = 0L;
 
 
 				this.ConditionalFormatSheetInfo.Clear();

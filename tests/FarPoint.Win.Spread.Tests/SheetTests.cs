@@ -455,4 +455,23 @@ public class SheetTests
         Assert.Throws<System.InvalidOperationException>(() => sheet.MoveColumn(0, 2, true));
         Assert.Equal("B1:B2*2", sheet.Cells[0, 0].FormulaArray);
     }
+
+    [Fact]
+    public void ClearingCellsBoundToAViewOfATableWithoutDataSetEmptiesThem()
+    {
+        var table = new System.Data.DataTable();
+        table.Columns.Add("Name", typeof(string));
+        table.Columns.Add("Code", typeof(string)).AllowDBNull = false;
+        table.Columns.Add("Note", typeof(string));
+        table.Rows.Add("north", "N", "cold");
+        var model = new FarPoint.Win.Spread.Model.DefaultSheetDataModel();
+        model.DataSource = table.DefaultView;
+
+        model.Clear(0, 0, 1, 2);
+        model.ClearData(0, 2, 1, 1);
+
+        Assert.Equal(System.DBNull.Value, table.Rows[0]["Name"]);
+        Assert.Equal("N", table.Rows[0]["Code"]);
+        Assert.Equal(System.DBNull.Value, table.Rows[0]["Note"]);
+    }
 }

@@ -109,4 +109,26 @@ public class FileTests
         Assert.False(loaded.Visible);
         Assert.NotNull(loaded.ScrollGripper);
     }
+
+    [Fact]
+    public void AModelScopeNameWithoutCommentSavesToXmlAndLoads()
+    {
+        var model = new FarPoint.Win.Spread.Model.DefaultSheetDataModel(2, 2);
+        model.AddModelScopeCustomName("Two", "1+1", 0, 0, null);
+        var text = new StringWriter();
+        var w = new System.Xml.XmlTextWriter(text);
+        w.WriteStartElement("Model");
+        Assert.True(model.Serialize(w));
+        w.WriteEndElement();
+        w.Flush();
+
+        var doc = new System.Xml.XmlDocument();
+        doc.LoadXml(text.ToString());
+        var r = new System.Xml.XmlNodeReader(doc.DocumentElement);
+        r.Read();
+        var loaded = new FarPoint.Win.Spread.Model.DefaultSheetDataModel(2, 2);
+        Assert.True(loaded.Deserialize(r));
+        loaded.LoadFormulas(true);
+        Assert.Equal("1+1", loaded.GetModelScopeCustomName("Two", 0, 0));
+    }
 }

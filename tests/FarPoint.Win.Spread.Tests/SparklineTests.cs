@@ -31,6 +31,17 @@ public class SparklineTests
     }
 
     [Fact]
+    public void GroupingASingleSparklineKeepsIt()
+    {
+        var sheet = NewSheet();
+        sheet.AddSparkline(new SheetCellRange(sheet, 0, 0, 1, 4), new CellRange(0, 5, 1, 1), SparklineType.Line, new ExcelSparklineSetting());
+        var regrouped = sheet.GroupSparkline(new[] { new CellRange(0, 5, 1, 1) }, SparklineType.Column);
+        Assert.NotNull(regrouped);
+        Assert.Equal(1, regrouped.Count);
+        Assert.NotNull(sheet.GetSparkline(0, 5));
+    }
+
+    [Fact]
     public void SettingsChangedOnTheSheetReachTheGroup()
     {
         var sheet = NewSheet();

@@ -426,11 +426,12 @@ namespace FarPoint.Win.Spread.Model
                     this.FireChanging(index, 1, SheetAxisModelEventType.LayoutItemsUpdated, range.Size, range.Size, range.Visible, value);
 
                     bool oldValue = range.Visible;
+                    bool wasVisible = GetVisible(index);
                     range.Visible = value;
 
-                    // Only real items adjust the cached count; changing the default at index -1
-                    // leaves it unchanged.
-                    if (index >= 0)
+                    // Only real items whose visibility really changes adjust the cached count;
+                    // changing the default at index -1 leaves it unchanged.
+                    if (index >= 0 && wasVisible != value)
                     {
                         // Adjusting a cache that is still -1 leaves it at a non-positive value,
                         // which GetVisibleCount treats as unknown and recounts.

@@ -474,4 +474,16 @@ public class SheetTests
         Assert.Equal("N", table.Rows[0]["Code"]);
         Assert.Equal(System.DBNull.Value, table.Rows[0]["Note"]);
     }
+
+    [Fact]
+    public void ShowingAnAlreadyVisibleRowKeepsTheVisibleCount()
+    {
+        var axis = new FarPoint.Win.Spread.Model.DefaultSheetAxisModel(10, FarPoint.Win.Spread.Model.SheetAxisOrientation.Vertical);
+        var counts = (FarPoint.Win.Spread.Model.IOptimizedSheetAxisModelSupport)axis;
+        Assert.Equal(10, counts.GetVisibleCount(10));
+        axis.SetVisible(2, true);
+        Assert.Equal(10, counts.GetVisibleCount(10));
+        axis.SetVisible(2, false);
+        Assert.Equal(9, counts.GetVisibleCount(10));
+    }
 }

@@ -486,4 +486,21 @@ public class SheetTests
         axis.SetVisible(2, false);
         Assert.Equal(9, counts.GetVisibleCount(10));
     }
+
+    public class Order
+    {
+        public string Name { get; set; }
+        public System.Data.DataView Lines { get; set; }
+    }
+
+    [Fact]
+    public void AChildModelOfAListItemHoldingAViewCanBeTaken()
+    {
+        var table = new System.Data.DataTable();
+        table.Columns.Add("Item");
+        table.Rows.Add("a");
+        var model = new FarPoint.Win.Spread.Model.DefaultSheetDataModel();
+        model.DataSource = new System.Collections.Generic.List<Order> { new Order { Name = "o", Lines = table.DefaultView } };
+        Assert.NotNull(model.GetChildDataModel(0, "Lines"));
+    }
 }

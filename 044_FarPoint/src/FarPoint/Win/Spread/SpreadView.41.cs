@@ -12,6 +12,16 @@ namespace FarPoint.Win.Spread
 {
     public partial class SpreadView : System.Runtime.Serialization.ISerializable, IDisposable
     {
+        /// <summary>
+        /// True when a band's span gives no reason to paint the band outside the clip: there is no
+        /// span, a span whose p_e is not 2 is not pending, or a span whose p_e is 2 has its own
+        /// rectangle (p_l, p_m, p_p, p_q) outside the clip. pendingSpans may be null.
+        /// </summary>
+        private static bool SpanMissesClip(CellSpan span, List<CellSpan> pendingSpans, Rectangle clipRect)
+        {
+            return span == null || (span.p_e != 2 && (pendingSpans == null || !pendingSpans.Contains(span))) || (span.p_e == 2 && !clipRect.IntersectsWith(new Rectangle(span.p_l, span.p_m, span.p_p, span.p_q)));
+        }
+
         private void PaintCellRange(CellPaintingContext context, int startIndex, int endIndex, AxisBandList columns, AxisBandList rowBands, SpanList2 spans, bool isScrollable, ref bool scrollStarted, ref int firstPaintedIndex, ref int lastPaintedIndex, Rectangle clipRect, int row, SheetSegment rowSegment, SpanKind spanKind, int gridWidth, int gridHeight, int gridInset, int rowOffset, int columnOffset, int rowViewport, int columnViewport, SheetView sheet, RalraNo spread, bool hasFocus, VisualStyles visualStyles, int activeColumn, int activeRow, bool paintOverflow, bool hasRotatedRuns, bool hasColumnRuns, List<OrderedEntry<RotatedRun>> rotatedRuns, List<OrderedEntry<ColumnRun>> columnRuns, float zoom, GridLine horizontalGridLine, GridLine verticalGridLine, GridLayout layout, bool isEnabled, SelectionStyles selectionStyle, ISheetSelectionModel selectionModel, bool drawSelection, OperationMode operationMode, bool rightToLeft, int clipLeft, int clipTop, int clipRight, int clipBottom, int groupIndent, int focusLeft, int focusTop, int focusRight, int focusBottom, bool showNoteIndicators, bool showErrorIndicators, bool isPrinting, bool isPrintPreview, bool isExporting, Hashtable paintedSpans, Dictionary<CellSpan, Bitmap[]> spanBitmaps, SegmentList rowSegments, List<CellSpan> pendingSpans)
         {
             if (startIndex >= endIndex)
@@ -100,7 +110,7 @@ namespace FarPoint.Win.Spread
                         // pending, or when the span's p_e is 2 and its own rectangle (p_l, p_m,
                         // p_p, p_q) meets the clip. The same test is repeated for bands after
                         // scrolling has started.
-                        if (!band.Intersects(clipRect) && (span == null || (span.p_e != 2 && (pendingSpans == null || !pendingSpans.Contains(span))) || (span.p_e == 2 && !clipRect.IntersectsWith(new Rectangle(span.p_l, span.p_m, span.p_p, span.p_q)))))
+                        if (!band.Intersects(clipRect) && SpanMissesClip(span, pendingSpans, clipRect))
                             continue;
 
                         // These record, in band-list positions, the first and last bands that
@@ -115,7 +125,7 @@ namespace FarPoint.Win.Spread
                         if ((rowSegment.Size == 0 || band.Size == 0) && span == null)
                             continue;
                     }
-                    else if ((!band.Intersects(clipRect) || rowSegment.Size == 0 || band.Size == 0) && (span == null || (span.p_e != 2 && (pendingSpans == null || !pendingSpans.Contains(span))) || (span.p_e == 2 && !clipRect.IntersectsWith(new Rectangle(span.p_l, span.p_m, span.p_p, span.p_q)))))
+                    else if ((!band.Intersects(clipRect) || rowSegment.Size == 0 || band.Size == 0) && SpanMissesClip(span, pendingSpans, clipRect))
                         continue;
                 }
 

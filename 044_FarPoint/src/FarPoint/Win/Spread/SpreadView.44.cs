@@ -1082,17 +1082,9 @@ namespace FarPoint.Win.Spread
 							}
 
 							bOld=value;
-							// If the cell editor refuses to stop, the increment made above is
-							// undone and no state change is raised.
-							if (!this.StopCellEditing())
-							{
-								if (bOld)
-								{
-									this.modelessFormDepth-=1;
-								}
-								return;
-							}
-							if (!this.StopFilterBarEditing())
+							// If the cell editor or the filter bar editor refuses to stop, the
+							// increment made above on opening is undone and no state change is raised.
+							if (!this.StopCellEditing() || !this.StopFilterBarEditing())
 							{
 								if (bOld)
 								{

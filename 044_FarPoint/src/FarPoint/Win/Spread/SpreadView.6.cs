@@ -962,6 +962,14 @@ namespace FarPoint.Win.Spread
 			}
 		}
 		/// <summary>
+		/// Whether activeSheet reads and writes the workbook's active sheet index: a top-level view
+		/// whose control has a workbook.
+		/// </summary>
+		private bool UsesWorkbookActiveSheet
+		{
+			get { return this.Parent == null && this.spreadControl != null && this.spreadControl.Workbook != null; }
+		}
+		/// <summary>
 		/// A top-level view with a workbook uses the workbook's active sheet index. A child view
 		/// keeps its own index.
 		/// </summary>
@@ -969,13 +977,13 @@ namespace FarPoint.Win.Spread
 		{
 			get
 			{
-				if (this.Parent == null && this.spreadControl != null && this.spreadControl.Workbook != null)
+				if (this.UsesWorkbookActiveSheet)
 					return ((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).ActiveSheetIndex;
 				return this.activeSheetIndex;
 			}
 			set
 			{
-				if (this.Parent == null && this.spreadControl != null && this.spreadControl.Workbook != null)
+				if (this.UsesWorkbookActiveSheet)
 					((GrapeCity.Spreadsheet.Workbook)this.spreadControl.Workbook).ActiveSheetIndex = value;
 				else
 					this.activeSheetIndex = value;

@@ -189,8 +189,8 @@ namespace FarPoint.Win.Spread
                                             else
                                             {
                                                 // An existing note is shown when it is sticky, or
-                                                // when it is a popup note that is currently the
-                                                // active windowless element.
+                                                // when it is a popup sticky note that is currently
+                                                // the active windowless element.
                                                 newNote.Visible = (noteStyle == NoteStyle.StickyNote) || (noteStyle == NoteStyle.PopupStickyNote && activeNote == (object)newNote);
                                                 newNote.Update();
                                             }

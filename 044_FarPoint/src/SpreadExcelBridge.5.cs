@@ -679,11 +679,8 @@ internal partial class SpreadExcelBridge
 
     public bool ExcelSetZoom(Int16 iSheetIndex, float dblZoomFactor)
     {
-        // The sheet index goes through MapSheetIndex, like the other setters.
-        if (spreadControl != null)
-            spreadControl.Sheets[MapSheetIndex(iSheetIndex)].ZoomFactor = dblZoomFactor;
-        else
-            sheetView.ZoomFactor = dblZoomFactor;
+        // The sheet is found through GetSheet, like the other setters.
+        GetSheet(iSheetIndex).ZoomFactor = dblZoomFactor;
         return true;
     }
 

@@ -528,7 +528,6 @@ internal sealed partial class SpreadDrawingContext : GrapeCity.Drawing.IDrawingC
 		{
 			ShapeGeometry geometry = e.geometries[num20];
 			GraphicsPath graphicsPath = geometry.p_b;
-			bool flag = false;
 			bool flag2 = false;
 			// For outset pens, the path is scaled about its centre by pen width / size + 1, so the
 			// stroke sits outside the shape. The flag2 check then skips the normal stroke, so it
@@ -544,7 +543,6 @@ internal sealed partial class SpreadDrawingContext : GrapeCity.Drawing.IDrawingC
 					matrix.Dispose();
 				}
 				this.ApplyTransform(ref graphicsPath, flipVertical, flipHorizontal, angle, threeDRotation, e.Bounds, bounds5, d);
-				flag = true;
 				GraphicsPath graphicsPath2 = graphicsPath.Clone() as GraphicsPath;
 				System.Drawing.Drawing2D.Matrix matrix2 = new System.Drawing.Drawing2D.Matrix();
 				RectangleF bounds6 = graphicsPath2.GetBounds();
@@ -561,11 +559,10 @@ internal sealed partial class SpreadDrawingContext : GrapeCity.Drawing.IDrawingC
 				matrix2.Dispose();
 				flag2 = true;
 			}
-			if (!flag)
+			else
 			{
 				graphicsPath = (GraphicsPath)graphicsPath.Clone();
 				this.ApplyTransform(ref graphicsPath, flipVertical, flipHorizontal, angle, threeDRotation, e.Bounds, bounds5, d);
-				flag = true;
 			}
 			if (a && geometry.FillMode != GeometryFillMode.NoFill)
 			{
@@ -597,10 +594,8 @@ internal sealed partial class SpreadDrawingContext : GrapeCity.Drawing.IDrawingC
 				graphics.DrawPath(pen, graphicsPath);
 				graphics.SmoothingMode = smoothingMode3;
 			}
-			if (flag)
-			{
-				graphicsPath.Dispose();
-			}
+			// Both branches above work on a clone, so it is always disposed here.
+			graphicsPath.Dispose();
 			num20++;
 		}
 		if (array != null)

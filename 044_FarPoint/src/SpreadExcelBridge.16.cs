@@ -170,7 +170,7 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
         {
             sv = sheetView;
         }
-        System.Collections.ArrayList arL = CollectImageCellData(MapSheetIndex(sheet));
+        System.Collections.ArrayList arL = CollectImageCellData(sv);
         System.Collections.ArrayList sl = new System.Collections.ArrayList();
         // Names start at ImageCell2, and the number goes up until the name is not already used by
         // a shape on the sheet.
@@ -445,9 +445,8 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
     /// Returns an entry for each cell with an image renderer and an image value. Each entry holds
     /// row, column, whether both row and column are visible, and the image.
     /// </summary>
-    System.Collections.ArrayList CollectImageCellData(int a)
+    System.Collections.ArrayList CollectImageCellData(SheetView v)
     {
-        SheetView v = (spreadControl != null) ? spreadControl.Sheets[a] : sheetView;
         System.Collections.ArrayList sl = new System.Collections.ArrayList();
         // Without the row layout count, image cells are found through worksheet style enumerators.
         // With it, the legacy style model is scanned row by row.

@@ -468,7 +468,7 @@ partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBiffRead, J
         }
         // Each entry is an object array: [0] is the view row, [1] is the view column, and [3] is
         // the Image.
-        ArrayList imageCells = CollectImageCellData(sheetIndex);
+        ArrayList imageCells = CollectImageCellData(sheet);
         bool shiftColumns = HasSaveFlag2();
         bool shiftRows = HasSaveFlag4();
         int rowHeaderColumns = sheet.RowHeader.ColumnCount;

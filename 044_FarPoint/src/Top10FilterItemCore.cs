@@ -328,7 +328,8 @@ internal class Top10FilterItemCore : BaseFilterItem, IListFilterItem, IFilterIte
         ISheetStyleModel style = this.OwnerSheet.StyleModel;
         IOptimizedFilterStyleModel optimizedStyle = style as IOptimizedFilterStyleModel;
         bool useOptimized = optimizedStyle != null;
-        // The compositor is passed 0 as the alternating-row index.
+        // The compositor is passed the row modulo AltRowCount as the alternating-row index, in
+        // arrange mode too.
         int altRowCount = style.AltRowCount;
         IRenderer renderer;
         StyleInfo st = new StyleInfo();

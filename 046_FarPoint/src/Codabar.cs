@@ -32,9 +32,7 @@ internal class Codabar : BarCodeRenderer
                 int iStart = 0;
                 if (dataBytes.Length > 0)
                 {
-                    iSymbol = 0;
-                    while (CodabarSymbol.Symbols[iSymbol].Code != 0 && CodabarSymbol.Symbols[iSymbol].Code != dataBytes[0])
-                        iSymbol++;
+                    iSymbol = FindSymbol(dataBytes[0]);
                     if (CodabarSymbol.Symbols[iSymbol].Value >= 16)
                         dta[i++] = dataBytes[iStart++];
                 }
@@ -50,11 +48,9 @@ internal class Codabar : BarCodeRenderer
         i = 0;
         while (i < dataBytes.Length)
         {
-            iSymbol = 0;
             // The symbol table ends with a Code 0 entry, so a character not in it stops the search
             // there and is refused.
-            while (CodabarSymbol.Symbols[iSymbol].Code != 0 && CodabarSymbol.Symbols[iSymbol].Code != dataBytes[iSource])
-                iSymbol++;
+            iSymbol = FindSymbol(dataBytes[iSource]);
             if (CodabarSymbol.Symbols[iSymbol].Code == 0)
                 throw new BarCodeException(BarCodeException.EnumErrorCode.BadValue);
 
@@ -111,6 +107,18 @@ internal class Codabar : BarCodeRenderer
         // as the first twenty entries.
         for (i = 0; i < iLength; i++)
             messageText += (char)CodabarSymbol.Symbols[encodedBytes[i]].Code;
+    }
+
+    /// <summary>
+    /// Index in CodabarSymbol.Symbols of the entry for code, or of the final Code 0 entry when
+    /// there is none.
+    /// </summary>
+    private static int FindSymbol(byte code)
+    {
+        int iSymbol = 0;
+        while (CodabarSymbol.Symbols[iSymbol].Code != 0 && CodabarSymbol.Symbols[iSymbol].Code != code)
+            iSymbol++;
+        return iSymbol;
     }
 
     protected override Size GetBaseSize()

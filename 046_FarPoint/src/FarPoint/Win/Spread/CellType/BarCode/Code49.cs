@@ -78,11 +78,10 @@ namespace FarPoint.Win.Spread.CellType.BarCode
                 if (t.Length > 6 && t.Substring(0, 6).ToLower(CultureInfo.CurrentCulture) == "group=")
                 {
                     _grouping = true;
-                    // The field is set directly, with the same 0 to 8 check as GroupNo.
-                    // Non-numeric text makes int.Parse throw FormatException.
-                    _groupNo = int.Parse(t.Substring(6), CultureInfo.CurrentCulture);
-                    if (_groupNo < 0 || _groupNo > 8)
-                        throw new BarCodeException(BarCodeException.EnumErrorCode.ParameterError, SpreadResources.ResourceStrings2.GetString("Code49.GroupNoExMsg"));
+                    // Set through GroupNo, which applies the 0 to 8 check now that grouping is on; no
+                    // owner is attached yet, so nothing is notified. Non-numeric text makes
+                    // int.Parse throw FormatException.
+                    GroupNo = int.Parse(t.Substring(6), CultureInfo.CurrentCulture);
                 }
             }
         }

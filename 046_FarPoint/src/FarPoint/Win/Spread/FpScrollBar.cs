@@ -101,16 +101,10 @@ namespace FarPoint.Win.Spread
         /// </summary>
         /// <param name="info">The <see cref="SerializationInfo"/> to populate with data.</param>
         /// <param name="context">The <see cref="StreamingContext"/> that contains contextual information about the source or destination.</param>
-        protected FpScrollBar(SerializationInfo info, StreamingContext context) 
+        protected FpScrollBar(SerializationInfo info, StreamingContext context) : this()
         {
-            // The adapter must exist before any property is assigned, because Buttons and
-            // VisualStyles read and write through _impl.
-            _impl = new ScrollBarAdapter(this);
-            this._impl = new ScrollBarAdapter(this);
-            this.DoubleBuffered = true;
-            _impl.Scroll += new ScrollEventHandler(OnScrollImpl);
-            _impl.ValueChanged += new EventHandler(OnThumbTrack_ValueChanged);
-            _impl.ButtonClick += new FpScrollBarButtonClickEventHandler(impl_ButtonClick);
+            // The default constructor creates the adapter and hooks its events first, because
+            // Buttons and VisualStyles read and write through _impl.
             // With bInit set, the Buttons setter only stores the collection. Button parents are
             // set later by OnDeserialization calling AttachButtons.
             bInit = true;

@@ -55,7 +55,8 @@ namespace FarPoint.Win.Spread.Model
                             {
                                 // A list with no item properties still gets one column, so simple
                                 // values have somewhere to show.
-                                ResetDimensions(((GetListSource() != null) ? GetListSource().Count : 0), ((ItemPropertyCount > 1) ? ItemPropertyCount : 1));
+                                IList childListSource = GetListSource();
+                                ResetDimensions(((childListSource != null) ? childListSource.Count : 0), ((ItemPropertyCount > 1) ? ItemPropertyCount : 1));
                                 if (((DataSource2 is IBindingList)
                                             && (!(DataSource2 is DataViewManager))))
                                 {

@@ -3443,6 +3443,13 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 return;
             }
+            // Only a shape has an outline thickness, so any other active object ends the command
+            // before the dialog is made.
+            PSShape activeShape = ((IWindowlessChildSupport)sp).ActiveWindowlessObject as PSShape;
+            if (activeShape == null)
+            {
+                return;
+            }
 
             float dResult;
 
@@ -3451,13 +3458,6 @@ namespace FarPoint.Win.Spread.DrawingSpace
             ResourceManager rm = global::SpreadResources.ResourceStrings2;
             tInput.Text = rm.GetString("Dialog.ThicknessCustom.Title");
             tInput.TextInputPrompt.Text = rm.GetString("Dialog.ThicknessCustom.Prompt");
-            // Only a shape has an outline thickness, so any other active object ends the command
-            // before the dialog.
-            PSShape activeShape = ((IWindowlessChildSupport)sp).ActiveWindowlessObject as PSShape;
-            if (activeShape == null)
-            {
-                return;
-            }
             tInput.TextInputInputBox.Text = activeShape.ShapeOutlineThickness.ToString();
             tInput.NumbersOnly = true;
             tInput.AllowNegativeNumbers = false;

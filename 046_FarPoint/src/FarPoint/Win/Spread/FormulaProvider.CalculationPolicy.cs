@@ -687,14 +687,13 @@ namespace FarPoint.Win.Spread
             GC.SuppressFinalize(this);
         }
 
+        /// <summary>
+        /// Component.Dispose() and Component's finalizer both come here, so the finalizer needs no
+        /// twin in this class.
+        /// </summary>
         protected override void Dispose(bool disposing)
         {
             DisposeCore(disposing);
-        }
-
-        ~FormulaProvider()
-        {
-            DisposeCore(false);
         }
 
         /// <summary>

@@ -179,13 +179,14 @@ internal partial class SpreadExcelExporter: JalneFenRead, JalneFenXml, JalneFenB
 		default:
 			return 0;
 		}
-		// A dy of zero does not throw: float division gives infinity and Atan returns plus or
+		// A zero divisor does not throw: float division gives infinity and Atan returns plus or
 		// minus 90. For example, BottomRight with dx equal to dy gives 45. The cast truncates
-		// toward zero.
+		// toward zero. Directions 1 and 3 measure from the horizontal, 2 and 4 from the vertical.
 		int num2 = (int)(Math.Atan(dx / dy) * 180.0 / Math.PI);
+		int horizontalAngle = (int)(Math.Atan(dy / dx) * 180.0 / Math.PI);
 		if (num == 1)
 		{
-			return (int)(Math.Atan(dy / dx) * 180.0 / Math.PI);
+			return horizontalAngle;
 		}
 		if (num == 2)
 		{
@@ -193,7 +194,7 @@ internal partial class SpreadExcelExporter: JalneFenRead, JalneFenXml, JalneFenB
 		}
 		if (num == 3)
 		{
-			return (int)(Math.Atan(dy / dx) * 180.0 / Math.PI) + 180;
+			return horizontalAngle + 180;
 		}
 		if (num == 4)
 		{

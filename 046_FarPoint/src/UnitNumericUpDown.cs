@@ -194,8 +194,10 @@ internal sealed class UnitNumericUpDown : NumericUpDown
 				NumberFormatInfo numberFormat = (NumberFormatInfo)currentCulture.NumberFormat.Clone();
 				numberFormat.NumberGroupSeparator = numberFormat.CurrencyGroupSeparator;
 				numberFormat.NumberDecimalSeparator = numberFormat.CurrencyDecimalSeparator;
-				// With two decimal places and a "," group separator the format is "0,0.##", so
-				// 1234.5 shows as "1,234.5" with no trailing zeros.
+				// The format's "," and "." stand for the number separators, which the clone sets to
+				// the currency ones.
+				// With two decimal places and grouping the format is "0,0.##", so 1234.5 shows as
+				// "1,234.5" in en-US with no trailing zeros.
 				string format = ((!base.ThousandsSeparator) ? "0" : "0,0") + "." + new string('#', base.DecimalPlaces);
 				text = value.ToString(format, numberFormat);
 			}

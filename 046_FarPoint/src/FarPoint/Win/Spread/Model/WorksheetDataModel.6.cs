@@ -371,11 +371,6 @@ namespace FarPoint.Win.Spread.Model
 
                 success = true;
             }
-            catch
-            {
-                success = false;
-                throw;
-            }
             finally
             {
                 ignorePositionChange = false;

@@ -34,6 +34,16 @@ namespace FarPoint.Win.Spread
             StyleInfo.InitializeBaseDefaults();
         }
 
+        /// <summary>
+        /// Explicit options win over the paste format; the format only picks the default set when
+        /// options is zero. Formatting and All keep their own option sets, and any other format
+        /// takes fallback.
+        /// </summary>
+        private static GcExcel.ManipulationOptions ResolvePasteOptions(GcExcel.ManipulationOptions options, ClipboardPasteOptions pasteFormat, GcExcel.ManipulationOptions fallback)
+        {
+            return (options != 0) ? options : (pasteFormat == ClipboardPasteOptions.Formatting) ? pasteFormattingOptions : (pasteFormat == ClipboardPasteOptions.All) ? pasteAllOptions : fallback;
+        }
+
         private GrapeCity.Spreadsheet.Commands.CommandResult ExecuteClipboardCommand(GrapeCity.Spreadsheet.Commands.Command command, MemoryStream mstream, bool undo, Spread.Model.CellRange range, ClipboardPasteOptions pasteFormat, bool enableAutoFit, GcExcel.ManipulationOptions options)
         {
             if (command != null)
@@ -61,10 +71,8 @@ namespace FarPoint.Win.Spread
                     if (range.Column == -1) { columnStart = 0; columnEnd = ColumnCount - 1; }
                     else { columnStart = range.Column; columnEnd = range.Column2; }
 
-                    // In the locked path explicit options win; otherwise Formatting and All keep
-                    // their own option sets and any other format falls back to values plus
-                    // formulas.
-                    var clipOptions = (options != 0) ? options : (pasteFormat == ClipboardPasteOptions.Formatting) ? pasteFormattingOptions : (pasteFormat == ClipboardPasteOptions.All) ? pasteAllOptions : (pasteValuesOptions | pasteFormulasOption);
+                    // In the locked path any other format falls back to values plus formulas.
+                    var clipOptions = ResolvePasteOptions(options, pasteFormat, pasteValuesOptions | pasteFormulasOption);
 
                     GcExcel.Worksheet wsTemp = null;
 
@@ -87,9 +95,9 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    // Explicit options win over the paste format; the format only picks the
-                    // default set when options is zero.
-                    var clipOptions = (options != 0) ? options : (pasteFormat == ClipboardPasteOptions.Formatting) ? pasteFormattingOptions : (pasteFormat == ClipboardPasteOptions.All) ? pasteAllOptions : pasteValuesOptions | pasteFormulasOption | pasteValuesExtraOption;
+                    // Here any other format falls back to values plus formulas with the extra
+                    // values option.
+                    var clipOptions = ResolvePasteOptions(options, pasteFormat, pasteValuesOptions | pasteFormulasOption | pasteValuesExtraOption);
 
                     // A whole-row or whole-column target needs the full-axis flag, since -1
                     // indices are passed through unchanged to ProcessStream.

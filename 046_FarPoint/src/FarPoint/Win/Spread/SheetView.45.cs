@@ -869,7 +869,7 @@ namespace FarPoint.Win.Spread
         {
             int startRow = -1;
             int startColumn = -1;
-            // If cellToStart is not found, the search starts from row 0, column 0.
+            // If cellToStart is null or not found, the search starts from row 0, column 0.
             if (cellToStart != null)
             {
                 for (int rowIndex = 0; rowIndex < this.Rows.Count; ++rowIndex)
@@ -889,13 +889,8 @@ namespace FarPoint.Win.Spread
                     if (startRow != -1 && startColumn != -1)
                         break;
                 }
-                if (startRow == -1)
-                {
-                    startRow = 0;
-                    startColumn = 0;
-                }
             }
-            else
+            if (startRow == -1)
             {
                 startRow = 0;
                 startColumn = 0;

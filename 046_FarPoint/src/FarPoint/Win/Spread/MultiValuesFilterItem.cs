@@ -32,16 +32,13 @@ namespace FarPoint.Win.Spread
 		/// Create a new instance of the MultiValuesFilterItem class from another instance.
 		/// </summary>
 		/// <param name="item"></param>
-		public MultiValuesFilterItem(MultiValuesFilterItem item)
+		public MultiValuesFilterItem(MultiValuesFilterItem item) : this((System.Collections.Generic.IEnumerable<FilterItemValue>)item.FilterItems)
 		{
 			// The copy gets its own value collection, attached to the copy and holding the other
-			// instance's values.
+			// instance's values. The cast picks the copying constructor, not the one that takes
+			// the collection over.
 			displayAtTopOfList = item.displayAtTopOfList;
 			filterBlank = item.FilterBlank;
-			filterItems = new FilterItemValueCollection();
-			filterItems.AttachTo(this);
-			foreach (FilterItemValue value in item.FilterItems)
-				filterItems.Add(value);
 		}
 		private const int saveVerion = 1;
 

@@ -69,6 +69,20 @@ namespace FarPoint.Win.Spread.Model
         }
 
         /// <summary>
+        /// Returns every span held in a standalone storage. Searching 0..int.MaxValue on both axes
+        /// returns every stored span, and Find can hand back an array longer than the number of
+        /// spans it found, so the array is trimmed to that count.
+        /// </summary>
+        private static GrapeCity.Spreadsheet.Reference[] FindAllSpans(GrapeCity.Spreadsheet.Storages.MergedCellStorage storage)
+        {
+            GrapeCity.Spreadsheet.Reference[] references = null;
+            int cnt = 0;
+            storage.Find(0, 0, int.MaxValue, int.MaxValue, ref references, out cnt);
+            Array.Resize(ref references, cnt);
+            return references;
+        }
+
+        /// <summary>
         /// Rebuilds the spans of the target sheet from this model, taking them from the standalone
         /// storage if there is one, otherwise from the attached sheet. The target is unmerged
         /// first, so its earlier spans never survive.
@@ -77,13 +91,9 @@ namespace FarPoint.Win.Spread.Model
         {
             sheet.LayoutManager.UnMerge();
             GrapeCity.Spreadsheet.Reference[] references = null;
-            int cnt = 0;
             if (MergedCells != null)
             {
-                // Searching 0..int.MaxValue on both axes returns every stored span; cnt is the
-                // number of valid entries.
-                MergedCells.Find(0, 0, int.MaxValue, int.MaxValue, ref references, out cnt);
-                Array.Resize(ref references, cnt);
+                references = FindAllSpans(MergedCells);
             }
             else if (Sheet != null)
             {
@@ -138,10 +148,7 @@ namespace FarPoint.Win.Spread.Model
                 return;
             }
 
-            GrapeCity.Spreadsheet.Reference[] references = null;
-            int cnt = 0;
-            spanModel.MergedCells.Find(0, 0, int.MaxValue, int.MaxValue, ref references, out cnt);
-            Array.Resize(ref references, cnt);
+            GrapeCity.Spreadsheet.Reference[] references = FindAllSpans(spanModel.MergedCells);
             // A new storage replaces the old one, so spans this model held before are discarded
             // rather than combined with the copied ones.
             MergedCells = new GrapeCity.Spreadsheet.Storages.MergedCellStorage(0);
@@ -266,11 +273,7 @@ namespace FarPoint.Win.Spread.Model
             GrapeCity.Spreadsheet.Reference[] references = null;
             if (Sheet == null)
             {
-                int cntR = 0;
-                MergedCells.Find(0, 0, int.MaxValue, int.MaxValue, ref references, out cntR);
-                // Find can hand back an array longer than the number of spans it found, so the
-                // array is trimmed to cntR so that only real spans are saved.
-                Array.Resize(ref references, cntR);
+                references = FindAllSpans(MergedCells);
             }
             else
             {

@@ -1036,9 +1036,9 @@ namespace FarPoint.Win.Spread
             lock (viewsLock)
             {
                 ArrayList list = new ArrayList();
-                // Indexed from the end instead of foreach. ApplyToView removes this view's entry
-                // through RemoveView and appends a new one, and an ArrayList enumerator would
-                // throw on that change.
+                // A snapshot of the list is walked, from the end. ApplyToView removes this view's
+                // entry through RemoveView, appends a new one and may prune dead entries, so the
+                // live list can change and shrink while it is walked.
                 ArrayList snapshot = new ArrayList(views);
                 for (int i = snapshot.Count - 1; i >= 0; i--)
                 {

@@ -424,7 +424,7 @@ namespace FarPoint.Win.Spread
 
                                     // In the copy branch, every selected sheet is copied to the
                                     // same dropIndex, one after another.
-                                    for (int i = 0; i < selectedCount; i++)
+                                    for (int i = selectedCount - 1; i >= 0; i--)
                                     {
                                         ((GrapeCity.Spreadsheet.ISheet)selectedSheets[i].Worksheet).Copy(dropIndex);
                                     }

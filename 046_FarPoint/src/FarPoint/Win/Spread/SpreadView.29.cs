@@ -46,7 +46,7 @@ namespace FarPoint.Win.Spread
             {
                 return;
             }
-            if ((rowLevel == 1) && (printSheet.FrozenTrailingColumnCount == 0))
+            if ((columnLevel == 1) && (printSheet.FrozenTrailingColumnCount == 0))
             {
                 return;
             }

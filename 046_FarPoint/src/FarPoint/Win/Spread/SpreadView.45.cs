@@ -497,7 +497,13 @@ namespace FarPoint.Win.Spread
                             {
                                 // For a sparkline cell the content is first painted into a bitmap,
                                 // and the sparkline is painted over it later.
-                                if (showingSparkline && pdfContext != null) imageSparkline = new Bitmap(clipWidth - vgLineWidth, clipHeight - hgLineWidth);
+                                if (showingSparkline && pdfContext != null)
+                                {
+                                    // A cell with no room inside its grid lines gets no bitmap (it cannot be made), so its
+                                    // content is painted directly and the sparkline is left out.
+                                    if (clipWidth - vgLineWidth > 0 && clipHeight - hgLineWidth > 0) imageSparkline = new Bitmap(clipWidth - vgLineWidth, clipHeight - hgLineWidth);
+                                    else showingSparkline = false;
+                                }
                                 float yAdjust = ((vgl.Type != GridLineType.None) ? 0 : 0);
                                 float xAdjust = ((hgl.Type != GridLineType.None) ? 0 : 0);
 
@@ -593,7 +599,7 @@ namespace FarPoint.Win.Spread
             // Sparklines are painted after the cell content. For PDF they are drawn over the
             // content bitmap, or over white if there is none, then placed inside the grid lines.
             // On screen they are painted straight into the full cell rectangle.
-            if (showingSparkline)
+            if (showingSparkline && (pdfContext == null || (clipWidth - vgLineWidth > 0 && clipHeight - hgLineWidth > 0)))
             {
                 if (pdfContext != null)
                 {

@@ -402,7 +402,7 @@ namespace FarPoint.Win.Spread
                         }
                         bool isTableSheetEditable = isProtected || IsSheetUnlockedFor(sheet.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.AutoFilter) || IsSheetUnlockedFor(sheet.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.Sort);
 
-                        DrawFilterSortButton(g, rowViewportIndex, columnViewportIndex, fs, ss, null, rect, row, column, enabled && !isTableSheetEditable);
+                        DrawFilterSortButton(g, rowViewportIndex, columnViewportIndex, fs, ss, null, rect, row, column, sheet.Protect && !isTableSheetEditable && enabled);
                     }
                 }
             }
@@ -608,8 +608,8 @@ namespace FarPoint.Win.Spread
             appearance.ScaleDimensionX = spreadControl.EffectiveZoomFactor;
             if (scaled)
                 appearance.BackupFonts();
-            // An offset counts only when both the horizontal and vertical offsets are nonzero.
-            bool hasOffset = horizontalOffset != 0 && verticalOffset != 0;
+            // An offset counts when either the horizontal or the vertical offset is nonzero.
+            bool hasOffset = horizontalOffset != 0 || verticalOffset != 0;
 
             FarPoint.Win.Spread.CellType.IUniversalCellType universalCellType = textRenderer as FarPoint.Win.Spread.CellType.IUniversalCellType;
             bool painted = false;
@@ -851,7 +851,7 @@ namespace FarPoint.Win.Spread
                         // In right-to-left Tile mode the tiling starts from the far end of the
                         // sheet, so the width from the last visible column through the final
                         // column is subtracted.
-                        origin.X -= sheet.ComputeAxisExtent(segment.Index, columnCount - 1, zoom, sheet.ColumnAxisModel, -1, -1, 0);
+                        origin.X -= sheet.ComputeAxisExtent(segment.Index, columnCount, zoom, sheet.ColumnAxisModel, -1, -1, 0);
                     }
                     else
                     {

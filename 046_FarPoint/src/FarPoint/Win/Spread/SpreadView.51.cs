@@ -519,7 +519,7 @@ namespace FarPoint.Win.Spread
 				}
 				if (range2 != null)
 				{
-					if ((this.CanSelectRange(a, b.Row, b.Column, b.Row2, b.Column2) && !this.spreadControl.RaiseSelectionChanging(this, range2, num5, num6)))
+					if ((this.CanSelectRange(a, b.Row, b.Column, b.Row2, b.Column2) && !this.spreadControl.RaiseSelectionChanging(this, range2, num6, num5)))
 					{
 						a.SelectionModel.ExtendSelection(num6, num5);
 					}

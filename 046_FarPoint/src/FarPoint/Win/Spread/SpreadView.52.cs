@@ -663,7 +663,7 @@ namespace FarPoint.Win.Spread
                                 }
                                 if (flag4 && column != -1)
                                 {
-                                    if (flag)
+                                    if (flag2)
                                     {
                                         if (j == -1)
                                         {

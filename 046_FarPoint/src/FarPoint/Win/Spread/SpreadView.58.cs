@@ -758,7 +758,7 @@ namespace FarPoint.Win.Spread
 					{
 						// Bottom tabs reuse the top-tab theme image, drawn into a bitmap and
 						// flipped vertically.
-						Bitmap bmp = new Bitmap(width, height);
+						using (Bitmap bmp = new Bitmap(width, height))
 						using (Graphics co = Graphics.FromImage(bmp))
 						{
 							renderer.DrawBackground(co, new Rectangle(0, 0, width, height));
@@ -845,7 +845,7 @@ namespace FarPoint.Win.Spread
 						}
 						else
 						{
-							Bitmap bmp = new Bitmap(width, height);
+							using (Bitmap bmp = new Bitmap(width, height))
 							using (Graphics co = Graphics.FromImage(bmp))
 							{
 								IntPtr devContext = co.GetHdc();

@@ -277,10 +277,12 @@ namespace FarPoint.Win.Spread
                                             normalLowerColor = customizeColorRender.SheetTabLowerNormalColor;
                                             normalUpperColor = customizeColorRender.SheetTabUpperNormalColor;
                                             tabLineColor = customizeColorRender.ForeColor;
-                                            // Unlike the "new sheet" tab, the fore color is
-                                            // assigned even when it is empty, so a tab with only a
-                                            // back color paints with an empty fore color.
-                                            customizeColorRender.ForeColor = upperForeColor;
+                                            // As with the "new sheet" tab, the fore color is
+                                            // assigned only when it is not empty.
+                                            if (upperForeColor != Color.Empty)
+                                            {
+                                                customizeColorRender.ForeColor = upperForeColor;
+                                            }
                                             if (lowerForeColor != Color.Empty)
                                             {
                                                 customizeColorRender.SheetTabLowerActiveColor = lowerForeColor;

@@ -337,9 +337,14 @@ namespace FarPoint.Win.Spread
                                 {
                                     act1Value = new CellValue(value);
                                 }
+                                int editModelRow = sheet.GetModelRowFromViewRow(editRow);
+                                int editModelColumn = sheet.GetModelColumnFromViewColumn(editColumn);
+                                GroupDataModel editGroupModel = sheet.DataModel as GroupDataModel;
+                                if (editGroupModel != null)
+                                    editModelRow = editGroupModel.GetIndex(editModelRow);
                                 // Without an editor host, int.MinValue is passed as the number
                                 // format ID.
-                                Command[] edits = UIHelper.GetEditCommands(sheet.Worksheet, editRow, editColumn, isCommittingByTab, spreadControl.Features.AutoCreateCalculatedTableColumns,
+                                Command[] edits = UIHelper.GetEditCommands(sheet.Worksheet, editModelRow, editModelColumn, isCommittingByTab, spreadControl.Features.AutoCreateCalculatedTableColumns,
                                 spreadControl.Features.AutoExpandTable, act1Value, isEditing, s, isCommittingByEnter, renderer == null ? int.MinValue : renderer.NumberFormatInfo.BuiltInID, false, direction);
                                 // When no edit commands apply, the resolved action is performed
                                 // through the undo manager instead.

@@ -972,6 +972,7 @@ namespace FarPoint.Win.Spread
                 this.ActiveSheetIndex = this.EditingSheetViewIndex;
                 this.EditingSheetViewIndex = -1;
                 this.focusLocked = wasLocked;
+                oView = GetSheetView();
             }
             RestoreDragFill();
             if (oView != null)

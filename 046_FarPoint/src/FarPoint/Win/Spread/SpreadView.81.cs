@@ -1003,7 +1003,7 @@ namespace FarPoint.Win.Spread
                     {
                         activeSpreadView.ResetMouseState();
                     }
-                    if (CellTypeRegistry.ActiveSheetIndex != -1)
+                    if (CellTypeRegistry != null && CellTypeRegistry.ActiveSheetIndex != -1)
                     {
                         CellTypeRegistry.InvalidateFocusCellRange(spreadControl.FocusCellMode);
                     }

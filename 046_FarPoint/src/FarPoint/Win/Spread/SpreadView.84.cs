@@ -526,6 +526,7 @@ namespace FarPoint.Win.Spread
 						FocusTarget.BorderStyle = BorderStyle.FixedSingle;
 						FocusTarget.Parent = Owner;
 						FocusTarget.Text = Owner.Sheets[tab.SheetIndex].SheetName;
+						FocusTarget.Tag = tab.SheetIndex;
 						FocusTarget.SelectAll();
 						FocusTarget.Visible = true;
 						FocusTarget.PreviewKeyDown += new PreviewKeyDownEventHandler(OnSheetNameKeyDown);
@@ -550,11 +551,11 @@ namespace FarPoint.Win.Spread
 			if (FocusTarget.Text != null && FocusTarget.Text.Length != 0)
 			{
 				if (AllowUndoInternal)
-				{ UndoManager.PerformUndoAction(new SheetRenameUndoAction(sheetViews[activeSheet], FocusTarget.Text)); }
+				{ UndoManager.PerformUndoAction(new SheetRenameUndoAction(sheetViews[(int)FocusTarget.Tag], FocusTarget.Text)); }
 				else if (Owner != null)
 				{
 					try
-					{ Owner.Sheets[activeSheet].SheetName = FocusTarget.Text; }
+					{ Owner.Sheets[(int)FocusTarget.Tag].SheetName = FocusTarget.Text; }
 					catch (Exception ex)
 					{ Owner.RaiseErrorWithDefaults(this, false, default(EditError), -1, -1, ex.Message, ex, false); }
 				}
@@ -580,11 +581,11 @@ namespace FarPoint.Win.Spread
 				if (e.KeyCode == (Keys)SortUnsortedImageDisabled && FocusTarget.Text != null && FocusTarget.Text.Length != 0)
 				{
 					if (AllowUndoInternal)
-					{ UndoManager.PerformUndoAction(new SheetRenameUndoAction(sheetViews[activeSheet], FocusTarget.Text)); }
+					{ UndoManager.PerformUndoAction(new SheetRenameUndoAction(sheetViews[(int)FocusTarget.Tag], FocusTarget.Text)); }
 					else if (Owner != null)
 					{
 						try
-						{ Owner.Sheets[activeSheet].SheetName = FocusTarget.Text; }
+						{ Owner.Sheets[(int)FocusTarget.Tag].SheetName = FocusTarget.Text; }
 						catch (Exception ex)
 						{ Owner.RaiseErrorWithDefaults(this, false, default(EditError), -1, -1, ex.Message, ex, false); }
 					}

@@ -84,10 +84,10 @@ namespace FarPoint.Win.Spread
                     // rather than taken from the value read at the top.
                     protectedSheet = ((GrapeCity.Spreadsheet.Workbook)owner.AsWorkbook()).ActiveSheet;
                     unprotectCommand = GrapeCity.Spreadsheet.Commands.SheetActionsCommand.UnprotectSheet(protectedSheet, String.Empty);
-                    // When the sheet has no protection mode, the unprotect command runs first
+                    // When the sheet has a protection mode, the unprotect command runs first
                     // through the undo manager. The dialog opens only if that command does not
                     // succeed.
-                    if (protectedSheet.ProtectionMode == GrapeCity.Spreadsheet.ProtectionMode.None)
+                    if (protectedSheet.ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None)
                     {
                         if (owner.UndoManager.Execute(unprotectCommand).Success)
                         {

@@ -925,7 +925,7 @@ namespace FarPoint.Win.Spread {
                             info.HitType = HitTestType.Viewport;
                             info.ViewportHitInfo = new ViewportHitTestInformation();
                             SheetView sheetView = this.GetSheetView();
-                            if (sheetView == null)
+                            if (sheetView == null || spreadControl == null)
                             {
                                 return info;
                             }

@@ -563,7 +563,7 @@ namespace FarPoint.Win.Spread
 					IGroupFooterSupport rowGroupFooterSupport = sheetView.DataModel as IGroupFooterSupport;
 					// Group and footer rows are checked only for whole-row selections (Column ==
 					// -1). A range that contains any of them cannot be moved.
-					if (rowGroupFooterSupport != null && rowRange.Column == -1)
+					if (rowGroupFooterSupport != null && rowRange != null && rowRange.Column == -1)
 					{
 						Group firstGroup = rowGroupFooterSupport.GetGroup(rowRange.Row);
 						int row = rowRange.Row;

@@ -510,12 +510,12 @@ namespace FarPoint.Win.Spread
                 }
 
                 // The backward search starts at the pinned entry before the column. For an
-                // unpinned column it uses the insertion point, and the loop then reads that slot
-                // first.
+                // unpinned column it uses the slot just before the insertion point, and the loop
+                // then reads that slot first.
                 currentIndex = Array.BinarySearch(pinnedColumns, column);
                 if (currentIndex < 0)
                 {
-                    currentIndex = ~currentIndex;
+                    currentIndex = ~currentIndex - 1;
                 }
                 else
                 {
@@ -621,7 +621,7 @@ namespace FarPoint.Win.Spread
                 currentIndex = Array.BinarySearch(pinnedRows, row);
                 if (currentIndex < 0)
                 {
-                    currentIndex = ~currentIndex;
+                    currentIndex = ~currentIndex - 1;
                 }
                 else
                 {

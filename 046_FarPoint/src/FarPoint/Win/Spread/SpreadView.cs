@@ -743,12 +743,12 @@ namespace FarPoint.Win.Spread
 		private float lastZoomFactor;
 		private GrapeCity.Spreadsheet.WorksheetSubType worksheetSubType;
 		/// <summary>
-		/// Both declarations bind the same user32 entry point ScrollWindow. The second adds the
-		/// update-region parameters to the call signature.
+		/// The first declaration binds the user32 entry point ScrollWindow, and the second binds
+		/// ScrollWindowEx, which adds the update-region parameters to the call signature.
 		/// </summary>
 		[DllImport("user32.dll", EntryPoint = "ScrollWindow", CharSet = CharSet.Unicode)]
 		private static extern bool ScrollWindow(IntPtr hWnd, int xAmount, int yAmount, ref Rectangle scrollRect, ref Rectangle clipRect);
-		[DllImport("user32.dll", EntryPoint = "ScrollWindow", CharSet = CharSet.Unicode)]
+		[DllImport("user32.dll", EntryPoint = "ScrollWindowEx", CharSet = CharSet.Unicode)]
 		private static extern bool ScrollWindowWithClip(IntPtr hWnd, int xAmount, int yAmount, ref Rectangle scrollRect, ref Rectangle clipRect, IntPtr updateRegion, ref Rectangle updateRect, int flags);
 		[DllImport("user32.dll", EntryPoint = "SendMessage", CharSet = CharSet.Auto)]
 		private static extern int SendMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);

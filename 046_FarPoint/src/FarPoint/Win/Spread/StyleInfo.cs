@@ -146,6 +146,7 @@ namespace FarPoint.Win.Spread
         {
             // Copies all values and the set/unset flags from info, which must not be this
             // instance.
+            SetCellPadding(null);
             CopyFrom(info);
         }
                         
@@ -162,6 +163,7 @@ namespace FarPoint.Win.Spread
         public StyleInfo(string parentName, StyleInfo style) : this(parentName)
         {
             CopyFrom(style);
+            Parent = parentName;
         }
                 
         #region ISerializable Members
@@ -2552,17 +2554,17 @@ namespace FarPoint.Win.Spread
 		public void SetAppearance(Appearance appearance)
 		{
 			if (appearance ==null) return;
-			lockBackColor = appearance.BackColor;
+			lockBackColor = appearance.LockBackColor;
 			if (lockBackColor != StyleInfo.DefaultLockBackColor)
 				SetPropertyFlag(8388608);
 			else
 				ClearPropertyFlag(8388608);
-			lockFont = appearance.Font;
+			lockFont = appearance.LockFont;
 			if (lockFont != StyleInfo.DefaultLockFont)
 				SetPropertyFlag(33554432);
 			else
 				ClearPropertyFlag(33554432);
-			lockForeColor = appearance.ForeColor;
+			lockForeColor = appearance.LockForeColor;
 			if (lockForeColor != StyleInfo.DefaultLockForeColor)
 				SetPropertyFlag(16777216);
 			else
@@ -3287,6 +3289,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     if (checkBoxCellType2.Picture == null)
                                         return 0;
+                                    return -1;
                                 }
                                 else if (checkBoxCellType2.Picture == null)
                                     return 1;

@@ -129,8 +129,9 @@ namespace FarPoint.Win.Spread
                 this._owner = value;
                 this._activeSheetTab.Owner = value;
                 this._defaultSheetTab.Owner = value;
-                foreach (SheetTab tab in this._SheetTabCollection)
-                    tab.Owner = value;
+                if (this._SheetTabCollection != null)
+                    foreach (SheetTab tab in this._SheetTabCollection)
+                        tab.Owner = value;
             }
         }
 

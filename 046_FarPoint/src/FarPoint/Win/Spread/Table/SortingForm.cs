@@ -213,7 +213,7 @@ namespace FarPoint.Win.Spread.Table
 						}
 					}
 
-					FilterData filterData = ResourceStrings3.GetFilterData(this.sheetView, ((GrapeCity.Spreadsheet.Worksheet) this.sheetView.Worksheet).AutoFilter, column);
+					FilterData filterData = ResourceStrings3.GetFilterData(this.sheetView, autoFilterOwner, column);
 					dataInfos.Add(filterData);
 					columns.Add(new Tuple<int, string>(column, columnLabel));
 				}

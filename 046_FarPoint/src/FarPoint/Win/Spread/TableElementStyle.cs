@@ -516,13 +516,13 @@ namespace FarPoint.Win.Spread
         {
             if (this.FontStyle != RegularBoldItalicFontStyle.NotSet)
                 info.AddValue("FontStyle", this.FontStyle);
-            if (_strikethrough != StrikeoutFontStyle.NotSet)
+            if (StrikeOut != StrikeoutFontStyle.NotSet)
                 info.AddValue("StrikeOut", StrikeOut);
             if (Underline != UnderlineFontStyle.NotSet)
                 info.AddValue("Underline", Underline);
             if (!this.BackColor.IsEmpty)
                 info.AddValue("BackColor", this.BackColor.ToArgb());
-            if (!this._foreColor.IsEmpty)
+            if (!this.ForeColor.IsEmpty)
                 info.AddValue("ForeColor", this.ForeColor.ToArgb());
             if (this.Border != null)
                 info.AddValue("Border", this.Border);

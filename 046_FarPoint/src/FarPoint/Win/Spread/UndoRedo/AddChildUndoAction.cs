@@ -60,12 +60,12 @@ namespace FarPoint.Win.Spread.UndoRedo
 				{
 					// The active object is cleared before removal so the view never points at a
 					// shape no longer in the sheet.
-					if (spreadView.Owner.ActiveWindowlessObject == this.child)
+					if (spreadView != null && spreadView.Owner.ActiveWindowlessObject == this.child)
 					{
 						spreadView.Owner.ActiveWindowlessObject = null;
 					}
 					this.sheetView.DrawingContainer.ContainedObjects.Remove(child);
-					if (this.sheetView.DrawingContainer.ContainedObjects.Count == 0)
+					if (spreadView != null && this.sheetView.DrawingContainer.ContainedObjects.Count == 0)
 					{
 						spreadView.Owner.ActiveWindowlessObject = null;
 					}

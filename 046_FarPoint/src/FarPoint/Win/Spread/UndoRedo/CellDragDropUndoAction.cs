@@ -932,7 +932,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 
             if ((sourceDataRange != (CellRange)null) && sourceDataRange.IsValidRange(sheetView, false) &&
                     (targetDataRange != (CellRange)null) && targetDataRange.IsValidRange(sheetView, false) &&
-                    _spreadView.CanSelectRange(sheetView, targetRow, targetColumn, targetRow + rowCount - 1, targetColumn + columnCount - 1))
+                    (_spreadView == null || _spreadView.CanSelectRange(sheetView, targetRow, targetColumn, targetRow + rowCount - 1, targetColumn + columnCount - 1)))
             {
                 //the source or target is out of the column range.
                 if (!(sheetView.RestrictColumnsInternal &&

@@ -57,11 +57,11 @@ namespace FarPoint.Win.Spread.UndoRedo
                     int updatedColumnCount = this.cellRange.ColumnCount;
                     // A row of -1 means whole columns and a column of -1 means whole rows; only
                     // one row or column of actions is built in that case, starting at -1.
-                    if (this.cellRange.Row == -1 && this.cellRange.Column != -1)
+                    if (this.cellRange.Row == -1)
                     {
                         updatedRowCount = 1;
                     }
-                    else if (this.cellRange.Column == -1 && this.cellRange.Row != -1)
+                    if (this.cellRange.Column == -1)
                     {
                         updatedColumnCount = 1;
                     }

@@ -193,8 +193,19 @@ namespace FarPoint.Win.Spread.Visualization
 					// The stream position is restored after decoding so later readers of the same
 					// stream see it unchanged.
 					long position = stream.Position;
-					image = new Bitmap(stream);
-					stream.Position = position;
+					try
+					{
+						image = new Bitmap(stream);
+					}
+					catch
+					{
+						// the image is invalid
+						return;
+					}
+					finally
+					{
+						stream.Position = position;
+					}
 
 					cellImage = localImage;
 				}

@@ -181,7 +181,7 @@ internal class FilterDialog : System.Windows.Forms.Form
 		{
 			totalHeight += (int)rowStyle.Height;
 		}
-		int width = (int)(Math.Max(textSize.Width, (float)this.picker.Size.Width) + (float)(2 * this.labelTitle.Location.X));
+		int width = (int)(Math.Max(textSize.Width, (float)pickerSize.Width) + (float)(2 * this.labelTitle.Location.X));
 		// The width never drops below 289, the designed form width, so the buttons keep their
 		// room.
 		this.ClientSize = (new System.Drawing.Size(Math.Max(289, width), totalHeight));

@@ -644,10 +644,10 @@ internal static class FilterHelpers
             filteredCellIndex = 0;
         }
 
-        // A negative end means "to the end", so the span runs up to and including rowCount itself.
+        // A negative end means "to the end", so the span runs up to and including the last row.
         if (maxIndexOfFilteredRange < 0)
         {
-            maxIndexOfFilteredRange = rowCount;
+            maxIndexOfFilteredRange = rowCount - 1;
         }
 
         // Length assumes every entry of hiddenRowIndices lies inside

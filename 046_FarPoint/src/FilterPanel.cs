@@ -1424,11 +1424,11 @@ internal partial class FilterPanel : UserControl, IKeyCommandHandler
                 {
                     count = this.treeView.Nodes.Count;
                     // If every text is shown in the results and all are checked, the search
-                    // covered every value, so an empty bitmap is stored and the method returns
-                    // early.
+                    // covered every value, so a null bitmap (all selected) is stored and the
+                    // method returns early.
                     if ((count - 2) == this.filterData.Texts.Length && ((CheckableTreeNode)this.treeView.Nodes["root"]).NodeCheckState == CheckState.Checked)
                     {
-                        this.indexBitmap = new IndexBitmap();
+                        this.indexBitmap = null;
                         return;
                     }
 

@@ -118,6 +118,16 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 		return -1;
 	}
 
+	private int GetFontStyleIndex(string text)
+	{
+		for (int i = 0; i < listBoxFontStyle.Items.Count; i++)
+		{
+			if (((Tuple<System.Drawing.FontStyle, string>)listBoxFontStyle.Items[i]).Item2 == text)
+				return i;
+		}
+		return -1;
+	}
+
 	/// <summary>
 	/// Unlike LoadFont, strikethrough is forced to two-state here. An unset value reads as
 	/// unchecked.
@@ -280,6 +290,7 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 			}
 			// Restores the earlier selection after the list is rebuilt; the setter runs only when
 			// it differs, to avoid a redundant change event.
+			selectedIndex = Math.Min(selectedIndex, comboBoxUnderline.Items.Count - 1);
 			if (comboBoxUnderline.SelectedIndex != selectedIndex)
 				comboBoxUnderline.SelectedIndex = selectedIndex;
 		}
@@ -347,9 +358,11 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 		underlineDouble = localizer.GetLocalizedText(form, "FontEditor.Underline.Double", res.GetString("cmbUnderline.Items2"));
 		underlineSingleAccounting = localizer.GetLocalizedText(form, "FontEditor.Underline.SingleAccounting", res.GetString("cmbUnderline.Items3"));
 		underlineDoubleAccounting = localizer.GetLocalizedText(form, "FontEditor.Underline.DoubleAccounting", res.GetString("cmbUnderline.Items4"));
+		comboBoxUnderline.Items.Clear();
 		comboBoxUnderline.Items.AddRange(new object[] { underlineNone, underlineSingle, underlineDouble, underlineSingleAccounting, underlineDoubleAccounting });
 		listBoxFontStyle.ValueMember = "Item1";
 		listBoxFontStyle.DisplayMember = "Item2";
+		listBoxFontStyle.Items.Clear();
 		listBoxFontStyle.Items.Add(new Tuple<System.Drawing.FontStyle, string>(System.Drawing.FontStyle.Regular, fontStyleRegular));
 		listBoxFontStyle.Items.Add(new Tuple<System.Drawing.FontStyle, string>(System.Drawing.FontStyle.Italic, fontStyleItalic));
 		listBoxFontStyle.Items.Add(new Tuple<System.Drawing.FontStyle, string>(System.Drawing.FontStyle.Bold, fontStyleBold));
@@ -400,7 +413,7 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 			changing = true;
 			TextBox textBox = (TextBox)sender;
 			ListBox listBox = (ListBox)textBox.Tag;
-			int idx = listBox.Items.IndexOf(textBox.Text);
+			int idx = listBox == listBoxFontStyle ? GetFontStyleIndex(textBox.Text) : listBox.Items.IndexOf(textBox.Text);
 			if (idx >= 0)
 				listBox.SelectedIndex = idx;
 			else
@@ -511,6 +524,7 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 					try
 					{
 						int curFontStyleIndex = listBoxFontStyle.SelectedIndex;
+						System.Drawing.FontStyle curFontStyle = curFontStyleIndex >= 0 ? ((Tuple<System.Drawing.FontStyle, string>)listBoxFontStyle.SelectedItem).Item1 : System.Drawing.FontStyle.Regular;
 						FontFamily fontFamily = new FontFamily(textBox.Text);
 						listBoxFontStyle.Items.Clear();
 						System.Drawing.FontStyle style = System.Drawing.FontStyle.Regular;
@@ -530,10 +544,10 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 							if (GetFontStyleIndex(style) == -1)
 								listBoxFontStyle.Items.Add(new Tuple<System.Drawing.FontStyle, string>(style, fontStyleBoldItalic));
 						}
-						// Restores the earlier style by index. This only works if the rebuilt list
-						// still has at least that many entries.
-						if (listBoxFontStyle.Items.Count > 0 && curFontStyleIndex >= 0)
-							listBoxFontStyle.SelectedIndex = curFontStyleIndex;
+						// Restores the earlier style by its value. This only works if the rebuilt
+						// list still contains that style.
+						if (listBoxFontStyle.Items.Count > 0 && curFontStyleIndex >= 0 && GetFontStyleIndex(curFontStyle) >= 0)
+							listBoxFontStyle.SelectedIndex = GetFontStyleIndex(curFontStyle);
 					}
 					catch { }
 				}

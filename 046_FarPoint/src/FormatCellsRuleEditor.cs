@@ -371,6 +371,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
             }
             
             windowGraphics.Dispose();
+            spread.Dispose();
 
 
             return;

@@ -93,6 +93,9 @@ internal class FormulaBinding : IResettable, ISupportInitialize, IDisposable
                     catch (Exception)
                     {
                         //restore expression
+                        _targetList.ClearAll();
+                        RemoveListeners();
+                        _childBindings.Clear();
                         _expression = ParseFormulaExpression(_formulaExpressionString);
                         throw;
                     }
@@ -1079,13 +1082,13 @@ internal class FormulaBinding : IResettable, ISupportInitialize, IDisposable
     {
         double fX = 0.0;
         double dummy;
-        if (double.TryParse(x.ToString(), out dummy))
+        if (double.TryParse(Convert.ToString(x), out dummy))
         {
             fX = dummy;
         }
 
         double fY = 0.0;
-        if (double.TryParse(y.ToString(), out dummy))
+        if (double.TryParse(Convert.ToString(y), out dummy))
         {
             fY = dummy;
         }

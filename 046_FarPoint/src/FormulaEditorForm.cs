@@ -2445,10 +2445,11 @@ internal class FormulaEditorForm : System.Windows.Forms.Form
             // This restores the style the sheet had on entry, undoing the switch to R1C1 made for
             // the write.
             m_spread.ReferenceStyle = referenceStyle;
-            // formula_copy is replaced with the text unparsed in the original style. It is null if
+            // formula_copy is replaced with the text unparsed in the original style. It is kept if
             // the model is not IExpressionSupport2 or parsing failed. The next SpreadView in the
             // loop starts from this value.
-            formula_copy = parsedFormula;
+            if (parsedFormula != null)
+                formula_copy = parsedFormula;
 
             // This refreshes the formula text box for the active cell. The view indexes are
             // converted to model indexes first.
@@ -2480,7 +2481,7 @@ internal class FormulaEditorForm : System.Windows.Forms.Form
                 updateCellContents();
             if (Applied != null)
             {
-                Applied(this, new ApplyEventArgs(formula_copy));
+                Applied(this, new ApplyEventArgs(this.formulaBox.Text));
             }
         }
 

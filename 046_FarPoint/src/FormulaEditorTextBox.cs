@@ -298,7 +298,7 @@ internal sealed class FormulaEditorTextBox : InputTextBox, IFormulaEditor, IEdit
                             text = text.Insert(num, "\r");
                             num++;
                         }
-                        if (num == length)
+                        if (num == text.Length - 1)
                         {
                             break;
                         }

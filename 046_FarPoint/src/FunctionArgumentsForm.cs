@@ -155,7 +155,7 @@ internal partial class FunctionArgumentsForm : ModelessFormBase {
 			// gives head "1+", tail index 10 (no tail), and "1+" plus the function text.
 			int offset = formula.StartsWith("=") ? 1 : 0;
 			StringBuilder sb = StringBuilderCache.Acquire(formula.Length + functionText.Length);
-			if (charIndex > offset)
+			if (charIndex > 0)
 				sb.Append(formula.Substring(offset, charIndex));
 			sb.Append(functionText);
 			int tail = charIndex + currentEntry.CharLength + offset;

@@ -588,8 +588,9 @@ internal sealed class GalleryPanel : Control {
       GetRow(index, out column);
       while ((--index) >= 0) {
         int otherColumn;
+        Group group;
         GetRow(index, out otherColumn);
-        if (otherColumn == column)
+        if (otherColumn == column && GetItem(index, out group).Visible)
           return index;
       }
     }

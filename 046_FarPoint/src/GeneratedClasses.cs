@@ -102,9 +102,10 @@ internal class FormulaReference
 			this.absoluteReference = absoluteReference;
 			this.Source = refSource;
 			this.EndSource = otherRef;
-			// Formatting uses the relative form unless absoluteReference is set. Range keeps the
-			// offset form, which ToAbsolute turns back into sheet indexes.
-			string expression = NativeMethods.FormatReference(absoluteReference ? reference : reference.ToRelative(row, col), refSource, otherRef, absoluteReference, true);
+			// absoluteReference is the R1C1 flag (FormatReference's a1 argument picks R1C1 when
+			// true): R1C1 text is written from the offsets, A1 text needs the relative parts moved
+			// back onto the anchor with their relations kept. Range keeps the offset form.
+			string expression = NativeMethods.FormatReference(absoluteReference ? reference : reference.ToContextWithoutReorder(row, col), refSource, otherRef, absoluteReference, true);
 			this.text = expression;
 			this.Range = reference;
 		}

@@ -243,7 +243,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 
             // Without skew or scale the shadow keeps the image size and only shifts. Otherwise it
             // stretches to the bounds of the transformed outline.
-            if (oss.RotateWithShape || (oss.HorizontalSkew == 0 && oss.VerticalSkew == 0 && oss.HorizontalScalingFactor == 0 && oss.VerticalScalingFactor == 0))
+            if (oss.RotateWithShape || (oss.HorizontalSkew == 0 && oss.VerticalSkew == 0 && oss.HorizontalScalingFactor == 1 && oss.VerticalScalingFactor == 1))
             {
                 pl1 = new PointF(minx1 - minX, miny1 - minY);
 
@@ -440,7 +440,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
                 bm.Dispose();
                 // The combined canvas can start left of or above the first one, so the position
                 // moves to the new minimum.
-                pos.Offset(ff, dx2);
+                pos.Offset(-shadowOldX - (minX - ff), -shadowOldY - (minY - dx2));
                 return bm1;
             }
         }
@@ -628,8 +628,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
         }
         else
         {
-            // The non-text path blurs before flipping and again after the fade when the radius is
-            // nonzero.
+            // The non-text path blurs before flipping when the radius is nonzero, and only then.
             if (radius != 0)
                 reflection = FarPoint.Win.Spread.BitmapEffects.AddGlow(img, System.Drawing.Color.Empty, radius, radius, 1f);
             else
@@ -643,7 +642,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
         if (!linesReflected)
         {
             ApplyAlphaGradient(reflection, startAlpha, startAlphaPos, endAlpha, endAlphaPos);
-            if (radius != 0)
+            if (radius != 0 && source.IsTextChild())
             {
                 Bitmap r = FarPoint.Win.Spread.BitmapEffects.AddGlow(reflection, System.Drawing.Color.Empty, radius, radius, 1f);
                 reflection.Dispose();

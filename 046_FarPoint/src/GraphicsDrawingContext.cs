@@ -219,7 +219,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 			}
 			else
 			{
-				ZoomScale = zoomScale;
+				ZoomScale = zoomScale == 0 ? 1.0 : zoomScale;
 			}
 		}
 		else
@@ -826,6 +826,10 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 			
 			gg.DrawImage(d2d!, new System.Drawing.Rectangle(0, 0, d2d!.Width, d2d.Height),
 				0, 0, d2d.Width, d2d.Height, GraphicsUnit.Pixel);
+			// Without caching the bitmap is freshly rendered and not kept as the snapshot, so it
+			// is owned here.
+			if (saveState)
+				d2d.Dispose();
 		}
 
 		gg.InterpolationMode = figureOldMode;

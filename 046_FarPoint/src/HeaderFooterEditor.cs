@@ -306,6 +306,12 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
                 }
             }
         }
+        Color[] storedColors = isFirstPage ? this.m_printInfo.FirstColors : (isEvenPage ? this.m_printInfo.EvenColors : this.m_printInfo.Colors);
+        if (storedColors != null)
+        {
+            this.m_colors = new ArrayList();
+            this.m_colors.AddRange(storedColors);
+        }
         if (!string.IsNullOrEmpty(text))
         {
             StringBuilder left = new StringBuilder();
@@ -536,7 +542,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
                 builder.Remove(0, 1);
                 if (builder.Length == 0)
                 {
-                    return string.Empty;
+                    continue;
                 }
                 char ch = builder[0];
                 if ((ch != 'F') && (ch != 'f'))

@@ -502,7 +502,7 @@ internal sealed class HexagonalColorPalette : Control
                 {
                     return 0x7f;
                 }
-                if ((index >= 0x7f) && (index < (this.swatches.Length - 1)))
+                if ((index >= 0x7f) && (index < (0x7f + 16)))
                 {
                     return (index + 1);
                 }

@@ -1643,7 +1643,12 @@ internal class FileLinkPickerControl : UserControl
             TreeNode found = FindNode(dropTree.Nodes, target);
             if (found != null)
             {
-                if (this._lastBranchNode != null)
+                this._iconWorker.CancelAsync();
+                while (this._iconWorker.IsBusy)
+                {
+                    Application.DoEvents();
+                }
+                if (this._lastBranchNode != null && !IsWithinBranch(found, this._lastBranchNode))
                 {
                     // Nodes deeper than level 2 are detached from the root collection. A level-2
                     // node, such as a drive under Desktop > This PC, keeps its place but loses the
@@ -1818,6 +1823,18 @@ internal class FileLinkPickerControl : UserControl
         private void IconWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             Invoke(new MethodInvoker(OnIconsLoaded));
+        }
+
+        private static bool IsWithinBranch(TreeNode node, TreeNode branch)
+        {
+            for (TreeNode current = node; current != null; current = current.Parent)
+            {
+                if (current == branch)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         private TreeNode FindNodeByKey(TreeNode parent, string key)

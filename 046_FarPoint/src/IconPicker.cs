@@ -209,6 +209,10 @@ internal class IconPicker : Control
 			{
 				_automaticSelected = true;
 			}
+			else
+			{
+				_automaticSelected = false;
+			}
 			OnColorChanged(EventArgs.Empty);
 		}
 	}
@@ -260,7 +264,7 @@ internal class IconPicker : Control
 		int num4 = (int)(4f * _dpiScale);
 		_selectedIndex = -1;
 		_mode = (automatic ? PickerKind.Color : PickerKind.Pattern);
-		bool num5 = _showAutomaticItem && _fills != null;
+		bool num5 = _showAutomaticItem && _mode == PickerKind.Icons;
 		_automaticBounds = new Rectangle(_margin, _margin, num * ColumnCount, num2);
 		// The row of items sits inside a border and padding on each side. At scale 1 with 10
 		// fills, 8 columns and the extra row this is 2 * (2 + 4) + (2 + 1) * 20 = 72.
@@ -466,8 +470,8 @@ internal class IconPicker : Control
 		}
 		onAutomaticItem = false;
 		int num6 = (location.X - _margin) / num2;
-		// Rows are counted below the automatic item's height.
-		int num7 = (location.Y - _margin - _automaticBounds.Height) / num3;
+		// Rows are counted below the automatic item's height when that item is drawn.
+		int num7 = (location.Y - _margin - (flag ? 0 : _automaticBounds.Height)) / num3;
 		if (num6 >= ColumnCount || num6 < 0)
 		{
 			return result;

@@ -14,7 +14,7 @@ internal class IconSizeCache
 
 	private static Assembly _ownAssembly;
 
-	private static Assembly _resourceAssembly;
+	private Assembly _resourceAssembly;
 
 	public const float ScaleDownFactor = 0.8f;
 
@@ -70,8 +70,7 @@ internal class IconSizeCache
 
 	public IconSizeCache(string iconName, string resourcePrefix, Assembly assembly)
 	{
-		// The assembly is stored in a static field, so the most recently built instance sets it
-		// for all instances.
+		// The assembly is stored per instance, so each instance loads icons from its own assembly.
 		_resourceAssembly = assembly;
 		this._resourcePrefix = resourcePrefix;
 		this._iconName = iconName;

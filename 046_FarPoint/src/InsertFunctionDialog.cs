@@ -173,9 +173,12 @@ internal class InsertFunctionDialog : Form
 
     private void listBoxFunction_SelectedIndexChanged(object sender, EventArgs e)
     {
-        // Reached only when a row is selected; Clear() on the list resets SelectedIndex to -1,
-        // which would make this index invalid, so a -1 guard belongs here if clearing ever raises
-        // this event.
+        // Clear() on the list resets SelectedIndex to -1 and raises this event, so that case is
+        // skipped.
+        if (listBoxFunction.SelectedIndex < 0)
+        {
+            return;
+        }
         ShowFunctionDescription((IntelliSenseItems.Entry)listBoxFunction.Items[listBoxFunction.SelectedIndex]);
     }
 

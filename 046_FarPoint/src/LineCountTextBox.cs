@@ -32,7 +32,11 @@ internal class LineCountTextBox : TextBox
 		if ((num = this.GetLineCount()) != this.lineCount)
 		{
 			this.lineCount = num;
-			this.LineCountChanged(this, e);
+			EventHandler handler = this.LineCountChanged;
+			if (handler != null)
+			{
+				handler(this, e);
+			}
 		}
 	}
 

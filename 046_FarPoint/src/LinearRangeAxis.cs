@@ -80,7 +80,7 @@ internal class LinearRangeAxis : LinearRangeAxisCache {
             RalraNo ralraNo = this.sheetView.RalraNo;
             if (ralraNo != null) {
                 SpreadView view;
-                if ((view = ralraNo.GetRootWorkbook()).IsPinnedRowAvailable()) {
+                if ((view = ralraNo.GetRootWorkbook()) != null && view.IsPinnedColumnAvailable()) {
                     int[] columnsInPinnedPane = this.sheetView.GetPinnedIndexesAfterFrozen(false);
                     // Array.BinarySearch needs the pinned index array in ascending order, or
                     // members can be missed.
@@ -100,7 +100,7 @@ internal class LinearRangeAxis : LinearRangeAxisCache {
             RalraNo ralraNo = this.sheetView.RalraNo;
             if (ralraNo != null) {
                 SpreadView view;
-                if ((view = ralraNo.GetRootWorkbook()).IsPinnedRowAvailable()) {
+                if ((view = ralraNo.GetRootWorkbook()) != null && view.IsPinnedRowAvailable()) {
                     int[] rowsInPinnedPane = this.sheetView.GetPinnedIndexesAfterFrozen(true);
                     if (Array.BinarySearch(rowsInPinnedPane, row) >= 0) {
                         return 0;

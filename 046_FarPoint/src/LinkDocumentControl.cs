@@ -227,8 +227,8 @@ internal class LinkDocumentControl : UserControl
         {
             // Address takes precedence over SubAddress. A leading '#' is stripped so "#Sheet1!A1"
             // evaluates as "Sheet1!A1".
-            string link = string.IsNullOrEmpty(hlink.Address) ? hlink.SubAddress : hlink.Address;
-            if (link[0] == '#')
+            string link = (string.IsNullOrEmpty(hlink.Address) ? hlink.SubAddress : hlink.Address) ?? string.Empty;
+            if (link.Length > 0 && link[0] == '#')
             {
                 link = link.Substring(1);
             }

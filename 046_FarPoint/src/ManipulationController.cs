@@ -134,6 +134,7 @@ internal class ManipulationController
 
     public void ConfigureInertia(InertiaStartingState args)
     {
+        this._minimumVelocity = new ManipulationBounds();
         if (this._lockDirection == Density.Level0 || this._layout.IsPointInside(this._offset))
             return;
         // Deceleration comes from ScaleFactor. Under constant deceleration the travel distance is

@@ -268,8 +268,9 @@ internal class PaddedContextMenu : ContextMenuStrip
 
                     if (toolStripControlHost == null) {
             toolStripControlHost = (ToolStripControlHost)toolStripItem;
-                        if (hostHeightAdjustments != null) {
+                        if (hostHeightAdjustments != null && i < hostHeightAdjustments.Length) {
                 toolStripControlHost.Height += hostHeightAdjustments[i];
+                hostHeightAdjustments[i] = 0;
               }
           }
         }

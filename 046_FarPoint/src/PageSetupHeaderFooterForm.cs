@@ -102,7 +102,7 @@ internal class PageSetupHeaderFooterForm : UserControl
 
         // The editors get their own one-sheet spread. It takes the host's compatibility features
         // and theme, so fonts and rendering match the host workbook.
-        RalraNo dialogSpread = new RalraNo(this.HostSpread.LegacyBehaviors);
+        RalraNo dialogSpread = new RalraNo(this.HostSpread != null ? this.HostSpread.LegacyBehaviors : default);
         if (this.HostSpread != null)
         {
             Workbook hostWorkbook = (Workbook)(object)this.HostSpread.AsWorkbook();

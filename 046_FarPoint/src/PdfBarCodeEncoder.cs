@@ -707,12 +707,16 @@ internal class PdfBarCodeEncoder : BarCodeRenderer
                 for (int j = 0; j < 6; j++)
                 {
                     // Reads six bytes as a big-endian base-256 number, which is below 2^48.
-                    // AppendBase900 turns it into at most 5 base-900 digits. A value of zero
-                    // writes nothing at all, because of AppendBase900's loop.
+                    // It is written as exactly 5 base-900 digits, leading zeros included.
                     d = d * 256L + (long)this.dataBytes[nStartPos + k];
                     k++;
                 }
-                nCnvPos += AppendBase900(d, nCnvPos);
+                for (int j = 4; j >= 0; j--)
+                {
+                    this.codewords[nCnvPos + j] = (short)(long)(d % 900L);
+                    d /= 900L;
+                }
+                nCnvPos += 5;
             }
             /* Copy as it is due to less than 6 bytes */
             for (; k < nRet; k++)
@@ -830,6 +834,7 @@ internal class PdfBarCodeEncoder : BarCodeRenderer
         this.codewords = new short[CodewordLimit + this.dataBytes.Length];
 
         short nCurMode = SZK_LOWER_LATCH;   //Char mode (previous time)
+        this.textMode = ModeUpper;
         int nCvIdx = 0; //Index of the input data
         // Slot 0 is reserved for the length descriptor, which is written last.
         int nCodeIdx = 1;	//Index of the current codeword
@@ -1038,7 +1043,7 @@ internal class PdfBarCodeEncoder : BarCodeRenderer
 
         // 35 is 17+17+1 modules for start, left indicator and the one-module edge. 69 adds the
         // right indicator and the 17-module stop.
-        int header = (Variant == PDF417Type.Simple) ? 35 : 69;
+        int header = (Variant == PDF417Type.Simple) ? 69 : 35;
         i = (170 * this.rows + header * 10);
 
         // With automatic quiet zones, 40 tenths means 2 modules on each side.

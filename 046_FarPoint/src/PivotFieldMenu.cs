@@ -69,7 +69,7 @@ internal class PivotFieldMenu : AutoFilterMenu
                     IPivotField pivotField = pivotCell.PivotField;
                     if (pivotField != null && pivotField.PivotTable == this.pivotTable)
                     {
-                        for (int i = 0; i < num; i++)
+                        for (int i = 0; i < this.fields.Length; i++)
                         {
                             // Fields are matched by Index because the combo shows the filtered
                             // array, whose positions differ from those of the table's field

@@ -407,7 +407,7 @@ internal class PivotGroupForm : Form
             txtStart.Text = GetNumberFormat(groupStart);
             txtEnd.Text = GetNumberFormat(groupEnd);
 
-            nudDays.Value = 1;
+            nudDays.Value = Math.Min(nudDays.Maximum, Math.Max(nudDays.Minimum, (decimal)interval));
 
             if (periods != null)
             {

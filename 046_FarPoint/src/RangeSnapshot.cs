@@ -237,7 +237,7 @@ internal class RangeSnapshot
             ret = true;
         }
 
-        for (int row = 0; row < this.endRow - this.startRow + 1; row++)
+        for (int row = 0; this.values != null && row < this.endRow - this.startRow + 1; row++)
         {
             for (int column = 0; column < this.endColumn - this.startColumn + 1; column++)
             {

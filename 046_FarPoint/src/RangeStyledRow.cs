@@ -122,10 +122,10 @@ internal sealed class RangeStyledRow : Row
                     }
                     else
                     {
-                        // A row with no direct style clears every shared style field, and the loop
-                        // stops, which also ends the merging of the row-level values above.
+                        // A row with no direct style clears every shared style field; the loop goes
+                        // on, so the row-level values above are still merged for later rows.
                         _info.Reset();
-                        break;
+                        continue;
                     }
                 }
             }
@@ -278,7 +278,8 @@ internal sealed class RangeStyledRow : Row
                 return;
             // Moves the handler from the old padding object to the new one, so edits made in place
             // on the new object are still written back.
-            _info.CellPadding.PropertyChanged -= new PropertyChangedEventHandler(onPaddingPropertyChanged);
+            if (_info.CellPadding != null)
+                _info.CellPadding.PropertyChanged -= new PropertyChangedEventHandler(onPaddingPropertyChanged);
             _info.CellPadding = base.CellPaddingValue;
             _info.CellPadding.PropertyChanged += new PropertyChangedEventHandler(onPaddingPropertyChanged);
         }
@@ -298,7 +299,7 @@ internal sealed class RangeStyledRow : Row
     {
         // If the padding getter has not run yet, _info.CellPadding may still be null here.
         if (_info != null)
-            return !_info.CellPadding.IsEmpty;
+            return _info.CellPadding != null && !_info.CellPadding.IsEmpty;
         return false;
     }
 

@@ -167,6 +167,17 @@ internal class ScrollingContentRenderer
                     }
                     catch
                     {
+                        if (cellType == null)
+                        {
+                            if (((_spreadView.Owner.LegacyBehaviors & LegacyBehaviors.Style) == 0))
+                            {
+                                cellType = new FarPoint.Win.Spread.CellType.UniversalCellType();
+                            }
+                            else
+                            {
+                                cellType = new FarPoint.Win.Spread.CellType.GeneralCellType();
+                            }
+                        }
                     }
 
                     if (groupApp.Font == null)

@@ -31,9 +31,9 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 	/// </summary>
 	public override bool Equals(object obj)
 	{
-		if ((obj is ColorFilterItem) && base.Equals(obj))
+		if ((obj is SerializableColorFilterItem) && base.Equals(obj))
 		{
-			ColorFilterItem item = (ColorFilterItem)obj;
+			SerializableColorFilterItem item = (SerializableColorFilterItem)obj;
 			return object.Equals(Color, item.Color) && FilterTextColor == item.FilterTextColor;
 		}
 		return false;

@@ -148,7 +148,7 @@ internal sealed partial class ShapeEditor
                     // The ratio is double division because rectangle.Width is a double.
                     left *= img.Width / rectangle.Width;
                     top *= img.Height / rectangle.Height;
-                    System.Drawing.Color pixel = img.GetPixel((int)left, (int)top);
+                    System.Drawing.Color pixel = img.GetPixel(Math.Min((int)left, img.Width - 1), Math.Min((int)top, img.Height - 1));
                     // The bitmap is a copy made by CopyPicture, so it is released once the single
                     // pixel has been read.
                     img.Dispose();

@@ -462,10 +462,16 @@ internal sealed partial class ShapeEditor {
                     if (i >= 0 && printRect.Width == 0.0f)
                     {
                         // Current-page regions with no width or height on this page are skipped.
+                        g.Restore(oldGState);
+                        if (oldPdfGState != null)
+                            ((IBorderGraphics)pdfGraphics).Restore(oldPdfGState);
                         continue;
                     }
                     if (j >= 0 && printRect.Height == 0.0f)
                     {
+                        g.Restore(oldGState);
+                        if (oldPdfGState != null)
+                            ((IBorderGraphics)pdfGraphics).Restore(oldPdfGState);
                         continue;
                     }
 

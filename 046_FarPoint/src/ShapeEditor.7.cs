@@ -446,10 +446,10 @@ internal sealed partial class ShapeEditor
         {
             toolStripMenuItem6.Enabled = this.IsSingleEditableShapeRange(selectedShapes);
         }
-        // shapes[0] assumes GetSelectedShapes returned a non-empty array. Inside a chart,
+        // With no selected shapes there is no chart to check. Inside a chart,
         // restacking is enabled when the chart holds more than one child or when the target shape
         // has a selected child.
-        Shape shape3 = shapes[0].FindChartShape(false);
+        Shape shape3 = (num3 > 0) ? shapes[0].FindChartShape(false) : null;
         if (shape3 != null)
         {
             ICompositeShape compositeShape = shape3 as ICompositeShape;
@@ -508,9 +508,9 @@ internal sealed partial class ShapeEditor
         toolStripMenuItem3.Visible = showEditText;
         toolStripMenuItem4.Visible = flag3;
         toolStripSeparator4.Visible = (flag2 || flag3);
-        // shape is dereferenced without a null check. Comments cannot be cut, copied or deleted
+        // The type local holds the sentinel when no shape is found. Comments cannot be cut, copied or deleted
         // from this menu.
-        bool flag12 = shape.Type != CommentShapeType;
+        bool flag12 = type != CommentShapeType;
         items2["Cut"].Enabled = flag12;
         items2["Copy"].Enabled = flag12;
         items2["Delete"].Visible = flag12;

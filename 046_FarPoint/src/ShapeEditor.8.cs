@@ -410,7 +410,7 @@ internal sealed partial class ShapeEditor
 	{
 		ContextMenuStrip menu = (ContextMenuStrip)sender;
 		menu.Closing -= this.OnShapePointMenuClosing;
-		this.AdjustModifiers |= ~AdjustEditingShapeTypes.Clicked;
+		this.AdjustModifiers &= ~AdjustEditingShapeTypes.Clicked;
 		// A left click that closes the menu on the shape being edited keeps dragHandler as it is,
 		// so editing continues. Any other close reason resets it to Idle.
 		if (e.CloseReason == ToolStripDropDownCloseReason.AppClicked && (Control.MouseButtons & MouseButtons.Left) != MouseButtons.None)

@@ -398,9 +398,9 @@ internal class SheetExporter : IExportExcelSheetInfo1, IExportExcelSheetInfo, ID
 
         if (useAsDataTable)
         {
-            // In data-only mode hasDataTable and hasStyleTable stay false, so this lets a scanner
-            // be created only when not data-only.
-            if (!this._dataOnly || (hasDataTable && hasStyleTable))
+            // In data-only mode only the data reader is used; otherwise a scanner needs both the
+            // data and the style reader.
+            if (this._dataOnly || (hasDataTable && hasStyleTable))
             {
                 // The scanner works in view order only for data columns with a moved column, and
                 // only when exporting in view order.
@@ -1029,7 +1029,7 @@ internal class SheetExporter : IExportExcelSheetInfo1, IExportExcelSheetInfo, ID
     {
         if (_includeColumnHeader && _includeRowHeader)
             ResetIncompleteFunctions(true, true, this._cornerIgnoreFormula);
-        if (_includeColumnHeader)
+        if (!OmitDataArea && _includeColumnHeader)
             ResetIncompleteFunctions(false, true, this._columnHeaderIgnoreFormula);
         if (_includeRowHeader)
             ResetIncompleteFunctions(true, false, this._rowHeaderIgnoreFormula);

@@ -692,7 +692,7 @@ internal class SparklineFormDialog : InputFormulaForm
         }
 
         // The parameter is spliced into the format string, so it must not contain braces.
-        var function = FunctionName + "({0}," + parameter + ")";
+        var function = FunctionName + "({0}" + (string.IsNullOrEmpty(parameter) ? "" : "," + parameter) + ")";
         var formulas = new string[llist.Length];
         for (int i = 0; i < llist.Length; i++)
         {

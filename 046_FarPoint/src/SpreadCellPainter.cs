@@ -215,8 +215,8 @@ internal sealed class SpreadCellPainter : FarPoint.Win.Spread.CellType.IPainting
 		}
 		else
 		{
-			// Showing formulas doubles the scale, so distances are measured at twice the size.
-			var scaleDimension = m_sheetView.ScaleDimensionX * (Worksheet.View.DisplayFormulas ? 2 : 1);
+			// Row heights use the plain zoom; showing formulas doubles only column widths.
+			var scaleDimension = m_sheetView.ScaleDimensionX;
 			var layoutManager = SourceSheetView.Worksheet.LayoutManager;
 			height = ((int)layoutManager.GetDistance(row, row, scaleDimension, true));
 			rangeInfo = rh.GetFirst();

@@ -781,6 +781,7 @@ partial class SpreadExcelExporter :
                         // The row's list applies to the gaps between columns that carry their own
                         // cell type. Example: with 6 columns and own types in columns 1 and 4, the
                         // row gets {0,0}, {2,3}, {5,5}.
+                        list7.Sort();
                         ArrayList list8 = GetUnassignedRanges(0, view.ColumnCount - 1, list7);
                         ArrayList list9 = new ArrayList();
                         ArrayList list10 = new ArrayList();

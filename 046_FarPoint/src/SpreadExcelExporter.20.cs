@@ -709,7 +709,15 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
 	public bool ExcelGetRightToLeft()
 	{
-		return spreadControl.RightToLeft == System.Windows.Forms.RightToLeft.Yes;
+		if (spreadControl != null)
+		{
+			return spreadControl.RightToLeft == System.Windows.Forms.RightToLeft.Yes;
+		}
+		if (activeSheet != null && activeSheet.SpreadViews.Count > 0 && ((SpreadView)activeSheet.SpreadViews[0]).Owner != null)
+		{
+			return ((SpreadView)activeSheet.SpreadViews[0]).Owner.RightToLeft == System.Windows.Forms.RightToLeft.Yes;
+		}
+		return false;
 	}
 
 	/// <summary>

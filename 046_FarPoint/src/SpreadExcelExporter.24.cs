@@ -102,7 +102,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         GradientSection[] array = ConvertGradientStopsToSections(gradFill.gsLst, renderTheme);
         // Reversing the sections makes an opposite-direction gradient fit the one forward style
         // that the control has for that diagonal.
-        if (flag)
+        if (flag && array != null)
         {
             List<GradientSection> list = new List<GradientSection>();
             list.AddRange(array);

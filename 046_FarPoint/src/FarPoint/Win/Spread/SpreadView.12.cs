@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread
                         {
                             SetActiveViewportInternal(rowPaneCount, activeColumnPane, true);
                         }
-                        else if (frozenRowCount <= cachedActiveRow && activeColumnPane == -1)
+                        else if (frozenRowCount <= cachedActiveRow && activeRowPane == -1)
                         {
                             SetActiveViewportInternal(0, activeColumnPane, true);
                         }
@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread
                         {
                             SetActiveViewportInternal(activeRowPane, columnPaneCount, true);
                         }
-                        else if (frozenColumnCount <= cachedActiveColumn && columnPaneCount == -1)
+                        else if (frozenColumnCount <= cachedActiveColumn && activeColumnPane == -1)
                         {
                             SetActiveViewportInternal(activeRowPane, 0, true);
                         }

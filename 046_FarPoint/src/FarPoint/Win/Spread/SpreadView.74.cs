@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
             if (hasSelectedShapes)
             {
                 // Shape was selected
-                if (selectedCount == 1 && (keyData & (Keys.Shift | Keys.Control)) == 0)
+                if (selectedCount == 1 && (keyData & Keys.Control) == 0)
                 {
                     // Shift is masked off so a shifted printable key still counts as typing;
                     // Control was already excluded above, so only unmodified or shifted keys reach

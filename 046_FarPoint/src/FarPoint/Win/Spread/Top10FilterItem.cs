@@ -684,6 +684,8 @@ namespace FarPoint.Win.Spread
             }
             if (isopi7)
                 om.ExcludeContents = oldExclude;
+            if (destinationArray.Count == 0)
+                return true;
             List<int> visualRows = null;
             if (getFilteredInRows)
                 visualRows = new List<int>();

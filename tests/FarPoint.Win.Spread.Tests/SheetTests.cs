@@ -503,4 +503,15 @@ public class SheetTests
         model.DataSource = new System.Collections.Generic.List<Order> { new Order { Name = "o", Lines = table.DefaultView } };
         Assert.NotNull(model.GetChildDataModel(0, "Lines"));
     }
+
+    [Fact]
+    public void ACopiedStyleKeepsItsCellPadding()
+    {
+        var style = new StyleInfo();
+        style.CellPadding = new CellPadding(1, 2, 3, 4);
+        var copy = new StyleInfo(style);
+        Assert.NotNull(copy.CellPadding);
+        Assert.Equal(2, copy.CellPadding.Top);
+        Assert.True(copy.Equals(style));
+    }
 }

@@ -26,4 +26,18 @@ public class ReviewMendsBTests
         Assert.Contains("D", lines[0]);
         Assert.Equal(2, lines[1].Split(',').Length);
     }
+
+    [Fact]
+    public void APdf417ByteGroupStartingWithAZeroByteIsWrittenAsFiveCodewords()
+    {
+        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        System.Type encoderType = typeof(SheetView).Assembly.GetType("PdfBarCodeEncoder");
+        object encoder = System.Activator.CreateInstance(encoderType, true);
+        // Six bytes whose big-endian value is 1: byte compaction writes 924 and then 1 as five base-900 digits.
+        encoderType.GetProperty("Value", Any).SetValue(encoder, new byte[] { 0, 0, 0, 0, 0, 1 });
+        encoderType.GetMethod("Validate", Any).Invoke(encoder, null);
+        short[] codewords = (short[])encoderType.GetField("codewords", Any).GetValue(encoder);
+        Assert.Equal(924, codewords[1]);
+        Assert.Equal(new short[] { 0, 0, 0, 0, 1 }, new[] { codewords[2], codewords[3], codewords[4], codewords[5], codewords[6] });
+    }
 }

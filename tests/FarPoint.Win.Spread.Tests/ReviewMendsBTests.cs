@@ -40,4 +40,13 @@ public class ReviewMendsBTests
         Assert.Equal(924, codewords[1]);
         Assert.Equal(new short[] { 0, 0, 0, 0, 1 }, new[] { codewords[2], codewords[3], codewords[4], codewords[5], codewords[6] });
     }
+
+    [Fact]
+    public void AHeaderTextEndingInASlashKeepsItsText()
+    {
+        System.Type editorType = typeof(SheetView).Assembly.GetType("HeaderFooterEditor");
+        object editor = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(editorType);
+        var convert = editorType.GetMethod("ConvertText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+        Assert.Equal("Total/", convert.Invoke(editor, new object[] { "Total/", true }));
+    }
 }

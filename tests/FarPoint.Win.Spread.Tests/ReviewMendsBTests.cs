@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
@@ -48,5 +50,21 @@ public class ReviewMendsBTests
         object editor = System.Runtime.Serialization.FormatterServices.GetUninitializedObject(editorType);
         var convert = editorType.GetMethod("ConvertText", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
         Assert.Equal("Total/", convert.Invoke(editor, new object[] { "Total/", true }));
+    }
+
+    [Fact]
+    public void AReferencePickedWhileEditingAFormulaNamesThePickedCell()
+    {
+        // A relative D8 picked while the formula of C6 (row 5, column 2) is edited: the reference keeps offsets from
+        // C6, and its text names D8 in A1 style and R[2]C[1] in R1C1 style (the bool is the R1C1 flag).
+        var type = typeof(SheetView).Assembly.GetType("FormulaReference");
+        var relative = GrapeCity.CalcEngine.CellRelation.Relative;
+        var picked = new GrapeCity.CalcEngine.RangeReference(7, 3, relative, 7, 3, relative);
+        foreach (var (r1c1, text) in new[] { (false, "D8"), (true, "R[2]C[1]") })
+        {
+            object reference = Activator.CreateInstance(type, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
+                new object[] { null, null, null, picked, 5, 2, r1c1, relative, relative }, null);
+            Assert.Equal(text, reference.ToString());
+        }
     }
 }

@@ -976,7 +976,7 @@ internal partial class FormulaParser
 
                                 if (flag23)
                                 {
-                                    num32 += (sbyte)columnOrigin;
+                                    num32 = (num32 + columnOrigin) & 0xFF;
                                 }
 
                                 if (flag22)
@@ -986,7 +986,7 @@ internal partial class FormulaParser
 
                                 if (flag24)
                                 {
-                                    num33 += (sbyte)columnOrigin;
+                                    num33 = (num33 + columnOrigin) & 0xFF;
                                 }
                             }
 

@@ -528,8 +528,8 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
                 float centerX = outlineBounds.X + outlineBounds.Width / 2f;
                 float centerY = outlineBounds.Y + outlineBounds.Height / 2f;
                 matrix.Translate(-centerX, -centerY, MatrixOrder.Append);
-                float scaleX = strokePen.Width / outlineBounds.Width + 1f;
-                float scaleY = strokePen.Width / outlineBounds.Height + 1f;
+                float scaleX = outlineBounds.Width == 0f ? 1f : strokePen.Width / outlineBounds.Width + 1f;
+                float scaleY = outlineBounds.Height == 0f ? 1f : strokePen.Width / outlineBounds.Height + 1f;
                 matrix.Scale(scaleX, scaleY, MatrixOrder.Append);
                 matrix.Translate(centerX, centerY, MatrixOrder.Append);
                 outline.Transform(matrix);

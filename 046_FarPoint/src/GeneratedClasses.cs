@@ -43,7 +43,7 @@ internal class FormulaReference
 		this.EndSource = null;
 		// The text is produced from the reference while Range holds it unchanged, so the two forms
 		// must stay in step if either is reassigned.
-		string expression = NativeMethods.FormatReference(absoluteReference ? reference : reference.ToRelative(row, col), refSource, null, absoluteReference, true);
+		string expression = NativeMethods.FormatReference(absoluteReference ? reference : reference.ToContextWithoutReorder(row, col), refSource, null, absoluteReference, true);
 		this.text = expression;
 		this.Range = reference;
 	}

@@ -912,16 +912,16 @@ namespace FarPoint.Win.Spread {
 
             string referenceText;
             // When no ready-made item can be built, the text is formatted directly. The range
-            // operator that was found is kept, and relative ranges are formatted relative to the
-            // reference's cell.
+            // operator that was found is kept. IsAbsolute is the R1C1 flag: R1C1 text is written
+            // from the offsets, A1 text from the range moved back onto the reference's cell.
             if (item == null) {
                 range = range.ToContextWithoutReorder(-reference.Row, -reference.Column);
                 string formatted;
                 if (rangeOperator != null) {
-                    GrapeCity.CalcEngine.RangeReference relativeRange = reference.IsAbsolute ? range : range.ToRelative(reference.Row, reference.Column);
+                    GrapeCity.CalcEngine.RangeReference relativeRange = reference.IsAbsolute ? range : range.ToContextWithoutReorder(reference.Row, reference.Column);
                     formatted = NativeMethods.FormatRangeText(relativeRange.TopLeft, relativeRange.BottomRight, reference.IsAbsolute, rangeOperator);
                 } else {
-                    formatted = NativeMethods.FormatReference(reference.IsAbsolute ? range : range.ToRelative(reference.Row, reference.Column), source, endSource, reference.IsAbsolute, isSingle);
+                    formatted = NativeMethods.FormatReference(reference.IsAbsolute ? range : range.ToContextWithoutReorder(reference.Row, reference.Column), source, endSource, reference.IsAbsolute, isSingle);
                 }
                 item = new FormulaReference(this.Owner, source, endSource, range, reference.Row, reference.Column, reference.IsAbsolute, formatted);
             }

@@ -261,6 +261,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 					// cut a second time.
 					if (shapeInfo != null) {
 						sheetView.DrawingContainer.RemoveShape(shapeName);
+						return true;
 					} else {
 						if (spread.Owner.ActiveWindowlessObject != null) {
 							shapeName = spread.Owner.ActiveWindowlessObject.Name;
@@ -577,8 +578,8 @@ namespace FarPoint.Win.Spread.UndoRedo {
 			if (sheetView.SpreadViews.Count >= 1 && !sheetView.SpreadViews.Contains(spread)) {
 				PsSpreadView oldSpread = spread;
 				spread = sheetView.SpreadViews[0] as PsSpreadView;
-				oldSpread.GetActiveWorkbook().GetSheetView().ClearSelection();
-				oldSpread.SetActiveWorkbook(spread);
+				oldSpread?.GetActiveWorkbook().GetSheetView().ClearSelection();
+				oldSpread?.SetActiveWorkbook(spread);
 			}
 
 			if (sheetView == null) {
@@ -691,7 +692,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 						// undo restores them.
 						if (!autoRedo) {
 							SheetView.RestoreDataValidations(dataSnapshot);
-							global::FormulaSnapshot.ApplyToSpread((spreadView ?? spread).Owner, formulaSnapshots, null);
+							global::FormulaSnapshot.ApplyToSpread((spreadView ?? spread)?.Owner, formulaSnapshots, null);
 						}
 						if (cellInfo != null) {
 							cellInfo.ClipboardBehavior &= ~ClipboardBehavior.Undo;
@@ -700,7 +701,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 						if (autoHeights != null) {
 							sheetView.Worksheet.SetAutoHeights(autoHeights, cellRange.Row);
 						}
-						spread.ResetAllLayouts(false);
+						spread?.ResetAllLayouts(false);
 						succeeded = true;
 					}
 				}
@@ -741,7 +742,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 			}
 			if (succeeded) {
 				if (copyOptions == ClipboardCopyOptions.Formatting || copyOptions == ClipboardCopyOptions.All) {
-					spread.UpdateCommentPopup(false);
+					spread?.UpdateCommentPopup(false);
 				}
 			}
 			return succeeded;

@@ -124,4 +124,19 @@ public class UndoTests
         Assert.True(action.Undo(null));
         Assert.Single(sheet.GetConditionalFormats(-1, 0));
     }
+
+    // A formula given to the whole sheet and undone or redone without a view does not fail on the action it
+    // builds.
+    [Fact]
+    public void WholeSheetFormulaEditorActionRuns()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 3;
+        sheet.ColumnCount = 3;
+        var action = new FormulaEditorUndoAction(sheet, -1, -1, -1, -1, "1+1");
+
+        action.PerformUndoAction(null);
+        action.Undo(null);
+    }
+
 }

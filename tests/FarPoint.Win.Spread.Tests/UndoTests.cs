@@ -139,4 +139,16 @@ public class UndoTests
         action.Undo(null);
     }
 
+    // An added shape undone without a view is taken off the sheet.
+    [Fact]
+    public void AddedShapeUndoesWithoutAView()
+    {
+        var sheet = new SheetView();
+        var shape = new FarPoint.Win.Spread.DrawingSpace.RectangleShape();
+        sheet.AddShape(shape);
+        var action = new AddChildUndoAction(sheet, shape);
+
+        Assert.True(action.Undo(null));
+        Assert.DoesNotContain(shape, sheet.DrawingContainer.ContainedObjects.Cast<object>());
+    }
 }

@@ -214,6 +214,12 @@ class SparseArray2 : ISerializable, IDeserializationCallback {
             // write goes past it.
             this.PackedCapacity = this.PackedLength = this.PackedValues.Length;
             this.PackedCount = info.GetInt32("c");
+
+            // Version 1 data carries no limit and keeps the field default. The limit is read
+            // before SparseCount is set, whose setter widens the dense part to the limit.
+            if (version > 1)
+                this.UnpackedLimit = info.GetInt32("MAX_UNPACKED_LENGTH");
+
             // This goes through the SparseCount setter while PackedLength already equals the array
             // length. The sparse entries themselves are rebuilt later from savedIndexes and
             // savedValues.
@@ -223,10 +229,6 @@ class SparseArray2 : ISerializable, IDeserializationCallback {
                 this.savedIndexes = (int[])info.GetValue("i", typeof(int[]));
                 this.savedValues = (object[])info.GetValue("b", typeof(object[]));
             }
-
-            // Version 1 data carries no limit and keeps the field default.
-            if (version > 1)
-                this.UnpackedLimit = info.GetInt32("MAX_UNPACKED_LENGTH");
 
             return;
         }
@@ -1007,6 +1009,7 @@ class SparseArray2 : ISerializable, IDeserializationCallback {
         }
 
         destination.SparseEntries = entries;
+        destination.SparseCapacity = entries.Length;
         destination.SparseCount += delta;
     }
 
@@ -1630,6 +1633,10 @@ class SparseArray2 : ISerializable, IDeserializationCallback {
         if (position == SparseCount) {
             position--;
             rangeIndex--;
+
+            if (rangeIndex < 0)
+                return -1;
+
             num = offsets[rangeIndex] + index;
         }
 
@@ -1771,7 +1778,7 @@ class SparseArray2 : ISerializable, IDeserializationCallback {
 
                     this.PackedCount = 0;
 
-                    for (index = 0; index < total; ++index) {
+                    for (index = 0; index < packedTotal; ++index) {
                         if (this.PackedValues[index] != null)
                             ++this.PackedCount;
                     }

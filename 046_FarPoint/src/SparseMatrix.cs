@@ -382,6 +382,8 @@ internal partial class SparseMatrix : ISerializable, IDeserializationCallback
         // The walk stops once it has seen as many cells in this column as the column count
         // records.
         int count = GetColumnCount(column);
+        if (count <= 0)
+            return -1;
         int row = -1;
         do
         {

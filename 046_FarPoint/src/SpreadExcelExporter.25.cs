@@ -800,6 +800,16 @@ internal partial class SpreadExcelExporter
                                     quadPoints.Add(ToPointF(quadTo.pt[pointIndex], paths[pathIndex].w, paths[pathIndex].h, x, y, width, height));
                                 }
                             }
+                            if (quadPoints.Count == 3)
+                            {
+                                // A quadratic segment is raised to the equivalent cubic one, whose
+                                // two control points lie two thirds of the way to the quadratic
+                                // control point from each end.
+                                PointF control = quadPoints[1];
+                                PointF end = quadPoints[2];
+                                quadPoints[1] = new PointF(current.X + ((2f / 3f) * (control.X - current.X)), current.Y + ((2f / 3f) * (control.Y - current.Y)));
+                                quadPoints.Insert(2, new PointF(end.X + ((2f / 3f) * (control.X - end.X)), end.Y + ((2f / 3f) * (control.Y - end.Y))));
+                            }
                             path.AddBeziers(quadPoints.ToArray());
                             current = quadPoints[quadPoints.Count - 1];
                         }

@@ -166,4 +166,34 @@ public class ExcelOpenSaveTests
         Assert.Equal(1, (int)args[1]);
         Assert.Equal(2, (int)args[2]);
     }
+
+    // A custom shape path with a quadratic segment (start, one control point, end) is read as the cubic segment it
+    // equals, whose control points lie two thirds of the way to the quadratic one: (0,0) (3,3) (6,0) gives (0,0)
+    // (2,2) (4,2) (6,0), not three points handed to the cubic call, which needs 3n+1.
+    [Fact]
+    public void AQuadraticPathSegmentIsReadAsItsCubicEqual()
+    {
+        var path = new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Path2D { w = 6, h = 6 };
+        path.Items = new object[]
+        {
+            new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Path2DMoveTo { pt = new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_AdjPoint2D { x = "0", y = "0" } },
+            new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Path2DQuadBezierTo { pt = new[]
+            {
+                new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_AdjPoint2D { x = "3", y = "3" },
+                new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_AdjPoint2D { x = "6", y = "0" },
+            } },
+        };
+        var build = ExporterType.GetMethod("BuildGraphicsPath", BindingFlags.Instance | BindingFlags.NonPublic, null,
+            new[] { typeof(FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Path2D[]), typeof(int), typeof(int), typeof(int), typeof(int) }, null);
+        var built = (System.Drawing.Drawing2D.GraphicsPath)build.Invoke(Activator.CreateInstance(ExporterType, new FarPoint.Win.Spread.SheetView()),
+            new object[] { new[] { path }, 0, 0, 6, 6 });
+        var points = built.PathPoints;
+        Assert.Equal(4, points.Length);
+        float[] expected = { 0, 0, 2, 2, 4, 2, 6, 0 };
+        for (int i = 0; i < 4; i++)
+        {
+            Assert.Equal(expected[2 * i], points[i].X, 3);
+            Assert.Equal(expected[2 * i + 1], points[i].Y, 3);
+        }
+    }
 }

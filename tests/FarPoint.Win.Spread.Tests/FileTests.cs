@@ -131,4 +131,26 @@ public class FileTests
         loaded.LoadFormulas(true);
         Assert.Equal("1+1", loaded.GetModelScopeCustomName("Two", 0, 0));
     }
+
+    // A sparse store whose dense part ends at 16384, as the grid's row nodes do, keeps a value stored above that limit
+    // when it is saved and read back: the scan from the dense part goes on into the sparse entries.
+    [Fact]
+    public void AValueAboveARaisedDenseLimitSurvivesSavingAndLoading()
+    {
+        var type = typeof(SheetView).Assembly.GetType("SparseArray2");
+        var array = System.Activator.CreateInstance(type, 20000);
+        type.GetProperty("UnpackedLength").SetValue(array, 16384);
+        var item = type.GetProperty("Item");
+        item.SetValue(array, "first", new object[] { 0 });
+        item.SetValue(array, "far", new object[] { 17000 });
+
+        var stream = new MemoryStream();
+        var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+        formatter.Serialize(stream, array);
+        stream.Position = 0;
+        var loaded = formatter.Deserialize(stream);
+
+        Assert.Equal("far", item.GetValue(loaded, new object[] { 17000 }));
+        Assert.Equal(17000, type.GetMethod("NextNonNullIndexOf").Invoke(loaded, new object[] { 0 }));
+    }
 }

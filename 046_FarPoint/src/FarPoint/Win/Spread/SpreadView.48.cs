@@ -608,8 +608,9 @@ namespace FarPoint.Win.Spread
             appearance.ScaleDimensionX = spreadControl.EffectiveZoomFactor;
             if (scaled)
                 appearance.BackupFonts();
-            // An offset counts when either the horizontal or the vertical offset is nonzero.
-            bool hasOffset = horizontalOffset != 0 || verticalOffset != 0;
+            // An offset counts only when both are nonzero: they are the leans of this rotated cell
+            // and the next (ColumnSpanLayout.Offsets), as in 044 SpreadView.42.cs:444.
+            bool hasOffset = horizontalOffset != 0 && verticalOffset != 0;
 
             FarPoint.Win.Spread.CellType.IUniversalCellType universalCellType = textRenderer as FarPoint.Win.Spread.CellType.IUniversalCellType;
             bool painted = false;

@@ -41,8 +41,8 @@ namespace FarPoint.Win.Spread
                 if (selectedCount == 1 && (keyData & Keys.Control) == 0)
                 {
                     // Shift is masked off so a shifted printable key still counts as typing;
-                    // Control was already excluded above, so only unmodified or shifted keys reach
-                    // this test.
+                    // Control was already excluded above, but Alt was not: with the Alt bit set
+                    // every key passes the D0 test below (044 SpreadView.64.cs:31 excludes Alt).
                     Keys keyCode = keyData & ~Keys.Shift;
                     // Space, and every key code from D0 upward, is treated as a printable
                     // character that starts editing the text of the single selected shape.

@@ -167,8 +167,8 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 		else
 			panelColor.GenerateStandardItems(ColorPicker.StandardColorSet.Font);
 
-		// The check on the full count of 5 keeps this from removing items twice when LoadFont runs
-		// again. Index 4 goes before index 3 so that the second removal still hits the intended
+		// InitializeTexts above has just refilled all 5 items, so the accounting underlines are at 3
+		// and 4. Index 4 goes before index 3 so that the second removal still hits the intended
 		// item.
 		if (hideAccountingUnderline && comboBoxUnderline.Items.Count == UnderlineItemCount)
 		{

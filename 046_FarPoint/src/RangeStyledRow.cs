@@ -125,7 +125,6 @@ internal sealed class RangeStyledRow : Row
                         // A row with no direct style clears every shared style field; the loop goes
                         // on, so the row-level values above are still merged for later rows.
                         _info.Reset();
-                        continue;
                     }
                 }
             }

@@ -38,11 +38,11 @@ namespace FarPoint.Win.Spread
             if (hasSelectedShapes)
             {
                 // Shape was selected
-                if (selectedCount == 1 && (keyData & Keys.Control) == 0)
+                if (selectedCount == 1 && (keyData & (Keys.Control | Keys.Alt)) == 0)
                 {
                     // Shift is masked off so a shifted printable key still counts as typing;
-                    // Control was already excluded above, but Alt was not: with the Alt bit set
-                    // every key passes the D0 test below (044 SpreadView.64.cs:31 excludes Alt).
+                    // Control and Alt were already excluded above, so only unmodified or shifted keys reach
+                    // this test.
                     Keys keyCode = keyData & ~Keys.Shift;
                     // Space, and every key code from D0 upward, is treated as a printable
                     // character that starts editing the text of the single selected shape.

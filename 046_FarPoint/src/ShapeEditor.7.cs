@@ -421,10 +421,8 @@ internal sealed partial class ShapeEditor
             {
                 flag11 = (selectedShapes[0].ParentGroup == null);
             }
-            else
+            else if (selectedShapes.Count == 1)
             {
-                // With no selection, index 0 may not exist; this path assumes at least one shape
-                // is selected.
                 IShape shape2 = selectedShapes[0];
                 if (shape2.Type == ChartShapeType)
                 {

@@ -589,7 +589,6 @@ internal partial class SpreadExcelBridge
         int count = cellInfo.Count;
         for (int i = startIndex; i <= endIndex; i++)
         {
-            bool flag = false;
             TriCoordCellData data = this.cellDataList[i];
             int curRow = data.Row;
             int curCol = data.Col;
@@ -607,18 +606,16 @@ internal partial class SpreadExcelBridge
                 {
                     TriCoordCellData val0 = this.cellDataList[i];
                     cellInfo.Insert(lastIndex, val0);
-                    flag = true;
                 }
                 else
                 {
                     TriCoordCellData val1 = this.cellDataList[i];
                     cellInfo.Add(val1);
-                    flag = true;
                 }
                 
                 // Tracks the list length without rereading Count after each insert.
                 count++;
-                if (flag && curRow != -1 && curCol != -1)
+                if (curRow != -1 && curCol != -1)
                 {
                     CellRange range = spanModel.Find(curRow, curCol);
                     if (range != null)

@@ -720,10 +720,10 @@ internal partial class SpreadExcelBridge
                 break;
             }
         }
-        if (minColumn >= 0 && maxColumn < 0)
-            maxColumn = sheet.Columns.Count - 1;
-        if (minColumn < 0 || maxColumn < 0)
+        if (minColumn < 0)
             return false; // no valid filter
+        if (maxColumn < 0)
+            maxColumn = sheet.Columns.Count - 1;
 
         // Let ColumnHeader of Excel empty.
         filterConditions = new ArrayList();

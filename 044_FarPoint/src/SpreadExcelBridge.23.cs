@@ -213,9 +213,8 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
 
       for (int i = 0; i < list.Count; i++)
       {
-        // Positions are spread evenly after reversing: four stops give 0, 33333, 66667 and 100000.
-        // A single stop is placed at position zero.
-        list[i].pos = list.Count > 1 ? Convert.ToInt32((double)i / (list.Count - 1) * 100000) : 0;
+        // Positions are spread evenly again after reversing.
+        list[i].pos = GetEvenStopPosition(i, list.Count);
       }
 
       g.gsLst = list.ToArray();
@@ -279,13 +278,20 @@ internal partial class SpreadExcelBridge : JalneFenRead, JalneFenXml, JalneFenBi
     {
       CT_GradientStop stop = new CT_GradientStop();
       stop.srgbClr = ExcelXMLHelpers.GetDrawingColorByColor(sections[i].Color);
-      // Positions are spaced evenly by index, as in the reversed case; a single section is placed
-      // at position zero.
-      stop.pos = sections.Length > 1 ? Convert.ToInt32((((double)i) / ((double)sections.Length - 1)) * 100000) : 0;
+      stop.pos = GetEvenStopPosition(i, sections.Length);
       result.Add(stop);
     }
 
     return result.ToArray();
+  }
+
+  /// <summary>
+  /// The position of stop index among count stops spaced evenly by index from 0 to 100000: four
+  /// stops give 0, 33333, 66667 and 100000. A single stop is placed at position zero.
+  /// </summary>
+  private static int GetEvenStopPosition(int index, int count)
+  {
+    return count > 1 ? Convert.ToInt32((double)index / (count - 1) * 100000) : 0;
   }
 
   private static LineCap? ToLineCap(CT_LineEndProperties lineEndProperties)

@@ -123,18 +123,27 @@ internal class CalendarEditor : VelnoRex, ISubEditor
         {
             DateMin = new DateTime(1868, 9, 8);
         }
-        if (this.dayNames != null)
+        ApplyLocalizedNames();
+    }
+
+    /// <summary>
+    /// Puts the full day and month names into dateTimeFormat, so the text formatted next uses
+    /// them.
+    /// </summary>
+    private void ApplyLocalizedNames()
+    {
+        if (dayNames != null)
         {
-            dateTimeFormat.DayNames = this.dayNames;
+            dateTimeFormat.DayNames = dayNames;
         }
         // The format's MonthNames takes thirteen entries, so the twelve names are copied and the
         // thirteenth is left empty.
-        if (this.monthNames != null)
+        if (monthNames != null)
         {
             string[] names = new string[13];
-            for (int index = 0; index < this.monthNames.Length && index < 12; index++)
+            for (int index = 0; index < monthNames.Length && index < 12; index++)
             {
-                names[index] = this.monthNames[index];
+                names[index] = monthNames[index];
             }
             names[12] = string.Empty;
             dateTimeFormat.MonthNames = names;
@@ -366,20 +375,7 @@ internal class CalendarEditor : VelnoRex, ISubEditor
         }
         CurrentDate = date;
 
-        if (dayNames != null)
-        {
-            dateTimeFormat.DayNames = dayNames;
-        }
-        if (monthNames != null)
-        {
-            string[] names = new string[13];
-            for (int index = 0; index < monthNames.Length && index < 12; index++)
-            {
-                names[index] = monthNames[index];
-            }
-            names[12] = string.Empty;
-            dateTimeFormat.MonthNames = names;
-        }
+        ApplyLocalizedNames();
         Text = date.ToString("dddd, MMMM dd yyyy", dateTimeFormat);
         // The previous flag is restored rather than cleared, so a call made while muted stays
         // muted.

@@ -79,17 +79,7 @@ internal class CalendarDropDown : System.Windows.Forms.Form, ISubEditor
     {
         if (!this._selChangeEventLock)
         {
-            // The stored date is set before CloseUp fires, so handlers that read GetSelectedDate
-            // see the new date.
-            _closedUp = true;
-            _value = Convert.ToDateTime(e.SelectedDate);
-
-            if (edtWebCalendar != null)
-            {
-                edtWebCalendar(this, EventArgs.Empty);
-            }
-
-            this.Close();
+            CloseWithDate(e.SelectedDate);
         }
     }
 
@@ -109,30 +99,11 @@ internal class CalendarDropDown : System.Windows.Forms.Form, ISubEditor
     /// </param>
     protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e)
     {
-        if (e.KeyCode == System.Windows.Forms.Keys.Escape)
+        // Escape also takes the calendar's current date, just as Enter does, so it does not
+        // restore the earlier value.
+        if (e.KeyCode == System.Windows.Forms.Keys.Escape || e.KeyCode == System.Windows.Forms.Keys.Enter)
         {
-            // Escape also takes the calendar's current date, just as Enter does, so it does not
-            // restore the earlier value.
-            _closedUp = true;
-            _value = Convert.ToDateTime(this.fpCal.CurrentDate);
-
-            if (edtWebCalendar != null)
-            {
-                edtWebCalendar(this, EventArgs.Empty);
-            }
-            this.Close();
-        }
-        else if (e.KeyCode == System.Windows.Forms.Keys.Enter)
-        {
-            _closedUp = true;
-            _value = Convert.ToDateTime(this.fpCal.CurrentDate);
-
-            if (edtWebCalendar != null)
-            {
-                edtWebCalendar(this, EventArgs.Empty);
-            }
-
-            this.Close();
+            CloseWithDate(this.fpCal.CurrentDate);
         }
     }
 
@@ -145,8 +116,20 @@ internal class CalendarDropDown : System.Windows.Forms.Form, ISubEditor
         {
             return;
         }
+        CloseWithDate(this.fpCal.CurrentDate);
+    }
+    #endregion
+    #region Private
+
+    /// <summary>
+    /// Marks the drop-down closed up, so the deactivation caused by closing reports nothing more,
+    /// stores the date, fires CloseUp and closes. The stored date is set before CloseUp fires, so
+    /// handlers that read GetSelectedDate see the new date.
+    /// </summary>
+    private void CloseWithDate(DateTime date)
+    {
         _closedUp = true;
-        _value = Convert.ToDateTime(this.fpCal.CurrentDate);
+        _value = date;
 
         if (edtWebCalendar != null)
         {

@@ -132,19 +132,10 @@ internal class TextFilter : FilterBase
             switch (maskingtring[i])
             {
                 // when isnot
-                case '^':
-                    // '^' is allowed only as the first character; anywhere else the string is
-                    // invalid.
-                    if (i == 0)
-                    {
-                        base.Matching = false;
-                    }
-                    else
-                    {
-                        this.validCharSetting = previousSetting;
-                        base.Matching = previousMatching;
-                        throw new System.ArgumentException(SpreadResources.Strings.GetString("Exception.TextFilter.Format.Invalid"));
-                    }
+                case '^' when i == 0:
+                    // '^' is allowed only as the first character; anywhere else it falls to the
+                    // default case and the string is invalid.
+                    base.Matching = false;
                     break;
                 case 'Ａ':
                     this.validCharSetting |= FilterFlags.WideUpperA;

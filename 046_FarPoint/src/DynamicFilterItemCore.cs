@@ -280,8 +280,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 			if (endRow < 0 || endRow < startRow)
 				return null;
 
-		bool isFilterLbyte = isRowFilterLbyte ||
-			(rowFilter != null && unfilteredRows != null && unfilteredRows.Length > 0);
+		bool isFilterLbyte = isRowFilterLbyte || unfilteredRows.Length > 0;
 
 		if (isRowFilterLbyte)
 		{

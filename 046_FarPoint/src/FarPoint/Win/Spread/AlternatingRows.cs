@@ -319,19 +319,9 @@ namespace FarPoint.Win.Spread
         // METHODS
         public AlternatingRow Get(int index)
         {
-            AlternatingRow result;
-            Model.ISheetStyleModel a = GetStyleModel();
-            // Like the indexer, this checks against Count, so the bound follows the worksheet
-            // styles when they are in use.
-            if ((a != null) && ((0 <= index) && (index < Count)))
-            {
-                result = new AlternatingRow(_sheetView, index, _isRowHeader, _isColumnHeader, _isCornerHeader, _isColumnFooter);
-            }
-            else
-            {
-                throw new IndexOutOfRangeException(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex5") + index.ToString());
-            }
-            return result;
+            // Same bound and exception as the indexer, so the bound follows the worksheet styles
+            // when they are in use.
+            return this[index];
         }
     }
 }

@@ -155,6 +155,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 int activeCol = this.ColumnPane;
                 int rvpCnt = 1;
                 int cvpCnt = 1;
+                // Without a view, the container's own pane is taken as the current one.
+                int currentRow = activeRow;
+                int currentCol = activeCol;
                 if (spreadView != null)
                 {
                     // Returns early when the active view shows a different sheet, or when the
@@ -165,10 +168,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     }
                     rvpCnt = spreadView.GetRowViewportCount();
                     cvpCnt = spreadView.GetColumnViewportCount();
+                    currentRow = spreadView.GetActiveRowViewportIndex();
+                    currentCol = spreadView.GetActiveColumnViewportIndex();
                 }
-                // Without a view, the container's own pane is taken as the current one.
-                int currentRow = spreadView != null ? spreadView.GetActiveRowViewportIndex() : activeRow;
-                int currentCol = spreadView != null ? spreadView.GetActiveColumnViewportIndex() : activeCol;
 
                 // Index -1 is the leading frozen pane and index Count is the trailing frozen pane.
                 // Each of these is visited only when the sheet has frozen rows or columns on that

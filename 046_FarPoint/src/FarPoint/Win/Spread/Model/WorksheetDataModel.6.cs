@@ -338,12 +338,11 @@ namespace FarPoint.Win.Spread.Model
         /// </summary>
         private bool Move4DataModel(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount, ManipulationOptions option)
         {
-            bool success = false;
             // This check sits outside the try block, so its ArgumentException reaches the caller.
             // A failed worksheet move thrown inside the try also reaches the caller.
             if (ShouldStopProcessingMove(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, true))
             {
-                return success;
+                return false;
             }
 
             try
@@ -355,28 +354,19 @@ namespace FarPoint.Win.Spread.Model
                     ActionResult<Object> actionResult = _worksheet.Move(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, option);
                     if (!actionResult.Success)
                     {
-                        success = false;
                         // The result's Details text is preferred. The resource string is used only
                         // when Details is null.
                         string exceptionMsg = actionResult.Details ?? SpreadResources.ResourceStrings2.GetString("Exception.NotSuccess.MoveAction");
                         ActionExceptions.ThrowException(exceptionMsg, actionResult.GetExceptionType());
                     }
-                    else
-                    {
-                        success = true;
-                    }
-
-                    return success;
                 }
 
-                success = true;
+                return true;
             }
             finally
             {
                 ignorePositionChange = false;
             }
-
-            return success;
         }
 
         /// <summary>

@@ -41,7 +41,7 @@ namespace FarPoint.Win.Spread.Model
             // the workbook, scoped to its sheet, or to the workbook when the scope is empty.
             if (this.scopeNames != null && this.CustomNames != null && this.scopeNames.Length == this.CustomNames.Length)
             {
-                if (this.CustomNames != null && this.customNameValues != null && this.CustomNames.Length == this.customNameValues.Length)
+                if (this.customNameValues != null && this.CustomNames.Length == this.customNameValues.Length)
                 {
                     for (j = 0; j < this.CustomNames.Length; j++)
                     {
@@ -86,7 +86,7 @@ namespace FarPoint.Win.Spread.Model
                     this.CustomNameColumnIndexes = null;
                     this.scopeNames = null;
                 }
-                else if (this.CustomNames != null && this.customNameObjects != null && this.CustomNames.Length == this.customNameObjects.Length)
+                else if (this.customNameObjects != null && this.CustomNames.Length == this.customNameObjects.Length)
                 {
                     for (j = 0; j < this.CustomNames.Length; j++)
                     {

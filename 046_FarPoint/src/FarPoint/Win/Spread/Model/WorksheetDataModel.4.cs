@@ -307,7 +307,7 @@ namespace FarPoint.Win.Spread.Model
                 ActionResult<object> result = this._worksheet.SetFormula(row, column, row2, column2, value, autoFormatting, notifyUI);
 
                 SparseMatrix loadFormulas = this.cellFormulaTexts;
-                if (clearLoadFormula && loadFormulas != null && loadFormulas != null)
+                if (clearLoadFormula && loadFormulas != null)
                 {
                     if (loadFormulas.RowCount < RowCount)
                         loadFormulas.RowCount = RowCount;

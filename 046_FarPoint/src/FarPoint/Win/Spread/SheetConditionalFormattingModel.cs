@@ -774,11 +774,12 @@ namespace FarPoint.Win.Spread
         {
             info.AddValue("saveVersion", 0);
 
-            info.AddValue("cfCount", this.Formattings.Count);
+            List<ConditionalFormatting> formattings = this.Formattings;
+            info.AddValue("cfCount", formattings.Count);
 
-            for (int i = 0; i < this.Formattings.Count; i++)
+            for (int i = 0; i < formattings.Count; i++)
             {
-                info.AddValue($"ConditionalFormattings_{i.ToString()}_", this.Formattings[i], typeof(ConditionalFormatting));
+                info.AddValue($"ConditionalFormattings_{i.ToString()}_", formattings[i], typeof(ConditionalFormatting));
             }
         }
 

@@ -252,8 +252,6 @@ namespace FarPoint.Win.Spread
             Rectangle bounds = Rectangle.Empty;
             if (note != null)
             {
-                // The scale is used as given: 1.25 divides by 1.25.
-                float factor = scale;
                 if (rightToLeft)
                 {
                     // Right to left measures from the anchor's x to the note's right edge, and
@@ -262,9 +260,9 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    // Offsets from the anchor and the size are divided by the scale, and
-                    // fractions are truncated.
-                    bounds = new Rectangle((int)((note.Left - note.AnchorPoint.X) / factor), (int)((note.Top - note.AnchorPoint.Y) / factor), (int)(note.Width / factor), (int)(note.Height / factor));
+                    // Offsets from the anchor and the size are divided by the scale as given
+                    // (1.25 divides by 1.25), and fractions are truncated.
+                    bounds = new Rectangle((int)((note.Left - note.AnchorPoint.X) / scale), (int)((note.Top - note.AnchorPoint.Y) / scale), (int)(note.Width / scale), (int)(note.Height / scale));
                 }
             }
             return bounds;

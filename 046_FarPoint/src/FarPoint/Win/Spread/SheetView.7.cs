@@ -1000,34 +1000,24 @@ namespace FarPoint.Win.Spread
         internal void SetBackgroundImage(System.Drawing.Image value)
         {
             GrapeCity.Drawing.Image image = worksheet.BackgroundImage;
-            // If an adapter already exists its image is replaced in place, and a null value clears
-            // the background picture. With no current picture, a non-null value creates one, and a
-            // null value does nothing.
+            // With a current picture, a null value clears it, whether it has been decoded yet or
+            // not; otherwise an existing adapter has its image replaced in place, and an undecoded
+            // picture gets a new adapter. With no current picture, a non-null value creates one,
+            // and a null value does nothing.
             if (image != null)
             {
                 var gi = (ImageAdapter)image.Data2;
-                if (gi == null)
+                if (value == null)
                 {
-                    // A null value clears the picture even when it has not been decoded yet.
-                    if (value != null)
-                    {
-                        image.Data2 = new ImageAdapter(value);
-                    }
-                    else
-                    {
-                        worksheet.SetBackgroundPicture((Stream)null, null);
-                    }
+                    worksheet.SetBackgroundPicture((Stream)null, null);
+                }
+                else if (gi == null)
+                {
+                    image.Data2 = new ImageAdapter(value);
                 }
                 else
                 {
-                    if (value != null)
-                    {
-                        gi.Image = value;
-                    }
-                    else
-                    {
-                        worksheet.SetBackgroundPicture((Stream)null, null);
-                    }
+                    gi.Image = value;
                 }
             }
             else

@@ -149,34 +149,22 @@ internal class ScrollingContentRenderer
                         cellType = CellPainter.GetRenderer(ref fmt);
 
                         bProtect = CellPainter.IsLocked(ref fmt, flattenStyles);
-                        // When no renderer comes from the style, the fallback is
-                        // UniversalCellType, or GeneralCellType when the legacy Style behavior is
-                        // on.
-                        if (cellType == null)
-                        {
-                            if (((_spreadView.Owner.LegacyBehaviors & LegacyBehaviors.Style) == 0))
-                            {
-                                cellType = new FarPoint.Win.Spread.CellType.UniversalCellType();
-                            }
-                            else
-                            {
-                                cellType = new FarPoint.Win.Spread.CellType.GeneralCellType();
-                            }
-                        }
-
                     }
                     catch
                     {
-                        if (cellType == null)
+                    }
+
+                    // When no renderer comes from the style, or reading it failed, the fallback is
+                    // UniversalCellType, or GeneralCellType when the legacy Style behavior is on.
+                    if (cellType == null)
+                    {
+                        if (((_spreadView.Owner.LegacyBehaviors & LegacyBehaviors.Style) == 0))
                         {
-                            if (((_spreadView.Owner.LegacyBehaviors & LegacyBehaviors.Style) == 0))
-                            {
-                                cellType = new FarPoint.Win.Spread.CellType.UniversalCellType();
-                            }
-                            else
-                            {
-                                cellType = new FarPoint.Win.Spread.CellType.GeneralCellType();
-                            }
+                            cellType = new FarPoint.Win.Spread.CellType.UniversalCellType();
+                        }
+                        else
+                        {
+                            cellType = new FarPoint.Win.Spread.CellType.GeneralCellType();
                         }
                     }
 

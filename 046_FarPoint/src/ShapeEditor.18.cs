@@ -459,16 +459,9 @@ internal sealed partial class ShapeEditor {
                     printRect.Offset(activeSheet.PrintInfo.HeaderOffset, activeSheet.PrintInfo.FooterOffset);
                     printRect.Width = rowHeaderSizesInPoints[activeSheet.PrintInfo.currentPageIndex];
                     printRect.Height = colHeaderSizesInPoints[activeSheet.PrintInfo.currentPageIndex];
-                    if (i >= 0 && printRect.Width == 0.0f)
+                    if ((i >= 0 && printRect.Width == 0.0f) || (j >= 0 && printRect.Height == 0.0f))
                     {
                         // Current-page regions with no width or height on this page are skipped.
-                        g.Restore(oldGState);
-                        if (oldPdfGState != null)
-                            ((IBorderGraphics)pdfGraphics).Restore(oldPdfGState);
-                        continue;
-                    }
-                    if (j >= 0 && printRect.Height == 0.0f)
-                    {
                         g.Restore(oldGState);
                         if (oldPdfGState != null)
                             ((IBorderGraphics)pdfGraphics).Restore(oldPdfGState);

@@ -1641,13 +1641,16 @@ internal class FileLinkPickerControl : UserControl
         {
             this._targetNode = null;
             TreeNode found = FindNode(dropTree.Nodes, target);
+            this._iconWorker.CancelAsync();
+            // Waits for the cancelled icon worker to finish before the tree or _iconPaths is
+            // changed and the worker is started again below. DoWork enumerates _iconPaths, and its
+            // Invoke calls need this thread to keep pumping messages.
+            while (this._iconWorker.IsBusy)
+            {
+                Application.DoEvents();
+            }
             if (found != null)
             {
-                this._iconWorker.CancelAsync();
-                while (this._iconWorker.IsBusy)
-                {
-                    Application.DoEvents();
-                }
                 if (this._lastBranchNode != null && !IsWithinBranch(found, this._lastBranchNode))
                 {
                     // Nodes deeper than level 2 are detached from the root collection. A level-2
@@ -1671,14 +1674,6 @@ internal class FileLinkPickerControl : UserControl
                 // so its Text is taken as the path. Real tree nodes carry their full path in
                 // ImageKey.
                 string targetPath = string.IsNullOrEmpty(target.ImageKey) ? target.Text : target.ImageKey;
-                this._iconWorker.CancelAsync();
-                // Waits for the cancelled icon worker to finish before _iconPaths and the tree are
-                // cleared. DoWork enumerates _iconPaths, and its Invoke calls need this thread to
-                // keep pumping messages.
-                while (this._iconWorker.IsBusy)
-                {
-                    Application.DoEvents();
-                }
                 this._iconPaths.Clear();
                 RootNodes.Clear();
                 string[] pathParts = null;

@@ -546,8 +546,9 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 						}
 						// Restores the earlier style by its value. This only works if the rebuilt
 						// list still contains that style.
-						if (listBoxFontStyle.Items.Count > 0 && curFontStyleIndex >= 0 && GetFontStyleIndex(curFontStyle) >= 0)
-							listBoxFontStyle.SelectedIndex = GetFontStyleIndex(curFontStyle);
+						int restoredFontStyleIndex = curFontStyleIndex >= 0 ? GetFontStyleIndex(curFontStyle) : -1;
+						if (restoredFontStyleIndex >= 0)
+							listBoxFontStyle.SelectedIndex = restoredFontStyleIndex;
 					}
 					catch { }
 				}

@@ -264,11 +264,11 @@ internal class IconPicker : Control
 		int num4 = (int)(4f * _dpiScale);
 		_selectedIndex = -1;
 		_mode = (automatic ? PickerKind.Color : PickerKind.Pattern);
-		bool num5 = _showAutomaticItem && _mode == PickerKind.Icons;
 		_automaticBounds = new Rectangle(_margin, _margin, num * ColumnCount, num2);
-		// The row of items sits inside a border and padding on each side. At scale 1 with 10
-		// fills, 8 columns and the extra row this is 2 * (2 + 4) + (2 + 1) * 20 = 72.
-		_preferredHeight = 2 * (num3 + num4) + (RowCount + (num5 ? 0 : 1)) * num2;
+		// The row of items sits inside a border and padding on each side. The automatic row is
+		// hidden only in icon mode, so in fill mode it always takes one extra row. At scale 1 with
+		// 10 fills, 8 columns and the extra row this is 2 * (2 + 4) + (2 + 1) * 20 = 72.
+		_preferredHeight = 2 * (num3 + num4) + (RowCount + 1) * num2;
 		// At scale 1 with 8 columns the width is 12 + 8 * 24 = 204.
 		_preferredWidth = 2 * (num3 + num4) + ColumnCount * num;
 		SetBoundsCore(Location.X, Location.Y, _preferredWidth, _preferredHeight, BoundsSpecified.All);

@@ -205,14 +205,7 @@ internal class IconPicker : Control
 			}
 			// A fill that is not in the list is treated as choosing the automatic or no-color
 			// item.
-			if (_selectedIndex == -1)
-			{
-				_automaticSelected = true;
-			}
-			else
-			{
-				_automaticSelected = false;
-			}
+			_automaticSelected = _selectedIndex == -1;
 			OnColorChanged(EventArgs.Empty);
 		}
 	}

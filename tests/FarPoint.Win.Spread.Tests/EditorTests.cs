@@ -88,18 +88,25 @@ public class EditorTests
         }
     }
 
-    [Fact]
-    public void ColorPickerSavedToXmlKeepsItsSettings()
+    // A color picker cell type written to XML and read back into a new one.
+    private static ColorPickerCellType ColorPickerThroughXml(ColorPickerCellType saved)
     {
         System.IO.StringWriter sw = new System.IO.StringWriter();
         System.Xml.XmlTextWriter w = new System.Xml.XmlTextWriter(sw);
         w.WriteStartElement("root");
-        new ColorPickerCellType { CustomColors = new[] { 255, 65280 }, Caption = "Pick", BoxWidth = 33 }.Serialize(w);
+        saved.Serialize(w);
         w.WriteEndElement();
         System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
         doc.LoadXml(sw.ToString());
         ColorPickerCellType picker = new ColorPickerCellType();
         picker.Deserialize(new System.Xml.XmlNodeReader(doc.DocumentElement));
+        return picker;
+    }
+
+    [Fact]
+    public void ColorPickerSavedToXmlKeepsItsSettings()
+    {
+        ColorPickerCellType picker = ColorPickerThroughXml(new ColorPickerCellType { CustomColors = new[] { 255, 65280 }, Caption = "Pick", BoxWidth = 33 });
         Assert.Equal(new[] { 255, 65280 }, picker.CustomColors);
         Assert.Equal("Pick", picker.Caption);
         Assert.Equal(33, picker.BoxWidth);
@@ -125,15 +132,7 @@ public class EditorTests
     [Fact]
     public void ColorPickerSavedToXmlKeepsAnyColor()
     {
-        System.IO.StringWriter sw = new System.IO.StringWriter();
-        System.Xml.XmlTextWriter w = new System.Xml.XmlTextWriter(sw);
-        w.WriteStartElement("root");
-        new ColorPickerCellType { AnyColor = true }.Serialize(w);
-        w.WriteEndElement();
-        System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
-        doc.LoadXml(sw.ToString());
-        ColorPickerCellType picker = new ColorPickerCellType();
-        picker.Deserialize(new System.Xml.XmlNodeReader(doc.DocumentElement));
+        ColorPickerCellType picker = ColorPickerThroughXml(new ColorPickerCellType { AnyColor = true });
         Assert.True(picker.AnyColor);
     }
 }

@@ -267,20 +267,27 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     }
                     if (horiz)
                     {
-                        double value = Convert.ToDouble(unChangedHeaderHeightRowCount,
-                            CultureInfo.InvariantCulture);
-                        value = value * 1440 / PixelsPerInch;
-                        unChangedHeaderHeightRowCount = Convert.ToUInt16(value, CultureInfo.InvariantCulture);
+                        if (unChangedHeaderHeightRowCount >= 0)
+                        {
+                            double value = Convert.ToDouble(unChangedHeaderHeightRowCount,
+                                CultureInfo.InvariantCulture);
+                            value = value * 1440 / PixelsPerInch;
+                            unChangedHeaderHeightRowCount = Convert.ToUInt16(value, CultureInfo.InvariantCulture);
+                        }
+                        else
+                        {
+                            unChangedHeaderHeightRowCount = -1;
+                        }
                         sizeList.Add(unChangedHeaderHeightRowCount);
                     }
                     else
                         sizeList.Add(unChangedHeaderHeightRowCount);
-                }
 
-                // Header entries are given outline level 0 and are never collapsed.
-                outLineLevel.Add((byte)0);
-                outLineCollapsed.Add(false);
-                bGroupCollapsed.Add(false);
+                    // Header entries are given outline level 0 and are never collapsed.
+                    outLineLevel.Add((byte)0);
+                    outLineCollapsed.Add(false);
+                    bGroupCollapsed.Add(false);
+                }
             }
         }
         #endregion

@@ -325,9 +325,8 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       rowList.Add(index + rowOffset);
                       columnList.Add(columnOffset);
                       columnList.Add(-1);
-                      // If exporting one block fails, that block is skipped. The bounds were
-                      // already added above, however, so a failure here can leave the bounds out
-                      // of step with the lists.
+                      // If exporting one block fails, that block is skipped and the bounds
+                      // added above are removed again, so they stay in step with the lists.
                       try
                           {
                           if (isXlsx)
@@ -341,6 +340,8 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                           }
                         catch
                           {
+                          rowList.RemoveRange(rowList.Count - 2, 2);
+                          columnList.RemoveRange(columnList.Count - 2, 2);
                           }
                       }
                   }
@@ -388,6 +389,8 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                           }
                         catch
                           {
+                          rowList.RemoveRange(rowList.Count - 2, 2);
+                          columnList.RemoveRange(columnList.Count - 2, 2);
                           }
                       }
                   }

@@ -1396,7 +1396,10 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
         ApplyPrintRange();
         // Handlers are removed on close. sets() adds them again if the dialog is shown a second
         // time.
-        unSets();
+        if (this.enhancePreview)
+        {
+            unSets();
+        }
         base.OnClosed(e);
     }
 
@@ -1938,8 +1941,8 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
         // Sizes without a name produce null and are left out of the list by the caller.
         if (paperSize != null && !string.IsNullOrEmpty(paperSize.PaperName))
         {
-            float width = (float)Math.Round(ConvertToInches(paperSize.Width, GraphicsUnit.Pixel, 2), 2);
-            float height = (float)Math.Round(ConvertToInches(paperSize.Height, GraphicsUnit.Pixel, 1), 2);
+            float width = (float)Math.Round(ConvertToInches(paperSize.Width, GraphicsUnit.Display, 2), 2);
+            float height = (float)Math.Round(ConvertToInches(paperSize.Height, GraphicsUnit.Display, 1), 2);
             string description = width.ToString() + "\" x " + height.ToString() + "\"";
             item = new PrintOptionItem();
             item.Text = paperSize.PaperName;

@@ -149,14 +149,13 @@ internal class StyleInfoCollection : System.Collections.ICollection, System.Coll
 		try
 		{
 			int limit = style.PopulatedEnd;
-			// Element i goes to array position i. Index decides where copying starts in the
-			// collection, not an offset in the destination, so entries before index are not
-			// copied.
-			for(int i = index;i<limit ;i++ )
+			// Element i goes to array position index + i. Index is the offset in the destination,
+			// and every entry is copied.
+			for(int i = 0;i<limit ;i++ )
 			{
 				// SetValue throws InvalidCastException if the array's element type cannot hold a
 				// StyleInfo; the catch below rethrows it unchanged.
-				array.SetValue(style[i], i);
+				array.SetValue(style[i], index + i);
 			}
 		}
 		catch

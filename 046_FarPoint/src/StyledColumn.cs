@@ -156,9 +156,9 @@ internal sealed class StyledColumn : Column
             if (!styledDirectInfo.NoteIndicatorColor.Equals(this._styleInfo.NoteIndicatorColor))
               this._styleInfo.ResetNoteIndicatorColor();
             if (!styledDirectInfo.NoteIndicatorPosition.Equals((object) this._styleInfo.NoteIndicatorPosition))
-              this._styleInfo.ResetNoteIndicatorColor();
+              this._styleInfo.ResetNoteIndicatorPosition();
             if (!styledDirectInfo.NoteIndicatorSize.Equals(this._styleInfo.NoteIndicatorSize))
-              this._styleInfo.ResetNoteIndicatorColor();
+              this._styleInfo.ResetNoteIndicatorSize();
             if (!styledDirectInfo.NoteStyle.Equals((object) this._styleInfo.NoteStyle))
               this._styleInfo.ResetNoteStyle();
             if (!styledDirectInfo.TabStop.Equals(this._styleInfo.TabStop))
@@ -174,9 +174,9 @@ internal sealed class StyledColumn : Column
           {
             this._styleInfo.Reset();
             // A column with no direct style of its own means nothing can be shared, so every style
-            // setting is cleared at once. Later columns cannot bring any back, which is why the
-            // loop stops here.
-            break;
+            // setting is cleared at once. Later columns cannot bring any back, but the loop goes
+            // on so the other cached values are still compared.
+            continue;
           }
         }
       }
@@ -546,7 +546,7 @@ internal sealed class StyledColumn : Column
       // The handler is detached from the padding being replaced, so edits to that old object no
       // longer reach this column.
       this._styleInfo.CellPadding.PropertyChanged -= new PropertyChangedEventHandler(this.OnPaddingPropertyChanged);
-      this._styleInfo.CellPadding = this.CellPadding;
+      this._styleInfo.CellPadding = base.CellPaddingCore;
       this._styleInfo.CellPadding.PropertyChanged += new PropertyChangedEventHandler(this.OnPaddingPropertyChanged);
     }
   }

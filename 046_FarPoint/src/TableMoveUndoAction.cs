@@ -98,7 +98,7 @@ class TableMoveUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction
 				} else {
 					tableView.MoveTableColumns(this.fromIndex, this.toIndex, this.count);
 				}
-				if (updateRowHeight) {
+				if (updateRowHeight && this.moveRows) {
 					// Row heights move with the block, from dataRange.Row+from to its final start,
 					// which matches the undo arithmetic.
 					this.sheetView.Worksheet.CopyAutoRowHeights(new FarPoint.Win.Spread.Model.CellRange(dataRange.Row + this.fromIndex, dataRange.Column, this.count, dataRange.ColumnCount), new FarPoint.Win.Spread.Model.CellRange(dataRange.Row + ((this.fromIndex > this.toIndex) ? this.toIndex : (this.toIndex - this.count + 1)), dataRange.Column, this.count, dataRange.ColumnCount), false);

@@ -122,8 +122,8 @@ internal class TextToColumnsFixedWidthPreview : UserControl
 			// 10 rounds to 1 and x = 11 rounds to 2.
 			int num3 = (int)Math.Round((double)e.X / (double)columnWidth, MidpointRounding.AwayFromZero);
 			// Boundary 0 and the boundary at the view's right edge cannot hold a split, so
-			// dragging onto either drops the drag.
-			if (num3 == 0 || num3 == bounds.Width / columnWidth)
+			// dragging onto or past either drops the drag.
+			if (num3 <= 0 || num3 >= bounds.Width / columnWidth)
 			{
 				_cancelBreakLineMove();
 				breakLineViewContainer.Invalidate(invalidateRect, invalidateChildren: true);

@@ -775,7 +775,7 @@ internal class ThreadedCommentPanel : UserControl
                 {
                     if (current == rootView)
                     {
-                        if (!isUp)
+                        if (!isUp && this.replyViews.Count > 0)
                         {
                             this.rootView.IsHighlighted = false;
                             this.replyViews[this.replyViews.Count - 1].IsHighlighted = true;

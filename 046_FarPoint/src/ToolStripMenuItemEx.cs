@@ -82,6 +82,7 @@ internal class DropDownMenuItemEx : ToolStripMenuItem
 		}
 		set 
 		{
+			ReleaseScaledFont();
 			base.Font = value;
 		}
 	}

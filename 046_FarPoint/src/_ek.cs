@@ -253,7 +253,7 @@ internal class BigNumber
 		dwBIndex = dwCount - 1;
 		// Leading zero limbs are trimmed so that Compare, which ranks by limb count first, stays
 		// correct.
-		while( dwBIndex >= 0 && ( (int) ekData.digits[dwBIndex] ) == 0 )
+		while( dwBIndex > 0 && ( (int) ekData.digits[dwBIndex] ) == 0 )
 		{
 			dwBIndex--;
 			dwCount--;
@@ -261,7 +261,7 @@ internal class BigNumber
 		if( ekData.digits.Count != dwCount )
 			ekData.digits.RemoveRange( dwCount, ( ekData.digits.Count - dwCount ) );
 
-        ekData.isNegative = !(left.isNegative == right.isNegative);
+        ekData.isNegative = !(left.isNegative == right.isNegative) && dwCount > 0 && (int) ekData.digits[dwCount - 1] != 0;
 
 		return ekData;
 	}
@@ -622,7 +622,7 @@ internal class BigNumber
 		}
 
 		index = count1 - 1;
-		while( index >= 0 && (int) greater.digits[index] == 0 )
+		while( index > 0 && (int) greater.digits[index] == 0 )
 		{
 			index--;
 			count1--;
@@ -694,15 +694,16 @@ internal class BigNumber
 			// A guess built from a truncated divisor can only be too large, so it is lowered until
 			// guess times divisor fits.
 			while( Compare( ekDividend, y * right, false ) < 0 )
-				y--;
+				y = y / 2;
 
 			ekDividend = SubtractMagnitudes( ekDividend, y * right );
 			ekQuotient = AddMagnitudes( ekQuotient, y );
 		}
 
 		ekRet = returnQuotient ? ekQuotient : ekDividend;
-		// The remainder takes the same sign as the quotient here, not the sign of the dividend.
-		ekRet.isNegative = !(left.isNegative == right.isNegative);
+		// The remainder takes the sign of the dividend, and a zero result is never negative.
+		ekRet.isNegative = ( returnQuotient ? !(left.isNegative == right.isNegative) : left.isNegative )
+			&& Compare( ekRet, new BigNumber( 0 ), false ) != 0;
 
 		return ekRet;
 	}

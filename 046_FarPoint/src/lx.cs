@@ -972,9 +972,9 @@ internal class AutoFilterValues
                             // their display text also matches.
                             return FarPoint.CalcEngine.CalcConvert.ToDouble(this.Value) == FarPoint.CalcEngine.CalcConvert.ToDouble(c.Value);
                         }
-                        // For non-date values this is reference equality on the boxed objects, so
-                        // two separately boxed equal numbers are not equal.
-                        return this.Value == c.Value;
+                        // For non-date values the boxed objects are compared by value, so
+                        // two separately boxed equal numbers are equal.
+                        return this.Value.Equals(c.Value);
                     }
                     else
                         return false;
@@ -1033,7 +1033,7 @@ internal class AutoFilterValues
         }
         bool IEquatable<FilterEntry>.Equals(FilterEntry x)
         {
-            return ((IComparable<FilterEntry>)this).CompareTo(x) == 0;
+            return this.Equals((object)x);
         }
     }
 }

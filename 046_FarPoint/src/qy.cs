@@ -226,7 +226,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
         // Frozen leading and trailing rows take no part in ranking when the row filter says frozen
         // rows are not filtered. They are added to the skip list below.
         bool flag = ((filter != null) && (filter is IRowFilterFrozenSupport)) && ((!((IRowFilterFrozenSupport)filter).FilterFrozenRows && ((this.sheetView.FrozenRowCount > 0) || (this.sheetView.FrozenTrailingRowCount > 0))));
-        int[] m = (filter != null) ? filter.UnfilteredRows : null;
+        int[] m = ((filter != null) ? filter.UnfilteredRows : null) ?? new int[0];
         if (startIndex < 0)
         {
             startIndex = 0;
@@ -997,8 +997,8 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
         {
             item = Convert.ToDouble(value);
         }
-        // The comparer is created on first use and then reused, so changing IsDescending after a
-        // pass does not change the ordering of later passes. It is also not serialized.
+        // The comparer is created on first use and reused until IsDescending is set again. It is
+        // also not serialized.
         if (comparer == null)
         {
             if (IsDescending)
@@ -1144,6 +1144,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
         set
         {
             this.isDescending = value;
+            this.comparer = null;
         }
     }
 
@@ -1260,7 +1261,7 @@ internal class FilterValueEntry : IComparable<FilterValueEntry>, IEquatable<Filt
                     {
                         return CalcConvert.ToDouble(this.Value) == CalcConvert.ToDouble(item.Value);
                     }
-                    return this.Value == item.Value;
+                    return object.Equals(this.Value, item.Value);
                 }
             }
         }

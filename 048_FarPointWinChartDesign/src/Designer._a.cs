@@ -847,6 +847,10 @@ namespace FarPoint.Win.Chart.Design
               this.SyncStripes(axes[i].Stripes, axesNode.Nodes[i]);
             }
           }
+          while (axesNode.Nodes.Count > axes.Count)
+          {
+            axesNode.Nodes.RemoveAt(axesNode.Nodes.Count - 1);
+          }
         }
         else
         {

@@ -1170,7 +1170,7 @@ namespace FarPoint.Win.Chart.Design
 
     protected override bool ProcessDialogKey(Keys keyData)
     {
-      if ((keyData & Keys.Escape) == Keys.Escape)
+      if (keyData == Keys.Escape)
       {
         this.Close();
         return false;

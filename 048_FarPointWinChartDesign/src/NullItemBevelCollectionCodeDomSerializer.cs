@@ -26,8 +26,8 @@ namespace FarPoint.Win.Chart.Design
                     {
 
                         CodeObjectCreateExpression cay = null;
-                        // Only NoBevel and CircleBevel are handled; any other bevel type leaves
-                        // cay null and SetBevel receives null.
+                        // Only NoBevel and CircleBevel are built here; any other bevel type is
+                        // serialized through the designer serialization manager.
                         if (b is NoBevel)
                         {
                             cay = new CodeObjectCreateExpression(new CodeTypeReference(b.GetType()));
@@ -38,7 +38,8 @@ namespace FarPoint.Win.Chart.Design
                             // are not written.
                             cay = new CodeObjectCreateExpression(new CodeTypeReference(b.GetType()), new CodePrimitiveExpression(b.Width), new CodePrimitiveExpression(b.Height));
                         }
-                        CodeMethodInvokeExpression invoke = new CodeMethodInvokeExpression(expression, "SetBevel", new CodePrimitiveExpression(i), cay);
+                        CodeExpression bevelExpression = cay != null ? (CodeExpression)cay : SerializeToExpression(manager, b);
+                        CodeMethodInvokeExpression invoke = new CodeMethodInvokeExpression(expression, "SetBevel", new CodePrimitiveExpression(i), bevelExpression);
                         statements.Add(invoke);
                     }
                 }

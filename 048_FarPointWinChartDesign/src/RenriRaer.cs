@@ -43,6 +43,7 @@ namespace FarPoint.Win.Chart.Design{
       public override void InitializeNewComponent(System.Collections.IDictionary defaultValues){
         base.InitializeNewComponent(defaultValues);
         if (this.chart != null){
+          NotifyModelChanging();
  				// A new chart starts with a sample bar chart: one title, legend, 3D-tilted plot
  				// area and one series.
  				this.chart.Model = InitChartModel();
@@ -221,6 +222,8 @@ namespace FarPoint.Win.Chart.Design{
           object obj=DesignerProperty.Read(wizard_designer,"Model");
           object viewType=DesignerProperty.Read(wizard_designer,"ViewType");
 
+          NotifyModelChanging();
+
           if (obj!=null) {
             // Cloned again so later edits in a still-open dialog do not change the chart.
             this.chart.Model=(FarPoint.Win.Chart.ChartModel)((FarPoint.Win.Chart.ChartModel)obj).Clone();
@@ -240,11 +243,21 @@ namespace FarPoint.Win.Chart.Design{
       private void NotifyModelChanged() {
         IComponentChangeService changeService = (IComponentChangeService)this.GetService(typeof(IComponentChangeService));
         if( changeService != null ) {
-          // The descriptor is looked up on ChartModel, not RallaTec; if no such property exists
-          // desc is null and the events name no property.
-          PropertyDescriptor desc = TypeDescriptor.GetProperties(typeof(FarPoint.Win.Chart.ChartModel))["Model"];
-          changeService.OnComponentChanging( chart, desc );
+          // The descriptor is the chart's Model property; the changing event is raised by
+          // NotifyModelChanging before the model is replaced.
+          PropertyDescriptor desc = TypeDescriptor.GetProperties(chart)["Model"];
           changeService.OnComponentChanged( chart, desc, null, null );
+        }
+      }
+
+      /// <summary>
+      /// Notifies the designer that the chart's model is about to change.
+      /// </summary>
+      private void NotifyModelChanging() {
+        IComponentChangeService changeService = (IComponentChangeService)this.GetService(typeof(IComponentChangeService));
+        if( changeService != null ) {
+          PropertyDescriptor desc = TypeDescriptor.GetProperties(chart)["Model"];
+          changeService.OnComponentChanging( chart, desc );
         }
       }
 
@@ -267,7 +280,8 @@ namespace FarPoint.Win.Chart.Design{
         OpenFileDialog dialog = CreateLoadTemplateDialog();
 
         if (dialog.ShowDialog() == DialogResult.OK && this.chart != null) {
-					using (FileStream stream = new FileStream(dialog.FileName, System.IO.FileMode.Open)) {
+          this.NotifyModelChanging();
+					using (FileStream stream = new FileStream(dialog.FileName, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read)) {
 						XmlTextReader reader = new XmlTextReader(stream);
 						// No resolver, so external entities and DTDs in a template file are not
 						// fetched.

@@ -150,7 +150,8 @@ namespace FarPoint.Win.Chart.Design
             /// <summary>
             /// Splits on '\n' and then trims '\r' from both ends, so both "\r\n" and bare "\n" line
             /// endings produce the same entries. Empty text still yields one empty item, because
-            /// Split never returns an empty array.
+            /// Split never returns an empty array, unless the collection is already empty, in which
+            /// case nothing changes.
             /// </summary>
             private void btnOk_Click(object sender,EventArgs e)
             {
@@ -164,6 +165,8 @@ namespace FarPoint.Win.Chart.Design
                 {
                     str[i] = str[i].Trim(trimChs);
                 }
+                if (len == 1 && str[0].Length == 0 && objs.Length == 0)
+                    isModified = false;
                 // When the count and every entry match the current items, the form reports Cancel.
                 // This keeps an unchanged edit from replacing Items.
                 if (len == objs.Length)

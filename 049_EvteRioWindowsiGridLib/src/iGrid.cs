@@ -9,6 +9,7 @@ using System.Drawing.Text;
 using System.Drawing.Printing;
 using System.Drawing.Imaging;
 using System.Security;
+using System.Runtime.InteropServices;
 
 namespace EvteRio.Windows.iGridLib
 {
@@ -23,6 +24,10 @@ namespace EvteRio.Windows.iGridLib
         internal iGHScrollBar fHScrollBar;
         private ImageAttributes fScrollBarOpacityImageAttributes = null;
         private double fScrollBarOpacity;
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteDC(IntPtr hdc);
 
         private void DrawScrollBars(Graphics g)
         {
@@ -109,7 +114,7 @@ namespace EvteRio.Windows.iGridLib
             finally
             {
                 // Both native handles are freed even when painting fails.
-                iGNativeMethods.DeleteObject(gr);
+                DeleteDC(gr);
                 iGNativeMethods.DeleteObject(bitmap);
             }
         }

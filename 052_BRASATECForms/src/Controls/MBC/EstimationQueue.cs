@@ -213,7 +213,7 @@ namespace BRASATEC.Forms.Controls.MBC
                 {
                     QueueListItem item = (QueueListItem)Items[i];
                     // This only sets the flag. Runs stop when they next poll CheckForCancel, and
-                    // queued rows drop the flag once they begin estimating.
+                    // queued rows keep the flag and stop once they begin estimating.
                     if (item.Status != EstimationStatus.Available)
                     {
                         item.Canceled = true;
@@ -313,10 +313,9 @@ namespace BRASATEC.Forms.Controls.MBC
                             // Queued clears the previous run's finish or failure text so the
                             // status column does not show an old result.
                             case EstimationStatus.Queued: SubItems[1].Text = "Queued"; SubItems[2].Text = string.Empty; break;
-                            // Entering Estimating clears any earlier cancel request, so a stale
-                            // cancel from "Cancel all" on a queued row is discarded when the run
-                            // starts.
-                            case EstimationStatus.Estimating: SubItems[1].Text = "Estimating"; Canceled = false; break;
+                            // Entering Estimating keeps any cancel request made while the row was
+                            // queued, so the run stops at its first CheckForCancel poll.
+                            case EstimationStatus.Estimating: SubItems[1].Text = "Estimating"; break;
                         }
                     }));
                     // Pumps the message queue so the new label paints while a long estimation may

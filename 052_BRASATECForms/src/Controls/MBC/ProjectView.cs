@@ -1124,11 +1124,11 @@ namespace BRASATEC.Forms.Controls.MBC
                     out iBuildDiskSize);
 
                 //Determine disk requirements for betas
-                long lCurrentBetas = iBuildDiskSize * (model.HBSettings.AlphaMatrixInfo.NumCodedCovariates * sizeof(double) + iBuildMemorySize * sizeof(double) + sizeof(double));
+                long lCurrentBetas = (long)iBuildDiskSize * ((long)model.HBSettings.AlphaMatrixInfo.NumCodedCovariates * sizeof(double) + (long)iBuildMemorySize * sizeof(double) + sizeof(double));
                 // Disk space for all saved draws. Each draw stores one double per memory-size slot
                 // plus one extra, for every unit. For example, 500 units × 1,000 draws × (20×8 +
                 // 8) = 84,000,000 bytes.
-                long lCumulativeDraws = iBuildDiskSize * model.HBSettings.SavedDraws * (iBuildMemorySize * sizeof(double) + sizeof(double));
+                long lCumulativeDraws = (long)iBuildDiskSize * model.HBSettings.SavedDraws * ((long)iBuildMemorySize * sizeof(double) + sizeof(double));
 
                 tt.Finish(false);
 

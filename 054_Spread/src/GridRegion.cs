@@ -11,11 +11,10 @@ internal class GridRegion
     }
 
     /// <summary>
-    /// This overload passes row and column on as the logical position, so the region's logical
-    /// position matches its own row and column.
+    /// This overload passes the given logical position on, with a kind of 0.
     /// </summary>
     public GridRegion(int row, int column, int rowSpan, int columnSpan, int layoutModelRow, int layoutModelColumn, int layoutModelRowSpan, int layoutModelColumnSpan, int logicalLayoutModelRow, int logicalLayoutModelColumn)
-        : this(row, column, rowSpan, columnSpan, layoutModelRow, layoutModelColumn, layoutModelRowSpan, layoutModelColumnSpan, row, column, 0)
+        : this(row, column, rowSpan, columnSpan, layoutModelRow, layoutModelColumn, layoutModelRowSpan, layoutModelColumnSpan, logicalLayoutModelRow, logicalLayoutModelColumn, 0)
     {
     }
 

@@ -555,6 +555,7 @@ internal class ColumnConfig : WizardPage
 				sheet.Cells[e.Row, e.Column - 1].Text = activeSheet.Columns[e.Row].Label;
 			}
 			activeSheet.AutoGenerateColumns = false;
+			sheet.Cells[e.Row, e.Column].Text = e.EditingControl.Text;
 			ApplyColumn();
 		}
 		///////////////// DataField Column//////////////////

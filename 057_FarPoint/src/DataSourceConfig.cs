@@ -251,7 +251,7 @@ internal partial class DataSourceConfig : WizardPage
             {
                 return;
             }
-            if (string.IsNullOrEmpty(bindingSource.DataMember))
+            if (bindingSource.DataSource is DataSet)
             {
                 DataSet dataSet = (DataSet)bindingSource.DataSource;
                 if (dataSet != null)
@@ -262,7 +262,14 @@ internal partial class DataSourceConfig : WizardPage
                     }
                     if (combo.Items.Count > 0)
                     {
-                        combo.SelectedIndex = 0;
+                        if (string.IsNullOrEmpty(bindingSource.DataMember))
+                        {
+                            combo.SelectedIndex = 0;
+                        }
+                        else
+                        {
+                            combo.Text = bindingSource.DataMember;
+                        }
                     }
                 }
             }

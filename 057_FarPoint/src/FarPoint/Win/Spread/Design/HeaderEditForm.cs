@@ -1534,10 +1534,18 @@ namespace FarPoint.Win.Spread.Design
             // NamedStyles are detached before serializing. This keeps them out of the XML, and
             // they are put back on the target afterwards.
             NamedStyleCollection namedstyle = source.NamedStyles;
-            // The NamedStyles of the source are not restored here.
+            // The NamedStyles of the source are restored once its XML is taken.
             source.NamedStyles = null;
             // Save the state of the entire sheet view and load it into the target.
-            string cloneSerializedArchitecture = FarPoint.Win.Serializer.GetObjectXml(source, "SheetView");
+            string cloneSerializedArchitecture;
+            try
+            {
+                cloneSerializedArchitecture = FarPoint.Win.Serializer.GetObjectXml(source, "SheetView");
+            }
+            finally
+            {
+                source.NamedStyles = namedstyle;
+            }
             FarPoint.Win.Serializer.SetObjectXml(target, cloneSerializedArchitecture, "SheetView");
 
 			if (cloning)
@@ -1552,12 +1560,12 @@ namespace FarPoint.Win.Spread.Design
 				{
 				}
 			}
-            // The source's NamedStyles are not reattached here; the target receives its own
+            // The source's NamedStyles were reattached above; the target receives its own
             // collection.
             target.NamedStyles = namedstyle;
 			target.SerializeModels = source.SerializeModels;
 			// Clone NamedStyles - to avoid editing the underlying styles when editing the display copy.
-			int numStyles = namedstyle.Count;
+			int numStyles = namedstyle != null ? namedstyle.Count : 0;
 			if (numStyles > 0)
 			{
 				NamedStyleCollection namedStyles = new NamedStyleCollection();

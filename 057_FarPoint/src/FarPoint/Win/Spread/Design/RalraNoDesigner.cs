@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Data;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Reflection;
@@ -135,16 +136,22 @@ namespace FarPoint.Win.Spread.Design
         /// </summary>
         void DesignerOnFormClosed(object sender, FormClosedEventArgs e)
         {
-            // Only the most recently created designer is tracked in _designer; if Show is called
-            // twice before the first form closes, closing the first detaches the second designer's
-            // handler instead.
-            _designer.spreadDesigner.CommandExecuting -= RibbonCommandExecuting;
+            // Each open form is mapped to its own designer, so closing one form detaches only
+            // that designer's handler.
+            Form closedForm = (Form)sender;
+            Designer closedDesigner;
+            if (_openDesigners.TryGetValue(closedForm, out closedDesigner))
+            {
+                closedDesigner.spreadDesigner.CommandExecuting -= RibbonCommandExecuting;
+                _openDesigners.Remove(closedForm);
+            }
            
-           ((Form)sender).FormClosed -= designer_FormClosed;
+           closedForm.FormClosed -= designer_FormClosed;
 
         }
 
         private Designer _designer;
+        private readonly Dictionary<Form, Designer> _openDesigners = new Dictionary<Form, Designer>();
        
         #region Ribbon Event Bridges
         /// <summary>
@@ -252,6 +259,7 @@ namespace FarPoint.Win.Spread.Design
         private void DesignerOnFormShowing(Form designer)
         {
             _designer.spreadDesigner.CommandExecuting += RibbonCommandExecuting;
+            _openDesigners[designer] = _designer;
             designer.FormClosed += designer_FormClosed;
         }
 

@@ -739,6 +739,9 @@ BuildRespondentResponse response = BuildRespondentResponse.OK;
   	  				int[] aintColAssociations = null;
 
 						model.GetVariableSpec(s , ref iID , ref coding , ref aintColAssociations);
+
+						if ( iID == -1 )
+							continue;
 					}
 
   		  // Continuous specs are skipped here just as they are in the group list, so that the

@@ -50,8 +50,8 @@ namespace BRASATEC.Desktop.Data.Mbc.Utilities
                     {
                         if (!_infoCache.ContainsKey(f))
                         {
-                            // Cached by full path and never refreshed, so an archive replaced
-                            // under the same name keeps its first metadata.
+                            // Cached by full path until removed or renamed here, so an archive
+                            // replaced under the same name by other means keeps its first metadata.
                             _infoCache[f] = UtilityArchiveInfo.FromString(BRASATECArchive.ExtractFileContents(f, DefaultProjectIDFile));
                         }
                         // Case-insensitive match, so archives from other projects sharing the
@@ -125,6 +125,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Utilities
             {
                 // The change event fires even when deletion fails, so listeners may see the
                 // archive still listed.
+                _infoCache.Remove(file);
                 File.Delete(file);
             }
             catch
@@ -150,6 +151,8 @@ namespace BRASATEC.Desktop.Data.Mbc.Utilities
             }
             // Copy then delete; if the delete fails, both names stay and both remain listed.
             File.Copy(strOldArchive, strNewArchive, true);
+            _infoCache.Remove(strOldArchive);
+            _infoCache.Remove(strNewArchive);
             try
             {
                 File.Delete(strOldArchive);

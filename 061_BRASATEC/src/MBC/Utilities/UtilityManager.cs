@@ -19,8 +19,8 @@ namespace BRASATEC.MBC.Utilities
         private string strProject = string.Empty;
         
         /// <summary>
-        /// Metadata keyed by full file path. Entries are only ever added, never removed or
-        /// refreshed.
+        /// Metadata keyed by full file path. Entries are added, and removed only when a run is
+        /// removed or renamed; they are never refreshed.
         /// </summary>
         private Dictionary<string, UtilityArchiveInfo> dicInfoCache = new Dictionary<string, UtilityArchiveInfo>();
 
@@ -211,6 +211,7 @@ namespace BRASATEC.MBC.Utilities
             catch
             {
             }
+            dicInfoCache.Remove(strFileName);
 
             if (UtilitiesChanged != null)
             {
@@ -244,6 +245,7 @@ namespace BRASATEC.MBC.Utilities
             catch
             {
             }
+            dicInfoCache.Remove(strOldArchive);
 
             if (UtilitiesChanged != null)
             {

@@ -280,8 +280,8 @@ namespace BRASATEC.Analysis.Mbc.Logit
                     dSumTaskWeights++;
                     dLocalResponses += task.Y.Sum();
                     // The null model gives each alternative probability 1/n, so each task adds -ln
-                    // n, e.g. -ln 4 for four alternatives.
-                    dNullLogLikelihood -= Math.Log(task.Y.Length);
+                    // n times the respondent weight, e.g. -ln 4 for four alternatives.
+                    dNullLogLikelihood -= respondent.Weight * Math.Log(task.Y.Length);
                 }
 
                 dSumResponses += dLocalResponses;
@@ -293,6 +293,7 @@ namespace BRASATEC.Analysis.Mbc.Logit
             // Dividing weighted sums by the average weight scales them back to the respondent
             // count.
             dAvgRespWeight = dSumRespWeights / _logitDataProvider.NumRespondents;
+            dNullLogLikelihood /= dAvgRespWeight;
 
             adFinalUtilities = new double[_logitDataProvider.NumVariables];
             aadCovariances = MatrixExtensions.AllocateMatrix<double>(_logitDataProvider.NumVariables);

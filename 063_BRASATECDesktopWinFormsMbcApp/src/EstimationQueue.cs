@@ -468,8 +468,8 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
       ListViewHitTestInfo hitInfo = HitTest(e.Location);
       if (null != hitInfo.SubItem && hitInfo.Item.SubItems[iProgressColumn] == hitInfo.SubItem)
       {
-        // The row comes from the last MouseMove, not from this hit test.
-        int i = iHoverRow;
+        // The row comes from this hit test.
+        int i = hitInfo.Item.Index;
         Items[i].Selected = true;
         QueueListItem q = (QueueListItem)Items[i];
 

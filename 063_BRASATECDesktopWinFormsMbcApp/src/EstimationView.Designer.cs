@@ -89,7 +89,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App {
         private void workerGraph_DoWork(object sender, DoWorkEventArgs e) {
             var image = this.report.GetHBGraph(this.picHBGraph.Size);
             if (image != null) {
-                this.picHBGraph.Image = image;
+                this.BeginInvoke(new MethodInvoker(() => this.picHBGraph.Image = image));
             }
         }
 

@@ -616,7 +616,7 @@ namespace HTKK
                                 {
                                     if (newTableInfo.Header.StaticCells[j].CellTemplate != null)
                                     {
-                                        var staticNode = nodes[r].SelectSingleNode(newTableInfo.Header.StaticCells[j].Path.Remove(0, newTableInfo.Header.StaticCells[j].Path.IndexOf('/') + 1));
+                                        var staticNode = nodes[r] == null ? null : nodes[r].SelectSingleNode(newTableInfo.Header.StaticCells[j].Path.Remove(0, newTableInfo.Header.StaticCells[j].Path.IndexOf('/') + 1));
                                         if (staticNode != null)
                                         {
                                             if (newTableInfo.Header.StaticCells[j].Controltype != null)

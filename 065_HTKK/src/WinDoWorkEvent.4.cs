@@ -491,7 +491,7 @@ namespace HTKK
                         HTKKCMCTableCellInfo cell = sTable.RowsInfo.Cells[k];
                         if (!string.IsNullOrEmpty(cell.indexColumnSelectedValue) || !string.IsNullOrEmpty(cell.ChildValue))
                         {
-                            arr = new int[3];
+                            arr = new int[3] { 0, -1, -1 };
                             arr[0] = Convert.ToInt32(cell.Controltype);
                             bool isAdd = false, isAdd2 = false;
                             for (int l = 0; l < sTable.RowsInfo.Cells.Count; l++)

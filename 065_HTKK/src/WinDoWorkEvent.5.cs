@@ -322,7 +322,7 @@ namespace HTKK
                         // matches and the cell is cleared.
                         childValue = childValue.Length<3?string.Empty:childValue.Substring(0, 3) + "00";
 
-                        string strTenCQT = HTKKWinDictionaryDiaDanh.CoQuanThueCapCuc.FirstOrDefault((o) => o.Key == childValue).Key;
+                        string strTenCQT = HTKKWinDictionaryDiaDanh.CoQuanThueCapCuc.FirstOrDefault((o) => o.Value == childValue).Key;
                         if (!string.IsNullOrEmpty(strTenCQT) && WinSettings.ToKhaiInfo.FolderName.ToLower() != "header")
                             strTenCQT = strTenCQT.Split('-')[1].Trim();
                         cellinfo.Value = strTenCQT;

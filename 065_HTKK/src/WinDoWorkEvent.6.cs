@@ -24,8 +24,8 @@ namespace HTKK
         public static string GetBarcodeFromTable(SheetView sView, XmlNode xmlTableNode, HTKKCMCTableInfo tableInfo, HTKKCMCTableInfo rootTableInfo, HTKKCMCSheetInfo sInfo)
         {
             // Any exception here is logged and the whole barcode comes back empty. This includes a
-            // data or footer Path that has no match in RowsInfo.Cells, because the lookup then
-            // yields null.
+            // data Path that has no match in RowsInfo.Cells, or a footer Path that has no match in
+            // Footer.StaticCells, because the lookup then yields null.
             try
             {
                 string barcode = string.Empty;
@@ -98,9 +98,9 @@ namespace HTKK
                             if (!string.IsNullOrEmpty(cellPath))
                             {
                                 //get cell info
-                                HTKKCMCTableCellInfo fc = tableInfo.RowsInfo.Cells.Find(p => p.Path == cellPath);
+                                HTKKCMCCellInfo fc = tableInfo.Footer.StaticCells.Find(p => p.Path == cellPath);
 
-                                value = GeneralFunctions.GetValueCustom(sView, fc.CellTemplate.ColIndex, fc.CellTemplate.ColIndex, fc.Controltype) + "~";
+                                value = GeneralFunctions.GetValueCustom(sView, fc.CellTemplate.RowIndex, fc.CellTemplate.ColIndex, fc.Controltype) + "~";
                             }
                             barcode += value;
                         }
@@ -583,8 +583,8 @@ namespace HTKK
             // This is a relative path, so it resolves against the current working directory.
             string path = "VersionToKhai.XML";
             XmlDataDocument xmlDoc = new XmlDataDocument();
-            FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read);
-            xmlDoc.Load((Stream)fs);
+            using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
+                xmlDoc.Load((Stream)fs);
             // strMenuID goes into the XPath as is. An apostrophe in it makes the expression
             // invalid, and with no catch here the exception reaches the caller.
             XmlNodeList xmlnode = xmlDoc.SelectNodes("/Root/Menu[@ID='" + strMenuID + "']");

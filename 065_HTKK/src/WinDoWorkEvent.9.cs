@@ -578,7 +578,7 @@ namespace HTKK
                                     // Its whole part is zero, so the result is "0,25".
                                     if (ConvertHelpers.ConvertToDouble(text.Split(',')[0].Replace(".", "")) == 0.0)
                                     {
-                                        text = "0," + text.Split(',')[1];
+                                        text = (text.IndexOf("-") == 0 ? "-0," : "0,") + text.Split(',')[1];
                                     }
                                     else
                                     {

@@ -476,13 +476,19 @@ namespace HTKK
 
                     strNgayKi = nodeDLyThueNgayKyHDDLyThue.InnerText;
 
-                    // This conversion assumes a fixed dd/mm/yyyy layout. 25/12/2023 becomes
-                    // 2023-12-25. A string of length 8 or 9 throws in Substring(6, 4).
+                    // This conversion expects a d/m/yyyy or dd/mm/yyyy layout. 25/12/2023 becomes
+                    // 2023-12-25 and 5/3/2023 becomes 2023-03-05.
                     if (strNgayKi.Length >= 8)
                     {
-                        nodeDLyThueNgayKyHDDLyThue.InnerText = strNgayKi.Substring(6, 4) + "-"
-                        + strNgayKi.Substring(3, 2).PadLeft(2, '0') + "-"
-                        + strNgayKi.Substring(0, 2).PadLeft(2, '0');
+                        string[] arrNgayKi = strNgayKi.Split('/');
+                        if (arrNgayKi.Length == 3)
+                            nodeDLyThueNgayKyHDDLyThue.InnerText = arrNgayKi[2] + "-"
+                            + arrNgayKi[1].PadLeft(2, '0') + "-"
+                            + arrNgayKi[0].PadLeft(2, '0');
+                        else
+                            nodeDLyThueNgayKyHDDLyThue.InnerText = strNgayKi.Substring(6, 4) + "-"
+                            + strNgayKi.Substring(3, 2).PadLeft(2, '0') + "-"
+                            + strNgayKi.Substring(0, 2).PadLeft(2, '0');
                     }
 
                     // The empty check looks at the original text, so only an empty value gets

@@ -256,10 +256,10 @@ namespace HTKK
                     var Parent = WinSettings.xmlMenuNode.Attributes["ParentID"] == null ? "" : WinSettings.xmlMenuNode.Attributes["ParentID"].Value;
                     if (Parent == "101_6") 
                     {
-                        // Here the first part of NgayBatDauNamTaiChinh is taken as the month and
-                        // the second as the day.
-                        int day1 = WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh.Split('/')[1].ConvertToInt();
-                        int month1 = WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh.Split('/')[0].ConvertToInt();
+                        // Here the first part of NgayBatDauNamTaiChinh is taken as the day and
+                        // the second as the month.
+                        int day1 = WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh.Split('/')[0].ConvertToInt();
+                        int month1 = WinSettings.HTKKHeaderInfo.NgayBatDauNamTaiChinh.Split('/')[1].ConvertToInt();
                         // The quarter lookup is fed the month three months back. In months 1–3 the
                         // result is not positive, so it becomes 12 and the year steps back: a
                         // month of 2 gives -1, which turns into 12 of last year.

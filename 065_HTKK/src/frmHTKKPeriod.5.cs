@@ -106,10 +106,13 @@ namespace HTKK
                     if (ngayNopTemp.Length == 8)
                     {
                         // Reads the first eight characters as ddMMyyyy; for example "05032024"
-                        // becomes 5 March 2024. Each match overwrites the previous one, so the
-                        // result comes from the last file in enumeration order, not the latest
-                        // date.
-                        maxDate = new DateTime(ConvertHelpers.ConvertToInt(ngayNopTemp.Substring(4, 4), 0), ConvertHelpers.ConvertToInt(ngayNopTemp.Substring(2, 2), 0), ConvertHelpers.ConvertToInt(ngayNopTemp.Substring(0, 2), 0));
+                        // becomes 5 March 2024. Each match is compared with the previous one, so
+                        // the result is the latest date found.
+                        DateTime ngayNop = new DateTime(ConvertHelpers.ConvertToInt(ngayNopTemp.Substring(4, 4), 0), ConvertHelpers.ConvertToInt(ngayNopTemp.Substring(2, 2), 0), ConvertHelpers.ConvertToInt(ngayNopTemp.Substring(0, 2), 0));
+                        if (ngayNop > maxDate)
+                        {
+                            maxDate = ngayNop;
+                        }
                     }
                 }
                 return maxDate;

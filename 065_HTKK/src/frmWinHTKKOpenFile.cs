@@ -198,11 +198,13 @@ namespace HTKK
                         return;
                     }
 
-                    // An empty table ends the whole import at once: later tables are not read, and
-                    // FinishImportExcel is not reached.
+                    // An empty table ends the import: later tables are not read. If it is the first
+                    // table, nothing was bound and FinishImportExcel is not reached.
                     if (rowsValues == null || rowsValues.Count == 0)
                     {
-                        return;
+                        if (nLoop == 0)
+                            return;
+                        break;
                     }
 
 

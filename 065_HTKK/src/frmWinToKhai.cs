@@ -37,14 +37,13 @@ namespace HTKK
                 // instead of stopping the form.
                 try
                 {
-                    // The cache key joins row and column with no separator. Row 1, column 23 and
-                    // row 12, column 3 both give "123", so those two cells share one remembered
-                    // value.
+                    // The cache key joins row and column with a separator, so each cell keeps its
+                    // own remembered value.
                     string oldText = "";
                     // If the value is the same as the last pick for this cell, the handler stops
                     // early so linked cells and child dropdowns are not reset. The four listed
                     // menu IDs skip this check and always run the full mapping again.
-                    if (selectValueOld.TryGetValue(e.Row.ToString() + e.Column.ToString(),out oldText))
+                    if (selectValueOld.TryGetValue(e.Row.ToString() + "_" + e.Column.ToString(),out oldText))
                         if (oldText.Equals(winRalraNo.ActiveSheet.Cells[e.Row, e.Column].Text) 
                                         && WinSettings.TTPeriodInfo.menuID != "91"
                             && WinSettings.TTPeriodInfo.menuID != "79"
@@ -55,7 +54,7 @@ namespace HTKK
                     // The new text is remembered before any mapping. A later exception still
                     // leaves the cache updated, so picking the same text again is then treated as
                     // unchanged.
-                    HTKKFile.AddOrUpdateDicStr(selectValueOld, e.Row.ToString() + e.Column.ToString(), winRalraNo.ActiveSheet.Cells[e.Row, e.Column].Text);
+                    HTKKFile.AddOrUpdateDicStr(selectValueOld, e.Row.ToString() + "_" + e.Column.ToString(), winRalraNo.ActiveSheet.Cells[e.Row, e.Column].Text);
                     // Static cells are found with the event's zero-based row and column. Their own
                     // RowIndex and ColIndex are one-based, which is why every write below
                     // subtracts 1.

@@ -374,6 +374,19 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Data
             if (iDepthCount == 0 && SelectionChanged != null) SelectionChanged(this, EventArgs.Empty);
         }
 
+        /// <summary>
+        /// Raises SelectionChanged after the space key toggles the highlighted item,
+        /// since that change does not move the selected index.
+        /// </summary>
+        /// <param name="e"></param>
+        protected override void OnKeyPress(KeyPressEventArgs e)
+        {
+            base.OnKeyPress(e);
+
+            if (e.KeyChar == ' ' && SelectedIndex >= 0 && iDepthCount == 0 && SelectionChanged != null)
+                SelectionChanged(this, EventArgs.Empty);
+        }
+
         #endregion
 
         #region Helper methods

@@ -298,10 +298,10 @@ namespace BRASATEC.Data.MBC
     {
       if (table != null)
       {
-        // Shares the other table's lists instead of copying them, so edits through either table
-        // affect both.
-        this.lstVariables = table.lstVariables;
-        this.lstDependencies = table.lstDependencies;
+        // Copies the other table's lists; the variable and dependency objects in them are
+        // shared, not cloned.
+        this.lstVariables = new List<Variable>(table.lstVariables);
+        this.lstDependencies = new List<VariableDependency>(table.lstDependencies);
         SetDirty();
       }
       return bIsDirty;

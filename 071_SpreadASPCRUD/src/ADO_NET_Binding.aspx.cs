@@ -124,9 +124,11 @@ namespace SpreadASP_CRUD
 			}
 			catch(SqlException)
 			{
+				throw;
 			}
 			catch(Exception)
 			{
+				throw;
 			}
 		}
 

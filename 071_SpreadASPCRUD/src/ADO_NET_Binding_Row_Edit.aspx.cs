@@ -111,9 +111,11 @@ namespace SpreadASP_CRUD
 			}
 			catch(SqlException)
 			{
+				throw;
 			}
 			catch(Exception)
 			{
+				throw;
 			}
 		}
 

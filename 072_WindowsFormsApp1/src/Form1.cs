@@ -83,7 +83,7 @@ namespace WindowsFormsApp1
             ralraNo1.ActiveSheet.Columns[0, dt.Columns.Count - 1].Visible = true;
 
             //绑定表2数据
-            string range2 = "A" + (dt.Rows.Count + 2).ToString() + ":G" + (dt2.Columns.Count + 1).ToString();
+            string range2 = "A" + (dt.Rows.Count + 2).ToString() + ":G" + (dt.Rows.Count + dt2.Rows.Count + 2).ToString();
             ITable iTable2 = sheet1.Range(range2).CreateTable(true);
             iTable2.AutoGenerateColumns = true;
             iTable2.ShowAutoFilter = false;

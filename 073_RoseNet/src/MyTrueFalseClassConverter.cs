@@ -24,7 +24,7 @@ namespace Rose.Net
 
         public override object ConvertFrom(ITypeDescriptorContext context, CultureInfo culture, object value)
         {
-            return (string)value;
+            return ((string)value == "Yes");
         }
     }
 }

@@ -26,6 +26,7 @@ namespace BRASATEC.Data.IO
 
         protected StreamReader reader;
         protected Regex regCSV;
+        private int rawLinesRead;
 
         public string FileName {
             get;
@@ -82,6 +83,7 @@ namespace BRASATEC.Data.IO
             // The buffered text has to be dropped or the next read would continue from the old
             // position.
             reader.DiscardBufferedData();
+            rawLinesRead = 0;
         }
 
         public string[] ReadLine()
@@ -89,6 +91,7 @@ namespace BRASATEC.Data.IO
             if ( reader.Peek() == -1 ) return null;  // EOF
 
             string inString = reader.ReadLine();
+            rawLinesRead++;
             // A blank or whitespace-only line ends reading just like end of file, so no rows after
             // it are returned.
             if ( inString.Trim().Length == 0 ) return null;  // EOF
@@ -136,14 +139,16 @@ namespace BRASATEC.Data.IO
 
         public string[] GetLabels()
         {
-            long startPos = reader.BaseStream.Position;
+            int startLines = rawLinesRead;
 
             SeekToBegin();
             // This read also increments Line.
             string[] line = ReadLine();
 
-            reader.BaseStream.Seek( startPos, SeekOrigin.Begin );
-            reader.DiscardBufferedData();
+            SeekToBegin();
+            for ( int i = 0; i < startLines; i++ )
+                reader.ReadLine();
+            rawLinesRead = startLines;
 
             if ( line == null )
                 return null;

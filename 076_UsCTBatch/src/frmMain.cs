@@ -102,7 +102,8 @@ namespace UsC_TBatch
         private void tree_AfterSelect(object sender, TreeViewEventArgs e)
         {
             var path = PathUsc + "\\" + tree.SelectedNode.Text + "\\Tbatch\\";
-            spread.DataSource = GetDataSource(Directory.GetFiles(path).ToList());
+            var files = Directory.Exists(path) ? Directory.GetFiles(path).ToList() : new List<string>();
+            spread.DataSource = GetDataSource(files);
             spread.ActiveSheet.Protect = false;
         }
         private void tree_MouseClick(object sender, MouseEventArgs e)

@@ -777,6 +777,10 @@ namespace FarPoint.Win.Chart.Design
               this.SyncStripes(axes[i].Stripes, axesNode.Nodes[i]);
             }
           }
+          while (axesNode.Nodes.Count > axes.Count)
+          {
+            axesNode.Nodes.RemoveAt(axesNode.Nodes.Count - 1);
+          }
         }
         else
         {
@@ -811,6 +815,10 @@ namespace FarPoint.Win.Chart.Design
               axisNode.Text = axisName;
               this.SyncStripes(axes[i].Stripes, axesNode.Nodes[i]);
             }
+          }
+          while (axesNode.Nodes.Count > axes.Count)
+          {
+            axesNode.Nodes.RemoveAt(axesNode.Nodes.Count - 1);
           }
         }
         else

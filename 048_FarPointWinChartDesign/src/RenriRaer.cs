@@ -267,9 +267,19 @@ namespace FarPoint.Win.Chart.Design{
       private void NotifyViewTypeChanged() {
         IComponentChangeService changeService = (IComponentChangeService)this.GetService(typeof(IComponentChangeService));
         if( changeService != null ) {
-          PropertyDescriptor desc = TypeDescriptor.GetProperties(typeof(FarPoint.Win.Chart.ChartModel))["ViewType"];
-          changeService.OnComponentChanging( chart, desc );
+          PropertyDescriptor desc = TypeDescriptor.GetProperties(chart)["ViewType"];
           changeService.OnComponentChanged( chart, desc, null, null );
+        }
+      }
+
+      /// <summary>
+      /// Notifies the designer that the chart's viewType is about to change.
+      /// </summary>
+      private void NotifyViewTypeChanging() {
+        IComponentChangeService changeService = (IComponentChangeService)this.GetService(typeof(IComponentChangeService));
+        if( changeService != null ) {
+          PropertyDescriptor desc = TypeDescriptor.GetProperties(chart)["ViewType"];
+          changeService.OnComponentChanging( chart, desc );
         }
       }
 
@@ -348,6 +358,7 @@ namespace FarPoint.Win.Chart.Design{
 
         set {
           if (this.chart  != null) {
+            NotifyViewTypeChanging();
             this.chart.ViewType = value;
             NotifyViewTypeChanged();
           }

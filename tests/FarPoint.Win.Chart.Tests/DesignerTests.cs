@@ -44,4 +44,45 @@ public class DesignerTests
             designer.Close();
         }
     }
+
+    private static TreeNode FindNodeTagged(TreeNodeCollection nodes, object tag)
+    {
+        foreach (TreeNode node in nodes)
+        {
+            if (node.Tag == tag)
+                return node;
+            TreeNode found = FindNodeTagged(node.Nodes, tag);
+            if (found != null)
+                return found;
+        }
+        return null;
+    }
+
+    [Fact]
+    public void AnAxisRemovedFromTheEndLeavesTheTree()
+    {
+        YPlotArea area = new YPlotArea();
+        area.Series.Add(new BarSeries());
+        area.YAxes.Add(new ValueAxis());
+        ChartModel model = new ChartModel();
+        model.PlotAreas.Add(area);
+
+        using (Designer designer = new Designer())
+        {
+            designer.Model = model;
+            designer.Show();
+            Application.DoEvents();
+            TreeView tree = (TreeView)designer.Controls.Find("treeView", true)[0];
+            TreeNode axesNode = FindNodeTagged(tree.Nodes, area.YAxes);
+            Assert.Equal(2, axesNode.Nodes.Count);
+
+            // The model changes outside the tree, and the designer syncs the tree to it.
+            area.YAxes.Remove(area.YAxes[1]);
+            Application.DoEvents();
+
+            Assert.Single(axesNode.Nodes);
+            designer.Close();
+        }
+    }
+
 }

@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using FarPoint.Win.Chart;
 using FarPoint.Win.Chart.Design;
@@ -85,4 +86,22 @@ public class DesignerTests
         }
     }
 
+    [Fact]
+    public void OnlyEscapeClosesTheDesigner()
+    {
+        using (Designer designer = new Designer())
+        {
+            designer.Model = new ChartModel();
+            designer.Show();
+            Application.DoEvents();
+
+            typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(designer, new object[] { Keys.F12 });
+            Assert.True(designer.Visible);
+
+            typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(designer, new object[] { Keys.Escape });
+            Assert.False(designer.Visible);
+        }
+    }
 }

@@ -51,6 +51,27 @@ namespace HTKK.Tests
         }
 
         [Fact]
+        public void AnAgentContractDateWithOneDigitDayAndMonthIsExported()
+        {
+            XmlDocument xml = new XmlDocument();
+            xml.LoadXml("<HSoThueDTu><HSoKhaiThue><TTinChung><TTinTKhaiThue><DLyThue><ngayKyHDDLyThue>5/3/2023</ngayKyHDDLyThue></DLyThue>"
+                + "<NNT><mst /></NNT></TTinTKhaiThue></TTinChung></HSoKhaiThue></HSoThueDTu>");
+            WinSettings.MenuID = "72";
+            HTKKCMCTTinChungInfo tTinChung = WinSettings.TTinChung;
+            WinSettings.TTinChung = new HTKKCMCTTinChungInfo { mst = "0123456789001" };
+            try
+            {
+                WinDoWorkEvent.xmlExportTTinChung(xml);
+            }
+            finally
+            {
+                WinSettings.TTinChung = tTinChung;
+            }
+            Assert.Equal("2023-03-05", xml.SelectSingleNode("//ngayKyHDDLyThue").InnerText);
+            Assert.Equal("0123456789-001", xml.SelectSingleNode("//NNT/mst").InnerText);
+        }
+
+        [Fact]
         public void TheOriginalAndTheSupplementaryKeepTheirOwnFiles()
         {
             string folder = TestData.NewDataFolder() + Path.DirectorySeparatorChar;

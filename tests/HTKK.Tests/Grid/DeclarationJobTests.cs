@@ -185,5 +185,14 @@ namespace HTKK.Tests
                 Assert.Equal("30/04/2024", sheet.Cells[20, 3].Text);
             }
         }
+
+        [Fact]
+        public void ANegativeAmountBelowOneKeepsItsSignInThePrintCopy()
+        {
+            SheetView sheet = new SheetView();
+            WinSettings.MenuID = "72";
+            WinDoWorkEvent.SetCellExport(sheet, 1, 1, "16", "-0.25", "0,00");
+            Assert.Equal("(0,25)", sheet.Cells[0, 0].Text);
+        }
     }
 }

@@ -1194,13 +1194,13 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                // Bytes held per built respondent: one 8-byte double per coded covariate, one per
                // variable, plus 8 more. For example, 500 respondents with 2 covariates and 10
                // variables gives 500 × (16 + 80 + 8) = 52,000 bytes.
-               long loc = sizeResult.BuiltRespondentCount*(model.HBSettings.AlphaMatrixInfo.NumCodedCovariates*8 + sizeResult.VariableCount*8 + 8);
+               long loc = (long)sizeResult.BuiltRespondentCount*(model.HBSettings.AlphaMatrixInfo.NumCodedCovariates*8 + sizeResult.VariableCount*8 + 8);
 
                // Bytes for the saved draws: each respondent keeps SavedDraws rows of
                // (VariableCount + 1) doubles. For example, 500 respondents, 1,000 saved draws and
                // 10 variables give 500 × 1,000 × 88 = 44,000,000 bytes, which usually outweighs
                // the per-respondent part.
-               long lSaved = sizeResult.BuiltRespondentCount*model.HBSettings.SavedDraws*(sizeResult.VariableCount*8 + 8);
+               long lSaved = (long)sizeResult.BuiltRespondentCount*model.HBSettings.SavedDraws*(sizeResult.VariableCount*8 + 8);
 
                timer.Finish();
 

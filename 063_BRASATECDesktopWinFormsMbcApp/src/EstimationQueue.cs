@@ -577,10 +577,9 @@ namespace BRASATEC.Desktop.WinForms.Mbc.App
                                          SubItems[1].Text = "Queued";
                                          SubItems[2].Text = string.Empty;
                                          break;
-                                       // A run always starts with Canceled cleared.
+                                       // A cancel made while the item was queued is kept, so the run stops at its first CheckForCancel poll.
                                        case EstimationStatus.Estimating: // Currently estimating
                                          SubItems[1].Text = "Estimating";
-                                         Canceled = false;
                                          break;
                                      }
 

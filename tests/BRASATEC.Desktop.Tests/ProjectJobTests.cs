@@ -1,6 +1,8 @@
+using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Text;
 using BRASATEC.Analysis.Build.Mbc;
 using BRASATEC.Analysis.Mbc.Simulation;
 using BRASATEC.Data.Conjoint.Attributes.Abstractions;
@@ -8,6 +10,7 @@ using BRASATEC.Desktop.Application.Abstractions;
 using BRASATEC.Desktop.Data.Mbc.Core;
 using BRASATEC.Desktop.Data.Mbc.Models;
 using BRASATEC.Desktop.Data.Mbc.Project;
+using BRASATEC.Desktop.Data.Mbc.Utilities;
 using BRASATEC.Desktop.Data.RespondentFilterInfo;
 using BRASATEC.Desktop.Licensing.LicenseManager;
 using BRASATEC.Desktop.Tests.Support;
@@ -183,6 +186,42 @@ namespace BRASATEC.Desktop.Tests
                 Assert.Equal(new[] { "Renamed" }, project.UtilityManager.ArchiveList);
                 project.UtilityManager.RemoveArchive("Renamed");
                 Assert.Empty(project.UtilityManager.ArchiveList);
+            }
+        }
+
+        private static void SaveRun(IMBCProject project, string label, string generator)
+        {
+            var info = new UtilityArchiveInfo
+            {
+                Generator = generator,
+                Project = Path.GetFileNameWithoutExtension(project.GetProjectFileName()),
+                DependentVariable = Study.Buy,
+                Created = DateTime.Now,
+            };
+            using (var archive = project.UtilityManager.CreateArchive(label))
+            {
+                archive.AddFile(project.UtilityManager.DefaultProjectIDFile, info.ToString(), Encoding.UTF8);
+                archive.Save();
+            }
+        }
+
+        [Fact]
+        public void ANewRunUnderTheNameOfARenamedOrRemovedRunShowsItsOwnInfo()
+        {
+            using (var study = new Study())
+            {
+                IMBCProject project = study.CreateProject();
+                LogitModelEstimation.Estimate(new LicenseManager(), BuyOnPrice(project), project, project.UtilityManager, new Progress());
+                string run = project.UtilityManager.ArchiveList.Single();
+                Assert.Equal("Logit", project.UtilityManager.GetArchiveInfo(run).Generator);
+
+                Assert.True(project.UtilityManager.RenameArchive(run, "Renamed"));
+                SaveRun(project, run, "HB");
+                Assert.Equal("HB", project.UtilityManager.GetArchiveInfo(run).Generator);
+
+                project.UtilityManager.RemoveArchive(run);
+                SaveRun(project, run, "Logit");
+                Assert.Equal("Logit", project.UtilityManager.GetArchiveInfo(run).Generator);
             }
         }
 

@@ -196,4 +196,20 @@ public class ExcelOpenSaveTests
             Assert.Equal(expected[2 * i + 1], points[i].Y, 3);
         }
     }
+
+    // A binary file's bold rule ("greater than 1") over the whole of column B, read with the per-cell style flag
+    // (16384, the exporter's Excel2007ColumnCount), on a sheet whose column has no font of its own is set on the
+    // column, as it is on single cells, instead of aborting the import.
+    [Fact]
+    public void ABoldRuleOverAWholeColumnWithoutAFontIsImported()
+    {
+        var sheet = new FarPoint.Win.Spread.SheetView();
+        var exporter = Activator.CreateInstance(ExporterType, sheet);
+        ExporterType.GetField("openFlags", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(exporter, (ExcelOpenFlags)16384);
+        var args = new object[] { (short)0, new[] { 0 }, new[] { 65535 }, new[] { 1 }, new[] { 1 }, (byte)5, new ExcelXFormat(), true,
+            System.Drawing.FontStyle.Bold, -1, 0, new byte[] { 0x1E, 1, 0 }, null };
+        Assert.True((bool)ExporterType.GetMethod("ExcelSetConditionalFormat", new[] { typeof(short), typeof(int[]), typeof(int[]), typeof(int[]), typeof(int[]),
+            typeof(byte), typeof(JalneFenXF), typeof(bool), typeof(System.Drawing.FontStyle), typeof(int), typeof(int), typeof(byte[]), typeof(byte[]) }).Invoke(exporter, args));
+        Assert.Single(((FarPoint.Win.Spread.IConditionalFormatSupport)sheet.Models.Style).GetConditionalFormats(-1, 1));
+    }
 }

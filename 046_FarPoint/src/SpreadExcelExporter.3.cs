@@ -323,17 +323,20 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                             if (modifies)
                             {
                                 var styleInfo2 = model.GetCompositeInfo(y, -1, -1, null);
-                                float fsize = styleInfo2.Font.SizeInPoints;
-                                if (fontSize != -1)
+                                if (styleInfo2.Font != null)
                                 {
-                                    fsize = fontSize;
-                                }
+                                    float fsize = styleInfo2.Font.SizeInPoints;
+                                    if (fontSize != -1)
+                                    {
+                                        fsize = fontSize;
+                                    }
 #pragma warning disable CA1416
-                                ns.Font = new Font(styleInfo2.Font.FontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), fsize, style, System.Drawing.GraphicsUnit.Point, styleInfo2.Font.GdiCharSet);
+                                    ns.Font = new Font(styleInfo2.Font.FontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), fsize, style, System.Drawing.GraphicsUnit.Point, styleInfo2.Font.GdiCharSet);
 #pragma warning restore CA1416
-                                if (format.ForeColor != Color.Empty)
-                                {
-                                    ns.ForeColor = format.ForeColor;
+                                    if (format.ForeColor != Color.Empty)
+                                    {
+                                        ns.ForeColor = format.ForeColor;
+                                    }
                                 }
                             }
                             cfModel.SetConditionalFormat(y, -1, ns, compOp, operand1Expr, operand2Expr);

@@ -1321,13 +1321,9 @@ internal class FilterValueEntry : IComparable<FilterValueEntry>, IEquatable<Filt
 
     #region IEquatable<FilterValueEntry> Members
 
-    /// <summary>
-    /// Equality here follows CompareTo, so any two non-date entries are equal under this interface,
-    /// unlike the Equals override.
-    /// </summary>
     bool IEquatable<FilterValueEntry>.Equals(FilterValueEntry other)
     {
-        return ((IComparable<FilterValueEntry>)this).CompareTo(other) == 0;
+        return this.Equals((object)other);
     }
     #endregion
 }

@@ -343,7 +343,7 @@ namespace BRASATEC.Data.MBC
             sb.AppendLine("Summary of {0}:", strFile);
             sb.AppendLine("Number of variables: {0}", iNumVars);
 
-            if (astrVarLabels != null)
+            if (astrVarLabels != null && aenumVarTypes != null)
             {
                 // Labels come from the header, minus the ID column, and are assumed to match the
                 // variable count.

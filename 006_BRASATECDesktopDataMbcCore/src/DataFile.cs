@@ -371,7 +371,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Core
 			sb.AppendLine("Summary of {0}:", strFile);
 			sb.AppendLine("Number of variables: {0}", iNumVar);
 
-			if (astrVarLabels != null)
+			if (astrVarLabels != null && aenumVarTypes != null)
 			{
 				for (int i = 0; i < astrVarLabels.Length; i++)
 				{

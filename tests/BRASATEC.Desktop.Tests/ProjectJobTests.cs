@@ -66,6 +66,20 @@ namespace BRASATEC.Desktop.Tests
         }
 
         [Fact]
+        public void DataFileSummaryOfAHeaderWithoutRowsCountsNoRespondents()
+        {
+            using (var study = new Study())
+            {
+                string file = Path.Combine(study.Folder, "headeronly.csv");
+                File.WriteAllText(file, File.ReadAllLines(study.DataFile)[0] + "\n");
+
+                string summary = DataFile.BuildSummary(file, CultureInfo.InvariantCulture);
+
+                Assert.Contains("Number of respondents: 0", summary);
+            }
+        }
+
+        [Fact]
         public void HeaderlessDataFileKeepsItsFirstRowAsData()
         {
             using (var study = new Study())

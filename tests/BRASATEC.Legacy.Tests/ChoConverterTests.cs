@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 
 using BRASATEC.Data.CBC;
+using BRASATEC.Data.IO;
 using BRASATEC.Forms.CBC;
 using BRASATEC.Forms.Controls;
 using CbcToolsExample;
@@ -121,6 +122,23 @@ namespace BRASATEC.Legacy.Tests
         {
             Assert.Equal(new[] { 70.5, 29.5, 40, 60 },
                 FirstRespondentsAllocations(new CultureInfo("de-DE"), "Resp;T1C1;T1C2;T2C1;T2C2", "101;70,5;29,5;40;60", "102;100;0;50;50"));
+        }
+
+        [Fact]
+        public void AllocationFileLabelsReadMidFileLeaveTheNextRowInPlace()
+        {
+            using (StudyFiles files = new StudyFiles())
+            {
+                string[] lines = new[] { "Resp,T1C1,T1C2" }.Concat(Enumerable.Range(101, 400).Select(r => r + ",70,30")).ToArray();
+                using (CSVFile csv = CSVFile.Open(files.Write("alloc.csv", lines), CultureInfo.InvariantCulture))
+                {
+                    csv.ReadLine();
+                    csv.ReadLine();
+
+                    Assert.Equal(new[] { "Resp", "T1C1", "T1C2" }, csv.GetLabels());
+                    Assert.Equal(new[] { "102", "70", "30" }, csv.ReadLine());
+                }
+            }
         }
 
         [Fact]

@@ -103,12 +103,10 @@ internal sealed class RangeStyledRow : Row
                             _info.ResetLocked();
                         if (!directInfo.NoteIndicatorColor.Equals((object)_info.NoteIndicatorColor))
                             _info.ResetNoteIndicatorColor();
-                        // A mismatch in position or size resets the indicator color, not the field
-                        // that differs.
                         if (!directInfo.NoteIndicatorPosition.Equals((object)_info.NoteIndicatorPosition))
-                            _info.ResetNoteIndicatorColor();
+                            _info.ResetNoteIndicatorPosition();
                         if (!directInfo.NoteIndicatorSize.Equals((object)_info.NoteIndicatorSize))
-                            _info.ResetNoteIndicatorColor();
+                            _info.ResetNoteIndicatorSize();
                         if (!directInfo.NoteStyle.Equals((object)_info.NoteStyle))
                             _info.ResetNoteStyle();
                         if (!directInfo.TabStop.Equals((object)_info.TabStop))

@@ -14,29 +14,17 @@ namespace BRASATEC.Analysis.Tests
     {
         private class Provider : ILogitDataProvider
         {
-            private readonly BuildRespondent _respondent;
-            public Provider(BuildRespondent respondent) { _respondent = respondent; }
-            public double StepValue => 1;
-            public int MaxIterations => 100;
-            public double ConvergenceLimit => 1e-7;
-            public bool UseRespondentWeights => false;
-            public int[][] Constraints => null;
-            public string BuildReport => "";
-            public IEnumerable<string> VariableLabels => new[] { "Price", "Brand" };
-            public int NumVariables => 2;
-            public int[] VariableGroups => new[] { 1, 1 };
-            public int NumRespondents => 1;
-            public BuildRespondent GetRespondent(int idx) => _respondent;
-        }
-
-        private class WeightedProvider : ILogitDataProvider
-        {
             private readonly BuildRespondent[] _respondents;
-            public WeightedProvider(params BuildRespondent[] respondents) { _respondents = respondents; }
+            public Provider(BuildRespondent respondent) : this(false, respondent) { }
+            public Provider(bool useRespondentWeights, params BuildRespondent[] respondents)
+            {
+                UseRespondentWeights = useRespondentWeights;
+                _respondents = respondents;
+            }
             public double StepValue => 1;
             public int MaxIterations => 100;
             public double ConvergenceLimit => 1e-7;
-            public bool UseRespondentWeights => true;
+            public bool UseRespondentWeights { get; }
             public int[][] Constraints => null;
             public string BuildReport => "";
             public IEnumerable<string> VariableLabels => new[] { "Price", "Brand" };
@@ -101,7 +89,7 @@ namespace BRASATEC.Analysis.Tests
                     new BuildRespondent.Task { X = new[] { new[] { 0.0, 1.0 }, new[] { 1.0, 1.0 }, new[] { 0.5, 0.0 }, new[] { 0.0, 0.0 } }, Y = new[] { 1.0, 0.0, 0.0, 0.0 } },
                 },
             };
-            var logit = new Logit(new WeightedProvider(pairs, quads));
+            var logit = new Logit(new Provider(true, pairs, quads));
 
             logit.Estimate(new Progress());
 

@@ -94,13 +94,12 @@ public class DesignerTests
             designer.Model = new ChartModel();
             designer.Show();
             Application.DoEvents();
+            MethodInfo processDialogKey = typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic);
 
-            typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(designer, new object[] { Keys.F12 });
+            processDialogKey.Invoke(designer, new object[] { Keys.F12 });
             Assert.True(designer.Visible);
 
-            typeof(Form).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(designer, new object[] { Keys.Escape });
+            processDialogKey.Invoke(designer, new object[] { Keys.Escape });
             Assert.False(designer.Visible);
         }
     }

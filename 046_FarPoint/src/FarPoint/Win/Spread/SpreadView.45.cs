@@ -260,7 +260,9 @@ namespace FarPoint.Win.Spread
 
             if (activeSheet.SparklineContainer != null && !activeSheet.SparklineContainer.IsEmpty ) {
                 spark = activeSheet.GetSparkline(row, vcol);
-                if (spark != null) {
+                // For PDF a cell with no room inside its grid lines cannot get the sparkline
+                // bitmap, so its content is painted directly and the sparkline is left out.
+                if (spark != null && (pdfContext == null || (clipWidth - vgLineWidth > 0 && clipHeight - hgLineWidth > 0))) {
                     showingSparkline = true;
                 }
             }
@@ -497,13 +499,7 @@ namespace FarPoint.Win.Spread
                             {
                                 // For a sparkline cell the content is first painted into a bitmap,
                                 // and the sparkline is painted over it later.
-                                if (showingSparkline && pdfContext != null)
-                                {
-                                    // A cell with no room inside its grid lines gets no bitmap (it cannot be made), so its
-                                    // content is painted directly and the sparkline is left out.
-                                    if (clipWidth - vgLineWidth > 0 && clipHeight - hgLineWidth > 0) imageSparkline = new Bitmap(clipWidth - vgLineWidth, clipHeight - hgLineWidth);
-                                    else showingSparkline = false;
-                                }
+                                if (showingSparkline && pdfContext != null) imageSparkline = new Bitmap(clipWidth - vgLineWidth, clipHeight - hgLineWidth);
                                 float yAdjust = ((vgl.Type != GridLineType.None) ? 0 : 0);
                                 float xAdjust = ((hgl.Type != GridLineType.None) ? 0 : 0);
 
@@ -599,7 +595,7 @@ namespace FarPoint.Win.Spread
             // Sparklines are painted after the cell content. For PDF they are drawn over the
             // content bitmap, or over white if there is none, then placed inside the grid lines.
             // On screen they are painted straight into the full cell rectangle.
-            if (showingSparkline && (pdfContext == null || (clipWidth - vgLineWidth > 0 && clipHeight - hgLineWidth > 0)))
+            if (showingSparkline)
             {
                 if (pdfContext != null)
                 {

@@ -915,13 +915,14 @@ namespace FarPoint.Win.Spread {
             // operator that was found is kept. IsAbsolute is the R1C1 flag: R1C1 text is written
             // from the offsets, A1 text from the range moved back onto the reference's cell.
             if (item == null) {
+                GrapeCity.CalcEngine.RangeReference contextRange = range;
                 range = range.ToContextWithoutReorder(-reference.Row, -reference.Column);
+                GrapeCity.CalcEngine.RangeReference textRange = reference.IsAbsolute ? range : contextRange;
                 string formatted;
                 if (rangeOperator != null) {
-                    GrapeCity.CalcEngine.RangeReference relativeRange = reference.IsAbsolute ? range : range.ToContextWithoutReorder(reference.Row, reference.Column);
-                    formatted = NativeMethods.FormatRangeText(relativeRange.TopLeft, relativeRange.BottomRight, reference.IsAbsolute, rangeOperator);
+                    formatted = NativeMethods.FormatRangeText(textRange.TopLeft, textRange.BottomRight, reference.IsAbsolute, rangeOperator);
                 } else {
-                    formatted = NativeMethods.FormatReference(reference.IsAbsolute ? range : range.ToContextWithoutReorder(reference.Row, reference.Column), source, endSource, reference.IsAbsolute, isSingle);
+                    formatted = NativeMethods.FormatReference(textRange, source, endSource, reference.IsAbsolute, isSingle);
                 }
                 item = new FormulaReference(this.Owner, source, endSource, range, reference.Row, reference.Column, reference.IsAbsolute, formatted);
             }

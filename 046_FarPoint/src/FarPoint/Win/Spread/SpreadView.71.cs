@@ -956,7 +956,6 @@ namespace FarPoint.Win.Spread
         internal void CancelEditInternal(bool isCurrentViewCheck)
         {
             this.spreadControl.subEditorActive = false;
-            SheetView oView = GetSheetView();
 
             // The row selector popup is removed before the editor is stopped.
             SetEditingRowSelector(false);// remove popup,after stop editing,it may have exception
@@ -972,8 +971,9 @@ namespace FarPoint.Win.Spread
                 this.ActiveSheetIndex = this.EditingSheetViewIndex;
                 this.EditingSheetViewIndex = -1;
                 this.focusLocked = wasLocked;
-                oView = GetSheetView();
             }
+            // Read after any switch back, so it is the sheet that was being edited.
+            SheetView oView = GetSheetView();
             RestoreDragFill();
             if (oView != null)
             {

@@ -337,11 +337,8 @@ namespace FarPoint.Win.Spread
                                 {
                                     act1Value = new CellValue(value);
                                 }
-                                int editModelRow = sheet.GetModelRowFromViewRow(editRow);
-                                int editModelColumn = sheet.GetModelColumnFromViewColumn(editColumn);
-                                GroupDataModel editGroupModel = sheet.DataModel as GroupDataModel;
-                                if (editGroupModel != null)
-                                    editModelRow = editGroupModel.GetIndex(editModelRow);
+                                int editModelRow, editModelColumn;
+                                GetEditCellModelIndexes(sheet, out editModelRow, out editModelColumn);
                                 // Without an editor host, int.MinValue is passed as the number
                                 // format ID.
                                 Command[] edits = UIHelper.GetEditCommands(sheet.Worksheet, editModelRow, editModelColumn, isCommittingByTab, spreadControl.Features.AutoCreateCalculatedTableColumns,
@@ -553,15 +550,8 @@ namespace FarPoint.Win.Spread
 
                         // positions
                         CellRange range = sheet.GetSelectedRange();
-                        // r1 and c1 are model coordinates. In a grouped data model the row is
-                        // further mapped through the group index.
-                        int r1 = sheet.GetModelRowFromViewRow(editRow);
-                        int c1 = sheet.GetModelColumnFromViewColumn(editColumn);
-                        GroupDataModel groupModel = sheet.DataModel as GroupDataModel;
-                        if (groupModel != null)
-                        {
-                            r1 = groupModel.GetIndex(r1);
-                        }
+                        int r1, c1;
+                        GetEditCellModelIndexes(sheet, out r1, out c1);
                         // do the edit through undo
                         if (AllowUndoInternal)
                         {
@@ -848,6 +838,21 @@ namespace FarPoint.Win.Spread
                 // Clearing the flag last allows the next edit to start, and lets CommitEdit or
                 // CloseEditor run again.
                 editingStopped = false;
+            }
+        }
+
+        /// <summary>
+        /// The model coordinates of the cell being edited. In a grouped data model the row is
+        /// further mapped through the group index.
+        /// </summary>
+        private void GetEditCellModelIndexes(SheetView sheet, out int modelRow, out int modelColumn)
+        {
+            modelRow = sheet.GetModelRowFromViewRow(editRow);
+            modelColumn = sheet.GetModelColumnFromViewColumn(editColumn);
+            GroupDataModel groupModel = sheet.DataModel as GroupDataModel;
+            if (groupModel != null)
+            {
+                modelRow = groupModel.GetIndex(modelRow);
             }
         }
 

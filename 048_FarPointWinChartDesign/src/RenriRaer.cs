@@ -254,11 +254,7 @@ namespace FarPoint.Win.Chart.Design{
       /// Notifies the designer that the chart's model is about to change.
       /// </summary>
       private void NotifyModelChanging() {
-        IComponentChangeService changeService = (IComponentChangeService)this.GetService(typeof(IComponentChangeService));
-        if( changeService != null ) {
-          PropertyDescriptor desc = TypeDescriptor.GetProperties(chart)["Model"];
-          changeService.OnComponentChanging( chart, desc );
-        }
+        RaiseComponentChanging( TypeDescriptor.GetProperties(chart)["Model"] );
       }
 
       /// <summary>
@@ -276,11 +272,7 @@ namespace FarPoint.Win.Chart.Design{
       /// Notifies the designer that the chart's viewType is about to change.
       /// </summary>
       private void NotifyViewTypeChanging() {
-        IComponentChangeService changeService = (IComponentChangeService)this.GetService(typeof(IComponentChangeService));
-        if( changeService != null ) {
-          PropertyDescriptor desc = TypeDescriptor.GetProperties(chart)["ViewType"];
-          changeService.OnComponentChanging( chart, desc );
-        }
+        RaiseComponentChanging( TypeDescriptor.GetProperties(chart)["ViewType"] );
       }
 
       /// <summary>

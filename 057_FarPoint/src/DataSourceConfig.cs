@@ -247,10 +247,6 @@ internal partial class DataSourceConfig : WizardPage
             BindingSource bindingSource = (BindingSource)dataSource;
             // A binding source over anything other than a DataSet adds no tables, so
             // UpdateDataTableEnabled disables the table combo.
-            if (!(bindingSource.DataSource is DataSet))
-            {
-                return;
-            }
             if (bindingSource.DataSource is DataSet)
             {
                 DataSet dataSet = (DataSet)bindingSource.DataSource;

@@ -134,9 +134,11 @@ internal class ManipulationController
 
     public void ConfigureInertia(InertiaStartingState args)
     {
-        this._minimumVelocity = new ManipulationBounds();
         if (this._lockDirection == Density.Level0 || this._layout.IsPointInside(this._offset))
+        {
+            this._minimumVelocity = new ManipulationBounds();
             return;
+        }
         // Deceleration comes from ScaleFactor. Under constant deceleration the travel distance is
         // v^2 / (2a); for example v = 2 and a = 0.5 gives 4.
         double deceleration = this._layout.ScaleFactor;

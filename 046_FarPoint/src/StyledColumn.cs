@@ -176,7 +176,6 @@ internal sealed class StyledColumn : Column
             // A column with no direct style of its own means nothing can be shared, so every style
             // setting is cleared at once. Later columns cannot bring any back, but the loop goes
             // on so the other cached values are still compared.
-            continue;
           }
         }
       }

@@ -240,7 +240,7 @@ internal class Top10FilterRule : BaseFilterItem, IFilterListItem, IFilterItem, I
             return null;
         }
         int count = endIndex - startIndex + 1;
-        bool handled = flag || ((m != null) && (m.Length > 0));
+        bool handled = flag || (m.Length > 0);
         if (flag)
         {
             Array.Sort(m);

@@ -295,22 +295,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                             // The fore color is set only when the format has one.
                             if (modifies)
                             {
-                                var styleInfo2 = model.GetCompositeInfo(-1, x, -1, null);
-                                if (styleInfo2.Font != null)
-                                {
-                                    float fsize = styleInfo2.Font.SizeInPoints;
-                                    if (fontSize != -1)
-                                    {
-                                        fsize = fontSize;
-                                    }
-#pragma warning disable CA1416
-                                    ns.Font = new Font(styleInfo2.Font.FontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), fsize, style, System.Drawing.GraphicsUnit.Point, styleInfo2.Font.GdiCharSet);
-#pragma warning restore CA1416
-                                    if (format.ForeColor != Color.Empty)
-                                    {
-                                        ns.ForeColor = format.ForeColor;
-                                    }
-                                }
+                                ApplyModifiedFont(ns, model.GetCompositeInfo(-1, x, -1, null), format, style, fontSize);
                             }
                             cfModel.SetConditionalFormat(-1, x, ns, compOp, operand1Expr, operand2Expr);
                         }
@@ -322,22 +307,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                             ns = new NamedStyle(string.Empty, string.Empty, styleInfo);
                             if (modifies)
                             {
-                                var styleInfo2 = model.GetCompositeInfo(y, -1, -1, null);
-                                if (styleInfo2.Font != null)
-                                {
-                                    float fsize = styleInfo2.Font.SizeInPoints;
-                                    if (fontSize != -1)
-                                    {
-                                        fsize = fontSize;
-                                    }
-#pragma warning disable CA1416
-                                    ns.Font = new Font(styleInfo2.Font.FontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), fsize, style, System.Drawing.GraphicsUnit.Point, styleInfo2.Font.GdiCharSet);
-#pragma warning restore CA1416
-                                    if (format.ForeColor != Color.Empty)
-                                    {
-                                        ns.ForeColor = format.ForeColor;
-                                    }
-                                }
+                                ApplyModifiedFont(ns, model.GetCompositeInfo(y, -1, -1, null), format, style, fontSize);
                             }
                             cfModel.SetConditionalFormat(y, -1, ns, compOp, operand1Expr, operand2Expr);
                         }
@@ -352,22 +322,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                 ns = new NamedStyle(string.Empty, string.Empty, styleInfo);
                                 if (modifies)
                                 {
-                                    var styleInfo2 = model.GetCompositeInfo(x, y, -1, null);
-                                    if (styleInfo2.Font != null)
-                                    {
-                                        float fsize = styleInfo2.Font.SizeInPoints;
-                                        if (fontSize != -1)
-                                        {
-                                            fsize = fontSize;
-                                        }
-#pragma warning disable CA1416
-                                        ns.Font = new Font(styleInfo2.Font.FontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), fsize, style, System.Drawing.GraphicsUnit.Point, styleInfo2.Font.GdiCharSet);
-#pragma warning restore CA1416
-                                        if (format.ForeColor != Color.Empty)
-                                        {
-                                            ns.ForeColor = format.ForeColor;
-                                        }
-                                    }
+                                    ApplyModifiedFont(ns, model.GetCompositeInfo(x, y, -1, null), format, style, fontSize);
                                 }
                                 if (compOp == ComparisonOperator.IsFalse)
                                 {
@@ -387,6 +342,31 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         return true;
     }
     #endregion
+
+    /// <summary>
+    /// Rebuilds ns's font from the font of the cell's current composite style, with the imported
+    /// font style. The size is kept unless fontSize is not -1. The fore color is set only when the
+    /// format has one. A composite style without a font leaves ns unchanged.
+    /// </summary>
+    private static void ApplyModifiedFont(NamedStyle ns, StyleInfo composite, JalneFenXF format, System.Drawing.FontStyle style, int fontSize)
+    {
+        if (composite.Font == null)
+        {
+            return;
+        }
+        float fsize = composite.Font.SizeInPoints;
+        if (fontSize != -1)
+        {
+            fsize = fontSize;
+        }
+#pragma warning disable CA1416
+        ns.Font = new Font(composite.Font.FontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), fsize, style, System.Drawing.GraphicsUnit.Point, composite.Font.GdiCharSet);
+#pragma warning restore CA1416
+        if (format.ForeColor != Color.Empty)
+        {
+            ns.ForeColor = format.ForeColor;
+        }
+    }
 
     #region ParseConditionalFormula()
     /// <summary>

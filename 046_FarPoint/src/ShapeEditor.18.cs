@@ -426,13 +426,6 @@ internal sealed partial class ShapeEditor {
                             fRect.Height -= activeSheet.PrintInfo.ColumnFooterBounds.Height;
                         }
                     }
-                    var oldGState = g.Save();
-                    var oldPdfGState = (pdfGraphics == null) ? null : ((IBorderGraphics)pdfGraphics).Save();
-
-                    g.SetClip(fRect);
-                    if (oldPdfGState != null)
-                        pdfGraphics.SetClip(fRect);
-
                     var suggestInColumn = i == -1 ? 0 : activeSheet.PrintInfo.printSession[activeSheet.PrintInfo.currentPageIndex].StartColumn;
                     var suggestInRow = j == -1 ? 0 : activeSheet.PrintInfo.printSession[activeSheet.PrintInfo.currentPageIndex].StartRow;
                     // For the -1 region the range ends just before the page start column, clamped
@@ -462,11 +455,15 @@ internal sealed partial class ShapeEditor {
                     if ((i >= 0 && printRect.Width == 0.0f) || (j >= 0 && printRect.Height == 0.0f))
                     {
                         // Current-page regions with no width or height on this page are skipped.
-                        g.Restore(oldGState);
-                        if (oldPdfGState != null)
-                            ((IBorderGraphics)pdfGraphics).Restore(oldPdfGState);
                         continue;
                     }
+
+                    var oldGState = g.Save();
+                    var oldPdfGState = (pdfGraphics == null) ? null : ((IBorderGraphics)pdfGraphics).Save();
+
+                    g.SetClip(fRect);
+                    if (oldPdfGState != null)
+                        pdfGraphics.SetClip(fRect);
 
                     if (j == 0 && activeSheet.ColumnFooter.Visible) printRect.Height -= activeSheet.PrintInfo.ColumnFooterBounds.Height;
 

@@ -107,7 +107,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             this.dataGridViewSymbolTable.DoubleClick += new System.EventHandler(this.OnGridDoubleClick);
             this.dataGridViewSymbolTable.TabIndex = 4;
             this.dataGridViewSymbolTable.Scroll += new System.Windows.Forms.ScrollEventHandler(this.OnGridScroll);
-            this.dataGridViewSymbolTable.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OnGridKeyUp);
+            this.dataGridViewSymbolTable.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OnGridKeyDown);
             // textBoxCharCode
             this.textBoxCharCode.TextChanged += new System.EventHandler(this.OnCharCodeTextChanged);
             this.textBoxCharCode.Location = new System.Drawing.Point(107, 283);
@@ -198,7 +198,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             this.label2.Text = this._resources.GetString("SymbolDialog.Symbols");
             buttonCancel.Text = this._resources.GetString("SymbolDialog.Cancel");
         }
-        private void OnGridKeyUp(object sender, KeyEventArgs e)
+        private void OnGridKeyDown(object sender, KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Enter)
             {

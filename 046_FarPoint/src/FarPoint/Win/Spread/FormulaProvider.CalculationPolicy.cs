@@ -681,26 +681,12 @@ namespace FarPoint.Win.Spread
 
         #region Disposing
 
-        public new void Dispose()
-        {
-            DisposeCore(true);
-            GC.SuppressFinalize(this);
-        }
-
         /// <summary>
-        /// Component.Dispose() and Component's finalizer both come here, so the finalizer needs no
-        /// twin in this class.
+        /// Component.Dispose() and Component's finalizer both come here, so neither needs a twin
+        /// in this class. Only VisibleChanged is never unhooked, so the form keeps a reference to
+        /// this provider through that handler.
         /// </summary>
         protected override void Dispose(bool disposing)
-        {
-            DisposeCore(disposing);
-        }
-
-        /// <summary>
-        /// Only VisibleChanged is never unhooked, so the form keeps a reference to this provider
-        /// through that handler.
-        /// </summary>
-        private void DisposeCore(bool disposing)
         {
             base.Dispose(disposing);
             if (disposing)

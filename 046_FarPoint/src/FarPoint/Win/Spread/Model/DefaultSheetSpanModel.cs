@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.ComponentModel;
 using System.Collections.Generic;
+using System.Linq;
 using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using System.Runtime.Serialization;
@@ -69,17 +70,12 @@ namespace FarPoint.Win.Spread.Model
         }
 
         /// <summary>
-        /// Returns every span held in a standalone storage. Searching 0..int.MaxValue on both axes
-        /// returns every stored span, and Find can hand back an array longer than the number of
-        /// spans it found, so the array is trimmed to that count.
+        /// Returns every span held in a standalone storage: searching 0..int.MaxValue on both axes
+        /// meets every stored span.
         /// </summary>
         private static GrapeCity.Spreadsheet.Reference[] FindAllSpans(GrapeCity.Spreadsheet.Storages.MergedCellStorage storage)
         {
-            GrapeCity.Spreadsheet.Reference[] references = null;
-            int cnt = 0;
-            storage.Find(0, 0, int.MaxValue, int.MaxValue, ref references, out cnt);
-            Array.Resize(ref references, cnt);
-            return references;
+            return storage.Find(0, 0, int.MaxValue, int.MaxValue).ToArray();
         }
 
         /// <summary>

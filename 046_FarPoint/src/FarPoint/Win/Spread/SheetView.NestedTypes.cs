@@ -473,53 +473,53 @@ namespace FarPoint.Win.Spread
     /// </summary>
     public class SheetViewEventArgs : EventArgs
     {
-        private int _a;
-        private int _b;
-        private int _c;
-        private int _d;
+        private int row;
+        private int column;
+        private int rowCount;
+        private int columnCount;
 
         public SheetViewEventArgs()
         {
             // The parameterless form describes cell (0,0) with a 1 x 1 extent.
-            this._a = 0;
-            this._b = 0;
-            this._c = 1;
-            this._d = 1;
+            this.row = 0;
+            this.column = 0;
+            this.rowCount = 1;
+            this.columnCount = 1;
         }
 
         public SheetViewEventArgs(int row, int column)
         {
-            this._a = row;
-            this._b = column;
-            this._c = 1;
-            this._d = 1;
+            this.row = row;
+            this.column = column;
+            this.rowCount = 1;
+            this.columnCount = 1;
         }
 
         public SheetViewEventArgs(int row, int column, int rowCount, int columnCount)
         {
-            this._a = row;
-            this._b = column;
-            this._c = rowCount;
-            this._d = columnCount;
+            this.row = row;
+            this.column = column;
+            this.rowCount = rowCount;
+            this.columnCount = columnCount;
         }
 
         public int Row
         {
-            get { return this._a; }
+            get { return this.row; }
         }
 
         public int Column
         {
-            get { return this._b; }
+            get { return this.column; }
         }
 
         public int RowCount
         {
-            get { return this._c; }
+            get { return this.rowCount; }
         }
         public int ColumnCount
         {
-            get { return this._d; }
+            get { return this.columnCount; }
         }
     }
 
@@ -528,16 +528,16 @@ namespace FarPoint.Win.Spread
     /// </summary>
     public class CustomNameChangedEventArgs : EventArgs
     {
-        CustomNameChangeAction _a;
+        CustomNameChangeAction actionType;
 
         public CustomNameChangedEventArgs(CustomNameChangeAction actionType)
         {
-            this._a = actionType;
+            this.actionType = actionType;
         }
 
         public CustomNameChangeAction ActionType
         {
-            get { return this._a; }
+            get { return this.actionType; }
         }
     }
 
@@ -546,16 +546,16 @@ namespace FarPoint.Win.Spread
     /// </summary>
     public class SheetViewPropertyChangeEventArgs : EventArgs
     {
-        private string _a;
+        private string propertyName;
 
         public SheetViewPropertyChangeEventArgs(string propertyName)
         {
-            this._a = propertyName;
+            this.propertyName = propertyName;
         }
 
         public string PropertyName
         {
-            get { return this._a; }
+            get { return this.propertyName; }
         }
     }
 }

@@ -197,9 +197,9 @@ namespace FarPoint.Win.Spread {
             // In flatten style mode, either with no legacy style behavior or with a workbook set
             // to flatten styles, the other five handlers stay detached and are not reattached
             // here.
-            RalraNo fps10792 = RalraNo;
-            if (fps10792 != null ?
-                (fps10792.LegacyBehaviors & LegacyBehaviors.Style) == 0 :
+            RalraNo ralraNo = RalraNo;
+            if (ralraNo != null ?
+                (ralraNo.LegacyBehaviors & LegacyBehaviors.Style) == 0 :
                 this.worksheet != null && this.worksheet.Workbook != null && ((GrapeCity.Spreadsheet.Workbook)this.worksheet.Workbook).Styles.IsFlattenStyles) {
 
                 return b;
@@ -770,12 +770,12 @@ namespace FarPoint.Win.Spread {
             if (exdata != null) {
 
                 var ct = global::CellPainter.GetCellType(ref cfresult.Format);
-                var exd11508_3 = GrapeCity.Spreadsheet.Win.StyleUtils.GetNumberFormatExtendData(ref cfresult.Format) as global::NumberFormatExtendData;
+                var numberFormatData = GrapeCity.Spreadsheet.Win.StyleUtils.GetNumberFormatExtendData(ref cfresult.Format) as global::NumberFormatExtendData;
             
                 // The table lookup is skipped when the sheet has no tables or the cell has no cell
                 // type.
                 if (ct != null && TableModel.Count > 0) {
-                    bool matched = cfresult.IsMatchedStylishRule() && exd11508_3 != null && exd11508_3.Formatter != null;
+                    bool matched = cfresult.IsMatchedStylishRule() && numberFormatData != null && numberFormatData.Formatter != null;
                     if (!matched) {
                         var tbl = this.GetTable(viewRow, viewColumn);
                         if (tbl != null) {
@@ -791,18 +791,18 @@ namespace FarPoint.Win.Spread {
                     }
                 }
 
-                if (0 <= modelRow && 0 <= modelColumn &&exd11508_3 != null) {
+                if (0 <= modelRow && 0 <= modelColumn &&numberFormatData != null) {
                     // As in ComputeStyleInfo, a cell type that supports parse formats takes
                     // precedence over the renderer and editor.
                     if (ct is IParseFormatSupport || exdata.Renderer is IParseFormatSupport || exdata.Editor is IParseFormatSupport) {
                         if (ct is IParseFormatSupport) {
-                            ((IParseFormatSupport)ct).SetParseFormat(modelRow, modelColumn, exd11508_3.FormatString, exd11508_3.FormatProvider);
+                            ((IParseFormatSupport)ct).SetParseFormat(modelRow, modelColumn, numberFormatData.FormatString, numberFormatData.FormatProvider);
                         } else {
                             if (exdata.Renderer is IParseFormatSupport) {
-                                ((IParseFormatSupport)exdata.Renderer).SetParseFormat(modelRow, modelColumn, exd11508_3.FormatString, exd11508_3.FormatProvider);
+                                ((IParseFormatSupport)exdata.Renderer).SetParseFormat(modelRow, modelColumn, numberFormatData.FormatString, numberFormatData.FormatProvider);
                             }
                             if (exdata.Editor is IParseFormatSupport) {
-                                ((IParseFormatSupport)exdata.Editor).SetParseFormat(modelRow, modelColumn, exd11508_3.FormatString, exd11508_3.FormatProvider);
+                                ((IParseFormatSupport)exdata.Editor).SetParseFormat(modelRow, modelColumn, numberFormatData.FormatString, numberFormatData.FormatProvider);
                             }
                         }
                     }

@@ -689,7 +689,7 @@ namespace FarPoint.Win.Spread
                 }
 
                 hasDrawingContainer = false;
-                _addcop = false;
+                shapePasted = false;
                 int clip_num = 1;
                 string clip_info = "";
                 // Names clash-check with suffixes _1, _2 and so on; each step also moves the shape
@@ -716,7 +716,7 @@ namespace FarPoint.Win.Spread
                 if (spreadViews.Count > 0 && ((SpreadView)spreadViews[0]).Owner != null)
                 {
                     ((SpreadView)spreadViews[0]).Owner.RaiseClipboardPasted(this, ClipboardPasteOptions.All, null, Clipboard.GetDataObject());
-                    _addcop = true;
+                    shapePasted = true;
                 }
             }
         }
@@ -967,6 +967,6 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private bool _addcop;
+        private bool shapePasted;
     }
 }

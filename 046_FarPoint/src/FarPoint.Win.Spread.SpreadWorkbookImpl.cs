@@ -769,7 +769,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                 var titleRowCount = -1;
                 var titleColumn = -1;
                 var titleColumnCount = -1;
-                SpreadExcelExporter.m_ao(sheet, true, ref titleRow, ref titleColumn, ref titleRowCount, ref titleColumnCount);
+                SpreadExcelExporter.GetPrintTitleRange(sheet, true, ref titleRow, ref titleColumn, ref titleRowCount, ref titleColumnCount);
                 GrapeCity.CalcEngine.Expression current = sheet.Worksheet.GetCustomName(PrintTitlesName.Replace("_xlnm.", string.Empty), (Worksheet)null);
                 if (!base.Export_IsExternaReferecen(sheet.Worksheet, titleRow, titleColumn, titleRow + titleRowCount - 1, titleColumn + titleColumnCount - 1, current))
                 {

@@ -188,7 +188,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
             // The four values start at -1 and are shifted only when set to 0 or more, so -1 keeps
             // meaning "no repeated rows/columns".
-            m_ao(sheetView, true, ref firstRepeatRow, ref firstRepeatColumn, ref repeatRowCount, ref repeatColumnCount);
+            GetPrintTitleRange(sheetView, true, ref firstRepeatRow, ref firstRepeatColumn, ref repeatRowCount, ref repeatColumnCount);
 
             if (firstRepeatRow > -1)
             {

@@ -163,7 +163,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             rowHeaderColumnCount = sheet.RowHeader.ColumnCount;
         }
 
-        m_ao(sheet, false, ref rowStart, ref colStart, ref rowCount, ref colCount);
+        GetPrintTitleRange(sheet, false, ref rowStart, ref colStart, ref rowCount, ref colCount);
 
         // -1 means there are no titles, so the header offsets are only added to real indexes.
         if (rowStart > -1)
@@ -192,7 +192,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     }
 
     // Gets the repeating row and column ranges of the sheet, limited to the Excel row and column limits.
-    static public void m_ao(SheetView sheet, bool useExcel2007Limits, ref int rowStart, ref int colStart, ref int rowCount, ref int colCount)
+    static public void GetPrintTitleRange(SheetView sheet, bool useExcel2007Limits, ref int rowStart, ref int colStart, ref int rowCount, ref int colCount)
     {
         int maxRows = useExcel2007Limits ? Excel2007MaxRows : Excel2003MaxRows;
         int maxColumns = useExcel2007Limits ? Excel2007ColumnCount : ColumnLimit;
@@ -643,7 +643,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     /// Accepts the protection options of an Excel worksheet without applying them.
     /// </summary>
     /// <returns>Always returns true.</returns>
-    public bool m_ar(short sheetIndex, short protectContents, short protectObjects, short protectScenarios,
+    public bool ExcelSetProtectOptions(short sheetIndex, short protectContents, short protectObjects, short protectScenarios,
                         bool allowFormatCells, bool allowSort) { return true; }
 
     /// <summary>

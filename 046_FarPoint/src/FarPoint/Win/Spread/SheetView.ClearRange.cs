@@ -169,7 +169,7 @@ namespace FarPoint.Win.Spread
                                 ClearFilteredColumns(column, columnCount, clearFilter);
                             }
                         }
-                        // The bulk range calls are only used when ColumnIndexes.p_f is 0.
+                        // The bulk range calls are only used when ColumnIndexes.Count is 0.
                         // Otherwise each view column is mapped to its model column one at a time
                         // further down.
                         if (this.ColumnIndexes.Count == 0)

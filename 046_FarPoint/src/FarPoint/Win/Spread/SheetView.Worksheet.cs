@@ -97,7 +97,7 @@ namespace FarPoint.Win.Spread
                 if (replaceInPlace)
                 {
                     SpreadWorkbookImpl w=worksheet.WorkbookImpl;
-                    // Captured before m_n, because the index has to be read while the old sheet is
+                    // Captured before DeleteSheet, because the index has to be read while the old sheet is
                     // still in its workbook so the new sheet can be moved into the same slot.
                     int idx=worksheet.WorksheetIndex;
                     worksheet.DeleteSheet(false);

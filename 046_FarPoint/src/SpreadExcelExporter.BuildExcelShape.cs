@@ -11,7 +11,7 @@ using FarPoint.Win.Spread.DrawingSpace;
 internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead, JalneFenWrite, JalneFenBiffWrite, IFormatApplier, JalneFenBiffRead3, JalneFenBiffRead2, JalneFenXml2, JalneFenWrite2, JalneFenRead3, JalneFenReadOptimized, JalneFenXMlOptimized, JalneFenLossless2, JalneFenLossless, JalneFenXml3, ISupportedProduct, IProtectionSupport2, IProtectionSupport, JalneFenBiffWrite3, JalneFenBiffWrite2, JalneFenBiffWrite4, JalneFenBiffWrite5, JalneFenBiffWrite6, JalneFenXml7, JalneFenXml6, JalneFenBiffRead4, JalneFenSheetBackgroundSupport, IOptimizedExcel, ISupportMultiThreading, JalneFenXml5, IOptimizedExcel3, IOptimizedExcel2, IOptimizedMemoryExcelExport, JalneFenRangeGroupSupport, JalneFenBiffRead8, FarPoint.Excel.EntityClassLibrary.DrawingML.IUnsupportedData, IBackwardCompatibility, IOptimizedExcel4
 {
     /// <summary>
-    /// Reads the cell anchor that DrawingContainer.m_c reports for the shape. Returns null when
+    /// Reads the cell anchor that DrawingContainer.GetExportAnchor reports for the shape. Returns null when
     /// sheet or shape is null, or when no anchor comes back. The integer fields take the anchor
     /// cells as they stand: Left = StartRow, Top = StartColumn, Order = EndRow, Index = EndColumn.
     /// Width, Height, X and Y hold pixel offsets divided by the size of their row or column, so an
@@ -238,7 +238,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
             }
 
             // The bounds are computed from the rectangle when the shape is rotated, when
-            // GetShapeAnchor found nothing, or when m_al is false. p2 still passes on any anchor
+            // GetShapeAnchor found nothing, or when IsSizingIgnoredCamera is false. p2 still passes on any anchor
             // that was obtained.
             if (p == null || !bReallyMerges)
             {

@@ -627,7 +627,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         if (spreadControl != null)
         {
             spreadControl.Sheets[MapSheetIndex(sheetIndex)].Protect = value;
-            // m_e runs only when protection is being turned on.
+            // CacheProtected runs only when protection is being turned on.
             if (value)
                 spreadControl.Sheets[MapSheetIndex(sheetIndex)].Worksheet.CacheProtected();
         }

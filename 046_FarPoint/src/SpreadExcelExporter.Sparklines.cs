@@ -144,7 +144,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 excelShape.TopOffSet = topOffset;
                 excelShape.LeftOffSet = leftOffset;
 
-                // The end position comes from the anchor only when m_al holds for this shape.
+                // The end position comes from the anchor only when IsSizingIgnoredCamera holds for this shape.
                 // Otherwise it is fitted from the start cell plus the widened size.
                 if (cell != null && sheet.DrawingContainer.IsSizingIgnoredCamera(cameraShape))
                 {

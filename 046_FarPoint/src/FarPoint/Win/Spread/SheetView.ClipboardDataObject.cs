@@ -374,7 +374,7 @@ namespace FarPoint.Win.Spread
                     var previousReferenceStyle = this.ReferenceStyle;
                     if (isCut)
                     {
-                        this.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.A1; //Bug 437884
+                        this.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.A1;
                     }
                     else
                     {

@@ -302,7 +302,6 @@ namespace FarPoint.Win.Spread
 
             List<SpreadChart> notSheetCharts = null;
             List<SpreadChart> notSheetChartsOriginalObject = null;
-            // TFS: 105044 GCUpgrade_14.0J3
             var inResotreOperation = fpView.UndoManager.IsUndoAction;
 
             if (clipboardInfo.Charts != null)
@@ -313,7 +312,7 @@ namespace FarPoint.Win.Spread
                     
                     if (!notUndoManagerOperation && !inResotreOperation)
                     {
-                        // TFS #80456 [J] Same shape be paste to every Viewport.
+                        // Same shape be paste to every Viewport.
                         Rectangle temp = cellRect;
 
                         //
@@ -348,7 +347,7 @@ namespace FarPoint.Win.Spread
                         shape.SetBounds(new RectangleF(t, shape.Rectangle.Size));
                     }
 
-                    // SC-1766  New name will be assigned when add to sheet
+                    // New name will be assigned when add to sheet
                     // because name conflict when paste clipboard shape to same sheet 
                     if (GetShape(shape.Name) != null)
                     {
@@ -403,7 +402,6 @@ namespace FarPoint.Win.Spread
                         SpreadChart chart = clipboardInfo.Charts[i];
                         SpreadChart realAddedChart = chart;
 
-                        // TFS #98055
                         // index in clipboard may change if contains shape not in sheet when readded clipboard to sheet
                         if (inResotreOperation)
                         {

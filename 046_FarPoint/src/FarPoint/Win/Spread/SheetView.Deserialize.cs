@@ -401,7 +401,7 @@ namespace FarPoint.Win.Spread
                             var value = Serializer.CreateObjectInstanceAndDeserialize(reader, typeof(FarPoint.Win.Spread.Model.ISheetSelectionModel));
                             if (value != null)
                             {
-                                //Bug 90254 The SelectionModel,SelectionPolicy and SelectionUnit may be changed  
+                                // The SelectionModel,SelectionPolicy and SelectionUnit may be changed  
                                 FarPoint.Win.Spread.Model.SelectionUnit selectionunit = SelectionUnit;
                                 FarPoint.Win.Spread.Model.SelectionPolicy selectionpolicy = SelectionPolicy;
                                 this.SelectionModel = (FarPoint.Win.Spread.Model.ISheetSelectionModel)value;

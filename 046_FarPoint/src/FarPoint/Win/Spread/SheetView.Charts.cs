@@ -180,20 +180,20 @@ namespace FarPoint.Win.Spread
                 {
                     if (rowCount > curRowCount)
                     {
-                        InsertRows2(curRowCount, rowCount - curRowCount);
+                        InsertCornerRows(curRowCount, rowCount - curRowCount);
                     }
                     else if (rowCount < curRowCount)
                     {
-                        RemoveRowsInternal(rowCount, curRowCount - rowCount);
+                        RemoveCornerRows(rowCount, curRowCount - rowCount);
                     }
 
                     if (colCount > curColCount)
                     {
-                        InsertColumns2(curColCount, colCount - curColCount);
+                        InsertCornerColumns(curColCount, colCount - curColCount);
                     }
                     else if (colCount < curColCount)
                     {
-                        RemoveColumnsInternal(colCount, curColCount - colCount);
+                        RemoveCornerColumns(colCount, curColCount - colCount);
                     }
                 }
                 FirePropertyChanged("SheetCornerDataModel");
@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread
         /// Grows the corner style and span models at the given position, then, outside
         /// deserialization, grows the column header data model too.
         /// </summary>
-        private void InsertRows2(int position, int count)
+        private void InsertCornerRows(int position, int count)
         {
             if (styleModel2 is Model.IRangeSupport)
             {
@@ -374,7 +374,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void InsertColumns2(int position, int count)
+        private void InsertCornerColumns(int position, int count)
         {
             if (styleModel2 is Model.IRangeSupport)
             {
@@ -397,7 +397,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void RemoveColumnsInternal(int position, int count)
+        private void RemoveCornerColumns(int position, int count)
         {
             // Header data is removed before the style and span models shrink, the reverse of the
             // insert order.
@@ -420,7 +420,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void RemoveRowsInternal(int position, int count)
+        private void RemoveCornerRows(int position, int count)
         {
             if (!deserializing)
             {

@@ -810,7 +810,7 @@ namespace FarPoint.Win.Spread
                     else if (sender == this.rowHeaderDataModel)
                         OnAddRowHeaderColumns(e.Column, e.ColumnCount);
                     else if (sender == this.SheetCornerDataModel2)
-                        InsertColumns2(e.Column, e.ColumnCount);
+                        InsertCornerColumns(e.Column, e.ColumnCount);
 
                     if (!saveUpdatingAxisInfo)
                         this.isUpdatingAxes = false;
@@ -843,7 +843,7 @@ namespace FarPoint.Win.Spread
                     else if (sender == this.columnHeaderDataModel)
                         OnAddColumnHeaderRows(e.Row, e.RowCount);
                     else if (sender == this.SheetCornerDataModel2)
-                        InsertRows2(e.Row, e.RowCount);
+                        InsertCornerRows(e.Row, e.RowCount);
                     else if (sender == this.ColumnFooterDataModel2)
                         OnAddColumnFooterRows(e.Row, e.RowCount);
                     if (!saveUpdatingAxisInfo)
@@ -880,7 +880,7 @@ namespace FarPoint.Win.Spread
                     else if (sender == this.rowHeaderDataModel)
                         OnRemoveRowHeaderColumns(e.Column, e.ColumnCount);
                     else if (sender == this.SheetCornerDataModel2)
-                        RemoveColumnsInternal(e.Column, e.ColumnCount);
+                        RemoveCornerColumns(e.Column, e.ColumnCount);
                     if (!saveUpdatingAxisInfo)
                         this.isUpdatingAxes = false;
                     break;
@@ -914,7 +914,7 @@ namespace FarPoint.Win.Spread
                     else if (sender == this.columnHeaderDataModel)
                         OnRemoveColumnHeaderRows(e.Row, e.RowCount);
                     else if (sender == this.SheetCornerDataModel2)
-                        RemoveRowsInternal(e.Row, e.RowCount);
+                        RemoveCornerRows(e.Row, e.RowCount);
                     else if (sender == this.ColumnFooterDataModel2)
                         OnRemoveColumnFooterRows(e.Row, e.RowCount);
                     if (!saveUpdatingAxisInfo)

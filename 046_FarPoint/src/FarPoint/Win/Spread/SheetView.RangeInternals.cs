@@ -779,7 +779,7 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
-		internal void RemoveColumnsInternal2(int column, int count)
+		internal void RemoveColumnsInternal(int column, int count)
 		{
 			if (deserializing)
 			{
@@ -815,7 +815,7 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
-		internal void RemoveRowsInternal2(int row, int count)
+		internal void RemoveRowsInternal(int row, int count)
 		{
 			if (deserializing)
 			{

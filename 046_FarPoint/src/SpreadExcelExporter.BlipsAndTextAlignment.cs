@@ -23,7 +23,7 @@ internal partial class SpreadExcelExporter
             return null;
         }
         MemoryStream stream;
-        ImageFormat format = GetImageFormat2(image);
+        ImageFormat format = GetBlipImageFormat(image);
         try
         {
             stream = new MemoryStream();

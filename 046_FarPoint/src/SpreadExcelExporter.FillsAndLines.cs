@@ -664,7 +664,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     /// Bitmap, GIF, JPEG and TIFF keep their format; any other raw format, including metafiles and
     /// icons, is reported as PNG.
     /// </summary>
-    private static System.Drawing.Imaging.ImageFormat GetImageFormat2(Image image)
+    private static System.Drawing.Imaging.ImageFormat GetBlipImageFormat(Image image)
     {
         if (image == null)
         {

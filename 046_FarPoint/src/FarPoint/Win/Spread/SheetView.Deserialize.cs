@@ -13,12 +13,12 @@ namespace FarPoint.Win.Spread
     {
         bool ISerializePresentation2.Serialize2(System.Xml.XmlTextWriter writer, Hashtable properties, object target)
         {
-            return this.SerializeModels2(writer, true, properties, target);
+            return this.SerializePresentationModels(writer, true, properties, target);
         }
 
         bool ISerializePresentation.Serialize(XmlTextWriter writer)
         {
-            return this.SerializeModels2(writer, false, null, null);
+            return this.SerializePresentationModels(writer, false, null, null);
         }
 
         bool ISerializeDrawing.Deserialize(XmlNodeReader reader)

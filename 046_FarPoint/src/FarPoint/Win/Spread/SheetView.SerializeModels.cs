@@ -37,7 +37,7 @@ namespace FarPoint.Win.Spread
         /// are detached only while each element is written and are put back afterwards. An
         /// exception partway through leaves them detached.
         /// </summary>
-        private bool SerializeModels2(XmlTextWriter writer, bool callback, System.Collections.Hashtable table, object callback2)
+        private bool SerializePresentationModels(XmlTextWriter writer, bool callback, System.Collections.Hashtable table, object callback2)
         {
             SparseArray2 o;
             

@@ -1077,8 +1077,7 @@ namespace FarPoint.Win.Spread
       var range = new CellRange(row, column, rowCount, columnCount);
       // false here means formulas are kept in the clip text. GetClipValue passes true to get
       // values only.
-      var str = BuildClipText(range, false);
-      return str;
+      return BuildClipText(range, false);
     }
 
     /// <summary>
@@ -1124,8 +1123,7 @@ namespace FarPoint.Win.Spread
       var range = new CellRange(row, column, rowCount, columnCount);
       // true means only values are written, with no formulas, which is the difference from
       // GetClip.
-      var str = BuildClipText(range, true);
-      return str;
+      return BuildClipText(range, true);
     }
 
     /// <summary>

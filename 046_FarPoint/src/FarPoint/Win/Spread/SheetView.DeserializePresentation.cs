@@ -74,7 +74,7 @@ namespace FarPoint.Win.Spread
 				RalraNoXmlNodeReader spreadReader = reader as RalraNoXmlNodeReader;
 				// Injectors and nested deserializers that read through this reader can find the
 				// worksheet under the "worksheet" key.
-				spreadReader.SetContextData((string)"worksheet", worksheet);
+				spreadReader.SetContextData("worksheet", worksheet);
 			}
 
 			object obj;

@@ -87,8 +87,8 @@ namespace FarPoint.Win.Spread.Model
 
         public class CellEventArgs : EventArgs
         {
-            private int _a;
-            private int _b;
+            private int columnIndex;
+            private int rowIndex;
 
             /// <summary>
             /// -1 is allowed for either index, and anything below -1 throws.
@@ -103,24 +103,24 @@ namespace FarPoint.Win.Spread.Model
                 {
                     throw new ArgumentOutOfRangeException("rowIndex");
                 }
-                this._a = columnIndex;
-                this._b = rowIndex;
+                this.columnIndex = columnIndex;
+                this.rowIndex = rowIndex;
             }
 
             public int ColumnIndex
             {
-                get { return this._a; }
+                get { return this.columnIndex; }
             }
 
             public int RowIndex
             {
-                get { return this._b; }
+                get { return this.rowIndex; }
             }
         }
 
         public class RowEventArgs : EventArgs
         {
-            private int _a;
+            private int rowIndex;
 
             /// <summary>
             /// -1 is allowed, and anything below -1 throws.
@@ -131,12 +131,12 @@ namespace FarPoint.Win.Spread.Model
                 {
                     throw new ArgumentOutOfRangeException("rowIndex");
                 }
-                this._a = rowIndex;
+                this.rowIndex = rowIndex;
             }
 
             public int RowIndex
             {
-                get { return this._a; }
+                get { return this.rowIndex; }
             }
         }
 

@@ -515,48 +515,48 @@ namespace FarPoint.Win.Spread
             autoScrollHandler?.Invoke(this, e);
         }
 
-        internal void RaiseAutoScrollWhenKeyboardShowingChanged(EventArgs a)
+        internal void RaiseAutoScrollWhenKeyboardShowingChanged(EventArgs e)
         {
-            OnAutoScrollWhenKeyboardShowingChanged(a);
+            OnAutoScrollWhenKeyboardShowingChanged(e);
         }
 
-        internal void RaiseInputScopeChangedAndRefresh(EventArgs a)
+        internal void RaiseInputScopeChangedAndRefresh(EventArgs e)
         {
             // Subscribers are notified before the IME mode is reapplied to the active workbook, so
             // handlers run while the old mode is still in effect. spreadView must be non-null
             // here.
-            OnInputScopeChanged(a);
+            OnInputScopeChanged(e);
             spreadView.GetActiveWorkbook().ApplyImeMode();
         }
 
-        internal void RaiseShowGrippersInEditingStatusChanged(EventArgs a)
+        internal void RaiseShowGrippersInEditingStatusChanged(EventArgs e)
         {
-            OnShowGrippersInEditingStatusChanged(a);
+            OnShowGrippersInEditingStatusChanged(e);
         }
 
-        internal void RaiseUseOptimizedSelectionForTouchChanged(EventArgs a)
+        internal void RaiseUseOptimizedSelectionForTouchChanged(EventArgs e)
         {
-            OnUseOptimizedSelectionForTouchChanged(a);
+            OnUseOptimizedSelectionForTouchChanged(e);
         }
 
-        internal void RaiseTouchSelectionGripperThicknessChanged(EventArgs a)
+        internal void RaiseTouchSelectionGripperThicknessChanged(EventArgs e)
         {
-            OnTouchSelectionGripperThicknessChanged(a);
+            OnTouchSelectionGripperThicknessChanged(e);
         }
 
-        internal void RaiseTouchSelectionGripperLineColorChanged(EventArgs a)
+        internal void RaiseTouchSelectionGripperLineColorChanged(EventArgs e)
         {
-            OnTouchSelectionGripperLineColorChanged(a);
+            OnTouchSelectionGripperLineColorChanged(e);
         }
 
-        internal void RaiseTouchSelectionGripperBackColorChanged(EventArgs a)
+        internal void RaiseTouchSelectionGripperBackColorChanged(EventArgs e)
         {
-            OnTouchSelectionGripperBackColorChanged(a);
+            OnTouchSelectionGripperBackColorChanged(e);
         }
 
-        internal void RaiseTapToAddSelectionChanged(EventArgs a)
+        internal void RaiseTapToAddSelectionChanged(EventArgs e)
         {
-            OnTapToAddSelectionChanged(a);
+            OnTapToAddSelectionChanged(e);
         }
 
         /// <summary>
@@ -656,9 +656,9 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal void RaisePanningModeChanged(EventArgs a)
+        internal void RaisePanningModeChanged(EventArgs e)
         {
-            OnPanningModeChanged(a);
+            OnPanningModeChanged(e);
         }
 
         /// <summary>
@@ -753,9 +753,9 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal void RaiseResizeZeroIndicatorChanged(EventArgs a)
+        internal void RaiseResizeZeroIndicatorChanged(EventArgs e)
         {
-            OnResizeZeroIndicatorChanged(a);
+            OnResizeZeroIndicatorChanged(e);
         }
 
         /// <summary>
@@ -823,9 +823,9 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal void RaiseBoundaryFeedbackModeChanged(EventArgs a)
+        internal void RaiseBoundaryFeedbackModeChanged(EventArgs e)
         {
-            OnBoundaryFeedbackModeChanged(a);
+            OnBoundaryFeedbackModeChanged(e);
         }
 
         /// <summary>
@@ -893,9 +893,9 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal void RaiseAllowUserToTouchZoomChanged(EventArgs a)
+        internal void RaiseAllowUserToTouchZoomChanged(EventArgs e)
         {
-            OnAllowUserToTouchZoomChanged(a);
+            OnAllowUserToTouchZoomChanged(e);
         }
 
         /// <summary>
@@ -1039,9 +1039,9 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal void RaiseTouchZoomSnapDistanceChanged(EventArgs a)
+        internal void RaiseTouchZoomSnapDistanceChanged(EventArgs e)
         {
-            OnTouchZoomSnapDistanceChanged(a);
+            OnTouchZoomSnapDistanceChanged(e);
         }
 
         /// <summary>
@@ -1191,9 +1191,9 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal void RaiseHeaderIndicatorPositionAdjustingChanged(EventArgs a)
+        internal void RaiseHeaderIndicatorPositionAdjustingChanged(EventArgs e)
         {
-            OnHeaderIndicatorPositionAdjustingChanged(a);
+            OnHeaderIndicatorPositionAdjustingChanged(e);
         }
 
         /// <summary>

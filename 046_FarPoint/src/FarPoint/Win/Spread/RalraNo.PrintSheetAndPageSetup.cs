@@ -119,7 +119,7 @@ namespace FarPoint.Win.Spread
         /// Detaches everything that was attached when the preview opened, so a reused dialog or
         /// document does not fire the handlers twice.
         /// </summary>
-        private void OnPrintPreviewClosing2(object a, CancelEventArgs b)
+        private void OnPrintPreviewClosing2(object sender, CancelEventArgs e)
         {
             if (printPreviewDialog != null)
             {
@@ -147,14 +147,14 @@ namespace FarPoint.Win.Spread
         /// Re-runs printing into the open preview after the user changes page setup. The abort
         /// message is suppressed for the whole re-run.
         /// </summary>
-        private void OnPreviewPageSetupRequested(object a, EventArgs b)
+        private void OnPreviewPageSetupRequested(object sender, EventArgs e)
         {
             skipAbortMessage = true;
             int[] array = null;
-            if (b is SpreadPrintPreviewDialog.PrintRefreshEventArgs)
+            if (e is SpreadPrintPreviewDialog.PrintRefreshEventArgs)
             {
-                refreshAllSheets = ((SpreadPrintPreviewDialog.PrintRefreshEventArgs)b).RefreshAll;
-                array = ((SpreadPrintPreviewDialog.PrintRefreshEventArgs)b).SheetIndexes;
+                refreshAllSheets = ((SpreadPrintPreviewDialog.PrintRefreshEventArgs)e).RefreshAll;
+                array = ((SpreadPrintPreviewDialog.PrintRefreshEventArgs)e).SheetIndexes;
             }
             PrintInfo info = Sheets[cachedActiveRow].PrintInfo;
             // Clearing the saved print settings forces the next run to capture them again. The
@@ -554,66 +554,66 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void OnPrintHeaderFooterArea2(object a, PrintHeaderFooterAreaEventArgs b)
+        private void OnPrintHeaderFooterArea2(object sender, PrintHeaderFooterAreaEventArgs e)
         {
-            if (a is RalraNo)
+            if (sender is RalraNo)
             {
-                SpreadView view = ((RalraNo)a).spreadView;
-                bool cancel = this.RaisePrintHeaderFooterArea(view, b.Graphics, b.IsHeader, b.Rectangle, b.PageNumber, b.Cells);
-                b.Cancel = cancel;
+                SpreadView view = ((RalraNo)sender).spreadView;
+                bool cancel = this.RaisePrintHeaderFooterArea(view, e.Graphics, e.IsHeader, e.Rectangle, e.PageNumber, e.Cells);
+                e.Cancel = cancel;
             }
         }
 
-        private void OnPrintPreviewShowing2(object a, PrintPreviewShowingEventArgs b)
+        private void OnPrintPreviewShowing2(object sender, PrintPreviewShowingEventArgs e)
         {
-            if (a is RalraNo)
+            if (sender is RalraNo)
             {
-                SpreadView view = ((RalraNo)a).spreadView;
-                this.RaisePrintPreviewShowing(view, b.PreviewDialog, b.PreviewControl);
+                SpreadView view = ((RalraNo)sender).spreadView;
+                this.RaisePrintPreviewShowing(view, e.PreviewDialog, e.PreviewControl);
             }
         }
 
-        private void OnPrintMessageBox2(object a, PrintMessageBoxEventArgs b)
+        private void OnPrintMessageBox2(object sender, PrintMessageBoxEventArgs e)
         {
-            if (a is RalraNo)
+            if (sender is RalraNo)
             {
-                SpreadView view = ((RalraNo)a).spreadView;
+                SpreadView view = ((RalraNo)sender).spreadView;
                 // While a preview refresh is running, the abort message box event is not
                 // forwarded, so Cancel stays at its default.
                 if (!this.skipAbortMessage)
                 {
-                    bool cancel = this.RaisePrintMessageBox(view, b.AbortMessage, b.Id, b.BeginPrinting, b.IsPreview);
-                    b.Cancel = cancel;
+                    bool cancel = this.RaisePrintMessageBox(view, e.AbortMessage, e.Id, e.BeginPrinting, e.IsPreview);
+                    e.Cancel = cancel;
                 }
             }
         }
 
-        private void OnPrintBackground2(object a, PrintBackgroundEventArgs b)
+        private void OnPrintBackground2(object sender, PrintBackgroundEventArgs e)
         {
-            if (a is RalraNo)
+            if (sender is RalraNo)
             {
-                SpreadView view = ((RalraNo)a).spreadView;
-                this.RaisePrintBackground(view, b.Graphics, b.SheetRectangle, b.PageNumber);
+                SpreadView view = ((RalraNo)sender).spreadView;
+                this.RaisePrintBackground(view, e.Graphics, e.SheetRectangle, e.PageNumber);
             }
         }
 
-        private void OnPrintCancelled2(object a, PrintCancelledEventArgs b)
+        private void OnPrintCancelled2(object sender, PrintCancelledEventArgs e)
         {
-            if (a is RalraNo)
+            if (sender is RalraNo)
             {
-                SpreadView view = ((RalraNo)a).spreadView;
+                SpreadView view = ((RalraNo)sender).spreadView;
                 this.RaisePrintCancelled(view);
             }
         }
 
-        private void OnPrintAbort2(object a, PrintAbortEventArgs b)
+        private void OnPrintAbort2(object sender, PrintAbortEventArgs e)
         {
-            if (a is RalraNo)
+            if (sender is RalraNo)
             {
-                SpreadView view = ((RalraNo)a).spreadView;
+                SpreadView view = ((RalraNo)sender).spreadView;
                 bool flag = false;
                 this.RaisePrintAbort(view, ref flag);
-                b.Abort = flag;
+                e.Abort = flag;
             }
         }
         /// <summary>

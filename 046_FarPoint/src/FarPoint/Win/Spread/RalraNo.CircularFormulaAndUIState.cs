@@ -102,9 +102,9 @@ public partial class RalraNo : Control
 
 	internal bool HasCircularFormulaHandlers => circularFormulaHandler != null;
 
-	internal void RaiseCircularFormula(CircularFormulaEventArgs a)
+	internal void RaiseCircularFormula(CircularFormulaEventArgs e)
 	{
-		OnCircularFormulaRalraNo(a);
+		OnCircularFormulaRalraNo(e);
 	}
 
 	private event CircularCellChangedEventHandler CircularCellChangedRelay
@@ -204,11 +204,11 @@ public partial class RalraNo : Control
 		}
 	}
 
-	internal string[] GetRecentItems(RecentItemType a)
+	internal string[] GetRecentItems(RecentItemType itemType)
 	{
 		if (recentItemsHandler != null)
 		{
-			RecentItemsEventArgs<string> recentItemsEventArgs = new RecentItemsEventArgs<string>(a);
+			RecentItemsEventArgs<string> recentItemsEventArgs = new RecentItemsEventArgs<string>(itemType);
 			recentItemsHandler(this, recentItemsEventArgs);
 			string[] recentItems = recentItemsEventArgs.RecentItems;
 			// An empty array is turned into null, so callers only need to test for null to know
@@ -241,17 +241,17 @@ public partial class RalraNo : Control
 		}
 	}
 
-	internal Action ApplyResolveAction(Action a, ActionType b)
+	internal Action ApplyResolveAction(Action action, ActionType actionType)
 	{
 		if (resolveActionHandler != null)
 		{
-			ResolveActionEventArgs resolveActionEventArgs = new ResolveActionEventArgs(a, b);
+			ResolveActionEventArgs resolveActionEventArgs = new ResolveActionEventArgs(action, actionType);
 			resolveActionHandler(this, resolveActionEventArgs);
 			// Whatever the handler leaves in Action is returned as is, including null or a
 			// replacement. Without a handler, the incoming action passes through unchanged.
 			return resolveActionEventArgs.Action;
 		}
-		return a;
+		return action;
 	}
 
 	/// <summary>
@@ -279,22 +279,22 @@ public partial class RalraNo : Control
 		return resolveCustomControlHandler != null;
 	}
 
-	internal Control CreateCustomControl(CustomControlType a, ICommand b, Func<object, Control> c, object d = null)
+	internal Control CreateCustomControl(CustomControlType type, ICommand command, Func<object, Control> creator, object tag = null)
 	{
 		if (resolveCustomControlHandler != null)
 		{
-			var resolveCustomControlEventArgs = new ResolveCustomControlEventArgs(a, this, b, c, d);
+			var resolveCustomControlEventArgs = new ResolveCustomControlEventArgs(type, this, command, creator, tag);
 			resolveCustomControlHandler(this, resolveCustomControlEventArgs);
 			// With a handler attached, the factory is not called here; it is only handed to the
 			// handler. Whatever Control the handler leaves is returned, even null.
 			return resolveCustomControlEventArgs.Control;
 		}
 		// With no handler and no factory, no control is created.
-		if (c == null)
+		if (creator == null)
 		{
 			return null;
 		}
-		return c(d);
+		return creator(tag);
 	}
 
 	/// <exclude />
@@ -328,17 +328,17 @@ public partial class RalraNo : Control
 		}
 	}
 
-	internal Delegate ResolveDelegate(string a, Delegate b)
+	internal Delegate ResolveDelegate(string name, Delegate func)
 	{
 		if (macroResolveHandler != null)
 		{
-			DelegateResolveEventArgs delegateResolveEventArgs = new DelegateResolveEventArgs(a, b);
+			DelegateResolveEventArgs delegateResolveEventArgs = new DelegateResolveEventArgs(name, func);
 			macroResolveHandler(this, delegateResolveEventArgs);
 			// The handler's result replaces the default delegate. Without a handler, the default
-			// delegate b is returned.
+			// delegate func is returned.
 			return delegateResolveEventArgs.Delegate;
 		}
-		return b;
+		return func;
 	}
 
 	internal Step2 EditState
@@ -375,14 +375,14 @@ public partial class RalraNo : Control
 	/// A new edit state can start only from Stage0. Any other current state refuses the request and
 	/// returns false.
 	/// </summary>
-	internal bool TryBeginEdit(Step2 a)
+	internal bool TryBeginEdit(Step2 state)
 	{
 		if (EditState == Step2.Stage0)
 		{
-			EditState = a;
+			EditState = state;
 			// EditState is assigned before UpdateEditState runs, so the Stage0 check there sees
 			// the new state.
-			UpdateEditState(a);
+			UpdateEditState(state);
 			return true;
 		}
 		return false;
@@ -391,12 +391,12 @@ public partial class RalraNo : Control
 	/// <summary>
 	/// Only the state that is currently active can end it, and ending it always returns to Stage0.
 	/// </summary>
-	internal bool TryEndEdit(Step2 a)
+	internal bool TryEndEdit(Step2 state)
 	{
-		if (EditState == a)
+		if (EditState == state)
 		{
 			EditState = Step2.Stage0;
-			UpdateEditState(a);
+			UpdateEditState(state);
 			return true;
 		}
 		return false;
@@ -406,14 +406,14 @@ public partial class RalraNo : Control
 	/// Stage1 repaints only the active cell, Stage3 and Stage4 save the hit cell only once the
 	/// state is back at Stage0, and every other stage does nothing.
 	/// </summary>
-	private void UpdateEditState(Step2 a)
+	private void UpdateEditState(Step2 state)
 	{
-		SpreadView d = ActiveView;
+		SpreadView view = ActiveView;
 		SheetView activeSheet = ActiveSheet;
-		switch (a)
+		switch (state)
 		{
 		case Step2.Stage1:
-			d.InvalidateCells(activeSheet.ActiveRowIndex, activeSheet.ActiveColumnIndex, 1, 1);
+			view.InvalidateCells(activeSheet.ActiveRowIndex, activeSheet.ActiveColumnIndex, 1, 1);
 			return;
 		default:
 			return;
@@ -423,7 +423,7 @@ public partial class RalraNo : Control
 		}
 		if (EditState == Step2.Stage0)
 		{
-			d.SaveHitCell();
+			view.SaveHitCell();
 		}
 	}
 
@@ -453,12 +453,12 @@ public partial class RalraNo : Control
 		}
 	}
 
-	internal void RefreshState(StateType a)
+	internal void RefreshState(StateType stateType)
 	{
 		if (HasUIManager())
 		{
 			SpreadWinUIManager spreadWinUIManager = (SpreadWinUIManager)Workbook.WorkbookSet.UIManager;
-			spreadWinUIManager?.RaiseStateChanged(StateEventArgs.GetFullUpdateEventArgs(a));
+			spreadWinUIManager?.RaiseStateChanged(StateEventArgs.GetFullUpdateEventArgs(stateType));
 		}
 	}
 
@@ -466,10 +466,10 @@ public partial class RalraNo : Control
 	/// Unlike the Notify methods, this does not check HasUIManager first. It relies only on the
 	/// null check on the manager.
 	/// </summary>
-	internal void NotifyUIState(StateEventArgs a)
+	internal void NotifyUIState(StateEventArgs e)
 	{
 		SpreadWinUIManager spreadWinUIManager = (SpreadWinUIManager)Workbook.WorkbookSet.UIManager;
-		spreadWinUIManager?.RaiseStateChanged(a);
+		spreadWinUIManager?.RaiseStateChanged(e);
 	}
 
 	internal bool HasUIManager()
@@ -594,34 +594,34 @@ public partial class RalraNo : Control
 		toolTips[toolTip] = text.Length == 0 ? null : text;
 	}
 
-	private void RemoveToolTip(SpreadToolTip a)
+	private void RemoveToolTip(SpreadToolTip toolTip)
 	{
-		toolTips?.Remove(a);
+		toolTips?.Remove(toolTip);
 	}
 
 	/// <summary>
 	/// Returns false with a null value when no tooltip was ever set. Callers must tell this apart
 	/// from a true result that carries a null value.
 	/// </summary>
-	internal bool TryGetToolTip(SpreadToolTip a, out object b)
+	internal bool TryGetToolTip(SpreadToolTip toolTip, out object value)
 	{
 		if (toolTips != null)
 		{
-			return toolTips.TryGetValue(a, out b);
+			return toolTips.TryGetValue(toolTip, out value);
 		}
-		b = null;
+		value = null;
 		return false;
 	}
 
-	internal object FilterAction(object a)
+	internal object FilterAction(object action)
 	{
 		// Returning null drops the start-formula-editing action when user formulas are not
 		// allowed. Every other action passes through.
-		if (!AllowUserFormulasInternal && a == SpreadActions.StartEditingFormula)
+		if (!AllowUserFormulasInternal && action == SpreadActions.StartEditingFormula)
 		{
 			return null;
 		}
-		return a;
+		return action;
 	}
 
 	private void RefreshStatusBar()

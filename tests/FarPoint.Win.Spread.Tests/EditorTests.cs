@@ -6,7 +6,7 @@ using FarPoint.Win.Spread.CellType;
 using Xunit;
 
 /// <summary>
-/// Issue 37: the editors the edit cell types set up, and a cell type read back from XML. Needs a display: run under xvfb-run -a.
+/// The editors the edit cell types set up, and a cell type read back from XML. Needs a display: run under xvfb-run -a.
 /// </summary>
 public class EditorTests
 {

@@ -7,7 +7,7 @@ using FarPoint.Win.Ink;
 using Xunit;
 
 /// <summary>
-/// Issue 37: the edit controls' string tables, button parts and saved buttons. Needs a display: run under xvfb-run -a.
+/// The edit controls' string tables, button parts and saved buttons. Needs a display: run under xvfb-run -a.
 /// </summary>
 public class EditControlTests
 {

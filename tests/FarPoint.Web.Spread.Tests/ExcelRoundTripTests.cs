@@ -6,8 +6,8 @@ using Xunit;
 
 namespace FarPoint.Web.Spread.Tests
 {
-    /// <summary>Cases for the reviewed mends of the web grid's files (issue 48).</summary>
-    public class ReviewMendsATests
+    /// <summary>The web grid's Excel open and save, merged spans and conditional formats.</summary>
+    public class ExcelRoundTripTests
     {
         private static RalraNo GridOf(out SheetView sheet)
         {

@@ -7,7 +7,7 @@ using Xunit;
 namespace FarPoint.Web.Spread.Tests
 {
     /// <summary>The web grid's paging, search, row formulas, saved sheet settings and currency text.</summary>
-    public class ReviewMendsCTests
+    public class PagingSearchAndSettingsTests
     {
         private class PagedSpread : RalraNo
         {

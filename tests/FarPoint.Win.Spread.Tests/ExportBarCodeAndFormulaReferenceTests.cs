@@ -6,7 +6,7 @@ using FarPoint.Win.Spread;
 using FarPoint.Win.Spread.Model;
 using Xunit;
 
-public class ReviewMendsBTests
+public class ExportBarCodeAndFormulaReferenceTests
 {
     [Fact]
     public void ATextExportFromALaterColumnKeepsToTheAskedColumns()

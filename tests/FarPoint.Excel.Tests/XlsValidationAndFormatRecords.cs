@@ -10,7 +10,7 @@ namespace FarPoint.Excel.Tests
     /// Records of a .xls file that the binary writer writes and the binary reader reads back: a
     /// list of no items in a data validation and the reading order of a cell format.
     /// </summary>
-    public class ReviewMendsATests
+    public class XlsValidationAndFormatRecords
     {
         /// <summary>A host that gives one list for its cells and keeps the lists it reads, by cell.</summary>
         private class ListHost : WorkbookHost, JalneFenBiffWrite2, JalneFenBiffRead

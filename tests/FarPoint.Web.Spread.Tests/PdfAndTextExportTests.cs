@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FarPoint.Web.Spread.Tests
 {
-    public class ReviewMendsBTests
+    public class PdfAndTextExportTests
     {
         [Fact]
         public void APdfWhoseHeaderEndsWithASlashIsSaved()

@@ -45,8 +45,8 @@ namespace FarPoint.Web.Spread
                     if ((childNode != null) && (childNode.Attributes["key"].Value != "newRow"))
                         key1 = int.Parse(childNode.Attributes["key"].Value);
 
-                    if (topSpread.bc != null)
-                        topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", key1));
+                    if (topSpread.errorCommand != null)
+                        topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", key1));
                     return;
                 }
                 dirtyRows = new ArrayList();
@@ -114,8 +114,8 @@ namespace FarPoint.Web.Spread
                             SuspendGrouping(gs, false);
                             ActiveSheetView.DataModel.Changed -= ModelChangedOnUpdate;
                             IgnoreDataSourceViewChanged(ActiveSheetView.DataModel, false);
-                            if (topSpread.bc != null)
-                                topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", key));
+                            if (topSpread.errorCommand != null)
+                                topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", key));
                             dirtyRows = null;
                             return;
                         }
@@ -123,9 +123,9 @@ namespace FarPoint.Web.Spread
                         if (changed)
                         {
                             SpreadCommandEventArgs ce = new SpreadCommandEventArgs(ActiveSheetView, "Update", key, rows);
-                            if (topSpread.at != null)
+                            if (topSpread.updateCommand != null)
                             {
-                                topSpread.at(topSpread, ce);
+                                topSpread.updateCommand(topSpread, ce);
                             }
 
                             if (ce.Handled == false)
@@ -158,8 +158,8 @@ namespace FarPoint.Web.Spread
                                             message = cachedException.Message;
                                             cachedException = null;
                                         }
-                                        if (topSpread.bc != null)
-                                            topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "UpdateFailed", message));
+                                        if (topSpread.errorCommand != null)
+                                            topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "UpdateFailed", message));
                                         if (errorMessage == null)
                                             errorMessage = new Model.SparseMatrix(ActiveSheetView.RowCount + 1, ActiveSheetView.ColumnCount);
                                         errorMessage[key + 1, 0] = message;
@@ -211,9 +211,9 @@ namespace FarPoint.Web.Spread
                             // The insert event carries EditRow, not the posted key, because the
                             // posted key for a new row is "newRow".
                             SpreadCommandEventArgs ce = new SpreadCommandEventArgs(ActiveSheetView, "Insert", ActiveSheetView.EditRow, rows);
-                            if (topSpread.ao != null)
+                            if (topSpread.insertCommand != null)
                             {
-                                topSpread.ao(topSpread, ce);
+                                topSpread.insertCommand(topSpread, ce);
                             }
                             if (ce.Handled == false)
                             {
@@ -236,8 +236,8 @@ namespace FarPoint.Web.Spread
                                             message = cachedException.Message;
                                             cachedException = null;
                                         }
-                                        if (topSpread.bc != null)
-                                            topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InsertFailed", message));
+                                        if (topSpread.errorCommand != null)
+                                            topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InsertFailed", message));
                                         return;
                                     }
                                 }
@@ -344,9 +344,9 @@ namespace FarPoint.Web.Spread
             {
                 RalraNo topSpread = GetTopSpread();
                 SpreadCommandEventArgs ce = new SpreadCommandEventArgs(ActiveSheetView, "ActiveRowChanged", row);
-                if (topSpread.av != null)
+                if (topSpread.activeRowChanged != null)
                 {
-                    topSpread.av(topSpread, ce);
+                    topSpread.activeRowChanged(topSpread, ce);
                 }
                 if (ce.Handled == false)
                 {
@@ -363,9 +363,9 @@ namespace FarPoint.Web.Spread
             SpreadCommandEventArgs ce 
                 = new SpreadCommandEventArgs(ActiveSheetView, "ColumnHeaderClick", new Point(row, column));
             RalraNo topSpread = GetTopSpread();
-            if (topSpread.bb != null)
+            if (topSpread.columnHeaderClick != null)
             {
-                topSpread.bb(topSpread, ce);
+                topSpread.columnHeaderClick(topSpread, ce);
             }
             if (ce.Handled == false)
             {
@@ -382,9 +382,9 @@ namespace FarPoint.Web.Spread
             SpreadCommandEventArgs ce 
                 = new SpreadCommandEventArgs(ActiveSheetView, "RowHeaderClick", new Point(row, column));
             RalraNo topSpread = GetTopSpread();
-            if (topSpread.ba != null)
+            if (topSpread.rowHeaderClick != null)
             {
-                topSpread.ba(topSpread, ce);
+                topSpread.rowHeaderClick(topSpread, ce);
             }
         }
 
@@ -394,9 +394,9 @@ namespace FarPoint.Web.Spread
             
             ActiveSheetView.SelectionModel.ClearSelection();
             SpreadCommandEventArgs ce = new SpreadCommandEventArgs(ActiveSheetView, "CellClick", new Point(row, column));
-            if (topSpread.az != null)
+            if (topSpread.cellClick != null)
             {
-                topSpread.az(topSpread, ce);
+                topSpread.cellClick(topSpread, ce);
             }
             if (ce.Handled == false)
             {
@@ -409,9 +409,9 @@ namespace FarPoint.Web.Spread
         {
             RalraNo topSpread = GetTopSpread();
             SpreadCommandEventArgs ce = new SpreadCommandEventArgs(ActiveSheetView, "Edit", row);
-            if (topSpread.aq != null)
+            if (topSpread.editCommand != null)
             {
-                topSpread.aq(topSpread, ce);
+                topSpread.editCommand(topSpread, ce);
             }
             if (ce.Handled == false)
             {
@@ -449,9 +449,9 @@ namespace FarPoint.Web.Spread
             }
             RalraNo topSpread = GetTopSpread();
             
-            if (topSpread.aw != null)
+            if (topSpread.buttonCommand != null)
             {
-                topSpread.aw(topSpread, new SpreadCommandEventArgs(ActiveSheetView, cmd, new Point(row, column)));
+                topSpread.buttonCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, cmd, new Point(row, column)));
             }
         }
 
@@ -904,9 +904,9 @@ namespace FarPoint.Web.Spread
             // Row -1 tells handlers that the update came from the row edit template and not from a
             // posted row.
             SpreadCommandEventArgs ce = new SpreadCommandEventArgs(ActiveSheetView, "Update", -1);
-            if (topSpread.at != null)
+            if (topSpread.updateCommand != null)
             {
-                topSpread.at(topSpread, ce);
+                topSpread.updateCommand(topSpread, ce);
             }
         }
 
@@ -963,9 +963,9 @@ namespace FarPoint.Web.Spread
         {
             RalraNo topSpread = GetTopSpread();
             SpreadCommandEventArgs ce = new SpreadCommandEventArgs(ActiveSheetView, "Update", -1);
-            if (topSpread.at != null)
+            if (topSpread.updateCommand != null)
             {
-                topSpread.at(topSpread, ce);
+                topSpread.updateCommand(topSpread, ce);
             }
         }
 
@@ -1008,14 +1008,14 @@ namespace FarPoint.Web.Spread
                         if (!IsValid)
                         {
                             GetTopSpread().valid = false;                           
-                            if (topSpread.bc != null)
-                                topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", -1));
+                            if (topSpread.errorCommand != null)
+                                topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", -1));
                             return;
                         }
                         SpreadCommandEventArgs ce = new SpreadCommandEventArgs(this.ActiveSheetView, "Insert", ActiveSheetView.EditRow, rows);
-                        if (topSpread.ao != null)
+                        if (topSpread.insertCommand != null)
                         {
-                           topSpread.ao(topSpread, ce);
+                           topSpread.insertCommand(topSpread, ce);
                         }
                         if (!ce.Handled)
                         {                            
@@ -1025,8 +1025,8 @@ namespace FarPoint.Web.Spread
                                 if (IsValid == false)
                                 {
                                     GetTopSpread().valid = false;                                   
-                                    if (topSpread.bc != null)
-                                        topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InsertFailed", ActiveSheetView.EditRow));
+                                    if (topSpread.errorCommand != null)
+                                        topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InsertFailed", ActiveSheetView.EditRow));
                                     return;
                                 }
                             }
@@ -1065,14 +1065,14 @@ namespace FarPoint.Web.Spread
                         if (!IsValid)
                         {
                             GetTopSpread().valid = false;                            
-                            if (topSpread.bc != null)
-                                topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", row));
+                            if (topSpread.errorCommand != null)
+                                topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", row));
                             return;
                         }
                         SpreadCommandEventArgs ce = new SpreadCommandEventArgs(ActiveSheetView, "Update", row, rows);
-                        if (topSpread.at != null)
+                        if (topSpread.updateCommand != null)
                         {
-                            topSpread.at(topSpread, ce);
+                            topSpread.updateCommand(topSpread, ce);
                         }
                         if (!ce.Handled)
                         {
@@ -1082,8 +1082,8 @@ namespace FarPoint.Web.Spread
                                 if (IsValid == false)
                                 {
                                     GetTopSpread().valid = false;
-                                    if (topSpread.bc != null)
-                                        topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "UpdateFailed", row));
+                                    if (topSpread.errorCommand != null)
+                                        topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "UpdateFailed", row));
                                     return;
                                 }
                             }
@@ -1102,8 +1102,8 @@ namespace FarPoint.Web.Spread
                 {
                     IsValid = false;
                     GetTopSpread().valid = false;
-                    if (topSpread.bc != null)
-                        topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", ActiveSheetView.EditRow));
+                    if (topSpread.errorCommand != null)
+                        topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "InvalidInput", ActiveSheetView.EditRow));
                 }
             }
         }

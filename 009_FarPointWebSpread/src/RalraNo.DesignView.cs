@@ -55,8 +55,8 @@ namespace FarPoint.Web.Spread
             SpreadCommandEventArgs e = new SpreadCommandEventArgs(this.ActiveSheetView, "SortColumn", (object)column, (ArrayList)null);
             // The command event is raised on the top-level spread, which is also passed as the
             // sender, so nested spreads share one handler.
-            if (topSpread.ar != null)
-                topSpread.ar((object)topSpread, e);
+            if (topSpread.sortColumnCommand != null)
+                topSpread.sortColumnCommand((object)topSpread, e);
             // A handler can cancel the default action through Handled. Sorting also needs a sheet
             // that tracks view state and has at least one row.
             if (e.Handled || this.ActiveSheetView == null || (!this.ActiveSheetView.IsTrackingViewState || this.ActiveSheetView.RowCount <= 0))

@@ -86,24 +86,24 @@ namespace FarPoint.Web.Spread
 
         #region Event fields
 
-        private SpreadCommandEventHandler an;   // CancelCommand
-        private SpreadCommandEventHandler ao;   // InsertCommand
-        private SpreadCommandEventHandler ap;   // DeleteCommand
-        private SpreadCommandEventHandler aq;   // EditCommand
-        private SpreadCommandEventHandler ar;   // SortColumnCommand
-        private SpreadCommandEventHandler at;   // UpdateCommand
-        private SpreadCommandEventHandler au;   // TopRowChanged
-        private SpreadCommandEventHandler av;   // ActiveRowChanged
-        private SpreadCommandEventHandler aw;   // ButtonCommand
-        private CreateButtonEventHandler ax;    // CreateButton
-        private CreateChildViewEventHandler ay; // ChildViewCreated
-        private SpreadCommandEventHandler az;   // CellClick
-        private SpreadCommandEventHandler ba;   // RowHeaderClick
-        private SpreadCommandEventHandler bb;   // ColumnHeaderClick
-        private SpreadCommandEventHandler bc;   // ErrorCommand
-        private EventHandler bd;                // ActiveSheetChanged
-        private SheetViewStateEventHandler be;  // SaveOrLoadSheetState
-        private AggregateEventHandler bj;       // Aggregate
+        private SpreadCommandEventHandler cancelCommand;   // CancelCommand
+        private SpreadCommandEventHandler insertCommand;   // InsertCommand
+        private SpreadCommandEventHandler deleteCommand;   // DeleteCommand
+        private SpreadCommandEventHandler editCommand;   // EditCommand
+        private SpreadCommandEventHandler sortColumnCommand;   // SortColumnCommand
+        private SpreadCommandEventHandler updateCommand;   // UpdateCommand
+        private SpreadCommandEventHandler topRowChanged;   // TopRowChanged
+        private SpreadCommandEventHandler activeRowChanged;   // ActiveRowChanged
+        private SpreadCommandEventHandler buttonCommand;   // ButtonCommand
+        private CreateButtonEventHandler createButton;    // CreateButton
+        private CreateChildViewEventHandler childViewCreated; // ChildViewCreated
+        private SpreadCommandEventHandler cellClick;   // CellClick
+        private SpreadCommandEventHandler rowHeaderClick;   // RowHeaderClick
+        private SpreadCommandEventHandler columnHeaderClick;   // ColumnHeaderClick
+        private SpreadCommandEventHandler errorCommand;   // ErrorCommand
+        private EventHandler activeSheetChanged;                // ActiveSheetChanged
+        private SheetViewStateEventHandler saveOrLoadSheetState;  // SaveOrLoadSheetState
+        private AggregateEventHandler aggregate;       // Aggregate
         private GroupingEventHandler grouping;
         private EventHandler grouped;
         private FetchGroupTextEventHandler fetchGroupText;
@@ -341,153 +341,153 @@ namespace FarPoint.Web.Spread
         public event SpreadCommandEventHandler UpdateCommand
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { at += value; }
+            add { updateCommand += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { at -= value; }
+            remove { updateCommand -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.InsertCommand")]
         public event SpreadCommandEventHandler InsertCommand
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ao += value; }
+            add { insertCommand += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ao -= value; }
+            remove { insertCommand -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.DeleteCommand")]
         public event SpreadCommandEventHandler DeleteCommand
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ap += value; }
+            add { deleteCommand += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ap -= value; }
+            remove { deleteCommand -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.CancelCommand")]
         public event SpreadCommandEventHandler CancelCommand
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { an += value; }
+            add { cancelCommand += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { an -= value; }
+            remove { cancelCommand -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.EditCommand")]
         public event SpreadCommandEventHandler EditCommand
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { aq += value; }
+            add { editCommand += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { aq -= value; }
+            remove { editCommand -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.SortColumnCommand")]
         public event SpreadCommandEventHandler SortColumnCommand
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ar += value; }
+            add { sortColumnCommand += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ar -= value; }
+            remove { sortColumnCommand -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.ButtonCommand")]
         public event SpreadCommandEventHandler ButtonCommand
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { aw += value; }
+            add { buttonCommand += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { aw -= value; }
+            remove { buttonCommand -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.ErrorCommand")]
         public event SpreadCommandEventHandler ErrorCommand
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { bc += value; }
+            add { errorCommand += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { bc -= value; }
+            remove { errorCommand -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.CreateButton")]
         public event CreateButtonEventHandler CreateButton
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ax += value; }
+            add { createButton += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ax -= value; }
+            remove { createButton -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.TopRowChanged")]
         public event SpreadCommandEventHandler TopRowChanged
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { au += value; }
+            add { topRowChanged += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { au -= value; }
+            remove { topRowChanged -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.ActiveRowChanged")]
         public event SpreadCommandEventHandler ActiveRowChanged
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { av += value; }
+            add { activeRowChanged += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { av -= value; }
+            remove { activeRowChanged -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.CellClick")]
         public event SpreadCommandEventHandler CellClick
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { az += value; }
+            add { cellClick += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { az -= value; }
+            remove { cellClick -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.RowHeaderClick")]
         public event SpreadCommandEventHandler RowHeaderClick
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ba += value; }
+            add { rowHeaderClick += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ba -= value; }
+            remove { rowHeaderClick -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.ColumnHeaderClick")]
         public event SpreadCommandEventHandler ColumnHeaderClick
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { bb += value; }
+            add { columnHeaderClick += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { bb -= value; }
+            remove { columnHeaderClick -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.ChildViewCreated")]
         public event CreateChildViewEventHandler ChildViewCreated
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { ay += value; }
+            add { childViewCreated += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { ay -= value; }
+            remove { childViewCreated -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.ActiveSheetChanged")]
         public event EventHandler ActiveSheetChanged
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { bd += value; }
+            add { activeSheetChanged += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { bd -= value; }
+            remove { activeSheetChanged -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.SaveOrLoadSheetState")]
         public event SheetViewStateEventHandler SaveOrLoadSheetState
         {
             [MethodImpl(MethodImplOptions.Synchronized)]
-            add { be += value; }
+            add { saveOrLoadSheetState += value; }
             [MethodImpl(MethodImplOptions.Synchronized)]
-            remove { be -= value; }
+            remove { saveOrLoadSheetState -= value; }
         }
 
         [Category("Action"), FpDescription("RalraNo.Grouping")]
@@ -599,8 +599,8 @@ namespace FarPoint.Web.Spread
             dynamic.Exception += delegate(object sender, System.Web.DynamicData.DynamicValidatorEventArgs e)
             {
                 RalraNo topSpread = GetTopSpread();
-                if (e.Exception != null && topSpread.bc != null)
-                    topSpread.bc(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "DataSourceFailed", e.Exception.Message));
+                if (e.Exception != null && topSpread.errorCommand != null)
+                    topSpread.errorCommand(topSpread, new SpreadCommandEventArgs(ActiveSheetView, "DataSourceFailed", e.Exception.Message));
             };
         }
 

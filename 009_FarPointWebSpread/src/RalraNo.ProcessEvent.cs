@@ -327,9 +327,9 @@ namespace FarPoint.Web.Spread
             {
                 int newToprow = frozenrows + pageIndex * pageSize;
                 this.ActiveSheetView.TopRow = newToprow;
-                if (au != null)
+                if (topRowChanged != null)
                 {
-                    au(this, new SpreadCommandEventArgs(this.ActiveSheetView,"TopRowChanged",this.ActiveSheetView.TopRow,null));
+                    topRowChanged(this, new SpreadCommandEventArgs(this.ActiveSheetView,"TopRowChanged",this.ActiveSheetView.TopRow,null));
                 }
                
                 // The target page lies past the pager window, so StartPage moves forward by whole
@@ -377,9 +377,9 @@ namespace FarPoint.Web.Spread
                     pageIndex = this.ActiveSheetView.StartPage + Pager.PageCount - 1;
                     int newToprow = frozenrows + pageIndex * pageSize;
                     this.ActiveSheetView.TopRow = newToprow;
-                    if (au != null && origTopRow != this.ActiveSheetView.TopRow)
+                    if (topRowChanged != null && origTopRow != this.ActiveSheetView.TopRow)
                     {
-                        au(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
+                        topRowChanged(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
                     }
                 }
             }
@@ -408,9 +408,9 @@ namespace FarPoint.Web.Spread
                     pageIndex = this.ActiveSheetView.StartPage;
                     int newToprow = frozenrows + pageIndex * pageSize;
                     this.ActiveSheetView.TopRow = newToprow;
-                    if (au != null && origTopRow != this.ActiveSheetView.TopRow)
+                    if (topRowChanged != null && origTopRow != this.ActiveSheetView.TopRow)
                     {
-                        au(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
+                        topRowChanged(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
                     }
                 }
             }
@@ -616,9 +616,9 @@ namespace FarPoint.Web.Spread
             {
                 int newToprow = frozenrows + pageIndex * pageSize;
                 this.ActiveSheetView.TopRow = newToprow;
-                if (au != null)
+                if (topRowChanged != null)
                 {
-                    au(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
+                    topRowChanged(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
                 }
             }
             
@@ -642,9 +642,9 @@ namespace FarPoint.Web.Spread
                     {
                         int origTopRow = this.ActiveSheetView.TopRow;
                         this.ActiveSheetView.TopRow = this.ActiveSheetView.StartPage * pageSize;
-                        if (au != null && origTopRow != this.ActiveSheetView.TopRow)
+                        if (topRowChanged != null && origTopRow != this.ActiveSheetView.TopRow)
                         {
-                          au(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
+                          topRowChanged(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
                         }
                     }
                 }
@@ -667,9 +667,9 @@ namespace FarPoint.Web.Spread
                     {
                         int origTopRow = this.ActiveSheetView.TopRow;
                         this.ActiveSheetView.TopRow = this.ActiveSheetView.StartPage * pageSize;
-                        if (au != null && origTopRow != this.ActiveSheetView.TopRow)
+                        if (topRowChanged != null && origTopRow != this.ActiveSheetView.TopRow)
                         {
-                            au(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
+                            topRowChanged(this, new SpreadCommandEventArgs(this.ActiveSheetView, "TopRowChanged", this.ActiveSheetView.TopRow, null));
                         }
                     }
                 }
@@ -971,9 +971,9 @@ namespace FarPoint.Web.Spread
                 childSpreads.Clear();
                 this.CreateControl();
 
-                if (bd != null)
+                if (activeSheetChanged != null)
                 {
-                     bd(this, new EventArgs());
+                     activeSheetChanged(this, new EventArgs());
                 }
                 this.scrollLeft = 0;
                 this.scrollTop = 0;
@@ -1062,9 +1062,9 @@ namespace FarPoint.Web.Spread
         /// </summary>
         internal void OnChildViewCreated(SheetView child, PagerInfo info)
         {
-            if (ay != null)
+            if (childViewCreated != null)
             {
-                ay(this, new CreateChildViewEventArgs(child, info));
+                childViewCreated(this, new CreateChildViewEventArgs(child, info));
                 if (info != null)
                 {
                     info.Position = PagerPosition.Top;
@@ -1079,9 +1079,9 @@ namespace FarPoint.Web.Spread
 
         internal void OnChildViewCreated(SheetView child)
         {
-            if (ay != null)
+            if (childViewCreated != null)
             {
-                ay(this, new CreateChildViewEventArgs(child));
+                childViewCreated(this, new CreateChildViewEventArgs(child));
             }
         }
 

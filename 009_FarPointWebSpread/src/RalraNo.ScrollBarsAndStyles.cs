@@ -322,9 +322,9 @@ namespace FarPoint.Web.Spread
 
         internal bool OnCreateButton(CreateButtonEventArgs e)
         {
-            if (ax != null)
+            if (createButton != null)
             {
-                ax(this, e);
+                createButton(this, e);
                 return true;
             }
             return false;

@@ -1177,8 +1177,8 @@ namespace FarPoint.Web.Spread
             // edited.
             SpreadCommandEventArgs e = new SpreadCommandEventArgs(ActiveSheetView, "Cancel", ActiveSheetView.EditRow, null);
 
-            if (ralraNo.an != null)
-                ralraNo.an(ralraNo, e);
+            if (ralraNo.cancelCommand != null)
+                ralraNo.cancelCommand(ralraNo, e);
 
             // This must run while EditRow still holds the edited row, because both the condition
             // and the height reset depend on it, before EditRow is cleared below.
@@ -1264,8 +1264,8 @@ namespace FarPoint.Web.Spread
                 }
                 SpreadCommandEventArgs e = new SpreadCommandEventArgs(ActiveSheetView, "Insert", oldRow, newData);
 
-                if (ralraNo.ao != null)
-                    ralraNo.ao(ralraNo, e);
+                if (ralraNo.insertCommand != null)
+                    ralraNo.insertCommand(ralraNo, e);
 
                 // If a handler set Handled, it owns the insert and no row is added.
                 if (e.Handled == false)
@@ -1311,8 +1311,8 @@ namespace FarPoint.Web.Spread
                 }
                 SpreadCommandEventArgs e = new SpreadCommandEventArgs(ActiveSheetView, "Insert", ActiveSheetView.EditRow, newData);
 
-                if (ralraNo.ao != null)
-                    ralraNo.ao(ralraNo, e);
+                if (ralraNo.insertCommand != null)
+                    ralraNo.insertCommand(ralraNo, e);
 
                 if (e.Handled == false)
                 {
@@ -1360,8 +1360,8 @@ namespace FarPoint.Web.Spread
 
             RalraNo fp = GetTopSpread();
             SpreadCommandEventArgs e = new SpreadCommandEventArgs(ActiveSheetView, "Delete", oldRow, null);
-            if (fp.ap != null)
-                fp.ap(fp, e);
+            if (fp.deleteCommand != null)
+                fp.deleteCommand(fp, e);
             // A handler that sets Handled performs the delete itself.
             if (!e.Handled)
             {
@@ -1391,7 +1391,7 @@ namespace FarPoint.Web.Spread
                     if (!this.IsValid)
                         this.GetTopSpread().valid = false;
 
-                    if (!this.IsValid && fp.bc != null)
+                    if (!this.IsValid && fp.errorCommand != null)
                     {
                         // The message defaults to "DeleteFailed". A cached exception supplies its
                         // own message and is cleared so it is reported only once.
@@ -1402,7 +1402,7 @@ namespace FarPoint.Web.Spread
                             cachedException = null;
                         }
 
-                        fp.bc(fp, new SpreadCommandEventArgs(ActiveSheetView, "DeleteFailed", failureMessage));
+                        fp.errorCommand(fp, new SpreadCommandEventArgs(ActiveSheetView, "DeleteFailed", failureMessage));
                     }   
                 }
             }

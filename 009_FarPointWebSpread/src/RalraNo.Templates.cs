@@ -66,14 +66,14 @@ namespace FarPoint.Web.Spread
             [MethodImpl(MethodImplOptions.Synchronized)]
             add
             {
-                this.bj = (AggregateEventHandler)
-                        Delegate.Combine(this.bj, value);
+                this.aggregate = (AggregateEventHandler)
+                        Delegate.Combine(this.aggregate, value);
             }
             [MethodImpl(MethodImplOptions.Synchronized)]
             remove
             {
-                this.bj = (AggregateEventHandler)
-                        Delegate.Remove(this.bj, value);
+                this.aggregate = (AggregateEventHandler)
+                        Delegate.Remove(this.aggregate, value);
             }
         }
 
@@ -81,8 +81,8 @@ namespace FarPoint.Web.Spread
         protected internal virtual void OnAggregate(AggregateArgs e)
         {
             // Nothing is raised when no handler is attached.
-            if (null != this.bj)
-                bj(this, e);
+            if (null != this.aggregate)
+                aggregate(this, e);
         }
 
         /// <summary>Sets a client version of an event. Client Events</summary>

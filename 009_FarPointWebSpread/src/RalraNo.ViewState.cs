@@ -284,8 +284,8 @@ namespace FarPoint.Web.Spread
                         // skipped, just as SaveViewState skips saving it.
                         if (!SaveViewStateToSession)
                         {
-                            if (be != null)
-                                be(this, e);
+                            if (saveOrLoadSheetState != null)
+                                saveOrLoadSheetState(this, e);
                         }
 
                         if (e.Handled == false)
@@ -559,9 +559,9 @@ namespace FarPoint.Web.Spread
 
                 if (!SaveViewStateToSession)
                 {
-                    if (be != null)
+                    if (saveOrLoadSheetState != null)
                     {
-                        be(this, se);
+                        saveOrLoadSheetState(this, se);
                     }
                 }
 

@@ -93,7 +93,7 @@ namespace FarPoint.Web.Spread
             }
 
 			// The client script reads COLS as the number of layout columns.
-			outterTable.Attributes.Add("COLS", cols.ToString());//issue 978, add this attribute for scroll speed
+			outterTable.Attributes.Add("COLS", cols.ToString());// add this attribute for scroll speed
  			outterTable.CellPadding = 0;
 			outterTable.CellSpacing = 0;
 			outterTable.BorderWidth = 0;
@@ -101,7 +101,6 @@ namespace FarPoint.Web.Spread
 			outterTable.Attributes.CssStyle.Add("border-collapse", "separate");
             outterTable.Attributes.CssStyle.Add("TABLE-LAYOUT", "fixed");
 
-            //bug 394
             if (ActiveSheetView.BackColor != Color.Transparent && ActiveSheetView.BackColor != Color.Empty)
                 outterTable.BackColor = ActiveSheetView.BackColor;
 
@@ -222,7 +221,6 @@ namespace FarPoint.Web.Spread
 			}
 
             SSPanel groupBar = null;
-			//bug122 //issue 109
 			if (GroupBarVisible && ActiveSheetView != null)
 			{
 				groupBar = new GroupBar(this);
@@ -509,7 +507,7 @@ namespace FarPoint.Web.Spread
 				tc.Wrap = false;
 				if (frozenCol)
 					tc.ColumnSpan = 2;	// refers to the cell of the frozen column and the cell of viewport.0
-				Panel scrollvp = new Panel();//issue 977, 979, put sync scoller in front
+				Panel scrollvp = new Panel();// put sync scoller in front
 				scrollvp.ID = "scrollvp";
 				tc.Controls.Add(scrollvp);
 				scrollvp.Attributes.CssStyle.Add("position", "relative");
@@ -968,7 +966,7 @@ namespace FarPoint.Web.Spread
 			}
 			
 			// Lower-cased invariantly so the client always sees "true" or "false".
-			Attributes.Add("AllowInsert", ActiveSheetView.AllowInsert.ToString().ToLower(CultureInfo.InvariantCulture)); //issue 1059
+			Attributes.Add("AllowInsert", ActiveSheetView.AllowInsert.ToString().ToLower(CultureInfo.InvariantCulture));
 			Attributes.Add("AllowDelete", ActiveSheetView.AllowDelete.ToString().ToLower(CultureInfo.InvariantCulture));
 
 			if (firefox)

@@ -498,7 +498,6 @@ namespace FarPoint.Web.Spread
                 }
 
                 grayArea = new TableCell();
-                // Bug fix: 10598
                 if (this.Height.Value > sheet.CellSpacing)
                 {
                     // The cell height is reduced by CellSpacing so that the row plus the spacing
@@ -567,7 +566,7 @@ namespace FarPoint.Web.Spread
 
                             // In case of row-template mode, the corner area has to be expanded
                             // to span(row=visible rows, col=visible columns).
-                            // Bug fix: 10653 span is not convert for cell count.
+                            // span is not convert for cell count.
                             if (sheet.LayoutMode == SheetView.LayoutModeType.CellLayoutMode)
                             {
                                 grayArea.RowSpan = GetVisibleRowCount();
@@ -587,7 +586,6 @@ namespace FarPoint.Web.Spread
                 tr = new TableRow();
                 pnlCorner.Rows.Add(tr);
                 grayArea = new TableCell();
-                // Bug fix: 10598
                 if (this.Height.Value > sheet.CellSpacing)
                 {
                     grayArea.Height = Unit.Pixel((int)this.Height.Value - sheet.CellSpacing);

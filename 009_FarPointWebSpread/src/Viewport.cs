@@ -766,12 +766,12 @@ namespace FarPoint.Web.Spread
 			{
 				if (theSpread.firefox && !theView.RowHeader.Visible)
 				{
-					// bug #14 for activating hover effect
+					// for activating hover effect
 					Attributes.CssStyle.Add("position", "relative");
 				}
 				else if(!theSpread.firefox && !theSpread.safari && !theView.RowHeader.Visible && !theSpread.IsStrictMode() )
 				{
-					// bug #14 for activating hover effect
+					// for activating hover effect
 					Attributes.CssStyle.Add("position", "relative");
 				}
 				else
@@ -3159,7 +3159,7 @@ namespace FarPoint.Web.Spread
 								TableCell workCell = new TableCell();
 								workRow.Cells.Add(workCell);
 								workCell.ColumnSpan = GetVisibleColCount(false);
-								// bug #14 remove any margins
+								// remove any margins
 								workCell.Style.Add("padding-left", "0px");
 								workCell.Style.Add("padding-right", "0px");
 								workCell.Controls.Add(childSpread);

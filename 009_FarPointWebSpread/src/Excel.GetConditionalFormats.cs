@@ -215,7 +215,6 @@ namespace FarPoint.Web.Spread {
                 }
             }
 
-            // [BugId]25846
             notDefSheetI=0;
             sheetI=0;
             for (; sheetI < max; sheetI++) {
@@ -227,7 +226,6 @@ namespace FarPoint.Web.Spread {
                     // be skipped silently.
                     TriCoord crd=(TriCoord)cellNotDefaultList[(int)(notDefaultSheetIndex[notDefSheetI])];
                     if (rowAxis) {
-                        // [BugId]25846
                         for(;crd.Row < sheetI+headerCount && notDefSheetI+1 < notDefaultIndexCount;)
                             crd=(TriCoord)cellNotDefaultList[(int)(notDefaultSheetIndex[++notDefSheetI])];
                         if (crd.Row==sheetI+headerCount) {
@@ -247,7 +245,6 @@ namespace FarPoint.Web.Spread {
                                 isStyleFormattedList.Add(false);
                         }
                     } else {
-                        // [BugId]26057
                         if(crd.Col < sheetI+headerCount)
                             for(;crd.Col < sheetI+headerCount && notDefSheetI+1 < notDefaultIndexCount;)
                                 crd=(TriCoord)cellNotDefaultList[(int)(notDefaultSheetIndex[++notDefSheetI])];
@@ -261,7 +258,7 @@ namespace FarPoint.Web.Spread {
                 bool visible=true;
                 // With autofilter buttons, row visibility is asked of the sheet instead of the
                 // axis model, so rows hidden by the sheet are exported hidden as well.
-                if(rowAxis && (saveFlags & ExcelSaveFlags.IncludeAutoFilterButtons)==ExcelSaveFlags.IncludeAutoFilterButtons) {//20148
+                if(rowAxis && (saveFlags & ExcelSaveFlags.IncludeAutoFilterButtons)==ExcelSaveFlags.IncludeAutoFilterButtons) {
                     if(!sheetView.GetRowVisible(sheetI)) visible=false;
 
                 }else if(!axisModel.GetVisible(sheetI)) visible=false;

@@ -436,7 +436,7 @@ namespace FarPoint.Web.Spread
 				// cell. For a 10 pt font with a 12 pt line height and a 40 pt cell, it is 18 pt
 				// high.
 				RectangleF comboRect = new RectangleF(r.Left, r.Top, r.Width, Math.Min(contentFont.GetHeight() * 1.5f, r.Height));
-				comboRect.Inflate(-PdfExport.PDF_SMART_DISTANCE, -PdfExport.PDF_SMART_DISTANCE);		// 1.20 #27863 
+				comboRect.Inflate(-PdfExport.PDF_SMART_DISTANCE, -PdfExport.PDF_SMART_DISTANCE);
 
 				StringFormat sf = MakeStringFormat(appearance.HorizontalAlign, appearance.VerticalAlign);
 				// Vertical alignment only matters when the combo box is shorter than the cell;

@@ -126,7 +126,7 @@ namespace FarPoint.Web.Spread
                 // across the template rows. The rtlPart marker is removed so it is not rendered.
                 if (_designMode || !ralraNo.EnableClientScript)
                 {
-                    //make sure we dont include these tags for these renderings.  Fix 20497879
+                    //make sure we dont include these tags for these renderings.
                     string attribute = this.Cells[od].Attributes["rtlPart"];
                     if (attribute == "c")
                     {
@@ -436,7 +436,7 @@ namespace FarPoint.Web.Spread
 
         private void ApplyAttributes(TableRow row)
         {
-            // RFE: 944098 Add Attributes to Render
+            // Add Attributes to Render
             foreach (string key in this.Attributes.Keys)
             {
                 // Copies this row's attributes onto each generated row. Attributes.Add would fail

@@ -524,8 +524,7 @@ namespace FarPoint.Web.Spread
 
 			// Encoding comes last, so quotes and ampersands cannot break the url('...') text or
 			// the HTML attribute the value ends up in.
-			string htmlEncoded = HttpUtility.HtmlEncode(url);
-			return htmlEncoded;
+			return HttpUtility.HtmlEncode(url);
 		}
 
 		private static string ReplaceClientPath(RalraNo spread, string url, string clientPath)

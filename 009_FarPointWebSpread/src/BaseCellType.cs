@@ -153,8 +153,7 @@ namespace FarPoint.Web.Spread
         public virtual object GetEditorValue(Control owner, string id)
         {
             // A field that was not posted returns null.
-            string obj2 = owner.Page.Request.Form[id] as string;
-            return obj2;
+            return owner.Page.Request.Form[id] as string;
         }
 
         public virtual Size GetPreferredSize(Graphics g, Size size, Appearance appearance, object value, float zoomFactor, bool fitColumn, bool fitRow)

@@ -314,8 +314,7 @@ namespace FarPoint.Web.Spread
 				if( IsValid(this.viewrow, this.viewcolumn) )
 				{
 					ISheetDataModel dataModel = GetDataModel();
-					object retVal = dataModel.GetValue(this.row, this.column);
-					return retVal;
+					return dataModel.GetValue(this.row, this.column);
 				}
 				return null;
 			}

@@ -136,8 +136,7 @@ namespace FarPoint.Web.Spread
                 {
                     // The plugin's CellType property supplies the object returned for that name.
                     PropertyInfo propertyInfo = type.GetProperty(CELL_TYPE_PROPERTY_NAME);
-                    object returnObj = propertyInfo.GetValue(obj, null);
-                    return returnObj;
+                    return propertyInfo.GetValue(obj, null);
                 }
             }
             return null;

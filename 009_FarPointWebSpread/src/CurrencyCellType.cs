@@ -306,8 +306,7 @@ namespace FarPoint.Web.Spread
         /// <returns><see cref="BaseValidator"/> object to perform client side validation.</returns>
         public override BaseValidator GetValidator()
         {
-            BaseValidator validator = null;
-            return validator;
+            return null;
         }
 
         /// <summary>

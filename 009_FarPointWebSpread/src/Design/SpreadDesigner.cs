@@ -800,8 +800,7 @@ namespace FarPoint.Web.Spread.Design
                     IDesignerHost _idh = isp.GetService(typeof(IDesignerHost)) as IDesignerHost;
                     if (_idh != null)
                     {
-                        IDataSourceDesigner dsd = _idh.GetDesigner(cmp) as IDataSourceDesigner;
-                        return dsd;
+                        return _idh.GetDesigner(cmp) as IDataSourceDesigner;
                     }
                 }
             }

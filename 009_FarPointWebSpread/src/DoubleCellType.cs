@@ -269,8 +269,7 @@ namespace FarPoint.Web.Spread
       }
       public override BaseValidator  GetValidator ()
       {
-         BaseValidator val = null; 
-         return val;
+         return null;
       }
 
       public override string ValidateEditorValue(object value)

@@ -65,8 +65,7 @@ namespace FarPoint.Web.Spread.Editor
         {
             // The posted form carries the raw text under the editor id; a missing field yields
             // null, which is returned unchanged.
-            string result = owner.Page.Request.Form[id];
-            return result;
+            return owner.Page.Request.Form[id];
         }
 
         /// <summary>

@@ -846,8 +846,7 @@ namespace FarPoint.Web.Spread
 		private BinaryReader ByteArrayToReader(Byte[] byteBuffer)
 		{
 			MemoryStream stream = new MemoryStream(byteBuffer);
-			BinaryReader reader = new BinaryReader(stream);
-			return reader;
+			return new BinaryReader(stream);
 		}
 
 		#region Excel Warnings

@@ -726,8 +726,7 @@ namespace FarPoint.Web.Spread
                             {
                                 error = ExcelFormulaWarning(ExcelWarningCode.FormulaUnknownError, 
 				                                    "Custom or External name not found - index: " + (customNameIndex - 1).ToString(CultureInfo.InvariantCulture),name);
-                                Expression errorExpression = new ErrorExpression(CalcError.Name);
-                                return errorExpression;
+                                return new ErrorExpression(CalcError.Name);
                             }
                             break;
                         // REFERENCES TO A NAME IN ANOTHER WORKBOOK
@@ -771,8 +770,7 @@ namespace FarPoint.Web.Spread
                                 if (!extFormulaFound)
                                 {
                                     error = ExcelFormulaWarning(ExcelWarningCode.FormulaUnknownError, "Custom or External name not found - index: " + (externNameIndex - 1).ToString(CultureInfo.InvariantCulture), name);
-                                    Expression errorExpression = new ErrorExpression(CalcError.Name);
-                                    return errorExpression;
+                                    return new ErrorExpression(CalcError.Name);
                                 }
                             }
                             else

@@ -328,8 +328,7 @@ namespace FarPoint.Web.Spread
 
         protected virtual FarPoint.Web.Spread.Model.ISheetAxisModel CreateRowAxisModel(int rowCount)
 		{
-			FarPoint.Web.Spread.Model.ISheetAxisModel rowAxis = new FarPoint.Web.Spread.Model.DefaultSheetAxisModel(rowCount,FarPoint.Web.Spread.Model.SheetAxisOrientation.Vertical);
-			return rowAxis;
+			return new FarPoint.Web.Spread.Model.DefaultSheetAxisModel(rowCount,FarPoint.Web.Spread.Model.SheetAxisOrientation.Vertical);
 		}
 
 		protected virtual FarPoint.Web.Spread.Model.ISheetAxisModel CreateColumnAxisModel(int colCount)
@@ -876,8 +875,7 @@ namespace FarPoint.Web.Spread
 
         private FarPoint.Web.Spread.Model.ISheetAxisModel GetAxisModel()
         {
-            FarPoint.Web.Spread.Model.ISheetAxisModel am = this.layoutTemplate.LayoutColumnAxisModel;
-            return am;
+            return this.layoutTemplate.LayoutColumnAxisModel;
         }
 
 	}
@@ -901,8 +899,7 @@ namespace FarPoint.Web.Spread
 
         private FarPoint.Web.Spread.Model.ISheetDataModel GetDataModel()
         {
-            FarPoint.Web.Spread.Model.ISheetDataModel dm = layoutTemplate.LayoutDataModel;
-            return dm;
+            return layoutTemplate.LayoutDataModel;
         }
 
         public LayoutColumn this[int column]
@@ -1229,8 +1226,7 @@ namespace FarPoint.Web.Spread
 
         private FarPoint.Web.Spread.Model.ISheetAxisModel GetAxisModel()
         {
-            FarPoint.Web.Spread.Model.ISheetAxisModel am = this.layoutTemplate.LayoutRowAxisModel;
-            return am;
+            return this.layoutTemplate.LayoutRowAxisModel;
         }
 
         /// <summary>

@@ -287,8 +287,7 @@ namespace FarPoint.Web.Spread.Model
                     // Returns the display name, not the property name.
                     if (index == count)
                     {
-                        string s = p.DisplayName;
-                        return s;
+                        return p.DisplayName;
                     }
                     ++count;
                 }

@@ -1338,8 +1338,7 @@ namespace FarPoint.Web.Spread.Model
 		#region IList members
 		public int Add(Object value)
 		{
-			int index = innerList.Add(value);
-			return index;
+			return innerList.Add(value);
 		}
 
 

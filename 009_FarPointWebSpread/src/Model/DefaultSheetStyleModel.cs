@@ -2403,8 +2403,7 @@ namespace FarPoint.Web.Spread.Model
 		{
 			if (0 <= row && row < conditionalFormatCellInfo.Rows && -1 <= column && column < conditionalFormatCellInfo.Columns)
 			{
-				int matrixColumn = conditionalFormatCellInfo.NextNonEmptyColumnInRow(row, column);
-				return matrixColumn;
+				return conditionalFormatCellInfo.NextNonEmptyColumnInRow(row, column);
 			}
 			return -1;
 		}

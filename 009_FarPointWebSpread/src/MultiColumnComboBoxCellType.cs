@@ -337,8 +337,7 @@ namespace FarPoint.Web.Spread
             {
         
                 //Don't treat it as a combobox.  Treat it as a TextBoxCellType instead.
-                Control c = CreateContent(parent, style, value, upperLevel);
-                return c;
+                return CreateContent(parent, style, value, upperLevel);
             }	
         }
         /// <summary>

@@ -718,8 +718,7 @@ namespace FarPoint.Web.Spread
         /// <returns>A new PrintInfo instance.</returns>
         public virtual object Clone()
         {
-            PrintInfo pi = new PrintInfo(this);
-            return pi;
+            return new PrintInfo(this);
         }
 
         /// <summary>

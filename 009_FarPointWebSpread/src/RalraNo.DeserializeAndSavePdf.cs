@@ -806,8 +806,7 @@ namespace FarPoint.Web.Spread
         /// </summary>
         public int PassString(String stringID, ref string stringData)
         {
-            int ret = 0;
-            return ret;
+            return 0;
         }
 
         /// <summary>

@@ -161,16 +161,14 @@ namespace FarPoint.Web.Spread
                 {
                     if (c is HtmlForm)
                     {
-                        Control result = c;
-                        return result;
+                        return c;
                     }
                     if (c is System.Web.UI.WebControls.ContentPlaceHolder)
                     {
                         Control temp = GetFormImp(c);
                         if (temp != null)
                         {
-                            Control result = temp;
-                            return result;
+                            return temp;
                         }
                     }
                 }

@@ -65,8 +65,7 @@ namespace FarPoint.Web.Spread.Renderer
             }
             // The style is applied to the parent cell before the content control is built.
             ApplyStyleTo(parent, style, margin, upperLevel);
-            Control c = CreateContent(parent, style, value, upperLevel);
-            return c;
+            return CreateContent(parent, style, value, upperLevel);
         }
         #endregion
         #region Protected Methods

@@ -1206,8 +1206,7 @@ namespace FarPoint.Web.Spread
             {
                 int mColumn=GetModelColumnFromViewColumn(column);
                 int mRow=GetModelRowFromViewRow(row); 
-                bool result= ((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, value);
-                return result;
+                return ((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, value);
             }
             return false;
         }
@@ -1218,8 +1217,7 @@ namespace FarPoint.Web.Spread
             {
                 int mColumn=GetModelColumnFromViewColumn(column);
                 int mRow=GetModelRowFromViewRow(row); 
-                bool result=((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, firstCondition, lastCondition);
-                return result;
+                return ((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, firstCondition, lastCondition);
             }
             return false;
         }
@@ -1230,8 +1228,7 @@ namespace FarPoint.Web.Spread
             {
                 int mColumn = GetModelColumnFromViewColumn(column);
                 int mRow = GetModelRowFromViewRow(row);
-                bool result= ((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, firstCondition, lastCondition);
-                return result;
+                return ((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, firstCondition, lastCondition);
             }
             return false;
         }
@@ -1242,8 +1239,7 @@ namespace FarPoint.Web.Spread
             {
                 int mColumn = GetModelColumnFromViewColumn(column);
                 int mRow = GetModelRowFromViewRow(row);
-                bool result= ((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, condition, null);
-                return result;
+                return ((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, condition, null);
             }
             return false;
         }
@@ -1312,8 +1308,7 @@ namespace FarPoint.Web.Spread
             {
                 int mColumn=GetModelColumnFromViewColumn(column);
                 int mRow=GetModelRowFromViewRow(row); 
-                bool result= ((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, (string)null);
-                return result;
+                return ((IConditionalFormatSupport)styleModel).SetConditionalFormat(mRow, mColumn, style, op, (string)null);
             }
             return false;
         }
@@ -1482,8 +1477,7 @@ namespace FarPoint.Web.Spread
             {
                 int mColumn = GetModelColumnFromViewColumn(column);
                 int mRow = GetModelRowFromViewRow(row);
-                bool result = ((IConditionalFormatSupport)styleModel).SetFormulaConditionalFormat(mRow, mColumn, style, formula);
-                return result;
+                return ((IConditionalFormatSupport)styleModel).SetFormulaConditionalFormat(mRow, mColumn, style, formula);
             }
             return false;
         }

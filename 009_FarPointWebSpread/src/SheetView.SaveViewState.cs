@@ -802,8 +802,7 @@ namespace FarPoint.Web.Spread
         /// <returns>The <see cref="ISheetAxisModel"/> row axis model.</returns>
         protected virtual ISheetAxisModel CreateRowAxisModel(int rowCount)
         {
-            ISheetAxisModel rowAxisModel = new DefaultSheetAxisModel(rowCount, SheetAxisOrientation.Vertical);
-            return rowAxisModel;
+            return new DefaultSheetAxisModel(rowCount, SheetAxisOrientation.Vertical);
         }
 
         #endregion

@@ -529,8 +529,7 @@ namespace FarPoint.Web.Spread{
 		/// here to appear in the editor.
 		/// </summary>
 		protected override Type[] CreateNewItemTypes() {
-			Type[] types = new Type[] {typeof(BestFitColumnRule), typeof(LandscapeRule), typeof(ScaleRule), typeof(SmartPaperRule)};
-			return types;
+			return new Type[] {typeof(BestFitColumnRule), typeof(LandscapeRule), typeof(ScaleRule), typeof(SmartPaperRule)};
 		}
 	}
 

@@ -64,8 +64,7 @@ namespace FarPoint.Web.Spread {
 				if (SpreadID == null) return null;
 				// Returns null when no control with this ID is found or the control is not an
 				// RalraNo.
-				RalraNo spread = RalraNo.FindControl(this, SpreadID) as RalraNo;
-				return spread;
+				return RalraNo.FindControl(this, SpreadID) as RalraNo;
 			}
 		}
 

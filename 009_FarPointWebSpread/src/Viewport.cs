@@ -1053,8 +1053,7 @@ namespace FarPoint.Web.Spread
 		private int GetBottomRow()
 		{
 			SheetView sheetView = theSpread.ActiveSheetView;
-			int bottomRow = sheetView.GetLastVisibleRow();
-			return bottomRow;
+			return sheetView.GetLastVisibleRow();
 		}
 
 		/// <summary>

@@ -119,8 +119,7 @@ namespace FarPoint.Web.Spread.Design4
         protected virtual WebHeaderCollection CreateResponseHeaders()
         {
             // Returns an empty collection; a subclass can override this to preset headers.
-            var headers = new WebHeaderCollection();
-            return headers;
+            return new WebHeaderCollection();
         }
     }
 }

@@ -147,8 +147,7 @@ namespace FarPoint.Web.Spread.Extender
             {
                 return null;
             }
-            DateTime d = System.DateTime.ParseExact(s, this.DateFormat, null);
-            return d;
+            return System.DateTime.ParseExact(s, this.DateFormat, null);
         }
         /// <summary>
         /// Strings are first read as OLE Automation dates, e.g. "45000" becomes 2023-03-15; text

@@ -146,8 +146,7 @@ namespace FarPoint.Web.Spread.Extender
             // The posted value is read from the extender's client-state hidden field. Its name is
             // the editor id followed by this fixed suffix, so the suffix must match the name the
             // control renders.
-            object result =  owner.Page.Request.Form[id + "Ex_input_RatingExtender_ClientState"];
-            return result;
+            return owner.Page.Request.Form[id + "Ex_input_RatingExtender_ClientState"];
         }
 
         /// <summary>

@@ -484,7 +484,7 @@ namespace FarPoint.Web.Spread
             double num = value;
             // The scale is 10^|decimalPlaces|. A negative decimalPlaces rounds to tens, hundreds
             // and so on by dividing first. For example, Round(1234, -2) gives 1200.
-            double d = Math.Pow(10.0, Math.Abs((int)decimalPlaces));
+            double d = Math.Pow(10.0, Math.Abs(decimalPlaces));
             if (!double.IsNaN(d) && !double.IsPositiveInfinity(d) && !double.IsNegativeInfinity(d))
             {
                 if (decimalPlaces < 0)

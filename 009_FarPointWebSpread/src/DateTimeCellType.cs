@@ -413,7 +413,7 @@ namespace FarPoint.Web.Spread
                 // example, "2" gives Jan 1, 1900. If the number does not parse either, the
                 // exception goes to the caller.
                 double d = double.Parse(s);
-                dt = DateTime.FromOADate((double)d);
+                dt = DateTime.FromOADate(d);
              }
              return dt;
             }

@@ -231,7 +231,7 @@ namespace FarPoint.Web.Spread.Model
                 // Created lazily with one more slot than there are columns, so the offset by one
                 // fits.
                 colArray = new SparseArray(mncols + 1);
-                colArray.MaxUnpackedLength = (int)16384;
+                colArray.MaxUnpackedLength = 16384;
                 mrows[0] = colArray;
             }
             return colArray;
@@ -266,7 +266,7 @@ namespace FarPoint.Web.Spread.Model
                 {
                     // The row array is created only when a positive count has to be recorded.
                     array = new SparseArray(mncols + 1);
-                    array.MaxUnpackedLength = (int)16384;
+                    array.MaxUnpackedLength = 16384;
                     mrows[row+1] = array;
                 }
                 array[0] = used;
@@ -362,7 +362,7 @@ namespace FarPoint.Web.Spread.Model
                     // the if-else chain below.
 
                     array = new SparseArray(mncols + 1, true);
-                    array.MaxUnpackedLength = (int)16384;
+                    array.MaxUnpackedLength = 16384;
                     mrows[row + 1] = array;
                 }
 
@@ -685,7 +685,7 @@ namespace FarPoint.Web.Spread.Model
 
 
                     // Buffer cells are placed at col+1, past the row's count slot.
-                    SparseArray.Copy(arraySource, (int)0, arrayTarget, col+1, (int)arraySource.DataLength, false);
+                    SparseArray.Copy(arraySource, 0, arrayTarget, col+1, arraySource.DataLength, false);
 
                     // Every cell from col onward is counted again, so this pass restores the cells
                     // that the first pass subtracted.
@@ -1051,7 +1051,7 @@ namespace FarPoint.Web.Spread.Model
                     if (tArray == null && array[j] != null)
                     {
                         tArray = new SparseArray(mnrows+1, true);
-                        tArray.MaxUnpackedLength = (int)16384;
+                        tArray.MaxUnpackedLength = 16384;
                         transposed[j] =  tArray;
                     }
 

@@ -56,7 +56,7 @@ namespace FarPoint.Web.Spread
             // The command event is raised on the top-level spread, which is also passed as the
             // sender, so nested spreads share one handler.
             if (topSpread.sortColumnCommand != null)
-                topSpread.sortColumnCommand((object)topSpread, e);
+                topSpread.sortColumnCommand(topSpread, e);
             // A handler can cancel the default action through Handled. Sorting also needs a sheet
             // that tracks view state and has at least one row.
             if (e.Handled || this.ActiveSheetView == null || (!this.ActiveSheetView.IsTrackingViewState || this.ActiveSheetView.RowCount <= 0))

@@ -343,7 +343,7 @@ namespace FarPoint.Web.Spread
             // The value 136 is tested as a whole mask, so every bit of it must be set in
             // saveFlags; when it holds, written ranges use view row and column indexes instead of
             // model indexes.
-            bool horizontal = ((int)saveFlags & 136) == 136;
+            bool horizontal = ((int)saveFlags & (int)ExcelSaveFlags.SaveAsViewed) == (int)ExcelSaveFlags.SaveAsViewed;
             int horizontalOffset = IsSaveColumnHeaders() ? s.ColumnHeader.RowCount : 0;
             int verticalOffset = IsSaveRowHeaders() ? s.RowHeader.ColumnCount : 0;
             for (int i = 0; i < s.RowCount; i++)

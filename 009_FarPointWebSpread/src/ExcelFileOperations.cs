@@ -587,7 +587,7 @@ namespace FarPoint.Web.Spread
                 }
                 // Bit 0x0010 of the flags selects the Excel 2007 format. Without it, the 2003
                 // format is written.
-                if ((((int)saveFlags) & 0x0010) == 0x0010)
+                if ((((int)saveFlags) & (int)ExcelSaveFlags.UseOOXMLFormat) == (int)ExcelSaveFlags.UseOOXMLFormat)
                 {
                     //exporting to Excel 2007
                     excel.ExportingTo = Excel.ExcelVersion.Excel2007;

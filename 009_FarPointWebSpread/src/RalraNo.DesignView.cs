@@ -23,28 +23,28 @@ namespace FarPoint.Web.Spread
                 return;
             if (this.IsDataSourcePaging)
             {
-                int num1 = this.ActiveSheetView.PageSize;
-                int num2 = this.TotalRowCount;
+                int pageSize = this.ActiveSheetView.PageSize;
+                int totalRowCount = this.TotalRowCount;
                 // This is a ceiling division for the page count. For example, 45 rows at PageSize
                 // 10 give 4 full pages plus a remainder of 5, so 5 pages, and the last page index
                 // is 4.
-                int num3 = num2 / num1;
-                if (num2 % num1 > 0)
-                    ++num3;
-                this.DoDataPage(num3 - 1);
+                int pageCount = totalRowCount / pageSize;
+                if (totalRowCount % pageSize > 0)
+                    ++pageCount;
+                this.DoDataPage(pageCount - 1);
             }
             else
             {
                 // Frozen rows repeat on every page and are taken out of the page size. The
                 // exception is Safari with client script on, where none are subtracted.
-                int num1 = this.safari && this.EnableClientScript ? 0 : this.ActiveSheetView.FrozenRowCount;
-                int num2 = this.ActiveSheetView.PageSize - num1;
+                int frozenRowCount = this.safari && this.EnableClientScript ? 0 : this.ActiveSheetView.FrozenRowCount;
+                int rowsPerPage = this.ActiveSheetView.PageSize - frozenRowCount;
                 // If frozen rows fill the whole page, no paging is possible, so nothing happens.
-                if (num2 <= 0)
+                if (rowsPerPage <= 0)
                     return;
                 // Rows per data page exclude the fixed rows. For example, RowCount 25, 2 fixed
                 // rows and PageSize 10 give 8 rows per page, and (25 - 2 - 1) / 8 gives page index 2.
-                int gotoPageNumberIndex = (this.ActiveSheetView.RowCount - num1 - 1) / num2;
+                int gotoPageNumberIndex = (this.ActiveSheetView.RowCount - frozenRowCount - 1) / rowsPerPage;
                 this.GotoPage(gotoPageNumberIndex);
             }
         }

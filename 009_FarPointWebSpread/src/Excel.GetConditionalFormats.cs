@@ -750,15 +750,15 @@ namespace FarPoint.Web.Spread {
         public bool ExcelGetCalcCount(short sheet, ref short iterCount) {
             // The iteration count is stored as a short, so larger maximums are clamped to 32767
             // instead of wrapping.
-            if (((RalraNo)this.spread).Sheets[sheet].MaximumIterations>32767)
+            if (this.spread.Sheets[sheet].MaximumIterations>32767)
                 iterCount=32767;
             else
-                iterCount=(short)((RalraNo)this.spread).Sheets[sheet].MaximumIterations;
+                iterCount=(short)this.spread.Sheets[sheet].MaximumIterations;
             return true;
         }
 
         public bool ExcelGetDelta(short sheet, ref double delta) {
-            delta=((RalraNo)this.spread).Sheets[sheet].MaximumChange;
+            delta=this.spread.Sheets[sheet].MaximumChange;
             return true;
         }
 

@@ -35,7 +35,7 @@ namespace FarPoint.Web.Spread
                 string line = string.Empty;
                 output.WriteLine("<COLGROUP>");
 
-                if (spread.RowHeaderVisible)        // TFS143433
+                if (spread.RowHeaderVisible)
                 {
                     // In regular layout the width is the sum of visible row-header columns; in
                     // row-template layout only the last column's size counts. Example: visible

@@ -229,7 +229,7 @@ namespace FarPoint.Win.Spread
                         float currentZoom;
                         // A worksheet of type 4 with ZoomToFit has no stored zoom factor in use,
                         // so the current zoom is computed from the active viewport size.
-                        if (((GrapeCity.Spreadsheet.ISheet)worksheet).Type == (GrapeCity.Spreadsheet.WorksheetType)4 && worksheet.View.ZoomToFit) {
+                        if (((GrapeCity.Spreadsheet.ISheet)worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet && worksheet.View.ZoomToFit) {
                             currentZoom = (float)ShapeResolver.PaperZoomFactor(worksheet, GetViewportWidth(GetActiveColumnPaneIndex(), true), GetViewportHeight(GetActiveRowPaneIndex(), true));
                         } else {
                             currentZoom = zoomSheet.ZoomFactor;
@@ -284,7 +284,7 @@ namespace FarPoint.Win.Spread
                     }
                     // Worksheets of type 4 scroll through the vertical scroll bar's own value and
                     // SmallChange, not by rows.
-                    bool scrollBarDriven = ((GrapeCity.Spreadsheet.ISheet)target.GetSheetView().Worksheet).Type == (GrapeCity.Spreadsheet.WorksheetType)4;
+                    bool scrollBarDriven = ((GrapeCity.Spreadsheet.ISheet)target.GetSheetView().Worksheet).Type == GrapeCity.Spreadsheet.WorksheetType.ChartSheet;
                     bool hasChildRelations = HasVerticalChildRelations();
                     // The rows follow the same rule as the columns. Delta -120 with 3 lines gives
                     // +3 rows down, and a partial notch can round to 0.

@@ -27,7 +27,7 @@ namespace FarPoint.Win.Spread {
       {
         return;
       }
-      if ((sheet.RalraNo.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && !IsSheetUnlockedFor(sheet.Worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)16384))
+      if ((sheet.RalraNo.LegacyBehaviors & LegacyBehaviors.Protect) == 0 && !IsSheetUnlockedFor(sheet.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.SelectUnlockedCells))
       {
         return;
       }

@@ -505,9 +505,9 @@ namespace FarPoint.Win.Spread
                                 }
                             }
 
-                            // 131072 and 65536 are the Alt and Shift key values. While editing a
-                            // body cell, a click with either key held keeps focus in the editor.
-                            if (!EditMode || !layout.ContainsBodyCell(e.X, e.Y) || (((int)Control.ModifierKeys & 131072) != 131072 && ((int)Control.ModifierKeys & 65536) != 65536))
+                            // While editing a body cell, a click with Control or Shift held keeps
+                            // focus in the editor.
+                            if (!EditMode || !layout.ContainsBodyCell(e.X, e.Y) || ((Control.ModifierKeys & Keys.Control) != Keys.Control && (Control.ModifierKeys & Keys.Shift) != Keys.Shift))
                             {
                                 bool setFocus = true;
                                 if (EditMode)

@@ -1188,10 +1188,10 @@ namespace FarPoint.Win.Spread
                     columnIndicatorActive = false; headerPaintingDisabled = false; this.Owner.Capture = false;
                     var worksheet = sheetView_My.Worksheet;
 
-                    // Without the Protect bit, lock 32768 must be unlocked for the row move to
+                    // Without the Protect bit, the MoveRows lock must be unlocked for the row move to
                     // proceed.
                     if ((worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
-                        !IsSheetUnlockedFor(worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)32768))
+                        !IsSheetUnlockedFor(worksheet, GrapeCity.Spreadsheet.WorksheetLocks.MoveRows))
                     {
                         moveSucceeded = false;
                     }

@@ -300,7 +300,7 @@ namespace FarPoint.Win.Spread {
 				}
 			} else {
 				if (formatForPdf && value != null) {
-					FormatResult formatted = result.Format.GetFormatter((IWorkbook)workbook, ((WorkbookBase)workbook).WorkbookSet.Culture).Format(value, workbook.Date1904 ? (FormatOptions)4 : default(FormatOptions));
+					FormatResult formatted = result.Format.GetFormatter((IWorkbook)workbook, ((WorkbookBase)workbook).WorkbookSet.Culture).Format(value, workbook.Date1904 ? FormatOptions.Date1904 : default(FormatOptions));
 					if (formatted.Success) {
 						string text = formatted.UnformattedText;
 						if (!string.IsNullOrWhiteSpace(text))

@@ -115,7 +115,7 @@ namespace FarPoint.Win.Spread
                         // The header renderer's alignment is changed only for the group bar. The
                         // finally block puts it back even if painting throws, so later column
                         // headers keep their own alignment.
-                        columnHeaderRenderer.TextAlign = (ButtonTextAlign)3;
+                        columnHeaderRenderer.TextAlign = ButtonTextAlign.TextRightPictLeft;
                         PaintGroupBarCell(null, graphics, cellLeft, cellTop, cellWidth, cellHeight, appearance, group, value, zoomFactor, sheet, false, printing);
                         if (restoreClip)
                         {
@@ -719,7 +719,7 @@ namespace FarPoint.Win.Spread
                                             FarPoint.Win.Spread.CellType.BaseCellType baseCellType = renderer as FarPoint.Win.Spread.CellType.BaseCellType;
                                             if (baseCellType != null && !baseCellType.LegacyTextRenderCore)
                                             {
-                                                workbook.Styles.GetRenderStyle(worksheet, row, column, (GrapeCity.Spreadsheet.CellRenderOptions)1, out rendererSettings.executedResult);
+                                                workbook.Styles.GetRenderStyle(worksheet, row, column, GrapeCity.Spreadsheet.CellRenderOptions.CalculatedStyle, out rendererSettings.executedResult);
                                             }
                                         }
                                         global::CellPainter.PaintCell(renderer, sheet, FarPoint.Win.Spread.CellType.PaintingLocation.Viewport, row, column, graphics, bounds, appearance, value, (paintSelected && cellSelected && !suppressSelection), (spread != null && !spread.Enabled) || (isProtected && global::CellPainter.IsLocked(ref result.Format, modernStyle)), zoomFactor, rendererSettings);

@@ -797,7 +797,7 @@ namespace FarPoint.Win.Spread
                     // moving columns.
                     return AllowColumnMove &&
                       ((spreadControl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 ||
-                      IsSheetUnlockedFor(aSheetView.Worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)65536));
+                      IsSheetUnlockedFor(aSheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.MoveColumns));
                 }
             }
         }
@@ -817,7 +817,7 @@ namespace FarPoint.Win.Spread
                     // AllowRowMove and the lock flag of moving rows.
                     return AllowRowMove &&
                       ((spreadControl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 ||
-                      IsSheetUnlockedFor(aSheetView.Worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)32768));
+                      IsSheetUnlockedFor(aSheetView.Worksheet, GrapeCity.Spreadsheet.WorksheetLocks.MoveRows));
                 }
             }
         }

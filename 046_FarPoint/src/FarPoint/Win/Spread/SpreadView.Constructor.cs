@@ -117,7 +117,7 @@ namespace FarPoint.Win.Spread
                     allowDragFill = info.GetBoolean("allowDragFill");
                     dragFillArmed = info.GetBoolean("enableDragFillMenu");
                     formulaEditing = info.GetBoolean("allowUserFormulas");
-                    isLayoutDirty = info.GetBoolean("autoClipboard");
+                    autoClipboard = info.GetBoolean("autoClipboard");
                     borderCollapseMode = (BorderCollapse)info.GetValue("borderCollapse", typeof(BorderCollapse));
                     drawModes = (ButtonDrawModes)info.GetValue("buttonDrawMode", typeof(ButtonDrawModes));
                     showNoteIndicators = info.GetBoolean("cellNoteIndicatorVisible");
@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread
             info.AddValue("allowDragFill", this.allowDragFill);
             info.AddValue("enableDragFillMenu", this.dragFillArmed);
             info.AddValue("allowUserFormulas", this.formulaEditing);
-            info.AddValue("autoClipboard", this.isLayoutDirty);
+            info.AddValue("autoClipboard", this.autoClipboard);
             info.AddValue("borderCollapse", this.borderCollapseMode);
             info.AddValue("buttonDrawMode", this.drawModes);
             info.AddValue("cellNoteIndicatorVisible", this.showNoteIndicators);
@@ -387,7 +387,7 @@ namespace FarPoint.Win.Spread
             dragFillArmed = true;
             activeDragFill = null;
             formulaEditing = false;
-            isLayoutDirty = true;
+            autoClipboard = true;
             borderCollapseMode = BorderCollapse.Separate;
             drawModes = ButtonDrawModes.Always;
             showNoteIndicators = true;
@@ -443,7 +443,7 @@ namespace FarPoint.Win.Spread
             horizontalScrollBarHeightSetting = verticalScrollBarWidthSetting = -1;
             verticalScrollSteps = 1;
             horizontalScrollSteps = 1;
-            isLayoutDirty = true;
+            autoClipboard = true;
             ResetLayoutSuspension();
 
             this.allowColumnMove = this.columnGroupBar = false;

@@ -48,7 +48,7 @@ namespace FarPoint.Win.Spread
         internal InputMap ExtendedSelectAncestorInputMap = CreateItemRangeInputMap(false);
         internal InputMap inputMap = CreateShapeInputMap(false);
         internal InputMap ChildFocusInputMap = CreateChildFocusInputMap();
-        private bool isLayoutDirty = true;
+        private bool autoClipboard = true;
         private BorderCollapse borderCollapseMode = FarPoint.Win.Spread.BorderCollapse.Separate;
         private int hoverRowHeaderRow = -1;
         private int ActiveHeaderIndex = -1;

@@ -391,7 +391,7 @@ namespace FarPoint.Win.Spread
             tpt.activeDragFill = activeDragFill;
 
             tpt.formulaEditing = formulaEditing;
-            tpt.isLayoutDirty = isLayoutDirty;
+            tpt.autoClipboard = autoClipboard;
             tpt.borderCollapseMode = borderCollapseMode;
             tpt.drawModes = drawModes;
             tpt.showNoteIndicators = showNoteIndicators;

@@ -184,7 +184,7 @@ namespace FarPoint.Win.Spread
             this.dragFillArmed = true;
             this.activeDragFill = null;
             this.formulaEditing = false;
-            this.isLayoutDirty = true;
+            this.autoClipboard = true;
             if (this.borderCollapseMode == FarPoint.Win.Spread.BorderCollapse.Separate)
             {
                 this.borderCollapseMode = FarPoint.Win.Spread.BorderCollapse.Separate;

@@ -862,7 +862,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    return isLayoutDirty;
+                    return autoClipboard;
                 }
             }
         }
@@ -1792,21 +1792,21 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                return isLayoutDirty;
+                return autoClipboard;
             }
             set
             {
-                isLayoutDirty = value;
+                autoClipboard = value;
 
                 // Both the idle editor and the active editor are updated, so their clipboard keys
                 // match the new setting right away.
                 if (editorControl != null && editorControl is SuperEditBase)
                 {
-                    ((SuperEditBase)editorControl).AllowClipboardKeys = isLayoutDirty;
+                    ((SuperEditBase)editorControl).AllowClipboardKeys = autoClipboard;
                 }
                 if (activeEditorControl != null && activeEditorControl is SuperEditBase)
                 {
-                    ((SuperEditBase)activeEditorControl).AllowClipboardKeys = isLayoutDirty;
+                    ((SuperEditBase)activeEditorControl).AllowClipboardKeys = autoClipboard;
                 }
             }
         }

@@ -878,7 +878,7 @@ namespace FarPoint.Win.Spread
                             // drag anchors and may select the column.
                             if (stopSort)
                             {
-                                if (this.CanStartCellEdit && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly)
+                                if (this.AllowColumnMoveInternal && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly)
                                 {
                                     if (!IsModelessFormShowing)
                                     {
@@ -911,7 +911,7 @@ namespace FarPoint.Win.Spread
                                     this.UpdateColumnSelection(viewportIndex, newRow, col, lastRow, false, columnProperty.Index);
                             }
                         }
-                        else if (this.CanStartCellEdit && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly)
+                        else if (this.AllowColumnMoveInternal && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly)
                         {
                             if (!IsModelessFormShowing)
                             {
@@ -1032,7 +1032,7 @@ namespace FarPoint.Win.Spread
                         }
                         if (stopSort)
                         {
-                            if (this.CanStartCellEdit && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly)
+                            if (this.AllowColumnMoveInternal && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly)
                             {
                                 if (!IsModelessFormShowing)
                                 {
@@ -1072,7 +1072,7 @@ namespace FarPoint.Win.Spread
                         // press that sorted keeps its state.
                         if (!isSelected && sortIndicator == SortIndicator.None)
                         {
-                            if (this.CanStartCellEdit && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly)
+                            if (this.AllowColumnMoveInternal && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly)
                             {
                                 if (!IsModelessFormShowing)
                                 {
@@ -1089,7 +1089,7 @@ namespace FarPoint.Win.Spread
                         }
                     }
 
-                    else if (this.CanStartCellEdit && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly && !IsModelessFormShowing && !this.spreadControl.PopupManager.IsHeaderPopupOpen)
+                    else if (this.AllowColumnMoveInternal && sheetView.OperationModeInternal != FarPoint.Win.Spread.OperationMode.ReadOnly && !IsModelessFormShowing && !this.spreadControl.PopupManager.IsHeaderPopupOpen)
                     {
 
                         if (columnSpanSelectionEnabled)

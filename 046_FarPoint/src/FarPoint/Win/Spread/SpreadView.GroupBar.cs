@@ -441,7 +441,7 @@ namespace FarPoint.Win.Spread
                 // a drawn heading.
                 if (x < e.X && e.X < x + width && y < e.Y && e.Y < y + height)
                 {
-                    if (CanStartCellEdit && sheet.OperationModeInternal != OperationMode.ReadOnly)
+                    if (AllowColumnMoveInternal && sheet.OperationModeInternal != OperationMode.ReadOnly)
                     {
                         if (!IsModelessFormShowing)
                         {

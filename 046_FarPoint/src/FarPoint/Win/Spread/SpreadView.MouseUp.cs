@@ -801,7 +801,7 @@ namespace FarPoint.Win.Spread
                         if ((
                             (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                             ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
-                            !this.CanStartCellEdit
+                            !this.AllowColumnMoveInternal
                             ) &&
                             sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1))
                         {
@@ -954,7 +954,7 @@ namespace FarPoint.Win.Spread
                             if ((
                                 (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                                 ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
-                                !this.CanStartCellEdit) && sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1)
+                                !this.AllowColumnMoveInternal) && sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1)
                                 )
                             {
                                 isLocked = true;
@@ -1045,7 +1045,7 @@ namespace FarPoint.Win.Spread
                                 if ((
                                     (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                                     ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
-                                    !this.CanStartCellEdit) &&
+                                    !this.AllowColumnMoveInternal) &&
                                     (sheetView_My.HasLockedCells(0, clickedViewColumn, sheetView_My.RowCount - 1, clickedViewColumn + columnPaneWidth - 1) ||
                                     sheetView_My.HasLockedCells(0, columnViewportInfo.Index, sheetView_My.RowCount - 1, columnViewportInfo.Index))
                                     )

@@ -781,7 +781,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal bool CanStartCellEdit
+        internal bool AllowColumnMoveInternal
         {
             get
             {
@@ -813,7 +813,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    // This follows the same rule as CanStartCellEdit, but it is gated on
+                    // This follows the same rule as AllowColumnMoveInternal, but it is gated on
                     // AllowRowMove and the lock flag of moving rows.
                     return AllowRowMove &&
                       ((spreadControl.LegacyBehaviors & LegacyBehaviors.Protect) != 0 ||

@@ -635,7 +635,7 @@ namespace FarPoint.Win.Spread
 
                     if (e.Clicks == 1)
                     {
-                        if (CanStartCellEdit && sheet.OperationModeInternal != OperationMode.ReadOnly)
+                        if (AllowColumnMoveInternal && sheet.OperationModeInternal != OperationMode.ReadOnly)
                         {
                             if (IsModelessFormShowing == false)
                             {

@@ -482,7 +482,7 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class RefreshSelection2 : ActionBase
+    private class RotateReferenceAction : ActionBase
     {
       public override void PerformAction(object a)
       {
@@ -555,9 +555,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class ApplyCellChange : Action
+    private class CancelEditingAction : Action
     {
-      public ApplyCellChange()
+      public CancelEditingAction()
         : base(false)
       {
       }
@@ -597,9 +597,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class ISpreadViewHost : Action
+    private class MoveToNextRowAction : Action
     {
-      public ISpreadViewHost()
+      public MoveToNextRowAction()
         : base(false)
       {
       }
@@ -697,9 +697,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeM : Action
+    private class MoveToPreviousRowWrapAction : Action
     {
-      public InvokeM()
+      public MoveToPreviousRowWrapAction()
         : base(false)
       {
       }
@@ -710,9 +710,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeN : Action
+    private class MoveToNextRowWrapAction : Action
     {
-      public InvokeN()
+      public MoveToNextRowWrapAction()
         : base(false)
       {
       }
@@ -723,9 +723,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class ExcelShortcutAction : Action
+    private class MoveToPreviousColumnWrapAction : Action
     {
-      public ExcelShortcutAction()
+      public MoveToPreviousColumnWrapAction()
         : base(false)
       {
       }
@@ -737,7 +737,7 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class CellReferenceUndoAction : CommandAction
+    private class MoveToNextColumnWrapAction : CommandAction
     {
       private GrapeCity.CalcEngine.CellReference pendingCell = GrapeCity.CalcEngine.CellReference.Empty;
 
@@ -775,7 +775,7 @@ namespace FarPoint.Win.Spread
 
       public override FarPoint.Win.Spread.UndoRedo.UndoAction Clone()
       {
-        SpreadView.CellReferenceUndoAction p = new SpreadView.CellReferenceUndoAction();
+        SpreadView.MoveToNextColumnWrapAction p = new SpreadView.MoveToNextColumnWrapAction();
         p.command = this.command;
         return (FarPoint.Win.Spread.UndoRedo.UndoAction) p;
       }
@@ -805,9 +805,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeQ : Action
+    private class MoveToPreviousRowFirstColumnAction : Action
     {
-      public InvokeQ()
+      public MoveToPreviousRowFirstColumnAction()
         : base(false)
       {
       }
@@ -818,9 +818,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeR : Action
+    private class MoveToNextRowFirstColumnAction : Action
     {
-      public InvokeR()
+      public MoveToNextRowFirstColumnAction()
         : base(false)
       {
       }
@@ -832,9 +832,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeS : Action
+    private class MoveToPreviousColumnFirstRowAction : Action
     {
-      public InvokeS()
+      public MoveToPreviousColumnFirstRowAction()
         : base(false)
       {
       }
@@ -846,9 +846,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeT : Action
+    private class MoveToNextColumnFirstRowAction : Action
     {
-      public InvokeT()
+      public MoveToNextColumnFirstRowAction()
         : base(false)
       {
       }
@@ -860,9 +860,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeU : Action
+    private class MoveToPreviousPageOfRowsAction : Action
     {
-      public InvokeU()
+      public MoveToPreviousPageOfRowsAction()
         : base(false)
       {
       }
@@ -874,9 +874,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeV : Action
+    private class MoveToNextPageOfRowsAction : Action
     {
-      public InvokeV()
+      public MoveToNextPageOfRowsAction()
         : base(false)
       {
       }
@@ -888,9 +888,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeW : Action
+    private class MoveToPreviousPageOfColumnsAction : Action
     {
-      public InvokeW()
+      public MoveToPreviousPageOfColumnsAction()
         : base(false)
       {
       }
@@ -902,9 +902,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeX : Action
+    private class MoveToNextPageOfColumnsAction : Action
     {
-      public InvokeX()
+      public MoveToNextPageOfColumnsAction()
         : base(false)
       {
       }
@@ -916,9 +916,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeY : Action
+    private class MoveToFirstRowAction : Action
     {
-      public InvokeY()
+      public MoveToFirstRowAction()
         : base(false)
       {
       }
@@ -929,9 +929,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeZ : Action
+    private class MoveToLastRowAction : Action
     {
-      public InvokeZ()
+      public MoveToLastRowAction()
         : base(false)
       {
       }
@@ -942,9 +942,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeAa : Action
+    private class MoveToLastRowWithDataAction : Action
     {
-      public InvokeAa()
+      public MoveToLastRowWithDataAction()
         : base(false)
       {
       }
@@ -955,9 +955,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeAb : Action
+    private class MoveToFirstColumnAction : Action
     {
-      public InvokeAb()
+      public MoveToFirstColumnAction()
         : base(false)
       {
       }
@@ -968,9 +968,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeAc : Action
+    private class MoveToLastColumnAction : Action
     {
-      public InvokeAc()
+      public MoveToLastColumnAction()
         : base(false)
       {
       }
@@ -981,9 +981,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeAd : Action
+    private class MoveToLastColumnWithDataAction : Action
     {
-      public InvokeAd()
+      public MoveToLastColumnWithDataAction()
         : base(false)
       {
       }
@@ -994,9 +994,9 @@ namespace FarPoint.Win.Spread
       }
     }
 
-    private class InvokeAe : Action
+    private class MoveToFirstCellAction : Action
     {
-      public InvokeAe()
+      public MoveToFirstCellAction()
         : base(false)
       {
       }

@@ -149,41 +149,41 @@ namespace FarPoint.Win.Spread
         private static ActionMap CreateDefaultActionMap(bool bDefaultCopyCut = true)
         {
             ActionMap map = new ActionMap();
-            map.Put(SpreadActions.RotateReference, new RefreshSelection2());
+            map.Put(SpreadActions.RotateReference, new RotateReferenceAction());
             map.Put(SpreadActions.StartEditing, new EditStartAction(false));
             map.Put(SpreadActions.StartEditingExcelCompatibleKeyboard, new EditStartAction(true));
             map.Put(SpreadActions.StartEditingFormula, new StartEditingFormulaAction());
             map.Put(SpreadActions.StopEditing, new EditKeyAction(global::Layout.Layout0));
             map.Put(SpreadActions.CSEStopEditing, new EditKeyAction(global::Layout.Layout2));
-            map.Put(SpreadActions.CancelEditing, new ApplyCellChange());
+            map.Put(SpreadActions.CancelEditing, new CancelEditingAction());
             map.Put(SpreadActions.CancelProcessing, new CancelProcessingAction());
 
             // move commands:
             map.Put(SpreadActions.MoveToPreviousRow, new MoveToPreviousRowAction());
-            map.Put(SpreadActions.MoveToNextRow, new ISpreadViewHost());
+            map.Put(SpreadActions.MoveToNextRow, new MoveToNextRowAction());
             map.Put(SpreadActions.MoveToPreviousColumn, new MoveToPreviousColumnAction());
             map.Put(SpreadActions.MoveToNextColumn, new MoveToNextColumnAction());
             map.Put(SpreadActions.MoveToPreviousColumnVisual, new MoveToPreviousColumnVisualAction());
             map.Put(SpreadActions.MoveToNextColumnVisual, new MoveToNextColumnVisualAction());
-            map.Put(SpreadActions.MoveToPreviousRowWrap, new InvokeM());
-            map.Put(SpreadActions.MoveToNextRowWrap, new InvokeN());
-            map.Put(SpreadActions.MoveToPreviousColumnWrap, new ExcelShortcutAction());
-            map.Put(SpreadActions.MoveToNextColumnWrap, new CellReferenceUndoAction());
-            map.Put(SpreadActions.MoveToPreviousRowFirstColumn, new InvokeQ());
-            map.Put(SpreadActions.MoveToNextRowFirstColumn, new InvokeR());
-            map.Put(SpreadActions.MoveToPreviousColumnFirstRow, new InvokeS());
-            map.Put(SpreadActions.MoveToNextColumnFirstRow, new InvokeT());
-            map.Put(SpreadActions.MoveToPreviousPageOfRows, new InvokeU());
-            map.Put(SpreadActions.MoveToNextPageOfRows, new InvokeV());
-            map.Put(SpreadActions.MoveToPreviousPageOfColumns, new InvokeW());
-            map.Put(SpreadActions.MoveToNextPageOfColumns, new InvokeX());
-            map.Put(SpreadActions.MoveToFirstRow, new InvokeY());
-            map.Put(SpreadActions.MoveToLastRow, new InvokeZ());
-            map.Put(SpreadActions.MoveToLastRowWithData, new InvokeAa());
-            map.Put(SpreadActions.MoveToFirstColumn, new InvokeAb());
-            map.Put(SpreadActions.MoveToLastColumn, new InvokeAc());
-            map.Put(SpreadActions.MoveToLastColumnWithData, new InvokeAd());
-            map.Put(SpreadActions.MoveToFirstCell, new InvokeAe());
+            map.Put(SpreadActions.MoveToPreviousRowWrap, new MoveToPreviousRowWrapAction());
+            map.Put(SpreadActions.MoveToNextRowWrap, new MoveToNextRowWrapAction());
+            map.Put(SpreadActions.MoveToPreviousColumnWrap, new MoveToPreviousColumnWrapAction());
+            map.Put(SpreadActions.MoveToNextColumnWrap, new MoveToNextColumnWrapAction());
+            map.Put(SpreadActions.MoveToPreviousRowFirstColumn, new MoveToPreviousRowFirstColumnAction());
+            map.Put(SpreadActions.MoveToNextRowFirstColumn, new MoveToNextRowFirstColumnAction());
+            map.Put(SpreadActions.MoveToPreviousColumnFirstRow, new MoveToPreviousColumnFirstRowAction());
+            map.Put(SpreadActions.MoveToNextColumnFirstRow, new MoveToNextColumnFirstRowAction());
+            map.Put(SpreadActions.MoveToPreviousPageOfRows, new MoveToPreviousPageOfRowsAction());
+            map.Put(SpreadActions.MoveToNextPageOfRows, new MoveToNextPageOfRowsAction());
+            map.Put(SpreadActions.MoveToPreviousPageOfColumns, new MoveToPreviousPageOfColumnsAction());
+            map.Put(SpreadActions.MoveToNextPageOfColumns, new MoveToNextPageOfColumnsAction());
+            map.Put(SpreadActions.MoveToFirstRow, new MoveToFirstRowAction());
+            map.Put(SpreadActions.MoveToLastRow, new MoveToLastRowAction());
+            map.Put(SpreadActions.MoveToLastRowWithData, new MoveToLastRowWithDataAction());
+            map.Put(SpreadActions.MoveToFirstColumn, new MoveToFirstColumnAction());
+            map.Put(SpreadActions.MoveToLastColumn, new MoveToLastColumnAction());
+            map.Put(SpreadActions.MoveToLastColumnWithData, new MoveToLastColumnWithDataAction());
+            map.Put(SpreadActions.MoveToFirstCell, new MoveToFirstCellAction());
             map.Put(SpreadActions.MoveToLastCell, new MoveToLastCellAction());
             map.Put(SpreadActions.MoveToLastCellWithData, new MoveToLastCellWithDataAction());
             map.Put(SpreadActions.MoveToPreviousSheet, new MoveToPreviousSheetAction());
@@ -232,7 +232,7 @@ namespace FarPoint.Win.Spread
             map.Put(SpreadActions.ScrollToLastCellWithData, new ScrollToLastCellWithDataAction());
 
             // item movement
-            map.Put(SpreadActions.MoveToPreviousItem, new CheckedProtectionAction());
+            map.Put(SpreadActions.MoveToPreviousItem, new MoveToPreviousItemAction());
             map.Put(SpreadActions.MoveToNextItem, new MoveToNextItemAction());
             map.Put(SpreadActions.MoveToPreviousPageOfItems, new MoveToPreviousPageOfItemsAction());
             map.Put(SpreadActions.MoveToNextPageOfItems, new MoveToNextPageOfItemsAction());

@@ -170,7 +170,7 @@ namespace FarPoint.Win.Spread
                                 return true;
                             }
 
-                            if (action is SpreadView.ApplyCellChange)
+                            if (action is SpreadView.CancelEditingAction)
                             {
                                 CancelFilterBarEditing();
                                 if (!FilterBarEditMode) ShowActiveCell(VerticalPosition.Nearest, HorizontalPosition.Nearest);
@@ -332,7 +332,7 @@ namespace FarPoint.Win.Spread
                         StopFilterBarEditing();
                     }
 
-                    if (filterAction is SpreadView.ApplyCellChange)
+                    if (filterAction is SpreadView.CancelEditingAction)
                     {
                         CancelFilterBarEditing();
                     }

@@ -950,9 +950,9 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
-		private class CheckedProtectionAction : Action
+		private class MoveToPreviousItemAction : Action
 		{
-			public CheckedProtectionAction()
+			public MoveToPreviousItemAction()
 				: base(false)
 			{
 			}

@@ -1003,7 +1003,7 @@ namespace FarPoint.Win.Spread
 
       public override void PerformAction(object a)
       {
-        ((SpreadView) a).ShowFormulas();
+        ((SpreadView) a).MoveToFirstCell();
       }
     }
   }

@@ -234,7 +234,7 @@ namespace FarPoint.Win.Spread
 			    SelectCellWithFlags(0, (view.NonEmptyColumnCount-1)-view.ActiveColumnIndex, false);
 		}
 
-        private void ShowFormulas()
+        private void MoveToFirstCell()
         {
             SheetView view = GetSheetView();
             if (view != null)
@@ -253,7 +253,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void HideFormulas()
+        private void MoveToLastCell()
         {
             SheetView view = GetSheetView();
             if (view != null)
@@ -266,7 +266,7 @@ namespace FarPoint.Win.Spread
         /// Goes to the last used cell, which is the intersection of the last non-empty row and the
         /// last non-empty column.
         /// </summary>
-        private void MoveToLastCell()
+        private void MoveToLastCellWithData()
         {
             SheetView view = GetSheetView();
             if (view != null)

@@ -447,7 +447,7 @@ namespace FarPoint.Win.Spread
 			}
 			public override void PerformAction(object target)
 			{
-				((SpreadView)target).HideFormulas();
+				((SpreadView)target).MoveToLastCell();
 			}
 		}
 
@@ -459,7 +459,7 @@ namespace FarPoint.Win.Spread
 			}
 			public override void PerformAction(object target)
 			{
-				((SpreadView)target).MoveToLastCell();
+				((SpreadView)target).MoveToLastCellWithData();
 			}
 		}
 

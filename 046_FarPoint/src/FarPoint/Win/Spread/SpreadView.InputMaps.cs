@@ -425,8 +425,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private static InputMap CreateEmptyInputMap()
         {
-            InputMap im = new InputMap();
-            return im;
+            return new InputMap();
         }
         /// <summary>
         /// Builds the chain for the sheet selection mode. With bCancel true (the default) the

@@ -594,8 +594,7 @@ namespace FarPoint.Win.Spread
                 }
                 return FindVisibleRow(frozenCount, true);
             }
-            int ret = FindVisibleRow(row + 1, true);
-            return ret;
+            return FindVisibleRow(row + 1, true);
 		}
 
 		/// <summary>

@@ -360,8 +360,7 @@ namespace FarPoint.Win.Spread
                             {
                                 // The search recurses into the matching child, so nested levels
                                 // resolve to the innermost view.
-                                SpreadView rt = sv2.FindSpreadViewAt(x, y);
-                                return rt;
+                                return sv2.FindSpreadViewAt(x, y);
                             }
 
                         }

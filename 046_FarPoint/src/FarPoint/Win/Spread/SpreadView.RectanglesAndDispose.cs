@@ -152,8 +152,7 @@ namespace FarPoint.Win.Spread
                     CellSpanInfo viewCellInfo = GetSpanSegment(i, j, row, column);
                     if (viewCellInfo != null && viewCellInfo.Mode == 1)
                     {
-                        CellRange cellRanges = new CellRange(viewCellInfo.Level, viewCellInfo.Depth, viewCellInfo.ColumnCount, viewCellInfo.RowCount);
-                        return cellRanges;
+                        return new CellRange(viewCellInfo.Level, viewCellInfo.Depth, viewCellInfo.ColumnCount, viewCellInfo.RowCount);
                     }
                 }
             }
@@ -176,8 +175,7 @@ namespace FarPoint.Win.Spread
                     CellSpanInfo viewCellInfo = GetSpanSegment(i, j, row, column);
                     if (viewCellInfo != null && viewCellInfo.Mode == 2)
                     {
-                        CellRange cellRanges = new CellRange(viewCellInfo.Level, viewCellInfo.Depth, viewCellInfo.ColumnCount, viewCellInfo.RowCount);
-                        return cellRanges;
+                        return new CellRange(viewCellInfo.Level, viewCellInfo.Depth, viewCellInfo.ColumnCount, viewCellInfo.RowCount);
                     }
                 }
             }

@@ -443,8 +443,7 @@ namespace FarPoint.Win.Spread
         private int GetColumnScrollMaximumFor(int viewportIndex, bool forceMax)
         {
             int c;
-            int ret = this.ComputeColumnScrollMaximum(viewportIndex, forceMax, out c);
-            return ret;
+            return this.ComputeColumnScrollMaximum(viewportIndex, forceMax, out c);
         }
 
         /// <summary>

@@ -905,7 +905,7 @@ namespace FarPoint.Win.Spread
 			this.cachedSpanMap = null;
 			this.Invalidate();
 		}
-		private void OnSheetStyleModelChanged2(object sender, FarPoint.Win.Spread.Model.SheetStyleModelEventArgs e)
+		private void OnSheetCornerStyleModelChanged(object sender, FarPoint.Win.Spread.Model.SheetStyleModelEventArgs e)
 		{
 			// A change limited to cell contents repaints only the corner; any other style change
 			// repaints the whole view.
@@ -916,7 +916,7 @@ namespace FarPoint.Win.Spread
 			}
 			this.Invalidate();
 		}
-		private void OnSheetDataModelChanged2(object sender, FarPoint.Win.Spread.Model.SheetDataModelEventArgs e)
+		private void OnSheetCornerDataModelChanged(object sender, FarPoint.Win.Spread.Model.SheetDataModelEventArgs e)
 		{
 			if (e.Type == FarPoint.Win.Spread.Model.SheetDataModelEventType.CellsUpdated)
 			{

@@ -76,8 +76,8 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
             sheetAxisModel.Changed -= OnSheetAxisModelChanged;
             sheetSpanModel.Changed -= OnSpanModelChanged;
             activeSheetView.ShapeChanged -= OnDrawingShapeRedraw;
-            sheetCornerStyleModel.Changed -= OnSheetStyleModelChanged2;
-            sheetCornerDataModel.Changed -= OnSheetDataModelChanged2;
+            sheetCornerStyleModel.Changed -= OnSheetCornerStyleModelChanged;
+            sheetCornerDataModel.Changed -= OnSheetCornerDataModelChanged;
             columnSpanModel.Changed -= OnSheetSpanModelChanged;
             dataModel.Changed -= OnDataModelHeaderChanged;
             styleModel.Changed -= OnColumnHeaderStyleChanged;
@@ -107,8 +107,8 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
             sheetAxisModel.Changed += OnSheetAxisModelChanged;
             sheetSpanModel.Changed += OnSpanModelChanged;
             activeSheetView.ShapeChanged += OnDrawingShapeRedraw;
-            sheetCornerStyleModel.Changed += OnSheetStyleModelChanged2;
-            sheetCornerDataModel.Changed += OnSheetDataModelChanged2;
+            sheetCornerStyleModel.Changed += OnSheetCornerStyleModelChanged;
+            sheetCornerDataModel.Changed += OnSheetCornerDataModelChanged;
             columnSpanModel.Changed += OnSheetSpanModelChanged;
             // Base data models take the header handler through their own registration call instead
             // of the Changed event. The removal above still uses Changed, so both paths have to be
@@ -325,8 +325,8 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
             spanModel.Changed -= OnSpanChanged;
             selectionModel.Changed -= UpdateSelectionInvalidation;
             activeSheetView.ShapeChanged -= OnDrawingShapeRedraw;
-            sheetCornerStyleModel.Changed -= OnSheetStyleModelChanged2;
-            sheetCornerDataModel.Changed -= OnSheetDataModelChanged2;
+            sheetCornerStyleModel.Changed -= OnSheetCornerStyleModelChanged;
+            sheetCornerDataModel.Changed -= OnSheetCornerDataModelChanged;
             columnSpanModel.Changed -= OnSheetSpanModelChanged;
         }
         // All model references are dropped after unsubscribing. Setting them to null any earlier

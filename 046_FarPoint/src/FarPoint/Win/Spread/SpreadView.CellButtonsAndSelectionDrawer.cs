@@ -15,7 +15,7 @@ namespace FarPoint.Win.Spread
     public partial class SpreadView : ISerializable, System.IDisposable, global::IPageLayoutMetrics
     {
         #region focus drawer
-        private void PaintSelectionHeader2(global::SpreadCellPainter paintEvent, int invisibleColumn)
+        private void PaintColumnSelectionHeader(global::SpreadCellPainter paintEvent, int invisibleColumn)
         {
             SheetView activeSheetView = GetSheetView();
             bool flag = CanPaintSelectionBlock();

@@ -15,7 +15,7 @@ namespace FarPoint.Win.Spread {
   public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
   {
     // Methods
-    private void PaintSelectionHeader(SpreadCellPainter painter, int rowPaneIndex)
+    private void PaintRowSelectionHeader(SpreadCellPainter painter, int rowPaneIndex)
     {
       SheetView sheet = GetSheetView();
       bool canPaint = CanPaintSelectionBlock();

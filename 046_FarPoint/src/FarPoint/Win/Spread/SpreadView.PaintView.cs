@@ -274,7 +274,7 @@ namespace FarPoint.Win.Spread
                                     columnHeaderEngine.PaintGridlines = false;
                                     this.SetRenderContext(painter, WorksheetSubType.ColumnHeader, 0, gripCell, columnHeaderEngine);
                                     this.PaintHeaderRenderer(painter, false, true, false);
-                                    this.PaintSelectionHeader2(painter, gripCell);
+                                    this.PaintColumnSelectionHeader(painter, gripCell);
                                     columnHeaderEngine.StopPainting();
                                 }
                             }
@@ -290,7 +290,7 @@ namespace FarPoint.Win.Spread
                                     rowHeaderEngine.PaintGridlines = false;
                                     this.SetRenderContext(painter, WorksheetSubType.RowHeader, i, 0, rowHeaderEngine);
                                     this.PaintHeaderRenderer(painter, false, true, false);
-                                    this.PaintSelectionHeader(painter, i);
+                                    this.PaintRowSelectionHeader(painter, i);
                                     rowHeaderEngine.StopPainting();
                                 }
                             }
@@ -325,7 +325,7 @@ namespace FarPoint.Win.Spread
                                     columnFooterEngine.PaintGridlines = false;
                                     this.SetRenderContext(painter, WorksheetSubType.ColumnFooter, 0, gripCell, columnFooterEngine);
                                     this.PaintHeaderRenderer(painter, false, true, false);
-                                    this.PaintSelectionHeader2(painter, gripCell);
+                                    this.PaintColumnSelectionHeader(painter, gripCell);
                                     columnFooterEngine.StopPainting();
                                 }
                             }

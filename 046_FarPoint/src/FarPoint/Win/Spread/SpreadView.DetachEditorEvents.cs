@@ -121,7 +121,7 @@ namespace FarPoint.Win.Spread
 			else if (editorControl is FpCombo)
 			{
 				((SuperEditBase)editorControl).DropDown -= new DropDownEventHandler(HandleDropDownClosed);
-				((FpCombo)editorControl).CloseUp -= new EventHandler(HandleEditorEnter2);
+				((FpCombo)editorControl).CloseUp -= new EventHandler(HandleEditorCloseUp);
 				((FpCombo)editorControl).SelectedIndexChanged -= new EventHandler(HandleEditorMouseUp);
 				((FpCombo)editorControl).ItemSubmited -= new EventHandler(HandleComboDropDownItemSelected);
 				((FpCombo)editorControl).AfterFocus -= new EventHandler(HandleEditorEvent);
@@ -143,7 +143,7 @@ namespace FarPoint.Win.Spread
 				if (((GeneralEditor)editorControl).SubEditor is AutoSearchSpread)
 				{
 					((MultiColumnEditor)editorControl).SubEditorOpening -= new GeneralEditor.SubEditorCancelEventHandler(HandleSubEditorClosing);
-					((MultiColumnEditor)editorControl).SubEditorClosed -= new EventHandler(HandleEditorEnter2);
+					((MultiColumnEditor)editorControl).SubEditorClosed -= new EventHandler(HandleEditorCloseUp);
 					((AutoSearchSpread)((MultiColumnEditor)editorControl).SubEditor).SearchMatched -= new EventHandler(HandleEditorMouseUp);
 					((MultiColumnEditor)editorControl).ShowSubEditor(false);
 				}
@@ -171,7 +171,7 @@ namespace FarPoint.Win.Spread
 			if (editorControl is IDropDownEventSupport)
 			{
 				((IDropDownEventSupport)editorControl).DropDownOpened -= new DropDownEventHandler(HandleDropDownClosed);
-				((IDropDownEventSupport)editorControl).DropDownClosed -= new EventHandler(HandleEditorEnter2);
+				((IDropDownEventSupport)editorControl).DropDownClosed -= new EventHandler(HandleEditorCloseUp);
 				((IDropDownEventSupport)editorControl).SelectedIndexChanged -= new EventHandler(HandleEditorMouseUp);
 			}
 

@@ -878,7 +878,7 @@ namespace FarPoint.Win.Spread
 			else if (this.editorControl is FpCombo)
 			{
 				((SuperEditBase)this.editorControl).DropDown += new DropDownEventHandler(this.HandleDropDownClosed);
-				((FpCombo)this.editorControl).CloseUp += new EventHandler(this.HandleEditorEnter2);
+				((FpCombo)this.editorControl).CloseUp += new EventHandler(this.HandleEditorCloseUp);
 				((FpCombo)this.editorControl).SelectedIndexChanged += new EventHandler(this.HandleEditorMouseUp);
 				((FpCombo)this.editorControl).ItemSubmited += new EventHandler(this.HandleComboDropDownItemSelected);
 				((FpCombo)this.editorControl).AfterFocus += new EventHandler(this.HandleEditorEvent);
@@ -903,7 +903,7 @@ namespace FarPoint.Win.Spread
 				if ((((GeneralEditor)this.editorControl).SubEditor is global::AutoSearchSpread))
 				{
 					((MultiColumnEditor)this.editorControl).SubEditorOpening += new GeneralEditor.SubEditorCancelEventHandler(this.HandleSubEditorClosing);
-                    ((MultiColumnEditor)this.editorControl).SubEditorClosed += new EventHandler(this.HandleEditorEnter2);
+                    ((MultiColumnEditor)this.editorControl).SubEditorClosed += new EventHandler(this.HandleEditorCloseUp);
 					((global::AutoSearchSpread)((MultiColumnEditor)this.editorControl).SubEditor).SearchMatched += new EventHandler(this.HandleEditorMouseUp);
 				}
 				((GeneralEditor)this.editorControl).SubEditorClosed += new EventHandler(this.HandleSubEditorEnter);
@@ -925,10 +925,10 @@ namespace FarPoint.Win.Spread
 			if (this.editorControl is IDropDownEventSupport)
 			{
 				((IDropDownEventSupport)this.editorControl).DropDownOpened -= new DropDownEventHandler(this.HandleDropDownClosed);
-				((IDropDownEventSupport)this.editorControl).DropDownClosed -= new EventHandler(this.HandleEditorEnter2);
+				((IDropDownEventSupport)this.editorControl).DropDownClosed -= new EventHandler(this.HandleEditorCloseUp);
 				((IDropDownEventSupport)this.editorControl).SelectedIndexChanged -= new EventHandler(this.HandleEditorMouseUp);
 				((IDropDownEventSupport)this.editorControl).DropDownOpened += new DropDownEventHandler(this.HandleDropDownClosed);
-				((IDropDownEventSupport)this.editorControl).DropDownClosed += new EventHandler(this.HandleEditorEnter2);
+				((IDropDownEventSupport)this.editorControl).DropDownClosed += new EventHandler(this.HandleEditorCloseUp);
 				((IDropDownEventSupport)this.editorControl).SelectedIndexChanged += new EventHandler(this.HandleEditorMouseUp);
 			}
 			// Validating and Validated fire only for controls that cause validation.

@@ -87,7 +87,7 @@ namespace FarPoint.Win.Spread
 			return spreadControl.RaiseSubEditorOpening(this, editorControl, ((RichTextEditor) editorControl).SubEditor.GetSubEditorControl(), editRow, editColumn);
 		}
 
-		private void HandleEditorEnter2(object sender, EventArgs e) {
+		private void HandleEditorCloseUp(object sender, EventArgs e) {
 			spreadControl.RaiseComboCloseUp(this, (Control)sender, editRow, editColumn);
 		}
 

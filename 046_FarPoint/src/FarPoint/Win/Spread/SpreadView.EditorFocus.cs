@@ -371,11 +371,11 @@ namespace FarPoint.Win.Spread
                         textBox.ScrollToCaret();  
                 }
 
-                if (boundsListeners != null && boundsListeners.Count > 0)
+                if (validationPopups != null && validationPopups.Count > 0)
                 {
                     // Listeners follow the editor's final bounds scaled by zoom, so they must run
                     // after the editor's SetBounds call above.
-                    foreach (ValidationPopup editor in boundsListeners)
+                    foreach (ValidationPopup editor in validationPopups)
                         editor.ApplyZoomBounds(editorControl.Bounds, sheet.ZoomFactor);
                 }
             }
@@ -389,9 +389,9 @@ namespace FarPoint.Win.Spread
                 {
                     editorControl.SetBounds(0, 0, 0, 0);
                 }
-                if (boundsListeners != null && boundsListeners.Count > 0)
+                if (validationPopups != null && validationPopups.Count > 0)
                 {
-                    foreach (ValidationPopup editor in boundsListeners)
+                    foreach (ValidationPopup editor in validationPopups)
                         editor.SetBounds(0, 0, 0, 0);
                 }
             }

@@ -124,7 +124,7 @@ namespace FarPoint.Win.Spread
         private int groupSortColumn = -1;
         private ArrayList childViews = new ArrayList();
         private bool hasChildViews = true;
-        private List<ValidationPopup> boundsListeners = new List<ValidationPopup>();
+        private List<ValidationPopup> validationPopups = new List<ValidationPopup>();
         private bool isAutoCompleteActive = true;
         private bool autoCompleteMatched = true;
         private string lastEditorText = string.Empty;

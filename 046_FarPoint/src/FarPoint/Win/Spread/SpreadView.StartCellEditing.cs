@@ -183,9 +183,9 @@ namespace FarPoint.Win.Spread
 
         private void ReleaseEditors()
         {
-            if (this.boundsListeners.Count > 0)
+            if (this.validationPopups.Count > 0)
             {
-                foreach (ValidationPopup strip in this.boundsListeners)
+                foreach (ValidationPopup strip in this.validationPopups)
                 {
                     strip.ClearValidation();
                     if ((this.spreadControl != null) && this.spreadControl.Controls.Contains(strip))
@@ -196,7 +196,7 @@ namespace FarPoint.Win.Spread
                 }
                 // The list is cleared only after the loop, because changing it during foreach
                 // would throw.
-                this.boundsListeners.Clear();
+                this.validationPopups.Clear();
             }
         }
 

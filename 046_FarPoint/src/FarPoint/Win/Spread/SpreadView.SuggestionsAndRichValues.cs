@@ -488,7 +488,7 @@ namespace FarPoint.Win.Spread {
 
                     this.spreadControl.Controls.Add(popup);
                     popup.BringToFront();
-                    this.boundsListeners.Add(popup);
+                    this.validationPopups.Add(popup);
                     // Only a fully opaque back color is copied, so a translucent appearance does
                     // not paint the popup.
                     if (appearance.BackColor.A == 255) {

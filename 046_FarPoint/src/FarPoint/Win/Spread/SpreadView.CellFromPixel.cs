@@ -531,7 +531,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private Rectangle GetCellRectangleInternal(int rowViewportIndex, int columnViewportIndex, int row, int column, bool clipToSpanAnchor, int lastRow, int lastColumn) {
             if (rowViewportIndex == -10 && columnViewportIndex == -10) {
-                return GetCellRectangle4(row, column);
+                return GetCornerCellRectangle(row, column);
             }
             if (rowViewportIndex == -10) {
                 return GetColumnHeaderCellRectangle(columnViewportIndex, row, column);

@@ -258,7 +258,7 @@ namespace FarPoint.Win.Spread
             return ranges;
         }
 
-        private Rectangle GetCellRectangle4(int rowViewportIndex, int columnViewportIndex)
+        private Rectangle GetCornerCellRectangle(int rowViewportIndex, int columnViewportIndex)
         {
             BandRange rowInfo4 = GetRowItems().GetSegment(rowViewportIndex);
             ColumnSegment columnInfo3 = GetColumnItems().GetSegment(columnViewportIndex);

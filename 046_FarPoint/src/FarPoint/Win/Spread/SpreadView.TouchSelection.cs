@@ -22,20 +22,20 @@ namespace FarPoint.Win.Spread
 			Form form1 = this.spreadControl.FindForm();
 			if (form1 != null)
 			{
-				Form form2 = SpreadView.FindOwnedModelessForm2(form1);
+				Form form2 = SpreadView.FindVisibleOwnedModelessForm(form1);
 				if (form2 != null)
 				{
 					return form2;
 				}
 				if (form1.MdiParent != null)
 				{
-					return SpreadView.FindOwnedModelessForm2(form1.MdiParent);
+					return SpreadView.FindVisibleOwnedModelessForm(form1.MdiParent);
 				}
 			}
 			return null;
 		}
 
-		private static Form FindOwnedModelessForm2(Form a)
+		private static Form FindVisibleOwnedModelessForm(Form a)
 		{
 			if (a != null)
 			{

@@ -24,7 +24,7 @@ internal partial class ChartAxisBuilder
     /// Builds the classic chart space for a chart sheet or an embedded chart. Returns null when
     /// there is no writer or no chart writer, so callers must skip the chart part in that case.
     /// </summary>
-    public static EntityClassLibrary.DrawingML.CT_ChartSpace m_a(JalneFenWrite writer, short sheetIndex, int chartIndex, ExcelSaveFlags flags)
+    public static EntityClassLibrary.DrawingML.CT_ChartSpace BuildChartSpace(JalneFenWrite writer, short sheetIndex, int chartIndex, ExcelSaveFlags flags)
     {
         if (writer == null || writer.ExcelChartWriter == null)
             return null;
@@ -114,7 +114,7 @@ internal partial class ChartAxisBuilder
     /// <param name="writer">excel write object</param>
     /// <param name="sheetIndex">chart sheet index</param>
     /// <param name="chartIndex">chart object index (-1 if a chart sheet)</param>
-    public static void m_b(JalneFenWrite writer, short sheetIndex, int chartIndex, ref EntityClassLibrary.DrawingEx.CT_ChartSpace chartSpace, ref EntityClassLibrary.DrawingEx.CT_ChartStyle chartStyle, ref EntityClassLibrary.DrawingEx.CT_ColorStyle colorStyle, ExcelSaveFlags flags)
+    public static void BuildExChartSpace(JalneFenWrite writer, short sheetIndex, int chartIndex, ref EntityClassLibrary.DrawingEx.CT_ChartSpace chartSpace, ref EntityClassLibrary.DrawingEx.CT_ChartStyle chartStyle, ref EntityClassLibrary.DrawingEx.CT_ColorStyle colorStyle, ExcelSaveFlags flags)
     {
         if (writer == null || writer.ExcelChartWriter == null)
             return;

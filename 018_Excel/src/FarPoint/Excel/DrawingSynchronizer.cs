@@ -608,7 +608,7 @@ namespace FarPoint.Excel
 							var chartSpaceEx = new EntityClassLibrary.DrawingEx.CT_ChartSpace();
 							var chartStyle = new EntityClassLibrary.DrawingEx.CT_ChartStyle();
 							var colorMap = new EntityClassLibrary.DrawingEx.CT_ColorStyle();
-							ChartAxisBuilder.m_b(spread, sheetIndex, i, ref chartSpaceEx, ref chartStyle, ref colorMap, saveFlags);
+							ChartAxisBuilder.BuildExChartSpace(spread, sheetIndex, i, ref chartSpaceEx, ref chartStyle, ref colorMap, saveFlags);
 							chartList[i].ChartSpaceEx = chartSpaceEx;
 							chartList[i].ChartStyle = chartStyle;
 							if (chartList[i].GraphicalObject != null)
@@ -620,7 +620,7 @@ namespace FarPoint.Excel
 						}
 						else
 						{
-							chartList[i].ChartSpace = ChartAxisBuilder.m_a(spread, sheetIndex, i, saveFlags);
+							chartList[i].ChartSpace = ChartAxisBuilder.BuildChartSpace(spread, sheetIndex, i, saveFlags);
 							if (chartList[i].GraphicalObject != null)
 							{
 								chartList[i].GraphicalObject.graphicData.uri = "http://schemas.openxmlformats.org/drawingml/2006/chart";
@@ -645,7 +645,7 @@ namespace FarPoint.Excel
 						{
 							BlipChart chart = new BlipChart();
 							chart.Name = chartName;
-							EntityClassLibrary.DrawingML.CT_ChartSpace chartSpace = ChartAxisBuilder.m_a(spread, sheetIndex, i, saveFlags);
+							EntityClassLibrary.DrawingML.CT_ChartSpace chartSpace = ChartAxisBuilder.BuildChartSpace(spread, sheetIndex, i, saveFlags);
 							chart.ChartSpace = chartSpace;
 							CT_GraphicalObjectFrame graphicFrame = anchor.Item as CT_GraphicalObjectFrame;// graphicalObjectFrame element
 							if (graphicFrame != null)

@@ -516,7 +516,7 @@ internal partial class ChartAxisBuilder
                 if (j.SeriesPattern.Fill == null)
                 {
                     FillInfo fillInfo2 = null;
-                    m_lt(c, dataPointStyle, pTagColorStyle, out fillInfo2);
+                    GetStyleEntryFill(c, dataPointStyle, pTagColorStyle, out fillInfo2);
                     j.SeriesPattern.DefaultFill = fillInfo2;
                 }
 

@@ -703,11 +703,11 @@ internal partial class ChartAxisBuilder {
         bool isWpf = supportedProduct != null && supportedProduct.Product == FarPoint.Excel.SupportedProduct.SpreadWin;
         pPattern = null;
 
-        // Under SpreadWin a Pattern is always built, even for null shape properties, which m_lo
+        // Under SpreadWin a Pattern is always built, even for null shape properties, which ReadShapeBorderAndFill
         // then receives as null. Elsewhere, null properties leave pPattern null.
         if (pShapeProperties != null | isWpf) {
             pPattern = new FarPoint.Excel.Pattern();
-            m_lo(pShapeProperties, pStyleSheet, out FarPoint.Excel.BorderLine lineStyle, out bool shadow, out FarPoint.Excel.FillInfo fillStyle, bApplyAllColors, pOwningSeries, isDataLabel);
+            ReadShapeBorderAndFill(pShapeProperties, pStyleSheet, out FarPoint.Excel.BorderLine lineStyle, out bool shadow, out FarPoint.Excel.FillInfo fillStyle, bApplyAllColors, pOwningSeries, isDataLabel);
             pPattern.Border = lineStyle;
             pPattern.ShowShadow = shadow;
             pPattern.Fill = fillStyle;
@@ -933,6 +933,6 @@ internal partial class ChartAxisBuilder {
         out FarPoint.Excel.BorderLine lineStyle, out bool shadow, out FarPoint.Excel.FillInfo fillStyle) {
         // Uses the same fixed arguments as GetShapePattern but returns the border, shadow and fill
         // directly instead of wrapping them in a Pattern.
-        m_lo(pShapeProperties, pStyleSheet, out lineStyle, out shadow, out fillStyle, false, null, false);
+        ReadShapeBorderAndFill(pShapeProperties, pStyleSheet, out lineStyle, out shadow, out fillStyle, false, null, false);
     }
 }

@@ -84,7 +84,7 @@ internal partial class ChartAxisBuilder
     /// Nothing given leaves all three unset. The series and label flags are those of the callers'
     /// pattern reading, which takes the colours as the file gives them.
     /// </summary>
-    private static void m_lo(Dml.CT_ShapeProperties shapeProperties, Dml.CT_OfficeStyleSheet theme, out BorderLine lineStyle, out bool shadow, out FillInfo fillStyle,
+    private static void ReadShapeBorderAndFill(Dml.CT_ShapeProperties shapeProperties, Dml.CT_OfficeStyleSheet theme, out BorderLine lineStyle, out bool shadow, out FillInfo fillStyle,
         bool applyAllColors, SeriesCache owningSeries, bool isDataLabel)
     {
         lineStyle = null;
@@ -158,7 +158,7 @@ internal partial class ChartAxisBuilder
     /// </summary>
     private static void ReadStyleEntry(Dml.CT_OfficeStyleSheet theme, Ex.CT_StyleEntry styleEntry, Ex.CT_ColorStyle colorStyle, out FillInfo fill, out BorderLine border, out Font font, out Color foreColor)
     {
-        m_lt(theme, styleEntry, colorStyle, out fill);
+        GetStyleEntryFill(theme, styleEntry, colorStyle, out fill);
         GetStyleBorder(theme, styleEntry, out border, colorStyle, false);
         font = null;
         foreColor = DefaultTextColor;

@@ -11,7 +11,7 @@ using FarPoint.Excel;
         /// writer's angle 0 is; no fill in the entry gives an empty fill. The colour style is the
         /// one the entry's colours were taken from (the caller has already put them in).
         /// </summary>
-        internal static void m_lt(CT_OfficeStyleSheet theme, CT_StyleEntry styleEntry, CT_ColorStyle colorStyle, out FillInfo fill)
+        internal static void GetStyleEntryFill(CT_OfficeStyleSheet theme, CT_StyleEntry styleEntry, CT_ColorStyle colorStyle, out FillInfo fill)
         {
             fill = new FillInfo();
             CT_ShapeProperties shape = styleEntry != null ? styleEntry.spPr : null;

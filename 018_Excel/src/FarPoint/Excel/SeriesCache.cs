@@ -974,7 +974,7 @@ namespace FarPoint.Excel
 					lstCSWC.Add(styleEntry.spPr.gradFill.gsLst[i].schemeClr.val);
 					styleEntry.spPr.gradFill.gsLst[i].schemeClr.val = colorStyle.schemeClr[0].val;
 				}
-				ChartAxisBuilder.m_lt(officeStyleSheet, styleEntry, colorStyle, out fi);
+				ChartAxisBuilder.GetStyleEntryFill(officeStyleSheet, styleEntry, colorStyle, out fi);
 				if (!fi.EmptyColors)
 				{
 					baseColor = new ColorShade(fi.ForeColor);
@@ -1018,7 +1018,7 @@ namespace FarPoint.Excel
 					lstCSWC.Add(styleEntry.spPr.gradFill.gsLst[i].schemeClr.val);
 					styleEntry.spPr.gradFill.gsLst[i].schemeClr.val = colorStyle.schemeClr[0].val;
 				}
-				ChartAxisBuilder.m_lt(officeStyleSheet, styleEntry, colorStyle, out fi);
+				ChartAxisBuilder.GetStyleEntryFill(officeStyleSheet, styleEntry, colorStyle, out fi);
 				// The fore colour is shaded only when the built fill has colours. The back colour
 				// is shaded only when the fill has a shading style.
 				if (!fi.EmptyColors)
@@ -1089,7 +1089,7 @@ namespace FarPoint.Excel
 						styleEntry.spPr.solidFill.schemeClr.tint = colorStyle.variation[variationIndex].tint;
 					}
 					// 生成填充
-					ChartAxisBuilder.m_lt(officeStyleSheet, styleEntry, colorStyle, out fi);
+					ChartAxisBuilder.GetStyleEntryFill(officeStyleSheet, styleEntry, colorStyle, out fi);
 					//还原原始信息
 					styleEntry.spPr.solidFill.schemeClr.val = tempVal;
 					styleEntry.spPr.solidFill.schemeClr.lumMod = lumMod;
@@ -1124,7 +1124,7 @@ namespace FarPoint.Excel
 								styleEntry.spPr.gradFill.gsLst[i].schemeClr.tint = colorStyle.variation[variationIndex].tint;
 							}
 						}
-						ChartAxisBuilder.m_lt(officeStyleSheet, styleEntry, colorStyle, out fi);
+						ChartAxisBuilder.GetStyleEntryFill(officeStyleSheet, styleEntry, colorStyle, out fi);
 						// Puts every gradient stop back, in the same order the values were saved.
 						for (int i = 0; i < styleEntry.spPr.gradFill.gsLst.Length; i++)
 						{

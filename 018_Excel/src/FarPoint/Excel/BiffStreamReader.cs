@@ -74,7 +74,7 @@ namespace FarPoint.Excel
         /// Reads the ActiveX controls stream and the control data stream of the file into the
         /// records, for a save to write them again.
         /// </summary>
-        internal void m_g(Stream activeX, Stream controlData)
+        internal void ReadControlStreams(Stream activeX, Stream controlData)
         {
             p_a.ActiveXStream = ReadAll(activeX);
             p_a.ControlDataStream = ReadAll(controlData);

@@ -78,7 +78,7 @@ namespace FarPoint.Excel
         /// <summary>
         /// Writes the whole workbook stream. Returns false when the host reports no sheets.
         /// </summary>
-        internal bool m_c(ExcelSaveFlags saveFlags)
+        internal bool WriteWorkbook(ExcelSaveFlags saveFlags)
         {
             short sheetCount = 0;
             if (!Host.ExcelGetSheetCount(ref sheetCount) || sheetCount <= 0)
@@ -131,7 +131,7 @@ namespace FarPoint.Excel
         /// Writes the ActiveX and control data streams of the workbook: those of the workbook this
         /// one was opened from (the host supplies no controls of its own), else empty streams.
         /// </summary>
-        internal void m_ac(MemoryStream activeX, MemoryStream controlData)
+        internal void WriteControlStreams(MemoryStream activeX, MemoryStream controlData)
         {
             activeX.SetLength(0);
             controlData.SetLength(0);

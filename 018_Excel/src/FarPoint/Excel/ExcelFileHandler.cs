@@ -418,7 +418,7 @@ namespace FarPoint.Excel{
 						// workbook exists. A single one of the two is ignored.
 						if( workbook != null && hasControDataString && hasActiveXString )
 						{
-							_biffStreamHandler.m_g( compoundFile.GetStream( KnownNames._w ), compoundFile.GetStream( KnownNames._k ) );
+							_biffStreamHandler.ReadControlStreams( compoundFile.GetStream( KnownNames._w ), compoundFile.GetStream( KnownNames._k ) );
 						}
 
 						// When a protected file was opened with no password at all, this is
@@ -613,7 +613,7 @@ namespace FarPoint.Excel{
 				writer.IsExternalWorkbook = true;
 			
 			bool returnValue;
-			bool FileSC = writer.m_c( saveFlags );
+			bool FileSC = writer.WriteWorkbook( saveFlags );
 			if( !FileSC )
 			{
 				return -1;
@@ -792,7 +792,7 @@ namespace FarPoint.Excel{
 			
 			// Unlike SaveBiffCore, a writer failure here skips encryption and the container
 			// entirely and returns 1.
-			bool FileSC = writer.m_c( saveFlags );
+			bool FileSC = writer.WriteWorkbook( saveFlags );
 
 			if( FileSC )
 			{
@@ -1554,7 +1554,7 @@ namespace FarPoint.Excel{
 		{
 			if( xlsObject == null )
 			{
-				// Only the container is checked. A null writer fails on m_ac with a
+				// Only the container is checked. A null writer fails on WriteControlStreams with a
 				// NullReferenceException.
 				throw ( new ArgumentNullException() );
 			}
@@ -1562,11 +1562,11 @@ namespace FarPoint.Excel{
 			MemoryStream activeXMs = new MemoryStream( ControlStreamCapacity );
 			MemoryStream controlDataMs = new MemoryStream( ControlStreamCapacity );
 			// Each stream is pre-sized to its full capacity before the writer fills it. How much
-			// of that length is kept depends on m_ac.
+			// of that length is kept depends on WriteControlStreams.
 			activeXMs.SetLength( 0x1000 );
 			controlDataMs.SetLength( 0x1000 );
 
-			writer.m_ac( activeXMs, controlDataMs );
+			writer.WriteControlStreams( activeXMs, controlDataMs );
 
 			xlsObject.AddStream( KnownNames._w, activeXMs );
 			xlsObject.AddStream( KnownNames._k, controlDataMs );

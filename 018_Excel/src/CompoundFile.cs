@@ -423,9 +423,9 @@ internal class CompoundFile : System.IDisposable
             // look for a directory entry in the BST
             for (int i = 0; i < entryIndices.Count; i++)
             {
-                if (name.ToUpper() == KnownNames._aa.ToUpper() || name.ToUpper() == KnownNames._ab.ToUpper())
+                if (name.ToUpper() == KnownNames.WorkbookStream.ToUpper() || name.ToUpper() == KnownNames.BookStream.ToUpper())
                 {
-                    if (_directory[entryIndices[i]].Name.ToUpper().Contains(KnownNames._ab.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._c)
+                    if (_directory[entryIndices[i]].Name.ToUpper().Contains(KnownNames.BookStream.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._c)
                     {
                         return true;
                     }
@@ -482,9 +482,9 @@ internal class CompoundFile : System.IDisposable
         // look for a directory entry in the BST
         for (int i = 0; i < entryIndices.Count; i++)
         {
-            if (name.ToUpper() == KnownNames._aa.ToUpper() || name.ToUpper() == KnownNames._ab.ToUpper())
+            if (name.ToUpper() == KnownNames.WorkbookStream.ToUpper() || name.ToUpper() == KnownNames.BookStream.ToUpper())
             {
-                if (_directory[entryIndices[i]].Name.ToUpper().Contains(KnownNames._ab) && _directory[entryIndices[i]].Kind == EntryType._c)
+                if (_directory[entryIndices[i]].Name.ToUpper().Contains(KnownNames.BookStream) && _directory[entryIndices[i]].Kind == EntryType._c)
                 {
                     // remember the found entry's index, remove it from the collection
                     entryIndex = entryIndices[i];
@@ -591,9 +591,9 @@ internal class CompoundFile : System.IDisposable
         // look for a directory entry in the BST
         for (int i = 0; i < entryIndices.Count; i++)
         {
-            if (name.ToUpper() == KnownNames._aa.ToUpper() || name.ToUpper() == KnownNames._ab.ToUpper())
+            if (name.ToUpper() == KnownNames.WorkbookStream.ToUpper() || name.ToUpper() == KnownNames.BookStream.ToUpper())
             {
-                if (_directory[entryIndices[i]].Name.ToUpper().Contains(KnownNames._ab.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._c)
+                if (_directory[entryIndices[i]].Name.ToUpper().Contains(KnownNames.BookStream.ToUpper()) && _directory[entryIndices[i]].Kind == EntryType._c)
                 {
                     // remember the found entry's index, remove it from the collection
                     entryIndex = entryIndices[i];

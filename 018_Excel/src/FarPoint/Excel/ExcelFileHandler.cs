@@ -296,7 +296,7 @@ namespace FarPoint.Excel{
 					compoundFile.Load( stream );
 					// This storage is dropped straight after loading, so it is never kept in the
 					// cached container and never written back by a caching save.
-					compoundFile.RemoveStorage( KnownNames._ac, compoundFile.RootName );
+					compoundFile.RemoveStorage( KnownNames.SignaturesStorage, compoundFile.RootName );
 				}
 				catch
 				{
@@ -327,20 +327,20 @@ namespace FarPoint.Excel{
 					}
 				}
 
-				bool hasXlsbSourceWorkbook = compoundFile.HasStream( KnownNames._aa, compoundFile.RootName );
-				bool hasActiveXString = compoundFile.HasStream( KnownNames._w, compoundFile.RootName );
-				bool hasControDataString = compoundFile.HasStream( KnownNames._k, compoundFile.RootName );
+				bool hasXlsbSourceWorkbook = compoundFile.HasStream( KnownNames.WorkbookStream, compoundFile.RootName );
+				bool hasActiveXString = compoundFile.HasStream( KnownNames.ControlsStream, compoundFile.RootName );
+				bool hasControDataString = compoundFile.HasStream( KnownNames.ControlDataStream, compoundFile.RootName );
 
 				// The alternate stream is used only when the primary workbook stream is missing.
 				// If both exist, the primary wins.
-				bool hasAlternateWorkbook = !hasXlsbSourceWorkbook && compoundFile.HasStream( KnownNames._ab, compoundFile.RootName );
+				bool hasAlternateWorkbook = !hasXlsbSourceWorkbook && compoundFile.HasStream( KnownNames.BookStream, compoundFile.RootName );
 
 				if( !hasXlsbSourceWorkbook && !hasAlternateWorkbook )
 				{
 					return 1;
 				}
 
-				Stream workbookStream = compoundFile.GetStream( ( hasXlsbSourceWorkbook ) ? KnownNames._aa : KnownNames._ab );
+				Stream workbookStream = compoundFile.GetStream( ( hasXlsbSourceWorkbook ) ? KnownNames.WorkbookStream : KnownNames.BookStream );
 
 				// Make sure that the workbook stream starts with a supported BOF record.
 				if( _openingStatus == ReadStatus.OK )
@@ -418,7 +418,7 @@ namespace FarPoint.Excel{
 						// workbook exists. A single one of the two is ignored.
 						if( workbook != null && hasControDataString && hasActiveXString )
 						{
-							_biffStreamHandler.ReadControlStreams( compoundFile.GetStream( KnownNames._w ), compoundFile.GetStream( KnownNames._k ) );
+							_biffStreamHandler.ReadControlStreams( compoundFile.GetStream( KnownNames.ControlsStream ), compoundFile.GetStream( KnownNames.ControlDataStream ) );
 						}
 
 						// When a protected file was opened with no password at all, this is
@@ -550,7 +550,7 @@ namespace FarPoint.Excel{
 				xlsObject.Load( stream );
 				// The cast assumes the container returns its streams as MemoryStream. A different
 				// Stream type throws InvalidCastException, which IsExcelStream swallows.
-				MemoryStream ms = (MemoryStream)xlsObject.GetStream( KnownNames._aa );
+				MemoryStream ms = (MemoryStream)xlsObject.GetStream( KnownNames.WorkbookStream );
 				if( ( IsPasswordProtectedBiff( ms ) ) )
 				{
 					// Callers match on this exact message text, so changing it breaks the check in
@@ -595,7 +595,7 @@ namespace FarPoint.Excel{
 
 			// Caching is enabled only when the previously opened container has this storage and
 			// the caller asked for DocumentCaching.
-			if( compoundFile != null && compoundFile.HasStorage( KnownNames._y, compoundFile.RootName ) && ( saveFlags & ExcelSaveFlags.DocumentCaching ) == ExcelSaveFlags.DocumentCaching )
+			if( compoundFile != null && compoundFile.HasStorage( KnownNames.VbaProjectStorage, compoundFile.RootName ) && ( saveFlags & ExcelSaveFlags.DocumentCaching ) == ExcelSaveFlags.DocumentCaching )
 			{
 				writer.IsCachingEnabled = true;
 			}
@@ -664,7 +664,7 @@ namespace FarPoint.Excel{
 
 			// The workbook stream is written under the primary name. A file opened from the
 			// alternate stream is saved under the primary name.
-			xlsObject.AddStream( KnownNames._aa, streamToWrite );
+			xlsObject.AddStream( KnownNames.WorkbookStream, streamToWrite );
 
 			// The control streams are always added, even when the writer produced none. This
 			// happens before the try, so a writer failure here throws instead of returning -1.
@@ -775,7 +775,7 @@ namespace FarPoint.Excel{
 			writer = new BiffWriter( biffWriter, streamToWrite, workbook );
 
 
-			if( compoundFile != null && compoundFile.HasStorage( KnownNames._y, compoundFile.RootName ) && ( saveFlags & ExcelSaveFlags.DocumentCaching ) == ExcelSaveFlags.DocumentCaching )
+			if( compoundFile != null && compoundFile.HasStorage( KnownNames.VbaProjectStorage, compoundFile.RootName ) && ( saveFlags & ExcelSaveFlags.DocumentCaching ) == ExcelSaveFlags.DocumentCaching )
 			{
 				writer.IsCachingEnabled = true;
 			}
@@ -827,7 +827,7 @@ namespace FarPoint.Excel{
 					xlsObject = compoundFile.Clone();
 				}
 
-				xlsObject.AddStream( KnownNames._aa, streamToWrite );
+				xlsObject.AddStream( KnownNames.WorkbookStream, streamToWrite );
 
 				AddControlStreams( xlsObject, writer );
 
@@ -1568,8 +1568,8 @@ namespace FarPoint.Excel{
 
 			writer.WriteControlStreams( activeXMs, controlDataMs );
 
-			xlsObject.AddStream( KnownNames._w, activeXMs );
-			xlsObject.AddStream( KnownNames._k, controlDataMs );
+			xlsObject.AddStream( KnownNames.ControlsStream, activeXMs );
+			xlsObject.AddStream( KnownNames.ControlDataStream, controlDataMs );
 		}
 
 		private void ResetOpeningFile()

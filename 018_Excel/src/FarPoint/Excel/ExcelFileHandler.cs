@@ -700,14 +700,14 @@ namespace FarPoint.Excel{
 			OoxmlDocument document = new OoxmlDocument();
 			// The encryption flag is passed on, so the document is written in the form the later
 			// encryption step expects.
-			document.p_a = isEncrypted;
+			document.IsEncrypted = isEncrypted;
 
 			if( cacheState != null && ( saveFlags & ExcelSaveFlags.DocumentCaching ) == ExcelSaveFlags.DocumentCaching )
 			{
-				document.p_b = cacheState;
+				document.CacheState = cacheState;
 			}
 
-			ret = document.m_a( xmlWriter, null, stream, saveFlags );
+			ret = document.Save( xmlWriter, null, stream, saveFlags );
 
 			if( !ret )
 			{
@@ -730,12 +730,12 @@ namespace FarPoint.Excel{
 
 			if( cacheState != null && ( saveFlags & ExcelSaveFlags.DocumentCaching ) == ExcelSaveFlags.DocumentCaching )
 			{
-				document.p_b = cacheState;
+				document.CacheState = cacheState;
 			}
 
 			// A null stream with a file name makes the document write straight to disk. The
 			// encrypted flag is not passed here because this path is only used without a password.
-			ret = document.m_a( xmlWriter, fileName, null, saveFlags );
+			ret = document.Save( xmlWriter, fileName, null, saveFlags );
 
 			if( !ret )
 			{
@@ -930,7 +930,7 @@ namespace FarPoint.Excel{
 				// records OOXML as the last opened type.
 				if( isp != null && isp.Product == SupportedProduct.FarPointWin )
 				{
-					bool ret2 = document.m_c( null, fileName, null, -1, null, true, ExcelOpenFlags.NoFlagsSet, true );
+					bool ret2 = document.OpenOrCheck( null, fileName, null, -1, null, true, ExcelOpenFlags.NoFlagsSet, true );
 					if( ret2 )
 					{
 						openingWorkbookType = ExcelWorkbookType.OOXML;
@@ -939,7 +939,7 @@ namespace FarPoint.Excel{
 					return ret2;
 				}
 
-				return document.m_b( null, fileName, null, -1, null, true, ExcelOpenFlags.NoFlagsSet );
+				return document.Open( null, fileName, null, -1, null, true, ExcelOpenFlags.NoFlagsSet );
 			}
 
 			return isBIFF;
@@ -987,7 +987,7 @@ namespace FarPoint.Excel{
 
 				if( isp != null && isp.Product == SupportedProduct.FarPointWin )
 				{
-					bool ret2 = document.m_c( null, null, stream, -1, null, true, ExcelOpenFlags.NoFlagsSet, true );
+					bool ret2 = document.OpenOrCheck( null, null, stream, -1, null, true, ExcelOpenFlags.NoFlagsSet, true );
 					if( ret2 )
 					{
 						openingWorkbookType = ExcelWorkbookType.OOXML;
@@ -996,7 +996,7 @@ namespace FarPoint.Excel{
 					return ret2;
 				}
 
-				return document.m_b( null, null, stream, -1, null, true, ExcelOpenFlags.NoFlagsSet );
+				return document.Open( null, null, stream, -1, null, true, ExcelOpenFlags.NoFlagsSet );
 			}
 
 			return isBIFF;
@@ -1293,17 +1293,17 @@ namespace FarPoint.Excel{
 					OoxmlDocument document = new OoxmlDocument();
 					if( isEncrypted )
 					{
-						document.p_a = isEncrypted;
+						document.IsEncrypted = isEncrypted;
 					}
 					ISupportedProduct product = biffReader as ISupportedProduct;
 					try
 					{
 						openingWorkbookType = ExcelWorkbookType.OOXML;
 						lastOpeningWorkbookType = openingWorkbookType;
-						document.p_c = objectsDeserializer;
+						document.Deserializer = objectsDeserializer;
 						// m_b returns false when the input is not a readable OOXML package. That
 						// is turned into a NotStructuredStorage exception below.
-						isBiff = document.m_b( xmlReader, fileName, stream, excelSheetIndex, sheetNames, false, openFlags );
+						isBiff = document.Open( xmlReader, fileName, stream, excelSheetIndex, sheetNames, false, openFlags );
 					}
 					catch( ExcelException ebk1 )
 					{
@@ -1323,8 +1323,8 @@ namespace FarPoint.Excel{
 
 					// Stored only after a successful OOXML open, so an exception leaves the
 					// previous cache state in place.
-					cacheState = document.p_b;
-					objectsDeserializer = document.p_c;
+					cacheState = document.CacheState;
+					objectsDeserializer = document.Deserializer;
 
 					if( !isBiff )
 					{

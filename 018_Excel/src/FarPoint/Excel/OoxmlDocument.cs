@@ -11,16 +11,16 @@ namespace FarPoint.Excel
     internal class OoxmlDocument
     {
         /// <summary>True when the package is or will be encrypted with a password.</summary>
-        internal bool p_a { get; set; }
+        internal bool IsEncrypted { get; set; }
 
         /// <summary>The package state kept for a save with document caching.</summary>
-        internal CacheContext.CacheState p_b { get; set; }
+        internal CacheContext.CacheState CacheState { get; set; }
 
         /// <summary>The deserializer of the last package opened.</summary>
-        internal ObjectsDeserializer p_c { get; set; }
+        internal ObjectsDeserializer Deserializer { get; set; }
 
         /// <summary>Saves the workbook the writer supplies to the file, or else to the stream.</summary>
-        internal bool m_a(JalneFenWrite writer, string fileName, Stream stream, ExcelSaveFlags saveFlags)
+        internal bool Save(JalneFenWrite writer, string fileName, Stream stream, ExcelSaveFlags saveFlags)
         {
             return new OpenXmlOperator().Save(writer, fileName, stream, saveFlags | ExcelSaveFlags.UseOOXMLFormat);
         }
@@ -29,18 +29,18 @@ namespace FarPoint.Excel
         /// Opens the package from the file, or else from the stream, into the reader. With
         /// isTestFile only checks that the input is a package.
         /// </summary>
-        internal bool m_b(JalneFenRead reader, string fileName, Stream stream, int excelSheetIndex, ArrayList sheetNames, bool isTestFile, ExcelOpenFlags openFlags)
+        internal bool Open(JalneFenRead reader, string fileName, Stream stream, int excelSheetIndex, ArrayList sheetNames, bool isTestFile, ExcelOpenFlags openFlags)
         {
             return new OpenXmlOperator().Load(reader, fileName, stream, excelSheetIndex, sheetNames, isTestFile, openFlags);
         }
 
         /// <summary>
-        /// The form the older grid calls: the same open or check as m_b; checkOnly repeats
+        /// The form the older grid calls: the same open or check as Open; checkOnly repeats
         /// isTestFile for that caller.
         /// </summary>
-        internal bool m_c(JalneFenRead reader, string fileName, Stream stream, int excelSheetIndex, ArrayList sheetNames, bool isTestFile, ExcelOpenFlags openFlags, bool checkOnly)
+        internal bool OpenOrCheck(JalneFenRead reader, string fileName, Stream stream, int excelSheetIndex, ArrayList sheetNames, bool isTestFile, ExcelOpenFlags openFlags, bool checkOnly)
         {
-            return m_b(reader, fileName, stream, excelSheetIndex, sheetNames, isTestFile || checkOnly, openFlags);
+            return Open(reader, fileName, stream, excelSheetIndex, sheetNames, isTestFile || checkOnly, openFlags);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace FarPoint.Excel
         }
 
         /// <summary>The id of a shape written from its name (the inverse of GetNameFromShapeID).</summary>
-        internal static string m_r(string name)
+        internal static string GetShapeIDFromName(string name)
         {
             return name == null ? null : XmlConvert.EncodeName(name);
         }
@@ -35,7 +35,7 @@ namespace FarPoint.Excel
         /// A VML length in EMU: a number with a unit (pt, px, in, cm, mm, pc, emu); without a unit
         /// it is in points, e.g. "2pt" and "2" both give 25400.
         /// </summary>
-        internal static int m_j(string length)
+        internal static int VmlLengthInEmu(string length)
         {
             string text = length.Trim().ToLowerInvariant();
             double factor = 12700;
@@ -54,7 +54,7 @@ namespace FarPoint.Excel
         }
 
         /// <summary>A shadow opacity from 0 to 65535: "65535f" as it stands, "50%" or "0.5" as a share of 65536.</summary>
-        internal static int m_k(string opacity)
+        internal static int VmlOpacity(string opacity)
         {
             string text = opacity.Trim();
             if (text.EndsWith("f", StringComparison.OrdinalIgnoreCase))
@@ -66,7 +66,7 @@ namespace FarPoint.Excel
         /// A VML colour ("#rrggbb", "#rgb", or a colour name, which may be followed by a palette
         /// index in brackets) with the alpha of its opacity; no opacity is opaque, no colour is black.
         /// </summary>
-        internal static Color m_l(string color, string opacity)
+        internal static Color VmlColor(string color, string opacity)
         {
             int alpha = string.IsNullOrEmpty(opacity) ? 255 : (int)Math.Round(Math.Max(0, Math.Min(1, VmlFraction(opacity.Trim()))) * 255);
             Color rgb = Color.Black;
@@ -81,7 +81,7 @@ namespace FarPoint.Excel
         }
 
         /// <summary>The VML dash style of a line: solid, dash, dot, dashdot or longdashdotdot.</summary>
-        internal static string m_m(DashStyle dashStyle)
+        internal static string ToVmlDashStyle(DashStyle dashStyle)
         {
             switch (dashStyle)
             {
@@ -99,7 +99,7 @@ namespace FarPoint.Excel
         }
 
         /// <summary>The line dash style of a VML dash style (its short and long forms alike); any other is solid.</summary>
-        internal static DashStyle m_n(string dashStyle)
+        internal static DashStyle FromVmlDashStyle(string dashStyle)
         {
             string text = dashStyle.Trim().ToLowerInvariant();
             if (text.EndsWith("dashdotdot", StringComparison.Ordinal))

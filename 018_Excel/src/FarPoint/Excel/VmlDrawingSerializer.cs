@@ -438,7 +438,7 @@ namespace FarPoint.Excel
                 // The alpha comes from the opacity even when no fill colour is stored. In that
                 // case only the RGB is forced to white, so a transparent fill with no colour stays
                 // transparent.
-                fillColor = ExcelXMLHelpers.m_l(shape.fillcolor, opacity);
+                fillColor = ExcelXMLHelpers.VmlColor(shape.fillcolor, opacity);
                 if (string.IsNullOrEmpty(shape.fillcolor))
                     fillColor = Color.FromArgb(fillColor.A, Color.White.R, Color.White.G, Color.White.B);
 
@@ -457,10 +457,10 @@ namespace FarPoint.Excel
 
                     if (!string.IsNullOrEmpty(strstrokeStyle))
                     {
-                        spreadDashStyle = ExcelXMLHelpers.m_n(strstrokeStyle);
+                        spreadDashStyle = ExcelXMLHelpers.FromVmlDashStyle(strstrokeStyle);
                     }
                 }
-                lineColor = ExcelXMLHelpers.m_l(shape.strokecolor, opacity);
+                lineColor = ExcelXMLHelpers.VmlColor(shape.strokecolor, opacity);
                 // As with the fill, a missing stroke colour keeps the alpha from the opacity and
                 // forces the RGB to black.
                 if (string.IsNullOrEmpty(shape.strokecolor))
@@ -535,11 +535,11 @@ namespace FarPoint.Excel
                                     aShape.ShadowOn = true;
                                     if(!string.IsNullOrEmpty(aShadow.color))
                                     {
-                                        aShape.ShadowColor = ExcelXMLHelpers.m_l(aShadow.color, string.Empty);
+                                        aShape.ShadowColor = ExcelXMLHelpers.VmlColor(aShadow.color, string.Empty);
                                     }
                                     if(!string.IsNullOrEmpty(aShadow.opacity))
                                     {
-                                        aShape.ShadowOpacity = ExcelXMLHelpers.m_k(aShadow.opacity);
+                                        aShape.ShadowOpacity = ExcelXMLHelpers.VmlOpacity(aShadow.opacity);
                                     }
                                     if(!string.IsNullOrEmpty(aShadow.offset))
                                     {
@@ -548,8 +548,8 @@ namespace FarPoint.Excel
                                         // If only one value is given, the Y offset falls back to
                                         // DEFAULT_SHADOW_OFFSET, which is 25400 EMU, or 2 pt at
                                         // 12700 EMU per point.
-                                        aShape.ShadowOffSetX = (offsetString.Length < 1) ? DEFAULT_SHADOW_OFFSET : ExcelXMLHelpers.m_j(offsetString[0]);
-                                        aShape.ShadowOffSetY = (offsetString.Length < 2) ? DEFAULT_SHADOW_OFFSET : ExcelXMLHelpers.m_j(offsetString[1]);
+                                        aShape.ShadowOffSetX = (offsetString.Length < 1) ? DEFAULT_SHADOW_OFFSET : ExcelXMLHelpers.VmlLengthInEmu(offsetString[0]);
+                                        aShape.ShadowOffSetY = (offsetString.Length < 2) ? DEFAULT_SHADOW_OFFSET : ExcelXMLHelpers.VmlLengthInEmu(offsetString[1]);
                                     }
                                     
                                 }
@@ -834,7 +834,7 @@ namespace FarPoint.Excel
             }
 
             #region shape attributes
-            shape1.id = ExcelXMLHelpers.m_r(shape.Name);
+            shape1.id = ExcelXMLHelpers.GetShapeIDFromName(shape.Name);
 
             // This type reference must match the id given in CreatePictureShapeType, with a "#"
             // added in front.
@@ -932,7 +932,7 @@ namespace FarPoint.Excel
                 }
                 if (bStrokeStyle)
                 {
-                    l.dashstyle = ExcelXMLHelpers.m_m(shape.SpreadLineDashing);
+                    l.dashstyle = ExcelXMLHelpers.ToVmlDashStyle(shape.SpreadLineDashing);
                 }
                 CT_ShapeChoice3List.Add(l);
             }

@@ -332,10 +332,10 @@ internal partial class ChartAxisBuilder
         {
             bodyType = new CT_TextBody();
             bodyType.bodyPr = new CT_TextBodyProperties();
-            bodyType.bodyPr.vert = ExcelXMLHelpers.m_y(verticalType);
+            bodyType.bodyPr.vert = ExcelXMLHelpers.GetDrawingTextVerticalType(verticalType);
             // The rotation is scaled by ExcelXMLHelpers._e per unit before it is stored in rot.
             bodyType.bodyPr.rot = ExcelXMLHelpers.RotationUnit * rotation;
-            ExcelXMLHelpers.m_x(bodyType.bodyPr);
+            ExcelXMLHelpers.SetTextBodySpecified(bodyType.bodyPr);
             List<CT_TextParagraph> paragraphList = new List<CT_TextParagraph>();
             CT_TextParagraph paragraphType = new CT_TextParagraph();
             paragraphType.pPr = new CT_TextParagraphProperties();
@@ -545,8 +545,8 @@ internal partial class ChartAxisBuilder
         CT_TextBody bodyType = new CT_TextBody();
         bodyType.bodyPr = new CT_TextBodyProperties();
         bodyType.bodyPr.rot = rotation * ExcelXMLHelpers.RotationUnit;
-        bodyType.bodyPr.vert = ExcelXMLHelpers.m_y(verticalType);
-        ExcelXMLHelpers.m_x(bodyType.bodyPr);
+        bodyType.bodyPr.vert = ExcelXMLHelpers.GetDrawingTextVerticalType(verticalType);
+        ExcelXMLHelpers.SetTextBodySpecified(bodyType.bodyPr);
         bodyType.lstStyle = new CT_TextListStyle();
         bodyType.p = new CT_TextParagraph[] { new CT_TextParagraph() };
         bodyType.p[0].endParaRPr = new CT_TextCharacterProperties();

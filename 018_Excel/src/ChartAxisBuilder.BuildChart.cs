@@ -348,8 +348,8 @@ internal partial class ChartAxisBuilder
 					result.txPr.bodyPr = new Excel.CT_TextBodyProperties();
 					// The rotation reaches the output only in this scaled form.
 					result.txPr.bodyPr.rot = num * ExcelXMLHelpers.RotationUnit;
-					result.txPr.bodyPr.vert = ExcelXMLHelpers.m_y(textVerticalType);
-					ExcelXMLHelpers.m_x(result.txPr.bodyPr);
+					result.txPr.bodyPr.vert = ExcelXMLHelpers.GetDrawingTextVerticalType(textVerticalType);
+					ExcelXMLHelpers.SetTextBodySpecified(result.txPr.bodyPr);
 					result.txPr.lstStyle = new Excel.CT_TextListStyle();
 					result.txPr.p = list.ToArray();
 				}
@@ -475,7 +475,7 @@ internal partial class ChartAxisBuilder
 					// flag is true. Without these flags the body settings would be dropped from
 					// the output.
 					result.txPr.bodyPr.rotSpecified = true;
-					result.txPr.bodyPr.vert = ExcelXMLHelpers.m_y(textVerticalType);
+					result.txPr.bodyPr.vert = ExcelXMLHelpers.GetDrawingTextVerticalType(textVerticalType);
 					result.txPr.bodyPr.vertSpecified = true;
 					result.txPr.bodyPr.spcFirstLastParaSpecified = true;
 					result.txPr.bodyPr.vertOverflow = Excel.ST_TextVertOverflowType.ellipsis;
@@ -494,7 +494,7 @@ internal partial class ChartAxisBuilder
 					result.txPr.bodyPr.anchorSpecified = true;
 					result.txPr.bodyPr.anchorCtr = true;
 					result.txPr.bodyPr.anchorCtrSpecified = true;
-					ExcelXMLHelpers.m_x(result.txPr.bodyPr);
+					ExcelXMLHelpers.SetTextBodySpecified(result.txPr.bodyPr);
 					result.txPr.lstStyle = new Excel.CT_TextListStyle();
 					result.txPr.p = list.ToArray();
 				}
@@ -522,12 +522,12 @@ internal partial class ChartAxisBuilder
 					result.txPr = new Excel.CT_TextBody();
 					result.txPr.bodyPr = new Excel.CT_TextBodyProperties();
 					result.txPr.bodyPr.rot = num * ExcelXMLHelpers.RotationUnit;
-					result.txPr.bodyPr.vert = ExcelXMLHelpers.m_y(textVerticalType);
+					result.txPr.bodyPr.vert = ExcelXMLHelpers.GetDrawingTextVerticalType(textVerticalType);
 					result.txPr = new Excel.CT_TextBody();
 					result.txPr.bodyPr = new Excel.CT_TextBodyProperties();
 					result.txPr.bodyPr.rot = num * ExcelXMLHelpers.RotationUnit;
 					result.txPr.bodyPr.rotSpecified = true;
-					result.txPr.bodyPr.vert = ExcelXMLHelpers.m_y(textVerticalType);
+					result.txPr.bodyPr.vert = ExcelXMLHelpers.GetDrawingTextVerticalType(textVerticalType);
 					result.txPr.bodyPr.vertSpecified = true;
 					result.txPr.bodyPr.spcFirstLastParaSpecified = true;
 					result.txPr.bodyPr.vertOverflow = Excel.ST_TextVertOverflowType.ellipsis;
@@ -546,7 +546,7 @@ internal partial class ChartAxisBuilder
 					result.txPr.bodyPr.anchorSpecified = true;
 					result.txPr.bodyPr.anchorCtr = true;
 					result.txPr.bodyPr.anchorCtrSpecified = true;
-					ExcelXMLHelpers.m_x(result.txPr.bodyPr);
+					ExcelXMLHelpers.SetTextBodySpecified(result.txPr.bodyPr);
 					result.txPr.p = list2.ToArray();
 				}
 			}

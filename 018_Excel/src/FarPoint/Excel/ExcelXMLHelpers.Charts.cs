@@ -22,14 +22,14 @@ namespace FarPoint.Excel
         }
 
         /// <summary>The text body direction of a chart text direction.</summary>
-        public static ST_TextVerticalType m_y(TextVerticalType vert)
+        public static ST_TextVerticalType GetDrawingTextVerticalType(TextVerticalType vert)
         {
             ST_TextVerticalType result;
             return Enum.TryParse(vert.ToString(), out result) ? result : ST_TextVerticalType.horz;
         }
 
         /// <summary>Marks the rotation and direction just set on a text body as written.</summary>
-        public static void m_x(CT_TextBodyProperties bodyProperties)
+        public static void SetTextBodySpecified(CT_TextBodyProperties bodyProperties)
         {
             bodyProperties.rotSpecified = true;
             bodyProperties.vertSpecified = true;

@@ -4,6 +4,6 @@ internal static class MacroDetector
 {
     public static bool HasVbaProject(CacheContext.CacheState state)
     {
-        return state.m_j("/xl/vbaProject.bin") != null;
+        return state.GetPart("/xl/vbaProject.bin") != null;
     }
 }

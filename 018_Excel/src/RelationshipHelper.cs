@@ -245,7 +245,7 @@ class RelationshipHelper
             var file = package.RelationFiles[key] as XFile;
             PruneRelationFiles(file, Compress);
             // Only entries for which m_j returns non-null are collected for removal.
-            var curFile = Compress.m_j(file.FileName);
+            var curFile = Compress.GetPart(file.FileName);
             if (curFile != null)
             {
                 toRemove.Add(key);
@@ -257,12 +257,12 @@ class RelationshipHelper
             package.RelationFiles.Remove(key);
             if (file != null)
             {
-                Compress.m_n(file.FileName);
+                Compress.RemovePart(file.FileName);
             }
         }
         if (package.RelationFiles.Count == 0)
         {
-            Compress.m_n(GetRelationshipPartName(package.FileName));
+            Compress.RemovePart(GetRelationshipPartName(package.FileName));
         }
     }
 }

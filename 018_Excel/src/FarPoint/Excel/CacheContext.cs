@@ -28,19 +28,19 @@ namespace FarPoint.Excel
             internal System.Collections.Generic.Dictionary<short, EntityClassLibrary.DrawingML.CT_Drawing1> Drawings = new System.Collections.Generic.Dictionary<short, EntityClassLibrary.DrawingML.CT_Drawing1>();
 
             /// <summary>Stores a part, replacing one of the same name.</summary>
-            internal bool m_d(string partName, Stream stream)
+            internal bool SetPart(string partName, Stream stream)
             {
                 return Folder.CreateMemoryFile(partName, stream);
             }
 
             /// <summary>The stream of a part, rewound, or null when the package has no such part.</summary>
-            internal Stream m_j(string partName)
+            internal Stream GetPart(string partName)
             {
                 return Folder.GetFile(partName);
             }
 
             /// <summary>Removes a part.</summary>
-            internal bool m_n(string partName)
+            internal bool RemovePart(string partName)
             {
                 return Folder.RemoveMemoryFile(partName);
             }

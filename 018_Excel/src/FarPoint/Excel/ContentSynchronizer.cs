@@ -316,7 +316,7 @@ namespace FarPoint.Excel
         /// </summary>
         static ArrayList ReadExistingContentTypes(CacheContext.CacheState state)
         {
-            Stream stream = state.m_j(ContentSynchronizer.CONTENT_TYPE_FILENAME);
+            Stream stream = state.GetPart(ContentSynchronizer.CONTENT_TYPE_FILENAME);
             if (stream == null)
             {
                 return null;

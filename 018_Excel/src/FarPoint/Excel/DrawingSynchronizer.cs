@@ -56,7 +56,7 @@ namespace FarPoint.Excel
 					blip.Id = drawingFile.GetIDByName(imageFiles[i].FileName);
 					blip.Name = Path.GetFileName(imageFiles[i].FileName);
 
-					Stream stream = drawingPackagePart.m_j(imageFiles[i].FileName);
+					Stream stream = drawingPackagePart.GetPart(imageFiles[i].FileName);
 					blip.Stream = stream;
 
 					// Hashtable.Add throws if two image files resolve to the same relationship id.
@@ -75,7 +75,7 @@ namespace FarPoint.Excel
 					Blip blip = new Blip();
 					blip.Id = drawingFile.GetIDByName(imageFiles[i].FileName);
 					blip.Name = Path.GetFileName(imageFiles[i].FileName);
-					blip.Stream =  drawingPackagePart.m_j(imageFiles[i].FileName);
+					blip.Stream =  drawingPackagePart.GetPart(imageFiles[i].FileName);
 
 					blips.Add(blip);
 				}

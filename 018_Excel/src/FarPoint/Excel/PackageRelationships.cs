@@ -226,7 +226,7 @@ namespace FarPoint.Excel
                 // The relationship file goes in a "_rels" folder beside the part and is named
                 // after it. For example, "\\xl\\workbook.xml" gives
                 // "\\xl\\_rels\\workbook.xml.rels", and the root gives "\\_rels\\.rels".
-                cache.m_d(directory + "\\_rels\\" + fileName + ".rels", ExcelXMLHelpers.CreateStreamFromObject(relationships, typeof(CT_Relationships), null, null));
+                cache.SetPart(directory + "\\_rels\\" + fileName + ".rels", ExcelXMLHelpers.CreateStreamFromObject(relationships, typeof(CT_Relationships), null, null));
             }
         }
     }

@@ -236,7 +236,7 @@ internal class ShapeDrawingBuilder
 				{
 					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_NO_FILL_HIT_TEST, 1048576);
 				}
-				else if (ColorDefaults.m_c(ExcelShape.DEFAULT_FILL_COLOR) != ColorDefaults.m_c(color))
+				else if (ColorDefaults.ArgbOf(ExcelShape.DEFAULT_FILL_COLOR) != ColorDefaults.ArgbOf(color))
 				{
 					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_COLOR, shapes[i].FillColorSource.ToRgb());
 				}
@@ -257,7 +257,7 @@ internal class ShapeDrawingBuilder
 			}
 			if (-1 == shapes[i].BlipId || shapes[i] is ExcelPictShape)
 			{
-				if (ColorDefaults.m_c(ExcelShape.DEFAULT_FILL_BACK_COLOR) != ColorDefaults.m_c(shapes[i].FillBackColorSource.GetColor()))
+				if (ColorDefaults.ArgbOf(ExcelShape.DEFAULT_FILL_BACK_COLOR) != ColorDefaults.ArgbOf(shapes[i].FillBackColorSource.GetColor()))
 				{
 					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_BACK_COLOR, shapes[i].FillBackColorSource.ToRgb());
 				}
@@ -317,9 +317,9 @@ internal class ShapeDrawingBuilder
 				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.FILL_TO_BOTTOM, shapes[i].FillToBottom);
 			}
 			// The fill is marked as not filled when the flagged product has an empty or
-			// transparent fill and no image, or when the fill equals ColorDefaults._b. Pictures
+			// transparent fill and no image, or when the fill equals ColorDefaults.NoColor. Pictures
 			// that do not meet this get the other flag value.
-			if ((flag && ((null == _shapes[i].Image || shapes[i] is ExcelPictShape) && (_shapes[i].FillColorSource.GetColor().IsEmpty || _shapes[i].FillColorSource.GetColor() == Color.Transparent))) || ((null == _shapes[i].Image || shapes[i] is ExcelPictShape) && ColorDefaults.m_c(_shapes[i].FillColorSource.GetColor()) == ColorDefaults.m_c(ColorDefaults._b)))
+			if ((flag && ((null == _shapes[i].Image || shapes[i] is ExcelPictShape) && (_shapes[i].FillColorSource.GetColor().IsEmpty || _shapes[i].FillColorSource.GetColor() == Color.Transparent))) || ((null == _shapes[i].Image || shapes[i] is ExcelPictShape) && ColorDefaults.ArgbOf(_shapes[i].FillColorSource.GetColor()) == ColorDefaults.ArgbOf(ColorDefaults.NoColor)))
 			{
 				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_NO_FILL_HIT_TEST, 1048576);
 			}
@@ -327,7 +327,7 @@ internal class ShapeDrawingBuilder
 			{
 				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_NO_FILL_HIT_TEST, 1048592);
 			}
-			if (ColorDefaults.m_c(ExcelShape.DEFAULT_LINE_COLOR) != ColorDefaults.m_c(shapes[i].LineColorSource.GetColor()))
+			if (ColorDefaults.ArgbOf(ExcelShape.DEFAULT_LINE_COLOR) != ColorDefaults.ArgbOf(shapes[i].LineColorSource.GetColor()))
 			{
 				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINE_COLOR, shapes[i].LineColorSource.ToRgb());
 			}
@@ -352,9 +352,9 @@ internal class ShapeDrawingBuilder
 			{
 				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.LINE_END_ARROW_HEAD, (int)shapes[i].EndCapValue);
 			}
-			// The line is suppressed when the width is 0, when the color matches ColorDefaults._b,
+			// The line is suppressed when the width is 0, when the color matches ColorDefaults.NoColor,
 			// or, for the flagged product, when the color is empty or fully transparent.
-			if ((flag && (_shapes[i].LineColorSource.GetColor().IsEmpty || Color.Transparent == color2 || 0 == color2.A)) || 0 == shapes[i].LineWidthEMU || ColorDefaults.m_c(_shapes[i].LineColorSource.GetColor()) == ColorDefaults.m_c(ColorDefaults._b) || 0 == shapes[i].LineWidthEMU)
+			if ((flag && (_shapes[i].LineColorSource.GetColor().IsEmpty || Color.Transparent == color2 || 0 == color2.A)) || 0 == shapes[i].LineWidthEMU || ColorDefaults.ArgbOf(_shapes[i].LineColorSource.GetColor()) == ColorDefaults.ArgbOf(ColorDefaults.NoColor) || 0 == shapes[i].LineWidthEMU)
 			{
 				officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.F_NO_LINE_DRAW_DASH, 524288);
 			}
@@ -382,7 +382,7 @@ internal class ShapeDrawingBuilder
 				{
 					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOW_TYPE, (int)shapes[i].ShadowType);
 				}
-				if (ColorDefaults.m_c(ExcelShape.DEFAULT_SHADOW_COLOR) != ColorDefaults.m_c(shapes[i].ShadowColorSource.GetColor()))
+				if (ColorDefaults.ArgbOf(ExcelShape.DEFAULT_SHADOW_COLOR) != ColorDefaults.ArgbOf(shapes[i].ShadowColorSource.GetColor()))
 				{
 					officeArtRGFOPTE.SetProperty(OfficeArtFOPTEOPID.SHADOW_COLOR, shapes[i].ShadowColorSource.ToRgb());
 				}
@@ -618,7 +618,7 @@ internal class ShapeDrawingBuilder
 		for (int i = 0; i < array.Length && !flag; i++)
 		{
 			bool num2 = (null == shape.Font && null == array[i]) || (null != shape.Font && shape.Font.Equals(array[i]));
-			bool flag2 = ColorDefaults.m_c(shape.ForeColorSource.GetColor()) == ColorDefaults.m_c(array2[i]);
+			bool flag2 = ColorDefaults.ArgbOf(shape.ForeColorSource.GetColor()) == ColorDefaults.ArgbOf(array2[i]);
 			if (num2 && flag2)
 			{
 				num = (short)i;

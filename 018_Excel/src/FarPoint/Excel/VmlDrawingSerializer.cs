@@ -962,7 +962,7 @@ namespace FarPoint.Excel
 
                 // The colour is written only when it differs from the default shadow colour. Alpha
                 // is dropped because ColorToHex writes RGB only.
-                if (ColorDefaults.m_c(ExcelShape.DEFAULT_SHADOW_COLOR) != ColorDefaults.m_c(shape.ShadowColorSource.GetColor()))
+                if (ColorDefaults.ArgbOf(ExcelShape.DEFAULT_SHADOW_COLOR) != ColorDefaults.ArgbOf(shape.ShadowColorSource.GetColor()))
                 {
                     aCT_Shadow.color = ColorToHex(shape.ShadowColorSource.GetColor());
                 }

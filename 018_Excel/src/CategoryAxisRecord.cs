@@ -246,7 +246,7 @@ internal class CategoryAxisRecord : ChartRecordBase
                 // A negative NumberFormat means there is no number format, so Title is left unset.
                 if (tx.NumberFormat >= 0)
                 {
-                    this._catSeriesData.Title = ChartFormat2.m_o(tx.NumberFormat);
+                    this._catSeriesData.Title = ChartFormat2.ToFormatCode(tx.NumberFormat);
                 }
             }
         }

@@ -39,7 +39,7 @@ internal static class ChartFormat2
     };
 
     /// <summary>The format code of a built-in number format index; null for an index that is not built in.</summary>
-    public static string m_o(int index)
+    public static string ToFormatCode(int index)
     {
         string code;
         return builtIn.TryGetValue(index, out code) ? code : null;

@@ -130,7 +130,7 @@ internal class SeriesAxisRecord : ChartRecordBase
                 this._seriesAxisData.LabelSkip = tx.NumberFormat;
                 if (tx.NumberFormat >= 0)
                 {
-                    this._seriesAxisData.Title = ChartFormat2.m_o(tx.NumberFormat);
+                    this._seriesAxisData.Title = ChartFormat2.ToFormatCode(tx.NumberFormat);
                 }
             }
         }

@@ -196,7 +196,7 @@ internal class SeriesValueRecord : ChartRecordBase
 						this.valueReader = new BinaryReader(new MemoryStream(brai.Formula.rgce));
 					}
 					this.formatIndex = brai.ifmt;
-					this.numberFormat = ChartFormat2.m_o(this.formatIndex);
+					this.numberFormat = ChartFormat2.ToFormatCode(this.formatIndex);
 				}
 				else
 				{

@@ -177,7 +177,7 @@ internal class ValueAxisRecord : ChartRecordBase
                     this._valueSeriesData.LabelSkip = tx.NumberFormat;
                     if (tx.NumberFormat >= 0)
                     {
-                        this._valueSeriesData.Title = ChartFormat2.m_o(tx.NumberFormat);
+                        this._valueSeriesData.Title = ChartFormat2.ToFormatCode(tx.NumberFormat);
                     }
                 }
                 

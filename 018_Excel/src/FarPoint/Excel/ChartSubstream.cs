@@ -143,7 +143,7 @@ namespace FarPoint.Excel
         /// <summary>A built-in format index, or one of the workbook's FORMAT records.</summary>
         public string m_h(short index)
         {
-            string code = ChartFormat2.m_o(index);
+            string code = ChartFormat2.ToFormatCode(index);
             return code ?? (this.workbook != null ? (string)this.workbook.formatTable[index] : null);
         }
 
@@ -152,7 +152,7 @@ namespace FarPoint.Excel
         {
             for (short i = 0; i < 50; i++)
             {
-                if (ChartFormat2.m_o(i) == formatCode)
+                if (ChartFormat2.ToFormatCode(i) == formatCode)
                 {
                     return i;
                 }

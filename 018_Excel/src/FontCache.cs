@@ -9,23 +9,23 @@ using FarPoint.Excel;
 internal interface FontCache
 {
     /// <summary>The palette of the workbook, one row of red, green and blue a colour index.</summary>
-    byte[,] p_c { get; }
+    byte[,] Palette { get; }
 
     /// <summary>The shape (position and size) of the chart's drawing object; null for a chart sheet.</summary>
-    ExcelShape p_f { get; }
+    ExcelShape ChartShape { get; }
 
     /// <summary>The name of the chart's drawing object.</summary>
-    string p_g { get; }
+    string ShapeName { get; }
 
     /// <summary>The workbook font of the given FONT index and its colour; null when there is none.</summary>
-    Font m_f(int index, out Color color);
+    Font GetFont(int index, out Color color);
 
     /// <summary>The FONT index of the given font and colour, added to the workbook fonts when new.</summary>
-    int m_g(Font font, Color color);
+    int GetFontIndex(Font font, Color color);
 
     /// <summary>The number format code of the given format index.</summary>
-    string m_h(short index);
+    string GetNumberFormat(short index);
 
     /// <summary>The format index of the given number format code, added when new.</summary>
-    int m_i(string formatCode);
+    int GetNumberFormatIndex(string formatCode);
 }

@@ -325,7 +325,7 @@ internal class ShapeFill : ChartRecordBase
             FontCache da = parent as FontCache;
             if (da != null)
             {
-                palette = da.p_c;
+                palette = da.Palette;
             }
         }
 

@@ -821,8 +821,8 @@ namespace FarPoint.Excel
 			List<ExcelShape> shapes = new List<ExcelShape>();
 			foreach (FontCache chart in sheetCharts)
 			{
-				if (chart.p_f != null)
-					shapes.Add(chart.p_f);
+				if (chart.ChartShape != null)
+					shapes.Add(chart.ChartShape);
 			}
 			if (biffRead is JalneFenBiffRead2 && shapes.Count > 0)
 				((JalneFenBiffRead2)biffRead).ExcelSetShapeList(sheet, shapes.ToArray());

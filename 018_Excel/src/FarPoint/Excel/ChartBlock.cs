@@ -4128,13 +4128,13 @@ namespace FarPoint.Excel
             Font font = null;
             if (index > 0)
             {
-                font = ((FontCache)p_d.p_d).m_f(index, out color);
+                font = ((FontCache)p_d.p_d).GetFont(index, out color);
             }
             if (font == null)
             {
                 if (defaultFontIndex > 0)
                 {
-                    font = ((FontCache)p_d.p_d).m_f(defaultFontIndex, out color);
+                    font = ((FontCache)p_d.p_d).GetFont(defaultFontIndex, out color);
                 }
             }
             return font;
@@ -4142,19 +4142,19 @@ namespace FarPoint.Excel
 
         private int GetFontIndex(Font font, Color color)
         {
-            return ((FontCache)p_d.p_d).m_g(font, color);
+            return ((FontCache)p_d.p_d).GetFontIndex(font, color);
         }
 
         private string GetNumberFormat(short index)
         {
             FontCache fontCache = (FontCache)p_d.p_d;
-            return fontCache.m_h(index);
+            return fontCache.GetNumberFormat(index);
         }
 
         private int GetNumberFormatId(string val)
         {
             FontCache fontCache = (FontCache)p_d.p_d;
-            return fontCache.m_i(val);
+            return fontCache.GetNumberFormatIndex(val);
         }
     }
 }

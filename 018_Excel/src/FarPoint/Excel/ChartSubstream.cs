@@ -90,7 +90,7 @@ namespace FarPoint.Excel
             this.p_f.Add(layout);
         }
 
-        public byte[,] p_c
+        public byte[,] Palette
         {
             get { return this.workbook != null ? this.workbook.palette : null; }
         }
@@ -99,18 +99,18 @@ namespace FarPoint.Excel
         /// The shape the drawing records of the sheet gave the chart; without one the chart takes
         /// its default place. (The tree's own p_f holds the child nodes.)
         /// </summary>
-        ExcelShape FontCache.p_f
+        ExcelShape FontCache.ChartShape
         {
             get { return this.shape; }
         }
 
-        public string p_g
+        public string ShapeName
         {
             get { return this.shape != null ? this.shape.Name : null; }
         }
 
         /// <summary>FONT indexes skip 4, so index 5 is the fifth font read.</summary>
-        public Font m_f(int index, out Color color)
+        public Font GetFont(int index, out Color color)
         {
             int i = index > 4 ? index - 1 : index;
             color = Color.Empty;
@@ -123,7 +123,7 @@ namespace FarPoint.Excel
         }
 
         /// <summary>The FONT index of a font of the workbook with that colour; 0 (the default font) for another. Written, the index the binary writer gives it.</summary>
-        public int m_g(Font font, Color color)
+        public int GetFontIndex(Font font, Color color)
         {
             if (this.fontIndex != null)
             {
@@ -132,7 +132,7 @@ namespace FarPoint.Excel
             for (int i = 0; this.workbook != null && i < this.workbook.fontList.Count; i++)
             {
                 Color fontColor;
-                if (font.Equals(this.m_f(i > 3 ? i + 1 : i, out fontColor)) && color == fontColor)
+                if (font.Equals(this.GetFont(i > 3 ? i + 1 : i, out fontColor)) && color == fontColor)
                 {
                     return i > 3 ? i + 1 : i;
                 }
@@ -141,14 +141,14 @@ namespace FarPoint.Excel
         }
 
         /// <summary>A built-in format index, or one of the workbook's FORMAT records.</summary>
-        public string m_h(short index)
+        public string GetNumberFormat(short index)
         {
             string code = ChartFormat2.ToFormatCode(index);
             return code ?? (this.workbook != null ? (string)this.workbook.formatTable[index] : null);
         }
 
         /// <summary>The index of a built-in or workbook number format; -1 for another.</summary>
-        public int m_i(string formatCode)
+        public int GetNumberFormatIndex(string formatCode)
         {
             for (short i = 0; i < 50; i++)
             {

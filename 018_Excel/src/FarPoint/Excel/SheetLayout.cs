@@ -58,7 +58,7 @@ namespace FarPoint.Excel
             get
             {
                 // Parent must be a FontCache; any other parent throws InvalidCastException.
-                return ((FontCache)this.Parent).p_f;
+                return ((FontCache)this.Parent).ChartShape;
             }
         }
 
@@ -66,7 +66,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                return ((FontCache)this.Parent).p_g;
+                return ((FontCache)this.Parent).ShapeName;
             }
         }
 

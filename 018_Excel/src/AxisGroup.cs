@@ -156,7 +156,7 @@ internal class AxisGroup : ChartRecordBase
                         CategoryAxisRecord categoryAxis;
                         // A type-0 axis is read as a category axis only when an AXCEXT record
                         // appears within 5 records; otherwise it is read as a value axis.
-                        if (m_c(records, index + count, 5, BiffRec.AXCEXT))
+                        if (ContainsRecord(records, index + count, 5, BiffRec.AXCEXT))
                         {
                             categoryAxis = new CategoryAxisRecord(this, records, index + count);
                             if (categoryAxis.ewq > 0)

@@ -66,7 +66,7 @@ internal abstract class ChartRecordBase : ChartContainer
     }
 
     /// <summary>The index of the first record of the given type at or after start, or -1.</summary>
-    protected int m_b(List<IBiff8Structure> records, int start, BiffRec type)
+    protected int FindRecord(List<IBiff8Structure> records, int start, BiffRec type)
     {
         for (int i = start; i < records.Count; i++)
         {
@@ -79,7 +79,7 @@ internal abstract class ChartRecordBase : ChartContainer
     }
 
     /// <summary>Whether a record of the given type is among the count records from start.</summary>
-    protected bool m_c(List<IBiff8Structure> records, int start, int count, BiffRec type)
+    protected bool ContainsRecord(List<IBiff8Structure> records, int start, int count, BiffRec type)
     {
         for (int i = start; i < start + count && i < records.Count; i++)
         {

@@ -29,7 +29,7 @@ internal class DataGroup : ChartRecordBase
         UndefinedBiff8Structure structure = null;
         // Each record is found by searching from the current offset with m_b, where -1 means not
         // found. The count grows by one for each record found, no matter how far ahead it was.
-        int index = base.m_b(a, b + num, BiffRec.DAT);
+        int index = base.FindRecord(a, b + num, BiffRec.DAT);
         if (index != -1)
         {
             structure = (UndefinedBiff8Structure) a[index];
@@ -39,7 +39,7 @@ internal class DataGroup : ChartRecordBase
             p_f.Add(m_a(pobj));
             num++;
         }
-        index = base.m_b(a, b + num, BiffRec.BEGIN);
+        index = base.FindRecord(a, b + num, BiffRec.BEGIN);
         if (index != -1)
         {
             structure = (UndefinedBiff8Structure) a[index];
@@ -49,7 +49,7 @@ internal class DataGroup : ChartRecordBase
             p_f.Add(m_a(begin));
             num++;
         }
-        index = base.m_b(a, b + num, BiffRec.LEGEND);
+        index = base.FindRecord(a, b + num, BiffRec.LEGEND);
         if (index != -1)
         {
             // The nested legend starts at the current offset, not at the index that was found, so
@@ -61,7 +61,7 @@ internal class DataGroup : ChartRecordBase
                 p_f.Add(item);
             }
         }
-        index = base.m_b(a, b + num, BiffRec.END);
+        index = base.FindRecord(a, b + num, BiffRec.END);
         if (index != -1)
         {
             structure = (UndefinedBiff8Structure) a[index];

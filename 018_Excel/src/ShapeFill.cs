@@ -156,7 +156,7 @@ internal class ShapeFill : ChartRecordBase
             // The picture group is taken only if the lookahead finds PICF. Its consumed count is
             // added only when it actually read something, so an empty group never shifts the
             // position.
-            if (m_c(a, b + count, PicfLookAhead, BiffRec.PICF))
+            if (ContainsRecord(a, b + count, PicfLookAhead, BiffRec.PICF))
             {
                 ShapeGroup2 ad = new ShapeGroup2(this, a, b + count);
                 if (ad.ewq > 0)

@@ -56,7 +56,7 @@ internal class WindowViewRecords : ChartRecordBase
 
         // Read Window2
 
-        int index = m_b(data, i + o, BiffRec.WINDOW2);
+        int index = FindRecord(data, i + o, BiffRec.WINDOW2);
         // Only WINDOW2 is decoded and stored, sized from the record's own length.
         if (index != -1)
         {
@@ -71,7 +71,7 @@ internal class WindowViewRecords : ChartRecordBase
 
         // Read Plv
 
-        index = m_b(data, i + o, BiffRec.PLV);
+        index = FindRecord(data, i + o, BiffRec.PLV);
         // PLV, SCL and PANE are counted but not decoded.
         if (index != -1)
         {
@@ -80,7 +80,7 @@ internal class WindowViewRecords : ChartRecordBase
 
         // Read Scl
 
-        index = m_b(data, i + o, BiffRec.SCL);
+        index = FindRecord(data, i + o, BiffRec.SCL);
         if (index != -1)
         {
             ++o;
@@ -88,7 +88,7 @@ internal class WindowViewRecords : ChartRecordBase
 
         // Read Pane
 
-        index = m_b(data, i + o, BiffRec.PANE);
+        index = FindRecord(data, i + o, BiffRec.PANE);
         if (index != -1)
         {
             ++o;
@@ -96,13 +96,13 @@ internal class WindowViewRecords : ChartRecordBase
 
         // Read Selection
 
-        index = m_b(data, i + o, BiffRec.SELECTION);
+        index = FindRecord(data, i + o, BiffRec.SELECTION);
 
         // Every SELECTION record found is counted until the search returns -1.
         while (index != -1)
         {
             ++o;
-            index = m_b(data, i + o, BiffRec.SELECTION);
+            index = FindRecord(data, i + o, BiffRec.SELECTION);
         }
 
         if (r != null)

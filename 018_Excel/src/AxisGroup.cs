@@ -219,7 +219,7 @@ internal class AxisGroup : ChartRecordBase
             reader = new BinaryReader(new MemoryStream(record.Bytes));
             PlotArea plotArea = new PlotArea();
             plotArea.Read(reader);
-            p_f.Add(m_a(plotArea));
+            p_f.Add(WrapRecord(plotArea));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -463,7 +463,7 @@ internal class AxisGroup : ChartRecordBase
         }
 
         PlotArea _PlotArea = new PlotArea();
-        p_f.Add(m_a(_PlotArea));
+        p_f.Add(WrapRecord(_PlotArea));
 
         // Specify Plot area as a color
         FrameFormatGroup plotPattern = new FrameFormatGroup(this);

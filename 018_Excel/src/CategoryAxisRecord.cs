@@ -43,7 +43,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             axis.Read(reader);
-            this.p_f.Add(m_a(axis));
+            this.p_f.Add(WrapRecord(axis));
             nCurIndex++;
             // Peeking the next record happens right after each consume, so a block that ends the
             // list without an END record throws ArgumentOutOfRangeException here.
@@ -54,7 +54,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.Begin begin = new FarPoint.Excel.Begin();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             begin.Read(reader);
-            this.p_f.Add(m_a(begin));
+            this.p_f.Add(WrapRecord(begin));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -63,7 +63,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.CatSerRange catSerRange = new FarPoint.Excel.CatSerRange();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             catSerRange.Read(reader);
-            this.p_f.Add(m_a(catSerRange));
+            this.p_f.Add(WrapRecord(catSerRange));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -72,7 +72,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.AxcExt axcExt = new FarPoint.Excel.AxcExt();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             axcExt.Read(reader);
-            this.p_f.Add(m_a(axcExt));
+            this.p_f.Add(WrapRecord(axcExt));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -87,7 +87,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.CatLab catLab = new FarPoint.Excel.CatLab();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             catLab.Read(reader);
-            this.p_f.Add(m_a(catLab));
+            this.p_f.Add(WrapRecord(catLab));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -277,12 +277,12 @@ internal class CategoryAxisRecord : ChartRecordBase
         if (this._catSeriesData != null)
         {
             WriteHeader();
-            this.p_f.Add(m_a(new FarPoint.Excel.Begin()));
+            this.p_f.Add(WrapRecord(new FarPoint.Excel.Begin()));
             WriteAxis();
             WriteDateBits();
             WriteCatLab();
             WriteAxisLine(_writer);
-            this.p_f.Add(m_a(new FarPoint.Excel.End()));
+            this.p_f.Add(WrapRecord(new FarPoint.Excel.End()));
         }
     }
 
@@ -291,7 +291,7 @@ internal class CategoryAxisRecord : ChartRecordBase
         FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
         // Axis type 0 is always written for the category axis, whatever Precision was read.
         axis.wType = 0;
-        this.p_f.Add(m_a(axis));
+        this.p_f.Add(WrapRecord(axis));
     }
 
     private void WriteAxis()
@@ -323,7 +323,7 @@ internal class CategoryAxisRecord : ChartRecordBase
         }
         catSerRange.catCross = _crossIndex;
         catSerRange.fMaxCross = (byte)((this._location == FarPoint.Excel.AxisLocation.AtMaximum) ? 1 : 0);
-        this.p_f.Add(m_a(catSerRange));
+        this.p_f.Add(WrapRecord(catSerRange));
     }
 
     private void WriteDateBits()
@@ -359,7 +359,7 @@ internal class CategoryAxisRecord : ChartRecordBase
                 axcExt.fAutoMinor = 1;
                 axcExt.fAutoMajor = 1;
             }
-            this.p_f.Add(m_a(axcExt));
+            this.p_f.Add(WrapRecord(axcExt));
         }
     }
 
@@ -378,7 +378,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             catLab.wOffset = (ushort)settings.TickLabelRotation;
             catLab.LabelType = 2;
             catLab.cAutoCatLabelReal = 0;
-            this.p_f.Add(m_a(catLab));
+            this.p_f.Add(WrapRecord(catLab));
         }
     }
 

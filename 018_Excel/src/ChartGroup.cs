@@ -148,7 +148,7 @@ internal class ChartGroup : ChartRecordBase
         {
             AxisParent = new AxisParent();
             AxisParent.Read(record.Bytes, 0);
-            p_f.Add(m_a(AxisParent));
+            p_f.Add(WrapRecord(AxisParent));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -156,7 +156,7 @@ internal class ChartGroup : ChartRecordBase
         if (record.Type == BiffRec.BEGIN)
         {
             Begin begin = new Begin();
-            p_f.Add(m_a(begin));
+            p_f.Add(WrapRecord(begin));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -165,7 +165,7 @@ internal class ChartGroup : ChartRecordBase
         {
             Pos Pos = new Pos();
             Pos.Read(record.Bytes, 0);
-            p_f.Add(m_a(Pos));
+            p_f.Add(WrapRecord(Pos));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -212,7 +212,7 @@ internal class ChartGroup : ChartRecordBase
         if (record.Type == BiffRec.END)
         {
             End End = new End();
-            p_f.Add(m_a(End));
+            p_f.Add(WrapRecord(End));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -451,11 +451,11 @@ internal class ChartGroup : ChartRecordBase
     public override void WriteRecords(JalneFenChartWriter writer)
     {
         AddAxisParent();
-        p_f.Add(m_a(new Begin()));
+        p_f.Add(WrapRecord(new Begin()));
         AddPosition();
         AddAxes(writer);
         AddChartFormats(writer);
-        p_f.Add(m_a(new End()));
+        p_f.Add(WrapRecord(new End()));
     }
 
     private void AddAxisParent()
@@ -485,7 +485,7 @@ internal class ChartGroup : ChartRecordBase
                 _AxisParent.Height = 3794;
             }
         }
-        p_f.Add(m_a(_AxisParent));
+        p_f.Add(WrapRecord(_AxisParent));
     }
 
     private void AddPosition()
@@ -512,7 +512,7 @@ internal class ChartGroup : ChartRecordBase
                 _Pos.y2 = 3794;
             }
         }
-        p_f.Add(m_a(_Pos));
+        p_f.Add(WrapRecord(_Pos));
     }
 
     private void AddAxes(JalneFenChartWriter writer)

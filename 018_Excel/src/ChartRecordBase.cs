@@ -60,7 +60,7 @@ internal abstract class ChartRecordBase : ChartContainer
     public abstract void WriteRecords(JalneFenChartWriter writer);
 
     /// <summary>Wraps one record as a child node of this block.</summary>
-    protected ChartItem m_a(IBiff8Structure record)
+    protected ChartItem WrapRecord(IBiff8Structure record)
     {
         return new RecordWrapper(this, record);
     }

@@ -36,7 +36,7 @@ internal class DataGroup : ChartRecordBase
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             ChartDataFlags pobj = new ChartDataFlags();
             pobj.Read(input);
-            p_f.Add(m_a(pobj));
+            p_f.Add(WrapRecord(pobj));
             num++;
         }
         index = base.FindRecord(a, b + num, BiffRec.BEGIN);
@@ -46,7 +46,7 @@ internal class DataGroup : ChartRecordBase
             Begin begin = new Begin();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             begin.Read(input);
-            p_f.Add(m_a(begin));
+            p_f.Add(WrapRecord(begin));
             num++;
         }
         index = base.FindRecord(a, b + num, BiffRec.LEGEND);
@@ -68,7 +68,7 @@ internal class DataGroup : ChartRecordBase
             End pobj = new End();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             pobj.Read(input);
-            p_f.Add(m_a(pobj));
+            p_f.Add(WrapRecord(pobj));
             num++;
         }
         if (input != null)

@@ -53,7 +53,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             dataLabExt.Read(br);
 
-            p_f.Add(m_a(dataLabExt));
+            p_f.Add(WrapRecord(dataLabExt));
             size++;
             usr = (UndefinedBiff8Structure)recs[idx + size];
         }
@@ -64,7 +64,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             startClickableObject.Read(br);
 
-            p_f.Add(m_a(startClickableObject));
+            p_f.Add(WrapRecord(startClickableObject));
             size++;
             usr = (UndefinedBiff8Structure)recs[idx + size];
         }
@@ -75,7 +75,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             defaultText.Read(br);
 
-            p_f.Add(m_a(defaultText));
+            p_f.Add(WrapRecord(defaultText));
             size++;
             usr = (UndefinedBiff8Structure)recs[idx + size];
         }
@@ -98,7 +98,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             endObject.Read(br);
 
-            p_f.Add(m_a(endObject));
+            p_f.Add(WrapRecord(endObject));
             size++;
         }
 
@@ -140,7 +140,7 @@ internal class DefaultTextItem : ChartRecordBase
         // The DEFAULTTEXT id is taken from SeriesIndex and truncated to ushort.
         defaultText.id = (ushort)this.nSeriesIndex;
 
-        this.p_f.Add(m_a(defaultText));
+        this.p_f.Add(WrapRecord(defaultText));
     }
 
     private void WriteText(JalneFenChartWriter chartWriter)

@@ -32,7 +32,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             axis.Read(reader);
-            this.p_f.Add(m_a(axis));
+            this.p_f.Add(WrapRecord(axis));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -41,7 +41,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             FarPoint.Excel.Begin begin = new FarPoint.Excel.Begin();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             begin.Read(reader);
-            this.p_f.Add(m_a(begin));
+            this.p_f.Add(WrapRecord(begin));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -50,7 +50,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             FarPoint.Excel.CatSerRange catSerRange = new FarPoint.Excel.CatSerRange();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             catSerRange.Read(reader);
-            this.p_f.Add(m_a(catSerRange));
+            this.p_f.Add(WrapRecord(catSerRange));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -76,7 +76,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             FarPoint.Excel.End end = new FarPoint.Excel.End();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             end.Read(reader);
-            this.p_f.Add(m_a(end));
+            this.p_f.Add(WrapRecord(end));
             nCurIndex++;
         }
         if (reader != null)   reader.Close();
@@ -143,10 +143,10 @@ internal class SeriesAxisRecord : ChartRecordBase
         if (this._seriesAxisData != null)
         {
             WriteHeader();
-            this.p_f.Add(m_a(new FarPoint.Excel.Begin()));
+            this.p_f.Add(WrapRecord(new FarPoint.Excel.Begin()));
             WriteAxis();
             WriteAxisLine(_writer);
-            this.p_f.Add(m_a(new FarPoint.Excel.End()));
+            this.p_f.Add(WrapRecord(new FarPoint.Excel.End()));
         }
     } 
 
@@ -155,7 +155,7 @@ internal class SeriesAxisRecord : ChartRecordBase
         FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
         // Axis type 2 is always written for the series axis.
         axis.wType = 2;
-        this.p_f.Add(m_a(axis));
+        this.p_f.Add(WrapRecord(axis));
     }
 
     private void WriteAxis()
@@ -182,7 +182,7 @@ internal class SeriesAxisRecord : ChartRecordBase
         }
         catSerRange.fBetween = (byte)((this._seriesAxisData.IsLabelsVisible) ? 1 : 0);
         catSerRange.fReverse = (byte)((this._seriesAxisData.IsReversed) ? 1 : 0);
-        this.p_f.Add(m_a(catSerRange));
+        this.p_f.Add(WrapRecord(catSerRange));
 
     }
 

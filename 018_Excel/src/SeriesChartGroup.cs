@@ -111,14 +111,14 @@ internal class SeriesChartGroup : ChartRecordBase
 		{
 			Series series = new Series();
 			series.Read(undefinedBiff8Structure.Bytes, 0);
-			base.p_f.Add(this.m_a(series));
+			base.p_f.Add(this.WrapRecord(series));
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
 		if (undefinedBiff8Structure.Type == BiffRec.BEGIN)
 		{
 			Begin begin = new Begin();
-			base.p_f.Add(this.m_a(begin));
+			base.p_f.Add(this.WrapRecord(begin));
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
@@ -162,7 +162,7 @@ internal class SeriesChartGroup : ChartRecordBase
 			SerToCrt serToCrt = new SerToCrt();
 			this.hasSeriesHeader = true;
 			serToCrt.Read(undefinedBiff8Structure.Bytes, 0);
-			base.p_f.Add(this.m_a(serToCrt));
+			base.p_f.Add(this.WrapRecord(serToCrt));
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
@@ -217,7 +217,7 @@ internal class SeriesChartGroup : ChartRecordBase
 			if (undefinedBiff8Structure.Type == BiffRec.END)
 			{
 				End end = new End();
-				base.p_f.Add(this.m_a(end));
+				base.p_f.Add(this.WrapRecord(end));
 				consumed++;
 				undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 			}
@@ -225,7 +225,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		if (undefinedBiff8Structure.Type == BiffRec.END)
 		{
 			End end2 = new End();
-			base.p_f.Add(this.m_a(end2));
+			base.p_f.Add(this.WrapRecord(end2));
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
@@ -347,11 +347,11 @@ internal class SeriesChartGroup : ChartRecordBase
 				return;
 			}
 			this.WriteSeriesRecord();
-			base.p_f.Add(this.m_a(new Begin()));
+			base.p_f.Add(this.WrapRecord(new Begin()));
 			this.WriteReferences(writer);
 			this.WriteFormats(writer);
 			this.WriteSerToCrt();
-			base.p_f.Add(this.m_a(new End()));
+			base.p_f.Add(this.WrapRecord(new End()));
 		}
 	}
 
@@ -387,12 +387,12 @@ internal class SeriesChartGroup : ChartRecordBase
 			}
 			series.sdtBSize = 1;
 			series.cValBSize = (ushort)this.cache.BubbleCount;
-			base.p_f.Add(this.m_a(series));
-			base.p_f.Add(this.m_a(new Begin()));
+			base.p_f.Add(this.WrapRecord(series));
+			base.p_f.Add(this.WrapRecord(new Begin()));
 			this.WriteStockReferences(writer, i);
 			this.WriteStockFormat(writer, i);
 			this.WriteSerToCrt();
-			base.p_f.Add(this.m_a(new End()));
+			base.p_f.Add(this.WrapRecord(new End()));
 		}
 	}
 
@@ -508,7 +508,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		series.cValy = (ushort)this.cache.ValueCount;
 		series.sdtBSize = 1;
 		series.cValBSize = (ushort)this.cache.BubbleCount;
-		base.p_f.Add(this.m_a(series));
+		base.p_f.Add(this.WrapRecord(series));
 	}
 
 	private void WriteReferences(JalneFenChartWriter writer)
@@ -579,7 +579,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		SerToCrt serToCrt = new SerToCrt();
 		// The cast keeps only the low 16 bits of SeriesTypeIndex.
 		serToCrt.id = (ushort)this.cache.SeriesTypeIndex;
-		base.p_f.Add(this.m_a(serToCrt));
+		base.p_f.Add(this.WrapRecord(serToCrt));
 	}
 
 	private bool hasSeriesHeader;

@@ -150,7 +150,7 @@ internal class ShapeFill : ChartRecordBase
                 reader = new BinaryReader(new MemoryStream(rgbData));
                 GelFrame frt = new GelFrame(rgbData.Length);
                 frt.Read(reader);
-                p_f.Add(m_a(frt));
+                p_f.Add(WrapRecord(frt));
             }
 
             // The picture group is taken only if the lookahead finds PICF. Its consumed count is
@@ -561,7 +561,7 @@ internal class ShapeFill : ChartRecordBase
             // are built.
             frt.Size = frt.OPT1.Size + frt.OPT2.Size;
 
-            p_f.Add(m_a(frt));
+            p_f.Add(WrapRecord(frt));
         }
 
         /// <summary>
@@ -902,7 +902,7 @@ internal class ShapeGroup2 : ChartRecordBase
                 Begin frt = new Begin();
                 reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                 frt.Read(reader);
-                p_f.Add(m_a(frt));
+                p_f.Add(WrapRecord(frt));
                 count++;
             }
 
@@ -914,7 +914,7 @@ internal class ShapeGroup2 : ChartRecordBase
                 Picf frt = new Picf();
                 reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                 frt.Read(reader);
-                p_f.Add(m_a(frt));
+                p_f.Add(WrapRecord(frt));
                 count++;
             }
 
@@ -924,7 +924,7 @@ internal class ShapeGroup2 : ChartRecordBase
                 End frt = new End();
                 reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                 frt.Read(reader);
-                p_f.Add(m_a(frt));
+                p_f.Add(WrapRecord(frt));
                 count++;
             }
 
@@ -982,7 +982,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
                 ShapePropsStream frt = new ShapePropsStream();
                 reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                 frt.Read(reader);
-                p_f.Add(m_a(frt));
+                p_f.Add(WrapRecord(frt));
                 count++;
                 ubstr = (UndefinedBiff8Structure)a[b + count];
                 // Continuation records are counted only after a stream record has been seen. A
@@ -992,7 +992,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
                     ContinueFrt12 cont = new ContinueFrt12(ubstr.Size);
                     reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                     cont.Read(reader);
-                    p_f.Add(m_a(cont));
+                    p_f.Add(WrapRecord(cont));
                     count++;
                     ubstr = (UndefinedBiff8Structure)a[b + count];
                 }

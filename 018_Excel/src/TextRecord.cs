@@ -67,35 +67,35 @@ internal class TextRecord : ChartRecordBase
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					text.Read(br);
 
-					p_f.Add(m_a(text));
+					p_f.Add(WrapRecord(text));
 					break;
 				case BiffRec.BEGIN:
 					Begin begin = new Begin();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					begin.Read(br);
 
-					p_f.Add(m_a(begin));
+					p_f.Add(WrapRecord(begin));
 					break;
 				case BiffRec.POS:
 					Pos pos = new Pos();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					pos.Read(br);
 
-					p_f.Add(m_a(pos));
+					p_f.Add(WrapRecord(pos));
 					break;
 				case BiffRec.FONTX:
 					FontX fontx = new FontX();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					fontx.Read(br);
 
-					p_f.Add(m_a(fontx));
+					p_f.Add(WrapRecord(fontx));
 					break;
 				case BiffRec.ALRUNS:
 					AlRuns alruns = new AlRuns();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					alruns.Read(br);
 
-					p_f.Add(m_a(alruns));
+					p_f.Add(WrapRecord(alruns));
 					break;
 				// Group parsers consume several records themselves; size is advanced by their
 				// count and then decremented once because the loop's own size++ would otherwise
@@ -124,14 +124,14 @@ internal class TextRecord : ChartRecordBase
 					ObjectLink objectLink = new ObjectLink();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					objectLink.Read(br);
-					p_f.Add(m_a(objectLink));
+					p_f.Add(WrapRecord(objectLink));
 					break;
 
 				case BiffRec.DATALABEXTCONTENTS:
 					DataLabExtContents dataLabExtContents = new DataLabExtContents();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					dataLabExtContents.Read(br);
-					p_f.Add(m_a(dataLabExtContents));
+					p_f.Add(WrapRecord(dataLabExtContents));
 					break;
 
 				case BiffRec.CRTLAYOUT12:
@@ -139,7 +139,7 @@ internal class TextRecord : ChartRecordBase
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					crtLayout.Read(br);
 
-					p_f.Add(m_a(crtLayout));
+					p_f.Add(WrapRecord(crtLayout));
 					break;
 
 				case BiffRec.TEXTPROPSSTREAM:
@@ -175,7 +175,7 @@ internal class TextRecord : ChartRecordBase
 			br = new BinaryReader(new MemoryStream(usr.Bytes));
 			endText.Read(br);
 
-			p_f.Add(m_a(endText));
+			p_f.Add(WrapRecord(endText));
 			size++;
 		}
 
@@ -388,7 +388,7 @@ internal class TextRecord : ChartRecordBase
 			}
 			// Record order is TEXT, BEGIN, POS, FONTX, series value, frame, link, optional
 			// extensions, END; Read relies on BEGIN/END bracketing.
-			p_f.Add(m_a(new Begin()));
+			p_f.Add(WrapRecord(new Begin()));
 			WritePos();
 			WriteFontx();
 			WriteBrai(chartWriter);
@@ -422,7 +422,7 @@ internal class TextRecord : ChartRecordBase
 					WriteCrtMlFrt();
 				}
 			}
-			p_f.Add(m_a(new End()));
+			p_f.Add(WrapRecord(new End()));
 		}
 	}
 
@@ -437,7 +437,7 @@ internal class TextRecord : ChartRecordBase
 		crtLayout12.wXMode = CrtLayout12Mode.L12MAUTO;
 		crtLayout12.wYMode = CrtLayout12Mode.L12MAUTO;
 
-		p_f.Add(m_a(crtLayout12));
+		p_f.Add(WrapRecord(crtLayout12));
 	}
 
 	private void WriteCrtMlFrt()
@@ -461,7 +461,7 @@ internal class TextRecord : ChartRecordBase
 		crtMlFrt.xmltkChain.ChainStructureRecords.Add(xmlTkOverlay);
 		crtMlFrt.cb = crtMlFrt.xmltkChain.Size;
 
-		p_f.Add(m_a(crtMlFrt));
+		p_f.Add(WrapRecord(crtMlFrt));
 	}
 
 	/// <summary>
@@ -493,7 +493,7 @@ internal class TextRecord : ChartRecordBase
 		xLUnicodeStringMin2.Strings = new XLUnicodeStringNoCch[xLUnicodeStringMin2.CharCount];
 		dataLabExtContents.rgchSep = xLUnicodeStringMin2;
 
-		p_f.Add(m_a(dataLabExtContents));
+		p_f.Add(WrapRecord(dataLabExtContents));
 	}
 
 	private void WriteText()
@@ -586,7 +586,7 @@ internal class TextRecord : ChartRecordBase
 		}
 		text.fAutoMode = 1;
 
-		p_f.Add(m_a(text));
+		p_f.Add(WrapRecord(text));
 	}
 
 	private void WritePos()
@@ -607,7 +607,7 @@ internal class TextRecord : ChartRecordBase
 			pos.mdBotRt = PositionMode.MDPARENT;
 		}
 
-		p_f.Add(m_a(pos));
+		p_f.Add(WrapRecord(pos));
 	}
 
 	private void WriteFontx()
@@ -617,7 +617,7 @@ internal class TextRecord : ChartRecordBase
 		{
 			FontX fontX = new FontX();
 			fontX.iFont = (ushort)this.format.DefaultIndex;
-			p_f.Add(m_a(fontX));
+			p_f.Add(WrapRecord(fontX));
 		}
 	}
 
@@ -665,7 +665,7 @@ internal class TextRecord : ChartRecordBase
 				objectLink.wLinkVar1 = this.format.ColumnSpan;
 				objectLink.wLinkVar2 = this.format.RowSpan;
 			}
-			p_f.Add(m_a(objectLink));
+			p_f.Add(WrapRecord(objectLink));
 		}
 	}
 }

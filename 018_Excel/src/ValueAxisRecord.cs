@@ -31,7 +31,7 @@ internal class ValueAxisRecord : ChartRecordBase
             FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             axis.Read(reader);
-            this.p_f.Add(m_a(axis));
+            this.p_f.Add(WrapRecord(axis));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -40,7 +40,7 @@ internal class ValueAxisRecord : ChartRecordBase
             FarPoint.Excel.Begin begin = new FarPoint.Excel.Begin();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             begin.Read(reader);
-            this.p_f.Add(m_a(begin));
+            this.p_f.Add(WrapRecord(begin));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -49,7 +49,7 @@ internal class ValueAxisRecord : ChartRecordBase
             FarPoint.Excel.ValueRange valueRange = new FarPoint.Excel.ValueRange();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             valueRange.Read(reader);
-            this.p_f.Add(m_a(valueRange));
+            this.p_f.Add(WrapRecord(valueRange));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -93,7 +93,7 @@ internal class ValueAxisRecord : ChartRecordBase
             FarPoint.Excel.End end = new FarPoint.Excel.End();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             end.Read(reader);
-            this.p_f.Add(m_a(end));
+            this.p_f.Add(WrapRecord(end));
             nCurIndex++;
         }
 
@@ -190,11 +190,11 @@ internal class ValueAxisRecord : ChartRecordBase
         if (this._valueSeriesData != null)
         {
             WriteHeader();
-            this.p_f.Add(m_a(new FarPoint.Excel.Begin()));
+            this.p_f.Add(WrapRecord(new FarPoint.Excel.Begin()));
             WriteAxis();
             WriteScaling(_writer);
             WriteAxisLine(_writer);
-            this.p_f.Add(m_a(new FarPoint.Excel.End()));
+            this.p_f.Add(WrapRecord(new FarPoint.Excel.End()));
         }
     }
     
@@ -202,7 +202,7 @@ internal class ValueAxisRecord : ChartRecordBase
     {
         FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
         axis.wType = (short)this._valueSeriesData.Index;
-        this.p_f.Add(m_a(axis));
+        this.p_f.Add(WrapRecord(axis));
     }
 
     private void WriteAxis()
@@ -232,7 +232,7 @@ internal class ValueAxisRecord : ChartRecordBase
         }
         // The record is always written; if the settings are not CategoryAxisSettings it keeps the
         // ValueRange defaults.
-        this.p_f.Add(m_a(valueRange));
+        this.p_f.Add(WrapRecord(valueRange));
     }
 
     private void WriteScaling(FarPoint.Excel.JalneFenChartWriter _writer)

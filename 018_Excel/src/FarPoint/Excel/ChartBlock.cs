@@ -210,14 +210,14 @@ namespace FarPoint.Excel
             {
                 Chart chart = new Chart();
                 chart.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(m_a(chart));
+                p_f.Add(WrapRecord(chart));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
             if (undefinedBiff8Structure.Type == BiffRec.BEGIN)
             {
                 Begin begin = new Begin();
-                p_f.Add(m_a(begin));
+                p_f.Add(WrapRecord(begin));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -247,7 +247,7 @@ namespace FarPoint.Excel
             {
                 Scl scl = new Scl();
                 scl.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(m_a(scl));
+                p_f.Add(WrapRecord(scl));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -255,7 +255,7 @@ namespace FarPoint.Excel
             {
                 PlotGrowth plotGrowth = new PlotGrowth();
                 plotGrowth.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(m_a(plotGrowth));
+                p_f.Add(WrapRecord(plotGrowth));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -299,7 +299,7 @@ namespace FarPoint.Excel
             {
                 ShtProps shtProps = new ShtProps();
                 shtProps.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(m_a(shtProps));
+                p_f.Add(WrapRecord(shtProps));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -317,7 +317,7 @@ namespace FarPoint.Excel
             {
                 AxesUsed axesUsed = new AxesUsed();
                 axesUsed.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(m_a(axesUsed));
+                p_f.Add(WrapRecord(axesUsed));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -335,7 +335,7 @@ namespace FarPoint.Excel
             {
                 CrtLayout12A crtLayout12A = new CrtLayout12A();
                 crtLayout12A.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(m_a(crtLayout12A));
+                p_f.Add(WrapRecord(crtLayout12A));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -366,7 +366,7 @@ namespace FarPoint.Excel
             {
                 CrtLayout12A crtLayout12A2 = new CrtLayout12A();
                 crtLayout12A2.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(m_a(crtLayout12A2));
+                p_f.Add(WrapRecord(crtLayout12A2));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -390,7 +390,7 @@ namespace FarPoint.Excel
                 {
                     DataLabExt dataLabExt = new DataLabExt();
                     dataLabExt.Read(undefinedBiff8Structure.Bytes, 0);
-                    p_f.Add(m_a(dataLabExt));
+                    p_f.Add(WrapRecord(dataLabExt));
                     num++;
                     undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
                 }
@@ -398,7 +398,7 @@ namespace FarPoint.Excel
                 {
                     StartObject startObject = new StartObject();
                     startObject.Read(undefinedBiff8Structure.Bytes, 0);
-                    p_f.Add(m_a(startObject));
+                    p_f.Add(WrapRecord(startObject));
                     num++;
                     undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
                 }
@@ -416,7 +416,7 @@ namespace FarPoint.Excel
                 {
                     EndObject endObject = new EndObject(undefinedBiff8Structure.Size);
                     endObject.Read(undefinedBiff8Structure.Bytes, 0);
-                    p_f.Add(m_a(endObject));
+                    p_f.Add(WrapRecord(endObject));
                     num++;
                     undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
                 }
@@ -444,7 +444,7 @@ namespace FarPoint.Excel
             if (undefinedBiff8Structure.Type == BiffRec.END)
             {
                 End end = new End();
-                p_f.Add(m_a(end));
+                p_f.Add(WrapRecord(end));
                 num++;
             }
             return num;
@@ -2343,7 +2343,7 @@ namespace FarPoint.Excel
         {
             ReadChartInfo(excelWriter);
             WriteChartSize(excelWriter);
-            p_f.Add(m_a(new Begin()));
+            p_f.Add(WrapRecord(new Begin()));
             WriteZoom(excelWriter);
             WritePlotGrowth(excelWriter);
             WriteFrame(excelWriter);
@@ -2360,7 +2360,7 @@ namespace FarPoint.Excel
             {
                 WriteSeriesLabels(excelWriter);
             }
-            p_f.Add(m_a(new End()));
+            p_f.Add(WrapRecord(new End()));
         }
 
         /// <summary>
@@ -2422,7 +2422,7 @@ namespace FarPoint.Excel
                 chart.dx = 0;
                 chart.dy = 2;
             }
-            p_f.Add(m_a(chart));
+            p_f.Add(WrapRecord(chart));
         }
 
         /// <summary>
@@ -2447,7 +2447,7 @@ namespace FarPoint.Excel
                 Scl scl = new Scl();
                 scl.nscl = num;
                 scl.dscl = den;
-                p_f.Add(m_a(scl));
+                p_f.Add(WrapRecord(scl));
             }
         }
 
@@ -2457,7 +2457,7 @@ namespace FarPoint.Excel
             // 65536 is 1.0 in 16.16 fixed point, so the plot area grows one to one.
             plotGrowth.dxPlotGrowth = 65536;
             plotGrowth.dyPlotGrowth = 65536;
-            p_f.Add(m_a(plotGrowth));
+            p_f.Add(WrapRecord(plotGrowth));
         }
 
         private void WriteFrame(JalneFenChartWriter excelWriter)
@@ -2846,7 +2846,7 @@ namespace FarPoint.Excel
             sht.fManPlotArea = 1;
             sht.fAlwaysAutoPlotArea = 1;
             sht.mdBlank = (byte)type;
-            p_f.Add(m_a(sht));
+            p_f.Add(WrapRecord(sht));
         }
 
         private void WriteDefaultTexts(JalneFenChartWriter excelWriter)
@@ -2877,7 +2877,7 @@ namespace FarPoint.Excel
             {
                 au.cAxes = 1;
             }
-            p_f.Add(m_a(au));
+            p_f.Add(WrapRecord(au));
 
         }
 
@@ -3935,7 +3935,7 @@ namespace FarPoint.Excel
                     lo.wWidthMode = CrtLayout12Mode.L12MEDGE;
                     lo.fLayoutTargetInner = 1;
                 }
-                p_f.Add(m_a(lo));
+                p_f.Add(WrapRecord(lo));
             }
         }
 

@@ -49,7 +49,7 @@ namespace FarPoint.Excel
             int count = 0;
             if (startIndex < records.Count && records[startIndex].Type == BiffRec.BOF)
             {
-                this.p_f.Add(this.m_a(records[startIndex]));
+                this.p_f.Add(this.WrapRecord(records[startIndex]));
                 count++;
             }
             SheetLayout layout = new SheetLayout(this, records, startIndex + count);
@@ -61,7 +61,7 @@ namespace FarPoint.Excel
             // The chart sheet block leaves the EOF that closes the substream.
             if (startIndex + count < records.Count && records[startIndex + count].Type == BiffRec.EOF)
             {
-                this.p_f.Add(this.m_a(records[startIndex + count]));
+                this.p_f.Add(this.WrapRecord(records[startIndex + count]));
                 count++;
             }
             return count;
@@ -84,7 +84,7 @@ namespace FarPoint.Excel
             BOF bof = new BOF();
             bof.vers = 0x0600;
             bof.dt = ChartBofType;
-            this.p_f.Add(this.m_a(bof));
+            this.p_f.Add(this.WrapRecord(bof));
             SheetLayout layout = new SheetLayout(this);
             layout.WriteRecords(writer);
             this.p_f.Add(layout);

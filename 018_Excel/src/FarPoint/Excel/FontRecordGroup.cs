@@ -48,7 +48,7 @@ namespace FarPoint.Excel
                 FrtFontList fontList = new FrtFontList();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 fontList.Read(reader);
-                p_f.Add(m_a(fontList));
+                p_f.Add(WrapRecord(fontList));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -59,7 +59,7 @@ namespace FarPoint.Excel
 
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 startObject.Read(reader);
-                p_f.Add(m_a(startObject));
+                p_f.Add(WrapRecord(startObject));
 
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
@@ -73,7 +73,7 @@ namespace FarPoint.Excel
                     ExcelFont font = new ExcelFont();
                     reader = new BinaryReader(new MemoryStream(record.Bytes));
                     ((IBiff8Structure)font).Read(reader);
-                    p_f.Add(m_a(font));
+                    p_f.Add(WrapRecord(font));
                     index++;
                     record = (UndefinedBiff8Structure)structures[pos + index];
                 }
@@ -83,7 +83,7 @@ namespace FarPoint.Excel
                     FontBaseInfo fontBaseInfo = new FontBaseInfo();
                     reader = new BinaryReader(new MemoryStream(record.Bytes));
                     fontBaseInfo.Read(reader);
-                    p_f.Add(m_a(fontBaseInfo));
+                    p_f.Add(WrapRecord(fontBaseInfo));
                     index++;
                     record = (UndefinedBiff8Structure)structures[pos + index];
                 }
@@ -102,7 +102,7 @@ namespace FarPoint.Excel
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
 
                 endObject.Read(reader);
-                p_f.Add(m_a(endObject));
+                p_f.Add(WrapRecord(endObject));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }

@@ -66,7 +66,7 @@ namespace FarPoint.Excel
                 Frame frame = new Frame();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 frame.Read(reader);
-                p_f.Add(m_a(frame));
+                p_f.Add(WrapRecord(frame));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -76,7 +76,7 @@ namespace FarPoint.Excel
                 Begin begin = new Begin();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 begin.Read(reader);
-                p_f.Add(m_a(begin));
+                p_f.Add(WrapRecord(begin));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -86,7 +86,7 @@ namespace FarPoint.Excel
                 LineFormat lineFormat = new LineFormat();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 lineFormat.Read(reader);
-                p_f.Add(m_a(lineFormat));
+                p_f.Add(WrapRecord(lineFormat));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -95,7 +95,7 @@ namespace FarPoint.Excel
                 AreaFormat areaFormat = new AreaFormat();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 areaFormat.Read(reader);
-                p_f.Add(m_a(areaFormat));
+                p_f.Add(WrapRecord(areaFormat));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -129,7 +129,7 @@ namespace FarPoint.Excel
                 End end = new End();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 end.Read(reader);
-                p_f.Add(m_a(end));
+                p_f.Add(WrapRecord(end));
                 index++;
             }
 
@@ -275,7 +275,7 @@ namespace FarPoint.Excel
                 return;
             }
             WriteFrame();
-            p_f.Add(m_a(new Begin()));
+            p_f.Add(WrapRecord(new Begin()));
 
             WriteLineFormat();
             WriteAreaFormat();
@@ -292,7 +292,7 @@ namespace FarPoint.Excel
                 p_f.Add(shapeFill);
             }
 
-            p_f.Add(m_a(new End()));
+            p_f.Add(WrapRecord(new End()));
         }
 
         private void WriteFrame()
@@ -312,7 +312,7 @@ namespace FarPoint.Excel
             {
                 frame.frt = 0;
             }
-            p_f.Add(m_a(frame));
+            p_f.Add(WrapRecord(frame));
         }
 
         private void WriteLineFormat()
@@ -409,7 +409,7 @@ namespace FarPoint.Excel
                 fmt.we = -1;
                 fmt.icvLineColor = Color.Empty;
             }
-            p_f.Add(m_a(fmt));
+            p_f.Add(WrapRecord(fmt));
         }
 
         private void WriteAreaFormat()
@@ -478,7 +478,7 @@ namespace FarPoint.Excel
                 area.rgbBack.color = Color.Empty;
                 area.icvBackColor = Color.Empty;
             }
-            p_f.Add(m_a(area));
+            p_f.Add(WrapRecord(area));
         }
     }
 }

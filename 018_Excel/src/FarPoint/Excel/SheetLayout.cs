@@ -122,7 +122,7 @@ namespace FarPoint.Excel
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 SheetExt _ext = new SheetExt();
                 _ext.Read(reader);
-                base.p_f.Add(m_a(_ext));
+                base.p_f.Add(WrapRecord(_ext));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -177,7 +177,7 @@ namespace FarPoint.Excel
                 FontBaseInfo fbi = new FontBaseInfo();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 fbi.Read(reader);
-                base.p_f.Add(m_a(fbi));
+                base.p_f.Add(WrapRecord(fbi));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -187,7 +187,7 @@ namespace FarPoint.Excel
                 FontBaseInfo2 fbi2 = new FontBaseInfo2();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 fbi2.Read(reader);
-                base.p_f.Add(m_a(fbi2));
+                base.p_f.Add(WrapRecord(fbi2));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -197,7 +197,7 @@ namespace FarPoint.Excel
                 ClrtClinet clrt = new ClrtClinet();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 clrt.Read(reader);
-                base.p_f.Add(m_a(clrt));
+                base.p_f.Add(WrapRecord(clrt));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -215,7 +215,7 @@ namespace FarPoint.Excel
                 Paletee p = new Paletee();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 p.Read(reader);
-                base.p_f.Add(m_a(p));
+                base.p_f.Add(WrapRecord(p));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -225,7 +225,7 @@ namespace FarPoint.Excel
                 SXViewLink p = new SXViewLink();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 p.Read(reader);
-                base.p_f.Add(m_a(p));
+                base.p_f.Add(WrapRecord(p));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -235,7 +235,7 @@ namespace FarPoint.Excel
                 PivotChartBits pc = new PivotChartBits();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 pc.Read(reader);
-                base.p_f.Add(m_a(pc));
+                base.p_f.Add(WrapRecord(pc));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -245,7 +245,7 @@ namespace FarPoint.Excel
                 SBaseRef sbr = new SBaseRef();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 sbr.Read(reader);
-                base.p_f.Add(m_a(sbr));
+                base.p_f.Add(WrapRecord(sbr));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -256,7 +256,7 @@ namespace FarPoint.Excel
                 MsoDrawingGroup msodg = new MsoDrawingGroup(data.Size);
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 msodg.Read(reader);
-                base.p_f.Add(m_a(msodg));
+                base.p_f.Add(WrapRecord(msodg));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -449,7 +449,7 @@ namespace FarPoint.Excel
                     // 0x14 is the byte count given to the record here.
                     _ext.cb = 0x14;
                     _ext.TabColor = tabcolor;
-                    base.p_f.Add(m_a(_ext));
+                    base.p_f.Add(WrapRecord(_ext));
                 }
             }
 
@@ -460,13 +460,13 @@ namespace FarPoint.Excel
             PrintSize _psize = new PrintSize();
             // Print size is always written as 3.
             _psize.printSize = 3;
-            base.p_f.Add(m_a(_psize));
+            base.p_f.Add(WrapRecord(_psize));
 
             Protect _protect = new Protect();
-            base.p_f.Add(m_a(_protect));
+            base.p_f.Add(WrapRecord(_protect));
 
             Units _unit = new Units();
-            base.p_f.Add(m_a(_unit));
+            base.p_f.Add(WrapRecord(_unit));
 
             ChartBlock _plotArea = new ChartBlock(this);
             _plotArea.WriteRecords(writer);
@@ -483,7 +483,7 @@ namespace FarPoint.Excel
             base.p_f.Add(sourceLink);
 
             // EOF must stay last to close the sheet's record stream.
-            base.p_f.Add(m_a(new EOF()));
+            base.p_f.Add(WrapRecord(new EOF()));
         }
     }
 }

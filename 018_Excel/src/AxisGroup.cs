@@ -162,7 +162,7 @@ internal class AxisGroup : ChartRecordBase
                             if (categoryAxis.ewq > 0)
                             {
                                 count += categoryAxis.ewq;
-                                p_f.Add(categoryAxis);
+                                Children.Add(categoryAxis);
                             }
 
                             break;
@@ -172,7 +172,7 @@ internal class AxisGroup : ChartRecordBase
                         if (valueRange1.ewq > 0)
                         {
                             count += valueRange1.ewq;
-                            p_f.Add(valueRange1);
+                            Children.Add(valueRange1);
                         }
                     }
                     break;
@@ -182,7 +182,7 @@ internal class AxisGroup : ChartRecordBase
                     if (valueRange.ewq > 0)
                     {
                         count += valueRange.ewq;
-                        p_f.Add(valueRange);
+                        Children.Add(valueRange);
                     }
                     break;
                 case 2:             // 系列軸
@@ -191,7 +191,7 @@ internal class AxisGroup : ChartRecordBase
                     if (seriesAxis.ewq > 0)
                     {
                         count += seriesAxis.ewq;
-                        p_f.Add(seriesAxis);
+                        Children.Add(seriesAxis);
                     }
                     break;
                     //残りはスキップ
@@ -207,7 +207,7 @@ internal class AxisGroup : ChartRecordBase
             if (text.ewq > 0)
             {
                 count += text.ewq;
-                p_f.Add(text);
+                Children.Add(text);
             }
 
             record = (UndefinedBiff8Structure)records[index + count];
@@ -219,7 +219,7 @@ internal class AxisGroup : ChartRecordBase
             reader = new BinaryReader(new MemoryStream(record.Bytes));
             PlotArea plotArea = new PlotArea();
             plotArea.Read(reader);
-            p_f.Add(WrapRecord(plotArea));
+            Children.Add(WrapRecord(plotArea));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -232,7 +232,7 @@ internal class AxisGroup : ChartRecordBase
             if (plotPatternFrame.ewq > 0)
             {
                 count += plotPatternFrame.ewq;
-                p_f.Add(plotPatternFrame);
+                Children.Add(plotPatternFrame);
             }
         }
 
@@ -250,7 +250,7 @@ internal class AxisGroup : ChartRecordBase
     /// <param name="reader">JalneFenChartReader</param>
     public override void ReadChart(JalneFenChartReader reader)
     {
-        foreach (ChartItem item in p_f)
+        foreach (ChartItem item in Children)
         {
             if (item is ChartContainer)
             {
@@ -380,7 +380,7 @@ internal class AxisGroup : ChartRecordBase
 
                 categoryAxis.CrossIndex = (short)_crossValue;
                 categoryAxis.WriteRecords(writer);
-                p_f.Add(categoryAxis);
+                Children.Add(categoryAxis);
                 // The return stops the CategoryAxisSettings branch from also adding a value axis
                 // record.
                 return;
@@ -393,7 +393,7 @@ internal class AxisGroup : ChartRecordBase
                 valueRange.Location = _crossLocation;
                 valueRange.CrossValue = _crossValue;
                 valueRange.WriteRecords(writer);
-                p_f.Add(valueRange);
+                Children.Add(valueRange);
             }
         }
     }
@@ -411,7 +411,7 @@ internal class AxisGroup : ChartRecordBase
             valueRange2.Location = _secondaryCrossLocation;
             valueRange2.CrossValue = _secondaryCrossValue;
             valueRange2.WriteRecords(writer);
-            p_f.Add(valueRange2);
+            Children.Add(valueRange2);
         }
     }
 
@@ -422,7 +422,7 @@ internal class AxisGroup : ChartRecordBase
             SeriesAxisRecord seriesAxis = new SeriesAxisRecord(this);
             seriesAxis.Settings = _depthAxis;
             seriesAxis.WriteRecords(writer);
-            p_f.Add(seriesAxis);
+            Children.Add(seriesAxis);
         }
     }
 
@@ -433,7 +433,7 @@ internal class AxisGroup : ChartRecordBase
             TextRecord axisLabel = new TextRecord(this);
             axisLabel.Format = _primaryAxisTitle;
             axisLabel.WriteRecords(writer);
-            p_f.Add(axisLabel);
+            Children.Add(axisLabel);
         }
 
         if (_secondaryAxisTitle != null)
@@ -441,7 +441,7 @@ internal class AxisGroup : ChartRecordBase
             TextRecord axisLabel = new TextRecord(this);
             axisLabel.Format = _secondaryAxisTitle;
             axisLabel.WriteRecords(writer);
-            p_f.Add(axisLabel);
+            Children.Add(axisLabel);
         }
 
         if (_depthAxisTitle != null)
@@ -449,7 +449,7 @@ internal class AxisGroup : ChartRecordBase
             TextRecord axisLabel = new TextRecord(this);
             axisLabel.Format = _depthAxisTitle;
             axisLabel.WriteRecords(writer);
-            p_f.Add(axisLabel);
+            Children.Add(axisLabel);
         }
     }
 
@@ -463,7 +463,7 @@ internal class AxisGroup : ChartRecordBase
         }
 
         PlotArea _PlotArea = new PlotArea();
-        p_f.Add(WrapRecord(_PlotArea));
+        Children.Add(WrapRecord(_PlotArea));
 
         // Specify Plot area as a color
         FrameFormatGroup plotPattern = new FrameFormatGroup(this);
@@ -481,6 +481,6 @@ internal class AxisGroup : ChartRecordBase
         plotPattern.Pattern.AutoPosition = false;
         plotPattern.Pattern.AutoSize = false;
         plotPattern.WriteRecords(writer);
-        p_f.Add(plotPattern);
+        Children.Add(plotPattern);
     }
 }

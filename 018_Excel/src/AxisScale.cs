@@ -45,7 +45,7 @@ internal class AxisScale : ChartRecordBase
             YMult yMult = new YMult();
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             yMult.Read(binaryReader);
-            this.p_f.Add((ChartItem)this.WrapRecord(yMult));
+            this.Children.Add((ChartItem)this.WrapRecord(yMult));
             ++num1;
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -54,7 +54,7 @@ internal class AxisScale : ChartRecordBase
             StartObject startObject = new StartObject();
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             startObject.Read(binaryReader);
-            this.p_f.Add((ChartItem)this.WrapRecord(startObject));
+            this.Children.Add((ChartItem)this.WrapRecord(startObject));
             ++num1;
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -74,7 +74,7 @@ internal class AxisScale : ChartRecordBase
             if (textRecord.ewq > 0)
             {
                 num1 += textRecord.ewq;
-                this.p_f.Add((ChartItem)textRecord);
+                this.Children.Add((ChartItem)textRecord);
             }
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -83,7 +83,7 @@ internal class AxisScale : ChartRecordBase
             EndObject endObject = new EndObject(biff8Structure1.Size);
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             endObject.Read(binaryReader);
-            this.p_f.Add((ChartItem)this.WrapRecord(endObject));
+            this.Children.Add((ChartItem)this.WrapRecord(endObject));
             ++num1;
         }
         if (binaryReader != null)
@@ -93,7 +93,7 @@ internal class AxisScale : ChartRecordBase
 
     public override void ReadChart(JalneFenChartReader _jalnefen)
     {
-        foreach (ChartItem item in this.p_f)
+        foreach (ChartItem item in this.Children)
         {
             if (item is ChartRecordItem && (item as ChartRecordItem).Structure.Type == BiffRec.YMULT)
             {
@@ -130,13 +130,13 @@ internal class AxisScale : ChartRecordBase
         startObject.frtHeaderOld.rt = (ushort)2132;
         startObject.frtHeaderOld.grbitFrt = new FrtFlags();
         startObject.iObjectKind = ObjectKind.AttachedLabelRule;
-        this.p_f.Add((ChartItem)this.WrapRecord(startObject));
+        this.Children.Add((ChartItem)this.WrapRecord(startObject));
         EndObject endObject = new EndObject();
         endObject.frtHeaderOld = new FrtHeaderOld();
         endObject.frtHeaderOld.rt = (ushort)2133;
         endObject.frtHeaderOld.grbitFrt = new FrtFlags();
         endObject.iObjectKind = ObjectKind.AttachedLabelRule;
-        this.p_f.Add((ChartItem)this.WrapRecord(endObject));
+        this.Children.Add((ChartItem)this.WrapRecord(endObject));
     }
 
     private void WriteMultiplier()
@@ -149,7 +149,7 @@ internal class AxisScale : ChartRecordBase
         // The custom value is always written as well, so a multiplier with no id still round-trips
         // through LoadScale.
         ymult.numLabelMultiplier = this.multiplier;
-        this.p_f.Add((ChartItem)this.WrapRecord(ymult));
+        this.Children.Add((ChartItem)this.WrapRecord(ymult));
     }
 
     /// <summary>

@@ -43,7 +43,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             axis.Read(reader);
-            this.p_f.Add(WrapRecord(axis));
+            this.Children.Add(WrapRecord(axis));
             nCurIndex++;
             // Peeking the next record happens right after each consume, so a block that ends the
             // list without an END record throws ArgumentOutOfRangeException here.
@@ -54,7 +54,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.Begin begin = new FarPoint.Excel.Begin();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             begin.Read(reader);
-            this.p_f.Add(WrapRecord(begin));
+            this.Children.Add(WrapRecord(begin));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -63,7 +63,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.CatSerRange catSerRange = new FarPoint.Excel.CatSerRange();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             catSerRange.Read(reader);
-            this.p_f.Add(WrapRecord(catSerRange));
+            this.Children.Add(WrapRecord(catSerRange));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -72,7 +72,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.AxcExt axcExt = new FarPoint.Excel.AxcExt();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             axcExt.Read(reader);
-            this.p_f.Add(WrapRecord(axcExt));
+            this.Children.Add(WrapRecord(axcExt));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -87,7 +87,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             FarPoint.Excel.CatLab catLab = new FarPoint.Excel.CatLab();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             catLab.Read(reader);
-            this.p_f.Add(WrapRecord(catLab));
+            this.Children.Add(WrapRecord(catLab));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -97,7 +97,7 @@ internal class CategoryAxisRecord : ChartRecordBase
         if (lt.ewq > 0)
         {
             nCurIndex = nCurIndex + lt.ewq;
-            this.p_f.Add(lt);
+            this.Children.Add(lt);
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
         // Several CRTMLFRT blocks may follow. If one consumes zero records the index does not
@@ -108,7 +108,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             if (ct.ewq > 0)
             {
                 nCurIndex = nCurIndex + ct.ewq; 
-                this.p_f.Add(ct);
+                this.Children.Add(ct);
             }
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -132,7 +132,7 @@ internal class CategoryAxisRecord : ChartRecordBase
     {
         FarPoint.Excel.JalneFenChart _order_values = _reader as FarPoint.Excel.JalneFenChart;
         _catSeriesData = new ValueAxisSettings();
-        System.Collections.IEnumerator myEnumerator = this.p_f.GetEnumerator();
+        System.Collections.IEnumerator myEnumerator = this.Children.GetEnumerator();
         while (myEnumerator.MoveNext())
         {
             if (myEnumerator.Current is ChartRecordItem)
@@ -269,7 +269,7 @@ internal class CategoryAxisRecord : ChartRecordBase
 
     /// <summary>
     /// Writes records in the same order ParseRecords expects: AXIS, BEGIN, CATSERRANGE, AXCEXT,
-    /// CATLAB, the format block, END. Records are appended to p_f, so calling this twice duplicates
+    /// CATLAB, the format block, END. Records are appended to Children, so calling this twice duplicates
     /// them.
     /// </summary>
     public override void WriteRecords(FarPoint.Excel.JalneFenChartWriter _writer)
@@ -277,12 +277,12 @@ internal class CategoryAxisRecord : ChartRecordBase
         if (this._catSeriesData != null)
         {
             WriteHeader();
-            this.p_f.Add(WrapRecord(new FarPoint.Excel.Begin()));
+            this.Children.Add(WrapRecord(new FarPoint.Excel.Begin()));
             WriteAxis();
             WriteDateBits();
             WriteCatLab();
             WriteAxisLine(_writer);
-            this.p_f.Add(WrapRecord(new FarPoint.Excel.End()));
+            this.Children.Add(WrapRecord(new FarPoint.Excel.End()));
         }
     }
 
@@ -291,7 +291,7 @@ internal class CategoryAxisRecord : ChartRecordBase
         FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
         // Axis type 0 is always written for the category axis, whatever Precision was read.
         axis.wType = 0;
-        this.p_f.Add(WrapRecord(axis));
+        this.Children.Add(WrapRecord(axis));
     }
 
     private void WriteAxis()
@@ -323,7 +323,7 @@ internal class CategoryAxisRecord : ChartRecordBase
         }
         catSerRange.catCross = _crossIndex;
         catSerRange.fMaxCross = (byte)((this._location == FarPoint.Excel.AxisLocation.AtMaximum) ? 1 : 0);
-        this.p_f.Add(WrapRecord(catSerRange));
+        this.Children.Add(WrapRecord(catSerRange));
     }
 
     private void WriteDateBits()
@@ -359,7 +359,7 @@ internal class CategoryAxisRecord : ChartRecordBase
                 axcExt.fAutoMinor = 1;
                 axcExt.fAutoMajor = 1;
             }
-            this.p_f.Add(WrapRecord(axcExt));
+            this.Children.Add(WrapRecord(axcExt));
         }
     }
 
@@ -378,7 +378,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             catLab.wOffset = (ushort)settings.TickLabelRotation;
             catLab.LabelType = 2;
             catLab.cAutoCatLabelReal = 0;
-            this.p_f.Add(WrapRecord(catLab));
+            this.Children.Add(WrapRecord(catLab));
         }
     }
 
@@ -392,7 +392,7 @@ internal class CategoryAxisRecord : ChartRecordBase
             lt.NumberFormat = this._catSeriesData.LabelSkip;
             lt.AxisKind = FarPoint.Excel.AxisType.CategoryAxis;
             lt.WriteRecords(_writer);
-            this.p_f.Add(lt);
+            this.Children.Add(lt);
         }
     }
 

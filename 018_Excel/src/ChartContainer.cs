@@ -2,14 +2,14 @@ using System.Collections.Generic;
 using FarPoint.Excel;
 
 /// <summary>
-/// A node of the record tree of a chart that holds other nodes (p_f, in file order). It takes
+/// A node of the record tree of a chart that holds other nodes (Children, in file order). It takes
 /// its sheet index, chart index and sheet kind from its parent (p_d); the root of a tree
 /// overrides them.
 /// </summary>
 internal abstract class ChartContainer : ChartItem
 {
     /// <summary>The child nodes, containers and records, in the order they were read or added.</summary>
-    internal List<ChartItem> p_f = new List<ChartItem>();
+    internal List<ChartItem> Children = new List<ChartItem>();
 
     /// <summary>The parent container; null at the root.</summary>
     internal ChartContainer p_d;

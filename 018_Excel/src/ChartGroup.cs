@@ -148,7 +148,7 @@ internal class ChartGroup : ChartRecordBase
         {
             AxisParent = new AxisParent();
             AxisParent.Read(record.Bytes, 0);
-            p_f.Add(WrapRecord(AxisParent));
+            Children.Add(WrapRecord(AxisParent));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -156,7 +156,7 @@ internal class ChartGroup : ChartRecordBase
         if (record.Type == BiffRec.BEGIN)
         {
             Begin begin = new Begin();
-            p_f.Add(WrapRecord(begin));
+            Children.Add(WrapRecord(begin));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -165,7 +165,7 @@ internal class ChartGroup : ChartRecordBase
         {
             Pos Pos = new Pos();
             Pos.Read(record.Bytes, 0);
-            p_f.Add(WrapRecord(Pos));
+            Children.Add(WrapRecord(Pos));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -176,7 +176,7 @@ internal class ChartGroup : ChartRecordBase
             if (axes.ewq > 0)
             {
                 count += axes.ewq;
-                p_f.Add(axes);
+                Children.Add(axes);
                 record = (UndefinedBiff8Structure)records[index + count];
             }
 
@@ -188,7 +188,7 @@ internal class ChartGroup : ChartRecordBase
             if (chartFormat.ewq > 0)
             {
                 count += chartFormat.ewq;
-                p_f.Add(chartFormat);
+                Children.Add(chartFormat);
             }
             // If a chart format consumes nothing, count does not move and the same record is read
             // again.
@@ -201,7 +201,7 @@ internal class ChartGroup : ChartRecordBase
             if (frtBlock.ewq > 0)
             {
                 count += frtBlock.ewq;
-                p_f.Add(frtBlock);
+                Children.Add(frtBlock);
             }
 
             record = (UndefinedBiff8Structure)records[index + count];
@@ -212,7 +212,7 @@ internal class ChartGroup : ChartRecordBase
         if (record.Type == BiffRec.END)
         {
             End End = new End();
-            p_f.Add(WrapRecord(End));
+            Children.Add(WrapRecord(End));
             count += 1;
             record = (UndefinedBiff8Structure)records[index + count];
         }
@@ -230,7 +230,7 @@ internal class ChartGroup : ChartRecordBase
         _seriesCaches = new List<SeriesCache>();
         bool hasPercent = false;
 
-        foreach (ChartItem item in p_f)
+        foreach (ChartItem item in Children)
         {
             if (item is ChartRecordItem)
             {
@@ -451,11 +451,11 @@ internal class ChartGroup : ChartRecordBase
     public override void WriteRecords(JalneFenChartWriter writer)
     {
         AddAxisParent();
-        p_f.Add(WrapRecord(new Begin()));
+        Children.Add(WrapRecord(new Begin()));
         AddPosition();
         AddAxes(writer);
         AddChartFormats(writer);
-        p_f.Add(WrapRecord(new End()));
+        Children.Add(WrapRecord(new End()));
     }
 
     private void AddAxisParent()
@@ -485,7 +485,7 @@ internal class ChartGroup : ChartRecordBase
                 _AxisParent.Height = 3794;
             }
         }
-        p_f.Add(WrapRecord(_AxisParent));
+        Children.Add(WrapRecord(_AxisParent));
     }
 
     private void AddPosition()
@@ -512,7 +512,7 @@ internal class ChartGroup : ChartRecordBase
                 _Pos.y2 = 3794;
             }
         }
-        p_f.Add(WrapRecord(_Pos));
+        Children.Add(WrapRecord(_Pos));
     }
 
     private void AddAxes(JalneFenChartWriter writer)
@@ -640,7 +640,7 @@ internal class ChartGroup : ChartRecordBase
         _axes.DepthAxis = _depthAxis;
         _axes.DepthAxisTitle = _depthAxisTitle;
         _axes.WriteRecords(writer);
-        p_f.Add(_axes);
+        Children.Add(_axes);
     }
 
     /// <summary>
@@ -735,7 +735,7 @@ internal class ChartGroup : ChartRecordBase
             }
 
             _chart.WriteRecords(writer);
-            p_f.Add(_chart);
+            Children.Add(_chart);
         }
     }
 }

@@ -30,14 +30,14 @@ internal class ChartImageRecords : ChartRecordBase
             BackgroundImage r = new BackgroundImage();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             r.Read(getReader);
-            this.p_f.Add((ChartItem) this.WrapRecord(r));
+            this.Children.Add((ChartItem) this.WrapRecord(r));
             num++;
             for (structure = (UndefinedBiff8Structure) rst[index + num]; structure.Type == BiffRec.CONTINUE; structure = (UndefinedBiff8Structure) rst[index + num])
             {
                 Continue continue2 = new Continue(structure.Size);
                 getReader = new BinaryReader(new MemoryStream(structure.Bytes));
                 continue2.Read(getReader);
-                this.p_f.Add((ChartItem) this.WrapRecord(continue2));
+                this.Children.Add((ChartItem) this.WrapRecord(continue2));
                 num++;
             }
         }
@@ -55,7 +55,7 @@ internal class ChartImageRecords : ChartRecordBase
             return;
         }
         byte[] byBytes = null;
-        foreach (ChartRecordItem qu in this.p_f)
+        foreach (ChartRecordItem qu in this.Children)
         {
             if (qu != null)
             {

@@ -42,7 +42,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
             CrtMlFrt crtFrt = new CrtMlFrt(icon.Size);
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             crtFrt.Read(reader);
-            p_f.Add(WrapRecord(crtFrt));
+            Children.Add(WrapRecord(crtFrt));
             index++;
 
             // Takes up every continuation record that directly follows, stopping at the first
@@ -55,7 +55,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
                 CrtMlFrtContinue crtContinue = new CrtMlFrtContinue(icon.Size);
                 reader = new BinaryReader(new MemoryStream(icon.Bytes));
                 crtContinue.Read(reader);
-                p_f.Add(WrapRecord(crtContinue));
+                Children.Add(WrapRecord(crtContinue));
                 index++;
             }
         }
@@ -80,7 +80,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
         // not-implemented exception.
         if ((reader as JalneFenChartReader7) != null)
         {
-            foreach (ChartItem c in p_f)
+            foreach (ChartItem c in Children)
             {
                 if (c is ChartRecordItem)
                 {

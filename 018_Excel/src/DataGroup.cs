@@ -36,7 +36,7 @@ internal class DataGroup : ChartRecordBase
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             ChartDataFlags pobj = new ChartDataFlags();
             pobj.Read(input);
-            p_f.Add(WrapRecord(pobj));
+            Children.Add(WrapRecord(pobj));
             num++;
         }
         index = base.FindRecord(a, b + num, BiffRec.BEGIN);
@@ -46,7 +46,7 @@ internal class DataGroup : ChartRecordBase
             Begin begin = new Begin();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             begin.Read(input);
-            p_f.Add(WrapRecord(begin));
+            Children.Add(WrapRecord(begin));
             num++;
         }
         index = base.FindRecord(a, b + num, BiffRec.LEGEND);
@@ -58,7 +58,7 @@ internal class DataGroup : ChartRecordBase
             if (item.ewq > 0)
             {
                 num += item.ewq;
-                p_f.Add(item);
+                Children.Add(item);
             }
         }
         index = base.FindRecord(a, b + num, BiffRec.END);
@@ -68,7 +68,7 @@ internal class DataGroup : ChartRecordBase
             End pobj = new End();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             pobj.Read(input);
-            p_f.Add(WrapRecord(pobj));
+            Children.Add(WrapRecord(pobj));
             num++;
         }
         if (input != null)

@@ -53,7 +53,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             dataLabExt.Read(br);
 
-            p_f.Add(WrapRecord(dataLabExt));
+            Children.Add(WrapRecord(dataLabExt));
             size++;
             usr = (UndefinedBiff8Structure)recs[idx + size];
         }
@@ -64,7 +64,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             startClickableObject.Read(br);
 
-            p_f.Add(WrapRecord(startClickableObject));
+            Children.Add(WrapRecord(startClickableObject));
             size++;
             usr = (UndefinedBiff8Structure)recs[idx + size];
         }
@@ -75,7 +75,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             defaultText.Read(br);
 
-            p_f.Add(WrapRecord(defaultText));
+            Children.Add(WrapRecord(defaultText));
             size++;
             usr = (UndefinedBiff8Structure)recs[idx + size];
         }
@@ -86,7 +86,7 @@ internal class DefaultTextItem : ChartRecordBase
             if (textRecord.ewq > 0)
             {
                 size += textRecord.ewq;
-                p_f.Add(textRecord);
+                Children.Add(textRecord);
             }
             // The text block's END is already counted, so the next record is read directly.
             usr = (UndefinedBiff8Structure)recs[idx + size];
@@ -98,7 +98,7 @@ internal class DefaultTextItem : ChartRecordBase
             br = new BinaryReader(new MemoryStream(usr.Bytes));
             endObject.Read(br);
 
-            p_f.Add(WrapRecord(endObject));
+            Children.Add(WrapRecord(endObject));
             size++;
         }
 
@@ -114,7 +114,7 @@ internal class DefaultTextItem : ChartRecordBase
 	/// </summary>
 	public override void ReadChart(JalneFenChartReader chartReader)
 	{
-        foreach (ChartItem krs in p_f)
+        foreach (ChartItem krs in Children)
         {
             if (krs is ChartContainer)
             {
@@ -140,7 +140,7 @@ internal class DefaultTextItem : ChartRecordBase
         // The DEFAULTTEXT id is taken from SeriesIndex and truncated to ushort.
         defaultText.id = (ushort)this.nSeriesIndex;
 
-        this.p_f.Add(WrapRecord(defaultText));
+        this.Children.Add(WrapRecord(defaultText));
     }
 
     private void WriteText(JalneFenChartWriter chartWriter)
@@ -155,6 +155,6 @@ internal class DefaultTextItem : ChartRecordBase
 
         textRecord.WriteRecords(chartWriter);
 
-        p_f.Add(textRecord);
+        Children.Add(textRecord);
     }
 }

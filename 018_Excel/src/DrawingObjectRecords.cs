@@ -27,9 +27,9 @@ internal class DrawingObjectRecords : ChartRecordBase
                 MsoDrawingRecord record = new MsoDrawingRecord(this, rst, index + num);
                 if (record.ewq > 0)
                 {
-                    foreach (ChartItem qu in record.p_f)
+                    foreach (ChartItem qu in record.Children)
                     {
-                        this.p_f.Add(qu);
+                        this.Children.Add(qu);
                     }
                     num += record.ewq;
                 }
@@ -40,9 +40,9 @@ internal class DrawingObjectRecords : ChartRecordBase
                 ObjectRecord record2 = new ObjectRecord(this, rst, index + num);
                 if (record2.ewq > 0)
                 {
-                    foreach (ChartItem qu2 in record2.p_f)
+                    foreach (ChartItem qu2 in record2.Children)
                     {
-                        this.p_f.Add(qu2);
+                        this.Children.Add(qu2);
                     }
                     num += record2.ewq;
                     structure = rst[index + num];
@@ -53,9 +53,9 @@ internal class DrawingObjectRecords : ChartRecordBase
                 TextObjectRecord record3 = new TextObjectRecord(this, rst, index + num);
                 if (record3.ewq > 0)
                 {
-                    foreach (ChartItem qu3 in record3.p_f)
+                    foreach (ChartItem qu3 in record3.Children)
                     {
-                        this.p_f.Add(qu3);
+                        this.Children.Add(qu3);
                     }
                     num += record3.ewq;
                     structure = rst[index + num];
@@ -68,7 +68,7 @@ internal class DrawingObjectRecords : ChartRecordBase
             MsoDrawingSelection selection = new MsoDrawingSelection(structure3.Size);
             getReader = new BinaryReader(new MemoryStream(structure3.Bytes));
             selection.Read(getReader);
-            this.p_f.Add((ChartItem) this.WrapRecord(selection));
+            this.Children.Add((ChartItem) this.WrapRecord(selection));
             num++;
         }
         if (getReader != null)

@@ -52,7 +52,7 @@ internal class DropBarGroup : ChartRecordBase
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             DropBar pobj = new DropBar();
             pobj.Read(input);
-            p_f.Add(WrapRecord(pobj));
+            Children.Add(WrapRecord(pobj));
             num++;
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -61,7 +61,7 @@ internal class DropBarGroup : ChartRecordBase
             Begin begin = new Begin();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             begin.Read(input);
-            p_f.Add(WrapRecord(begin));
+            Children.Add(WrapRecord(begin));
             num++;
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -70,7 +70,7 @@ internal class DropBarGroup : ChartRecordBase
             LineFormat pobj = new LineFormat();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             pobj.Read(input);
-            p_f.Add(WrapRecord(pobj));
+            Children.Add(WrapRecord(pobj));
             num++;
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -79,7 +79,7 @@ internal class DropBarGroup : ChartRecordBase
             AreaFormat pobj = new AreaFormat();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             pobj.Read(input);
-            p_f.Add(WrapRecord(pobj));
+            Children.Add(WrapRecord(pobj));
             num++;
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -89,7 +89,7 @@ internal class DropBarGroup : ChartRecordBase
             if (item.ewq > 0)
             {
                 num += item.ewq;
-                p_f.Add(item);
+                Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -99,7 +99,7 @@ internal class DropBarGroup : ChartRecordBase
             if (item.ewq > 0)
             {
                 num += item.ewq;
-                p_f.Add(item);
+                Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -108,7 +108,7 @@ internal class DropBarGroup : ChartRecordBase
             End pobj = new End();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             pobj.Read(input);
-            p_f.Add(WrapRecord(pobj));
+            Children.Add(WrapRecord(pobj));
             num++;
         }
         if (input != null)
@@ -124,7 +124,7 @@ internal class DropBarGroup : ChartRecordBase
         // non-automatic format record sets them.
         this.dropBarInfo = new DropBarInfo();
         this.dropBarInfo.DropBarFormat = new Pattern();
-        foreach (ChartItem cycle2 in p_f)
+        foreach (ChartItem cycle2 in Children)
         {
             if (cycle2 is ChartRecordItem)
             {
@@ -231,11 +231,11 @@ internal class DropBarGroup : ChartRecordBase
         if (this.dropBarInfo != null)
         {
             this.WriteDropBar();
-            p_f.Add(this.WrapRecord(new Begin()));
+            Children.Add(this.WrapRecord(new Begin()));
             this.WriteLineFormat();
             this.WriteAreaFormat();
             this.WriteShapeFill(a);
-            p_f.Add(this.WrapRecord(new End()));
+            Children.Add(this.WrapRecord(new End()));
         }
     }
 
@@ -244,7 +244,7 @@ internal class DropBarGroup : ChartRecordBase
         DropBar rec = new DropBar {
             pcGap = this.dropBarInfo.PcGap
         };
-        p_f.Add(this.WrapRecord(rec));
+        Children.Add(this.WrapRecord(rec));
     }
 
     private void WriteLineFormat()
@@ -267,7 +267,7 @@ internal class DropBarGroup : ChartRecordBase
             pobj.fAuto = true;
             pobj.fAutoCo = true;
         }
-        p_f.Add(this.WrapRecord(pobj));
+        Children.Add(this.WrapRecord(pobj));
     }
 
     private void WriteAreaFormat()
@@ -320,7 +320,7 @@ internal class DropBarGroup : ChartRecordBase
             pobj.fAuto = true;
             pobj.fls = 1;
         }
-        p_f.Add(this.WrapRecord(pobj));
+        Children.Add(this.WrapRecord(pobj));
     }
 
     private void WriteShapeFill(JalneFenChartWriter a)
@@ -335,7 +335,7 @@ internal class DropBarGroup : ChartRecordBase
                 ShadingStyle = this.dropBarInfo.DropBarFormat.Fill.ShadingStyle
             };
             item.WriteRecords(a);
-            p_f.Add(item);
+            Children.Add(item);
         }
     }
 }

@@ -67,7 +67,7 @@ internal class LegendGroup : ChartRecordBase
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             Legend pobj = new Legend();
             pobj.Read(input);
-            p_f.Add(WrapRecord(pobj));
+            Children.Add(WrapRecord(pobj));
             num++;
             // The reader is reused for each record and only the last one is closed at the end; the
             // earlier readers are left to the garbage collector.
@@ -78,7 +78,7 @@ internal class LegendGroup : ChartRecordBase
             Begin begin = new Begin();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             begin.Read(input);
-            p_f.Add(WrapRecord(begin));
+            Children.Add(WrapRecord(begin));
             num++;
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -87,7 +87,7 @@ internal class LegendGroup : ChartRecordBase
             Pos pobj = new Pos();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             pobj.Read(input);
-            p_f.Add(WrapRecord(pobj));
+            Children.Add(WrapRecord(pobj));
             num++;
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -99,7 +99,7 @@ internal class LegendGroup : ChartRecordBase
             if (item.ewq > 0)
             {
                 num += item.ewq;
-                p_f.Add(item);
+                Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -109,7 +109,7 @@ internal class LegendGroup : ChartRecordBase
             if (item.ewq > 0)
             {
                 num += item.ewq;
-                p_f.Add(item);
+                Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -118,7 +118,7 @@ internal class LegendGroup : ChartRecordBase
             CrtLayout12 pobj = new CrtLayout12();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             pobj.Read(input);
-            p_f.Add(WrapRecord(pobj));
+            Children.Add(WrapRecord(pobj));
             num++;
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -128,7 +128,7 @@ internal class LegendGroup : ChartRecordBase
             if (item.ewq > 0)
             {
                 num += item.ewq;
-                p_f.Add(item);
+                Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
         }
@@ -140,7 +140,7 @@ internal class LegendGroup : ChartRecordBase
             if (item.ewq > 0)
             {
                 num += item.ewq;
-                p_f.Add(item);
+                Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
             if ((structure.Type == BiffRec.END) && (((UndefinedBiff8Structure) a[b + num + 1]).Type == BiffRec.CRTMLFRT))
@@ -173,7 +173,7 @@ internal class LegendGroup : ChartRecordBase
         Legend legend = null;
         Pos pos = null;
         bool fIsExcel2007 = false;
-        foreach (ChartItem cycle2 in p_f)
+        foreach (ChartItem cycle2 in Children)
         {
             if (cycle2 is ChartRecordItem)
             {
@@ -382,7 +382,7 @@ internal class LegendGroup : ChartRecordBase
                 this.settings.IsVisible = flag3;
             }
             this.WriteLegend(a);
-            p_f.Add(this.WrapRecord(new Begin()));
+            Children.Add(this.WrapRecord(new Begin()));
             this.WritePos(a);
             this.WriteText(a);
             this.WriteFrame(a);
@@ -391,7 +391,7 @@ internal class LegendGroup : ChartRecordBase
                 this.WriteLayout(a);
                 this.WriteOverlay(a);
             }
-            p_f.Add(this.WrapRecord(new End()));
+            Children.Add(this.WrapRecord(new End()));
         }
     }
 
@@ -428,7 +428,7 @@ internal class LegendGroup : ChartRecordBase
             }
             pobj.dwCheckSum = num;
             pobj.autolayouttype = this.ToLayoutType(this.settings.Placement);
-            p_f.Add(this.WrapRecord(pobj));
+            Children.Add(this.WrapRecord(pobj));
         }
     }
 
@@ -454,7 +454,7 @@ internal class LegendGroup : ChartRecordBase
             // The cb length must be set after the chain is complete, because it is taken from the
             // chain's Size.
             pobj.cb = pobj.xmltkChain.Size;
-            p_f.Add(this.WrapRecord(pobj));
+            Children.Add(this.WrapRecord(pobj));
         }
     }
 
@@ -554,7 +554,7 @@ internal class LegendGroup : ChartRecordBase
                 pobj.wType = this.ToLayoutType(this.settings.Placement);
             }
         }
-        p_f.Add(this.WrapRecord(pobj));
+        Children.Add(this.WrapRecord(pobj));
     }
 
     private void WritePos(JalneFenChartWriter a)
@@ -587,7 +587,7 @@ internal class LegendGroup : ChartRecordBase
                 pobj.x2 = (short) size.Width;
                 pobj.y2 = (short) size.Height;
             }
-            p_f.Add(this.WrapRecord(pobj));
+            Children.Add(this.WrapRecord(pobj));
         }
     }
 
@@ -598,7 +598,7 @@ internal class LegendGroup : ChartRecordBase
         item.UseFixedOffset = true;
         item.Format = this.settings.TextFormat;
         item.WriteRecords(a);
-        p_f.Add(item);
+        Children.Add(item);
     }
 
     private void WriteFrame(JalneFenChartWriter a)
@@ -611,7 +611,7 @@ internal class LegendGroup : ChartRecordBase
             // stays true after the write.
             item.Pattern.AutoPosition = true;
             item.WriteRecords(a);
-            p_f.Add(item);
+            Children.Add(item);
         }
     }
 }

@@ -30,7 +30,7 @@ internal class ProtectionRecords : ChartRecordBase
             Protect protect = new Protect();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             protect.Read(getReader);
-            this.p_f.Add((ChartItem) this.WrapRecord(protect));
+            this.Children.Add((ChartItem) this.WrapRecord(protect));
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
         }
@@ -71,7 +71,7 @@ internal class ProtectionRecords : ChartRecordBase
         {
             return;
         }
-        foreach (ChartItem qu in this.p_f)
+        foreach (ChartItem qu in this.Children)
         {
             if (qu is ChartRecordItem)
             {
@@ -101,7 +101,7 @@ internal class ProtectionRecords : ChartRecordBase
             {
                 Protect protect = new Protect();
                 protect.fLock = isLocked;
-                this.p_f.Add((ChartItem) this.WrapRecord(protect));
+                this.Children.Add((ChartItem) this.WrapRecord(protect));
             }
         }
     }

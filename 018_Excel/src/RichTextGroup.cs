@@ -36,7 +36,7 @@ internal class RichTextGroup : ChartRecordBase
 			br = new BinaryReader(new MemoryStream(usr.Bytes));
 			richTextStream.Read(br);
 
-			p_f.Add(WrapRecord(richTextStream));
+			Children.Add(WrapRecord(richTextStream));
 			size++;
 
 			usr = (UndefinedBiff8Structure)recs[idx + size];
@@ -46,7 +46,7 @@ internal class RichTextGroup : ChartRecordBase
 				br = new BinaryReader(new MemoryStream(usr.Bytes));
 				continueFrt12.Read(br);
 
-				p_f.Add(WrapRecord(continueFrt12));
+				Children.Add(WrapRecord(continueFrt12));
 				size++;
 				usr = (UndefinedBiff8Structure)recs[idx + size];
 			}
@@ -58,7 +58,7 @@ internal class RichTextGroup : ChartRecordBase
 			br = new BinaryReader(new MemoryStream(usr.Bytes));
 			textPropsStream.Read(br);
 
-			p_f.Add(WrapRecord(textPropsStream));
+			Children.Add(WrapRecord(textPropsStream));
 			size++;
 
 			usr = (UndefinedBiff8Structure)recs[idx + size];
@@ -68,7 +68,7 @@ internal class RichTextGroup : ChartRecordBase
 				br = new BinaryReader(new MemoryStream(usr.Bytes));
 				continueFrt12.Read(br);
 
-				p_f.Add(WrapRecord(continueFrt12));
+				Children.Add(WrapRecord(continueFrt12));
 				size++;
 				usr = (UndefinedBiff8Structure)recs[idx + size];
 			}

@@ -32,7 +32,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             axis.Read(reader);
-            this.p_f.Add(WrapRecord(axis));
+            this.Children.Add(WrapRecord(axis));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -41,7 +41,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             FarPoint.Excel.Begin begin = new FarPoint.Excel.Begin();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             begin.Read(reader);
-            this.p_f.Add(WrapRecord(begin));
+            this.Children.Add(WrapRecord(begin));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -50,7 +50,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             FarPoint.Excel.CatSerRange catSerRange = new FarPoint.Excel.CatSerRange();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             catSerRange.Read(reader);
-            this.p_f.Add(WrapRecord(catSerRange));
+            this.Children.Add(WrapRecord(catSerRange));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -58,7 +58,7 @@ internal class SeriesAxisRecord : ChartRecordBase
         if (lt.ewq > 0)
         {
             nCurIndex = nCurIndex + lt.ewq;
-            this.p_f.Add(lt);
+            this.Children.Add(lt);
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
         if (undefinedBiff8Structure.Type == FarPoint.Excel.BiffRec.CRTMLFRT)
@@ -67,7 +67,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             if (ct.ewq > 0)
             {
                 nCurIndex = nCurIndex + ct.ewq;
-                this.p_f.Add(ct);
+                this.Children.Add(ct);
             }
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -76,7 +76,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             FarPoint.Excel.End end = new FarPoint.Excel.End();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             end.Read(reader);
-            this.p_f.Add(WrapRecord(end));
+            this.Children.Add(WrapRecord(end));
             nCurIndex++;
         }
         if (reader != null)   reader.Close();
@@ -86,7 +86,7 @@ internal class SeriesAxisRecord : ChartRecordBase
     public override void ReadChart(FarPoint.Excel.JalneFenChartReader _reader)
     {
         this._seriesAxisData = new SeriesAxisSettings();
-        foreach (ChartItem lv in this.p_f)
+        foreach (ChartItem lv in this.Children)
         {
             if (lv is ChartRecordItem)
             {
@@ -143,10 +143,10 @@ internal class SeriesAxisRecord : ChartRecordBase
         if (this._seriesAxisData != null)
         {
             WriteHeader();
-            this.p_f.Add(WrapRecord(new FarPoint.Excel.Begin()));
+            this.Children.Add(WrapRecord(new FarPoint.Excel.Begin()));
             WriteAxis();
             WriteAxisLine(_writer);
-            this.p_f.Add(WrapRecord(new FarPoint.Excel.End()));
+            this.Children.Add(WrapRecord(new FarPoint.Excel.End()));
         }
     } 
 
@@ -155,7 +155,7 @@ internal class SeriesAxisRecord : ChartRecordBase
         FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
         // Axis type 2 is always written for the series axis.
         axis.wType = 2;
-        this.p_f.Add(WrapRecord(axis));
+        this.Children.Add(WrapRecord(axis));
     }
 
     private void WriteAxis()
@@ -182,7 +182,7 @@ internal class SeriesAxisRecord : ChartRecordBase
         }
         catSerRange.fBetween = (byte)((this._seriesAxisData.IsLabelsVisible) ? 1 : 0);
         catSerRange.fReverse = (byte)((this._seriesAxisData.IsReversed) ? 1 : 0);
-        this.p_f.Add(WrapRecord(catSerRange));
+        this.Children.Add(WrapRecord(catSerRange));
 
     }
 
@@ -197,7 +197,7 @@ internal class SeriesAxisRecord : ChartRecordBase
             // IsStacked is not passed back as AxisLineVisible, so the value read from the line
             // format is not written out.
             lt.WriteRecords(_writer);
-            this.p_f.Add(lt);
+            this.Children.Add(lt);
         }
     }
 

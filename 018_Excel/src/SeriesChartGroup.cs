@@ -111,14 +111,14 @@ internal class SeriesChartGroup : ChartRecordBase
 		{
 			Series series = new Series();
 			series.Read(undefinedBiff8Structure.Bytes, 0);
-			base.p_f.Add(this.WrapRecord(series));
+			base.Children.Add(this.WrapRecord(series));
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
 		if (undefinedBiff8Structure.Type == BiffRec.BEGIN)
 		{
 			Begin begin = new Begin();
-			base.p_f.Add(this.WrapRecord(begin));
+			base.Children.Add(this.WrapRecord(begin));
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
@@ -130,7 +130,7 @@ internal class SeriesChartGroup : ChartRecordBase
 			if (reference.ewq > 0)
 			{
 				consumed += reference.ewq;
-				base.p_f.Add(reference);
+				base.Children.Add(reference);
 				if (reference.IsCustomSeries)
 				{
 					this.hasCustomSeries = true;
@@ -149,7 +149,7 @@ internal class SeriesChartGroup : ChartRecordBase
 			if (format.ewq > 0)
 			{
 				consumed += format.ewq;
-				base.p_f.Add(format);
+				base.Children.Add(format);
 			}
 			else
 			{
@@ -162,7 +162,7 @@ internal class SeriesChartGroup : ChartRecordBase
 			SerToCrt serToCrt = new SerToCrt();
 			this.hasSeriesHeader = true;
 			serToCrt.Read(undefinedBiff8Structure.Bytes, 0);
-			base.p_f.Add(this.WrapRecord(serToCrt));
+			base.Children.Add(this.WrapRecord(serToCrt));
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
@@ -200,7 +200,7 @@ internal class SeriesChartGroup : ChartRecordBase
 				if (text.ewq > 0)
 				{
 					consumed += text.ewq;
-					base.p_f.Add(text);
+					base.Children.Add(text);
 				}
 				undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 			}
@@ -210,14 +210,14 @@ internal class SeriesChartGroup : ChartRecordBase
 				if (richText.ewq > 0)
 				{
 					consumed += richText.ewq;
-					base.p_f.Add(richText);
+					base.Children.Add(richText);
 				}
 				undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 			}
 			if (undefinedBiff8Structure.Type == BiffRec.END)
 			{
 				End end = new End();
-				base.p_f.Add(this.WrapRecord(end));
+				base.Children.Add(this.WrapRecord(end));
 				consumed++;
 				undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 			}
@@ -225,7 +225,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		if (undefinedBiff8Structure.Type == BiffRec.END)
 		{
 			End end2 = new End();
-			base.p_f.Add(this.WrapRecord(end2));
+			base.Children.Add(this.WrapRecord(end2));
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 		}
@@ -243,7 +243,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		bool hasCustomValues = false;
 		bool hasCategoryLiteral = false;
 		bool hasBubbleLiteral = false;
-		foreach (ChartItem item in base.p_f)
+		foreach (ChartItem item in base.Children)
 		{
 			if (item is ChartRecordItem)
 			{
@@ -347,11 +347,11 @@ internal class SeriesChartGroup : ChartRecordBase
 				return;
 			}
 			this.WriteSeriesRecord();
-			base.p_f.Add(this.WrapRecord(new Begin()));
+			base.Children.Add(this.WrapRecord(new Begin()));
 			this.WriteReferences(writer);
 			this.WriteFormats(writer);
 			this.WriteSerToCrt();
-			base.p_f.Add(this.WrapRecord(new End()));
+			base.Children.Add(this.WrapRecord(new End()));
 		}
 	}
 
@@ -387,12 +387,12 @@ internal class SeriesChartGroup : ChartRecordBase
 			}
 			series.sdtBSize = 1;
 			series.cValBSize = (ushort)this.cache.BubbleCount;
-			base.p_f.Add(this.WrapRecord(series));
-			base.p_f.Add(this.WrapRecord(new Begin()));
+			base.Children.Add(this.WrapRecord(series));
+			base.Children.Add(this.WrapRecord(new Begin()));
 			this.WriteStockReferences(writer, i);
 			this.WriteStockFormat(writer, i);
 			this.WriteSerToCrt();
-			base.p_f.Add(this.WrapRecord(new End()));
+			base.Children.Add(this.WrapRecord(new End()));
 		}
 	}
 
@@ -445,7 +445,7 @@ internal class SeriesChartGroup : ChartRecordBase
 				break;
 			}
 			reference.WriteRecords(writer);
-			base.p_f.Add(reference);
+			base.Children.Add(reference);
 		}
 	}
 
@@ -476,7 +476,7 @@ internal class SeriesChartGroup : ChartRecordBase
 			format.Pattern.LineMarker = MarkerType.None;
 		}
 		format.WriteRecords(writer);
-		base.p_f.Add(format);
+		base.Children.Add(format);
 	}
 
 	private void WriteSeriesRecord()
@@ -508,7 +508,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		series.cValy = (ushort)this.cache.ValueCount;
 		series.sdtBSize = 1;
 		series.cValBSize = (ushort)this.cache.BubbleCount;
-		base.p_f.Add(this.WrapRecord(series));
+		base.Children.Add(this.WrapRecord(series));
 	}
 
 	private void WriteReferences(JalneFenChartWriter writer)
@@ -544,7 +544,7 @@ internal class SeriesChartGroup : ChartRecordBase
 				break;
 			}
 			reference.WriteRecords(writer);
-			base.p_f.Add(reference);
+			base.Children.Add(reference);
 		}
 	}
 
@@ -556,7 +556,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		format.SeriesOrdinalValue = this.cache.SeriesIndex;
 		format.Pattern = this.cache.SeriesPattern;
 		format.WriteRecords(writer);
-		base.p_f.Add(format);
+		base.Children.Add(format);
 		// After the whole-series format, one format block follows for each data point, keyed by
 		// point index and sharing the series ordinal.
 		if (this.cache.DataPointPattern != null)
@@ -569,7 +569,7 @@ internal class SeriesChartGroup : ChartRecordBase
 				pointFormat.SeriesOrdinalValue = this.cache.SeriesIndex;
 				pointFormat.Pattern = keyValuePair.Value;
 				pointFormat.WriteRecords(writer);
-				base.p_f.Add(pointFormat);
+				base.Children.Add(pointFormat);
 			}
 		}
 	}
@@ -579,7 +579,7 @@ internal class SeriesChartGroup : ChartRecordBase
 		SerToCrt serToCrt = new SerToCrt();
 		// The cast keeps only the low 16 bits of SeriesTypeIndex.
 		serToCrt.id = (ushort)this.cache.SeriesTypeIndex;
-		base.p_f.Add(this.WrapRecord(serToCrt));
+		base.Children.Add(this.WrapRecord(serToCrt));
 	}
 
 	private bool hasSeriesHeader;

@@ -98,7 +98,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             DataFormat datafmt = new DataFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             datafmt.Read(reader);
-            p_f.Add(WrapRecord(datafmt));
+            Children.Add(WrapRecord(datafmt));
             index++;
             // Each step reads the next entry before the next check. The list must therefore go on
             // past every record consumed before End, or indexing throws.
@@ -110,7 +110,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             Begin begin = new Begin();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             begin.Read(reader);
-            p_f.Add(WrapRecord(begin));
+            Children.Add(WrapRecord(begin));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -120,7 +120,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             Chart3DBarShape chart3dBarShape = new Chart3DBarShape();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             chart3dBarShape.Read(reader);
-            p_f.Add(WrapRecord(chart3dBarShape));
+            Children.Add(WrapRecord(chart3dBarShape));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -130,7 +130,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             LineFormat lineFmt = new LineFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             lineFmt.Read(reader);
-            p_f.Add(WrapRecord(lineFmt));
+            Children.Add(WrapRecord(lineFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -140,7 +140,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             AreaFormat areaFmt = new AreaFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             areaFmt.Read(reader);
-            p_f.Add(WrapRecord(areaFmt));
+            Children.Add(WrapRecord(areaFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -150,7 +150,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             PieFormat pieFmt = new PieFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             pieFmt.Read(reader);
-            p_f.Add(WrapRecord(pieFmt));
+            Children.Add(WrapRecord(pieFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -160,7 +160,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             SerFmt serFmt = new SerFmt();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             serFmt.Read(reader);
-            p_f.Add(WrapRecord(serFmt));
+            Children.Add(WrapRecord(serFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -174,7 +174,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             if (gelFrame.ewq > 0)
             {
                 index += gelFrame.ewq;
-                p_f.Add(gelFrame);
+                Children.Add(gelFrame);
             }
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -184,7 +184,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             MarkerFormat markerFmt = new MarkerFormat();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             markerFmt.Read(reader);
-            p_f.Add(WrapRecord(markerFmt));
+            Children.Add(WrapRecord(markerFmt));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -194,7 +194,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             AttachedLabel attachedLabel = new AttachedLabel();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             attachedLabel.Read(reader);
-            p_f.Add(WrapRecord(attachedLabel));
+            Children.Add(WrapRecord(attachedLabel));
             index++;
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -208,7 +208,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             if (shapeProps.ewq > 0)
             {
                 index += shapeProps.ewq;
-                p_f.Add(shapeProps);
+                Children.Add(shapeProps);
             }
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -219,7 +219,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             if (crtFrt.ewq > 0)
             {
                 index += crtFrt.ewq;
-                p_f.Add(crtFrt);
+                Children.Add(crtFrt);
             }
             icon = structs[start + index] as UndefinedBiff8Structure;
         }
@@ -229,7 +229,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             End end = new End();
             reader = new BinaryReader(new MemoryStream(icon.Bytes));
             end.Read(reader);
-            p_f.Add(WrapRecord(end));
+            Children.Add(WrapRecord(end));
             index++;
         }
     
@@ -255,7 +255,7 @@ internal class SeriesFormatBlock : ChartRecordBase
         if(Cache == null)
             Cache = new SeriesCache();
 
-        foreach (ChartItem c in p_f)
+        foreach (ChartItem c in Children)
         {
             if (c is ChartRecordItem)
             {
@@ -455,7 +455,7 @@ internal class SeriesFormatBlock : ChartRecordBase
         AddDataFormat();
 
         // begin
-        p_f.Add(WrapRecord(new Begin()));
+        Children.Add(WrapRecord(new Begin()));
 
         // With no Pattern, only DataFormat, Begin and End are written.
         if (Pattern != null)
@@ -491,7 +491,7 @@ internal class SeriesFormatBlock : ChartRecordBase
                 AddAttachedLable();
         }
         
-        p_f.Add(WrapRecord(new End()));
+        Children.Add(WrapRecord(new End()));
     }
 
     private void AddAttachedLable()
@@ -503,7 +503,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             label.fShowLabel = 1;
         if (Cache.ShowPercentageOnLabels)
             label.fShowPercent = 1;
-        p_f.Add(WrapRecord(label));
+        Children.Add(WrapRecord(label));
     }
 
     private bool IsBar(SeriesType type)
@@ -530,7 +530,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             dataFormat.XiField = 65535;
             dataFormat.YiField = (UInt16)_aiLinkIndex;
             dataFormat.IssField = (UInt16)_aiLinkIndex;
-            p_f.Add(WrapRecord(dataFormat));
+            Children.Add(WrapRecord(dataFormat));
         }
         else if (_formatIndex != -1)
         {
@@ -538,7 +538,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             dataFormat.XiField = (UInt16)_formatIndex;
             dataFormat.YiField = (UInt16)_aiLinkIndex;
             dataFormat.IssField = (UInt16)_aiLinkIndex;
-            p_f.Add(WrapRecord(dataFormat));
+            Children.Add(WrapRecord(dataFormat));
         }
         else if (_haveDataFormat)
         {
@@ -546,7 +546,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             dataFormat.XiField = 0;
             dataFormat.YiField = 0;
             dataFormat.IssField = 65533;
-            p_f.Add(WrapRecord(dataFormat));
+            Children.Add(WrapRecord(dataFormat));
         }
     }
 
@@ -586,7 +586,7 @@ internal class SeriesFormatBlock : ChartRecordBase
                 chartBarShape.TaperField = 2;
                 break;
         }
-        p_f.Add(WrapRecord(chartBarShape));
+        Children.Add(WrapRecord(chartBarShape));
     }
 
     private void AddLineFormatting()
@@ -643,7 +643,7 @@ internal class SeriesFormatBlock : ChartRecordBase
         }
 
        
-         p_f.Add(WrapRecord(lfmt));
+         Children.Add(WrapRecord(lfmt));
     }
 
     private void AddFillInformation()
@@ -708,7 +708,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             area.fls = 1;
         }
 
-        p_f.Add(WrapRecord(area));
+        Children.Add(WrapRecord(area));
 
         
     }
@@ -721,11 +721,11 @@ internal class SeriesFormatBlock : ChartRecordBase
         if (Pattern.PieExplode > 0)
         {
             piefmt.pcExplode = (short)Math.Round((double)(Pattern.PieExplode * 100f));
-            p_f.Add(WrapRecord(piefmt));
+            Children.Add(WrapRecord(piefmt));
         }
         else
         {
-            p_f.Add(WrapRecord(piefmt));
+            Children.Add(WrapRecord(piefmt));
         }
     }
 
@@ -741,7 +741,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             serFmt.fSmoothedLine = Pattern.SmoothLine;
             serFmt.f3DBubbles = Pattern.Bubbles3D;
             serFmt.fArShadow = Pattern.ArShadow;
-            p_f.Add(WrapRecord(serFmt));
+            Children.Add(WrapRecord(serFmt));
         }
     }
 
@@ -777,7 +777,7 @@ internal class SeriesFormatBlock : ChartRecordBase
                 markerFmt.rgbFore = markerFmt.rgbBack;
                 markerFmt.rgbBack = tempRgb;
             }
-           p_f.Add(WrapRecord(markerFmt));
+           Children.Add(WrapRecord(markerFmt));
         }
         else if (_autoMarker)
         {   // write default marker
@@ -792,7 +792,7 @@ internal class SeriesFormatBlock : ChartRecordBase
             markerFmt.icvBackColor = Color.Empty;
             markerFmt.rgbFore.color = Color.Empty;
             markerFmt.icvForeColor = Color.Empty;
-            p_f.Add(WrapRecord(markerFmt));
+            Children.Add(WrapRecord(markerFmt));
 
         }
         
@@ -876,6 +876,6 @@ internal class SeriesFormatBlock : ChartRecordBase
         gel.BackColor = fill.BackColor;
          gel.ShadingStyle = fill.ShadingStyle;
         gel.WriteRecords(writer);
-        p_f.Add(gel);
+        Children.Add(gel);
     }
 }

@@ -139,7 +139,7 @@ internal class SeriesValueRecord : ChartRecordBase
 			BRAI brai = new BRAI();
 			binaryReader = new BinaryReader(new MemoryStream(undefinedBiff8Structure.Bytes));
 			brai.Read(binaryReader);
-			base.p_f.Add(this.WrapRecord(brai));
+			base.Children.Add(this.WrapRecord(brai));
 			consumed++;
 			undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
 			// A value, category or bubble reference whose formula is empty (cce of 0) holds
@@ -162,7 +162,7 @@ internal class SeriesValueRecord : ChartRecordBase
 			SeriesText seriesText = new SeriesText();
 			binaryReader = new BinaryReader(new MemoryStream(undefinedBiff8Structure.Bytes));
 			seriesText.Read(binaryReader);
-			base.p_f.Add(this.WrapRecord(seriesText));
+			base.Children.Add(this.WrapRecord(seriesText));
 			consumed++;
 		}
 		if (binaryReader != null)
@@ -174,7 +174,7 @@ internal class SeriesValueRecord : ChartRecordBase
 
 	public override void ReadChart(JalneFenChartReader reader)
 	{
-		foreach (ChartItem item in base.p_f)
+		foreach (ChartItem item in base.Children)
 		{
 			if (item is ChartRecordItem)
 			{
@@ -258,7 +258,7 @@ internal class SeriesValueRecord : ChartRecordBase
 			brai.fUnlinkedIfmt = 1;
 			brai.ifmt = (ushort)this.formatIndex;
 		}
-		base.p_f.Add(this.WrapRecord(brai));
+		base.Children.Add(this.WrapRecord(brai));
 	}
 
 	private void WriteSeriesText()
@@ -267,7 +267,7 @@ internal class SeriesValueRecord : ChartRecordBase
 		seriesText.stText = new ShortXLUnicodeString();
 		seriesText.stText.fHighByte = this.NeedsHighByte(this.seriesName);
 		seriesText.stText.Text = this.seriesName;
-		base.p_f.Add(this.WrapRecord(seriesText));
+		base.Children.Add(this.WrapRecord(seriesText));
 	}
 
 	/// <summary>

@@ -150,7 +150,7 @@ internal class ShapeFill : ChartRecordBase
                 reader = new BinaryReader(new MemoryStream(rgbData));
                 GelFrame frt = new GelFrame(rgbData.Length);
                 frt.Read(reader);
-                p_f.Add(WrapRecord(frt));
+                Children.Add(WrapRecord(frt));
             }
 
             // The picture group is taken only if the lookahead finds PICF. Its consumed count is
@@ -162,7 +162,7 @@ internal class ShapeFill : ChartRecordBase
                 if (ad.ewq > 0)
                 {
                     count += ad.ewq;
-                    p_f.Add(ad);
+                    Children.Add(ad);
                 }
             }
             if (reader != null)
@@ -178,7 +178,7 @@ internal class ShapeFill : ChartRecordBase
         /// </summary>
         public override void ReadChart(JalneFenChartReader a)
         {
-            foreach (ChartItem u in p_f)
+            foreach (ChartItem u in Children)
             {
                 if (u is ChartRecordItem)
                 {
@@ -561,7 +561,7 @@ internal class ShapeFill : ChartRecordBase
             // are built.
             frt.Size = frt.OPT1.Size + frt.OPT2.Size;
 
-            p_f.Add(WrapRecord(frt));
+            Children.Add(WrapRecord(frt));
         }
 
         /// <summary>
@@ -902,7 +902,7 @@ internal class ShapeGroup2 : ChartRecordBase
                 Begin frt = new Begin();
                 reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                 frt.Read(reader);
-                p_f.Add(WrapRecord(frt));
+                Children.Add(WrapRecord(frt));
                 count++;
             }
 
@@ -914,7 +914,7 @@ internal class ShapeGroup2 : ChartRecordBase
                 Picf frt = new Picf();
                 reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                 frt.Read(reader);
-                p_f.Add(WrapRecord(frt));
+                Children.Add(WrapRecord(frt));
                 count++;
             }
 
@@ -924,7 +924,7 @@ internal class ShapeGroup2 : ChartRecordBase
                 End frt = new End();
                 reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                 frt.Read(reader);
-                p_f.Add(WrapRecord(frt));
+                Children.Add(WrapRecord(frt));
                 count++;
             }
 
@@ -982,7 +982,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
                 ShapePropsStream frt = new ShapePropsStream();
                 reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                 frt.Read(reader);
-                p_f.Add(WrapRecord(frt));
+                Children.Add(WrapRecord(frt));
                 count++;
                 ubstr = (UndefinedBiff8Structure)a[b + count];
                 // Continuation records are counted only after a stream record has been seen. A
@@ -992,7 +992,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
                     ContinueFrt12 cont = new ContinueFrt12(ubstr.Size);
                     reader = new BinaryReader(new MemoryStream(ubstr.Bytes));
                     cont.Read(reader);
-                    p_f.Add(WrapRecord(cont));
+                    Children.Add(WrapRecord(cont));
                     count++;
                     ubstr = (UndefinedBiff8Structure)a[b + count];
                 }

@@ -116,7 +116,7 @@ internal class SheetCellData : ChartRecordBase
             r = new BinaryReader(new MemoryStream(undefined.Bytes));
             Dimensions dimesion = new Dimensions();
             dimesion.Read(r);
-            this.p_f.Add(WrapRecord(dimesion));
+            this.Children.Add(WrapRecord(dimesion));
             ++o;
 
             // DIMENSIONS is optional. The record after it is the first one tested for SIINDEX.
@@ -132,7 +132,7 @@ internal class SheetCellData : ChartRecordBase
             r = new BinaryReader(new MemoryStream(undefined.Bytes));
             SIIndex siindex = new SIIndex();
             siindex.Read(r);
-            this.p_f.Add(WrapRecord(siindex));
+            this.Children.Add(WrapRecord(siindex));
             ++o; //index to next rocord
             // Stop before indexing past the end of the list, so a section can end the record list.
             if (i + o >= data.Count)
@@ -171,7 +171,7 @@ internal class SheetCellData : ChartRecordBase
                     r = new BinaryReader(new MemoryStream(undefined.Bytes));
                     Number number = new Number();
                     number.Read(r);
-                    this.p_f.Add(WrapRecord(number));
+                    this.Children.Add(WrapRecord(number));
                     // add number in data dictionary
                     if (siindex.numIndex == 1) // data chart
                         AddNumber(number.CellField.Column, number.num);
@@ -193,7 +193,7 @@ internal class SheetCellData : ChartRecordBase
                     r = new BinaryReader(new MemoryStream(undefined.Bytes));
                     BoolErr boolErr = new BoolErr();
                     boolErr.Read(r);
-                    this.p_f.Add(WrapRecord(boolErr));
+                    this.Children.Add(WrapRecord(boolErr));
 
                     if (siindex.numIndex == 1) // data chart
                     {
@@ -217,7 +217,7 @@ internal class SheetCellData : ChartRecordBase
                     r = new BinaryReader(new MemoryStream(undefined.Bytes));
                     Blank blank = new Blank();
                     blank.Read(r);
-                    this.p_f.Add(WrapRecord(blank));
+                    this.Children.Add(WrapRecord(blank));
 
                     // Blank cells still take a slot: 0.0 for numeric and log series, an empty
                     // string for category. This keeps later values at their row positions.
@@ -234,7 +234,7 @@ internal class SheetCellData : ChartRecordBase
                     r = new BinaryReader(new MemoryStream(undefined.Bytes));
                     LabelRecord lb = new LabelRecord();
                     lb.Read(r);
-                    this.p_f.Add(WrapRecord(lb));
+                    this.Children.Add(WrapRecord(lb));
                     // Label text is parsed only in numeric and log sections, using the current
                     // culture. Text that does not parse leaves 0.0; for example "abc" gives 0.0.
                     double value = 0.0;
@@ -503,7 +503,7 @@ internal class SheetCellData : ChartRecordBase
             dimension.colMax = (short)c;
             dimension.rwMac = r;
 
-            this.p_f.Add(WrapRecord(dimension));
+            this.Children.Add(WrapRecord(dimension));
         }
     }
 
@@ -520,7 +520,7 @@ internal class SheetCellData : ChartRecordBase
         // Must match the reader's category branch (numIndex 2). Strings are written before dates
         // within this one section.
         siindex.numIndex = 2;
-        this.p_f.Add(WrapRecord(siindex));
+        this.Children.Add(WrapRecord(siindex));
 
         // string section
         if (strings != null && strings.Count > 0)
@@ -557,7 +557,7 @@ internal class SheetCellData : ChartRecordBase
                     lb.LabelText = new XLUnicodeString();
                     lb.LabelText.Text = v;
 
-                    this.p_f.Add(WrapRecord(lb));
+                    this.Children.Add(WrapRecord(lb));
                 }
                 ++r;
             }
@@ -595,7 +595,7 @@ internal class SheetCellData : ChartRecordBase
                 else
                     number.num = v;
 
-                this.p_f.Add(WrapRecord(number));
+                this.Children.Add(WrapRecord(number));
                 ++r;
             }
         }
@@ -612,7 +612,7 @@ internal class SheetCellData : ChartRecordBase
         // Must match the reader's numeric branch (numIndex 1). The header is written even when
         // nums is null.
         siindex.numIndex = 1;
-        this.p_f.Add(WrapRecord(siindex));
+        this.Children.Add(WrapRecord(siindex));
 
         if (nums != null)
         {
@@ -643,7 +643,7 @@ internal class SheetCellData : ChartRecordBase
                     else
                         number.num = v;
 
-                    this.p_f.Add(WrapRecord(number));
+                    this.Children.Add(WrapRecord(number));
                     ++r;
                 }
             }
@@ -661,7 +661,7 @@ internal class SheetCellData : ChartRecordBase
         // Must match the reader's log branch (numIndex 3). The header is written even when nums is
         // null.
         siindex.numIndex = 3;
-        this.p_f.Add(WrapRecord(siindex));
+        this.Children.Add(WrapRecord(siindex));
 
         if (nums != null)
         {
@@ -692,7 +692,7 @@ internal class SheetCellData : ChartRecordBase
                     else
                         number.num = v;
 
-                    this.p_f.Add(WrapRecord(number));
+                    this.Children.Add(WrapRecord(number));
                     ++r;
                 }
             }

@@ -5,7 +5,7 @@ using FarPoint.Excel;
 
 /// <summary>
 /// Owns one text-label block of a chart: the records from TEXT through the matching END are kept in
-/// order in p_f so they can be read back into a CellTextFormat or rebuilt from one.
+/// order in Children so they can be read back into a CellTextFormat or rebuilt from one.
 /// </summary>
 internal class TextRecord : ChartRecordBase
 {
@@ -67,35 +67,35 @@ internal class TextRecord : ChartRecordBase
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					text.Read(br);
 
-					p_f.Add(WrapRecord(text));
+					Children.Add(WrapRecord(text));
 					break;
 				case BiffRec.BEGIN:
 					Begin begin = new Begin();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					begin.Read(br);
 
-					p_f.Add(WrapRecord(begin));
+					Children.Add(WrapRecord(begin));
 					break;
 				case BiffRec.POS:
 					Pos pos = new Pos();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					pos.Read(br);
 
-					p_f.Add(WrapRecord(pos));
+					Children.Add(WrapRecord(pos));
 					break;
 				case BiffRec.FONTX:
 					FontX fontx = new FontX();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					fontx.Read(br);
 
-					p_f.Add(WrapRecord(fontx));
+					Children.Add(WrapRecord(fontx));
 					break;
 				case BiffRec.ALRUNS:
 					AlRuns alruns = new AlRuns();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					alruns.Read(br);
 
-					p_f.Add(WrapRecord(alruns));
+					Children.Add(WrapRecord(alruns));
 					break;
 				// Group parsers consume several records themselves; size is advanced by their
 				// count and then decremented once because the loop's own size++ would otherwise
@@ -106,7 +106,7 @@ internal class TextRecord : ChartRecordBase
 					if (brai.ewq > 0)
 					{
 						size += brai.ewq;
-						p_f.Add(brai);
+						Children.Add(brai);
 					}
 					size--;
 					break;
@@ -115,7 +115,7 @@ internal class TextRecord : ChartRecordBase
 					if (frame.ewq > 0)
 					{
 						size += frame.ewq;
-						p_f.Add(frame);
+						Children.Add(frame);
 					}
 					size--;
 					break;
@@ -124,14 +124,14 @@ internal class TextRecord : ChartRecordBase
 					ObjectLink objectLink = new ObjectLink();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					objectLink.Read(br);
-					p_f.Add(WrapRecord(objectLink));
+					Children.Add(WrapRecord(objectLink));
 					break;
 
 				case BiffRec.DATALABEXTCONTENTS:
 					DataLabExtContents dataLabExtContents = new DataLabExtContents();
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					dataLabExtContents.Read(br);
-					p_f.Add(WrapRecord(dataLabExtContents));
+					Children.Add(WrapRecord(dataLabExtContents));
 					break;
 
 				case BiffRec.CRTLAYOUT12:
@@ -139,7 +139,7 @@ internal class TextRecord : ChartRecordBase
 					br = new BinaryReader(new MemoryStream(usr.Bytes));
 					crtLayout.Read(br);
 
-					p_f.Add(WrapRecord(crtLayout));
+					Children.Add(WrapRecord(crtLayout));
 					break;
 
 				case BiffRec.TEXTPROPSSTREAM:
@@ -148,7 +148,7 @@ internal class TextRecord : ChartRecordBase
 					if (richText.ewq > 0)
 					{
 						size += richText.ewq;
-						p_f.Add(richText);
+						Children.Add(richText);
 					}
 					size--;
 					break;
@@ -158,7 +158,7 @@ internal class TextRecord : ChartRecordBase
 					if (crtMlFrtBlock.ewq > 0)
 					{
 						size += crtMlFrtBlock.ewq;
-						p_f.Add(crtMlFrtBlock);
+						Children.Add(crtMlFrtBlock);
 					}
 					size--;
 					break;
@@ -175,7 +175,7 @@ internal class TextRecord : ChartRecordBase
 			br = new BinaryReader(new MemoryStream(usr.Bytes));
 			endText.Read(br);
 
-			p_f.Add(WrapRecord(endText));
+			Children.Add(WrapRecord(endText));
 			size++;
 		}
 
@@ -204,7 +204,7 @@ internal class TextRecord : ChartRecordBase
 			format.IsHidden = true;
 		}
 
-		foreach (ChartItem item in p_f)
+		foreach (ChartItem item in Children)
 		{
 			if (item is ChartRecordItem)
 			{
@@ -388,7 +388,7 @@ internal class TextRecord : ChartRecordBase
 			}
 			// Record order is TEXT, BEGIN, POS, FONTX, series value, frame, link, optional
 			// extensions, END; Read relies on BEGIN/END bracketing.
-			p_f.Add(WrapRecord(new Begin()));
+			Children.Add(WrapRecord(new Begin()));
 			WritePos();
 			WriteFontx();
 			WriteBrai(chartWriter);
@@ -422,7 +422,7 @@ internal class TextRecord : ChartRecordBase
 					WriteCrtMlFrt();
 				}
 			}
-			p_f.Add(WrapRecord(new End()));
+			Children.Add(WrapRecord(new End()));
 		}
 	}
 
@@ -437,7 +437,7 @@ internal class TextRecord : ChartRecordBase
 		crtLayout12.wXMode = CrtLayout12Mode.L12MAUTO;
 		crtLayout12.wYMode = CrtLayout12Mode.L12MAUTO;
 
-		p_f.Add(WrapRecord(crtLayout12));
+		Children.Add(WrapRecord(crtLayout12));
 	}
 
 	private void WriteCrtMlFrt()
@@ -461,7 +461,7 @@ internal class TextRecord : ChartRecordBase
 		crtMlFrt.xmltkChain.ChainStructureRecords.Add(xmlTkOverlay);
 		crtMlFrt.cb = crtMlFrt.xmltkChain.Size;
 
-		p_f.Add(WrapRecord(crtMlFrt));
+		Children.Add(WrapRecord(crtMlFrt));
 	}
 
 	/// <summary>
@@ -493,7 +493,7 @@ internal class TextRecord : ChartRecordBase
 		xLUnicodeStringMin2.Strings = new XLUnicodeStringNoCch[xLUnicodeStringMin2.CharCount];
 		dataLabExtContents.rgchSep = xLUnicodeStringMin2;
 
-		p_f.Add(WrapRecord(dataLabExtContents));
+		Children.Add(WrapRecord(dataLabExtContents));
 	}
 
 	private void WriteText()
@@ -586,7 +586,7 @@ internal class TextRecord : ChartRecordBase
 		}
 		text.fAutoMode = 1;
 
-		p_f.Add(WrapRecord(text));
+		Children.Add(WrapRecord(text));
 	}
 
 	private void WritePos()
@@ -607,7 +607,7 @@ internal class TextRecord : ChartRecordBase
 			pos.mdBotRt = PositionMode.MDPARENT;
 		}
 
-		p_f.Add(WrapRecord(pos));
+		Children.Add(WrapRecord(pos));
 	}
 
 	private void WriteFontx()
@@ -617,7 +617,7 @@ internal class TextRecord : ChartRecordBase
 		{
 			FontX fontX = new FontX();
 			fontX.iFont = (ushort)this.format.DefaultIndex;
-			p_f.Add(WrapRecord(fontX));
+			Children.Add(WrapRecord(fontX));
 		}
 	}
 
@@ -638,7 +638,7 @@ internal class TextRecord : ChartRecordBase
 		}
 
 		brai.WriteRecords(chartWriter);
-		p_f.Add(brai);
+		Children.Add(brai);
 	}
 
 	private void WriteFrame(JalneFenChartWriter chartWriter)
@@ -648,7 +648,7 @@ internal class TextRecord : ChartRecordBase
 			FrameFormatGroup frame = new FrameFormatGroup(this);
 			frame.Pattern = this.format.Pattern;
 			frame.WriteRecords(chartWriter);
-			p_f.Add(frame);
+			Children.Add(frame);
 		}
 	}
 
@@ -665,7 +665,7 @@ internal class TextRecord : ChartRecordBase
 				objectLink.wLinkVar1 = this.format.ColumnSpan;
 				objectLink.wLinkVar2 = this.format.RowSpan;
 			}
-			p_f.Add(WrapRecord(objectLink));
+			Children.Add(WrapRecord(objectLink));
 		}
 	}
 }

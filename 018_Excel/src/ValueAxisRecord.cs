@@ -31,7 +31,7 @@ internal class ValueAxisRecord : ChartRecordBase
             FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             axis.Read(reader);
-            this.p_f.Add(WrapRecord(axis));
+            this.Children.Add(WrapRecord(axis));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -40,7 +40,7 @@ internal class ValueAxisRecord : ChartRecordBase
             FarPoint.Excel.Begin begin = new FarPoint.Excel.Begin();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             begin.Read(reader);
-            this.p_f.Add(WrapRecord(begin));
+            this.Children.Add(WrapRecord(begin));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -49,7 +49,7 @@ internal class ValueAxisRecord : ChartRecordBase
             FarPoint.Excel.ValueRange valueRange = new FarPoint.Excel.ValueRange();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             valueRange.Read(reader);
-            this.p_f.Add(WrapRecord(valueRange));
+            this.Children.Add(WrapRecord(valueRange));
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -64,7 +64,7 @@ internal class ValueAxisRecord : ChartRecordBase
             if (scale.ewq > 0)
             {
                 nCurIndex = nCurIndex + scale.ewq;
-                this.p_f.Add(scale);
+                this.Children.Add(scale);
             }
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -72,7 +72,7 @@ internal class ValueAxisRecord : ChartRecordBase
         if (lt.ewq > 0)
         {
             nCurIndex = nCurIndex + lt.ewq;
-            this.p_f.Add(lt);
+            this.Children.Add(lt);
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
         // Only one CRTMLFRT block is read here, unlike the category axis, which loops over
@@ -83,7 +83,7 @@ internal class ValueAxisRecord : ChartRecordBase
             if (ct.ewq > 0)
             {
                 nCurIndex = nCurIndex + ct.ewq;
-                this.p_f.Add(ct);
+                this.Children.Add(ct);
             }
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -93,7 +93,7 @@ internal class ValueAxisRecord : ChartRecordBase
             FarPoint.Excel.End end = new FarPoint.Excel.End();
             reader = new System.IO.BinaryReader(new System.IO.MemoryStream(undefinedBiff8Structure.Bytes));
             end.Read(reader);
-            this.p_f.Add(WrapRecord(end));
+            this.Children.Add(WrapRecord(end));
             nCurIndex++;
         }
 
@@ -104,7 +104,7 @@ internal class ValueAxisRecord : ChartRecordBase
     public override void ReadChart(FarPoint.Excel.JalneFenChartReader _reader)
     {
         this._valueSeriesData = new CategoryAxisSettings();
-        foreach (ChartItem lv in this.p_f)
+        foreach (ChartItem lv in this.Children)
         {
             if (lv is ChartRecordItem)
             {
@@ -190,11 +190,11 @@ internal class ValueAxisRecord : ChartRecordBase
         if (this._valueSeriesData != null)
         {
             WriteHeader();
-            this.p_f.Add(WrapRecord(new FarPoint.Excel.Begin()));
+            this.Children.Add(WrapRecord(new FarPoint.Excel.Begin()));
             WriteAxis();
             WriteScaling(_writer);
             WriteAxisLine(_writer);
-            this.p_f.Add(WrapRecord(new FarPoint.Excel.End()));
+            this.Children.Add(WrapRecord(new FarPoint.Excel.End()));
         }
     }
     
@@ -202,7 +202,7 @@ internal class ValueAxisRecord : ChartRecordBase
     {
         FarPoint.Excel.Axis axis = new FarPoint.Excel.Axis();
         axis.wType = (short)this._valueSeriesData.Index;
-        this.p_f.Add(WrapRecord(axis));
+        this.Children.Add(WrapRecord(axis));
     }
 
     private void WriteAxis()
@@ -232,7 +232,7 @@ internal class ValueAxisRecord : ChartRecordBase
         }
         // The record is always written; if the settings are not CategoryAxisSettings it keeps the
         // ValueRange defaults.
-        this.p_f.Add(WrapRecord(valueRange));
+        this.Children.Add(WrapRecord(valueRange));
     }
 
     private void WriteScaling(FarPoint.Excel.JalneFenChartWriter _writer)
@@ -247,7 +247,7 @@ internal class ValueAxisRecord : ChartRecordBase
                 AxisScale scale = new AxisScale(this);
                 scale.Multiplier = settings.Width;
                 scale.WriteRecords(_writer);
-                this.p_f.Add(scale);
+                this.Children.Add(scale);
             }   
         }
     }
@@ -262,7 +262,7 @@ internal class ValueAxisRecord : ChartRecordBase
             lt.AxisKind = FarPoint.Excel.AxisType.ValueAxis;
             lt.AxisLineVisible = this._valueSeriesData.IsReversed;
             lt.WriteRecords(_writer);
-            this.p_f.Add(lt);
+            this.Children.Add(lt);
         }
     }
 

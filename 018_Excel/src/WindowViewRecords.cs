@@ -65,7 +65,7 @@ internal class WindowViewRecords : ChartRecordBase
             r = new BinaryReader(new MemoryStream(undefined.Bytes));
             WindowOptions w = new WindowOptions(undefined.Size);
             w.Read(r);
-            this.p_f.Add(WrapRecord(w));
+            this.Children.Add(WrapRecord(w));
             ++o;
         }
 

@@ -210,14 +210,14 @@ namespace FarPoint.Excel
             {
                 Chart chart = new Chart();
                 chart.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(WrapRecord(chart));
+                Children.Add(WrapRecord(chart));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
             if (undefinedBiff8Structure.Type == BiffRec.BEGIN)
             {
                 Begin begin = new Begin();
-                p_f.Add(WrapRecord(begin));
+                Children.Add(WrapRecord(begin));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -235,7 +235,7 @@ namespace FarPoint.Excel
                 if (fontGroup.ewq > 0)
                 {
                     num += fontGroup.ewq;
-                    p_f.Add(fontGroup);
+                    Children.Add(fontGroup);
                 }
                 else
                 {
@@ -247,7 +247,7 @@ namespace FarPoint.Excel
             {
                 Scl scl = new Scl();
                 scl.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(WrapRecord(scl));
+                Children.Add(WrapRecord(scl));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -255,7 +255,7 @@ namespace FarPoint.Excel
             {
                 PlotGrowth plotGrowth = new PlotGrowth();
                 plotGrowth.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(WrapRecord(plotGrowth));
+                Children.Add(WrapRecord(plotGrowth));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -265,7 +265,7 @@ namespace FarPoint.Excel
                 if (frameGroup.ewq > 0)
                 {
                     num += frameGroup.ewq;
-                    p_f.Add(frameGroup);
+                    Children.Add(frameGroup);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -279,7 +279,7 @@ namespace FarPoint.Excel
                     // records are consumed either way.
                     if (seriesGroup.HasSeriesHeader)
                     {
-                        p_f.Add(seriesGroup);
+                        Children.Add(seriesGroup);
                         seriesCount++;
                     }
                 }
@@ -291,7 +291,7 @@ namespace FarPoint.Excel
                 if (formatBlock.ewq > 0)
                 {
                     num += formatBlock.ewq;
-                    p_f.Add(formatBlock);
+                    Children.Add(formatBlock);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -299,7 +299,7 @@ namespace FarPoint.Excel
             {
                 ShtProps shtProps = new ShtProps();
                 shtProps.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(WrapRecord(shtProps));
+                Children.Add(WrapRecord(shtProps));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -309,7 +309,7 @@ namespace FarPoint.Excel
                 if (textItem.ewq > 0)
                 {
                     num += textItem.ewq;
-                    p_f.Add(textItem);
+                    Children.Add(textItem);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -317,7 +317,7 @@ namespace FarPoint.Excel
             {
                 AxesUsed axesUsed = new AxesUsed();
                 axesUsed.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(WrapRecord(axesUsed));
+                Children.Add(WrapRecord(axesUsed));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -327,7 +327,7 @@ namespace FarPoint.Excel
                 if (chartGroup.ewq > 0)
                 {
                     num += chartGroup.ewq;
-                    p_f.Add(chartGroup);
+                    Children.Add(chartGroup);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -335,7 +335,7 @@ namespace FarPoint.Excel
             {
                 CrtLayout12A crtLayout12A = new CrtLayout12A();
                 crtLayout12A.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(WrapRecord(crtLayout12A));
+                Children.Add(WrapRecord(crtLayout12A));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -356,7 +356,7 @@ namespace FarPoint.Excel
                 if (textRecord.ewq > 0)
                 {
                     num += textRecord.ewq;
-                    p_f.Add(textRecord);
+                    Children.Add(textRecord);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -366,7 +366,7 @@ namespace FarPoint.Excel
             {
                 CrtLayout12A crtLayout12A2 = new CrtLayout12A();
                 crtLayout12A2.Read(undefinedBiff8Structure.Bytes, 0);
-                p_f.Add(WrapRecord(crtLayout12A2));
+                Children.Add(WrapRecord(crtLayout12A2));
                 num++;
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -376,7 +376,7 @@ namespace FarPoint.Excel
                 if (frtBlock.ewq > 0)
                 {
                     num += frtBlock.ewq;
-                    p_f.Add(frtBlock);
+                    Children.Add(frtBlock);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -390,7 +390,7 @@ namespace FarPoint.Excel
                 {
                     DataLabExt dataLabExt = new DataLabExt();
                     dataLabExt.Read(undefinedBiff8Structure.Bytes, 0);
-                    p_f.Add(WrapRecord(dataLabExt));
+                    Children.Add(WrapRecord(dataLabExt));
                     num++;
                     undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
                 }
@@ -398,7 +398,7 @@ namespace FarPoint.Excel
                 {
                     StartObject startObject = new StartObject();
                     startObject.Read(undefinedBiff8Structure.Bytes, 0);
-                    p_f.Add(WrapRecord(startObject));
+                    Children.Add(WrapRecord(startObject));
                     num++;
                     undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
                 }
@@ -408,7 +408,7 @@ namespace FarPoint.Excel
                     if (textRecord2.ewq > 0)
                     {
                         num += textRecord2.ewq;
-                        p_f.Add(textRecord2);
+                        Children.Add(textRecord2);
                     }
                     undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
                 }
@@ -416,7 +416,7 @@ namespace FarPoint.Excel
                 {
                     EndObject endObject = new EndObject(undefinedBiff8Structure.Size);
                     endObject.Read(undefinedBiff8Structure.Bytes, 0);
-                    p_f.Add(WrapRecord(endObject));
+                    Children.Add(WrapRecord(endObject));
                     num++;
                     undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
                 }
@@ -427,7 +427,7 @@ namespace FarPoint.Excel
                 if (richTextGroup.ewq > 0)
                 {
                     num += richTextGroup.ewq;
-                    p_f.Add(richTextGroup);
+                    Children.Add(richTextGroup);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
@@ -437,14 +437,14 @@ namespace FarPoint.Excel
                 if (frtBlock2.ewq > 0)
                 {
                     num += frtBlock2.ewq;
-                    p_f.Add(frtBlock2);
+                    Children.Add(frtBlock2);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
             if (undefinedBiff8Structure.Type == BiffRec.END)
             {
                 End end = new End();
-                p_f.Add(WrapRecord(end));
+                Children.Add(WrapRecord(end));
                 num++;
             }
             return num;
@@ -476,7 +476,7 @@ namespace FarPoint.Excel
             Dictionary<PlotAreaType, List<CellTextFormat>> axesTitle3 = new Dictionary<PlotAreaType, List<CellTextFormat>>();
             View3DInfo view3D = null;
             List<PlotAreaType> sourcePlotAreaTypeList = new List<PlotAreaType>();
-            List<ChartItem> items = p_f;
+            List<ChartItem> items = Children;
             for (int i = 0, count = items.Count; i < count; i++)
             {
                 ChartItem item = items[i];
@@ -2343,7 +2343,7 @@ namespace FarPoint.Excel
         {
             ReadChartInfo(excelWriter);
             WriteChartSize(excelWriter);
-            p_f.Add(WrapRecord(new Begin()));
+            Children.Add(WrapRecord(new Begin()));
             WriteZoom(excelWriter);
             WritePlotGrowth(excelWriter);
             WriteFrame(excelWriter);
@@ -2360,7 +2360,7 @@ namespace FarPoint.Excel
             {
                 WriteSeriesLabels(excelWriter);
             }
-            p_f.Add(WrapRecord(new End()));
+            Children.Add(WrapRecord(new End()));
         }
 
         /// <summary>
@@ -2391,7 +2391,7 @@ namespace FarPoint.Excel
 
             textRecord.Format = labelFormat;
             textRecord.Write(excelWriter, cache);
-            p_f.Add(textRecord);
+            Children.Add(textRecord);
         }
 
         private void ReadChartInfo(JalneFenChartWriter excelWriter)
@@ -2422,7 +2422,7 @@ namespace FarPoint.Excel
                 chart.dx = 0;
                 chart.dy = 2;
             }
-            p_f.Add(WrapRecord(chart));
+            Children.Add(WrapRecord(chart));
         }
 
         /// <summary>
@@ -2447,7 +2447,7 @@ namespace FarPoint.Excel
                 Scl scl = new Scl();
                 scl.nscl = num;
                 scl.dscl = den;
-                p_f.Add(WrapRecord(scl));
+                Children.Add(WrapRecord(scl));
             }
         }
 
@@ -2457,7 +2457,7 @@ namespace FarPoint.Excel
             // 65536 is 1.0 in 16.16 fixed point, so the plot area grows one to one.
             plotGrowth.dxPlotGrowth = 65536;
             plotGrowth.dyPlotGrowth = 65536;
-            p_f.Add(WrapRecord(plotGrowth));
+            Children.Add(WrapRecord(plotGrowth));
         }
 
         private void WriteFrame(JalneFenChartWriter excelWriter)
@@ -2467,7 +2467,7 @@ namespace FarPoint.Excel
             frame.Pattern.AutoPosition = true;
             frame.Pattern.AutoSize = false;
             frame.WriteRecords(excelWriter);
-            p_f.Add(frame);
+            Children.Add(frame);
         }
 
         private void ReadChartBorder(JalneFenChartWriter excelWriter, FrameFormatGroup frame)
@@ -2739,7 +2739,7 @@ namespace FarPoint.Excel
                     SeriesChartGroup bitItem = new SeriesChartGroup(this);
                     bitItem.Cache = series;
                     bitItem.WriteRecords(excelWriter);
-                    p_f.Add(bitItem);
+                    Children.Add(bitItem);
 
                     if (series.SeriesType == SeriesType.HLCStock ||
                         series.SeriesType == SeriesType.OHLCStock || series.SeriesType == SeriesType.VOHLCStock)
@@ -2846,7 +2846,7 @@ namespace FarPoint.Excel
             sht.fManPlotArea = 1;
             sht.fAlwaysAutoPlotArea = 1;
             sht.mdBlank = (byte)type;
-            p_f.Add(WrapRecord(sht));
+            Children.Add(WrapRecord(sht));
         }
 
         private void WriteDefaultTexts(JalneFenChartWriter excelWriter)
@@ -2858,7 +2858,7 @@ namespace FarPoint.Excel
                 textItem = new DefaultTextItem(this);
                 textItem.SeriesIndex = 2 + i;
                 textItem.WriteRecords(excelWriter);
-                p_f.Add(textItem);
+                Children.Add(textItem);
             }
         }
 
@@ -2877,7 +2877,7 @@ namespace FarPoint.Excel
             {
                 au.cAxes = 1;
             }
-            p_f.Add(WrapRecord(au));
+            Children.Add(WrapRecord(au));
 
         }
 
@@ -2937,7 +2937,7 @@ namespace FarPoint.Excel
                     }
                 }
                 group.WriteRecords(excelWriter);
-                p_f.Add(group);
+                Children.Add(group);
             }
             if (this.hasSecondAxis && exceptionBarLines != null && exceptionBarLines.Count > 0)
             {
@@ -2951,7 +2951,7 @@ namespace FarPoint.Excel
                 group.SecondaryAxis = CreateValueAxis(excelWriter, 1, type1);
                 group.SecondaryAxisTitle = CreateValueAxisTitle(excelWriter, 1);
                 group.WriteRecords(excelWriter);
-                p_f.Add(group);
+                Children.Add(group);
             }
             else if (extraSeries != null && extraSeries.Count > 0)
             {
@@ -2979,7 +2979,7 @@ namespace FarPoint.Excel
                 }
 
                 group.WriteRecords(excelWriter);
-                p_f.Add(group);
+                Children.Add(group);
             }
             if (this.useDefaultGroup)
             {
@@ -3000,7 +3000,7 @@ namespace FarPoint.Excel
                 plotFrame.Position.Row = (short)Math.Round(0.9 * 4000);
                 group.PlotAreaFormat = plotFrame;
                 group.WriteRecords(excelWriter);
-                p_f.Add(group);
+                Children.Add(group);
 
             }
         }
@@ -3935,7 +3935,7 @@ namespace FarPoint.Excel
                     lo.wWidthMode = CrtLayout12Mode.L12MEDGE;
                     lo.fLayoutTargetInner = 1;
                 }
-                p_f.Add(WrapRecord(lo));
+                Children.Add(WrapRecord(lo));
             }
         }
 
@@ -4031,7 +4031,7 @@ namespace FarPoint.Excel
                 }
                 titleRecord.Format = titleFormat;
                 titleRecord.WriteRecords(excelWriter);
-                p_f.Add(titleRecord);
+                Children.Add(titleRecord);
             }
             else if (this.seriesList != null)
             {
@@ -4046,7 +4046,7 @@ namespace FarPoint.Excel
                     titleFormat.IsAutoSized = true;
                     titleRecord.Format = titleFormat;
                     titleRecord.WriteRecords(excelWriter);
-                    p_f.Add(titleRecord);
+                    Children.Add(titleRecord);
                 }
             }
         }

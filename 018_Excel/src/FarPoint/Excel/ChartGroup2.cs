@@ -137,7 +137,7 @@ namespace FarPoint.Excel
                 var pCf = new ChartFormat();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pCf.Read(pRdr);
-                p_f.Add(WrapRecord(pCf));
+                Children.Add(WrapRecord(pCf));
                 step++;
                 // Each consumed record moves step on by one and loads the next record. The next
                 // test in the chain therefore always sees the record that follows.
@@ -153,7 +153,7 @@ namespace FarPoint.Excel
                 var pBar = new Bar();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pBar.Read(pRdr);
-                p_f.Add(WrapRecord(pBar));
+                Children.Add(WrapRecord(pBar));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -163,7 +163,7 @@ namespace FarPoint.Excel
                 var pLine = new Line();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pLine.Read(pRdr);
-                p_f.Add(WrapRecord(pLine));
+                Children.Add(WrapRecord(pLine));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -172,7 +172,7 @@ namespace FarPoint.Excel
                 var pBop = new BopPop();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pBop.Read(pRdr);
-                p_f.Add(WrapRecord(pBop));
+                Children.Add(WrapRecord(pBop));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -181,7 +181,7 @@ namespace FarPoint.Excel
                 var pBop = new BopPopCustom(rec.Size);
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pBop.Read(pRdr);
-                p_f.Add(WrapRecord(pBop));
+                Children.Add(WrapRecord(pBop));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -190,7 +190,7 @@ namespace FarPoint.Excel
                 var pPie = new Pie();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pPie.Read(pRdr);
-                p_f.Add(WrapRecord(pPie));
+                Children.Add(WrapRecord(pPie));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -199,7 +199,7 @@ namespace FarPoint.Excel
                 var pArea = new Area();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pArea.Read(pRdr);
-                p_f.Add(WrapRecord(pArea));
+                Children.Add(WrapRecord(pArea));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -208,7 +208,7 @@ namespace FarPoint.Excel
                 var pScat = new Scatter();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pScat.Read(pRdr);
-                p_f.Add(WrapRecord(pScat));
+                Children.Add(WrapRecord(pScat));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -217,7 +217,7 @@ namespace FarPoint.Excel
                 var pRdr2 = new Radar();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pRdr2.Read(pRdr);
-                p_f.Add(WrapRecord(pRdr2));
+                Children.Add(WrapRecord(pRdr2));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -226,7 +226,7 @@ namespace FarPoint.Excel
                 var pRdra = new RadarArea();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pRdra.Read(pRdr);
-                p_f.Add(WrapRecord(pRdra));
+                Children.Add(WrapRecord(pRdra));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -235,7 +235,7 @@ namespace FarPoint.Excel
                 var pSrf = new Surf();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pSrf.Read(pRdr);
-                p_f.Add(WrapRecord(pSrf));
+                Children.Add(WrapRecord(pSrf));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -244,7 +244,7 @@ namespace FarPoint.Excel
                 var prl = new CrtLink();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 prl.Read(pRdr);
-                p_f.Add(WrapRecord(prl));
+                Children.Add(WrapRecord(prl));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -253,7 +253,7 @@ namespace FarPoint.Excel
                 var ssl = new SeriesList();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 ssl.Read(pRdr);
-                p_f.Add(WrapRecord(ssl));
+                Children.Add(WrapRecord(ssl));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -262,7 +262,7 @@ namespace FarPoint.Excel
                 var pCt = new Chart3D();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pCt.Read(pRdr);
-                p_f.Add(WrapRecord(pCt));
+                Children.Add(WrapRecord(pCt));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
                 // This flag is set only while parsing. The 3D view itself is built later in m_cz
@@ -278,7 +278,7 @@ namespace FarPoint.Excel
                 if (pl.ewq > 0)
                 {
                     step += pl.ewq;
-                    p_f.Add(pl);
+                    Children.Add(pl);
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -291,14 +291,14 @@ namespace FarPoint.Excel
             }
 
             // Drop bars come in a run. In m_cz the first one read becomes the up bar and any later
-            // one the down bar, so their order in p_f matters.
+            // one the down bar, so their order in Children matters.
             while (rec.Type == BiffRec.DROPBAR)
             {
                 var pdb = new DropBarGroup(this, recordStream, offset + step);
                 if (pdb.ewq > 0)
                 {
                     step += pdb.ewq;
-                    p_f.Add(pdb);
+                    Children.Add(pdb);
                     _hasDropBars = true;
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
@@ -312,7 +312,7 @@ namespace FarPoint.Excel
                     pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                     var pCl = new CrtLine();
                     pCl.Read(pRdr);
-                    p_f.Add(WrapRecord(pCl));
+                    Children.Add(WrapRecord(pCl));
                     step++;
                     rec = (UndefinedBiff8Structure)recordStream[offset + step];
                 }
@@ -321,7 +321,7 @@ namespace FarPoint.Excel
                     pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                     var pl = new LineFormat();
                     pl.Read(pRdr);
-                    p_f.Add(WrapRecord(pl));
+                    Children.Add(WrapRecord(pl));
                     step++;
                     rec = (UndefinedBiff8Structure)recordStream[offset + step];
                 }
@@ -333,7 +333,7 @@ namespace FarPoint.Excel
                 if (dt.ewq > 0)
                 {
                     step += dt.ewq;
-                    p_f.Add(dt);
+                    Children.Add(dt);
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -342,7 +342,7 @@ namespace FarPoint.Excel
                 var pdlec = new DataLabExtContents();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 pdlec.Read(pRdr);
-                p_f.Add(WrapRecord(pdlec));
+                Children.Add(WrapRecord(pdlec));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -355,7 +355,7 @@ namespace FarPoint.Excel
                 if (pDf.ewq > 0)
                 {
                     step += pDf.ewq;
-                    p_f.Add(pDf);
+                    Children.Add(pDf);
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -365,7 +365,7 @@ namespace FarPoint.Excel
                 if (pshp.ewq > 0)
                 {
                     step += pshp.ewq;
-                    p_f.Add(pshp);
+                    Children.Add(pshp);
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
@@ -375,7 +375,7 @@ namespace FarPoint.Excel
                 var end = new End();
                 pRdr = new BinaryReader(new MemoryStream(rec.Bytes));
                 end.Read(pRdr);
-                p_f.Add(WrapRecord(end));
+                Children.Add(WrapRecord(end));
                 step++;
             }
 
@@ -388,9 +388,9 @@ namespace FarPoint.Excel
 
         /// <summary>
         /// Turns the stored records into a SeriesCache, the plot area types, the 3D view and the
-        /// legend. Items are visited in p_f order. Later records can refine what earlier ones set:
+        /// legend. Items are visited in Children order. Later records can refine what earlier ones set:
         /// CHART3D changes the bar type and gap depth, and the data format block turns a line into
-        /// a stock type. Reordering p_f changes the result.
+        /// a stock type. Reordering Children changes the result.
         /// </summary>
         public override void ReadChart(JalneFenChartReader reader)
         {
@@ -402,7 +402,7 @@ namespace FarPoint.Excel
             // follows uses them to decide where its style goes.
             var fBorder = false;
             var fHigh = false;
-            foreach (ChartItem item in p_f)
+            foreach (ChartItem item in Children)
             {
                 if (item is ChartRecordItem rec)
                 {
@@ -704,13 +704,13 @@ namespace FarPoint.Excel
 
         /// <summary>
         /// Builds the group's records in the same order that the parser expects, from CHARTFORMAT
-        /// through END. Reading them back needs this order. Every record is added to p_f, so
+        /// through END. Reading them back needs this order. Every record is added to Children, so
         /// calling this twice duplicates them. It assumes CachedSeries has been set.
         /// </summary>
         public override void WriteRecords(JalneFenChartWriter writer)
         {
             WriteChartFormat();
-            p_f.Add(WrapRecord(new Begin()));
+            Children.Add(WrapRecord(new Begin()));
             WriteChartTypeRecord();
             WriteCrtLink();
             WriteSeriesList();
@@ -720,7 +720,7 @@ namespace FarPoint.Excel
             WriteCrtLines();
             WriteDefaultTexts(writer);
             WriteDataFormat(writer);
-            p_f.Add(WrapRecord(new End()));
+            Children.Add(WrapRecord(new End()));
         }
 
         private void WriteChartFormat()
@@ -728,7 +728,7 @@ namespace FarPoint.Excel
             var pChartFormat = new ChartFormat();
             pChartFormat.icrt = _seriesCache.SeriesTypeIndex;
             pChartFormat.fVaried = (byte)(_seriesCache.VaryColors ? 1 : 0);
-            p_f.Add(WrapRecord(pChartFormat));
+            Children.Add(WrapRecord(pChartFormat));
         }
 
         /// <summary>
@@ -754,7 +754,7 @@ namespace FarPoint.Excel
                     pBar.pcOverlap = (short)Math.Round(_seriesCache.PcOverlap * 100F);
                 }
 
-                p_f.Add(WrapRecord(pBar));
+                Children.Add(WrapRecord(pBar));
             }
             else if (_seriesCache.SeriesType == SeriesType.Line || _seriesCache.SeriesType == SeriesType.StackedLine || _seriesCache.SeriesType == SeriesType.StackedLine100)
             {
@@ -763,14 +763,14 @@ namespace FarPoint.Excel
                 // Every line type except plain Line is written as stacked, including
                 // StackedLine100.
                 pLine.fStacked = (byte)((_seriesCache.SeriesType == SeriesType.Line) ? 0 : 1);
-                p_f.Add(WrapRecord(pLine));
+                Children.Add(WrapRecord(pLine));
             }
             else if (_seriesCache.SeriesType == SeriesType.HLCStock || _seriesCache.SeriesType == SeriesType.OHLCStock || _seriesCache.SeriesType == SeriesType.VOHLCStock)
             {
                 // Stock charts are written as a default line record. The reader then restores the
                 // stock type from the high-low line and the drop bars.
                 var pLine = new Line();
-                p_f.Add(WrapRecord(pLine));
+                Children.Add(WrapRecord(pLine));
             }
             else if (_seriesCache.SeriesType == SeriesType.Pie || _seriesCache.SeriesType == SeriesType.Doughnut)
             {
@@ -784,14 +784,14 @@ namespace FarPoint.Excel
                         pPie.pcDonut = (ushort)Math.Round(_seriesCache.SeriesPattern.PieHoleSize * 100F);
                     }
                 }
-                p_f.Add(WrapRecord(pPie));
+                Children.Add(WrapRecord(pPie));
             }
             else if (_seriesCache.SeriesType == SeriesType.Area || _seriesCache.SeriesType == SeriesType.StackedArea || _seriesCache.SeriesType == SeriesType.StackedArea100)
             {
                 Area pArea = new Area();
                 pArea.f100 = (byte)(_seriesCache.Percent ? 1 : 0);
                 pArea.fStacked = (byte)((_seriesCache.SeriesType == SeriesType.Area) ? 0 : 1);
-                p_f.Add(WrapRecord(pArea));
+                Children.Add(WrapRecord(pArea));
             }
             else if (_seriesCache.SeriesType == SeriesType.Bubble)
             {
@@ -811,7 +811,7 @@ namespace FarPoint.Excel
                 // only 1 as area.
                 pScat.wBubbleSize = _seriesCache.SeriesPattern.SizeRepresentArea ? (ushort)1 : (ushort)2;
                 pScat.fShowNegBubbles = (byte)(_seriesCache.SeriesPattern.FInvertNeg ? 1 : 0);
-                p_f.Add(WrapRecord(pScat));
+                Children.Add(WrapRecord(pScat));
             }
             else if (_seriesCache.SeriesType == SeriesType.Scatter || _seriesCache.SeriesType == SeriesType.ScatterLine || _seriesCache.SeriesType == SeriesType.ScatterSmoothLine)
             {
@@ -819,33 +819,33 @@ namespace FarPoint.Excel
                 pScat.pcBubbleSizeRatio = 100;
                 pScat.fBubbles = 0;
                 pScat.wBubbleSize = 1;
-                p_f.Add(WrapRecord(pScat));
+                Children.Add(WrapRecord(pScat));
             }
             else if (_seriesCache.SeriesType == SeriesType.Radar || _seriesCache.SeriesType == SeriesType.RadarMaker)
             {
                 var rabarind = new Radar();
                 // The flag is written as 1 or 0, matching the reader's test for 1.
                 rabarind.fRdrAxLab = (byte)(_showRadarLabels ? 0x01 : 0);
-                p_f.Add(WrapRecord(rabarind));
+                Children.Add(WrapRecord(rabarind));
             }
             else if (_seriesCache.SeriesType == SeriesType.FillRadar)
             {
                 RadarArea radararea = new RadarArea();
                 radararea.fRdrAxLab = (byte)(_showRadarLabels ? 0x01 : 0);
-                p_f.Add(WrapRecord(radararea));
+                Children.Add(WrapRecord(radararea));
             }
             else if (_seriesCache.SeriesType == SeriesType.Surface || _seriesCache.SeriesType == SeriesType.SurfaceWireFrame)
             {
                 var surf = new Surf();
                 surf.fFillSurface = (byte)((_seriesCache.SeriesType == SeriesType.SurfaceWireFrame) ? 0 : 1);
-                p_f.Add(WrapRecord(surf));
+                Children.Add(WrapRecord(surf));
             }
         }
 
         private void WriteCrtLink()
         {
             var pCrt = new CrtLink();
-            p_f.Add(WrapRecord(pCrt));
+            Children.Add(WrapRecord(pCrt));
         }
 
         /// <summary>
@@ -862,7 +862,7 @@ namespace FarPoint.Excel
                 {
                     pSl.rgiser[i] = (ushort)(i + 1);
                 }
-                p_f.Add(WrapRecord(pSl));
+                Children.Add(WrapRecord(pSl));
             }
         }
 
@@ -919,7 +919,7 @@ namespace FarPoint.Excel
                         pCt.fCluster = 0x00;
                     }
                     pCt.fPerspective = _view3D.FPerspective;
-                    p_f.Add(WrapRecord(pCt));
+                    Children.Add(WrapRecord(pCt));
                 }
             }
         }
@@ -958,7 +958,7 @@ namespace FarPoint.Excel
                 // here.
                 pl.DefaultLayout = _isScatterChart;
                 pl.WriteRecords(writer);
-                p_f.Add(pl);
+                Children.Add(pl);
             }
         }
 
@@ -988,7 +988,7 @@ namespace FarPoint.Excel
                     var db = _seriesCache.UpBarInfo;
                     df.BarSettings = db;
                     df.WriteRecords(writer);
-                    p_f.Add(df);
+                    Children.Add(df);
                 }
             }
         }
@@ -1003,7 +1003,7 @@ namespace FarPoint.Excel
                     var db = _seriesCache.DownBarInfo;
                     df.BarSettings = db;
                     df.WriteRecords(writer);
-                    p_f.Add(df);
+                    Children.Add(df);
                 }
             }
         }
@@ -1021,7 +1021,7 @@ namespace FarPoint.Excel
             if (_seriesCache.DropLine)
             {
                 pCl.id = 0;
-                p_f.Add(WrapRecord(pCl));
+                Children.Add(WrapRecord(pCl));
                 if (_seriesCache.DropLineBorder != null)
                 {
                     plf.icvLineColor = _seriesCache.DropLineBorder.LineColor;
@@ -1030,12 +1030,12 @@ namespace FarPoint.Excel
                     plf.lns = _seriesCache.DropLineBorder.Style;
                     // Width is capped at 2 before it is narrowed to short.
                     plf.we = (short)Math.Min(2F, _seriesCache.DropLineBorder.Width);
-                    p_f.Add(WrapRecord(plf));
+                    Children.Add(WrapRecord(plf));
                 }
                 else
                 {
                     SetDefaultLineFormat(plf);
-                    p_f.Add(WrapRecord(plf));
+                    Children.Add(WrapRecord(plf));
                 }
             }
             // High-low lines are written for every stock type, whether or not HighLine was set.
@@ -1044,7 +1044,7 @@ namespace FarPoint.Excel
                 pCl = new CrtLine();
                 plf = new LineFormat();
                 pCl.id = 1;
-                p_f.Add(WrapRecord(pCl));
+                Children.Add(WrapRecord(pCl));
                 if (_seriesCache.HighBorderLine != null)
                 {
                     plf.icvLineColor = _seriesCache.HighBorderLine.LineColor;
@@ -1052,12 +1052,12 @@ namespace FarPoint.Excel
                     plf.rgb.color = _seriesCache.HighBorderLine.LineColor;
                     plf.lns = _seriesCache.HighBorderLine.Style;
                     plf.we = (short)Math.Min(2F, _seriesCache.HighBorderLine.Width);
-                    p_f.Add(WrapRecord(plf));
+                    Children.Add(WrapRecord(plf));
                 }
                 else
                 {
                     SetDefaultLineFormat(plf);
-                    p_f.Add(WrapRecord(plf));
+                    Children.Add(WrapRecord(plf));
                 }
             }
         }
@@ -1106,7 +1106,7 @@ namespace FarPoint.Excel
                         dt.SeriesIndex = i;
                         dt.DataPointIndex = 0x04;
                         dt.WriteRecords(writer);
-                        p_f.Add(dt);
+                        Children.Add(dt);
                     }
                 }
             }
@@ -1132,7 +1132,7 @@ namespace FarPoint.Excel
                     pdf.Pattern.SmoothLine = true;
                 }
                 pdf.WriteRecords(writer);
-                p_f.Add(pdf);
+                Children.Add(pdf);
             }
             else if (_seriesCache.SeriesType == SeriesType.HLCStock || _seriesCache.SeriesType == SeriesType.OHLCStock || _seriesCache.SeriesType == SeriesType.VOHLCStock)
             {
@@ -1146,7 +1146,7 @@ namespace FarPoint.Excel
                 pdf.Pattern.LineMarker = MarkerType.None;
                 pdf.Pattern.MarkSize = 3;
                 pdf.WriteRecords(writer);
-                p_f.Add(pdf);
+                Children.Add(pdf);
             }
         }
     }

@@ -49,19 +49,19 @@ namespace FarPoint.Excel
             int count = 0;
             if (startIndex < records.Count && records[startIndex].Type == BiffRec.BOF)
             {
-                this.p_f.Add(this.WrapRecord(records[startIndex]));
+                this.Children.Add(this.WrapRecord(records[startIndex]));
                 count++;
             }
             SheetLayout layout = new SheetLayout(this, records, startIndex + count);
             if (layout.ewq > 0)
             {
                 count += layout.ewq;
-                this.p_f.Add(layout);
+                this.Children.Add(layout);
             }
             // The chart sheet block leaves the EOF that closes the substream.
             if (startIndex + count < records.Count && records[startIndex + count].Type == BiffRec.EOF)
             {
-                this.p_f.Add(this.WrapRecord(records[startIndex + count]));
+                this.Children.Add(this.WrapRecord(records[startIndex + count]));
                 count++;
             }
             return count;
@@ -69,7 +69,7 @@ namespace FarPoint.Excel
 
         public override void ReadChart(JalneFenChartReader reader)
         {
-            foreach (ChartItem item in this.p_f)
+            foreach (ChartItem item in this.Children)
             {
                 if (item is SheetLayout)
                 {
@@ -84,10 +84,10 @@ namespace FarPoint.Excel
             BOF bof = new BOF();
             bof.vers = 0x0600;
             bof.dt = ChartBofType;
-            this.p_f.Add(this.WrapRecord(bof));
+            this.Children.Add(this.WrapRecord(bof));
             SheetLayout layout = new SheetLayout(this);
             layout.WriteRecords(writer);
-            this.p_f.Add(layout);
+            this.Children.Add(layout);
         }
 
         public byte[,] Palette
@@ -97,7 +97,7 @@ namespace FarPoint.Excel
 
         /// <summary>
         /// The shape the drawing records of the sheet gave the chart; without one the chart takes
-        /// its default place. (The tree's own p_f holds the child nodes.)
+        /// its default place. (The tree's own Children holds the child nodes.)
         /// </summary>
         ExcelShape FontCache.ChartShape
         {

@@ -48,7 +48,7 @@ namespace FarPoint.Excel
                 FrtFontList fontList = new FrtFontList();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 fontList.Read(reader);
-                p_f.Add(WrapRecord(fontList));
+                Children.Add(WrapRecord(fontList));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -59,7 +59,7 @@ namespace FarPoint.Excel
 
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 startObject.Read(reader);
-                p_f.Add(WrapRecord(startObject));
+                Children.Add(WrapRecord(startObject));
 
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
@@ -73,7 +73,7 @@ namespace FarPoint.Excel
                     ExcelFont font = new ExcelFont();
                     reader = new BinaryReader(new MemoryStream(record.Bytes));
                     ((IBiff8Structure)font).Read(reader);
-                    p_f.Add(WrapRecord(font));
+                    Children.Add(WrapRecord(font));
                     index++;
                     record = (UndefinedBiff8Structure)structures[pos + index];
                 }
@@ -83,13 +83,13 @@ namespace FarPoint.Excel
                     FontBaseInfo fontBaseInfo = new FontBaseInfo();
                     reader = new BinaryReader(new MemoryStream(record.Bytes));
                     fontBaseInfo.Read(reader);
-                    p_f.Add(WrapRecord(fontBaseInfo));
+                    Children.Add(WrapRecord(fontBaseInfo));
                     index++;
                     record = (UndefinedBiff8Structure)structures[pos + index];
                 }
             }
 
-            // Wrapper records count toward the consumed total but are not kept in p_f.
+            // Wrapper records count toward the consumed total but are not kept in Children.
             while (record.Type == BiffRec.FRTWRAPPER)
             {
                 index++;
@@ -102,7 +102,7 @@ namespace FarPoint.Excel
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
 
                 endObject.Read(reader);
-                p_f.Add(WrapRecord(endObject));
+                Children.Add(WrapRecord(endObject));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -121,7 +121,7 @@ namespace FarPoint.Excel
         /// </summary>
         public override void ReadChart(JalneFenChartReader chartReader)
         {
-            foreach (ChartItem struc in p_f)
+            foreach (ChartItem struc in Children)
             {
                 if (struc is ChartRecordItem)
                 {

@@ -66,7 +66,7 @@ namespace FarPoint.Excel
                 Frame frame = new Frame();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 frame.Read(reader);
-                p_f.Add(WrapRecord(frame));
+                Children.Add(WrapRecord(frame));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -76,7 +76,7 @@ namespace FarPoint.Excel
                 Begin begin = new Begin();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 begin.Read(reader);
-                p_f.Add(WrapRecord(begin));
+                Children.Add(WrapRecord(begin));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -86,7 +86,7 @@ namespace FarPoint.Excel
                 LineFormat lineFormat = new LineFormat();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 lineFormat.Read(reader);
-                p_f.Add(WrapRecord(lineFormat));
+                Children.Add(WrapRecord(lineFormat));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -95,7 +95,7 @@ namespace FarPoint.Excel
                 AreaFormat areaFormat = new AreaFormat();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 areaFormat.Read(reader);
-                p_f.Add(WrapRecord(areaFormat));
+                Children.Add(WrapRecord(areaFormat));
                 index++;
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -108,7 +108,7 @@ namespace FarPoint.Excel
                 if (gelFrame.ewq > 0)
                 {
                     index += gelFrame.ewq;
-                    p_f.Add(gelFrame);
+                    Children.Add(gelFrame);
                 }
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -118,7 +118,7 @@ namespace FarPoint.Excel
                 if (props.ewq > 0)
                 {
                     index += props.ewq;
-                    p_f.Add(props);
+                    Children.Add(props);
                 }
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
@@ -129,7 +129,7 @@ namespace FarPoint.Excel
                 End end = new End();
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
                 end.Read(reader);
-                p_f.Add(WrapRecord(end));
+                Children.Add(WrapRecord(end));
                 index++;
             }
 
@@ -146,7 +146,7 @@ namespace FarPoint.Excel
         public override void ReadChart(JalneFenChartReader chartReader)
         {
             pattern = new Pattern();
-            foreach (ChartItem struc in p_f)
+            foreach (ChartItem struc in Children)
             {
                 if (struc is ChartRecordItem)
                 {
@@ -228,7 +228,7 @@ namespace FarPoint.Excel
                 }
 
                 // The gel fill only refines a fill that AREAFORMAT already created. The fixed read
-                // order puts AREAFORMAT earlier in p_f, so its Fill is set before this point.
+                // order puts AREAFORMAT earlier in Children, so its Fill is set before this point.
                 if (struc is ChartContainer && struc is ShapeFill)
                 {
                     ShapeFill gelStruc = struc as ShapeFill;
@@ -275,7 +275,7 @@ namespace FarPoint.Excel
                 return;
             }
             WriteFrame();
-            p_f.Add(WrapRecord(new Begin()));
+            Children.Add(WrapRecord(new Begin()));
 
             WriteLineFormat();
             WriteAreaFormat();
@@ -289,10 +289,10 @@ namespace FarPoint.Excel
                 shapeFill.ForeColor = pattern.Fill.ForeColor;
                 shapeFill.BackColor = pattern.Fill.BackColor;
                 shapeFill.WriteRecords(chartWriter);
-                p_f.Add(shapeFill);
+                Children.Add(shapeFill);
             }
 
-            p_f.Add(WrapRecord(new End()));
+            Children.Add(WrapRecord(new End()));
         }
 
         private void WriteFrame()
@@ -312,7 +312,7 @@ namespace FarPoint.Excel
             {
                 frame.frt = 0;
             }
-            p_f.Add(WrapRecord(frame));
+            Children.Add(WrapRecord(frame));
         }
 
         private void WriteLineFormat()
@@ -409,7 +409,7 @@ namespace FarPoint.Excel
                 fmt.we = -1;
                 fmt.icvLineColor = Color.Empty;
             }
-            p_f.Add(WrapRecord(fmt));
+            Children.Add(WrapRecord(fmt));
         }
 
         private void WriteAreaFormat()
@@ -478,7 +478,7 @@ namespace FarPoint.Excel
                 area.rgbBack.color = Color.Empty;
                 area.icvBackColor = Color.Empty;
             }
-            p_f.Add(WrapRecord(area));
+            Children.Add(WrapRecord(area));
         }
     }
 }

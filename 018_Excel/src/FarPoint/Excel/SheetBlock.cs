@@ -95,18 +95,18 @@ namespace FarPoint.Excel
         protected List<IBiff8Structure> CollectStructures(ChartContainer a)
         {
             List<IBiff8Structure> _list = new List<IBiff8Structure>();
-            for (int i = 0; i < a.p_f.Count; i++)
+            for (int i = 0; i < a.Children.Count; i++)
             {
-                if (a.p_f[i] is ChartContainer)
+                if (a.Children[i] is ChartContainer)
                 {
-                    ChartContainer _child = a.p_f[i] as ChartContainer;
+                    ChartContainer _child = a.Children[i] as ChartContainer;
                     // Recursion flattens nested containers in place, so a child's records sit
                     // between its siblings' records.
                     _list.AddRange(this.CollectStructures(_child));
                 }
-                else if (a.p_f[i] is ChartRecordItem)
+                else if (a.Children[i] is ChartRecordItem)
                 {
-                    ChartRecordItem _simple = a.p_f[i] as ChartRecordItem;
+                    ChartRecordItem _simple = a.Children[i] as ChartRecordItem;
                     _list.Add(_simple.Structure);
                 }
                 else

@@ -122,7 +122,7 @@ namespace FarPoint.Excel
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 SheetExt _ext = new SheetExt();
                 _ext.Read(reader);
-                base.p_f.Add(WrapRecord(_ext));
+                base.Children.Add(WrapRecord(_ext));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -147,7 +147,7 @@ namespace FarPoint.Excel
             if (_container.ewq > 0)
             {
                 begin += _container.ewq;
-                base.p_f.Add(_container);
+                base.Children.Add(_container);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
 
@@ -167,7 +167,7 @@ namespace FarPoint.Excel
             if (chartCondata.ewq > 0)
             {
                 begin += chartCondata.ewq;
-                base.p_f.Add(chartCondata);
+                base.Children.Add(chartCondata);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
 
@@ -177,7 +177,7 @@ namespace FarPoint.Excel
                 FontBaseInfo fbi = new FontBaseInfo();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 fbi.Read(reader);
-                base.p_f.Add(WrapRecord(fbi));
+                base.Children.Add(WrapRecord(fbi));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -187,7 +187,7 @@ namespace FarPoint.Excel
                 FontBaseInfo2 fbi2 = new FontBaseInfo2();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 fbi2.Read(reader);
-                base.p_f.Add(WrapRecord(fbi2));
+                base.Children.Add(WrapRecord(fbi2));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -197,7 +197,7 @@ namespace FarPoint.Excel
                 ClrtClinet clrt = new ClrtClinet();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 clrt.Read(reader);
-                base.p_f.Add(WrapRecord(clrt));
+                base.Children.Add(WrapRecord(clrt));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -206,7 +206,7 @@ namespace FarPoint.Excel
             if (seriesList.ewq > 0)
             {
                 begin += seriesList.ewq;
-                base.p_f.Add(seriesList);
+                base.Children.Add(seriesList);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
 
@@ -215,7 +215,7 @@ namespace FarPoint.Excel
                 Paletee p = new Paletee();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 p.Read(reader);
-                base.p_f.Add(WrapRecord(p));
+                base.Children.Add(WrapRecord(p));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -225,7 +225,7 @@ namespace FarPoint.Excel
                 SXViewLink p = new SXViewLink();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 p.Read(reader);
-                base.p_f.Add(WrapRecord(p));
+                base.Children.Add(WrapRecord(p));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -235,7 +235,7 @@ namespace FarPoint.Excel
                 PivotChartBits pc = new PivotChartBits();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 pc.Read(reader);
-                base.p_f.Add(WrapRecord(pc));
+                base.Children.Add(WrapRecord(pc));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -245,7 +245,7 @@ namespace FarPoint.Excel
                 SBaseRef sbr = new SBaseRef();
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 sbr.Read(reader);
-                base.p_f.Add(WrapRecord(sbr));
+                base.Children.Add(WrapRecord(sbr));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -256,7 +256,7 @@ namespace FarPoint.Excel
                 MsoDrawingGroup msodg = new MsoDrawingGroup(data.Size);
                 reader = new BinaryReader(new MemoryStream(data.Bytes));
                 msodg.Read(reader);
-                base.p_f.Add(WrapRecord(msodg));
+                base.Children.Add(WrapRecord(msodg));
                 begin++;
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -265,7 +265,7 @@ namespace FarPoint.Excel
             if (_lineFormat.ewq > 0)
             {
                 begin += _lineFormat.ewq;
-                base.p_f.Add(_lineFormat);
+                base.Children.Add(_lineFormat);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
 
@@ -279,7 +279,7 @@ namespace FarPoint.Excel
             if (_plotArea.ewq > 0)
             {
                 begin += _plotArea.ewq;
-                base.p_f.Add(_plotArea);
+                base.Children.Add(_plotArea);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
 
@@ -287,7 +287,7 @@ namespace FarPoint.Excel
             if (_sourceLink.ewq > 0)
             {
                 begin += _sourceLink.ewq;
-                base.p_f.Add(_sourceLink);
+                base.Children.Add(_sourceLink);
                 // Last block: the list may end here, so the next record is read only when one
                 // exists.
                 if ((index + begin) < list.Count)
@@ -317,7 +317,7 @@ namespace FarPoint.Excel
         /// </summary>
         public override void ReadChart(JalneFenChartReader reader)
         {
-            foreach (var chartunit in base.p_f)
+            foreach (var chartunit in base.Children)
             {
                 if (chartunit is ChartRecordItem)
                 {
@@ -449,28 +449,28 @@ namespace FarPoint.Excel
                     // 0x14 is the byte count given to the record here.
                     _ext.cb = 0x14;
                     _ext.TabColor = tabcolor;
-                    base.p_f.Add(WrapRecord(_ext));
+                    base.Children.Add(WrapRecord(_ext));
                 }
             }
 
             PageSetupRecords _container = new PageSetupRecords(this);
             _container.WriteRecords(writer);
-            base.p_f.Add(_container);
+            base.Children.Add(_container);
 
             PrintSize _psize = new PrintSize();
             // Print size is always written as 3.
             _psize.printSize = 3;
-            base.p_f.Add(WrapRecord(_psize));
+            base.Children.Add(WrapRecord(_psize));
 
             Protect _protect = new Protect();
-            base.p_f.Add(WrapRecord(_protect));
+            base.Children.Add(WrapRecord(_protect));
 
             Units _unit = new Units();
-            base.p_f.Add(WrapRecord(_unit));
+            base.Children.Add(WrapRecord(_unit));
 
             ChartBlock _plotArea = new ChartBlock(this);
             _plotArea.WriteRecords(writer);
-            base.p_f.Add(_plotArea);
+            base.Children.Add(_plotArea);
 
             SheetCellData sourceLink = new SheetCellData(this);
             // The maps are passed by reference, so whatever the block fills during its write shows
@@ -480,10 +480,10 @@ namespace FarPoint.Excel
             sourceLink.FirstValues = this._p;
             sourceLink.ThirdValues = this._q;
             sourceLink.WriteRecords(writer);
-            base.p_f.Add(sourceLink);
+            base.Children.Add(sourceLink);
 
             // EOF must stay last to close the sheet's record stream.
-            base.p_f.Add(WrapRecord(new EOF()));
+            base.Children.Add(WrapRecord(new EOF()));
         }
     }
 }

@@ -3,7 +3,7 @@ using FarPoint.Excel;
 
 /// <summary>
 /// A node of the record tree of a chart that holds other nodes (Children, in file order). It takes
-/// its sheet index, chart index and sheet kind from its parent (p_d); the root of a tree
+/// its sheet index, chart index and sheet kind from its parent (ParentContainer); the root of a tree
 /// overrides them.
 /// </summary>
 internal abstract class ChartContainer : ChartItem
@@ -12,33 +12,33 @@ internal abstract class ChartContainer : ChartItem
     internal List<ChartItem> Children = new List<ChartItem>();
 
     /// <summary>The parent container; null at the root.</summary>
-    internal ChartContainer p_d;
+    internal ChartContainer ParentContainer;
 
     protected ChartContainer(ChartContainer parent)
     {
-        this.p_d = parent;
+        this.ParentContainer = parent;
     }
 
     /// <summary>The sheet index of the chart; the parent's, or thrown at a root that does not override it.</summary>
     public virtual short FirstIndex
     {
-        get { return this.p_d.FirstIndex; }
+        get { return this.ParentContainer.FirstIndex; }
     }
 
     /// <summary>The index of the chart on its sheet; the parent's.</summary>
     public virtual short SecondIndex
     {
-        get { return this.p_d.SecondIndex; }
+        get { return this.ParentContainer.SecondIndex; }
     }
 
     public virtual ChartSheetType SheetType
     {
-        get { return this.p_d.SheetType; }
+        get { return this.ParentContainer.SheetType; }
     }
 
     public ChartItem Parent
     {
-        get { return this.p_d; }
+        get { return this.ParentContainer; }
     }
 
     /// <summary>The sheet index (FirstIndex) as the chart callbacks take it.</summary>

@@ -55,7 +55,7 @@ internal class SeriesChartGroup : ChartRecordBase
 	{
 		get
 		{
-			return ((ChartBlock)base.p_d).valueLists;
+			return ((ChartBlock)base.ParentContainer).valueLists;
 		}
 	}
 
@@ -63,7 +63,7 @@ internal class SeriesChartGroup : ChartRecordBase
 	{
 		get
 		{
-			return ((ChartBlock)base.p_d).bubbleLists;
+			return ((ChartBlock)base.ParentContainer).bubbleLists;
 		}
 	}
 
@@ -71,7 +71,7 @@ internal class SeriesChartGroup : ChartRecordBase
 	{
 		get
 		{
-			return ((ChartBlock)base.p_d).categoryLabels;
+			return ((ChartBlock)base.ParentContainer).categoryLabels;
 		}
 	}
 
@@ -79,7 +79,7 @@ internal class SeriesChartGroup : ChartRecordBase
 	{
 		get
 		{
-			return ((ChartBlock)base.p_d).categoryValues;
+			return ((ChartBlock)base.ParentContainer).categoryValues;
 		}
 	}
 

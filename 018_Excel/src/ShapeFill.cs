@@ -319,8 +319,8 @@ internal class ShapeFill : ChartRecordBase
         /// </summary>
         private void LoadPalette()
         {
-            ChartContainer parent = base.p_d as ChartContainer;
-            for (; parent != null && !(parent is FontCache); parent = parent.p_d as ChartContainer)
+            ChartContainer parent = base.ParentContainer as ChartContainer;
+            for (; parent != null && !(parent is FontCache); parent = parent.ParentContainer as ChartContainer)
             { }
             FontCache da = parent as FontCache;
             if (da != null)

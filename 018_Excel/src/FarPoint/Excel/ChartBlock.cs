@@ -14,7 +14,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                SheetLayout bititem = (SheetLayout)p_d;
+                SheetLayout bititem = (SheetLayout)ParentContainer;
                 return bititem.Values;
             }
 
@@ -24,7 +24,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                SheetLayout bititem = (SheetLayout)p_d;
+                SheetLayout bititem = (SheetLayout)ParentContainer;
                 return bititem.XValues;
             }
 
@@ -34,7 +34,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                SheetLayout bititem = (SheetLayout)p_d;
+                SheetLayout bititem = (SheetLayout)ParentContainer;
                 return bititem.Labels;
             }
 
@@ -44,7 +44,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                SheetLayout bititem = (SheetLayout)p_d;
+                SheetLayout bititem = (SheetLayout)ParentContainer;
                 return bititem.ErrorValues;
             }
 
@@ -54,7 +54,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                SheetLayout bititem = (SheetLayout)p_d;
+                SheetLayout bititem = (SheetLayout)ParentContainer;
                 return bititem.Shape;
             }
 
@@ -64,7 +64,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                SheetLayout bititem = (SheetLayout)p_d;
+                SheetLayout bititem = (SheetLayout)ParentContainer;
                 return bititem.ShapeName;
             }
 
@@ -4128,13 +4128,13 @@ namespace FarPoint.Excel
             Font font = null;
             if (index > 0)
             {
-                font = ((FontCache)p_d.p_d).GetFont(index, out color);
+                font = ((FontCache)ParentContainer.ParentContainer).GetFont(index, out color);
             }
             if (font == null)
             {
                 if (defaultFontIndex > 0)
                 {
-                    font = ((FontCache)p_d.p_d).GetFont(defaultFontIndex, out color);
+                    font = ((FontCache)ParentContainer.ParentContainer).GetFont(defaultFontIndex, out color);
                 }
             }
             return font;
@@ -4142,18 +4142,18 @@ namespace FarPoint.Excel
 
         private int GetFontIndex(Font font, Color color)
         {
-            return ((FontCache)p_d.p_d).GetFontIndex(font, color);
+            return ((FontCache)ParentContainer.ParentContainer).GetFontIndex(font, color);
         }
 
         private string GetNumberFormat(short index)
         {
-            FontCache fontCache = (FontCache)p_d.p_d;
+            FontCache fontCache = (FontCache)ParentContainer.ParentContainer;
             return fontCache.GetNumberFormat(index);
         }
 
         private int GetNumberFormatId(string val)
         {
-            FontCache fontCache = (FontCache)p_d.p_d;
+            FontCache fontCache = (FontCache)ParentContainer.ParentContainer;
             return fontCache.GetNumberFormatIndex(val);
         }
     }

@@ -42,19 +42,19 @@ internal abstract class ChartContainer : ChartItem
     }
 
     /// <summary>The sheet index (FirstIndex) as the chart callbacks take it.</summary>
-    internal short p_a
+    internal short SheetIndex
     {
         get { return this.FirstIndex; }
     }
 
     /// <summary>The chart index (SecondIndex) as the chart callbacks take it.</summary>
-    internal short p_b
+    internal short ChartIndex
     {
         get { return this.SecondIndex; }
     }
 
     /// <summary>The kind of sheet the chart sits on (SheetType).</summary>
-    internal ChartSheetType p_c
+    internal ChartSheetType ChartSheetKind
     {
         get { return this.SheetType; }
     }

@@ -50,7 +50,7 @@ internal class ChartImageRecords : ChartRecordBase
 
     public override void ReadChart(JalneFenChartReader rec)
     {
-        if (this.p_c == ChartSheetType.EmbeddedChartSheet)
+        if (this.ChartSheetKind == ChartSheetType.EmbeddedChartSheet)
         {
             return;
         }

@@ -375,7 +375,7 @@ internal class LegendGroup : ChartRecordBase
                 bool flag2;
                 int num;
                 bool flag3 = false;
-                ((JalneFenChartWriter5) a).ExcelGetLegendAreaInfo(this.p_a, this.p_b, out flag, out flag2, out num, out flag3);
+                ((JalneFenChartWriter5) a).ExcelGetLegendAreaInfo(this.SheetIndex, this.ChartIndex, out flag, out flag2, out num, out flag3);
                 this.settings.IsIncludedInLayout = flag;
                 this.settings.IsFrameVisible = flag2;
                 this.settings.Placement = this.ToLegendPosition(num);
@@ -578,7 +578,7 @@ internal class LegendGroup : ChartRecordBase
                 // For an JalneFenChartWriter5, the legend size is stored in Position.Bottom and
                 // Position.Right. WriteLayout later XORs these fields into its checksum. Each
                 // dimension is truncated to a short.
-                a.ExcelGetLegendSizeInPoint(this.p_a, this.p_b, out size);
+                a.ExcelGetLegendSizeInPoint(this.SheetIndex, this.ChartIndex, out size);
                 if (a is JalneFenChartWriter5)
                 {
                     this.settings.Position.Bottom = (short) size.Width;

@@ -134,7 +134,7 @@ internal class PageSetupRecords : ChartRecordBase
 
     public override void ReadChart(JalneFenChartReader rec)
     {
-        if (this.p_c == ChartSheetType.EmbeddedChartSheet)
+        if (this.ChartSheetKind == ChartSheetType.EmbeddedChartSheet)
         {
             return;
         }
@@ -149,55 +149,55 @@ internal class PageSetupRecords : ChartRecordBase
                     case BiffRec.HEADER:
                         {
                             Header header = p_e as Header;
-                            rec.BiffRead.ExcelSetHeader(this.p_a, header.HeaderString);
+                            rec.BiffRead.ExcelSetHeader(this.SheetIndex, header.HeaderString);
                         }
                         break;
                     case BiffRec.FOOTER:
                         {
                             Footer footer = p_e as Footer;
-                            rec.BiffRead.ExcelSetFooter(this.p_a, footer.FooterString);
+                            rec.BiffRead.ExcelSetFooter(this.SheetIndex, footer.FooterString);
                         }
                         break;
                     case BiffRec.HCENTER:
                         {
                             HCenter center = p_e as HCenter;
-                            rec.BiffRead.ExcelSetHCenter(this.p_a, center.hcenter);
+                            rec.BiffRead.ExcelSetHCenter(this.SheetIndex, center.hcenter);
                         }
                         break;
                     case BiffRec.VCENTER:
                         {
                             VCenter center2 = p_e as VCenter;
-                            rec.BiffRead.ExcelSetVCenter(this.p_a, center2.vcenter);
+                            rec.BiffRead.ExcelSetVCenter(this.SheetIndex, center2.vcenter);
                         }
                         break;
                     case BiffRec.LEFTMARGIN:
                         {
                             LeftMargin margin = p_e as LeftMargin;
-                            rec.BiffRead.ExcelSetLeftMargin(this.p_a, margin.Inches);
+                            rec.BiffRead.ExcelSetLeftMargin(this.SheetIndex, margin.Inches);
                         }
                         break;
                     case BiffRec.RIGHTMARGIN:
                         {
                             RightMargin margin2 = p_e as RightMargin;
-                            rec.BiffRead.ExcelSetRightMargin(this.p_a, margin2.Inches);
+                            rec.BiffRead.ExcelSetRightMargin(this.SheetIndex, margin2.Inches);
                         }
                         break;
                     case BiffRec.TOPMARGIN:
                         {
                             TopMargin margin3 = p_e as TopMargin;
-                            rec.BiffRead.ExcelSetTopMargin(this.p_a, margin3.Inches);
+                            rec.BiffRead.ExcelSetTopMargin(this.SheetIndex, margin3.Inches);
                         }
                         break;
                     case BiffRec.BOTTOMMARGIN:
                         {
                             BottomMargin margin4 = p_e as BottomMargin;
-                            rec.BiffRead.ExcelSetBottomMargin(this.p_a, margin4.Inches);
+                            rec.BiffRead.ExcelSetBottomMargin(this.SheetIndex, margin4.Inches);
                         }
                         break;
                     case BiffRec.SETUP:
                         {
                             Setup setup = p_e as Setup;
-                            rec.BiffRead.ExcelSetPageSetup(this.p_a, setup.paperSize, setup.scale, setup.pageStart, setup.fitWidth, setup.fitHeight, setup.leftToRight, setup.isPortrait, setup.noPls, setup.noColor, setup.draft, setup.notes, setup.noOrient, setup.usePage, setup.endNote, setup.iRes, setup.iVRes, setup.numHdr, setup.numFtr, setup.copies, false);
+                            rec.BiffRead.ExcelSetPageSetup(this.SheetIndex, setup.paperSize, setup.scale, setup.pageStart, setup.fitWidth, setup.fitHeight, setup.leftToRight, setup.isPortrait, setup.noPls, setup.noColor, setup.draft, setup.notes, setup.noOrient, setup.usePage, setup.endNote, setup.iRes, setup.iVRes, setup.numHdr, setup.numFtr, setup.copies, false);
                         }
                         break;
                 }

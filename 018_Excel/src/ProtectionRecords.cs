@@ -67,7 +67,7 @@ internal class ProtectionRecords : ChartRecordBase
 
     public override void ReadChart(JalneFenChartReader rec)
     {
-        if (this.p_c == ChartSheetType.EmbeddedChartSheet)
+        if (this.ChartSheetKind == ChartSheetType.EmbeddedChartSheet)
         {
             return;
         }
@@ -82,7 +82,7 @@ internal class ProtectionRecords : ChartRecordBase
                     case BiffRec.PROTECT:
                     {
                         Protect protect = p_e as Protect;
-                        rec.BiffRead.ExcelSetProtect(this.p_a, protect.fLock);
+                        rec.BiffRead.ExcelSetProtect(this.SheetIndex, protect.fLock);
                         break;
                     }
                     default:
@@ -94,10 +94,10 @@ internal class ProtectionRecords : ChartRecordBase
 
     public override void WriteRecords(JalneFenChartWriter rec)
     {
-        if (this.p_c == ChartSheetType.ChartSheet)
+        if (this.ChartSheetKind == ChartSheetType.ChartSheet)
         {
             bool isLocked = false;
-            if (rec.BiffWrite.ExcelGetProtect(this.p_a, ref isLocked))
+            if (rec.BiffWrite.ExcelGetProtect(this.SheetIndex, ref isLocked))
             {
                 Protect protect = new Protect();
                 protect.fLock = isLocked;

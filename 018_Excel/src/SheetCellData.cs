@@ -487,7 +487,7 @@ internal class SheetCellData : ChartRecordBase
         // A DIMENSIONS record is written only when the writer and BiffWrite exist and the
         // dimensions call returns true. Without it the reader still accepts the data, since
         // DIMENSIONS is optional there.
-        if (stream != null && stream.BiffWrite != null && stream.BiffWrite.ExcelGetDimensions(this.p_a, ref c, ref r))
+        if (stream != null && stream.BiffWrite != null && stream.BiffWrite.ExcelGetDimensions(this.SheetIndex, ref c, ref r))
         {
             //Create Dimensions object
             Dimensions dimension = new Dimensions();

@@ -708,9 +708,9 @@ namespace FarPoint.Excel
             }
             // Zoom applies only to charts on their own chart sheet, and a zero scale means none
             // was read.
-            if (p_c == ChartSheetType.ChartSheet && scaleFraction > 0)
+            if (ChartSheetKind == ChartSheetType.ChartSheet && scaleFraction > 0)
             {
-                excelReader.BiffRead.ExcelSetZoom(p_a, scaleFraction);
+                excelReader.BiffRead.ExcelSetZoom(SheetIndex, scaleFraction);
             }
             // A chart with no recognised plot area type is not imported at all; only a warning
             // naming the chart is added.
@@ -729,9 +729,9 @@ namespace FarPoint.Excel
                     }
                     else
                     {
-                        shapeName = string.Format("Chart {0}", p_b);
+                        shapeName = string.Format("Chart {0}", ChartIndex);
                     }
-                    excelReader.AddImportChartWaring(true, shapeName, p_a, p_b);
+                    excelReader.AddImportChartWaring(true, shapeName, SheetIndex, ChartIndex);
                 }
 
                 if (chartShape != null)
@@ -795,7 +795,7 @@ namespace FarPoint.Excel
                     }
                 }
 
-                excelReader.ChangedSeriesTypeInSpreadChart(p_a, p_b);
+                excelReader.ChangedSeriesTypeInSpreadChart(SheetIndex, ChartIndex);
 
                 // An auto-sized title is skipped, so a title record written by the export default
                 // path does not produce a title here.
@@ -817,7 +817,7 @@ namespace FarPoint.Excel
                 }
                 else
                 {
-                    excelReader.ExcelSetNoLegend(p_a, p_b);
+                    excelReader.ExcelSetNoLegend(SheetIndex, ChartIndex);
                 }
 
                 ApplyCategoryAxes(excelReader, plotAreaType, XaxisInfo1);
@@ -834,7 +834,7 @@ namespace FarPoint.Excel
                     // exist, so this runs after the axes are applied.
                     if (excelChart != null && excelChart.SupportCrossAxis() == false)
                     {
-                        excelChart.AdjustAxisLocation(p_a, p_b);
+                        excelChart.AdjustAxisLocation(SheetIndex, ChartIndex);
                     }
                 }
 
@@ -852,9 +852,9 @@ namespace FarPoint.Excel
                 }
                 else
                 {
-                    name = string.Format("Chart {0}", p_b);
+                    name = string.Format("Chart {0}", ChartIndex);
                 }
-                excelReader.AddImportChartWaring(false, name, p_a, p_b);
+                excelReader.AddImportChartWaring(false, name, SheetIndex, ChartIndex);
             }
         }
 
@@ -1284,13 +1284,13 @@ namespace FarPoint.Excel
                     // on a chart sheet, so only the series index is reset for them.
                     if (!(excelReader is JalneFenChartReader7) || excelShape.BelongInChartSheet)
                     {
-                        excelReader.ExcelAddChart(p_a, p_b, excelShape.Name, true);
+                        excelReader.ExcelAddChart(SheetIndex, ChartIndex, excelShape.Name, true);
                     }
                     else if (excelReader is JalneFenChartReader7)
                     {
                         ((JalneFenChartReader7)excelReader).ExcelResetSeriesIndex();
                     }
-                    excelReader.ExcelSetChartPosAndSize(p_a, p_b, excelShape);
+                    excelReader.ExcelSetChartPosAndSize(SheetIndex, ChartIndex, excelShape);
                 }
             }
 
@@ -1303,13 +1303,13 @@ namespace FarPoint.Excel
                 OfficeArtClientAnchorSheet clientAnchorSheet = location1 as OfficeArtClientAnchorSheet;
                 if (excelReader is JalneFenChartReader3)
                 {
-                    ((JalneFenChartReader3)excelReader).ExcelSetChartPosAndSize(p_a, p_b, clientAnchorSheet.Left_New, clientAnchorSheet.Right_New,
+                    ((JalneFenChartReader3)excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, clientAnchorSheet.Left_New, clientAnchorSheet.Right_New,
                     clientAnchorSheet.Top_New, clientAnchorSheet.Bottom_New, clientAnchorSheet.LeftOffset, clientAnchorSheet.RightOffSet,
                     clientAnchorSheet.TopOffset, clientAnchorSheet.BottomOffset);
                 }
                 else
                 {
-                    excelReader.ExcelSetChartPosAndSize(p_a, p_b, clientAnchorSheet.Left, clientAnchorSheet.Right, clientAnchorSheet.Top, clientAnchorSheet.Bottom);
+                    excelReader.ExcelSetChartPosAndSize(SheetIndex, ChartIndex, clientAnchorSheet.Left, clientAnchorSheet.Right, clientAnchorSheet.Top, clientAnchorSheet.Bottom);
                 }
             }
         }
@@ -1321,8 +1321,8 @@ namespace FarPoint.Excel
         /// </summary>
         private void AddDefaultChart(JalneFenChartReader excelReader, Chart chart)
         {
-            (excelReader).ExcelAddChart(p_a, p_b, chartName, true);
-            if (p_c == ChartSheetType.ChartSheet)
+            (excelReader).ExcelAddChart(SheetIndex, ChartIndex, chartName, true);
+            if (ChartSheetKind == ChartSheetType.ChartSheet)
             {
                 JalneFenLossless lossless = excelReader as JalneFenLossless;
                 if (lossless != null)
@@ -1338,7 +1338,7 @@ namespace FarPoint.Excel
                         double yOffset;
                         double yoffset_bottom_New;
                         ((JalneFenLossless2)lossless).GetDefaultPositonAndSizeOfChart(out left, out right, out top, out bottom, out xOffset, out xoffset_right_New, out yOffset, out yoffset_bottom_New);
-                        ((JalneFenChartReader3)excelReader).ExcelSetChartPosAndSize(p_a, p_b, left, right, top, bottom, xOffset, xoffset_right_New, yOffset, yoffset_bottom_New);
+                        ((JalneFenChartReader3)excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, left, right, top, bottom, xOffset, xoffset_right_New, yOffset, yoffset_bottom_New);
                     }
                     else
                     {
@@ -1347,18 +1347,18 @@ namespace FarPoint.Excel
                         double width;
                         double height;
                         lossless.GetDefaultPositonAndSizeOfChart(out x, out y, out width, out height);
-                        (excelReader).ExcelSetChartPosAndSize(p_a, p_b, x, y, width, height);
+                        (excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, x, y, width, height);
                     }
                 }
                 else
                 {
                     if (excelReader is JalneFenChartReader3)
                     {
-                        ((JalneFenChartReader3)excelReader).ExcelSetChartPosAndSize(p_a, p_b, 0, 7, 0, 17, 0, 0, 0, 0);
+                        ((JalneFenChartReader3)excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, 0, 7, 0, 17, 0, 0, 0, 0);
                     }
                     else
                     {
-                        (excelReader).ExcelSetChartPosAndSize(p_a, p_b, 0d, 7d, 0d, 17d);
+                        (excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, 0d, 7d, 0d, 17d);
                     }
                 }
             }
@@ -1366,11 +1366,11 @@ namespace FarPoint.Excel
             {
                 if (excelReader is JalneFenChartReader3)
                 {
-                    ((JalneFenChartReader3)excelReader).ExcelSetChartPosAndSize(p_a, p_b, 2, 8, 2, 15, 0, 0, 0, 0);
+                    ((JalneFenChartReader3)excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, 2, 8, 2, 15, 0, 0, 0, 0);
                 }
                 else
                 {
-                    (excelReader).ExcelSetChartPosAndSize(p_a, p_b, 2d, 8d, 2d, 15d);
+                    (excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, 2d, 8d, 2d, 15d);
                 }
             }
         }
@@ -1387,7 +1387,7 @@ namespace FarPoint.Excel
                     showForChart = true;
                 }
                 short type = ecs.mdBlank;
-                excelReader.ExcelSetShowHiddenData(this.p_a, this.p_b, type, showForChart);
+                excelReader.ExcelSetShowHiddenData(this.SheetIndex, this.ChartIndex, type, showForChart);
             }
         }
 
@@ -1410,20 +1410,20 @@ namespace FarPoint.Excel
                 }
                 if (pattern.Border != null)
                 {
-                    excelReader.ExcelSetChartBorder(p_a, p_b, pattern.Border, pattern.ShowShadow, pattern.ShowCornerRound);
+                    excelReader.ExcelSetChartBorder(SheetIndex, ChartIndex, pattern.Border, pattern.ShowShadow, pattern.ShowCornerRound);
                 }
                 if (pattern.Fill == null)
                 {
                     pattern.Fill = CreateDefaultFill();
                 }
-                excelReader.ExcelSetChartArea(p_a, p_b, pattern.Fill);
+                excelReader.ExcelSetChartArea(SheetIndex, ChartIndex, pattern.Fill);
             }
             else
             {
                 BorderLine border = CreateEmptyBorder();
-                excelReader.ExcelSetChartBorder(p_a, p_b, border, false, false);
+                excelReader.ExcelSetChartBorder(SheetIndex, ChartIndex, border, false, false);
                 FillInfo fill = new FillInfo();
-                excelReader.ExcelSetChartArea(p_a, p_b, fill);
+                excelReader.ExcelSetChartArea(SheetIndex, ChartIndex, fill);
             }
         }
 
@@ -1465,7 +1465,7 @@ namespace FarPoint.Excel
             }
 
             bool isVisible = crtLayout != null ? crtLayout.IsVisible : false;
-            excelReader.ExcelSetPlotAreaLayout(p_a, p_b, new PointF(x, y), new SizeF(w, h), isVisible, hasDrawArea, type);
+            excelReader.ExcelSetPlotAreaLayout(SheetIndex, ChartIndex, new PointF(x, y), new SizeF(w, h), isVisible, hasDrawArea, type);
             // Border and fill are set only for 2D charts; 3D charts draw walls and floor instead.
             if (!hasDrawArea)
             {
@@ -1481,24 +1481,24 @@ namespace FarPoint.Excel
                         {
                             crtLayout.Pattern.Fill = CreateDefaultFill();
                         }
-                        excelReader.ExcelSetPlotAreaBorder(p_a, p_b, crtLayout.Pattern.Border, crtLayout.Pattern.ShowShadow);
-                        excelReader.ExcelSetPlotAreaArea(p_a, p_b, crtLayout.Pattern.Fill);
+                        excelReader.ExcelSetPlotAreaBorder(SheetIndex, ChartIndex, crtLayout.Pattern.Border, crtLayout.Pattern.ShowShadow);
+                        excelReader.ExcelSetPlotAreaArea(SheetIndex, ChartIndex, crtLayout.Pattern.Fill);
                     }
                     else
                     {
                         BorderLine border = new BorderLine();
                         border.Style = LineStyle.None;
-                        excelReader.ExcelSetPlotAreaBorder(p_a, p_b, border, false);
+                        excelReader.ExcelSetPlotAreaBorder(SheetIndex, ChartIndex, border, false);
                         FillInfo fill = new FillInfo();
                         fill.ShadingStyle = ShadingStyle.None;
-                        excelReader.ExcelSetPlotAreaArea(p_a, p_b, fill);
+                        excelReader.ExcelSetPlotAreaArea(SheetIndex, ChartIndex, fill);
                     }
                 }
             }
             // Uses Position without a null check, which relies on the frame always having one.
             if ((excelReader is JalneFenChartReader7) && crtLayout != null)
             {
-                ((JalneFenChartReader7)excelReader).ExcelSetChartPlotAreaManualLayout(p_a, p_b, !crtLayout.Position.IsEnabled);
+                ((JalneFenChartReader7)excelReader).ExcelSetChartPlotAreaManualLayout(SheetIndex, ChartIndex, !crtLayout.Position.IsEnabled);
             }
         }
 
@@ -1520,7 +1520,7 @@ namespace FarPoint.Excel
             {
                 foreach (SeriesCache series in cache)
                 {
-                    excelReader.ExcelSetSeires(p_a, p_b, true, series);
+                    excelReader.ExcelSetSeires(SheetIndex, ChartIndex, true, series);
                 }
             }
         }
@@ -1552,20 +1552,20 @@ namespace FarPoint.Excel
             {
                 if (excelReader is JalneFenChartReader2)
                 {
-                    ((JalneFenChartReader2)excelReader).ExcelSetChartTitle(p_a, p_b, title1.Tag, title1.Reader, title1.FormulaText, font, fontColor, title1.VerticalText, title1.TextRotation);
+                    ((JalneFenChartReader2)excelReader).ExcelSetChartTitle(SheetIndex, ChartIndex, title1.Tag, title1.Reader, title1.FormulaText, font, fontColor, title1.VerticalText, title1.TextRotation);
                 }
                 else
                 {
-                    excelReader.ExcelSetChartTitle(p_a, p_b, title1.Tag, title1.Reader, title1.FormulaText, font, fontColor);
+                    excelReader.ExcelSetChartTitle(SheetIndex, ChartIndex, title1.Tag, title1.Reader, title1.FormulaText, font, fontColor);
                 }
                 if (excelReader is JalneFenChartReader7)
                 {
-                    ((JalneFenChartReader7)excelReader).ExcelSetChartTitleOverlay(p_a, p_b, title1.IsLocked);
+                    ((JalneFenChartReader7)excelReader).ExcelSetChartTitleOverlay(SheetIndex, ChartIndex, title1.IsLocked);
 
                 }
                 if (excelReader is JalneFenChartReader8)
                 {
-                    ((JalneFenChartReader8)excelReader).ExcelSetChartTitleManualLayout(p_a, p_b, title1.IsHidden);
+                    ((JalneFenChartReader8)excelReader).ExcelSetChartTitleManualLayout(SheetIndex, ChartIndex, title1.IsHidden);
                 }
                 if (pattern1 != null)
                 {
@@ -1577,16 +1577,16 @@ namespace FarPoint.Excel
                     {
                         pattern1.Fill = CreateDefaultFill();
                     }
-                    excelReader.ExcelSetChartTitleBorder(p_a, p_b, pattern1.Border, pattern1.ShowShadow);
-                    excelReader.ExcelSetChartTitleArea(p_a, p_b, pattern1.Fill);
+                    excelReader.ExcelSetChartTitleBorder(SheetIndex, ChartIndex, pattern1.Border, pattern1.ShowShadow);
+                    excelReader.ExcelSetChartTitleArea(SheetIndex, ChartIndex, pattern1.Fill);
                 }
                 else
                 {
                     BorderLine border = new BorderLine();
                     border.Style = LineStyle.None;
-                    excelReader.ExcelSetChartTitleBorder(p_a, p_b, border, false);
+                    excelReader.ExcelSetChartTitleBorder(SheetIndex, ChartIndex, border, false);
                     FillInfo fill = new FillInfo();
-                    excelReader.ExcelSetChartTitleArea(p_a, p_b, fill);
+                    excelReader.ExcelSetChartTitleArea(SheetIndex, ChartIndex, fill);
                 }
                 // Title positions are offsets from the top centre: Left 400 moves x from 0.5 to
                 // 0.6, and a size of 0 units gives width 0.
@@ -1602,7 +1602,7 @@ namespace FarPoint.Excel
                     sizef.Height = title1.Position.Row / (float)4000f;
                 }
                 pointf = new PointF(x, y);
-                excelReader.ExcelSetChartTitlePostion(p_a, p_b, pointf, sizef);
+                excelReader.ExcelSetChartTitlePostion(SheetIndex, ChartIndex, pointf, sizef);
             }
         }
 
@@ -1661,7 +1661,7 @@ namespace FarPoint.Excel
         {
             if (viewinfo3D != null)
             {
-                excelReader.ExcelSetPlotArea3DView(p_a, p_b, true, viewinfo3D);
+                excelReader.ExcelSetPlotArea3DView(SheetIndex, ChartIndex, true, viewinfo3D);
 
             }
         }
@@ -1680,21 +1680,21 @@ namespace FarPoint.Excel
                     // An overridden border is replaced by a thin black line.
                     if (item.IsOverridden == true)
                     {
-                        excelReader.ExcelSetWallBorder(p_a, p_b, WallType.Walls, new BorderLine(Color.Black, (float).25));
+                        excelReader.ExcelSetWallBorder(SheetIndex, ChartIndex, WallType.Walls, new BorderLine(Color.Black, (float).25));
                     }
                     else
                     {
-                        excelReader.ExcelSetWallBorder(p_a, p_b, WallType.Walls, item.Line);
+                        excelReader.ExcelSetWallBorder(SheetIndex, ChartIndex, WallType.Walls, item.Line);
                     }
                 }
                 // The fill flag maps to plain white.
                 if (yAxisLine.Format.HasFill)
                 {
-                    excelReader.ExcelSetWallArea(p_a, p_b, WallType.Walls, new FillInfo(Color.White));
+                    excelReader.ExcelSetWallArea(SheetIndex, ChartIndex, WallType.Walls, new FillInfo(Color.White));
                 }
                 else if (yAxisLine.Format.Fill != null)
                 {
-                    excelReader.ExcelSetWallArea(p_a, p_b, WallType.Walls, yAxisLine.Format.Fill);
+                    excelReader.ExcelSetWallArea(SheetIndex, ChartIndex, WallType.Walls, yAxisLine.Format.Fill);
                 }
             }
 
@@ -1713,20 +1713,20 @@ namespace FarPoint.Excel
                     CellBorder item = pAxesSX.Format.RightBorder;
                     if (item.IsOverridden == true)
                     {
-                        excelReader.ExcelSetWallBorder(p_a, p_b, WallType.FloorWall, new BorderLine(Color.Black, (float).25));
+                        excelReader.ExcelSetWallBorder(SheetIndex, ChartIndex, WallType.FloorWall, new BorderLine(Color.Black, (float).25));
                     }
                     else
                     {
-                        excelReader.ExcelSetWallBorder(p_a, p_b, WallType.FloorWall, item.Line);
+                        excelReader.ExcelSetWallBorder(SheetIndex, ChartIndex, WallType.FloorWall, item.Line);
                     }
                 }
                 if (pAxesSX.Format.HasFill)
                 {
-                    excelReader.ExcelSetWallArea(p_a, p_b, WallType.FloorWall, new FillInfo(Color.Gray));
+                    excelReader.ExcelSetWallArea(SheetIndex, ChartIndex, WallType.FloorWall, new FillInfo(Color.Gray));
                 }
                 else if (pAxesSX.Format.Fill != null)
                 {
-                    excelReader.ExcelSetWallArea(p_a, p_b, WallType.FloorWall, pAxesSX.Format.Fill);
+                    excelReader.ExcelSetWallArea(SheetIndex, ChartIndex, WallType.FloorWall, pAxesSX.Format.Fill);
                 }
             }
 
@@ -1751,7 +1751,7 @@ namespace FarPoint.Excel
                 }
                 if (font != null)
                 {
-                    excelReader.ExcelSetLegendFont(p_a, p_b, font, fontColor);
+                    excelReader.ExcelSetLegendFont(SheetIndex, ChartIndex, font, fontColor);
                 }
                 if (legend1.Position != null)
                 {
@@ -1765,13 +1765,13 @@ namespace FarPoint.Excel
                     }
                     if (excelReader is JalneFenChartReader8)
                     {
-                        ((JalneFenChartReader8)excelReader).ExcelSetLegendPosition(p_a, p_b, p, sz, legend1.Placement, legend1.IsVisible, false);
-                        ((JalneFenChartReader8)excelReader).ExcelSetChartLegendLayoutInfo(p_a, p_b, legend1.IsIncludedInLayout, legend1.IsFrameVisible);
+                        ((JalneFenChartReader8)excelReader).ExcelSetLegendPosition(SheetIndex, ChartIndex, p, sz, legend1.Placement, legend1.IsVisible, false);
+                        ((JalneFenChartReader8)excelReader).ExcelSetChartLegendLayoutInfo(SheetIndex, ChartIndex, legend1.IsIncludedInLayout, legend1.IsFrameVisible);
                     }
                     else
                     {
                         // Older hosts always get the right side as placement.
-                        excelReader.ExcelSetLegendPosition(p_a, p_b, p, sz, LegendPosition.Right, legend1.IsVisible);
+                        excelReader.ExcelSetLegendPosition(SheetIndex, ChartIndex, p, sz, LegendPosition.Right, legend1.IsVisible);
                     }
                 }
                 if (legend1.Pattern != null)
@@ -1784,13 +1784,13 @@ namespace FarPoint.Excel
                     {
                         legend1.Pattern.Fill = CreateDefaultFill();
                     }
-                    excelReader.ExcelSetLegendBorder(p_a, p_b, legend1.Pattern.Border, legend1.Pattern.ShowShadow);
-                    excelReader.ExcelSetLegendArea(p_a, p_b, legend1.Pattern.Fill);
+                    excelReader.ExcelSetLegendBorder(SheetIndex, ChartIndex, legend1.Pattern.Border, legend1.Pattern.ShowShadow);
+                    excelReader.ExcelSetLegendArea(SheetIndex, ChartIndex, legend1.Pattern.Fill);
                 }
                 else
                 {
-                    excelReader.ExcelSetLegendBorder(p_a, p_b, CreateDefaultBorder(), false);
-                    excelReader.ExcelSetLegendArea(p_a, p_b, CreateDefaultFill());
+                    excelReader.ExcelSetLegendBorder(SheetIndex, ChartIndex, CreateDefaultBorder(), false);
+                    excelReader.ExcelSetLegendArea(SheetIndex, ChartIndex, CreateDefaultFill());
                 }
             }
         }
@@ -1852,13 +1852,13 @@ namespace FarPoint.Excel
             {
                 if (excelReader is JalneFenChartReader2)
                 {
-                    ((JalneFenChartReader2)excelReader).ExcelCreateXAxis(p_a, p_b, axisGroup, type, yAxis.Location, yAxis.MajorUnit, yAxis.IsAutoMin, yAxis.IsVisible);
+                    ((JalneFenChartReader2)excelReader).ExcelCreateXAxis(SheetIndex, ChartIndex, axisGroup, type, yAxis.Location, yAxis.MajorUnit, yAxis.IsAutoMin, yAxis.IsVisible);
                 }
                 else
                 {
-                    excelReader.ExcelCreateXAxis(p_a, p_b, axisGroup, type, yAxis.Location);
+                    excelReader.ExcelCreateXAxis(SheetIndex, ChartIndex, axisGroup, type, yAxis.Location);
                 }
-                excelReader.ExcelSetAxisScale(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, yAxis.IsReversed, yAxis.IsAutoMax, yAxis.IsInverted, yAxis.CrossesAt);
+                excelReader.ExcelSetAxisScale(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, yAxis.IsReversed, yAxis.IsAutoMax, yAxis.IsInverted, yAxis.CrossesAt);
                 // A negative format id is treated as the general format so the label format is
                 // always sent.
                 if (yAxis.LabelSkip < 0)
@@ -1874,23 +1874,23 @@ namespace FarPoint.Excel
                     }
                     if (excelReader is JalneFenChartReader2)
                     {
-                        ((JalneFenChartReader2)excelReader).ExcelSetAxisLabelFormat(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, true, yAxis.LabelSkip, yAxis.Title, yAxis.IsAutoMin);
+                        ((JalneFenChartReader2)excelReader).ExcelSetAxisLabelFormat(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, true, yAxis.LabelSkip, yAxis.Title, yAxis.IsAutoMin);
                     }
                     else
                     {
-                        excelReader.ExcelSetAxisLabelFormat(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, true, yAxis.LabelSkip, yAxis.Title);
+                        excelReader.ExcelSetAxisLabelFormat(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, true, yAxis.LabelSkip, yAxis.Title);
                     }
                 }
                 // A zero offset or the default 100 is not sent.
                 if (type == PlotAreaType.YPlotArea && yAxis.TickLabelRotation > 0 && yAxis.TickLabelRotation != DefaultAxisOffset)
                 {
-                    excelReader.ExcelSetAxisOffset(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, yAxis.TickLabelRotation);
+                    excelReader.ExcelSetAxisOffset(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, yAxis.TickLabelRotation);
                 }
                 {
                     JalneFenChart excelChart = excelReader as JalneFenChart;
                     if (excelChart == null || excelChart.SupportCrossAxis())
                     {
-                        excelReader.ExcelSetAxisScale(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, yAxis.IsAutoMajor, yAxis.Maximum, yAxis.IsGridLinesVisible, yAxis.Minimum, yAxis.IsCrossingAtMax, yAxis.LogBase, yAxis.IsAutoMinor, yAxis.Origin);
+                        excelReader.ExcelSetAxisScale(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, yAxis.IsAutoMajor, yAxis.Maximum, yAxis.IsGridLinesVisible, yAxis.Minimum, yAxis.IsCrossingAtMax, yAxis.LogBase, yAxis.IsAutoMinor, yAxis.Origin);
                     }
                 }
                 
@@ -1899,41 +1899,41 @@ namespace FarPoint.Excel
                     if (yAxis.Format.BottomBorder != null)
                     {
                         CellBorder yLine = yAxis.Format.BottomBorder;
-                        excelReader.ExcelSetAxisMajorGridLine(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, yLine.Line, yLine.IsVisible);
+                        excelReader.ExcelSetAxisMajorGridLine(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, yLine.Line, yLine.IsVisible);
                     }
                     else if (type != PlotAreaType.RadarPlotArea)
                     {
-                        excelReader.ExcelSetAxisMajorGridLine(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, null, false);
+                        excelReader.ExcelSetAxisMajorGridLine(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, null, false);
                     }
                     if (yAxis.Format.LeftBorder != null)
                     {
                         CellBorder minorLine = yAxis.Format.LeftBorder;
-                        excelReader.ExcelSetAxisMinorGridLine(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, minorLine.Line, minorLine.IsVisible);
+                        excelReader.ExcelSetAxisMinorGridLine(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, minorLine.Line, minorLine.IsVisible);
                     }
                     if (yAxis.Format.TopBorder != null)
                     {
                         CellBorder tick_Line = yAxis.Format.TopBorder;
-                        excelReader.ExcelSetAxisRuleLine(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, tick_Line.Line, tick_Line.IsVisible);
+                        excelReader.ExcelSetAxisRuleLine(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, tick_Line.Line, tick_Line.IsVisible);
                     }
-                    excelReader.ExcelSetAxisTick(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, yAxis.Format.IsHidden, yAxis.Format.IsLocked, yAxis.Format.IsMerged);
+                    excelReader.ExcelSetAxisTick(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, yAxis.Format.IsHidden, yAxis.Format.IsLocked, yAxis.Format.IsMerged);
                     Color fontColor;
                     Font font = GetFont(yAxis.Format.Alignment, out fontColor);
                     if (font != null)
                     {
                         if (excelReader is JalneFenChartReader2)
                         {
-                            ((JalneFenChartReader2)excelReader).ExcelSetAxisLabels(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, font, yAxis.Format.ForeColor, yAxis.Format.VerticalText, yAxis.Format.TextRotation);
+                            ((JalneFenChartReader2)excelReader).ExcelSetAxisLabels(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, font, yAxis.Format.ForeColor, yAxis.Format.VerticalText, yAxis.Format.TextRotation);
                         }
                         else
                         {
-                            excelReader.ExcelSetAxisLabels(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, font, yAxis.Format.ForeColor);
+                            excelReader.ExcelSetAxisLabels(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, font, yAxis.Format.ForeColor);
                         }
                     }
                 }
                 // Only the hidden case is sent; visible is the host default.
                 if (yAxis.IsLogarithmic == false)
                 {
-                    excelReader.ExcelSetAxisVisible(p_a, p_b, type, AxisType.CategoryAxis, axisGroup, yAxis.IsLogarithmic);
+                    excelReader.ExcelSetAxisVisible(SheetIndex, ChartIndex, type, AxisType.CategoryAxis, axisGroup, yAxis.IsLogarithmic);
                 }
             }
 
@@ -1980,23 +1980,23 @@ namespace FarPoint.Excel
                 {
                     if (excelReader is JalneFenChartReader8)
                     {
-                        ((JalneFenChartReader8)excelReader).ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation, axis_title.Position.Top, axis_title.Position.Left,false,false,axis_title.IsLocked,axis_title.IsHidden);
+                        ((JalneFenChartReader8)excelReader).ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation, axis_title.Position.Top, axis_title.Position.Left,false,false,axis_title.IsLocked,axis_title.IsHidden);
                     }
                     else if (excelReader is JalneFenChartReader6)
                     {
-                        ((JalneFenChartReader6)excelReader).ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation, axis_title.Position.Top, axis_title.Position.Left,false,false);
+                        ((JalneFenChartReader6)excelReader).ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation, axis_title.Position.Top, axis_title.Position.Left,false,false);
                     }
                     else if (excelReader is JalneFenChartReader2)
                     {
-                        ((JalneFenChartReader2)excelReader).ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation);
+                        ((JalneFenChartReader2)excelReader).ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation);
                     }
                     else if (excelReader is JalneFenChartReader5)
                     {
-                        ((JalneFenChartReader5)excelReader).ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.Position.Top, axis_title.Position.Left,false);
+                        ((JalneFenChartReader5)excelReader).ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.Position.Top, axis_title.Position.Left,false);
                     }
                     else
                     {
-                        excelReader.ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color);
+                        excelReader.ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.CategoryAxis, groupIndex, axis_title.FormulaText, font, color);
                     }
                 }
             }
@@ -2055,26 +2055,26 @@ namespace FarPoint.Excel
                 {
                     if (excelReader is JalneFenChartReader2)
                     {
-                        ((JalneFenChartReader2)excelReader).ExcelCreateYAxis(p_a, p_b, axisGroup, type, yAxis.Location, yAxis.Spacing);
+                        ((JalneFenChartReader2)excelReader).ExcelCreateYAxis(SheetIndex, ChartIndex, axisGroup, type, yAxis.Location, yAxis.Spacing);
                     }
                     else
                     {
-                        excelReader.ExcelCreateYAxis(p_a, p_b, axisGroup, type, yAxis.Location);
+                        excelReader.ExcelCreateYAxis(SheetIndex, ChartIndex, axisGroup, type, yAxis.Location);
                     }
                 }
                 else
                 {
                     if (excelReader is JalneFenChartReader2)
                     {
-                        ((JalneFenChartReader2)excelReader).ExcelCreateXAxis(p_a, p_b, axisGroup, type, yAxis.Location, yAxis.Spacing, yAxis.IsAutoMin, yAxis.IsVisible);
+                        ((JalneFenChartReader2)excelReader).ExcelCreateXAxis(SheetIndex, ChartIndex, axisGroup, type, yAxis.Location, yAxis.Spacing, yAxis.IsAutoMin, yAxis.IsVisible);
                     }
                     else
                     {
-                        excelReader.ExcelCreateXAxis(p_a, p_b, axisGroup, type, yAxis.Location);
+                        excelReader.ExcelCreateXAxis(SheetIndex, ChartIndex, axisGroup, type, yAxis.Location);
                     }
                 }
-                excelReader.ExcelSetAxisScale(p_a, p_b, type, axisType, axisGroup, yAxis.IsLabelsVisible, yAxis.IsTickMarksVisible,true,1);
-                excelReader.ExcelSetAxisScale(p_a, p_b, type, axisType, axisGroup, yAxis.IsAutoMax, yAxis.Maximum, yAxis.IsAutoMinor, yAxis.Minimum, yAxis.IsLogarithmic, yAxis.MinorUnit, yAxis.IsAutoMajor,yAxis.MajorUnit);
+                excelReader.ExcelSetAxisScale(SheetIndex, ChartIndex, type, axisType, axisGroup, yAxis.IsLabelsVisible, yAxis.IsTickMarksVisible,true,1);
+                excelReader.ExcelSetAxisScale(SheetIndex, ChartIndex, type, axisType, axisGroup, yAxis.IsAutoMax, yAxis.Maximum, yAxis.IsAutoMinor, yAxis.Minimum, yAxis.IsLogarithmic, yAxis.MinorUnit, yAxis.IsAutoMajor,yAxis.MajorUnit);
                 // A negative format id is reset only for category axes; a value axis without a
                 // format id sends no label format.
                 if (yAxis.LabelSkip < 0 && axisType != AxisType.ValueAxis)
@@ -2090,58 +2090,58 @@ namespace FarPoint.Excel
                     }
                     if (excelReader is JalneFenChartReader2)
                     {
-                        ((JalneFenChartReader2)excelReader).ExcelSetAxisLabelFormat(p_a, p_b, type, axisType, axisGroup, true, yAxis.LabelSkip, yAxis.Title, yAxis.IsAutoMin);
+                        ((JalneFenChartReader2)excelReader).ExcelSetAxisLabelFormat(SheetIndex, ChartIndex, type, axisType, axisGroup, true, yAxis.LabelSkip, yAxis.Title, yAxis.IsAutoMin);
                     }
                     else
                     {
-                        excelReader.ExcelSetAxisLabelFormat(p_a, p_b, type, axisType, axisGroup, true, yAxis.LabelSkip, yAxis.Title);
+                        excelReader.ExcelSetAxisLabelFormat(SheetIndex, ChartIndex, type, axisType, axisGroup, true, yAxis.LabelSkip, yAxis.Title);
                     }
                 }
                 // Scale spacing is sent only when not default, that is auto spacing or a width
                 // other than 1.
                 if (yAxis.IsAutoSpacing || yAxis.Width != 1)
                 {
-                    excelReader.ExcelSetYAxisScale(p_a, p_b, type, axisType, axisGroup, yAxis.IsAutoSpacing, yAxis.Offset, yAxis.Width);
+                    excelReader.ExcelSetYAxisScale(SheetIndex, ChartIndex, type, axisType, axisGroup, yAxis.IsAutoSpacing, yAxis.Offset, yAxis.Width);
                 }
                 if (yAxis.Format != null)
                 {
                     if (yAxis.Format.BottomBorder != null)
                     {
                         CellBorder yLine = yAxis.Format.BottomBorder;
-                        excelReader.ExcelSetAxisMajorGridLine(p_a, p_b, type, axisType, axisGroup, yLine.Line, yLine.IsVisible);
+                        excelReader.ExcelSetAxisMajorGridLine(SheetIndex, ChartIndex, type, axisType, axisGroup, yLine.Line, yLine.IsVisible);
                     }
                     else
                     {
-                        excelReader.ExcelSetAxisMajorGridLine(p_a, p_b, type, axisType, axisGroup, null, false);
+                        excelReader.ExcelSetAxisMajorGridLine(SheetIndex, ChartIndex, type, axisType, axisGroup, null, false);
                     }
                     if (yAxis.Format.LeftBorder != null)
                     {
                         CellBorder minorLine = yAxis.Format.LeftBorder;
-                        excelReader.ExcelSetAxisMinorGridLine(p_a, p_b, type, axisType, axisGroup, minorLine.Line, minorLine.IsVisible);
+                        excelReader.ExcelSetAxisMinorGridLine(SheetIndex, ChartIndex, type, axisType, axisGroup, minorLine.Line, minorLine.IsVisible);
                     }
                     if (yAxis.Format.TopBorder != null)
                     {
                         CellBorder tick_Line = yAxis.Format.TopBorder;
-                        excelReader.ExcelSetAxisRuleLine(p_a, p_b, type, axisType, axisGroup, tick_Line.Line, tick_Line.IsVisible);
+                        excelReader.ExcelSetAxisRuleLine(SheetIndex, ChartIndex, type, axisType, axisGroup, tick_Line.Line, tick_Line.IsVisible);
                     }
-                    excelReader.ExcelSetAxisTick(p_a, p_b, type, axisType, axisGroup, yAxis.Format.IsHidden, yAxis.Format.IsLocked, yAxis.Format.IsMerged);
+                    excelReader.ExcelSetAxisTick(SheetIndex, ChartIndex, type, axisType, axisGroup, yAxis.Format.IsHidden, yAxis.Format.IsLocked, yAxis.Format.IsMerged);
                     Color fontColor;
                     Font font = GetFont(yAxis.Format.Alignment, out fontColor);
                     if (font != null)
                     {
                         if (excelReader is JalneFenChartReader2)
                         {
-                            ((JalneFenChartReader2)excelReader).ExcelSetAxisLabels(p_a, p_b, type, axisType, axisGroup, font, yAxis.Format.ForeColor, yAxis.Format.VerticalText, yAxis.Format.TextRotation);
+                            ((JalneFenChartReader2)excelReader).ExcelSetAxisLabels(SheetIndex, ChartIndex, type, axisType, axisGroup, font, yAxis.Format.ForeColor, yAxis.Format.VerticalText, yAxis.Format.TextRotation);
                         }
                         else
                         {
-                            excelReader.ExcelSetAxisLabels(p_a, p_b, type, axisType, axisGroup, font, yAxis.Format.ForeColor);
+                            excelReader.ExcelSetAxisLabels(SheetIndex, ChartIndex, type, axisType, axisGroup, font, yAxis.Format.ForeColor);
                         }
                     }
                 }
                 if (yAxis.IsReversed == false)
                 {
-                    excelReader.ExcelSetAxisVisible(p_a, p_b, type, axisType, axisGroup, yAxis.IsReversed);
+                    excelReader.ExcelSetAxisVisible(SheetIndex, ChartIndex, type, axisType, axisGroup, yAxis.IsReversed);
                 }
             }
         }
@@ -2181,23 +2181,23 @@ namespace FarPoint.Excel
                 {
                     if (excelReader is JalneFenChartReader8)
                     {
-                        ((JalneFenChartReader8)excelReader).ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation, axis_title.Position.Left, axis_title.Position.Top, false, false, axis_title.IsLocked, axis_title.IsHidden);
+                        ((JalneFenChartReader8)excelReader).ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation, axis_title.Position.Left, axis_title.Position.Top, false, false, axis_title.IsLocked, axis_title.IsHidden);
                     }
                     else if (excelReader is JalneFenChartReader6)
                     {
-                        ((JalneFenChartReader6)excelReader).ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation, axis_title.Position.Left, axis_title.Position.Top, false, false);
+                        ((JalneFenChartReader6)excelReader).ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation, axis_title.Position.Left, axis_title.Position.Top, false, false);
                     }
                     else if (excelReader is JalneFenChartReader2)
                     {
-                        ((JalneFenChartReader2)excelReader).ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation);
+                        ((JalneFenChartReader2)excelReader).ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation);
                     }
                     else if (excelReader is JalneFenChartReader5)
                     {
-                        ((JalneFenChartReader5)excelReader).ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.Position.Left, axis_title.Position.Top, false);
+                        ((JalneFenChartReader5)excelReader).ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.Position.Left, axis_title.Position.Top, false);
                     }
                     else
                     {
-                        excelReader.ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color);
+                        excelReader.ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.ValueAxis, groupIndex, axis_title.FormulaText, font, color);
                     }
                 }
             }
@@ -2229,15 +2229,15 @@ namespace FarPoint.Excel
         {
             if (yAxis != null)
             {
-                excelReader.ExcelSetAxisScale(p_a, p_b, type, AxisType.SeriesAxis, 0, yAxis.IsReversed, yAxis.IsLabelsVisible, yAxis.IsInverted, yAxis.Origin);
-                excelReader.ExcelSetAxisScale(p_a, p_b, type, AxisType.SeriesAxis, 0, yAxis.IsAutoMin, yAxis.Maximum, yAxis.IsAutoMax, yAxis.Minimum, yAxis.IsLogarithmic, yAxis.MinorUnit, yAxis.IsAutoMajor, yAxis.MajorUnit);
+                excelReader.ExcelSetAxisScale(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, yAxis.IsReversed, yAxis.IsLabelsVisible, yAxis.IsInverted, yAxis.Origin);
+                excelReader.ExcelSetAxisScale(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, yAxis.IsAutoMin, yAxis.Maximum, yAxis.IsAutoMax, yAxis.Minimum, yAxis.IsLogarithmic, yAxis.MinorUnit, yAxis.IsAutoMajor, yAxis.MajorUnit);
                 if (yAxis.LabelSkip >= 0)
                 {
                     if (string.IsNullOrEmpty(yAxis.Title))
                     {
                         yAxis.Title = GetNumberFormat((short)yAxis.LabelSkip);
                     }
-                    excelReader.ExcelSetAxisLabelFormat(p_a, p_b, type, AxisType.SeriesAxis, 0, true, yAxis.LabelSkip, yAxis.Title);
+                    excelReader.ExcelSetAxisLabelFormat(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, true, yAxis.LabelSkip, yAxis.Title);
                 }
 
                 if (yAxis.Format != null)
@@ -2245,46 +2245,46 @@ namespace FarPoint.Excel
                     if (yAxis.Format.BottomBorder != null)
                     {
                         CellBorder yLine = yAxis.Format.BottomBorder;
-                        excelReader.ExcelSetAxisMajorGridLine(p_a, p_b, type, AxisType.SeriesAxis, 0, yLine.Line, yLine.IsVisible);
+                        excelReader.ExcelSetAxisMajorGridLine(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, yLine.Line, yLine.IsVisible);
                     }
                     else
                     {
-                        excelReader.ExcelSetAxisMajorGridLine(p_a, p_b, type, AxisType.SeriesAxis, 0, null, false);
+                        excelReader.ExcelSetAxisMajorGridLine(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, null, false);
                     }
                     if (yAxis.Format.LeftBorder != null)
                     {
                         CellBorder minorLine = yAxis.Format.LeftBorder;
-                        excelReader.ExcelSetAxisMinorGridLine(p_a, p_b, type, AxisType.SeriesAxis, 0, minorLine.Line, minorLine.IsVisible);
+                        excelReader.ExcelSetAxisMinorGridLine(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, minorLine.Line, minorLine.IsVisible);
                     }
                     if (yAxis.Format.TopBorder != null)
                     {
                         CellBorder tick_Line = yAxis.Format.TopBorder;
-                        excelReader.ExcelSetAxisRuleLine(p_a, p_b, type, AxisType.SeriesAxis, 0, tick_Line.Line, tick_Line.IsVisible);
+                        excelReader.ExcelSetAxisRuleLine(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, tick_Line.Line, tick_Line.IsVisible);
                     }
-                    excelReader.ExcelSetAxisTick(p_a, p_b, type, AxisType.SeriesAxis, 0, yAxis.Format.IsHidden, yAxis.Format.IsLocked, yAxis.Format.IsMerged);
+                    excelReader.ExcelSetAxisTick(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, yAxis.Format.IsHidden, yAxis.Format.IsLocked, yAxis.Format.IsMerged);
                     Color fontColor;
                     Font font = GetFont(yAxis.Format.Alignment, out fontColor);
                     if (font != null)
                     {
                         if (excelReader is JalneFenChartReader2)
                         {
-                            ((JalneFenChartReader2)excelReader).ExcelSetAxisLabels(p_a, p_b, type, AxisType.SeriesAxis, 0, font, yAxis.Format.ForeColor, yAxis.Format.VerticalText, yAxis.Format.TextRotation);
+                            ((JalneFenChartReader2)excelReader).ExcelSetAxisLabels(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, font, yAxis.Format.ForeColor, yAxis.Format.VerticalText, yAxis.Format.TextRotation);
                         }
                         else
                         {
-                            excelReader.ExcelSetAxisLabels(p_a, p_b, type, AxisType.SeriesAxis, 0, font, yAxis.Format.ForeColor);
+                            excelReader.ExcelSetAxisLabels(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, font, yAxis.Format.ForeColor);
                         }
                     }
                 }
                 if (yAxis.IsStacked == false)
                 {
-                    excelReader.ExcelSetAxisVisible(p_a, p_b, type, AxisType.SeriesAxis, 0, yAxis.IsStacked);
+                    excelReader.ExcelSetAxisVisible(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, yAxis.IsStacked);
                 }
             }
             else
             {
-                excelReader.ExcelSetAxisMajorGridLine(p_a, p_b, type, AxisType.SeriesAxis, 0, null, false);
-                excelReader.ExcelSetAxisVisible(p_a, p_b, type, AxisType.SeriesAxis, 0, false);
+                excelReader.ExcelSetAxisMajorGridLine(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, null, false);
+                excelReader.ExcelSetAxisVisible(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, 0, false);
             }
         }
 
@@ -2323,11 +2323,11 @@ namespace FarPoint.Excel
                 {
                     if (excelReader is JalneFenChartReader2)
                     {
-                        ((JalneFenChartReader2)excelReader).ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.SeriesAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation);
+                        ((JalneFenChartReader2)excelReader).ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.SeriesAxis, groupIndex, axis_title.FormulaText, font, color, axis_title.VerticalText, axis_title.TextRotation);
                     }
                     else
                     {
-                        excelReader.ExcelSetAxisTitle(p_a, p_b, sourcePlotType, AxisType.SeriesAxis, groupIndex, axis_title.FormulaText, font, color);
+                        excelReader.ExcelSetAxisTitle(SheetIndex, ChartIndex, sourcePlotType, AxisType.SeriesAxis, groupIndex, axis_title.FormulaText, font, color);
                     }
                 }
             }
@@ -2397,7 +2397,7 @@ namespace FarPoint.Excel
         private void ReadChartInfo(JalneFenChartWriter excelWriter)
         {
             bool enable;
-            if (excelWriter.ExcelGetChartInfo(p_a, p_b, out enable))
+            if (excelWriter.ExcelGetChartInfo(SheetIndex, ChartIndex, out enable))
             {
                 this.isSpreadChart = enable;
             }
@@ -2410,7 +2410,7 @@ namespace FarPoint.Excel
         {
             PointF reval1;
             SizeF reval2;
-            excelWriter.ExcelGetChartSize(p_a, p_b, out reval1, out reval2);
+            excelWriter.ExcelGetChartSize(SheetIndex, ChartIndex, out reval1, out reval2);
             Chart chart = new Chart();
             if (!reval2.IsEmpty)
             {
@@ -2435,7 +2435,7 @@ namespace FarPoint.Excel
             float zoom = 0;
             short num = 0;
             short den = 10;
-            if (excelWriter.BiffWrite.ExcelGetZoom(p_a, ref zoom))
+            if (excelWriter.BiffWrite.ExcelGetZoom(SheetIndex, ref zoom))
             {
                 float tmpValue1 = zoom * den;
                 float tmpValue2 = (float)Math.Round(zoom * den, 0);
@@ -2475,7 +2475,7 @@ namespace FarPoint.Excel
             BorderLine border;
             bool showshadow;
             bool showcorner;
-            if (excelWriter.ExcelGetChartBorder(p_a, p_b, out border, out showshadow, out showcorner))
+            if (excelWriter.ExcelGetChartBorder(SheetIndex, ChartIndex, out border, out showshadow, out showcorner))
             {
                 frame.Pattern.Border = border;
                 // In this mode a transparent or empty border colour is written as no line.
@@ -2491,7 +2491,7 @@ namespace FarPoint.Excel
                 frame.Pattern.ShowCornerRound = showcorner;
             }
             FillInfo fill = null;
-            excelWriter.ExcelGetChartArea(p_a, p_b, out fill);
+            excelWriter.ExcelGetChartArea(SheetIndex, ChartIndex, out fill);
             if (fill != null)
             {
                 frame.Pattern.Fill = fill;
@@ -2512,8 +2512,8 @@ namespace FarPoint.Excel
             List<SeriesCache> tempNormalLines = new List<SeriesCache>();
             List<SeriesCache> tempExceptionLines = new List<SeriesCache>();
 
-            excelWriter.ExcelGetSeries(p_a, p_b, true, tempNormalLines, tempExceptionLines);
-            excelWriter.ExcelGetPlotAreaTypes(p_a, p_b, out plotAreaTypes);
+            excelWriter.ExcelGetSeries(SheetIndex, ChartIndex, true, tempNormalLines, tempExceptionLines);
+            excelWriter.ExcelGetPlotAreaTypes(SheetIndex, ChartIndex, out plotAreaTypes);
             if (tempNormalLines.Count > 0 && tempExceptionLines.Count > 0)
             {
                 AssignSeriesIndexes(tempNormalLines, tempExceptionLines);
@@ -2839,7 +2839,7 @@ namespace FarPoint.Excel
             ShtProps sht = new ShtProps();
             bool showForChart;
             short type;
-            excelWriter.ExcelGetShowHiddenData(p_a, p_b, out showForChart, out type);
+            excelWriter.ExcelGetShowHiddenData(SheetIndex, ChartIndex, out showForChart, out type);
             sht.fManSerAlloc = 1;
             // This is the inverse of the mapping in ApplyHiddenDataSetting.
             sht.fPlotVisOnly = (byte)(showForChart ? 0 : 1);
@@ -2864,7 +2864,7 @@ namespace FarPoint.Excel
 
         private void WriteAxesUsed(JalneFenChartWriter excelWriter)
         {
-            excelWriter.ExcelGetShowSecondAxis(p_a, p_b, out this.hasSecondAxis);
+            excelWriter.ExcelGetShowSecondAxis(SheetIndex, ChartIndex, out this.hasSecondAxis);
             AxesUsed au = new AxesUsed();
 
             // A pie or radar group moved to the extra list needs a second axis group even without
@@ -3118,7 +3118,7 @@ namespace FarPoint.Excel
             reval.Position.HorizontalMode = PositionMode.MDPARENT;
             PointF lt;
             SizeF sz;
-            excelWriter.ExcelGetPlotAreaSize(p_a, p_b, out lt, out sz);
+            excelWriter.ExcelGetPlotAreaSize(SheetIndex, ChartIndex, out lt, out sz);
 
 
             float x1 = lt.X - (float)0.1;
@@ -3146,13 +3146,13 @@ namespace FarPoint.Excel
                 reval.Pattern = new Pattern();
                 BorderLine border;
                 bool showshadow;
-                excelWriter.ExcelGetPlotAreaBorder(p_a, p_b, out border, out showshadow);
+                excelWriter.ExcelGetPlotAreaBorder(SheetIndex, ChartIndex, out border, out showshadow);
                 if (border == null)
                 {
                     border = CreateEmptyBorder();
                 }
                 FillInfo fill;
-                excelWriter.ExcelGetPlotAreaArea(p_a, p_b, out fill);
+                excelWriter.ExcelGetPlotAreaArea(SheetIndex, ChartIndex, out fill);
                 reval.Pattern.Border = border;
                 reval.Pattern.Fill = fill;
             }
@@ -3184,20 +3184,20 @@ namespace FarPoint.Excel
                 if (excelWriter is JalneFenChartWriter2)
                 {
                     bool isValueAxis = false;
-                    ((JalneFenChartWriter2)excelWriter).ExcelCheckCatAxisType(p_a, p_b, plotAreaType, AxisType.CategoryAxis, axisGroup, out isTimeScaleAxis1, out isValueAxis);
+                    ((JalneFenChartWriter2)excelWriter).ExcelCheckCatAxisType(SheetIndex, ChartIndex, plotAreaType, AxisType.CategoryAxis, axisGroup, out isTimeScaleAxis1, out isValueAxis);
                     axis.p_j = isTimeScaleAxis1;
                     axis.fvz = isValueAxis;
                 }
 
                 {
                     bool isVisible;
-                    excelWriter.ExcelGetAxisVisible(p_a, p_b, plotAreaType, AxisType.CategoryAxis, axisGroup, out isVisible);
+                    excelWriter.ExcelGetAxisVisible(SheetIndex, ChartIndex, plotAreaType, AxisType.CategoryAxis, axisGroup, out isVisible);
                     axis.p_g = isVisible;
                 }
                 {
                     bool autoMin, autoMax, autoMajor, autoMinor, autoCross;
                     double minValue, maxValue, majorValue, minorValue, crossValue;
-                    excelWriter.ExcelGetAxisScale(p_a, p_b, axisGroup, plotAreaType, AxisType.CategoryAxis, out autoMin, out minValue, out autoMax, out maxValue, out autoMajor, out majorValue, out autoMinor, out minorValue, out autoCross, out crossValue);
+                    excelWriter.ExcelGetAxisScale(SheetIndex, ChartIndex, axisGroup, plotAreaType, AxisType.CategoryAxis, out autoMin, out minValue, out autoMax, out maxValue, out autoMajor, out majorValue, out autoMinor, out minorValue, out autoCross, out crossValue);
                     axis.p_k = autoMin;
                     axis.p_l = minValue;
                     axis.p_m = autoMax;
@@ -3220,13 +3220,13 @@ namespace FarPoint.Excel
                     {
                         double resvalue6 = 0;
                         bool resvalue11 = true;
-                        ((JalneFenChartWriter2)excelWriter).ExcelGetYAxisScale(p_a, p_b, axisGroup, plotAreaType, AxisType.CategoryAxis, out resvalue1, out m_st_Auto_Step, out resvalue2, out m_st_Auto, out location, out resvalue6, out resvalue11);
+                        ((JalneFenChartWriter2)excelWriter).ExcelGetYAxisScale(SheetIndex, ChartIndex, axisGroup, plotAreaType, AxisType.CategoryAxis, out resvalue1, out m_st_Auto_Step, out resvalue2, out m_st_Auto, out location, out resvalue6, out resvalue11);
                         axis.kcc = resvalue6;
                         axis.p_i = resvalue11;
                     }
                     else
                     {
-                        excelWriter.ExcelGetYAxisScale(p_a, p_b, axisGroup, plotAreaType, AxisType.CategoryAxis, out resvalue1, out m_st_Auto_Step, out resvalue2, out m_st_Auto, out location);
+                        excelWriter.ExcelGetYAxisScale(SheetIndex, ChartIndex, axisGroup, plotAreaType, AxisType.CategoryAxis, out resvalue1, out m_st_Auto_Step, out resvalue2, out m_st_Auto, out location);
                     }
                     ((CategoryAxisSettings)axis).Offset = resvalue1;
                     ((CategoryAxisSettings)axis).IsAutoSpacing = m_st_Auto_Step;
@@ -3241,12 +3241,12 @@ namespace FarPoint.Excel
                     if (excelWriter is JalneFenChartWriter2)
                     {
                         double resvalue12 = 0d;
-                        ((JalneFenChartWriter2)excelWriter).ExcelGetAxisScale(p_a, p_b, axisGroup, plotAreaType, AxisType.CategoryAxis, out isAuto_Cross, out isBetweenCategory, out excelAxisLocation, out resvalue12);
+                        ((JalneFenChartWriter2)excelWriter).ExcelGetAxisScale(SheetIndex, ChartIndex, axisGroup, plotAreaType, AxisType.CategoryAxis, out isAuto_Cross, out isBetweenCategory, out excelAxisLocation, out resvalue12);
                         axis.kcc = resvalue12;
                     }
                     else
                     {
-                        excelWriter.ExcelGetAxisScale(p_a, p_b, axisGroup, plotAreaType, AxisType.CategoryAxis, out isAuto_Cross, out isBetweenCategory, out excelAxisLocation);
+                        excelWriter.ExcelGetAxisScale(SheetIndex, ChartIndex, axisGroup, plotAreaType, AxisType.CategoryAxis, out isAuto_Cross, out isBetweenCategory, out excelAxisLocation);
                     }
                     axis.p_h = isAuto_Cross;
                     JalneFenChart excelChart = excelWriter as JalneFenChart;
@@ -3260,7 +3260,7 @@ namespace FarPoint.Excel
                     if (plotAreaType == PlotAreaType.YPlotArea)
                     {
                         short positionValue1;
-                        excelWriter.ExcelGetAxisOffset(p_a, p_b, axisGroup, plotAreaType, AxisType.CategoryAxis, out positionValue1);
+                        excelWriter.ExcelGetAxisOffset(SheetIndex, ChartIndex, axisGroup, plotAreaType, AxisType.CategoryAxis, out positionValue1);
                         (axis as ValueAxisSettings).TickLabelRotation = positionValue1;
                     }
                 }
@@ -3268,11 +3268,11 @@ namespace FarPoint.Excel
                 string formatText;
                 if (excelWriter is JalneFenChartWriter2)
                 {
-                    ((JalneFenChartWriter2)excelWriter).ExcelGetAxisLabelFormat(p_a, p_b, plotAreaType, AxisType.CategoryAxis, axisGroup, true, out formatId, out formatText, isTimeScaleAxis1);
+                    ((JalneFenChartWriter2)excelWriter).ExcelGetAxisLabelFormat(SheetIndex, ChartIndex, plotAreaType, AxisType.CategoryAxis, axisGroup, true, out formatId, out formatText, isTimeScaleAxis1);
                 }
                 else
                 {
-                    excelWriter.ExcelGetAxisLabelFormat(p_a, p_b, plotAreaType, AxisType.CategoryAxis, axisGroup, true, out formatId, out formatText);
+                    excelWriter.ExcelGetAxisLabelFormat(SheetIndex, ChartIndex, plotAreaType, AxisType.CategoryAxis, axisGroup, true, out formatId, out formatText);
                 }
                 axis.p_u = formatId;
                 axis.p_v = formatText;
@@ -3297,11 +3297,11 @@ namespace FarPoint.Excel
             {
                 valueAxis = new CategoryAxisSettings();
                 bool isVisible;
-                excelWriter.ExcelGetAxisVisible(p_a, p_b, type, AxisType.ValueAxis, axisGroup, out isVisible);
+                excelWriter.ExcelGetAxisVisible(SheetIndex, ChartIndex, type, AxisType.ValueAxis, axisGroup, out isVisible);
                 valueAxis.IsReversed = isVisible;
                 bool autoMin, autoMax, autoMajor, autoMinor, autoCross;
                 double minValue, maxValue, majorValue, minorValue, crossValue;
-                excelWriter.ExcelGetYAxisScale(p_a, p_b, axisGroup, type, out autoMin, out minValue, out autoMax, out maxValue, out autoMajor, out majorValue, out autoMinor, out minorValue, out autoCross, out crossValue);
+                excelWriter.ExcelGetYAxisScale(SheetIndex, ChartIndex, axisGroup, type, out autoMin, out minValue, out autoMax, out maxValue, out autoMajor, out majorValue, out autoMinor, out minorValue, out autoCross, out crossValue);
                 valueAxis.IsAutoMax = autoMin;
                 valueAxis.Maximum = minValue;
                 valueAxis.IsAutoMinor = autoMax;
@@ -3319,13 +3319,13 @@ namespace FarPoint.Excel
                 {
                     double spacing;
                     bool resvalue9 = true;
-                    ((JalneFenChartWriter2)excelWriter).ExcelGetYAxisScale(p_a, p_b, axisGroup, type, AxisType.ValueAxis, out resvalue1, out isAuto_Max, out resvalue2, out isMaxCross, out excelAxisLocation, out spacing, out resvalue9);
+                    ((JalneFenChartWriter2)excelWriter).ExcelGetYAxisScale(SheetIndex, ChartIndex, axisGroup, type, AxisType.ValueAxis, out resvalue1, out isAuto_Max, out resvalue2, out isMaxCross, out excelAxisLocation, out spacing, out resvalue9);
                     valueAxis.Spacing = spacing;
                     valueAxis.IsTickMarksVisible = resvalue9;
                 }
                 else
                 {
-                    excelWriter.ExcelGetYAxisScale(p_a, p_b, axisGroup, type, AxisType.ValueAxis, out resvalue1, out isAuto_Max, out resvalue2, out isMaxCross, out excelAxisLocation);
+                    excelWriter.ExcelGetYAxisScale(SheetIndex, ChartIndex, axisGroup, type, AxisType.ValueAxis, out resvalue1, out isAuto_Max, out resvalue2, out isMaxCross, out excelAxisLocation);
                 }
                 valueAxis.Offset = resvalue1;
                 valueAxis.IsAutoSpacing = isAuto_Max;
@@ -3334,7 +3334,7 @@ namespace FarPoint.Excel
                 valueAxis.Location = excelAxisLocation;
                 int formatId;
                 string formatText;
-                excelWriter.ExcelGetAxisLabelFormat(p_a, p_b, type, AxisType.ValueAxis, axisGroup, true, out formatId, out formatText);
+                excelWriter.ExcelGetAxisLabelFormat(SheetIndex, ChartIndex, type, AxisType.ValueAxis, axisGroup, true, out formatId, out formatText);
                 valueAxis.LabelSkip = formatId;
                 valueAxis.Title = formatText;
                 if (!string.IsNullOrEmpty(formatText) && formatId == -1)
@@ -3354,7 +3354,7 @@ namespace FarPoint.Excel
                 reval = new SeriesAxisSettings();
                 bool autoMin, autoMax, autoMajor, autoMinor, autoCross;
                 double minValue, maxValue, majorValue, minorValue, crossValue;
-                excelWriter.ExcelGetAxisScale(p_a, p_b, axisGroup, type, AxisType.SeriesAxis, out autoMin, out minValue, out autoMax, out maxValue, out autoMajor, out majorValue, out autoMinor, out minorValue, out autoCross, out crossValue);
+                excelWriter.ExcelGetAxisScale(SheetIndex, ChartIndex, axisGroup, type, AxisType.SeriesAxis, out autoMin, out minValue, out autoMax, out maxValue, out autoMajor, out majorValue, out autoMinor, out minorValue, out autoCross, out crossValue);
                 reval.p_k = autoMin;
                 reval.p_l = minValue;
                 reval.p_m = autoMax;
@@ -3367,13 +3367,13 @@ namespace FarPoint.Excel
                 reval.p_t = crossValue;
                 bool isAuto_Cross, isBetweenCategory;
                 AxisLocation excelAxisLocation;
-                excelWriter.ExcelGetAxisScale(p_a, p_b, axisGroup, type, AxisType.SeriesAxis, out isAuto_Cross, out isBetweenCategory, out excelAxisLocation);
+                excelWriter.ExcelGetAxisScale(SheetIndex, ChartIndex, axisGroup, type, AxisType.SeriesAxis, out isAuto_Cross, out isBetweenCategory, out excelAxisLocation);
                 reval.p_h = isAuto_Cross;
                 reval.p_i = isBetweenCategory;
 
                 int formatId;
                 string formatText;
-                excelWriter.ExcelGetAxisLabelFormat(p_a, p_b, type, AxisType.SeriesAxis, axisGroup, true, out formatId, out formatText);
+                excelWriter.ExcelGetAxisLabelFormat(SheetIndex, ChartIndex, type, AxisType.SeriesAxis, axisGroup, true, out formatId, out formatText);
                 reval.p_u = formatId;
                 reval.p_v = formatText;
                 if (!string.IsNullOrEmpty(formatText) && formatId == -1)
@@ -3397,7 +3397,7 @@ namespace FarPoint.Excel
             bool outSide;
             bool inSide;
             bool noLabel;
-            excelWriter.ExcelGetAxisTick(p_a, p_b, sourceType, axisType, groupIndex, out outSide, out inSide, out noLabel);
+            excelWriter.ExcelGetAxisTick(SheetIndex, ChartIndex, sourceType, axisType, groupIndex, out outSide, out inSide, out noLabel);
             reval.IsHidden = outSide;
             reval.IsLocked = inSide;
             reval.IsMerged = noLabel;
@@ -3408,11 +3408,11 @@ namespace FarPoint.Excel
             JalneFenChartWriter2 jalneFenChartWriter2 = excelWriter as JalneFenChartWriter2;
             if (jalneFenChartWriter2 != null)
             {
-                jalneFenChartWriter2.ExcelGetAxisLabel(p_a, p_b, sourceType, axisType, groupIndex, out font, out color, out textVerticalType, out textRotationAngle);
+                jalneFenChartWriter2.ExcelGetAxisLabel(SheetIndex, ChartIndex, sourceType, axisType, groupIndex, out font, out color, out textVerticalType, out textRotationAngle);
             }
             else
             {
-                excelWriter.ExcelGetAxisLabel(p_a, p_b, sourceType, axisType, groupIndex, out font, out color);
+                excelWriter.ExcelGetAxisLabel(SheetIndex, ChartIndex, sourceType, axisType, groupIndex, out font, out color);
             }
             reval.Alignment = (short)GetFontIndex(font, color);
             reval.ForeColor = color;
@@ -3432,7 +3432,7 @@ namespace FarPoint.Excel
             CellBorder reval = new CellBorder();
             BorderLine line;
             bool isVisible;
-            excelWriter.ExcelGetAxisLine(p_a, p_b, sourceType, axisType, groupIndex, out line, out isVisible);
+            excelWriter.ExcelGetAxisLine(SheetIndex, ChartIndex, sourceType, axisType, groupIndex, out line, out isVisible);
             reval.IsVisible = isVisible;
             reval.Line = line;
             return reval;
@@ -3443,7 +3443,7 @@ namespace FarPoint.Excel
             CellBorder reval = new CellBorder();
             bool isVisible;
             BorderLine line;
-            excelWriter.ExcelGetAxisMajorGridLine(p_a, p_b, sourceType, axisType, groupIndex, out line, out isVisible);
+            excelWriter.ExcelGetAxisMajorGridLine(SheetIndex, ChartIndex, sourceType, axisType, groupIndex, out line, out isVisible);
             reval.IsVisible = isVisible;
             reval.Line = line;
             return reval;
@@ -3454,7 +3454,7 @@ namespace FarPoint.Excel
             CellBorder reval = new CellBorder();
             BorderLine line;
             bool isVisible;
-            excelWriter.ExcelGetAxisMinorGridLine(p_a, p_b, sourceType, axisType, groupIndex, out line, out isVisible);
+            excelWriter.ExcelGetAxisMinorGridLine(SheetIndex, ChartIndex, sourceType, axisType, groupIndex, out line, out isVisible);
             reval.IsVisible = isVisible;
             reval.Line = line;
             return reval;
@@ -3477,15 +3477,15 @@ namespace FarPoint.Excel
             float tv = 0;
             if (jalneFenChartWriter4 != null)
             {
-                jalneFenChartWriter4.ExcelGetAxisTitle(p_a, p_b, AxisType.CategoryAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle, out autoText, out centerText, out tu, out tv);
+                jalneFenChartWriter4.ExcelGetAxisTitle(SheetIndex, ChartIndex, AxisType.CategoryAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle, out autoText, out centerText, out tu, out tv);
             }
             else if (jalneFenChartWriter2 != null)
             {
-                jalneFenChartWriter2.ExcelGetAxisTitle(p_a, p_b, AxisType.CategoryAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle);
+                jalneFenChartWriter2.ExcelGetAxisTitle(SheetIndex, ChartIndex, AxisType.CategoryAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle);
             }
             else
             {
-                excelWriter.ExcelGetAxisTitle(p_a, p_b, AxisType.CategoryAxis, axisGroup, out title, out font, out color, out isVisible);
+                excelWriter.ExcelGetAxisTitle(SheetIndex, ChartIndex, AxisType.CategoryAxis, axisGroup, out title, out font, out color, out isVisible);
             }
             // A hidden or empty title writes nothing.
             if (isVisible && !string.IsNullOrEmpty(title))
@@ -3541,15 +3541,15 @@ namespace FarPoint.Excel
             float tv = 0;
             if (jalneFenChartWriter4 != null)
             {
-                jalneFenChartWriter4.ExcelGetAxisTitle(p_a, p_b, AxisType.ValueAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle, out autoText, out centerText, out tu, out tv);
+                jalneFenChartWriter4.ExcelGetAxisTitle(SheetIndex, ChartIndex, AxisType.ValueAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle, out autoText, out centerText, out tu, out tv);
             }
             else if (jalneFenChartWriter2 != null)
             {
-                jalneFenChartWriter2.ExcelGetAxisTitle(p_a, p_b, AxisType.ValueAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle);
+                jalneFenChartWriter2.ExcelGetAxisTitle(SheetIndex, ChartIndex, AxisType.ValueAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle);
             }
             else
             {
-                excelWriter.ExcelGetAxisTitle(p_a, p_b, AxisType.ValueAxis, axisGroup, out title, out font, out color, out isVisible);
+                excelWriter.ExcelGetAxisTitle(SheetIndex, ChartIndex, AxisType.ValueAxis, axisGroup, out title, out font, out color, out isVisible);
             }
             if (isVisible && !string.IsNullOrEmpty(title))
             {
@@ -3607,11 +3607,11 @@ namespace FarPoint.Excel
             JalneFenChartWriter2 jalneFenChartWriter2 = excelWriter as JalneFenChartWriter2;
             if (jalneFenChartWriter2 != null)
             {
-                jalneFenChartWriter2.ExcelGetAxisTitle(p_a, p_b, AxisType.SeriesAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle);
+                jalneFenChartWriter2.ExcelGetAxisTitle(SheetIndex, ChartIndex, AxisType.SeriesAxis, axisGroup, out title, out font, out color, out isVisible, out textVerticalType, out textRotationAngle);
             }
             else
             {
-                excelWriter.ExcelGetAxisTitle(p_a, p_b, AxisType.SeriesAxis, axisGroup, out title, out font, out color, out isVisible);
+                excelWriter.ExcelGetAxisTitle(SheetIndex, ChartIndex, AxisType.SeriesAxis, axisGroup, out title, out font, out color, out isVisible);
             }
             // Unlike the other titles, a visible series title is written even with empty text,
             // only without a position.
@@ -3723,16 +3723,16 @@ namespace FarPoint.Excel
             int layout = 0;
             if (excelWriter is JalneFenChartWriter5)
             {
-                ((JalneFenChartWriter5)excelWriter).ExcelGetLegendAreaInfo(p_a, p_b, out centerText, out autoText, out layout, out left);
-                enable = excelWriter.ExcelGetChartTitle(p_a, p_b);
+                ((JalneFenChartWriter5)excelWriter).ExcelGetLegendAreaInfo(SheetIndex, ChartIndex, out centerText, out autoText, out layout, out left);
+                enable = excelWriter.ExcelGetChartTitle(SheetIndex, ChartIndex);
             }
-            if (excelWriter.ExcelGetLegend(p_a, p_b))
+            if (excelWriter.ExcelGetLegend(SheetIndex, ChartIndex))
             {
                 reval = new LegendSettings();
                 reval.Position = new PositionInfo();
                 PointF pt;
                 SizeF sz;
-                excelWriter.ExcelGetLegendPosition(p_a, p_b, out pt, out sz);
+                excelWriter.ExcelGetLegendPosition(SheetIndex, ChartIndex, out pt, out sz);
                 if (!pt.IsEmpty)
                 {
                     if (pt.X < 0)
@@ -3783,7 +3783,7 @@ namespace FarPoint.Excel
                 }
                 Font font;
                 Color color;
-                excelWriter.ExcelGetLegendFont(p_a, p_b, out font, out color);
+                excelWriter.ExcelGetLegendFont(SheetIndex, ChartIndex, out font, out color);
                 reval.TextFormat.DefaultIndex = (short)this.GetFontIndex(font, color);
                 reval.TextFormat.ForeColor = color;
                 reval.Pattern = CreateLegendPattern(excelWriter);
@@ -3796,7 +3796,7 @@ namespace FarPoint.Excel
             Pattern reval = new Pattern();
             BorderLine border;
             bool hasShadow;
-            excelWriter.ExcelGetLegendBorder(p_a, p_b, out border, out hasShadow);
+            excelWriter.ExcelGetLegendBorder(SheetIndex, ChartIndex, out border, out hasShadow);
             if (border == null)
             {
                 border = CreateEmptyBorder();
@@ -3807,7 +3807,7 @@ namespace FarPoint.Excel
                 }
             }
             FillInfo fill;
-            excelWriter.ExcelGetLegendArea(p_a, p_b, out fill);
+            excelWriter.ExcelGetLegendArea(SheetIndex, ChartIndex, out fill);
             if (fill == null)
             {
                 fill = CreateEmptyFill();
@@ -3826,7 +3826,7 @@ namespace FarPoint.Excel
             if (yAxisLine != null)
             {
                 BorderLine line1;
-                excelWriter.ExcelGetWallBorder(p_a, p_b, WallType.Walls, out line1);
+                excelWriter.ExcelGetWallBorder(SheetIndex, ChartIndex, WallType.Walls, out line1);
                 yAxisLine.Format.RightBorder = new CellBorder();
                 if (line1 == null)
                 {
@@ -3835,7 +3835,7 @@ namespace FarPoint.Excel
                 yAxisLine.Format.RightBorder.Line = line1;
 
                 FillInfo info;
-                excelWriter.ExcelGetWallArea(p_a, p_b, WallType.Walls, out info);
+                excelWriter.ExcelGetWallArea(SheetIndex, ChartIndex, WallType.Walls, out info);
                 if (info == null)
                 {
                     info = CreateEmptyFill();
@@ -3850,7 +3850,7 @@ namespace FarPoint.Excel
             if (yAxisSX != null)
             {
                 BorderLine line1;
-                excelWriter.ExcelGetWallBorder(p_a, p_b, WallType.Walls, out line1);
+                excelWriter.ExcelGetWallBorder(SheetIndex, ChartIndex, WallType.Walls, out line1);
                 yAxisSX.Format.RightBorder = new CellBorder();
                 if (line1 == null)
                 {
@@ -3859,7 +3859,7 @@ namespace FarPoint.Excel
                 yAxisSX.Format.RightBorder.Line = line1;
 
                 FillInfo info;
-                excelWriter.ExcelGetWallArea(p_a, p_b, WallType.Walls, out info);
+                excelWriter.ExcelGetWallArea(SheetIndex, ChartIndex, WallType.Walls, out info);
                 if (info == null)
                 {
                     info = CreateEmptyFill();
@@ -3874,7 +3874,7 @@ namespace FarPoint.Excel
             if (yAxisSX != null)
             {
                 BorderLine line1;
-                excelWriter.ExcelGetWallBorder(p_a, p_b, WallType.FloorWall, out line1);
+                excelWriter.ExcelGetWallBorder(SheetIndex, ChartIndex, WallType.FloorWall, out line1);
                 yAxisSX.Format.RightBorder = new CellBorder();
                 if (line1 == null)
                 {
@@ -3883,7 +3883,7 @@ namespace FarPoint.Excel
                 yAxisSX.Format.RightBorder.Line = line1;
 
                 FillInfo info;
-                excelWriter.ExcelGetWallArea(p_a, p_b, WallType.FloorWall, out info);
+                excelWriter.ExcelGetWallArea(SheetIndex, ChartIndex, WallType.FloorWall, out info);
                 if (info == null)
                 {
                     info = CreateEmptyFill();
@@ -3896,7 +3896,7 @@ namespace FarPoint.Excel
         private View3DInfo ReadView3D(JalneFenChartWriter excelWriter)
         {
             View3DInfo info;
-            excelWriter.ExcelGetPlotArea3DView(p_a, p_b, true, out info);
+            excelWriter.ExcelGetPlotArea3DView(SheetIndex, ChartIndex, true, out info);
             return info;
         }
 
@@ -3910,7 +3910,7 @@ namespace FarPoint.Excel
             {
                 bool autoText = false;
                 bool centerText = false;
-                ((JalneFenChartWriter5)excelWriter).ExcelGetPlotAreaInfo(p_a, p_b, out autoText, out centerText);
+                ((JalneFenChartWriter5)excelWriter).ExcelGetPlotAreaInfo(SheetIndex, ChartIndex, out autoText, out centerText);
 
                 CrtLayout12A lo = new CrtLayout12A();
                 lo.frtHeader = new FrtHeader();
@@ -3975,14 +3975,14 @@ namespace FarPoint.Excel
 
         private void WriteChartTitle(JalneFenChartWriter excelWriter)
         {
-            if (excelWriter.ExcelGetChartTitle(p_a, p_b))
+            if (excelWriter.ExcelGetChartTitle(SheetIndex, ChartIndex))
             {
                 TextRecord titleRecord = new TextRecord(this);
                 CellTextFormat titleFormat = new CellTextFormat();
                 titleFormat.Link = LinkObject.Chart;
                 string strFormula = String.Empty;
                 System.IO.BinaryReader reval = null;
-                excelWriter.ExcelGetChartTitleFormula(p_a, p_b, true, out strFormula, out reval);
+                excelWriter.ExcelGetChartTitleFormula(SheetIndex, ChartIndex, true, out strFormula, out reval);
                 titleFormat.Reader = reval;
 
                 String name;
@@ -3994,11 +3994,11 @@ namespace FarPoint.Excel
 
                 if (jalneFenChartWriter2 != null)
                 {
-                    jalneFenChartWriter2.ExcelGetChartTitle(p_a, p_b, out name, out font, out color, out textVerticalType, out textRotationAngle);
+                    jalneFenChartWriter2.ExcelGetChartTitle(SheetIndex, ChartIndex, out name, out font, out color, out textVerticalType, out textRotationAngle);
                 }
                 else
                 {
-                    excelWriter.ExcelGetChartTitle(p_a, p_b, out name, out font, out color);
+                    excelWriter.ExcelGetChartTitle(SheetIndex, ChartIndex, out name, out font, out color);
                 }
                 if (jalneFenChartWriter2!= null)
                 {
@@ -4011,7 +4011,7 @@ namespace FarPoint.Excel
                 {
                     bool overlay = false;
                     bool autoscaling = false;
-                    jalneFenChartWriter5.ExcelGetLabelAreaInfo(p_a, p_b, out overlay, out autoscaling);
+                    jalneFenChartWriter5.ExcelGetLabelAreaInfo(SheetIndex, ChartIndex, out overlay, out autoscaling);
                     titleFormat.IsLocked = overlay;
                     titleFormat.IsHidden = autoscaling;
                 }
@@ -4071,7 +4071,7 @@ namespace FarPoint.Excel
             reval.VerticalMode = PositionMode.MDPARENT;
             PointF pointf1;
             SizeF sizef1;
-            excelWriter.ExcelGetChartTitlePos(p_a, p_b, out pointf1, out sizef1);
+            excelWriter.ExcelGetChartTitlePos(SheetIndex, ChartIndex, out pointf1, out sizef1);
             // Stores the title position as an offset from the top centre, in 1/4000 units: x 0.6
             // gives Left 400. ApplyChartTitle adds the same 0.5 and 0.02 back.
             reval.Left = (short)((pointf1.X - (float).5) * 4000);
@@ -4085,13 +4085,13 @@ namespace FarPoint.Excel
             reval.AutoSize = true;
             BorderLine line1;
             bool hasShadow;
-            excelWriter.ExcelGetChartTitleBorder(p_a, p_b, out line1, out hasShadow);
+            excelWriter.ExcelGetChartTitleBorder(SheetIndex, ChartIndex, out line1, out hasShadow);
             if (line1 == null)
             {
                 line1 = CreateEmptyBorder();
             }
             FillInfo info;
-            excelWriter.ExcelGetChartTitleArea(p_a, p_b, out info);
+            excelWriter.ExcelGetChartTitleArea(SheetIndex, ChartIndex, out info);
             if (info == null)
             {
                 info = CreateEmptyFill();

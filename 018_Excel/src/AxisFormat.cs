@@ -149,14 +149,14 @@ internal class AxisFormat : ChartRecordBase
             ++num1;
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
-        // The fill container may span several records; its ewq count moves the cursor, and a zero
+        // The fill container may span several records; its RecordCount moves the cursor, and a zero
         // count leaves the cursor where it was.
         if (biff8Structure1.Type == BiffRec.GELFRAME)
         {
             ShapeFill shapeFill = new ShapeFill((ChartContainer)this, bytes, startIndex + num1);
-            if (shapeFill.ewq > 0)
+            if (shapeFill.RecordCount > 0)
             {
-                num1 += shapeFill.ewq;
+                num1 += shapeFill.RecordCount;
                 this.Children.Add((ChartItem)shapeFill);
             }
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
@@ -166,9 +166,9 @@ internal class AxisFormat : ChartRecordBase
         while (biff8Structure1.Type == BiffRec.SHAPEPROPSSTREAM)
         {
             ShapePropertiesBlock shapeProperties = new ShapePropertiesBlock((ChartContainer)this, bytes, startIndex + num1);
-            if (shapeProperties.ewq > 0)
+            if (shapeProperties.RecordCount > 0)
             {
-                num1 += shapeProperties.ewq;
+                num1 += shapeProperties.RecordCount;
                 this.Children.Add((ChartItem)shapeProperties);
             }
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];

@@ -159,9 +159,9 @@ internal class AxisGroup : ChartRecordBase
                         if (ContainsRecord(records, index + count, 5, BiffRec.AXCEXT))
                         {
                             categoryAxis = new CategoryAxisRecord(this, records, index + count);
-                            if (categoryAxis.ewq > 0)
+                            if (categoryAxis.RecordCount > 0)
                             {
-                                count += categoryAxis.ewq;
+                                count += categoryAxis.RecordCount;
                                 Children.Add(categoryAxis);
                             }
 
@@ -169,9 +169,9 @@ internal class AxisGroup : ChartRecordBase
                         }
 
                         ValueAxisRecord valueRange1 = new ValueAxisRecord(this, records, index + count);
-                        if (valueRange1.ewq > 0)
+                        if (valueRange1.RecordCount > 0)
                         {
-                            count += valueRange1.ewq;
+                            count += valueRange1.RecordCount;
                             Children.Add(valueRange1);
                         }
                     }
@@ -179,18 +179,18 @@ internal class AxisGroup : ChartRecordBase
                 case 1:             // 数値軸
                     ValueAxisRecord valueRange;
                     valueRange = new ValueAxisRecord(this, records, index + count);
-                    if (valueRange.ewq > 0)
+                    if (valueRange.RecordCount > 0)
                     {
-                        count += valueRange.ewq;
+                        count += valueRange.RecordCount;
                         Children.Add(valueRange);
                     }
                     break;
                 case 2:             // 系列軸
                     SeriesAxisRecord seriesAxis;
                     seriesAxis = new SeriesAxisRecord(this, records, index + count);
-                    if (seriesAxis.ewq > 0)
+                    if (seriesAxis.RecordCount > 0)
                     {
-                        count += seriesAxis.ewq;
+                        count += seriesAxis.RecordCount;
                         Children.Add(seriesAxis);
                     }
                     break;
@@ -204,9 +204,9 @@ internal class AxisGroup : ChartRecordBase
         while (record.Type == BiffRec.TEXT)
         {
             TextRecord text = new TextRecord(this, records, index + count);
-            if (text.ewq > 0)
+            if (text.RecordCount > 0)
             {
-                count += text.ewq;
+                count += text.RecordCount;
                 Children.Add(text);
             }
 
@@ -229,9 +229,9 @@ internal class AxisGroup : ChartRecordBase
         {
             FrameFormatGroup plotPatternFrame;
             plotPatternFrame = new FrameFormatGroup(this, records, index + count);
-            if (plotPatternFrame.ewq > 0)
+            if (plotPatternFrame.RecordCount > 0)
             {
-                count += plotPatternFrame.ewq;
+                count += plotPatternFrame.RecordCount;
                 Children.Add(plotPatternFrame);
             }
         }

@@ -71,9 +71,9 @@ internal class AxisScale : ChartRecordBase
             // The text container reports how many records it spans; a zero count leaves the cursor
             // on the text record.
             TextRecord textRecord = new TextRecord((ChartContainer)this, bytes, startIndex + num1);
-            if (textRecord.ewq > 0)
+            if (textRecord.RecordCount > 0)
             {
-                num1 += textRecord.ewq;
+                num1 += textRecord.RecordCount;
                 this.Children.Add((ChartItem)textRecord);
             }
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];

@@ -91,12 +91,12 @@ internal class CategoryAxisRecord : ChartRecordBase
             nCurIndex++;
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
-        // AxisFormat parses its own run of records from the current position; ewq is the number it
+        // AxisFormat parses its own run of records from the current position; RecordCount is the number it
         // consumed, and 0 means nothing matched and nothing is added.
         AxisFormat lt = new AxisFormat(this, arlStrBuf, index + nCurIndex);
-        if (lt.ewq > 0)
+        if (lt.RecordCount > 0)
         {
-            nCurIndex = nCurIndex + lt.ewq;
+            nCurIndex = nCurIndex + lt.RecordCount;
             this.Children.Add(lt);
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -105,9 +105,9 @@ internal class CategoryAxisRecord : ChartRecordBase
         while (undefinedBiff8Structure.Type == FarPoint.Excel.BiffRec.CRTMLFRT)
         {
             CrtMlFrtBlock ct = new CrtMlFrtBlock(this, arlStrBuf, index + nCurIndex);
-            if (ct.ewq > 0)
+            if (ct.RecordCount > 0)
             {
-                nCurIndex = nCurIndex + ct.ewq; 
+                nCurIndex = nCurIndex + ct.RecordCount; 
                 this.Children.Add(ct);
             }
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];

@@ -173,9 +173,9 @@ internal class ChartGroup : ChartRecordBase
             // The axis group is always built here, but it is only kept when it consumed at least
             // one record; otherwise the current record stays the same for the chart-format loop.
             axes = new AxisGroup(this, records, index + count);
-            if (axes.ewq > 0)
+            if (axes.RecordCount > 0)
             {
-                count += axes.ewq;
+                count += axes.RecordCount;
                 Children.Add(axes);
                 record = (UndefinedBiff8Structure)records[index + count];
             }
@@ -185,9 +185,9 @@ internal class ChartGroup : ChartRecordBase
         while (record.Type == BiffRec.CHARTFORMAT)
         {
             chartFormat = new ChartGroup2(this, records, index + count);
-            if (chartFormat.ewq > 0)
+            if (chartFormat.RecordCount > 0)
             {
-                count += chartFormat.ewq;
+                count += chartFormat.RecordCount;
                 Children.Add(chartFormat);
             }
             // If a chart format consumes nothing, count does not move and the same record is read
@@ -198,9 +198,9 @@ internal class ChartGroup : ChartRecordBase
         if (record.Type == BiffRec.CRTMLFRT)
         {
             CrtMlFrtBlock frtBlock = new CrtMlFrtBlock(this, records, index + count);
-            if (frtBlock.ewq > 0)
+            if (frtBlock.RecordCount > 0)
             {
-                count += frtBlock.ewq;
+                count += frtBlock.RecordCount;
                 Children.Add(frtBlock);
             }
 

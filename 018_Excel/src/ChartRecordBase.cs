@@ -45,7 +45,7 @@ internal abstract class ChartRecordBase : ChartContainer
     }
 
     /// <summary>How many records this block consumed when it was read.</summary>
-    public int ewq
+    public int RecordCount
     {
         get { return this._c; }
     }

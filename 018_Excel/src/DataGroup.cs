@@ -55,9 +55,9 @@ internal class DataGroup : ChartRecordBase
             // The nested legend starts at the current offset, not at the index that was found, so
             // a gap between the two would make it read the wrong record.
             LegendGroup item = new LegendGroup(this, a, b + num);
-            if (item.ewq > 0)
+            if (item.RecordCount > 0)
             {
-                num += item.ewq;
+                num += item.RecordCount;
                 Children.Add(item);
             }
         }

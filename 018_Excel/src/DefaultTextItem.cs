@@ -83,9 +83,9 @@ internal class DefaultTextItem : ChartRecordBase
         if (usr.Type == BiffRec.TEXT)
         {
             TextRecord textRecord = new TextRecord(this, recs, idx + size);
-            if (textRecord.ewq > 0)
+            if (textRecord.RecordCount > 0)
             {
-                size += textRecord.ewq;
+                size += textRecord.RecordCount;
                 Children.Add(textRecord);
             }
             // The text block's END is already counted, so the next record is read directly.

@@ -25,39 +25,39 @@ internal class DrawingObjectRecords : ChartRecordBase
             if (structure.Type == BiffRec.MSODRAWING)
             {
                 MsoDrawingRecord record = new MsoDrawingRecord(this, rst, index + num);
-                if (record.ewq > 0)
+                if (record.RecordCount > 0)
                 {
                     foreach (ChartItem qu in record.Children)
                     {
                         this.Children.Add(qu);
                     }
-                    num += record.ewq;
+                    num += record.RecordCount;
                 }
                 structure = rst[index + num];
             }
             if (structure.Type == BiffRec.OBJ)
             {
                 ObjectRecord record2 = new ObjectRecord(this, rst, index + num);
-                if (record2.ewq > 0)
+                if (record2.RecordCount > 0)
                 {
                     foreach (ChartItem qu2 in record2.Children)
                     {
                         this.Children.Add(qu2);
                     }
-                    num += record2.ewq;
+                    num += record2.RecordCount;
                     structure = rst[index + num];
                 }
             }
             else if (structure.Type == BiffRec.TXO)
             {
                 TextObjectRecord record3 = new TextObjectRecord(this, rst, index + num);
-                if (record3.ewq > 0)
+                if (record3.RecordCount > 0)
                 {
                     foreach (ChartItem qu3 in record3.Children)
                     {
                         this.Children.Add(qu3);
                     }
-                    num += record3.ewq;
+                    num += record3.RecordCount;
                     structure = rst[index + num];
                 }
             }

@@ -86,9 +86,9 @@ internal class DropBarGroup : ChartRecordBase
         if (structure.Type == BiffRec.GELFRAME)
         {
             ShapeFill item = new ShapeFill(this, a, b + num);
-            if (item.ewq > 0)
+            if (item.RecordCount > 0)
             {
-                num += item.ewq;
+                num += item.RecordCount;
                 Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
@@ -96,9 +96,9 @@ internal class DropBarGroup : ChartRecordBase
         if (structure.Type == BiffRec.SHAPEPROPSSTREAM)
         {
             ShapePropertiesBlock item = new ShapePropertiesBlock(this, a, b + num);
-            if (item.ewq > 0)
+            if (item.RecordCount > 0)
             {
-                num += item.ewq;
+                num += item.RecordCount;
                 Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];

@@ -96,9 +96,9 @@ internal class LegendGroup : ChartRecordBase
             TextRecord item = new TextRecord(this, a, b + num);
             // A nested group that consumed nothing is dropped and does not advance the position.
             // The next test then sees the same record again.
-            if (item.ewq > 0)
+            if (item.RecordCount > 0)
             {
-                num += item.ewq;
+                num += item.RecordCount;
                 Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
@@ -106,9 +106,9 @@ internal class LegendGroup : ChartRecordBase
         if (structure.Type == BiffRec.FRAME)
         {
             FrameFormatGroup item = new FrameFormatGroup(this, a, b + num);
-            if (item.ewq > 0)
+            if (item.RecordCount > 0)
             {
-                num += item.ewq;
+                num += item.RecordCount;
                 Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
@@ -125,9 +125,9 @@ internal class LegendGroup : ChartRecordBase
         if ((structure.Type == BiffRec.RICHTEXTSTREAM) || (structure.Type == BiffRec.TEXTPROPSSTREAM))
         {
             RichTextGroup item = new RichTextGroup(this, a, b + num);
-            if (item.ewq > 0)
+            if (item.RecordCount > 0)
             {
-                num += item.ewq;
+                num += item.RecordCount;
                 Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];
@@ -137,9 +137,9 @@ internal class LegendGroup : ChartRecordBase
         while (structure.Type == BiffRec.CRTMLFRT)
         {
             CrtMlFrtBlock item = new CrtMlFrtBlock(this, a, b + num);
-            if (item.ewq > 0)
+            if (item.RecordCount > 0)
             {
-                num += item.ewq;
+                num += item.RecordCount;
                 Children.Add(item);
             }
             structure = (UndefinedBiff8Structure) a[b + num];

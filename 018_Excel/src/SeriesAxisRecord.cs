@@ -55,18 +55,18 @@ internal class SeriesAxisRecord : ChartRecordBase
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
         AxisFormat lt = new AxisFormat(this, arlStrBuf, index + nCurIndex);
-        if (lt.ewq > 0)
+        if (lt.RecordCount > 0)
         {
-            nCurIndex = nCurIndex + lt.ewq;
+            nCurIndex = nCurIndex + lt.RecordCount;
             this.Children.Add(lt);
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
         if (undefinedBiff8Structure.Type == FarPoint.Excel.BiffRec.CRTMLFRT)
         {
             CrtMlFrtBlock ct = new CrtMlFrtBlock(this, arlStrBuf, index + nCurIndex);
-            if (ct.ewq > 0)
+            if (ct.RecordCount > 0)
             {
-                nCurIndex = nCurIndex + ct.ewq;
+                nCurIndex = nCurIndex + ct.RecordCount;
                 this.Children.Add(ct);
             }
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];

@@ -127,9 +127,9 @@ internal class SeriesChartGroup : ChartRecordBase
 		while (undefinedBiff8Structure.Type == BiffRec.BRAI)
 		{
 			SeriesValueRecord reference = new SeriesValueRecord(this, records, index + consumed);
-			if (reference.ewq > 0)
+			if (reference.RecordCount > 0)
 			{
-				consumed += reference.ewq;
+				consumed += reference.RecordCount;
 				base.Children.Add(reference);
 				if (reference.IsCustomSeries)
 				{
@@ -146,9 +146,9 @@ internal class SeriesChartGroup : ChartRecordBase
 		while (undefinedBiff8Structure.Type == BiffRec.DATAFORMAT)
 		{
 			SeriesFormatBlock format = new SeriesFormatBlock(this, records, index + consumed);
-			if (format.ewq > 0)
+			if (format.RecordCount > 0)
 			{
-				consumed += format.ewq;
+				consumed += format.RecordCount;
 				base.Children.Add(format);
 			}
 			else
@@ -197,9 +197,9 @@ internal class SeriesChartGroup : ChartRecordBase
 			if (undefinedBiff8Structure.Type == BiffRec.TEXT)
 			{
 				TextRecord text = new TextRecord(this, records, index + consumed);
-				if (text.ewq > 0)
+				if (text.RecordCount > 0)
 				{
-					consumed += text.ewq;
+					consumed += text.RecordCount;
 					base.Children.Add(text);
 				}
 				undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];
@@ -207,9 +207,9 @@ internal class SeriesChartGroup : ChartRecordBase
 			if (undefinedBiff8Structure.Type == BiffRec.RICHTEXTSTREAM || undefinedBiff8Structure.Type == BiffRec.TEXTPROPSSTREAM)
 			{
 				RichTextGroup richText = new RichTextGroup(this, records, index + consumed);
-				if (richText.ewq > 0)
+				if (richText.RecordCount > 0)
 				{
-					consumed += richText.ewq;
+					consumed += richText.RecordCount;
 					base.Children.Add(richText);
 				}
 				undefinedBiff8Structure = (UndefinedBiff8Structure)records[index + consumed];

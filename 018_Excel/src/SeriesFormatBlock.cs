@@ -171,9 +171,9 @@ internal class SeriesFormatBlock : ChartRecordBase
             // A gel frame can take up several entries. Only its Consumed count moves the index
             // forward, and if nothing was consumed the block is not kept.
             ShapeFill gelFrame = new ShapeFill(this, structs, start + index);
-            if (gelFrame.ewq > 0)
+            if (gelFrame.RecordCount > 0)
             {
-                index += gelFrame.ewq;
+                index += gelFrame.RecordCount;
                 Children.Add(gelFrame);
             }
             icon = structs[start + index] as UndefinedBiff8Structure;
@@ -205,9 +205,9 @@ internal class SeriesFormatBlock : ChartRecordBase
         while (icon.Type == BiffRec.SHAPEPROPSSTREAM)
         {
             ShapePropertiesBlock shapeProps = new ShapePropertiesBlock(this, structs, start + index);
-            if (shapeProps.ewq > 0)
+            if (shapeProps.RecordCount > 0)
             {
-                index += shapeProps.ewq;
+                index += shapeProps.RecordCount;
                 Children.Add(shapeProps);
             }
             icon = structs[start + index] as UndefinedBiff8Structure;
@@ -216,9 +216,9 @@ internal class SeriesFormatBlock : ChartRecordBase
         if (icon.Type == BiffRec.CRTMLFRT)
         {
             CrtMlFrtBlock crtFrt = new CrtMlFrtBlock(this, structs, start + index);
-            if (crtFrt.ewq > 0)
+            if (crtFrt.RecordCount > 0)
             {
-                index += crtFrt.ewq;
+                index += crtFrt.RecordCount;
                 Children.Add(crtFrt);
             }
             icon = structs[start + index] as UndefinedBiff8Structure;

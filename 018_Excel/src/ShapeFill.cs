@@ -159,9 +159,9 @@ internal class ShapeFill : ChartRecordBase
             if (ContainsRecord(a, b + count, PicfLookAhead, BiffRec.PICF))
             {
                 ShapeGroup2 ad = new ShapeGroup2(this, a, b + count);
-                if (ad.ewq > 0)
+                if (ad.RecordCount > 0)
                 {
-                    count += ad.ewq;
+                    count += ad.RecordCount;
                     Children.Add(ad);
                 }
             }

@@ -103,18 +103,18 @@ internal class TextRecord : ChartRecordBase
 				// beyond the loop step.
 				case BiffRec.BRAI:
 					SeriesValueRecord brai = new SeriesValueRecord(this, recs, idx + size);
-					if (brai.ewq > 0)
+					if (brai.RecordCount > 0)
 					{
-						size += brai.ewq;
+						size += brai.RecordCount;
 						Children.Add(brai);
 					}
 					size--;
 					break;
 				case BiffRec.FRAME:
 					FrameFormatGroup frame = new FrameFormatGroup(this, recs, idx + size);
-					if (frame.ewq > 0)
+					if (frame.RecordCount > 0)
 					{
-						size += frame.ewq;
+						size += frame.RecordCount;
 						Children.Add(frame);
 					}
 					size--;
@@ -145,9 +145,9 @@ internal class TextRecord : ChartRecordBase
 				case BiffRec.TEXTPROPSSTREAM:
 				case BiffRec.RICHTEXTSTREAM:
 					RichTextGroup richText = new RichTextGroup(this, recs, idx + size);
-					if (richText.ewq > 0)
+					if (richText.RecordCount > 0)
 					{
-						size += richText.ewq;
+						size += richText.RecordCount;
 						Children.Add(richText);
 					}
 					size--;
@@ -155,9 +155,9 @@ internal class TextRecord : ChartRecordBase
 
 				case BiffRec.CRTMLFRT:
 					CrtMlFrtBlock crtMlFrtBlock = new CrtMlFrtBlock(this, recs, idx + size);
-					if (crtMlFrtBlock.ewq > 0)
+					if (crtMlFrtBlock.RecordCount > 0)
 					{
-						size += crtMlFrtBlock.ewq;
+						size += crtMlFrtBlock.RecordCount;
 						Children.Add(crtMlFrtBlock);
 					}
 					size--;

@@ -61,17 +61,17 @@ internal class ValueAxisRecord : ChartRecordBase
         if (undefinedBiff8Structure.Type == FarPoint.Excel.BiffRec.YMULT)
         {
             AxisScale scale = new AxisScale(this, arlStrBuf, index + nCurIndex);
-            if (scale.ewq > 0)
+            if (scale.RecordCount > 0)
             {
-                nCurIndex = nCurIndex + scale.ewq;
+                nCurIndex = nCurIndex + scale.RecordCount;
                 this.Children.Add(scale);
             }
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
         AxisFormat lt = new AxisFormat(this, arlStrBuf, index + nCurIndex);
-        if (lt.ewq > 0)
+        if (lt.RecordCount > 0)
         {
-            nCurIndex = nCurIndex + lt.ewq;
+            nCurIndex = nCurIndex + lt.RecordCount;
             this.Children.Add(lt);
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];
         }
@@ -80,9 +80,9 @@ internal class ValueAxisRecord : ChartRecordBase
         if (undefinedBiff8Structure.Type == FarPoint.Excel.BiffRec.CRTMLFRT)
         {
             CrtMlFrtBlock ct = new CrtMlFrtBlock(this, arlStrBuf, index + nCurIndex);
-            if (ct.ewq > 0)
+            if (ct.RecordCount > 0)
             {
-                nCurIndex = nCurIndex + ct.ewq;
+                nCurIndex = nCurIndex + ct.RecordCount;
                 this.Children.Add(ct);
             }
             undefinedBiff8Structure = (FarPoint.Excel.UndefinedBiff8Structure)arlStrBuf[index + nCurIndex];

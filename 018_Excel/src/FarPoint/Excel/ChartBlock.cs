@@ -232,9 +232,9 @@ namespace FarPoint.Excel
             {
                 FontRecordGroup fontGroup = new FontRecordGroup(this, records, offset + num);
                 // A sub-group that consumes nothing is not added, and the loop ends there.
-                if (fontGroup.ewq > 0)
+                if (fontGroup.RecordCount > 0)
                 {
-                    num += fontGroup.ewq;
+                    num += fontGroup.RecordCount;
                     Children.Add(fontGroup);
                 }
                 else
@@ -262,9 +262,9 @@ namespace FarPoint.Excel
             if (undefinedBiff8Structure.Type == BiffRec.FRAME)
             {
                 FrameFormatGroup frameGroup = new FrameFormatGroup(this, records, offset + num);
-                if (frameGroup.ewq > 0)
+                if (frameGroup.RecordCount > 0)
                 {
-                    num += frameGroup.ewq;
+                    num += frameGroup.RecordCount;
                     Children.Add(frameGroup);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
@@ -272,9 +272,9 @@ namespace FarPoint.Excel
             while (undefinedBiff8Structure.Type == BiffRec.SERIES)
             {
                 SeriesChartGroup seriesGroup = new SeriesChartGroup(this, records, offset + num);
-                if (seriesGroup.ewq > 0)
+                if (seriesGroup.RecordCount > 0)
                 {
-                    num += seriesGroup.ewq;
+                    num += seriesGroup.RecordCount;
                     // Only series groups with a header are kept and counted, though all their
                     // records are consumed either way.
                     if (seriesGroup.HasSeriesHeader)
@@ -288,9 +288,9 @@ namespace FarPoint.Excel
             while (undefinedBiff8Structure.Type == BiffRec.DATAFORMAT)
             {
                 SeriesFormatBlock formatBlock = new SeriesFormatBlock(this, records, offset + num);
-                if (formatBlock.ewq > 0)
+                if (formatBlock.RecordCount > 0)
                 {
-                    num += formatBlock.ewq;
+                    num += formatBlock.RecordCount;
                     Children.Add(formatBlock);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
@@ -306,9 +306,9 @@ namespace FarPoint.Excel
             while (undefinedBiff8Structure.Type == BiffRec.DEFAULTTEXT)
             {
                 DefaultTextItem textItem = new DefaultTextItem(this, records, offset + num);
-                if (textItem.ewq > 0)
+                if (textItem.RecordCount > 0)
                 {
-                    num += textItem.ewq;
+                    num += textItem.RecordCount;
                     Children.Add(textItem);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
@@ -324,9 +324,9 @@ namespace FarPoint.Excel
             while (undefinedBiff8Structure.Type == BiffRec.AXISPARENT)
             {
                 ChartGroup chartGroup = new ChartGroup(this, records, offset + num);
-                if (chartGroup.ewq > 0)
+                if (chartGroup.RecordCount > 0)
                 {
-                    num += chartGroup.ewq;
+                    num += chartGroup.RecordCount;
                     Children.Add(chartGroup);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
@@ -342,20 +342,20 @@ namespace FarPoint.Excel
             if (undefinedBiff8Structure.Type == BiffRec.DAT)
             {
                 DataGroup dataGroup = new DataGroup(this, records, offset + num);
-                if (dataGroup.ewq > 0)
+                if (dataGroup.RecordCount > 0)
                 {
                     // The data group is consumed but never added to the item list, so it is
                     // dropped from the model.
-                    num += dataGroup.ewq;
+                    num += dataGroup.RecordCount;
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
             }
             while (undefinedBiff8Structure.Type == BiffRec.TEXT)
             {
                 TextRecord textRecord = new TextRecord(this, records, offset + num);
-                if (textRecord.ewq > 0)
+                if (textRecord.RecordCount > 0)
                 {
-                    num += textRecord.ewq;
+                    num += textRecord.RecordCount;
                     Children.Add(textRecord);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
@@ -373,9 +373,9 @@ namespace FarPoint.Excel
             if (undefinedBiff8Structure.Type == BiffRec.CRTMLFRT)
             {
                 CrtMlFrtBlock frtBlock = new CrtMlFrtBlock(this, records, offset + num);
-                if (frtBlock.ewq > 0)
+                if (frtBlock.RecordCount > 0)
                 {
-                    num += frtBlock.ewq;
+                    num += frtBlock.RecordCount;
                     Children.Add(frtBlock);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
@@ -405,9 +405,9 @@ namespace FarPoint.Excel
                 if (undefinedBiff8Structure.Type == BiffRec.TEXT)
                 {
                     TextRecord textRecord2 = new TextRecord(this, records, offset + num);
-                    if (textRecord2.ewq > 0)
+                    if (textRecord2.RecordCount > 0)
                     {
-                        num += textRecord2.ewq;
+                        num += textRecord2.RecordCount;
                         Children.Add(textRecord2);
                     }
                     undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
@@ -424,9 +424,9 @@ namespace FarPoint.Excel
             if (undefinedBiff8Structure.Type == BiffRec.RICHTEXTSTREAM || undefinedBiff8Structure.Type == BiffRec.TEXTPROPSSTREAM)
             {
                 RichTextGroup richTextGroup = new RichTextGroup(this, records, offset + num);
-                if (richTextGroup.ewq > 0)
+                if (richTextGroup.RecordCount > 0)
                 {
-                    num += richTextGroup.ewq;
+                    num += richTextGroup.RecordCount;
                     Children.Add(richTextGroup);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];
@@ -434,9 +434,9 @@ namespace FarPoint.Excel
             while (undefinedBiff8Structure.Type == BiffRec.CRTMLFRT)
             {
                 CrtMlFrtBlock frtBlock2 = new CrtMlFrtBlock(this, records, offset + num);
-                if (frtBlock2.ewq > 0)
+                if (frtBlock2.RecordCount > 0)
                 {
-                    num += frtBlock2.ewq;
+                    num += frtBlock2.RecordCount;
                     Children.Add(frtBlock2);
                 }
                 undefinedBiff8Structure = (UndefinedBiff8Structure)records[offset + num];

@@ -272,12 +272,12 @@ namespace FarPoint.Excel
             if (rec.Type == BiffRec.LEGEND)
             {
                 // Nested groups parse their own run of records and report how many they used
-                // through ewq. A group is kept, and step advanced, only when that count is
+                // through RecordCount. A group is kept, and step advanced, only when that count is
                 // positive.
                 var pl = new LegendGroup(this, recordStream, offset + step);
-                if (pl.ewq > 0)
+                if (pl.RecordCount > 0)
                 {
-                    step += pl.ewq;
+                    step += pl.RecordCount;
                     Children.Add(pl);
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
@@ -295,9 +295,9 @@ namespace FarPoint.Excel
             while (rec.Type == BiffRec.DROPBAR)
             {
                 var pdb = new DropBarGroup(this, recordStream, offset + step);
-                if (pdb.ewq > 0)
+                if (pdb.RecordCount > 0)
                 {
-                    step += pdb.ewq;
+                    step += pdb.RecordCount;
                     Children.Add(pdb);
                     _hasDropBars = true;
                 }
@@ -330,9 +330,9 @@ namespace FarPoint.Excel
             while (rec.Type == BiffRec.DEFAULTTEXT)
             {
                 var dt = new DefaultTextItem(this, recordStream, offset + step);
-                if (dt.ewq > 0)
+                if (dt.RecordCount > 0)
                 {
-                    step += dt.ewq;
+                    step += dt.RecordCount;
                     Children.Add(dt);
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
@@ -352,9 +352,9 @@ namespace FarPoint.Excel
             if (rec.Type == BiffRec.DATAFORMAT)
             {
                 var pDf = new SeriesFormatBlock(this, recordStream, offset + step);
-                if (pDf.ewq > 0)
+                if (pDf.RecordCount > 0)
                 {
-                    step += pDf.ewq;
+                    step += pDf.RecordCount;
                     Children.Add(pDf);
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
@@ -362,9 +362,9 @@ namespace FarPoint.Excel
             while (rec.Type == BiffRec.SHAPEPROPSSTREAM)
             {
                 var pshp = new ShapePropertiesBlock(this, recordStream, offset + step);
-                if (pshp.ewq > 0)
+                if (pshp.RecordCount > 0)
                 {
-                    step += pshp.ewq;
+                    step += pshp.RecordCount;
                     Children.Add(pshp);
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];

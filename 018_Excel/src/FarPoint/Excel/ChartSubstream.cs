@@ -53,9 +53,9 @@ namespace FarPoint.Excel
                 count++;
             }
             SheetLayout layout = new SheetLayout(this, records, startIndex + count);
-            if (layout.ewq > 0)
+            if (layout.RecordCount > 0)
             {
-                count += layout.ewq;
+                count += layout.RecordCount;
                 this.Children.Add(layout);
             }
             // The chart sheet block leaves the EOF that closes the substream.

@@ -100,14 +100,14 @@ namespace FarPoint.Excel
                 record = (UndefinedBiff8Structure)structures[pos + index];
             }
 
-            // The gel fill block spans several records and reports how many it used in ewq. It is
+            // The gel fill block spans several records and reports how many it used in RecordCount. It is
             // kept only when it used at least one, and index moves past all of them.
             if (record.Type == BiffRec.GELFRAME)
             {
                 ShapeFill gelFrame = new ShapeFill(this, structures, pos + index);
-                if (gelFrame.ewq > 0)
+                if (gelFrame.RecordCount > 0)
                 {
-                    index += gelFrame.ewq;
+                    index += gelFrame.RecordCount;
                     Children.Add(gelFrame);
                 }
                 record = (UndefinedBiff8Structure)structures[pos + index];
@@ -115,9 +115,9 @@ namespace FarPoint.Excel
             if (record.Type == BiffRec.SHAPEPROPSSTREAM)
             {
                 ShapePropertiesBlock props = new ShapePropertiesBlock(this, structures, pos + index);
-                if (props.ewq > 0)
+                if (props.RecordCount > 0)
                 {
-                    index += props.ewq;
+                    index += props.RecordCount;
                     Children.Add(props);
                 }
                 record = (UndefinedBiff8Structure)structures[pos + index];

@@ -141,12 +141,12 @@ namespace FarPoint.Excel
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
 
-            // Nested blocks report their length in ewq; zero means absent, and the block is then
+            // Nested blocks report their length in RecordCount; zero means absent, and the block is then
             // dropped without advancing.
             PageSetupRecords _container = new PageSetupRecords(this, list, index + begin);
-            if (_container.ewq > 0)
+            if (_container.RecordCount > 0)
             {
-                begin += _container.ewq;
+                begin += _container.RecordCount;
                 base.Children.Add(_container);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -164,9 +164,9 @@ namespace FarPoint.Excel
             }
 
             ChartImageRecords chartCondata = new ChartImageRecords(this, list, index + begin);
-            if (chartCondata.ewq > 0)
+            if (chartCondata.RecordCount > 0)
             {
-                begin += chartCondata.ewq;
+                begin += chartCondata.RecordCount;
                 base.Children.Add(chartCondata);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -203,9 +203,9 @@ namespace FarPoint.Excel
             }
 
             ProtectionRecords seriesList = new ProtectionRecords(this, list, index + begin);
-            if (seriesList.ewq > 0)
+            if (seriesList.RecordCount > 0)
             {
-                begin += seriesList.ewq;
+                begin += seriesList.RecordCount;
                 base.Children.Add(seriesList);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -262,9 +262,9 @@ namespace FarPoint.Excel
             }
 
             DrawingObjectRecords _lineFormat = new DrawingObjectRecords(this, list, index + begin);
-            if (_lineFormat.ewq > 0)
+            if (_lineFormat.RecordCount > 0)
             {
-                begin += _lineFormat.ewq;
+                begin += _lineFormat.RecordCount;
                 base.Children.Add(_lineFormat);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
@@ -276,17 +276,17 @@ namespace FarPoint.Excel
             }
 
             ChartBlock _plotArea = new ChartBlock(this, list, index + begin);
-            if (_plotArea.ewq > 0)
+            if (_plotArea.RecordCount > 0)
             {
-                begin += _plotArea.ewq;
+                begin += _plotArea.RecordCount;
                 base.Children.Add(_plotArea);
                 data = (UndefinedBiff8Structure)list[index + begin];
             }
 
             SheetCellData _sourceLink = new SheetCellData(this, list, index + begin);
-            if (_sourceLink.ewq > 0)
+            if (_sourceLink.RecordCount > 0)
             {
-                begin += _sourceLink.ewq;
+                begin += _sourceLink.RecordCount;
                 base.Children.Add(_sourceLink);
                 // Last block: the list may end here, so the next record is read only when one
                 // exists.

@@ -66,7 +66,7 @@ internal class AxisFormat : ChartRecordBase
     public AxisFormat(ChartContainer _cchart, List<IBiff8Structure> bytes, int startIndex)
       : base(_cchart, bytes, startIndex)
     {
-        this._c = ReadRecords(bytes, startIndex);
+        this.consumedCount = ReadRecords(bytes, startIndex);
     }
 
     public AxisFormat(ChartContainer _cchart)
@@ -261,8 +261,8 @@ internal class AxisFormat : ChartRecordBase
                                 this.axisLineVisible = false;
                         }
                         border.Line = new BorderLine();
-                        // When _d is set, an empty line color reads as black.
-                        if (this._d)
+                        // When hasDrawingRecords is set, an empty line color reads as black.
+                        if (this.hasDrawingRecords)
                             border.Line.LineColor = lineFormat.icvLineColor == System.Drawing.Color.Empty ? System.Drawing.Color.Black : lineFormat.icvLineColor;
                         else
                             border.Line.LineColor = lineFormat.icvLineColor;

@@ -120,7 +120,7 @@ internal class AxisGroup : ChartRecordBase
     public AxisGroup(ChartContainer parent, List<IBiff8Structure> records, int index)
         : base(parent, records, index)
     {
-        _c = ReadRecords(records, index);
+        consumedCount = ReadRecords(records, index);
     }
 
     public AxisGroup(ChartContainer parent)

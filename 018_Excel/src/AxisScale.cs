@@ -25,7 +25,7 @@ internal class AxisScale : ChartRecordBase
     public AxisScale(ChartContainer _cchart, List<IBiff8Structure> bytes, int startIndex)
       : base(_cchart, bytes, startIndex)
     {
-        this._c = ReadRecords(bytes, startIndex);
+        this.consumedCount = ReadRecords(bytes, startIndex);
     }
 
     public AxisScale(ChartContainer _cchart)

@@ -11,7 +11,7 @@ internal class CategoryAxisRecord : ChartRecordBase
     public CategoryAxisRecord(ChartContainer parent, System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
         : base(parent, arlStrBuf, index)
     {
-        _c = ReadRecords(arlStrBuf, index);
+        consumedCount = ReadRecords(arlStrBuf, index);
     }
 
     public CategoryAxisRecord(ChartContainer parent) : base(parent)

@@ -119,7 +119,7 @@ internal class ChartGroup : ChartRecordBase
     public ChartGroup(ChartContainer parent, List<IBiff8Structure> records, int index)
         : base(parent, records, index)
     {
-        _c = ReadRecords(records, index);
+        consumedCount = ReadRecords(records, index);
     }
 
     public ChartGroup(ChartContainer parent)

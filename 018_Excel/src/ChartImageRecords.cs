@@ -8,7 +8,7 @@ internal class ChartImageRecords : ChartRecordBase
     public ChartImageRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
         : base(rec, rst, index)
     {
-        this._c = ReadRecords(rst, index);
+        this.consumedCount = ReadRecords(rst, index);
     }
 
     public ChartImageRecords(ChartContainer rec)

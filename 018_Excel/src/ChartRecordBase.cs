@@ -4,16 +4,16 @@ using FarPoint.Excel;
 /// <summary>
 /// A block of chart records that knows its own layout: a subclass reads its records from the
 /// list of records of the chart substream (ReadRecords, called from its constructor, returns
-/// how many it consumed, kept in _c), hands what they hold to a chart reader (ReadChart), and
+/// how many it consumed, kept in consumedCount), hands what they hold to a chart reader (ReadChart), and
 /// builds its records again from a chart writer (WriteRecords).
 /// </summary>
 internal abstract class ChartRecordBase : ChartContainer
 {
     /// <summary>How many records of the list this block consumed; 0 when it found none.</summary>
-    protected int _c;
+    protected int consumedCount;
 
     /// <summary>Set when the chart came with drawing (MSODRAWING) records, whose colours take precedence.</summary>
-    protected bool _d;
+    protected bool hasDrawingRecords;
 
     /// <summary>A block to be filled by WriteRecords; it takes the drawing flag of its parent block.</summary>
     protected ChartRecordBase(ChartContainer parent)
@@ -21,7 +21,7 @@ internal abstract class ChartRecordBase : ChartContainer
     {
         if (parent is ChartRecordBase)
         {
-            this._d = ((ChartRecordBase)parent)._d;
+            this.hasDrawingRecords = ((ChartRecordBase)parent).hasDrawingRecords;
         }
     }
 
@@ -34,20 +34,20 @@ internal abstract class ChartRecordBase : ChartContainer
     {
         if (parent is ChartRecordBase)
         {
-            this._d = ((ChartRecordBase)parent)._d;
+            this.hasDrawingRecords = ((ChartRecordBase)parent).hasDrawingRecords;
         }
     }
 
     protected ChartRecordBase(ChartContainer parent, List<IBiff8Structure> records, int startIndex, bool isMSOFound)
         : base(parent)
     {
-        this._d = isMSOFound;
+        this.hasDrawingRecords = isMSOFound;
     }
 
     /// <summary>How many records this block consumed when it was read.</summary>
     public int RecordCount
     {
-        get { return this._c; }
+        get { return this.consumedCount; }
     }
 
     /// <summary>Reads the block from records at startIndex; returns how many records it consumed.</summary>

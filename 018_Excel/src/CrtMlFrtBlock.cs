@@ -19,7 +19,7 @@ internal class CrtMlFrtBlock : ChartRecordBase
     public CrtMlFrtBlock(ChartContainer workbook, List<IBiff8Structure> structs, int start)
         : base(workbook, structs, start)
     {
-        _c = ReadRecords(structs, start);
+        consumedCount = ReadRecords(structs, start);
     }
     /// <summary>
     /// Constructor for writer context

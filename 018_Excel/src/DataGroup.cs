@@ -11,7 +11,7 @@ internal class DataGroup : ChartRecordBase
 {
     public DataGroup(ChartContainer parent, List<IBiff8Structure> pRecordsArray, int pwCurRecordIdx) : base(parent, pRecordsArray, pwCurRecordIdx)
     {
-        this._c = ReadRecords(pRecordsArray, pwCurRecordIdx);
+        this.consumedCount = ReadRecords(pRecordsArray, pwCurRecordIdx);
     }
 
     public DataGroup(ChartContainer parent) : base(parent)

@@ -26,7 +26,7 @@ internal class DefaultTextItem : ChartRecordBase
 	public DefaultTextItem(ChartContainer chartSheet, List<IBiff8Structure> recs, int idx)
 		: base(chartSheet, recs, idx)
 	{
-		this._c = this.ReadRecords(recs, idx);
+		this.consumedCount = this.ReadRecords(recs, idx);
 	}
 
     public DefaultTextItem(ChartContainer chartSheet)

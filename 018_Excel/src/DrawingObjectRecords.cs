@@ -8,7 +8,7 @@ internal class DrawingObjectRecords : ChartRecordBase
     public DrawingObjectRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
         : base(rec, rst, index)
     {
-        this._c = ReadRecords(rst, index);
+        this.consumedCount = ReadRecords(rst, index);
     }
 
     protected override int ReadRecords(List<IBiff8Structure> rst, int index)

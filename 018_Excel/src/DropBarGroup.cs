@@ -26,7 +26,7 @@ internal class DropBarGroup : ChartRecordBase
 
     public DropBarGroup(ChartContainer parent, List<IBiff8Structure> pRecordsArray, int pwCurRecordIdx) : base(parent, pRecordsArray, pwCurRecordIdx)
     {
-        this._c = ReadRecords(pRecordsArray, pwCurRecordIdx);
+        this.consumedCount = ReadRecords(pRecordsArray, pwCurRecordIdx);
     }
 
     public DropBarGroup(ChartContainer parent) : base(parent)

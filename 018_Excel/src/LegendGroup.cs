@@ -40,7 +40,7 @@ internal class LegendGroup : ChartRecordBase
 
     public LegendGroup(ChartContainer parent, List<IBiff8Structure> pRecordsArray, int pwCurRecordIdx) : base(parent, pRecordsArray, pwCurRecordIdx)
     {
-        this._c = ReadRecords(pRecordsArray, pwCurRecordIdx);
+        this.consumedCount = ReadRecords(pRecordsArray, pwCurRecordIdx);
     }
 
     public LegendGroup(ChartContainer parent) : base(parent)

@@ -9,7 +9,7 @@ internal class PageSetupRecords : ChartRecordBase
     public PageSetupRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
         : base(rec, rst, index)
     {
-        this._c = ReadRecords(rst, index);
+        this.consumedCount = ReadRecords(rst, index);
     }
 
     public PageSetupRecords(ChartContainer rec)

@@ -8,7 +8,7 @@ internal class ProtectionRecords : ChartRecordBase
     public ProtectionRecords(ChartContainer rec, List<IBiff8Structure> rst, int index)
         : base(rec, rst, index)
     {
-        this._c = ReadRecords(rst, index);
+        this.consumedCount = ReadRecords(rst, index);
     }
 
     public ProtectionRecords(ChartContainer rec)

@@ -13,7 +13,7 @@ internal class RichTextGroup : ChartRecordBase
 	public RichTextGroup(ChartContainer chartSheet, List<IBiff8Structure> recs, int idx)
 		: base(chartSheet, recs, idx)
 	{
-		this._c = this.ReadRecords(recs, idx);
+		this.consumedCount = this.ReadRecords(recs, idx);
 	}
 
 	/// <summary>

@@ -9,7 +9,7 @@ internal class SeriesAxisRecord : ChartRecordBase
     public SeriesAxisRecord(ChartContainer parent, System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
         : base(parent, arlStrBuf, index)
     {
-        _c = ReadRecords(arlStrBuf, index);
+        consumedCount = ReadRecords(arlStrBuf, index);
     }
 
     public SeriesAxisRecord(ChartContainer parent) : base(parent)

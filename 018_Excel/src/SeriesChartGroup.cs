@@ -85,7 +85,7 @@ internal class SeriesChartGroup : ChartRecordBase
 
 	public SeriesChartGroup(ChartContainer parent, List<IBiff8Structure> records, int index) : base(parent, records, index)
 	{
-		this._c = ReadRecords(records, index);
+		this.consumedCount = ReadRecords(records, index);
 	}
 
 	public SeriesChartGroup(ChartContainer parent) : base(parent)

@@ -28,7 +28,7 @@ internal class SeriesFormatBlock : ChartRecordBase
     public SeriesFormatBlock(ChartContainer workbook, List<IBiff8Structure> structs, int start)
         : base(workbook, structs, start)
     {
-      _c = ReadRecords(structs,start);
+      consumedCount = ReadRecords(structs,start);
     }
 
     /// <summary>

@@ -115,7 +115,7 @@ internal class SeriesValueRecord : ChartRecordBase
 
 	public SeriesValueRecord(ChartContainer parent, List<IBiff8Structure> records, int index) : base(parent, records, index)
 	{
-		this._c = ReadRecords(records, index);
+		this.consumedCount = ReadRecords(records, index);
 	}
 
 	public SeriesValueRecord(ChartContainer parent) : base(parent)

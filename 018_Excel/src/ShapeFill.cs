@@ -67,7 +67,7 @@ internal class ShapeFill : ChartRecordBase
         {
             // The base constructor only positions the object. The number of consumed records comes
             // from ReadRecords, so the caller can advance past them.
-            _c = ReadRecords(b, c);
+            consumedCount = ReadRecords(b, c);
         }
 
         public ShapeFill(ChartContainer a) : base(a)
@@ -241,10 +241,10 @@ internal class ShapeFill : ChartRecordBase
                 // 127.
                 float f = FixedPointConverter.FromFixedPoint(p2.Value);
                 int iOpacity = (int)(f * 255);
-                // With _d set, every value from 0 to 255 is applied, including fully transparent
+                // With hasDrawingRecords set, every value from 0 to 255 is applied, including fully transparent
                 // and fully opaque. Otherwise only values strictly between those apply, and the
                 // colour keeps the alpha it was built with.
-                if (this._d && iOpacity >= 0 && iOpacity <= 255)
+                if (this.hasDrawingRecords && iOpacity >= 0 && iOpacity <= 255)
                 {
                     foreColor = WithAlpha(foreColor, iOpacity);
                 }
@@ -876,7 +876,7 @@ internal class ShapeGroup2 : ChartRecordBase
     {
         public ShapeGroup2(ChartContainer a, List<IBiff8Structure> b, int c) : base(a, b, c)
         {
-            _c = ReadRecords(b, c);
+            consumedCount = ReadRecords(b, c);
         }
 
         public ShapeGroup2(ChartContainer a) : base(a)
@@ -959,7 +959,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
     {
         public ShapePropertiesBlock(ChartContainer a, List<IBiff8Structure> b, int c) : base(a, b, c)
         {
-            _c = ReadRecords(b, c);
+            consumedCount = ReadRecords(b, c);
         }
 
         public ShapePropertiesBlock(ChartContainer a) : base(a)

@@ -75,7 +75,7 @@ internal class SheetCellData : ChartRecordBase
         _dates = new Dictionary<int, List<double>>();
         // The dictionaries must exist before parsing, because ParseRecords fills them. The
         // returned count tells the caller how many records were consumed.
-        _c = ReadRecords(str, i);
+        consumedCount = ReadRecords(str, i);
 	}
 
 	/// <summary>

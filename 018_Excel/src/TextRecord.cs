@@ -35,7 +35,7 @@ internal class TextRecord : ChartRecordBase
 	public TextRecord(ChartContainer chartSheet, List<IBiff8Structure> recs, int idx)
 		: base(chartSheet, recs, idx)
 	{
-		this._c = this.ReadRecords(recs, idx);
+		this.consumedCount = this.ReadRecords(recs, idx);
 	}
 
 	public TextRecord(ChartContainer chartSheet)

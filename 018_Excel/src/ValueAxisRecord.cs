@@ -10,7 +10,7 @@ internal class ValueAxisRecord : ChartRecordBase
     public ValueAxisRecord(ChartContainer parent, System.Collections.Generic.List<FarPoint.Excel.IBiff8Structure> arlStrBuf, int index)
         : base(parent, arlStrBuf, index)
     {
-        _c = ReadRecords(arlStrBuf, index);
+        consumedCount = ReadRecords(arlStrBuf, index);
     }
 
     public ValueAxisRecord(ChartContainer parent)

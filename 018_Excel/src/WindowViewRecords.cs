@@ -20,7 +20,7 @@ internal class WindowViewRecords : ChartRecordBase
 		: base(excel, str, i)
 	{
         // The returned count tells the caller how many window view records to skip.
-        _c = ReadRecords(str, i);
+        consumedCount = ReadRecords(str, i);
 	}
 
 	/// <summary>

@@ -182,7 +182,7 @@ namespace FarPoint.Excel
         {
             defaultFontIndex = -1;
             seriesList = new List<SeriesCache>();
-            _c = ReadRecords(records, offset);
+            consumedCount = ReadRecords(records, offset);
         }
 
         public ChartBlock(ChartContainer workbook) : base(workbook)
@@ -1400,7 +1400,7 @@ namespace FarPoint.Excel
                 pattern = frame.Pattern;
                 // In this mode a missing chart border becomes a zero-width line so the host still
                 // gets a border call.
-                if (_d)
+                if (hasDrawingRecords)
                 {
                     if (pattern.Border == null)
                     {
@@ -2479,7 +2479,7 @@ namespace FarPoint.Excel
             {
                 frame.Pattern.Border = border;
                 // In this mode a transparent or empty border colour is written as no line.
-                if (_d)
+                if (hasDrawingRecords)
                 {
                     if (border.LineColor == Color.Transparent || border.LineColor == Color.Empty
                         || border.LineColor == Color.FromArgb(0, 0, 0, 0))
@@ -2605,7 +2605,7 @@ namespace FarPoint.Excel
                     List<SeriesCache> list = pair.Value;
                     // Outside this mode, several series of a uniform-colour type lose per-point
                     // colours.
-                    if (!_d)
+                    if (!hasDrawingRecords)
                     {
                         DisableVaryColors(this.seriesKind, list);
                     }
@@ -3801,7 +3801,7 @@ namespace FarPoint.Excel
             {
                 border = CreateEmptyBorder();
                 // In this mode a missing legend border gets width -1.
-                if (this._d)
+                if (this.hasDrawingRecords)
                 {
                     border.Width = -1;
                 }

@@ -104,7 +104,7 @@ namespace FarPoint.Excel
         public ChartGroup2(ChartContainer parentRecord, List<IBiff8Structure> recordStream, int offset)
             : base(parentRecord, recordStream, offset)
         {
-            _c = ReadRecords(recordStream, offset);
+            consumedCount = ReadRecords(recordStream, offset);
         }
 
         public ChartGroup2(ChartContainer parentRecord)
@@ -114,7 +114,7 @@ namespace FarPoint.Excel
 
         /// <summary>
         /// Walks the records of one chart group starting at offset and returns how many it
-        /// consumed. That count becomes _c in the stream constructor. Each record type is tested
+        /// consumed. That count becomes consumedCount in the stream constructor. Each record type is tested
         /// once, in the fixed order the group is laid out. A record that appears out of that order
         /// is not matched by the earlier tests, so it and everything after it is left for the
         /// caller.

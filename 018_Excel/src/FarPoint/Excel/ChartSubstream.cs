@@ -30,7 +30,7 @@ namespace FarPoint.Excel
         {
             this.workbook = workbook;
             this.shape = shape;
-            this._c = this.ReadRecords(records, 0);
+            this.consumedCount = this.ReadRecords(records, 0);
         }
 
         /// <summary>

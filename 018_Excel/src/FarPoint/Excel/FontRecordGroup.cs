@@ -20,7 +20,7 @@ namespace FarPoint.Excel
         public FontRecordGroup(ChartContainer parent, List<IBiff8Structure> structures, int pos) : base(parent, structures, pos)
         {
             fonts = new List<ExcelFont>();
-            this._c = ReadRecords(structures, pos);
+            this.consumedCount = ReadRecords(structures, pos);
         }
 
         public FontRecordGroup(ChartContainer parent) : base(parent)

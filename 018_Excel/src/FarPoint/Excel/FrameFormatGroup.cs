@@ -40,7 +40,7 @@ namespace FarPoint.Excel
         public FrameFormatGroup(ChartContainer parent, List<IBiff8Structure> structs, int pos)
             : base(parent, structs, pos)
         {
-            this._c = ReadRecords(structs, pos);
+            this.consumedCount = ReadRecords(structs, pos);
         }
 
         public FrameFormatGroup(ChartContainer parent) : base(parent)
@@ -162,7 +162,7 @@ namespace FarPoint.Excel
                                 pattern.Border.LineColor = lineFmt.icvLineColor;
                                 pattern.Border.Style = lineFmt.lns;
 
-                                if (_d && ParentContainer is ChartBlock)
+                                if (hasDrawingRecords && ParentContainer is ChartBlock)
                                 {
                                     pattern.Border.LineColor = lineFmt.icvLineColor == Color.Empty ? Color.Black : lineFmt.icvLineColor;
                                     // Maps the stored weight to a point width: -1 gives 0.25, 0
@@ -184,7 +184,7 @@ namespace FarPoint.Excel
                                 // With an automatic line, ShowBorder is set to true. Only a chart
                                 // block also gets an explicit black 0.25pt border.
                                 pattern.ShowBorder = lineFmt.fAuto;
-                                if (_d && ParentContainer is ChartBlock)
+                                if (hasDrawingRecords && ParentContainer is ChartBlock)
                                 {
                                     pattern.Border = new BorderLine();
                                     pattern.Border.Width = 0.25f;
@@ -320,7 +320,7 @@ namespace FarPoint.Excel
             LineFormat fmt;
             fmt = new LineFormat();
             fmt.fAxisOn = axisOn;
-            if (_d && pattern.Border != null && ParentContainer is ChartBlock)
+            if (hasDrawingRecords && pattern.Border != null && ParentContainer is ChartBlock)
             {
                 // In a chart block, a zero-width border produces no LINEFORMAT record at all.
                 if (pattern.Border.Width == 0f)

@@ -49,7 +49,7 @@ namespace FarPoint.Excel
             this._e = oBJECTLINKROW;
             this._f = oBJECTLINKCOL;
             this._g = oChartSheetType;
-            this._d = isMSOFound;
+            this.hasDrawingRecords = isMSOFound;
         }
 
         #region Properties

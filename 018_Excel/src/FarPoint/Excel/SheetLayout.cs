@@ -83,7 +83,7 @@ namespace FarPoint.Excel
             : base(a, b, c)
         {
             // The consumed record count is stored so the caller can skip past this block.
-            base._c = this.ReadRecords(b, c);
+            base.consumedCount = this.ReadRecords(b, c);
         }
 
         public SheetLayout(ChartContainer a)

@@ -93,7 +93,7 @@ internal class AxisFormat : ChartRecordBase
             IFmtRecord iFmtRecord = new IFmtRecord();
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             iFmtRecord.Read(binaryReader);
-            this.Children.Add((ChartItem)this.WrapRecord(iFmtRecord));
+            this.Children.Add(this.WrapRecord(iFmtRecord));
             ++num1;
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -102,7 +102,7 @@ internal class AxisFormat : ChartRecordBase
             Tick tick = new Tick();
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             tick.Read(binaryReader);
-            this.Children.Add((ChartItem)this.WrapRecord(tick));
+            this.Children.Add(this.WrapRecord(tick));
             ++num1;
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -111,7 +111,7 @@ internal class AxisFormat : ChartRecordBase
             FontX fontX = new FontX();
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             fontX.Read(binaryReader);
-            this.Children.Add((ChartItem)this.WrapRecord(fontX));
+            this.Children.Add(this.WrapRecord(fontX));
             ++num1;
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -126,7 +126,7 @@ internal class AxisFormat : ChartRecordBase
                 axisLine = new AxisLine();
                 binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
                 axisLine.Read(binaryReader);
-                this.Children.Add((ChartItem)this.WrapRecord(axisLine));
+                this.Children.Add(this.WrapRecord(axisLine));
                 ++num1;
                 biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
             }
@@ -135,7 +135,7 @@ internal class AxisFormat : ChartRecordBase
                 lineFormat = new LineFormat();
                 binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
                 lineFormat.Read(binaryReader);
-                this.Children.Add((ChartItem)this.WrapRecord(lineFormat));
+                this.Children.Add(this.WrapRecord(lineFormat));
                 ++num1;
                 biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
             }
@@ -145,7 +145,7 @@ internal class AxisFormat : ChartRecordBase
             AreaFormat areaFormat = new AreaFormat();
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             areaFormat.Read(binaryReader);
-            this.Children.Add((ChartItem)this.WrapRecord(areaFormat));
+            this.Children.Add(this.WrapRecord(areaFormat));
             ++num1;
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -157,7 +157,7 @@ internal class AxisFormat : ChartRecordBase
             if (shapeFill.RecordCount > 0)
             {
                 num1 += shapeFill.RecordCount;
-                this.Children.Add((ChartItem)shapeFill);
+                this.Children.Add(shapeFill);
             }
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -169,7 +169,7 @@ internal class AxisFormat : ChartRecordBase
             if (shapeProperties.RecordCount > 0)
             {
                 num1 += shapeProperties.RecordCount;
-                this.Children.Add((ChartItem)shapeProperties);
+                this.Children.Add(shapeProperties);
             }
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -178,7 +178,7 @@ internal class AxisFormat : ChartRecordBase
             TextPropsStream textPropsStream = new TextPropsStream();
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             textPropsStream.Read(binaryReader);
-            this.Children.Add((ChartItem)this.WrapRecord(textPropsStream));
+            this.Children.Add(this.WrapRecord(textPropsStream));
             ++num1;
             UndefinedBiff8Structure biff8Structure2 = (UndefinedBiff8Structure)bytes[startIndex + num1];
             // Continuation records extend the text properties stream and are kept in Children right
@@ -188,7 +188,7 @@ internal class AxisFormat : ChartRecordBase
                 ContinueFrt12 continueFrt12 = new ContinueFrt12(biff8Structure2.Size);
                 binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure2.Bytes));
                 continueFrt12.Read(binaryReader);
-                this.Children.Add((ChartItem)this.WrapRecord(continueFrt12));
+                this.Children.Add(this.WrapRecord(continueFrt12));
                 ++num1;
                 biff8Structure2 = (UndefinedBiff8Structure)bytes[startIndex + num1];
             }
@@ -362,7 +362,7 @@ internal class AxisFormat : ChartRecordBase
         if (this.numberFormat != -1)
         {
             iFmtRecord1.ifmt = (ushort)this.numberFormat;
-            this.Children.Add((ChartItem)this.WrapRecord(iFmtRecord1));
+            this.Children.Add(this.WrapRecord(iFmtRecord1));
         }
         else
         {
@@ -370,7 +370,7 @@ internal class AxisFormat : ChartRecordBase
             // index.
             if (this.axisKind != AxisType.ValueAxis)
                 return;
-            this.Children.Add((ChartItem)this.WrapRecord(iFmtRecord1));
+            this.Children.Add(this.WrapRecord(iFmtRecord1));
         }
     }
 
@@ -406,7 +406,7 @@ internal class AxisFormat : ChartRecordBase
                 tick1.TextRotation = (byte)OfficeArtRecordProbe.ConvertRotationToAngle(-90);
                 break;
         }
-        this.Children.Add((ChartItem)this.WrapRecord(tick1));
+        this.Children.Add(this.WrapRecord(tick1));
     }
 
     private void WriteFont()
@@ -415,7 +415,7 @@ internal class AxisFormat : ChartRecordBase
             return;
         FontX fontX1 = new FontX();
         fontX1.iFont = (ushort)this.style.Alignment;
-        this.Children.Add((ChartItem)this.WrapRecord(fontX1));
+        this.Children.Add(this.WrapRecord(fontX1));
     }
 
     private void WriteAxisLines()
@@ -439,8 +439,8 @@ internal class AxisFormat : ChartRecordBase
                 lineFormat.fAuto = false;
                 lineFormat.lns = LineStyle.None;
             }
-            this.Children.Add((ChartItem)this.WrapRecord(axisLine));
-            this.Children.Add((ChartItem)this.WrapRecord(lineFormat));
+            this.Children.Add(this.WrapRecord(axisLine));
+            this.Children.Add(this.WrapRecord(lineFormat));
         }
         if (this.style.BottomBorder != null)
         {
@@ -454,8 +454,8 @@ internal class AxisFormat : ChartRecordBase
                 this.ApplyDefaultLine(lineFormat);
             if (!this.style.BottomBorder.IsVisible)
                 lineFormat.lns = LineStyle.None;
-            this.Children.Add((ChartItem)this.WrapRecord(axisLine));
-            this.Children.Add((ChartItem)this.WrapRecord(lineFormat));
+            this.Children.Add(this.WrapRecord(axisLine));
+            this.Children.Add(this.WrapRecord(lineFormat));
         }
         if (this.style.LeftBorder != null)
         {
@@ -469,8 +469,8 @@ internal class AxisFormat : ChartRecordBase
                 this.ApplyDefaultLine(lineFormat);
             if (!this.style.LeftBorder.IsVisible)
                 lineFormat.lns = LineStyle.None;
-            this.Children.Add((ChartItem)this.WrapRecord(axisLine));
-            this.Children.Add((ChartItem)this.WrapRecord(lineFormat));
+            this.Children.Add(this.WrapRecord(axisLine));
+            this.Children.Add(this.WrapRecord(lineFormat));
         }
         if (this.style.RightBorder == null)
             return;
@@ -484,8 +484,8 @@ internal class AxisFormat : ChartRecordBase
             this.ApplyDefaultLine(lineFormat);
         if (!this.style.RightBorder.IsVisible)
             lineFormat.lns = LineStyle.None;
-        this.Children.Add((ChartItem)this.WrapRecord(axisLine));
-        this.Children.Add((ChartItem)this.WrapRecord(lineFormat));
+        this.Children.Add(this.WrapRecord(axisLine));
+        this.Children.Add(this.WrapRecord(lineFormat));
     }
 
     private void ApplyBorderLine(LineFormat _linef, BorderLine _bline)
@@ -569,7 +569,7 @@ internal class AxisFormat : ChartRecordBase
             areaFormat.icvBackColor = System.Drawing.Color.Empty;
             areaFormat.icvForeColor = System.Drawing.Color.Empty;
         }
-        this.Children.Add((ChartItem)this.WrapRecord(areaFormat));
+        this.Children.Add(this.WrapRecord(areaFormat));
     }
 
     private void WriteShapeFill(JalneFenChartWriter _jalnefen)
@@ -583,6 +583,6 @@ internal class AxisFormat : ChartRecordBase
         shapeFill.BackColor = this.style.Fill.BackColor;
         shapeFill.ShadingStyle = this.style.Fill.ShadingStyle;
         shapeFill.WriteRecords(_jalnefen);
-        this.Children.Add((ChartItem)shapeFill);
+        this.Children.Add(shapeFill);
     }
 }

@@ -45,7 +45,7 @@ internal class AxisScale : ChartRecordBase
             YMult yMult = new YMult();
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             yMult.Read(binaryReader);
-            this.Children.Add((ChartItem)this.WrapRecord(yMult));
+            this.Children.Add(this.WrapRecord(yMult));
             ++num1;
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -54,7 +54,7 @@ internal class AxisScale : ChartRecordBase
             StartObject startObject = new StartObject();
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             startObject.Read(binaryReader);
-            this.Children.Add((ChartItem)this.WrapRecord(startObject));
+            this.Children.Add(this.WrapRecord(startObject));
             ++num1;
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -74,7 +74,7 @@ internal class AxisScale : ChartRecordBase
             if (textRecord.RecordCount > 0)
             {
                 num1 += textRecord.RecordCount;
-                this.Children.Add((ChartItem)textRecord);
+                this.Children.Add(textRecord);
             }
             biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex + num1];
         }
@@ -83,7 +83,7 @@ internal class AxisScale : ChartRecordBase
             EndObject endObject = new EndObject(biff8Structure1.Size);
             binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
             endObject.Read(binaryReader);
-            this.Children.Add((ChartItem)this.WrapRecord(endObject));
+            this.Children.Add(this.WrapRecord(endObject));
             ++num1;
         }
         if (binaryReader != null)
@@ -130,13 +130,13 @@ internal class AxisScale : ChartRecordBase
         startObject.frtHeaderOld.rt = (ushort)2132;
         startObject.frtHeaderOld.grbitFrt = new FrtFlags();
         startObject.iObjectKind = ObjectKind.AttachedLabelRule;
-        this.Children.Add((ChartItem)this.WrapRecord(startObject));
+        this.Children.Add(this.WrapRecord(startObject));
         EndObject endObject = new EndObject();
         endObject.frtHeaderOld = new FrtHeaderOld();
         endObject.frtHeaderOld.rt = (ushort)2133;
         endObject.frtHeaderOld.grbitFrt = new FrtFlags();
         endObject.iObjectKind = ObjectKind.AttachedLabelRule;
-        this.Children.Add((ChartItem)this.WrapRecord(endObject));
+        this.Children.Add(this.WrapRecord(endObject));
     }
 
     private void WriteMultiplier()
@@ -149,7 +149,7 @@ internal class AxisScale : ChartRecordBase
         // The custom value is always written as well, so a multiplier with no id still round-trips
         // through LoadScale.
         ymult.numLabelMultiplier = this.multiplier;
-        this.Children.Add((ChartItem)this.WrapRecord(ymult));
+        this.Children.Add(this.WrapRecord(ymult));
     }
 
     /// <summary>

@@ -30,14 +30,14 @@ internal class ChartImageRecords : ChartRecordBase
             BackgroundImage r = new BackgroundImage();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             r.Read(getReader);
-            this.Children.Add((ChartItem) this.WrapRecord(r));
+            this.Children.Add( this.WrapRecord(r));
             num++;
             for (structure = (UndefinedBiff8Structure) rst[index + num]; structure.Type == BiffRec.CONTINUE; structure = (UndefinedBiff8Structure) rst[index + num])
             {
                 Continue continue2 = new Continue(structure.Size);
                 getReader = new BinaryReader(new MemoryStream(structure.Bytes));
                 continue2.Read(getReader);
-                this.Children.Add((ChartItem) this.WrapRecord(continue2));
+                this.Children.Add( this.WrapRecord(continue2));
                 num++;
             }
         }

@@ -68,7 +68,7 @@ internal class DrawingObjectRecords : ChartRecordBase
             MsoDrawingSelection selection = new MsoDrawingSelection(structure3.Size);
             getReader = new BinaryReader(new MemoryStream(structure3.Bytes));
             selection.Read(getReader);
-            this.Children.Add((ChartItem) this.WrapRecord(selection));
+            this.Children.Add( this.WrapRecord(selection));
             num++;
         }
         if (getReader != null)

@@ -163,7 +163,6 @@ internal partial class ChartAxisBuilder
         {
             if (XYAxisSeries[0].SeriesType == SeriesType.Pareto || XYAxisSeries[0].SeriesType == SeriesType.Histogram)
             {
-                //bug 50494 and 50380
                 for (int i = 0; i < 2; i++)
                 {
                     if (i < XYAxisSeries.Count)
@@ -198,7 +197,7 @@ internal partial class ChartAxisBuilder
         ValueAxisSettings axis = new ValueAxisSettings();
         // With IsInverted set, ApplyCategoryAxisSkips ignores CrossesAt. The label skip then comes
         // only from Origin or is left out.
-        axis.IsInverted = true;    //bug 46228
+        axis.IsInverted = true;
 
         bool IsSpreadWin = supportedProduct != null && supportedProduct.Product == SupportedProduct.SpreadWin;
         if (IsSpreadWin)
@@ -783,7 +782,6 @@ internal partial class ChartAxisBuilder
         showDefaultAxis = true;
         JalneFenChart chart = writer as JalneFenChart;
         bool IsSpreadWin = supportedProduct != null && supportedProduct.Product == SupportedProduct.SpreadWin;
-        // bug 53859 for sheet27 on Chart2
         CellTextFormat groupAxis2Second = null;
         AxisBase groupAxis1First = null;
         // The loop keeps only the last entry of groupAxis2.
@@ -938,8 +936,7 @@ internal partial class ChartAxisBuilder
                         // unless that flag is set.
                         delete.val = !xaxis.IsLogarithmic;
                         xAx.delete = delete;
-                        // bug 50500, 50376
-                        if (catAx != null)//hits 49113
+                        if (catAx != null)
                         {
                             return catAx;
                         }
@@ -993,7 +990,6 @@ internal partial class ChartAxisBuilder
         ctCatAxis.lblAlgn.val = FarPoint.Excel.EntityClassLibrary.DrawingML.ST_LblAlgn.ctr;
         ctCatAxis.tickMarkSkip = new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Skip();
 
-        //bug 46369
         if (!xaxis.IsAutoMinor && xaxis.Origin >= 1)
         {
             // Values are capped, then truncated by the cast. Example: Origin 2.7 gives 2, and
@@ -1005,7 +1001,6 @@ internal partial class ChartAxisBuilder
             ctCatAxis.tickMarkSkip.val = 1;
         }
 
-        //bug 46228
         if (!xaxis.IsInverted && xaxis.CrossesAt >= 1)
         {
             ctCatAxis.tickLblSkip = new FarPoint.Excel.EntityClassLibrary.DrawingML.CT_Skip();

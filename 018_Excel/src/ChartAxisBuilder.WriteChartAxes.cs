@@ -461,7 +461,6 @@ internal partial class ChartAxisBuilder
                 axisY0.Spacing = minValue0;
             }
         }
-        //hits 50545
         else
         {
             // Without crossing support, Location flips Custom to Auto and Auto to Custom, and any
@@ -512,7 +511,7 @@ internal partial class ChartAxisBuilder
 
             AxisBase axisX1 = BuildCategoryAxisModel(writer, sheetIndex, plotAreaIndex, axisIndex, plotAreaType, seriesType);
             CellTextFormat axisY2 = BuildAxisTitle(writer, sheetIndex, plotAreaIndex, AxisType.CategoryAxis, axisIndex);
-            //hits 49346, X axis cross=0
+            // X axis cross=0
             if (axisX1 != null)
             {
                 // Group index 1 gives the second pair its own axis ids.
@@ -542,7 +541,6 @@ internal partial class ChartAxisBuilder
                     axisY3.Spacing = minValue1;
                 }
             }
-            //hits 50545
             else
             {
                 if (axisX1 != null && axisY3 != null)

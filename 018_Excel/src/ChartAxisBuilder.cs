@@ -82,10 +82,10 @@ internal partial class ChartAxisBuilder
 
             // Runs after chartSpace.chart is set but before the rounded-corner default below, so
             // anything it sets on the chart or chart space is already in place. chart may be null
-            // here when m_d returned nothing.
+            // here when BuildChart returned nothing.
             ApplyHiddenDataSettings(writer.ExcelChartWriter, sheetIndex, chartIndex, chart);
 
-            // Only fills roundedCorners when nothing set it earlier, so the value from m_h is a
+            // Only fills roundedCorners when nothing set it earlier, so the value from BuildShapeProperties is a
             // fallback and never overwrites an existing setting.
             if (chartSpace.roundedCorners == null)
             {

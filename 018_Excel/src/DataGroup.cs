@@ -27,7 +27,7 @@ internal class DataGroup : ChartRecordBase
         }
         BinaryReader input = null;
         UndefinedBiff8Structure structure = null;
-        // Each record is found by searching from the current offset with m_b, where -1 means not
+        // Each record is found by searching from the current offset with FindRecord, where -1 means not
         // found. The count grows by one for each record found, no matter how far ahead it was.
         int index = base.FindRecord(a, b + num, BiffRec.DAT);
         if (index != -1)

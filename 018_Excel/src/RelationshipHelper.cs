@@ -234,8 +234,8 @@ class RelationshipHelper
     /// <summary>
     /// Works depth first through the relation files. Children are pruned before their parent is
     /// checked, and keys are collected first so the dictionary is not changed while it is being
-    /// enumerated. Each collected entry is removed from the package and passed to m_n. If none
-    /// remain, m_n is also called on this package's own relationship part name.
+    /// enumerated. Each collected entry is removed from the package and passed to RemovePart. If none
+    /// remain, RemovePart is also called on this package's own relationship part name.
     /// </summary>
     public static void PruneRelationFiles(XFile package, CacheContext.CacheState Compress)
     {
@@ -244,7 +244,7 @@ class RelationshipHelper
         {
             var file = package.RelationFiles[key] as XFile;
             PruneRelationFiles(file, Compress);
-            // Only entries for which m_j returns non-null are collected for removal.
+            // Only entries for which GetPart returns non-null are collected for removal.
             var curFile = Compress.GetPart(file.FileName);
             if (curFile != null)
             {

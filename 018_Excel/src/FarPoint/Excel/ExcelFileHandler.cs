@@ -1301,7 +1301,7 @@ namespace FarPoint.Excel{
 						openingWorkbookType = ExcelWorkbookType.OOXML;
 						lastOpeningWorkbookType = openingWorkbookType;
 						document.Deserializer = objectsDeserializer;
-						// m_b returns false when the input is not a readable OOXML package. That
+						// Open returns false when the input is not a readable OOXML package. That
 						// is turned into a NotStructuredStorage exception below.
 						isBiff = document.Open( xmlReader, fileName, stream, excelSheetIndex, sheetNames, false, openFlags );
 					}

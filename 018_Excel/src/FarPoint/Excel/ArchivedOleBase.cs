@@ -49,16 +49,16 @@ namespace FarPoint.Excel
 					PropertyEntry property  = properties[key];
                     ByteBuffer content = property.Serialized;
 					
-					propertysets.m_a(System.BitConverter.GetBytes(property.Id));
-					propertysets.m_a(System.BitConverter.GetBytes((uint)count));
+					propertysets.Append(System.BitConverter.GetBytes(property.Id));
+					propertysets.Append(System.BitConverter.GetBytes((uint)count));
 					// Each following offset grows by the previous entry's p_a.
-					count += content.p_a;
-					val_part.m_c(content);
+					count += content.Length;
+					val_part.AppendBuffer(content);
 				}
 				
 				ByteBuffer result = new ByteBuffer();
-				result.m_c(propertysets);
-				result.m_c(val_part);
+				result.AppendBuffer(propertysets);
+				result.AppendBuffer(val_part);
 
 				return result;
 			}

@@ -13,24 +13,24 @@ namespace FarPoint.Excel
 
         public ByteBuffer(byte[] bytes)
         {
-            m_a(bytes);
+            Append(bytes);
         }
 
         /// <summary>The number of bytes held.</summary>
-        internal int p_a
+        internal int Length
         {
             get { return (int)data.Length; }
         }
 
         /// <summary>Appends bytes.</summary>
-        internal void m_a(byte[] bytes)
+        internal void Append(byte[] bytes)
         {
             if (bytes != null)
                 data.Write(bytes, 0, bytes.Length);
         }
 
         /// <summary>Appends the bytes of another buffer.</summary>
-        internal void m_c(ByteBuffer other)
+        internal void AppendBuffer(ByteBuffer other)
         {
             if (other != null)
                 other.data.WriteTo(data);

@@ -39,8 +39,8 @@ namespace FarPoint.Excel
 			get
 			{
                 ByteBuffer val_part = new ByteBuffer();
-                val_part.m_a(System.BitConverter.GetBytes((uint)type));  
-                val_part.m_c(Serialize(this));
+                val_part.Append(System.BitConverter.GetBytes((uint)type));  
+                val_part.AppendBuffer(Serialize(this));
 				return val_part;
 			} 
 		}
@@ -85,8 +85,8 @@ namespace FarPoint.Excel
 					throw new System.ApplicationException(String.Format("unexpected value {0}", property.Type));
 			}
 
-			int count = result.p_a % 4;
-			if (count!=0 ) result.m_a(new byte[4-count]);
+			int count = result.Length % 4;
+			if (count!=0 ) result.Append(new byte[4-count]);
 
             return result;
 		}
@@ -172,8 +172,8 @@ namespace FarPoint.Excel
 			if (charval.Length==0) count =4; // Making sizes equasls 
 					
             // The prefix is the reserved size, not the encoded length.
-            result.m_a(System.BitConverter.GetBytes((uint)count));
-            result.m_a(dest);
+            result.Append(System.BitConverter.GetBytes((uint)count));
+            result.Append(dest);
             return result;
 		}
 
@@ -183,8 +183,8 @@ namespace FarPoint.Excel
 			ByteBuffer result = new ByteBuffer();
 			string newval = (val as string) ?? String.Empty;
 			byte[] dest = System.Text.Encoding.Unicode.GetBytes(newval + "\0");
-			result.m_a(System.BitConverter.GetBytes((uint)(newval.Length + 1)));
-			result.m_a(dest);
+			result.Append(System.BitConverter.GetBytes((uint)(newval.Length + 1)));
+			result.Append(dest);
 			return result;
 		}
     }

@@ -19,7 +19,7 @@ namespace FarPoint.Excel
         /// The colour shaded by amount: above 0 it is lightened toward white by that fraction of the
         /// way, below 0 darkened toward black (-1 is black, 1 is white); the alpha stays.
         /// </summary>
-        public Color m_b(float amount)
+        public Color Shade(float amount)
         {
             if (_color.IsEmpty || float.IsNaN(amount) || float.IsInfinity(amount))
                 return _color;

@@ -965,7 +965,7 @@ namespace FarPoint.Excel
 			ColorShade baseColor =new ColorShade(ExcelXMLHelpers.ChartEx_GetColorByDrawingColor(colorStyle.schemeClr[0], this.officeStyleSheet));
 			float percent = (float)index / series;
 			// curColor is used only when the style entry has no gradient fill.
-			Color curColor = baseColor.m_b(1f - percent);
+			Color curColor = baseColor.Shade(1f - percent);
 			if (styleEntry.spPr.gradFill != null)
 			{
 				List<ST_SchemeColorVal> lstCSWC = new List<ST_SchemeColorVal>();
@@ -978,12 +978,12 @@ namespace FarPoint.Excel
 				if (!fi.EmptyColors)
 				{
 					baseColor = new ColorShade(fi.ForeColor);
-					fi.ForeColor = baseColor.m_b(-percent);
+					fi.ForeColor = baseColor.Shade(-percent);
 				}
 				if (fi.ShadingStyle != ShadingStyle.None)
 				{
 					baseColor = new ColorShade(fi.BackColor);
-					fi.BackColor = baseColor.m_b(-percent);
+					fi.BackColor = baseColor.Shade(-percent);
 				}
 				for (int i = 0; i < styleEntry.spPr.gradFill.gsLst.Length; i++)
 				{
@@ -1024,12 +1024,12 @@ namespace FarPoint.Excel
 				if (!fi.EmptyColors)
 				{
 					newColor = new ColorShade(fi.ForeColor);
-					fi.ForeColor = newColor.m_b(percent);
+					fi.ForeColor = newColor.Shade(percent);
 				}
 				if (fi.ShadingStyle != ShadingStyle.None)
 				{
 					newColor = new ColorShade(fi.BackColor);
-					fi.BackColor = newColor.m_b(percent);
+					fi.BackColor = newColor.Shade(percent);
 				}
 				for (int i = 0; i < styleEntry.spPr.gradFill.gsLst.Length; i++)
 				{
@@ -1038,7 +1038,7 @@ namespace FarPoint.Excel
 			}
 			else
 			{
-				fi = new FillInfo(newColor.m_b(percent));
+				fi = new FillInfo(newColor.Shade(percent));
 			}
 			return fi;
 		}

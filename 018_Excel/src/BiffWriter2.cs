@@ -390,7 +390,7 @@ internal class BiffWriter2
 		// caller must copy.
 		if (stream is OptimizedMemoryStream && other is OptimizedMemoryStream)
 		{
-			((OptimizedMemoryStream)stream).m_d((OptimizedMemoryStream)other);
+			((OptimizedMemoryStream)stream).AppendStream((OptimizedMemoryStream)other);
 			return true;
 		}
 		return false;

@@ -11,7 +11,7 @@ namespace FarPoint.Excel
         /// <summary>
         /// Appends all of other at the end of this stream and leaves the position at the end.
         /// </summary>
-        internal void m_d(OptimizedMemoryStream other)
+        internal void AppendStream(OptimizedMemoryStream other)
         {
             Position = Length;
             if (Length % BlockSize == 0)

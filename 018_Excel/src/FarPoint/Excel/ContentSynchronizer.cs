@@ -408,7 +408,7 @@ namespace FarPoint.Excel
                 if (item is CT_Override)
                 {
                     CT_Override overrideItem = (CT_Override)item;
-                    if (!objectMapper.m_a(overrideItem.PartName))
+                    if (!objectMapper.HasPart(overrideItem.PartName))
                     {
                         return false;
                     }

@@ -32,7 +32,7 @@ namespace FarPoint.Excel
         public ObjectDescriptors Descriptors { get; } = new ObjectDescriptors();
 
         /// <summary>True when the package holds the part.</summary>
-        internal bool m_a(string partName)
+        internal bool HasPart(string partName)
         {
             return Folder != null && !string.IsNullOrEmpty(partName) && Folder.HasFile(partName);
         }

@@ -15,47 +15,47 @@ namespace FarPoint.Excel
         /// <summary>
         /// Field order follows the record layout: color, pattern, weight, flags and palette index.
         /// </summary>
-        private LongRGB _a;
-        private LineStyle _b;
-        private short _c;
-        private bool _d;
-        private bool _e;
-        private bool _f;
-        private short _g;
+        private LongRGB _rgb;
+        private LineStyle _lns;
+        private short _we;
+        private bool _fAuto;
+        private bool _fAxisOn;
+        private bool _fAutoCo;
+        private short _icv;
 
         /// <summary>
         /// Gets or sets the color of the line.
         /// </summary>
-        public LongRGB rgb { get { return _a; } set { _a = value; } }
+        public LongRGB rgb { get { return _rgb; } set { _rgb = value; } }
         /// <summary>
         /// Gets or sets the style of the line.
         /// </summary>
-        public LineStyle lns { get { return _b; } set { _b = value; } }
+        public LineStyle lns { get { return _lns; } set { _lns = value; } }
         /// <summary>
         /// Gets or sets the thickness of the line.
         /// </summary>
-        public short we { get { return _c; } set { _c = value; } }
+        public short we { get { return _we; } set { _we = value; } }
         /// <summary>
         /// Gets or sets whether the line has default formatting.
         /// </summary>
-        public bool fAuto { get { return _d; } set { _d = value; } }
+        public bool fAuto { get { return _fAuto; } set { _fAuto = value; } }
         /// <summary>
         /// Gets or sets whether the axis line is displayed.
         /// </summary>
-        public bool fAxisOn { get { return _e; } set { _e = value; } }
+        public bool fAxisOn { get { return _fAxisOn; } set { _fAxisOn = value; } }
         /// <summary>
         /// Gets or sets whether the line color is automatic.
         /// </summary>
-        public bool fAutoCo { get { return _f; } set { _f = value; } }
+        public bool fAutoCo { get { return _fAutoCo; } set { _fAutoCo = value; } }
         /// <summary>
         /// Gets or sets the palette color of the line.
         /// </summary>
         public Color icvLineColor
         {
-            get { return ColorPalette.GetColor(_g); }
+            get { return ColorPalette.GetColor(_icv); }
             // Colors with no matching palette entry fall back to the index given as the second
             // argument of GetColorIndex.
-            set { _g = (short)ColorPalette.GetColorIndex(value, 77); }
+            set { _icv = (short)ColorPalette.GetColorIndex(value, 77); }
         }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
@@ -64,19 +64,19 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = new LongRGB();
-            _a.Read(reader);
+            _rgb = new LongRGB();
+            _rgb.Read(reader);
             // The 16-bit value is cast to the enum unchecked, so values outside the enum are kept
             // and written back as read.
-            _b = (LineStyle)(short)reader.ReadUInt16();
-            _c = reader.ReadInt16();
+            _lns = (LineStyle)(short)reader.ReadUInt16();
+            _we = reader.ReadInt16();
             // Flag word: bit 0 is fAuto, bit 2 fAxisOn, bit 3 fAutoCo; bit 1 and the higher bits
             // are dropped.
             short tmp = reader.ReadInt16();
-            _d = ((tmp & 1) == 1);
-            _e = ((tmp & 4) == 4);
-            _f = ((tmp & 8) == 8);
-            _g = reader.ReadInt16();
+            _fAuto = ((tmp & 1) == 1);
+            _fAxisOn = ((tmp & 4) == 4);
+            _fAutoCo = ((tmp & 8) == 8);
+            _icv = reader.ReadInt16();
         }
         /// <summary>
         /// Writes the BIFF8 structure to the specified BinaryWriter object.
@@ -85,9 +85,9 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            if (_a != null)
+            if (_rgb != null)
             {
-                _a.Write(writer);
+                _rgb.Write(writer);
             }
             else
             {
@@ -95,15 +95,15 @@ namespace FarPoint.Excel
             }
             // Written back through short and ushort so the 16-bit value is kept unchanged,
             // including values outside the enum.
-            writer.Write((ushort)(short)_b);
-            writer.Write(_c);
+            writer.Write((ushort)(short)_lns);
+            writer.Write(_we);
             // Only the three known flags are rebuilt; a value of 13 means all three are set.
             short tmp = 0;
-            if (_d) tmp |= 1;
-            if (_e) tmp |= 4;
-            if (_f) tmp |= 8;
+            if (_fAuto) tmp |= 1;
+            if (_fAxisOn) tmp |= 4;
+            if (_fAutoCo) tmp |= 8;
             writer.Write(tmp);
-            writer.Write(_g);
+            writer.Write(_icv);
         }
         /// <summary>
         /// Gets type of this record.

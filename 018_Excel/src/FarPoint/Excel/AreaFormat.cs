@@ -16,51 +16,51 @@ namespace FarPoint.Excel
         /// Foreground color is read before background color; swapping them would change the fill
         /// colors.
         /// </summary>
-        private LongRGB _a;
-        private LongRGB _b;
-        private ushort _c;
-        private bool _d;
-        private bool _e;
-        private short _f;
-        private short _g;
+        private LongRGB _rgbFore;
+        private LongRGB _rgbBack;
+        private ushort _fls;
+        private bool _fAuto;
+        private bool _fInvertNeg;
+        private short _icvFore;
+        private short _icvBack;
 
         /// <summary>
         /// Gets or sets the foreground color of the fill pattern.
         /// </summary>
-        public LongRGB rgbFore { get { return _a; } set { _a = value; } }
+        public LongRGB rgbFore { get { return _rgbFore; } set { _rgbFore = value; } }
         /// <summary>
         /// Gets or sets the background color of the fill pattern.
         /// </summary>
-        public LongRGB rgbBack { get { return _b; } set { _b = value; } }
+        public LongRGB rgbBack { get { return _rgbBack; } set { _rgbBack = value; } }
         /// <summary>
         /// Gets or sets the fill pattern.
         /// </summary>
-        public ushort fls { get { return _c; } set { _c = value; } }
+        public ushort fls { get { return _fls; } set { _fls = value; } }
         /// <summary>
         /// Gets or sets whether the area has default formatting.
         /// </summary>
-        public bool fAuto { get { return _d; } set { _d = value; } }
+        public bool fAuto { get { return _fAuto; } set { _fAuto = value; } }
         /// <summary>
         /// Gets or sets whether the colors are swapped for negative values.
         /// </summary>
-        public bool fInvertNeg { get { return _e; } set { _e = value; } }
+        public bool fInvertNeg { get { return _fInvertNeg; } set { _fInvertNeg = value; } }
         /// <summary>
         /// Gets or sets the palette foreground color.
         /// </summary>
         public Color icvForeColor
         {
-            get { return ColorPalette.GetColor(_f); }
+            get { return ColorPalette.GetColor(_icvFore); }
             // When the color is not in the palette, the foreground index falls back to 78 and the
             // background index to 9.
-            set { _f = (short)ColorPalette.GetColorIndex(value, 78); }
+            set { _icvFore = (short)ColorPalette.GetColorIndex(value, 78); }
         }
         /// <summary>
         /// Gets or sets the palette background color.
         /// </summary>
         public Color icvBackColor
         {
-            get { return ColorPalette.GetColor(_g); }
-            set { _g = (short)ColorPalette.GetColorIndex(value, 9); }
+            get { return ColorPalette.GetColor(_icvBack); }
+            set { _icvBack = (short)ColorPalette.GetColorIndex(value, 9); }
         }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
@@ -69,17 +69,17 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = new LongRGB();
-            _a.Read(reader);
-            _b = new LongRGB();
-            _b.Read(reader);
-            _c = reader.ReadUInt16();
+            _rgbFore = new LongRGB();
+            _rgbFore.Read(reader);
+            _rgbBack = new LongRGB();
+            _rgbBack.Read(reader);
+            _fls = reader.ReadUInt16();
             // Flag word: bit 0 is fAuto and bit 1 is fInvertNeg; other bits are not preserved.
             short tmp = reader.ReadInt16();
-            _d = ((tmp & 1) == 1);
-            _e = ((tmp & 2) == 2);
-            _f = reader.ReadInt16();
-            _g = reader.ReadInt16();
+            _fAuto = ((tmp & 1) == 1);
+            _fInvertNeg = ((tmp & 2) == 2);
+            _icvFore = reader.ReadInt16();
+            _icvBack = reader.ReadInt16();
         }
         /// <summary>
         /// Writes the BIFF8 structure to the specified BinaryWriter object.
@@ -90,22 +90,22 @@ namespace FarPoint.Excel
         {
             // A null color is skipped, which shortens the written record relative to Size and
             // shifts the following fields.
-            if (_a != null)
+            if (_rgbFore != null)
             {
-                _a.Write(writer);
+                _rgbFore.Write(writer);
             }
-            if (_b != null)
+            if (_rgbBack != null)
             {
-                _b.Write(writer);
+                _rgbBack.Write(writer);
             }
-            writer.Write(_c);
+            writer.Write(_fls);
             // A value of 3 sets both fAuto and fInvertNeg.
             short tmp = 0;
-            if (_d) tmp |= 1;
-            if (_e) tmp |= 2;
+            if (_fAuto) tmp |= 1;
+            if (_fInvertNeg) tmp |= 2;
             writer.Write(tmp);
-            writer.Write(_f);
-            writer.Write(_g);
+            writer.Write(_icvFore);
+            writer.Write(_icvBack);
         }
         /// <summary>
         /// Gets type of this record.

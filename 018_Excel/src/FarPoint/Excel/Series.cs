@@ -14,37 +14,37 @@ namespace FarPoint.Excel
         /// <summary>
         /// Six 16-bit fields stored in this order; the 12 bytes match Size and both Read overloads.
         /// </summary>
-        private ushort _a;
-        private ushort _b;
-        private ushort _c;
-        private ushort _d;
-        private ushort _e;
-        private ushort _f;
+        private ushort _sdtX;
+        private ushort _sdtY;
+        private ushort _cValx;
+        private ushort _cValy;
+        private ushort _sdtBSize;
+        private ushort _cValBSize;
         /// <summary>
         /// Type of data in the category.
         /// </summary>
-        public ushort sdtX { get { return _a; } set { _a = value; } }
+        public ushort sdtX { get { return _sdtX; } set { _sdtX = value; } }
         /// <summary>
         /// Type of data in the series.
         /// </summary>
-        public ushort sdtY { get { return _b; } set { _b = value; } }
+        public ushort sdtY { get { return _sdtY; } set { _sdtY = value; } }
         /// <summary>
         /// Type of reference to use in the category source data.
         /// </summary>
-        public ushort cValx { get { return _c; } set { _c = value; } }
+        public ushort cValx { get { return _cValx; } set { _cValx = value; } }
         /// <summary>
         /// Type of reference to use in the series source data.
         ///<remarks> Note that for a bubble chart,cValy is not meaningful and MUST be ignored. Instead, the type of reference used for a bubble chart MUST be specified in cValBSize.</remarks>
         /// </summary>
-        public ushort cValy { get { return _d; } set { _d = value; } }
+        public ushort cValy { get { return _cValy; } set { _cValy = value; } }
         /// <summary>
         /// Type of data in the size subseries for the series. If the chart subtype used does not include a bubble size subseries,cValBSize SHOULD be ignored.
         /// </summary>
-        public ushort sdtBSize { get { return _e; } set { _e = value; } }
+        public ushort sdtBSize { get { return _sdtBSize; } set { _sdtBSize = value; } }
         /// <summary>
         /// Type of reference to use in the size subseries source data for the series. If the chart subtype used does not include a bubble size subseries, cValBSize MUST be ignored.
         /// </summary>
-        public ushort cValBSize { get { return _f; } set { _f = value; } }
+        public ushort cValBSize { get { return _cValBSize; } set { _cValBSize = value; } }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
         /// </summary>
@@ -52,12 +52,12 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadUInt16();
-            _b = reader.ReadUInt16();
-            _c = reader.ReadUInt16();
-            _d = reader.ReadUInt16();
-            _e = reader.ReadUInt16();
-            _f = reader.ReadUInt16();
+            _sdtX = reader.ReadUInt16();
+            _sdtY = reader.ReadUInt16();
+            _cValx = reader.ReadUInt16();
+            _cValy = reader.ReadUInt16();
+            _sdtBSize = reader.ReadUInt16();
+            _cValBSize = reader.ReadUInt16();
         }
         /// <summary>
         /// Writes the BIFF8 structure to the specified BinaryWriter object.
@@ -66,22 +66,22 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            writer.Write(_a);
-            writer.Write(_b);
-            writer.Write(_c);
-            writer.Write(_d);
-            writer.Write(_e);
-            writer.Write(_f);
+            writer.Write(_sdtX);
+            writer.Write(_sdtY);
+            writer.Write(_cValx);
+            writer.Write(_cValy);
+            writer.Write(_sdtBSize);
+            writer.Write(_cValBSize);
         }
         public int Read(byte[] buffer, int offset)
         {
             // Little-endian pairs, low byte first; bytes 0x01, 0x00 give 1.
-            _a = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
-            _b = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
-            _c = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
-            _d = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
-            _e = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
-            _f = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
+            _sdtX = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
+            _sdtY = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
+            _cValx = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
+            _cValy = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
+            _sdtBSize = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
+            _cValBSize = (ushort)(buffer[offset++] | (buffer[offset++] << 8));
 
             // Returns the offset just past the twelve consumed bytes.
             return offset;

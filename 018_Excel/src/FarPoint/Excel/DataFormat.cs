@@ -14,16 +14,16 @@ namespace FarPoint.Excel
         /// <summary>
         /// Three 16-bit indexes followed by a 16-bit field that is not kept, giving 8 bytes.
         /// </summary>
-        private ushort _a;
-        private ushort _b;
-        private ushort _c;
+        private ushort _xi;
+        private ushort _yi;
+        private ushort _iss;
 
         ///<summary>Specifies the index of the category of the data point to format.</summary>
-        public ushort XiField { get { return _a; } set { _a = value; } }
+        public ushort XiField { get { return _xi; } set { _xi = value; } }
         ///<summary>Specifies the index of the series that includes the data point to format.</summary>
-        public ushort YiField { get { return _b; } set { _b = value; } }
+        public ushort YiField { get { return _yi; } set { _yi = value; } }
         ///<summary>Specifies the data point to be formatted.</summary>
-        public ushort IssField { get { return _c; } set { _c = value; } }
+        public ushort IssField { get { return _iss; } set { _iss = value; } }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
         /// </summary>
@@ -31,9 +31,9 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadUInt16();
-            _b = reader.ReadUInt16();
-            _c = reader.ReadUInt16();
+            _xi = reader.ReadUInt16();
+            _yi = reader.ReadUInt16();
+            _iss = reader.ReadUInt16();
             // Discarded on read and written back as zero.
             reader.ReadUInt16();//not used
         }
@@ -44,9 +44,9 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            writer.Write(_a);
-            writer.Write(_b);
-            writer.Write(_c);
+            writer.Write(_xi);
+            writer.Write(_yi);
+            writer.Write(_iss);
             writer.Write(ushort.MinValue); //not used
         }
         public BiffRec Type

@@ -17,36 +17,36 @@ namespace FarPoint.Excel
         /// Created fresh on Read; Size assumes a default FrtHeaderOld has the same length as the
         /// one read.
         /// </summary>
-        private FrtHeaderOld _a;
-        private byte _b;
-        private byte _c;
-        private ushort _d;
-        private FontInFo[] _e;
+        private FrtHeaderOld _frtHeaderOld;
+        private byte _verExcel;
+        private byte _reserved;
+        private ushort _cFont;
+        private FontInFo[] _rgFontInfo;
 
         /// <summary>
         /// Gets or sets past records contain a common Rt and a rt specific to each past record. FrtHeader structure that specifies the option flags for the record.
         /// </summary>
-        public FrtHeaderOld frtHeaderOld { get { return _a; } set { _a = value; } }
+        public FrtHeaderOld frtHeaderOld { get { return _frtHeaderOld; } set { _frtHeaderOld = value; } }
 
         /// <summary>
         /// Gets or sets A value that specifies the version number of Excel that wrote the file.
         /// </summary>
-        public byte verExcel { get { return _b; } set { _b = value; } }
+        public byte verExcel { get { return _verExcel; } set { _verExcel = value; } }
 
         /// <summary>
         /// Gets or sets Undefined and must be ignored.
         /// </summary>
-        public byte reserved { get { return _c; } set { _c = value; } }
+        public byte reserved { get { return _reserved; } set { _reserved = value; } }
 
         /// <summary>
         /// Gets or sets Count of FontInfo structures to follow. When this value is not 4, the file is corrupted.
         /// </summary>
-        public ushort cFont { get { return _d; } set { _d = value; } }
+        public ushort cFont { get { return _cFont; } set { _cFont = value; } }
 
         /// <summary>
         /// Gets or sets A FontInfo structure that specifies a font used when encoding characters.
         /// </summary>
-        public FontInFo[] rgFontInfo { get { return _e; } set { _e = value; } }
+        public FontInFo[] rgFontInfo { get { return _rgFontInfo; } set { _rgFontInfo = value; } }
 
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
@@ -57,21 +57,21 @@ namespace FarPoint.Excel
         {
             // Fields are read in stored order: header, version byte, reserved byte, count, then
             // the font entries.
-            _a = new FrtHeaderOld();
-            _a.Read(reader);
-            _b = reader.ReadByte();
-            _c = reader.ReadByte();
-            _d = reader.ReadUInt16();
+            _frtHeaderOld = new FrtHeaderOld();
+            _frtHeaderOld.Read(reader);
+            _verExcel = reader.ReadByte();
+            _reserved = reader.ReadByte();
+            _cFont = reader.ReadUInt16();
             // The array length comes straight from the stored count, so a count of 0 gives an
             // empty array and no entries are read.
-            _e = new FontInFo[_d];
+            _rgFontInfo = new FontInFo[_cFont];
 
             // Each FontInFo is read in sequence, so a wrong count shifts every later read in the
             // stream.
-            for (int i = 0; i < _d; i++)
+            for (int i = 0; i < _cFont; i++)
             {
-                _e[i] = new FontInFo();
-                _e[i].Read(reader);
+                _rgFontInfo[i] = new FontInFo();
+                _rgFontInfo[i].Read(reader);
             }
         }
 
@@ -85,18 +85,18 @@ namespace FarPoint.Excel
         {
             // A null header is skipped, leaving the body unprefixed while Size still counts a
             // header.
-            if (_a != null)
+            if (_frtHeaderOld != null)
             {
-                _a.Write(writer);
+                _frtHeaderOld.Write(writer);
             }
-            writer.Write(_b);
-            writer.Write(_c);
+            writer.Write(_verExcel);
+            writer.Write(_reserved);
             // The stored count is written as held and is not reconciled with the array; if they
             // differ the written record cannot be read back consistently.
-            writer.Write(_d);
+            writer.Write(_cFont);
             // Throws when rgFontInfo is null, so a record built by hand must set the array before
             // writing.
-            foreach (FontInFo info in _e)
+            foreach (FontInFo info in _rgFontInfo)
             {
                 info.Write(writer);
             }
@@ -124,7 +124,7 @@ namespace FarPoint.Excel
                     1 +
                     1 +
                     2 +
-                    _e.Length * new FontInFo().Size;
+                    _rgFontInfo.Length * new FontInFo().Size;
             }
         }
         #endregion

@@ -15,36 +15,36 @@ namespace FarPoint.Excel
         /// Layout: two single bytes, a flag word, the number format and then the variable-length
         /// formula.
         /// </summary>
-        private byte _a;
-        private byte _b;
-        private byte _c;
-        private ushort _d;
-        private ChartParsedFormula _e;
+        private byte _id;
+        private byte _rt;
+        private byte _fUnlinkedIfmt;
+        private ushort _ifmt;
+        private ChartParsedFormula _formula;
 
         /// <summary>
         /// Gets or sets A value that specifies the type of linking or reference to the source data.
         /// </summary>
-        public byte id { get { return _a; } set { _a = value; } }
+        public byte id { get { return _id; } set { _id = value; } }
 
         /// <summary>
         ///Gets or sets A value that specifies the type of source data that is referenced
         /// </summary>
-        public byte rt { get { return _b; } set { _b = value; } }
+        public byte rt { get { return _rt; } set { _rt = value; } }
 
         /// <summary>
         /// Gets or sets A flag that has no meaning if the type of source data is unlinked text.
         /// </summary>
-        public byte fUnlinkedIfmt { get { return _c; } set { _c = value; } }
+        public byte fUnlinkedIfmt { get { return _fUnlinkedIfmt; } set { _fUnlinkedIfmt = value; } }
 
         /// <summary>
         /// Gets or sets A value that specifies a number format to use when displaying the source data values.
         /// </summary>
-        public ushort ifmt { get { return _d; } set { _d = value; } }
+        public ushort ifmt { get { return _ifmt; } set { _ifmt = value; } }
 
         /// <summary>
         /// Gets or sets ChartFormulaValue structure that specifies a formula expression used to obtain the source data.
         /// </summary>
-        public ChartParsedFormula Formula { get { return _e; } set { _e = value; } }
+        public ChartParsedFormula Formula { get { return _formula; } set { _formula = value; } }
 
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
@@ -53,16 +53,16 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadByte();
-            _b = reader.ReadByte();
+            _id = reader.ReadByte();
+            _rt = reader.ReadByte();
             // Only bit 0 of the flag word is kept; other bits are written back as zero.
             short tmp = reader.ReadInt16();
-            _c = (byte)(tmp & 1);
-            _d = reader.ReadUInt16();
+            _fUnlinkedIfmt = (byte)(tmp & 1);
+            _ifmt = reader.ReadUInt16();
             // The formula is last and variable-length, so it must be read after the fixed six
             // bytes.
-            _e = new ChartParsedFormula();
-            _e.Read(reader);
+            _formula = new ChartParsedFormula();
+            _formula.Read(reader);
         }
 
 
@@ -73,17 +73,17 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            writer.Write(_a);
-            writer.Write(_b);
+            writer.Write(_id);
+            writer.Write(_rt);
             // The flag byte is widened into the 16-bit flag word; a value above 1 sets extra bits
             // that Read would not keep.
             int tmp = 0;
-            tmp |= _c;
+            tmp |= _fUnlinkedIfmt;
             writer.Write((ushort)tmp);
-            writer.Write(_d);
-            if (_e != null)
+            writer.Write(_ifmt);
+            if (_formula != null)
             {
-                _e.Write(writer);
+                _formula.Write(writer);
             }
             else
             {
@@ -104,7 +104,7 @@ namespace FarPoint.Excel
         {
             // Six fixed bytes plus the formula; without a formula 2 bytes for an empty formula
             // length are counted and written.
-            get { return 6 + (_e != null ? _e.Size : 2); }
+            get { return 6 + (_formula != null ? _formula.Size : 2); }
         }
     }
 }

@@ -6,7 +6,7 @@ using FarPoint.Excel;
 /// the workbook, against which the colour indexes of the chart records are read, the fonts and
 /// number formats of the workbook the chart records name by index, and the shape the chart sits in.
 /// </summary>
-internal interface FontCache
+internal interface ChartRootContext
 {
     /// <summary>The palette of the workbook, one row of red, green and blue a colour index.</summary>
     byte[,] Palette { get; }

@@ -314,15 +314,15 @@ internal class ShapeFill : ChartRecordBase
         }
 
         /// <summary>
-        /// Walks up the parent chain to the nearest FontCache and borrows its palette. If there is
+        /// Walks up the parent chain to the nearest ChartRootContext and borrows its palette. If there is
         /// none, the palette stays null, and the lookup is retried on the next call.
         /// </summary>
         private void LoadPalette()
         {
             ChartContainer parent = base.ParentContainer as ChartContainer;
-            for (; parent != null && !(parent is FontCache); parent = parent.ParentContainer as ChartContainer)
+            for (; parent != null && !(parent is ChartRootContext); parent = parent.ParentContainer as ChartContainer)
             { }
-            FontCache da = parent as FontCache;
+            ChartRootContext da = parent as ChartRootContext;
             if (da != null)
             {
                 palette = da.Palette;

@@ -819,7 +819,7 @@ namespace FarPoint.Excel
 		private void ReadSheetCharts()
 		{
 			List<ExcelShape> shapes = new List<ExcelShape>();
-			foreach (FontCache chart in sheetCharts)
+			foreach (ChartRootContext chart in sheetCharts)
 			{
 				if (chart.ChartShape != null)
 					shapes.Add(chart.ChartShape);

@@ -4128,13 +4128,13 @@ namespace FarPoint.Excel
             Font font = null;
             if (index > 0)
             {
-                font = ((FontCache)ParentContainer.ParentContainer).GetFont(index, out color);
+                font = ((ChartRootContext)ParentContainer.ParentContainer).GetFont(index, out color);
             }
             if (font == null)
             {
                 if (defaultFontIndex > 0)
                 {
-                    font = ((FontCache)ParentContainer.ParentContainer).GetFont(defaultFontIndex, out color);
+                    font = ((ChartRootContext)ParentContainer.ParentContainer).GetFont(defaultFontIndex, out color);
                 }
             }
             return font;
@@ -4142,18 +4142,18 @@ namespace FarPoint.Excel
 
         private int GetFontIndex(Font font, Color color)
         {
-            return ((FontCache)ParentContainer.ParentContainer).GetFontIndex(font, color);
+            return ((ChartRootContext)ParentContainer.ParentContainer).GetFontIndex(font, color);
         }
 
         private string GetNumberFormat(short index)
         {
-            FontCache fontCache = (FontCache)ParentContainer.ParentContainer;
+            ChartRootContext fontCache = (ChartRootContext)ParentContainer.ParentContainer;
             return fontCache.GetNumberFormat(index);
         }
 
         private int GetNumberFormatId(string val)
         {
-            FontCache fontCache = (FontCache)ParentContainer.ParentContainer;
+            ChartRootContext fontCache = (ChartRootContext)ParentContainer.ParentContainer;
             return fontCache.GetNumberFormatIndex(val);
         }
     }

@@ -11,7 +11,7 @@ namespace FarPoint.Excel
     /// chart has the default palette and the built-in number formats, and its fonts go to the FONT
     /// table of the binary writer).
     /// </summary>
-    internal class ChartSubstream : SheetBlock, FontCache
+    internal class ChartSubstream : SheetBlock, ChartRootContext
     {
         /// <summary>The BOF type of a chart substream.</summary>
         internal const ushort ChartBofType = 0x0020;
@@ -99,7 +99,7 @@ namespace FarPoint.Excel
         /// The shape the drawing records of the sheet gave the chart; without one the chart takes
         /// its default place. (The tree's own Children holds the child nodes.)
         /// </summary>
-        ExcelShape FontCache.ChartShape
+        ExcelShape ChartRootContext.ChartShape
         {
             get { return this.shape; }
         }

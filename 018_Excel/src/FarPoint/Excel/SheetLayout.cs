@@ -57,8 +57,8 @@ namespace FarPoint.Excel
         {
             get
             {
-                // Parent must be a FontCache; any other parent throws InvalidCastException.
-                return ((FontCache)this.Parent).ChartShape;
+                // Parent must be a ChartRootContext; any other parent throws InvalidCastException.
+                return ((ChartRootContext)this.Parent).ChartShape;
             }
         }
 
@@ -66,7 +66,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                return ((FontCache)this.Parent).ShapeName;
+                return ((ChartRootContext)this.Parent).ShapeName;
             }
         }
 

@@ -1307,16 +1307,14 @@ namespace FarPoint.Excel
 		{
 			int i1 = (int)b1 & 0xff;
 			int i2 = (int)b2 & 0xff;
-			int i = (i2 << 8) | i1;
-			return i;
+			return (i2 << 8) | i1;
 		}
 
 		private int GetInt(byte b1, byte b2, byte b3, byte b4)
 		{
 			int i1 = GetInt(b1, b2);
 			int i2 = GetInt(b3, b4);
-			int i = (i2 << 16) | i1;
-			return i;
+			return (i2 << 16) | i1;
 		}
 
 		internal bool ReadDV(Biff biff)

@@ -24,8 +24,7 @@ namespace FarPoint.Excel
 			int val1 = b1 & 0xFF;
 			int val2 = b2 & 0xFF; 
 			// Little-endian: GetInt(0x34, 0x12) gives 0x1234, and the result never exceeds 0xFFFF.
-			int intVal = val2 << 8 | val1; 
-			return intVal;
+			return val2 << 8 | val1;
 		}
 
 		/// <summary>
@@ -42,8 +41,7 @@ namespace FarPoint.Excel
 			int val2 = GetInt( b3, b4 );
 			// Bytes 0x78, 0x56, 0x34, 0x12 give 0x12345678. When b4 is 0x80 or more the result is
 			// negative.
-			int intVal = val2 << 16 | val1; 
-			return intVal;
+			return val2 << 16 | val1;
 		}
 
 		/// <summary>

@@ -4114,8 +4114,7 @@ namespace FarPoint.Excel
 
         private FillInfo CreateEmptyFill()
         {
-            FillInfo info = new FillInfo();
-            return info;
+            return new FillInfo();
         }
 
         /// <summary>

@@ -18,8 +18,7 @@ namespace FarPoint.Excel
 		public static BinaryReader ByteArrayToReader(byte[] byteBuffer)
         {
             MemoryStream ms = new MemoryStream(byteBuffer);
-            BinaryReader br = new BinaryReader(ms);
-            return br;
+            return new BinaryReader(ms);
         }
 
 

@@ -1391,8 +1391,7 @@ public class FillInfo
     internal FillInfo Clone()
     {
         // This is a member-wise copy, so the clone shares the same Image instance as the source.
-        FillInfo fi = (FillInfo)MemberwiseClone();
-        return fi;
+        return (FillInfo)MemberwiseClone();
     }
 
 	#endregion
@@ -1768,8 +1767,7 @@ internal class ByteConverter
 		int i1 = (low & 255);
         // Both bytes are masked to 0..255 first, so the result is always 0..65535 and never
         // negative. Example: low 0x34 and high 0x12 give 0x1234 = 4660.
-        int i3 = ((high & 255) << 8) | i1;
-		return i3;
+		return ((high & 255) << 8) | i1;
 	}
 
 	/// <summary>
@@ -1786,8 +1784,7 @@ internal class ByteConverter
 
 		// Shifting the upper word into bits 16..31 makes the result negative whenever the high bit
 		// of byte3 is set. Example: bytes 0x78, 0x56, 0x34, 0x12 give 0x12345678.
-		int i3 = (w2 << 16) | w1;
-		return i3;
+		return (w2 << 16) | w1;
 	}
 	
 	/// <summary>

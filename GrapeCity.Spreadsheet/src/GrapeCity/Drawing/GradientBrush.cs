@@ -39,8 +39,7 @@ namespace GrapeCity.Drawing
 
         public override Brush Clone()
         {
-            var b = (GradientBrush)base.Clone();
-            return b;
+            return (GradientBrush)base.Clone();
         }
     }
 }

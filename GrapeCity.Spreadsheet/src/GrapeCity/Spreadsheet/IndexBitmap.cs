@@ -73,8 +73,7 @@ namespace GrapeCity.Spreadsheet
 
         public IndexBitmap Clone()
         {
-            var b = new IndexBitmap { bits = (BitArray)bits.Clone(), count = count };
-            return b;
+            return new IndexBitmap { bits = (BitArray)bits.Clone(), count = count };
         }
     }
 }

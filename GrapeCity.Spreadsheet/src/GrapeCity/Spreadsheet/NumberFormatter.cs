@@ -250,8 +250,7 @@ namespace GrapeCity.Spreadsheet
         private string General(double d)
         {
             if (d == Math.Floor(d) && Math.Abs(d) < 1e11) return d.ToString("0", culture);
-            string s = d.ToString("G10", culture);
-            return s;
+            return d.ToString("G10", culture);
         }
 
         private static string[] SplitSections(string format)

@@ -390,7 +390,7 @@ internal partial class ChartAxisBuilder
 
     /// <summary>
     /// An invisible border is written as an explicit no-fill line, so no line is drawn where a
-    /// default line would otherwise appear. A visible border passes its Line on to m_fl. The border
+    /// default line would otherwise appear. A visible border passes its Line on to ApplyBorderLine. The border
     /// is read before any null check, so callers pass a non-null border.
     /// </summary>
     private static void ApplyLineStyle(CellBorder border, CT_ShapeProperties shapeProperties)
@@ -685,7 +685,7 @@ internal partial class ChartAxisBuilder
                     axis.axPos.val = ST_AxPos.t;
                 }
             }
-            // Category axes pass true and value axes pass false to m_ce along with the same Index.
+            // Category axes pass true and value axes pass false to CreateAxisId along with the same Index.
             axis.crossAx = CreateAxisId(settings.Index, true);
         }
         else if (axisType == AxisType.ValueAxis)

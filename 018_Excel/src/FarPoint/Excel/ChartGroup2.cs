@@ -265,7 +265,7 @@ namespace FarPoint.Excel
                 Children.Add(WrapRecord(pCt));
                 step++;
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
-                // This flag is set only while parsing. The 3D view itself is built later in m_cz
+                // This flag is set only while parsing. The 3D view itself is built later in ReadChart
                 // from the stored record.
                 _has3DChart = true;
             }
@@ -290,7 +290,7 @@ namespace FarPoint.Excel
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
 
-            // Drop bars come in a run. In m_cz the first one read becomes the up bar and any later
+            // Drop bars come in a run. In ReadChart the first one read becomes the up bar and any later
             // one the down bar, so their order in Children matters.
             while (rec.Type == BiffRec.DROPBAR)
             {
@@ -303,7 +303,7 @@ namespace FarPoint.Excel
                 }
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
-            // Each CRTLINE is expected to be followed by its LINEFORMAT. m_cz applies a LINEFORMAT
+            // Each CRTLINE is expected to be followed by its LINEFORMAT. ReadChart applies a LINEFORMAT
             // to whichever CRTLINE came just before it, so the pairs must keep this order.
             while (rec.Type == BiffRec.CRTLINE || rec.Type == BiffRec.LINEFORMAT)
             {
@@ -347,7 +347,7 @@ namespace FarPoint.Excel
                 rec = (UndefinedBiff8Structure)recordStream[offset + step];
             }
 
-            // The data format block comes after the drop bars and CRTLINE records. m_cz depends on
+            // The data format block comes after the drop bars and CRTLINE records. ReadChart depends on
             // that order to infer stock chart types before the block is read.
             if (rec.Type == BiffRec.DATAFORMAT)
             {

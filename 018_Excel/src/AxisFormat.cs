@@ -153,7 +153,7 @@ internal class AxisFormat : ChartRecordBase
         // count leaves the cursor where it was.
         if (biff8Structure1.Type == BiffRec.GELFRAME)
         {
-            ShapeFill shapeFill = new ShapeFill((ChartContainer)this, bytes, startIndex + num1);
+            ShapeFill shapeFill = new ShapeFill(this, bytes, startIndex + num1);
             if (shapeFill.RecordCount > 0)
             {
                 num1 += shapeFill.RecordCount;
@@ -165,7 +165,7 @@ internal class AxisFormat : ChartRecordBase
         // never ends.
         while (biff8Structure1.Type == BiffRec.SHAPEPROPSSTREAM)
         {
-            ShapePropertiesBlock shapeProperties = new ShapePropertiesBlock((ChartContainer)this, bytes, startIndex + num1);
+            ShapePropertiesBlock shapeProperties = new ShapePropertiesBlock(this, bytes, startIndex + num1);
             if (shapeProperties.RecordCount > 0)
             {
                 num1 += shapeProperties.RecordCount;
@@ -578,7 +578,7 @@ internal class AxisFormat : ChartRecordBase
         // skipped.
         if (this.style.Fill == null || this.style.Fill.EmptyColors)
             return;
-        ShapeFill shapeFill = new ShapeFill((ChartContainer)this);
+        ShapeFill shapeFill = new ShapeFill(this);
         shapeFill.ForeColor = this.style.Fill.ForeColor;
         shapeFill.BackColor = this.style.Fill.BackColor;
         shapeFill.ShadingStyle = this.style.Fill.ShadingStyle;

@@ -70,7 +70,7 @@ internal class AxisScale : ChartRecordBase
         {
             // The text container reports how many records it spans; a zero count leaves the cursor
             // on the text record.
-            TextRecord textRecord = new TextRecord((ChartContainer)this, bytes, startIndex + num1);
+            TextRecord textRecord = new TextRecord(this, bytes, startIndex + num1);
             if (textRecord.RecordCount > 0)
             {
                 num1 += textRecord.RecordCount;

@@ -18,11 +18,11 @@ namespace FarPoint.Excel
         public BiffStreamReader(JalneFenBiffRead biffRead, Stream stream)
             : base(biffRead, stream)
         {
-            p_a = new BiffWorkbook();
+            Workbook = new BiffWorkbook();
         }
 
         /// <summary>The records read.</summary>
-        internal BiffWorkbook p_a { get; private set; }
+        internal BiffWorkbook Workbook { get; private set; }
 
         /// <summary>
         /// Keeps a record of a substream (what stands outside one, before the first BOF or after an
@@ -33,11 +33,11 @@ namespace FarPoint.Excel
         {
             if (depth == 0 && biff.recType != BiffRec.BOF)
                 return;
-            if (biff.recType == BiffRec.BOF && depth++ == 0 && p_a.Records.Count > 0)
+            if (biff.recType == BiffRec.BOF && depth++ == 0 && Workbook.Records.Count > 0)
             {
-                p_a.SheetBlocks.Add(new BiffSheetRecords());
+                Workbook.SheetBlocks.Add(new BiffSheetRecords());
                 ushort kind = BitConverter.ToUInt16(data, 2);
-                p_a.SheetKinds.Add(kind == 0x0020 ? SheetKind.Chart : kind == 0x0040 ? SheetKind.MacroSheet : SheetKind.Worksheet);
+                Workbook.SheetKinds.Add(kind == 0x0020 ? SheetKind.Chart : kind == 0x0040 ? SheetKind.MacroSheet : SheetKind.Worksheet);
             }
             else if (biff.recType == BiffRec.EOF)
                 depth--;
@@ -64,10 +64,10 @@ namespace FarPoint.Excel
             }
             using (BinaryReader reader = new BinaryReader(new MemoryStream(bytes)))
                 record.Read(reader);
-            if (p_a.SheetBlocks.Count == 0)
-                p_a.Records.Add(record);
+            if (Workbook.SheetBlocks.Count == 0)
+                Workbook.Records.Add(record);
             else
-                p_a.SheetBlocks[p_a.SheetBlocks.Count - 1].Structures.Add(record);
+                Workbook.SheetBlocks[Workbook.SheetBlocks.Count - 1].Structures.Add(record);
         }
 
         /// <summary>
@@ -76,8 +76,8 @@ namespace FarPoint.Excel
         /// </summary>
         internal void ReadControlStreams(Stream activeX, Stream controlData)
         {
-            p_a.ActiveXStream = ReadAll(activeX);
-            p_a.ControlDataStream = ReadAll(controlData);
+            Workbook.ActiveXStream = ReadAll(activeX);
+            Workbook.ControlDataStream = ReadAll(controlData);
         }
 
         private static byte[] ReadAll(Stream stream)

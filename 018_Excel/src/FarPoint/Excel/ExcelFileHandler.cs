@@ -429,7 +429,7 @@ namespace FarPoint.Excel{
 							_openingStatus = ReadStatus.IncorrectPassword;
 						}
 
-						biffWorkbook = _biffStreamHandler.p_a;
+						biffWorkbook = _biffStreamHandler.Workbook;
 					}
 				}
 

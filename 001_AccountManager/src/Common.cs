@@ -303,15 +303,15 @@ namespace AccountManager
                                 // kept. For example, 4000x3000 becomes 2400x1800, while 2000x1500
                                 // is kept as is.
                                 if (orgWidth >= orgHeight) {
-                                    if (orgWidth > 2400) {
-                                        imgAry[i] = HighQualityImage((Bitmap)img, 2400, (int)Math.Round(orgHeight * 2400 / (double)orgWidth));
+                                    if (orgWidth > Def.MAX_PICTURE_SIZE) {
+                                        imgAry[i] = HighQualityImage((Bitmap)img, Def.MAX_PICTURE_SIZE, (int)Math.Round(orgHeight * Def.MAX_PICTURE_SIZE / (double)orgWidth));
                                     } else {
                                         imgAry[i] = img;
                                     }
                                 } else {
-                                    if (orgHeight > 2400) {
+                                    if (orgHeight > Def.MAX_PICTURE_SIZE) {
                                         // Portrait case: for example, 3000x4000 becomes 1800x2400.
-                                        imgAry[i] = HighQualityImage((Bitmap)img, (int)Math.Round(orgWidth * 2400 / (double)orgHeight), 2400);
+                                        imgAry[i] = HighQualityImage((Bitmap)img, (int)Math.Round(orgWidth * Def.MAX_PICTURE_SIZE / (double)orgHeight), Def.MAX_PICTURE_SIZE);
                                     } else {
                                         imgAry[i] = img;
                                     }
@@ -389,14 +389,14 @@ namespace AccountManager
                     int orgWidth = dst.Width;
                     int orgHeight = dst.Height;
                     if (orgWidth >= orgHeight) {
-                        if (orgWidth > 2400) {
-                            pb.Image = HighQualityImage((Bitmap)dst, 2400, (int)Math.Round(orgHeight * 2400 / (double)orgWidth));
+                        if (orgWidth > Def.MAX_PICTURE_SIZE) {
+                            pb.Image = HighQualityImage((Bitmap)dst, Def.MAX_PICTURE_SIZE, (int)Math.Round(orgHeight * Def.MAX_PICTURE_SIZE / (double)orgWidth));
                         } else {
                             pb.Image = dst;
                         }
                     } else {
-                        if (orgHeight > 2400) {
-                            pb.Image = HighQualityImage((Bitmap)dst, (int)Math.Round(orgWidth * 2400 / (double)orgHeight), 2400);
+                        if (orgHeight > Def.MAX_PICTURE_SIZE) {
+                            pb.Image = HighQualityImage((Bitmap)dst, (int)Math.Round(orgWidth * Def.MAX_PICTURE_SIZE / (double)orgHeight), Def.MAX_PICTURE_SIZE);
                         } else {
                             pb.Image = dst;
                         }

@@ -282,7 +282,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                 reportgrid.LineFeed( 1 );
 
                 reportgrid.Write( "Number of Results to Display", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
-                reportgrid.Write( (int)iTopNResults, ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
+                reportgrid.Write( iTopNResults, ReportGridContentType.Text, default(int?), ReportGridAlignment.Right, ReportGridCellStyles.NoWrap, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
                 reportgrid.LineFeed( 1 );
 
                 reportgrid.Write( "Weighted Respondents", ReportGridContentType.Text, default(int?), ReportGridAlignment.Left, ReportGridCellStyles.Italic, default(int?), ReportGridFontStyles.Regular, default(Color?), default(Color?) );
@@ -416,7 +416,7 @@ namespace BRASATEC.Analysis.Mbc.Counts
                     // array comparer in descending order, so longer keys come before shorter ones.
                     // Take keeps at most iTopNResults entries, and fewer when there are fewer
                     // distinct combinations.
-                    var topCombos = dictComboToC.OrderBy( k => k.Key.Length ).OrderByDescending( k => k.Value ).ThenByDescending( k => k.Key, new CompareVarCatPairArray() ).Take( (int)iTopNResults ).ToArray();
+                    var topCombos = dictComboToC.OrderBy( k => k.Key.Length ).OrderByDescending( k => k.Value ).ThenByDescending( k => k.Key, new CompareVarCatPairArray() ).Take( iTopNResults ).ToArray();
 
                     // The combinations go on a separate tab after the one-way and two-way
                     // sections.

@@ -108,8 +108,7 @@ namespace BRASATEC.Desktop.Data.Mbc.Models
                     }
                 }
 
-                ModelSpecificationFile mslt = new ModelSpecificationFile { Specifications = lstSpecifications.ToArray() };
-                return mslt;
+                return new ModelSpecificationFile { Specifications = lstSpecifications.ToArray() };
             }
             catch (IOException ioe)
             {

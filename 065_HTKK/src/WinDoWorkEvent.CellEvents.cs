@@ -1146,8 +1146,7 @@ namespace HTKK
                 // a null type, which makes CreateInstance throw; that is logged and null is
                 // returned. The class needs a public parameterless constructor.
                 Type type = Type.GetType("TAX.HTKK.Business."+strClassName + ",TAX.HTKK.Business");
-                object instance = Activator.CreateInstance(type);
-                return instance;
+                return Activator.CreateInstance(type);
             }
             catch (Exception exc)
             {

@@ -587,8 +587,7 @@ namespace HTKK
                 xmlDoc.Load((Stream)fs);
             // strMenuID goes into the XPath as is. An apostrophe in it makes the expression
             // invalid, and with no catch here the exception reaches the caller.
-            XmlNodeList xmlnode = xmlDoc.SelectNodes("/Root/Menu[@ID='" + strMenuID + "']");
-            return xmlnode;
+            return xmlDoc.SelectNodes("/Root/Menu[@ID='" + strMenuID + "']");
 
         }
 

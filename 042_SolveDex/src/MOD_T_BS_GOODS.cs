@@ -35,23 +35,23 @@ namespace SolveDex
         sqlCommand.Connection = sqlConnection;
         SqlParameter[] objArray1 = new SqlParameter[6];
         objArray1[0] = new SqlParameter("@SCODE", SqlDbType.Int);
-        objArray1[0].Value = (object) tSCODE;
+        objArray1[0].Value = tSCODE;
         // The site name is cut to 100 characters on send, with no error for longer input.
         objArray1[1] = new SqlParameter("@SITE", SqlDbType.NVarChar);
-        objArray1[1].Value = (object) tSITE;
+        objArray1[1].Value = tSITE;
         objArray1[1].Size = 100;
         objArray1[2] = new SqlParameter("@GCODE", SqlDbType.Int);
-        objArray1[2].Value = (object) tGCODE;
+        objArray1[2].Value = tGCODE;
         objArray1[3] = new SqlParameter("@GOODS", SqlDbType.NVarChar);
-        objArray1[3].Value = (object) tGOODS;
+        objArray1[3].Value = tGOODS;
         objArray1[3].Size = 100;
         objArray1[4] = new SqlParameter("@PRICE", SqlDbType.Decimal);
         // The float price is converted to decimal when sent, so a value such as 0.1 may not arrive
         // as exactly 0.1.
-        objArray1[4].Value = (object) tPRICE;
+        objArray1[4].Value = tPRICE;
         // Tax display is free text, cut to 20 characters on send.
         objArray1[5] = new SqlParameter("@SHOWTAX", SqlDbType.NVarChar);
-        objArray1[5].Value = (object) tSHOWTAX;
+        objArray1[5].Value = tSHOWTAX;
         objArray1[5].Size = 20;
         sqlCommand.Parameters.AddRange(objArray1);
         sqlCommand.ExecuteNonQuery();
@@ -98,19 +98,19 @@ namespace SolveDex
         sqlCommand.Connection = sqlConnection;
         SqlParameter[] objArray1 = new SqlParameter[6];
         objArray1[0] = new SqlParameter("@SCODE", SqlDbType.Int);
-        objArray1[0].Value = (object) tSCODE;
+        objArray1[0].Value = tSCODE;
         objArray1[1] = new SqlParameter("@SITE", SqlDbType.NVarChar);
-        objArray1[1].Value = (object) tSITE;
+        objArray1[1].Value = tSITE;
         objArray1[1].Size = 100;
         objArray1[2] = new SqlParameter("@GCODE", SqlDbType.Int);
-        objArray1[2].Value = (object) tGCODE;
+        objArray1[2].Value = tGCODE;
         objArray1[3] = new SqlParameter("@GOODS", SqlDbType.NVarChar);
-        objArray1[3].Value = (object) tGOODS;
+        objArray1[3].Value = tGOODS;
         objArray1[3].Size = 100;
         objArray1[4] = new SqlParameter("@PRICE", SqlDbType.Decimal);
-        objArray1[4].Value = (object) tPRICE;
+        objArray1[4].Value = tPRICE;
         objArray1[5] = new SqlParameter("@SHOWTAX", SqlDbType.NVarChar);
-        objArray1[5].Value = (object) tSHOWTAX;
+        objArray1[5].Value = tSHOWTAX;
         objArray1[5].Size = 20;
         sqlCommand.Parameters.AddRange(objArray1);
         sqlCommand.ExecuteNonQuery();
@@ -148,9 +148,9 @@ namespace SolveDex
         sqlCommand.Connection = sqlConnection;
         SqlParameter[] objArray1 = new SqlParameter[2];
         objArray1[0] = new SqlParameter("@SCODE", SqlDbType.Int);
-        objArray1[0].Value = (object) tSCODE;
+        objArray1[0].Value = tSCODE;
         objArray1[1] = new SqlParameter("@GCODE", SqlDbType.Int);
-        objArray1[1].Value = (object) tGCODE;
+        objArray1[1].Value = tGCODE;
         sqlCommand.Parameters.AddRange(objArray1);
         sqlCommand.ExecuteNonQuery();
         flag = true;

@@ -35,15 +35,15 @@ namespace SolveDex
         // JSEL is cut to 100 characters on send. Two keys that differ only past that point reach
         // the procedure as the same value.
         objArray1[0] = new SqlParameter("@JSEL", SqlDbType.NVarChar);
-        objArray1[0].Value = (object) tJSEL;
+        objArray1[0].Value = tJSEL;
         objArray1[0].Size = 100;
         objArray1[1] = new SqlParameter("@JCODE", SqlDbType.Int);
-        objArray1[1].Value = (object) tJCODE;
+        objArray1[1].Value = tJCODE;
         objArray1[2] = new SqlParameter("@JNAME", SqlDbType.NVarChar);
-        objArray1[2].Value = (object) tJNAME;
+        objArray1[2].Value = tJNAME;
         objArray1[2].Size = 100;
         objArray1[3] = new SqlParameter("@SHOWHELP", SqlDbType.NVarChar);
-        objArray1[3].Value = (object) tSHOWHELP;
+        objArray1[3].Value = tSHOWHELP;
         // The help text is cut to 20 characters when sent, while the name allows 100.
         objArray1[3].Size = 20;
         sqlCommand.Parameters.AddRange(objArray1);
@@ -89,15 +89,15 @@ namespace SolveDex
         sqlCommand.Connection = sqlConnection;
         SqlParameter[] objArray1 = new SqlParameter[4];
         objArray1[0] = new SqlParameter("@JSEL", SqlDbType.NVarChar);
-        objArray1[0].Value = (object) tJSEL;
+        objArray1[0].Value = tJSEL;
         objArray1[0].Size = 100;
         objArray1[1] = new SqlParameter("@JCODE", SqlDbType.Int);
-        objArray1[1].Value = (object) tJCODE;
+        objArray1[1].Value = tJCODE;
         objArray1[2] = new SqlParameter("@JNAME", SqlDbType.NVarChar);
-        objArray1[2].Value = (object) tJNAME;
+        objArray1[2].Value = tJNAME;
         objArray1[2].Size = 100;
         objArray1[3] = new SqlParameter("@SHOWHELP", SqlDbType.NVarChar);
-        objArray1[3].Value = (object) tSHOWHELP;
+        objArray1[3].Value = tSHOWHELP;
         objArray1[3].Size = 20;
         sqlCommand.Parameters.AddRange(objArray1);
         sqlCommand.ExecuteNonQuery();
@@ -135,10 +135,10 @@ namespace SolveDex
         sqlCommand.Connection = sqlConnection;
         SqlParameter[] objArray1 = new SqlParameter[2];
         objArray1[0] = new SqlParameter("@JSEL", SqlDbType.NVarChar);
-        objArray1[0].Value = (object) tJSEL;
+        objArray1[0].Value = tJSEL;
         objArray1[0].Size = 100;
         objArray1[1] = new SqlParameter("@JCODE", SqlDbType.Int);
-        objArray1[1].Value = (object) tJCODE;
+        objArray1[1].Value = tJCODE;
         sqlCommand.Parameters.AddRange(objArray1);
         sqlCommand.ExecuteNonQuery();
         flag = true;
@@ -175,10 +175,10 @@ namespace SolveDex
         sqlCommand.Connection = sqlConnection;
         SqlParameter[] objArray1 = new SqlParameter[2];
         objArray1[0] = new SqlParameter("@JSEL", SqlDbType.NVarChar);
-        objArray1[0].Value = (object) tJSEL;
+        objArray1[0].Value = tJSEL;
         objArray1[0].Size = 100;
         objArray1[1] = new SqlParameter("@JCODE", SqlDbType.Int);
-        objArray1[1].Value = (object) tJCODE;
+        objArray1[1].Value = tJCODE;
         sqlCommand.Parameters.AddRange(objArray1);
         // ExecuteNonQuery discards any rows the procedure selects. True here means the call
         // succeeded, not that a matching row exists, and no field values come back.

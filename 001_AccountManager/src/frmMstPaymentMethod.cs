@@ -213,7 +213,7 @@ namespace AccountManager
         private bool ValidateControls()
         {
             var rtn = default(bool);
-            if (!ControlUtil.ValidateRequired((Control)this.txtPaymentMethod, this.lblTitlePaymentMethod.Text))
+            if (!ControlUtil.ValidateRequired(this.txtPaymentMethod, this.lblTitlePaymentMethod.Text))
             {
                 rtn = false;
             }

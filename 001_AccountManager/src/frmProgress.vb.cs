@@ -857,14 +857,14 @@ namespace AccountManager
                 for (int c = 0; c <= loopTo; c++)
                 {
                     // 表示列のみ
-                    if (!shMain.Columns[c].Visible || ((object)shMain.Columns[c].CellType).GetType() == typeof(FarPoint.Win.Spread.CellType.CheckBoxCellType))
+                    if (!shMain.Columns[c].Visible || shMain.Columns[c].CellType.GetType() == typeof(FarPoint.Win.Spread.CellType.CheckBoxCellType))
                     {
                         continue;
                     }
 
                     useColCnt += 1;
                     // 列書式と列配置設定
-                    if (((object)shMain.Columns[c].CellType).GetType() != typeof(FarPoint.Win.Spread.CellType.NumberCellType))
+                    if (shMain.Columns[c].CellType.GetType() != typeof(FarPoint.Win.Spread.CellType.NumberCellType))
                     {
                         // 数値ではない
                         NewLateBinding.LateSetComplex(xlSheet.Columns[useColCnt, Missing.Value], null, "NumberFormatLocal", new object[] { "@" }, null, null, false, true);
@@ -902,7 +902,7 @@ namespace AccountManager
                     for (int d = 0; d <= loopTo2; d++)
                     {
                         // 非表示 AndAlso チェックボックスは出力しない
-                        if (!shMain.Columns[d].Visible || ((object)shMain.Columns[d].CellType).GetType() == typeof(FarPoint.Win.Spread.CellType.CheckBoxCellType))
+                        if (!shMain.Columns[d].Visible || shMain.Columns[d].CellType.GetType() == typeof(FarPoint.Win.Spread.CellType.CheckBoxCellType))
                         {
                             continue;
                         }

@@ -262,7 +262,7 @@ namespace FillMp3TagFrFname
             // Called directly so the layout uses the new message and icon. The label has AutoSize
             // on, so its size already reflects the text and the form width can be computed from
             // it.
-            this.MyMessage2_Resize((object)this, EventArgs.Empty);
+            this.MyMessage2_Resize(this, EventArgs.Empty);
             if (a_owner == null)
                 return;
             this.StartPosition = FormStartPosition.Manual;

@@ -584,7 +584,7 @@ namespace HTKK
             string path = "VersionToKhai.XML";
             XmlDataDocument xmlDoc = new XmlDataDocument();
             using (FileStream fs = new FileStream(path, FileMode.Open, FileAccess.Read))
-                xmlDoc.Load((Stream)fs);
+                xmlDoc.Load(fs);
             // strMenuID goes into the XPath as is. An apostrophe in it makes the expression
             // invalid, and with no catch here the exception reaches the caller.
             return xmlDoc.SelectNodes("/Root/Menu[@ID='" + strMenuID + "']");

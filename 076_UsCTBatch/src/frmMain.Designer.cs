@@ -16,7 +16,7 @@ namespace UsC_TBatch
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmMain));
-            this.spread = new FarPoint.Win.Spread.RalraNo(FarPoint.Win.Spread.LegacyBehaviors.None, ((object)(resources.GetObject("resource1"))));
+            this.spread = new FarPoint.Win.Spread.RalraNo(FarPoint.Win.Spread.LegacyBehaviors.None, resources.GetObject("resource1"));
             this.spread_Sheet1 = this.spread.GetSheet(0);
             this.tree = new System.Windows.Forms.TreeView();
             ((System.ComponentModel.ISupportInitialize)(this.spread)).BeginInit();

@@ -21,7 +21,7 @@ namespace BRASATEC.Data.MBC
         /// and cells that parse to zero both become this value, so a real zero cannot be told apart
         /// from a missing value.
         /// </summary>
-        public const double MissingValue = 5e-324;
+        public const double MissingValue = double.Epsilon;
 
         string strFileName = string.Empty;
 

@@ -154,7 +154,7 @@ namespace AccountManager
                     // Grows the array by one element per row, keeping earlier entries, so element
                     // r exists before it is filled. An empty sheet leaves a zero-length array for
                     // SetAmmount.
-                    Acc.Data_AccountAmount = (DatabaseAccess.出納金額レイアウト[])Utils.CopyArray((System.Array)Acc.Data_AccountAmount, new DatabaseAccess.出納金額レイアウト[r + 1]);
+                    Acc.Data_AccountAmount = (DatabaseAccess.出納金額レイアウト[])Utils.CopyArray(Acc.Data_AccountAmount, new DatabaseAccess.出納金額レイアウト[r + 1]);
                     Acc.Data_AccountAmount[r].C01_日付 = Conversions.ToString(spr.Cells[r, spr.Columns["日付"].Index].Value);
                     Acc.Data_AccountAmount[r].C02_ヘッダ番号 = Conversions.ToInteger(spr.Cells[r, spr.Columns["ヘッダ番号"].Index].Value);
                     Acc.Data_AccountAmount[r].C03_金額番号 = Conversions.ToInteger(spr.Cells[r, spr.Columns["金額番号"].Index].Value);

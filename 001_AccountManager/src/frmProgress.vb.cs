@@ -109,12 +109,12 @@ namespace AccountManager
                 }
                 if ((frmOwner.DateFrom != null))
                 {
-                    sqlCondition = sqlCondition + " AND HDR.日付 >= " + da.SQLColumn(((DateTime?)frmOwner.DateFrom).Value.ToString("yyyy/MM/dd"), false);
+                    sqlCondition = sqlCondition + " AND HDR.日付 >= " + da.SQLColumn(frmOwner.DateFrom.Value.ToString("yyyy/MM/dd"), false);
                 }
 
                 if ((frmOwner.DateTo != null))
                 {
-                    sqlCondition = sqlCondition + " AND HDR.日付 <= " + da.SQLColumn(((DateTime?)frmOwner.DateTo).Value.ToString("yyyy/MM/dd"), false);
+                    sqlCondition = sqlCondition + " AND HDR.日付 <= " + da.SQLColumn(frmOwner.DateTo.Value.ToString("yyyy/MM/dd"), false);
                 }
 
                 // Single quotes are doubled so the typed text stays inside the quoted LIKE
@@ -450,12 +450,12 @@ namespace AccountManager
                 sqlCondition = "WHERE 1 = 1";
                 if ((frmOwner.DateFrom != null))
                 {
-                    sqlCondition = sqlCondition + " AND DTL.日付 >= " + da.SQLColumn(((DateTime?)frmOwner.DateFrom).Value.ToString("yyyy/MM/dd"), false);
+                    sqlCondition = sqlCondition + " AND DTL.日付 >= " + da.SQLColumn(frmOwner.DateFrom.Value.ToString("yyyy/MM/dd"), false);
                 }
 
                 if ((frmOwner.DateTo != null))
                 {
-                    sqlCondition = sqlCondition + " AND DTL.日付 <= " + da.SQLColumn(((DateTime?)frmOwner.DateTo).Value.ToString("yyyy/MM/dd"), false);
+                    sqlCondition = sqlCondition + " AND DTL.日付 <= " + da.SQLColumn(frmOwner.DateTo.Value.ToString("yyyy/MM/dd"), false);
                 }
 
                 string allCondition = frmOwner.txtAll.Text.Trim().Replace("'", "''");
@@ -671,12 +671,12 @@ namespace AccountManager
                 sqlCondition = sqlCondition + " AND AMR.入出金区分 = " + (int)Def.入出金区分.出金;
                 if ((frmOwner.DateFrom != null))
                 {
-                    sqlCondition = sqlCondition + " AND AMR.日付 >= " + da.SQLColumn(((DateTime?)frmOwner.DateFrom).Value.ToString("yyyy/MM/dd"), false);
+                    sqlCondition = sqlCondition + " AND AMR.日付 >= " + da.SQLColumn(frmOwner.DateFrom.Value.ToString("yyyy/MM/dd"), false);
                 }
 
                 if ((frmOwner.DateTo != null))
                 {
-                    sqlCondition = sqlCondition + " AND AMR.日付 <= " + da.SQLColumn(((DateTime?)frmOwner.DateTo).Value.ToString("yyyy/MM/dd"), false);
+                    sqlCondition = sqlCondition + " AND AMR.日付 <= " + da.SQLColumn(frmOwner.DateTo.Value.ToString("yyyy/MM/dd"), false);
                 }
 
                 string allCondition = frmOwner.txtAll.Text.Trim().Replace("'", "''");

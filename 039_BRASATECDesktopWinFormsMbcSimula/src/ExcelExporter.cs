@@ -1013,7 +1013,7 @@ namespace BRASATEC.Desktop.WinForms.Mbc.Simulation
         // rather than "A@".
         modulo = (dividend - 1) % 26;
         columnName = Convert.ToChar(65 + modulo).ToString() + columnName;
-        dividend = (int)((dividend - modulo) / 26);
+        dividend = (dividend - modulo) / 26;
       }
 
       return columnName;

@@ -256,7 +256,7 @@ namespace FillMp3TagFrFname
                 PicIcon.Image = messageBoxIcon;
             else
             {
-                PicIcon.Image = (Image)null;
+                PicIcon.Image = null;
             }
             this.SetButtons(a_buttons, a_NoFocus);
             // Called directly so the layout uses the new message and icon. The label has AutoSize
@@ -281,15 +281,15 @@ namespace FillMp3TagFrFname
                 // MessageBoxIcon.Information shares this value, Error and Stop share Hand, and
                 // Warning shares Exclamation. Any other value gives no picture.
                 case MessageBoxIcon.Asterisk:
-                    return (Image)SystemIcons.Information.ToBitmap();
+                    return SystemIcons.Information.ToBitmap();
                 case MessageBoxIcon.Hand:
-                    return (Image)SystemIcons.Error.ToBitmap();
+                    return SystemIcons.Error.ToBitmap();
                 case MessageBoxIcon.Question:
-                    return (Image)SystemIcons.Question.ToBitmap();
+                    return SystemIcons.Question.ToBitmap();
                 case MessageBoxIcon.Exclamation:
-                    return (Image)SystemIcons.Warning.ToBitmap();
+                    return SystemIcons.Warning.ToBitmap();
                 default:
-                    return (Image)null;
+                    return null;
             }
         }
 
@@ -343,11 +343,11 @@ namespace FillMp3TagFrFname
                     // Enter picks the negative answer.
                     if (a_NoFocus == true)
                     {
-                        ActiveControl = (Control)Btn2;
+                        ActiveControl = Btn2;
                     }
                     else
                     {
-                        ActiveControl = (Control)Btn1;
+                        ActiveControl = Btn1;
                     }
                     break;
                 case MessageBoxButtons.YesNo:
@@ -359,11 +359,11 @@ namespace FillMp3TagFrFname
                     Btn2.Click += new EventHandler(this.BtnNo_Click);
                     if (a_NoFocus == true)
                     {
-                        ActiveControl = (Control)Btn2;
+                        ActiveControl = Btn2;
                     }
                     else
                     {
-                        ActiveControl = (Control)Btn1;
+                        ActiveControl = Btn1;
                     }
                     break;
             }
@@ -395,7 +395,7 @@ namespace FillMp3TagFrFname
 
         public static void ErrorMsg(string strMessage)
         {
-            MyMessage2.ErrorMsg((Form)null, strMessage);
+            MyMessage2.ErrorMsg(null, strMessage);
         }
 
         public static void ErrorMsg(Form a_owner, string strMessage)
@@ -406,7 +406,7 @@ namespace FillMp3TagFrFname
 
         public static void KanryoMsg(string strMessage)
         {
-            MyMessage2.KanryoMsg((Form)null, strMessage);
+            MyMessage2.KanryoMsg(null, strMessage);
         }
 
         public static void KanryoMsg(Form a_owner, string strMessage)
@@ -420,7 +420,7 @@ namespace FillMp3TagFrFname
         /// </summary>
         public static DialogResult KakuninMsg(string strMessage, bool a_NoFocus = false)
         {
-            MyMessage2 myMessage2 = new MyMessage2((Form)null, strMessage, "確認", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, a_NoFocus);
+            MyMessage2 myMessage2 = new MyMessage2(null, strMessage, "確認", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation, a_NoFocus);
             return myMessage2.ShowDialog();
         }
 
@@ -432,7 +432,7 @@ namespace FillMp3TagFrFname
 
         public static DialogResult OkCancelMsg(string strMessage, bool a_NoFocus = false)
         {
-            MyMessage2 myMessage2 = new MyMessage2((Form)null, strMessage, "確認", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation, a_NoFocus);
+            MyMessage2 myMessage2 = new MyMessage2(null, strMessage, "確認", MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation, a_NoFocus);
             return myMessage2.ShowDialog();
         }
 
@@ -444,7 +444,7 @@ namespace FillMp3TagFrFname
 
         public static void KeikokuMsg(string strMessage)
         {
-            MyMessage2.KeikokuMsg((Form)null, strMessage);
+            MyMessage2.KeikokuMsg(null, strMessage);
         }
 
         public static void KeikokuMsg(Form a_owner, string strMessage)
@@ -454,7 +454,7 @@ namespace FillMp3TagFrFname
 
         public static void InfoMsg(string strMessage)
         {
-            MyMessage2.InfoMsg((Form)null, strMessage);
+            MyMessage2.InfoMsg(null, strMessage);
         }
 
         public static void InfoMsg(Form a_owner, string strMessage)

@@ -24,15 +24,15 @@ namespace FillMp3TagFrFname
 
             // Enter is mapped to no action in both input maps, so the grid's own Enter handling
             // does not run. Enter navigation is done in SprFiles_KeyDown instead.
-            A = this.SprFiles.GetInputMap((FarPoint.Win.Spread.InputMapMode)FarPoint.Win.Spread.InputMapMode.WhenAncestorOfFocused);
+            A = this.SprFiles.GetInputMap(FarPoint.Win.Spread.InputMapMode.WhenAncestorOfFocused);
             A.Put(new FarPoint.Win.Spread.Keystroke(Keys.Return, Keys.None), FarPoint.Win.Spread.SpreadActions.None);
-            A = this.SprFiles.GetInputMap((FarPoint.Win.Spread.InputMapMode)FarPoint.Win.Spread.InputMapMode.WhenFocused);
+            A = this.SprFiles.GetInputMap(FarPoint.Win.Spread.InputMapMode.WhenFocused);
             A.Put(new FarPoint.Win.Spread.Keystroke(Keys.Return, Keys.None), FarPoint.Win.Spread.SpreadActions.None);
 
-            A = this.SprFiles.GetInputMap((FarPoint.Win.Spread.InputMapMode)FarPoint.Win.Spread.InputMapMode.WhenAncestorOfFocused);
+            A = this.SprFiles.GetInputMap(FarPoint.Win.Spread.InputMapMode.WhenAncestorOfFocused);
             A.Put(new FarPoint.Win.Spread.Keystroke(Keys.F2, Keys.None), FarPoint.Win.Spread.SpreadActions.StartEditing);
 
-            A = this.SprFiles.GetInputMap((FarPoint.Win.Spread.InputMapMode)FarPoint.Win.Spread.InputMapMode.WhenFocused);
+            A = this.SprFiles.GetInputMap(FarPoint.Win.Spread.InputMapMode.WhenFocused);
             // Ctrl+V pastes values only and Ctrl+C copies as plain text.
             A.Put(new FarPoint.Win.Spread.Keystroke(Keys.V, Keys.Control), FarPoint.Win.Spread.SpreadActions.ClipboardPasteValues);
             A.Put(new FarPoint.Win.Spread.Keystroke(Keys.C, Keys.Control), FarPoint.Win.Spread.SpreadActions.ClipboardCopyAsString);

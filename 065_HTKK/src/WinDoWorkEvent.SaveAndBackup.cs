@@ -63,7 +63,7 @@ namespace HTKK
                         // An empty selection or an unknown key keeps the current value.
                         if (!string.IsNullOrEmpty(keyGhiChu) && dicGhiChu.ContainsKey(keyGhiChu))
                         {
-                            tableCellRowValue.RowValue[idxValue] = (string)dicGhiChu[keyGhiChu];
+                            tableCellRowValue.RowValue[idxValue] = dicGhiChu[keyGhiChu];
                         }
                     }
                 }

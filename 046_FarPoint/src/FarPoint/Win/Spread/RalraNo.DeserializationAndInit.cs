@@ -902,12 +902,12 @@ namespace FarPoint.Win.Spread
 		/// Builds one SortArgs per SortInfo. Plain SortInfo entries use the Values, None and Empty
 		/// defaults. A null entry leaves a null slot in the array, and a null array throws.
 		/// </summary>
-		internal void RaiseSorted(SheetView a, int b, int c, int d, int e, SortInfo[] f, SortingMode g, bool h)
+		internal void RaiseSorted(SheetView sheet, int row, int column, int rowCount, int columnCount, SortInfo[] sortInfo, SortingMode sortingMode, bool byRows)
 		{
-			SortArgs [] sa = new SortArgs[f.Length];
-			for (int i = 0; i < f.Length; i++)
+			SortArgs [] sa = new SortArgs[sortInfo.Length];
+			for (int i = 0; i < sortInfo.Length; i++)
 			{
-				SortInfo si = f[i];
+				SortInfo si = sortInfo[i];
 				SortBy sb = SortBy.Values;
 				ConditionalFormattingIcon ie = ConditionalFormattingIcon.None ;
 				Color cl = Color.Empty;
@@ -922,11 +922,11 @@ namespace FarPoint.Win.Spread
 				if (si != null)
 					sa[i] = new SortArgs(si.Index, sb, si.Ascending, ie, cl);
 			}
-			SortedEventArgs arg = new SortedEventArgs(a, b, c, d, e, sa, g, h);
+			SortedEventArgs arg = new SortedEventArgs(sheet, row, column, rowCount, columnCount, sa, sortingMode, byRows);
 			OnSorted(arg);
 			// updating correct cell keeps formula textbox from being generally unusable after sort
-			if (this.ActiveSheet == a && !this.spreadView.IsFormulaHolding && this.spreadView.FormulaTextBox != null)
-				this.spreadView.SyncFormulaTextBox(a.GetModelRowFromViewRow(a.ActiveRowIndex), a.GetModelColumnFromViewColumn(a.ActiveColumnIndex), true);
+			if (this.ActiveSheet == sheet && !this.spreadView.IsFormulaHolding && this.spreadView.FormulaTextBox != null)
+				this.spreadView.SyncFormulaTextBox(sheet.GetModelRowFromViewRow(sheet.ActiveRowIndex), sheet.GetModelColumnFromViewColumn(sheet.ActiveColumnIndex), true);
 
 		}
 
@@ -971,12 +971,12 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
-		internal bool RaiseSorting(SheetView a, int b, int c, int d, int e, SortInfo[] f, SortingMode g, bool h)
+		internal bool RaiseSorting(SheetView sheet, int row, int column, int rowCount, int columnCount, SortInfo[] sortInfo, SortingMode sortingMode, bool byRows)
 		{
-			SortArgs [] sa = new SortArgs[f.Length];
-			for (int i = 0; i < f.Length; i++)
+			SortArgs [] sa = new SortArgs[sortInfo.Length];
+			for (int i = 0; i < sortInfo.Length; i++)
 			{
-				SortInfo si = f[i];
+				SortInfo si = sortInfo[i];
 				SortBy sb = SortBy.Values;
 				ConditionalFormattingIcon ie = ConditionalFormattingIcon.None ;
 				Color cl = Color.Empty;
@@ -991,7 +991,7 @@ namespace FarPoint.Win.Spread
 				if (si != null)
 					sa[i] = new SortArgs(si.Index, sb, si.Ascending, ie, cl);
 			}
-			SortingEventArgs arg = new SortingEventArgs(a, b, c, d, e, sa, g, h);
+			SortingEventArgs arg = new SortingEventArgs(sheet, row, column, rowCount, columnCount, sa, sortingMode, byRows);
 			OnSorting(arg);
 			// True when a handler cancelled the sort.
 			return arg.Cancel;
@@ -1038,14 +1038,14 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
-		internal bool RaiseAutoSortingColumn(SheetView a, int b, bool c, bool d, ref bool e, ref bool f)
+		internal bool RaiseAutoSortingColumn(SheetView sheet, int column, bool ascending, bool showIndicator, ref bool sortFrozenRows, ref bool sortTrailingFrozenRows)
 		{
 			// The two ref flags start as the caller's values, and any change a handler makes is
 			// copied back to the caller.
-			AutoSortingColumnEventArgs arg = new AutoSortingColumnEventArgs(a, b, c, d, e, f);
+			AutoSortingColumnEventArgs arg = new AutoSortingColumnEventArgs(sheet, column, ascending, showIndicator, sortFrozenRows, sortTrailingFrozenRows);
 			OnAutoSortingColumn(arg);
-			e = arg.SortFrozenRows;
-			f = arg.SortTrailingFrozenRows;
+			sortFrozenRows = arg.SortFrozenRows;
+			sortTrailingFrozenRows = arg.SortTrailingFrozenRows;
 			return arg.Cancel;
 		}
 

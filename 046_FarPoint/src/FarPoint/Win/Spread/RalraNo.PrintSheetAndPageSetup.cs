@@ -254,16 +254,16 @@ namespace FarPoint.Win.Spread
         /// Valid sheet indexes run from 0 to SheetCount - 1. An out-of-range index first goes to
         /// the error event; it is thrown only when no handler takes it, and then Abort is returned.
         /// </summary>
-        internal DialogResult ShowPageSetupForSheet(int a, bool b, bool c, PrinterSettings d = null, bool e = false, bool f = false)
+        internal DialogResult ShowPageSetupForSheet(int sheet, bool showPrintButton, bool showPreviewButton, PrinterSettings printerSettings = null, bool editDisabledByViewer = false, bool selected = false)
         {
-            if ((a >= 0) && (a <= (this.SheetCount - 1)))
+            if ((sheet >= 0) && (sheet <= (this.SheetCount - 1)))
             {
-                this.printSheetIndex = a;
-                this.anchorRow = a;
-                PageSetup setup = new PageSetup(this, a, b, c, d, e, PageSetup.PageSetupTab.Page, f);
+                this.printSheetIndex = sheet;
+                this.anchorRow = sheet;
+                PageSetup setup = new PageSetup(this, sheet, showPrintButton, showPreviewButton, printerSettings, editDisabledByViewer, PageSetup.PageSetupTab.Page, selected);
                 return setup.ShowDialog();
             }          
-            Exception value = new ArgumentOutOfRangeException("sheet", a, "Invalid sheet specified (must be between 0 and " + (this.SheetCount - 1).ToString() + ").");
+            Exception value = new ArgumentOutOfRangeException("sheet", sheet, "Invalid sheet specified (must be between 0 and " + (this.SheetCount - 1).ToString() + ").");
             if (!this.RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, value.Message, value, false))
             {
                 throw value;
@@ -276,16 +276,16 @@ namespace FarPoint.Win.Spread
         /// A sheet that does not belong to this control is hosted in a temporary control so the
         /// page setup dialog can run against it at index 0.
         /// </summary>
-        internal DialogResult ShowPageSetupForSheetView(SheetView a, bool b, bool c)
+        internal DialogResult ShowPageSetupForSheetView(SheetView sheet, bool showPrintButton, bool showPreviewButton)
         {
-            if (Sheets.Contains(a))
+            if (Sheets.Contains(sheet))
             {
-                return this.ShowPageSetupForSheet(Sheets.IndexOf(a), b, c, null, false, false);
+                return this.ShowPageSetupForSheet(Sheets.IndexOf(sheet), showPrintButton, showPreviewButton, null, false, false);
             }          
             RalraNo spread = new RalraNo();
             spread.CreateControl();
-            spread.Sheets.Add(a);
-            return spread.ShowPageSetupForSheet(0, b, c, null, false, false);           
+            spread.Sheets.Add(sheet);
+            return spread.ShowPageSetupForSheet(0, showPrintButton, showPreviewButton, null, false, false);           
         }
         /// <summary>
         /// Prints the specified sheet.
@@ -344,21 +344,21 @@ namespace FarPoint.Win.Spread
         /// Index -1 is allowed here and means several sheets. It is rejected only when the control
         /// has no sheets at all.
         /// </summary>
-        private void PrintSheetCore(int a, bool b)
+        private void PrintSheetCore(int sheet, bool removeSheetAfterPrint)
         {
             IsPrintCancelled = false;
-            if (a < -1 || a > this.SheetCount - 1)
+            if (sheet < -1 || sheet > this.SheetCount - 1)
             {
-                Exception value = new ArgumentOutOfRangeException("sheet", a, string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSheetIndex"), (this.SheetCount - 1).ToString()));
+                Exception value = new ArgumentOutOfRangeException("sheet", sheet, string.Format(SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidSheetIndex"), (this.SheetCount - 1).ToString()));
                 if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, value.Message, value, false))
                 {
                     throw value;
                 }
                 return;
             }
-            if (a == -1 && this.SheetCount == 0)
+            if (sheet == -1 && this.SheetCount == 0)
             {
-                Exception value = new ArgumentOutOfRangeException("sheet", a, SpreadResources.ResourceStrings2.GetString("RalraNo.PrintEmptySpread"));
+                Exception value = new ArgumentOutOfRangeException("sheet", sheet, SpreadResources.ResourceStrings2.GetString("RalraNo.PrintEmptySpread"));
                 if (!RaiseErrorWithDefaults(this.spreadView, false, default(FarPoint.Win.Spread.EditError), -1, -1, value.Message, value, false))
                 {
                     throw value;
@@ -371,15 +371,15 @@ namespace FarPoint.Win.Spread
             {
                 showPrintDialogSetting = Sheets[0].PrintInfo.ShowPrintDialog;
             }
-            printSheetIndex = a;
-            anchorRow = a;
+            printSheetIndex = sheet;
+            anchorRow = sheet;
             // The settings sheet is the given sheet. For -1 it is sheet 0 when the whole workbook
             // prints, otherwise the active sheet. Preview runs synchronously on this thread and
             // then removes its queue entry.
             if (this.Sheets[((this.printSheetIndex == -1) ? ((this.printArea == PrintArea.EntireWorkbook) ? 0 : this.ActiveSheetIndex) : this.printSheetIndex)].PrintInfo.Preview && !this.KeepPrintDocument)
             {
                 abortRequested = false;
-                PrintSheets(a, false);
+                PrintSheets(sheet, false);
                 lock (pendingRows)
                 {
                     if (pendingRows.Count > 0)
@@ -474,7 +474,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    thread = new Thread(b ? new ThreadStart(this.RemoveCurrentSheetAfterPrint) : new ThreadStart(this.PrintQueuedSheets));
+                    thread = new Thread(removeSheetAfterPrint ? new ThreadStart(this.RemoveCurrentSheetAfterPrint) : new ThreadStart(this.PrintQueuedSheets));
                 }
                 thread.Start();
             }
@@ -889,25 +889,25 @@ namespace FarPoint.Win.Spread
             windowsGraphics.Dispose();
         }
         /// <summary>
-        /// Decides which part of the sheet to print for print slot b. A flag that stays true means
-        /// no data cell, or span, reaches past row c and column d together, so the full row and
+        /// Decides which part of the sheet to print for print slot sheetIndex. A flag that stays true means
+        /// no data cell, or span, reaches past row frozenRowCount and column frozenColumnCount together, so the full row and
         /// column counts are used. Otherwise a CellRange print type clips to the configured range.
         /// </summary>
-        private void UpdatePageBreakRanges(SheetView a, int b, int c, int d)
+        private void UpdatePageBreakRanges(SheetView sheet, int sheetIndex, int frozenRowCount, int frozenColumnCount)
         {
-            int num = b;
+            int num = sheetIndex;
             bool flag = false;
             int num2 = -1;
             int num3 = -1;
             int num4 = -1;
-            int num5 = a.GetLastNonEmptyRow(NonEmptyItemFlag.Data);
+            int num5 = sheet.GetLastNonEmptyRow(NonEmptyItemFlag.Data);
             bool nextmust = true;
-            IOptimizedEnumerationSupport6 supports = a.DataModel as IOptimizedEnumerationSupport6;
+            IOptimizedEnumerationSupport6 supports = sheet.DataModel as IOptimizedEnumerationSupport6;
             if (num5 > -1)
             {
                 flag = true;
-                bool flag3 = a.HasHorizontalGridLines;
-                bool flag4 = a.HasColumnMapping;
+                bool flag3 = sheet.HasHorizontalGridLines;
+                bool flag4 = sheet.HasColumnMapping;
                 // The fast path uses the data model's non-empty enumeration and skips formulas,
                 // tags, notes and error text. It is used only without column mapping or horizontal
                 // grid lines; otherwise every cell up to the last non-empty row and column is
@@ -923,16 +923,16 @@ namespace FarPoint.Win.Spread
                         while (num2 != -1)
                         {
                             int column = num2;
-                            if (column >= d && row >= c)
+                            if (column >= frozenColumnCount && row >= frozenRowCount)
                             {
                                 flag = nextmust = false;
                                 break;
                             }
-                            CellRange spanCell = a.GetSpanCell(row, column);
+                            CellRange spanCell = sheet.GetSpanCell(row, column);
                             // A span anchored before the limits still counts when its last row and
                             // column reach them. For example, a span at row 2 with RowCount 4 ends
                             // at row 5.
-                            if ((spanCell != null) && (((spanCell.Column + spanCell.ColumnCount) - 1) >= d) && (((spanCell.Row + spanCell.RowCount) - 1) >= c))
+                            if ((spanCell != null) && (((spanCell.Column + spanCell.ColumnCount) - 1) >= frozenColumnCount) && (((spanCell.Row + spanCell.RowCount) - 1) >= frozenRowCount))
                             {
                                 flag = nextmust = false;
                                 break;
@@ -943,26 +943,26 @@ namespace FarPoint.Win.Spread
                     }
                     if (flag)
                     {
-                        num4 = a.GetLastNonEmptyColumn(NonEmptyItemFlag.Data);
+                        num4 = sheet.GetLastNonEmptyColumn(NonEmptyItemFlag.Data);
                     }
                 }
                 else
                 {
-                    num4 = a.GetLastNonEmptyColumn(NonEmptyItemFlag.Data);
+                    num4 = sheet.GetLastNonEmptyColumn(NonEmptyItemFlag.Data);
                     for (int i = 0; i <= num5; i++)
                     {
                         for (int j = 0; j <= num4; j++)
                         {
-                            object obj2 = a.GetValue(i, j);
+                            object obj2 = sheet.GetValue(i, j);
                             if (obj2 != null)
                             {
-                                if (j >= d && i >= c)
+                                if (j >= frozenColumnCount && i >= frozenRowCount)
                                 {
                                     flag = nextmust = false;
                                     break;
                                 }
-                                CellRange range2 = a.GetSpanCell(i, j);
-                                if ((range2 != null) && (((range2.Column + range2.ColumnCount) - 1) >= d) && (((range2.Row + range2.RowCount) - 1) >= c))
+                                CellRange range2 = sheet.GetSpanCell(i, j);
+                                if ((range2 != null) && (((range2.Column + range2.ColumnCount) - 1) >= frozenColumnCount) && (((range2.Row + range2.RowCount) - 1) >= frozenRowCount))
                                 {
                                     flag = nextmust = false;
                                     break;
@@ -985,40 +985,40 @@ namespace FarPoint.Win.Spread
                     this.PageState.RowBreaks[num] = 0;
                     // The end is never placed before the repeated columns or rows, so titles stay
                     // inside the printed range.
-                    this.PageState.ColumnBreaks[num] = Math.Max((int)(num9 - 1), a.PrintInfo.RepeatColEnd);
+                    this.PageState.ColumnBreaks[num] = Math.Max((int)(num9 - 1), sheet.PrintInfo.RepeatColEnd);
                     this.PageState.RowHeights[num] = 0;
                 }
                 if (num10 != 0)
                 {
                     this.PageState.RowStarts[num] = 0;
-                    this.PageState.ColumnStarts[num] = Math.Max((int)(num10 - 1), a.PrintInfo.RepeatRowEnd);
+                    this.PageState.ColumnStarts[num] = Math.Max((int)(num10 - 1), sheet.PrintInfo.RepeatRowEnd);
                     this.PageState.ColumnWidths[num] = 0;
                 }
             }
-            else if ((a.PrintInfo.PrintType == PrintType.CellRange) && ((a.RowCount > 0) && (a.ColumnCount > 0)))
+            else if ((sheet.PrintInfo.PrintType == PrintType.CellRange) && ((sheet.RowCount > 0) && (sheet.ColumnCount > 0)))
             {
-                if ((((a.PrintInfo.ColEnd >= a.PrintInfo.ColStart) && (a.PrintInfo.ColStart >= 0)) && (a.PrintInfo.ColEnd < num9)) || (((a.PrintInfo.RowEnd >= a.PrintInfo.RowStart) && (a.PrintInfo.RowStart >= 0)) && (a.PrintInfo.RowEnd < num10)))
+                if ((((sheet.PrintInfo.ColEnd >= sheet.PrintInfo.ColStart) && (sheet.PrintInfo.ColStart >= 0)) && (sheet.PrintInfo.ColEnd < num9)) || (((sheet.PrintInfo.RowEnd >= sheet.PrintInfo.RowStart) && (sheet.PrintInfo.RowStart >= 0)) && (sheet.PrintInfo.RowEnd < num10)))
                 {
                     if (num10 > 0)
                     {
-                        int num11 = a.RowCount;
+                        int num11 = sheet.RowCount;
                         // Negative range bounds mean open ends. A reversed range falls back to the
                         // last row or column, and the end is also clamped to the sheet's size.
-                        int num12 = (a.PrintInfo.RowEnd < 0) ? (num11 - 1) : a.PrintInfo.RowEnd;
-                        int num13 = (a.PrintInfo.RowStart < 0) ? 0 : a.PrintInfo.RowStart;
+                        int num12 = (sheet.PrintInfo.RowEnd < 0) ? (num11 - 1) : sheet.PrintInfo.RowEnd;
+                        int num13 = (sheet.PrintInfo.RowStart < 0) ? 0 : sheet.PrintInfo.RowStart;
                         num12 = Math.Min((int)(num11 - 1), (int)((num12 >= num13) ? num12 : (num11 - 1)));
                         this.PageState.RowStarts[num] = num13;
-                        this.PageState.ColumnStarts[num] = Math.Min(num12, Math.Max((int)(num10 - 1), a.PrintInfo.RepeatRowEnd));
+                        this.PageState.ColumnStarts[num] = Math.Min(num12, Math.Max((int)(num10 - 1), sheet.PrintInfo.RepeatRowEnd));
                         this.PageState.ColumnWidths[num] = 0;
                     }
                     if (num9 > 0)
                     {
-                        int num14 = a.ColumnCount;
-                        int num15 = (a.PrintInfo.ColEnd < 0) ? (num14 - 1) : a.PrintInfo.ColEnd;
-                        int num16 = (a.PrintInfo.ColStart < 0) ? 0 : a.PrintInfo.ColStart;
+                        int num14 = sheet.ColumnCount;
+                        int num15 = (sheet.PrintInfo.ColEnd < 0) ? (num14 - 1) : sheet.PrintInfo.ColEnd;
+                        int num16 = (sheet.PrintInfo.ColStart < 0) ? 0 : sheet.PrintInfo.ColStart;
                         num15 = Math.Min((int)(num14 - 1), (int)((num15 >= num16) ? num15 : (num14 - 1)));
                         this.PageState.RowBreaks[num] = num16;
-                        this.PageState.ColumnBreaks[num] = Math.Min(num15, Math.Max((int)(num9 - 1), a.PrintInfo.RepeatColEnd));
+                        this.PageState.ColumnBreaks[num] = Math.Min(num15, Math.Max((int)(num9 - 1), sheet.PrintInfo.RepeatColEnd));
                         this.PageState.RowHeights[num] = 0;
                     }
                 }
@@ -1029,7 +1029,7 @@ namespace FarPoint.Win.Spread
             {
                 if ((num9 > 0) || (num10 > 0))
                 {
-                    if ((a.DrawingContainer.Count > 0) || ((IShapes)((GrapeCity.Spreadsheet.Worksheet)a.Worksheet).Drawing).Count > 0)
+                    if ((sheet.DrawingContainer.Count > 0) || ((IShapes)((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).Drawing).Count > 0)
                     {
                         if (num9 != 0)
                         {

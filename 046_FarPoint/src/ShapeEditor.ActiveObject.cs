@@ -19,42 +19,42 @@ internal sealed partial class ShapeEditor {
 	/// interaction, node/segment editing, resize handles of selected shapes, crop handles, hit
 	/// objects, then hover dispatch.
 	/// </summary>
-	public bool ProcessMouseMove2(SpreadView a, int b, int c, Worksheet d, MouseEventArgs e) {
-		ShapeEditor.PointerState f = default(ShapeEditor.PointerState);
-		f.Owner = this;
-		f.View = a;
-		f.Sheet = d;
-		f.Row = b;
-		f.Column = c;
+	public bool ProcessMouseMove2(SpreadView view, int rowViewportIndex, int columnViewportIndex, Worksheet worksheet, MouseEventArgs e) {
+		ShapeEditor.PointerState pointer = default(ShapeEditor.PointerState);
+		pointer.Owner = this;
+		pointer.View = view;
+		pointer.Sheet = worksheet;
+		pointer.Row = rowViewportIndex;
+		pointer.Column = columnViewportIndex;
 		// Edit state is resynchronised only while text editing is not allowed, so it reflects the
 		// current view and sheet before any hit testing.
 		if (!this.AllowsTextEdit)
-			this.ValidateReferences(f.View, f.Sheet);
+			this.ValidateReferences(pointer.View, pointer.Sheet);
 		// Ignore the move while the view is not pinned, another interaction is pending, a modeless
 		// form is open, or a different sheet view is the working one; returning false leaves the
 		// event to the grid.
-		if (!f.View.IsNotPinned() || f.View.HasPendingInteraction(false) || f.View.IsModelessFormShowing || f.View.CurrentWorkingSheetView != null && f.View.CurrentWorkingSheetView != f.View.GetSheetView())
+		if (!pointer.View.IsNotPinned() || pointer.View.HasPendingInteraction(false) || pointer.View.IsModelessFormShowing || pointer.View.CurrentWorkingSheetView != null && pointer.View.CurrentWorkingSheetView != pointer.View.GetSheetView())
 			return false;
 		// Zoom is computed once per move and reused for every rectangle below, so all hit tests
 		// share the same scale.
-		f.Zoom = this.GetZoomScale(f.Sheet, f.View, f.View.GetViewportWidth(f.Column, true), f.View.GetViewportHeight(f.Row, true));
-		bool flag = f.Sheet.View.DisplayFormulas;
-		WorksheetDrawing drawing = f.Sheet.Drawing;
+		pointer.Zoom = this.GetZoomScale(pointer.Sheet, pointer.View, pointer.View.GetViewportWidth(pointer.Column, true), pointer.View.GetViewportHeight(pointer.Row, true));
+		bool flag = pointer.Sheet.View.DisplayFormulas;
+		WorksheetDrawing drawing = pointer.Sheet.Drawing;
 		DrawingObject drawingObject = this.hoverObject;
-		f.CurrentX = this.GetViewportLeft(f.View, f.Column);
-		f.CurrentY = this.GetViewportTop(f.View, f.Row);
-		f.StartX = e.X;
-		f.StartY = e.Y;
+		pointer.CurrentX = this.GetViewportLeft(pointer.View, pointer.Column);
+		pointer.CurrentY = this.GetViewportTop(pointer.View, pointer.Row);
+		pointer.StartX = e.X;
+		pointer.StartY = e.Y;
 		// Pointer position relative to the pane origin. For example a mouse X of 350 over a pane
 		// starting at 300 gives 50.
-		int num = f.StartX - f.CurrentX;
-		int num2 = f.StartY - f.CurrentY;
-		bool flag2 = ((ISheet)f.Sheet).Type == WorksheetType.ChartSheet;
+		int num = pointer.StartX - pointer.CurrentX;
+		int num2 = pointer.StartY - pointer.CurrentY;
+		bool flag2 = ((ISheet)pointer.Sheet).Type == WorksheetType.ChartSheet;
 		// In right-to-left layout the horizontal offset is mirrored against the pane width, e.g.
 		// width 400 and offset 50 gives 350. Datasheet editor sheets keep left-to-right
 		// coordinates.
-		if (f.View.IsRightToLeftLayout() && !flag2) {
-			int num3 = this.GetViewportWidth(f.View, f.Column);
+		if (pointer.View.IsRightToLeftLayout() && !flag2) {
+			int num3 = this.GetViewportWidth(pointer.View, pointer.Column);
 			num = num3 - num;
 		}
 		ShapeEditingData shapeEditingData = drawing.ShapeEditingData;
@@ -64,24 +64,24 @@ internal sealed partial class ShapeEditor {
 			switch (this.CurrentInteraction) {
 			case ShapeInteraction.Moving:
 			case ShapeInteraction.Copying:
-				return this.ProcessMouseMove(f.View, f.Row, f.Column, f.Sheet, e);
+				return this.ProcessMouseMove(pointer.View, pointer.Row, pointer.Column, pointer.Sheet, e);
 			case ShapeInteraction.Adjusting:
-				return this.MoveAdjustHandle(f.View, f.Row, f.Column, f.Sheet, e);
+				return this.MoveAdjustHandle(pointer.View, pointer.Row, pointer.Column, pointer.Sheet, e);
 			case ShapeInteraction.Rotating:
-				return this.RotateSelectedShapes(f.View, f.Row, f.Column, f.Sheet, e);
+				return this.RotateSelectedShapes(pointer.View, pointer.Row, pointer.Column, pointer.Sheet, e);
 			case ShapeInteraction.Resizing:
-				return this.HandleMouseMove(f.View, f.Row, f.Column, f.Sheet, e);
+				return this.HandleMouseMove(pointer.View, pointer.Row, pointer.Column, pointer.Sheet, e);
 			case ShapeInteraction.Drawing:
-				return this.UpdateFreeFormDrawing(f.View, f.Row, f.Column, f.Sheet, e);
+				return this.UpdateFreeFormDrawing(pointer.View, pointer.Row, pointer.Column, pointer.Sheet, e);
 			default:
 				// Node editing takes priority: a node under the pointer beats a segment, and both
 				// beat any resize handle.
 				if (shapeEditingData != null && shapeEditingData.IsEditingShapeNodes) {
 					Shape shape = shapeEditingData.Shape;
 					if (((DrawingObject)shape).Visible) {
-						FreeFormNode? focusedNode = this.HitTestFreeFormNode(f.View, drawing, f.Row, f.Column, shape, flag, f.Zoom, num, num2, out Point? pointF, out Point? pointF2, out int num4);
+						FreeFormNode? focusedNode = this.HitTestFreeFormNode(pointer.View, drawing, pointer.Row, pointer.Column, shape, flag, pointer.Zoom, num, num2, out Point? pointF, out Point? pointF2, out int num4);
 						if (focusedNode != null) {
-							f.View.HideToolTip(null, 200);
+							pointer.View.HideToolTip(null, 200);
 							// Ctrl over a node that has no control points shows the delete-node
 							// cursor; otherwise the plain node cursor.
 							this.spread.Cursor = (Control.ModifierKeys & Keys.Control) != Keys.None && pointF == null && pointF2 == null ? CursorProvider.Instance.GetDeleteNodeCursor(this.spread) : CursorProvider.Instance.GetNodeCursor(this.spread);
@@ -89,8 +89,8 @@ internal sealed partial class ShapeEditor {
 						}
 						int num5 = 0;
 						int num6 = 0;
-						if (this.FindFreeFormPoint(f.View, drawing, f.Row, f.Column, shape, flag, f.Zoom, num, num2, out num5, out num6, out int num7) != null) {
-							f.View.HideToolTip(null, 200);
+						if (this.FindFreeFormPoint(pointer.View, drawing, pointer.Row, pointer.Column, shape, flag, pointer.Zoom, num, num2, out num5, out num6, out int num7) != null) {
+							pointer.View.HideToolTip(null, 200);
 							this.spread.Cursor = CursorProvider.Instance.GetSegmentCursor(this.spread);
 							return true;
 						}
@@ -107,8 +107,8 @@ internal sealed partial class ShapeEditor {
 						// Adjust handles are tried for each selected shape in order; the first one
 						// that starts a resize wins.
 						if (shape2 != null && drawing.IsDisplayAdjustHandles()) {
-							Rectangle rectangle = this.GetShapeBounds(drawingObject2, drawing, f.View, f.Row, f.Column, f.Zoom);
-							if (this.TryBeginResize(shape2, rectangle, ref f, ref @struct))
+							Rectangle rectangle = this.GetShapeBounds(drawingObject2, drawing, pointer.View, pointer.Row, pointer.Column, pointer.Zoom);
+							if (this.TryBeginResize(shape2, rectangle, ref pointer, ref @struct))
 								return true;
 						}
 					}
@@ -120,10 +120,10 @@ internal sealed partial class ShapeEditor {
 					// follows the visual edge.
 					if (editingType == ShapeEditingData.ShapeEditingType.Move) {
 						DrawingObject shape3 = drawing.ShapeEditingData.Shape;
-						Rectangle rectangle2 = this.GetShapeBounds(shape3, drawing, f.View, f.Row, f.Column, f.Zoom);
-						int num8 = f.StartX - f.CurrentX;
+						Rectangle rectangle2 = this.GetShapeBounds(shape3, drawing, pointer.View, pointer.Row, pointer.Column, pointer.Zoom);
+						int num8 = pointer.StartX - pointer.CurrentX;
 						SelectionFramePainter painter = this.anchorManager.CropPainter;
-						this.resizeAnchor2 = painter.HitTestAnchor(shape3, rectangle2, num8, num2, f.View.OwnerScaleDimension);
+						this.resizeAnchor2 = painter.HitTestAnchor(shape3, rectangle2, num8, num2, pointer.View.OwnerScaleDimension);
 						if (this.resizeAnchor2 != ResizeAnchor.None) {
 							switch (RotateAnchor(this.resizeAnchor2, ((Shape)shape3).Rotation)) {
 							case ResizeAnchor.Top:
@@ -151,27 +151,27 @@ internal sealed partial class ShapeEditor {
 								this.spread.Cursor = CursorProvider.Instance.GetResizeTopLeftCursor(this.spread);
 								break;
 							}
-							this.SetActiveObject(f.View, f.Sheet, shape3, f.Row, f.Column);
+							this.SetActiveObject(pointer.View, pointer.Sheet, shape3, pointer.Row, pointer.Column);
 							return true;
 						} else {
 							// If no handle on the edited shape is hit, the crop source image's own
 							// handles are tried, using that image's drawing rather than the sheet
 							// drawing.
 							shape3 = drawing.ShapeEditingData.SourceImage;
-							rectangle2 = this.GetShapeBounds(shape3, shape3.WorksheetDrawing, f.View, f.Row, f.Column, f.Zoom);
+							rectangle2 = this.GetShapeBounds(shape3, shape3.WorksheetDrawing, pointer.View, pointer.Row, pointer.Column, pointer.Zoom);
 							DrawingObject drawingObject3;
-							ResizeAnchor resizeAnchor = this.FindResizeAnchor(shape3, rectangle2, shape3.WorksheetDrawing, num8, num2, f.View.OwnerScaleDimension, f.Zoom, out drawingObject3);
+							ResizeAnchor resizeAnchor = this.FindResizeAnchor(shape3, rectangle2, shape3.WorksheetDrawing, num8, num2, pointer.View.OwnerScaleDimension, pointer.Zoom, out drawingObject3);
 							if (resizeAnchor != ResizeAnchor.None) {
 								this.resizeAnchor2 = resizeAnchor;
-								this.SetActiveObject(f.View, f.Sheet, drawingObject3, f.Row, f.Column);
+								this.SetActiveObject(pointer.View, pointer.Sheet, drawingObject3, pointer.Row, pointer.Column);
 								return true;
 							}
 						}
 					}
-				} else if (this.AllowsTextEdit && this.IsPointInSheetDrawing(f.View, f.Row, f.Column, f.StartX, f.StartY)) {
+				} else if (this.AllowsTextEdit && this.IsPointInSheetDrawing(pointer.View, pointer.Row, pointer.Column, pointer.StartX, pointer.StartY)) {
 					this.spread.Cursor = this.GetEditCursor();
 					if (((IShapeBase)this.SelectionRectangleAction.Shape).Connector)
-						this.HitTestConnectionSite(f.View, f.Row, f.Column, f.Sheet, f.StartX, f.StartY, f.Zoom, ref num, ref num2);
+						this.HitTestConnectionSite(pointer.View, pointer.Row, pointer.Column, pointer.Sheet, pointer.StartX, pointer.StartY, pointer.Zoom, ref num, ref num2);
 					return true;
 				}
 				if (array != null) {
@@ -179,14 +179,14 @@ internal sealed partial class ShapeEditor {
 					// cursor replaces the current one.
 					if (!drawing.CanProcessShape(array, true, ShapeActionsCommand.Actions.Move))
 						return true;
-					int num9 = f.StartX - f.CurrentX;
+					int num9 = pointer.StartX - pointer.CurrentX;
 					for (int j = 0; j < array.Length; j++) {
 						DrawingObject drawingObject4 = array[j];
-						Rectangle rectangle3 = this.GetShapeBounds(drawingObject4, drawing, f.View, f.Row, f.Column, f.Zoom);
+						Rectangle rectangle3 = this.GetShapeBounds(drawingObject4, drawing, pointer.View, pointer.Row, pointer.Column, pointer.Zoom);
 						DrawingObject drawingObject5;
 						ResizeAnchor resizeAnchor;
-						if ((resizeAnchor = this.FindResizeAnchor(drawingObject4, rectangle3, drawing, num9, num2, f.View.OwnerScaleDimension, f.Zoom, out drawingObject5)) != ResizeAnchor.None) {
-							this.SetActiveObject(f.View, f.Sheet, drawingObject5, f.Row, f.Column);
+						if ((resizeAnchor = this.FindResizeAnchor(drawingObject4, rectangle3, drawing, num9, num2, pointer.View.OwnerScaleDimension, pointer.Zoom, out drawingObject5)) != ResizeAnchor.None) {
+							this.SetActiveObject(pointer.View, pointer.Sheet, drawingObject5, pointer.Row, pointer.Column);
 							return true;
 						}
 					}
@@ -194,19 +194,19 @@ internal sealed partial class ShapeEditor {
 					// is dropped along with its active object.
 					if (this.resizeAnchor2 != ResizeAnchor.None) {
 						if (this.ActiveDrawingObject != null)
-							this.ClearActiveObject(f.View, f.Sheet, f.Row, f.Column);
+							this.ClearActiveObject(pointer.View, pointer.Sheet, pointer.Row, pointer.Column);
 						this.UpdateCursor(ResizeAnchor.None, false);
 					}
 				}
 				DrawingObject drawingObject6;
 				// Objects hit on the non-alternate pass get the handle cursor before the alternate
 				// pass is tried.
-				if ((drawingObject6 = this.HitTestDrawingObject(f.Sheet, f.View, f.Row, f.Column, f.StartX, f.StartY, false)) != null) {
+				if ((drawingObject6 = this.HitTestDrawingObject(pointer.Sheet, pointer.View, pointer.Row, pointer.Column, pointer.StartX, pointer.StartY, false)) != null) {
 					this.spread.Cursor = CursorProvider.Instance.GetHandleCursor(this.spread);
 					return true;
 				}
 				DrawingObject drawingObject7;
-				if ((drawingObject7 = this.HitTestDrawingObject(f.Sheet, f.View, f.Row, f.Column, f.StartX, f.StartY, true)) != null) {
+				if ((drawingObject7 = this.HitTestDrawingObject(pointer.Sheet, pointer.View, pointer.Row, pointer.Column, pointer.StartX, pointer.StartY, true)) != null) {
 					this.spread.Cursor = CursorProvider.Instance.GetAlternateHandleCursor(this.spread);
 					return true;
 				}
@@ -214,12 +214,12 @@ internal sealed partial class ShapeEditor {
 			}
 		// Event coordinates are rebased into the viewport's virtual space so object handlers see
 		// the same origin as the rectangles they receive.
-		f.View.GetViewportVirtualOffsets(f.Row, f.Column, out var left, out var top);
-		MouseEventArgs e2 = new MouseEventArgs(e.Button, e.Clicks, f.StartX - f.CurrentX + (int)left, f.StartY - f.CurrentY + (int)top, e.Delta);
+		pointer.View.GetViewportVirtualOffsets(pointer.Row, pointer.Column, out var left, out var top);
+		MouseEventArgs e2 = new MouseEventArgs(e.Button, e.Clicks, pointer.StartX - pointer.CurrentX + (int)left, pointer.StartY - pointer.CurrentY + (int)top, e.Delta);
 		ViewInteractionBase interaction;
 		if (drawingObject != null) {
 			interaction = this.ResolveTargetKind(drawingObject);
-			Rectangle rectangle4 = this.GetShapeBounds(drawingObject, drawing, f.View, f.Row, f.Column, f.Zoom);
+			Rectangle rectangle4 = this.GetShapeBounds(drawingObject, drawing, pointer.View, pointer.Row, pointer.Column, pointer.Zoom);
 			rectangle4.X += left;
 			rectangle4.Y += top;
 			HitTestInfo pOrigContext;
@@ -227,13 +227,13 @@ internal sealed partial class ShapeEditor {
 			// itself; otherwise a target-less result is passed. Outside text editing a transparent
 			// result is used.
 			if (this.CurrentInteraction == ShapeInteraction.TextEditing) {
-				pOrigContext = this.HitTestAt(f.View, f.Row, f.Column, f.Sheet, f.StartX, f.StartY);
+				pOrigContext = this.HitTestAt(pointer.View, pointer.Row, pointer.Column, pointer.Sheet, pointer.StartX, pointer.StartY);
 				pOrigContext = ((drawingObject != pOrigContext.Target) ? new HitTestInfo(-1, (DrawingObject)null, -1, (FreeFormNode?)null) : new HitTestInfo(-1, drawingObject, pOrigContext.Value, (FreeFormNode?)null));
 			} else
 				pOrigContext = HitTestInfo.Transparent;
 			if (interaction.AcceptsTextEdit)
-				ChartShape.ActivateContainer(((SpreadWorksheet2)f.Sheet).SheetView.DrawingContainer, f.View, f.Row, f.Column);
-			if (interaction.HandleMouseMove(f.View, drawingObject, rectangle4, ref pOrigContext, e2))
+				ChartShape.ActivateContainer(((SpreadWorksheet2)pointer.Sheet).SheetView.DrawingContainer, pointer.View, pointer.Row, pointer.Column);
+			if (interaction.HandleMouseMove(pointer.View, drawingObject, rectangle4, ref pOrigContext, e2))
 				return true;
 		}
 		// When rotation is allowed, no hover or cursor handling happens past this point.
@@ -243,17 +243,17 @@ internal sealed partial class ShapeEditor {
 		// An active object that is no longer alive has its hover state cleared before a fresh hit
 		// test.
 		if (drawingObject8 != null && !drawingObject8.IsAlive) {
-			this.ClearActiveObject(f.View, f.Sheet, f.Row, f.Column);
+			this.ClearActiveObject(pointer.View, pointer.Sheet, pointer.Row, pointer.Column);
 			drawingObject8 = null;
 		}
-		HitTestInfo hitTestInfo = this.HitTestAt(f.View, f.Row, f.Column, f.Sheet, f.StartX, f.StartY);
+		HitTestInfo hitTestInfo = this.HitTestAt(pointer.View, pointer.Row, pointer.Column, pointer.Sheet, pointer.StartX, pointer.StartY);
 		drawingObject = hitTestInfo.Target;
 		if (drawingObject != null) {
 			Shape shape4 = this.FindParentShape(drawingObject);
 			Shape shape5 = ((DrawingObject)shape4).FindChartShape(false);
 			// Objects that cannot be edited, judged by their chart container when there is one,
 			// always show the arrow cursor.
-			if (!((SpreadWorksheet2)f.Sheet).SheetView.IsObjectEditable(shape5 ?? shape4)) {
+			if (!((SpreadWorksheet2)pointer.Sheet).SheetView.IsObjectEditable(shape5 ?? shape4)) {
 				this.spread.Cursor = Cursors.Arrow;
 				return true;
 			}
@@ -263,9 +263,9 @@ internal sealed partial class ShapeEditor {
 			// starts true so a tooltip may be shown for it.
 			if (drawingObject8 != drawingObject) {
 				flag3 = true;
-				this.SetActiveObject(f.View, f.Sheet, drawingObject, f.Row, f.Column);
+				this.SetActiveObject(pointer.View, pointer.Sheet, drawingObject, pointer.Row, pointer.Column);
 				interaction = this.ResolveTargetKind(drawingObject);
-				interaction.SetHoverState(f.View, drawingObject, drawing.GetRectangleFromAnchorPoints((IDrawingContext)null, drawingObject, flag, true, f.Zoom), ref hitTestInfo);
+				interaction.SetHoverState(pointer.View, drawingObject, drawing.GetRectangleFromAnchorPoints((IDrawingContext)null, drawingObject, flag, true, pointer.Zoom), ref hitTestInfo);
 			}
 			Shape shape6 = drawingObject?.FindChartShape(false);
 			bool useSelectionCursor = false;
@@ -357,16 +357,16 @@ internal sealed partial class ShapeEditor {
 			}
 			if (!skipHandler) {
 				interaction = this.ResolveTargetKind(drawingObject);
-				Rectangle r = this.GetShapeBounds(drawingObject, drawing, f.View, f.Row, f.Column, f.Zoom);
+				Rectangle r = this.GetShapeBounds(drawingObject, drawing, pointer.View, pointer.Row, pointer.Column, pointer.Zoom);
 				r.X += left;
 				r.Y += top;
 				if (interaction != null) {
 					if (interaction.AcceptsTextEdit)
-						ChartShape.ActivateContainer(((SpreadWorksheet2)f.Sheet).SheetView.DrawingContainer, f.View, f.Row, f.Column);
+						ChartShape.ActivateContainer(((SpreadWorksheet2)pointer.Sheet).SheetView.DrawingContainer, pointer.View, pointer.Row, pointer.Column);
 					// If the handler declines a chart hover, the chart shows its own tooltip.
 					// During a crop edit of this shape the target picture's name is used instead
 					// of the shape's name.
-					if (!interaction.HandleMouseMove(f.View, drawingObject, r, ref hitTestInfo, e2) && shape6 != null) {
+					if (!interaction.HandleMouseMove(pointer.View, drawingObject, r, ref hitTestInfo, e2) && shape6 != null) {
 						SpreadChart spreadChart = (SpreadChart)((ChartObject)((GraphicFrame)shape6).GraphicObject).AssociatedObject;
 						string text;
 						if (drawing.ShapeEditingData is ShapeEditingData { EditingType: ShapeEditingData.ShapeEditingType.Move } shapeEditingData2 && (shapeEditingData2.Shape == shape4 || shapeEditingData2.SourceImage == shape4))
@@ -374,7 +374,7 @@ internal sealed partial class ShapeEditor {
 						else
 							text = shape4.Name;
 						if (spreadChart != null)
-							spreadChart.ShowTooltip(e2.Location, text, f.Row, f.Column);
+							spreadChart.ShowTooltip(e2.Location, text, pointer.Row, pointer.Column);
 					}
 				}
 			}
@@ -394,39 +394,39 @@ internal sealed partial class ShapeEditor {
 				} else
 					text2 = null;
 				if (string.IsNullOrEmpty(text2))
-					f.View.HideToolTip(null, 200);
+					pointer.View.HideToolTip(null, 200);
 				else {
-					int num17 = this.GetViewportHeight(f.View, f.Row);
+					int num17 = this.GetViewportHeight(pointer.View, pointer.Row);
 					if (builtInIcons.HasValue) {
-						System.Drawing.Rectangle slicerIconRectangle = RalraNoTreeHelper.GetSlicerIconRectangle(this.spread, f.Row, f.Column, (drawingObject as GraphicFrame)?.GraphicObject as Slicer, builtInIcons.Value);
+						System.Drawing.Rectangle slicerIconRectangle = RalraNoTreeHelper.GetSlicerIconRectangle(this.spread, pointer.Row, pointer.Column, (drawingObject as GraphicFrame)?.GraphicObject as Slicer, builtInIcons.Value);
 						Rectangle rectangle7 = new Rectangle((double)slicerIconRectangle.Left, (double)slicerIconRectangle.Top, (double)(slicerIconRectangle.Left + slicerIconRectangle.Width), (double)(slicerIconRectangle.Top + slicerIconRectangle.Height));
 						System.Drawing.Point toolTipLocation = default(System.Drawing.Point);
 						toolTipLocation.X = (int)(rectangle7.X + rectangle7.Width / 2.0);
 						// Slicer button tooltips are centred horizontally under the icon, 6 pixels
 						// below it.
-						toolTipLocation.Y = (int)rectangle7.Bottom + f.CurrentY + 6;
-						f.View.ShowToolTip(f.Row, f.Column, -1, -1, null, text2, toolTipLocation, -1, null);
+						toolTipLocation.Y = (int)rectangle7.Bottom + pointer.CurrentY + 6;
+						pointer.View.ShowToolTip(pointer.Row, pointer.Column, -1, -1, null, text2, toolTipLocation, -1, null);
 					} else {
-						Rectangle rectangle8 = this.GetShapeBounds(drawingObject, drawing, f.View, f.Row, f.Column, this.GetZoomScale(f.Sheet, f.View, f.View.GetViewportWidth(f.Column, true), f.View.GetViewportHeight(f.Row, true)));
+						Rectangle rectangle8 = this.GetShapeBounds(drawingObject, drawing, pointer.View, pointer.Row, pointer.Column, this.GetZoomScale(pointer.Sheet, pointer.View, pointer.View.GetViewportWidth(pointer.Column, true), pointer.View.GetViewportHeight(pointer.Row, true)));
 						// Other tooltips sit 6 pixels under the object, with the bottom clamped to
 						// the pane height so the tip stays in the visible pane. Charts place the
 						// tooltip at the pointer.
 						int num19 = (int)Math.Min((double)num17, rectangle8.Bottom);
-						System.Drawing.Point toolTipLocation2 = ((shape6 != null) ? e2.Location : new System.Drawing.Point((int)(rectangle8.X + rectangle8.Width / 2.0) + f.CurrentX, num19 + f.CurrentY + 6));
-						f.View.ShowToolTip(f.Row, f.Column, -1, -1, null, text2, toolTipLocation2, -1, null);
+						System.Drawing.Point toolTipLocation2 = ((shape6 != null) ? e2.Location : new System.Drawing.Point((int)(rectangle8.X + rectangle8.Width / 2.0) + pointer.CurrentX, num19 + pointer.CurrentY + 6));
+						pointer.View.ShowToolTip(pointer.Row, pointer.Column, -1, -1, null, text2, toolTipLocation2, -1, null);
 					}
 				}
 			} else
-				f.View.HideToolTip(null, 200);
+				pointer.View.HideToolTip(null, 200);
 			return true;
 		}
 		// The pointer left every object, so the previous active object's hover state is cleared.
 		// Its tooltip is hidden only when it was an unselected shape with an action, the case
 		// where one would have been shown.
 		if (drawingObject8 != null) {
-			this.ClearActiveObject(f.View, f.Sheet, f.Row, f.Column);
+			this.ClearActiveObject(pointer.View, pointer.Sheet, pointer.Row, pointer.Column);
 			if (drawingObject8 is Shape shape2 && !shape2.Selected && shape2.IsAssignedAction())
-				f.View.HideToolTip(null, 200);
+				pointer.View.HideToolTip(null, 200);
 		}
 		return false;
 	}
@@ -434,12 +434,12 @@ internal sealed partial class ShapeEditor {
 	/// Only one object holds hover state at a time; the previous one is cleared before it is
 	/// replaced.
 	/// </summary>
-	private void SetActiveObject(SpreadView a, Worksheet b, DrawingObject c, int d, int e) {
+	private void SetActiveObject(SpreadView view, Worksheet worksheet, DrawingObject drawingObject, int row, int column) {
 		if (this.ActiveDrawingObject != null)
-			this.ClearActiveObject(a, b, d, e);
-		this.ActiveDrawingObject = c;
+			this.ClearActiveObject(view, worksheet, row, column);
+		this.ActiveDrawingObject = drawingObject;
 	}
-	private void ClearActiveObject(SpreadView a, Worksheet b, int c, int d) {
+	private void ClearActiveObject(SpreadView view, Worksheet worksheet, int row, int column) {
 		DrawingObject drawingObject = this.ActiveDrawingObject;
 		Rectangle r;
 		// When the object is no longer attached to a live sheet view, its hover is cleared with an
@@ -449,38 +449,38 @@ internal sealed partial class ShapeEditor {
 		} else {
 			// The object's own worksheet replaces the passed sheet, so its geometry comes from the
 			// sheet that owns it.
-			b = drawingObject.WorksheetDrawing.Worksheet;
-			bool displayFormulas = b.View.DisplayFormulas;
-			WorksheetDrawing drawing = b.Drawing;
-			float viewportWidth = this.GetZoomScale(b, a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true));
-			if (((ISheet)b).Type == WorksheetType.ChartSheet) {
-				r = this.GetObjectRectangle(a, a.GetViewportWidth(d, true), a.GetViewportHeight(c, true), null, drawingObject, b, false, true, viewportWidth);
+			worksheet = drawingObject.WorksheetDrawing.Worksheet;
+			bool displayFormulas = worksheet.View.DisplayFormulas;
+			WorksheetDrawing drawing = worksheet.Drawing;
+			float viewportWidth = this.GetZoomScale(worksheet, view, view.GetViewportWidth(column, true), view.GetViewportHeight(row, true));
+			if (((ISheet)worksheet).Type == WorksheetType.ChartSheet) {
+				r = this.GetObjectRectangle(view, view.GetViewportWidth(column, true), view.GetViewportHeight(row, true), null, drawingObject, worksheet, false, true, viewportWidth);
 			} else {
 				r = drawing.GetRectangleFromAnchorPoints((IDrawingContext)null, drawingObject, displayFormulas, true, (double)viewportWidth);
 			}
 		}
 		ViewInteractionBase yx = this.ResolveTargetKind(drawingObject);
-		yx.ClearHoverState(a, drawingObject, r);
+		yx.ClearHoverState(view, drawingObject, r);
 		this.ActiveDrawingObject = null;
 	}
-	private bool IsPointInSheetDrawing(SpreadView a, int b, int c, int d, int e) {
-		Worksheet sheetView = a.GetSheetView().Worksheet;
+	private bool IsPointInSheetDrawing(SpreadView view, int row, int column, int x, int y) {
+		Worksheet sheetView = view.GetSheetView().Worksheet;
 		if (((ISheet)sheetView).Type == WorksheetType.ChartSheet) {
 			WorksheetDrawing drawing = sheetView.Drawing;
 			// Datasheet editor sheets are tested against their first shape, read as the chart
 			// frame, in pane coordinates. Other sheets count any hit on a cell rectangle as inside
 			// the drawing.
 			GraphicFrame chart = (GraphicFrame)((IShapes)drawing)[0];
-			int num = this.GetViewportLeft(a, c);
-			int num2 = this.GetViewportTop(a, b);
-			int num3 = this.GetViewportWidth(a, c);
-			int num4 = this.GetViewportHeight(a, b);
-			float num5 = this.GetZoomScale(sheetView, a, num3, num4);
-			Rectangle rectangle = this.GetObjectRectangle(a, num3, num4, null, chart, sheetView, false, true, num5);
-			a.GetViewportVirtualOffsets(b, c, out var left, out var top);
-			return rectangle.Contains((double)d + (double)left - num, e + top - num2);
+			int num = this.GetViewportLeft(view, column);
+			int num2 = this.GetViewportTop(view, row);
+			int num3 = this.GetViewportWidth(view, column);
+			int num4 = this.GetViewportHeight(view, row);
+			float num5 = this.GetZoomScale(sheetView, view, num3, num4);
+			Rectangle rectangle = this.GetObjectRectangle(view, num3, num4, null, chart, sheetView, false, true, num5);
+			view.GetViewportVirtualOffsets(row, column, out var left, out var top);
+			return rectangle.Contains((double)x + (double)left - num, y + top - num2);
 		}
-		var hitBounds = a.GetCellRectangle3(b, c, d, e, out _, out _);
+		var hitBounds = view.GetCellRectangle3(row, column, x, y, out _, out _);
 		return !hitBounds.IsEmpty;
 	}
 }

@@ -349,23 +349,23 @@ namespace FarPoint.Win.Spread
 
     /// <summary>
     /// Sets the page margins so that, added to the printer's hard margin, they equal the requested
-    /// margin, clamped at 0. For example, a requested 50 with a hard margin of 25 gives 25. c and d
+    /// margin, clamped at 0. For example, a requested 50 with a hard margin of 25 gives 25. left and top
     /// return the left and top hard offsets.
     /// </summary>
-    private void ApplyPrintMargins(PageSettings a, PrintInfo b, out int c, out int d)
+    private void ApplyPrintMargins(PageSettings pageSettings, PrintInfo info, out int left, out int top)
     {
-      int e1;
-      int f;
-      this.ComputePrintableMargins(a, b, out c, out d, out e1, out f);
-      a.Margins.Left = Math.Max(0, b.Margin.Left - c);
-      a.Margins.Right = Math.Max(0, b.Margin.Right - e1);
-      a.Margins.Top = Math.Max(0, b.Margin.Top - d);
-      a.Margins.Bottom = Math.Max(0, b.Margin.Bottom - f);
+      int right;
+      int bottom;
+      this.ComputePrintableMargins(pageSettings, info, out left, out top, out right, out bottom);
+      pageSettings.Margins.Left = Math.Max(0, info.Margin.Left - left);
+      pageSettings.Margins.Right = Math.Max(0, info.Margin.Right - right);
+      pageSettings.Margins.Top = Math.Max(0, info.Margin.Top - top);
+      pageSettings.Margins.Bottom = Math.Max(0, info.Margin.Bottom - bottom);
     }
 
-    private void ComputePrintableMargins(PageSettings a, PrintInfo b, out int c, out int d, out int e, out int f)
+    private void ComputePrintableMargins(PageSettings pageSettings, PrintInfo info, out int left, out int top, out int right, out int bottom)
     {
-      this.ComputeMarginOffsets(GetPrintableArea(a), a.Landscape, a.Bounds, b, out c, out d, out e, out f);
+      this.ComputeMarginOffsets(GetPrintableArea(pageSettings), pageSettings.Landscape, pageSettings.Bounds, info, out left, out top, out right, out bottom);
     }
 
     /// <summary>
@@ -373,16 +373,16 @@ namespace FarPoint.Win.Spread
     /// page bounds. For landscape the width and height are swapped before the right and bottom
     /// offsets are taken.
     /// </summary>
-    private void ComputeMarginOffsets(RectangleF a, bool b, Rectangle c, PrintInfo d, out int e, out int f, out int g, out int h)
+    private void ComputeMarginOffsets(RectangleF area, bool landscape, Rectangle bounds, PrintInfo info, out int left, out int top, out int right, out int bottom)
     {
       try
       {
-        int num1 = (int)Math.Round((double)a.X, MidpointRounding.AwayFromZero);
-        int num2 = (int)Math.Round((double)a.Y, MidpointRounding.AwayFromZero);
-        int num3 = (int)Math.Round((double)a.Width, MidpointRounding.AwayFromZero);
-        int num4 = (int)Math.Round((double)a.Height, MidpointRounding.AwayFromZero);
+        int num1 = (int)Math.Round((double)area.X, MidpointRounding.AwayFromZero);
+        int num2 = (int)Math.Round((double)area.Y, MidpointRounding.AwayFromZero);
+        int num3 = (int)Math.Round((double)area.Width, MidpointRounding.AwayFromZero);
+        int num4 = (int)Math.Round((double)area.Height, MidpointRounding.AwayFromZero);
         Rectangle rectangle;
-        if (b)
+        if (landscape)
         {
           int num5 = num3;
           int num6 = num4;
@@ -390,21 +390,21 @@ namespace FarPoint.Win.Spread
         }
         else
           rectangle = new Rectangle(num1, num2, num3, num4);
-        e = Convert.ToInt32(rectangle.X);
-        f = Convert.ToInt32(rectangle.Y);
-        g = c.Right - Convert.ToInt32(rectangle.Right);
-        h = c.Bottom - Convert.ToInt32(rectangle.Bottom);
+        left = Convert.ToInt32(rectangle.X);
+        top = Convert.ToInt32(rectangle.Y);
+        right = bounds.Right - Convert.ToInt32(rectangle.Right);
+        bottom = bounds.Bottom - Convert.ToInt32(rectangle.Bottom);
       }
       catch
       {
-        if (d.PrintToPdf)
+        if (info.PrintToPdf)
         {
-          Rectangle printableArea = d.NoPrinterSetting.PrintableArea;
+          Rectangle printableArea = info.NoPrinterSetting.PrintableArea;
           int num1 = printableArea.X;
           int num2 = printableArea.Y;
           int num3 = printableArea.Width;
           int num4 = printableArea.Height;
-          if (b)
+          if (landscape)
           {
             int num5 = num3;
             int num6 = num4;
@@ -412,30 +412,30 @@ namespace FarPoint.Win.Spread
           }
           else
             printableArea = new Rectangle(num1, num2, num3, num4);
-          e = printableArea.X;
-          f = printableArea.Y;
-          g = d.NoPrinterSetting.Bounds.Right - printableArea.Right;
-          h = d.NoPrinterSetting.Bounds.Bottom - printableArea.Bottom;
+          left = printableArea.X;
+          top = printableArea.Y;
+          right = info.NoPrinterSetting.Bounds.Right - printableArea.Right;
+          bottom = info.NoPrinterSetting.Bounds.Bottom - printableArea.Bottom;
         }
         else
           throw;
       }
     }
 
-    internal static RectangleF GetPrintableArea(PageSettings a)
+    internal static RectangleF GetPrintableArea(PageSettings pageSettings)
     {
-      PaperSize paperSize = a.PaperSize;
+      PaperSize paperSize = pageSettings.PaperSize;
       // RawKind 0 marks a custom paper size, for which the printer's printable area is not used.
       // Instead the bounds are shrunk by the rounded hard margins on every side.
       if (paperSize.RawKind != 0)
-        return a.PrintableArea;
-      RectangleF rectangleF = (RectangleF)a.Bounds;
-      int num1 = SpreadView.RoundToInt(a.HardMarginX);
-      int num2 = SpreadView.RoundToInt(a.HardMarginY);
+        return pageSettings.PrintableArea;
+      RectangleF rectangleF = (RectangleF)pageSettings.Bounds;
+      int num1 = SpreadView.RoundToInt(pageSettings.HardMarginX);
+      int num2 = SpreadView.RoundToInt(pageSettings.HardMarginY);
       rectangleF.Inflate((float)-num1, (float)-num2);
       // The width and height are swapped for landscape so the rectangle matches the portrait form
       // expected by ComputeMarginOffsets, which swaps them back.
-      if (a.Landscape)
+      if (pageSettings.Landscape)
       {
         float width = rectangleF.Width;
         float height = rectangleF.Height;
@@ -560,10 +560,10 @@ namespace FarPoint.Win.Spread
     /// the larger of each margin and the hard margin, then minus the visible header rows and
     /// columns scaled by zoom.
     /// </summary>
-    internal RectangleF GetPrintRectangle(SheetView a)
+    internal RectangleF GetPrintRectangle(SheetView sheetView)
     {
-      var pi = a.PrintInfo;
-      SpreadWorksheet2 sheet = a.Worksheet;
+      var pi = sheetView.PrintInfo;
+      SpreadWorksheet2 sheet = sheetView.Worksheet;
       GrapeCity.Spreadsheet.Printing.PaperSize paperSize = ((Worksheet)sheet).PageSetup.PaperSize;
       float width1;
       float height1;
@@ -607,15 +607,15 @@ namespace FarPoint.Win.Spread
       float val1_3 = bounds.Y;
       float val1_4 = bounds.Height;
       // A print zoom of 0 means the sheet's own zoom is used instead.
-      float num5 = a.PrintInfo.ZoomFactor != 0.0f ? a.PrintInfo.ZoomFactor : a.ZoomFactor;
+      float num5 = sheetView.PrintInfo.ZoomFactor != 0.0f ? sheetView.PrintInfo.ZoomFactor : sheetView.ZoomFactor;
       RectangleF rectangleF1;
-      if (a.PrintInfo.GetColumnHeaderVisible(a.ColumnHeaderVisibleInternal))
+      if (sheetView.PrintInfo.GetColumnHeaderVisible(sheetView.ColumnHeaderVisibleInternal))
       {
         float num6 = 0.0f;
         int num7 = this.ActiveSkin.DefaultColumnHeaderRowHeight;
-        for (int index = 0; index < a.ColumnHeaderRowCount; ++index)
+        for (int index = 0; index < sheetView.ColumnHeaderRowCount; ++index)
         {
-          float num8 = (a.ColumnHeaderRowAxisModel.GetVisible(index) ? a.GetColumnSizeOrDefault(index, num7) : 0) * num5;
+          float num8 = (sheetView.ColumnHeaderRowAxisModel.GetVisible(index) ? sheetView.GetColumnSizeOrDefault(index, num7) : 0) * num5;
           num6 += num8;
         }
        
@@ -625,13 +625,13 @@ namespace FarPoint.Win.Spread
         val1_3 = rectangleF1.Y;
         val1_4 = rectangleF1.Height;
       }
-      if (a.PrintInfo.GetRowHeaderVisible(a.RowHeaderVisibleInternal))
+      if (sheetView.PrintInfo.GetRowHeaderVisible(sheetView.RowHeaderVisibleInternal))
       {
         float num6 = 0.0f;
         int num7 = this.ActiveSkin.DefaultRowHeaderColumnWidth;
-        for (int index = 0; index < a.RowHeaderColumnCount; ++index)
+        for (int index = 0; index < sheetView.RowHeaderColumnCount; ++index)
         {
-          float num8 = (a.RowHeaderColumnAxisModel.GetVisible(index) ? a.GetColumnSizeOrDefault2(index, num7) : 0) * num5;
+          float num8 = (sheetView.RowHeaderColumnAxisModel.GetVisible(index) ? sheetView.GetColumnSizeOrDefault2(index, num7) : 0) * num5;
           num6 += num8;
         }
         
@@ -644,10 +644,10 @@ namespace FarPoint.Win.Spread
       return new RectangleF(val1_1, val1_3, val1_2, val1_4);
     }
 
-    int PrintSheetView(SheetView a, bool b, PrintDocument c)
+    int PrintSheetView(SheetView sheetView, bool showProgress, PrintDocument doc)
     {
-      int num = this.Sheets.IndexOf(a);
-      return this.PrintSheetByIndex(num, b, c, (int[]) null);
+      int num = this.Sheets.IndexOf(sheetView);
+      return this.PrintSheetByIndex(num, showProgress, doc, (int[]) null);
     }
 
     /// <summary>
@@ -655,100 +655,100 @@ namespace FarPoint.Win.Spread
     /// sum is rounded once, so the width shrinks by the rounded sum of left and right, not by two
     /// separately rounded values.
     /// </summary>
-    RectangleF ApplyMarginsToRectangle(RectangleF a, PageSettings b)
+    RectangleF ApplyMarginsToRectangle(RectangleF rect, PageSettings pageSettings)
     {
-      a.X += (float) (int) Math.Round(UnitConverter.InchesToPixels((double) b.Margins.Left / 100.0, 96), MidpointRounding.AwayFromZero);
-      a.Width -= (float) (int) Math.Round(UnitConverter.InchesToPixels((double) (b.Margins.Left + b.Margins.Right) / 100.0, 96), MidpointRounding.AwayFromZero);
-      a.Y += (float) (int) Math.Round(UnitConverter.InchesToPixels((double) b.Margins.Top / 100.0, 96), MidpointRounding.AwayFromZero);
-      a.Height -= (float) (int) Math.Round(UnitConverter.InchesToPixels((double) (b.Margins.Top + b.Margins.Bottom) / 100.0, 96), MidpointRounding.AwayFromZero);
-      return a;
+      rect.X += (float) (int) Math.Round(UnitConverter.InchesToPixels((double) pageSettings.Margins.Left / 100.0, 96), MidpointRounding.AwayFromZero);
+      rect.Width -= (float) (int) Math.Round(UnitConverter.InchesToPixels((double) (pageSettings.Margins.Left + pageSettings.Margins.Right) / 100.0, 96), MidpointRounding.AwayFromZero);
+      rect.Y += (float) (int) Math.Round(UnitConverter.InchesToPixels((double) pageSettings.Margins.Top / 100.0, 96), MidpointRounding.AwayFromZero);
+      rect.Height -= (float) (int) Math.Round(UnitConverter.InchesToPixels((double) (pageSettings.Margins.Top + pageSettings.Margins.Bottom) / 100.0, 96), MidpointRounding.AwayFromZero);
+      return rect;
     }
 
-    private void CopyPrintSettings(SheetView a, PrintInfo b)
+    private void CopyPrintSettings(SheetView sheet, PrintInfo target)
     {
       bool excelCompatiblePrinting = this.Features.ExcelCompatiblePrinting;
-      PrintInfo printInfo = a.PrintInfo;
-      b.Orientation = printInfo.Orientation;
-      b.Margin = printInfo.Margin;
-      b.PaperSize = printInfo.PaperSize;
-      b.PaperSource = printInfo.PaperSource;
+      PrintInfo printInfo = sheet.PrintInfo;
+      target.Orientation = printInfo.Orientation;
+      target.Margin = printInfo.Margin;
+      target.PaperSize = printInfo.PaperSize;
+      target.PaperSource = printInfo.PaperSource;
       // Color and grid are copied only with Excel-compatible printing.
       if (!excelCompatiblePrinting)
         return;
-      b.ShowColor = printInfo.ShowColor;
-      b.ShowGrid = printInfo.ShowGrid;
+      target.ShowColor = printInfo.ShowColor;
+      target.ShowGrid = printInfo.ShowGrid;
     }
 
-    internal void ApplyPageSettings(PageSettings a, SheetView b)
+    internal void ApplyPageSettings(PageSettings pageSettings, SheetView sheet)
     {
-      PrintInfo printInfo = b.PrintInfo;
+      PrintInfo printInfo = sheet.PrintInfo;
       bool excelCompatiblePrinting = this.Features.ExcelCompatiblePrinting;
       // A per-job override, when present, beats the sheet's paper settings. Orientation otherwise
       // follows the current page.
       if (this.PageState.HasOverride())
       {
-        a.Landscape = this.PageState.OverrideVisible.Value;
-        a.PaperSize = this.PageState.DefaultPaperSize;
-        a.PaperSource = this.PageState.DefaultPaperSource;
+        pageSettings.Landscape = this.PageState.OverrideVisible.Value;
+        pageSettings.PaperSize = this.PageState.DefaultPaperSize;
+        pageSettings.PaperSource = this.PageState.DefaultPaperSource;
       }
       else
       {
-        a.Landscape = this.PageState.SheetVisibility[this.CurrentPrintPage];
-        a.PaperSize = printInfo.PaperSize;
-        a.PaperSource = printInfo.PaperSource;
+        pageSettings.Landscape = this.PageState.SheetVisibility[this.CurrentPrintPage];
+        pageSettings.PaperSize = printInfo.PaperSize;
+        pageSettings.PaperSource = printInfo.PaperSource;
       }
       int output1;
       int output2;
-      this.ApplyPrintMargins(a, printInfo, out output1, out output2);
+      this.ApplyPrintMargins(pageSettings, printInfo, out output1, out output2);
       if (!excelCompatiblePrinting)
         return;
-      a.Color = printInfo.ShowColor;
+      pageSettings.Color = printInfo.ShowColor;
     }
 
     /// <summary>
     /// Resolution order is the job override, then the sheet's own value, then the PageState
     /// defaults, so the result is set even when the sheet's value is null.
     /// </summary>
-    private void ApplyPaperSettings(PageSettings a, PrintInfo b)
+    private void ApplyPaperSettings(PageSettings pageSettings, PrintInfo printInfo)
     {
       if (this.PageState.HasOverride())
-        a.PaperSize = this.PageState.DefaultPaperSize;
-      else if (b.PaperSize != null)
-        a.PaperSize = b.PaperSize;
+        pageSettings.PaperSize = this.PageState.DefaultPaperSize;
+      else if (printInfo.PaperSize != null)
+        pageSettings.PaperSize = printInfo.PaperSize;
       else
-        a.PaperSize = this.PageState.PaperSize;
+        pageSettings.PaperSize = this.PageState.PaperSize;
       if (this.PageState.HasOverride())
-        a.PaperSource = this.PageState.DefaultPaperSource;
-      else if (b.PaperSource != null)
-        a.PaperSource = b.PaperSource;
+        pageSettings.PaperSource = this.PageState.DefaultPaperSource;
+      else if (printInfo.PaperSource != null)
+        pageSettings.PaperSource = printInfo.PaperSource;
       else
-        a.PaperSource = this.PageState.PaperSource;
+        pageSettings.PaperSource = this.PageState.PaperSource;
     }
 
     /// <summary>
-    /// Registers the shape in f over the cell range covered by its display rectangle, walking from
+    /// Registers the shape in drawingRanges over the cell range covered by its display rectangle, walking from
     /// the origin to its top-left corner and then by its size. The end cell is inclusive, hence the
     /// +1.
     /// </summary>
-    private void AddShapeDrawingRegion(System.Drawing.Graphics a, SheetView b, GraphicsDrawingContext c, RangeIndex<GrapeCity.Spreadsheet.Drawing.DrawingObject> f, GrapeCity.Spreadsheet.Drawing.IShape g)
+    private void AddShapeDrawingRegion(System.Drawing.Graphics graphics, SheetView sheet, GraphicsDrawingContext context, RangeIndex<GrapeCity.Spreadsheet.Drawing.DrawingObject> drawingRanges, GrapeCity.Spreadsheet.Drawing.IShape shape)
     {
-      GrapeCity.Spreadsheet.Drawing.Placement placement = g.Placement;
-      GrapeCity.Spreadsheet.Drawing.WorksheetDrawing d = ((Worksheet)b.Worksheet).Drawing;
+      GrapeCity.Spreadsheet.Drawing.Placement placement = shape.Placement;
+      GrapeCity.Spreadsheet.Drawing.WorksheetDrawing drawing = ((Worksheet)sheet.Worksheet).Drawing;
       GrapeCity.Drawing.Rectangle point1 = GrapeCity.Drawing.Rectangle.Empty;
-      GrapeCity.Spreadsheet.Drawing.DrawingObject drawingObject = (GrapeCity.Spreadsheet.Drawing.DrawingObject) g;
-      GrapeCity.Drawing.Rectangle displayRectangle = d.GetDisplayRectangle((GrapeCity.Drawing.IDrawingContext) c, drawingObject);
-      double scale = GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi((GrapeCity.Drawing.IDrawingContext) c);
+      GrapeCity.Spreadsheet.Drawing.DrawingObject drawingObject = (GrapeCity.Spreadsheet.Drawing.DrawingObject) shape;
+      GrapeCity.Drawing.Rectangle displayRectangle = drawing.GetDisplayRectangle((GrapeCity.Drawing.IDrawingContext) context, drawingObject);
+      double scale = GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi((GrapeCity.Drawing.IDrawingContext) context);
       AnchorPoint point2 = AnchorPoint.Origin;
-      d.MoveBy(ref point2, (float) displayRectangle.X, (float) displayRectangle.Y, scale, ((Worksheet) b.Worksheet).View.DisplayFormulas);
+      drawing.MoveBy(ref point2, (float) displayRectangle.X, (float) displayRectangle.Y, scale, ((Worksheet) sheet.Worksheet).View.DisplayFormulas);
       AnchorPoint point3 = point2;
-      d.MoveBy(ref point3, (float) displayRectangle.Width, (float) displayRectangle.Height, scale, ((Worksheet) b.Worksheet).View.DisplayFormulas);
-      f.Add(point2.Column, point2.Row, point3.Column - point2.Column + 1, point3.Row - point2.Row + 1, drawingObject);
+      drawing.MoveBy(ref point3, (float) displayRectangle.Width, (float) displayRectangle.Height, scale, ((Worksheet) sheet.Worksheet).View.DisplayFormulas);
+      drawingRanges.Add(point2.Column, point2.Row, point3.Column - point2.Column + 1, point3.Row - point2.Row + 1, drawingObject);
     }
 
-    private int PrintSheetByIndex(int a, bool b, PrintDocument c, int[] d = null)
+    private int PrintSheetByIndex(int sheetIndex, bool showProgress, PrintDocument doc, int[] sheetIndices = null)
     {
       // An empty rectangle and -1 ask for the whole sheet range.
-      return this.PrintSheetRange(a, b, c, Rectangle.Empty, d, null, -1);
+      return this.PrintSheetRange(sheetIndex, showProgress, doc, Rectangle.Empty, sheetIndices, null, -1);
     }
 
     #endregion

@@ -10,20 +10,20 @@ namespace FarPoint.Win.Spread
     public partial class RalraNo
     {
         // Methods
-        internal void DrawHeaderFooter(FarPoint.PDF.PdfGraphics a, GrapeCity.Spreadsheet.Printing.PageSetup b, RectangleF c, System.Drawing.Font d, int e, int f, float g, GrapeCity.Spreadsheet.Worksheet h, bool i)
+        internal void DrawHeaderFooter(FarPoint.PDF.PdfGraphics graphics, GrapeCity.Spreadsheet.Printing.PageSetup pageSetup, RectangleF area, System.Drawing.Font font, int currentPage, int totalPages, float zoom, GrapeCity.Spreadsheet.Worksheet worksheet, bool isHeader)
         {
-            PagePrintInfo info = i ? PagePrintInfo.FromHeader(b) : PagePrintInfo.FromFooter(b);
-            info.WorksheetName = ((GrapeCity.Spreadsheet.WorksheetBase)h).Name;
-            info.Page = e;
-            info.Pages = f;
-            string headerFooter = b.GetHeaderFooter(i, false);
+            PagePrintInfo info = isHeader ? PagePrintInfo.FromHeader(pageSetup) : PagePrintInfo.FromFooter(pageSetup);
+            info.WorksheetName = ((GrapeCity.Spreadsheet.WorksheetBase)worksheet).Name;
+            info.Page = currentPage;
+            info.Pages = totalPages;
+            string headerFooter = pageSetup.GetHeaderFooter(isHeader, false);
             RichTextHeaderFooterParser parser = new RichTextHeaderFooterParser(this.Workbook, headerFooter, info);
             ((HeaderFooterParser)parser).ParseSection((HeaderFooterParser.Section)65);
             Color foreColor = Color.Black;
             StringFormat format = new StringFormat(StringFormatFlags.NoWrap);
             // Header text hugs the top of the band and footer text hugs the bottom, so the same
             // rectangle works for both.
-            format.LineAlignment = i ? StringAlignment.Near : StringAlignment.Far;
+            format.LineAlignment = isHeader ? StringAlignment.Near : StringAlignment.Far;
             GrapeCity.Spreadsheet.FormatResult result;
             GrapeCity.Spreadsheet.RichText text = parser.LeftText;
             // Each section is drawn over the whole rectangle with its own alignment, so left,
@@ -32,37 +32,37 @@ namespace FarPoint.Win.Spread
             {
                 result = GrapeCity.Spreadsheet.FormatResult.Create(text);
                 format.Alignment = StringAlignment.Near;
-                GraphicsRenderer.DrawWrappedText(a, result.Text, d, format, foreColor, c, HotkeyPrefix.None);
+                GraphicsRenderer.DrawWrappedText(graphics, result.Text, font, format, foreColor, area, HotkeyPrefix.None);
             }
             text = parser.CenterText;
             if (text != null)
             {
                 result = GrapeCity.Spreadsheet.FormatResult.Create(text);
                 format.Alignment = StringAlignment.Center;
-                GraphicsRenderer.DrawWrappedText(a, result.Text, d, format, foreColor, c, HotkeyPrefix.None);
+                GraphicsRenderer.DrawWrappedText(graphics, result.Text, font, format, foreColor, area, HotkeyPrefix.None);
             }
             text = parser.RightText;
             if (text != null)
             {
                 result = GrapeCity.Spreadsheet.FormatResult.Create(text);
                 format.Alignment = StringAlignment.Far;
-                GraphicsRenderer.DrawWrappedText(a, result.Text, d, format, foreColor, c, HotkeyPrefix.None);
+                GraphicsRenderer.DrawWrappedText(graphics, result.Text, font, format, foreColor, area, HotkeyPrefix.None);
             }
         }
 
-        internal int MeasureHeaderFooterHeight(Graphics a, string b, RectangleF c, Font d, int e, int f, float g, bool h, Image[] i, Color[] j, FarPoint.PDF.PdfGraphics k, bool l)
+        internal int MeasureHeaderFooterHeight(Graphics graphics, string text, RectangleF area, Font font, int currentPage, int totalPages, float zoom, bool measureOnly, Image[] images, Color[] colors, FarPoint.PDF.PdfGraphics pdfGraphics, bool showColor)
         {
-            if (((b == null) || (b.Length == 0)))
+            if (((text == null) || (text.Length == 0)))
             {
                 return 0;
             }
             // When colour printing is off, a grayscale copy is made so the caller's array is not
             // changed.
-            Color[] colorArray = j;
-            if (((!l && (j != null))))
+            Color[] colorArray = colors;
+            if (((!showColor && (colors != null))))
             {
-                colorArray = new Color[j.Length];
-                j.CopyTo(colorArray, 0);
+                colorArray = new Color[colors.Length];
+                colors.CopyTo(colorArray, 0);
                 int num = 0;
                 while ((num < colorArray.Length))
                 {
@@ -70,36 +70,36 @@ namespace FarPoint.Win.Spread
                     num = (num + 1);
                 }
             }
-            Image[] imageArray = i;
+            Image[] imageArray = images;
             // Images get the same grayscale treatment as colours when colour printing is off.
-            if (((!l && (i != null)) && (i.Length != 0)))
+            if (((!showColor && (images != null)) && (images.Length != 0)))
             {
-                imageArray = new Image[i.Length];
+                imageArray = new Image[images.Length];
                 int num2 = 0;
-                while ((num2 < i.Length))
+                while ((num2 < images.Length))
                 {
-                    imageArray[num2] = ElementWindowless.ToGrayscale(i[num2]);
+                    imageArray[num2] = ElementWindowless.ToGrayscale(images[num2]);
                     num2 = (num2 + 1);
                 }
             }
             int num3 = 0;
-            while (b.Length > 0)
+            while (text.Length > 0)
             {
                 string str = null;
                 string str2 = null;
                 string str3 = null;
-                int num = SlashEscapeHelper.IndexOfUnescaped(b, "n");
+                int num = SlashEscapeHelper.IndexOfUnescaped(text, "n");
                 if (num == -1)
                 {
-                    str = b;
-                    b = string.Empty;
+                    str = text;
+                    text = string.Empty;
                 }
                 else
                 {
-                    str = b.Substring(0, num);
+                    str = text.Substring(0, num);
                     // Skips two characters, the slash and the "n", so the next line starts right
                     // after the line-break code.
-                    b = b.Remove(0, (num + 2));
+                    text = text.Remove(0, (num + 2));
                 }
                 num = SlashEscapeHelper.IndexOfUnescaped(str, "r");
                 if (num != -1)
@@ -123,33 +123,33 @@ namespace FarPoint.Win.Spread
                 }
                 int num4 = 0;
                 // Each new line is measured in the space left below the lines already counted. For
-                // example, with c.Y = 100 and 30 units used, bounds start at 130 and are 30
+                // example, with area.Y = 100 and 30 units used, bounds start at 130 and are 30
                 // shorter.
-                RectangleF bounds = new RectangleF(c.X, (c.Y + num3), c.Width, (c.Height - num3));
+                RectangleF bounds = new RectangleF(area.X, (area.Y + num3), area.Width, (area.Height - num3));
                 // A line's height is the tallest of its left, centre and right parts.
-                num4 = Math.Max(num4, MeasureTextSize(a, str, bounds, d, e, f, g, h, imageArray, colorArray, k).Height);
+                num4 = Math.Max(num4, MeasureTextSize(graphics, str, bounds, font, currentPage, totalPages, zoom, measureOnly, imageArray, colorArray, pdfGraphics).Height);
                 if (((str3 != null) && (str3.Length > 0)))
                 {
                     // This first pass only measures width (measure-only mode), so that the part
                     // can be placed before its height is taken.
-                    int num5 = this.MeasureTextSize(a, str3, bounds, d, e, f, g, true, imageArray, colorArray, k).Width;
+                    int num5 = this.MeasureTextSize(graphics, str3, bounds, font, currentPage, totalPages, zoom, true, imageArray, colorArray, pdfGraphics).Width;
                     // Centres the part in the band. Width 200 and part width 51 give an offset of
                     // 100 - 25 = 75, because num5 / 2 is integer division.
                     RectangleF ef2 = new RectangleF((bounds.X + ((bounds.Width / 2f) - num5 / 2)), bounds.Y, (float)num5, bounds.Height);
-                    num4 = Math.Max(num4, this.MeasureTextSize(a, str3, ef2, d, e, f, g, h, imageArray, colorArray, k).Height);
+                    num4 = Math.Max(num4, this.MeasureTextSize(graphics, str3, ef2, font, currentPage, totalPages, zoom, measureOnly, imageArray, colorArray, pdfGraphics).Height);
                 }
                 if (((str2 != null) && (str2.Length > 0)))
                 {
-                    int num6 = this.MeasureTextSize(a, str2, bounds, d, e, f, g, true, imageArray, colorArray, k).Width;
+                    int num6 = this.MeasureTextSize(graphics, str2, bounds, font, currentPage, totalPages, zoom, true, imageArray, colorArray, pdfGraphics).Width;
                     // The right part is placed flush with the right edge of the band.
                     RectangleF ef3 = new RectangleF((bounds.Right - num6), bounds.Y, (float)num6, bounds.Height);
-                    num4 = Math.Max(num4, this.MeasureTextSize(a, str2, ef3, d, e, f, g, h, imageArray, colorArray, k).Height);
+                    num4 = Math.Max(num4, this.MeasureTextSize(graphics, str2, ef3, font, currentPage, totalPages, zoom, measureOnly, imageArray, colorArray, pdfGraphics).Height);
                 }
                 num3 = (num3 + num4);
             }
             // This test matches the one that built the grayscale copies, so only those copies are
             // disposed and the caller's images are left alone.
-            if (((!l && (i != null)) && (i.Length != 0)))
+            if (((!showColor && (images != null)) && (images.Length != 0)))
             {
                 foreach (Image image in imageArray)
                 {
@@ -159,7 +159,7 @@ namespace FarPoint.Win.Spread
             return num3;
         }
 
-        internal Size MeasureTextSize(Graphics a, string b, RectangleF c, Font d, int e, int f, float g, bool h, Image[] i, Color[] j, FarPoint.PDF.PdfGraphics k)
+        internal Size MeasureTextSize(Graphics graphics, string text, RectangleF area, Font baseFont, int currentPage, int totalPages, float zoom, bool measureOnly, Image[] images, Color[] colors, FarPoint.PDF.PdfGraphics pdfGraphics)
         {
             int length = 0;
             int num = 0;
@@ -190,19 +190,19 @@ namespace FarPoint.Win.Spread
             int num19 = -1;
             Color brushColor = Color.Black;
             bool flag6 = false;
-            // A zero-height area ends the work only when drawing; measuring (h true) does not need
+            // A zero-height area ends the work only when drawing; measuring (measureOnly true) does not need
             // the rectangle's height.
-            if ((((b == null) || (b.Length == 0)) || ((c.Height == 0f) && !h)))
+            if ((((text == null) || (text.Length == 0)) || ((area.Height == 0f) && !measureOnly)))
             {
                 return new Size(0, 0);
             }
-            if (a == null)
+            if (graphics == null)
             {
                 try
                 {
                     // A Graphics object made here is owned by this method and is disposed before
                     // the normal return.
-                    a = CreateGraphics();
+                    graphics = CreateGraphics();
                     flag5 = true;
                 }
                 catch
@@ -213,28 +213,28 @@ namespace FarPoint.Win.Spread
             char character = '/';
             // An odd number of trailing slashes leaves one slash with nothing to escape, so that
             // last slash is dropped.
-            if ((SlashEscapeHelper.CountTrailingChars(character, b) % 2) == 1)
+            if ((SlashEscapeHelper.CountTrailingChars(character, text) % 2) == 1)
             {
-                b = b.Substring(0, (b.Length - 1));
+                text = text.Substring(0, (text.Length - 1));
             }
-            if (b.Length != 0 && b[0] != '\0')
+            if (text.Length != 0 && text[0] != '\0')
             {
-                float num22 = d.Size;
-                bool bold = d.Bold;
-                bool italic = d.Italic;
-                bool underline = d.Underline;
-                bool strikeout = d.Strikeout;
-                string familyName = d.Name;
-                font4 = d;
+                float num22 = baseFont.Size;
+                bool bold = baseFont.Bold;
+                bool italic = baseFont.Italic;
+                bool underline = baseFont.Underline;
+                bool strikeout = baseFont.Strikeout;
+                string familyName = baseFont.Name;
+                font4 = baseFont;
                 // Slot 0 always holds the base font of this call; codes /S1 to /S9 store fonts in
                 // slots 1 to 9, and /F1 to /F9 bring them back.
                 this.HeaderFooterFonts[0] = font4;
-                builder = new StringBuilder(b);
-                str2 = b;
+                builder = new StringBuilder(text);
+                str2 = text;
                 num16 = num15;
-                if (!h)
+                if (!measureOnly)
                 {
-                    num5 = (int)(c.Right - c.Left);
+                    num5 = (int)(area.Right - area.Left);
                 }
                 do
                 {
@@ -359,7 +359,7 @@ namespace FarPoint.Win.Spread
                                         {
                                             flag4 = false;
                                         }
-                                        else if (i != null && num18 >= 0 && num18 < i.Length)
+                                        else if (images != null && num18 >= 0 && num18 < images.Length)
                                         {
                                             flag4 = true;
                                         }
@@ -502,66 +502,66 @@ namespace FarPoint.Win.Spread
                             StringFormat format = new StringFormat(StringFormatFlags.MeasureTrailingSpaces);
                             System.Drawing.SizeF ef;
                             ef = new SizeF(0f, 0f);
-                            if (h)
+                            if (measureOnly)
                             {
                                 // In measure mode an image adds its own width, and its height
                                 // counts toward the line height.
                                 if ((num18 != -1) && flag4)
                                 {
-                                    ef = i[num18].Size;
-                                    num3 += i[num18].Size.Width;
+                                    ef = images[num18].Size;
+                                    num3 += images[num18].Size.Width;
                                     s = null;
                                     num2 = Math.Max(num2, (int)Math.Ceiling((double)ef.Height));
                                 }
                                 else
                                 {
-                                    s = FormatHeaderFooterText(str2, length, e, f);
+                                    s = FormatHeaderFooterText(str2, length, currentPage, totalPages);
                                 }
                                 font = font4;
-                                if (g != 1)
+                                if (zoom != 1)
                                 {
-                                    font = new Font(font4.FontFamily, font4.Size * g, font4.Style);
+                                    font = new Font(font4.FontFamily, font4.Size * zoom, font4.Style);
                                 }
                                 if (s == null)
                                 {
                                     // With no text, the height of "X" is still used, so the line
                                     // keeps the font's height.
-                                    ef = a.MeasureString("X", font);
+                                    ef = graphics.MeasureString("X", font);
                                 }
                                 else
                                 {
-                                    ef = a.MeasureString(s, font, PointF.Empty, format);
+                                    ef = graphics.MeasureString(s, font, PointF.Empty, format);
                                     num3 += (int)ef.Width;
                                 }
                                 num2 = Math.Max(num2, (int)Math.Ceiling((double)ef.Height));
                                 flag4 = false;
-                                if (g != 1)
+                                if (zoom != 1)
                                 {
                                     font.Dispose();
                                 }
                             }
                             else
                             {
-                                if ((s = FormatHeaderFooterText(str2, length, e, f)) != null)
+                                if ((s = FormatHeaderFooterText(str2, length, currentPage, totalPages)) != null)
                                 {
                                     length = s.Length;
                                     font2 = font4;
-                                    if (g != 1)
+                                    if (zoom != 1)
                                     {
-                                        font2 = new Font(font4.FontFamily, font4.Size * g, font4.Style);
+                                        font2 = new Font(font4.FontFamily, font4.Size * zoom, font4.Style);
                                     }
-                                    ef = (length == 0) ? SizeF.Empty : a.MeasureString(s.Substring(0, length), font2, PointF.Empty, format);
+                                    ef = (length == 0) ? SizeF.Empty : graphics.MeasureString(s.Substring(0, length), font2, PointF.Empty, format);
                                     num8 = (int)ef.Width + 1;
                                     // When the unit is pixels, GDI+ adds padding to each measured
                                     // string. Twice the width of "X" minus the width of "XX" gives
                                     // that padding; for example 2 × 12 - 20 = 4 extra pixels added
                                     // to the run.
-                                    if (a.PageUnit == GraphicsUnit.Pixel)
+                                    if (graphics.PageUnit == GraphicsUnit.Pixel)
                                     {
                                         float num10 = 2f;
-                                        SizeF ef2 = a.MeasureString("X", font2, PointF.Empty, format);
+                                        SizeF ef2 = graphics.MeasureString("X", font2, PointF.Empty, format);
                                         float num20 = num10 * ef2.Width;
-                                        ef2 = a.MeasureString("XX", font2, PointF.Empty, format);
+                                        ef2 = graphics.MeasureString("XX", font2, PointF.Empty, format);
                                         float num21 = num20 - ef2.Width;
                                         num8 = ((int)Math.Ceiling((double)ef.Width)) + ((int)Math.Ceiling((double)num21));
                                     }
@@ -580,7 +580,7 @@ namespace FarPoint.Win.Spread
                                             break;
                                     }
                                     // num4 moves drawing down past the lines already done.
-                                    RectangleF layoutRectangle = new RectangleF(c.Left + num, c.Top + num4, (float)num3, (c.Bottom - c.Top) - num4);
+                                    RectangleF layoutRectangle = new RectangleF(area.Left + num, area.Top + num4, (float)num3, (area.Bottom - area.Top) - num4);
                                     StringFormat format2 = new StringFormat();
                                     format2.Alignment = StringAlignment.Near;
                                     format2.LineAlignment = StringAlignment.Near;
@@ -588,13 +588,13 @@ namespace FarPoint.Win.Spread
                                     SolidBrush brush = new SolidBrush(brushColor);
                                     if (length > 0)
                                     {
-                                        if (k != null)
+                                        if (pdfGraphics != null)
                                         {
-                                            GraphicsRenderer.DrawWrappedText(k, s.Substring(0, length), font2, format2, brushColor, layoutRectangle, format2.HotkeyPrefix);
+                                            GraphicsRenderer.DrawWrappedText(pdfGraphics, s.Substring(0, length), font2, format2, brushColor, layoutRectangle, format2.HotkeyPrefix);
                                         }
                                         else
                                         {
-                                            a.DrawString(s.Substring(0, length), font2, brush, layoutRectangle, format2);
+                                            graphics.DrawString(s.Substring(0, length), font2, brush, layoutRectangle, format2);
                                         }
                                     }
                                     // A colour code affects only the next run drawn; after that
@@ -602,14 +602,14 @@ namespace FarPoint.Win.Spread
                                     brushColor = Color.Black;
                                     brush.Dispose();
                                     format2.Dispose();
-                                    ef = (length == 0) ? SizeF.Empty : a.MeasureString(s.Substring(0, length), font2, PointF.Empty, format);
+                                    ef = (length == 0) ? SizeF.Empty : graphics.MeasureString(s.Substring(0, length), font2, PointF.Empty, format);
                                     // Moves the x position past the drawn text so the next run
                                     // follows it on the same line.
                                     num += (int)ef.Width;
-                                    ef = a.MeasureString("X", font2);
+                                    ef = graphics.MeasureString("X", font2);
                                     num2 = Math.Max(num2, (int)Math.Ceiling((double)ef.Height));
                                     num16 = num15;
-                                    if (g != 1)
+                                    if (zoom != 1)
                                     {
                                         font2.Dispose();
                                     }
@@ -617,18 +617,18 @@ namespace FarPoint.Win.Spread
                             }
                             // Images are drawn only in drawing mode; measure mode has already
                             // added their size above.
-                            if (flag4 && (!h))
+                            if (flag4 && (!measureOnly))
                             {
                                 if ((num18 != -1) && flag4)
                                 {
-                                    ef = i[num18].Size;
-                                    if (g != 1)
+                                    ef = images[num18].Size;
+                                    if (zoom != 1)
                                     {
                                         // The image is scaled by the same zoom as the fonts.
-                                        ef = new SizeF(ef.Width * g, ef.Height * g);
+                                        ef = new SizeF(ef.Width * zoom, ef.Height * zoom);
                                     }
                                 }
-                                RectangleF ef4 = new RectangleF(c.Left + num, c.Top + num4, ef.Width, ef.Height);
+                                RectangleF ef4 = new RectangleF(area.Left + num, area.Top + num4, ef.Width, ef.Height);
                                 // A centred image is moved left by half its width, and a
                                 // right-aligned image by its full width, so it lines up with the
                                 // current position.
@@ -640,17 +640,17 @@ namespace FarPoint.Win.Spread
                                 {
                                     ef4.X = ef4.X - ef.Width;
                                 }
-                                Picture picture = new Picture(i[num18], RenderStyle.Normal, Color.Empty);
-                                if (k != null)
+                                Picture picture = new Picture(images[num18], RenderStyle.Normal, Color.Empty);
+                                if (pdfGraphics != null)
                                 {
                                     lock (picture.Image)
                                     {
-                                        k.DrawImage(picture.Image, new Rectangle((int)ef4.X, (int)ef4.Y, (int)ef4.Width, (int)ef4.Height));
+                                        pdfGraphics.DrawImage(picture.Image, new Rectangle((int)ef4.X, (int)ef4.Y, (int)ef4.Width, (int)ef4.Height));
                                     }
                                 }
                                 else
                                 {
-                                    picture.Paint(a, (int)ef4.X, (int)ef4.Y, (int)ef4.Width, (int)ef4.Height);
+                                    picture.Paint(graphics, (int)ef4.X, (int)ef4.Y, (int)ef4.Width, (int)ef4.Height);
                                 }
                                 num += (int)ef.Width;
                                 num2 = Math.Max(num2, (int)Math.Ceiling((double)ef.Height));
@@ -663,9 +663,9 @@ namespace FarPoint.Win.Spread
                         }
                         str2 = builder.ToString();
                     }
-                    if (flag6 && j != null && (num19 >= 0 && num19 < j.Length))
+                    if (flag6 && colors != null && (num19 >= 0 && num19 < colors.Length))
                     {
-                        brushColor = j[num19];
+                        brushColor = colors[num19];
                     }
                     // The font is rebuilt only when a font code actually changed its family, size
                     // or style.
@@ -719,20 +719,20 @@ namespace FarPoint.Win.Spread
             num4 = (num4 + num2);
             if (flag5)
             {
-                a.Dispose();
-                a = null;
+                graphics.Dispose();
+                graphics = null;
             }
             return new System.Drawing.Size(num3, num4);
         }
 
-        private RectangleF ComputePrintArea(SpreadCellPainter a, SheetView b)
+        private RectangleF ComputePrintArea(SpreadCellPainter painter, SheetView sheet)
         {
             // Headers and footers are zoomed only when Excel-compatible printing is on and the
             // sheet asks to scale them with the document. Otherwise the zoom is 1.
-            bool flag = this.Features.ExcelCompatiblePrinting ? b.PrintInfo.ScaleWithDocHeaderFooter : false;
-            bool displayFormulas = ((GrapeCity.Spreadsheet.Worksheet)b.Worksheet).View.DisplayFormulas;
+            bool flag = this.Features.ExcelCompatiblePrinting ? sheet.PrintInfo.ScaleWithDocHeaderFooter : false;
+            bool displayFormulas = ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).View.DisplayFormulas;
             int num6;
-            Graphics drawingSurface = a.Graphics;
+            Graphics drawingSurface = painter.Graphics;
             RectangleF empty = (RectangleF)Rectangle.Empty;
             empty.X = 0f;
             empty.Y = 0f;
@@ -743,107 +743,107 @@ namespace FarPoint.Win.Spread
                 num6 = 1;
             // The header margin is added only when a header string exists. The same rule applies
             // to the footer.
-            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, b.PrintInfo.Header, b.PrintInfo.HeaderAreaBounds, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : b.PrintInfo.PrintingZoomFactor) : 1f, true, b.PrintInfo.Images, b.PrintInfo.Colors, null, b.PrintInfo.ShowColor) + ((b.PrintInfo.Header == null) ? 0 : b.PrintInfo.Margin.Header));
-            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, b.PrintInfo.Footer, b.PrintInfo.FirstPageBounds, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : b.PrintInfo.PrintingZoomFactor) : 1f, true, b.PrintInfo.Images, b.PrintInfo.Colors, null, b.PrintInfo.ShowColor) + ((b.PrintInfo.Footer == null) ? 0 : b.PrintInfo.Margin.Footer));
-            int key = b.RalraNo.Sheets.IndexOf(b);
-            if (b.PrintInfo.GetColumnHeaderVisible(b.ColumnHeaderVisibleInternal))
+            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, sheet.PrintInfo.Header, sheet.PrintInfo.HeaderAreaBounds, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : sheet.PrintInfo.PrintingZoomFactor) : 1f, true, sheet.PrintInfo.Images, sheet.PrintInfo.Colors, null, sheet.PrintInfo.ShowColor) + ((sheet.PrintInfo.Header == null) ? 0 : sheet.PrintInfo.Margin.Header));
+            empty.Height += (this.MeasureHeaderFooterHeight(drawingSurface, sheet.PrintInfo.Footer, sheet.PrintInfo.FirstPageBounds, this.Font, 0, 0, flag ? ((this.printZoomOverride != 0f) ? this.printZoomOverride : sheet.PrintInfo.PrintingZoomFactor) : 1f, true, sheet.PrintInfo.Images, sheet.PrintInfo.Colors, null, sheet.PrintInfo.ShowColor) + ((sheet.PrintInfo.Footer == null) ? 0 : sheet.PrintInfo.Margin.Footer));
+            int key = sheet.RalraNo.Sheets.IndexOf(sheet);
+            if (sheet.PrintInfo.GetColumnHeaderVisible(sheet.ColumnHeaderVisibleInternal))
             {
                 int berh = ActiveSkin.DefaultColumnHeaderRowHeight;
-                for (int i = 0; i < b.ColumnHeaderRowCount; i++)
+                for (int i = 0; i < sheet.ColumnHeaderRowCount; i++)
                 {
-                    float num8 = (b.ColumnHeaderRowAxisModel.GetVisible(i) ? ((float)b.GetColumnSizeOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
+                    float num8 = (sheet.ColumnHeaderRowAxisModel.GetVisible(i) ? ((float)sheet.GetColumnSizeOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
                     empty.Height += num8;
                 }
             }
-            if (b.PrintInfo.GetColumnFooterVisible(b.ColumnFooterVisible))
+            if (sheet.PrintInfo.GetColumnFooterVisible(sheet.ColumnFooterVisible))
             {
                 int berh = ActiveSkin.DefaultColumnFooterRowHeight;
-                for (int i = 0; i < b.ColumnFooterRowCount; i++)
+                for (int i = 0; i < sheet.ColumnFooterRowCount; i++)
                 {
-                    float num9 = (b.ColumnFooterRowAxisModel.GetVisible(i) ? ((float)b.GetRowHeaderSizeOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
+                    float num9 = (sheet.ColumnFooterRowAxisModel.GetVisible(i) ? ((float)sheet.GetRowHeaderSizeOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
                     empty.Height += num9;
                 }
             }
-            if (b.PrintInfo.GetRowHeaderVisible(b.RowHeaderVisibleInternal))
+            if (sheet.PrintInfo.GetRowHeaderVisible(sheet.RowHeaderVisibleInternal))
             {
                 int berh = ActiveSkin.DefaultRowHeaderColumnWidth;
-                for (int i = 0; i < b.RowHeaderColumnCount; i++)
+                for (int i = 0; i < sheet.RowHeaderColumnCount; i++)
                 {
-                    float num10 = (b.RowHeaderColumnAxisModel.GetVisible(i) ? ((float)b.GetColumnSizeOrDefault2(i, berh)) : ((float)0)) * this.printZoomOverride * num6;
+                    float num10 = (sheet.RowHeaderColumnAxisModel.GetVisible(i) ? ((float)sheet.GetColumnSizeOrDefault2(i, berh)) : ((float)0)) * this.printZoomOverride * num6;
                     empty.Width += num10;
                 }
             }
             // Repeated columns are capped at the sheet's column count; the same is done for
             // repeated rows below.
-            int num = Math.Min(PageState.RowHeights[key], b.ColumnCount);
+            int num = Math.Min(PageState.RowHeights[key], sheet.ColumnCount);
             if (num > 0)
             {
                 float num5 = 0f;
                 for (int i = 0; i < num; i++)
                 {
-                    if (((b.PrintInfo.BestFitCols || b.PrintInfo.useBestFitCols)))
+                    if (((sheet.PrintInfo.BestFitCols || sheet.PrintInfo.useBestFitCols)))
                     {
                         // Each column is rounded on its own before it is added, so the total
                         // matches the widths that are actually printed.
-                        num5 += SpreadView.RoundToInt((b.GetColumnVisible(i) ? ((float)(b.GetPreferredPrintColumnWidth(drawingSurface, i) * this.printZoomOverride)) : 0f));
+                        num5 += SpreadView.RoundToInt((sheet.GetColumnVisible(i) ? ((float)(sheet.GetPreferredPrintColumnWidth(drawingSurface, i) * this.printZoomOverride)) : 0f));
                     }
                     else
                     {
-                        num5 += SpreadView.RoundToInt((b.GetColumnVisible(i) ? ((float)((b.ColumnAxisModel.GetSize(i) * this.printZoomOverride) * num6)) : 0f));
+                        num5 += SpreadView.RoundToInt((sheet.GetColumnVisible(i) ? ((float)((sheet.ColumnAxisModel.GetSize(i) * this.printZoomOverride) * num6)) : 0f));
                     }
                 }
                 empty.Width += num5;
             }
-            int num2 = Math.Min(PageState.ColumnWidths[key], b.RowCount);
+            int num2 = Math.Min(PageState.ColumnWidths[key], sheet.RowCount);
             if (num2 > 0)
             {
                 float num7 = 0f;
                 for (int i = 0; i < num2; i++)
                 {
-                    if (((b.PrintInfo.BestFitRows)))
+                    if (((sheet.PrintInfo.BestFitRows)))
                     {
-                        num7 += SpreadView.RoundToInt((b.GetRowVisible(i) ? ((float)(b.GetPreferredPrintRowHeight(drawingSurface, i) * this.printZoomOverride)) : 0f));
+                        num7 += SpreadView.RoundToInt((sheet.GetRowVisible(i) ? ((float)(sheet.GetPreferredPrintRowHeight(drawingSurface, i) * this.printZoomOverride)) : 0f));
                     }
                     else
                     {
-                        num7 += SpreadView.RoundToInt(b.GetRowVisible(i) ? ((float)(b.RowAxisModel.GetSize(i) * this.printZoomOverride)) : ((float)0));
+                        num7 += SpreadView.RoundToInt(sheet.GetRowVisible(i) ? ((float)(sheet.RowAxisModel.GetSize(i) * this.printZoomOverride)) : ((float)0));
                     }
                 }
                 empty.Height += num7;
             }
             // ComputePrintBounds must run first, because it sets the column and row range (col1 to col2, row1 to row2)
             // read by the loops below.
-            ComputePrintBounds(a, b);
-            for (int i = b.PrintInfo.col1; i <= b.PrintInfo.col2; i++)
+            ComputePrintBounds(painter, sheet);
+            for (int i = sheet.PrintInfo.col1; i <= sheet.PrintInfo.col2; i++)
             {
-                if ((b.PrintInfo.BestFitCols || b.PrintInfo.useBestFitCols))
+                if ((sheet.PrintInfo.BestFitCols || sheet.PrintInfo.useBestFitCols))
                 {
-                    empty.Width += SpreadView.RoundToInt(b.GetColumnVisible(i) ? ((float)(b.GetPreferredPrintColumnWidth(drawingSurface, i) * this.printZoomOverride)) : 0f);
+                    empty.Width += SpreadView.RoundToInt(sheet.GetColumnVisible(i) ? ((float)(sheet.GetPreferredPrintColumnWidth(drawingSurface, i) * this.printZoomOverride)) : 0f);
                 }
                 else
                 {
-                    empty.Width += SpreadView.RoundToInt(b.GetColumnVisible(i) ? ((float)((b.ColumnAxisModel.GetSize(i) * this.printZoomOverride) * num6)) : 0f);
+                    empty.Width += SpreadView.RoundToInt(sheet.GetColumnVisible(i) ? ((float)((sheet.ColumnAxisModel.GetSize(i) * this.printZoomOverride) * num6)) : 0f);
                 }
             }
-            for (int i = b.PrintInfo.row1; i <= b.PrintInfo.row2; i++)
+            for (int i = sheet.PrintInfo.row1; i <= sheet.PrintInfo.row2; i++)
             {
-                if (((b.PrintInfo.BestFitRows)))
+                if (((sheet.PrintInfo.BestFitRows)))
                 {
-                    empty.Height += SpreadView.RoundToInt(b.GetRowVisible(i) ? ((float)(b.GetPreferredPrintRowHeight(drawingSurface, i) * this.printZoomOverride)) : 0f);
+                    empty.Height += SpreadView.RoundToInt(sheet.GetRowVisible(i) ? ((float)(sheet.GetPreferredPrintRowHeight(drawingSurface, i) * this.printZoomOverride)) : 0f);
                 }
                 else
                 {
-                    empty.Height += SpreadView.RoundToInt(b.GetRowVisible(i) ? ((float)(b.RowAxisModel.GetSize(i) * this.printZoomOverride)) : ((float)0));
+                    empty.Height += SpreadView.RoundToInt(sheet.GetRowVisible(i) ? ((float)(sheet.RowAxisModel.GetSize(i) * this.printZoomOverride)) : ((float)0));
                 }
             }
-            if (b.PrintInfo.ShowBorder)
+            if (sheet.PrintInfo.ShowBorder)
             {
                 // The border adds one unit on each side, so 2 is added in each direction.
                 empty.Width += 2f;
                 empty.Height += 2f;
             }
-            int footerHeight = b.PrintInfo.FooterHeight;
-            int headerHeight = b.PrintInfo.HeaderHeight;
+            int footerHeight = sheet.PrintInfo.FooterHeight;
+            int headerHeight = sheet.PrintInfo.HeaderHeight;
             // Negative header or footer heights are treated as 0.
             if (footerHeight < 0)
             {
@@ -857,22 +857,22 @@ namespace FarPoint.Win.Spread
             return empty;
         }
 
-        private float GetTitleHeights(SheetView a)
+        private float GetTitleHeights(SheetView sheet)
         {
-            float num = this.GetTitleHeight(a, false);
-            float num2 = this.GetTitleHeight(a, true);
+            float num = this.GetTitleHeight(sheet, false);
+            float num2 = this.GetTitleHeight(sheet, true);
             return (num + num2);
         }
 
-        private int GetTitleHeight(SheetView a, bool b)
+        private int GetTitleHeight(SheetView sheet, bool subtitle)
         {
             // A sheet that has a parent gets no main title; the subtitle is always checked.
-            if (!b && a.Parent != null)
+            if (!subtitle && sheet.Parent != null)
             {
                 return 0;
             }
-            TitleInfo info = b ? a.TitleInfo : this.TitleInfo;
-            PrintTitle showTitle = b ? a.PrintInfo.ShowSubtitle : a.PrintInfo.ShowTitle;
+            TitleInfo info = subtitle ? sheet.TitleInfo : this.TitleInfo;
+            PrintTitle showTitle = subtitle ? sheet.PrintInfo.ShowSubtitle : sheet.PrintInfo.ShowTitle;
             bool visible = true;
             switch (showTitle)
             {
@@ -894,28 +894,28 @@ namespace FarPoint.Win.Spread
             }
             // The print zoom override wins when it is nonzero; otherwise the sheet's zoom is used.
             // For example, height 40 at zoom 1.5 gives 60, with the fraction cut off.
-            return (int)(info.Height * ((this.printZoomOverride == 0f) ? a.ZoomFactor : printZoomOverride));
+            return (int)(info.Height * ((this.printZoomOverride == 0f) ? sheet.ZoomFactor : printZoomOverride));
         }
 
-        private void SetHeaderFooterRects(RectangleF a, SheetView b, int c, int d, int e, int f)
+        private void SetHeaderFooterRects(RectangleF pageBounds, SheetView sheet, int leftOffset, int rightOffset, int topOffset, int bottomOffset)
         {
-            // The header area is inset by c on the left, d on the right and e from the top.
-            b.PrintInfo.HeaderAreaBounds.X = a.X + c;
-            b.PrintInfo.HeaderAreaBounds.Width = a.Width - c - d;
-            b.PrintInfo.HeaderAreaBounds.Y = a.Y + e;
-            b.PrintInfo.HeaderAreaBounds.Height = a.Height - e;
+            // The header area is inset by leftOffset on the left, rightOffset on the right and topOffset from the top.
+            sheet.PrintInfo.HeaderAreaBounds.X = pageBounds.X + leftOffset;
+            sheet.PrintInfo.HeaderAreaBounds.Width = pageBounds.Width - leftOffset - rightOffset;
+            sheet.PrintInfo.HeaderAreaBounds.Y = pageBounds.Y + topOffset;
+            sheet.PrintInfo.HeaderAreaBounds.Height = pageBounds.Height - topOffset;
 
-            b.PrintInfo.FirstPageBounds.X = b.PrintInfo.HeaderAreaBounds.X;
-            b.PrintInfo.FirstPageBounds.Width = b.PrintInfo.HeaderAreaBounds.Width;
+            sheet.PrintInfo.FirstPageBounds.X = sheet.PrintInfo.HeaderAreaBounds.X;
+            sheet.PrintInfo.FirstPageBounds.Width = sheet.PrintInfo.HeaderAreaBounds.Width;
             // The footer area starts at the page top and shares the header's left edge and width;
-            // its height is reduced by f so its bottom edge sits f above the page bottom.
-            b.PrintInfo.FirstPageBounds.Y = a.Y;
-            b.PrintInfo.FirstPageBounds.Height = a.Height - f;
+            // its height is reduced by bottomOffset so its bottom edge sits bottomOffset above the page bottom.
+            sheet.PrintInfo.FirstPageBounds.Y = pageBounds.Y;
+            sheet.PrintInfo.FirstPageBounds.Height = pageBounds.Height - bottomOffset;
         }
 
-        private void RenderPage(Graphics a, RectangleF b, SheetView c)
+        private void RenderPage(Graphics graphics, RectangleF bounds, SheetView sheet)
         {
-            this.CalculatePrintLayout(a, b, c, false, false);
+            this.CalculatePrintLayout(graphics, bounds, sheet, false, false);
         }
     }
 }

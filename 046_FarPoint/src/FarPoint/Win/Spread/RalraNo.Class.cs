@@ -981,7 +981,7 @@ namespace FarPoint.Win.Spread
                             Form form = base.TopLevelControl as Form;
                             if (form != null)
                             {
-                                form.Closing += new CancelEventHandler(this.OnPrintPreviewClosing);
+                                form.Closing += new CancelEventHandler(this.OnOwnerFormClosing);
                             }
                             // KeepPrintDocument stays true while the preview is open, so a print
                             // started from the preview reuses this document instead of building a
@@ -1058,7 +1058,7 @@ namespace FarPoint.Win.Spread
                                     {
                                         this.printPreviewDialog.Document.DocumentName = (num8 + num9).ToString();
                                     }
-                                    printPreviewDialog.Closing += new CancelEventHandler(OnPrintPreviewClosing2);
+                                    printPreviewDialog.Closing += new CancelEventHandler(OnPrintPreviewDialogClosing);
                                     if (this.printPreviewDialog is SpreadPrintPreviewDialog)
                                     {
                                         if (mainSheetInfo.EnhancePreview || mainSheetInfo.ShowPageSetupButton)
@@ -1098,7 +1098,7 @@ namespace FarPoint.Win.Spread
                                         Form form2 = base.TopLevelControl as Form;
                                         if (form2 != null)
                                         {
-                                            form2.Closing -= new CancelEventHandler(this.OnPrintPreviewClosing);
+                                            form2.Closing -= new CancelEventHandler(this.OnOwnerFormClosing);
                                         }
                                         this.printPreviewDialog.Dispose();
                                         this.printPreviewDialog = null;
@@ -1115,7 +1115,7 @@ namespace FarPoint.Win.Spread
                             form = base.TopLevelControl as Form;
                             if (form != null)
                             {
-                                form.Closing -= new CancelEventHandler(this.OnPrintPreviewClosing);
+                                form.Closing -= new CancelEventHandler(this.OnOwnerFormClosing);
                             }
                             // When discardPreviewDialog is set, the preview dialog is discarded after use instead
                             // of being kept for the next preview.

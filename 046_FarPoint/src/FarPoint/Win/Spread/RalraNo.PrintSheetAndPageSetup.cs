@@ -119,11 +119,11 @@ namespace FarPoint.Win.Spread
         /// Detaches everything that was attached when the preview opened, so a reused dialog or
         /// document does not fire the handlers twice.
         /// </summary>
-        private void OnPrintPreviewClosing2(object sender, CancelEventArgs e)
+        private void OnPrintPreviewDialogClosing(object sender, CancelEventArgs e)
         {
             if (printPreviewDialog != null)
             {
-                ((Form)printPreviewDialog).Closing -= new CancelEventHandler(OnPrintPreviewClosing2);
+                ((Form)printPreviewDialog).Closing -= new CancelEventHandler(OnPrintPreviewDialogClosing);
                 if (printPreviewDialog is SpreadPrintPreviewDialog)
                 {
                     // The settings-changed handler was only attached when one of these options was
@@ -544,17 +544,17 @@ namespace FarPoint.Win.Spread
                 RalraNo spread = new RalraNo(legacyBehaviors);
                 spread.RightToLeft = this.RightToLeft;
                 spread.Sheets.Add(sheet);
-                spread.PrintAbort += new PrintAbortEventHandler(this.OnPrintAbort2);
-                spread.PrintCancelled += new PrintCancelledEventHandler(this.OnPrintCancelled2);
-                spread.PrintMessageBox += new PrintMessageBoxEventHandler(this.OnPrintMessageBox2);
-                spread.PrintBackground += new PrintBackgroundEventHandler(this.OnPrintBackground2);
-                spread.PrintPreviewShowing += new PrintPreviewShowingEventHandler(this.OnPrintPreviewShowing2);
-                spread.PrintHeaderFooterArea += new PrintHeaderFooterAreaEventHandler(this.OnPrintHeaderFooterArea2);
+                spread.PrintAbort += new PrintAbortEventHandler(this.ForwardPrintAbort);
+                spread.PrintCancelled += new PrintCancelledEventHandler(this.ForwardPrintCancelled);
+                spread.PrintMessageBox += new PrintMessageBoxEventHandler(this.ForwardPrintMessageBox);
+                spread.PrintBackground += new PrintBackgroundEventHandler(this.ForwardPrintBackground);
+                spread.PrintPreviewShowing += new PrintPreviewShowingEventHandler(this.ForwardPrintPreviewShowing);
+                spread.PrintHeaderFooterArea += new PrintHeaderFooterAreaEventHandler(this.ForwardPrintHeaderFooterArea);
                 spread.PrintSheetCore(0, true);
             }
         }
 
-        private void OnPrintHeaderFooterArea2(object sender, PrintHeaderFooterAreaEventArgs e)
+        private void ForwardPrintHeaderFooterArea(object sender, PrintHeaderFooterAreaEventArgs e)
         {
             if (sender is RalraNo)
             {
@@ -564,7 +564,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void OnPrintPreviewShowing2(object sender, PrintPreviewShowingEventArgs e)
+        private void ForwardPrintPreviewShowing(object sender, PrintPreviewShowingEventArgs e)
         {
             if (sender is RalraNo)
             {
@@ -573,7 +573,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void OnPrintMessageBox2(object sender, PrintMessageBoxEventArgs e)
+        private void ForwardPrintMessageBox(object sender, PrintMessageBoxEventArgs e)
         {
             if (sender is RalraNo)
             {
@@ -588,7 +588,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void OnPrintBackground2(object sender, PrintBackgroundEventArgs e)
+        private void ForwardPrintBackground(object sender, PrintBackgroundEventArgs e)
         {
             if (sender is RalraNo)
             {
@@ -597,7 +597,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void OnPrintCancelled2(object sender, PrintCancelledEventArgs e)
+        private void ForwardPrintCancelled(object sender, PrintCancelledEventArgs e)
         {
             if (sender is RalraNo)
             {
@@ -606,7 +606,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        private void OnPrintAbort2(object sender, PrintAbortEventArgs e)
+        private void ForwardPrintAbort(object sender, PrintAbortEventArgs e)
         {
             if (sender is RalraNo)
             {

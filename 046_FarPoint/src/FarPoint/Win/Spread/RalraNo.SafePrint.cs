@@ -468,7 +468,7 @@ namespace FarPoint.Win.Spread
 		{
 		}
 
-		private void OnPrintPreviewClosing(object sender, CancelEventArgs e)
+		private void OnOwnerFormClosing(object sender, CancelEventArgs e)
 		{
 			if (printPreviewDialog != null)
 			{

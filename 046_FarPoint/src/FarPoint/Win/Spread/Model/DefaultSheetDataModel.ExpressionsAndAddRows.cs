@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread.Model
             this.NotifyRowsInRange(0, this.RowCount);
             this.NotifyColumnsInRange(0, this.ColumnCount);
             this.InvalidateExpressions(0, 0, this.RowCount, this.ColumnCount);
-            this.RefreshRange2(-1, -1, -1, -1);
+            this.RegisterRangeDependents(-1, -1, -1, -1);
             CalcController.RecalculateDependents(this);
             // Remaining sheets are recalculated before detaching, so they no longer read values
             // from this one.
@@ -1086,7 +1086,7 @@ namespace FarPoint.Win.Spread.Model
                 this.ResetCellsInRange(0, columnIndex, this.rowCount2, this.columnCount2 - columnIndex, true);
                 this.ResetColumns(columnIndex, this.columnCount2 - columnIndex, true);
                 this.UpdateExpressionStates(0, columnIndex, this.rowCount2, this.columnCount2 - columnIndex, true);
-                this.RefreshRange2(-1, columnIndex, -1, this.columnCount2 - columnIndex);
+                this.RegisterRangeDependents(-1, columnIndex, -1, this.columnCount2 - columnIndex);
                 this.cellValues.InsertColumns(columnIndex, columnCount);
                 this.CellExpressions.InsertColumns(columnIndex, columnCount);
                 this.columnFormulas2.Insert(columnIndex, columnCount);
@@ -1325,7 +1325,7 @@ namespace FarPoint.Win.Spread.Model
                     }
                     else
                     {
-                        RefreshRange(row, -1, 1, 1);
+                        ClearRangeContents(row, -1, 1, 1);
                     }
                 }
                 catch (Exception ex)

@@ -1012,7 +1012,7 @@ namespace FarPoint.Win.Spread.Model
             }
         }
 
-        private void RefreshRange2(int row, int column, int rowCount, int columnCount)
+        private void RegisterRangeDependents(int row, int column, int rowCount, int columnCount)
         {
             ApplyRangeChange(row, column, rowCount, columnCount, true, false);
         }

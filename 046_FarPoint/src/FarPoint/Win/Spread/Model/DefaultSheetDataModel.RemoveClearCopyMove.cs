@@ -267,7 +267,7 @@ namespace FarPoint.Win.Spread.Model
                 ResetCellsInRange(row, 0, rowCount2 - row, ColumnCount, true);
                 ResetRows(row, rowCount2 - row, true);
                 UpdateExpressionStates(row, 0, rowCount2 - row, ColumnCount, true);
-                RefreshRange2(row, -1, rowCount2 - row, -1);
+                RegisterRangeDependents(row, -1, rowCount2 - row, -1);
 
                 // Every per-cell and per-row store is shifted by the same row and count, so value,
                 // formula, note, tag and error text stay aligned for each cell.
@@ -455,7 +455,7 @@ namespace FarPoint.Win.Spread.Model
                     ResetCellsInRange(row, 0, rowCount2 - row, ColumnCount, true);
                     ResetRows(row, rowCount2 - row, true);
                     UpdateExpressionStates(row, 0, rowCount2 - row, ColumnCount, true);
-                    RefreshRange2(row, -1, rowCount2 - row, -1);
+                    RegisterRangeDependents(row, -1, rowCount2 - row, -1);
 
                     cellValues.RemoveRows(row, count);
                     CellExpressions.RemoveRows(row, count);
@@ -539,7 +539,7 @@ namespace FarPoint.Win.Spread.Model
                 ResetCellsInRange(0, column, RowCount, columnCount2 - column, true);
                 ResetColumns(column, columnCount2 - column, true);
                 UpdateExpressionStates(0, column, RowCount, columnCount2 - column, true);
-                RefreshRange2(-1, column, -1, columnCount2 - column);
+                RegisterRangeDependents(-1, column, -1, columnCount2 - column);
 
                 cellValues.RemoveColumns(column, count);
                 CellExpressions.RemoveColumns(column, count);
@@ -582,7 +582,7 @@ namespace FarPoint.Win.Spread.Model
         /// row or column -1 means whole columns or whole rows. Other out-of-range starts do
         /// nothing. Counts are clamped to the sheet.
         /// </summary>
-        private void RefreshRange(int row, int column, int rowCount, int columnCount)
+        private void ClearRangeContents(int row, int column, int rowCount, int columnCount)
         {
             if (-1 <= row && row < rowCount2 && -1 <= column && column < columnCount2)
             {
@@ -663,7 +663,7 @@ namespace FarPoint.Win.Spread.Model
 
 
         /// <summary>
-        /// Same range rules as RefreshRange. In addition, every editable bound cell in the range is
+        /// Same range rules as ClearRangeContents. In addition, every editable bound cell in the range is
         /// set to DBNull in the data source.
         /// </summary>
         internal virtual void ClearInternal(int row, int column, int rowCount, int columnCount)
@@ -1109,8 +1109,8 @@ namespace FarPoint.Win.Spread.Model
                     ResetColumns(toColumn, columnCount, true);
                     UpdateExpressionStates(0, fromColumn, RowCount, columnCount, true);
                     UpdateExpressionStates(0, toColumn, RowCount, columnCount, true);
-                    RefreshRange2(fromRow, fromColumn, rowCount, columnCount);
-                    RefreshRange2(toRow, toColumn, rowCount, columnCount);
+                    RegisterRangeDependents(fromRow, fromColumn, rowCount, columnCount);
+                    RegisterRangeDependents(toRow, toColumn, rowCount, columnCount);
                     SparseArray2.MoveRange(columnFormulas2, fromColumn, columnFormulas2, toColumn, columnCount);
                     InvalidateExpressions(0, fromColumn, RowCount, columnCount);
                     NotifyColumnsInRange(fromColumn, columnCount);
@@ -1126,8 +1126,8 @@ namespace FarPoint.Win.Spread.Model
                     ResetRows(toRow, rowCount, true);
                     UpdateExpressionStates(fromRow, 0, rowCount, ColumnCount, true);
                     UpdateExpressionStates(toRow, 0, rowCount, ColumnCount, true);
-                    RefreshRange2(fromRow, fromColumn, rowCount, columnCount);
-                    RefreshRange2(toRow, toColumn, rowCount, columnCount);
+                    RegisterRangeDependents(fromRow, fromColumn, rowCount, columnCount);
+                    RegisterRangeDependents(toRow, toColumn, rowCount, columnCount);
                     SparseArray2.MoveRange(rowFormulas2, fromRow, rowFormulas2, toRow, rowCount);
                     SparseArray2.MoveRange(rowErrorTexts, fromRow, rowErrorTexts, toRow, rowCount);
                     InvalidateExpressions(fromRow, 0, rowCount, ColumnCount);
@@ -1187,8 +1187,8 @@ namespace FarPoint.Win.Spread.Model
                 ResetCellsInRange(toRow, toColumn, rowCount, columnCount, true);
                 UpdateExpressionStates(fromRow, fromColumn, rowCount, columnCount, true);
                 UpdateExpressionStates(toRow, toColumn, rowCount, columnCount, true);
-                RefreshRange2(fromRow, fromColumn, rowCount, columnCount);
-                RefreshRange2(toRow, toColumn, rowCount, columnCount);
+                RegisterRangeDependents(fromRow, fromColumn, rowCount, columnCount);
+                RegisterRangeDependents(toRow, toColumn, rowCount, columnCount);
                 if (rowCount != 0 && columnCount != 0)
                 {
                     CellExpressions.CopyRange(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1, toRow, toColumn);
@@ -1326,8 +1326,8 @@ namespace FarPoint.Win.Spread.Model
                     ResetColumns(toColumn, columnCount, true);
                     UpdateExpressionStates(0, fromColumn, RowCount, columnCount, true);
                     UpdateExpressionStates(0, toColumn, RowCount, columnCount, true);
-                    RefreshRange2(-1, fromColumn, -1, columnCount);
-                    RefreshRange2(-1, toColumn, -1, columnCount);
+                    RegisterRangeDependents(-1, fromColumn, -1, columnCount);
+                    RegisterRangeDependents(-1, toColumn, -1, columnCount);
                     SparseArray2.SwapRange(columnFormulas2, fromColumn, columnFormulas2, toColumn, columnCount);
                     NotifyColumnsInRange(fromColumn, columnCount);
                     NotifyColumnsInRange(toColumn, columnCount);
@@ -1343,8 +1343,8 @@ namespace FarPoint.Win.Spread.Model
                     ResetRows(toRow, rowCount, true);
                     UpdateExpressionStates(fromRow, 0, rowCount, ColumnCount, true);
                     UpdateExpressionStates(toRow, 0, rowCount, ColumnCount, true);
-                    RefreshRange2(fromRow, -1, rowCount, -1);
-                    RefreshRange2(toRow, -1, rowCount, -1);
+                    RegisterRangeDependents(fromRow, -1, rowCount, -1);
+                    RegisterRangeDependents(toRow, -1, rowCount, -1);
                     SparseArray2.SwapRange(rowFormulas2, fromRow, rowFormulas2, toRow, rowCount);
                     SparseArray2.SwapRange(rowErrorTexts, fromRow, rowErrorTexts, toRow, rowCount);
                     NotifyRowsInRange(fromRow, rowCount);
@@ -1398,8 +1398,8 @@ namespace FarPoint.Win.Spread.Model
                 ResetCellsInRange(toRow, toColumn, rowCount, columnCount, true);
                 UpdateExpressionStates(fromRow, fromColumn, rowCount, columnCount, true);
                 UpdateExpressionStates(toRow, toColumn, rowCount, columnCount, true);
-                RefreshRange2(fromRow, fromColumn, rowCount, columnCount);
-                RefreshRange2(toRow, toColumn, rowCount, columnCount);
+                RegisterRangeDependents(fromRow, fromColumn, rowCount, columnCount);
+                RegisterRangeDependents(toRow, toColumn, rowCount, columnCount);
                 CellExpressions.SwapRange(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1, toRow, toColumn);
                 cellNotes.SwapRange(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1, toRow, toColumn);
                 cellTags.SwapRange(fromRow, fromColumn, fromRow + rowCount - 1, fromColumn + columnCount - 1, toRow, toColumn);

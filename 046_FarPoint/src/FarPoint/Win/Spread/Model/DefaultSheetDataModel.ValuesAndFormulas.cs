@@ -52,7 +52,7 @@ namespace FarPoint.Win.Spread.Model
 						ResetCellsInRange(newVal, 0, rowCount2 - newVal, this.ColumnCount, true);
 						ResetRows(newVal, rowCount2 - newVal, true);
 						UpdateExpressionStates(newVal, 0, rowCount2 - newVal, this.ColumnCount, true);
-						RefreshRange2(newVal, -1, rowCount2 - newVal, -1);
+						RegisterRangeDependents(newVal, -1, rowCount2 - newVal, -1);
 					}
 
 					// From here on rowCount2 holds the new count. Every parallel store must be
@@ -216,7 +216,7 @@ namespace FarPoint.Win.Spread.Model
 						ResetCellsInRange(0, column, this.RowCount, this.columnCount2 - column, true);
 						ResetColumns(column, this.columnCount2 - column, true);
 						UpdateExpressionStates(0, column, this.RowCount, this.columnCount2 - column, true);
-						RefreshRange2(-1, column, -1, this.columnCount2 - column);
+						RegisterRangeDependents(-1, column, -1, this.columnCount2 - column);
 					}
 
 					this.columnCount2 = value;

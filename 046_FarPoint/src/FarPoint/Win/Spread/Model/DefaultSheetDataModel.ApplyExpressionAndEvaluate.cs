@@ -840,7 +840,7 @@ namespace FarPoint.Win.Spread.Model
 				while (num2 != -1 && num2 < column + columnCount)
 				{
 					FarPoint.CalcEngine.Expression expression = (FarPoint.CalcEngine.Expression) this.CellExpressions[num, num2];
-					SetExpression2(num, num2, expression, value);
+					SetFormulaExpression(num, num2, expression, value);
 					num2 = this.CellExpressions.GetNextColumnAtOrAfter(num, num2);
 				}
 				num = this.CellExpressions.GetNextRow(num);
@@ -854,7 +854,7 @@ namespace FarPoint.Win.Spread.Model
 			while (num != -1 && num < row + count)
 			{
 				FarPoint.CalcEngine.Expression expression = (FarPoint.CalcEngine.Expression) this.rowFormulas2[num];
-				SetExpression2(num, -1, expression, value);
+				SetFormulaExpression(num, -1, expression, value);
 				// Moves strictly past the current index, so each row formula is visited once.
 				num = this.rowFormulas2.NextNonNullIndexOf(num);
 			}
@@ -866,14 +866,14 @@ namespace FarPoint.Win.Spread.Model
 			while (num != -1 && num < column + count)
 			{
 				FarPoint.CalcEngine.Expression expression = (FarPoint.CalcEngine.Expression) this.columnFormulas2[num];
-				SetExpression2(-1, num, expression, value);
+				SetFormulaExpression(-1, num, expression, value);
 				num = this.columnFormulas2.NextNonNullIndexOf(num);
 			}
 		}
 
 		/// <summary>
 		/// Same walk as NotifyCellsInRange, but each formula is passed to MarkExpression instead of
-		/// SetExpression2.
+		/// SetFormulaExpression.
 		/// </summary>
 		internal void ResetCellsInRange(int row, int column, int rowCount, int columnCount, bool value)
 		{

@@ -692,7 +692,7 @@ namespace FarPoint.Win.Spread.Model
         /// user value, -2 for newRow and newCol, then false for the remaining flags. All of them
         /// end in SetFormulaCore.
         /// </summary>
-        internal void SetExpression2(int row, int column, Expression expression, bool parse)
+        internal void SetFormulaExpression(int row, int column, Expression expression, bool parse)
         {
             SetFormulaExpression(row, column, null, expression, parse, null, null);
         }

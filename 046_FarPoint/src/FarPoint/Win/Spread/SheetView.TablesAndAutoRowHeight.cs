@@ -344,7 +344,7 @@ namespace FarPoint.Win.Spread
 
         }  
 
-        internal void MoveRange2(int sourceRow, int sourceColumn, int destRow, int destColumn, int rowCount, int columnCount)
+        internal void MoveRangeInModels(int sourceRow, int sourceColumn, int destRow, int destColumn, int rowCount, int columnCount)
         {
             // Empty moves and moves whose destination runs past the sheet bounds are ignored
             // without any change.

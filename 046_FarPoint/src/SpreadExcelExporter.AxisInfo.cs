@@ -828,11 +828,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     }
 
     /// <summary>
-    /// For a non-empty cfArray, appends one list to each of ha (operator codes), hb (formats), hc
-    /// (first formulas) and hd (second formulas). Each list has one entry per condition, in the
+    /// For a non-empty cfArray, appends one list to each of operatorLists (operator codes), formatLists (formats), firstFormulaLists
+    /// (first formulas) and secondFormulaLists (second formulas). Each list has one entry per condition, in the
     /// same order. A null or empty array appends nothing. The method always returns true.
     /// </summary>
-    private bool BuildConditionalFormats(SheetView v, DefaultSheetDataModel sheetData, ConditionalFormat[] cfArray, short cfIndex, int modelRow, int modelColumn, ArrayList hx, ArrayList hy, ArrayList hz, ArrayList ha, ArrayList hb, ArrayList hc, ArrayList hd)
+    private bool BuildConditionalFormats(SheetView sheet, DefaultSheetDataModel sheetData, ConditionalFormat[] cfArray, short cfIndex, int modelRow, int modelColumn, ArrayList columnHeaderRowCounts, ArrayList rowHeaderColumnCounts, ArrayList sheetDataModels, ArrayList operatorLists, ArrayList formatLists, ArrayList firstFormulaLists, ArrayList secondFormulaLists)
     {
         bool isApplied = true;
         ArrayList arrxf = new ArrayList();
@@ -840,20 +840,20 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         ArrayList arrFormula2 = new ArrayList();
         ArrayList operatorList = new ArrayList();
         FarPoint.Win.Spread.Model.Parser pr = new FarPoint.Win.Spread.Model.Parser();
-        // Formula text is written in Excel 2007 syntax. The header counts taken from hx and hy at
+        // Formula text is written in Excel 2007 syntax. The header counts taken from columnHeaderRowCounts and rowHeaderColumnCounts at
         // cfIndex shift references past any exported custom headers.
         pr.IsExcel12 = true;
         if (IsSaveCompatibilityFlagSet() || IsSaveStylesFlagSet())
             pr.ContainCustomRowOrColumnHeaders = true;
         if (IsSaveCompatibilityFlagSet())
-            pr.ColumnHeaderRowCount = (int)hx[(int)cfIndex];
+            pr.ColumnHeaderRowCount = (int)columnHeaderRowCounts[(int)cfIndex];
         if (IsSaveStylesFlagSet())
-            pr.RowHeaderColumnCount = (int)hy[(int)cfIndex];
+            pr.RowHeaderColumnCount = (int)rowHeaderColumnCounts[(int)cfIndex];
         if (cfArray != null && cfArray.Length != 0)
         {
             for (int i = 0; i < cfArray.Length; i++)
             {
-                FormulaParser context = new FormulaParser((int)cfIndex, modelRow, modelColumn, hx, hy, hz);
+                FormulaParser context = new FormulaParser((int)cfIndex, modelRow, modelColumn, columnHeaderRowCounts, rowHeaderColumnCounts, sheetDataModels);
                 string upm = null;
                 Expression expr = null;
                 context.ParsedTokens = SharedFormulaIndexes;
@@ -870,7 +870,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     else if (cfArray[i].ComparisonOperator == (ComparisonOperator.IsEmpty))
                         expr = new FunctionExpression(new CalcEngine.IsBlankFunctionInfo(), new CalcEngine.Expression[] { new CellExpression(modelRow, modelColumn) });
                     else if (cfArray[i].ComparisonOperator == (ComparisonOperator.IsTrue))
-                        expr = ResolveExternalReferences(v, expr, false);
+                        expr = ResolveExternalReferences(sheet, expr, false);
                     // A negative row or column marks a format on a whole column or row. Those
                     // coordinates are clamped to 0 as the base for relative references.
                     upm = pr.Unparse(expr, modelRow < 0 ? 0 : modelRow, modelColumn < 0 ? 0 : modelColumn, false);
@@ -886,7 +886,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         else if (expr != null && cfArray[i].ComparisonOperator == (ComparisonOperator.IsFalse))
                             expr = new FunctionExpression(new CalcEngine.NotFunctionInfo(), new CalcEngine.Expression[] { expr });
                         else if (cfArray[i].ComparisonOperator == ComparisonOperator.IsTrue && expr != null)
-                            expr = ResolveExternalReferences(v, expr, false);
+                            expr = ResolveExternalReferences(sheet, expr, false);
                     }
                     else if (cfArray[i].ComparisonOperator == ComparisonOperator.IsEmpty)
                     {
@@ -915,7 +915,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                 arrFormula2.Add(upm);
                 // The format is built from the condition's style relative to the sheet default
                 // style.
-                arrxf.Add(ToExcelFormat(cfArray[i].Style, v.DefaultStyle, false, true, false));
+                arrxf.Add(ToExcelFormat(cfArray[i].Style, sheet.DefaultStyle, false, true, false));
                 // Maps the operators to export codes, where 255 marks a condition kept as formula
                 // text. IsTrue and IsFalse with an empty condition use code 2, compared with the
                 // TRUE/FALSE constant built above. Operators not listed add no code, so this list
@@ -973,10 +973,10 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                         break;
                 }
             }
-            hb.Add(arrxf);
-            hc.Add(arrFormula1);
-            hd.Add(arrFormula2);
-            ha.Add(operatorList);
+            formatLists.Add(arrxf);
+            firstFormulaLists.Add(arrFormula1);
+            secondFormulaLists.Add(arrFormula2);
+            operatorLists.Add(operatorList);
         }
         return isApplied;
     }

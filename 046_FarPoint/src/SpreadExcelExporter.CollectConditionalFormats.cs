@@ -335,7 +335,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                               }
                           else
                               {
-                              this.BuildConditionalFormats2(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, index, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                              this.BuildBiffConditionalFormats(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, index, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                               }
                           }
                         catch
@@ -384,7 +384,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                               }
                           else
                               {
-                              this.BuildConditionalFormats2(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, -1, index, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                              this.BuildBiffConditionalFormats(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, -1, index, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                               }
                           }
                         catch
@@ -460,7 +460,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                               }
                           else
                               {
-                              this.BuildConditionalFormats2(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, cellRow, cellColumn, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                              this.BuildBiffConditionalFormats(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, formatsToExport, sheetIndex, cellRow, cellColumn, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                               }
                           }
                         catch
@@ -506,7 +506,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                       ConditionalFormat[] sheetFormats = new ConditionalFormat[copyCount];
                       Array.Copy(cellFormats, 0, sheetFormats, 0, copyCount);
 
-                      this.BuildConditionalFormats2(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, sheetFormats, sheetIndex, -1, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
+                      this.BuildBiffConditionalFormats(this.spreadControl.Sheets[(int)sheetIndex], defaultDataModel, sheetFormats, sheetIndex, -1, -1, headerRowCounts, headerColumnCounts, sheetDataModels, styles, firstFormulas, secondFormulas, operators);
                       }
                   rowList.Add(rowOffset);
                   rowList.Add(-1);

@@ -120,7 +120,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     /// order. Each of the four lists is appended to its outer list only when formats is non-empty,
     /// so a null or empty array adds nothing. Always returns true.
     /// </summary>
-    private bool BuildConditionalFormats2(SheetView sheet, Model.DefaultSheetDataModel dataModel, ConditionalFormat[] formats, short sheetIndex, int row, int column, ArrayList sheetList, ArrayList nameList, ArrayList functionList, ArrayList styleLists, ArrayList firstConditionLists, ArrayList lastConditionLists, ArrayList operatorLists)
+    private bool BuildBiffConditionalFormats(SheetView sheet, Model.DefaultSheetDataModel dataModel, ConditionalFormat[] formats, short sheetIndex, int row, int column, ArrayList sheetList, ArrayList nameList, ArrayList functionList, ArrayList styleLists, ArrayList firstConditionLists, ArrayList lastConditionLists, ArrayList operatorLists)
     {
         bool result = true;
         ArrayList styleList = new ArrayList();

@@ -125,7 +125,7 @@ namespace FarPoint.Win.Spread {
             // would otherwise raise Changed and run the sync logic in the middle of the check.
             RowHeaderDirectStyle.Changed -= new System.EventHandler(OnRowHeaderStyleChanged);
             ColumnHeaderDirectStyle.Changed -= new System.EventHandler(OnColumnHeaderStyleChanged);
-            ColumnFooterDirectStyle.Changed -= new System.EventHandler(OnColumnFooterStyleChanged2);
+            ColumnFooterDirectStyle.Changed -= new System.EventHandler(OnColumnFooterDirectStyleChanged);
             SheetCornerStyle2.Changed -= new System.EventHandler(OnSheetCornerStyleChanged);
             StyleDirectStyle.Changed -= new System.EventHandler(OnStyleModelChanged2);
             ColumnFooterSheetCornerStyle2.Changed -= new System.EventHandler(OnColumnFooterStyleChanged);
@@ -207,7 +207,7 @@ namespace FarPoint.Win.Spread {
 
             RowHeaderDirectStyle.Changed += new System.EventHandler(OnRowHeaderStyleChanged);
             ColumnHeaderDirectStyle.Changed += new System.EventHandler(OnColumnHeaderStyleChanged);
-            ColumnFooterDirectStyle.Changed += new System.EventHandler(OnColumnFooterStyleChanged2);
+            ColumnFooterDirectStyle.Changed += new System.EventHandler(OnColumnFooterDirectStyleChanged);
             StyleDirectStyle.Changed += new System.EventHandler(OnStyleModelChanged2);
             SheetCornerStyle2.Changed += new System.EventHandler(OnSheetCornerStyleChanged);
             return b;
@@ -251,7 +251,7 @@ namespace FarPoint.Win.Spread {
                 this.columnHeaderStyleModel.SetDirectInfo(-1, -1, new FarPoint.Win.Spread.NamedStyle(ColumnHeaderDirectStyle.Name, ColumnHeaderDirectStyle.Parent, ColumnHeaderDirectStyle));
             }
         }
-        void OnColumnFooterStyleChanged2(object a, System.EventArgs e) {
+        void OnColumnFooterDirectStyleChanged(object sender, System.EventArgs e) {
             if (ColumnFooterDirectStyle.Name.Length > 0) {
                 if (namedStyles != null) {
                     NamedStyle style = namedStyles.Find(ColumnFooterDirectStyle.Name);

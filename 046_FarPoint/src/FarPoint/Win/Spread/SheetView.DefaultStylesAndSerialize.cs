@@ -285,7 +285,7 @@ namespace FarPoint.Win.Spread {
             bool shouldForceSettingStyleModel = force || raiseEvent;
             // This method unhooks and detaches the footer style whether or not events are raised.
             // The handler is re-attached only when raiseEvent is true.
-            ColumnFooterDirectStyle.Changed -= OnColumnFooterStyleChanged2;
+            ColumnFooterDirectStyle.Changed -= OnColumnFooterDirectStyleChanged;
             ColumnFooterDirectStyle.DetachSource ();
             if (value != null) {
                 if (value is NamedStyle) {
@@ -297,7 +297,7 @@ namespace FarPoint.Win.Spread {
                 ColumnFooterDirectStyle = new SheetNamedStyle (this, null, DefaultStyleCollection.SkinColumnFooterStyle.Name);
             }
             if (raiseEvent) {
-                ColumnFooterDirectStyle.Changed += OnColumnFooterStyleChanged2;
+                ColumnFooterDirectStyle.Changed += OnColumnFooterDirectStyleChanged;
             }
             if (shouldForceSettingStyleModel) {
                 this.columnFooterStyleModel.SetDirectInfo(-1, -1, value);

@@ -585,7 +585,7 @@ namespace FarPoint.Win.Spread {
                 
                 string defaultStyleName = this.ColumnFooter.DefaultStyleName;
                 NamedStyle style = null;
-                this.ColumnFooterDirectStyle.Changed -= new EventHandler(this.OnColumnFooterStyleChanged2);
+                this.ColumnFooterDirectStyle.Changed -= new EventHandler(this.OnColumnFooterDirectStyleChanged);
 
                 if (this.namedStyles != null && defaultStyleName.Length > 0)
                 {
@@ -605,7 +605,7 @@ namespace FarPoint.Win.Spread {
                 }
                 if (!isFlattenStyles)
                 {
-                    this.ColumnFooterDirectStyle.Changed += new EventHandler(this.OnColumnFooterStyleChanged2);
+                    this.ColumnFooterDirectStyle.Changed += new EventHandler(this.OnColumnFooterDirectStyleChanged);
                 }
             }
         }

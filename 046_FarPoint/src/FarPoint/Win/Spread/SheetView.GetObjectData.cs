@@ -396,7 +396,7 @@ namespace FarPoint.Win.Spread {
                 ColumnHeaderDirectStyle.Changed -= new EventHandler(OnColumnHeaderStyleChanged);
             }
             if (ColumnFooterDirectStyle != null) {
-                ColumnFooterDirectStyle.Changed -= new EventHandler(OnColumnFooterStyleChanged2);
+                ColumnFooterDirectStyle.Changed -= new EventHandler(OnColumnFooterDirectStyleChanged);
             }
             // Cell and sheet styles are cleared before the new direct styles are created and
             // attached.
@@ -419,7 +419,7 @@ namespace FarPoint.Win.Spread {
                 StyleDirectStyle.Changed += new EventHandler(OnStyleModelChanged2);
                 RowHeaderDirectStyle.Changed += new EventHandler(OnRowHeaderStyleChanged);
                 ColumnHeaderDirectStyle.Changed += new EventHandler(OnColumnHeaderStyleChanged);
-                ColumnFooterDirectStyle.Changed += new EventHandler(OnColumnFooterStyleChanged2);
+                ColumnFooterDirectStyle.Changed += new EventHandler(OnColumnFooterDirectStyleChanged);
                 rowHeaderStyleModel.SetDirectInfo(-1, -1, RowHeaderDirectStyle);
                 columnHeaderStyleModel.SetDirectInfo(-1, -1, ColumnHeaderDirectStyle);
                 columnFooterStyleModel.SetDirectInfo(-1, -1, ColumnFooterDirectStyle);

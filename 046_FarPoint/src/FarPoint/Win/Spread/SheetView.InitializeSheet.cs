@@ -360,7 +360,7 @@ namespace FarPoint.Win.Spread
                 // The old footer style handler is unhooked before a new style object is created,
                 // so the old object does not keep calling into this sheet.
                 if (this.ColumnFooterDirectStyle != null)
-                    this.ColumnFooterDirectStyle.Changed -= new EventHandler(OnColumnFooterStyleChanged2);
+                    this.ColumnFooterDirectStyle.Changed -= new EventHandler(OnColumnFooterDirectStyleChanged);
 
                 // The extra row axis model exists only when the AutoRowHeight legacy flag is set.
                 // The extra column axis model exists only without the new look.
@@ -406,7 +406,7 @@ namespace FarPoint.Win.Spread
                 {
                     StyleDirectStyle.Changed += this.OnStyleModelChanged2;
                     styleModel.SetDirectInfo(-1, -1, StyleDirectStyle);
-                    ColumnFooterDirectStyle.Changed += this.OnColumnFooterStyleChanged2;
+                    ColumnFooterDirectStyle.Changed += this.OnColumnFooterDirectStyleChanged;
                 }
 
 

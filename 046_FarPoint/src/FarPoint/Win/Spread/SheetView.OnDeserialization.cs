@@ -358,7 +358,7 @@ namespace FarPoint.Win.Spread
             if (this.ColumnHeaderDirectStyle != null)
                 this.ColumnHeaderDirectStyle.Changed -= new EventHandler(this.OnColumnHeaderStyleChanged);
             if (this.ColumnFooterDirectStyle != null)
-                this.ColumnFooterDirectStyle.Changed -= new EventHandler(this.OnColumnFooterStyleChanged2);
+                this.ColumnFooterDirectStyle.Changed -= new EventHandler(this.OnColumnFooterDirectStyleChanged);
             if (this.RowHeaderDirectStyle != null)
                 this.RowHeaderDirectStyle.Changed -= new EventHandler(this.OnRowHeaderStyleChanged);
             if (this.StyleDirectStyle != null)
@@ -379,7 +379,7 @@ namespace FarPoint.Win.Spread
             if (!flattenStyles)
             {
                 this.ColumnHeaderDirectStyle.Changed += new EventHandler(this.OnColumnHeaderStyleChanged);
-                this.ColumnFooterDirectStyle.Changed += new EventHandler(this.OnColumnFooterStyleChanged2);
+                this.ColumnFooterDirectStyle.Changed += new EventHandler(this.OnColumnFooterDirectStyleChanged);
                 this.RowHeaderDirectStyle.Changed += new EventHandler(this.OnRowHeaderStyleChanged);
                 this.StyleDirectStyle.Changed += new EventHandler(this.OnStyleModelChanged2);
             }

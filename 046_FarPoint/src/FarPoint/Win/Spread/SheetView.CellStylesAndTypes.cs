@@ -127,7 +127,7 @@ namespace FarPoint.Win.Spread {
             ColumnHeaderDirectStyle.Changed -= new System.EventHandler(OnColumnHeaderStyleChanged);
             ColumnFooterDirectStyle.Changed -= new System.EventHandler(OnColumnFooterDirectStyleChanged);
             SheetCornerStyle2.Changed -= new System.EventHandler(OnSheetCornerStyleChanged);
-            StyleDirectStyle.Changed -= new System.EventHandler(OnStyleModelChanged2);
+            StyleDirectStyle.Changed -= new System.EventHandler(OnStyleDirectStyleChanged);
             ColumnFooterSheetCornerStyle2.Changed -= new System.EventHandler(OnColumnFooterStyleChanged);
             FilterBarHeaderStyle2.Changed -= new System.EventHandler(OnFilterBarStyleChanged);
             // With empty parents, IsEmpty reflects only the properties set directly on each style.
@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread {
             RowHeaderDirectStyle.Changed += new System.EventHandler(OnRowHeaderStyleChanged);
             ColumnHeaderDirectStyle.Changed += new System.EventHandler(OnColumnHeaderStyleChanged);
             ColumnFooterDirectStyle.Changed += new System.EventHandler(OnColumnFooterDirectStyleChanged);
-            StyleDirectStyle.Changed += new System.EventHandler(OnStyleModelChanged2);
+            StyleDirectStyle.Changed += new System.EventHandler(OnStyleDirectStyleChanged);
             SheetCornerStyle2.Changed += new System.EventHandler(OnSheetCornerStyleChanged);
             return b;
         }
@@ -270,7 +270,7 @@ namespace FarPoint.Win.Spread {
         /// Unlike the header handlers, a named sheet style is not copied back into namedStyles. The
         /// cached worksheet sheet style is cleared instead.
         /// </summary>
-        void OnStyleModelChanged2(object a, System.EventArgs e) {
+        void OnStyleDirectStyleChanged(object a, System.EventArgs e) {
             if (StyleDirectStyle.Name.Length > 0) {
                 FirePropertyChanged("StyleModel");
                 worksheet.ClearCachedSheetStyle(false);

@@ -183,8 +183,8 @@ namespace FarPoint.Win.Spread {
             bool shouldForceSettingStyleModel = force || raiseEvent;
             if (raiseEvent) {
                 // Unhook and detach the current style before replacing it. Otherwise the discarded
-                // style could keep raising OnStyleModelChanged2 or stay bound to its source.
-                StyleDirectStyle.Changed -= OnStyleModelChanged2;
+                // style could keep raising OnStyleDirectStyleChanged or stay bound to its source.
+                StyleDirectStyle.Changed -= OnStyleDirectStyleChanged;
                 StyleDirectStyle.DetachSource ();
             }
             // A NamedStyle keeps its name in the sheet wrapper. Any other StyleInfo gets an
@@ -200,7 +200,7 @@ namespace FarPoint.Win.Spread {
                 StyleDirectStyle = new SheetNamedStyle(this, null, SheetView.DataAreaDefaultName);
             }
             if (raiseEvent) {
-                StyleDirectStyle.Changed += OnStyleModelChanged2;
+                StyleDirectStyle.Changed += OnStyleDirectStyleChanged;
             }
             if (updateModel) {
                 if (shouldForceSettingStyleModel) {

@@ -464,7 +464,7 @@ namespace FarPoint.Win.Spread {
             {
                 string defaultStyleName = this.DefaultStyleName;
                 NamedStyle style = null;
-                this.StyleDirectStyle.Changed -= new EventHandler(this.OnStyleModelChanged2);
+                this.StyleDirectStyle.Changed -= new EventHandler(this.OnStyleDirectStyleChanged);
                 if (this.namedStyles != null && defaultStyleName.Length > 0)
                 {
                     style = this.namedStyles.Find(defaultStyleName);
@@ -489,7 +489,7 @@ namespace FarPoint.Win.Spread {
 
                 if (!isFlattenStyles)
                 {
-                    this.StyleDirectStyle.Changed += new EventHandler(this.OnStyleModelChanged2);
+                    this.StyleDirectStyle.Changed += new EventHandler(this.OnStyleDirectStyleChanged);
                 }
             }
         }

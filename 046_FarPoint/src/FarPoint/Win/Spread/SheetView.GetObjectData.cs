@@ -387,7 +387,7 @@ namespace FarPoint.Win.Spread {
         /// </summary>
         private void ResetStyleModels() {
             if (StyleDirectStyle != null) {
-                StyleDirectStyle.Changed -= new EventHandler(OnStyleModelChanged2);
+                StyleDirectStyle.Changed -= new EventHandler(OnStyleDirectStyleChanged);
             }
             if (RowHeaderDirectStyle != null) {
                 RowHeaderDirectStyle.Changed -= new EventHandler(OnRowHeaderStyleChanged);
@@ -416,7 +416,7 @@ namespace FarPoint.Win.Spread {
             // In non-flattened mode each direct style is hooked up and set as the model-wide (-1,
             // -1) style. In flattened mode the new styles stay detached.
             if (!flattenStyles) {
-                StyleDirectStyle.Changed += new EventHandler(OnStyleModelChanged2);
+                StyleDirectStyle.Changed += new EventHandler(OnStyleDirectStyleChanged);
                 RowHeaderDirectStyle.Changed += new EventHandler(OnRowHeaderStyleChanged);
                 ColumnHeaderDirectStyle.Changed += new EventHandler(OnColumnHeaderStyleChanged);
                 ColumnFooterDirectStyle.Changed += new EventHandler(OnColumnFooterDirectStyleChanged);

@@ -404,7 +404,7 @@ namespace FarPoint.Win.Spread
                 ColumnFooterDirectStyle = new SheetNamedStyle(this, null, "");
                 if (!appearance)
                 {
-                    StyleDirectStyle.Changed += this.OnStyleModelChanged2;
+                    StyleDirectStyle.Changed += this.OnStyleDirectStyleChanged;
                     styleModel.SetDirectInfo(-1, -1, StyleDirectStyle);
                     ColumnFooterDirectStyle.Changed += this.OnColumnFooterDirectStyleChanged;
                 }

@@ -362,7 +362,7 @@ namespace FarPoint.Win.Spread
             if (this.RowHeaderDirectStyle != null)
                 this.RowHeaderDirectStyle.Changed -= new EventHandler(this.OnRowHeaderStyleChanged);
             if (this.StyleDirectStyle != null)
-                this.StyleDirectStyle.Changed -= new EventHandler(this.OnStyleModelChanged2);
+                this.StyleDirectStyle.Changed -= new EventHandler(this.OnStyleDirectStyleChanged);
             this.columnHeaderStyleModel.GetDirectInfo(-1, -1, this.ColumnHeaderDirectStyle);
             this.columnFooterStyleModel.GetDirectInfo(-1, -1, this.ColumnFooterDirectStyle);
             this.rowHeaderStyleModel.GetDirectInfo(-1, -1, this.RowHeaderDirectStyle);
@@ -381,7 +381,7 @@ namespace FarPoint.Win.Spread
                 this.ColumnHeaderDirectStyle.Changed += new EventHandler(this.OnColumnHeaderStyleChanged);
                 this.ColumnFooterDirectStyle.Changed += new EventHandler(this.OnColumnFooterDirectStyleChanged);
                 this.RowHeaderDirectStyle.Changed += new EventHandler(this.OnRowHeaderStyleChanged);
-                this.StyleDirectStyle.Changed += new EventHandler(this.OnStyleModelChanged2);
+                this.StyleDirectStyle.Changed += new EventHandler(this.OnStyleDirectStyleChanged);
             }
 
             this.dataModel.Changed += new SheetDataModelEventHandler(this.OnDataModelChanged);

@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
             if ((object)StyleDirectStyle != null)
             {
                 StyleDirectStyle.DetachSource();
-                StyleDirectStyle.Changed -= OnStyleModelChanged2;
+                StyleDirectStyle.Changed -= OnStyleDirectStyleChanged;
             }
             if ((object)ColumnHeaderDirectStyle != null)
             {

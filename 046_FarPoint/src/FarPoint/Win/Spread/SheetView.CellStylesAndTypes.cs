@@ -218,7 +218,7 @@ namespace FarPoint.Win.Spread {
         /// style. When it has no name, it is wrapped as an unnamed NamedStyle and set as the
         /// model's direct info.
         /// </summary>
-        void OnRowHeaderStyleChanged(object a, System.EventArgs e) {
+        void OnRowHeaderStyleChanged(object sender, System.EventArgs e) {
             if (RowHeaderDirectStyle.Name.Length > 0) {
                 if (namedStyles != null) {
                     NamedStyle style = namedStyles.Find(RowHeaderDirectStyle.Name);
@@ -236,7 +236,7 @@ namespace FarPoint.Win.Spread {
                 this.rowHeaderStyleModel.SetDirectInfo(-1, -1, new FarPoint.Win.Spread.NamedStyle(RowHeaderDirectStyle.Name, RowHeaderDirectStyle.Parent, RowHeaderDirectStyle));
             }
         }
-        void OnColumnHeaderStyleChanged(object a, System.EventArgs e) {
+        void OnColumnHeaderStyleChanged(object sender, System.EventArgs e) {
             if (ColumnHeaderDirectStyle.Name.Length > 0) {
                 if (namedStyles != null) {
                     NamedStyle style = namedStyles.Find(ColumnHeaderDirectStyle.Name);
@@ -270,7 +270,7 @@ namespace FarPoint.Win.Spread {
         /// Unlike the header handlers, a named sheet style is not copied back into namedStyles. The
         /// cached worksheet sheet style is cleared instead.
         /// </summary>
-        void OnStyleDirectStyleChanged(object a, System.EventArgs e) {
+        void OnStyleDirectStyleChanged(object sender, System.EventArgs e) {
             if (StyleDirectStyle.Name.Length > 0) {
                 FirePropertyChanged("StyleModel");
                 worksheet.ClearCachedSheetStyle(false);
@@ -282,7 +282,7 @@ namespace FarPoint.Win.Spread {
         /// If no named style matches the corner style's name, a new one is created through
         /// ApplyCellStyle rather than copied into.
         /// </summary>
-        void OnSheetCornerStyleChanged(object a, System.EventArgs e) {
+        void OnSheetCornerStyleChanged(object sender, System.EventArgs e) {
             if (this.SheetCornerStyle2.Name.Length > 0) {
                 if (namedStyles != null) {
                     NamedStyle style = namedStyles.Find(this.SheetCornerStyle2.Name);

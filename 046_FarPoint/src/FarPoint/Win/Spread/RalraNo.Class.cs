@@ -115,7 +115,7 @@ namespace FarPoint.Win.Spread
                 this.cachedActiveRow = sheetIndex;
                 if (mainSheetInfo.Preview)
                 {
-                    this.anchorRow = sheetIndex;
+                    this.requestedPrintSheet = sheetIndex;
                     pdfAllPages = false;
                 }
 

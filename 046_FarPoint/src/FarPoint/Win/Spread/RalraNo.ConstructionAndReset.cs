@@ -15,7 +15,7 @@ namespace FarPoint.Win.Spread
 		private System.Windows.Forms.BorderStyle borderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
 		internal int cachedActiveRow = -1;
 		internal int printSheetIndex = -1;
-		internal int anchorRow = -1;
+		internal int requestedPrintSheet = -1;
 		internal int CurrentPrintPage = -1;
 		internal int FirstPrintSheet = -1;
 		InputScopeNameValue inputScope = DefaultInputScope;

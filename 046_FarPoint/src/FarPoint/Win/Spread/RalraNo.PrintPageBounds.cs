@@ -841,7 +841,7 @@ namespace FarPoint.Win.Spread
 			{
 				IsLayoutSuspended2 = true;
 				args.Cancel = true;
-				PrintSheet(((this.FirstPrintSheet == -1) && this.PrintSelectionOnly) ? -1 : this.anchorRow, !sheetView.PrintInfo.EnhancePreview, this.printArea);
+				PrintSheet(((this.FirstPrintSheet == -1) && this.PrintSelectionOnly) ? -1 : this.requestedPrintSheet, !sheetView.PrintInfo.EnhancePreview, this.printArea);
 				return;
 			}
 		}

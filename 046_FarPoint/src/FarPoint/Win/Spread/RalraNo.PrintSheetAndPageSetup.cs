@@ -259,7 +259,7 @@ namespace FarPoint.Win.Spread
             if ((sheet >= 0) && (sheet <= (this.SheetCount - 1)))
             {
                 this.printSheetIndex = sheet;
-                this.anchorRow = sheet;
+                this.requestedPrintSheet = sheet;
                 PageSetup setup = new PageSetup(this, sheet, showPrintButton, showPreviewButton, printerSettings, editDisabledByViewer, PageSetup.PageSetupTab.Page, selected);
                 return setup.ShowDialog();
             }          
@@ -372,7 +372,7 @@ namespace FarPoint.Win.Spread
                 showPrintDialogSetting = Sheets[0].PrintInfo.ShowPrintDialog;
             }
             printSheetIndex = sheet;
-            anchorRow = sheet;
+            requestedPrintSheet = sheet;
             // The settings sheet is the given sheet. For -1 it is sheet 0 when the whole workbook
             // prints, otherwise the active sheet. Preview runs synchronously on this thread and
             // then removes its queue entry.

@@ -33,7 +33,7 @@ namespace FarPoint.Win.Spread
 		[NonSerialized]
 		int hoverIndex = -1;
 		float scaleWidth = 1.0f;
-		Queue<int> pendingRows = new Queue<int>();
+		Queue<int> printQueue = new Queue<int>();
 		bool allowSelection = true;
 		bool selectionEnabled = DefaultSelectionEnabled;
 		int cellPadding = DefaultCellPadding;

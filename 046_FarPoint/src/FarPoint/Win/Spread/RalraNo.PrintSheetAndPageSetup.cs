@@ -323,10 +323,10 @@ namespace FarPoint.Win.Spread
                 // empty starts printing; later ones wait, and the queue is drained elsewhere.
                 if (!IsLayoutSuspended2)
                 {
-                    lock (pendingRows)
+                    lock (printQueue)
                     {
-                        pendingRows.Enqueue(sheet);
-                        if (pendingRows.Count > 1)
+                        printQueue.Enqueue(sheet);
+                        if (printQueue.Count > 1)
                         {
                             return;
                         }
@@ -380,11 +380,11 @@ namespace FarPoint.Win.Spread
             {
                 abortRequested = false;
                 PrintSheets(sheet, false);
-                lock (pendingRows)
+                lock (printQueue)
                 {
-                    if (pendingRows.Count > 0)
+                    if (printQueue.Count > 0)
                     {
-                        pendingRows.Dequeue();
+                        printQueue.Dequeue();
                     }
                 }
             }

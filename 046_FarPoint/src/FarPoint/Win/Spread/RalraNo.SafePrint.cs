@@ -412,9 +412,9 @@ namespace FarPoint.Win.Spread
 				// Each queued sheet is dequeued only after it has printed, so Peek keeps the entry
 				// visible to other threads while it is in progress; the lock guards only the count
 				// and dequeue.
-				lock (pendingRows)
+				lock (printQueue)
 				{
-					count = pendingRows.Count;
+					count = printQueue.Count;
 					if (count == 0)
 					{
 						return;
@@ -422,7 +422,7 @@ namespace FarPoint.Win.Spread
 				}
 				while (count > 0)
 				{
-					sheet = pendingRows.Peek();
+					sheet = printQueue.Peek();
 					abortRequested = false;
 					if (InvokeRequired)
 					{
@@ -440,10 +440,10 @@ namespace FarPoint.Win.Spread
 						// Waiting on the thread keeps queued prints in order, one after another.
 						thread.Join();
 					}
-					lock (pendingRows)
+					lock (printQueue)
 					{
-						pendingRows.Dequeue();
-						count = pendingRows.Count;
+						printQueue.Dequeue();
+						count = printQueue.Count;
 						if (count == 0)
 						{
 							return;
@@ -456,9 +456,9 @@ namespace FarPoint.Win.Spread
 				MessageBox.Show(ex.Message, "RalraNo", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				// After a failure the queue is emptied, so no later print is attempted from a
 				// queue left in a broken state.
-				lock (pendingRows)
+				lock (printQueue)
 				{
-					pendingRows.Clear();
+					printQueue.Clear();
 					return;
 				}
 			}

@@ -172,16 +172,16 @@ public partial class RalraNo : Control
 		return circularCellChangedHandler != null;
 	}
 
-	internal void RaiseCircularCellChanged(Worksheet a, int b, int c, int d, int e, bool f)
+	internal void RaiseCircularCellChanged(Worksheet worksheet, int row, int column, int row2, int column2, bool included)
 	{
 		// The null-conditional invoke reads the handler once, so a handler removed between the
 		// check and the call does not cause a null call.
-		circularCellChangedHandler?.Invoke(this, new CircularCellChangedEventArgs(a, b, c, d, e, f));
+		circularCellChangedHandler?.Invoke(this, new CircularCellChangedEventArgs(worksheet, row, column, row2, column2, included));
 	}
 
-	internal void RaiseCircularCellChangedReferences(WorksheetReference[] a, WorksheetReference[] b)
+	internal void RaiseCircularCellChangedReferences(WorksheetReference[] includedReferences, WorksheetReference[] excludedReferences)
 	{
-		circularCellChangedHandler?.Invoke(this, new CircularCellChangedEventArgs(a, b));
+		circularCellChangedHandler?.Invoke(this, new CircularCellChangedEventArgs(includedReferences, excludedReferences));
 	}
 
 	/// <summary>

@@ -1245,9 +1245,9 @@ namespace FarPoint.Win.Spread
         /// order given, then raises RowHeightChanged through the overridable On method so that
         /// derived controls can intercept it.
         /// </summary>
-        internal void RaiseRowHeightChanged(SpreadView a, ArrayList b, bool c, bool d)
+        internal void RaiseRowHeightChanged(SpreadView view, ArrayList rowList, bool header, bool footer)
         {
-            RowHeightChangedEventArgs e = new RowHeightChangedEventArgs(a, b, c, d);
+            RowHeightChangedEventArgs e = new RowHeightChangedEventArgs(view, rowList, header, footer);
             OnRowHeightChanged(e);
         }
     }

@@ -229,11 +229,11 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Sums GetChildViewWidth from the active view for each visible child of row a, but only
-        /// while a is expanded. It returns 0 when there is no drawing container, its parent is not
+        /// Sums GetChildViewWidth from the active view for each visible child of the row, but only
+        /// while it is expanded. It returns 0 when there is no drawing container, its parent is not
         /// an RalraNo, or the sheet has no relations.
         /// </summary>
-        private int GetExpandedChildShapeCount(int a)
+        private int GetExpandedChildShapeCount(int row)
         {
             if ((this.DrawingContainer == null) || !(this.DrawingContainer.Parent is RalraNo) || (this.ChildRelationCount == 0))
             {
@@ -243,8 +243,8 @@ namespace FarPoint.Win.Spread
             SpreadView spread = ((RalraNo)this.DrawingContainer.Parent).ActiveView;
             for (int i = 0; i < this.ChildRelationCount; i++)
             {
-                SheetView childView = this.FindChildView(a, i);
-                if (((childView != null) && this.GetChildVisible(childView)) && this.IsRowExpanded(a))
+                SheetView childView = this.FindChildView(row, i);
+                if (((childView != null) && this.GetChildVisible(childView)) && this.IsRowExpanded(row))
                 {
                     num += spread.GetChildViewWidth(childView);
                 }

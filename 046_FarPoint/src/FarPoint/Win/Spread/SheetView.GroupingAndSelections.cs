@@ -14,22 +14,22 @@ namespace FarPoint.Win.Spread
     public partial class SheetView : Component, ISerializeSupport, ISerializeSettings, ISerializeStyles, ISerializeData, ISerializePresentation2, ISerializePresentation, System.Runtime.Serialization.ISerializable, System.Runtime.Serialization.IDeserializationCallback, ISupportInitialize, IFilterSupport, ISerializeDrawing, ICloneable, IRangeGroupSupport, IDisposable, ISerializeSupport3, ISerializeStyles2, global::IImportState, ICustomTypeDescriptor
     {
         /// <summary>
-        /// Applies the auto-sort flag to count columns starting at a. Passing -1 for a means all
+        /// Applies the auto-sort flag to count columns starting at column. Passing -1 for column means all
         /// columns. Indexes past ColumnCount are skipped rather than rejected, and a start below -1
         /// throws.
         /// </summary>
-        internal void SetColumnRange(int a, int b, bool c, bool d)
+        internal void SetColumnRange(int column, int count, bool allowAutoSort, bool internalChange)
         {
             int columnCount = this.ColumnCount;
-            if (a == -1)
+            if (column == -1)
             {
-                a = 0;
-                b = this.ColumnCount;
+                column = 0;
+                count = this.ColumnCount;
             }
-            else if (a < 0)
-                throw new ArgumentOutOfRangeException(string.Format(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidColumnIndex7"), (object)a, (object)(columnCount - 1).ToString()));
-            for (int index = a; index < a + b && index < columnCount; ++index)
-                this.SetColumnAllowAutoSortValue(index, c);
+            else if (column < 0)
+                throw new ArgumentOutOfRangeException(string.Format(global::SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidColumnIndex7"), (object)column, (object)(columnCount - 1).ToString()));
+            for (int index = column; index < column + count && index < columnCount; ++index)
+                this.SetColumnAllowAutoSortValue(index, allowAutoSort);
         }
 
         /// <summary>
@@ -63,9 +63,9 @@ namespace FarPoint.Win.Spread
             else if (-1 == column)
                 this.SetColumnShowSortIndicator(-1, -1, showIndicator);
         }
-        private void SetSortIndicatorFlag(int a, bool b)
+        private void SetSortIndicatorFlag(int column, bool showIndicator)
         {
-            this.ShowIndicator2[a] = (object)b;
+            this.ShowIndicator2[column] = (object)showIndicator;
         }
 
         /// <summary>
@@ -557,12 +557,12 @@ namespace FarPoint.Win.Spread
         /// RowCount, 1). A range with both indexes at zero or above is returned unchanged; other
         /// negative values are kept as they are.
         /// </summary>
-        internal FarPoint.Win.Spread.Model.CellRange NormalizeRange(FarPoint.Win.Spread.Model.CellRange a)
+        internal FarPoint.Win.Spread.Model.CellRange NormalizeRange(FarPoint.Win.Spread.Model.CellRange range)
         {
-            int column = a.Column;
-            int row = a.Row;
+            int column = range.Column;
+            int row = range.Row;
             if (column >= 0 && row >= 0)
-                return a;
+                return range;
             int rowCount;
             if (row == -1)
             {
@@ -570,7 +570,7 @@ namespace FarPoint.Win.Spread
                 rowCount = this.RowCount;
             }
             else
-                rowCount = a.RowCount;
+                rowCount = range.RowCount;
             int columnCount;
             if (column == -1)
             {
@@ -578,7 +578,7 @@ namespace FarPoint.Win.Spread
                 columnCount = this.ColumnCount;
             }
             else
-                columnCount = a.ColumnCount;
+                columnCount = range.ColumnCount;
             FarPoint.Win.Spread.Model.CellRange cellRange = new FarPoint.Win.Spread.Model.CellRange(row, column, rowCount, columnCount);
             return cellRange;
         }

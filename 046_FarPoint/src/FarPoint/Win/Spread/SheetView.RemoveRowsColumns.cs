@@ -342,44 +342,44 @@ namespace FarPoint.Win.Spread
         /// Suppressed while a move is in progress, so a move is not reported as a separate remove
         /// and add. The -1 values mark the row side of the event arguments as unused.
         /// </summary>
-        private void RaiseColumnRemoved(int a, int b)
+        private void RaiseColumnRemoved(int column, int count)
         {
             if (isMoveInProgress) { return; }
 
             if (this.ColumnRemoved != null)
             {
-                this.ColumnRemoved(this, new SheetViewEventArgs(-1, a, -1, b));
+                this.ColumnRemoved(this, new SheetViewEventArgs(-1, column, -1, count));
             }
         }
         internal event SheetViewEventHandler ColumnAdded;
-        private void RaiseColumnAdded(int a, int b)
+        private void RaiseColumnAdded(int column, int count)
         {
             if (isMoveInProgress) { return; }
 
             if (this.ColumnAdded != null)
             {
-                this.ColumnAdded(this, new SheetViewEventArgs(-1, a, -1, b));
+                this.ColumnAdded(this, new SheetViewEventArgs(-1, column, -1, count));
             }
         }
         internal event SheetViewEventHandler RowRemoved;
-        private void RaiseRowRemoved(int a, int b)
+        private void RaiseRowRemoved(int row, int count)
         {
             if (isMoveInProgress) { return; }
 
             if (this.RowRemoved != null)
             {
-                this.RowRemoved(this, new SheetViewEventArgs(a, -1, b, -1));
+                this.RowRemoved(this, new SheetViewEventArgs(row, -1, count, -1));
             }
         }
         internal event SheetViewEventHandler RowAdded;
 
-        private void RaiseRowAdded(int a, int b)
+        private void RaiseRowAdded(int row, int count)
         {
             if (isMoveInProgress) { return; }
 
             if (this.RowAdded != null)
             {
-                this.RowAdded(this, new SheetViewEventArgs(a, -1, b, -1));
+                this.RowAdded(this, new SheetViewEventArgs(row, -1, count, -1));
             }
         }
 

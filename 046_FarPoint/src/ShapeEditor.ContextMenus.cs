@@ -157,11 +157,11 @@ internal sealed partial class ShapeEditor
         return array;
     }
 
-    private bool IsChartFrame(GraphicFrame a)
+    private bool IsChartFrame(GraphicFrame frame)
     {
-        if (a != null && a.Type == ChartShapeType)
+        if (frame != null && frame.Type == ChartShapeType)
         {
-            ChartObject chartObject = a.GraphicObject as ChartObject;
+            ChartObject chartObject = frame.GraphicObject as ChartObject;
             if (chartObject != null && chartObject.AssociatedObject is SpreadChart)
             {
                 return true;

@@ -115,22 +115,22 @@ internal sealed partial class ShapeEditor
     /// Returns a horizontal shift in unscaled units for a free-form that lies inside a chart. The
     /// result is Empty for a free-form in a chart, and the height component is always zero.
     /// </summary>
-    private GrapeCity.Drawing.Size ComputeFreeFormSize(Shape a, WorksheetDrawing drawing, API.Drawing.FreeFormBuilder b, bool c)
+    private GrapeCity.Drawing.Size ComputeFreeFormSize(Shape shape, WorksheetDrawing drawing, API.Drawing.FreeFormBuilder builder, bool displayFormulas)
     {
         var scaleDimensionX = this.spread.ActiveView.ScaleDimensionX;
-        var chart = a.FindChartShape(false);
+        var chart = shape.FindChartShape(false);
         if (chart != null)
             return GrapeCity.Drawing.Size.Empty;
         GrapeCity.Drawing.Rectangle rect, boundingBox;
-        if (a.Parent != null)
+        if (shape.Parent != null)
         {
-            var groupShape = (GroupShape)a.Root;
-            rect = drawing.GetRectangleFromAnchorPoints(null, groupShape, c, true, 1);
+            var groupShape = (GroupShape)shape.Root;
+            rect = drawing.GetRectangleFromAnchorPoints(null, groupShape, displayFormulas, true, 1);
             rect.Location = default(GrapeCity.Drawing.Point);
             var children = GrapeCity.Spreadsheet.Drawing.WorksheetDrawing.GetChildrenShapes(groupShape, false);
-            GrapeCity.Drawing.Rectangle groupRectangle = groupShape.CalculateRect(null, a, rect, 1);
-            boundingBox = drawing.GetGeometryBounds(b);
-            if (a.HorizontalFlip)
+            GrapeCity.Drawing.Rectangle groupRectangle = groupShape.CalculateRect(null, shape, rect, 1);
+            boundingBox = drawing.GetGeometryBounds(builder);
+            if (shape.HorizontalFlip)
             {
                 // For a flipped child, its bounds are mirrored inside the group rectangle before
                 // being moved to the child's position. The bounds of the other children are then
@@ -141,7 +141,7 @@ internal sealed partial class ShapeEditor
             boundingBox.Offset(groupRectangle.X, groupRectangle.Y);
             for (int i = 0; i < children.Length; i++)
             {
-                if (children[i] != a)
+                if (children[i] != shape)
                 {
                     boundingBox.Union(groupShape.CalculateRect(null, children[i], rect, 1));
                 }
@@ -149,17 +149,17 @@ internal sealed partial class ShapeEditor
         }
         else
         {
-            rect = drawing.GetRectangleFromAnchorPoints(null, a, c, true, scaleDimensionX);
-            boundingBox = drawing.GetGeometryBounds(b);
+            rect = drawing.GetRectangleFromAnchorPoints(null, shape, displayFormulas, true, scaleDimensionX);
+            boundingBox = drawing.GetGeometryBounds(builder);
         }
         var dx = 0.0;
         // The value is the negated amount by which the geometry bounds are off-center inside rect,
-        // in scaled units. It is halved when c is set and negated for a flipped top-level shape.
+        // in scaled units. It is halved when displayFormulas is set and negated for a flipped top-level shape.
         // The width and height arguments are passed as (dy, dx), so the horizontal shift is placed
         // in Width.
         var dy = -(boundingBox.Right - rect.Width + boundingBox.Left);
-        if (c) dy /= 2;
-        if (a.HorizontalFlip && a.Parent == null) dy = -dy;
+        if (displayFormulas) dy /= 2;
+        if (shape.HorizontalFlip && shape.Parent == null) dy = -dy;
         return new GrapeCity.Drawing.Size(dy / scaleDimensionX, dx / scaleDimensionX);
     }
 
@@ -380,11 +380,11 @@ internal sealed partial class ShapeEditor
         return false;
     }
 
-    private bool ShowShapeContextMenu(Shape a, MouseEventArgs e)
+    private bool ShowShapeContextMenu(Shape shape, MouseEventArgs e)
     {
-        if (a != null && a.Selected)
+        if (shape != null && shape.Selected)
         {
-            var drawing = a.WorksheetDrawing ?? a.Root.WorksheetDrawing;
+            var drawing = shape.WorksheetDrawing ?? shape.Root.WorksheetDrawing;
             var editingData = drawing.ShapeEditingData;
             // No shape menu is shown while a picture is being cropped.
             if (editingData != null && editingData.EditingType == ShapeEditingData.ShapeEditingType.Crop)
@@ -395,19 +395,19 @@ internal sealed partial class ShapeEditor
                 var cancelled = false;
                 if (this.spread.HasBeforeRightClickHandlers())
                 {
-                    var type = a.Type;
-                    if (a.Root is GraphicFrame frame)
+                    var type = shape.Type;
+                    if (shape.Root is GraphicFrame frame)
                         type = frame.Type;
                     // A child of a chart frame uses the root's type, so it raises the Chart menu
                     // type rather than the Shape menu type.
-                    var evt = this.spread.RaiseBeforeRightClick(a, e, BuildShapeContextMenu(a), type == ShapeType.GraphicFrame ? ContextMenuType.Chart : ContextMenuType.Shape);
+                    var evt = this.spread.RaiseBeforeRightClick(shape, e, BuildShapeContextMenu(shape), type == ShapeType.GraphicFrame ? ContextMenuType.Chart : ContextMenuType.Shape);
                     if (evt != null && evt.Cancel)
                         cancelled = true;
                     else
                         contextMenu = evt.ContextMenuStrip;
                 }
                 else
-                    contextMenu = BuildShapeContextMenu(a);
+                    contextMenu = BuildShapeContextMenu(shape);
 
                 if (!cancelled)
                 {
@@ -418,7 +418,7 @@ internal sealed partial class ShapeEditor
                         var menu = this.spread.ContextMenuStrip as SpreadContextMenuStrip;
                         if (menu != null)
                         {
-                            menu.GenerateMenuItems(this.spread, a.Type == ShapeType.GraphicFrame ? ContextMenuType.Chart : ContextMenuType.Shape, false);
+                            menu.GenerateMenuItems(this.spread, shape.Type == ShapeType.GraphicFrame ? ContextMenuType.Chart : ContextMenuType.Shape, false);
                             contextMenu = menu;
                         }
                     }
@@ -434,7 +434,7 @@ internal sealed partial class ShapeEditor
 
                 // The drag and resize state is reset only when the root is selected. The return
                 // value reports whether this happened, not whether a menu was shown.
-                if (a.Root.Selected)
+                if (shape.Root.Selected)
                 {
                     this.resizeAnchor2 = ResizeAnchor.None;
                     this.CurrentInteraction = ShapeInteraction.None;
@@ -455,7 +455,7 @@ internal sealed partial class ShapeEditor
     /// reused, so its handlers are attached here and detached in OnMenuClosing. This avoids adding
     /// duplicate subscriptions each time.
     /// </summary>
-    private void BuildShapeMenu(MouseEventArgs a)
+    private void BuildShapeMenu(MouseEventArgs e)
     {
         var spread = this.spread;
         if (this.contextMenu == null)
@@ -481,7 +481,7 @@ internal sealed partial class ShapeEditor
         var menu = this.contextMenu;
         if (spread.HasBeforeRightClickHandlers())
         {
-            var evt = spread.RaiseBeforeRightClick(((IWorksheet)sheet).Shapes.Range(arr), a, menu, ContextMenuType.ShapeDrag);
+            var evt = spread.RaiseBeforeRightClick(((IWorksheet)sheet).Shapes.Range(arr), e, menu, ContextMenuType.ShapeDrag);
             if (evt != null)
             {
                 menu = evt.ContextMenuStrip;
@@ -496,7 +496,7 @@ internal sealed partial class ShapeEditor
         menu.Closing += OnMenuClosing;
         menu.ItemClicked += OnMenuItemClicked;
         menu.RightToLeft = this.spread.RightToLeft;
-        menu.Show(spread, a.Location);
+        menu.Show(spread, e.Location);
     }
 
     private void OnMenuItemClicked(object sender, ToolStripItemClickedEventArgs e)

@@ -24,68 +24,68 @@ partial class SpreadExcelExporter :
         FarPoint.Excel.EntityClassLibrary.DrawingML.IUnsupportedData, IBackwardCompatibility,
         IOptimizedExcel4
     {
-		internal bool AreNumberFormatsEqual(System.Globalization.NumberFormatInfo a, System.Globalization.NumberFormatInfo b,	string c)
+		internal bool AreNumberFormatsEqual(System.Globalization.NumberFormatInfo first, System.Globalization.NumberFormatInfo second,	string formatString)
 		{
-			if ((a == null && b != null) || (a != null && b == null))
+			if ((first == null && second != null) || (first != null && second == null))
 				return (false);
 
-			// After the check above, a null a means both are null. A null format string counts as
+			// After the check above, a null first means both are null. A null format string counts as
 			// equal without any field being compared.
-			if (a == null || c == null)
+			if (first == null || formatString == null)
 				return (true);
 
 			// Only the whole strings "C" and "P", in either case, pick the currency or percent
 			// fields. "C2" or "P0" fall through to the number branch.
-			if (c.ToUpper(System.Globalization.CultureInfo.InvariantCulture).Equals(
+			if (formatString.ToUpper(System.Globalization.CultureInfo.InvariantCulture).Equals(
                 "C"))
 			{
-				if ((a.CurrencyDecimalDigits != b.CurrencyDecimalDigits) ||
-					((a.CurrencyDecimalSeparator == null && 
-					b.CurrencyDecimalSeparator != null) ||
-					(a.CurrencyDecimalSeparator != null &&
-					b.CurrencyDecimalSeparator == null) ||
-					(a.CurrencyDecimalSeparator != null &&
-					!a.CurrencyDecimalSeparator.Equals(
-					b.CurrencyDecimalSeparator))) ||
-					((a.CurrencyGroupSeparator == null && 
-					b.CurrencyGroupSeparator != null) ||
-					(a.CurrencyGroupSeparator != null &&
-					b.CurrencyGroupSeparator == null) ||
-					(a.CurrencyGroupSeparator != null &&
-					!a.CurrencyGroupSeparator.Equals(
-					b.CurrencyGroupSeparator))) ||
-					(a.CurrencyNegativePattern !=
-					b.CurrencyNegativePattern) ||
-					(a.CurrencyPositivePattern !=
-					b.CurrencyPositivePattern) ||
-					((a.CurrencySymbol == null &&
-					b.CurrencySymbol != null)
-					|| (a.CurrencySymbol != null &&
-					b.CurrencySymbol == null) || a.CurrencySymbol != null &&
-					!a.CurrencySymbol.Equals(b.CurrencySymbol))
+				if ((first.CurrencyDecimalDigits != second.CurrencyDecimalDigits) ||
+					((first.CurrencyDecimalSeparator == null && 
+					second.CurrencyDecimalSeparator != null) ||
+					(first.CurrencyDecimalSeparator != null &&
+					second.CurrencyDecimalSeparator == null) ||
+					(first.CurrencyDecimalSeparator != null &&
+					!first.CurrencyDecimalSeparator.Equals(
+					second.CurrencyDecimalSeparator))) ||
+					((first.CurrencyGroupSeparator == null && 
+					second.CurrencyGroupSeparator != null) ||
+					(first.CurrencyGroupSeparator != null &&
+					second.CurrencyGroupSeparator == null) ||
+					(first.CurrencyGroupSeparator != null &&
+					!first.CurrencyGroupSeparator.Equals(
+					second.CurrencyGroupSeparator))) ||
+					(first.CurrencyNegativePattern !=
+					second.CurrencyNegativePattern) ||
+					(first.CurrencyPositivePattern !=
+					second.CurrencyPositivePattern) ||
+					((first.CurrencySymbol == null &&
+					second.CurrencySymbol != null)
+					|| (first.CurrencySymbol != null &&
+					second.CurrencySymbol == null) || first.CurrencySymbol != null &&
+					!first.CurrencySymbol.Equals(second.CurrencySymbol))
 					)
 					return (false);
 			}
-			else if (c.ToUpper(System.Globalization.CultureInfo.InvariantCulture).Equals(
+			else if (formatString.ToUpper(System.Globalization.CultureInfo.InvariantCulture).Equals(
                 "P"))
 			{
-				if ((a.PercentDecimalDigits != b.PercentDecimalDigits) ||
-					((a.PercentDecimalSeparator == null && b.PercentDecimalSeparator !=
-					null) || (a.PercentDecimalSeparator != null && b.PercentDecimalSeparator
-					== null) || (a.PercentDecimalSeparator != null &&
-					!a.PercentDecimalSeparator.Equals(
-					b.PercentDecimalSeparator))) ||
-					((a.PercentGroupSeparator == null && b.PercentGroupSeparator !=
-					null) || (a.PercentGroupSeparator != null && b.PercentGroupSeparator
-					== null) || (a.PercentGroupSeparator != null &&
-					!a.PercentGroupSeparator.Equals(
-					b.PercentGroupSeparator))) ||
-					(a.PercentNegativePattern != b.PercentNegativePattern)
-					|| (a.PercentPositivePattern != b.PercentPositivePattern) ||
-					((a.PercentSymbol == null && b.PercentSymbol != null) ||
-					(a.PercentSymbol != null && b.PercentSymbol == null) ||
-					a.PercentSymbol != null && !a.PercentSymbol.Equals(
-					b.PercentSymbol))
+				if ((first.PercentDecimalDigits != second.PercentDecimalDigits) ||
+					((first.PercentDecimalSeparator == null && second.PercentDecimalSeparator !=
+					null) || (first.PercentDecimalSeparator != null && second.PercentDecimalSeparator
+					== null) || (first.PercentDecimalSeparator != null &&
+					!first.PercentDecimalSeparator.Equals(
+					second.PercentDecimalSeparator))) ||
+					((first.PercentGroupSeparator == null && second.PercentGroupSeparator !=
+					null) || (first.PercentGroupSeparator != null && second.PercentGroupSeparator
+					== null) || (first.PercentGroupSeparator != null &&
+					!first.PercentGroupSeparator.Equals(
+					second.PercentGroupSeparator))) ||
+					(first.PercentNegativePattern != second.PercentNegativePattern)
+					|| (first.PercentPositivePattern != second.PercentPositivePattern) ||
+					((first.PercentSymbol == null && second.PercentSymbol != null) ||
+					(first.PercentSymbol != null && second.PercentSymbol == null) ||
+					first.PercentSymbol != null && !first.PercentSymbol.Equals(
+					second.PercentSymbol))
 					)
 					return (false);
 			}
@@ -93,43 +93,43 @@ partial class SpreadExcelExporter :
 			{
 				// NumberFormatInfo has no NumberPositivePattern, so this branch checks one pattern
 				// fewer than the two above.
-				if ((a.NumberDecimalDigits != b.NumberDecimalDigits) ||
-					((a.NumberDecimalSeparator == null && b.NumberDecimalSeparator !=
-					null) || (a.NumberDecimalSeparator != null && b.NumberDecimalSeparator
-					== null) || (a.NumberDecimalSeparator != null &&
-					!a.NumberDecimalSeparator.Equals(
-					b.NumberDecimalSeparator)))
-					|| ((a.NumberGroupSeparator == null && b.NumberGroupSeparator
-					!= null) || (a.NumberGroupSeparator != null &&
-					b.NumberGroupSeparator == null) || (a.NumberGroupSeparator != null &&
-					!a.NumberGroupSeparator.Equals(
-					b.NumberGroupSeparator))) ||
-					(a.NumberNegativePattern != b.NumberNegativePattern))
+				if ((first.NumberDecimalDigits != second.NumberDecimalDigits) ||
+					((first.NumberDecimalSeparator == null && second.NumberDecimalSeparator !=
+					null) || (first.NumberDecimalSeparator != null && second.NumberDecimalSeparator
+					== null) || (first.NumberDecimalSeparator != null &&
+					!first.NumberDecimalSeparator.Equals(
+					second.NumberDecimalSeparator)))
+					|| ((first.NumberGroupSeparator == null && second.NumberGroupSeparator
+					!= null) || (first.NumberGroupSeparator != null &&
+					second.NumberGroupSeparator == null) || (first.NumberGroupSeparator != null &&
+					!first.NumberGroupSeparator.Equals(
+					second.NumberGroupSeparator))) ||
+					(first.NumberNegativePattern != second.NumberNegativePattern))
 					return (false);
 			}
 
 			// NegativeSign is compared in every branch, so equal fields above still give false
 			// when it differs.
-			return (a.NegativeSign == b.NegativeSign);
+			return (first.NegativeSign == second.NegativeSign);
 		}
 
 		/// <summary>
-		/// Both arguments must be non-null. Only a's IsDateFormat picks the branch.
+		/// Both arguments must be non-null. Only first's IsDateFormat picks the branch.
 		/// </summary>
-		internal bool AreCellFormatsEqual(GeneralCellType a, GeneralCellType b)
+		internal bool AreCellFormatsEqual(GeneralCellType first, GeneralCellType second)
 		{
-			if (a.IsDateFormat)
+			if (first.IsDateFormat)
 			{
 				// Date formats are compared by rendering one sample value with both. Equal text
 				// counts as equal, and NegativeRed and NumberFormat are then not checked.
-				string a1 = a.Format(1234.5678);
-				string b1 = b.Format(1234.5678);
+				string a1 = first.Format(1234.5678);
+				string b1 = second.Format(1234.5678);
 				if (!a1.Equals(b1))
 					return (false);
 			}
-			else if (a.NegativeRed != b.NegativeRed)
+			else if (first.NegativeRed != second.NegativeRed)
 				return (false);
-			else if (!AreNumberFormatsEqual(a.NumberFormat, b.NumberFormat, a.FormatString))
+			else if (!AreNumberFormatsEqual(first.NumberFormat, second.NumberFormat, first.FormatString))
 				return (false);
 
 			return (true);

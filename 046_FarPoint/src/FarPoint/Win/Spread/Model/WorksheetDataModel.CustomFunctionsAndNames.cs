@@ -843,8 +843,7 @@ namespace FarPoint.Win.Spread.Model
             }
 
             IName n = _worksheet.WorkbookImpl.Names[name, _worksheet];
-            string _name = n == null ? null : n.Name;
-            return _name;
+            return n == null ? null : n.Name;
         }
 
         /// <summary>
@@ -859,8 +858,7 @@ namespace FarPoint.Win.Spread.Model
             }
 
             IName n = _worksheet.WorkbookImpl.Names[name, null];
-            string _name = n == null ? null : n.Name;
-            return _name;
+            return n == null ? null : n.Name;
         }
 
         bool ICellValueQuery.HasCellGotValue(int rowIndex, int columnIndex)

@@ -974,8 +974,7 @@ namespace FarPoint.Win.Spread.Model
         {
             if (GetDataRowFromModelRow(row) >= 0)
             {
-                WorksheetDataModel model = new WorksheetDataModel(this, row, relation);
-                return model;
+                return new WorksheetDataModel(this, row, relation);
             }
             return null;
         }

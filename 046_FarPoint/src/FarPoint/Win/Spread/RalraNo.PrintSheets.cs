@@ -549,8 +549,7 @@ namespace FarPoint.Win.Spread
         this.SetHeaderFooterRects(e, b, dpi, width2, width3, width4);
       }
       this.ComputePrintBounds(painter, b);
-      bool result = this.LayoutPrintPages(painter, n);
-      return result;
+      return this.LayoutPrintPages(painter, n);
     }
 
 

@@ -631,8 +631,7 @@ namespace FarPoint.Win.Spread
             }
             int modelColumnFromViewColumn = this.GetModelColumnFromViewColumn(column);
             int modelRowFromViewRow = this.GetModelRowFromViewRow(row);
-            bool flag = ((IConditionalFormatSupport)this.styleModel).SetConditionalFormat(modelRowFromViewRow, modelColumnFromViewColumn, style, op, firstCondition, lastCondition);
-            return flag;
+            return ((IConditionalFormatSupport)this.styleModel).SetConditionalFormat(modelRowFromViewRow, modelColumnFromViewColumn, style, op, firstCondition, lastCondition);
         }
 
         [EditorBrowsable(EditorBrowsableState.Never), Obsolete]

@@ -532,8 +532,7 @@ namespace FarPoint.Win.Spread
 		/// <exclude/>
 		internal CellRange FindSpanAt(int row, int column)
 		{
-			CellRange cellRange = this.SheetCornerSpanModel2.Find(row, column);
-			return cellRange;
+			return this.SheetCornerSpanModel2.Find(row, column);
 		}
 
 		/// <summary>

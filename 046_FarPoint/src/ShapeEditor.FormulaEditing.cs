@@ -47,8 +47,7 @@ internal sealed partial class ShapeEditor
         // Passes a copy of the array, so later changes to the caller's array do not reach the
         // command.
         var cmd = ShapeActionsCommand.Create(ArrayHelperUtils.Clone(shapeArray, 0, shapeArray.Length), ShapeActionsCommand.Actions.Delete, toRight, chartSize, null);
-        FarPoint.Win.Spread.Action action = new CommandAction(cmd);
-        return action;
+        return new CommandAction(cmd);
     }
 
     private void OnShapeMenuItemClicked(object sender, ToolStripItemClickedEventArgs e)

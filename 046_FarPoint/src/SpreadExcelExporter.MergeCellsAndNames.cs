@@ -53,8 +53,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     //get style information for each worksheet 
     FarPoint.Excel.IExportExcelSheetInfo IOptimizedMemoryExcelExport.GetExportSheetInfo(short sheetIndex)
     {
-        FarPoint.Excel.IExportExcelSheetInfo _info = new SheetExporter(this, sheetIndex, this.GetSheetView((short)sheetIndex));
-        return _info;
+        return new SheetExporter(this, sheetIndex, this.GetSheetView((short)sheetIndex));
     }       
   
     /// <summary>

@@ -696,8 +696,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
 
 	public bool ExcelGetDrawingObjectVisble()
 	{
-		bool visible = true;
-		return visible;
+		return true;
 	}
 
 	public void ClearShapeLists()

@@ -444,47 +444,47 @@ namespace FarPoint.Win.Spread
       return rectangleF;
     }
 
-    bool PrintSheetPage(SpreadCellPainter painter, System.Drawing.Graphics a, SheetView b, PrintInfo c, PrintDocument d, Rectangle e, bool f, ref RectangleF g, ref RectangleF h, ref int i, ref int j, bool k, bool l = true)
+    bool PrintSheetPage(SpreadCellPainter painter, System.Drawing.Graphics graphics, SheetView sheet, PrintInfo info, PrintDocument doc, Rectangle bounds, bool alignMarginsHeaderFooter, ref RectangleF pageRectangle, ref RectangleF marginBounds, ref int marginWidth, ref int marginHeight, bool smartPrint, bool reuseLayout = true)
     {
-      if (d != null)
-        return this.LayoutPrintPage(painter, a, b, c, d, RalraNo.GetPrintableArea(d.DefaultPageSettings), d.DefaultPageSettings.Landscape, d.DefaultPageSettings.Bounds, e, f, ref g, ref h, ref i, ref j, k, l);
+      if (doc != null)
+        return this.LayoutPrintPage(painter, graphics, sheet, info, doc, RalraNo.GetPrintableArea(doc.DefaultPageSettings), doc.DefaultPageSettings.Landscape, doc.DefaultPageSettings.Bounds, bounds, alignMarginsHeaderFooter, ref pageRectangle, ref marginBounds, ref marginWidth, ref marginHeight, smartPrint, reuseLayout);
       // With no print document, the given rectangle acts as the page, the printable area and the
       // bounds all at once. Orientation then comes from PrintInfo.
-      g = (RectangleF)e;
-      return this.LayoutPrintPage(painter, a, b, c, (PrintDocument)null, (RectangleF)e, c.Orientation == PrintOrientation.Landscape, e, e, f, ref g, ref h, ref i, ref j, k, l);
+      pageRectangle = (RectangleF)bounds;
+      return this.LayoutPrintPage(painter, graphics, sheet, info, (PrintDocument)null, (RectangleF)bounds, info.Orientation == PrintOrientation.Landscape, bounds, bounds, alignMarginsHeaderFooter, ref pageRectangle, ref marginBounds, ref marginWidth, ref marginHeight, smartPrint, reuseLayout);
     }
 
     /// <summary>
-    /// Lays out and renders one page and returns the result of m_cz. When o is false, the page
-    /// rectangle j and the pixel margin totals l and m are recomputed first.
+    /// Lays out and renders one page and returns the result of LayoutPrintPages. When reuseLayout is false, the page
+    /// rectangle pageRectangle and the pixel margin totals marginWidth and marginHeight are recomputed first.
     /// </summary>
-    bool LayoutPrintPage(SpreadCellPainter painter, System.Drawing.Graphics a, SheetView b, PrintInfo c, PrintDocument d, RectangleF e, bool f, Rectangle g, Rectangle h, bool i, ref RectangleF j, ref RectangleF k, ref int l, ref int m, bool n, bool o = true)
+    bool LayoutPrintPage(SpreadCellPainter painter, System.Drawing.Graphics graphics, SheetView sheet, PrintInfo info, PrintDocument doc, RectangleF printableArea, bool landscape, Rectangle paperBounds, Rectangle bounds, bool alignMarginsHeaderFooter, ref RectangleF pageRectangle, ref RectangleF marginBounds, ref int marginWidth, ref int marginHeight, bool smartPrint, bool reuseLayout = true)
     {
       bool isExcelLayout = this.IsExcelLayout;
       int output;
       int width1;
       int num5;
       int height;
-      this.ComputeMarginOffsets(e, f, g, c, out output, out width1, out num5, out height);
-      if (!o)
+      this.ComputeMarginOffsets(printableArea, landscape, paperBounds, info, out output, out width1, out num5, out height);
+      if (!reuseLayout)
       {
-        int num2 = c.Margin.Left;
-        int num3 = c.Margin.Top;
-        if (d != null)
+        int num2 = info.Margin.Left;
+        int num3 = info.Margin.Top;
+        if (doc != null)
         {
           int output2;
           int num4;
-          this.ApplyPrintMargins(d.DefaultPageSettings, c, out output2, out num4);
+          this.ApplyPrintMargins(doc.DefaultPageSettings, info, out output2, out num4);
           Rectangle output3;
-          j = (RectangleF)this.GetPageRectangle(e, d.DefaultPageSettings, out output3);
-          num2 = output + d.DefaultPageSettings.Margins.Left;
-          int num6 = num2 + num5 + d.DefaultPageSettings.Margins.Right;
-          num3 = width1 + d.DefaultPageSettings.Margins.Top;
-          int num7 = num3 + height + d.DefaultPageSettings.Margins.Bottom;
+          pageRectangle = (RectangleF)this.GetPageRectangle(printableArea, doc.DefaultPageSettings, out output3);
+          num2 = output + doc.DefaultPageSettings.Margins.Left;
+          int num6 = num2 + num5 + doc.DefaultPageSettings.Margins.Right;
+          num3 = width1 + doc.DefaultPageSettings.Margins.Top;
+          int num7 = num3 + height + doc.DefaultPageSettings.Margins.Bottom;
           // Margins are in hundredths of an inch. For example, 100 becomes 1 inch, which is 96
           // pixels at 96 DPI.
-          l = (int)Math.Round(UnitConverter.InchesToPixels((double)num6 / 100.0, 96), MidpointRounding.AwayFromZero);
-          m = (int)Math.Round(UnitConverter.InchesToPixels((double)num7 / 100.0, 96), MidpointRounding.AwayFromZero);
+          marginWidth = (int)Math.Round(UnitConverter.InchesToPixels((double)num6 / 100.0, 96), MidpointRounding.AwayFromZero);
+          marginHeight = (int)Math.Round(UnitConverter.InchesToPixels((double)num7 / 100.0, 96), MidpointRounding.AwayFromZero);
         }
         else
         {
@@ -492,40 +492,40 @@ namespace FarPoint.Win.Spread
           int num4;
           int num6;
           int num7;
-          // Passing false means no landscape swap here, because the rectangle e is already
-          // oriented. The margins that remain after the hard offsets inset e, with the size
+          // Passing false means no landscape swap here, because the rectangle printableArea is already
+          // oriented. The margins that remain after the hard offsets inset printableArea, with the size
           // clamped at 0.
-          this.ComputeMarginOffsets(e, false, g, c, out output2, out num4, out num6, out num7);
+          this.ComputeMarginOffsets(printableArea, false, paperBounds, info, out output2, out num4, out num6, out num7);
           int num8 = Math.Max(0, num2 - output2);
           int num9 = Math.Max(0, num3 - num4);
-          int num10 = Math.Max(0, c.Margin.Right - num6);
-          int num11 = Math.Max(0, c.Margin.Bottom - num7);
-          int x = (int)Math.Round((double)e.X, MidpointRounding.AwayFromZero);
-          int y = (int)Math.Round((double)e.Y, MidpointRounding.AwayFromZero);
-          int val1_1 = (int)Math.Round((double)e.Right, MidpointRounding.AwayFromZero);
-          int val1_2 = (int)Math.Round((double)e.Bottom, MidpointRounding.AwayFromZero);
+          int num10 = Math.Max(0, info.Margin.Right - num6);
+          int num11 = Math.Max(0, info.Margin.Bottom - num7);
+          int x = (int)Math.Round((double)printableArea.X, MidpointRounding.AwayFromZero);
+          int y = (int)Math.Round((double)printableArea.Y, MidpointRounding.AwayFromZero);
+          int val1_1 = (int)Math.Round((double)printableArea.Right, MidpointRounding.AwayFromZero);
+          int val1_2 = (int)Math.Round((double)printableArea.Bottom, MidpointRounding.AwayFromZero);
           int num12 = x + num8;
           int num13 = y + num9;
           int val2_1 = val1_1 - num10;
           int val2_2 = val1_2 - num11;
-          j = new RectangleF((float)num12, (float)num13, (float)Math.Max(val2_1 - num12, 0), (float)Math.Max(0, val2_2 - num13));
+          pageRectangle = new RectangleF((float)num12, (float)num13, (float)Math.Max(val2_1 - num12, 0), (float)Math.Max(0, val2_2 - num13));
         }
       }
-      this.RenderPage(a, j, b);
+      this.RenderPage(graphics, pageRectangle, sheet);
       if (isExcelLayout)
       {
         int dpi;
         int width2;
         // In Excel layout the header and footer rectangles need the left and right margins in
-        // pixels, but only when i is set. Otherwise both are 0.
-        if (i)
+        // pixels, but only when alignMarginsHeaderFooter is set. Otherwise both are 0.
+        if (alignMarginsHeaderFooter)
         {
           int val2_1;
           int val2_2;
-          if (d != null)
+          if (doc != null)
           {
-            val2_1 = d.DefaultPageSettings.Margins.Left;
-            val2_2 = d.DefaultPageSettings.Margins.Right;
+            val2_1 = doc.DefaultPageSettings.Margins.Left;
+            val2_2 = doc.DefaultPageSettings.Margins.Right;
           }
           else
           {
@@ -533,9 +533,9 @@ namespace FarPoint.Win.Spread
             int num2;
             int num3;
             int num4;
-            this.ComputeMarginOffsets(e, false, g, c, out output2, out num2, out num3, out num4);
-            val2_1 = Math.Max(0, c.Margin.Left - output2);
-            val2_2 = Math.Max(0, c.Margin.Right - num3);
+            this.ComputeMarginOffsets(printableArea, false, paperBounds, info, out output2, out num2, out num3, out num4);
+            val2_1 = Math.Max(0, info.Margin.Left - output2);
+            val2_2 = Math.Max(0, info.Margin.Right - num3);
           }
           dpi = (int)Math.Round(UnitConverter.InchesToPixels((double)val2_1 / 100.0, 96), MidpointRounding.AwayFromZero);
           width2 = (int)Math.Round(UnitConverter.InchesToPixels((double)val2_2 / 100.0, 96), MidpointRounding.AwayFromZero);
@@ -544,12 +544,12 @@ namespace FarPoint.Win.Spread
           dpi = width2 = 0;
         // Header and footer space is the header or footer margin minus the top hard offset in
         // pixels, clamped at 0. Both use the top offset, width1.
-        int width3 = Math.Max(0, b.PrintInfo.Margin.Header - (int) Math.Round(UnitConverter.InchesToPixels((double)width1 / 100.0, 96), MidpointRounding.AwayFromZero));
-        int width4 = Math.Max(0, b.PrintInfo.Margin.Footer - (int) Math.Round(UnitConverter.InchesToPixels((double)width1 / 100.0, 96), MidpointRounding.AwayFromZero));
-        this.SetHeaderFooterRects(e, b, dpi, width2, width3, width4);
+        int width3 = Math.Max(0, sheet.PrintInfo.Margin.Header - (int) Math.Round(UnitConverter.InchesToPixels((double)width1 / 100.0, 96), MidpointRounding.AwayFromZero));
+        int width4 = Math.Max(0, sheet.PrintInfo.Margin.Footer - (int) Math.Round(UnitConverter.InchesToPixels((double)width1 / 100.0, 96), MidpointRounding.AwayFromZero));
+        this.SetHeaderFooterRects(printableArea, sheet, dpi, width2, width3, width4);
       }
-      this.ComputePrintBounds(painter, b);
-      return this.LayoutPrintPages(painter, n);
+      this.ComputePrintBounds(painter, sheet);
+      return this.LayoutPrintPages(painter, smartPrint);
     }
 
 

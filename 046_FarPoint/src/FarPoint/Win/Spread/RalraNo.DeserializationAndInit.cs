@@ -266,7 +266,7 @@ namespace FarPoint.Win.Spread
 			foreach (SheetView sv in Sheets)
 			{
 				if (sv.ChartList != null && sv.ChartList.Count > 0)
-					sv.RefreshCharts2();
+					sv.UpdateChartProperties();
 			}
 		}
 		#region SortFormula handling

@@ -82,7 +82,7 @@ namespace FarPoint.Win.Spread
         /// Asks every chart hosted on this sheet to re-read its properties. Other contained drawing
         /// objects are left alone. An empty or null object list makes this a no-op.
         /// </summary>
-        internal void RefreshCharts2()
+        internal void UpdateChartProperties()
         {
             // The null check comes first because ContainedObjects can be null, and the Count test
             // would throw on it.

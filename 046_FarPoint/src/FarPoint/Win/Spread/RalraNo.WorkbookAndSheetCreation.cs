@@ -438,7 +438,7 @@ namespace FarPoint.Win.Spread
             {
                 var sheetview = Sheets[j];
                 var w = (global::SpreadWorksheet2)(object)((GrapeCity.Spreadsheet.Workbook)wb).Sheets[sheetview.SheetName];
-                sheetview.ChangeWorksheet2(w, null, true);
+                sheetview.ChangeWorksheet(w, null, true);
 
                 DefaultRowFilter row = (sheetview.RowFilter as DefaultRowFilter);
                 row?.RestoreExtendData();

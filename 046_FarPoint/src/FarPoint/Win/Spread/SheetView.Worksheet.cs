@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread
         /// style ids stay valid and only the workbook attachment changes; otherwise every style id
         /// is translated through styleIdMap, which maps ids from the old workbook to the new one.
         /// </summary>
-        internal void ChangeWorksheet2(SpreadWorksheet2 sheet,int[] styleIdMap,bool keepStyleIds=false)
+        internal void ChangeWorksheet(SpreadWorksheet2 sheet,int[] styleIdMap,bool keepStyleIds=false)
         {
             var originalWorksheet = worksheet;
             if (this.dataModel is WorksheetDataModel) (dataModel as WorksheetDataModel).ChangeWorksheet(sheet);
@@ -318,9 +318,9 @@ namespace FarPoint.Win.Spread
 			if (sp !=null) sp.SuspendProcessUIManager();
 			int[] styleIdMap;int[] extraMap;
 			sheet1.SpreadWinCopyTo(sheet2,out styleIdMap, out extraMap, false);
-			// The style id map produced by the copy must reach ChangeWorksheet2 so style
+			// The style id map produced by the copy must reach ChangeWorksheet so style
 			// references match the target workbook.
-			ChangeWorksheet2(sheet2, styleIdMap, false);
+			ChangeWorksheet(sheet2, styleIdMap, false);
 			sheet1.ReleaseResources();
             AttachTables(false);
 		    sheet2.ResumeUpdates();

@@ -17,7 +17,7 @@ internal partial class CellTypeEditorForm : Form
         // the earlier kind never remains beside the new one.
         SettingsTabControl.TabPages.Clear();
 
-        SlotIndex style = GetCellTypeKind2(Convert.ToString(ItemAlignCombo.Text));
+        SlotIndex style = GetCellTypeKindFromDisplayName(Convert.ToString(ItemAlignCombo.Text));
 
         System.Windows.Forms.TabPage tab = GetTabPage(style);
         // Tab pages are scaled by hand when the DPI factor is not 1, so their text matches the

@@ -96,7 +96,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 	/// </summary>
 	/// <param name="_typeString">The type string.</param>
 	/// <returns>SlotIndex value.</returns>
-	private SlotIndex GetCellTypeKind2(string _typeString)
+	private SlotIndex GetCellTypeKindFromDisplayName(string _typeString)
 	{
 		// Names are compared with the localized resource strings, so a caller must pass the text
 		// exactly as the current resources give it, not a resource key.
@@ -278,7 +278,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 	{
 		this.currentCellType = value;
 		// An incoming plugin setting replaces the stored one only when none is stored or both have
-		// the same runtime type, so a plugin picked earlier in GetCellTypeKind2 survives a cell
+		// the same runtime type, so a plugin picked earlier in GetCellTypeKindFromDisplayName survives a cell
 		// type of another class.
 		if(value != null && value is IPluginCellTypeSetting) {
 			if (this.PluginSetting == null) {

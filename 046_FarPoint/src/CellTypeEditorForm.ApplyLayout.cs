@@ -6,7 +6,7 @@ internal partial class CellTypeEditorForm : Form
     /// <summary>
     /// Fits the dialog to the screen, wires option handlers, then places each option control at
     /// fixed pixel positions and adds the rotation previews. Run once, before the remaining setup
-    /// done by InitializeComponent2, which comes last so it sees the controls already placed and
+    /// done by InitializeNewControls, which comes last so it sees the controls already placed and
     /// wired.
     /// </summary>
     private void ApplyLayout()
@@ -501,6 +501,6 @@ internal partial class CellTypeEditorForm : Form
         GeneralTab.Controls.Add(activeStyle);
         activeStyle.Enabled = false;
         // Finishes setup after all handlers and positions are in place.
-        InitializeComponent2();
+        InitializeNewControls();
     }
 }

@@ -430,7 +430,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
     /// This method adds controls to tab pages and reads sizes that are created elsewhere. It can
     /// run only after those pages and controls exist, or the Controls.Add calls will fail.
     /// </summary>
-    private void InitializeComponent2()
+    private void InitializeNewControls()
     {
         #region New Controls
 

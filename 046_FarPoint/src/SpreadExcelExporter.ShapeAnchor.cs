@@ -27,7 +27,7 @@ internal partial class SpreadExcelExporter
             return null;
         }
         ST_ShapeType? shapeType = null;
-        if (!IsCustomGeometryShape(shape) && !(shapeType = GetShapeType2(shape)).HasValue) {
+        if (!IsCustomGeometryShape(shape) && !(shapeType = GetPresetShapeType(shape)).HasValue) {
             return null;
         }
         bool isLine = shape is LineShape;

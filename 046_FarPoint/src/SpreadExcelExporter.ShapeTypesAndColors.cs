@@ -374,7 +374,7 @@ internal partial class SpreadExcelExporter :
     /// arrow becomes rightArrow and any callout arrow becomes downArrowCallout. Classes with no
     /// case, such as chevron, arc and the balloons, return null.
     /// </summary>
-    private static EntityClassLibrary.DrawingML.ST_ShapeType? GetShapeType2(FarPoint.Win.Spread.DrawingSpace.PSShape val)
+    private static EntityClassLibrary.DrawingML.ST_ShapeType? GetPresetShapeType(FarPoint.Win.Spread.DrawingSpace.PSShape val)
     {
         EntityClassLibrary.DrawingML.ST_ShapeType? ret = null;
 

@@ -17,18 +17,18 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
 
     #region IProtectionSupport methods
 
-    public bool ExcelSetWorkbookProtection(byte[] a, byte[] b, bool c, bool d, bool e)
+    public bool ExcelSetWorkbookProtection(byte[] workbookPassword, byte[] revisionsPassword, bool lockStructure, bool lockWindows, bool lockRevision)
     {
         // Without a control nothing is stored and false tells the caller the call did not apply.
         if (spreadControl != null)
         {
-            // c locks the structure and d locks the windows. Both false gives None.
+            // lockStructure locks the structure and lockWindows locks the windows. Both false gives None.
             WorkbookLocks locks = 0;
-            if (c)
+            if (lockStructure)
             {
                 locks |= WorkbookLocks.LockStructure;
             }
-            if (d)
+            if (lockWindows)
             {
                 locks |= WorkbookLocks.LockWindows;
             }
@@ -40,9 +40,9 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
             // the workbook already has is left in place.
             if (locks != WorkbookLocks.None)
             {
-                if (a != null)
+                if (workbookPassword != null)
                 {
-                    spreadControl.Workbook.SetLegacyPassword(a);
+                    spreadControl.Workbook.SetLegacyPassword(workbookPassword);
                 }
                 else
                     spreadControl.Workbook.SetLegacyPassword(null);
@@ -53,16 +53,16 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
             return false;
     }
 
-    public bool ExcelGetWorkbookProtection(ref byte[] a, ref byte[] b, ref bool c, ref bool d, ref bool e)
+    public bool ExcelGetWorkbookProtection(ref byte[] workbookPassword, ref byte[] revisionsPassword, ref bool lockStructure, ref bool lockWindows, ref bool lockRevision)
     {
         if (spreadControl != null)
         {
-            spreadControl.Workbook.GetValueInternal(out c, out d);
-            a = spreadControl.LegacyPassword;
+            spreadControl.Workbook.GetValueInternal(out lockStructure, out lockWindows);
+            workbookPassword = spreadControl.LegacyPassword;
             // The second password field and the last flag are never filled from the control, so
             // they always come back as null and false.
-            b = null;
-            e = false;
+            revisionsPassword = null;
+            lockRevision = false;
             return true;
         }
         return false;
@@ -72,100 +72,100 @@ partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFenBiffRead,
     /// Structure protection in this form is not supported here. Both the get and set methods always
     /// return false.
     /// </summary>
-    public bool ExcelGetWorkbookProtectedStructure(ref byte[] a, ref byte[] b, ref uint c, ref bool d, ref string e)
+    public bool ExcelGetWorkbookProtectedStructure(ref byte[] hashValue, ref byte[] saltValue, ref uint spinCount, ref bool lockStructure, ref string algorithmName)
     {
         return false;
     }
 
-    public bool ExcelSetWorkbookProtectedStructure(byte[] a, byte[] b, uint c, bool d, string e)
+    public bool ExcelSetWorkbookProtectedStructure(byte[] hashValue, byte[] saltValue, uint spinCount, bool lockStructure, string algorithmName)
     {
         return false;
     }
 
-    public bool ExcelSetSheetViewProtection(short a, byte[] b, bool c, bool d, bool e, bool f, bool g, bool h, bool i, bool j, bool k, bool l, bool m, bool n, bool o, bool p, bool q, bool r)
+    public bool ExcelSetSheetViewProtection(short sheetIndex, byte[] password, bool sheet, bool objects, bool scenarios, bool formatCells, bool formatColumns, bool formatRows, bool insertColumns, bool insertRows, bool insertHyperlinks, bool deleteColumns, bool deleteRows, bool selectLockedCells, bool sort, bool autoFilter, bool pivotTables, bool selectUnlockedCells)
     {
         // The shorter overload passes no extra password data, which the full overload then
         // ignores.
-        return ExcelSetSheetViewProtection(a, b, c, d, e, f, g, h, i, j, k, l, m, n, o, p, q, r, null, null, null, 0);
+        return ExcelSetSheetViewProtection(sheetIndex, password, sheet, objects, scenarios, formatCells, formatColumns, formatRows, insertColumns, insertRows, insertHyperlinks, deleteColumns, deleteRows, selectLockedCells, sort, autoFilter, pivotTables, selectUnlockedCells, null, null, null, 0);
     }
 
-    public bool ExcelSetSheetViewProtection(short a, byte[] b, bool c, bool d, bool e, bool f, bool g, bool h, bool i, bool j, bool k, bool l, bool m, bool n, bool o, bool p, bool q, bool r, string s, byte[] t, byte[] u, uint v)
+    public bool ExcelSetSheetViewProtection(short sheetIndex, byte[] password, bool sheet, bool objects, bool scenarios, bool formatCells, bool formatColumns, bool formatRows, bool insertColumns, bool insertRows, bool insertHyperlinks, bool deleteColumns, bool deleteRows, bool selectLockedCells, bool sort, bool autoFilter, bool pivotTables, bool selectUnlockedCells, string algorithmName, byte[] hashValue, byte[] saltValue, uint spinCount)
     {
-        var sv = GetSheetView(a);
+        var sv = GetSheetView(sheetIndex);
         if (sv != null)
         {
-            // Protect is set from c on its own. The lock flags are imported whatever c is.
-            sv.Protect = c;
+            // Protect is set from sheet on its own. The lock flags are imported whatever sheet is.
+            sv.Protect = sheet;
 
-            // The flags come in the order IProtectionSupport declares (after the sheet flag c).
+            // The flags come in the order IProtectionSupport declares (after the sheet flag).
             var locks = WorksheetLocks.None;
-            if (n) // selectLockedCells
+            if (selectLockedCells) // selectLockedCells
                 locks |= WorksheetLocks.SelectLockedCells;
-            if (k) // insertHyperlinks
+            if (insertHyperlinks) // insertHyperlinks
                 locks |= WorksheetLocks.InsertHyperlinks;
-            if (r) // selectUnlockedCells
+            if (selectUnlockedCells) // selectUnlockedCells
                 locks |= WorksheetLocks.SelectUnlockedCells;
-            if (j) // insertRows
+            if (insertRows) // insertRows
                 locks |= WorksheetLocks.InsertRows;
-            if (o) //sortCells
+            if (sort) //sortCells
                 locks |= WorksheetLocks.Sort;
-            if (m) // deleteRows
+            if (deleteRows) // deleteRows
                 locks |= WorksheetLocks.DeleteRows;
-            if (p) // autoFilter
+            if (autoFilter) // autoFilter
                 locks |= WorksheetLocks.AutoFilter;
-            if (i) // insertColumns
+            if (insertColumns) // insertColumns
                 locks |= WorksheetLocks.InsertColumns;
-            if (l) //deleteColumns
+            if (deleteColumns) //deleteColumns
                 locks |= WorksheetLocks.DeleteColumns;
-            if (f) //formatCells
+            if (formatCells) //formatCells
                 locks |= WorksheetLocks.FormatCells;
-            if (h) //formatRows
+            if (formatRows) //formatRows
                 locks |= WorksheetLocks.FormatRows;
-            if (g) // formatColumns
+            if (formatColumns) // formatColumns
                 locks |= WorksheetLocks.FormatColumns;
-            if (c) // sheet
+            if (sheet) // sheet
                 locks |= WorksheetLocks.Sheet;
-            if (c) // the sheet flag protects the contents too
+            if (sheet) // the sheet flag protects the contents too
                 locks |= WorksheetLocks.Content;
-            if (d) //objects
+            if (objects) //objects
                 locks |= WorksheetLocks.Objects;
-            if (e) // scenarios
+            if (scenarios) // scenarios
                 locks |= WorksheetLocks.Scenarios;
-            if (q) // pivotTables
+            if (pivotTables) // pivotTables
                 locks |= WorksheetLocks.PivotTables;
 
-            sv.Worksheet.ImportProtection(locks, b);
+            sv.Worksheet.ImportProtection(locks, password);
             return true;
         }
         else
             return false;
     }
 
-    public bool ExcelGetSheetViewProtection(short a, ref byte[] b, ref bool c, ref bool d, ref bool e, ref bool f, ref bool g, ref bool h, ref bool i, ref bool j, ref bool k, ref bool l, ref bool m, ref bool n, ref bool o, ref bool p, ref bool q, ref bool r)
+    public bool ExcelGetSheetViewProtection(short sheetIndex, ref byte[] password, ref bool sheet, ref bool objects, ref bool scenarios, ref bool formatCells, ref bool formatColumns, ref bool formatRows, ref bool insertColumns, ref bool insertRows, ref bool insertHyperlinks, ref bool deleteColumns, ref bool deleteRows, ref bool selectLockedCells, ref bool sort, ref bool autoFilter, ref bool pivotTables, ref bool selectUnlockedCells)
     {
         // The extra values of the full overload are dropped, and callers of this overload never
         // see them.
-        string s = null;
-        byte[] t = null;
-        byte[] u = null;
-        uint v = 0;
-        return ExcelGetSheetViewProtection(a, ref b, ref c, ref d, ref e, ref f, ref g, ref h, ref i, ref j, ref k, ref l, ref m, ref n, ref o, ref p, ref q, ref r, ref s, ref t, ref u, ref v);
+        string algorithmName = null;
+        byte[] hashValue = null;
+        byte[] saltValue = null;
+        uint spinCount = 0;
+        return ExcelGetSheetViewProtection(sheetIndex, ref password, ref sheet, ref objects, ref scenarios, ref formatCells, ref formatColumns, ref formatRows, ref insertColumns, ref insertRows, ref insertHyperlinks, ref deleteColumns, ref deleteRows, ref selectLockedCells, ref sort, ref autoFilter, ref pivotTables, ref selectUnlockedCells, ref algorithmName, ref hashValue, ref saltValue, ref spinCount);
     }
 
-    public bool ExcelGetSheetViewProtection(short a, ref byte[] b, ref bool c, ref bool d, ref bool e, ref bool f, ref bool g, ref bool h, ref bool i, ref bool j, ref bool k, ref bool l, ref bool m, ref bool n, ref bool o, ref bool p, ref bool q, ref bool r, ref string s, ref byte[] t, ref byte[] u, ref uint v)
+    public bool ExcelGetSheetViewProtection(short sheetIndex, ref byte[] password, ref bool sheet, ref bool objects, ref bool scenarios, ref bool formatCells, ref bool formatColumns, ref bool formatRows, ref bool insertColumns, ref bool insertRows, ref bool insertHyperlinks, ref bool deleteColumns, ref bool deleteRows, ref bool selectLockedCells, ref bool sort, ref bool autoFilter, ref bool pivotTables, ref bool selectUnlockedCells, ref string algorithmName, ref byte[] hashValue, ref byte[] saltValue, ref uint spinCount)
     {
         if (spreadControl != null)
         {
-            var sv = spreadControl.Sheets[a];
+            var sv = spreadControl.Sheets[sheetIndex];
             // An unprotected sheet returns false and leaves every ref argument unchanged.
             if (!sv.Protect)
                 return false;
 
-            b = sv.worksheetPassword;
-            // Reaching this point means the sheet is protected, so c is always true.
-            c = true;
+            password = sv.worksheetPassword;
+            // Reaching this point means the sheet is protected, so sheet is always true.
+            sheet = true;
 
-            sv.Worksheet.GetValueInternal(out d, out e, out f, out g, out h, out i, out j, out k, out l, out m, out n, out o, out p, out q, out r);
+            sv.Worksheet.GetValueInternal(out objects, out scenarios, out formatCells, out formatColumns, out formatRows, out insertColumns, out insertRows, out insertHyperlinks, out deleteColumns, out deleteRows, out selectLockedCells, out sort, out autoFilter, out pivotTables, out selectUnlockedCells);
 
             return true;
         }

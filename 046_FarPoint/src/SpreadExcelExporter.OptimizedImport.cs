@@ -18,26 +18,26 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     /// Only the three anchor types are handled; any other shape object, including null, returns
     /// false and adds nothing.
     /// </summary>
-    public bool ExcelSetShape(short c, CT_OfficeStyleSheet wd, object shapeObj, List<Blip> blips, System.Collections.Hashtable ha)
+    public bool ExcelSetShape(short sheetIndex, CT_OfficeStyleSheet wd, object shapeObj, List<Blip> blips, System.Collections.Hashtable ha)
     {
         if (shapeObj is CT_AbsoluteAnchor)
         {
-            return ProcessAbsoluteAnchor(c, wd, (CT_AbsoluteAnchor)shapeObj, blips, ha);
+            return ProcessAbsoluteAnchor(sheetIndex, wd, (CT_AbsoluteAnchor)shapeObj, blips, ha);
         }
         else if (shapeObj is CT_OneCellAnchor)
         {
-            return ProcessOneCellAnchor(c, wd, (CT_OneCellAnchor)shapeObj, blips, ha);
+            return ProcessOneCellAnchor(sheetIndex, wd, (CT_OneCellAnchor)shapeObj, blips, ha);
         }
         else if (shapeObj is CT_TwoCellAnchor)
         {
-            return ProcessTwoCellAnchor(c, wd, (CT_TwoCellAnchor)shapeObj, blips, ha);
+            return ProcessTwoCellAnchor(sheetIndex, wd, (CT_TwoCellAnchor)shapeObj, blips, ha);
         }
         return false;
     }
 
-    public bool ExcelSetRangeGroupButton(short c, bool rowBelow, bool colRight)
+    public bool ExcelSetRangeGroupButton(short sheetIndex, bool rowBelow, bool colRight)
     {
-        SheetView sheet = GetSheetView(c);
+        SheetView sheet = GetSheetView(sheetIndex);
         sheet.RangeGroupSummaryRowBelow = rowBelow;
         sheet.RangeGroupSummaryColumnRight = colRight;
         return true;
@@ -367,11 +367,11 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         /// The id is narrowed to short, so values outside the short range do not keep their value
         /// in FormatID.
         /// </summary>
-        public static StyleInfo CreateStyleInfo(int c, string pattern, bool flag)
+        public static StyleInfo CreateStyleInfo(int formatId, string pattern, bool flag)
         {
             StyleInfo si = new StyleInfo();
             ExcelXFormat ei = new ExcelXFormat();
-            ei.FormatID = (short)c;
+            ei.FormatID = (short)formatId;
             ei.Format = pattern;
             // The shared private instance is the applier, so the format ends up in the new
             // StyleInfo.

@@ -753,18 +753,18 @@ namespace FarPoint.Win.Spread.Model
         /// <summary>
         /// Throws when a key is in both tables; an empty or null table never conflicts.
         /// </summary>
-        internal void CheckTableNameConflicts(Hashtable a, Hashtable b)
+        internal void CheckTableNameConflicts(Hashtable names, Hashtable existingNames)
         {
-            if (a == null
-                || a.Count == 0
-                || b == null
-                || b.Count == 0)
+            if (names == null
+                || names.Count == 0
+                || existingNames == null
+                || existingNames.Count == 0)
             {
                 return;
             }
-            foreach (String s in a.Keys)
+            foreach (String s in names.Keys)
             {
-                if (b.ContainsKey(s))
+                if (existingNames.ContainsKey(s))
                 {
                     throw new Exception("Exist table name");
                 }

@@ -203,10 +203,10 @@ namespace FarPoint.Win.Spread.Model
         #endregion
 
         #region Private Methods
-        private bool IsNullable(Type t)
+        private bool IsNullable(Type type)
         {
-            return (t != null) && (t.IsGenericType && !(t.IsGenericTypeDefinition) && (
-                typeof(Nullable<>).Equals(t.GetGenericTypeDefinition())));
+            return (type != null) && (type.IsGenericType && !(type.IsGenericTypeDefinition) && (
+                typeof(Nullable<>).Equals(type.GetGenericTypeDefinition())));
         }
         /// <summary>
         /// The cached view is dropped first so that GetDataView(true) finds the new source. An
@@ -406,9 +406,9 @@ namespace FarPoint.Win.Spread.Model
         /// Parsed and evaluated with cell 0,0 as the base, so relative references resolve from the
         /// first cell.
         /// </summary>
-        private object CalculateFormula(string f)
+        private object CalculateFormula(string formula)
         {
-            FarPoint.CalcEngine.Expression exp = this.ParseFormula(0, 0, f);
+            FarPoint.CalcEngine.Expression exp = this.ParseFormula(0, 0, formula);
             return this.EvaluateExpression(0, 0, exp);
         }
 

@@ -11,7 +11,7 @@ using GrapeCity.Spreadsheet;
 /// choice gives (editable for Custom) and a sample of the cell value in that format. Also the
 /// shared helper that tells which predefined category a number format belongs to.
 /// </summary>
-internal class _nz : UserControl
+internal class NumberFormatTab : UserControl
 {
     // The categories in list order; the predefined ones are shown first in enum order.
     private static readonly string[] CategoryNames = { "General", "Percentage", "Currency", "Comma", "Date", "Time", "Text", "Custom" };
@@ -31,14 +31,14 @@ internal class _nz : UserControl
     private GroupBox grpSample;
     private Label lblSample;
 
-    public _nz(FormatCells owner)
+    public NumberFormatTab(FormatCells owner)
     {
         this.owner = owner;
         InitializeComponent();
     }
 
     /// <summary>The number format the tab shows now (null when nothing was loaded and nothing chosen).</summary>
-    internal NumberFormat p_c
+    internal NumberFormat SelectedFormat
     {
         get
         {
@@ -57,7 +57,7 @@ internal class _nz : UserControl
     /// when the format is empty (-1: from the format). Returns whether the format is one of the predefined
     /// categories, given in <paramref name="category"/>.
     /// </summary>
-    internal bool m_i(Workbook workbook, object value, NumberFormat numberFormat, bool fromCells, int initialCategory, out PredefinedNumberFormats category)
+    internal bool LoadFormat(Workbook workbook, object value, NumberFormat numberFormat, bool fromCells, int initialCategory, out PredefinedNumberFormats category)
     {
         this.workbook = workbook;
         this.sampleValue = value;
@@ -85,27 +85,27 @@ internal class _nz : UserControl
         }
     }
 
-    internal void m_o()
+    internal void AttachHandlers()
     {
-        m_q();
+        DetachHandlers();
         lstCategory.SelectedIndexChanged += OnCategoryChanged;
         txtCode.TextChanged += OnCodeChanged;
     }
 
-    internal void m_q()
+    internal void DetachHandlers()
     {
         lstCategory.SelectedIndexChanged -= OnCategoryChanged;
         txtCode.TextChanged -= OnCodeChanged;
     }
 
     /// <summary>Whether the format code shown can be used (a custom code the formatter cannot read is refused).</summary>
-    internal bool m_aa()
+    internal bool IsFormatValid()
     {
         if (!changed)
             return true;
         try
         {
-            return p_c.GetFormatter(workbook, null) != null;
+            return SelectedFormat.GetFormatter(workbook, null) != null;
         }
         catch (Exception)
         {
@@ -114,33 +114,33 @@ internal class _nz : UserControl
     }
 
     /// <summary>Whether the user changed the number format since it was loaded.</summary>
-    internal bool m_ab()
+    internal bool HasFormatChanged()
     {
-        return changed && !Equals(p_c, loadedFormat);
+        return changed && !Equals(SelectedFormat, loadedFormat);
     }
 
     /// <summary>Whether the tab changes the cell type of the cells: it offers number formats only, so never.</summary>
-    internal bool m_ad()
+    internal bool ChangesCellType()
     {
         return false;
     }
 
     /// <summary>Writes the chosen number format into <paramref name="style"/> when it changed; no cell type is made.</summary>
-    internal bool m_ae(Worksheet worksheet, IRange range, ref StyleFormat style, out BaseCellType cellType)
+    internal bool ApplyTo(Worksheet worksheet, IRange range, ref StyleFormat style, out BaseCellType cellType)
     {
         cellType = null;
-        if (!m_aa())
+        if (!IsFormatValid())
             return false;
-        if (m_ab())
+        if (HasFormatChanged())
         {
-            style.NumberFormat = p_c;
+            style.NumberFormat = SelectedFormat;
             style.Applyment |= StyleFormatApplyment.Number;
         }
         return true;
     }
 
     /// <summary>Brings the code box and the sample up to date with the category shown.</summary>
-    internal void m_aw()
+    internal void RefreshCodeAndSample()
     {
         txtCode.ReadOnly = lstCategory.SelectedIndex != CustomIndex;
         UpdateSample();
@@ -175,7 +175,7 @@ internal class _nz : UserControl
         }
         loading = false;
         changed = true;
-        m_aw();
+        RefreshCodeAndSample();
     }
 
     private void OnCodeChanged(object sender, EventArgs e)
@@ -193,7 +193,7 @@ internal class _nz : UserControl
         {
             try
             {
-                GrapeCity.Spreadsheet.IFormatter formatter = p_c?.GetFormatter(workbook, null);
+                GrapeCity.Spreadsheet.IFormatter formatter = SelectedFormat?.GetFormatter(workbook, null);
                 FormatResult result = formatter != null ? formatter.Format(sampleValue, FormatOptions.None) : FormatResult.Failed;
                 text = result.Success ? result.Text : Convert.ToString(sampleValue);
             }

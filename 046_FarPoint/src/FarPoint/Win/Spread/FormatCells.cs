@@ -39,7 +39,7 @@ namespace FarPoint.Win.Spread
 
         private const byte DialogComment = 2;
 
-        private static global::_nz sharedNumberEditor;
+        private static global::NumberFormatTab sharedNumberEditor;
 
         private ColorsLinesControl colorsLinesControl;
 
@@ -129,7 +129,7 @@ namespace FarPoint.Win.Spread
 
         private AlignmentEditorControl alignmentEditorControl;
 
-        private global::_nz numberEditorControl;
+        private global::NumberFormatTab numberEditorControl;
 
         private ProtectionEditorControl protectionEditorControl;
 
@@ -570,8 +570,8 @@ namespace FarPoint.Win.Spread
             // not build a dialog each time. The -1 argument is the same value that LoadData
             // passes.
             if (sharedNumberEditor == null)
-                sharedNumberEditor = new global::_nz(null);
-            return sharedNumberEditor.m_i((Workbook)workbook, (object)null, numberFormat, true, -1, out category);
+                sharedNumberEditor = new global::NumberFormatTab(null);
+            return sharedNumberEditor.LoadFormat((Workbook)workbook, (object)null, numberFormat, true, -1, out category);
         }
 
         internal void UpdateTabItemSize()
@@ -667,8 +667,8 @@ namespace FarPoint.Win.Spread
             formatCells.ClearTabs();
             formatCells.AddTab(FormatCells.FormatCellsTab.Number);
             PredefinedNumberFormats category;
-            formatCells.numberEditorControl.m_i(((Worksheet)worksheet).Workbook, cellValue, styleFormat.NumberFormat, true, 0, out category);
-            formatCells.numberEditorControl.m_o();
+            formatCells.numberEditorControl.LoadFormat(((Worksheet)worksheet).Workbook, cellValue, styleFormat.NumberFormat, true, 0, out category);
+            formatCells.numberEditorControl.AttachHandlers();
             return formatCells;
         }
 
@@ -690,7 +690,7 @@ namespace FarPoint.Win.Spread
         {
             if (this.tabControl.TabPages.Contains(this.tabPageNumber))
             {
-                this.numberEditorControl.m_aw();
+                this.numberEditorControl.RefreshCodeAndSample();
             }
             if (this.tabControl.TabPages.Contains(this.tabPageAlignment))
             {
@@ -755,11 +755,11 @@ namespace FarPoint.Win.Spread
                 formatCells.ClearTabs();
                 formatCells.AddTab(FormatCells.FormatCellsTab.Number);
                 PredefinedNumberFormats category;
-                formatCells.numberEditorControl.m_i(
+                formatCells.numberEditorControl.LoadFormat(
                     activeSheet.Workbook,
                     (object)formatCells.cells.Value, default(NumberFormat), true, 3,
                     out category);
-                formatCells.numberEditorControl.m_o();
+                formatCells.numberEditorControl.AttachHandlers();
                 formatCells.ShowDialogCore(spread.TopLevelControl);
             }
         }
@@ -792,7 +792,7 @@ namespace FarPoint.Win.Spread
 
                 // In number-format mode the value shown as the sample is always the cellValue
                 // passed in, so r is never read here even though it is still null at this point.
-                this.numberEditorControl.m_i(wbk, this.IsNumberFormatMode ? this.cellValue : r.Value, nf, false, -1, out category);
+                this.numberEditorControl.LoadFormat(wbk, this.IsNumberFormatMode ? this.cellValue : r.Value, nf, false, -1, out category);
                 this.fontEditorControl.LoadFont(this.worksheet, font, fapply);
                 // When the Number tab is present r is still null in this branch; otherwise the
                 // border preview uses a fixed 3 by 3 block at the sheet origin (Reference(0, 0, 2,
@@ -906,7 +906,7 @@ namespace FarPoint.Win.Spread
                         else
                             locked = new bool?(false);
 
-                        this.numberEditorControl.m_i(wbk, this.IsNumberFormatMode ? this.cellValue : this.worksheet.ActiveCell?.Value, nf, true, -1, out category);
+                        this.numberEditorControl.LoadFormat(wbk, this.IsNumberFormatMode ? this.cellValue : this.worksheet.ActiveCell?.Value, nf, true, -1, out category);
                         this.fontEditorControl.LoadFont(this.worksheet, font, fapply);
                         this.borderEditorControl.LoadSelection(this.worksheet, r, border, true);
                         this.fillColorControl.LoadFill(this.worksheet, fill, gfe);
@@ -920,7 +920,7 @@ namespace FarPoint.Win.Spread
                         // control, so editors for hidden tabs are skipped and are left unloaded.
                         if (this.numberEditorControl.Parent.Parent != null)
                         {
-                            this.numberEditorControl.m_i(wbk, this.IsNumberFormatMode || r == null ? this.cellValue : r.Value, this.styleFormat.NumberFormat, !this.IsNumberFormatMode && r != null, -1, out category);
+                            this.numberEditorControl.LoadFormat(wbk, this.IsNumberFormatMode || r == null ? this.cellValue : r.Value, this.styleFormat.NumberFormat, !this.IsNumberFormatMode && r != null, -1, out category);
                         }
                         if (this.fontEditorControl.Parent.Parent != null)
                         {
@@ -1027,7 +1027,7 @@ namespace FarPoint.Win.Spread
             this.tabControl.Deselecting += new TabControlCancelEventHandler(this.OnTabDeselecting);
             this.tabControl.SelectedIndexChanged += new EventHandler(this.OnSelectedTabChanged);
             this.alignmentEditorControl.AttachEvents();
-            this.numberEditorControl.m_o();
+            this.numberEditorControl.AttachHandlers();
             this.fontEditorControl.SubscribeEvents();
             this.borderEditorControl.AttachHandlers();
             this.fillColorControl.SubscribeEvents();
@@ -1050,7 +1050,7 @@ namespace FarPoint.Win.Spread
             this.tabControl.Deselecting -= new TabControlCancelEventHandler(this.OnTabDeselecting);
             this.tabControl.SelectedIndexChanged -= new EventHandler(this.OnSelectedTabChanged);
             this.alignmentEditorControl.DetachEvents();
-            this.numberEditorControl.m_q();
+            this.numberEditorControl.DetachHandlers();
             this.fontEditorControl.UnsubscribeEvents();
             this.borderEditorControl.DetachHandlers();
             this.fillColorControl.UnsubscribeEvents();
@@ -1066,7 +1066,7 @@ namespace FarPoint.Win.Spread
                 // removed pages do not change which page is checked.
                 if (e.TabPage == this.tabPageNumber)
                 {
-                    if (!this.numberEditorControl.m_aa())
+                    if (!this.numberEditorControl.IsFormatValid())
                     {
                         // An unsupported number format blocks leaving the Number tab until the
                         // user changes it.
@@ -1118,8 +1118,8 @@ namespace FarPoint.Win.Spread
             {
                 // In number-format mode nothing is applied to the sheet. Changes are only written
                 // back into styleFormat and gradientFill for the caller to read.
-                if (this.numberEditorControl.m_ab())
-                    this.styleFormat.NumberFormat = this.numberEditorControl.p_c;
+                if (this.numberEditorControl.HasFormatChanged())
+                    this.styleFormat.NumberFormat = this.numberEditorControl.SelectedFormat;
                 if (this.fontEditorControl.HasChanges())
                     this.styleFormat.Font = this.fontEditorControl.BuildFont();
                 if (this.borderEditorControl.HasPendingEdits())
@@ -1180,12 +1180,12 @@ namespace FarPoint.Win.Spread
             bool hasProtection = this.tabControl.TabPages.Contains(this.tabPageProtection);
             // Each tab is applied only if its page is still shown. The first tab whose apply fails
             // aborts the whole change before any command runs, and the dialog stays open.
-            if (hasNumber && !this.numberEditorControl.m_ae(this.worksheet, r, ref style, out cellType) || hasAlignment && !this.alignmentEditorControl.ApplyTo(sheetView, r, ref style, ref fontApply) || hasFont && !this.fontEditorControl.TryApplyFont(ref style) || hasBorder && !this.borderEditorControl.ApplyBorderFormat(this.worksheet, r, ref style) || hasFill && !this.fillColorControl.ApplyToRange(r, ref style) || hasProtection && !this.protectionEditorControl.AcceptionChanged(r, ref style))
+            if (hasNumber && !this.numberEditorControl.ApplyTo(this.worksheet, r, ref style, out cellType) || hasAlignment && !this.alignmentEditorControl.ApplyTo(sheetView, r, ref style, ref fontApply) || hasFont && !this.fontEditorControl.TryApplyFont(ref style) || hasBorder && !this.borderEditorControl.ApplyBorderFormat(this.worksheet, r, ref style) || hasFill && !this.fillColorControl.ApplyToRange(r, ref style) || hasProtection && !this.protectionEditorControl.AcceptionChanged(r, ref style))
                 return false;
             FormatCellsActionCommand cellsActionCommand = (FormatCellsActionCommand)null;
             // When the number editor reports a cell-type change, the command carries the cell type
             // and takes its targets from the worksheet's selection instead of from r.
-            if (this.numberEditorControl.m_ad())
+            if (this.numberEditorControl.ChangesCellType())
                 cellsActionCommand = new FormatCellsActionCommand(style, this.worksheet, fontApply, (object)cellType);
             else if (r != null)
             {
@@ -1210,7 +1210,7 @@ namespace FarPoint.Win.Spread
             FormatCells formatCells = this;
             // FormatModification is reported for each tab separately, after the command runs, so
             // callers can tell which parts changed.
-            if (hasNumber && this.numberEditorControl.m_ab() || this.numberEditorControl.m_ad())
+            if (hasNumber && this.numberEditorControl.HasFormatChanged() || this.numberEditorControl.ChangesCellType())
                 formatCells.FormatModification |= StyleFormatApplyment.Number;
             if (hasAlignment && this.alignmentEditorControl.IsModified())
                 formatCells.FormatModification |= StyleFormatApplyment.Alignment;
@@ -1365,7 +1365,7 @@ namespace FarPoint.Win.Spread
             this.cancelButton = new System.Windows.Forms.Button();
             this.tabControl = new TabControl();
             this.tabPageNumber = new TabPage();
-            this.numberEditorControl = new global::_nz(this);
+            this.numberEditorControl = new global::NumberFormatTab(this);
             this.tabPageAlignment = new TabPage();
             this.alignmentEditorControl = new AlignmentEditorControl(this);
             this.tabPageFont = new TabPage();

@@ -2153,7 +2153,7 @@ internal class FormulaEditorForm : System.Windows.Forms.Form
         this.okBtn.Size = new Size(76, 32);
         this.okBtn.TabIndex = 7;
         this.okBtn.Text = "OK";
-        this.okBtn.Click += new EventHandler(this.ok);
+        this.okBtn.Click += new EventHandler(this.okBtn_Click);
         // 
         // tblEditor
         // 
@@ -2467,7 +2467,7 @@ internal class FormulaEditorForm : System.Windows.Forms.Form
         }
     }
 
-    private void ok(object s, System.EventArgs e)
+    private void okBtn_Click(object s, System.EventArgs e)
     {
         // If the text was applied and not changed since, OK only closes the dialog. The sheet is
         // not written again and Applied is not raised again.

@@ -59,7 +59,7 @@ internal class CalcContext
     }
 
     /// <summary>The shared formula that starts at the cell (its expression and extra bytes, as stored); false for none.</summary>
-    public bool m_b(int row, int column, ref byte[] formula, ref byte[] extra)
+    public bool TryGetFormulaAt(int row, int column, ref byte[] formula, ref byte[] extra)
     {
         foreach (SharedFormula range in this.ranges)
         {
@@ -74,7 +74,7 @@ internal class CalcContext
     }
 
     /// <summary>A cell whose shared formula has not been read yet.</summary>
-    public void m_d(int sheet, int row, int column)
+    public void AddPendingCell(int sheet, int row, int column)
     {
         this.pendingCells.Add(new int[] { sheet, row, column });
     }

@@ -5,8 +5,8 @@
 internal class ExternalSheetRef
 {
     /// <summary>The name of the other workbook, or null.</summary>
-    internal string _a;
+    internal string BookName;
 
     /// <summary>The sheet name.</summary>
-    internal string _b;
+    internal string SheetName;
 }

@@ -64,7 +64,7 @@ internal partial class FormulaParser
                             stack.Add(missingArgExpr);
                             break;
                         case Ptg.Str:
-                            StringExpression stringExpr = new StringExpression(m_y(reader, 1));
+                            StringExpression stringExpr = new StringExpression(ReadStringConstant(reader, 1));
                             stack.Add(stringExpr);
                             break;
                         case Ptg.Err:
@@ -684,7 +684,7 @@ internal partial class FormulaParser
                             short colI = reader.ReadInt16();     //NOT the relative ptgExp col!
                             byte[] ptgExpFormula = null;
                             byte[] ptgExpExtraInfo = null;
-                            if (sharedFormulas.m_b(rowI, colI, ref ptgExpFormula, ref ptgExpExtraInfo))
+                            if (sharedFormulas.TryGetFormulaAt(rowI, colI, ref ptgExpFormula, ref ptgExpExtraInfo))
                             {
                                 MemoryStream ptgExp = new MemoryStream(ptgExpFormula);
                                 BinaryReader readerPtgExp = new BinaryReader(ptgExp);
@@ -713,7 +713,7 @@ internal partial class FormulaParser
                             }
                             else {
                                 // look for it in a shared formula later
-                                sharedFormulas.m_d(currentIndex, rowI, colI);
+                                sharedFormulas.AddPendingCell(currentIndex, rowI, colI);
                             }
                             break;
                         // CUSTOM NAMES
@@ -814,7 +814,7 @@ internal partial class FormulaParser
                                     }
                                     else if (typeId == 0x02)
                                     {
-                                        string s0 = m_y(arrayConstantReader, 2);
+                                        string s0 = ReadStringConstant(arrayConstantReader, 2);
                                         array[i / actCols, i % actCols] = s0;
                                     }
                                     else

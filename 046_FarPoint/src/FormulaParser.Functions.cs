@@ -17,7 +17,7 @@ internal partial class FormulaParser
         /// its operands on the stack with the function text. It always returns true; an unknown
         /// index records a warning in error but does not stop the formula from being read.
         /// </summary>
-        private bool m_aa(ArrayList stack, ref CalcError error)
+        private bool ReadFixedArgumentFunction(ArrayList stack, ref CalcError error)
         {
             // The argument count is not stored for this token, so each case below supplies its own
             // fixed count to BuildInfixFn.
@@ -453,7 +453,7 @@ internal partial class FormulaParser
         /// through customNames. It returns false only when such a named function cannot be
         /// resolved; an unsupported built-in function records a warning and returns true.
         /// </summary>
-        private bool m_ab(ArrayList stack, ArrayList externNames, ArrayList customNames, ref CalcError error)
+        private bool ReadVariableArgumentFunction(ArrayList stack, ArrayList externNames, ArrayList customNames, ref CalcError error)
         {
             byte cparams = reader.ReadByte();
             

@@ -892,7 +892,7 @@ internal partial class FormulaParser
     /// string token, 2 in an array constant), an option byte whose bit 0 means two bytes a
     /// character, then the characters.
     /// </summary>
-    private string m_y(BinaryReader source, int countSize)
+    private string ReadStringConstant(BinaryReader source, int countSize)
     {
         int count = countSize == 1 ? source.ReadByte() : source.ReadUInt16();
         byte options = source.ReadByte();

@@ -420,7 +420,7 @@ internal partial class FormulaParser
                         arrayList.Add(",");
                         break;
                     case Ptg.Str:
-                        arrayList.Add(m_y(reader, 1));
+                        arrayList.Add(ReadStringConstant(reader, 1));
                         break;
                     case Ptg.Err:
                         // An error code byte not listed here pushes nothing.
@@ -522,7 +522,7 @@ internal partial class FormulaParser
                     // expected to have set the error.
                     case Ptg.FuncV:
                     case Ptg.FuncA:
-                        if (!m_aa(arrayList, ref ceErrCode))
+                        if (!ReadFixedArgumentFunction(arrayList, ref ceErrCode))
                         {
                             flag2 = true;
                         }
@@ -531,7 +531,7 @@ internal partial class FormulaParser
                     case Ptg.FuncVar:
                     case Ptg.FuncVarV:
                     case Ptg.FuncVarA:
-                        if (!m_ab(arrayList, lstSheetNames, lstExcelNames, ref ceErrCode))
+                        if (!ReadVariableArgumentFunction(arrayList, lstSheetNames, lstExcelNames, ref ceErrCode))
                         {
                             flag2 = true;
                         }
@@ -655,10 +655,10 @@ internal partial class FormulaParser
                             // With no book part the reference is written as 'Sheet'!A1. With a
                             // book part it becomes '[Book]Sheet'!A1. The quotes wrap both parts
                             // together.
-                            if (obj._a == null || obj._a.Length == 0)
+                            if (obj.BookName == null || obj.BookName.Length == 0)
                             {
                                 stringBuilder.Append("'");
-                                stringBuilder.Append(obj._b);
+                                stringBuilder.Append(obj.SheetName);
                                 stringBuilder.Append("'!");
                                 stringBuilder.Append(str);
                                 arrayList.Add(stringBuilder.ToString());
@@ -666,9 +666,9 @@ internal partial class FormulaParser
                             else
                             {
                                 stringBuilder.Append("'[");
-                                stringBuilder.Append(obj._a);
+                                stringBuilder.Append(obj.BookName);
                                 stringBuilder.Append("]");
-                                stringBuilder.Append(obj._b);
+                                stringBuilder.Append(obj.SheetName);
                                 stringBuilder.Append("'!");
                                 stringBuilder.Append(str);
                                 arrayList.Add(stringBuilder.ToString());
@@ -818,11 +818,11 @@ internal partial class FormulaParser
                                     // ends parsing with a warning.
                                     if (b == 34 || b == 66)
                                     {
-                                        m_ab(arrayList, lstSheetNames, lstExcelNames, ref ceErrCode);
+                                        ReadVariableArgumentFunction(arrayList, lstSheetNames, lstExcelNames, ref ceErrCode);
                                     }
                                     else if (b == 65)
                                     {
-                                        m_aa(arrayList, ref ceErrCode);
+                                        ReadFixedArgumentFunction(arrayList, ref ceErrCode);
                                     }
                                     else
                                     {
@@ -1022,9 +1022,9 @@ internal partial class FormulaParser
                             ExternalSheetRef obj2 = (ExternalSheetRef)lstExternNameIndicies[num27];
                             // Unlike the single-cell external form, this one adds no quotes around
                             // the book and sheet part.
-                            if (obj2._a == null || obj2._a.Length == 0)
+                            if (obj2.BookName == null || obj2.BookName.Length == 0)
                             {
-                                stringBuilder3.Append(obj2._b);
+                                stringBuilder3.Append(obj2.SheetName);
                                 stringBuilder3.Append("!");
                                 stringBuilder3.Append(text4);
                                 stringBuilder3.Append(":");
@@ -1034,9 +1034,9 @@ internal partial class FormulaParser
                             else
                             {
                                 stringBuilder3.Append("[");
-                                stringBuilder3.Append(obj2._a);
+                                stringBuilder3.Append(obj2.BookName);
                                 stringBuilder3.Append("]");
-                                stringBuilder3.Append(obj2._b);
+                                stringBuilder3.Append(obj2.SheetName);
                                 stringBuilder3.Append("!");
                                 stringBuilder3.Append(text4);
                                 stringBuilder3.Append(":");
@@ -1056,7 +1056,7 @@ internal partial class FormulaParser
                             short expCol = reader.ReadInt16();
                             byte[] formulaBytes = null;
                             byte[] extraBytes = null;
-                            if (cbli.m_b(expRow, expCol, ref formulaBytes, ref extraBytes))
+                            if (cbli.TryGetFormulaAt(expRow, expCol, ref formulaBytes, ref extraBytes))
                             {
                                 MemoryStream input3 = new MemoryStream(formulaBytes);
                                 BinaryReader nestedReader3 = new BinaryReader(input3);
@@ -1081,7 +1081,7 @@ internal partial class FormulaParser
                             }
                             else
                             {
-                                cbli.m_d(currentIndex, expRow, expCol);
+                                cbli.AddPendingCell(currentIndex, expRow, expCol);
                             }
 
                             break;
@@ -1167,7 +1167,7 @@ internal partial class FormulaParser
                                     }
                                     else if (b5 == 2)
                                     {
-                                        string text8 = m_y(arrayConstantReader, 2);
+                                        string text8 = ReadStringConstant(arrayConstantReader, 2);
                                         text7 += text8;
                                     }
                                     else

@@ -83,16 +83,16 @@ internal sealed class ListValuesFilter : MultiValuesFilter, IFilterItemProvider
     }
 
     /// <summary>True when the list has the value (a text, or a date group of the same grouping and date).</summary>
-    internal bool m_a(FilterItemValue item)
+    internal bool ContainsValue(FilterItemValue item)
     {
-        foreach (FilterItemValue value in m_c())
+        foreach (FilterItemValue value in GetValues())
             if (value.Equals(item))
                 return true;
         return false;
     }
 
     /// <summary>Adds a value to the list.</summary>
-    internal void m_b(FilterItemValue item)
+    internal void AddValue(FilterItemValue item)
     {
         if (item == null)
             return;
@@ -103,7 +103,7 @@ internal sealed class ListValuesFilter : MultiValuesFilter, IFilterItemProvider
     }
 
     /// <summary>The values of the list as grid values: the texts, then the date groups.</summary>
-    internal List<FilterItemValue> m_c()
+    internal List<FilterItemValue> GetValues()
     {
         var values = new List<FilterItemValue>(TextItemCount + DateGroupItemCount);
         for (int i = 0; i < TextItemCount; i++)

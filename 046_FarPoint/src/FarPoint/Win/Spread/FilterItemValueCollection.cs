@@ -77,7 +77,7 @@ namespace FarPoint.Win.Spread
 			{
 				if (IsAttachToWorksheet)
 				{
-					return ((ListValuesFilter)owner.spreadFilter).m_c();
+					return ((ListValuesFilter)owner.spreadFilter).GetValues();
 				}
 				return this.items;
 			}
@@ -207,7 +207,7 @@ namespace FarPoint.Win.Spread
 		internal void RefreshItems()
 		{
 			if (IsAttachToWorksheet)
-				this.items = ((ListValuesFilter)owner.spreadFilter).m_c();
+				this.items = ((ListValuesFilter)owner.spreadFilter).GetValues();
 		}
 
 		#region for framework
@@ -285,7 +285,7 @@ namespace FarPoint.Win.Spread
 				if (!Contains(item))
 				{
 					ListValuesFilter multiValuesFilter = owner.spreadFilter as ListValuesFilter;
-					multiValuesFilter.m_b(item);
+					multiValuesFilter.AddValue(item);
 				}
 			}
 			else if (!Innerlist.Contains(item))
@@ -318,7 +318,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (IsAttachToWorksheet)
 			{
-				return ((ListValuesFilter)owner.spreadFilter).m_a(item);
+				return ((ListValuesFilter)owner.spreadFilter).ContainsValue(item);
 			}
 			return Innerlist.Contains(item);
 		}
@@ -335,7 +335,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (IsAttachToWorksheet)
 			{
-				var items = ((ListValuesFilter)owner.spreadFilter).m_c().ToArray();
+				var items = ((ListValuesFilter)owner.spreadFilter).GetValues().ToArray();
 				items.CopyTo(array, arrayIndex);
 			}
 			else
@@ -406,7 +406,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (IsAttachToWorksheet)
 			{
-				var listItems = ((ListValuesFilter)owner.spreadFilter).m_c();
+				var listItems = ((ListValuesFilter)owner.spreadFilter).GetValues();
 				return listItems.GetEnumerator();
 			}
 			return Innerlist.GetEnumerator();

@@ -284,7 +284,7 @@ namespace FarPoint.Win.Spread
 			// they are held in one place. The blank option is copied across after the move.
 			var v = new ListValuesFilter(this);
 			foreach (var item in FilterItems)
-				v.m_b(item);
+				v.AddValue(item);
 			FilterItems.Clear();
 			v.FilterByBlank = this.FilterBlank;
 			return v;

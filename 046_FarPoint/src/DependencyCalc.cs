@@ -1568,7 +1568,7 @@ class FormulaCell
 
     private CalcLink _link;
     private int _index;
-    private CalcEngine.Expression _f;
+    private CalcEngine.Expression _expression;
     private DependentFormulaSet _sheet;
     private List<RangeElement<CalcEngine.Expression>> _ranges;
     private List<List<CalcEngine.ExternalReferenceExpression>> _foreignReferenceIndexMap;
@@ -1593,13 +1593,13 @@ class FormulaCell
 
     public FarPoint.CalcEngine.Expression Expression
     {
-        get { return _f; }
+        get { return _expression; }
         // Setting an expression recomputes the relative-reference flag and drops the cached
         // ranges, so GetRangeElements returns null until ranges are built again.
         set
         {
-            _f = value;
-            FormulaContextType context = Sheet.Model.GetFormulaContext(this._f);
+            _expression = value;
+            FormulaContextType context = Sheet.Model.GetFormulaContext(this._expression);
             // Counts as relative only when the RelativeReference bit is set and the
             // SemiRelativeReference bit is not. Both bits set means not relative.
             this._isRelativeReference = (context & FormulaContextType.RelativeReference) == FormulaContextType.RelativeReference && ((context & FormulaContextType.SemiRelativeReference) != FormulaContextType.SemiRelativeReference);
@@ -1644,7 +1644,7 @@ class FormulaCell
     {
         // No expression yields null. So does an expression whose ranges have not been built since
         // it was last set.
-        if (this._f == null)
+        if (this._expression == null)
         {
             return null;
         }

@@ -34,7 +34,7 @@ internal class EdgeFocusIndicatorRenderer : IFocusIndicatorRenderer
 	#endregion
 
 	#region Fields
-	private FocusStyle _o;
+	private FocusStyle _style;
 	#endregion
 
 	#region Properties
@@ -44,11 +44,11 @@ internal class EdgeFocusIndicatorRenderer : IFocusIndicatorRenderer
 	{
 		get
 		{
-			return this._o;
+			return this._style;
 		}
 		set
 		{
-			this._o = value;
+			this._style = value;
 		}
 	}
 	#endregion
@@ -161,9 +161,9 @@ internal class EdgeFocusIndicatorRenderer : IFocusIndicatorRenderer
 	/// <summary>
 	/// Returns the size of the end cap for a style, and Size.Empty for any value outside the enum.
 	/// </summary>
-	internal Size GetArrowSize(FocusStyle _o)
+	internal Size GetArrowSize(FocusStyle style)
 	{
-		switch (_o)
+		switch (style)
 		{
 			case FocusStyle.Vertical:
 				return new Size(10, 2);

@@ -43,7 +43,7 @@ namespace FarPoint.Win.Spread.CellType
         public ColorPickerCellType(ColorPickerCellType from)
         {
             // customColors is an array, and this copies the reference, so both cell types share
-            // one array until either one assigns a new one. _bg is not copied, so the copy makes
+            // one array until either one assigns a new one. _picker is not copied, so the copy makes
             // its own editor on first use.
             fullOpen = from.fullOpen;
             anyColor = from.anyColor;
@@ -381,7 +381,7 @@ namespace FarPoint.Win.Spread.CellType
             picker.Font = f;
             // Stores the picker as this cell type's editor, so a control passed in from outside
             // becomes the one DialogShowing, ShowSubEditor and GetEditorValue use.
-            this._bg = picker;
+            this._picker = picker;
         }
 
         /// <summary>Called by Spread when the cell type is about to enter active editing mode.</summary>
@@ -392,15 +392,15 @@ namespace FarPoint.Win.Spread.CellType
         {
             // One picker is created lazily and reused for every edit with this cell type instance;
             // only its settings are refreshed each time.
-            if (_bg == null)
-                _bg = new FpColorPicker();
-            InitializeEditorControl(_bg, appearance, zoomFactor);
+            if (_picker == null)
+                _picker = new FpColorPicker();
+            InitializeEditorControl(_picker, appearance, zoomFactor);
 
             // add event handlers
-            _bg.ValueChanged -= cp_ValueChanged;
-            _bg.ValueChanged += cp_ValueChanged;
+            _picker.ValueChanged -= cp_ValueChanged;
+            _picker.ValueChanged += cp_ValueChanged;
             
-            return _bg;
+            return _picker;
         }
 
         // Summary:
@@ -621,8 +621,8 @@ namespace FarPoint.Win.Spread.CellType
             get
             {
                 // Before any editor has been created there is no dialog, so this reports false.
-                if (_bg == null) return false;
-                return _bg.IsShowing;
+                if (_picker == null) return false;
+                return _picker.IsShowing;
             }
         }
 
@@ -631,9 +631,9 @@ namespace FarPoint.Win.Spread.CellType
         {
             // Does nothing until GetEditorControl or InitializeEditorControl has supplied a
             // picker.
-            if (_bg != null)
+            if (_picker != null)
             {
-                _bg.ShowColorDialog();
+                _picker.ShowColorDialog();
             }
         }
 
@@ -674,10 +674,10 @@ namespace FarPoint.Win.Spread.CellType
             // The picker's custom colors are copied back into this cell type, so colors defined in
             // the dialog persist and are serialized. A disposed or never-created editor yields
             // Color.Empty rather than null.
-            if (_bg != null && !_bg.IsDisposed)
+            if (_picker != null && !_picker.IsDisposed)
             {
-                Color c = _bg.Color;
-                this.customColors = _bg.CustomColors;
+                Color c = _picker.Color;
+                this.customColors = _picker.CustomColors;
                 // An empty color from the editor becomes a null cell value, so an unknown or blank
                 // selection clears the cell.
                 if (c.IsEmpty)
@@ -694,11 +694,11 @@ namespace FarPoint.Win.Spread.CellType
             // Strings go through Parse, which returns Color.Empty for unrecognized text. Any other
             // value, including null, shows as Color.Empty. This assumes the editor already exists.
             if (value is Color)
-                _bg.Color = (Color)value;
+                _picker.Color = (Color)value;
             else if (value is string)
-                _bg.Color = (Color)Parse((string)value);
+                _picker.Color = (Color)Parse((string)value);
             else
-                _bg.Color = Color.Empty;
+                _picker.Color = Color.Empty;
         }
 
         /// <summary>Paint the cell.</summary>
@@ -993,7 +993,7 @@ namespace FarPoint.Win.Spread.CellType
         /// its first edit.
         /// </summary>
         [NonSerialized]
-        private FpColorPicker _bg;
+        private FpColorPicker _picker;
         private const int SAVE_VERSION = 0;
         private string caption;
         private bool dropDown;

@@ -16,7 +16,7 @@ namespace FarPoint.Win.Spread.Controls
 	public sealed class ColorSetSelector : ColorSelector
 	{
 		#region fields
-		private FP.Color _v;
+		private FP.Color _fallbackColor;
 		#endregion // fields
 
 		#region constructor
@@ -31,7 +31,7 @@ namespace FarPoint.Win.Spread.Controls
 		internal ColorSetSelector(bool add)
 			: base(add)
 		{
-			_v = FP.Color.Empty;
+			_fallbackColor = FP.Color.Empty;
 			this.Margin = new Padding(3);
 		}
 
@@ -346,7 +346,7 @@ namespace FarPoint.Win.Spread.Controls
 		{
 			get
 			{
-				if (_v.IsEmpty())
+				if (_fallbackColor.IsEmpty())
 				{
 					foreach (ColorSelector child in Controls)
 					{
@@ -356,10 +356,10 @@ namespace FarPoint.Win.Spread.Controls
 					}
 				}
 
-				return _v;
+				return _fallbackColor;
 			}
 			// Only the first child that accepts the color keeps it, and the children after it are
-			// cleared. If no child holds the color, it is kept in _v, so the getter still returns
+			// cleared. If no child holds the color, it is kept in _fallbackColor, so the getter still returns
 			// it.
 			set
 			{
@@ -379,9 +379,9 @@ namespace FarPoint.Win.Spread.Controls
 				}
 
 				if (reset)
-					_v = FP.Color.Empty;
+					_fallbackColor = FP.Color.Empty;
 				else
-					_v = value;
+					_fallbackColor = value;
 			}
 		}
 

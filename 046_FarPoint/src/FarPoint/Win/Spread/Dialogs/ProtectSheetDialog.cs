@@ -16,7 +16,7 @@ namespace FarPoint.Win.Spread.Dialogs
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public class ProtectSheetDialog : InputTextDialog
 	{
-		private FarPoint.MultilingualResourcesManager _m;
+		private FarPoint.MultilingualResourcesManager _resourceManager;
 		private ISheet m_sheet;
 		private bool m_protected;
 		private bool m_legacyProtect;
@@ -42,12 +42,12 @@ namespace FarPoint.Win.Spread.Dialogs
 		/// </summary>
 		private void SetResourceLanguage()
 		{
-			_m = new FarPoint.MultilingualResourcesManager(typeof(ProtectSheetDialog));
+			_resourceManager = new FarPoint.MultilingualResourcesManager(typeof(ProtectSheetDialog));
 			
 			if (!this.m_protected)
 			{
-				this.Title = _m.GetString("ProtectSheetDialog_TitlePasswordProtect");
-				TextInputPrompt.Text = _m.GetString("ProtectSheetDialog_lblPasswordProtect");
+				this.Title = _resourceManager.GetString("ProtectSheetDialog_TitlePasswordProtect");
+				TextInputPrompt.Text = _resourceManager.GetString("ProtectSheetDialog_lblPasswordProtect");
 				// Legacy protection shows no per-action options, only the password.
 				this.lblOptions.Visible = this.lstOptions.Visible = !this.m_legacyProtect;
 
@@ -55,25 +55,25 @@ namespace FarPoint.Win.Spread.Dialogs
 				{
 					if (this.m_sheet.Type != WorksheetType.ChartSheet)
 					{
-						this.lblOptions.Text = _m.GetString("lblOptions");
+						this.lblOptions.Text = _resourceManager.GetString("lblOptions");
 						var _nItems = new List<Tuple<WorksheetLocks, string>>()
 						{
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.SelectLockedCells, _m.GetString("option_SelectedLockedCells")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.SelectUnlockedCells, _m.GetString("option_SelectedUnLockedCells")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.FormatCells, _m.GetString("option_FormatCells")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.FormatColumns, _m.GetString("option_FormatColumns")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.FormatRows, _m.GetString("option_FormatRows")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.InsertColumns, _m.GetString("option_InsertColumns")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.InsertRows, _m.GetString("option_InsertRows")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.InsertHyperlinks, _m.GetString("option_InsertHyperlinks")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.MoveColumns, _m.GetString("option_MoveColumns")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.MoveRows, _m.GetString("option_MoveRows")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.DeleteColumns, _m.GetString("option_DeleteColumns")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.DeleteRows, _m.GetString("option_DeleteRows")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.Sort, _m.GetString("option_Sort")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.AutoFilter, _m.GetString("option_UserAutoFilter")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.PivotTables, _m.GetString("option_UserPivotTableAndPivotChart")),
-							new Tuple<WorksheetLocks, string>(WorksheetLocks.Objects, _m.GetString("option_EditObjects"))
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.SelectLockedCells, _resourceManager.GetString("option_SelectedLockedCells")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.SelectUnlockedCells, _resourceManager.GetString("option_SelectedUnLockedCells")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.FormatCells, _resourceManager.GetString("option_FormatCells")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.FormatColumns, _resourceManager.GetString("option_FormatColumns")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.FormatRows, _resourceManager.GetString("option_FormatRows")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.InsertColumns, _resourceManager.GetString("option_InsertColumns")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.InsertRows, _resourceManager.GetString("option_InsertRows")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.InsertHyperlinks, _resourceManager.GetString("option_InsertHyperlinks")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.MoveColumns, _resourceManager.GetString("option_MoveColumns")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.MoveRows, _resourceManager.GetString("option_MoveRows")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.DeleteColumns, _resourceManager.GetString("option_DeleteColumns")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.DeleteRows, _resourceManager.GetString("option_DeleteRows")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.Sort, _resourceManager.GetString("option_Sort")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.AutoFilter, _resourceManager.GetString("option_UserAutoFilter")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.PivotTables, _resourceManager.GetString("option_UserPivotTableAndPivotChart")),
+							new Tuple<WorksheetLocks, string>(WorksheetLocks.Objects, _resourceManager.GetString("option_EditObjects"))
 						};
 						var _o = this.lstOptions.Items;
 
@@ -157,7 +157,7 @@ namespace FarPoint.Win.Spread.Dialogs
 
 						var _pl = new UnderlinedLabel();
 						_pl.Width = 200;
-						_pl.Text = _m.GetString("lblProtect");
+						_pl.Text = _resourceManager.GetString("lblProtect");
 						_pl.Anchor = AnchorStyles.Left | AnchorStyles.Right;
 						_pl.Margin = new Padding(1, 3, 3, 1);
 						_pl.TabIndex = 1;
@@ -165,7 +165,7 @@ namespace FarPoint.Win.Spread.Dialogs
 						this.cbObjects = new CheckBox
 						{
 							AutoSize = true,
-							Text = _m.GetString("cbObjects"),
+							Text = _resourceManager.GetString("cbObjects"),
 							Margin = new Padding(9, 0, 0, 9),
 							Checked = true,
 							TabIndex = 3,
@@ -173,7 +173,7 @@ namespace FarPoint.Win.Spread.Dialogs
 
 						TextInputPrompt.AutoSize = true;
 						TextInputPrompt.Margin = new Padding(1, 3, 3, 1);
-						TextInputPrompt.Text = _m.GetString("lblPassword");
+						TextInputPrompt.Text = _resourceManager.GetString("lblPassword");
 						TextInputPrompt.TabIndex = 4;
 
 						TextInputInputBox.Width = 200;
@@ -241,8 +241,8 @@ namespace FarPoint.Win.Spread.Dialogs
 			}
 			else if ( this.m_protected || this.m_legacyProtect)
 			{
-				this.Title = _m.GetString("ProtectSheetDialog_TitlePasswordUnprotect");
-				TextInputPrompt.Text = _m.GetString("ProtectSheetDialog_lblPasswordUnprotect");
+				this.Title = _resourceManager.GetString("ProtectSheetDialog_TitlePasswordUnprotect");
+				TextInputPrompt.Text = _resourceManager.GetString("ProtectSheetDialog_lblPasswordUnprotect");
 				TextInputInputBox.Width = 200;
 				TextInputPrompt.Dock = DockStyle.Left;
 				TextInputPrompt.TextAlign = ContentAlignment.MiddleLeft;
@@ -251,7 +251,7 @@ namespace FarPoint.Win.Spread.Dialogs
 				this.tblMainLayout.SetCellPosition(this.TextInputInputBox, new TableLayoutPanelCellPosition(1, 0));
 			}
 
-			this.ckbProtect.Text = _m.GetString("ProtectSheetDialog_ckbProtect");
+			this.ckbProtect.Text = _resourceManager.GetString("ProtectSheetDialog_ckbProtect");
 			this.ckbProtect.CheckedChanged += this.OnShouldProtect;
 			this.lstOptions.ItemCheck += this.OnItemCheck;
 			// Setting Checked after the handler is attached runs OnShouldProtect, so the OK
@@ -429,7 +429,7 @@ namespace FarPoint.Win.Spread.Dialogs
 					if (!result.Value)
 					{
 						this.Opacity = 1;
-						MessageBox.Show(_m.GetString("ProtectSheetDialog_WarningPasswordNotIdentical"), _m.GetString("ProtectSheetDialog_TitlePasswordProtect"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+						MessageBox.Show(_resourceManager.GetString("ProtectSheetDialog_WarningPasswordNotIdentical"), _resourceManager.GetString("ProtectSheetDialog_TitlePasswordProtect"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						this.TextInputInputBox.SelectAll();
 						this.TextInputInputBox.Focus();
 						return;
@@ -449,7 +449,7 @@ namespace FarPoint.Win.Spread.Dialogs
 				if (!winRalraNo.UndoManager.Execute(command).Success)
 				{
 					DialogResult = DialogResult.Cancel;
-					MessageBox.Show(_m.GetString("ProtectSheetDialog_WarningPasswordNotCorrect"), _m.GetString("ProtectSheetDialog_TitlePasswordProtect"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					MessageBox.Show(_resourceManager.GetString("ProtectSheetDialog_WarningPasswordNotCorrect"), _resourceManager.GetString("ProtectSheetDialog_TitlePasswordProtect"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 					return;
 				}
 			}

@@ -15,7 +15,7 @@ namespace FarPoint.Win.Spread.Dialogs
     /// </summary>
     internal class UnhideDialog : InputTextDialog
     {
-        private FarPoint.MultilingualResourcesManager _m;
+        private FarPoint.MultilingualResourcesManager _resourceManager;
         #region Fields
         RalraNo            spread;
         bool                _UnhideAll = true;
@@ -46,20 +46,20 @@ namespace FarPoint.Win.Spread.Dialogs
         void InitializeCustomComponents()
         {
             IWorkbook workbook = spread.AsWorkbook();
-            _m = new FarPoint.MultilingualResourcesManager(typeof(UnhideDialog));
+            _resourceManager = new FarPoint.MultilingualResourcesManager(typeof(UnhideDialog));
 
             {
                 int height = 0;
                 if (this._UnhideAll)
                 {
-                    this.Title = _m.GetString("Unhide_Title");
-                    TextInputPrompt.Text = _m.GetString("Unhide_lblSheet");
+                    this.Title = _resourceManager.GetString("Unhide_Title");
+                    TextInputPrompt.Text = _resourceManager.GetString("Unhide_lblSheet");
                     height = 8;
                 }
                 else
                 {
-                    this.Title = _m.GetString("Title");
-                    TextInputPrompt.Text = _m.GetString("lblActivate");
+                    this.Title = _resourceManager.GetString("Title");
+                    TextInputPrompt.Text = _resourceManager.GetString("lblActivate");
                     height = 20;
                 }
                 // The list is sized to show 9 rows when unhiding or 21 rows when activating. This

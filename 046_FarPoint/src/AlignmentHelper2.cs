@@ -10,7 +10,7 @@ using FarPoint.Win.DPISupporting;
 /// closed combo box: it paints the chosen value through DrawItemContent beside an arrow, and a click
 /// or Alt+Down/F4 opens the drop-down under it. Derived pickers raise the value change through OnValueChanged.
 /// </summary>
-internal class AlignmentHelper2 : Button
+internal class DropDownPickerButton : Button
 {
     private ToolStripDropDown dropDown;
     private bool hover;
@@ -31,7 +31,7 @@ internal class AlignmentHelper2 : Button
     /// </summary>
     internal event EventHandler ValueChanged;
 
-    public AlignmentHelper2()
+    public DropDownPickerButton()
     {
         _s = DPIUtils.ScaleFactor;
         if (_s <= 0f)

@@ -8,7 +8,7 @@ using GrapeCity.Spreadsheet.Extensions.Gdi;
 /// Combo-style item whose drop-down hosts an IconPicker; the picker's Mode decides whether the item
 /// paints a cell icon, a fill pattern or a fill colour.
 /// </summary>
-internal class IconPickerItem : AlignmentHelper2
+internal class IconPickerItem : DropDownPickerButton
 {
     private ToolStripControlHost host;
     private Workbook workbook;

@@ -9,7 +9,7 @@ using GrapeCity.Spreadsheet.Extensions.Gdi;
 /// Drop-down item for choosing a whole icon set; the closed item paints the chosen set's icons in a
 /// row.
 /// </summary>
-internal class IconSetPickerItem : AlignmentHelper2
+internal class IconSetPickerItem : DropDownPickerButton
 {
     private ConditionalFormattingIconSetStyle style;
     private ToolStripControlHost host;

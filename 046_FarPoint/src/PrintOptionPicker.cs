@@ -7,7 +7,7 @@ using System.Windows.Forms;
 /// its list (image, title, description) and opens the whole list (ListPanel) in a drop-down under
 /// it. Choosing an entry closes the drop-down; the dialog listens to ListPanel.SelectedIndexChanged.
 /// </summary>
-internal class PrintOptionPicker : AlignmentHelper2
+internal class PrintOptionPicker : DropDownPickerButton
 {
     private readonly PrintOptionListPanel listPanel;
     private readonly ToolStripControlHost host;

@@ -32,7 +32,7 @@ internal partial class SpreadPrintPreviewDialog
         this.tableLayoutPanel3 = new TableLayoutPanel();
         this.panel2 = new Panel();
         this.lbTitle = new Label();
-        this.btPrint = new AlignmentHelper2();
+        this.btPrint = new DropDownPickerButton();
         this.pnCopies = new TableLayoutPanel();
         this.labelCopies = new Label();
         this.nbPageCopies = new NumericUpDown();

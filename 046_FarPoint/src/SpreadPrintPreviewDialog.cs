@@ -60,7 +60,7 @@ internal partial class SpreadPrintPreviewDialog : PrintPreviewDialog
     private IContainer components;
     private LinkLabel labelPageSetup;
     private Panel pnPreviewHost;
-    private AlignmentHelper2 btPrint;
+    private DropDownPickerButton btPrint;
     private Label labelCopies;
     private NumericUpDown nbPageCopies;
     private Label lbSettings;

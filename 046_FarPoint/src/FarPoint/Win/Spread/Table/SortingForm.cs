@@ -39,9 +39,9 @@ namespace FarPoint.Win.Spread.Table
 		private SortingItemControl selectedSortField;
 		private ResourceManager resourceManager;
 		private System.ComponentModel.IContainer components;
-		private AlignmentHelper2 btAddLevel;
-		private AlignmentHelper2 btDeleteLevel;
-		private AlignmentHelper2 btCopyLevel;
+		private DropDownPickerButton btAddLevel;
+		private DropDownPickerButton btDeleteLevel;
+		private DropDownPickerButton btCopyLevel;
 		private System.Windows.Forms.Button btMoveUp;
 		private System.Windows.Forms.Button btMoveDown;
 		private System.Windows.Forms.CheckBox cbMyDataHasHeader;
@@ -896,9 +896,9 @@ namespace FarPoint.Win.Spread.Table
 			this.btCancel = new System.Windows.Forms.Button();
 			this.pnSortInfoMainLayout = new AutoScrollFlowPanel();
 			this.pnSortInfo = new System.Windows.Forms.Panel();
-			this.btCopyLevel = new AlignmentHelper2();
-			this.btDeleteLevel = new AlignmentHelper2();
-			this.btAddLevel = new AlignmentHelper2();
+			this.btCopyLevel = new DropDownPickerButton();
+			this.btDeleteLevel = new DropDownPickerButton();
+			this.btAddLevel = new DropDownPickerButton();
 			this.tblGridView.SuspendLayout();
 			this.tblMain.SuspendLayout();
 			this.tblButtons.SuspendLayout();

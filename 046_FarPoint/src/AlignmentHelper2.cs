@@ -6,7 +6,7 @@ using FarPoint.Win.DPISupporting;
 
 /// <summary>
 /// A push button of the grid's dialogs that can also act as a picker. Without a drop-down it is a
-/// plain button (text, image, click). Once a drop-down is attached (p_a), the button looks like a
+/// plain button (text, image, click). Once a drop-down is attached (DropDown), the button looks like a
 /// closed combo box: it paints the chosen value through DrawItemContent beside an arrow, and a click
 /// or Alt+Down/F4 opens the drop-down under it. Derived pickers raise the value change through OnValueChanged.
 /// </summary>
@@ -19,7 +19,7 @@ internal class DropDownPickerButton : Button
     /// Scale factor of the current DPI against 96 DPI; layout constants of derived pickers are
     /// multiplied by it.
     /// </summary>
-    protected float _s;
+    protected float scaleFactor;
 
     /// <summary>
     /// Raised just before the drop-down opens, so the owner can fill or adjust it.
@@ -33,17 +33,17 @@ internal class DropDownPickerButton : Button
 
     public DropDownPickerButton()
     {
-        _s = DPIUtils.ScaleFactor;
-        if (_s <= 0f)
+        scaleFactor = DPIUtils.ScaleFactor;
+        if (scaleFactor <= 0f)
         {
-            _s = 1f;
+            scaleFactor = 1f;
         }
     }
 
     /// <summary>
     /// The drop-down shown under the button; null for a plain button.
     /// </summary>
-    protected internal ToolStripDropDown p_a
+    protected internal ToolStripDropDown DropDown
     {
         get
         {
@@ -197,7 +197,7 @@ internal class DropDownPickerButton : Button
 
         Graphics g = pevent.Graphics;
         Rectangle bounds = ClientRectangle;
-        int arrowWidth = Math.Max(SystemInformation.VerticalScrollBarWidth, (int)(16 * _s));
+        int arrowWidth = Math.Max(SystemInformation.VerticalScrollBarWidth, (int)(16 * scaleFactor));
         Rectangle arrow = new Rectangle(bounds.Right - arrowWidth - 1, bounds.Y + 1, arrowWidth, Math.Max(0, bounds.Height - 2));
         if (RightToLeft == RightToLeft.Yes)
         {

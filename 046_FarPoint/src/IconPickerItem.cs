@@ -23,8 +23,8 @@ internal class IconPickerItem : DropDownPickerButton
         // AutoSize is off so the host takes the size copied from the picker in OnHostResize rather
         // than measuring itself.
         host.AutoSize = false;
-        base.p_a = new PickerDropDown();
-        ((ToolStrip)base.p_a).Items.Add(host);
+        base.DropDown = new PickerDropDown();
+        ((ToolStrip)base.DropDown).Items.Add(host);
     }
 
     public IconPicker Picker => host.Control as IconPicker;
@@ -32,7 +32,7 @@ internal class IconPickerItem : DropDownPickerButton
     protected override void OnHostResize(EventArgs a)
     {
         base.OnHostResize(a);
-        if (base.p_a != null)
+        if (base.DropDown != null)
         {
             host.Width = Picker.Width;
             host.Height = Picker.Height;
@@ -147,7 +147,7 @@ internal class IconPickerItem : DropDownPickerButton
     {
         // Closes the drop-down once a choice is made, then unhooks itself before raising the
         // change through OnValueChanged.
-        base.p_a.Hide();
+        base.DropDown.Hide();
         Picker.IconChanged -= OnPickerIconChanged;
         OnValueChanged(b);
     }
@@ -156,11 +156,11 @@ internal class IconPickerItem : DropDownPickerButton
     {
         // The drop-down is only released on explicit disposal and set to null so later resizes
         // skip it.
-        if (a && base.p_a != null)
+        if (a && base.DropDown != null)
         {
-            base.p_a.Close();
-            base.p_a.Dispose();
-            base.p_a = null;
+            base.DropDown.Close();
+            base.DropDown.Dispose();
+            base.DropDown = null;
         }
 
         base.Dispose(a);

@@ -22,11 +22,11 @@ internal class IconSetPickerItem : DropDownPickerButton
         IconSetListBox a = new IconSetListBox();
         host = new ToolStripControlHost(a);
         host.AutoSize = false;
-        base.p_a = new PickerDropDown();
-        ((ToolStrip)base.p_a).Items.Add(host);
+        base.DropDown = new PickerDropDown();
+        ((ToolStrip)base.DropDown).Items.Add(host);
         // Moves focus into the list when the drop-down gets it, so keyboard navigation works
         // straight away.
-        base.p_a.GotFocus += OnDropDownGotFocus;
+        base.DropDown.GotFocus += OnDropDownGotFocus;
     }
 
     private void OnDropDownGotFocus(object a, EventArgs b)
@@ -54,11 +54,11 @@ internal class IconSetPickerItem : DropDownPickerButton
 
     protected override void OnHostResize(EventArgs a)
     {
-        // Margin of 5 units scaled by _s; the host is the item's width less both margins, but
+        // Margin of 5 units scaled by scaleFactor; the host is the item's width less both margins, but
         // never narrower than the list.
-        int num = (int)(_s * 5f);
+        int num = (int)(scaleFactor * 5f);
         base.OnHostResize(a);
-        if (base.p_a != null)
+        if (base.DropDown != null)
         {
             host.Width = ((base.Width - 2 * num > StyleList.Width) ? (base.Width - 2 * num) : StyleList.Width);
             host.Height = StyleList.Height;
@@ -105,18 +105,18 @@ internal class IconSetPickerItem : DropDownPickerButton
 
     private void OnStyleSelected(object a, EventArgs b)
     {
-        base.p_a.Hide();
+        base.DropDown.Hide();
         StyleList.SelectedIndexChanged -= OnStyleSelected;
         OnValueChanged(b);
     }
 
     protected override void Dispose(bool a)
     {
-        if (a && base.p_a != null)
+        if (a && base.DropDown != null)
         {
-            base.p_a.Close();
-            base.p_a.Dispose();
-            base.p_a = null;
+            base.DropDown.Close();
+            base.DropDown.Dispose();
+            base.DropDown = null;
         }
 
         base.Dispose(a);

@@ -24,7 +24,7 @@ internal class PrintOptionPicker : DropDownPickerButton
         PickerDropDown dropDown = new PickerDropDown();
         dropDown.Padding = Padding.Empty;
         dropDown.Items.Add(host);
-        base.p_a = dropDown;
+        base.DropDown = dropDown;
         TextAlign = ContentAlignment.MiddleLeft;
     }
 
@@ -86,9 +86,9 @@ internal class PrintOptionPicker : DropDownPickerButton
 
     private void OnListItemChosen(object sender, EventArgs e)
     {
-        if (p_a != null && p_a.Visible)
+        if (DropDown != null && DropDown.Visible)
         {
-            p_a.Close(ToolStripDropDownCloseReason.ItemClicked);
+            DropDown.Close(ToolStripDropDownCloseReason.ItemClicked);
         }
     }
 }

@@ -21,7 +21,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
     private IConditionalFormattingRule cfEditor;
     private ConditionalFormatting cf;
     private NameStyleComboBox tbColor;
-    private NamedStyle sz;
+    private NamedStyle ruleStyle;
     private StyleFormat formatStyle_orig;
     private GradientFillEffect formatCell_orig;
     private FarPoint.Win.Spread.CellType.ICellType ctb;
@@ -191,13 +191,13 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
             // searched first, then the spread's, and without a match no rule is changed.
             if (spread.LegacyBehaviors.HasFlag(LegacyBehaviors.Style))
             {
-                if (sz == null)
-                    sz = namedStyles.Find(cbNameStyle.Text);
+                if (ruleStyle == null)
+                    ruleStyle = namedStyles.Find(cbNameStyle.Text);
 
-                if (sz == null)
+                if (ruleStyle == null)
                 {
-                    sz = spread.NamedStyles.Find(cbNameStyle.Text);
-                    if (sz == null) return;
+                    ruleStyle = spread.NamedStyles.Find(cbNameStyle.Text);
+                    if (ruleStyle == null) return;
                 }
             }
 
@@ -277,11 +277,11 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 }
                 else
                 {
-                    rule.BackColor = sz.BackColor;
-                    rule.Border = sz.Border;
-                    rule.ForeColor = sz.ForeColor;
+                    rule.BackColor = ruleStyle.BackColor;
+                    rule.Border = ruleStyle.Border;
+                    rule.ForeColor = ruleStyle.ForeColor;
                     rule.FontStyle = _fontStyle;
-                    rule.Formatter = sz.Formatter;
+                    rule.Formatter = ruleStyle.Formatter;
                     RegisterFormatting(cf);
                 }
             }
@@ -341,11 +341,11 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                     }
                     else
                     {
-                        rule.BackColor = sz.BackColor;
-                        rule.Border = sz.Border;
-                        rule.ForeColor = sz.ForeColor;
+                        rule.BackColor = ruleStyle.BackColor;
+                        rule.Border = ruleStyle.Border;
+                        rule.ForeColor = ruleStyle.ForeColor;
                         rule.FontStyle = _fontStyle;
-                        rule.Formatter = sz.Formatter;
+                        rule.Formatter = ruleStyle.Formatter;
                         RegisterFormatting(cf);
                     }
                 }
@@ -367,11 +367,11 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 }
                 else
                 {
-                    rule.BackColor = sz.BackColor;
-                    rule.Border = sz.Border;
-                    rule.ForeColor = sz.ForeColor;
+                    rule.BackColor = ruleStyle.BackColor;
+                    rule.Border = ruleStyle.Border;
+                    rule.ForeColor = ruleStyle.ForeColor;
                     rule.FontStyle = _fontStyle;
-                    rule.Formatter = sz.Formatter;
+                    rule.Formatter = ruleStyle.Formatter;
                     RegisterFormatting(cf);
                 }
             }
@@ -393,11 +393,11 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
                 }
                 else
                 {
-                    rule.BackColor = sz.BackColor;
-                    rule.Border = sz.Border;
-                    rule.ForeColor = sz.ForeColor;
+                    rule.BackColor = ruleStyle.BackColor;
+                    rule.Border = ruleStyle.Border;
+                    rule.ForeColor = ruleStyle.ForeColor;
                     rule.FontStyle = _fontStyle;
-                    rule.Formatter = sz.Formatter;
+                    rule.Formatter = ruleStyle.Formatter;
                     RegisterFormatting(cf);
                 }
 
@@ -897,19 +897,19 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
             }
             else
             {
-                if (sz == null)
+                if (ruleStyle == null)
                 {
-                    sz = new NamedStyle();
+                    ruleStyle = new NamedStyle();
                 }
                 LegacyFormatDialog frm = new LegacyFormatDialog();
                 frm.ShowDialog();
                 if (frm.DialogResult == DialogResult.OK)
                 {
-                    sz.Formatter = frm.Formatter;
-                    sz.ForeColor = frm.TextColor;
+                    ruleStyle.Formatter = frm.Formatter;
+                    ruleStyle.ForeColor = frm.TextColor;
                     _fontStyle = frm.FontStyle;
-                    sz.Border = frm.CellBorder;
-                    sz.BackColor = frm.FillColor;
+                    ruleStyle.Border = frm.CellBorder;
+                    ruleStyle.BackColor = frm.FillColor;
                 }
 
             }
@@ -927,9 +927,9 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
             }
             else
             {
-                // Clearing sz makes FormatValue look the legacy style up again by the newly chosen
+                // Clearing ruleStyle makes FormatValue look the legacy style up again by the newly chosen
                 // name.
-                sz = null;
+                ruleStyle = null;
             }
         }
         FormatValue();

@@ -3,8 +3,8 @@ using FarPoint.Win.Spread;
 
 internal class RangeGroupModelInjector : FarPoint.Win.IDeserializeInjector
 {
-    private SpreadWorksheet2 _a;
-    public RangeGroupModelInjector(SpreadWorksheet2 a) { _a = a; }
+    private SpreadWorksheet2 _worksheet;
+    public RangeGroupModelInjector(SpreadWorksheet2 worksheet) { _worksheet = worksheet; }
     public object Preprocess(object a)
     {
         Type b = a.GetType();
@@ -14,7 +14,7 @@ internal class RangeGroupModelInjector : FarPoint.Win.IDeserializeInjector
         {
             // The incoming model's grouping state is discarded; the replacement is built only from
             // the stored worksheet.
-            a = new WorkSheetRangeGroupModel(_a);
+            a = new WorkSheetRangeGroupModel(_worksheet);
         }
         return a;
     }

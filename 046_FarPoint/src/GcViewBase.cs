@@ -15,7 +15,7 @@ internal class ColumnExportInfo : FarPoint.Excel.IExportExcelColumnInfo
     private int _modelIndex;
     private int _viewIndex;
     private bool _viewIndexIsInt;
-    private StyleInfo _si;
+    private StyleInfo _styleInfo;
     private int _styleIndex = -1, _width = -1;
     private bool _hidden, _isZeroWidth, _isCollapsed, _hasStyleOverride;
     private byte _outlineLevel;
@@ -29,7 +29,7 @@ internal class ColumnExportInfo : FarPoint.Excel.IExportExcelColumnInfo
         _viewIndexIsInt = viewIndexIsInt;
         // Style is resolved before size and visibility because the resolved style index is passed
         // into GetAxisEntry on the next line; swapping the two calls would send -1.
-        excelInfo.Context.GetCellStyleInfo(excelInfo, modelIndex, _viewIndex, viewIndexIsInt, excelInfo.rowInfoList, out _hasStyleOverride, out _styleIndex, out _si);
+        excelInfo.Context.GetCellStyleInfo(excelInfo, modelIndex, _viewIndex, viewIndexIsInt, excelInfo.rowInfoList, out _hasStyleOverride, out _styleIndex, out _styleInfo);
         Visible = excelInfo.Context.GetAxisEntry(excelInfo, modelIndex, false, viewIndexIsInt, _styleIndex, out _width, out _hidden, out _outlineLevel, out _isZeroWidth, out _isCollapsed);
     }
 

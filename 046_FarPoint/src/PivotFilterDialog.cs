@@ -14,7 +14,7 @@ using GrapeCity.Spreadsheet.UI;
 
 internal partial class PivotFilterDialog : Form
 {
-    private IPivotTable _pt;
+    private IPivotTable _pivotTable;
     private IPivotField _field;
     private bool _showsCalendar;
 
@@ -103,7 +103,7 @@ internal partial class PivotFilterDialog : Form
     public PivotFilterDialog(RalraNo owner, IPivotTable pivotTable, IPivotField field, PivotFilterType type) : this()
     {
         var filterType = type;
-        _pt = pivotTable;
+        _pivotTable = pivotTable;
         _field = field;
 
         PivotSelectionHelper.GetPivotFilters(field, out var exitingFilter, out var existingFilter2);
@@ -500,7 +500,7 @@ internal partial class PivotFilterDialog : Form
             value2 = string.IsNullOrEmpty(strValue2) ? "" : strValue2;
         }
 
-        var command = PivotTableCommand.Filter(_pt, _field.Index, filterType, value1, value2, -1, wholeDays);
+        var command = PivotTableCommand.Filter(_pivotTable, _field.Index, filterType, value1, value2, -1, wholeDays);
 
         // Running the filter through the undo manager lets it be undone as one step.
         _owner.UndoManager.Execute(command);

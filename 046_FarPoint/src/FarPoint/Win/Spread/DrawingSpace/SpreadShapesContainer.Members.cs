@@ -14,7 +14,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         /// <summary>Set while shape bounds are changed by the container itself; resize handlers then do nothing.</summary>
         internal bool x;
         /// <summary>Set while a change is grouped; repaint requests of the shapes are ignored meanwhile.</summary>
-        internal bool y;
+        internal bool suppressRepaint;
         /// <summary>Set while drawing updates are batched (between BeginUpdate and EndUpdate).</summary>
         internal bool suspendUpdates;
         /// <summary>Set while the container repositions its shapes, so nested updates return at once.</summary>

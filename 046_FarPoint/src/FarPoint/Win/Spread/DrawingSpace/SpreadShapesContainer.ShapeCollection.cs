@@ -125,13 +125,13 @@ namespace FarPoint.Win.Spread.DrawingSpace
         }
 
         /// <summary>
-        /// Repaints a changed shape in every pane where it can appear. While the y flag is set,
+        /// Repaints a changed shape in every pane where it can appear. While the suppressRepaint flag is set,
         /// repaint requests are ignored, which lets callers group a change without a flood of
         /// invalidations.
         /// </summary>
         private void OnInvalidateParentRequired(object sender, RectangleEventArgs e)
         {
-            if (this.y)
+            if (this.suppressRepaint)
             {
                 return;
             }
@@ -301,12 +301,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 {
                     ClearCaptureTarget();
                 }
-                // Sets y while raising Changed so the change does not trigger a second repaint.
+                // Sets suppressRepaint while raising Changed so the change does not trigger a second repaint.
                 // The previous value is restored so that nested calls still suppress.
-                bool oldSuppress = this.y;
-                this.y = true;
+                bool oldSuppress = this.suppressRepaint;
+                this.suppressRepaint = true;
                 OnChanged(element, EventArgs.Empty);
-                this.y = oldSuppress;
+                this.suppressRepaint = oldSuppress;
                 // Uses the zoomed bounds taken before the shape was detached.
                 obj.InvalidateRectangle(zoomedRect);
                 if (Parent is RalraNo)
@@ -371,10 +371,10 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 obj.Changed -= new EventHandler(HandleShapeChanged);
 
                 ContainedObjects.RemoveByName(name);
-                bool oldSuppress = this.y;
-                this.y = true;
+                bool oldSuppress = this.suppressRepaint;
+                this.suppressRepaint = true;
                 OnChanged(obj, EventArgs.Empty);
-                this.y = oldSuppress;
+                this.suppressRepaint = oldSuppress;
                 success = true;
             }
             if (ContainedObjects.Find(name) != null)

@@ -975,11 +975,11 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                     anchor.Bounds = ((PSObject)element).Rectangle;
                 }
                 cellAnchors.Add(anchor);
-                // `y` stays set while OnChanged runs and is then restored to its prior value.
-                bool saveInIncreaseCountRecalc = y;
-                y = true;
+                // `suppressRepaint` stays set while OnChanged runs and is then restored to its prior value.
+                bool saveInIncreaseCountRecalc = suppressRepaint;
+                suppressRepaint = true;
                 OnChanged(element, EventArgs.Empty);
-                y = saveInIncreaseCountRecalc;
+                suppressRepaint = saveInIncreaseCountRecalc;
                 // With trailing frozen rows or columns, a locator is built when missing. The
                 // collection is updated only if an end is still -1.
                 if (Parent != null && sheetView != null && (sheetView.FrozenTrailingColumnCount > 0 || sheetView.FrozenTrailingRowCount > 0)) {

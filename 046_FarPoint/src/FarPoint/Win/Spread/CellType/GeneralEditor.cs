@@ -175,7 +175,6 @@ namespace FarPoint.Win.Spread.CellType
 
         void OnButtonPrivMouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
         {
-            // B#74592
             // Disabling the IsMouseDown property of the dropdown to prevent
             // the ButtonStyle.Popup dropdowns from re-opening. This property,
             // intended for setting state only, is mistakenly being reset in
@@ -390,7 +389,7 @@ namespace FarPoint.Win.Spread.CellType
                     break;
             }
 
-            // Check for mask input - need something in mask - BUG# 1274
+            // Check for mask input - need something in mask
             if (this.Formatter is MaskFormatter && ((MaskFormatter)Formatter).MaskType == MaskType.PicMask)
             {
                 if (((MaskFormatter)Formatter).FormatString == null ||
@@ -1170,7 +1169,6 @@ namespace FarPoint.Win.Spread.CellType
                     ((Form)subeditorControl).StartPosition = FormStartPosition.Manual;
                     ((Form)subeditorControl).ShowInTaskbar = false;
 
-                    // B#84585
                     if (TextboxPriv.Formatter != null && this.TextboxPriv.Text != null && this.TextboxPriv.Text.Length > 0)
                         this.subEditor.SetValue(TextboxPriv.Formatter.FromFormattedString(this.TextboxPriv.Text));
                     else
@@ -1185,7 +1183,6 @@ namespace FarPoint.Win.Spread.CellType
                     // The popup is built before the value is pushed, so the sub-editor control
                     // already has its size and parent when SetValue runs.
                     OpenSubEditor(subeditorControl);
-                    // B#84585
                     if (TextboxPriv.Formatter != null && this.TextboxPriv.Text != null && this.TextboxPriv.Text.Length > 0)
                         this.subEditor.SetValue(TextboxPriv.Formatter.FromFormattedString(this.TextboxPriv.Text));
                     else
@@ -1327,7 +1324,7 @@ namespace FarPoint.Win.Spread.CellType
             if (IsDisposed)
             {
                 // because CloseUp event might cause closing of SpreadDropDown and so DataPresent will be called
-                // and Editor will be disposed (B#70167)
+                // and Editor will be disposed
                 return;
             }
             // LastCaretPos is reset to -1 before focus returns to the editor.
@@ -1357,7 +1354,7 @@ namespace FarPoint.Win.Spread.CellType
                     // are swallowed by the empty catch.
                     if (obV == null && strValue != null)
                     {
-                        // display error message that the data was not allowed (B#71579)
+                        // display error message that the data was not allowed
                         OnUserError(new UserErrorEventArgs(UserErrorCode.DataNotAllowed, SpreadResources.ResourceStrings2.GetString("EditError.DataNotAllowed")));
                     }
                     else
@@ -1713,7 +1710,6 @@ namespace FarPoint.Win.Spread.CellType
                 this.cancelChanged = false;
             }
              
-            // B#59951
             if (TextboxPriv == null || (TextboxPriv != null && !TextboxPriv.Focused))
             {
                 base.OnGotFocus(e);
@@ -1756,14 +1752,12 @@ namespace FarPoint.Win.Spread.CellType
             }
         }
 
-        //B#65910...
         private void OnSubEditorLostFocus(object sender, EventArgs e)
         {
             Control subEditorControl = subEditor.GetSubEditorControl();
             // This handler removes itself at once, so it runs once for each attach. OnMouseDown
             // and OpenSubEditor attach it again.
             subEditorControl.LostFocus -= this.OnSubEditorLostFocus;
-            // B#97002
             if (!ContainsFocus
                 && subEditorControl != null &&
                 !subEditorControl.ContainsFocus)
@@ -1797,7 +1791,6 @@ namespace FarPoint.Win.Spread.CellType
         {
             Control subEditorControl = subEditor.GetSubEditorControl();
 
-            // B#97002
             if (!ContainsFocus
                 && subEditorControl != null &&
                 !subEditorControl.ContainsFocus)
@@ -1824,9 +1817,7 @@ namespace FarPoint.Win.Spread.CellType
                 }
             }
         }
-        //...B#65910
 
-        //B#76299
         protected override System.Drawing.StringFormat GetDrawingStringFormat(ref Rectangle drawRect)
         {
             System.Drawing.StringFormat tempStringFormat = base.GetDrawingStringFormat(ref drawRect);

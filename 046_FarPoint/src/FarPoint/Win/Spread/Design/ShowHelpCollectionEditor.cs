@@ -148,7 +148,6 @@ namespace FarPoint.Win.Spread.Design
                 //Need to also synchronize from the Spread to the this editor.
                 form.VisibleChanged += new EventHandler(form_VisibleChanged);
 
-                //bug476203
                 form.Shown += new EventHandler(form_FormLoad);
             }
 
@@ -266,7 +265,6 @@ namespace FarPoint.Win.Spread.Design
             }
         }
         
-        //bug476203
         void form_FormLoad(object sender, EventArgs e)
         {
             // Protection is read when the form is shown, so it reflects the state at the time of
@@ -421,7 +419,6 @@ namespace FarPoint.Win.Spread.Design
             // hidden.
             this.readOnly = this.CollectionType.Equals(typeof(AlternatingRows));
 
-            //bug368478
             IDesignerHost host = service != null ? service.GetService(typeof(IDesignerHost)) as IDesignerHost : null;
             int actionIndex = -1; int activeRowIndex = -1; int activeColumnIndex = -1;
             
@@ -509,7 +506,7 @@ namespace FarPoint.Win.Spread.Design
                     
                     if (svc.SpreadView.Owner.Sheets.Count > 0)
                     {
-                        //New SpreadWrapper - Fix for incorrect value of SelectionPolicy for wrapped sheets - BUG: 476218
+                        //New SpreadWrapper - Fix for incorrect value of SelectionPolicy for wrapped sheets
                         foreach (SheetView sheetToRevert in svc.SpreadView.Owner.Sheets)
                         {
                             Type type = sheetToRevert.GetType();
@@ -566,7 +563,7 @@ namespace FarPoint.Win.Spread.Design
                     oldSvc.OnComponentChanging(designerChangedObj, null);
                 }                
 
-                //Fix for freeze at colletion editor - In multidocument (bug id: 450703)
+                //Fix for freeze at colletion editor - In multidocument
                 if (value is SheetViewCollection)
                 {
                     // While the dialog runs, ClearInnerListOnly is set so that when the base
@@ -619,7 +616,7 @@ namespace FarPoint.Win.Spread.Design
                 {
                     if (value is SheetViewCollection)
                     {
-                        //Fixed for DOM#118882 / Index zero invalid #4612 in design; Eliminate exception, between "Designer and Wrapper", was adding and removing the same SheetView because it is using the "ResetInnerList"
+                        //Index zero invalid in design; Eliminate exception, between "Designer and Wrapper", was adding and removing the same SheetView because it is using the "ResetInnerList"
 
                         bool prevVal = (value as SheetViewCollection).ClearInnerListOnly;
                         

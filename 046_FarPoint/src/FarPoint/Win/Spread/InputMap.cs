@@ -32,7 +32,6 @@ namespace FarPoint.Win.Spread
         /// branch on it.
         /// </summary>
         private const int SAVEVERSION = 0;
-        //FB#50035
         private  bool isParentDefault;
         #endregion
 
@@ -106,7 +105,6 @@ namespace FarPoint.Win.Spread
 		/// <returns>all Keystrokes that have input bindings in this map and it's parent</returns>
 		public Keystroke[] AllKeys()
 		{
-			/// FB#39687 ///
 			Keystroke[] keys = null;
 			int count = 0;
 			int counter = 0;
@@ -415,7 +413,6 @@ namespace FarPoint.Win.Spread
             return inpm;
         }
 
-        // FB#50035
         internal Boolean IsParentDefault
         {
             get
@@ -438,7 +435,7 @@ namespace FarPoint.Win.Spread
         {
             // A default parent is saved only as a flag and is not written out. Deserialization
             // must then restore the parent from that flag.
-            if(this.isParentDefault)  //FB#50035
+            if(this.isParentDefault)
             {
                 w.WriteAttributeString("IsParentDefault", "True");
             }
@@ -471,7 +468,7 @@ namespace FarPoint.Win.Spread
 
             // The attribute has to be read before the reader moves off the element. Attributes are
             // no longer reachable after Read.
-            this.isParentDefault = (r.GetAttribute("IsParentDefault") == "True");  //FB#50035
+            this.isParentDefault = (r.GetAttribute("IsParentDefault") == "True");
 
             if(r.IsEmptyElement)
                 return true;
@@ -493,7 +490,7 @@ namespace FarPoint.Win.Spread
                             map.Add(entry);
                             flgMoveToNode = false;
                         }
-                        else if ( !this.isParentDefault )  //FB#50035
+                        else if ( !this.isParentDefault )
                         {
                             if(r.Name.Equals("Parent"))
                             {

@@ -1581,7 +1581,7 @@ namespace FarPoint.Win.Spread
             if (b.KeyCode == Keys.Escape)
             {
                 SetTextSilently(_committedText);
-                _spread.Focus();//TFS00467931  When press the Esc key after editing the name box, the name box will no loose the focus.
+                _spread.Focus();//When press the Esc key after editing the name box, the name box will no loose the focus.
                 return;
             }
 

@@ -94,7 +94,6 @@ internal class StatusBarElementMenuItem : FarPoint.Win.Spread.SpreadMenuItemBase
             _element.Visible = this.Checked;
             this.RefreshText();
 
-            // fix bug901 and bug923: 
             // after checking this menu item, the focus is forwared to the groupbox that is under this popup
             // then the arrow key will not work.
             this.Select();
@@ -161,7 +160,7 @@ internal class ItemTextRenderer : ToolStripProfessionalRenderer
 {
     protected override void OnRenderItemText(ToolStripItemTextRenderEventArgs e)
     {
-        // fixed bug#763, Vertical Alignment does not work for status bar       
+        // Vertical Alignment does not work for status bar       
         // format can resize the rendering rect, dont let it change.           
         e.TextFormat |= TextFormatFlags.VerticalCenter;
         // Keeping the full item height lets VerticalCenter have room to center in.

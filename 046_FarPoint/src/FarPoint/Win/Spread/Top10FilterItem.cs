@@ -1268,7 +1268,7 @@ namespace FarPoint.Win.Spread
             if (idx < 0)
             {
                 idx = ~idx;
-                // r is BinarySearch of whole list which might less the endindex. Bug 190604
+                // r is BinarySearch of whole list which might less the endindex.
                 if (idx < endIndex || (idx == endIndex && (endIndex < length2 || d == destinationArray[endIndex - 1])))
                 {
                     destinationArray.Insert(idx, d);
@@ -1365,7 +1365,6 @@ namespace FarPoint.Win.Spread
                         return;
                     }
                 }
-                //Fix Bug 180412
                 //handling the drop down text updated from keyboard typed string, mouse won't come here 
                 if (value is string)
                 {

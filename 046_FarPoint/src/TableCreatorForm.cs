@@ -225,7 +225,7 @@ internal class TableCreatorForm : ModelessFormBase
     /// </summary>
     internal static bool CanShiftDataDown(Model.CellRange cr, Spread.SheetView sv)
     {
-        //test to see if there are empty cells to shift down (Bug #18330):
+        //test to see if there are empty cells to shift down:
         int tableRowEndIndex = cr.Row + cr.RowCount - 1;
         int shiftedRow = sv.FindNonEmptyRowInRange(tableRowEndIndex, cr.Column - 1, sv.RowCount - tableRowEndIndex, cr.ColumnCount);
         int prevSearchRow = shiftedRow;
@@ -459,7 +459,7 @@ internal class TableCreatorForm : ModelessFormBase
                 Spread.TableView newTable = null;
 
                 int shiftDownRowCount = 0;
-                //add Bug ID 18166 List Table Style set Every list's header row Style can set one Style.So we need add a name for different list. 
+                //List Table Style set Every list's header row Style can set one Style.So we need add a name for different list. 
                 this.tableStyleName = this.tableStyleName == null ? av.RalraNo.TableStyleCollection.DefaultStyle : this.tableStyleName;
                 var sheet=spread.Workbook.ActiveSheet;
                 var reference=new GrapeCity.Spreadsheet.Reference(cr.Row, cr.Column, cr.Row2, cr.Column2);
@@ -491,7 +491,7 @@ internal class TableCreatorForm : ModelessFormBase
                     // example, Row 5 with RowCount 3 on an 8-row sheet gives 0.
                     shiftDownRowCount = (cr.Row + cr.RowCount) != av.RowCount ? 1 : 0; //shift down if the table is not a row at the bottom sheet
 
-                    //test to see if there is enough cells to shift down to (bug #18330):
+                    //test to see if there is enough cells to shift down to:
                     if (!CanShiftDataDown(cr, av))
                     {                            
                         MessageBox.Show(this.Owner, resource.GetString("Table.ms_CannotShiftData"), this.spread.MessageBoxCaption,

@@ -245,7 +245,7 @@ using System.Windows.Forms;
                 // The search starts after i so the first copy of a pattern stays and only later
                 // duplicates are removed; removal shortens the list, which the loop condition
                 // rereads each time.
-                int j = i + 1; //从下一个开始查找 bug312178
+                int j = i + 1; //从下一个开始查找
                 int index;
                 while (true)
                 {
@@ -263,7 +263,7 @@ using System.Windows.Forms;
 				// For the UI culture two custom items come first: a fixed short-date pattern and
 				// the long-date pattern. They are marked with "*" and reported with locale
 				// prefixes by GetExcelFormat.
-				cbDateTimePreDefine.Items.Add(new PatternItem(cultureInfo, "M/d/yyyy"));//bug 309466
+				cbDateTimePreDefine.Items.Add(new PatternItem(cultureInfo, "M/d/yyyy"));
 				cbDateTimePreDefine.Items.Add(new PatternItem(cultureInfo, cultureInfo.DateTimeFormat.LongDatePattern));
 			}
 			for (int i = 0, length = collection.Count; i < length; i++)

@@ -118,7 +118,7 @@ internal class AxisExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinAxisExtend
     public void Reset()
     {
         this.mergePolicy = FarPoint.Win.Spread.Model.MergePolicy.None;
-        this.tag = (object)null;
+        this.tag = null;
         this.sortIndicator = FarPoint.Win.Spread.Model.SortIndicator.None;
         this.hasResizable = false;
         ResetPageBreak();
@@ -222,12 +222,12 @@ internal class AxisExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinAxisExtend
     public bool HasTag()
     {
         // Tag has no separate flag: null means unset, so storing null is the same as resetting it.
-        return this.tag != (object)null;
+        return this.tag != null;
     }
 
     public void ResetTag()
     {
-        this.tag = (object)null;
+        this.tag = null;
     }
 
     public FarPoint.Win.Spread.Model.SortIndicator SortIndicator
@@ -403,7 +403,7 @@ internal class AxisExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinAxisExtend
                     this.mergePolicy = value.mergePolicy;
                     this.hasMergePolicy = true;
                 }
-                if (value.tag != (object)null)
+                if (value.tag != null)
                     this.tag = value.tag;
                 if (value.hasSortIndicator)
                 {

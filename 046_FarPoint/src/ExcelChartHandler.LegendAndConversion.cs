@@ -1053,13 +1053,13 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         // outside SheetNames, add a null entry. This keeps ExternalNames aligned
                         // one-to-one with the index list.
                         if ((int)index == -2)
-                            this.ExternalNames.Add((object)null);
+                            this.ExternalNames.Add(null);
                         else if ((int)index == -1)
-                            this.ExternalNames.Add((object)null);
+                            this.ExternalNames.Add(null);
                         else if (this.SheetNames != null && (int)index < this.SheetNames.Count && sheetView.SheetName.Equals(this.SheetNames[(int)index]))
                             this.ExternalNames.Add((object)sheetView.DataModel);
                         else
-                            this.ExternalNames.Add((object)null);
+                            this.ExternalNames.Add(null);
                     }
                 }
             }

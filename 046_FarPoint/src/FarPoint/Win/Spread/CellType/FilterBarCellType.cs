@@ -786,10 +786,10 @@ namespace FarPoint.Win.Spread.CellType
         public override object GetEditorValue()
         {
             if (this.filterBarEditor == null || this.filterBarEditor.IsDisposed)
-                return (object)null;
+                return null;
             IFilterItem activeFilterItem = this.filterBarEditor.ActiveFilterItem;
             if (activeFilterItem == null)
-                return (object)null;
+                return null;
             if (!(activeFilterItem is ICloneable))
                 return (object)activeFilterItem;
             return (activeFilterItem as ICloneable).Clone() as IFilterItem;
@@ -918,7 +918,7 @@ namespace FarPoint.Win.Spread.CellType
                     // name, the "no filter" resource string for null, calc errors in formula text
                     // form, then ToString for anything else.
                     string str = !(value is IFilterListItem) ? (!(value is IFilterItem) ? (value == null ? ResourceStrings3.GetString("FilterBar.NoFilter") : (!(value is CalcError) ? value.ToString() : FormulaEngine.UnparseError((CalcError)value))) : (value as IFilterItem).DisplayName) : (value as IFilterListItem).Label;
-                    object obj2 = value is IFilterListItem ? (value as IFilterListItem).ObjectValue : (object)null;
+                    object obj2 = value is IFilterListItem ? (value as IFilterListItem).ObjectValue : null;
                     // The value preview is boxed only when ShowEditor is on and the item carries
                     // an object value.
                     bool flag1 = this.m_flagShowEditor && obj2 != null;
@@ -1147,7 +1147,7 @@ namespace FarPoint.Win.Spread.CellType
         /// </summary>
         public override object Parse(string s)
         {
-            return (object)null;
+            return null;
         }
 
         /// <summary>

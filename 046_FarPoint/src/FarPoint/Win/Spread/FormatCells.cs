@@ -571,7 +571,7 @@ namespace FarPoint.Win.Spread
             // passes.
             if (sharedNumberEditor == null)
                 sharedNumberEditor = new global::NumberFormatTab(null);
-            return sharedNumberEditor.LoadFormat((Workbook)workbook, (object)null, numberFormat, true, -1, out category);
+            return sharedNumberEditor.LoadFormat((Workbook)workbook, null, numberFormat, true, -1, out category);
         }
 
         internal void UpdateTabItemSize()

@@ -2010,7 +2010,7 @@ internal class WorkbookWriter
                   }
                   else
                   {
-                     wrappedValue = new WrappedValue(row, column, value, (object)null);
+                     wrappedValue = new WrappedValue(row, column, value, null);
                   }
                   rtb.Dispose();
                   return true;

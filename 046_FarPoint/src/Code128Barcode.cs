@@ -521,11 +521,11 @@ internal class Code128Barcode : BarCodeRenderer
         }
         // Stop pattern: bars of 2, 3, 1 and 2 modules with spaces of 3, 1 and 1 between them.
         this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * 2), height);
-        x += ModuleWidth * (int)5;
+        x += ModuleWidth * 5;
         this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * 3), height);
-        x += ModuleWidth * (int)4;
+        x += ModuleWidth * 4;
         this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth), height);
-        x += ModuleWidth * (int)2;
+        x += ModuleWidth * 2;
         this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * 2), height);
     }
 

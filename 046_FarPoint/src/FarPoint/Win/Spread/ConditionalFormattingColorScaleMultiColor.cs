@@ -115,10 +115,10 @@ namespace FarPoint.Win.Spread
             base.GetObjectData(info, context);
             // A zero count makes the deserializing constructor read "MidValue" instead of
             // "MidValues[0]".
-            info.AddValue("MidValuesCount", (int)0);
+            info.AddValue("MidValuesCount", 0);
             // Formula index 2 is the middle point; its formula is stored in R1C1 style.
             info.AddValue("MidValue", this.ConvertFormulaReferenceStyle(this.MidValue, 2, ReferenceStyle.R1C1));
-            info.AddValue("ThreeColorScaleConditionalFormattingRuleSaveVersion", (int)0);
+            info.AddValue("ThreeColorScaleConditionalFormattingRuleSaveVersion", 0);
         }
 
         [DefaultValue(typeof(ConditionalFormattingColorValue), "Max, [99, 190, 123]"), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
@@ -425,7 +425,7 @@ namespace FarPoint.Win.Spread
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
-            info.AddValue("MultiColorScaleConditionalFormattingRuleSaveVersion", (int)0);
+            info.AddValue("MultiColorScaleConditionalFormattingRuleSaveVersion", 0);
             if (!this.IsThreeColorScaleRule())
             {
                 info.AddValue("MidValuesCount", this.MidValues.Count);

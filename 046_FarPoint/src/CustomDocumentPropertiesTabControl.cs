@@ -65,8 +65,7 @@ internal partial class CustomDocumentPropertiesTab : UserControl
       }
     }
 
-    var retValue = this._isChanged;
-    return retValue;
+    return this._isChanged;
   }
 
   private object GetDocumentObject(DocumentProperty docProp)

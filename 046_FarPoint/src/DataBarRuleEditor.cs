@@ -293,8 +293,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
         // Text starting with "=" is always converted as a Formula, whatever type is selected. The
         // returned value still carries the selected type.
         object value = ConditionalFormattingUtils.ResolveValueForRule(this.EditForm.ActiveInnerTextBox, this.EditForm.StartSheet2, rule, newValue, newValue.StartsWith("=") ? ConditionalFormattingValueType.Formula : newType);
-        var result = new ConditionalFormattingValue(value, newType);
-        return result;
+        return new ConditionalFormattingValue(value, newType);
     }
 
     public override void SaveRule(IConditionalFormattingRule rule)

@@ -98,8 +98,7 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                AppearanceStyleInfo style = new AppearanceStyleInfo();
-                return style;
+                return new AppearanceStyleInfo();
             }
         }
 

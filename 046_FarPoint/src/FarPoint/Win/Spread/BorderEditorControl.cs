@@ -228,8 +228,7 @@ namespace FarPoint.Win.Spread
 					{
 						top = null;
 					}
-					ComplexBorder result = new ComplexBorder(left, top, right, bottom);
-					return result;
+					return new ComplexBorder(left, top, right, bottom);
 				}
 				else if (a is RoundedLineBorder)
 				{
@@ -258,8 +257,7 @@ namespace FarPoint.Win.Spread
 					{
 						topSide = null;
 					}
-					ComplexBorder result = new ComplexBorder(leftSide, topSide, rightSide, bottomSide);
-					return result;
+					return new ComplexBorder(leftSide, topSide, rightSide, bottomSide);
 				}
 				else
 				{
@@ -286,8 +284,7 @@ namespace FarPoint.Win.Spread
 					{
 						topSide = null;
 					}
-					ComplexBorder result = new ComplexBorder(leftSide, topSide, rightSide, bottomSide);
-					return result;
+					return new ComplexBorder(leftSide, topSide, rightSide, bottomSide);
 				}
 			}
 			else if (a is BevelBorder)
@@ -328,8 +325,7 @@ namespace FarPoint.Win.Spread
 				{
 					topSide = new ComplexBorderSide(lightColor, bevel.Thickness, System.Drawing.Drawing2D.DashStyle.Solid);
 				}
-				ComplexBorder result = new ComplexBorder(leftSide, topSide, rightSide, bottomSide);
-				return result;
+				return new ComplexBorder(leftSide, topSide, rightSide, bottomSide);
 			}
 			else if (a is CompoundBorder)
 			{

@@ -897,8 +897,7 @@ namespace FarPoint.Win.Spread
                     // first. That keeps sorted or filtered views pointing at the right cell.
                     if (this.sheetView.SparklineContainer.GetSparkline(this.sheetView.GetModelRowFromViewRow(this.viewrow), this.sheetView.GetModelColumnFromViewColumn(this.viewcolumn), out group, out obj2))
                     {
-                        Sparkline sparkline = new Sparkline(group, obj2);
-                        return sparkline;
+                        return new Sparkline(group, obj2);
                     }
                 }
                 return null;

@@ -49,8 +49,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     // This rebuilds today from DateTime.Now but takes hours to milliseconds from
                     // the stored value, so the default time survives across days.
-                    DateTime d = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, defaultDateTime.Hour, defaultDateTime.Minute, defaultDateTime.Second, defaultDateTime.Millisecond);
-                    return d;
+                    return new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, defaultDateTime.Hour, defaultDateTime.Minute, defaultDateTime.Second, defaultDateTime.Millisecond);
                 }
                 return defaultDateTime;
             }
@@ -1725,8 +1724,7 @@ namespace FarPoint.Win.Spread.CellType
         /// </summary>
         protected string GetNewFormat()
         {
-            string newFormat = this.GetFormatString();
-            return newFormat;
+            return this.GetFormatString();
         }
         /// <summary>
         /// Applies the current format, mask type and limits to the formatter and the editor.

@@ -196,8 +196,7 @@ namespace FarPoint.Win.Spread.CellType
             if (appearance.ContainsSelection && appearance.IsReadOnly)
             {
                 Rectangle rect = new Rectangle(r.X, r.Bottom - 2, r.Width, 2);
-                Region region = new Region(rect);
-                return region;
+                return new Region(rect);
             }
             return null;
         }

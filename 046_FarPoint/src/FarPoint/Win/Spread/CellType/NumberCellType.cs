@@ -315,8 +315,7 @@ namespace FarPoint.Win.Spread.CellType
 				obj = this.Parse((string) obj);
 			}
 			
-			string newStr = base.Format(obj);
-			return newStr;
+			return base.Format(obj);
 		}
 
 		/// <summary>

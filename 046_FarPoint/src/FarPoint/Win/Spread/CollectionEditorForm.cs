@@ -562,8 +562,7 @@ namespace FarPoint.Win.Spread
         {
             if (this.m_editor != null)
             {
-                List<string> list = new List<string>(m_editor.GetTypeNameMap().Keys);
-                return list;
+                return new List<string>(m_editor.GetTypeNameMap().Keys);
             }
             return null;
         }

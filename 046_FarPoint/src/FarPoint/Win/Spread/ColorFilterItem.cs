@@ -306,8 +306,7 @@ namespace FarPoint.Win.Spread
         {
             // The last argument is the inverse of filterTextColor: true means match the background
             // fill. The field is used here, not the property.
-            ColorFilterAdapter filter = new ColorFilterAdapter(this, spreadSheet, this.color.ToColorData(), !filterTextColor);
-            return filter;
+            return new ColorFilterAdapter(this, spreadSheet, this.color.ToColorData(), !filterTextColor);
         }
 
         internal override bool ComputeUseSpreadCommonData()

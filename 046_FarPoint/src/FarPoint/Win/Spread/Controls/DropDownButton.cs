@@ -275,8 +275,7 @@ namespace FarPoint.Win.Spread.Controls
 			}
 			// The key is always passed on to the base class as well, so the result reflects only
 			// the base handling.
-			bool result = base.ProcessCmdKey(ref msg, keyData);
-			return result;
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		/// <summary>

@@ -133,8 +133,7 @@ namespace FarPoint.Win.Spread
         {
             // A null condition maps to CustomFilterCriteria.None, so the adapter always receives
             // two criteria, with None marking an empty slot.
-            CustomFilterAdapter adapter = new CustomFilterAdapter(this, _FirstCondition == null ? CustomFilterCriteria.None : FilterHelpers.ToCustomFilterCriteria(_FirstCondition, CustomFilterOperator.None, null), _SecondCondition == null ? CustomFilterCriteria.None : FilterHelpers.ToCustomFilterCriteria(_SecondCondition, CustomFilterOperator.None, null), _And);
-            return adapter;
+            return new CustomFilterAdapter(this, _FirstCondition == null ? CustomFilterCriteria.None : FilterHelpers.ToCustomFilterCriteria(_FirstCondition, CustomFilterOperator.None, null), _SecondCondition == null ? CustomFilterCriteria.None : FilterHelpers.ToCustomFilterCriteria(_SecondCondition, CustomFilterOperator.None, null), _And);
         }
         internal override void ResetItemState()
         {

@@ -457,8 +457,7 @@ namespace FarPoint.Win.Spread
         public object Clone()
         {
             // The copy has no sheetView; see the copy constructor.
-            DefaultFilterItem copy = new DefaultFilterItem(this);
-            return copy;
+            return new DefaultFilterItem(this);
         }
 
         #endregion

@@ -1843,8 +1843,7 @@ namespace FarPoint.Win.Spread
         {
             if (this.IsAttachToWorksheet)
             {
-                ArrayList aList = SpreadCommonAutoFilter.GetCombineFilterOutBitmap();
-                return aList;
+                return SpreadCommonAutoFilter.GetCombineFilterOutBitmap();
             }
 
             return null;

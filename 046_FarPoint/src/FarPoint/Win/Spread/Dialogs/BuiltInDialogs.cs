@@ -68,8 +68,7 @@ namespace FarPoint.Win.Spread.Dialogs
         public static Form FillEffects(IWorkbook workbook, GrapeCity.Drawing.Brush brush, GrapeCity.Spreadsheet.Color defaultBackgroundFillPatternColor
             , GrapeCity.Spreadsheet.Color defaultBackgroundFillColor, bool isFill = true)
         {
-            var fillEffectForm = new FillEffectForm(workbook, brush, defaultBackgroundFillPatternColor, defaultBackgroundFillColor, isFill);            
-            return fillEffectForm;
+            return new FillEffectForm(workbook, brush, defaultBackgroundFillPatternColor, defaultBackgroundFillColor, isFill);
         }
 
         /// <summary>

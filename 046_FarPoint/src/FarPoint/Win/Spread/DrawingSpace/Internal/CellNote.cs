@@ -1657,8 +1657,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
                 rowSpanCount = (Math.Max(mRow, startRowIndicator)) - startRow;
             }
 
-            CellRange result = new CellRange(startRow, startCol, rowSpanCount, colSpanCount);
-            return result;
+            return new CellRange(startRow, startCol, rowSpanCount, colSpanCount);
         }
 
         /// <summary>

@@ -52,8 +52,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         /// <returns>PSGradient instance cloned from current PSGradient instance.</returns>
         public virtual object Clone()
         {
-            PSGradient gradient = new PSGradient(this);
-            return gradient;
+            return new PSGradient(this);
         }
 
         /// <summary>

@@ -471,8 +471,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 		/// <returns>Rectangle.</returns>
 		public override Rectangle GetClientRectangle(Rectangle rectInput)
 		{
-			Rectangle resultRect = new Rectangle(rectInput.Location, rectInput.Size);
-			return resultRect;
+			return new Rectangle(rectInput.Location, rectInput.Size);
 		}
         /// <summary>
         /// Gets the client rectangle f.
@@ -481,8 +480,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         /// <returns></returns>
         protected override RectangleF GetClientRectangleF(RectangleF rectInput)
         {
-            RectangleF resultRect = new RectangleF(rectInput.Location, rectInput.Size);
-            return resultRect;
+            return new RectangleF(rectInput.Location, rectInput.Size);
         }
         /// <summary>
         /// Gets the text and picture rectangles.

@@ -507,8 +507,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
 				height = GetCellHeight(b);
 				width = GetCellWidth(b);
 			}
-			Rectangle rectangle = new Rectangle(xp, yp, width, height);
-			return rectangle;
+			return new Rectangle(xp, yp, width, height);
 		}
 		
 		/// <summary>

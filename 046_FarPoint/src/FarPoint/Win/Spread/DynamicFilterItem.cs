@@ -300,8 +300,7 @@ namespace FarPoint.Win.Spread
 
         internal override GrapeCity.Spreadsheet.Filter AttachSheetView(SheetView sheetView)
         {
-            DynamicFilterAdapter filter = new DynamicFilterAdapter(this, FilterHelpers.ToGrapeCityDynamicFilterType(m_dynamicFilterType));
-            return filter;
+            return new DynamicFilterAdapter(this, FilterHelpers.ToGrapeCityDynamicFilterType(m_dynamicFilterType));
         }
 
         internal override void ResetItemState()

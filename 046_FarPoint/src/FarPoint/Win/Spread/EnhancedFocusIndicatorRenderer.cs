@@ -43,8 +43,7 @@ namespace FarPoint.Win.Spread
 		{
 			// The cast to object routes the call to the internal copy constructor rather than the
 			// int overload.
-			EnhancedFocusIndicatorRenderer c = new EnhancedFocusIndicatorRenderer((object)this);
-            return c;
+			return new EnhancedFocusIndicatorRenderer((object)this);
 		}
 
         /// <summary>

@@ -1593,8 +1593,7 @@ namespace FarPoint.Win.Spread
         /// </returns>
         public override string ToString()
         {
-            string renderName = "EnhancedScrollBarRenderer";
-            return renderName;
+            return "EnhancedScrollBarRenderer";
         }
 
         /// <summary>

@@ -276,8 +276,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private bool ShouldSerializeEncoding()
         {
-            bool result = false;
-            return result;
+            return false;
         }
 
         /// <summary>

@@ -319,8 +319,7 @@ namespace FarPoint.Win.Spread
                 // to it are not kept on this definition.
                 if (IsAttachToWorksheet)
                 {
-                    FilterItemCollection filterItems = new FilterItemCollection(this);
-                    return filterItems;
+                    return new FilterItemCollection(this);
                 }
                 else
                 {

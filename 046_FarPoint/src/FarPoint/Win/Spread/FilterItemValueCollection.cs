@@ -394,8 +394,7 @@ namespace FarPoint.Win.Spread
 				}
 				return false;
 			}
-			var removed = Innerlist.Remove(item);
-			return removed;
+			return Innerlist.Remove(item);
 		}
 
 		/// <summary>

@@ -665,8 +665,7 @@ namespace FarPoint.Win.Spread
             {
                 // At design time the designer's root form is the owner; at run time it is the form
                 // of the first bound control, or null if no controls are bound.
-                var form = host.RootComponent as Form;
-                return form;
+                return host.RootComponent as Form;
             }
 
             if (items.Count > 0)

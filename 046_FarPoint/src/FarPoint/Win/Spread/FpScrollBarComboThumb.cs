@@ -969,8 +969,7 @@ namespace FarPoint.Win.Spread
         /// <returns>The FpScrollBarButtonCollection corresponds to the specified ScrollBarButtons argument.</returns>
         public static implicit operator FpScrollBarButtonCollection(ScrollBarButtons scrollBarButtons)
         {
-            FpScrollBarButtonCollection returnValue = FromScrollBarButtons(scrollBarButtons);
-            return returnValue;
+            return FromScrollBarButtons(scrollBarButtons);
         }
 
         /// <summary>
@@ -980,8 +979,7 @@ namespace FarPoint.Win.Spread
         /// <returns>One of the ScrollBarButtons enum values that corresponds to the specified collection.</returns>
         public static implicit operator ScrollBarButtons(FpScrollBarButtonCollection buttonsCollection)
         {
-            ScrollBarButtons returnValue = ToScrollBarButtons(buttonsCollection);
-            return returnValue;
+            return ToScrollBarButtons(buttonsCollection);
         }
 
         /// <summary>

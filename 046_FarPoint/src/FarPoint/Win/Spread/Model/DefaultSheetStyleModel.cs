@@ -3268,8 +3268,7 @@ namespace FarPoint.Win.Spread.Model
 		{
 			if (0 <= row && row < this.ConditionalFormatCellInfo.RowCount && -1 <= column && column < this.ConditionalFormatCellInfo.ColumnCount)
 			{
-				int temp2 = this.ConditionalFormatCellInfo.GetNextColumnAtOrAfter(row, column);
-				return temp2;
+				return this.ConditionalFormatCellInfo.GetNextColumnAtOrAfter(row, column);
 			}
 			return -1;
 		}

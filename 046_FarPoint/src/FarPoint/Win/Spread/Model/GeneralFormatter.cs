@@ -1130,8 +1130,7 @@ namespace FarPoint.Win.Spread.Model
 				{
 					try
 					{
-						int returnvalue = Convert.ToInt32(iValue);
-						return returnvalue;
+						return Convert.ToInt32(iValue);
 					}
 					catch
 					{
@@ -1433,8 +1432,7 @@ namespace FarPoint.Win.Spread.Model
 									{
 										if (ret2 > OADateMin && ret2 < OADateMax)
 										{
-											DateTime dt = DateTime.FromOADate(ret2);
-											return dt;
+											return DateTime.FromOADate(ret2);
 										}
 										else
 										{

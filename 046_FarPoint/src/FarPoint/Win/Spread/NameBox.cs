@@ -434,8 +434,7 @@ namespace FarPoint.Win.Spread
                     int row = 0;
                     int col = 0;
                     // The "$?" markers the unparser emits are removed from the text.
-                    string s1 = p.Unparse(expr, row, col, r1c1).Replace("$?", string.Empty);
-                    return s1;
+                    return p.Unparse(expr, row, col, r1c1).Replace("$?", string.Empty);
                 }
             }
             return string.Empty;

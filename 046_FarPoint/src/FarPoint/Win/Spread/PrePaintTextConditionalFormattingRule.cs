@@ -532,8 +532,7 @@ namespace FarPoint.Win.Spread
 
         internal override GcSs.CfRule CreateWorksheetRule()
         {
-            var ret = new CfRuleAdapter(this);
-            return ret;
+            return new CfRuleAdapter(this);
         }
 
         #region IPdfPrintableRule Members

@@ -1192,8 +1192,7 @@ namespace FarPoint.Win.Spread
         /// <returns>A new object that is a copy of this instance.</returns>
         public virtual object Clone()
         {
-            PrintInfo ps = new PrintInfo(this);
-            return ps;
+            return new PrintInfo(this);
         }
 
         /// <summary>

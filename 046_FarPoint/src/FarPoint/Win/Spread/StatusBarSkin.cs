@@ -241,8 +241,7 @@ namespace FarPoint.Win.Spread
         {
             // The clone shares the Font instance with this skin, while the colours, being structs,
             // are copied by value.
-            StatusBarSkin newSkin = new StatusBarSkin(this);
-            return newSkin;
+            return new StatusBarSkin(this);
         }
 
         /// <summary>   

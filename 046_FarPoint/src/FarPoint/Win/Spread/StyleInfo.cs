@@ -818,8 +818,7 @@ namespace FarPoint.Win.Spread
         {
 			// A copy made through CopyFrom, so values and flags match. Reference-type members such
 			// as border and editor are shared, not duplicated.
-			StyleInfo s = new StyleInfo(this);
-			return s;
+			return new StyleInfo(this);
         }
 
         #region Font Properties

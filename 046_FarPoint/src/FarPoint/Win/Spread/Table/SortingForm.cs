@@ -535,8 +535,7 @@ namespace FarPoint.Win.Spread.Table
 		private bool HasVerticalScroll(Control control)
 		{
 			int windowLong = SortingForm.GetWindowLong(control.Handle, GWL_STYLE);
-			bool flag2 = (windowLong & WS_VSCROLL) != 0;
-			return flag2;
+			return (windowLong & WS_VSCROLL) != 0;
 		}
 
 		private void LayoutSortItems()

@@ -354,8 +354,7 @@ namespace FarPoint.Win.Spread
         internal override GrapeCity.Spreadsheet.Filter AttachSheetView(SheetView sheetView)
         {
             // The new spreadsheet filter is seeded from the current settings and base value.
-            SheetTop10Filter filter = new SheetTop10Filter(this, IsDescending, Rank, IsPercent, Top10BaseValue);
-            return filter;
+            return new SheetTop10Filter(this, IsDescending, Rank, IsPercent, Top10BaseValue);
         }
 
         internal override bool ComputeUseSpreadCommonData()

@@ -76,8 +76,7 @@ namespace FarPoint.Win.Spread
         {
             // Hides rather than overrides the base Clone, so a call through a DefaultFilterItem
             // reference builds a DefaultFilterItem instead.
-            UserSpecifiedFilterItem copy = new UserSpecifiedFilterItem(this);
-            return copy;
+            return new UserSpecifiedFilterItem(this);
         }
         #endregion
 

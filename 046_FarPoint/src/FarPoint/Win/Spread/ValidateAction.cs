@@ -317,8 +317,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         internal virtual ValidateActionState CreateActionState(ValidateActionContext a)
         {
-            ValidateActionState u = new ValidateActionState { Action = this, ValidationContext = a, Kind = Format2.Format0 };
-            return u;
+            return new ValidateActionState { Action = this, ValidationContext = a, Kind = Format2.Format0 };
         }
     }
 
@@ -516,8 +515,7 @@ namespace FarPoint.Win.Spread
 
         internal override ValidateActionState CreateActionState(ValidateActionContext a)
         {
-            ValidateActionState u = new ValidateActionState { Action = this, ValidationContext = a, Kind = Format2.Format1 };
-            return u;
+            return new ValidateActionState { Action = this, ValidationContext = a, Kind = Format2.Format1 };
         }
 
         /// <summary>

@@ -189,8 +189,7 @@ namespace FarPoint.Win.Spread
         {
             // The style kind is what makes ValidateActionState hand this action out as an
             // IInvalidCellStyleProvider.
-            ValidateActionState state = new ValidateActionState { Action = this, ValidationContext = context, Kind = Format2.Format22 };
-            return state; 
+            return new ValidateActionState { Action = this, ValidationContext = context, Kind = Format2.Format22 };
         }
 
         /// <summary>
@@ -591,8 +590,7 @@ namespace FarPoint.Win.Spread
             // clearing it.
             if (!string.IsNullOrEmpty(this.IconTip)) context.infoText = this.IconTip;
             // The icon kind is what makes ValidateActionState.IsIcon true for this action.
-            ValidateActionState state = new ValidateActionState { Action = this, ValidationContext = context, Kind = Format2.Format0 };
-            return state; 
+            return new ValidateActionState { Action = this, ValidationContext = context, Kind = Format2.Format0 };
         }
         #endregion
 

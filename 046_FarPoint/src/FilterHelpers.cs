@@ -733,8 +733,7 @@ internal static class FilterHelpers
                     // Copies the first num - 1 colours so that the caller's FilterData array is
                     // not shortened. A single automatic colour (allowed when c is true) yields an
                     // empty array.
-                    Color[] array = ArrayHelperUtils.Clone(fontColors, 0, num - 1);
-                    return array;
+                    return ArrayHelperUtils.Clone(fontColors, 0, num - 1);
                 }
 
                 b = false;
@@ -764,8 +763,7 @@ internal static class FilterHelpers
                 if (fills[num2 - 1].IsNoFill())
                 {
                     b = true;
-                    Fill[] array = ArrayHelperUtils.Clone(fills, 0, num2 - 1);
-                    return array;
+                    return ArrayHelperUtils.Clone(fills, 0, num2 - 1);
                 }
 
                 b = false;

@@ -709,8 +709,7 @@ internal class FormulaBinding : IResettable, ISupportInitialize, IDisposable
                 return null;
             }
 
-            PropertyBinding child = new PropertyBinding(children[0], _dic, _autoCalculate);
-            return child;
+            return new PropertyBinding(children[0], _dic, _autoCalculate);
         }
         if (props.Length == 2)
         {
@@ -726,8 +725,7 @@ internal class FormulaBinding : IResettable, ISupportInitialize, IDisposable
             {
                 return null;
             }
-            PropertyBinding child = new PropertyBinding(children[0], _dic, _autoCalculate, pd);
-            return child;
+            return new PropertyBinding(children[0], _dic, _autoCalculate, pd);
         }
 
         //for deep trace needed
@@ -774,8 +772,7 @@ internal class FormulaBinding : IResettable, ISupportInitialize, IDisposable
         if (props.Length == 1)
         {
 
-            PropertyBinding child = new PropertyBinding(_control, _dic, _autoCalculate);
-            return child;
+            return new PropertyBinding(_control, _dic, _autoCalculate);
         }
         if (props.Length == 2)
         {
@@ -786,8 +783,7 @@ internal class FormulaBinding : IResettable, ISupportInitialize, IDisposable
             {
                 return null;
             }
-            PropertyBinding child = new PropertyBinding(_control, _dic, _autoCalculate, pd);
-            return child;
+            return new PropertyBinding(_control, _dic, _autoCalculate, pd);
         }
 
         //for deep trace needed
@@ -818,12 +814,10 @@ internal class FormulaBinding : IResettable, ISupportInitialize, IDisposable
         IDesignerHost designer = c.Container as IDesignerHost;
         if(designer != null)
         {
-            Form f = designer.RootComponent as Form;
-            return f;
+            return designer.RootComponent as Form;
         }
         
-        Form ff = c.FindForm();
-        return ff;
+        return c.FindForm();
     }
 
     /// <summary>
@@ -863,8 +857,7 @@ internal class FormulaBinding : IResettable, ISupportInitialize, IDisposable
             {
                 return null;
             }
-            PropertyBinding child = new PropertyBinding(sourceObj, _dic, _autoCalculate, pd, parent);
-            return child;
+            return new PropertyBinding(sourceObj, _dic, _autoCalculate, pd, parent);
         }
         else
         {

@@ -731,8 +731,7 @@ internal partial class FormulaParser
                             {
                                 error = AddWarningWithDetail(ExcelWarningCode.FormulaUnknownError, 
                                                     "Custom or External name not found - index: " + (customNameIndex - 1).ToString(CultureInfo.InvariantCulture), sheetName);
-                                Expression errorExpression = new ErrorExpression(CalcError.Name);
-                                return errorExpression;
+                                return new ErrorExpression(CalcError.Name);
                             }
                             break;
                         // REFERENCES TO A NAME IN ANOTHER WORKBOOK
@@ -752,8 +751,7 @@ internal partial class FormulaParser
                                 // list is not found.
                                 {
                                     error = AddWarningWithDetail(ExcelWarningCode.FormulaUnknownError, "Custom or External name not found - index: " + (definedNameIndex - 1).ToString(CultureInfo.InvariantCulture), sheetName);
-                                    Expression errorExpression = new ErrorExpression(CalcError.Name);
-                                    return errorExpression;
+                                    return new ErrorExpression(CalcError.Name);
                                 }
                             }
                             else

@@ -844,8 +844,7 @@ internal partial class FormulaParser
     private System.IO.BinaryReader CreateReader(byte[] data)
     {
         MemoryStream readStream = new MemoryStream(data);
-        BinaryReader readBinary = new BinaryReader(readStream);
-        return readBinary;
+        return new BinaryReader(readStream);
     }
     #endregion CreateReader method
 

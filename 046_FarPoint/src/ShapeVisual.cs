@@ -1320,7 +1320,6 @@ internal class ShapeVisual : IVisualShape, IDisposable
     public GrapeCity.Spreadsheet.Drawing.IGeometry[] GetGeometries()
     {
         // Throws when there are no geometries, because Geometries is null after Reset.
-        var geometries = this.Geometries.ToArray();
-        return geometries;
+        return this.Geometries.ToArray();
     }
 }

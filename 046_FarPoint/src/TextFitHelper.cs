@@ -165,8 +165,7 @@ internal class TextFitHelper
             RightToLeft = rightToLeft
         };
 
-        var textSize = FarPoint.Win.Text.TextHelper.Measure(dtArgs);
-        return textSize;
+        return FarPoint.Win.Text.TextHelper.Measure(dtArgs);
     }
 
 

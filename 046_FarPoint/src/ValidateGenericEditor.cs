@@ -24,8 +24,7 @@ internal class ConditionalStyleItemEditor
     {
         // The form receives a service container layered over the caller's provider.
         ServiceContainer container = new ServiceContainer(provider);
-        ConditionalStyleEditorForm form = new ConditionalStyleEditorForm(container);
-        return form;
+        return new ConditionalStyleEditorForm(container);
     }
 }
 

@@ -92,8 +92,7 @@ internal class ValueConverterHelper
         {
             try
             {
-                object obj2 = ParseValue(editedValue.ToString(), validateType, this.formatProvider);
-                return obj2;
+                return ParseValue(editedValue.ToString(), validateType, this.formatProvider);
             }
             catch
             {

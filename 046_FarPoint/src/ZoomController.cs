@@ -187,8 +187,7 @@ internal class ZoomController
         // This must stay the exact inverse of ToOffset. The two share the same frozen-extent and
         // shift calculations.
         ManipulationBounds scaled = origin / this._startZoom - frozenExtent * zoomRatio + this._startOffset - offset;
-        ManipulationBounds result = scaled * this._zoom + frozenShift - origin;
-        return result;
+        return scaled * this._zoom + frozenShift - origin;
     }
 
     private ManipulationBounds ToOffset(ManipulationBounds translation)
@@ -228,8 +227,7 @@ internal class ZoomController
         frozenExtent.Y += this._layout.GetColumnOffset(this._layout.FirstColumn - 1);
         if (this._layout.FirstColumn == this._layout.HeaderRows)
             frozenShift.Y = frozenExtent.Y * (this._zoom - this._startZoom) / this._startZoom;
-        ManipulationBounds result = this._startOffset + (origin / this._startZoom - moved / this._zoom) - frozenExtent * zoomRatio + frozenShift / this._zoom;
-        return result;
+        return this._startOffset + (origin / this._startZoom - moved / this._zoom) - frozenExtent * zoomRatio + frozenShift / this._zoom;
     }
 
     public event EventHandler RefreshRequested

@@ -313,7 +313,7 @@ internal sealed class DropDownInteraction : ControlInteraction<DropDown>
             else
             {
                 // Opening upward, the rows are limited by the screen space above the control.
-                form.AnchorControl = Math.Min((int)(anchor.Y / form.AnchorLocation), numberOfLines);
+                form.AnchorControl = Math.Min((anchor.Y / form.AnchorLocation), numberOfLines);
                 ((AnchoredFloatingForm)form).AnchorLocation = new System.Drawing.Point((int)Math.Round(convertedRect.X), (int)Math.Round(convertedRect.Y - form.Height));
             }
             form.ShowAnchored(null);

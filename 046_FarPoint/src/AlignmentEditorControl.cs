@@ -197,25 +197,25 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.cmbHorizontal.Items.Clear();
     if (indent)
     {
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.General"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Left.Indent"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Center"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Right.Indent"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Fill"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Justify"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.CenterAcrossSelection"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Distibuted.Indent"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.General"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Left.Indent"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Center"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Right.Indent"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Fill"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Justify"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.CenterAcrossSelection"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Distibuted.Indent"));
     }
     else
     {
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.General"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Left"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Center"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Right"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Fill"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Justify"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.CenterAcrossSelection"));
-      this.cmbHorizontal.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Distibuted"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.General"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Left"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Center"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Right"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Fill"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Justify"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.CenterAcrossSelection"));
+      this.cmbHorizontal.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Distibuted"));
     }
     this.cmbHorizontal.SelectedIndex = selectedIndex;
   }
@@ -226,19 +226,19 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.cmbVertical.Items.Clear();
     if (indent)
     {
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Vertical.Top.Indent"));
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Center"));
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Vertical.Bottom.Indent"));
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Justify"));
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Distibuted.Indent"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Vertical.Top.Indent"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Center"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Vertical.Bottom.Indent"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Justify"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Distibuted.Indent"));
     }
     else
     {
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Vertical.Top"));
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Center"));
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Vertical.Bottom"));
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Justify"));
-      this.cmbVertical.Items.Add((object) this.resourceManager.GetString("Alignment.Horiziontal.Distibuted"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Vertical.Top"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Center"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Vertical.Bottom"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Justify"));
+      this.cmbVertical.Items.Add(this.resourceManager.GetString("Alignment.Horiziontal.Distibuted"));
     }
     this.cmbVertical.SelectedIndex = selectedIndex;
   }
@@ -284,17 +284,17 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     int rotation = alignment.TextRotation;
     int index1 = alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.HAlignment) ? this.ToHorizontalIndex(alignment.HAlignment) : -1;
     int index2 = alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.VAlignment) ? this.ToVerticalIndex(alignment.VAlignment) : -1;
-    bool flag = rotation == (int) byte.MaxValue;
+    bool flag = rotation == byte.MaxValue;
     this.FillVerticalItems(this.textRotationControl.Selected = flag);
     this.FillHorizontalItems(!flag);
     this.cmbHorizontal.SelectedIndex = index1;
     this.cmbVertical.SelectedIndex = index2;
     if (alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.TextRotation))
-      this.textRotationControl.Degrees = rotation == (int) byte.MaxValue ? 0 : rotation;
+      this.textRotationControl.Degrees = rotation == byte.MaxValue ? 0 : rotation;
     else
       this.textRotationControl.Horizontal = true;
     if (alignment.IsSet(GrapeCity.Spreadsheet.AlignmentAttributes.Indent))
-      this.numIndent.Value = (Decimal) alignment.Indent;
+      this.numIndent.Value = alignment.Indent;
     else
       this.numIndent.Controls[1].Text = string.Empty;
   }
@@ -562,7 +562,7 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     if (this.textRotationControl.Horizontal)
       rotation = int.MaxValue;
     else if (rotation == 0 && this.textRotationControl.Selected)
-      rotation = (int) byte.MaxValue;
+      rotation = byte.MaxValue;
     if (this.mergeCellsChanged)
     {
       if (this.chkMergeCells.CheckState == CheckState.Checked)
@@ -639,8 +639,8 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.tplAlignmentMain.ColumnCount = 2;
     this.tplAlignmentMain.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 65f));
     this.tplAlignmentMain.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 35f));
-    this.tplAlignmentMain.Controls.Add((Control) this.tplAlignmentTmp, 0, 0);
-    this.tplAlignmentMain.Controls.Add((Control) this.tplTextOrientation, 1, 0);
+    this.tplAlignmentMain.Controls.Add(this.tplAlignmentTmp, 0, 0);
+    this.tplAlignmentMain.Controls.Add(this.tplTextOrientation, 1, 0);
     this.tplAlignmentMain.Dock = DockStyle.Fill;
     this.tplAlignmentMain.Location = new Point(0, 0);
     this.tplAlignmentMain.Margin = new Padding(10, 10, 0, 0);
@@ -652,10 +652,10 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.tplAlignmentMain.TabIndex = 0;
     this.tplAlignmentTmp.ColumnCount = 1;
     this.tplAlignmentTmp.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
-    this.tplAlignmentTmp.Controls.Add((Control) this.lblTextAlignment, 0, 0);
-    this.tplAlignmentTmp.Controls.Add((Control) this.lblTextControl, 0, 2);
-    this.tplAlignmentTmp.Controls.Add((Control) this.tplTextAlignment, 0, 1);
-    this.tplAlignmentTmp.Controls.Add((Control) this.tplTextControl, 0, 3);
+    this.tplAlignmentTmp.Controls.Add(this.lblTextAlignment, 0, 0);
+    this.tplAlignmentTmp.Controls.Add(this.lblTextControl, 0, 2);
+    this.tplAlignmentTmp.Controls.Add(this.tplTextAlignment, 0, 1);
+    this.tplAlignmentTmp.Controls.Add(this.tplTextControl, 0, 3);
     this.tplAlignmentTmp.Dock = DockStyle.Fill;
     this.tplAlignmentTmp.Location = new Point(6, 6);
     this.tplAlignmentTmp.Name = "tplAlignmentTmp";
@@ -678,7 +678,7 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.lblTextAlignment.Size = new Size(313, 13);
     this.lblTextAlignment.TabIndex = 0;
     this.lblTextAlignment.Text = "Text aligment";
-    resources.ApplyResources((object) this.lblTextAlignment, "lblTextAlignment");
+    resources.ApplyResources(this.lblTextAlignment, "lblTextAlignment");
     this.lblTextControl.AutoSize = true;
     this.lblTextControl.Dock = DockStyle.Fill;
     this.lblTextControl.Location = new Point(6, 141);
@@ -687,17 +687,17 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.lblTextControl.TabIndex = 1;
     this.lblTextControl.Text = "Text Control";
     this.lblTextControl.Margin = new Padding(3, 6, 3, 0);
-    resources.ApplyResources((object) this.lblTextControl, "lblTextControl");
+    resources.ApplyResources(this.lblTextControl, "lblTextControl");
     this.tplTextAlignment.ColumnCount = 3;
     this.tplTextAlignment.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50f));
     this.tplTextAlignment.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 2f));
     this.tplTextAlignment.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50f));
-    this.tplTextAlignment.Controls.Add((Control) this.lblHorizontal, 0, 0);
-    this.tplTextAlignment.Controls.Add((Control) this.cmbHorizontal, 0, 1);
-    this.tplTextAlignment.Controls.Add((Control) this.lblVertical, 0, 2);
-    this.tplTextAlignment.Controls.Add((Control) this.cmbVertical, 0, 3);
-    this.tplTextAlignment.Controls.Add((Control) this.lblIndent, 2, 1);
-    this.tplTextAlignment.Controls.Add((Control) this.numIndent, 2, 2);
+    this.tplTextAlignment.Controls.Add(this.lblHorizontal, 0, 0);
+    this.tplTextAlignment.Controls.Add(this.cmbHorizontal, 0, 1);
+    this.tplTextAlignment.Controls.Add(this.lblVertical, 0, 2);
+    this.tplTextAlignment.Controls.Add(this.cmbVertical, 0, 3);
+    this.tplTextAlignment.Controls.Add(this.lblIndent, 2, 1);
+    this.tplTextAlignment.Controls.Add(this.numIndent, 2, 2);
     this.tplTextAlignment.Dock = DockStyle.Fill;
     this.tplTextAlignment.Location = new Point(13, 16);
     this.tplTextAlignment.Margin = new Padding(10, 6, 0, 0);
@@ -721,7 +721,7 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.lblHorizontal.Text = "&Horizontal:";
     this.lblHorizontal.TextAlign = ContentAlignment.BottomLeft;
     this.lblHorizontal.Margin = new Padding(0);
-    resources.ApplyResources((object) this.lblHorizontal, "lblHoriziontal");
+    resources.ApplyResources(this.lblHorizontal, "lblHoriziontal");
     this.cmbHorizontal.DropDownStyle = ComboBoxStyle.DropDownList;
     this.cmbHorizontal.Dock = DockStyle.Fill;
     this.cmbHorizontal.FormattingEnabled = true;
@@ -738,7 +738,7 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.lblVertical.Text = "&Vertical";
     this.lblVertical.TextAlign = ContentAlignment.BottomLeft;
     this.lblVertical.Margin = new Padding(0);
-    resources.ApplyResources((object) this.lblVertical, "lblVertical");
+    resources.ApplyResources(this.lblVertical, "lblVertical");
     this.cmbVertical.DropDownStyle = ComboBoxStyle.DropDownList;
     this.cmbVertical.Dock = DockStyle.Fill;
     this.cmbVertical.FormattingEnabled = true;
@@ -756,7 +756,7 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.lblIndent.TextAlign = ContentAlignment.BottomLeft;
     this.lblIndent.Margin = new Padding(0);
     this.lblIndent.Padding = new Padding(0);
-    resources.ApplyResources((object) this.lblIndent, "lblInden");
+    resources.ApplyResources(this.lblIndent, "lblInden");
     this.numIndent.Dock = DockStyle.Left;
     this.numIndent.Location = new Point(154, 43);
     this.numIndent.Margin = new Padding(0);
@@ -767,9 +767,9 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.numIndent.TabIndex = 6;
     this.tplTextControl.ColumnCount = 1;
     this.tplTextControl.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100f));
-    this.tplTextControl.Controls.Add((Control) this.chkWrapText, 0, 0);
-    this.tplTextControl.Controls.Add((Control) this.chkShrinkToFit, 0, 1);
-    this.tplTextControl.Controls.Add((Control) this.chkMergeCells, 0, 2);
+    this.tplTextControl.Controls.Add(this.chkWrapText, 0, 0);
+    this.tplTextControl.Controls.Add(this.chkShrinkToFit, 0, 1);
+    this.tplTextControl.Controls.Add(this.chkMergeCells, 0, 2);
     this.tplTextControl.Dock = DockStyle.Fill;
     this.tplTextControl.Location = new Point(13, 154);
     this.tplTextControl.Margin = new Padding(10, 6, 0, 0);
@@ -787,7 +787,7 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.chkWrapText.TabIndex = 0;
     this.chkWrapText.Text = "&Wrap text";
     this.chkWrapText.UseVisualStyleBackColor = true;
-    resources.ApplyResources((object) this.chkWrapText, "chkWrapText");
+    resources.ApplyResources(this.chkWrapText, "chkWrapText");
     this.chkShrinkToFit.AutoSize = true;
     this.chkShrinkToFit.Location = new Point(3, 26);
     this.chkShrinkToFit.Name = "chkBoxShrinkToFit";
@@ -795,7 +795,7 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.chkShrinkToFit.TabIndex = 1;
     this.chkShrinkToFit.Text = "Shrink to fit";
     this.chkShrinkToFit.UseVisualStyleBackColor = true;
-    resources.ApplyResources((object) this.chkShrinkToFit, "chkShrinkToFit");
+    resources.ApplyResources(this.chkShrinkToFit, "chkShrinkToFit");
     this.chkMergeCells.AutoSize = true;
     this.chkMergeCells.Location = new Point(3, 49);
     this.chkMergeCells.Name = "chkBoxMergeCells";
@@ -803,11 +803,11 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.chkMergeCells.TabIndex = 2;
     this.chkMergeCells.Text = "&Merge cells";
     this.chkMergeCells.UseVisualStyleBackColor = true;
-    resources.ApplyResources((object) this.chkMergeCells, "chkMergeCells");
+    resources.ApplyResources(this.chkMergeCells, "chkMergeCells");
     this.tplTextOrientation.ColumnCount = 1;
     this.tplTextOrientation.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50f));
     this.tplTextOrientation.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 50f));
-    this.tplTextOrientation.Controls.Add((Control) this.textRotationControl, 0, 0);
+    this.tplTextOrientation.Controls.Add(this.textRotationControl, 0, 0);
     this.tplTextOrientation.Dock = DockStyle.Fill;
     this.tplTextOrientation.Location = new Point(335, 4);
     this.tplTextOrientation.Margin = new Padding(1);
@@ -825,7 +825,7 @@ internal class AlignmentEditorControl : System.Windows.Forms.UserControl
     this.textRotationControl.TabIndex = 0;
     this.AutoScaleDimensions = new SizeF(96f, 96f);
     this.AutoScaleMode = AutoScaleMode.Dpi;
-    this.Controls.Add((Control) this.tplAlignmentMain);
+    this.Controls.Add(this.tplAlignmentMain);
     this.Name = "AlignmentEditorControl";
     this.Size = new Size(480, 356);
     this.tplAlignmentMain.ResumeLayout(false);

@@ -846,13 +846,13 @@ internal sealed class AutoCompleteList<T> : DropDownHost
 		base.ScaleControl(factor, specified);
 		_scalingFactor = factor;
 		// Rounded up so scaled rows are never shorter than the text, e.g. 1.25 times 17 gives 22.
-		_listBox.ItemHeight = (int)Math.Ceiling(factor.Height * (float)DefaultItemHeight);
+		_listBox.ItemHeight = (int)Math.Ceiling(factor.Height * DefaultItemHeight);
 	}
 
 	internal void ApplyScale(float factor)
 	{
 		//user changed font size; 
-		_listBox.ItemHeight = (int)Math.Ceiling(_scalingFactor.Height * factor * (float)DefaultItemHeight);
+		_listBox.ItemHeight = (int)Math.Ceiling(_scalingFactor.Height * factor * DefaultItemHeight);
 		_listBox.Font = FontScaler.WithSize(_listBox.Font, _originalFontSize * factor);
 	}
 

@@ -170,7 +170,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 	/// <param name="sheetView"></param>
 	/// <param name="index"></param>
 	public AutoFilterMenu(SheetView sheetView, int index)
-		: this(sheetView, index, (TableView)null, (IPivotField)null)
+		: this(sheetView, index, null, null)
 	{
 	}
 
@@ -186,7 +186,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 	{
 		this.pivotField = pivotField;
 		this.sheetView = sheetView;
-		AutoFilterAdapter autoFilter = (AutoFilterAdapter)((Worksheet)sheetView.Worksheet).AutoFilter;
+		AutoFilterAdapter autoFilter = (AutoFilterAdapter)(sheetView.Worksheet).AutoFilter;
 		// Enhanced mode (sort items, the colour sort submenu and sort checks) turns on when the
 		// worksheet AutoFilter has a real header row (Row != -1). It also turns on when the sheet
 		// allows the enhanced context menu and this column allows both filtering and auto sort.
@@ -225,7 +225,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		{
 			if (this.enhancedMenuMode)
 			{
-				this._checkSort = ((Worksheet)sheetView.Worksheet).AutoFilter.Sort;
+				this._checkSort = sheetView.Worksheet.AutoFilter.Sort;
 			}
 
 			// With column mapping, view and model columns differ. Filters and sort keys are stored
@@ -259,7 +259,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		int columnIndex = isHorizontalScroll ? sheetView.GetModelColumnFromViewColumn(this.index) : this.index;
 
 		SpreadWorksheet2 ws = sheetView.Worksheet;
-		AutoFilter autoFilter = ((Worksheet)ws).AutoFilter;
+		AutoFilter autoFilter = ws.AutoFilter;
 		// If the workbook has the legacy Protect behaviour, sorting and filtering stay enabled
 		// whatever the sheet locks say. Otherwise each is enabled only when the sheet is unlocked
 		// for that operation.
@@ -749,7 +749,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 								if (sortField.Key.Column == columnIndex && sortField.SortOn == SortOn.Foreground)
 								{
 									isByFont = true;
-									if (((Color)sortField.SortOnValue).ToDrawingColor((Workbook)sheetView.Worksheet.WorkbookImpl).ToArgb() == c.ToArgb())
+									if (((Color)sortField.SortOnValue).ToDrawingColor(sheetView.Worksheet.WorkbookImpl).ToArgb() == c.ToArgb())
 									{
 										fontColorItem.Checked = true;
 										break;
@@ -781,7 +781,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 								if (sortField.Key.Column == columnIndex && sortField.SortOn == SortOn.Foreground)
 								{
 									isByFont = true;
-									if (((Color)sortField.SortOnValue).ToDrawingColor((Workbook)sheetView.Worksheet.WorkbookImpl).ToArgb() == c.ToArgb())
+									if (((Color)sortField.SortOnValue).ToDrawingColor(sheetView.Worksheet.WorkbookImpl).ToArgb() == c.ToArgb())
 									{
 										hasFilterItemOneRow = true;
 										break;
@@ -1282,7 +1282,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 		}
 		else
 			return;
-		if (tsmiSelect == null && (object)filterItem != null)
+		if (tsmiSelect == null && filterItem != null)
 		{
 			tsmiSelect = tsmi.DropDownItems["CustomFilter"];
 		}
@@ -1412,8 +1412,8 @@ internal class AutoFilterMenu : PaddedContextMenu
 	/// </summary>
 	internal CellRange GetSortRange()
 	{
-		GrapeCity.Spreadsheet.Reference range = ((Worksheet)sheetView.Worksheet).AutoFilter.Sort.Range;
-		if (((Worksheet)sheetView.Worksheet).AutoFilter.Range.Row == -1)
+		GrapeCity.Spreadsheet.Reference range = sheetView.Worksheet.AutoFilter.Sort.Range;
+		if (sheetView.Worksheet.AutoFilter.Range.Row == -1)
 		{
 			return new CellRange(-1, range.Column, -1, range.ColumnCount);
 		}
@@ -1513,7 +1513,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 				else if (this.enhancedMenuMode)
 				{
 					//range in the autofilter range.
-					this.sortRange = new CellRange(((Worksheet)sheetView.Worksheet).AutoFilter.Sort.Range);
+					this.sortRange = new CellRange(sheetView.Worksheet.AutoFilter.Sort.Range);
 					Sort sort = null;
 					//Check the map is sorted in the ranges
 					if (this._checkSort.Count != 0)
@@ -1548,7 +1548,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 								{
 									sorterLabel = SpreadResources.ResourceStrings2.GetString("Table.ColumnNamePrefix") + " " + (vIndex).ToString();
 								}
-								FilterData sortFilterData2 = ResourceStrings3.GetFilterData(sheetView, ((Worksheet)sheetView.Worksheet).AutoFilter, vIndex);
+								FilterData sortFilterData2 = ResourceStrings3.GetFilterData(sheetView, sheetView.Worksheet.AutoFilter, vIndex);
 								m_Values.Add(sortFilterData2);
 								m_Names.Add(new System.Tuple<int, string>(colIndex, sorterLabel));
 							}
@@ -1559,7 +1559,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 					else
 					{
 						// Use the AutoFilter's range to determine the sort columns
-						GrapeCity.Spreadsheet.Reference afRange = ((Worksheet)sheetView.Worksheet).AutoFilter.Range;
+						GrapeCity.Spreadsheet.Reference afRange = sheetView.Worksheet.AutoFilter.Range;
 						int iNameRow = afRange.Row;
 						for (int i = 0, loopTo1 = afRange.ColumnCount; i < loopTo1; i++)
 						{
@@ -1570,7 +1570,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 								strName = FilterHelpers.GetColumnHeaderText(sheetView, iNameColumn);
 							}
 							m_Names.Add(new System.Tuple<int, string>(iNameColumn, strName));
-							FilterData fd = ResourceStrings3.GetFilterData(sheetView, ((Worksheet)sheetView.Worksheet).AutoFilter, iNameColumn);
+							FilterData fd = ResourceStrings3.GetFilterData(sheetView, sheetView.Worksheet.AutoFilter, iNameColumn);
 							m_Values.Add(fd);
 						}
 					}
@@ -1614,9 +1614,9 @@ internal class AutoFilterMenu : PaddedContextMenu
 				}
 				FilterDialog cfForm;
 				if (isContainsColor)
-					cfForm = new FilterDialog(cellColorLabels, showNoFill, false, fill, this._blankFile, (Worksheet)sheet);
+					cfForm = new FilterDialog(cellColorLabels, showNoFill, false, fill, this._blankFile, sheet);
 				else
-					cfForm = new FilterDialog(cellColorLabels, showNoFill, false, this._blankFile, (Worksheet)sheet);
+					cfForm = new FilterDialog(cellColorLabels, showNoFill, false, this._blankFile, sheet);
 				cfForm.UpdateLabelText();
 				this.isDialogOpen = true;
 				if (cfForm.ShowDialog() == DialogResult.OK)
@@ -1654,10 +1654,10 @@ internal class AutoFilterMenu : PaddedContextMenu
 				if (isContainsColor)
 				{
 					Fill fontselected = new Fill(PatternType.Solid, color, color);
-					cfForm = new FilterDialog(FilterHelpers.ToFills(fontColorLabels), showNoFont, true, fontselected, this._blankFile, (Worksheet)sheet);
+					cfForm = new FilterDialog(FilterHelpers.ToFills(fontColorLabels), showNoFont, true, fontselected, this._blankFile, sheet);
 				}
 				else
-					cfForm = new FilterDialog(FilterHelpers.ToFills(fontColorLabels), showNoFont, true, this._blankFile, (Worksheet)sheet);
+					cfForm = new FilterDialog(FilterHelpers.ToFills(fontColorLabels), showNoFont, true, this._blankFile, sheet);
 				cfForm.UpdateLabelText();
 				this.isDialogOpen = true;
 
@@ -1674,7 +1674,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 			}
 			else if (e.ClickedItem.Name == "MoreCellIcons")
 			{
-				FilterDialog cfForm = new FilterDialog(iconLabels, showNoIcon, (Worksheet)sheetView.Worksheet);
+				FilterDialog cfForm = new FilterDialog(iconLabels, showNoIcon, sheetView.Worksheet);
 				cfForm.UpdateLabelText();
 				this.isDialogOpen = true;
 
@@ -1704,7 +1704,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 				{
 					if (cellColorLabel.Name.Contains("BackColor"))
 					{
-						this._filter = new ColorFilter((IWorkbook)sheetView.Worksheet.WorkbookImpl, cellColorLabel.SuppressCheckMark);
+						this._filter = new ColorFilter(sheetView.Worksheet.WorkbookImpl, cellColorLabel.SuppressCheckMark);
 					}
 					else
 					{
@@ -1715,7 +1715,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 				{
 					if (cellColorLabel.Name.Contains("BackColor"))
 					{
-						this._filter = new ColorFilterAdapter((IWorkbook)sheetView.Worksheet.WorkbookImpl, cellColorLabel.SuppressCheckMark);
+						this._filter = new ColorFilterAdapter(sheetView.Worksheet.WorkbookImpl, cellColorLabel.SuppressCheckMark);
 					}
 					else
 					{
@@ -1743,11 +1743,11 @@ internal class AutoFilterMenu : PaddedContextMenu
 			{
 				if (this._blankFile)
 				{
-					this._filter = new ColorFilter((IWorkbook)null, Fill.NoFill);
+					this._filter = new ColorFilter(null, Fill.NoFill);
 				}
 				else
 				{
-					this._filter = new ColorFilterAdapter((IWorkbook)null, Fill.NoFill);
+					this._filter = new ColorFilterAdapter(null, Fill.NoFill);
 					((IFilterItemProvider)this._filter).FilterItem.SheetView = sheetView;
 				}
 				OnCustomFilterChanged(true);
@@ -1784,11 +1784,11 @@ internal class AutoFilterMenu : PaddedContextMenu
 				if (this._filter is ColorFilter)
 				{
 					ColorFilter filter = (ColorFilter)_filter;
-					cfForm = new FilterDialog(cellColorLabels, showNoFill, false, filter.Fill, this._blankFile, (Worksheet)sheet);
+					cfForm = new FilterDialog(cellColorLabels, showNoFill, false, filter.Fill, this._blankFile, sheet);
 				}
 				else
 				{
-					cfForm = new FilterDialog(cellColorLabels, showNoFill, false, this._blankFile, (Worksheet)sheet);
+					cfForm = new FilterDialog(cellColorLabels, showNoFill, false, this._blankFile, sheet);
 				}
 				this.isDialogOpen = true;
 
@@ -1817,7 +1817,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 						showNoFont,
 						true,
 						fontselected,
-						this._blankFile, (Worksheet)sheet);
+						this._blankFile, sheet);
 				}
 				else
 				{
@@ -1826,7 +1826,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 						showNoFont,
 						true,
 						this._blankFile,
-						(Worksheet)sheet);
+						sheet);
 				}
 				this.isDialogOpen = true;
 
@@ -1847,13 +1847,13 @@ internal class AutoFilterMenu : PaddedContextMenu
 					cfForm = new FilterDialog(iconLabels,
 						showNoIcon,
 						new ConditionalFormattingIconSetIndex(((IconFilter)_filter).Icon),
-						(Worksheet)sheetView.Worksheet);
+						sheetView.Worksheet);
 				}
 				else
 				{
 					cfForm = new FilterDialog(iconLabels,
 						showNoIcon,
-						(Worksheet)sheetView.Worksheet);
+						sheetView.Worksheet);
 				}
 				this.isDialogOpen = true;
 
@@ -2001,7 +2001,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 				this.isDialogOpen = true;
 
 				// The number dialog is owned by the first spread control that owns the sheet.
-				if (_fForm.ShowDialog((IWin32Window)sheetView.GetFirstOwnerSpread()) == DialogResult.OK)
+				if (_fForm.ShowDialog(sheetView.GetFirstOwnerSpread()) == DialogResult.OK)
 				{
 					this._filter = (_fForm as CustomAutoFilterDialog).AppliedFilter;
 					OnCustomFilterChanged(true);

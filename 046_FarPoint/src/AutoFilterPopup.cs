@@ -521,7 +521,7 @@ internal class AutoFilterPopup : IDisposable
             myBrush = new System.Drawing.SolidBrush(System.Drawing.SystemColors.Highlight);
             myTextBrush = new System.Drawing.SolidBrush(System.Drawing.SystemColors.HighlightText);
             e.Graphics.FillRectangle(myBrush, e.Bounds);
-            e.Graphics.DrawString(this._listBox_FilterList.Items[e.Index].ToString(), e.Font, myTextBrush, new RectangleF((float)e.Bounds.Left, (float)e.Bounds.Top, (float)e.Bounds.Width, (float)e.Bounds.Height), flags);
+            e.Graphics.DrawString(this._listBox_FilterList.Items[e.Index].ToString(), e.Font, myTextBrush, new RectangleF(e.Bounds.Left, e.Bounds.Top, e.Bounds.Width, e.Bounds.Height), flags);
 
         }
         else if ((e.State & System.Windows.Forms.DrawItemState.Selected) == 0 || (e.State & System.Windows.Forms.DrawItemState.Focus) == System.Windows.Forms.DrawItemState.Focus)
@@ -529,7 +529,7 @@ internal class AutoFilterPopup : IDisposable
             myBrush = new System.Drawing.SolidBrush(System.Drawing.SystemColors.Window);
             myTextBrush = new System.Drawing.SolidBrush(e.ForeColor);
             e.Graphics.FillRectangle(myBrush, e.Bounds);
-            e.Graphics.DrawString(this._listBox_FilterList.Items[e.Index].ToString(), e.Font, myTextBrush, new RectangleF((float)e.Bounds.Left, (float)e.Bounds.Top, (float)e.Bounds.Width, (float)e.Bounds.Height), flags);
+            e.Graphics.DrawString(this._listBox_FilterList.Items[e.Index].ToString(), e.Font, myTextBrush, new RectangleF(e.Bounds.Left, e.Bounds.Top, e.Bounds.Width, e.Bounds.Height), flags);
 
             if ((e.State & System.Windows.Forms.DrawItemState.Focus) == System.Windows.Forms.DrawItemState.Focus)
             {
@@ -1033,7 +1033,7 @@ internal class AutoFilterValues
         }
         bool IEquatable<FilterEntry>.Equals(FilterEntry x)
         {
-            return this.Equals((object)x);
+            return this.Equals(x);
         }
     }
 }

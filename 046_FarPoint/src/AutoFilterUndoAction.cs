@@ -33,25 +33,25 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
         this.usesSheetFilter = true;
     }
     protected override bool SaveUndoState() {
-        if ((object)this.sheet != null) {
+        if (this.sheet != null) {
             GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase autoFilter;
             GrapeCity.Spreadsheet.Reference range;
             // Row -1 and the worksheet form both work on the sheet auto filter. Every other row is
             // looked up as a table cell.
             if (this.usesSheetFilter || this.row == -1) {
-                autoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet).AutoFilter;
-                range = ((GrapeCity.Spreadsheet.AutoFilter)autoFilter).Range;
+                autoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)(this.sheet.Worksheet).AutoFilter;
+                range = autoFilter.Range;
                 // The snapshot is built on a scratch worksheet over the same bounds, so later
                 // edits to the live filter leave it untouched.
-                this.savedAutoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)((GrapeCity.Spreadsheet.Worksheet)WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(range.Row, range.Column, range.Row2, range.Column2);
-                autoFilter.CopyToInternal((GrapeCity.Spreadsheet.AutoFilter)this.savedAutoFilter);
+                this.savedAutoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)(WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(range.Row, range.Column, range.Row2, range.Column2);
+                autoFilter.CopyToInternal(this.savedAutoFilter);
                 return true;
             }
             FarPoint.Win.Spread.TableView table = this.sheet.GetTable(this.row, this.column);
             if (table != null) {
                 GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase tableFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)table.BoundTable.AutoFilter;
                 this.savedAutoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)((GrapeCity.Spreadsheet.Win.SpreadTable)(object)table.BoundTable).CreateAutoFilterInternal();
-                tableFilter.CopyToInternal((GrapeCity.Spreadsheet.AutoFilter)this.savedAutoFilter);
+                tableFilter.CopyToInternal(this.savedAutoFilter);
                 return true;
             }
         }
@@ -60,13 +60,13 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
         return false;
     }
     public override bool Undo(object view) {
-        if ((object)this.sheet != null) {
+        if (this.sheet != null) {
             SpreadWorksheet2 worksheet = this.sheet.Worksheet;
             // Without a snapshot, the existing filter is left as it is, yet the undo still reports
             // success.
             if (this.usesSheetFilter) {
-                if ((object)this.savedAutoFilter != null) {
-                    ((GrapeCity.Spreadsheet.Worksheet)worksheet).AutoFilter?.Delete();
+                if (this.savedAutoFilter != null) {
+                    worksheet.AutoFilter?.Delete();
                     RestoreSheetAutoFilter(worksheet);
                 }
                 return true;
@@ -81,8 +81,8 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             FarPoint.Win.Spread.TableView table = this.sheet.GetTable(this.row, this.column);
             if (table != null) {
                 table.BoundTable.AutoFilter?.Delete();
-                GrapeCity.Spreadsheet.Reference range = ((GrapeCity.Spreadsheet.AutoFilter)this.savedAutoFilter).Range;
-                ((GrapeCity.Spreadsheet.Worksheet)worksheet).Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(false, true);
+                GrapeCity.Spreadsheet.Reference range = this.savedAutoFilter.Range;
+                worksheet.Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(false, true);
                 this.savedAutoFilter.CopyToInternal(table.BoundTable.AutoFilter);
                 // Rows are marked dirty before the visibility notice so that hidden rows get
                 // re-evaluated against the restored filter.
@@ -94,8 +94,8 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 // Invalidation runs to int.MaxValue rows, because rows below the filter may shift
                 // visibility.
                 worksheet.InvalidateCells(range.Row, range.Column, int.MaxValue, range.Column2);
-                FarPoint.Win.Spread.SpreadWinUIManager uiManager = (object)((GrapeCity.Spreadsheet.WorkbookBase)this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
-                if ((object)uiManager != null) {
+                FarPoint.Win.Spread.SpreadWinUIManager uiManager = (object)(this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
+                if (uiManager != null) {
                     GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs args = new GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs();
                     args.Filter = true;
                     uiManager.RaiseStateChanged(args);
@@ -106,16 +106,16 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
         return false;
     }
     private void RestoreSheetAutoFilter(SpreadWorksheet2 worksheet) {
-        GrapeCity.Spreadsheet.Reference range = ((GrapeCity.Spreadsheet.AutoFilter)this.savedAutoFilter).Range;
-        ((GrapeCity.Spreadsheet.Worksheet)worksheet).Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(range.Row == -1, false);
-        this.savedAutoFilter.CopyToInternal(((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet).AutoFilter);
+        GrapeCity.Spreadsheet.Reference range = this.savedAutoFilter.Range;
+        worksheet.Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(range.Row == -1, false);
+        this.savedAutoFilter.CopyToInternal(this.sheet.Worksheet.AutoFilter);
         worksheet.Layout.MarkRowRangeDirty(range.Row, range.Row2);
         this.savedAutoFilter = null;
         worksheet.Layout.NotifyRowVisibilityChangedInternal(range.Row, range.Row2, true);
         worksheet.InvalidateCells(range.Row, range.Column, int.MaxValue, range.Column2);
         this.sheet.RefreshSpreadViews();
-        FarPoint.Win.Spread.SpreadWinUIManager uiManager = (object)((GrapeCity.Spreadsheet.WorkbookBase)this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
-        if ((object)uiManager != null) {
+        FarPoint.Win.Spread.SpreadWinUIManager uiManager = (object)(this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
+        if (uiManager != null) {
             GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs args = new GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs();
             args.Filter = true;
             uiManager.RaiseStateChanged(args);
@@ -129,25 +129,25 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
         return GrapeCity.Spreadsheet.Localization.Localizer.ResourceStrings.GetLocalizedText("Action.Description.Data.SortFilter.Filter", (string)null);
     }
     private bool ApplyFilter() {
-        if ((object)this.sheet != null) {
+        if (this.sheet != null) {
             if (this.usesSheetFilter) {
-                AutoFilterAdapter autoFilter = (AutoFilterAdapter)(object)((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet).AutoFilter;
+                AutoFilterAdapter autoFilter = (AutoFilterAdapter)(object)(this.sheet.Worksheet).AutoFilter;
                 // The filter column is an offset within the filter range, for example column 7 in
                 // a range starting at 4 gives index 2.
-                int index = this.column - ((GrapeCity.Spreadsheet.AutoFilter)autoFilter).Range.Column;
-                if ((object)this.filter == null) {
+                int index = this.column - autoFilter.Range.Column;
+                if (this.filter == null) {
                     // Clearing is skipped when the column has no active filter, so the call does
                     // nothing.
-                    if ((object)((GrapeCity.Spreadsheet.AutoFilter)autoFilter)[index].ActiveFilter != null) {
+                    if (((GrapeCity.Spreadsheet.AutoFilter)autoFilter)[index].ActiveFilter != null) {
                         ((GrapeCity.Spreadsheet.AutoFilter)autoFilter).Clear(index, true, true, false);
                     }
                 } else {
                     ((GrapeCity.Spreadsheet.AutoFilter)autoFilter).AddFilter(index, this.filter, true, true, false, false);
                 }
-                GrapeCity.Spreadsheet.Reference range = ((GrapeCity.Spreadsheet.AutoFilter)autoFilter).Range;
+                GrapeCity.Spreadsheet.Reference range = autoFilter.Range;
                 this.sheet.InvalidateRange(range.Row, range.Column, range.RowCount, range.ColumnCount, 0, 0);
-                FarPoint.Win.Spread.SpreadWinUIManager uiManager = (object)((GrapeCity.Spreadsheet.WorkbookBase)this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
-                if ((object)uiManager != null) {
+                FarPoint.Win.Spread.SpreadWinUIManager uiManager = (object)(this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
+                if (uiManager != null) {
                     GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs args = new GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs();
                     args.Filter = true;
                     uiManager?.RaiseStateChanged(args);
@@ -159,8 +159,8 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 FarPoint.Win.Spread.TableView table = this.sheet.GetTable(this.row, this.column);
                 if (table != null) {
                     table.ApplyCustomFilter(this.column, this.filterItem);
-                    FarPoint.Win.Spread.SpreadWinUIManager tableUiManager = (object)((GrapeCity.Spreadsheet.WorkbookBase)this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
-                    if ((object)tableUiManager != null) {
+                    FarPoint.Win.Spread.SpreadWinUIManager tableUiManager = (object)(this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
+                    if (tableUiManager != null) {
                         GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs tableArgs = new GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs();
                         tableArgs.Filter = true;
                         tableUiManager.RaiseStateChanged(tableArgs);
@@ -169,8 +169,8 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 }
             } else {
                 this.sheet.AddFilterItem(this.column, this.filterItem, false, -1, -1);
-                FarPoint.Win.Spread.SpreadWinUIManager sheetUiManager = (object)((GrapeCity.Spreadsheet.WorkbookBase)this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
-                if ((object)sheetUiManager != null) {
+                FarPoint.Win.Spread.SpreadWinUIManager sheetUiManager = (object)(this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
+                if (sheetUiManager != null) {
                     GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs sheetArgs = new GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs();
                     sheetArgs.Filter = true;
                     sheetUiManager?.RaiseStateChanged(sheetArgs);

@@ -229,7 +229,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
                     // list's own key press.
                     this.searchText += e.KeyChar;
                 }
-                else if ((int)e.KeyChar == 8)
+                else if (e.KeyChar == 8)
                 {
                     if (this.searchText != null && this.searchText.Length > 0)
                     {

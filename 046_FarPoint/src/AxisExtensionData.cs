@@ -142,7 +142,7 @@ internal class AxisExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinAxisExtend
             copy.AutoFilterIndex = this.autoFilterIndex;
         if (this.autoSortIndex != -1)
             copy.AutoSortIndex = this.autoSortIndex;
-        return (object)copy;
+        return copy;
     }
 
     public bool Resizable

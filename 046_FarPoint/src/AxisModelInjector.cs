@@ -40,7 +40,7 @@ internal class AxisModelInjector : IDeserializeInjector
             // constructor reaches this branch and builds a sheet-wide model.
             if (_pos == (Side)255)
             {
-                obj = new WorksheetAxisModel(obj0.Orientation, obj0.Parent, (GrapeCity.Spreadsheet.Worksheet)_sv);
+                obj = new WorksheetAxisModel(obj0.Orientation, obj0.Parent, _sv);
             }
             else if(objType == typeof(SubWorksheetAxisModel))
             {
@@ -62,7 +62,7 @@ internal class AxisModelInjector : IDeserializeInjector
                         break;
                 }
 
-                obj = new SubWorksheetAxisModel(size, (ISheetAxisModel)null, _sv, _pos);
+                obj = new SubWorksheetAxisModel(size, null, _sv, _pos);
             }
         }
         // Objects that are not WorksheetAxisModel come back unchanged.

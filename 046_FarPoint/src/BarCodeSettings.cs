@@ -861,7 +861,7 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
     [
     Category("BarCode.Message"),
     LocalizedDescription("BarCode.MessageFont"),
-    DefaultValue((string)null)]
+    DefaultValue(null)]
     public Font MessageFont
     {
         get { return messageFont; }
@@ -1989,7 +1989,7 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
             // 
             // textBoxEditor
             // 
-            this.textBoxEditor.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.textBoxEditor.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
             this.textBoxEditor.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.textBoxEditor.Location = new System.Drawing.Point(1, 126);
             this.textBoxEditor.Name = "textBoxEditor";
@@ -2001,7 +2001,7 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
             // 
             // pictureBoxBarCode
             // 
-            this.pictureBoxBarCode.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+            this.pictureBoxBarCode.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
                         | System.Windows.Forms.AnchorStyles.Right)));
             this.pictureBoxBarCode.Location = new System.Drawing.Point(1, 2);
             this.pictureBoxBarCode.Name = "pictureBoxBarCode";

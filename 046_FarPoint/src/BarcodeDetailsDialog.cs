@@ -752,14 +752,14 @@ internal class BarcodeDetailsDialog : Form
 
 	private void LoadResourceSet()
 	{
-        if ((object)CellTypeEditorForm.Resources == null)
+        if (CellTypeEditorForm.Resources == null)
         {
             CellTypeEditorForm.LoadResources();
 		}
 
         // Parent cultures are not searched here, so a culture without its own set can leave
         // resourceSet null.
-        this.resourceSet = (System.Resources.ResourceSet)CellTypeEditorForm.Resources.GetResourceSet(Thread.CurrentThread.CurrentUICulture, true, false);
+        this.resourceSet = CellTypeEditorForm.Resources.GetResourceSet(Thread.CurrentThread.CurrentUICulture, true, false);
 	}
 
 	/// <summary>
@@ -833,7 +833,7 @@ internal class BarcodeDetailsDialog : Form
 	private void ApplyLocalizedText()
     {
         // When no resource set is available, the designer captions stay as they are.
-        if ((object)this.resourceSet == null)
+        if (this.resourceSet == null)
         {
             return;
         }
@@ -901,7 +901,7 @@ internal class BarcodeDetailsDialog : Form
 		// 7.2 pt. With no scaling, the factor stays 1.0 and the font is unchanged.
 		this.Font = new Font(this.Font.FontFamily, this.Font.SizeInPoints * 1.0f / (float)this.scaleFactor, this.Font.Style);
 
-		if ((object) base.Owner != null)
+		if (base.Owner != null)
 		{
             base.Icon = base.Owner.Icon;
 		}
@@ -919,12 +919,12 @@ internal class BarcodeDetailsDialog : Form
         LoadResourceSet();
         ApplyLocalizedText();
         this.ShowIcon = true;
-		if ((object) CellTypeEditorForm.Resources == null)
+		if (CellTypeEditorForm.Resources == null)
 		{
             CellTypeEditorForm.LoadResources();
 		}
 
-		if ((object) base.Owner != null)
+		if (base.Owner != null)
 		{
             base.Icon = base.Owner.Icon;
 		}
@@ -1078,17 +1078,17 @@ internal class BarcodeDetailsDialog : Form
                 {
                     if (base.Value > this.secondaryMax)
                     {
-                        base.Value = (decimal)this.secondaryMax;
+                        base.Value = this.secondaryMax;
                     }
 
                     if (base.Value < this.secondaryMin)
                     {
-                        base.Value = (decimal)this.secondaryMin;
+                        base.Value = this.secondaryMin;
                     }
                 }
                 else
                 {
-                    base.Value = (decimal)this.primaryMax;
+                    base.Value = this.primaryMax;
                 }
             }
         }
@@ -1107,14 +1107,14 @@ internal class BarcodeDetailsDialog : Form
 
             if (base.Value < this.primaryMin)
             {
-                base.Value = (decimal)this.primaryMin;
+                base.Value = this.primaryMin;
             }
 
             // Covers the gap between the bands. The check above has already handled values below
             // the primary minimum.
             if (this.hasSecondaryRange && base.Value > this.primaryMax && base.Value < this.secondaryMin)
             {
-                base.Value = (decimal)this.primaryMax;
+                base.Value = this.primaryMax;
             }
         }
 

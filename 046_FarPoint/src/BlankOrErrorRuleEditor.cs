@@ -156,7 +156,7 @@ internal class BlankOrErrorRuleEditor : CellsRuleEditor
 		IConditionalFormattingRule conditionalFormattingRule = null;
 		// The rule type follows the current choice: a blank rule when isBlankRule is set,
 		// otherwise an error rule, each built with matchValue.
-		conditionalFormattingRule = ((!isBlankRule) ? ((IConditionalFormattingRule)new ErrorConditionalFormattingRule(matchValue)) : ((IConditionalFormattingRule)new BlankConditionalFormattingRule(matchValue)));
+		conditionalFormattingRule = ((!isBlankRule) ? (new ErrorConditionalFormattingRule(matchValue)) : (new BlankConditionalFormattingRule(matchValue)));
 		ApplyRule(conditionalFormattingRule);
 		return conditionalFormattingRule;
 	}
@@ -164,7 +164,7 @@ internal class BlankOrErrorRuleEditor : CellsRuleEditor
 	public override IConditionalFormattingRule CreateDefaultRule()
 	{
 		IConditionalFormattingRule conditionalFormattingRule = null;
-		conditionalFormattingRule = ((!isBlankRule) ? ((IConditionalFormattingRule)new ErrorConditionalFormattingRule(matchValue)) : ((IConditionalFormattingRule)new BlankConditionalFormattingRule(matchValue)));
+		conditionalFormattingRule = ((!isBlankRule) ? (new ErrorConditionalFormattingRule(matchValue)) : (new BlankConditionalFormattingRule(matchValue)));
 		SaveRule(conditionalFormattingRule);
 		return conditionalFormattingRule;
 	}

@@ -58,9 +58,9 @@ internal class BorderExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinBorderEx
 		{
 			// The line style is cast to short before the XOR with thickness, so the unset pair 255
 			// and -1 hashes to -256.
-			return (int)((short)LineStyle ^ Thickness);
+			return ((short)LineStyle ^ Thickness);
 		}
-		return (int)((short)LineStyle ^ Thickness) ^ Payload.GetHashCode();
+		return ((short)LineStyle ^ Thickness) ^ Payload.GetHashCode();
 	}
 
 	/// <summary>
@@ -321,7 +321,7 @@ internal class BorderExtensionData : GrapeCity.Spreadsheet.Win.SpreadWinBorderEx
 			right = complexBorder.Right;
 		}
 		ComplexBorder data = new ComplexBorder(left, top, right, bottom, complexBorder.Diagonal, complexBorder.DiagonalUp, complexBorder.DiagonalDown);
-		return new BorderExtensionData((object)data);
+		return new BorderExtensionData(data);
 	}
 
 	internal override void ClearCachedInternal()

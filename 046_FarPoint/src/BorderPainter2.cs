@@ -32,12 +32,12 @@ internal sealed class BorderPainter2
 	/// </summary>
 	public void DrawBorderLayers(System.Drawing.Graphics g, IWorkbook workbook, System.Drawing.Rectangle rect, Border border, int borderMergeRange)
 	{
-		int X = (int)rect.X;
-		int Y = (int)rect.Y;
+		int X = rect.X;
+		int Y = rect.Y;
 		// Right and bottom are pulled in by one pixel so the lines fall inside the rectangle; a
 		// 10x10 rect at 0,0 draws between 0 and 9.
-		int Right = (int)rect.Right - 1;
-		int Bottom1 = (int)rect.Bottom - 1;
+		int Right = rect.Right - 1;
+		int Bottom1 = rect.Bottom - 1;
 		BorderLine top = border.Top;
 		BorderLine borderLine = border.Right;
 		BorderLine bottom = border.Bottom;
@@ -224,10 +224,10 @@ internal sealed class BorderPainter2
 			graphicsPath.AddRectangle(rect);
 			return graphicsPath;
 		}
-		int X = (int)rect.X;
-		int Y = (int)rect.Y;
-		int Right = (int)rect.Right;
-		int Bottom = (int)rect.Bottom;
+		int X = rect.X;
+		int Y = rect.Y;
+		int Right = rect.Right;
+		int Bottom = rect.Bottom;
 		graphicsPath.StartFigure();
 		graphicsPath.AddLine(X + radius, Y, Right - radius, Y);
 		graphicsPath.AddArc(Right - 2 * radius, Y, 2 * radius, 2 * radius, 270f, 90f);

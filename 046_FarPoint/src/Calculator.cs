@@ -703,12 +703,12 @@ internal class Calculator : ControlBase
 
     private Size UnscaleSize(Size size)
     {
-        return new Size((int)Math.Round((double)((float)size.Width / this.scaleFactor)), (int)Math.Round((double)((float)size.Height / this.scaleFactor)));
+        return new Size((int)Math.Round((double)(size.Width / this.scaleFactor)), (int)Math.Round((double)(size.Height / this.scaleFactor)));
     }
 
     private Point UnscalePoint(Point point)
     {
-        return new Point((int)Math.Round((double)((float)point.X / this.scaleFactor)), (int)Math.Round((double)((float)point.Y / this.scaleFactor)));
+        return new Point((int)Math.Round((double)(point.X / this.scaleFactor)), (int)Math.Round((double)(point.Y / this.scaleFactor)));
     }
 
     /// <summary>
@@ -891,7 +891,7 @@ internal class Calculator : ControlBase
                     {
                         double num = this.currentValue;
                         // Removes the decimal scaling. For example, 125 with 2 places gives 1.25.
-                        num /= Math.Pow(10.0, (double)this.decimalPlaces);
+                        num /= Math.Pow(10.0, this.decimalPlaces);
                         text = num.ToString("F" + this.decimalPlaces.ToString());
                         break;
                     }
@@ -1069,7 +1069,7 @@ internal class Calculator : ControlBase
             {
                 // Turns the typed digits into a real number. For example, 125 with 2 places gives
                 // 1.25.
-                this.operand = this.currentValue / Math.Pow(10.0, (double)this.decimalPlaces);
+                this.operand = this.currentValue / Math.Pow(10.0, this.decimalPlaces);
             }
             this.state = CalculatorState.OperatorPending;
             if (this.pendingOperator == null)
@@ -1159,7 +1159,7 @@ internal class Calculator : ControlBase
         {
             if (this.state == CalculatorState.Idle || this.state == CalculatorState.Typing)
             {
-                this.operand = this.currentValue / Math.Pow(10.0, (double)this.decimalPlaces);
+                this.operand = this.currentValue / Math.Pow(10.0, this.decimalPlaces);
                 this.state = CalculatorState.OperatorChosen;
                 if (this.pendingOperator != null)
                 {
@@ -1199,7 +1199,7 @@ internal class Calculator : ControlBase
     /// </summary>
     private void OnPercentClick(object sender, EventArgs e)
     {
-        this.operand = this.accumulator / 100.0 * (this.currentValue / Math.Pow(10.0, (double)this.decimalPlaces));
+        this.operand = this.accumulator / 100.0 * (this.currentValue / Math.Pow(10.0, this.decimalPlaces));
         this.currentValue = this.operand;
         this.UpdateDisplay(CalculatorState.ResultShown);
         base.Focus();
@@ -1215,7 +1215,7 @@ internal class Calculator : ControlBase
         if (this.state == CalculatorState.Idle || this.state == CalculatorState.Typing)
         {
             this.state = CalculatorState.ResultShown;
-            this.operand = this.currentValue / Math.Pow(10.0, (double)this.decimalPlaces);
+            this.operand = this.currentValue / Math.Pow(10.0, this.decimalPlaces);
             if (!this.ApplyUnary(fpButton.Text))
             {
                 // ApplyUnary has already set state to Error, so this shows errorText whatever
@@ -1317,7 +1317,7 @@ internal class Calculator : ControlBase
     /// </summary>
     private void OnMemoryStoreClick(object sender, EventArgs e)
     {
-        this.memory = (this.state == CalculatorState.Idle || this.state == CalculatorState.Typing) ? this.currentValue / Math.Pow(10.0, (double)this.decimalPlaces) : this.currentValue;
+        this.memory = (this.state == CalculatorState.Idle || this.state == CalculatorState.Typing) ? this.currentValue / Math.Pow(10.0, this.decimalPlaces) : this.currentValue;
         this.memoryIndicator.Text = "M";
         this.currentValue = 0.0;
         this.operand = this.memory;
@@ -1340,7 +1340,7 @@ internal class Calculator : ControlBase
                     return;
                 }
                 // memoryOperand carries the value to the shared addition after the switch.
-                this.operand = this.currentValue / Math.Pow(10.0, (double)this.decimalPlaces);
+                this.operand = this.currentValue / Math.Pow(10.0, this.decimalPlaces);
                 this.memoryOperand = this.operand;
                 // Moving out of Idle or Typing makes the next digit start a new number instead of
                 // extending this one.

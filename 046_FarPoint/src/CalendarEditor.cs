@@ -61,41 +61,41 @@ internal class CalendarEditor : VelnoRex, ISubEditor
 
         if (weekdayBackColor != Color.Empty)
         {
-            ((ElementWindowless)GetWeekdaysElement()).BackColor = weekdayBackColor;
+            GetWeekdaysElement().BackColor = weekdayBackColor;
         }
         if (weekdayForeColor != Color.Empty)
         {
-            ((ElementWindowless)GetWeekdaysElement()).ForeColor = weekdayForeColor;
+            GetWeekdaysElement().ForeColor = weekdayForeColor;
         }
         if (weekdayFont != null)
         {
-            ((ElementWindowless)GetWeekdaysElement()).Font = weekdayFont;
+            GetWeekdaysElement().Font = weekdayFont;
         }
 
         if (yearBackColor != Color.Empty)
         {
-            ((ElementWindowless)GetYearElement()).BackColor = yearBackColor;
+            GetYearElement().BackColor = yearBackColor;
         }
         if (yearForeColor != Color.Empty)
         {
-            ((ElementWindowless)GetYearElement()).ForeColor = yearForeColor;
+            GetYearElement().ForeColor = yearForeColor;
         }
         if (yearFont != null)
         {
-            ((ElementWindowless)GetYearElement()).Font = yearFont;
+            GetYearElement().Font = yearFont;
         }
 
         if (monthBackColor != Color.Empty)
         {
-            ((ElementWindowless)GetMonthElement()).BackColor = monthBackColor;
+            GetMonthElement().BackColor = monthBackColor;
         }
         if (monthForeColor != Color.Empty)
         {
-            ((ElementWindowless)GetMonthElement()).ForeColor = monthForeColor;
+            GetMonthElement().ForeColor = monthForeColor;
         }
         if (monthFont != null)
         {
-            ((ElementWindowless)GetMonthElement()).Font = monthFont;
+            GetMonthElement().Font = monthFont;
         }
 
         WeekdayDock = weekdayDock;
@@ -109,8 +109,8 @@ internal class CalendarEditor : VelnoRex, ISubEditor
         ShowSurroundingDays = showSurroundingDays;
         SurroundingDaysForeColor = surroundingDaysForeColor;
         SingleLineHeader = singleLineHeader;
-        ((ElementWithButtons)GetMonthElement()).VisualStyles = visualStyles;
-        ((ElementWithButtons)GetYearElement()).VisualStyles = visualStyles;
+        GetMonthElement().VisualStyles = visualStyles;
+        GetYearElement().VisualStyles = visualStyles;
         // The weekday header shows short day names, while the full day names go only into the
         // format used for the text.
         DayNames = shortDayNames != null && shortDayNames.Length > 6 ? shortDayNames : null;

@@ -83,7 +83,7 @@ internal class CameraShapeSelectForm : ModelessFormBase
             if (m_CameraShape != null)
                 if (m_CameraShape.SheetView != null && spread.Sheets.Contains(m_CameraShape.SheetView))
                     if (m_CameraShape.SheetView != spread.ActiveSheet)
-                        spread.ActiveSheet = (SheetView)m_CameraShape.SheetView;
+                        spread.ActiveSheet = m_CameraShape.SheetView;
             ClearSelectionInSheets(spread);
             if (this.DialogResult == DialogResult.OK)
             {

@@ -370,7 +370,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                         var formatter1 = cv.Format;
                         formatter = formatter1.GetFormatter(workbook, System.Globalization.CultureInfo.CurrentCulture);
                         var pv = cv.BasicValue;
-                        FormatResult text = formatter.Format((object)pv, ConvertFormatOptions(workbook));
+                        FormatResult text = formatter.Format(pv, ConvertFormatOptions(workbook));
                         switch (pv.ValueType)
                         {
                             case PrimitiveValueType.Logical:
@@ -472,7 +472,7 @@ internal sealed class CellEditor : SuperEditBase, IVerticalAlignmentSupport, IEd
                     else if (val is IRichValue richValue)
                     {
                         // A rich value shows its own text. A null from GetText becomes empty text.
-                        zText = ((IReadonlyPrimitiveValue)richValue).GetText(null, true) ?? "";
+                        zText = richValue.GetText(null, true) ?? "";
                     }
                     else
                     {

@@ -347,7 +347,7 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
         RichText current = null;
 
         if (this.Modified == false) {
-            RichText text = ((WorksheetBase)this.worksheet).GetValue(row, col) as RichText;
+            RichText text = this.worksheet.GetValue(row, col) as RichText;
             if (text != null
                 && text.Text == editorText) {
                 current = text;
@@ -401,7 +401,7 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
         // directly into it.
         DataValidationSuggestionItem item = ((DataValidationSuggestionItem[])this.suggestionPopup.ItemSource)[index];
         base.SelectAll();
-        ((TextBoxBase)this).SelectedText = item.Text;
+        this.SelectedText = item.Text;
     }
 
     private void ApplySuggestionItem(int index, GrapeCity.Spreadsheet.Direction direction) {
@@ -647,7 +647,7 @@ internal class CellEditorTextBox : FormulaTextBox, IFormulaEditor2, IRichTextEdi
                                 int x = pos & LowWordMask;
                                 this.DefWndProc(ref msg);
                                 System.Drawing.Point point = base.PointToClient(new System.Drawing.Point(x, y));
-                                ((ToolStripDropDown)e.ContextMenuStrip).Show(this, point);
+                                e.ContextMenuStrip.Show(this, point);
                                 return;
                             }
                         }

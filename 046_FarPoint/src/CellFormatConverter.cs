@@ -48,13 +48,13 @@ internal class CellFormatConverter
 					{
 						case "D":
 						{
-							strFormat = ((DateTimeFormatInfo)provider).LongDatePattern;
+							strFormat = provider.LongDatePattern;
 							break;
 						}
 							// short date, the date pattern string without time
 						case "d":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							if (dtFormat.ShortDatePattern != null)
 								strFormat = dtFormat.ShortDatePattern;
 							else
@@ -64,28 +64,28 @@ internal class CellFormatConverter
 							// full date and time (long data and long time)
 						case "F":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.FullDateTimePattern;
 							break;
 						}
 							// long date short time
 						case "f":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.LongDatePattern + " " + dtFormat.ShortTimePattern;;
 							break;
 						}
 							// General date, long time
 						case "G":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.ShortDatePattern + " " + dtFormat.LongTimePattern;
 							break;
 						}
 							// General date, short time 
 						case "g":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.ShortDatePattern + " " + dtFormat.ShortTimePattern;
 							break;
 						}
@@ -93,7 +93,7 @@ internal class CellFormatConverter
 						case "M":
 						case "m":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							if (dtFormat.MonthDayPattern != null)
 								strFormat = dtFormat.MonthDayPattern;
 							else
@@ -104,42 +104,42 @@ internal class CellFormatConverter
 						case "R":
 						case "r":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.RFC1123Pattern;
 							break;
 						}
 							// sortable date with local time
 						case "s":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.SortableDateTimePattern;
 							break;
 						}
 							// long time
 						case "T":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.LongTimePattern;
 							break;
 						}
 							// short time
 						case "t":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.ShortTimePattern;
 							break;
 						}
 							// sortable date with GMT time
 						case "u":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.UniversalSortableDateTimePattern;
 							break;
 						}
 							// full date with gmt time
 						case "U":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							strFormat = dtFormat.FullDateTimePattern;
 							break;
 						}
@@ -147,7 +147,7 @@ internal class CellFormatConverter
 						case "Y":
 						case "y":
 						{
-							DateTimeFormatInfo dtFormat = (DateTimeFormatInfo)provider;
+							DateTimeFormatInfo dtFormat = provider;
 							if (dtFormat != null)
 								strFormat = dtFormat.YearMonthPattern;
 							else
@@ -1578,7 +1578,7 @@ internal class CellFormatConverter
 					}
 				break;
 		}
-		return (short) -1;
+		return -1;
 	}
 	internal enum FormatKind
 	{

@@ -175,7 +175,7 @@ internal static class CellPainter
                 if (common.Style == GrapeCity.Spreadsheet.BorderLineStyle.Double)
                     return new DoubleLineBorder(color, hasLeft, hasTop, hasRight, hasBottom);
                 if ((byte)common.Style < 3)
-                    return new LineBorder(color, (int)(byte)common.Style, hasLeft, hasTop, hasRight, hasBottom);
+                    return new LineBorder(color, (byte)common.Style, hasLeft, hasTop, hasRight, hasBottom);
                 if (common.Style == GrapeCity.Spreadsheet.BorderLineStyle.Thick)
                     return new LineBorder(color, 3, hasLeft, hasTop, hasRight, hasBottom);
             }
@@ -467,7 +467,7 @@ internal static class CellPainter
         if (data == null || number == null)
             return false;
         IEditor editor = data.Editor;
-        return editor is ICellType && (object)editor == data.Renderer && (object)editor == number.Formatter;
+        return editor is ICellType && editor == data.Renderer && editor == number.Formatter;
     }
 
     public static bool HasFormatter(ref StyleFormat style)
@@ -593,7 +593,7 @@ internal static class CellPainter
         if (data != null && number != null)
         {
             IEditor editor = data.Editor;
-            if (editor is ICellType && (object)editor == data.Renderer && (object)editor == number.Formatter)
+            if (editor is ICellType && editor == data.Renderer && editor == number.Formatter)
                 return (ICellType)editor;
         }
         return null;

@@ -259,7 +259,7 @@ internal class CellPopupForm : Form
         int col = Column;
         int endRow, endCol;
         GrapeCity.Spreadsheet.Reference reference;
-        if (((GrapeCity.Spreadsheet.LayoutManager)CurrentSheet.Worksheet.Layout).FindMergedCell(row, col, row, col, out reference))
+        if (CurrentSheet.Worksheet.Layout.FindMergedCell(row, col, row, col, out reference))
         {
             row = reference.Row;
             col = reference.Column;

@@ -404,7 +404,7 @@ internal class CellStyleCollectionEditor : UserControl, ICollectionHost<Appearan
         // 
         // cellStylePropertyGrid
         // 
-        this.cellStylePropertyGrid.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        this.cellStylePropertyGrid.Anchor = (((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
         | System.Windows.Forms.AnchorStyles.Left) 
         | System.Windows.Forms.AnchorStyles.Right)));
         this.cellStylePropertyGrid.Location = new System.Drawing.Point(419, 27);
@@ -459,7 +459,7 @@ internal class CellStyleCollectionEditor : UserControl, ICollectionHost<Appearan
         // 
         // itemsListBox
         // 
-        this.itemsListBox.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        this.itemsListBox.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
         | System.Windows.Forms.AnchorStyles.Left)));
         this.itemsListBox.FormattingEnabled = true;
         this.itemsListBox.IntegralHeight = false;
@@ -508,7 +508,7 @@ internal class CellStyleCollectionEditor : UserControl, ICollectionHost<Appearan
         // 
         // panel1
         // 
-        this.panel1.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+        this.panel1.Anchor = ((((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
         | System.Windows.Forms.AnchorStyles.Right)));
         this.panel1.Controls.Add(this._previewPanel);
         this.panel1.Location = new System.Drawing.Point(419, 300);

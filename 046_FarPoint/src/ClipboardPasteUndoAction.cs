@@ -195,7 +195,7 @@ internal sealed class SpreadClipboardPasteAction : CommandAction
     {
         SheetView sheetView = view.GetSheetView();
         Worksheet worksheet = sheetView.Worksheet;
-        ((Worksheet)sheetView.Worksheet).View.GetActiveCell(out int row, out int column);
+        sheetView.Worksheet.View.GetActiveCell(out int row, out int column);
         // A negative row or column means there is no active cell, so no command is created.
         if (row < 0 || column < 0)
         {
@@ -205,7 +205,7 @@ internal sealed class SpreadClipboardPasteAction : CommandAction
         byte op = GetRalraNoAndCheckUI(view, out RalraNo spread);
         if (op != 0)
         {
-            WorksheetReference copying = ((Workbook)spread.Workbook).CopyingRanges[0];
+            WorksheetReference copying = spread.Workbook.CopyingRanges[0];
             Worksheet source = (Worksheet)(object)copying.Worksheet;
             Reference range = copying.Range;
             // Pasting a copied range onto its own top-left cell of the same sheet yields no

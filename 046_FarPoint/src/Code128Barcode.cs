@@ -462,9 +462,9 @@ internal class Code128Barcode : BarCodeRenderer
         if (this.MessageFont == null)
         {
             if (this.ResolutionX == -1)
-                this.MessageFont = new Font("MS UI GOTHIC", (float)ModuleWidth * 10.0f / 1000.0f, GraphicsUnit.Inch);
+                this.MessageFont = new Font("MS UI GOTHIC", ModuleWidth * 10.0f / 1000.0f, GraphicsUnit.Inch);
             else
-                this.MessageFont = new Font("MS UI GOTHIC", (float)(ModuleWidth * 10), GraphicsUnit.Pixel);
+                this.MessageFont = new Font("MS UI GOTHIC", (ModuleWidth * 10), GraphicsUnit.Pixel);
         }
         this.messageWidth = length * 11 * ModuleWidth + 13 * ModuleWidth;
         result.Width = this.messageWidth + this.BarWidth + BarSpacing;
@@ -504,20 +504,20 @@ internal class Code128Barcode : BarCodeRenderer
         if (this.ShowSample)
         {
             height -= this.MeasureMessage().Height + this.extraSpace;
-            this.DrawMessageWithDefaults((int)this.BarWidth, height, this.MessageAlignment == 0 ? FarPoint.Win.Spread.CellType.BarCode.MessagePosition.Center : this.MessageAlignment);
+            this.DrawMessageWithDefaults(this.BarWidth, height, this.MessageAlignment == 0 ? FarPoint.Win.Spread.CellType.BarCode.MessagePosition.Center : this.MessageAlignment);
         }
         int x = this.BarWidth;
         for (int i = 0; i < length; i++)
         {
-            BarPattern pattern = BarPattern.Patterns[(int)encodedBytes[i]];
+            BarPattern pattern = BarPattern.Patterns[encodedBytes[i]];
             // Widths are stored one less than the module count, hence the +1 per element and +2
             // per bar-space pair.
-            this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * ((int)pattern.Widths[0] + 1)), height);
-            x += ModuleWidth * ((int)pattern.Widths[0] + (int)pattern.Widths[1] + 2);
-            this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * ((int)pattern.Widths[2] + 1)), height);
-            x += ModuleWidth * ((int)pattern.Widths[2] + (int)pattern.Widths[3] + 2);
-            this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * ((int)pattern.Widths[4] + 1)), height);
-            x += ModuleWidth * ((int)pattern.Widths[4] + (int)pattern.Widths[5] + 2);
+            this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * (pattern.Widths[0] + 1)), height);
+            x += ModuleWidth * (pattern.Widths[0] + pattern.Widths[1] + 2);
+            this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * (pattern.Widths[2] + 1)), height);
+            x += ModuleWidth * (pattern.Widths[2] + pattern.Widths[3] + 2);
+            this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * (pattern.Widths[4] + 1)), height);
+            x += ModuleWidth * (pattern.Widths[4] + pattern.Widths[5] + 2);
         }
         // Stop pattern: bars of 2, 3, 1 and 2 modules with spaces of 3, 1 and 1 between them.
         this.FillBar(x, 0, x + this.ApplyScale(ModuleWidth * 2), height);

@@ -23,7 +23,7 @@ internal sealed class ColorFilterAdapter : ColorFilter, IFilterItemProvider
     /// useLegacyStyle that the sheet keeps the grid's older styles.
     /// </summary>
     public ColorFilterAdapter(Color color, bool isAuto, bool useLegacyStyle)
-        : base((IWorkbook)null, color)
+        : base(null, color)
     {
         this.isAuto = isAuto;
         this.useLegacyStyle = useLegacyStyle;
@@ -34,7 +34,7 @@ internal sealed class ColorFilterAdapter : ColorFilter, IFilterItemProvider
     /// by font colour otherwise.
     /// </summary>
     public ColorFilterAdapter(ColorFilterItem item, SheetView sheetView, Color color, bool byFillColor)
-        : base((IWorkbook)null, new Fill(PatternType.Solid, color, color))
+        : base(null, new Fill(PatternType.Solid, color, color))
     {
         filterItem = item;
         if (!byFillColor)

@@ -59,7 +59,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
     /// <param name="owner">owner form</param>
     /// <param name="isAddCF">indicates if it is invoked from addCF button</param>
     public ColorScaleEditor(ConditionalFormatEditForm owner, bool isAddCF)
-        : this(owner, (TwoColorScaleConditionalFormattingRule)null)
+        : this(owner, null)
     {
         // The chained constructor passes a null rule, so LoadRule loads nothing. The style and the
         // default colours are set afterwards.
@@ -158,7 +158,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
 
         if (bNeedProcessKey)
         {
-            Keys k = (Keys)(keyData & Keys.KeyCode);
+            Keys k = (keyData & Keys.KeyCode);
 
             // When the shared key check allows it, C opens the minimum colour picker. The key is
             // consumed so it does not reach the focused control.
@@ -630,7 +630,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
         // lblPreview
         //
         this.lblPreview.AutoSize = true;
-        this.lblPreview.Font = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.lblPreview.Font = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.lblPreview.Dock = System.Windows.Forms.DockStyle.Left;
         this.lblPreview.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
         this.lblPreview.Name = "lblPreview";
@@ -658,7 +658,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
         // cmbTypeMax
         //
         this.cmbTypeMax.AutoSize = true;
-        this.cmbTypeMax.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        this.cmbTypeMax.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
         this.cmbTypeMax.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.cmbTypeMax.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
         this.cmbTypeMax.FormattingEnabled = true;
@@ -687,7 +687,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
         // cmbTypeMid
         //
         this.cmbTypeMid.AutoSize = true;
-        this.cmbTypeMid.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        this.cmbTypeMid.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
         this.cmbTypeMid.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.cmbTypeMid.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
         this.cmbTypeMid.FormattingEnabled = true;
@@ -738,7 +738,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
         // cmbTypeMin
         //
         this.cmbTypeMin.AutoSize = true;
-        this.cmbTypeMin.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        this.cmbTypeMin.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
         this.cmbTypeMin.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.cmbTypeMin.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
         this.cmbTypeMin.FormattingEnabled = true;

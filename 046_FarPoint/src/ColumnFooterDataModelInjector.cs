@@ -39,7 +39,7 @@ internal class ColumnFooterDataModelInjector : IDeserializeInjector
         }
         else if (type == typeof(SubDefaultSheetDataModel))
         {
-            value = new SubDefaultSheetDataModel(worksheet.ColumnFooter.RowCount, worksheet.ColumnCount, (GrapeCity.Spreadsheet.Worksheet)worksheet, Side.Side1);
+            value = new SubDefaultSheetDataModel(worksheet.ColumnFooter.RowCount, worksheet.ColumnCount, worksheet, Side.Side1);
         }
         return value;
     }

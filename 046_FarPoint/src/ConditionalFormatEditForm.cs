@@ -717,7 +717,7 @@ internal class ConditionalFormatEditForm : ModelessFormBase
 				if (this.isNewRule && StartSheet == false)
 				{
 					// The new formatting covers the start sheet's current selections.
-					formatting = new ConditionalFormatting((IEnumerable<CellRange>)this.startSheet.GetSelections());
+					formatting = new ConditionalFormatting(this.startSheet.GetSelections());
 
 					formatting.Add(this.currentRule);
 					this.startSheet.Models.ConditionalFormatting.Add(formatting);
@@ -903,7 +903,7 @@ internal class ConditionalFormatEditForm : ModelessFormBase
 		// lstRuleTypes
 		// 
 		this.lstRuleTypes.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawVariable;
-		this.lstRuleTypes.Font = new System.Drawing.Font(this.Font.FontFamily, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+		this.lstRuleTypes.Font = new System.Drawing.Font(this.Font.FontFamily, 9.75F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
 		this.lstRuleTypes.FormattingEnabled = true;
 		this.lstRuleTypes.IntegralHeight = false;
 		this.lstRuleTypes.ItemHeight = 17;

@@ -905,9 +905,9 @@ internal class ConditionalFormatForm : ModelessFormBase
     {
         if (this.activeSheet != null)
         {
-            if (!((ICollection<ConditionalFormatting>)this.activeSheet.ConditionalFormatting).Contains(cfRule) && (cfRule != null))
+            if (!this.activeSheet.ConditionalFormatting.Contains(cfRule) && (cfRule != null))
             {
-                ((ICollection<ConditionalFormatting>)this.activeSheet.ConditionalFormatting).Add(cfRule);
+                this.activeSheet.ConditionalFormatting.Add(cfRule);
             }
         }
     }

@@ -236,7 +236,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 		if (this.pnMain != null && !CompactMode)
 		{
 			// The 24-pixel margin is scaled with the DPI factor recorded by ScaleControl.
-			pnMain.Width = this.ClientSize.Width - (int)Math.Ceiling(this.scaleFactor * (float)24);
+			pnMain.Width = this.ClientSize.Width - (int)Math.Ceiling(this.scaleFactor * 24);
 			this.CFPanel.Width = this.pnMain.Width - 2;
 		}
 		// The compact size is the caption plus one modeless text box plus vertical padding; the
@@ -459,12 +459,12 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 						{
 							//remove from old cf container  
 							dataitem.Rules[i].Formatting.Remove(dataitem.Rules[i].OriginalRule);
-							ConditionalFormatting cf = new ConditionalFormatting((IEnumerable<CellRange>)dataitem.Rules[i].Ranges);
+							ConditionalFormatting cf = new ConditionalFormatting(dataitem.Rules[i].Ranges);
 							cf.AddRuleInternal(dataitem.Rules[i].Rule, true);
 							ConditionalFormattingState olddata = new ConditionalFormattingState(spread.Sheets[sheetName], dataitem.Rules[i], cf);
 							dataitem.Rules[i] = olddata;
 							//put new cf into the sheet  
-							((ICollection<ConditionalFormatting>)spread.Sheets[sheetName].Models.ConditionalFormatting).Add(cf);
+							(spread.Sheets[sheetName].Models.ConditionalFormatting).Add(cf);
 
 							IConditionalFormattingRule cfcmd = dataitem.Rules[i].Rule;
 							#region 3.1 adjust dxf format
@@ -587,7 +587,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 						// The priority is saved and restored around Add so the rule keeps the
 						// position the dialog gave it.
 						int oriIndex = oldoCmd.Priority;
-						((ICollection<ConditionalFormatting>)spread.Sheets[sheetName].Models.ConditionalFormatting).Add(dataitem.Rules[i].Formatting);
+						(spread.Sheets[sheetName].Models.ConditionalFormatting).Add(dataitem.Rules[i].Formatting);
 						oldoCmd.Priority = oriIndex;
 					}
 
@@ -674,7 +674,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 			// The edited rule inherits the old priority so it keeps its place. It is cloned so the
 			// state does not share an object with the edit form being disposed.
 			styleCtrlForm.OwnerSpread.Priority = this.formattingItem.Rule.Priority;
-			this.formattingItem.Rule = (IConditionalFormattingRule)((ICloneable)styleCtrlForm.OwnerSpread).Clone();
+			this.formattingItem.Rule = (IConditionalFormattingRule)(styleCtrlForm.OwnerSpread).Clone();
 			this.formattingItem.Gradient = styleCtrlForm.AnchorCell;
 			this.formattingItem.Style = styleCtrlForm.SyncTextOnSelectionEnabled;
 			((RuleRow)this.CFPanel.SelectedRow).Rule = this.formattingItem;
@@ -796,7 +796,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 			GrapeCity.CalcEngine.FormulaEngine engine = null;
 			if (sheet != null)
 			{
-				engine = ((WorkbookBase)sheet.Workbook).FormulaEngine;
+				engine = sheet.Workbook.FormulaEngine;
 				engine.EnterContext(sheet, 0, 0, sheet.WorkbookSet.CalculationEngine.ReferenceStyle == ReferenceStyle.A1);
 			}
 			try
@@ -1076,8 +1076,8 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 			if (ranges.Length != 0)
 			{
 				string sheetName = startSheet.SheetName;
-				ConditionalFormatting cf = new ConditionalFormatting((IEnumerable<CellRange>)ranges);
-				IConditionalFormattingRule rule = (IConditionalFormattingRule)((ICloneable)styleCtrlForm.OwnerSpread).Clone();
+				ConditionalFormatting cf = new ConditionalFormatting(ranges);
+				IConditionalFormattingRule rule = (IConditionalFormattingRule)(styleCtrlForm.OwnerSpread).Clone();
 				cf.Add(rule);
 				rule.Priority = 1;
 				List<ConditionalFormattingState> dataitem = this.FindRulesForSheet(sheetName);
@@ -1163,8 +1163,8 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 			{
 				changed = true;
 				ConditionalFormattingState cfitm = controlItem.Rule;
-				ConditionalFormatting cf = new ConditionalFormatting((IEnumerable<CellRange>)cfitm.Ranges);
-				IConditionalFormattingRule rule = (IConditionalFormattingRule)((ICloneable)cfitm.Rule).Clone();
+				ConditionalFormatting cf = new ConditionalFormatting(cfitm.Ranges);
+				IConditionalFormattingRule rule = (IConditionalFormattingRule)(cfitm.Rule).Clone();
 				cf.Add(rule);
 				// Copies get priorities 1, 2, 3 and so on in panel order. Each copy is inserted at
 				// index 0, so the last selected row's copy ends up first in the list.
@@ -1298,7 +1298,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 		// 
 		// okButton
 		// 
-		this.okButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+		this.okButton.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 		this.okButton.Location = new System.Drawing.Point(417, 291);
 		this.okButton.Name = "OK";
 		this.okButton.TabIndex = 7;
@@ -1308,7 +1308,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 		// 
 		// cancelButton
 		// 
-		this.cancelButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+		this.cancelButton.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 		this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 		this.cancelButton.Location = new System.Drawing.Point(520, 291);
 		this.cancelButton.Name = "Cancel";
@@ -1345,7 +1345,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 		// 
 		// btApplies
 		// 
-		this.btApplies.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+		this.btApplies.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
 		this.btApplies.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 		this.btApplies.Location = new System.Drawing.Point(623, 291);
 		this.btApplies.Name = "btApplies";

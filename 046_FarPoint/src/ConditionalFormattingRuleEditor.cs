@@ -577,7 +577,7 @@ internal partial class ConditionalFormattingRuleEditor : UserControl, ICollectio
 	/// </summary>
 	private static string GetDisplyText(ConditionalStyleItem item)
 	{
-		switch ((ConditionalStyleOperator)item.Operator)
+		switch (item.Operator)
 		{
 			case ConditionalStyleOperator.IsNull:
 				return SpreadResources.ResourceStrings2.GetString("op:IsNullDisplayText");

@@ -257,7 +257,7 @@ internal class ConditionalFormattingState : IComparable<ConditionalFormattingSta
         this.changeKind = changeKind;
         // The working rule is a clone, so edits made through this state leave OriginalRule
         // unchanged. A non-null rule that is not ICloneable would throw here.
-        this.rule = ((rule == null && rule == null) ? null : (((ICloneable)rule).Clone() as IConditionalFormattingRule));
+        this.rule = ((rule == null && rule == null) ? null : (rule.Clone() as IConditionalFormattingRule));
         if (formatting != null && formatting.RangesInternal != null)
         {
             if (this.ranges == null)

@@ -41,7 +41,7 @@ internal class ConditionalFormattingUndoAction : FarPoint.Win.Spread.UndoRedo.Un
                 // decides the style mode for the whole batch.
                 RalraNo spread = this.savedStates[0].SheetView.RalraNo;
                 // Style snapshots are taken only when the Style legacy behavior flag is clear.
-                bool useStyles = (spread.LegacyBehaviors & LegacyBehaviors.Style) == (LegacyBehaviors)0;
+                bool useStyles = (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0;
                 for (int index = 0; index < count; index++)
                 {
                     ConditionalFormattingState state = this.savedStates[index];
@@ -166,7 +166,7 @@ internal class ConditionalFormattingUndoAction : FarPoint.Win.Spread.UndoRedo.Un
     private void ApplyDifferentialFormat(RalraNo spread, ConditionalFormattingState state, bool restoreOriginal = true)
     {
         IConditionalFormattingRule conditionalFormattingRule = restoreOriginal ? state.OriginalRule : state.Rule;
-        bool flag = (spread.LegacyBehaviors & LegacyBehaviors.Style) == (LegacyBehaviors)0;
+        bool flag = (spread.LegacyBehaviors & LegacyBehaviors.Style) == 0;
         if (flag && conditionalFormattingRule is HighlightConditionalFormattingRule)
         {
             GrapeCity.Spreadsheet.ClassicCfRule conditionFormatting = (GrapeCity.Spreadsheet.ClassicCfRule)((HighlightConditionalFormattingRule)conditionalFormattingRule).InnerRule;

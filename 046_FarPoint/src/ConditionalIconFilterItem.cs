@@ -20,7 +20,7 @@ internal class ConditionalIconFilterItem : FarPoint.Win.Spread.BaseFilterItem, I
 			return false;
 		}
 		ConditionalIconFilterItem other = (ConditionalIconFilterItem)obj;
-		if ((object)this == (object)other) {
+		if (this == other) {
 			return true;
 		}
 		return DisplayName.Equals(other.DisplayName, System.StringComparison.CurrentCultureIgnoreCase) && Icon == other.Icon;

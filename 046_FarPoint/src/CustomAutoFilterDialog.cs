@@ -294,9 +294,9 @@ internal class CustomAutoFilterDialog : Form
                             {
                                 // With a sheet present its worksheet converts the number, so the
                                 // sheet's own date system applies.
-                                System.DateTime dateTime1 = ((object)this.sheetView == null)
-                                    ? CalcConvert.ToDateTime((object)v)
-                                    : this.sheetView.Worksheet.ConvertNumberToDateTime((object)v);
+                                System.DateTime dateTime1 = (this.sheetView == null)
+                                    ? CalcConvert.ToDateTime(v)
+                                    : this.sheetView.Worksheet.ConvertNumberToDateTime(v);
                                 double oaDate = dateTime1.ToOADate();
                                 // A fractional OA date has a time part and is shown in full; a
                                 // whole one uses only the short date pattern. For example 45000.5
@@ -349,9 +349,9 @@ internal class CustomAutoFilterDialog : Form
                                 s = formatter.Format(v);
                             else if (formatAsDate && FarPoint.CalcEngine.CalcConvert.IsNumber(v))
                             {
-                                System.DateTime dateTime1 = ((object)this.sheetView == null)
-                                    ? CalcConvert.ToDateTime((object)v)
-                                    : this.sheetView.Worksheet.ConvertNumberToDateTime((object)v);
+                                System.DateTime dateTime1 = (this.sheetView == null)
+                                    ? CalcConvert.ToDateTime(v)
+                                    : this.sheetView.Worksheet.ConvertNumberToDateTime(v);
                                 double oaDate = dateTime1.ToOADate();
                                 if (oaDate > Math.Floor(oaDate))
                                 {
@@ -405,9 +405,9 @@ internal class CustomAutoFilterDialog : Form
                                 s = formatter.Format(v);
                             else if (formatAsDate && FarPoint.CalcEngine.CalcConvert.IsNumber(v))
                             {
-                                System.DateTime dateTime1 = ((object)this.sheetView == null)
-                                    ? CalcConvert.ToDateTime((object)v)
-                                    : this.sheetView.Worksheet.ConvertNumberToDateTime((object)v);
+                                System.DateTime dateTime1 = (this.sheetView == null)
+                                    ? CalcConvert.ToDateTime(v)
+                                    : this.sheetView.Worksheet.ConvertNumberToDateTime(v);
                                 double oaDate = dateTime1.ToOADate();
                                 if (oaDate > Math.Floor(oaDate))
                                 {
@@ -470,9 +470,9 @@ internal class CustomAutoFilterDialog : Form
                                 s = formatter.Format(v);
                             else if (formatAsDate && FarPoint.CalcEngine.CalcConvert.IsNumber(v))
                             {
-                                System.DateTime dateTime1 = ((object)this.sheetView == null)
-                                    ? CalcConvert.ToDateTime((object)v)
-                                    : this.sheetView.Worksheet.ConvertNumberToDateTime((object)v);
+                                System.DateTime dateTime1 = (this.sheetView == null)
+                                    ? CalcConvert.ToDateTime(v)
+                                    : this.sheetView.Worksheet.ConvertNumberToDateTime(v);
                                 double oaDate = dateTime1.ToOADate();
                                 if (oaDate > Math.Floor(oaDate))
                                 {
@@ -526,9 +526,9 @@ internal class CustomAutoFilterDialog : Form
                                     s = formatter.Format(v);
                                 else if (formatAsDate && FarPoint.CalcEngine.CalcConvert.IsNumber(v))
                                 {
-                                    System.DateTime dateTime1 = ((object)this.sheetView == null)
-                                        ? CalcConvert.ToDateTime((object)v)
-                                        : this.sheetView.Worksheet.ConvertNumberToDateTime((object)v);
+                                    System.DateTime dateTime1 = (this.sheetView == null)
+                                        ? CalcConvert.ToDateTime(v)
+                                        : this.sheetView.Worksheet.ConvertNumberToDateTime(v);
                                     double oaDate = dateTime1.ToOADate();
                                     if (oaDate > Math.Floor(oaDate))
                                     {
@@ -639,9 +639,9 @@ internal class CustomAutoFilterDialog : Form
             }
             else if (formatAsDate && FarPoint.CalcEngine.CalcConvert.IsNumber(filter.FilterValue))
             {
-                System.DateTime dateTime1 = ((object)this.sheetView == null)
-                    ? CalcConvert.ToDateTime((object)filter.FilterValue)
-                    : this.sheetView.Worksheet.ConvertNumberToDateTime((object)filter.FilterValue);
+                System.DateTime dateTime1 = (this.sheetView == null)
+                    ? CalcConvert.ToDateTime(filter.FilterValue)
+                    : this.sheetView.Worksheet.ConvertNumberToDateTime(filter.FilterValue);
                 double oaDate = dateTime1.ToOADate();
                 if (oaDate > Math.Floor(oaDate))
                 {
@@ -700,9 +700,9 @@ internal class CustomAutoFilterDialog : Form
                         v = formatter.Format(value);
                     else if (formatAsDate && FarPoint.CalcEngine.CalcConvert.IsNumber(value))
                     {
-                        System.DateTime dateTime1 = ((object)this.sheetView == null)
-                            ? CalcConvert.ToDateTime((object)value)
-                            : this.sheetView.Worksheet.ConvertNumberToDateTime((object)value);
+                        System.DateTime dateTime1 = (this.sheetView == null)
+                            ? CalcConvert.ToDateTime(value)
+                            : this.sheetView.Worksheet.ConvertNumberToDateTime(value);
                         double oaDate = dateTime1.ToOADate();
                         if (oaDate > Math.Floor(oaDate))
                         {
@@ -1088,7 +1088,7 @@ internal class CustomAutoFilterDialog : Form
         switch (comboBox.SelectedIndex)
         {
             case 1:
-                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.Equal, (object)value.ToString());
+                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.Equal, value.ToString());
             case 2:
                 {
                     // The parse order matters. Error text is tried first, then number, then
@@ -1096,71 +1096,71 @@ internal class CustomAutoFilterDialog : Form
                     // equal tries a date; the ordering operators fall back to the original value.
                     string s = value.ToString();
                     FarPoint.CalcEngine.CalcError cError;
-                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, (object)cError);
+                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, cError);
                     double d;
-                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, (object)d);
+                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, d);
                     bool f;
-                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, (object)f);
+                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, f);
                     System.DateTime dt;
-                    if (System.DateTime.TryParse(s, out dt)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, (object)dt);
+                    if (System.DateTime.TryParse(s, out dt)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, dt);
                     return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, value);
                 }
             case 3:
                 {
                     string s = value.ToString();
                     FarPoint.CalcEngine.CalcError cError;
-                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThan, (object)cError);
+                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThan, cError);
                     double d;
-                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThan, (object)d);
+                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThan, d);
                     bool f;
-                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThan, (object)f);
+                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThan, f);
                     return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThan, value);
                 }
             case 4:
                 {
                     string s = value.ToString();
                     FarPoint.CalcEngine.CalcError cError;
-                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThanOrEqual, (object)cError);
+                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThanOrEqual, cError);
                     double d;
-                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThanOrEqual, (object)d);
+                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThanOrEqual, d);
                     bool f;
-                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThanOrEqual, (object)f);
+                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThanOrEqual, f);
                     return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.GreaterThanOrEqual, value);
                 }
             case 5:
                 {
                     string s = value.ToString();
                     FarPoint.CalcEngine.CalcError cError;
-                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThan, (object)cError);
+                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThan, cError);
                     double d;
-                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThan, (object)d);
+                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThan, d);
                     bool f;
-                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThan, (object)f);
+                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThan, f);
                     return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThan, value);
                 }
             case 6:
                 {
                     string s = value.ToString();
                     FarPoint.CalcEngine.CalcError cError;
-                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThanOrEqual, (object)cError);
+                    if (FarPoint.CalcEngine.CalcError.TryParse(s, out cError)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThanOrEqual, cError);
                     double d;
-                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThanOrEqual, (object)d);
+                    if (double.TryParse(s, out d)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThanOrEqual, d);
                     bool f;
-                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThanOrEqual, (object)f);
+                    if (bool.TryParse(s, out f)) return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThanOrEqual, f);
                     return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.LessThanOrEqual, value);
                 }
             case 7:
-                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.Equal, (object)(value.ToString() + "*"));
+                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.Equal, (value.ToString() + "*"));
             case 8:
-                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, (object)(value.ToString() + "*"));
+                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, (value.ToString() + "*"));
             case 9:
-                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.Equal, (object)("*" + value.ToString()));
+                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.Equal, ("*" + value.ToString()));
             case 10:
-                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, (object)("*" + value.ToString()));
+                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, ("*" + value.ToString()));
             case 11:
-                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.Equal, (object)("*" + value.ToString() + "*"));
+                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.Equal, ("*" + value.ToString() + "*"));
             case 12:
-                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, (object)("*" + value.ToString() + "*"));
+                return new FarPoint.Win.Spread.FilterCondition(FarPoint.Win.Spread.CustomFilterOperatorType.NotEqual, ("*" + value.ToString() + "*"));
         }
         return null;
     }

@@ -505,7 +505,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
     {
         Graphics graphics = e.Graphics;
         Rectangle bounds = previewPanel.ClientRectangle;
-        bounds.Inflate((int)-3, (int)-3);
+        bounds.Inflate(-3, -3);
         bool flag = false;
         if (this.barDirectionCombo.SelectedItem == (object)rightToLeftText)
         {
@@ -829,7 +829,7 @@ internal class DataBarRuleEditor : AllCellsRuleEditor
         this.FillColorPicker.Dock = System.Windows.Forms.DockStyle.Top;
         this.FillColorPicker.TabIndex = 13;
         this.FillColorPicker.ColorSelected += new QueryValueHandler(this.OnColorSelected);
-        this.borderCombo.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+        this.borderCombo.Anchor = (System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
         this.borderCombo.FormattingEnabled = true;
         this.borderCombo.Name = "cmbBorder";
         this.borderCombo.Size = new System.Drawing.Size(120, 21);

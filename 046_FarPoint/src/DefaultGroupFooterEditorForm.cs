@@ -107,7 +107,7 @@ internal class DefaultGroupFooterEditorForm : Form
             // shown or edited.
             this.dgfc.LoadFormulas();
             s.Close();
-            labelCellProperties.Text = string.Format(CellPropertiesLabelText, (string)null, (string)null);
+            labelCellProperties.Text = string.Format(CellPropertiesLabelText, null, null);
             // Apply starts disabled; only user edits, row count changes or model changes enable
             // it, and its enabled state is what marks unsaved changes on OK and close.
             buttonApply.Enabled = false;
@@ -205,7 +205,7 @@ internal class DefaultGroupFooterEditorForm : Form
             return;
         }
         propertyGridCell.SelectedObject = null;
-        labelCellProperties.Text = string.Format(CellPropertiesLabelText, (string)null, (string)null);
+        labelCellProperties.Text = string.Format(CellPropertiesLabelText, null, null);
         if (copySpreadSheetView.RowCount > 0 && copySpreadSheetView.ColumnCount > 0)
         {
             if (!e.ColumnFooter && !e.ColumnHeader && !e.RowHeader)
@@ -270,7 +270,7 @@ internal class DefaultGroupFooterEditorForm : Form
         else
         {
             propertyGridCell.SelectedObject = null;
-            labelCellProperties.Text = string.Format(CellPropertiesLabelText, (string)null, (string)null);
+            labelCellProperties.Text = string.Format(CellPropertiesLabelText, null, null);
         }
     }
     /// <summary>
@@ -345,7 +345,7 @@ internal class DefaultGroupFooterEditorForm : Form
         ralraNo1.EditMode = false;
         if (this.buttonApply.Enabled)
         {
-            this.buttonApply_Click((object)this.buttonApply, EventArgs.Empty);
+            this.buttonApply_Click(this.buttonApply, EventArgs.Empty);
         }
     }
     protected override void OnKeyDown(KeyEventArgs e)
@@ -476,7 +476,7 @@ internal class DefaultGroupFooterEditorForm : Form
         // 
         // buttonApply
         // 
-        this.buttonApply.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right)));
+        this.buttonApply.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right)));
         this.buttonApply.Location = new System.Drawing.Point(462, 17);
         this.buttonApply.Name = "buttonApply";
         this.buttonApply.Size = new System.Drawing.Size(75, 25);
@@ -487,7 +487,7 @@ internal class DefaultGroupFooterEditorForm : Form
         // 
         // buttonOkay
         // 
-        this.buttonOkay.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right)));
+        this.buttonOkay.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right)));
         this.buttonOkay.DialogResult = System.Windows.Forms.DialogResult.OK;
         this.buttonOkay.Location = new System.Drawing.Point(300, 17);
         this.buttonOkay.Name = "buttonOkay";
@@ -499,7 +499,7 @@ internal class DefaultGroupFooterEditorForm : Form
         // 
         // buttonCancel
         // 
-        this.buttonCancel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right)));
+        this.buttonCancel.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right)));
         this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         this.buttonCancel.Location = new System.Drawing.Point(381, 17);
         this.buttonCancel.Name = "buttonCancel";

@@ -28,7 +28,7 @@ internal class DropDownComboBox : System.Windows.Forms.ComboBox
         {
             string text = GetItemText(Items[index]);
             System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(e.ForeColor); 
-            e.Graphics.DrawString(text, e.Font, brush, new PointF((float)e.Bounds.X, (float)e.Bounds.Y));
+            e.Graphics.DrawString(text, e.Font, brush, new PointF(e.Bounds.X, e.Bounds.Y));
             brush.Dispose();
         }
     }

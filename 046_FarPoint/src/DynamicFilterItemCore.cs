@@ -166,7 +166,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 	{
 		get 
 		{
-			return (string) ResourceStrings3.GetString("DisplayName.DynamicFilter");
+			return ResourceStrings3.GetString("DisplayName.DynamicFilter");
 		}
 	}
 	#endregion
@@ -759,7 +759,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 		//add int and double
 		total = total + total1;
 		//If record count is greater than zero
-		int minCount = (int)columnRange.Count;
+		int minCount = columnRange.Count;
 		if (minCount > 0)
 		{
 			// Worked example: the values 2, 4 and 9 give a mean of 5. AboveAverage keeps only the
@@ -1045,7 +1045,7 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 	{
 		get 
 		{
-			return (string) ResourceStrings3.GetString("DynamicFilter." + this.dynamicFilterType.ToString());
+			return ResourceStrings3.GetString("DynamicFilter." + this.dynamicFilterType.ToString());
 		}
 	}
 	#endregion

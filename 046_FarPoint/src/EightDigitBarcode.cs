@@ -79,7 +79,7 @@ class EightDigitBarcode : NumericBarcodeBase
         // iLen / 2 is 4, so the loop covers exactly the left half of the 8 digits.
         for (j = 0; j < iLen / 2; j++)
         {
-            NumericBarcodeBase.SevenModulePattern left = NumericBarcodeBase.SevenModulePattern.LeftPatterns[0][(int) encodedBytes[code]];
+            NumericBarcodeBase.SevenModulePattern left = NumericBarcodeBase.SevenModulePattern.LeftPatterns[0][encodedBytes[code]];
             for(k=0; k<7; k++){
                 if (left.Modules[k] == 1)
                 {
@@ -100,7 +100,7 @@ class EightDigitBarcode : NumericBarcodeBase
         barXLeft = barXLeft + (this.ModuleWidth * 2);
         for (j = 0; j < iLen / 2; j++)
         {
-            NumericBarcodeBase.SevenModulePattern right = NumericBarcodeBase.SevenModulePattern.RightPatterns[(int) encodedBytes[code]];
+            NumericBarcodeBase.SevenModulePattern right = NumericBarcodeBase.SevenModulePattern.RightPatterns[encodedBytes[code]];
             for(k=0; k<7; k++){
                 if (right.Modules[k] == 1)
                 {

@@ -108,7 +108,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
 
         // Position and size are only filled in for a manual layout or when the exporter's
         // ExportMode is 0; otherwise both stay zero and the method still returns true.
-        if (g != null && (g.ManualLayout || (h != null && (int)h.ExportMode == 0)))
+        if (g != null && (g.ManualLayout || (h != null && h.ExportMode == 0)))
         {
             d = GetLegendSize(e, f);
             // Widen the measured legend by 20 percent; the height is kept as measured.
@@ -1052,12 +1052,12 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
                         // Indexes -2 and -1, and indexes that name a different sheet or fall
                         // outside SheetNames, add a null entry. This keeps ExternalNames aligned
                         // one-to-one with the index list.
-                        if ((int)index == -2)
+                        if (index == -2)
                             this.ExternalNames.Add(null);
-                        else if ((int)index == -1)
+                        else if (index == -1)
                             this.ExternalNames.Add(null);
-                        else if (this.SheetNames != null && (int)index < this.SheetNames.Count && sheetView.SheetName.Equals(this.SheetNames[(int)index]))
-                            this.ExternalNames.Add((object)sheetView.DataModel);
+                        else if (this.SheetNames != null && index < this.SheetNames.Count && sheetView.SheetName.Equals(this.SheetNames[index]))
+                            this.ExternalNames.Add(sheetView.DataModel);
                         else
                             this.ExternalNames.Add(null);
                     }

@@ -346,7 +346,7 @@ using Excel = FarPoint.Excel;
 				// becomes 75, and 300 becomes 100.
 				if (view3dInfo.FPerspective == 1) 
 				{
-					float pc = Math.Max(0.01f, (float)view3dInfo.pcDist); 
+					float pc = Math.Max(0.01f, view3dInfo.pcDist); 
 					if(pc > 100)
 					{
 						pc = pc/2;
@@ -590,7 +590,7 @@ using Excel = FarPoint.Excel;
             
 		    // Unlike the other setters, this method goes through GetSheetView and does not branch
 		    // on Spread.
-		    SheetView sheet = this.GetSheetView((short) sheetIndex);
+		    SheetView sheet = this.GetSheetView(sheetIndex);
 		    SpreadChart chart = sheet.Charts[chartIndex];
 		
 			if (chart != null)

@@ -736,7 +736,7 @@ internal class ExcelFileOperations
                 // The loop draws new GUIDs until there is no collision, so the loaded content does
                 // not clash with an existing workbook name.
                 var tempWorkbookName = Guid.NewGuid().ToString();
-                var wbs = (SpreadWorkbookSet)spreadWorkbookSet;
+                var wbs = spreadWorkbookSet;
                 while (wbs.Workbooks[tempWorkbookName] != null)
                 {
                     tempWorkbookName = Guid.NewGuid().ToString();

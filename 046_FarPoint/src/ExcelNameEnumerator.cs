@@ -257,7 +257,7 @@ internal class ValueConverter
                     arg.SetValue((bool)funcRes);
                     break;
                 case TypeCode.Byte:
-                    arg.SetValue(context, (double)(byte)funcRes);
+                    arg.SetValue(context, (byte)funcRes);
                     break;
                 case TypeCode.DateTime:
                     arg.SetValue(context, ((DateTime)funcRes).ToOADate());
@@ -269,16 +269,16 @@ internal class ValueConverter
                     arg.SetValue(context, (double)funcRes);
                     break;
                 case TypeCode.Int16:
-                    arg.SetValue(context, (double)(Int16)funcRes);
+                    arg.SetValue(context, (Int16)funcRes);
                     break;
                 case TypeCode.Int32:
-                    arg.SetValue(context, (double)(Int32)funcRes);
+                    arg.SetValue(context, (Int32)funcRes);
                     break;
                 case TypeCode.Int64:
-                    arg.SetValue(context, (double)(Int64)funcRes);
+                    arg.SetValue(context, (Int64)funcRes);
                     break;
                 case TypeCode.SByte:
-                    arg.SetValue(context, (double)(SByte)funcRes);
+                    arg.SetValue(context, (SByte)funcRes);
                     break;
                 case TypeCode.Single:
                     arg.SetValue(context, (double)(Single)funcRes);
@@ -287,13 +287,13 @@ internal class ValueConverter
                     arg.SetValue((string)funcRes);
                     break;
                 case TypeCode.UInt16:
-                    arg.SetValue(context, (double)(UInt16)funcRes);
+                    arg.SetValue(context, (UInt16)funcRes);
                     break;
                 case TypeCode.UInt32:
-                    arg.SetValue(context, (double)(UInt32)funcRes);
+                    arg.SetValue(context, (UInt32)funcRes);
                     break;
                 case TypeCode.UInt64:
-                    arg.SetValue(context, (double)(UInt64)funcRes);
+                    arg.SetValue(context, (UInt64)funcRes);
                     break;
                 case TypeCode.Char:
                 case TypeCode.Empty:

@@ -919,7 +919,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
         try
         {
             refStyleA1 = sheet.ReferenceStyle != ReferenceStyle.R1C1;
-            formulaReader = new FormulaParser(formulaData, record, (int)sheetIndex, row, column, refStyleA1);
+            formulaReader = new FormulaParser(formulaData, record, sheetIndex, row, column, refStyleA1);
             formulaReader.ArgumentList = SupbookNames;
 
             Expression exp = formulaReader.ParseExpression(SupbookPlaceholders, SharedFormulaIndexes, SharedFormulas, ExternSheetRanges, recordOffset == -2, ref error, FormulaObjects);
@@ -956,7 +956,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                             // formulas parse the same under any UI culture.
                             if (sheet.CanSaveAsExcel(saveFlags))
                             {
-                                formulaEngine = ((WorkbookBase)sheet.Worksheet.Workbook).FormulaEngine;
+                                formulaEngine = sheet.Worksheet.Workbook.FormulaEngine;
                                 GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(System.Globalization.CultureInfo.InvariantCulture);
                             }
                             WorksheetDataModel dataModel = sheet.DataModel as WorksheetDataModel;

@@ -297,7 +297,7 @@ internal class MarqueeFocusRenderer : FarPoint.Win.Spread.MarqueeFocusIndicatorR
     /// With no pattern length, a period of 3 is used. Example: pattern {2, 2} gives length 4, and
     /// Position 5 gives phase 4 - 1 = 3.
     /// </summary>
-    internal override float ComputeDashPhase() => (this.dashPatternLength == 0f) ? (3f - (float)(base.Position % 3)) : (this.dashPatternLength - ((float)(base.Position % this.dashPatternLength)));
+    internal override float ComputeDashPhase() => (this.dashPatternLength == 0f) ? (3f - (base.Position % 3)) : (this.dashPatternLength - ((float)(base.Position % this.dashPatternLength)));
 
 
     public override void Paint(Graphics graphics, int x, int y, int width, int height, bool left, bool top, bool right, bool bottom)
@@ -322,7 +322,7 @@ internal class MarqueeFocusRenderer : FarPoint.Win.Spread.MarqueeFocusIndicatorR
             int halfWidth = lineWidth / 2;
             // Vertical edges take their dash offset from the height and horizontal edges from the
             // width, so each edge's pattern wraps at its own length.
-            base.p1.DashOffset = (float)verticalOffset;
+            base.p1.DashOffset = verticalOffset;
             if (left)
             {
                 // Each edge is first drawn with clearPen to erase the previous frame's dashes,
@@ -335,7 +335,7 @@ internal class MarqueeFocusRenderer : FarPoint.Win.Spread.MarqueeFocusIndicatorR
                 graphics.DrawLine(base.clearPen, x + width - halfWidth, y, x + width - halfWidth, y + height - 1);
                 graphics.DrawLine(base.p1, x + width - halfWidth, y, x + width - halfWidth, y + height - 1);
             }
-            base.p1.DashOffset = (float)horizontalOffset;
+            base.p1.DashOffset = horizontalOffset;
             if (top)
             {
                 graphics.DrawLine(base.clearPen, x, y + halfWidth - 1, x + width, y + halfWidth - 1);

@@ -223,7 +223,7 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
 	{
 		// The default size is cast to short, so values above 32767 wrap. Pixels become points: 20
 		// px at 96 pixels per inch is 15 pt.
-		int defaultRowSize= (short)spreadControl.Sheets[(int)sheetIdx].RowAxisModel.GetSize(-1);
+		int defaultRowSize= (short)spreadControl.Sheets[sheetIdx].RowAxisModel.GetSize(-1);
 		defaultRowHeight = System.Convert.ToDouble(defaultRowSize , CultureInfo.InvariantCulture) * 72 / PixelsPerInch;
 
 		return true;
@@ -242,7 +242,7 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
 
 	public bool ExcelGetDefColWidth(short sheetIdx, ref double defaultColWidth)
 	{
-		short defaultColSize = (short)spreadControl.Sheets[(int)sheetIdx].ColumnAxisModel.GetSize(-1);
+		short defaultColSize = (short)spreadControl.Sheets[sheetIdx].ColumnAxisModel.GetSize(-1);
         defaultColWidth = defaultColSize * 72 / ColumnWidthScale;
 		return true;
 	}
@@ -547,7 +547,7 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
 
 			for (short i = 0; i < spreadControl.Sheets.Count; i++)
 			{
-				SheetView objSheet = spreadControl.Sheets[(int)i];
+				SheetView objSheet = spreadControl.Sheets[i];
 
 				if (IsSaveCompatibilityFlagSet())
 				{
@@ -607,7 +607,7 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
     /// <param name="formulaExpression">CalcEngin Expression</param>
     public ArrayList ExcelGetCellFormula(short sheetIndex, int row, int column, object formulaExpression)
     {
-        SheetView objSheetView = spreadControl.Sheets[(int)sheetIndex];
+        SheetView objSheetView = spreadControl.Sheets[sheetIndex];
         ArrayList tokens = null;
         EnsureSheetCaches();
         FormulaParser parser = null;
@@ -615,12 +615,12 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
         // zero unless the matching save flag is set. Cell formulas always get the all-zero lists.
         if ((row == -1) && (column == -1))
         {
-            parser = new FormulaParser((int)sheetIndex, row, column, this.blipList, this.anchorList, this.shapeList);
+            parser = new FormulaParser(sheetIndex, row, column, this.blipList, this.anchorList, this.shapeList);
         }
         else
         {
             EnsureZeroHeaderCounts();
-            parser = new FormulaParser((int)sheetIndex, row, column, this.chartEntries, this.imageEntries, this.shapeList);
+            parser = new FormulaParser(sheetIndex, row, column, this.chartEntries, this.imageEntries, this.shapeList);
         }
         // Names are gathered only while SharedFormulaIndexes is still empty. Later calls reuse
         // them.
@@ -671,7 +671,7 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
 	public bool ExcelGetCalcMode(short sheetIdx, ref short calcMode)
 	{
 		// 0 means manual calculation and 1 means automatic.
-		calcMode = (short)(spreadControl.Sheets[(int)sheetIdx].AutoCalculation == false ? 0 : 1);
+		calcMode = (short)(spreadControl.Sheets[sheetIdx].AutoCalculation == false ? 0 : 1);
 		return true;
 
 	}
@@ -767,7 +767,7 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
 			n += rowHeights[i];
 		}
 
-		c = n + rowHeights[(int)sheetIdx];
+		c = n + rowHeights[sheetIdx];
                     
 		firstRow = -1;
 		firstCol = -1;
@@ -816,7 +816,7 @@ internal partial class SpreadExcelExporter : FarPoint.Excel.JalneFenRead, FarPoi
 					// hasPendingStyles is false.
 					if (d.Year == 1900 && d.Month < 3)
 					{
-						((FarPoint.Excel.TriCoordCellData)cellList[j]).Value = (object)d.AddDays(-1);
+						((FarPoint.Excel.TriCoordCellData)cellList[j]).Value = d.AddDays(-1);
 					}
 				}
 			} 

@@ -870,9 +870,9 @@ namespace FarPoint.Win.Spread
                 ((_propSetInt & 2) != 0 && this.ForeColor != style.ForeColor) ||
                 ((_propSetInt & 4) != 0 && this.HorizontalAlignment != style.HorizontalAlignment) ||
                 ((_propSetInt & 8) != 0 && this.VerticalAlignment != style.VerticalAlignment) ||
-                ((_propSetInt & 32) != 0 && ((object)this.Border != (object)style.Border)) ||
+                ((_propSetInt & 32) != 0 && (this.Border != style.Border)) ||
                 ((_propSetInt & 65536) != 0 && this.TextIndent != style.TextIndent) ||
-                ((_propSetInt & 16) != 0 && (object)this.Font != (object)style.Font))
+                ((_propSetInt & 16) != 0 && this.Font != style.Font))
             {
                 return false;
             }

@@ -220,7 +220,7 @@ namespace FarPoint.Win.Spread
 					if (IsAttachedToWorksheet)
 					{
 						int row, column;
-						((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting).FindTopLeft(out row, out column);
+						ConditionalFormatting.FindTopLeft(out row, out column);
 						return ParseFormula(worksheetRule.GetValue(0), worksheetRule.GetWorksheet(), row, column);
 					}
 					return ParseFormula(worksheetRule.GetValue(0), null, 0, 0);
@@ -253,7 +253,7 @@ namespace FarPoint.Win.Spread
 					if (IsAttachedToWorksheet)
 					{
 						int row, column;
-						((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting).FindTopLeft(out row, out column);
+						ConditionalFormatting.FindTopLeft(out row, out column);
 						worksheetRule.SetValue(0, ConditionalFormattingUtils.CreateValueFromFormula(newValue, row, column, ConditionalFormatting.SheetView.ReferenceStyle == ReferenceStyle.R1C1, worksheetRule.GetWorksheet(), oldVal));
 					}
 					else worksheetRule.SetValue(0, ConditionalFormattingUtils.CreateFormulaValue(newValue, CfValueType.Formula));
@@ -274,7 +274,7 @@ namespace FarPoint.Win.Spread
 					if (IsAttachedToWorksheet)
 					{
 						int row, column;
-						((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting).FindTopLeft(out row, out column);
+						ConditionalFormatting.FindTopLeft(out row, out column);
 						return ParseFormula(worksheetRule.GetValue(1), worksheetRule.GetWorksheet(), row, column);
 					}
 					return ParseFormula(worksheetRule.GetValue(1), null, 0, 0);
@@ -298,7 +298,7 @@ namespace FarPoint.Win.Spread
 					if (IsAttachedToWorksheet)
 					{
 						int row, column;
-						((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting).FindTopLeft(out row, out column);
+						ConditionalFormatting.FindTopLeft(out row, out column);
 						worksheetRule.SetValue(1, ConditionalFormattingUtils.CreateValueFromFormula(newValue, row, column, ConditionalFormatting.SheetView.ReferenceStyle == ReferenceStyle.R1C1, worksheetRule.GetWorksheet(), oldVal));
 					}
 					else worksheetRule.SetValue(1, ConditionalFormattingUtils.CreateFormulaValue(newValue, CfValueType.Formula));

@@ -207,7 +207,7 @@ namespace FarPoint.Win.Spread
 					// The offsets split the line width into two bands, 0 to 0.33 and 0.66 to 1,
 					// with a gap between them, which draws the double line. One side object is
 					// shared by all four sides.
-					ComplexBorderSide side = new ComplexBorderSide(true, doubleBorder.Color, doubleBorder.Thickness, System.Drawing.Drawing2D.DashStyle.Solid, (float[])null, new[] { 0.0f, 0.33f, 0.66f, 1.0f });
+					ComplexBorderSide side = new ComplexBorderSide(true, doubleBorder.Color, doubleBorder.Thickness, System.Drawing.Drawing2D.DashStyle.Solid, null, new[] { 0.0f, 0.33f, 0.66f, 1.0f });
 					left = side;
 					right = side;
 					top = side;

@@ -640,16 +640,16 @@ namespace FarPoint.Win.Spread
 					int r = gdm.GetIndex(row); int r2 = gdm.GetIndex(row2);
 					if (r >= 0 && r2 >= 0)
 					{
-						return ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).Cells[r, column, r2, column2];
+						return sheetView.Worksheet.Cells[r, column, r2, column2];
 					}
 					else
 					{
-						return ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).Cells[row, column, row2, column2];
+						return sheetView.Worksheet.Cells[row, column, row2, column2];
 					}
 				}
 				else
 				{
-					return ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).Cells[row, column, row2, column2];
+					return sheetView.Worksheet.Cells[row, column, row2, column2];
 				}
 			}
 		}

@@ -16,7 +16,7 @@ namespace FarPoint.Win.Spread
 
     public partial class Cell
     {
-        [DefaultValue((string)null), Browsable(false), FpDescription("Cell.Renderer"), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [DefaultValue(null), Browsable(false), FpDescription("Cell.Renderer"), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public IRenderer Renderer
         {
             get
@@ -159,7 +159,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        [DefaultValue((string)null), Browsable(false), FpDescription("Cell.Formatter"), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [DefaultValue(null), Browsable(false), FpDescription("Cell.Formatter"), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public IFormatter Formatter
         {
             get
@@ -625,7 +625,7 @@ namespace FarPoint.Win.Spread
                                         an = extendData as StyleExtendData;
                                         // Fonts are compared by reference. An equal but separate
                                         // Font object still causes a clone and a write.
-                                        if (!an.HasLockFont() || ((object)an.LockFont != (object)value))
+                                        if (!an.HasLockFont() || (an.LockFont != value))
                                         {
                                             an = an.CloneInternal() as StyleExtendData;
                                             an.LockFont = value;
@@ -696,7 +696,7 @@ namespace FarPoint.Win.Spread
                 // the formatter slot of the number-format data. If any of the three was later
                 // replaced on its own (for example, the Formatter property was given a different
                 // formatter), the cell counts as having no cell type and this returns null.
-                if ((((ey != null) && (ey.Editor is ICellType)) && ((object)ey.Editor == (object)ey.Renderer)) && (this.ExtendDataStore.TryGetNumberFormatExtendData(styleId, out data2) && ((object)((NumberFormatExtendData)data2).Formatter == (object)ey.Editor)))
+                if ((((ey != null) && (ey.Editor is ICellType)) && (ey.Editor == ey.Renderer)) && (this.ExtendDataStore.TryGetNumberFormatExtendData(styleId, out data2) && (((NumberFormatExtendData)data2).Formatter == ey.Editor)))
                 {
                     return (ey.Editor as ICellType);
                 }
@@ -803,7 +803,7 @@ namespace FarPoint.Win.Spread
                                             // treated the cell as having no cell type. The change
                                             // notice therefore reports null as the old value, not
                                             // the stale object.
-                                            if ((object)type != (object)formatter)
+                                            if (type != formatter)
                                             {
                                                 type = null;
                                             }
@@ -876,7 +876,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        [DefaultValue((string)null), FpDescription("Cell.Sparkline"), RefreshProperties(RefreshProperties.All), TypeConverter(typeof(SparklineConverter)), NotifyParentProperty(true), Browsable(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+        [DefaultValue(null), FpDescription("Cell.Sparkline"), RefreshProperties(RefreshProperties.All), TypeConverter(typeof(SparklineConverter)), NotifyParentProperty(true), Browsable(true), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public Sparkline Sparkline
         {
             get { return this.SparklineValue; }

@@ -247,7 +247,7 @@ namespace FarPoint.Win.Spread
 
     internal static bool TryGetNumberFormat(int styleId, IFormatter formatter, SpreadWorkbook workbook, out global::NumberFormatExtendData result, out IFormatter resultFormatter)
     {
-      resultFormatter = (IFormatter) null;
+      resultFormatter = null;
       result = (global::NumberFormatExtendData) null;
       ISpreadWinNumberFormatExtendData extendData;
       // Returns true only when the stored number format has to change. An existing entry is cloned
@@ -282,7 +282,7 @@ namespace FarPoint.Win.Spread
     {
       workbook.TryGetExtendData(styleId, out SpreadWinExtendData extendData);
       result = extendData as global::StyleExtendData;
-      oldCellType = (ICellType) null;
+      oldCellType = null;
       if (result != null)
       {
         IEditor pN = result.Editor;
@@ -354,7 +354,7 @@ namespace FarPoint.Win.Spread
       ISheetStyleModel sheetStyleModel = this.GetStyleModel();
       // Nothing is written when the new style is empty and no direct style is stored for the cell.
       // This avoids creating an empty entry.
-      if (this.styleInfo.IsEmpty && sheetStyleModel.GetDirectInfo(this.rowField, this.columnField, (StyleInfo) null) == null)
+      if (this.styleInfo.IsEmpty && sheetStyleModel.GetDirectInfo(this.rowField, this.columnField, null) == null)
         return;
       sheetStyleModel.SetDirectInfo(this.rowField, this.columnField, this.styleInfo);
     }
@@ -409,7 +409,7 @@ namespace FarPoint.Win.Spread
       get
       {
         if (!this.IsValid(this.viewrow, this.viewcolumn))
-          return (object) null;
+          return null;
         ISheetDataModel dataModel = this.GetDataModel();
         object data = dataModel.GetValue(this.rowField, this.columnField);
         // Only the active data cell can have an open editor. While a sheet view is editing this
@@ -417,7 +417,7 @@ namespace FarPoint.Win.Spread
         if (!this.rowheader && !this.columnheader && (!this.sheetCorner && !this.columnFooter) && (this.sheetView.ActiveRowIndex == this.viewrow && this.sheetView.ActiveColumnIndex == this.viewcolumn))
         {
           ISheetStyleModel sheetStyleModel = this.GetStyleModel();
-          IEditor editor = (IEditor) null;
+          IEditor editor = null;
           if (this.useExtendData)
           {
             this.styleRow = this.rowField;
@@ -461,14 +461,14 @@ namespace FarPoint.Win.Spread
         if (this.sheetView.isLoading && !string.IsNullOrEmpty(this.Formula))
           return;
         ISheetDataModel dataModel = this.GetDataModel();
-        SubDefaultSheetDataModel defaultSheetDataModel = (SubDefaultSheetDataModel) null;
+        SubDefaultSheetDataModel defaultSheetDataModel = null;
         if (this.columnheader || this.rowheader || this.columnFooter)
           defaultSheetDataModel = dataModel as SubDefaultSheetDataModel;
         // Header and footer default models take the whole block in one call, unless view indexes
         // remap rows. In that case each cell is mapped and set on its own.
         if (defaultSheetDataModel == null || this.sheetView.HasViewIndexes)
         {
-          IEditor editor = (IEditor) null;
+          IEditor editor = null;
           ISheetStyleModel sheetStyleModel = this.GetStyleModel();
           Model.WorksheetStyleModel worksheetStyleModel = this.isGroupStyle ? ((GroupStyleModel) sheetStyleModel).Target as Model.WorksheetStyleModel : sheetStyleModel as Model.WorksheetStyleModel;
           for (int viewrow = this.viewrow; viewrow <= this.viewrow2; ++viewrow)
@@ -504,7 +504,7 @@ namespace FarPoint.Win.Spread
                             editor = global::CellPainter.GetEditor(ref compositeStyleFormat);
                           }
                           else
-                            editor = (IEditor) null;
+                            editor = null;
                         }
                         else
                         {
@@ -584,7 +584,7 @@ namespace FarPoint.Win.Spread
     {
       get
       {
-        string text = (string) null;
+        string text = null;
         if (this.IsValid(this.viewrow, this.viewcolumn))
         {
           bool flag = !this.rowheader && !this.columnheader && (!this.sheetCorner && !this.columnFooter);
@@ -613,15 +613,15 @@ namespace FarPoint.Win.Spread
                 }
                 if (flag1)
                 {
-                  IEditor editor = (IEditor) null;
-                  IFormatter formatter = (IFormatter) null;
+                  IEditor editor = null;
+                  IFormatter formatter = null;
                   ISheetStyleModel sheetStyleModel = this.GetStyleModel();
                   this.GetEditorAndFormatter(sheetStyleModel, flag, out editor, out formatter);
                   if (editor != null)
                   {
                     if (editor is EditBaseCellType && (editor as EditBaseCellType).editor != null)
                     {
-                      text = ((System.Windows.Forms.Control) (editor as EditBaseCellType).editor).Text;
+                      text = ((editor as EditBaseCellType).editor).Text;
                     }
                     else
                     {
@@ -653,25 +653,25 @@ namespace FarPoint.Win.Spread
                 // A grouped row maps back to a worksheet row through its index. A negative index
                 // means a group row, which shows its own value instead.
                 if (index >= 0)
-                  return ((GrapeCity.Spreadsheet.Worksheet) this.sheetView.Worksheet).Cells[index, this.columnField].Text;
+                  return this.sheetView.Worksheet.Cells[index, this.columnField].Text;
                 object obj = groupDataModel1.GetValue(this.rowField, this.columnField);
                 if (obj != null)
                   return obj.ToString();
                 return "";
               }
-              return ((GrapeCity.Spreadsheet.Worksheet) this.sheetView.Worksheet).Cells[this.rowField, this.columnField].Text;
+              return this.sheetView.Worksheet.Cells[this.rowField, this.columnField].Text;
             }
             if (this.rowheader)
-              return ((IRowHeader) this.sheetView.Worksheet.RowHeaderInternal).Cells[this.rowField, this.columnField].Text;
+              return this.sheetView.Worksheet.RowHeaderInternal.Cells[this.rowField, this.columnField].Text;
             if (this.columnheader)
-              return ((IColumnHeader) this.sheetView.Worksheet.ColumnHeaderInternal).Cells[this.rowField, this.columnField].Text;
+              return this.sheetView.Worksheet.ColumnHeaderInternal.Cells[this.rowField, this.columnField].Text;
             if (this.columnFooter)
-              return ((IColumnFooter) this.sheetView.Worksheet.ColumnFooterInternal).Cells[this.rowField, this.columnField].Text;
+              return this.sheetView.Worksheet.ColumnFooterInternal.Cells[this.rowField, this.columnField].Text;
             return "";
           }
           ISheetDataModel dataModel1 = this.GetDataModel();
-          IEditor editor1 = (IEditor) null;
-          IFormatter formatter1 = (IFormatter) null;
+          IEditor editor1 = null;
+          IFormatter formatter1 = null;
           object data = dataModel1.GetValue(this.rowField, this.columnField);
           bool flag2 = false;
           ISheetStyleModel sheetStyleModel1 = this.GetStyleModel();
@@ -687,7 +687,7 @@ namespace FarPoint.Win.Spread
                 {
                   if (editor1 is EditBaseCellType && (editor1 as EditBaseCellType).editor != null)
                   {
-                    text = ((System.Windows.Forms.Control) (editor1 as EditBaseCellType).editor).Text;
+                    text = ((editor1 as EditBaseCellType).editor).Text;
                     return text == null ? string.Empty : text;
                   }
                   data = editor1.GetEditorValue();
@@ -726,10 +726,10 @@ namespace FarPoint.Win.Spread
         // An empty string is treated the same as null, so clearing text clears the value instead
         // of storing "".
         if (value != null && value.Length == 0)
-          value = (string) null;
+          value = null;
         if (dataModel == null)
           return;
-        object obj1 = (object) value;
+        object obj1 = value;
         ISheetStyleModel m_model = this.GetStyleModel();
         if (this.useExtendData && !this.IsMultiCell && (!this.rowheader && !this.columnheader && (!this.columnFooter && !this.sheetCorner)) && this.IsValid(this.viewrow, this.viewcolumn) && !this.IsRowOutsideGroup(this.viewrow))
         {
@@ -783,7 +783,7 @@ namespace FarPoint.Win.Spread
         }
         else
         {
-          IEditor editor = (IEditor) null;
+          IEditor editor = null;
           Model.WorksheetStyleModel worksheetStyleModel = this.isGroupStyle ? ((GroupStyleModel) m_model).Target as Model.WorksheetStyleModel : m_model as Model.WorksheetStyleModel;
           for (int viewrow = this.viewrow; viewrow <= this.viewrow2; ++viewrow)
           {
@@ -792,7 +792,7 @@ namespace FarPoint.Win.Spread
               if (this.IsValid(viewrow, viewcolumn))
               {
                 object obj2 = obj1;
-                IFormatter formatter = (IFormatter) null;
+                IFormatter formatter = null;
                 if (this.useExtendData && worksheetStyleModel != null)
                 {
                   this.styleRow = this.rowField;
@@ -807,8 +807,8 @@ namespace FarPoint.Win.Spread
                   }
                   else
                   {
-                    editor = (IEditor) null;
-                    formatter = (IFormatter) null;
+                    editor = null;
+                    formatter = null;
                   }
                 }
                 else
@@ -833,12 +833,12 @@ namespace FarPoint.Win.Spread
                   {
                     if (this.sheetView.parseFormatRanges == null)
                       this.sheetView.parseFormatRanges = new System.Collections.ArrayList();
-                    this.sheetView.parseFormatRanges.Add((object) new Model.CellRange(this.viewrow, this.viewcolumn, 1, 1));
+                    this.sheetView.parseFormatRanges.Add(new Model.CellRange(this.viewrow, this.viewcolumn, 1, 1));
                   }
                   else
                   {
                     string parseFormatString = string.Empty;
-                    IFormatProvider parseFormatProvider = (IFormatProvider) null;
+                    IFormatProvider parseFormatProvider = null;
                     // The parse format is saved and then cleared before Parse runs, so Parse uses
                     // the formatter's default. Afterwards the saved format goes back on the
                     // formatter, and the one Parse left behind is copied to the style model.
@@ -846,7 +846,7 @@ namespace FarPoint.Win.Spread
                     {
                       IParseFormatSupport parseFormatSupport = formatter as IParseFormatSupport;
                       parseFormatSupport.GetParseFormat(this.rowField, this.columnField, ref parseFormatString, ref parseFormatProvider);
-                      parseFormatSupport.SetParseFormat(this.rowField, this.columnField, string.Empty, (IFormatProvider) null);
+                      parseFormatSupport.SetParseFormat(this.rowField, this.columnField, string.Empty, null);
                     }
                     obj2 = formatter.Parse(value);
                     if (formatter is IParseFormatSupport && m_model is IParseFormatSupport)
@@ -854,7 +854,7 @@ namespace FarPoint.Win.Spread
                       IParseFormatSupport parseFormatSupport1 = formatter as IParseFormatSupport;
                       IParseFormatSupport parseFormatSupport2 = m_model as IParseFormatSupport;
                       string parseFormatString1 = string.Empty;
-                      IFormatProvider parseFormatProvider1 = (IFormatProvider) null;
+                      IFormatProvider parseFormatProvider1 = null;
                       parseFormatSupport1.GetParseFormat(this.rowField, this.columnField, ref parseFormatString1, ref parseFormatProvider1);
                       parseFormatSupport1.SetParseFormat(this.rowField, this.columnField, parseFormatString, parseFormatProvider);
                       parseFormatSupport2.SetParseFormat(this.rowField, this.columnField, parseFormatString1, parseFormatProvider1);
@@ -862,7 +862,7 @@ namespace FarPoint.Win.Spread
                     else if (m_model is IParseFormatSupport)
                     {
                       IParseFormatSupport parseFormatSupport = m_model as IParseFormatSupport;
-                      parseFormatSupport.SetParseFormat(this.rowField, this.columnField, string.Empty, (IFormatProvider) null);
+                      parseFormatSupport.SetParseFormat(this.rowField, this.columnField, string.Empty, null);
                     }
                   }
                 }

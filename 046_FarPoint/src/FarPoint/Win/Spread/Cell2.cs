@@ -51,7 +51,7 @@ namespace FarPoint.Win.Spread
                                     sheetView.Worksheet.ApplyStyleId(this.rowField,
                                                             this.columnField,
                                                             edfi,
-                                                            ExtendDataStore.ResetExtendData(edfi, (GrapeCity.Spreadsheet.ICompositeExtendData)ed, false),
+                                                            ExtendDataStore.ResetExtendData(edfi, ed, false),
                                                             GetStyleModel(),
                                                             isGroupStyle,
                                                             262144,
@@ -177,7 +177,7 @@ namespace FarPoint.Win.Spread
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
-                                                                                (GrapeCity.Spreadsheet.ICompositeExtendData)ed,
+                                                                                ed,
                                                                                 false),
                                                             GetStyleModel(),
                                                             isGroupStyle,
@@ -242,7 +242,7 @@ namespace FarPoint.Win.Spread
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
-                                                                                (GrapeCity.Spreadsheet.ICompositeExtendData)ed,
+                                                                                ed,
                                                                                 false),
                                                             GetStyleModel(),
                                                             isGroupStyle,
@@ -306,7 +306,7 @@ namespace FarPoint.Win.Spread
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
-                                                                                (GrapeCity.Spreadsheet.ICompositeExtendData)ed,
+                                                                                ed,
                                                                                 false),
                                                             GetStyleModel(),
                                                             isGroupStyle,
@@ -371,7 +371,7 @@ namespace FarPoint.Win.Spread
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
-                                                                                (GrapeCity.Spreadsheet.ICompositeExtendData)ed,
+                                                                                ed,
                                                                                 false),
                                                             GetStyleModel(),
                                                             isGroupStyle,
@@ -432,7 +432,7 @@ namespace FarPoint.Win.Spread
                                                             this.columnField,
                                                             edfi,
                                                             ExtendDataStore.ResetExtendData(edfi,
-                                                                                (GrapeCity.Spreadsheet.ICompositeExtendData)ed,
+                                                                                ed,
                                                                                 false),
                                                             GetStyleModel(),
                                                             isGroupStyle,
@@ -592,7 +592,7 @@ namespace FarPoint.Win.Spread
                                         ed.ResetRenderer();
 
                                         int n = ExtendDataStore.ResetExtendData(edfi,
-                                                                    (GrapeCity.Spreadsheet.ICompositeExtendData)ed,
+                                                                    ed,
                                                                     false);
 
                                         // The last argument is false for this intermediate update
@@ -962,7 +962,7 @@ namespace FarPoint.Win.Spread
                 {
                     // The end row and column come from the range size. For example, rowField 5
                     // with viewrow 2..4 spans rows 5 to 7.
-                    this.cachedRange = (GrapeCity.Spreadsheet.IRange)GetCellRange(this.rowField, this.columnField, this.rowField + viewrow2 - viewrow, this.columnField + viewcolumn2 - viewcolumn);
+                    this.cachedRange = GetCellRange(this.rowField, this.columnField, this.rowField + viewrow2 - viewrow, this.columnField + viewcolumn2 - viewcolumn);
                 }
 
                 return cachedRange?.Validation;

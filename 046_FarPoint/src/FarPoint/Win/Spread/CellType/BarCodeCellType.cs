@@ -533,17 +533,17 @@ namespace FarPoint.Win.Spread.CellType
         g.IntersectClip(r);
 
         PrepareBarCode(r, appearance, value, zoomFactor);
-        ((BarCodeSettings)this.msdcType).BackColor = selColor;
-        ((BarCodeSettings)this.msdcType).ForeColor = foreColor;
+        this.msdcType.BackColor = selColor;
+        this.msdcType.ForeColor = foreColor;
         Image tBarCode = null;
-        Font fontBack = ((BarCodeSettings)this.msdcType).MessageFont;
-        Font fontTarget = ((BarCodeSettings)this.msdcType).MessageFont;
+        Font fontBack = this.msdcType.MessageFont;
+        Font fontTarget = this.msdcType.MessageFont;
         //scale barcode font size if ZoomFactor is not 1
         if (zoomFactor != 1.0f)
         {
             float scaledFontSize = fontBack.Size * appearance.ScaleDimensionX;
             fontBack = new Font(fontBack.FontFamily, scaledFontSize, fontBack.Style);
-            ((BarCodeSettings)this.msdcType).MessageFont = fontBack;
+            this.msdcType.MessageFont = fontBack;
         }
         try
         {
@@ -561,7 +561,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 fontBack.Dispose();
                 fontBack = null;
-                ((BarCodeSettings)this.msdcType).MessageFont = fontTarget;
+                this.msdcType.MessageFont = fontTarget;
             }
         }
 
@@ -681,13 +681,13 @@ namespace FarPoint.Win.Spread.CellType
       }
       if (this.DisplayMode == BarCodeDisplayMode.Image)
       {
-        var font = ((BarCodeSettings)this.msdcType).MessageFont;
-        var fontBak = ((BarCodeSettings)this.msdcType).MessageFont;
+        var font = this.msdcType.MessageFont;
+        var fontBak = this.msdcType.MessageFont;
         if (zoomFactor != 1.0f)
         {
             float scaledFontSize = font.Size * appearance.ScaleDimensionX;
             font = new Font(font.FontFamily, scaledFontSize, font.Style);
-            ((BarCodeSettings)this.msdcType).MessageFont = font;
+            this.msdcType.MessageFont = font;
         }
         using (var barCodeCell = msdcType.GetRenderer())
         {
@@ -698,7 +698,7 @@ namespace FarPoint.Win.Spread.CellType
         }
         if (zoomFactor != 1.0f)
         {
-            ((BarCodeSettings)this.msdcType).MessageFont = fontBak;
+            this.msdcType.MessageFont = fontBak;
         }
       }
       else
@@ -707,8 +707,8 @@ namespace FarPoint.Win.Spread.CellType
         bool fontNeedsDispose = false;
         // With no font, an 8.5-point generic sans-serif font is used, scaled by zoom. It is
         // disposed below only when it was created here.
-        float scaledFontSize = ((object)font == null ? 8.5f : appearance.Font.Size) * zoomFactor;
-        if ((object)font == null)
+        float scaledFontSize = (font == null ? 8.5f : appearance.Font.Size) * zoomFactor;
+        if (font == null)
         {
           font = new Font(FontFamily.GenericSansSerif, scaledFontSize);
           fontNeedsDispose = true;
@@ -911,7 +911,7 @@ namespace FarPoint.Win.Spread.CellType
         // resolution of 72, the scale is 96/72, so a 72-unit wide cell becomes 96 pixels.
         int dpi = (int)Math.Round(resolution, MidpointRounding.AwayFromZero);
         dpi = Math.Max(DefaultDpi, dpi);
-        double scale = ((double)dpi) / resolution;
+        double scale = dpi / resolution;
         int cellW = (int)Math.Round(cellRect.Width * scale, MidpointRounding.AwayFromZero);
         int cellH = (int)Math.Round(cellRect.Height * scale, MidpointRounding.AwayFromZero);
         // Increase bar code resolution if too small.

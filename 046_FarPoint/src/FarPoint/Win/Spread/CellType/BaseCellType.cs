@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread.CellType {
                     {
                         if (eventHandler.Target is SpreadView)
                         {
-                            if (((ElementControl)(this as EditBaseCellType).EditorControl).Parent == null || ((ElementControl)(this as EditBaseCellType).EditorControl).Parent.Equals((eventHandler.Target as SpreadView).Owner))
+                            if (((this as EditBaseCellType).EditorControl).Parent == null || ((this as EditBaseCellType).EditorControl).Parent.Equals((eventHandler.Target as SpreadView).Owner))
                                 eventHandler(this, EventArgs.Empty);
                         }
                         else
@@ -1019,11 +1019,11 @@ namespace FarPoint.Win.Spread.CellType {
             Rectangle cellRect = new Rectangle(0, 0, width, height);
 
             var appearance = new Appearance();
-            CellPainter.ApplyAppearance(ref result.Format, (GrapeCity.Spreadsheet.Workbook)context.Workbook, ref appearance, true);
+            CellPainter.ApplyAppearance(ref result.Format, context.Workbook, ref appearance, true);
             if (appearance.BackColor.IsEmpty)
             {
                 GrapeCity.Spreadsheet.Fill fill = result.Format.Fill;
-                appearance.BackColor = GrapeCity.Spreadsheet.Win.SCStyleExtensions.GetBackColorFromFill(ref fill, (GrapeCity.Spreadsheet.Workbook)context.Workbook, false);
+                appearance.BackColor = GrapeCity.Spreadsheet.Win.SCStyleExtensions.GetBackColorFromFill(ref fill, context.Workbook, false);
             }
 
             RalraNo opt = ((SpreadWorkbookImpl)context.Workbook).spreadControl;
@@ -1172,7 +1172,7 @@ namespace FarPoint.Win.Spread.CellType {
                 {
                     // The number format is read from the area the cell is painted in (the column
                     // footer or the sheet), at the cell's row and column.
-                    GrapeCity.Spreadsheet.IFormatter formatter = ((settings.Location == PaintingLocation.ColumnFooter) ? (GrapeCity.Spreadsheet.Worksheet)ws.ColumnFooter : ws).GetNumberFormat(settings.Row, settings.Column).GetFormatter(book, ((GrapeCity.Spreadsheet.WorkbookBase)book).WorkbookSet.Culture);
+                    GrapeCity.Spreadsheet.IFormatter formatter = ((settings.Location == PaintingLocation.ColumnFooter) ? ws.ColumnFooter : ws).GetNumberFormat(settings.Row, settings.Column).GetFormatter(book, book.WorkbookSet.Culture);
                     return formatter.Format(value, book.FormatOptions);
                 }
             }
@@ -1418,7 +1418,7 @@ namespace FarPoint.Win.Spread.CellType {
                     }// using g2
                 }
             }// if picture
-            bool b2 = PaintPdfConditionalFormat(g, rectBack, appearance, v2, isSelected, isLocked, zoomFactor, (Bitmap)null, ref rectDraw);
+            bool b2 = PaintPdfConditionalFormat(g, rectBack, appearance, v2, isSelected, isLocked, zoomFactor, null, ref rectDraw);
 
             if (b2)
             {

@@ -371,17 +371,17 @@ namespace FarPoint.Win.Spread.CellType
         {
             // All typed Format overloads box the value and go through the object Format so the
             // result is the same as in the legacy path.
-            return FormatResult.Create(Format((object)value), DisplayValueStyle.Default, FormatColorEnum.None);
+            return FormatResult.Create(Format(value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(TimeSpan value, FormatOptions options)
         {
-            return FormatResult.Create(Format((object)value), DisplayValueStyle.Default, FormatColorEnum.None);
+            return FormatResult.Create(Format(value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(double value, FormatOptions options)
         {
-            return FormatResult.Create(Format((object)value), DisplayValueStyle.Default, FormatColorEnum.None);
+            return FormatResult.Create(Format(value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(string value, FormatOptions options)
@@ -391,7 +391,7 @@ namespace FarPoint.Win.Spread.CellType
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(bool value, FormatOptions options)
         {
-            return FormatResult.Create(Format((object)value), DisplayValueStyle.Default, FormatColorEnum.None);
+            return FormatResult.Create(Format(value), DisplayValueStyle.Default, FormatColorEnum.None);
         }
 
         FormatResult GrapeCity.Spreadsheet.IFormatter.Format(object value, FormatOptions options)
@@ -434,14 +434,14 @@ namespace FarPoint.Win.Spread.CellType
 			info.AddValue("mshadowSize", this.shadowSize);
 			info.AddValue("mtext", this.text);
 			info.AddValue("mtextDown", this.textDown);
-			info.AddValue("mtextAlign", (object)this.textAlign);
+			info.AddValue("mtextAlign", this.textAlign);
 			info.AddValue("mtwoState", this.twoState);
 			info.AddValue("mwrapText", this.wordWrap);
-			info.AddValue("mtextOrientation", (object)this.textOrientation);
-			info.AddValue("mprefix", (object)this.hotkeyPrefix);
-			info.AddValue("backColor2", (object)this.buttonColor2);
-			info.AddValue("mode", (object)this.gradientMode);
-			info.AddValue("style", (object)this.backgroundStyle);
+			info.AddValue("mtextOrientation", this.textOrientation);
+			info.AddValue("mprefix", this.hotkeyPrefix);
+			info.AddValue("backColor2", this.buttonColor2);
+			info.AddValue("mode", this.gradientMode);
+			info.AddValue("style", this.backgroundStyle);
 			info.AddValue("textRotationAngle", this.textRotationAngle);
             info.AddValue("useVSBackColor", this.useVisualStyleBackColor);
 		}
@@ -1082,7 +1082,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// Gets or sets the text displayed on the FpButton.
         /// </summary>
-        [FpDescriptionAttribute("ButtonCellType.Text"), DefaultValue((string)null)]
+        [FpDescriptionAttribute("ButtonCellType.Text"), DefaultValue(null)]
         public string Text
         {
             get
@@ -1111,7 +1111,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <summary>
         /// Gets or sets text displayed on the FpButton when it is pressed.
         /// </summary>
-        [FpDescriptionAttribute("ButtonCellType.TextDown"), DefaultValue((string)null)]
+        [FpDescriptionAttribute("ButtonCellType.TextDown"), DefaultValue(null)]
         public string TextDown
         {
             get

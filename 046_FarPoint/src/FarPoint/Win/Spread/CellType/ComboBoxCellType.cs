@@ -329,7 +329,7 @@ namespace FarPoint.Win.Spread.CellType
             switch (editorValue)
             {
                 case EditorValue.Index:
-                    return index >= 0 ? (object)index : (string.IsNullOrEmpty(text) ? null : text);
+                    return index >= 0 ? index : (string.IsNullOrEmpty(text) ? null : text);
                 case EditorValue.ItemData:
                     if (index >= 0 && index < itemData.Length)
                         return itemData[index];

@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread.CellType
 				{
 					d.Width = d.Width - cellAppearance.TextIndent;
 				}
-				else if (cellAppearance.HorizontalAlignment == CellHorizontalAlignment.Left || (int)cellAppearance.HorizontalAlignment == 0)
+				else if (cellAppearance.HorizontalAlignment == CellHorizontalAlignment.Left || cellAppearance.HorizontalAlignment == 0)
 				{
 					d.X = d.X + cellAppearance.TextIndent;
 					d.Width = d.Width - cellAppearance.TextIndent;

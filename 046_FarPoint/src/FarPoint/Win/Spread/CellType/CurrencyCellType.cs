@@ -72,7 +72,7 @@ namespace FarPoint.Win.Spread.CellType
             // Region settings are copied after the new formatter is built, so the clone keeps this
             // cell's symbols and separators instead of the fresh culture defaults.
             if (formatter != null)
-                d.formatter.RegionSettings = (IRegionalSettings)((ICloneable)formatter.RegionSettings).Clone();
+                d.formatter.RegionSettings = (IRegionalSettings)(formatter.RegionSettings).Clone();
 			// Re-applies the mask, limits and separators to the clone's own formatter. It also
 			// points the clone's editor, if any, at that formatter.
 			d.SetNewFormat();
@@ -91,8 +91,8 @@ namespace FarPoint.Win.Spread.CellType
             mcaloktext = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
             mcalcanceltext = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
             formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
-            ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
-            ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
+            formatter.ManageInput.MinimumValue = mminVal;
+            formatter.ManageInput.MaximumValue = mmaxVal;
             enumeratedType = EnumeratedType.Currency;
             ApplyPositiveFormat();
             ApplyNegativeFormat();
@@ -148,14 +148,14 @@ namespace FarPoint.Win.Spread.CellType
             // The formatter is rebuilt from the copied fields instead of being shared, so changing
             // one cell does not alter the other.
             this.formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
-            ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
-            ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
-            ((MaskFormatter)formatter).RegionSettings.CurrencySymbol = GetCurrencySymbolString();
-            ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
-            ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalSeparator = GetDecimalSeparatorString();
-            ((MaskFormatter)formatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
-            ((MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
-            ((MaskFormatter)formatter).RegionSettings.CurrencyNegativePattern = (int)GetNegativeFormatValue();
+            formatter.ManageInput.MinimumValue = mminVal;
+            formatter.ManageInput.MaximumValue = mmaxVal;
+            formatter.RegionSettings.CurrencySymbol = GetCurrencySymbolString();
+            formatter.RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
+            formatter.RegionSettings.CurrencyDecimalSeparator = GetDecimalSeparatorString();
+            formatter.RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+            formatter.RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+            formatter.RegionSettings.CurrencyNegativePattern = (int)GetNegativeFormatValue();
             // ApplyNegativeFormat rewrites the negative pattern just set above, so the order of
             // these calls matters only for SetNewFormat, which runs after each of them.
             ApplyNegativeFormat();
@@ -196,15 +196,15 @@ namespace FarPoint.Win.Spread.CellType
             // Rebuilds the formatter from the restored fields because the formatter itself is not
             // part of the stream.
             formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
-            ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
-            ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
-            ((MaskFormatter)formatter).RegionSettings.CurrencySymbol = GetCurrencySymbolString();
-            ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
-            ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalSeparator = GetCurrencyDecimalSeparator();
-            ((MaskFormatter)formatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
-            ((MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
-            ((MaskFormatter)formatter).RegionSettings.CurrencyNegativePattern = (int)GetNegativeFormatValue();
-            ((MaskFormatter)formatter).RegionSettings.CurrencyGroupSeparator = GetCurrencyGroupSeparatorString();
+            formatter.ManageInput.MinimumValue = mminVal;
+            formatter.ManageInput.MaximumValue = mmaxVal;
+            formatter.RegionSettings.CurrencySymbol = GetCurrencySymbolString();
+            formatter.RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
+            formatter.RegionSettings.CurrencyDecimalSeparator = GetCurrencyDecimalSeparator();
+            formatter.RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+            formatter.RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+            formatter.RegionSettings.CurrencyNegativePattern = (int)GetNegativeFormatValue();
+            formatter.RegionSettings.CurrencyGroupSeparator = GetCurrencyGroupSeparatorString();
             ApplyNegativeFormat();
             ApplyPositiveFormat();
             this.enumeratedType = EnumeratedType.Currency;
@@ -261,7 +261,7 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                     }
-                    ((MaskFormatter)formatter).RegionSettings.CurrencySymbol = GetCurrencySymbolString();
+                    formatter.RegionSettings.CurrencySymbol = GetCurrencySymbolString();
                     SetNewFormat();
                 }
             }
@@ -807,7 +807,7 @@ namespace FarPoint.Win.Spread.CellType
             string regex;
             // Leading zeros are shown when the setting is explicitly Yes, or when it is the zero
             // enum value and the regional NumberLeadingZero setting is 1.
-            bool isLeadingZero = mLeadingZero == LeadingZero.Yes || ((int)mLeadingZero == 0 && FarPoint.Win.SuperEdit.RegionalSettings.DefaultSettings.NumberLeadingZero == 1);
+            bool isLeadingZero = mLeadingZero == LeadingZero.Yes || (mLeadingZero == 0 && FarPoint.Win.SuperEdit.RegionalSettings.DefaultSettings.NumberLeadingZero == 1);
             int dplaces = this.GetDecimalPlacesValue();
             // With 2 places and FixedPoint true this yields ".00", which forces both digits. With
             // FixedPoint false it yields ".99", which makes them optional. Zero places means the
@@ -820,7 +820,7 @@ namespace FarPoint.Win.Spread.CellType
             string leadingZeroPattern = (isLeadingZero) ? mleadingZeroString : mnumberFmtString;
 
             // Comparing the cast to 0 checks the enum's zero member without naming it.
-            if ((int)this.mpositiveFormat == 0)
+            if (this.mpositiveFormat == 0)
             {
                 // Symbol-before patterns share one mask, and so do symbol-after patterns. Spacing
                 // is not encoded here; it is carried by the pattern number set in
@@ -873,15 +873,15 @@ namespace FarPoint.Win.Spread.CellType
             }
             else
             {
-                ((MaskFormatter)formatter).MaskType = MaskType.Currency;
-                ((MaskFormatter)formatter).FormatString = regex;
-                ((MaskFormatter)formatter).ParseFormatString();
+                formatter.MaskType = MaskType.Currency;
+                formatter.FormatString = regex;
+                formatter.ParseFormatString();
             }
-            ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
-            ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
-            ((MaskFormatter)formatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
-            ((MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
-            ((MaskFormatter)formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+            formatter.ManageInput.MinimumValue = mminVal;
+            formatter.ManageInput.MaximumValue = mmaxVal;
+            formatter.RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+            formatter.RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+            formatter.RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
             
             if (editor != null)
             {
@@ -957,7 +957,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                 }
-                ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalSeparator = GetCurrencyDecimalSeparator();
+                formatter.RegionSettings.CurrencyDecimalSeparator = GetCurrencyDecimalSeparator();
                 SetNewFormat();
 
             }
@@ -989,7 +989,7 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                     }
-                    ((MaskFormatter)formatter).RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
+                    formatter.RegionSettings.CurrencyDecimalDigits = GetDecimalPlacesValue();
                     SetNewFormat();
                 }
             }
@@ -1079,7 +1079,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                 }
-                ((MaskFormatter)formatter).ManageInput.MaximumValue = mmaxVal;
+                formatter.ManageInput.MaximumValue = mmaxVal;
                 // Unlike SetNewFormat, this only updates the limit and refreshes the open editor;
                 // the mask string is left unchanged.
                 if (editor != null)
@@ -1118,7 +1118,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                 }
-                ((MaskFormatter)formatter).ManageInput.MinimumValue = mminVal;
+                formatter.ManageInput.MinimumValue = mminVal;
                 if (editor != null)
                 {
                     editor.Formatter = formatter;
@@ -1173,7 +1173,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     formatter = new MaskFormatter(MaskType.Currency, mnumberFmtString);
                 }
-                ((MaskFormatter)formatter).RegionSettings.CurrencyGroupSeparator = GetSeparatorCharacter();
+                formatter.RegionSettings.CurrencyGroupSeparator = GetSeparatorCharacter();
                 SetNewFormat();
 
             }
@@ -1240,8 +1240,8 @@ namespace FarPoint.Win.Spread.CellType
             Serializer.SerializeEnum(mLeadingZero, "LeadingZero", w);
             w.WriteElementString("MaximumValue", mmaxVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
             w.WriteElementString("MinimumValue", mminVal.ToString(System.Globalization.CultureInfo.InvariantCulture));
-            Serializer.SerializeEnum((Enum)mnegativeFormat, "NegativeFormat", w);
-            Serializer.SerializeEnum((Enum)mpositiveFormat, "PositiveFormat", w);
+            Serializer.SerializeEnum(mnegativeFormat, "NegativeFormat", w);
+            Serializer.SerializeEnum(mpositiveFormat, "PositiveFormat", w);
             w.WriteElementString("NegativeRed", negativeRed.ToString(System.Globalization.CultureInfo.InvariantCulture));
             
             if (mseparatorChar != null)
@@ -1465,7 +1465,7 @@ namespace FarPoint.Win.Spread.CellType
             // exception.
             if (mIsPainting) return true;
             
-            if (mminVal <= (decimal)d && (decimal)d <= mmaxVal)
+            if (mminVal <= d && d <= mmaxVal)
                 return true;
             else
                 return false;
@@ -1504,7 +1504,7 @@ namespace FarPoint.Win.Spread.CellType
             base.SetEditorValue(value);
             // After a value is loaded into the editor, the editor is marked not dirty, so loading
             // alone never counts as a user edit.
-            if (((ElementControl)editor) != null)
+            if ((editor) != null)
             {
                 editor.SetDirtyState(false);
             }

@@ -147,7 +147,7 @@ namespace FarPoint.Win.Spread.CellType
             // Region settings such as separators, AM/PM and names are copied from this cell's
             // formatter. If this cell has none, the new formatter keeps its defaults.
             if(this.formatter != null)
-                dateTimeCellType.formatter.RegionSettings = (IRegionalSettings)((ICloneable)this.formatter.RegionSettings).Clone();
+                dateTimeCellType.formatter.RegionSettings = (IRegionalSettings)(this.formatter.RegionSettings).Clone();
 
             // The clone's calendar is pushed into its region settings so masked input uses the
             // same calendar as formatInfo.
@@ -350,18 +350,18 @@ namespace FarPoint.Win.Spread.CellType
             // settings built from formatInfo, then each per-cell override. Unset overrides fall
             // back through the Get*String helpers.
             formatter = new MaskFormatter(maskType, formatString);
-            ((MaskFormatter)formatter).RegionSettings.Calendar = formatInfo.Calendar;
+            formatter.RegionSettings.Calendar = formatInfo.Calendar;
             // Must run after the calendar is assigned, because it builds the parent settings from
             // formatInfo and its calendar.
             ApplyParentRegionSettings();
-            ((MaskFormatter)formatter).RegionSettings.AMDesignator = GetAMStringDesignator();
-            ((MaskFormatter)formatter).RegionSettings.DateSeparator = GetDateSeparatorString();
-            ((MaskFormatter)formatter).RegionSettings.DayNames = this.GetDayNames();
-            ((MaskFormatter)formatter).RegionSettings.MonthNames = this.GetMonthNames();
-            ((MaskFormatter)formatter).RegionSettings.PMDesignator = GetPMStringDesignator();
-            ((MaskFormatter)formatter).RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
-            ((MaskFormatter)formatter).RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
-            ((MaskFormatter)formatter).RegionSettings.TimeSeparator = GetTimeSeparatorString();
+            formatter.RegionSettings.AMDesignator = GetAMStringDesignator();
+            formatter.RegionSettings.DateSeparator = GetDateSeparatorString();
+            formatter.RegionSettings.DayNames = this.GetDayNames();
+            formatter.RegionSettings.MonthNames = this.GetMonthNames();
+            formatter.RegionSettings.PMDesignator = GetPMStringDesignator();
+            formatter.RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
+            formatter.RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
+            formatter.RegionSettings.TimeSeparator = GetTimeSeparatorString();
             enumeratedType = EnumeratedType.Custom_Cell_Type;
             // This re-applies the mask type, format string and min/max/default limits after the
             // formatter is rebuilt.
@@ -483,16 +483,16 @@ namespace FarPoint.Win.Spread.CellType
             // Rebuilds the formatter in the same order as the copy constructor: calendar, then
             // parent settings, then the per-cell overrides.
             formatter = new MaskFormatter(maskType, formatString);
-            ((MaskFormatter)formatter).RegionSettings.Calendar = formatInfo.Calendar;
+            formatter.RegionSettings.Calendar = formatInfo.Calendar;
             ApplyParentRegionSettings();
-            ((MaskFormatter)formatter).RegionSettings.AMDesignator = GetAMStringDesignator();
-            ((MaskFormatter)formatter).RegionSettings.DateSeparator = GetDateSeparatorString();
-            ((MaskFormatter)formatter).RegionSettings.DayNames = this.GetDayNames();
-            ((MaskFormatter)formatter).RegionSettings.MonthNames = this.GetMonthNames();
-            ((MaskFormatter)formatter).RegionSettings.PMDesignator = GetPMStringDesignator();
-            ((MaskFormatter)formatter).RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
-            ((MaskFormatter)formatter).RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
-            ((MaskFormatter)formatter).RegionSettings.TimeSeparator = GetTimeSeparatorString();
+            formatter.RegionSettings.AMDesignator = GetAMStringDesignator();
+            formatter.RegionSettings.DateSeparator = GetDateSeparatorString();
+            formatter.RegionSettings.DayNames = this.GetDayNames();
+            formatter.RegionSettings.MonthNames = this.GetMonthNames();
+            formatter.RegionSettings.PMDesignator = GetPMStringDesignator();
+            formatter.RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
+            formatter.RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
+            formatter.RegionSettings.TimeSeparator = GetTimeSeparatorString();
             enumeratedType = EnumeratedType.Custom_Cell_Type;
             this.SetNewFormat();
         }
@@ -715,7 +715,7 @@ namespace FarPoint.Win.Spread.CellType
 			// Seconds are shown in the clock when the active mask format contains an 's'. The
 			// check is case-sensitive.
 			bool showSeconds = false;
-            if (((MaskFormatter)formatter).FormatString.IndexOf("s") != -1)
+            if (formatter.FormatString.IndexOf("s") != -1)
             {
                 showSeconds = true;
             }
@@ -1117,7 +1117,7 @@ namespace FarPoint.Win.Spread.CellType
                                     if (val is DateTime)
                                         return ((DateTime)val).ToOADate();
                                     else
-                                        return CalcConvert.ToDateTime((object)val.ToString()).ToOADate();
+                                        return CalcConvert.ToDateTime(val.ToString()).ToOADate();
                             }
                         }
                         catch
@@ -1411,7 +1411,7 @@ namespace FarPoint.Win.Spread.CellType
                     // visible non-empty editor is then redrawn with the new names.
                     if (formatter == null)
                         formatter = new MaskFormatter(maskType, formatString);
-                    ((MaskFormatter)formatter).RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
+                    formatter.RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
                     if (editor != null)
                     {
                         editor.Formatter = formatter;
@@ -1455,7 +1455,7 @@ namespace FarPoint.Win.Spread.CellType
                     }
                     if (formatter == null)
                         formatter = new MaskFormatter(maskType, formatString);
-                    ((MaskFormatter)formatter).RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
+                    formatter.RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
                     if (editor != null)
                     {
                         editor.Formatter = formatter;
@@ -1498,7 +1498,7 @@ namespace FarPoint.Win.Spread.CellType
                     }
                     if (formatter == null)
                         formatter = new MaskFormatter(maskType, formatString);
-                    ((MaskFormatter)formatter).RegionSettings.MonthNames = this.GetMonthNames();
+                    formatter.RegionSettings.MonthNames = this.GetMonthNames();
                     if (editor != null)
                     {
                         editor.Formatter = formatter;
@@ -1541,7 +1541,7 @@ namespace FarPoint.Win.Spread.CellType
                     }
                     if (formatter == null)
                         formatter = new MaskFormatter(maskType, formatString);
-                    ((MaskFormatter)formatter).RegionSettings.DayNames = this.GetDayNames();
+                    formatter.RegionSettings.DayNames = this.GetDayNames();
                     if (editor != null)
                     {
                         editor.Formatter = formatter;
@@ -1793,30 +1793,30 @@ namespace FarPoint.Win.Spread.CellType
                 // string.
                 if (dateTimeFormat == DateTimeFormat.TimeOnly)
                 {
-                    ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
+                    formatter.MaskType = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
                 }
                 else if (dateTimeFormat != DateTimeFormat.UserDefined)
                 {
-                    ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
+                    formatter.MaskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                 }
                 else
                 {
                     if (maskType == MaskType.Time || maskType == MaskType.SimpleTime)
-                        ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
+                        formatter.MaskType = simpleEdit ? MaskType.SimpleTime : MaskType.Time;
                     else
-                        ((MaskFormatter)formatter).MaskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
+                        formatter.MaskType = simpleEdit ? MaskType.SimpleDateTime : MaskType.DateTime;
                 }
-                ((MaskFormatter)formatter).FormatString = newFormat;
-                ((MaskFormatter)formatter).ParseFormatString();
+                formatter.FormatString = newFormat;
+                formatter.ParseFormatString();
             }
 
             // The default, maximum and minimum are re-applied every time, so they always match the
             // current fields after a format change.
-            if (((MaskFormatter)formatter).ManageInput != null)
+            if (formatter.ManageInput != null)
             {
-                ((MaskFormatter)formatter).ManageInput.InitialValue = dateDefault;
-                ((MaskFormatter)formatter).ManageInput.MaximumValue = maxDateTime;
-                ((MaskFormatter)formatter).ManageInput.MinimumValue = minDateTime;
+                formatter.ManageInput.InitialValue = dateDefault;
+                formatter.ManageInput.MaximumValue = maxDateTime;
+                formatter.ManageInput.MinimumValue = minDateTime;
             }
 
             if (editor != null)
@@ -1857,7 +1857,7 @@ namespace FarPoint.Win.Spread.CellType
                 minDateTime = minDateTime.Date + value;
                 if (formatter == null)
                     formatter = new MaskFormatter(maskType, formatString);
-                ((MaskFormatter)formatter).ManageInput.MinimumValue = minDateTime;
+                formatter.ManageInput.MinimumValue = minDateTime;
                 if (editor != null)
                 {
                     editor.Formatter = formatter;
@@ -1894,7 +1894,7 @@ namespace FarPoint.Win.Spread.CellType
                 maxDateTime = maxDateTime.Date + value;
                 if (formatter == null)
                     formatter = new MaskFormatter(maskType, formatString);
-                ((MaskFormatter)formatter).ManageInput.MaximumValue = maxDateTime;
+                formatter.ManageInput.MaximumValue = maxDateTime;
                 if (editor != null)
                 {
                     editor.Formatter = formatter;
@@ -1926,7 +1926,7 @@ namespace FarPoint.Win.Spread.CellType
                 minDateTime = value.Date + minDateTime.TimeOfDay;
                 if (formatter == null)
                     formatter = new MaskFormatter(maskType, formatString);
-                ((MaskFormatter)formatter).ManageInput.MinimumValue = minDateTime;
+                formatter.ManageInput.MinimumValue = minDateTime;
                 if (editor != null)
                 {
                     editor.Formatter = formatter;
@@ -1977,7 +1977,7 @@ namespace FarPoint.Win.Spread.CellType
                 maxDateTime = value.Date + maxDateTime.TimeOfDay;
                 if (formatter == null)
                     formatter = new MaskFormatter(maskType, formatString);
-                ((MaskFormatter)formatter).ManageInput.MaximumValue = maxDateTime;
+                formatter.ManageInput.MaximumValue = maxDateTime;
                 if (editor != null)
                 {
                     editor.Formatter = formatter;
@@ -2012,7 +2012,7 @@ namespace FarPoint.Win.Spread.CellType
 
                     if (formatter == null)
                         formatter = new MaskFormatter(maskType, formatString);
-                    ((MaskFormatter)formatter).RegionSettings.DateSeparator = GetDateSeparatorString();
+                    formatter.RegionSettings.DateSeparator = GetDateSeparatorString();
                     if (editor != null)
                     {
                         editor.Formatter = formatter;
@@ -2057,7 +2057,7 @@ namespace FarPoint.Win.Spread.CellType
 
                     if (formatter == null)
                         formatter = new MaskFormatter(maskType, formatString);
-                    ((MaskFormatter)formatter).RegionSettings.TimeSeparator = GetTimeSeparatorString();
+                    formatter.RegionSettings.TimeSeparator = GetTimeSeparatorString();
                     if (editor != null)
                     {
                         editor.Formatter = formatter;
@@ -2103,7 +2103,7 @@ namespace FarPoint.Win.Spread.CellType
 
                     if (formatter == null)
                         formatter = new MaskFormatter(maskType, formatString);
-                    ((MaskFormatter)formatter).RegionSettings.AMDesignator = GetAMStringDesignator();
+                    formatter.RegionSettings.AMDesignator = GetAMStringDesignator();
                     if (editor != null)
                     {
                         this.editor.Formatter = formatter;
@@ -2148,7 +2148,7 @@ namespace FarPoint.Win.Spread.CellType
                     pmString = (value != null && value.Length > 0) ? value : null;
                     if (formatter == null)
                         formatter = new MaskFormatter(maskType, formatString);
-                    ((MaskFormatter)formatter).RegionSettings.PMDesignator = GetPMStringDesignator();
+                    formatter.RegionSettings.PMDesignator = GetPMStringDesignator();
                     if (editor != null)
                     {
                         this.editor.Formatter = formatter;
@@ -2478,16 +2478,16 @@ namespace FarPoint.Win.Spread.CellType
                             if (qi == 12)
                             {
                                 formatter = new MaskFormatter(maskType, formatString);
-                                ((MaskFormatter)formatter).RegionSettings.Calendar = formatInfo.Calendar;
+                                formatter.RegionSettings.Calendar = formatInfo.Calendar;
                                 ApplyParentRegionSettings();
-                                ((MaskFormatter)formatter).RegionSettings.AMDesignator = GetAMStringDesignator();
-                                ((MaskFormatter)formatter).RegionSettings.DateSeparator = GetDateSeparatorString();
-                                ((MaskFormatter)formatter).RegionSettings.DayNames = this.GetDayNames();
-                                ((MaskFormatter)formatter).RegionSettings.MonthNames = this.GetMonthNames();
-                                ((MaskFormatter)formatter).RegionSettings.PMDesignator = GetPMStringDesignator();
-                                ((MaskFormatter)formatter).RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
-                                ((MaskFormatter)formatter).RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
-                                ((MaskFormatter)formatter).RegionSettings.TimeSeparator = GetTimeSeparatorString();
+                                formatter.RegionSettings.AMDesignator = GetAMStringDesignator();
+                                formatter.RegionSettings.DateSeparator = GetDateSeparatorString();
+                                formatter.RegionSettings.DayNames = this.GetDayNames();
+                                formatter.RegionSettings.MonthNames = this.GetMonthNames();
+                                formatter.RegionSettings.PMDesignator = GetPMStringDesignator();
+                                formatter.RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
+                                formatter.RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
+                                formatter.RegionSettings.TimeSeparator = GetTimeSeparatorString();
                                 enumeratedType = EnumeratedType.Custom_Cell_Type;
                                 this.SetNewFormat();
                             }
@@ -2611,16 +2611,16 @@ namespace FarPoint.Win.Spread.CellType
             // Rebuilds the formatter after all settings are read, in the same order as the
             // constructors, so overrides and the restored calendar reach the mask.
             formatter = new MaskFormatter(maskType, formatString);
-            ((MaskFormatter)formatter).RegionSettings.Calendar = formatInfo.Calendar;
+            formatter.RegionSettings.Calendar = formatInfo.Calendar;
             ApplyParentRegionSettings();
-            ((MaskFormatter)formatter).RegionSettings.AMDesignator = GetAMStringDesignator();
-            ((MaskFormatter)formatter).RegionSettings.DateSeparator = GetDateSeparatorString();
-            ((MaskFormatter)formatter).RegionSettings.DayNames = this.GetDayNames();
-            ((MaskFormatter)formatter).RegionSettings.MonthNames = this.GetMonthNames();
-            ((MaskFormatter)formatter).RegionSettings.PMDesignator = GetPMStringDesignator();
-            ((MaskFormatter)formatter).RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
-            ((MaskFormatter)formatter).RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
-            ((MaskFormatter)formatter).RegionSettings.TimeSeparator = GetTimeSeparatorString();
+            formatter.RegionSettings.AMDesignator = GetAMStringDesignator();
+            formatter.RegionSettings.DateSeparator = GetDateSeparatorString();
+            formatter.RegionSettings.DayNames = this.GetDayNames();
+            formatter.RegionSettings.MonthNames = this.GetMonthNames();
+            formatter.RegionSettings.PMDesignator = GetPMStringDesignator();
+            formatter.RegionSettings.AbbreviatedDayNames = this.GetShortDayNames();
+            formatter.RegionSettings.AbbreviatedMonthNames = this.GetShortMonthNames();
+            formatter.RegionSettings.TimeSeparator = GetTimeSeparatorString();
             enumeratedType = EnumeratedType.Custom_Cell_Type;
             this.SetNewFormat();
             return true;
@@ -2633,15 +2633,15 @@ namespace FarPoint.Win.Spread.CellType
         /// </summary>
         private void ApplyParentRegionSettings()
         {
-            if (((MaskFormatter)formatter).RegionSettings is RegionalSettings)
+            if (formatter.RegionSettings is RegionalSettings)
             {
                 System.Globalization.CultureInfo info = (System.Globalization.CultureInfo)CultureInfo.CurrentCulture.Clone();
                 info.DateTimeFormat = formatInfo;
-                ((RegionalSettings)((MaskFormatter)formatter).RegionSettings).ParentRegionSettings = new RegionalSettings(info);
-                ((RegionalSettings)((MaskFormatter)formatter).RegionSettings).ParentRegionSettings.DayNames = formatInfo.DayNames;
-                ((RegionalSettings)((MaskFormatter)formatter).RegionSettings).ParentRegionSettings.AbbreviatedDayNames = formatInfo.AbbreviatedDayNames;
-                ((RegionalSettings)((MaskFormatter)formatter).RegionSettings).ParentRegionSettings.MonthNames = formatInfo.MonthNames;
-                ((RegionalSettings)((MaskFormatter)formatter).RegionSettings).ParentRegionSettings.AbbreviatedMonthNames = formatInfo.AbbreviatedMonthNames;
+                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings = new RegionalSettings(info);
+                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings.DayNames = formatInfo.DayNames;
+                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings.AbbreviatedDayNames = formatInfo.AbbreviatedDayNames;
+                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings.MonthNames = formatInfo.MonthNames;
+                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings.AbbreviatedMonthNames = formatInfo.AbbreviatedMonthNames;
             }
         }
         // ********** Validator **********
@@ -2758,7 +2758,7 @@ namespace FarPoint.Win.Spread.CellType
                 // Re-applies the format first, then gives the new calendar to the formatter's
                 // region settings and rebuilds the parent settings from it.
                 this.SetNewFormat();
-                ((MaskFormatter)formatter).RegionSettings.Calendar = value;
+                formatter.RegionSettings.Calendar = value;
                 ApplyParentRegionSettings();
             }
         }
@@ -2802,7 +2802,7 @@ namespace FarPoint.Win.Spread.CellType
                 formatInfo.Calendar.TwoDigitYearMax = value;
                 if (formatter == null)
                     formatter = new MaskFormatter(maskType, formatString);
-                ((MaskFormatter)formatter).RegionSettings.TwoDigitYearMax = value;
+                formatter.RegionSettings.TwoDigitYearMax = value;
                 if (editor != null)
                 {
                     editor.Formatter = formatter;

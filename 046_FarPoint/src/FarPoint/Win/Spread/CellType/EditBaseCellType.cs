@@ -954,7 +954,7 @@ namespace FarPoint.Win.Spread.CellType
         public override object Clone()
         {
             EditBaseCellType copy = (EditBaseCellType)base.Clone();
-            if ((object)copy == this)
+            if (copy == this)
                 return this;
             copy.editor = null;
             if (autoCompleteCustomSource != null)

@@ -1190,7 +1190,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 font = FontScaler.Scale(font, zoomFactor);
             }
-            float num = (float)this.itemHeight;
+            float num = this.itemHeight;
             if (num == -1f)
             {
                 num = font.GetHeight(g);
@@ -1198,7 +1198,7 @@ namespace FarPoint.Win.Spread.CellType
             string text = null;
             System.Drawing.Image image = null;
             FarPoint.Win.Text.DrawTextArgs drawTextArgs = new FarPoint.Win.Text.DrawTextArgs(g, null, font, 
-                   Color.Empty, new RectangleF(0f, 0f, (float)size.Width, (float)size.Height));
+                   Color.Empty, new RectangleF(0f, 0f, size.Width, size.Height));
             drawTextArgs.HorizontalAlignment = ToHorizontalAlignment(appearance.HorizontalAlignment);
             drawTextArgs.VerticalAlignment = ToVerticalAlignment(appearance.VerticalAlignment);
             drawTextArgs.RightToLeft = appearance.RightToLeft;
@@ -1225,7 +1225,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (image != null)
                 {
                     // Leaves room for the image plus a 5-pixel gap beside the text.
-                    sizeF.Width += (float)(5 + image.Width);
+                    sizeF.Width += (5 + image.Width);
                 }
                 result.Width = System.Math.Max(result.Width, (int)System.Math.Ceiling((double)sizeF.Width));
                 // The height grows by the item height, not the measured text height, to match how

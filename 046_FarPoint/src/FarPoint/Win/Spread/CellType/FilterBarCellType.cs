@@ -255,7 +255,7 @@ namespace FarPoint.Win.Spread.CellType
         /// </summary>
         public override object IsReservedLocation(Graphics g, int x, int y, Rectangle rc, Appearance appearance, object value, float zoomFactor)
         {
-            return (object)this;
+            return this;
         }
 
         /// <summary>
@@ -265,14 +265,14 @@ namespace FarPoint.Win.Spread.CellType
         /// </summary>
         public bool Serialize(System.Xml.XmlTextWriter w)
         {
-            w.WriteElementString("showDropDownMenuStrip", this.m_flagUsingCMD.ToString((IFormatProvider)CultureInfo.InvariantCulture));
-            w.WriteElementString("showDateTimePicker", this.m_flagShowDateTimePicker.ToString((IFormatProvider)CultureInfo.InvariantCulture));
-            w.WriteElementString("showEditor", this.m_flagShowEditor.ToString((IFormatProvider)CultureInfo.InvariantCulture));
-            w.WriteElementString("showLabel", this.m_flagShowLabel.ToString((IFormatProvider)CultureInfo.InvariantCulture));
-            w.WriteElementString("autoFormat", this.m_autoFormat.ToString((IFormatProvider)CultureInfo.InvariantCulture));
-            w.WriteElementString("ignoreFiringFilterItemValueChangedEvent", this.m_ignoreFiringFilterItemValueChangedEvent.ToString((IFormatProvider)CultureInfo.InvariantCulture));
-            w.WriteElementString("interval", this.m_interval.ToString((IFormatProvider)CultureInfo.InvariantCulture));
-            Serializer.SerializeEnum((Enum)this.m_contextMenuType, "contextMenuType", w);
+            w.WriteElementString("showDropDownMenuStrip", this.m_flagUsingCMD.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("showDateTimePicker", this.m_flagShowDateTimePicker.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("showEditor", this.m_flagShowEditor.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("showLabel", this.m_flagShowLabel.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("autoFormat", this.m_autoFormat.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("ignoreFiringFilterItemValueChangedEvent", this.m_ignoreFiringFilterItemValueChangedEvent.ToString(CultureInfo.InvariantCulture));
+            w.WriteElementString("interval", this.m_interval.ToString(CultureInfo.InvariantCulture));
+            Serializer.SerializeEnum(this.m_contextMenuType, "contextMenuType", w);
             if (this.DateTimeFormatInfo != null)
                 Serializer.SerializeDateTimeFormatInfo(this.DateTimeFormatInfo, "dateTimeFormatInfo", w);
             if (this.FormatString != null && this.FormatString.Length != 0)
@@ -494,14 +494,14 @@ namespace FarPoint.Win.Spread.CellType
             info.AddValue("showDateTimePicker", this.m_flagShowDateTimePicker);
             info.AddValue("showEditor", this.m_flagShowEditor);
             info.AddValue("showLabel", this.m_flagShowLabel);
-            info.AddValue("contextMenuType", (object)this.m_contextMenuType);
+            info.AddValue("contextMenuType", this.m_contextMenuType);
             info.AddValue("autoFormat", this.AutoFormat);
-            info.AddValue("formatString", (object)this.FormatString);
-            info.AddValue("dateTimeFormatInfo", (object)this.DateTimeFormatInfo);
-            info.AddValue("numberFormatInfo", (object)this.NumberFormatInfo);
+            info.AddValue("formatString", this.FormatString);
+            info.AddValue("dateTimeFormatInfo", this.DateTimeFormatInfo);
+            info.AddValue("numberFormatInfo", this.NumberFormatInfo);
             info.AddValue("ignoreFiringFilterItemValueChangedEvent", this.m_ignoreFiringFilterItemValueChangedEvent);
             info.AddValue("interval", this.m_interval);
-            info.AddValue("labelColor", (object)this.m_labelColor);
+            info.AddValue("labelColor", this.m_labelColor);
         }
 
         void IDeserializationCallback.OnDeserialization(object sender)
@@ -519,7 +519,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 this.filterBarEditor.filterChanged -= new EventHandler(this.filterBarEditor_FilterItemValueChanged);
                 this.filterBarEditor.TextChanged -= new EventHandler(this.filterBarEditor_TextChanged);
-                this.filterBarEditor = (FilterBarEditor)null;
+                this.filterBarEditor = null;
             }
             if (this.m_oldCustomDatePickerButtonImageShrink != null)
                 this.m_oldCustomDatePickerButtonImageShrink.Dispose();
@@ -547,7 +547,7 @@ namespace FarPoint.Win.Spread.CellType
 
         public Control GetEditorControl(Control parent, Appearance appearance, float zoomFactor)
         {
-            return BaseCellType.GetReusableEditorControl((IReuseEditorControl)this, parent, appearance, zoomFactor);
+            return BaseCellType.GetReusableEditorControl(this, parent, appearance, zoomFactor);
         }
 
         /// <summary>
@@ -591,7 +591,7 @@ namespace FarPoint.Win.Spread.CellType
             int size = (int)(m_originalButtonSize * zoomFactor) - (int)zoomFactor * 2;
             // The bitmaps are reloaded only on first use or when the zoom changes. A new bitmap
             // replaces the old one, and the old one is disposed first.
-            if (this.m_dropDownButtonImageFull == null || (double)this.m_prevZoomFactor != (double)zoomFactor)
+            if (this.m_dropDownButtonImageFull == null || this.m_prevZoomFactor != (double)zoomFactor)
             {
                 if (this.m_dropDownButtonImageFull != null)
                     this.m_dropDownButtonImageFull.Dispose();
@@ -608,7 +608,7 @@ namespace FarPoint.Win.Spread.CellType
                 else
                     this.m_dropDownButtonImageFull = NativeMethods2.ImageResources.GetBitmap("SpreadResources.EnhancedFilter.FilterInactive256.png", true);
             }
-            if (this.m_dropDownButtonImageActiveFull == null || (double)this.m_prevZoomFactor != (double)zoomFactor)
+            if (this.m_dropDownButtonImageActiveFull == null || this.m_prevZoomFactor != (double)zoomFactor)
             {
                 if (this.m_dropDownButtonImageActiveFull != null)
                     this.m_dropDownButtonImageActiveFull.Dispose();
@@ -625,8 +625,8 @@ namespace FarPoint.Win.Spread.CellType
             }
             // The date-picker image is scaled from its 16-pixel base by size / 16. For example, 32
             // pixels gives a factor of 2.
-            if (this.m_datePickerButtonImageFull == null || (double)this.m_prevZoomFactor != (double)zoomFactor)
-                this.m_datePickerButtonImageFull = (Image)FarPoint.Win.DPISupporting.DPIUtils.GetBitmap(typeof(FarPoint.Win.Spread.RalraNo).Assembly, "FarPoint.Win.Spread.SpreadResources.EnhancedFilter.DateTimePicker.png", (float)size / 16f);
+            if (this.m_datePickerButtonImageFull == null || this.m_prevZoomFactor != (double)zoomFactor)
+                this.m_datePickerButtonImageFull = FarPoint.Win.DPISupporting.DPIUtils.GetBitmap(typeof(FarPoint.Win.Spread.RalraNo).Assembly, "FarPoint.Win.Spread.SpreadResources.EnhancedFilter.DateTimePicker.png", size / 16f);
             // Records the zoom so PaintCell and later calls reuse these bitmaps instead of
             // reloading them.
             this.m_prevZoomFactor = zoomFactor;
@@ -666,7 +666,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (this.m_oldCustomDatePickerButtonImageShrink != null && this.m_datePickerButtonImageFull != this.m_oldCustomDatePickerButtonImageShrink)
                 {
                     this.m_oldCustomDatePickerButtonImageShrink.Dispose();
-                    this.m_oldCustomDatePickerButtonImageShrink = (Image)null;
+                    this.m_oldCustomDatePickerButtonImageShrink = null;
                 }
                 if (this.customDatePickerButtonImage == null)
                     return this.m_datePickerButtonImageFull;
@@ -681,7 +681,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (this.m_oldCustomDropDownButtonImageShrink != null && this.m_dropDownButtonImageFull != this.m_oldCustomDropDownButtonImageShrink)
                 {
                     this.m_oldCustomDropDownButtonImageShrink.Dispose();
-                    this.m_oldCustomDropDownButtonImageShrink = (Image)null;
+                    this.m_oldCustomDropDownButtonImageShrink = null;
                 }
                 if (this.customDropDownButtonImage == null)
                     return this.m_dropDownButtonImageFull;
@@ -696,7 +696,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (this.m_oldCustomDropDownButtonImageActiveShrink != null && this.m_dropDownButtonImageActiveFull != this.m_oldCustomDropDownButtonImageActiveShrink)
                 {
                     this.m_oldCustomDropDownButtonImageActiveShrink.Dispose();
-                    this.m_oldCustomDropDownButtonImageActiveShrink = (Image)null;
+                    this.m_oldCustomDropDownButtonImageActiveShrink = null;
                 }
                 if (this.customDropDownButtonImageActive == null)
                     return this.m_dropDownButtonImageActiveFull;
@@ -763,7 +763,7 @@ namespace FarPoint.Win.Spread.CellType
                 return;
             if (this.FilterItemValueChanged == null)
                 return;
-            this.FilterItemValueChanged((object)this, EventArgs.Empty);
+            this.FilterItemValueChanged(this, EventArgs.Empty);
         }
 
         /// <summary>
@@ -774,8 +774,8 @@ namespace FarPoint.Win.Spread.CellType
         {
             if (this.filterBarEditor == null)
                 this.filterBarEditor = new FilterBarEditor();
-            this.InitializeEditorControl((Control)this.filterBarEditor, appearance, zoomFactor);
-            return (Control)this.filterBarEditor;
+            this.InitializeEditorControl(this.filterBarEditor, appearance, zoomFactor);
+            return this.filterBarEditor;
         }
 
         /// <summary>
@@ -791,7 +791,7 @@ namespace FarPoint.Win.Spread.CellType
             if (activeFilterItem == null)
                 return null;
             if (!(activeFilterItem is ICloneable))
-                return (object)activeFilterItem;
+                return activeFilterItem;
             return (activeFilterItem as ICloneable).Clone() as IFilterItem;
         }
 
@@ -836,7 +836,7 @@ namespace FarPoint.Win.Spread.CellType
                 foreColor = SystemColors.WindowText;
             if (backColor != Color.Empty)
             {
-                Brush brush2 = (Brush)new SolidBrush(backColor);
+                Brush brush2 = new SolidBrush(backColor);
                 g.FillRectangle(brush2, r);
                 brush2.Dispose();
             }
@@ -857,7 +857,7 @@ namespace FarPoint.Win.Spread.CellType
                     if (appearance.RightToLeft)
                         r.X += rect.Width;
                     rect.Inflate(-(int)zoomFactor, -(int)zoomFactor);
-                    if ((double)zoomFactor != (double)this.m_prevZoomFactor || this.m_dropDownButtonImageFull == null)
+                    if ((double)zoomFactor != this.m_prevZoomFactor || this.m_dropDownButtonImageFull == null)
                     {
                         if (this.m_dropDownButtonImageFull != null)
                             this.m_dropDownButtonImageFull.Dispose();
@@ -875,7 +875,7 @@ namespace FarPoint.Win.Spread.CellType
                         else
                             this.m_dropDownButtonImageFull = NativeMethods2.ImageResources.GetBitmap("SpreadResources.EnhancedFilter.FilterInactive256.png", true);
                     }
-                    if ((double)zoomFactor != (double)this.m_prevZoomFactor || this.m_dropDownButtonImageActiveFull == null)
+                    if ((double)zoomFactor != this.m_prevZoomFactor || this.m_dropDownButtonImageActiveFull == null)
                     {
                         if (this.m_dropDownButtonImageActiveFull != null)
                             this.m_dropDownButtonImageActiveFull.Dispose();
@@ -940,7 +940,7 @@ namespace FarPoint.Win.Spread.CellType
                     if (format != null)
                     {
                         format.Dispose();
-                        format = (StringFormat)null;
+                        format = null;
                     }
                     if (flag1)
                     {
@@ -955,13 +955,13 @@ namespace FarPoint.Win.Spread.CellType
                             if (appearance.RightToLeft)
                                 r.X += rectangle.Width;
                             rectangle.Inflate(-(int)zoomFactor, -(int)zoomFactor);
-                            if ((double)zoomFactor != (double)this.m_prevZoomFactor || this.m_datePickerButtonImageFull == null)
+                            if ((double)zoomFactor != this.m_prevZoomFactor || this.m_datePickerButtonImageFull == null)
                             {
                                 if (this.m_datePickerButtonImageFull != null)
                                     this.m_datePickerButtonImageFull.Dispose();
                                 // The date-picker bitmap is rebuilt at width / 16 scale; at zoom 1
                                 // that is 16 / 16 = 1.
-                                this.m_datePickerButtonImageFull = (Image)FarPoint.Win.DPISupporting.DPIUtils.GetBitmap(typeof(FarPoint.Win.Spread.RalraNo).Assembly, "FarPoint.Win.Spread.SpreadResources.EnhancedFilter.DateTimePicker.png", (float)rectangle.Width / 16f);
+                                this.m_datePickerButtonImageFull = FarPoint.Win.DPISupporting.DPIUtils.GetBitmap(typeof(FarPoint.Win.Spread.RalraNo).Assembly, "FarPoint.Win.Spread.SpreadResources.EnhancedFilter.DateTimePicker.png", rectangle.Width / 16f);
                             }
                             g.DrawImage(this.activeDatePickerButtonImage, rectangle);
                         }
@@ -998,7 +998,7 @@ namespace FarPoint.Win.Spread.CellType
                                 rectangle.Inflate(-1, -1);
                                 if (obj2 is Color)
                                 {
-                                    Brush brush2 = (Brush)new SolidBrush((Color)obj2);
+                                    Brush brush2 = new SolidBrush((Color)obj2);
                                     g.FillRectangle(brush2, rectangle);
                                     brush2.Dispose();
                                 }
@@ -1067,7 +1067,7 @@ namespace FarPoint.Win.Spread.CellType
                         rectangle.Inflate(-(int)zoomFactor, -(int)zoomFactor);
                         if (obj2 is Color)
                         {
-                            Brush brush2 = (Brush)new SolidBrush((Color)obj2);
+                            Brush brush2 = new SolidBrush((Color)obj2);
                             g.FillRectangle(brush2, rectangle);
                             brush2.Dispose();
                         }
@@ -1115,7 +1115,7 @@ namespace FarPoint.Win.Spread.CellType
                     if ((double)zoomFactor != 1.0)
                     {
                         font.Dispose();
-                        font = (Font)null;
+                        font = null;
                     }
                 }
             }
@@ -1175,10 +1175,10 @@ namespace FarPoint.Win.Spread.CellType
             if (this.filterBarEditor != null)
                 this.filterBarEditor.CommitPendingChange();
             if (this.m_ignoreFiringFilterItemValueChangedEvent && this.FilterItemValueChanged != null)
-                this.FilterItemValueChanged((object)this, EventArgs.Empty);
+                this.FilterItemValueChanged(this, EventArgs.Empty);
             this.FireEditingStopped();
             if (this.filterBarEditor != null)
-                this.filterBarEditor = (FilterBarEditor)null;
+                this.filterBarEditor = null;
             return true;
         }
 
@@ -1191,7 +1191,7 @@ namespace FarPoint.Win.Spread.CellType
                 this.filterBarEditor.CancelPendingChange();
             this.FireEditingCanceled();
             if (this.filterBarEditor != null)
-                this.filterBarEditor = (FilterBarEditor)null;
+                this.filterBarEditor = null;
         }
 
         [DefaultValue(0)]

@@ -1478,7 +1478,7 @@ namespace FarPoint.Win.Spread.CellType
 					// Reset.
 					if (!this.filterDataLoaded)
 					{
-						this.filterData = ResourceStrings3.GetFilterData(this.sheetView, ((GrapeCity.Spreadsheet.Worksheet)this.sheetView.Worksheet).AutoFilter, this.filterColumn);
+						this.filterData = ResourceStrings3.GetFilterData(this.sheetView, this.sheetView.Worksheet.AutoFilter, this.filterColumn);
 						this.filterDataLoaded = true;
 					}
 					Point location = Point.Empty;
@@ -1498,7 +1498,7 @@ namespace FarPoint.Win.Spread.CellType
 						FillIconPicker dropDown = null;
 						if (this.isEmptyItem)
 						{
-							dropDown = new FillIconPicker(colorFilterItem.FilterTextColor ? fills : fills2, true, colorFilterItem.FilterTextColor ? fontColorsFlag : fillsFlag, (GrapeCity.Spreadsheet.Workbook)workbook);
+							dropDown = new FillIconPicker(colorFilterItem.FilterTextColor ? fills : fills2, true, colorFilterItem.FilterTextColor ? fontColorsFlag : fillsFlag, workbook);
 						}
 						else
 						{
@@ -1512,7 +1512,7 @@ namespace FarPoint.Win.Spread.CellType
 							{
 								emptyFill = GrapeCity.Spreadsheet.Fill.NoFill;
 							}
-							dropDown = new FillIconPicker(colorFilterItem.FilterTextColor ? fills : fills2, emptyFill, colorFilterItem.FilterTextColor ? fontColorsFlag : fillsFlag, (GrapeCity.Spreadsheet.Workbook)workbook);
+							dropDown = new FillIconPicker(colorFilterItem.FilterTextColor ? fills : fills2, emptyFill, colorFilterItem.FilterTextColor ? fontColorsFlag : fillsFlag, workbook);
 						}
 						using (Graphics graphics = dropDown.CreateGraphics())
 						{
@@ -1798,7 +1798,7 @@ namespace FarPoint.Win.Spread.CellType
 				CustomAutoFilterDialog filterDialog;
 				if (!this.filterDataLoaded)
 				{
-					this.filterData = ResourceStrings3.GetFilterData(this.sheetView, ((GrapeCity.Spreadsheet.Worksheet)this.sheetView.Worksheet).AutoFilter, this.filterColumn);
+					this.filterData = ResourceStrings3.GetFilterData(this.sheetView, this.sheetView.Worksheet.AutoFilter, this.filterColumn);
 					this.filterDataLoaded = true;
 				}
 				// Clicking an already checked Between, or Custom Filter, opens the dialog preset
@@ -2008,7 +2008,7 @@ namespace FarPoint.Win.Spread.CellType
 				object value = null;
 				if (colorFilterEditor.IsFillMode)
 				{
-					value = colorFilterEditor.SelectedFill.PatternColor.ToDrawingColor((GrapeCity.Spreadsheet.Workbook)this.sheetView.Worksheet.Workbook);
+					value = colorFilterEditor.SelectedFill.PatternColor.ToDrawingColor(this.sheetView.Worksheet.Workbook);
 				}
 				else
 				{
@@ -2028,7 +2028,7 @@ namespace FarPoint.Win.Spread.CellType
 			{
 				// Only the date part is used. For Equal the date is passed to the handlers already
 				// formatted as a string.
-				var value = RaiseSelectionChanging(isEqualCondition ? (object)this.formatter.FormatValue(b.Start.Date) : b.Start.Date);
+				var value = RaiseSelectionChanging(isEqualCondition ? this.formatter.FormatValue(b.Start.Date) : b.Start.Date);
 				if (this.isEqualCondition && !(value is string))
 				{
 					value = this.formatter.FormatValue(value);

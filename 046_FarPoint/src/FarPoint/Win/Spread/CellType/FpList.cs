@@ -177,7 +177,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     // The text starts 5 px past the icon. For example, a 16 px icon at X = 0 puts
                     // the text at 21.
-                    e.Graphics.DrawString(text, font, brush2, new RectangleF((float) (e.Bounds.X + 5 + images.Images[e.Index].Width), (float) e.Bounds.Y, (float) e.Bounds.Width, (float) e.Bounds.Height), format);
+                    e.Graphics.DrawString(text, font, brush2, new RectangleF((e.Bounds.X + 5 + images.Images[e.Index].Width), e.Bounds.Y, e.Bounds.Width, e.Bounds.Height), format);
                     if (flag)
                     {
                         e.Graphics.DrawImage(images.Images[e.Index], e.Bounds.X, e.Bounds.Y);
@@ -189,7 +189,7 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 else
                 {
-                    e.Graphics.DrawString(text, font, brush2, new RectangleF((float) e.Bounds.X, (float) e.Bounds.Y, (float) e.Bounds.Width, (float) e.Bounds.Height), format);
+                    e.Graphics.DrawString(text, font, brush2, new RectangleF(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height), format);
                 }
             }
             else
@@ -199,7 +199,7 @@ namespace FarPoint.Win.Spread.CellType
                 format.FormatFlags |= StringFormatFlags.DirectionRightToLeft;
                 if ((images != null) && (e.Index < images.Images.Count))
                 {
-                    e.Graphics.DrawString(text, font, brush2, new RectangleF((float) e.Bounds.X, (float) e.Bounds.Y, (float) ((e.Bounds.Width - 5) - images.Images[e.Index].Width), (float) e.Bounds.Height), format);
+                    e.Graphics.DrawString(text, font, brush2, new RectangleF(e.Bounds.X, e.Bounds.Y, ((e.Bounds.Width - 5) - images.Images[e.Index].Width), e.Bounds.Height), format);
                     if (flag)
                     {
                         e.Graphics.DrawImage(images.Images[e.Index], e.Bounds.Right - images.Images[e.Index].Width, e.Bounds.Y);
@@ -211,7 +211,7 @@ namespace FarPoint.Win.Spread.CellType
                 }
                 else
                 {
-                    e.Graphics.DrawString(text, font, brush2, new RectangleF((float) e.Bounds.X, (float) e.Bounds.Y, (float) e.Bounds.Width, (float) e.Bounds.Height), format);
+                    e.Graphics.DrawString(text, font, brush2, new RectangleF(e.Bounds.X, e.Bounds.Y, e.Bounds.Width, e.Bounds.Height), format);
                 }
             }
             // No focus rectangle is drawn when items cannot be selected.

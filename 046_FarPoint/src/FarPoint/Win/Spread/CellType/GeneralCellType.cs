@@ -280,7 +280,7 @@ namespace FarPoint.Win.Spread.CellType
             }
             var r = obj as IRichValue;
             if (r != null)
-                obj = ((IReadonlyPrimitiveValue)r).GetObject(null, false);
+                obj = r.GetObject(null, false);
             if (innerFormatter != null)
             {
                 lock (innerFormatter)
@@ -683,7 +683,7 @@ namespace FarPoint.Win.Spread.CellType
 
         void ISpreadWinFormatter.GetParseFormat(out IFormatProvider formatProvider, out string formatString)
         {
-            formatProvider = this.IsDateFormat ? (IFormatProvider)this.DateTimeFormat : (IFormatProvider)this.NumberFormat;
+            formatProvider = this.IsDateFormat ? this.DateTimeFormat : this.NumberFormat;
             formatString = this.FormatString;
         }
 

@@ -334,7 +334,7 @@ namespace FarPoint.Win.Spread.CellType
                 // On empty text only a typed '=' starts formula mode. On non-empty text every
                 // rejected character is let through while the text begins with '='. handled is set
                 // to false so the base editor still inserts the character.
-                if (string.IsNullOrEmpty(textValue) ? c == (int)'=' : textValue[0] == '=')
+                if (string.IsNullOrEmpty(textValue) ? c == '=' : textValue[0] == '=')
                 {
                     //into Equation mode
                     ret = true;
@@ -478,7 +478,7 @@ namespace FarPoint.Win.Spread.CellType
                 for (int i = 0, iCount = pasteString.Length; i < iCount; i++)
                 {
                     // If invalid key found undo everything.
-                    int key = (int)pasteString[i];
+                    int key = pasteString[i];
                     if (this.HandleValidCharacter(ref key))
                     {//if not valid
                         // cancelChanged is set while undoing so the text change it causes does not
@@ -488,7 +488,7 @@ namespace FarPoint.Win.Spread.CellType
 
                         if (this.Formatter == null)
                         {
-                            this.Text = ((SEditTextBox)TextboxPriv).UndoText;
+                            this.Text = TextboxPriv.UndoText;
                         }
                         else
                         {
@@ -1428,11 +1428,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBoxBase)TextboxPriv).WordWrap;
+                return TextboxPriv.WordWrap;
             }
             set
             {
-                ((TextBoxBase)TextboxPriv).WordWrap = value;
+                TextboxPriv.WordWrap = value;
             }
         }
 
@@ -1447,11 +1447,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBoxBase)TextboxPriv).ReadOnly;
+                return TextboxPriv.ReadOnly;
             }
             set
             {
-                ((TextBoxBase)TextboxPriv).ReadOnly = value;
+                TextboxPriv.ReadOnly = value;
             }
         }
 
@@ -1466,7 +1466,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBoxBase) TextboxPriv).BorderStyle;
+                return TextboxPriv.BorderStyle;
 
             }
 
@@ -1474,7 +1474,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 if (TextboxPriv != null)
                 {
-                    ((TextBoxBase) TextboxPriv).BorderStyle = value;
+                    TextboxPriv.BorderStyle = value;
                 }
 
                 switch (value)
@@ -1504,11 +1504,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBox)TextboxPriv).AutoCompleteMode;
+                return TextboxPriv.AutoCompleteMode;
             }
             set
             {
-                ((TextBox)TextboxPriv).AutoCompleteMode = value;
+                TextboxPriv.AutoCompleteMode = value;
             }
         }
 
@@ -1519,11 +1519,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBox)TextboxPriv).AutoCompleteSource;
+                return TextboxPriv.AutoCompleteSource;
             }
             set
             {
-                ((TextBox)TextboxPriv).AutoCompleteSource = value;
+                TextboxPriv.AutoCompleteSource = value;
             }
         }
 
@@ -1534,11 +1534,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBox)TextboxPriv).AutoCompleteCustomSource;
+                return TextboxPriv.AutoCompleteCustomSource;
             }
             set
             {
-                ((TextBox)TextboxPriv).AutoCompleteCustomSource = value;
+                TextboxPriv.AutoCompleteCustomSource = value;
             }
         }
 
@@ -1550,11 +1550,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBoxBase) TextboxPriv).Multiline;
+                return TextboxPriv.Multiline;
             }
             set
             {
-                ((TextBoxBase) TextboxPriv).Multiline = value;
+                TextboxPriv.Multiline = value;
             }
         }
 
@@ -1566,11 +1566,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBox)TextboxPriv).AcceptsReturn;
+                return TextboxPriv.AcceptsReturn;
             }
             set
             {
-                ((TextBox)TextboxPriv).AcceptsReturn = value;
+                TextboxPriv.AcceptsReturn = value;
             }
         }
 
@@ -1610,11 +1610,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((SEditTextBox)TextboxPriv).AcceptsArrowKeys;
+                return TextboxPriv.AcceptsArrowKeys;
             }
             set
             {
-                ((SEditTextBox)TextboxPriv).AcceptsArrowKeys = value;
+                TextboxPriv.AcceptsArrowKeys = value;
             }
         }
 
@@ -1626,11 +1626,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBox)TextboxPriv).PasswordChar;
+                return TextboxPriv.PasswordChar;
             }
             set
             {
-                ((TextBox)TextboxPriv).PasswordChar = value;
+                TextboxPriv.PasswordChar = value;
             }
         }
 
@@ -1642,11 +1642,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBoxBase)TextboxPriv).MaxLength;
+                return TextboxPriv.MaxLength;
             }
             set
             {
-                ((TextBoxBase)TextboxPriv).MaxLength = value;
+                TextboxPriv.MaxLength = value;
             }
         }
 
@@ -1658,11 +1658,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBox)TextboxPriv).ScrollBars;
+                return TextboxPriv.ScrollBars;
             }
             set
             {
-                ((TextBox)TextboxPriv).ScrollBars = value;
+                TextboxPriv.ScrollBars = value;
             }
         }
 
@@ -1674,11 +1674,11 @@ namespace FarPoint.Win.Spread.CellType
         {
             get
             {
-                return ((TextBox)TextboxPriv).CharacterCasing;
+                return TextboxPriv.CharacterCasing;
             }
             set
             {
-                ((TextBox)TextboxPriv).CharacterCasing = value;
+                TextboxPriv.CharacterCasing = value;
             }
         }
 

@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread.CellType
             
             if (sv > 2)
             {                
-                useModelValueAsText = (bool)info.GetBoolean("useModelValueAsText");
+                useModelValueAsText = info.GetBoolean("useModelValueAsText");
                 visitedLinks = (bool[])info.GetValue("visitedLinks", typeof(bool[]));
             }
         }
@@ -1008,7 +1008,7 @@ namespace FarPoint.Win.Spread.CellType
             }
             if (text != null)
             {
-                string[] a = FarPoint.Win.Spread.Model.SpreadSerializer.SplitTextRows(((object)text).ToString(), "\r\n", null, null, -1);
+                string[] a = FarPoint.Win.Spread.Model.SpreadSerializer.SplitTextRows(text.ToString(), "\r\n", null, null, -1);
                 int lineNum = 0;
 
                 int preferredWidth = 0;

@@ -276,7 +276,7 @@ namespace FarPoint.Win.Spread.CellType
                 if (num2 > 1f)
                 {
                     RectangleF ef = new RectangleF(0f, 0f, r.Width * num2, r.Height * num2);
-                    base.PaintCell((PdfGraphics) null, ef, appearance, value, isSelected, isLocked, zoomFactor);
+                    base.PaintCell(null, ef, appearance, value, isSelected, isLocked, zoomFactor);
                 }
             }
             base.PaintCell(g, r, appearance, value, isSelected, isLocked, zoomFactor);

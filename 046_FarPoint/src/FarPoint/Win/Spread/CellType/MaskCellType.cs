@@ -50,8 +50,8 @@ namespace FarPoint.Win.Spread.CellType
             // The clone gets its own formatter, so changing its mask or mask character does not
             // affect this instance.
             cell.formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
-            ((MaskFormatter)cell.formatter).MaskChar = cell.MaskChar;
-            ((MaskFormatter)cell.formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
+            cell.formatter.MaskChar = cell.MaskChar;
+            cell.formatter.CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
             return cell;
         }
 
@@ -66,9 +66,9 @@ namespace FarPoint.Win.Spread.CellType
         public MaskCellType()
         {
             formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
-            ((MaskFormatter)formatter).MaskChar = m_maskChar;
+            formatter.MaskChar = m_maskChar;
             this.m_customCharDef = CreateEmptyCustomCharDef();
-            ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
+            formatter.CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
             enumeratedType = EnumeratedType.SavesDefaultValue;
         }
 
@@ -124,14 +124,14 @@ namespace FarPoint.Win.Spread.CellType
 
             // A new formatter is built for this copy so the two cell types do not share one.
             formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
-            ((MaskFormatter)formatter).MaskChar = m_maskChar;
+            formatter.MaskChar = m_maskChar;
 
             // This is set again after the copy, so the result is always SavesDefaultValue whatever
             // the source held.
             enumeratedType = EnumeratedType.SavesDefaultValue;
 
             this.m_customCharDef = odt.m_customCharDef;
-            ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
+            formatter.CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
         }
 
         /// <summary>Constructor</summary>
@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread.CellType
             m_maskChar = info.GetChar("mmaskChar");
 
             formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
-            ((MaskFormatter)formatter).MaskChar = m_maskChar;
+            formatter.MaskChar = m_maskChar;
 
             enumeratedType = EnumeratedType.SavesDefaultValue;
             // The custom character sets are read only for data saved at version 2 or later; older
@@ -164,7 +164,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 this.m_customCharDef = CreateEmptyCustomCharDef();
             }
-            ((MaskFormatter)formatter).CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
+            formatter.CustomMask += new CustomMaskEventHandler(OnCustomMaskCharacter);
         }
         #endregion
 
@@ -224,7 +224,7 @@ namespace FarPoint.Win.Spread.CellType
                     formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
                 }
                 else
-                    ((MaskFormatter)formatter).FormatString = pFormatReverse(value);
+                    formatter.FormatString = pFormatReverse(value);
 
                 // An open editor gets the new formatter at once. The visible text is re-masked
                 // only when the editor is shown and holds a non-empty value.
@@ -263,7 +263,7 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         formatter = new MaskFormatter(MaskType.PicMask, pFormatReverse(m_maskFmtString));
                     }
-                    ((MaskFormatter)formatter).MaskChar = value;
+                    formatter.MaskChar = value;
                     // This follows the same rule as Mask: the display is refreshed only for a
                     // visible editor with a non-empty value.
                     if (editor != null)

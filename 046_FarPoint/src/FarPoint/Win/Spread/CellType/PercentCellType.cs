@@ -51,8 +51,8 @@ namespace FarPoint.Win.Spread.CellType
             calOkString = SpreadResources.ResourceStrings2.GetString("Calculator.OK");
             calCancelString = SpreadResources.ResourceStrings2.GetString("Calculator.Cancel");
             formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, numberFmtString);
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
+            formatter.ManageInput.MinimumValue = minVal;
+            formatter.ManageInput.MaximumValue = maxVal;
             this.enumeratedType = EnumeratedType.Percent;
             //takes current format into account
             ApplyPositiveFormat();
@@ -116,14 +116,14 @@ namespace FarPoint.Win.Spread.CellType
 
             this.pformat = srcCelltype.pformat;
             formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.DecimalSeparator = decimalChar;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = separatorChar;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
+            formatter.ManageInput.MinimumValue = minVal;
+            formatter.ManageInput.MaximumValue = maxVal;
+            formatter.RegionSettings.DecimalSeparator = decimalChar;
+            formatter.RegionSettings.NumberGroupSeparator = separatorChar;
+            formatter.RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+            formatter.RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
             symbolstr = srcCelltype.symbolstr;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentSign = GetPercentSignString();
+            formatter.RegionSettings.PercentSign = GetPercentSignString();
 
             this.enumeratedType = EnumeratedType.Percent; 
             //takes current format into account
@@ -171,12 +171,12 @@ namespace FarPoint.Win.Spread.CellType
             }
 
             formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.DecimalSeparator = decimalChar;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = separatorChar;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
+            formatter.ManageInput.MinimumValue = minVal;
+            formatter.ManageInput.MaximumValue = maxVal;
+            formatter.RegionSettings.DecimalSeparator = decimalChar;
+            formatter.RegionSettings.NumberGroupSeparator = separatorChar;
+            formatter.RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+            formatter.RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
 
             // PercentSign is set after the formatter is created, because its setter writes into
             // the formatter's region settings.
@@ -223,7 +223,7 @@ namespace FarPoint.Win.Spread.CellType
             // The base clone may hand back this same instance. In that case nothing is copied, so
             // the formatter is not replaced on the shared object.
             PercentCellType clone = (PercentCellType)base.Clone();
-            if ((object)clone == (object)this)
+            if (clone == this)
             {
                 return this;
             }
@@ -236,7 +236,7 @@ namespace FarPoint.Win.Spread.CellType
             clone.formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, GetNewFormat());
             if (formatter != null)
             {
-                clone.formatter.RegionSettings = (FarPoint.Win.SuperEdit.IRegionalSettings)((ICloneable)formatter.RegionSettings).Clone();
+                clone.formatter.RegionSettings = (FarPoint.Win.SuperEdit.IRegionalSettings)(formatter.RegionSettings).Clone();
             }
             clone.SetNewFormat();
             return clone;
@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread.CellType
                     // back off. The flag is therefore never left set after a coercion attempt.
                     if (formatter != null && formatter is FarPoint.Win.SuperEdit.MaskFormatter)
                     {
-                        ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).IgnoreThrowFormatException = false;
+                        formatter.IgnoreThrowFormatException = false;
                     }
                 }
             }
@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread.CellType
             int index = (int)this.GetNegativeFormatValue();
             if (formatter != null)
             {
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentNegativePattern = index;
+                formatter.RegionSettings.PercentNegativePattern = index;
             }
             SetNewFormat();
         }
@@ -428,7 +428,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             if (nformat != PercentNegativeFormat.UseRegional)
             {
-                return (PercentNegativeFormat)nformat;
+                return nformat;
             }
             // UseRegional resolves to the pattern from the default regional settings each time
             // this is called, not when it is set.
@@ -441,7 +441,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             int index = (int)this.GetPositiveFormatValue();
             if (formatter != null)
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentPositivePattern = index;
+                formatter.RegionSettings.PercentPositivePattern = index;
             this.SetNewFormat();
         }
 
@@ -479,7 +479,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             if (pformat != PercentPositiveFormat.UseRegional)
             {
-                return (PercentPositiveFormat)pformat;
+                return pformat;
             }
             return (PercentPositiveFormat)FarPoint.Win.SuperEdit.RegionalSettings.DefaultSettings.PercentPositivePattern;
         }
@@ -508,7 +508,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
                 }
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentSign = GetPercentSignString();
+                formatter.RegionSettings.PercentSign = GetPercentSignString();
                 ApplyPositiveFormat();
                 SetNewFormat();
             }
@@ -518,7 +518,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             if (this.symbolstr != null)
             {
-                return (string)this.symbolstr;
+                return this.symbolstr;
             }
 
             return FarPoint.Win.SuperEdit.RegionalSettings.DefaultSettings.PercentSign;
@@ -673,13 +673,13 @@ namespace FarPoint.Win.Spread.CellType
             }
             else
             {
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).MaskType = FarPoint.Win.SuperEdit.MaskType.Percent;
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).FormatString = np;
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ParseFormatString();
+                formatter.MaskType = FarPoint.Win.SuperEdit.MaskType.Percent;
+                formatter.FormatString = np;
+                formatter.ParseFormatString();
             }
 
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
-            ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
+            formatter.ManageInput.MinimumValue = minVal;
+            formatter.ManageInput.MaximumValue = maxVal;
             if (this.editor != null)
             {
                 this.editor.Formatter = formatter;
@@ -720,7 +720,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             if (this.decimalChar != null)
             {
-                return (string)this.decimalChar;
+                return this.decimalChar;
             }
             return FarPoint.Win.SuperEdit.RegionalSettings.DefaultSettings.DecimalSeparator;
         }
@@ -750,7 +750,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
                 }
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
+                formatter.RegionSettings.DecimalSeparator = GetDecimalSeparatorString();
                 SetNewFormat();
             }
         }
@@ -777,8 +777,8 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
                     }
-                    ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
-                    ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
+                    formatter.RegionSettings.NumberDecimalDigits = GetDecimalPlacesValue();
+                    formatter.RegionSettings.PercentDecimalDigits = GetDecimalPlacesValue();
                     SetNewFormat();
                 }
             }
@@ -848,7 +848,7 @@ namespace FarPoint.Win.Spread.CellType
                 this.maxVal = value;
                 if (formatter == null)
                     formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MaximumValue = maxVal;
+                formatter.ManageInput.MaximumValue = maxVal;
 
                 if (this.editor != null)
                 {
@@ -889,7 +889,7 @@ namespace FarPoint.Win.Spread.CellType
                 this.minVal = value;
                 if (formatter == null)
                     formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).ManageInput.MinimumValue = minVal;
+                formatter.ManageInput.MinimumValue = minVal;
                 if (this.editor != null)
                 {
                     this.editor.Formatter = formatter;
@@ -915,7 +915,7 @@ namespace FarPoint.Win.Spread.CellType
         {
             if (this.separatorChar != null)
             {
-                return (string)this.separatorChar;
+                return this.separatorChar;
             }
             return FarPoint.Win.SuperEdit.RegionalSettings.DefaultSettings.NumberGroupSeparator;
         }
@@ -945,7 +945,7 @@ namespace FarPoint.Win.Spread.CellType
                 {
                     formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, this.numberFmtString);
                 }
-                ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
+                formatter.RegionSettings.NumberGroupSeparator = GetSeparatorCharacter();
                 SetNewFormat();
             }
         }
@@ -1026,7 +1026,7 @@ namespace FarPoint.Win.Spread.CellType
                 // base Format call. The finally block resets the flag.
                 if (formatter != null && formatter is FarPoint.Win.SuperEdit.MaskFormatter)
                 {
-                    ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).IgnoreThrowFormatException = true;
+                    formatter.IgnoreThrowFormatException = true;
                 }
                 return base.Format(obj);
             }
@@ -1034,7 +1034,7 @@ namespace FarPoint.Win.Spread.CellType
             {
                 if (formatter != null && formatter is FarPoint.Win.SuperEdit.MaskFormatter)
                 {
-                    ((FarPoint.Win.SuperEdit.MaskFormatter)formatter).IgnoreThrowFormatException = false;
+                    formatter.IgnoreThrowFormatException = false;
                 }
             }
         }

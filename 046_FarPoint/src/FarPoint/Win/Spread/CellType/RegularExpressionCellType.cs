@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread.CellType
                 // Rich values are reduced to their primitive value before matching so the pattern
                 // sees plain text.
                 if(obj is IRichValue ir)
-                    obj = ((IReadonlyPrimitiveValue)ir).GetObject(null, false);
+                    obj = ir.GetObject(null, false);
                 if (obj is CalcError)
                 {
                     CalcError err = (CalcError)obj;
@@ -246,10 +246,10 @@ namespace FarPoint.Win.Spread.CellType
 
             if (value == null || value == DBNull.Value)
             {
-                ((Control)base.editor).Text = null;
+                base.editor.Text = null;
             }
 
-			((Control)base.editor).Text = (string)this.Format(value);
+			base.editor.Text = this.Format(value);
 		}
 		#endregion
 

@@ -226,15 +226,15 @@ namespace FarPoint.Win.Spread.CellType
         }
         public bool SetSelectionBold(bool bold)
         {
-            return this.SetSelectionEffect(CFM_BOLD, (uint)(bold ? CFE_BOLD : 0));
+            return this.SetSelectionEffect(CFM_BOLD, (bold ? CFE_BOLD : 0));
         }
         public bool SetSelectionItalic(bool italic)
         {
-            return this.SetSelectionEffect(CFM_ITALIC, (uint)(italic ? CFE_ITALIC : 0));
+            return this.SetSelectionEffect(CFM_ITALIC, (italic ? CFE_ITALIC : 0));
         }
 		public bool SetSelectionUnderlined(bool underlined)
 		{
-			return this.SetSelectionEffect( CFM_UNDERLINE , (uint)(underlined ? CFE_UNDERLINE : 0) );
+			return this.SetSelectionEffect( CFM_UNDERLINE , (underlined ? CFE_UNDERLINE : 0) );
 		}
 
         #endregion
@@ -481,14 +481,14 @@ namespace FarPoint.Win.Spread.CellType
                 newBmp.UnlockBits(bmpData);
                 if (bIsGreyScale)
                 {
-                    Bitmap grayBmp = ElementWindowless.ToGrayscale((Image)newBmp);
-                    ((Image)newBmp).Dispose();
+                    Bitmap grayBmp = ElementWindowless.ToGrayscale(newBmp);
+                    newBmp.Dispose();
                     newBmp = grayBmp;
                 }
 
-                g.DrawImage((Image)newBmp, rcView, 0, 0, rcView.Width, rcView.Height, GraphicsUnit.Pixel);
+                g.DrawImage(newBmp, rcView, 0, 0, rcView.Width, rcView.Height, GraphicsUnit.Pixel);
 
-                ((Image)newBmp).Dispose();
+                newBmp.Dispose();
                 NativeMethods2.SelectObject(hdcMem, hOldBitmap);
                 NativeMethods2.DeleteObject(hBitmap);
             }

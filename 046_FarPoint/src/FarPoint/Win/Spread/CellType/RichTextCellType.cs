@@ -306,7 +306,7 @@ namespace FarPoint.Win.Spread.CellType
         /// Retrieves or sets the custom editing control. 
         /// </summary>
         /// <value>The default value is null.</value>
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         [FpDescription("RichTextCellType.SubEditor")]
         [Browsable(false)]
         public override ISubEditor SubEditor
@@ -1221,7 +1221,7 @@ namespace FarPoint.Win.Spread.CellType
             // The cell is rendered into a 96 DPI bitmap. dpiPDF makes the nested PaintCell divide
             // the zoom by the bitmap's original resolution factor.
             Bitmap img = new Bitmap((int)r.Width, (int)r.Height);
-            float dpi = ((Image)img).HorizontalResolution / 96.0f;
+            float dpi = img.HorizontalResolution / 96.0f;
             img.SetResolution(96.0f, 96.0f);
             using (Graphics cg = Graphics.FromImage(img))
             {
@@ -1248,7 +1248,7 @@ namespace FarPoint.Win.Spread.CellType
                 this.dpiPDF = false;
                 this.printDpiFactor = 1;
 
-                g.DrawImage((Image)img, rect);
+                g.DrawImage(img, rect);
                 // The rendered bitmap is stored as the appearance background. Later calls with the
                 // same appearance draw that image and skip rendering.
                 appearance.BackgroundImage = img;

@@ -637,7 +637,7 @@ namespace FarPoint.Win.Spread.CellType
             // are cleared.
             if (this.SelectionFont != null)
             {
-                Font f = (Font)this.SelectionFont;
+                Font f = this.SelectionFont;
                 ((ToolStripMenuItem)((ToolStripMenuItem)ContextMenuStrip.Items[10]).DropDownItems[0]).Checked = f.Bold;
                 ((ToolStripMenuItem)((ToolStripMenuItem)ContextMenuStrip.Items[10]).DropDownItems[1]).Checked = f.Italic;
                 ((ToolStripMenuItem)((ToolStripMenuItem)ContextMenuStrip.Items[10]).DropDownItems[2]).Checked = f.Underline;
@@ -1411,7 +1411,7 @@ namespace FarPoint.Win.Spread.CellType
                     {
                         subEditor.ValueChanged -= new EventHandler(Editor_ValueChanged);
                         subEditor.CloseUp -= new EventHandler(EditorCloseUp);
-                        if ((Control)editor is Form)
+                        if (editor is Form)
                             ((Form)editor).Close();
                         else if (editor.Parent is Form && subEditorForm != null)
                         {

@@ -670,7 +670,7 @@ namespace FarPoint.Win.Spread.CellType
                                          appearance.VisualStyles, this.m_tickColor, appearance.RightToLeft,
                                          this.m_tickLength);
                 }
-                bmpDst = (Bitmap)ElementWindowless.ToGrayscale(bmpSrc);
+                bmpDst = ElementWindowless.ToGrayscale(bmpSrc);
                 g.DrawImage(bmpDst, r);
                 bmpSrc.Dispose();
                 bmpDst.Dispose();

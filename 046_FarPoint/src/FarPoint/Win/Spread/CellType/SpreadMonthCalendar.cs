@@ -164,8 +164,8 @@ namespace FarPoint.Win.Spread.CellType
 			// Recomputes the button layout from the descaled calendar size. Example: a 200-wide
 			// calendar with a 50-wide Cancel gives OK at (101/2 - 50)/2 = 25 and Cancel at 101 +
 			// 25 = 126, with the gaps around the pair kept even.
-			int btnPosLeft = (int) ((m_Local_calendarMonthEditorSize.Width + 2) / 2 - m_Cancel.Width) / 2;
-			int btnPosRight = (int) ((m_Local_calendarMonthEditorSize.Width + 2) / 2 + btnPosLeft);
+			int btnPosLeft = ((m_Local_calendarMonthEditorSize.Width + 2) / 2 - m_Cancel.Width) / 2;
+			int btnPosRight = ((m_Local_calendarMonthEditorSize.Width + 2) / 2 + btnPosLeft);
 			m_OK.Location = new System.Drawing.Point(btnPosLeft, m_MonthCalendar.Location.Y + m_Local_calendarMonthEditorSize.Height + 15);
 			m_Cancel.Location = new System.Drawing.Point(btnPosRight, m_MonthCalendar.Location.Y + m_Local_calendarMonthEditorSize.Height + 15);
 			this.ClientSize = new System.Drawing.Size(m_Local_calendarMonthEditorSize.Width, m_Local_calendarMonthEditorSize.Height + m_OK.Height + 20);
@@ -356,7 +356,7 @@ namespace FarPoint.Win.Spread.CellType
 					if (ReferenceEquals(this.ActiveControl, m_MonthCalendar))
 					{
 						System.DateTime date = m_MonthCalendar.SelectionStart;
-						switch ((Keys) eventArgs.KeyData & Keys.KeyCode)
+						switch (eventArgs.KeyData & Keys.KeyCode)
 						{
 							
 								//Left Key (Left Key + Ctrl = Previous Month)
@@ -572,7 +572,7 @@ namespace FarPoint.Win.Spread.CellType
 		{
 			// Adds 2 to the width and 35 to the height to leave room for the button row below the
 			// calendar.
-			return new System.Drawing.Size(m_Local_calendarMonthEditorSize.Width + 2, (int) (m_Local_calendarMonthEditorSize.Height + 35));
+			return new System.Drawing.Size(m_Local_calendarMonthEditorSize.Width + 2, (m_Local_calendarMonthEditorSize.Height + 35));
 		}
 		/// <summary>
 		/// Serializes properties of this Control

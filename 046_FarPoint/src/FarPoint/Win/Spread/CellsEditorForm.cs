@@ -1241,7 +1241,7 @@ namespace FarPoint.Win.Spread
 
                     // The reference style is re-applied from the workbook's calculation engine, so
                     // the swapped-in formulas follow the target workbook's setting.
-                    target.SetReferenceStyle(true, ((GrapeCity.Spreadsheet.WorkbookBase)target.Worksheet.WorkbookImpl).WorkbookSet.CalculationEngine.ReferenceStyle);
+                    target.SetReferenceStyle(true, target.Worksheet.WorkbookImpl.WorkbookSet.CalculationEngine.ReferenceStyle);
                     target.LoadExpressionECF();
                     stream.Close();
                 }

@@ -258,7 +258,7 @@ namespace FarPoint.Win.Spread.Chart
                 {
                     for (int i = 0; i < segment.Count; i++)
                     {
-                        values.Add(this.dataType == SegmentDataType.AutoIndex ? (object)(double)(values.Count + 1) : this.Convert(segment.GetValue(i)));
+                        values.Add(this.dataType == SegmentDataType.AutoIndex ? (double)(values.Count + 1) : this.Convert(segment.GetValue(i)));
                     }
                 }
             }
@@ -288,7 +288,7 @@ namespace FarPoint.Win.Spread.Chart
                     {
                         if (showHidden || sheet.GetRowVisible(r))
                         {
-                            values.Add(this.dataType == SegmentDataType.AutoIndex ? (object)(double)(values.Count + 1) : this.Convert(sheet.GetValue(r, c)));
+                            values.Add(this.dataType == SegmentDataType.AutoIndex ? (double)(values.Count + 1) : this.Convert(sheet.GetValue(r, c)));
                         }
                     }
                 }
@@ -305,7 +305,7 @@ namespace FarPoint.Win.Spread.Chart
                     {
                         if (showHidden || sheet.GetColumnVisible(c))
                         {
-                            values.Add(this.dataType == SegmentDataType.AutoIndex ? (object)(double)(values.Count + 1) : this.Convert(sheet.GetValue(r, c)));
+                            values.Add(this.dataType == SegmentDataType.AutoIndex ? (double)(values.Count + 1) : this.Convert(sheet.GetValue(r, c)));
                         }
                     }
                 }
@@ -317,7 +317,7 @@ namespace FarPoint.Win.Spread.Chart
         {
             if (value == null)
             {
-                return this.dataType == SegmentDataType.Number && this.dataSetting != null && this.dataSetting.EmptyValueStyle == EmptyValueStyle.Zero ? (object)0.0 : null;
+                return this.dataType == SegmentDataType.Number && this.dataSetting != null && this.dataSetting.EmptyValueStyle == EmptyValueStyle.Zero ? 0.0 : null;
             }
             if (this.dataType == SegmentDataType.Text)
             {
@@ -349,7 +349,7 @@ namespace FarPoint.Win.Spread.Chart
             {
                 return d;
             }
-            return this.dataSetting != null && this.dataSetting.NotANumberAsZero ? (object)0.0 : null;
+            return this.dataSetting != null && this.dataSetting.NotANumberAsZero ? 0.0 : null;
         }
 
         #endregion

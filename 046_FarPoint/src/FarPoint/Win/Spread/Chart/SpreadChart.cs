@@ -258,7 +258,7 @@ namespace FarPoint.Win.Spread.Chart
 					{
 						color = ElementWindowless.ToGrayscale(color);
 					}
-					var pen = new System.Drawing.Pen(color, (float)thickness);
+					var pen = new System.Drawing.Pen(color, thickness);
 					// Custom dash patterns carry no pattern here, so they are drawn solid.
 					pen.DashStyle = (dash == System.Drawing.Drawing2D.DashStyle.Custom) ? System.Drawing.Drawing2D.DashStyle.Solid : dash;
 					g.DrawRectangle(pen, rectF.X, rectF.Y, rectF.Width, rectF.Height);
@@ -266,7 +266,7 @@ namespace FarPoint.Win.Spread.Chart
 				}
 				else
 				{
-					var pen = new GrapeCity.Drawing.Pen(new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateArgbColor(color.ToArgb())), (double)thickness);
+					var pen = new GrapeCity.Drawing.Pen(new GrapeCity.Drawing.SolidColorBrush(GrapeCity.Core.SchemeColor.CreateArgbColor(color.ToArgb())), thickness);
 					// Only these four styles have equivalents; any other style keeps the pen's
 					// default dash.
 					switch (dash)
@@ -2396,8 +2396,8 @@ namespace FarPoint.Win.Spread.Chart
 			writer.WriteElementString("CanFocus", this.CanFocus.ToString());
 			writer.WriteElementString("CanMove", this.CanMove.ToString());
 			writer.WriteElementString("CanSize", this.CanSize.ToString());
-			writer.WriteElementString("DynamicMove", ((PSShape)this).dynamicMove.ToString());
-			writer.WriteElementString("DynamicSize", ((PSShape)this).dynamicSize.ToString());
+			writer.WriteElementString("DynamicMove", this.dynamicMove.ToString());
+			writer.WriteElementString("DynamicSize", this.dynamicSize.ToString());
 			writer.WriteElementString("Enabled", this.Enabled.ToString());
 			writer.WriteElementString("Locked", this.Locked.ToString());
 			writer.WriteElementString("SizeProportional", this.SizeProportional.ToString());
@@ -2547,10 +2547,10 @@ namespace FarPoint.Win.Spread.Chart
 						this.CanSize = (Sizing)Enum.Parse(typeof(Sizing), reader.ReadString());
 						break;
 					case "DynamicMove":
-						((PSShape)this).dynamicMove = bool.Parse(reader.ReadString());
+						this.dynamicMove = bool.Parse(reader.ReadString());
 						break;
 					case "DynamicSize":
-						((PSShape)this).dynamicSize = bool.Parse(reader.ReadString());
+						this.dynamicSize = bool.Parse(reader.ReadString());
 						break;
 					case "Enabled":
 						this.Enabled = bool.Parse(reader.ReadString());
@@ -3115,7 +3115,7 @@ namespace FarPoint.Win.Spread.Chart
 						{
 							throw new System.Exception(SpreadResources.ResourceStrings2.GetString("RalraNo.SpreadChart.SeriesNameAndDataRefMismatch"));
 						}
-						this.GenerateFromCellRanges(data.SheetView, (CellRange)category, (CellRange)seriesName, (CellRange)data, true);
+						this.GenerateFromCellRanges(data.SheetView, category, seriesName, data, true);
 						if (!(this.Parent is RalraNo))
 							this.FindSheetViewForFormula(ralraNo);
 					}
@@ -3277,7 +3277,7 @@ namespace FarPoint.Win.Spread.Chart
 								var daUIService = Type.GetType("System.ComponentModel.Design.DesignerActionUIService, System.Design, version=2.0.0.0, culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
 								if(daUIService != null)
 								{
-									var actionUIService = ((IServiceProvider)this.Site).GetService(daUIService);
+									var actionUIService = this.Site.GetService(daUIService);
 									if (actionUIService != null)
 									{
 										var refreshMethod = daUIService.GetMethod("Refresh", new Type[] { typeof(IComponent) });
@@ -3409,7 +3409,7 @@ namespace FarPoint.Win.Spread.Chart
 				var daUIService = Type.GetType("System.ComponentModel.Design.DesignerActionUIService, System.Design, version=2.0.0.0, culture=neutral, PublicKeyToken=b03f5f7f11d50a3a");
 				if(daUIService != null)
 				{
-					var actionUIService = ((IServiceProvider)this.Site).GetService(daUIService);
+					var actionUIService = this.Site.GetService(daUIService);
 					if (actionUIService != null)
 					{
 						var refreshMethod = daUIService.GetMethod("Refresh", new Type[] { typeof(IComponent) });
@@ -3549,8 +3549,8 @@ namespace FarPoint.Win.Spread.Chart
 			if (ex is FarPoint.CalcEngine.ExternalRangeExpression)
 			{
 				FarPoint.CalcEngine.ExternalRangeExpression range = (FarPoint.CalcEngine.ExternalRangeExpression)ex;
-				var sv = ((FarPoint.CalcEngine.ExternalReferenceExpression)range).Source is FarPoint.Win.Spread.Model.INameSupport ? ralraNo.Sheets[((FarPoint.Win.Spread.Model.INameSupport)((FarPoint.CalcEngine.ExternalReferenceExpression)range).Source).Name] : null;
-				return new SheetCellRange(sv, ((FarPoint.CalcEngine.ExternalReferenceExpression)range).Row, ((FarPoint.CalcEngine.ExternalReferenceExpression)range).Column, ((FarPoint.CalcEngine.ExternalReferenceExpression)range).RowCount, ((FarPoint.CalcEngine.ExternalReferenceExpression)range).ColumnCount);
+				var sv = range.Source is FarPoint.Win.Spread.Model.INameSupport ? ralraNo.Sheets[((FarPoint.Win.Spread.Model.INameSupport)(range).Source).Name] : null;
+				return new SheetCellRange(sv, range.Row, range.Column, range.RowCount, range.ColumnCount);
 			}
 			else
 				throw new ArgumentException(SpreadResources.ResourceStrings2.GetString("RalraNo.SpreadChart.Formula.Unparseable"));
@@ -3774,7 +3774,7 @@ namespace FarPoint.Win.Spread.Chart
 						}
 						else if (pasteTarget is FarPoint.Win.Chart.XYZPlotArea)
 						{
-							foreach (var series in ((FarPoint.Win.Chart.PlotArea)(FarPoint.Win.Chart.XYZPlotArea)pasteTarget).Series)
+							foreach (var series in ((FarPoint.Win.Chart.XYZPlotArea)pasteTarget).Series)
 							{
 								if (series is FarPoint.Win.Chart.XYZSurfaceSeries)
 								{

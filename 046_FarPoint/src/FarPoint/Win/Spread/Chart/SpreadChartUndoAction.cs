@@ -274,7 +274,7 @@ namespace FarPoint.Win.Spread.Chart
         /// <summary>
         /// Duplicate: the chart is cloned into the given sheet at the new bounds when performed.
         /// </summary>
-        public SpreadChartUndoAction(SheetView sheetView, SpreadChart chart, System.Drawing.Rectangle newBounds) : this((ChartShape)chart, newBounds)
+        public SpreadChartUndoAction(SheetView sheetView, SpreadChart chart, System.Drawing.Rectangle newBounds) : this(chart, newBounds)
         {
             this.actionType = ActionType.CopyMoveResize;
             this.targetSheetView = sheetView;
@@ -503,7 +503,7 @@ namespace FarPoint.Win.Spread.Chart
                             // border is also redrawn.
                             System.Drawing.Rectangle z = this.oldBounds;
                             z.Inflate(1, 1);
-                            ((ChartShape)chart).InvalidateRectangle(z);
+                            chart.InvalidateRectangle(z);
                             break;
                         }
                     case ActionType.CopyMoveResize:
@@ -565,7 +565,7 @@ namespace FarPoint.Win.Spread.Chart
                     }
                     else
                     {
-                        ((ChartShape)chart).InvalidateChartView();
+                        chart.InvalidateChartView();
                     }
                 }
                 // The cache is cleared again so the next access finds the chart afresh.
@@ -886,7 +886,7 @@ namespace FarPoint.Win.Spread.Chart
                     // The active element is remembered before the copy becomes active so that undo
                     // can put it back.
                     this.previousActiveObject = ralraNo2.windowlessElement;
-                    ((IWindowlessChildSupport)ralraNo2).ActiveWindowlessObject = (ElementWindowless)chart;
+                    ((IWindowlessChildSupport)ralraNo2).ActiveWindowlessObject = chart;
                 }
             }
         }

@@ -2210,7 +2210,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            return GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToDrawingColor(this.GetRange(modelcolumn, modelcolumn).Interior.Color, (GrapeCity.Spreadsheet.Workbook)WorksheetCore);
+                            return GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToDrawingColor(this.GetRange(modelcolumn, modelcolumn).Interior.Color, WorksheetCore);
                         }
                     }
                     else
@@ -2328,7 +2328,7 @@ namespace FarPoint.Win.Spread
                         }
                         else
                         {
-                            return GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToDrawingColor(this.GetRange(modelcolumn, modelcolumn).Font.Color, (GrapeCity.Spreadsheet.Workbook)WorksheetCore);
+                            return GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToDrawingColor(this.GetRange(modelcolumn, modelcolumn).Font.Color, WorksheetCore);
                         }
                     }
                     else
@@ -3628,11 +3628,11 @@ namespace FarPoint.Win.Spread
                 bool old = (!value && Sheet.RowFilter is HideRowFilter );
                 bool oldViewState = false;
 
-                AutoFilterAdapter af = (AutoFilterAdapter)((GrapeCity.Spreadsheet.Worksheet)Sheet.Worksheet).AutoFilter;
+                AutoFilterAdapter af = (AutoFilterAdapter)(Sheet.Worksheet).AutoFilter;
                 // A worksheet-level AutoFilter with a real range takes precedence, and the
                 // per-column filter is left untouched.
                 if (af != null)
-                { if (((GrapeCity.Spreadsheet.AutoFilter)af).Range.Row != -1) { return; } }
+                { if (af.Range.Row != -1) { return; } }
 
 
                 for (int c = this.viewcolumn; c <= this.viewcolumn2; c++)
@@ -4594,11 +4594,11 @@ namespace FarPoint.Win.Spread
                                 // the formatter are the same object. That is how CellType stores
                                 // them. If any one of them was set on its own, the getter falls
                                 // back to localStyleInfo.
-                                if (ed.Editor is FarPoint.Win.Spread.CellType.ICellType && (object)ed.Editor == (object)ed.Renderer)
+                                if (ed.Editor is FarPoint.Win.Spread.CellType.ICellType && ed.Editor == ed.Renderer)
                                 {
                                     GrapeCity.Spreadsheet.Win.ISpreadWinNumberFormatExtendData formatterExtendData;
                                     if (WorksheetCore.TryGetNumberFormatExtendData(styleId, out formatterExtendData) 
-                                        && (object)((NumberFormatExtendData)formatterExtendData).Formatter == (object)ed.Editor)
+                                        && ((NumberFormatExtendData)formatterExtendData).Formatter == ed.Editor)
                                     {
                                         return ed.Editor as FarPoint.Win.Spread.CellType.ICellType;
                                     }
@@ -4647,7 +4647,7 @@ namespace FarPoint.Win.Spread
                                         // When the formatter just written is not the old cell
                                         // type, the old type is cleared, so SetRenderer compares
                                         // against null.
-                                        if ((object)oldCellType != (object)newFormatter)
+                                        if (oldCellType != newFormatter)
                                             oldCellType = null;
                                     }
 
@@ -6477,7 +6477,7 @@ namespace FarPoint.Win.Spread
                 // range has, starting at the first model column.
                 if (this.validation == null && !isRowHeader && !isHeader && !isFooter && !isSheetCorner && IsModelColumnValid(viewcolumn))
                 {
-                    validation = ((GrapeCity.Spreadsheet.Worksheet)this.Sheet.Worksheet).Cells[-1, modelcolumn, -1, modelcolumn + viewcolumn2 - viewcolumn];
+                    validation = this.Sheet.Worksheet.Cells[-1, modelcolumn, -1, modelcolumn + viewcolumn2 - viewcolumn];
                 }
                 return validation == null ? null : validation.Validation;
             }
@@ -6521,7 +6521,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-                return ((GrapeCity.Spreadsheet.Worksheet)this.Sheet.Worksheet).Columns[viewcolumn, viewcolumn2];
+                return this.Sheet.Worksheet.Columns[viewcolumn, viewcolumn2];
             }
         }
 

@@ -647,7 +647,7 @@ namespace FarPoint.Win.Spread
             // lbDesc
             // 
             this.lbDesc.AutoSize = true;
-            this.lbDesc.Font = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+            this.lbDesc.Font = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold, GraphicsUnit.Point, 0);
             this.lbDesc.Name = "lbDesc";
             this.lbDesc.Size = new System.Drawing.Size(41, 13);
             this.lbDesc.TabIndex = 2;

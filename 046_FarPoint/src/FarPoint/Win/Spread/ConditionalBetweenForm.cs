@@ -364,7 +364,7 @@ internal class ConditionalBetweenForm : ConditionalFormatForm
 		}
 		// Places the begin date a quarter of the way from minDate to maxDate. Each term is divided
 		// by 4 before the two are added.
-		long ticks = (this.maxDate.Ticks / ((long)4)) + ((3L * minDate.Ticks) / ((long)4));
+		long ticks = (this.maxDate.Ticks / 4) + ((3L * minDate.Ticks) / 4);
 		DateTime time = new DateTime(ticks);
 		return time.ToString("yyyy-MM-dd");
 	}
@@ -379,7 +379,7 @@ internal class ConditionalBetweenForm : ConditionalFormatForm
 			}
 			return (((3.0 * this.maxValue / 4.0) + (this.minValue / 4.0)).ToString("#0"));
 		}
-		long ticks = (3L * this.maxDate.Ticks / ((long)4)) + (minDate.Ticks / ((long)4));
+		long ticks = (3L * this.maxDate.Ticks / 4) + (minDate.Ticks / 4);
 		DateTime time = new DateTime(ticks);
 		return time.ToString("yyyy-MM-dd");
 	}

@@ -196,7 +196,7 @@ namespace FarPoint.Win.Spread
         {
             if (!notNeedToUpdateExcelCondFormatObj)
             {
-                var fe = ((GrapeCity.Spreadsheet.WorkbookBase)this.Worksheet.Workbook).FormulaEngine;
+                var fe = this.Worksheet.Workbook.FormulaEngine;
                 this.FindTopLeft(out var tempRow, out var tempCol);
                 if (this.parentFormatting != null)
                 {
@@ -210,7 +210,7 @@ namespace FarPoint.Win.Spread
                 }
                 // Every exit from this block must call ExitContext to balance EnterContext,
                 // including the early return on a parse error below.
-                fe.EnterContext((GrapeCity.CalcEngine.IReferenceSource)this.Worksheet, tempRow, tempCol);
+                fe.EnterContext(this.Worksheet, tempRow, tempCol);
 
                 GrapeCity.Spreadsheet.CfValue cfValue = GrapeCity.Spreadsheet.CfValue.Undefined;
 
@@ -236,21 +236,21 @@ namespace FarPoint.Win.Spread
             {
                 ClassicRuleWrapper classicCfRuleEx = itemToAdd as ClassicRuleWrapper;
                 HighlightConditionalFormattingRule hcfr = classicCfRuleEx.Rule as HighlightConditionalFormattingRule;
-                ((GrapeCity.Spreadsheet.ClassicCfRule)classicCfRuleEx).Formatting.Font = hcfr.m_cachedStyle.CreateGrapeCityFont();
+                classicCfRuleEx.Formatting.Font = hcfr.m_cachedStyle.CreateGrapeCityFont();
                 if (hcfr.m_cachedStyle.IsBackColorSet())
                 {
                     var c = hcfr.m_cachedStyle.BackColor.ToColorData();
-                    ((GrapeCity.Spreadsheet.ClassicCfRule)classicCfRuleEx).Formatting.Fill = new GrapeCity.Spreadsheet.Fill(GrapeCity.Spreadsheet.PatternType.Solid, c, c);
+                    classicCfRuleEx.Formatting.Fill = new GrapeCity.Spreadsheet.Fill(GrapeCity.Spreadsheet.PatternType.Solid, c, c);
                 }
                 if (hcfr.m_cachedStyle.IsBorderSet())
                 {
-                    ((GrapeCity.Spreadsheet.ClassicCfRule)classicCfRuleEx).Formatting.Border = DifferentialFormatExtensions.ToBorder(hcfr.m_cachedStyle.Border);
+                    classicCfRuleEx.Formatting.Border = DifferentialFormatExtensions.ToBorder(hcfr.m_cachedStyle.Border);
                 }
                 if (hcfr.m_cachedStyle.IsFormatterSet())
                 {
                     var fmtExt = new NumberFormatExtendData();
                     fmtExt.Formatter = hcfr.m_cachedStyle.Formatter;
-                    ((GrapeCity.Spreadsheet.ClassicCfRule)classicCfRuleEx).Formatting.SetFormatExtendData(fmtExt);
+                    classicCfRuleEx.Formatting.SetFormatExtendData(fmtExt);
                 }
                 // Clearing the cached style marks the rule as transferred; RefreshRule rebuilds it
                 // from the differential format when needed.
@@ -266,7 +266,7 @@ namespace FarPoint.Win.Spread
             for (int i = 0, count = base.GetRuleLength(); i < count; i++)
             {
                 IConditionalFormattingRule iCfRule = ((IRuleProvider)this.SpreadCommonRules[i]).Rule;
-                ((System.ComponentModel.INotifyPropertyChanged)iCfRule).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
+                iCfRule.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
                 IconSetConditionalFormattingRule ir = iCfRule as IconSetConditionalFormattingRule;
                 if (ir != null)
                 {
@@ -455,9 +455,9 @@ namespace FarPoint.Win.Spread
                 return;
             if (this.IsAttachtoWorksheet)
             {
-                var fe = ((GrapeCity.Spreadsheet.WorkbookBase)this.Worksheet.Workbook).FormulaEngine;
+                var fe = this.Worksheet.Workbook.FormulaEngine;
                 this.FindTopLeft(out var row, out var col);
-                fe.EnterContext((GrapeCity.CalcEngine.IReferenceSource)this.Worksheet, row, col);
+                fe.EnterContext(this.Worksheet, row, col);
 
                 foreach (GrapeCity.Spreadsheet.CfRule targetItem in dictCopyList)
                 {
@@ -535,7 +535,7 @@ namespace FarPoint.Win.Spread
                 }
 
                 // 添加事件
-                ((System.ComponentModel.INotifyPropertyChanged)item).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
+                item.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
                 IconSetConditionalFormattingRule ir = item as IconSetConditionalFormattingRule;
                 if (ir != null)
                 {
@@ -649,7 +649,7 @@ namespace FarPoint.Win.Spread
                     }
 
                     // 添加事件
-                    ((System.ComponentModel.INotifyPropertyChanged)item).PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
+                    item.PropertyChanged += new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
                     IconSetConditionalFormattingRule ir = item as IconSetConditionalFormattingRule;
                     if (ir != null)
                     {
@@ -786,7 +786,7 @@ namespace FarPoint.Win.Spread
             {
                 IConditionalFormattingRule item = ((IRuleProvider)base.SpreadCommonRules[i]).Rule;
                 // 消除事件
-                ((System.ComponentModel.INotifyPropertyChanged)item).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
+                item.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
                 IconSetConditionalFormattingRule ir = item as IconSetConditionalFormattingRule;
                 if (ir != null)
                 {
@@ -878,7 +878,7 @@ namespace FarPoint.Win.Spread
                 var itemToRemove = this.FindCfRule(item);
                 this.RemoveScRuleFromtConditionalFormatting(itemToRemove);
                 // 消除事件
-                ((System.ComponentModel.INotifyPropertyChanged)item).PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
+                item.PropertyChanged -= new System.ComponentModel.PropertyChangedEventHandler(ConditionalFormatting_PropertyChanged);
 
                 IconSetConditionalFormattingRule ir = item as IconSetConditionalFormattingRule;
                 if (ir != null)
@@ -894,7 +894,7 @@ namespace FarPoint.Win.Spread
                 if (this.SheetView != null)
                 {
                     if (null != (worksheet = this.SheetView.Worksheet))
-                        ((GrapeCity.Spreadsheet.WorkbookSet)worksheet.WorkbookSet).CalculationEngine.NotifyVisualChanged((GrapeCity.Spreadsheet.IWorksheet)worksheet, refs);
+                        worksheet.WorkbookSet.CalculationEngine.NotifyVisualChanged(worksheet, refs);
                 }
 
                 RaiseCFChanged(this, new ConditionalFormattingChangedEventArgs(ConditionalFormattingChangedEventType.RuleCollectionChanged));
@@ -928,7 +928,7 @@ namespace FarPoint.Win.Spread
         }
 
         internal ConditionalFormatting(GrapeCity.Spreadsheet.FormatConditions store)
-            : base((GrapeCity.Spreadsheet.FormatConditions)store)
+            : base(store)
         {
         }
 
@@ -937,7 +937,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         /// <param name="range">The cell range.</param>
         public ConditionalFormatting(Range range)
-            : this(range, (IConditionalFormattingRule[])null)
+            : this(range, null)
         {
         }
 
@@ -946,7 +946,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         /// <param name="ranges">The cell ranges.</param>
         public ConditionalFormatting(IEnumerable<Range> ranges)
-            : this(ranges, (IConditionalFormattingRule[])null)
+            : this(ranges, null)
         {
         }
 
@@ -1427,9 +1427,9 @@ namespace FarPoint.Win.Spread
         internal void ReparseRuleFormulas()
         {
             var tmpRules = this.SpreadCommonRules;
-            var fe = ((GrapeCity.Spreadsheet.WorkbookBase)this.Worksheet.Workbook).FormulaEngine;
+            var fe = this.Worksheet.Workbook.FormulaEngine;
             this.FindTopLeft(out int tempRow, out int tempCol);
-            fe.EnterContext((GrapeCity.CalcEngine.IReferenceSource)this.Worksheet, tempRow, tempCol);
+            fe.EnterContext(this.Worksheet, tempRow, tempCol);
             for (int counter = 0, len = base.GetRuleLength(); counter < len; counter++)
             {
                 var itemToAdd = tmpRules[counter];

@@ -653,7 +653,7 @@ namespace FarPoint.Win.Spread
                     // 50, 25 and 0.
                     for (int i = count - 1, j = 0; j <= i; j++)
                     {
-                        Add(new ConditionalFormattingIconValue(((int)System.Math.Round(100.0 * (i - j) / (double)(count), MidpointRounding.AwayFromZero))
+                        Add(new ConditionalFormattingIconValue(((int)System.Math.Round(100.0 * (i - j) / count, MidpointRounding.AwayFromZero))
                             , ConditionalFormattingValueType.Percent, true,
                             new ConditionalFormattingIconSetIndex(style, i - j)));
                     }

@@ -333,7 +333,7 @@ namespace FarPoint.Win.Spread
                     arguments = new object[] { iconValue.Value, iconValue.Type, iconValue.isGreaterOrEquals, iconValue.iconSetIndex };
                     // The designer emits a call to the four-argument public constructor, so that
                     // signature must stay in step with the types array here.
-                    return new InstanceDescriptor(iconValue.GetType().GetConstructor(types), (System.Collections.ICollection)arguments, true);
+                    return new InstanceDescriptor(iconValue.GetType().GetConstructor(types), arguments, true);
                 }
                 return base.ConvertTo(context, culture, value, destinationType);
             }

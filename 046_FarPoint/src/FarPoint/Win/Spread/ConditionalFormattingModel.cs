@@ -531,7 +531,7 @@ namespace FarPoint.Win.Spread
                     this.OnChanged(new ConditionalFormattingModelEventArgs(conditionalFormatting, false));
                     break;
                 case ConditionalFormattingChangedEventType.EffectChanged:
-                    this.OnChanged(new ConditionalFormattingModelEventArgs(-1, -1, -1, -1, -1, -1, ConditionalFormattingModelEventType.EffectChanged, (ICollection<ConditionalFormatting>)new ConditionalFormatting[1] { conditionalFormatting }, (ICollection<CellRange>)conditionalFormatting.RangesInternal));
+                    this.OnChanged(new ConditionalFormattingModelEventArgs(-1, -1, -1, -1, -1, -1, ConditionalFormattingModelEventType.EffectChanged, new ConditionalFormatting[1] { conditionalFormatting }, conditionalFormatting.RangesInternal));
                     break;
             }
         }
@@ -1005,7 +1005,7 @@ namespace FarPoint.Win.Spread
                 if (list3[k] is ConditionalFormattingRule)
                 {
                     (list3[k] as ConditionalFormattingRule).SetPriorityInternal(list4[k], false);
-                    this.OnChanged(new ConditionalFormattingModelEventArgs(-1, -1, -1, -1, ConditionalFormattingModelEventType.ItemChanged, (ICollection<ConditionalFormatting>)new ConditionalFormatting[1] { list3[k].ConditionalFormatting }, null));
+                    this.OnChanged(new ConditionalFormattingModelEventArgs(-1, -1, -1, -1, ConditionalFormattingModelEventType.ItemChanged, new ConditionalFormatting[1] { list3[k].ConditionalFormatting }, null));
                 }
                 else
                 {

@@ -197,11 +197,11 @@ namespace FarPoint.Win.Spread
             }
             if (type == GrapeCity.CalcEngine.PrimitiveValueType.Number)
             {
-                return cfValue.Value.GetNumber((GrapeCity.CalcEngine.IEvaluationContext)null, true);
+                return cfValue.Value.GetNumber(null, true);
             }
             else if (type == GrapeCity.CalcEngine.PrimitiveValueType.Text)
             {
-                return cfValue.Value.GetText((GrapeCity.CalcEngine.IEvaluationContext)null, true);
+                return cfValue.Value.GetText(null, true);
             }
 
             return null;

@@ -263,7 +263,7 @@ namespace FarPoint.Win.Spread
         internal bool MatchesValue(object value, SpreadWinEvaluationContext ev)
         {
             if (value == null)
-                return (_op == ConditionalStyleOperator.IsNull || _op == ConditionalStyleOperator.IsEmpty) && IsMatched((string)null, ev);
+                return (_op == ConditionalStyleOperator.IsNull || _op == ConditionalStyleOperator.IsEmpty) && IsMatched(null, ev);
             if (value is double)
                 return IsMatched((double)value, ev);
             double t;
@@ -323,8 +323,8 @@ namespace FarPoint.Win.Spread
             _cellStyle = (AppearanceStyleInfo)info.GetValue("_cellStyle", typeof(AppearanceStyleInfo));
             _ignoreCase = info.GetBoolean("_ignoreCase");
             _op = (ConditionalStyleOperator)info.GetValue("_operator", typeof(ConditionalStyleOperator));
-            _value1 = (object)info.GetValue("_value1", typeof(object));
-            _value2 = (object)info.GetValue("_value2", typeof(object));
+            _value1 = info.GetValue("_value1", typeof(object));
+            _value2 = info.GetValue("_value2", typeof(object));
             // Criteria are not part of the saved data, so they are rebuilt from the loaded fields.
             CreateCriteria();
         }

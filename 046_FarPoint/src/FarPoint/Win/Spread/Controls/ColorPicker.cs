@@ -436,7 +436,7 @@ namespace FarPoint.Win.Spread.Controls
                 // The 16-pixel icon is scaled to the DPI factor and rounded away from zero; for
                 // example, 1.25 gives 20 and 1.5 gives 24.
                 int num = (int)Math.Round((double)(0x10 * DPIUtils.ScaleFactor), MidpointRounding.AwayFromZero);
-                item3.Image = (Image)global::EditorState.LoadBitmapFromAssembly(typeof(RalraNo), "FarPoint.Win.Spread.SpreadResources.ColorPallette.ico", num);
+                item3.Image = global::EditorState.LoadBitmapFromAssembly(typeof(RalraNo), "FarPoint.Win.Spread.SpreadResources.ColorPallette.ico", num);
             }
             // Comment variants pass right = true, which centres the text to match their centred
             // "Automatic" item.

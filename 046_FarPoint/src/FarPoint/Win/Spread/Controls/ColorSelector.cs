@@ -508,7 +508,7 @@ namespace FarPoint.Win.Spread.Controls
         private void FireColorDataAvailableEvent(int colorIndex)
         {
             QueryValueEventArgs args = new QueryValueEventArgs(Name);
-            args.Result = GetColorFromIndex((int)colorIndex);
+            args.Result = GetColorFromIndex(colorIndex);
 
             RaiseColorSelected(args);
         }

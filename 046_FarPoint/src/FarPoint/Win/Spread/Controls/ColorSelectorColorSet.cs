@@ -491,7 +491,7 @@ namespace FarPoint.Win.Spread.Controls
 
 		internal override bool HandleNavigationKey(System.Windows.Forms.Keys keyData)
 		{
-			var keyCode = (System.Windows.Forms.Keys)(keyData & System.Windows.Forms.Keys.KeyCode);
+			var keyCode = (keyData & System.Windows.Forms.Keys.KeyCode);
 			ColorSelector child = null;
 			switch (keyCode)
 			{
@@ -715,7 +715,7 @@ internal sealed class SelectorContextMenuStrip : ContextMenuStripEx
 
 	protected override bool ProcessDialogKey(System.Windows.Forms.Keys keyData)
 	{
-		var keyCode = (System.Windows.Forms.Keys)(keyData & System.Windows.Forms.Keys.KeyCode);
+		var keyCode = (keyData & System.Windows.Forms.Keys.KeyCode);
 		// This range relies on Left, Up, Right and Down being consecutive key codes.
 		if (keyCode == System.Windows.Forms.Keys.Enter
 			|| (keyCode >= System.Windows.Forms.Keys.Left && keyCode <= System.Windows.Forms.Keys.Down))

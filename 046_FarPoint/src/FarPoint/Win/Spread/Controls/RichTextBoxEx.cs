@@ -472,7 +472,7 @@ namespace FarPoint.Win.Spread.Controls
 			// start -2 reads the control's default character format and not the selection.
 			if (start == -2)
 			{
-				SendMessage(((Control)rtb).Handle, 0x43A /* EM_GETCHARFORMAT */, SCF_DEFAULT, cf);
+				SendMessage(rtb.Handle, 0x43A /* EM_GETCHARFORMAT */, SCF_DEFAULT, cf);
 			}
 			else
 			{
@@ -483,12 +483,12 @@ namespace FarPoint.Win.Spread.Controls
 				if (start != -1 && (start != tmpStart || length != tmpLength))
 				{
 					rtb.Select(start, length);
-					SendMessage(((Control)rtb).Handle, 0x43A /* EM_GETCHARFORMAT */, SCF_SELECTION, cf);
+					SendMessage(rtb.Handle, 0x43A /* EM_GETCHARFORMAT */, SCF_SELECTION, cf);
 					rtb.Select(tmpStart, tmpLength);
 				}
 				else
 				{
-					SendMessage(((Control)rtb).Handle, 0x43A /* EM_GETCHARFORMAT */, SCF_SELECTION, cf);
+					SendMessage(rtb.Handle, 0x43A /* EM_GETCHARFORMAT */, SCF_SELECTION, cf);
 				}
 			}
 			// Only attributes whose mask bit comes back set are copied; the rest stay unset in the
@@ -514,7 +514,7 @@ namespace FarPoint.Win.Spread.Controls
 			}
 			if ((validMask & CFM_SIZE) != 0)
 			{
-				ret.Size = WindowsGraphics.ZoomFontSize((double)cf.Height, 0.05);
+				ret.Size = WindowsGraphics.ZoomFontSize(cf.Height, 0.05);
 			}
 			if ((validMask & CFM_COLOR) != 0)
 			{
@@ -697,7 +697,7 @@ namespace FarPoint.Win.Spread.Controls
 
 			cf.Mask = validMask;
 			cf.Effects = effectMask;
-			SendMessage(((Control)this).Handle, 0x444 /* EM_SETCHARFORMAT */, wParam, cf);
+			SendMessage(this.Handle, 0x444 /* EM_SETCHARFORMAT */, wParam, cf);
 			if (restore)
 				Select(tmpStart, tmpLength);
 		}
@@ -718,7 +718,7 @@ namespace FarPoint.Win.Spread.Controls
 		#region Mode of converting a text
 		internal static RichText GetRichText(RichTextBox rtb, bool skipGetFont = false)
 		{
-			RichText ret = new RichText((string)null);
+			RichText ret = new RichText(null);
 			using (TextRunReader text = new TextRunReader(rtb.Handle))
 			{
 				foreach (var kv in text.EnumerateRuns())

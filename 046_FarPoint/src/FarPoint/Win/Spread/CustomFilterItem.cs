@@ -115,7 +115,7 @@ namespace FarPoint.Win.Spread
             base.GetObjectData(info, context);
             // The version key must stay in step with the constructor's check of iVersion >= 1;
             // writing a lower number would make that constructor skip every field.
-            info.AddValue("CustomFilterItem_saveVersion", (int)CustomFilterItem.currentVersion);
+            info.AddValue("CustomFilterItem_saveVersion", CustomFilterItem.currentVersion);
             info.AddValue("displayAtTopOfList", this._DisplayAtTopOfList);
             // The And, FirstCondition and SecondCondition properties are written rather than the
             // raw fields, so the values come from the spread filter when common data is in use.

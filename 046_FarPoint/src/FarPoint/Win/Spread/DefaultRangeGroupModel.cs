@@ -69,14 +69,14 @@ namespace FarPoint.Win.Spread
 		}
 		private void OnRowGroupInfoChanged(object sender, RangeGroupInfoEventArgs e)
 		{
-			if ((int)e.Type == 0)
+			if (e.Type == 0)
 			{
 				ApplyGroupState(e.Group, true);
 			}
 		}
 		private void OnColumnGroupInfoChanged(object sender, RangeGroupInfoEventArgs e)
 		{
-			if ((int)e.Type == 0)
+			if (e.Type == 0)
 			{
 				ApplyGroupState(e.Group, false);
 			}

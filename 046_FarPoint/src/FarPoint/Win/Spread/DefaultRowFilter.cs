@@ -910,7 +910,7 @@ namespace FarPoint.Win.Spread
 
                 if (this.AttachedSheetView != null)
                 {
-                    GrapeCity.Spreadsheet.AutoFilter autoFilter = ((GrapeCity.Spreadsheet.Worksheet)this.AttachedSheetView.Worksheet).AutoFilter;
+                    GrapeCity.Spreadsheet.AutoFilter autoFilter = this.AttachedSheetView.Worksheet.AutoFilter;
                     // Only whole-column autofilters (Range.Row of -1) are treated as this
                     // filter's. Any other worksheet autofilter yields null.
                     if (autoFilter != null && autoFilter.Range.Row == -1)
@@ -1124,7 +1124,7 @@ namespace FarPoint.Win.Spread
         {
             if (AttachedTableView == null && this.AttachedSheetView != null)
             {
-                if (((GrapeCity.Spreadsheet.Worksheet)this.AttachedSheetView.Worksheet).AutoFilter == null)
+                if (this.AttachedSheetView.Worksheet.AutoFilter == null)
                 {
                     int count = ColumnDefinitions.Count;
                     if (count != 0)
@@ -1148,7 +1148,7 @@ namespace FarPoint.Win.Spread
                         if (min < 0 || max > this.AttachedSheetView.ColumnCount - 1)
                             return;
 
-                        GrapeCity.Spreadsheet.AutoFilter autoFilter = ((GrapeCity.Spreadsheet.Worksheet)this.AttachedSheetView.Worksheet).CreateAutoFilter(-1, min, -1, max);
+                        GrapeCity.Spreadsheet.AutoFilter autoFilter = this.AttachedSheetView.Worksheet.CreateAutoFilter(-1, min, -1, max);
                         // A null result from CreateAutoFilter is reported as an overlap with
                         // another filter range.
                         if (autoFilter == null)

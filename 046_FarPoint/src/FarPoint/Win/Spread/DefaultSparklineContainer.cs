@@ -85,7 +85,7 @@ namespace FarPoint.Win.Spread
 
         internal void BindSheet(SpreadWorksheet2 sheet)
         {
-            Storage = ((GrapeCity.Spreadsheet.Worksheet)sheet).Sparklines;
+            Storage = sheet.Sparklines;
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace FarPoint.Win.Spread
                 for (int i = 0; i < _groups.Count; i++)
                 {
                     ISparklineGroup sparklineGroup = _groups[i];
-                    for (int j = 0; j < ((ICollection<ISparkline>)sparklineGroup).Count; j++)
+                    for (int j = 0; j < sparklineGroup.Count; j++)
                     {
                         ISparkline sparkline = sparklineGroup[j];
                         if (sparkline.Row == row && sparkline.Column == column)
@@ -142,7 +142,7 @@ namespace FarPoint.Win.Spread
         {
             try
             {
-                ((ICollection<ISparkline>)sparklineGroup).Add(sparkline);
+                sparklineGroup.Add(sparkline);
                 return true;
             }
             catch
@@ -234,7 +234,7 @@ namespace FarPoint.Win.Spread
         public DefaultSparklineContainer(SheetView owner)
         {
             _owner = owner;
-            Storage = ((GrapeCity.Spreadsheet.Worksheet)owner.Worksheet).Sparklines;
+            Storage = owner.Worksheet.Sparklines;
         }
 
         /// <summary>
@@ -296,9 +296,9 @@ namespace FarPoint.Win.Spread
         {
             group.Updated += new EventHandler(OnGroupUpdated);
             group.ClearItems += new EventHandler(OnGroupClearItems);
-            ((INotifyItemChanged)group).ItemUpdated += new ItemEventHandler(OnItemUpdated);
-            ((INotifyItemChanged)group).ItemAdded += new ItemEventHandler(OnItemAdded);
-            ((INotifyItemChanged)group).ItemRemoved += new ItemEventHandler(OnItemRemoved);
+            group.ItemUpdated += new ItemEventHandler(OnItemUpdated);
+            group.ItemAdded += new ItemEventHandler(OnItemAdded);
+            group.ItemRemoved += new ItemEventHandler(OnItemRemoved);
             if (group is ISheetCellRangeSupport sheetCellRangeSupport)
             {
                 sheetCellRangeSupport.FormulaChanged += new ReloadSheetCellRangeEventHandler(OnFormulaChanged);
@@ -311,9 +311,9 @@ namespace FarPoint.Win.Spread
         internal void UnsubscribeGroup(ISparklineGroup group)
         {
             group.Updated -= new EventHandler(OnGroupUpdated);
-            ((INotifyItemChanged)group).ItemUpdated -= new ItemEventHandler(OnItemUpdated);
-            ((INotifyItemChanged)group).ItemAdded -= new ItemEventHandler(OnItemAdded);
-            ((INotifyItemChanged)group).ItemRemoved -= new ItemEventHandler(OnItemRemoved);
+            group.ItemUpdated -= new ItemEventHandler(OnItemUpdated);
+            group.ItemAdded -= new ItemEventHandler(OnItemAdded);
+            group.ItemRemoved -= new ItemEventHandler(OnItemRemoved);
             group.ClearItems -= new EventHandler(OnGroupClearItems);
             if (group is ISheetCellRangeSupport sheetCellRangeSupport)
             {
@@ -358,7 +358,7 @@ namespace FarPoint.Win.Spread
                 FireChanged(list);
                 // A group left with no charts is removed, which raises a second Changed for the
                 // group.
-                if (((ICollection<ISparkline>)sparklineGroup).Count == 0)
+                if (sparklineGroup.Count == 0)
                 {
                     Remove(sparklineGroup);
                 }
@@ -478,14 +478,14 @@ namespace FarPoint.Win.Spread
             {
                 // Groups already held are copied into the new sheet's storage before switching, so
                 // charts made before an owner was set are kept.
-                SparklineStorage sparklines = ((GrapeCity.Spreadsheet.Worksheet)_owner.Worksheet).Sparklines;
+                SparklineStorage sparklines = _owner.Worksheet.Sparklines;
                 if (Storage != null)
                 {
                     int i = 0;
                     for (int sparklineGroupCount = Storage.SparklineGroupCount; i < sparklineGroupCount; i++)
                     {
                         SparklineGroup sparklineGroup = Storage.GetSparklineGroup(i);
-                        sparklines.UpdateSparklineGroup((GrapeCity.Spreadsheet.Worksheet)_owner.Worksheet, sparklineGroup);
+                        sparklines.UpdateSparklineGroup(_owner.Worksheet, sparklineGroup);
                     }
                 }
                 Storage = sparklines;
@@ -658,7 +658,7 @@ namespace FarPoint.Win.Spread
                 w.WriteStartElement("SparklineGroup");
                 w.WriteAttributeString("class", sparklineGroup.GetType().FullName);
                 w.WriteAttributeString("assembly", sparklineGroup.GetType().Assembly.FullName);
-                ((ISerializeSupport)sparklineGroup).Serialize(w);
+                sparklineGroup.Serialize(w);
                 w.WriteEndElement();
             }
             return true;

@@ -74,7 +74,7 @@ namespace FarPoint.Win.Spread
             DynamicArrayErrorRenderer = new DynamicArrayCellRenderer(true);
             // The marquee is drawn as a two-pixel green dash pattern of 3.5 on and 1 off with no
             // transform.
-            dashedBorderPen = new MarqueeFocusRenderer(Color.Green, 2, new float[] { 3.5F, 1 }, (System.Drawing.Drawing2D.Matrix)null);
+            dashedBorderPen = new MarqueeFocusRenderer(Color.Green, 2, new float[] { 3.5F, 1 }, null);
             // The group renderer highlights no edges, while the primary and secondary renderers
             // below highlight all of them.
             SparklineGroupRenderer = new HighlightFocusIndicatorRenderer(Style2.None, true);
@@ -96,12 +96,12 @@ namespace FarPoint.Win.Spread
 
         public override ToolStripRenderer ContextMenuRenderer
         {
-            get { return (ToolStripRenderer)SpreadMenuRenderer.DefaultInstance; }
+            get { return SpreadMenuRenderer.DefaultInstance; }
         }
 
         internal override ToolStripRenderer MenuRenderer
         {
-            get { return (ToolStripRenderer)SpreadMenuRenderer.AlternateInstance; }
+            get { return SpreadMenuRenderer.AlternateInstance; }
         }
 
         public override IRenderer Renderer

@@ -111,7 +111,7 @@ namespace FarPoint.Win.Spread.Design
 
                 try
                 {
-                    base.SerializeProperties(manager, statements, (object)alternatingRow, runTimeProperties);
+                    base.SerializeProperties(manager, statements, alternatingRow, runTimeProperties);
                 }
                 finally
                 {

@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread.Design
 
             try
             {
-                base.SerializeProperties(manager, statements, (object)rows.Default, runTimeProperties);
+                base.SerializeProperties(manager, statements, rows.Default, runTimeProperties);
             }
             finally
             {
@@ -447,7 +447,7 @@ namespace FarPoint.Win.Spread.Design
 
                 try
                 {
-                    base.SerializeProperties(manager, statements, (object)row, runTimeProperties);
+                    base.SerializeProperties(manager, statements, row, runTimeProperties);
                 }
                 finally
                 {

@@ -532,7 +532,7 @@ namespace FarPoint.Win.Spread.Design
                     PropertyInfo p;
                     bool ignoreChangeEvent = StartIgnoreEventChanged(svc, out oldIgnoreChangeEvent, out p);
 
-                    xml = Serializer.GetObjectXml((ISerializeSupport)svc.SpreadView.Owner, "root");
+                    xml = Serializer.GetObjectXml(svc.SpreadView.Owner, "root");
                     if (ignoreChangeEvent)
                     {
                         EndIgnoreEventChanged(svc, oldIgnoreChangeEvent, p);
@@ -872,7 +872,7 @@ namespace FarPoint.Win.Spread.Design
 
                         // The whole owner is reloaded from the XML taken before the edit, which
                         // brings back the sheets, their order and their settings as they were.
-                        Serializer.SetObjectXml((ISerializeSupport)svc.SpreadView.Owner, xml, "root");
+                        Serializer.SetObjectXml(svc.SpreadView.Owner, xml, "root");
 
                         if (ignoreChangeEvent)
                         {

@@ -83,10 +83,10 @@ namespace FarPoint.Win.Spread.Design
 
                 // This setter assumes the component is sited and that the host and change service
                 // exist. If it is not sited, the cast site is null and the first call fails.
-                IDesignerHost designerHost = ((IServiceProvider)Component.Site).GetService(typeof(IDesignerHost)) as IDesignerHost;
+                IDesignerHost designerHost = Component.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
                 PropertyDescriptor dataSourceProp = GetPropertyByName("DataSource");
 
-                IComponentChangeService changeService = ((IServiceProvider)Component.Site).GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+                IComponentChangeService changeService = Component.Site.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
                 // The grid and active-sheet changes are grouped into one transaction, so undo
                 // treats them as one step.
                 DesignerTransaction transaction = designerHost.CreateTransaction("DataGridViewChooseDataSourceTransactionString");
@@ -717,7 +717,7 @@ namespace FarPoint.Win.Spread.Design
         {
             // The dialog is shown through the designer's UI service, so it is parented to the
             // designer window. This assumes the grid is sited.
-            IUIService uiSvcup = ((IServiceProvider)m_SpreadDesigner.Site).GetService(typeof(IUIService)) as IUIService;
+            IUIService uiSvcup = m_SpreadDesigner.Site.GetService(typeof(IUIService)) as IUIService;
 
             return uiSvcup.ShowDialog(dialog);
         }

@@ -385,7 +385,7 @@ namespace FarPoint.Win.Spread.Design
         {
             // The dialog is shown through the spread's IUIService, which requires the spread and
             // its site to be present.
-            IUIService service = ((IServiceProvider)spread.Site).GetService(typeof(IUIService)) as IUIService;
+            IUIService service = spread.Site.GetService(typeof(IUIService)) as IUIService;
             return service.ShowDialog(dialog);
         }
         #endregion

@@ -232,7 +232,7 @@ namespace FarPoint.Win.Spread.Dialogs
                 // there is nothing to record.
                 // The dialog's levels are keyed by sheet column; they are put on a sort of the
                 // range, table or filter the dialog sorted.
-                GrapeCity.Spreadsheet.Sort chosen = new GrapeCity.Spreadsheet.Sort((GrapeCity.Spreadsheet.Worksheet)gcSheet, ((GrapeCity.Spreadsheet.Sort)sort).GetSortOwner()) { Range = ((GrapeCity.Spreadsheet.Sort)sort).GetSortOwner() is AutoFilter filter && filter.Range.Row == -1 ? new Reference(-1, filter.Sort.Range.Column, -1, filter.Sort.Range.Column2) : ((GrapeCity.Spreadsheet.Sort)sort).Range };
+                GrapeCity.Spreadsheet.Sort chosen = new GrapeCity.Spreadsheet.Sort(gcSheet, ((GrapeCity.Spreadsheet.Sort)sort).GetSortOwner()) { Range = ((GrapeCity.Spreadsheet.Sort)sort).GetSortOwner() is AutoFilter filter && filter.Range.Row == -1 ? new Reference(-1, filter.Sort.Range.Column, -1, filter.Sort.Range.Column2) : ((GrapeCity.Spreadsheet.Sort)sort).Range };
                 SortApplier.CopySort(chosen, sortingForm.Sort, true);
                 Action action = UndoAction.CreateSortAction(spread, chosen);
                 if (action != null)
@@ -974,7 +974,7 @@ namespace FarPoint.Win.Spread.Dialogs
         {
             if (shape is ControlShape sp)
             {
-                FormatControl(spread, (IFormControl)sp.Control);
+                FormatControl(spread, sp.Control);
             }
         }
 

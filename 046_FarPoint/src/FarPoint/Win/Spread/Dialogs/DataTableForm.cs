@@ -261,7 +261,7 @@ namespace FarPoint.Win.Spread.Dialogs
                 CellReference columnReference =
                     row2 == -1 ? CellReference.Empty : new CellReference(row2, column2);
                 
-                ((Worksheet)startSheet.Worksheet).Cells[
+                startSheet.Worksheet.Cells[
                     selection.Row, selection.Column, selection.Row2, selection.Column2].DataTable(rowReference, columnReference);
                 // Records that at least one table was written, so listeners are told of the change
                 // only once, after the loop.

@@ -154,7 +154,7 @@ namespace FarPoint.Win.Spread.Dialogs
               if (worksheet != null && (worksheet.WorkbookImpl.spreadControl.LegacyBehaviors & Win.Spread.LegacyBehaviors.Style) != 0)
               {
                 SheetView newSheet = worksheet.SheetView.Clone();
-                newSheet.SheetName = ((Worksheet)worksheet).DuplicateName();
+                newSheet.SheetName = worksheet.DuplicateName();
                 worksheet.WorkbookImpl.spreadControl.Sheets.Insert(_start, newSheet);
               }
 

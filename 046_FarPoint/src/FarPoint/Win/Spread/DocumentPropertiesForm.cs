@@ -47,7 +47,7 @@ namespace FarPoint.Win.Spread
 
             this.Text = workbook.Name + " " + StringResources.GetString("$this.Text");
             // This cast throws if the built-in properties are of another type.
-            documentProperties = (GrapeCity.Spreadsheet.DocumentProperties)workbook.BuiltinDocumentProperties;
+            documentProperties = workbook.BuiltinDocumentProperties;
             txtAuthor.Text = documentProperties.Creator;
             txtSubject.Text = documentProperties.Subject;
             txtTitle.Text = documentProperties.Title;

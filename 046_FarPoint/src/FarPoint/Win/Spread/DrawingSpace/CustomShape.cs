@@ -109,7 +109,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         }
                         else if (value is Bitmap)
                         {
-                            SetBounds(Location.X, Location.Y, ((Image)(Bitmap)value).Width, ((Image)(Bitmap)value).Height);
+                            SetBounds(Location.X, Location.Y, ((Bitmap)value).Width, ((Bitmap)value).Height);
                         }
                     }
 

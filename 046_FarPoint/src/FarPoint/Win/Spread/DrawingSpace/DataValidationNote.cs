@@ -132,7 +132,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 return null;
             int modelRow = sheetView.GetModelRowFromViewRow(sheetView.ActiveRowIndex);
             int modelColumn = sheetView.GetModelColumnFromViewColumn(sheetView.ActiveColumnIndex);
-            GrapeCity.Spreadsheet.DataValidation validation = ((GrapeCity.Spreadsheet.Worksheet)sheetView.Worksheet).DataValidations[modelRow, modelColumn];
+            GrapeCity.Spreadsheet.DataValidation validation = sheetView.Worksheet.DataValidations[modelRow, modelColumn];
             if (validation == null || !validation.ShowInput)
                 return null;
             bool hasTitle = !string.IsNullOrEmpty(validation.InputTitle);

@@ -241,7 +241,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // other control leaves owningControl null, and most commands then do nothing.
             if (control is IWindowlessChildSupport)
             {
-                this.owningControl = (System.Windows.Forms.Control)control;
+                this.owningControl = control;
             }
             else
             {
@@ -997,11 +997,11 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // 
             // SupplementToolStrip
             // 
-            SupplementToolStrip.Anchor = ((AnchorStyles)(AnchorStyles.Top));
+            SupplementToolStrip.Anchor = AnchorStyles.Top;
             SupplementToolStrip.AutoSize = true;
             SupplementToolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { SupplementSeparator1, LineButton, RectangleButton, EllipseButton, ImageButton, TextButton, SupplementSeparator2, BackColorButton, OutlineColorButton, ForeColorButton, SupplementSeparator3, ThicknessButton, OutlineStyleButton, ShadowButton });
             SupplementToolStrip.Dock = DockStyle.None;
-            SupplementToolStrip.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Left));
+            SupplementToolStrip.Anchor = ((AnchorStyles.Top | AnchorStyles.Left));
             SupplementToolStrip.Location = new Point(216, 0);
             SupplementToolStrip.Name = "ToolBar2";
             SupplementToolStrip.ShowItemToolTips = true;
@@ -1087,7 +1087,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             MainToolStrip.AutoSize = true;
             MainToolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { DrawButton, MainSeparator1, PropertiesButton });
             MainToolStrip.Dock = DockStyle.None;
-            MainToolStrip.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Left));
+            MainToolStrip.Anchor = ((AnchorStyles.Top | AnchorStyles.Left));
             MainToolStrip.Name = "ToolBar1";
             MainToolStrip.ShowItemToolTips = true;
             MainToolStrip.Size = new Size(544, 30);
@@ -1962,7 +1962,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (shape is PSShape)
             {
                 Control toolStrip = SupplementToolStrip;
-                Point location = new Point(toolStrip.Left, (int)(toolStrip.Top + toolStrip.Height));
+                Point location = new Point(toolStrip.Left, (toolStrip.Top + toolStrip.Height));
                 Form parentForm;
                 // With a parent form, the picker is hosted on that form; without one, it is hosted
                 // on this toolbar.
@@ -2069,7 +2069,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (shape is PSShape)
             {
                 Control toolStrip = SupplementToolStrip;
-                Point location = new Point(toolStrip.Left, (int)(toolStrip.Top + toolStrip.Height));
+                Point location = new Point(toolStrip.Left, (toolStrip.Top + toolStrip.Height));
                 Form parentForm;
                 if ((parentForm = toolStrip.FindForm()) != null) // -> has parent form
                 {
@@ -2161,7 +2161,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             if (shape is PSShape)
             {
                 Control toolStrip = SupplementToolStrip;
-                Point location = new Point(toolStrip.Left, (int)(toolStrip.Top + toolStrip.Height));
+                Point location = new Point(toolStrip.Left, (toolStrip.Top + toolStrip.Height));
                 Form parentForm;
                 if ((parentForm = toolStrip.FindForm()) != null) // -> has parent form
                 {
@@ -2636,8 +2636,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             input.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             input.AutoSize = input.TextInputPrompt.AutoSize = true;
-            input.TextInputPrompt.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Left));
-            input.TextInputInputBox.Anchor = ((AnchorStyles)(AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right));
+            input.TextInputPrompt.Anchor = ((AnchorStyles.Top | AnchorStyles.Left));
+            input.TextInputInputBox.Anchor = ((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right));
         }
 
         /// <summary>
@@ -3794,7 +3794,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     this.shapeContainer.ContainedObjects.Add(s, true);
                 }
 
-                ((IWindowlessChildSupport)owningControl).ActiveWindowlessObject = (ElementWindowless)s;
+                ((IWindowlessChildSupport)owningControl).ActiveWindowlessObject = s;
                 UpdateButtonStates();
                 RefreshOwner();
             }

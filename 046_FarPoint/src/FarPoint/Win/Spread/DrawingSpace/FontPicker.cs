@@ -66,7 +66,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 EventHandler evHandler;
                 do
                 {
-                    evHandler = (EventHandler)_fontSelected;
+                    evHandler = _fontSelected;
                     EventHandler evNew = (EventHandler)Delegate.Combine(evHandler, value);
                     if (evHandler == System.Threading.Interlocked.CompareExchange(ref _fontSelected, evNew, evHandler)) break;
                 }
@@ -79,7 +79,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                 EventHandler evHandler;
                 do
                 {
-                    evHandler = (EventHandler)_fontSelected;
+                    evHandler = _fontSelected;
                     EventHandler evNew = (EventHandler)Delegate.Remove(evHandler, value);
                     if (evHandler == System.Threading.Interlocked.CompareExchange(ref _fontSelected, evNew, evHandler)) break;
                 }

@@ -1213,7 +1213,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
                 {
                     if (sv.GetColumnVisible(i))
                     {
-                        spanCellWidth += (int)(sv.GetColumnWidth(i) * displayFormulas);
+                        spanCellWidth += (sv.GetColumnWidth(i) * displayFormulas);
                     }
                 }
 
@@ -1907,8 +1907,8 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
             oldCellRange = CellRange;
 
             RectangleF orgRect = (RectangleF)Rectangle;
-            orgRect.X = (float)(orgRect.X / (float)(displayFormulas));
-            orgRect.Width = (float)(orgRect.Width / (float)displayFormulas);
+            orgRect.X = (float)(orgRect.X / displayFormulas);
+            orgRect.Width = (float)(orgRect.Width / displayFormulas);
 
             float orgRectX = orgRect.X / ZoomFactor;
             float orgRectY = orgRect.Y / ZoomFactor;
@@ -2079,9 +2079,9 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
 
 
             // Keeps a focused editor over the resized note.
-            if (container != null && container.noteEditor != null && ((Control)container.noteEditor).Focused)
+            if (container != null && container.noteEditor != null && container.noteEditor.Focused)
             {
-                ((Control)container.noteEditor).SetBounds(this.Location.X + container.XOffset, this.Location.Y + container.YOffset, this.Width, this.Height);
+                container.noteEditor.SetBounds(this.Location.X + container.XOffset, this.Location.Y + container.YOffset, this.Width, this.Height);
             }
 
             UpdateZoomRect();
@@ -2121,7 +2121,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
 
         public override void SetBounds(int x, int y, int w, int h)
         {
-            SetBoundsFloat((float)x, (float)y, (float)w, (float)h);
+            SetBoundsFloat(x, y, w, h);
         }
 
         /// <summary>
@@ -3331,7 +3331,7 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
                 alphalBackColor = BackColor.A;
 
             Color backColor = IsGrayscale ? ElementWindowless.ToGrayscale(BackColor) : BackColor;
-            SolidBrush br = new SolidBrush(Color.FromArgb(alphalBackColor, (int)backColor.R, (int)backColor.G, (int)backColor.B));
+            SolidBrush br = new SolidBrush(Color.FromArgb(alphalBackColor, backColor.R, backColor.G, backColor.B));
             g.FillRectangle(br, r);
             br.Dispose();
         }

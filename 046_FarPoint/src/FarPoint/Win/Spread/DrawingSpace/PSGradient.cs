@@ -76,7 +76,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
         /// <summary>
         /// Gets or sets the name of this gradient.
         /// </summary>
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         public virtual string Name
         {
             get

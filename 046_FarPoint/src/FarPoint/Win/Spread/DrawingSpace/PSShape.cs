@@ -1100,8 +1100,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
 						{
 							// The point is divided by the zoom factor, because the path is stored
 							// unzoomed. Example: zoom 2 maps (40, 60) to (20, 30).
-							float scaleX = (float)pt.X / ZoomFactor;
-							float scaleY = (float)pt.Y / ZoomFactor;
+							float scaleX = pt.X / ZoomFactor;
+							float scaleY = pt.Y / ZoomFactor;
 							pt = Point.Round(new PointF(scaleX, scaleY));
 						}
 						if (((GraphicsPath)Shape).IsOutlineVisible(pt, shapeOutlinePen))

@@ -1654,7 +1654,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                         }
 
                         scaleFactor = sheet.ScaleDimensionX;
-                        iTemp += System.Convert.ToInt32(System.Math.Round((double)xShift / scaleFactor));
+                        iTemp += System.Convert.ToInt32(System.Math.Round(xShift / scaleFactor));
                     }
                 }
             }

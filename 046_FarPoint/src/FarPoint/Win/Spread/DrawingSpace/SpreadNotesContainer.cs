@@ -1049,7 +1049,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                     double scale = this.m_sheetView.ScaleDimensionX;
                     // The child view height is in scaled pixels, so dividing by the scale gives
                     // sheet units. Callers then multiply by the scale again.
-                    rowHeight += System.Convert.ToInt32(Math.Round((double)hepp / scale));
+                    rowHeight += System.Convert.ToInt32(Math.Round(hepp / scale));
                 }
             }
             return rowHeight;

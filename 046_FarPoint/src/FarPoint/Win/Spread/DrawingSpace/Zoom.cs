@@ -79,7 +79,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             {
                 // A chart already in zoom-to-fit opens with Custom checked, showing the fitted
                 // percentage instead of a preset.
-                if (((Worksheet)sheetView.Worksheet).View.ZoomToFit)
+                if (sheetView.Worksheet.View.ZoomToFit)
                 {
                     _current = GetZoomToFitZoomFactor();
                     radioButtonZoomCustom.Checked = true;
@@ -308,7 +308,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             // The fit factor scales the current zoom by the larger of the two overflow ratios, so
             // the whole selection fits in both directions. For example, at zoom 1.0 a selection
             // 1200 wide in a 600-wide viewport gives 1.0 / 2 = 0.5, i.e. 50.
-            double zoom2 = ((SpreadWorksheet2)ws).SheetView.ZoomFactor / Math.Max(hw / (double)height, ww / (double)width);
+            double zoom2 = ((SpreadWorksheet2)ws).SheetView.ZoomFactor / Math.Max(hw / height, ww / width);
             // The fit result is clamped to 10..400, which is not the dialog's _minZoom.._maxZoom
             // range, so it can still fall outside the range the OK path accepts.
             return Math.Max(10, Math.Min(400, (int)Math.Round(zoom2 * 100)));

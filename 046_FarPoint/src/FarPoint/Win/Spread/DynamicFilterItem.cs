@@ -143,7 +143,7 @@ namespace FarPoint.Win.Spread
         /// <returns></returns>
         public override bool Deserialize(XmlNodeReader input)
         {
-            XmlNodeReader reader = (XmlNodeReader)input;
+            XmlNodeReader reader = input;
             bool result = base.Deserialize(reader);
             if (result && !reader.IsEmptyElement)
             {

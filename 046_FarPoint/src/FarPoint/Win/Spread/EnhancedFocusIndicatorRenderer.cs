@@ -43,7 +43,7 @@ namespace FarPoint.Win.Spread
 		{
 			// The cast to object routes the call to the internal copy constructor rather than the
 			// int overload.
-			return new EnhancedFocusIndicatorRenderer((object)this);
+			return new EnhancedFocusIndicatorRenderer(this);
 		}
 
         /// <summary>

@@ -1899,7 +1899,7 @@ namespace FarPoint.Win.Spread
                 // not only a missing resource. The text is moved down by half the box height less
                 // half the font height. With height 20 and font.Height 13, the offset is 10 - 6 =
                 // 4.
-                textBounds = new RectangleF(x, y + (height / 2 - (int)font.Height / 2), width - 1, height);
+                textBounds = new RectangleF(x, y + (height / 2 - font.Height / 2), width - 1, height);
                 if (textBounds.Width > 0 && textBounds.Height > 0)
                 {
                     g.DrawString(text, font, brush, textBounds, format);
@@ -2868,229 +2868,229 @@ namespace FarPoint.Win.Spread
                 // node.
                 if (readNext)
                 {
-                    if (!((XmlReader)reader).Read()) break;
+                    if (!reader.Read()) break;
                 }
                 else readNext = true;
-                switch (((XmlReader)reader).NodeType)
+                switch (reader.NodeType)
                 {
                     case XmlNodeType.Element:
                         // Name.Equals is an ordinal, case-sensitive comparison. The names must
                         // therefore match those written by Serialize character for character,
                         // including the capital G in TabStripBackGroundStartColor and
                         // TabStripBackGroundEndColor.
-                        if (((XmlReader)reader).Name.Equals("ScrollBoxStartColor"))
+                        if (reader.Name.Equals("ScrollBoxStartColor"))
                         {
                             inScrollBoxStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("ScrollBoxEndColor"))
+                        else if (reader.Name.Equals("ScrollBoxEndColor"))
                         {
                             inScrollBoxEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripBackGroundStartColor"))
+                        else if (reader.Name.Equals("TabStripBackGroundStartColor"))
                         {
                             inTabStripBackStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripBackGroundEndColor"))
+                        else if (reader.Name.Equals("TabStripBackGroundEndColor"))
                         {
                             inTabStripBackEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabUpperNormalStartColor"))
+                        else if (reader.Name.Equals("SheetTabUpperNormalStartColor"))
                         {
                             inSheetTabUpperNormalStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabUpperNormalEndColor"))
+                        else if (reader.Name.Equals("SheetTabUpperNormalEndColor"))
                         {
                             inSheetTabUpperNormalEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabLowerNormalStartColor"))
+                        else if (reader.Name.Equals("SheetTabLowerNormalStartColor"))
                         {
                             inSheetTabLowerNormalStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabLowerNormalEndColor"))
+                        else if (reader.Name.Equals("SheetTabLowerNormalEndColor"))
                         {
                             inSheetTabLowerNormalEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabUpperHoverStartColor"))
+                        else if (reader.Name.Equals("SheetTabUpperHoverStartColor"))
                         {
                             inSheetTabUpperHoverStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabUpperHoverEndColor"))
+                        else if (reader.Name.Equals("SheetTabUpperHoverEndColor"))
                         {
                             inSheetTabUpperHoverEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabLowerHoverStartColor"))
+                        else if (reader.Name.Equals("SheetTabLowerHoverStartColor"))
                         {
                             inSheetTabLowerHoverStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabLowerHoverEndColor"))
+                        else if (reader.Name.Equals("SheetTabLowerHoverEndColor"))
                         {
                             inSheetTabLowerHoverEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabBorderColor"))
+                        else if (reader.Name.Equals("SheetTabBorderColor"))
                         {
                             inSheetTabBorder = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("ForeColor"))
+                        else if (reader.Name.Equals("ForeColor"))
                         {
                             inFore = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("GrayAreaColor"))
+                        else if (reader.Name.Equals("GrayAreaColor"))
                         {
                             inGrayArea = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonUpperNormalStartColor"))
+                        else if (reader.Name.Equals("TabStripButtonUpperNormalStartColor"))
                         {
                             inButtonUpperNormalStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonUpperNormalEndColor"))
+                        else if (reader.Name.Equals("TabStripButtonUpperNormalEndColor"))
                         {
                             inButtonUpperNormalEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonLowerNormalStartColor"))
+                        else if (reader.Name.Equals("TabStripButtonLowerNormalStartColor"))
                         {
                             inButtonLowerNormalStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonLowerNormalEndColor"))
+                        else if (reader.Name.Equals("TabStripButtonLowerNormalEndColor"))
                         {
                             inButtonLowerNormalEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonUpperHoverStartColor"))
+                        else if (reader.Name.Equals("TabStripButtonUpperHoverStartColor"))
                         {
                             inButtonUpperHoverStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonUpperHoverEndColor"))
+                        else if (reader.Name.Equals("TabStripButtonUpperHoverEndColor"))
                         {
                             inButtonUpperHoverEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonLowerHoverStartColor"))
+                        else if (reader.Name.Equals("TabStripButtonLowerHoverStartColor"))
                         {
                             inButtonLowerHoverStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonLowerHoverEndColor"))
+                        else if (reader.Name.Equals("TabStripButtonLowerHoverEndColor"))
                         {
                             inButtonLowerHoverEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonUpperPressedStartColor"))
+                        else if (reader.Name.Equals("TabStripButtonUpperPressedStartColor"))
                         {
                             inButtonUpperPressedStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonUpperPressedEndColor"))
+                        else if (reader.Name.Equals("TabStripButtonUpperPressedEndColor"))
                         {
                             inButtonUpperPressedEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonLowerPressedStartColor"))
+                        else if (reader.Name.Equals("TabStripButtonLowerPressedStartColor"))
                         {
                             inButtonLowerPressedStart = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonLowerPressedEndColor"))
+                        else if (reader.Name.Equals("TabStripButtonLowerPressedEndColor"))
                         {
                             inButtonLowerPressedEnd = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonBorderColor"))
+                        else if (reader.Name.Equals("TabStripButtonBorderColor"))
                         {
                             inButtonBorder = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SplitBoxBorderColor"))
+                        else if (reader.Name.Equals("SplitBoxBorderColor"))
                         {
                             inSplitBoxBorder = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SplitBoxBackgroundColor"))
+                        else if (reader.Name.Equals("SplitBoxBackgroundColor"))
                         {
                             inSplitBoxBack = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SplitBarBackgroundColor"))
+                        else if (reader.Name.Equals("SplitBarBackgroundColor"))
                         {
                             inSplitBarBack = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SplitBarDarkColor"))
+                        else if (reader.Name.Equals("SplitBarDarkColor"))
                         {
                             inSplitBarDark = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SplitBarLightColor"))
+                        else if (reader.Name.Equals("SplitBarLightColor"))
                         {
                             inSplitBarLight = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("ScrollBoxBackgroundColor"))
+                        else if (reader.Name.Equals("ScrollBoxBackgroundColor"))
                         {
                             inScrollBoxBack = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripBackgroundColor"))
+                        else if (reader.Name.Equals("TabStripBackgroundColor"))
                         {
                             inTabStripBack = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabUpperNormalColor"))
+                        else if (reader.Name.Equals("SheetTabUpperNormalColor"))
                         {
                             inSheetTabUpperNormal = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabLowerNormalColor"))
+                        else if (reader.Name.Equals("SheetTabLowerNormalColor"))
                         {
                             inSheetTabLowerNormal = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabUpperActiveColor"))
+                        else if (reader.Name.Equals("SheetTabUpperActiveColor"))
                         {
                             inSheetTabUpperActive = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabLowerActiveColor"))
+                        else if (reader.Name.Equals("SheetTabLowerActiveColor"))
                         {
                             inSheetTabLowerActive = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonUpperNormalColor"))
+                        else if (reader.Name.Equals("TabStripButtonUpperNormalColor"))
                         {
                             inButtonUpperNormal = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonLowerNormalColor"))
+                        else if (reader.Name.Equals("TabStripButtonLowerNormalColor"))
                         {
                             inButtonLowerNormal = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonUpperActiveColor"))
+                        else if (reader.Name.Equals("TabStripButtonUpperActiveColor"))
                         {
                             inButtonUpperActive = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonLowerActiveColor"))
+                        else if (reader.Name.Equals("TabStripButtonLowerActiveColor"))
                         {
                             inButtonLowerActive = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonUpperPressedColor"))
+                        else if (reader.Name.Equals("TabStripButtonUpperPressedColor"))
                         {
                             inButtonUpperPressed = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("TabStripButtonLowerPressedColor"))
+                        else if (reader.Name.Equals("TabStripButtonLowerPressedColor"))
                         {
                             inButtonLowerPressed = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("RangeGroupBackColor"))
+                        else if (reader.Name.Equals("RangeGroupBackColor"))
                         {
                             inRangeGroupBack = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("RangeGroupButtonBackColor"))
+                        else if (reader.Name.Equals("RangeGroupButtonBackColor"))
                         {
                             inRangeGroupButtonBack = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("RangeGroupLineColor"))
+                        else if (reader.Name.Equals("RangeGroupLineColor"))
                         {
                             inRangeGroupLine = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("RangeGroupButtonBorderColor"))
+                        else if (reader.Name.Equals("RangeGroupButtonBorderColor"))
                         {
                             inRangeGroupButtonBorder = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("ArrowColorEnabled"))
+                        else if (reader.Name.Equals("ArrowColorEnabled"))
                         {
                             inArrowEnabled = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("ArrowColorDisabled"))
+                        else if (reader.Name.Equals("ArrowColorDisabled"))
                         {
                             inArrowDisabled = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("SheetTabShape"))
+                        else if (reader.Name.Equals("SheetTabShape"))
                         {
                             inTabShape = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("ButtonStyle"))
+                        else if (reader.Name.Equals("ButtonStyle"))
                         {
                             inButtonStyle = true;
                         }
-                        else if (((XmlReader)reader).Name.Equals("FlatStyle"))
+                        else if (reader.Name.Equals("FlatStyle"))
                         {
                             inFlatStyle = true;
                         }
@@ -3103,277 +3103,277 @@ namespace FarPoint.Win.Spread
                         // round trip restores the exact gradients. This holds even when a gradient
                         // was not derived from its base colour, for example after the solid-colour
                         // constructor.
-                        if (inScrollBoxStart) this.scrollBoxStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inScrollBoxEnd) this.scrollBoxEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inTabStripBackStart) this.tabStripBackgroundStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inTabStripBackEnd) this.tabStripBackgroundEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabUpperNormalStart) this.sheetTabUpperNormalStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabUpperNormalEnd) this.sheetTabUpperNormalEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabLowerNormalStart) this.sheetTabLowerNormalStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabLowerNormalEnd) this.sheetTabLowerNormalEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabUpperHoverStart) this.sheetTabUpperActiveStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabUpperHoverEnd) this.sheetTabUpperActiveEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabLowerHoverStart) this.sheetTabLowerActiveStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabLowerHoverEnd) this.sheetTabLowerActiveEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabBorder) this.sheetTabBorderColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inFore) this.foreColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inGrayArea) this.grayAreaColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonUpperNormalStart) this.tabStripButtonUpperNormalStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonUpperNormalEnd) this.tabStripButtonUpperNormalEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonLowerNormalStart) this.tabStripButtonLowerNormalStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonLowerNormalEnd) this.tabStripButtonLowerNormalEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonUpperHoverStart) this.tabStripButtonUpperHoverStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonUpperHoverEnd) this.tabStripButtonUpperHoverEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonLowerHoverStart) this.tabStripButtonLowerHoverStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonLowerHoverEnd) this.tabStripButtonLowerHoverEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonUpperPressedStart) this.tabStripButtonUpperPressedStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonUpperPressedEnd) this.tabStripButtonUpperPressedEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonLowerPressedStart) this.tabStripButtonLowerPressedStartColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonLowerPressedEnd) this.tabStripButtonLowerPressedEndColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonBorder) this.tabStripButtonBorderColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSplitBoxBorder) this.splitBoxBorderColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSplitBoxBack) this.splitBoxBackgroundColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSplitBarBack) this.splitBarBackgroundColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSplitBarDark) this.splitBarDarkColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSplitBarLight) this.splitBarLightColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inScrollBoxBack) this.scrollBoxBackgroundColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inTabStripBack) this.tabStripBackgroundColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabUpperNormal) this.sheetTabUpperNormalColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabLowerNormal) this.sheetTabLowerNormalColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabUpperActive) this.sheetTabUpperActiveColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inSheetTabLowerActive) this.sheetTabLowerActiveColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonUpperNormal) this.tabStripButtonUpperNormalColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonLowerNormal) this.tabStripButtonLowerNormalColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonUpperActive) this.tabStripButtonUpperActiveColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonLowerActive) this.tabStripButtonLowerActiveColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonUpperPressed) this.tabStripButtonUpperPressedColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inButtonLowerPressed) this.tabStripButtonLowerPressedColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inRangeGroupBack) this.rangeGroupBackgroundColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inRangeGroupButtonBack) this.rangeGroupButtonBackColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inRangeGroupLine) this.rangeGroupLineColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inRangeGroupButtonBorder) this.rangeGroupButtonBorderColor = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inArrowEnabled) this.arrowColorEnabled = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inArrowDisabled) this.arrowColorDisabled = Serializer.DeserializeColorValue(((XmlReader)reader).Value);
-                        else if (inTabShape) this.tabShape = (SheetTabShape)Serializer.DeserializeEnumValue(((XmlReader)reader).Value, typeof(SheetTabShape));
-                        else if (inButtonStyle) this.tabStripButtonStyle = (ButtonStyles)Serializer.DeserializeEnumValue(((XmlReader)reader).Value, typeof(ButtonStyles));
-                        else if (inFlatStyle) this.tabStripButtonFlatStyle = (FlatStyle)Serializer.DeserializeEnumValue(((XmlReader)reader).Value, typeof(FlatStyle));
+                        if (inScrollBoxStart) this.scrollBoxStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inScrollBoxEnd) this.scrollBoxEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inTabStripBackStart) this.tabStripBackgroundStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inTabStripBackEnd) this.tabStripBackgroundEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabUpperNormalStart) this.sheetTabUpperNormalStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabUpperNormalEnd) this.sheetTabUpperNormalEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabLowerNormalStart) this.sheetTabLowerNormalStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabLowerNormalEnd) this.sheetTabLowerNormalEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabUpperHoverStart) this.sheetTabUpperActiveStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabUpperHoverEnd) this.sheetTabUpperActiveEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabLowerHoverStart) this.sheetTabLowerActiveStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabLowerHoverEnd) this.sheetTabLowerActiveEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabBorder) this.sheetTabBorderColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inFore) this.foreColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inGrayArea) this.grayAreaColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonUpperNormalStart) this.tabStripButtonUpperNormalStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonUpperNormalEnd) this.tabStripButtonUpperNormalEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonLowerNormalStart) this.tabStripButtonLowerNormalStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonLowerNormalEnd) this.tabStripButtonLowerNormalEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonUpperHoverStart) this.tabStripButtonUpperHoverStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonUpperHoverEnd) this.tabStripButtonUpperHoverEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonLowerHoverStart) this.tabStripButtonLowerHoverStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonLowerHoverEnd) this.tabStripButtonLowerHoverEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonUpperPressedStart) this.tabStripButtonUpperPressedStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonUpperPressedEnd) this.tabStripButtonUpperPressedEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonLowerPressedStart) this.tabStripButtonLowerPressedStartColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonLowerPressedEnd) this.tabStripButtonLowerPressedEndColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonBorder) this.tabStripButtonBorderColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSplitBoxBorder) this.splitBoxBorderColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSplitBoxBack) this.splitBoxBackgroundColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSplitBarBack) this.splitBarBackgroundColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSplitBarDark) this.splitBarDarkColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSplitBarLight) this.splitBarLightColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inScrollBoxBack) this.scrollBoxBackgroundColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inTabStripBack) this.tabStripBackgroundColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabUpperNormal) this.sheetTabUpperNormalColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabLowerNormal) this.sheetTabLowerNormalColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabUpperActive) this.sheetTabUpperActiveColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inSheetTabLowerActive) this.sheetTabLowerActiveColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonUpperNormal) this.tabStripButtonUpperNormalColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonLowerNormal) this.tabStripButtonLowerNormalColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonUpperActive) this.tabStripButtonUpperActiveColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonLowerActive) this.tabStripButtonLowerActiveColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonUpperPressed) this.tabStripButtonUpperPressedColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inButtonLowerPressed) this.tabStripButtonLowerPressedColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inRangeGroupBack) this.rangeGroupBackgroundColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inRangeGroupButtonBack) this.rangeGroupButtonBackColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inRangeGroupLine) this.rangeGroupLineColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inRangeGroupButtonBorder) this.rangeGroupButtonBorderColor = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inArrowEnabled) this.arrowColorEnabled = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inArrowDisabled) this.arrowColorDisabled = Serializer.DeserializeColorValue(reader.Value);
+                        else if (inTabShape) this.tabShape = (SheetTabShape)Serializer.DeserializeEnumValue(reader.Value, typeof(SheetTabShape));
+                        else if (inButtonStyle) this.tabStripButtonStyle = (ButtonStyles)Serializer.DeserializeEnumValue(reader.Value, typeof(ButtonStyles));
+                        else if (inFlatStyle) this.tabStripButtonFlatStyle = (FlatStyle)Serializer.DeserializeEnumValue(reader.Value, typeof(FlatStyle));
                         break;
                     case XmlNodeType.EndElement:
                         // A flag is lowered only by the end element of the same name. An end tag
                         // for any other element leaves the current flag raised.
-                        if (inScrollBoxStart && ((XmlReader)reader).Name.Equals("ScrollBoxStartColor"))
+                        if (inScrollBoxStart && reader.Name.Equals("ScrollBoxStartColor"))
                         {
                             inScrollBoxStart = false;
                         }
-                        else if (inScrollBoxEnd && ((XmlReader)reader).Name.Equals("ScrollBoxEndColor"))
+                        else if (inScrollBoxEnd && reader.Name.Equals("ScrollBoxEndColor"))
                         {
                             inScrollBoxEnd = false;
                         }
-                        else if (inTabStripBackStart && ((XmlReader)reader).Name.Equals("TabStripBackGroundStartColor"))
+                        else if (inTabStripBackStart && reader.Name.Equals("TabStripBackGroundStartColor"))
                         {
                             inTabStripBackStart = false;
                         }
-                        else if (inTabStripBackEnd && ((XmlReader)reader).Name.Equals("TabStripBackGroundEndColor"))
+                        else if (inTabStripBackEnd && reader.Name.Equals("TabStripBackGroundEndColor"))
                         {
                             inTabStripBackEnd = false;
                         }
-                        else if (inSheetTabUpperNormalStart && ((XmlReader)reader).Name.Equals("SheetTabUpperNormalStartColor"))
+                        else if (inSheetTabUpperNormalStart && reader.Name.Equals("SheetTabUpperNormalStartColor"))
                         {
                             inSheetTabUpperNormalStart = false;
                         }
-                        else if (inSheetTabUpperNormalEnd && ((XmlReader)reader).Name.Equals("SheetTabUpperNormalEndColor"))
+                        else if (inSheetTabUpperNormalEnd && reader.Name.Equals("SheetTabUpperNormalEndColor"))
                         {
                             inSheetTabUpperNormalEnd = false;
                         }
-                        else if (inSheetTabLowerNormalStart && ((XmlReader)reader).Name.Equals("SheetTabLowerNormalStartColor"))
+                        else if (inSheetTabLowerNormalStart && reader.Name.Equals("SheetTabLowerNormalStartColor"))
                         {
                             inSheetTabLowerNormalStart = false;
                         }
-                        else if (inSheetTabLowerNormalEnd && ((XmlReader)reader).Name.Equals("SheetTabLowerNormalEndColor"))
+                        else if (inSheetTabLowerNormalEnd && reader.Name.Equals("SheetTabLowerNormalEndColor"))
                         {
                             inSheetTabLowerNormalEnd = false;
                         }
-                        else if (inSheetTabUpperHoverStart && ((XmlReader)reader).Name.Equals("SheetTabUpperHoverStartColor"))
+                        else if (inSheetTabUpperHoverStart && reader.Name.Equals("SheetTabUpperHoverStartColor"))
                         {
                             inSheetTabUpperHoverStart = false;
                         }
-                        else if (inSheetTabUpperHoverEnd && ((XmlReader)reader).Name.Equals("SheetTabUpperHoverEndColor"))
+                        else if (inSheetTabUpperHoverEnd && reader.Name.Equals("SheetTabUpperHoverEndColor"))
                         {
                             inSheetTabUpperHoverEnd = false;
                         }
-                        else if (inSheetTabLowerHoverStart && ((XmlReader)reader).Name.Equals("SheetTabLowerHoverStartColor"))
+                        else if (inSheetTabLowerHoverStart && reader.Name.Equals("SheetTabLowerHoverStartColor"))
                         {
                             inSheetTabLowerHoverStart = false;
                         }
-                        else if (inSheetTabLowerHoverEnd && ((XmlReader)reader).Name.Equals("SheetTabLowerHoverEndColor"))
+                        else if (inSheetTabLowerHoverEnd && reader.Name.Equals("SheetTabLowerHoverEndColor"))
                         {
                             inSheetTabLowerHoverEnd = false;
                         }
-                        else if (inSheetTabBorder && ((XmlReader)reader).Name.Equals("SheetTabBorderColor"))
+                        else if (inSheetTabBorder && reader.Name.Equals("SheetTabBorderColor"))
                         {
                             inSheetTabBorder = false;
                         }
-                        else if (inFore && ((XmlReader)reader).Name.Equals("ForeColor"))
+                        else if (inFore && reader.Name.Equals("ForeColor"))
                         {
                             inFore = false;
                         }
-                        else if (inGrayArea && ((XmlReader)reader).Name.Equals("GrayAreaColor"))
+                        else if (inGrayArea && reader.Name.Equals("GrayAreaColor"))
                         {
                             inGrayArea = false;
                         }
-                        else if (inButtonUpperNormalStart && ((XmlReader)reader).Name.Equals("TabStripButtonUpperNormalStartColor"))
+                        else if (inButtonUpperNormalStart && reader.Name.Equals("TabStripButtonUpperNormalStartColor"))
                         {
                             inButtonUpperNormalStart = false;
                         }
-                        else if (inButtonUpperNormalEnd && ((XmlReader)reader).Name.Equals("TabStripButtonUpperNormalEndColor"))
+                        else if (inButtonUpperNormalEnd && reader.Name.Equals("TabStripButtonUpperNormalEndColor"))
                         {
                             inButtonUpperNormalEnd = false;
                         }
-                        else if (inButtonLowerNormalStart && ((XmlReader)reader).Name.Equals("TabStripButtonLowerNormalStartColor"))
+                        else if (inButtonLowerNormalStart && reader.Name.Equals("TabStripButtonLowerNormalStartColor"))
                         {
                             inButtonLowerNormalStart = false;
                         }
-                        else if (inButtonLowerNormalEnd && ((XmlReader)reader).Name.Equals("TabStripButtonLowerNormalEndColor"))
+                        else if (inButtonLowerNormalEnd && reader.Name.Equals("TabStripButtonLowerNormalEndColor"))
                         {
                             inButtonLowerNormalEnd = false;
                         }
-                        else if (inButtonUpperHoverStart && ((XmlReader)reader).Name.Equals("TabStripButtonUpperHoverStartColor"))
+                        else if (inButtonUpperHoverStart && reader.Name.Equals("TabStripButtonUpperHoverStartColor"))
                         {
                             inButtonUpperHoverStart = false;
                         }
-                        else if (inButtonUpperHoverEnd && ((XmlReader)reader).Name.Equals("TabStripButtonUpperHoverEndColor"))
+                        else if (inButtonUpperHoverEnd && reader.Name.Equals("TabStripButtonUpperHoverEndColor"))
                         {
                             inButtonUpperHoverEnd = false;
                         }
-                        else if (inButtonLowerHoverStart && ((XmlReader)reader).Name.Equals("TabStripButtonLowerHoverStartColor"))
+                        else if (inButtonLowerHoverStart && reader.Name.Equals("TabStripButtonLowerHoverStartColor"))
                         {
                             inButtonLowerHoverStart = false;
                         }
-                        else if (inButtonLowerHoverEnd && ((XmlReader)reader).Name.Equals("TabStripButtonLowerHoverEndColor"))
+                        else if (inButtonLowerHoverEnd && reader.Name.Equals("TabStripButtonLowerHoverEndColor"))
                         {
                             inButtonLowerHoverEnd = false;
                         }
-                        else if (inButtonUpperPressedStart && ((XmlReader)reader).Name.Equals("TabStripButtonUpperPressedStartColor"))
+                        else if (inButtonUpperPressedStart && reader.Name.Equals("TabStripButtonUpperPressedStartColor"))
                         {
                             inButtonUpperPressedStart = false;
                         }
-                        else if (inButtonUpperPressedEnd && ((XmlReader)reader).Name.Equals("TabStripButtonUpperPressedEndColor"))
+                        else if (inButtonUpperPressedEnd && reader.Name.Equals("TabStripButtonUpperPressedEndColor"))
                         {
                             inButtonUpperPressedEnd = false;
                         }
-                        else if (inButtonLowerPressedStart && ((XmlReader)reader).Name.Equals("TabStripButtonLowerPressedStartColor"))
+                        else if (inButtonLowerPressedStart && reader.Name.Equals("TabStripButtonLowerPressedStartColor"))
                         {
                             inButtonLowerPressedStart = false;
                         }
-                        else if (inButtonLowerPressedEnd && ((XmlReader)reader).Name.Equals("TabStripButtonLowerPressedEndColor"))
+                        else if (inButtonLowerPressedEnd && reader.Name.Equals("TabStripButtonLowerPressedEndColor"))
                         {
                             inButtonLowerPressedEnd = false;
                         }
-                        else if (inButtonBorder && ((XmlReader)reader).Name.Equals("TabStripButtonBorderColor"))
+                        else if (inButtonBorder && reader.Name.Equals("TabStripButtonBorderColor"))
                         {
                             inButtonBorder = false;
                         }
-                        else if (inSplitBoxBorder && ((XmlReader)reader).Name.Equals("SplitBoxBorderColor"))
+                        else if (inSplitBoxBorder && reader.Name.Equals("SplitBoxBorderColor"))
                         {
                             inSplitBoxBorder = false;
                         }
-                        else if (inSplitBoxBack && ((XmlReader)reader).Name.Equals("SplitBoxBackgroundColor"))
+                        else if (inSplitBoxBack && reader.Name.Equals("SplitBoxBackgroundColor"))
                         {
                             inSplitBoxBack = false;
                         }
-                        else if (inSplitBarBack && ((XmlReader)reader).Name.Equals("SplitBarBackgroundColor"))
+                        else if (inSplitBarBack && reader.Name.Equals("SplitBarBackgroundColor"))
                         {
                             inSplitBarBack = false;
                         }
-                        else if (inSplitBarDark && ((XmlReader)reader).Name.Equals("SplitBarDarkColor"))
+                        else if (inSplitBarDark && reader.Name.Equals("SplitBarDarkColor"))
                         {
                             inSplitBarDark = false;
                         }
-                        else if (inSplitBarLight && ((XmlReader)reader).Name.Equals("SplitBarLightColor"))
+                        else if (inSplitBarLight && reader.Name.Equals("SplitBarLightColor"))
                         {
                             inSplitBarLight = false;
                         }
-                        else if (inScrollBoxBack && ((XmlReader)reader).Name.Equals("ScrollBoxBackgroundColor"))
+                        else if (inScrollBoxBack && reader.Name.Equals("ScrollBoxBackgroundColor"))
                         {
                             inScrollBoxBack = false;
                         }
-                        else if (inTabStripBack && ((XmlReader)reader).Name.Equals("TabStripBackgroundColor"))
+                        else if (inTabStripBack && reader.Name.Equals("TabStripBackgroundColor"))
                         {
                             inTabStripBack = false;
                         }
-                        else if (inSheetTabUpperNormal && ((XmlReader)reader).Name.Equals("SheetTabUpperNormalColor"))
+                        else if (inSheetTabUpperNormal && reader.Name.Equals("SheetTabUpperNormalColor"))
                         {
                             inSheetTabUpperNormal = false;
                         }
-                        else if (inSheetTabLowerNormal && ((XmlReader)reader).Name.Equals("SheetTabLowerNormalColor"))
+                        else if (inSheetTabLowerNormal && reader.Name.Equals("SheetTabLowerNormalColor"))
                         {
                             inSheetTabLowerNormal = false;
                         }
-                        else if (inSheetTabUpperActive && ((XmlReader)reader).Name.Equals("SheetTabUpperActiveColor"))
+                        else if (inSheetTabUpperActive && reader.Name.Equals("SheetTabUpperActiveColor"))
                         {
                             inSheetTabUpperActive = false;
                         }
-                        else if (inSheetTabLowerActive && ((XmlReader)reader).Name.Equals("SheetTabLowerActiveColor"))
+                        else if (inSheetTabLowerActive && reader.Name.Equals("SheetTabLowerActiveColor"))
                         {
                             inSheetTabLowerActive = false;
                         }
-                        else if (inButtonUpperNormal && ((XmlReader)reader).Name.Equals("TabStripButtonUpperNormalColor"))
+                        else if (inButtonUpperNormal && reader.Name.Equals("TabStripButtonUpperNormalColor"))
                         {
                             inButtonUpperNormal = false;
                         }
-                        else if (inButtonLowerNormal && ((XmlReader)reader).Name.Equals("TabStripButtonLowerNormalColor"))
+                        else if (inButtonLowerNormal && reader.Name.Equals("TabStripButtonLowerNormalColor"))
                         {
                             inButtonLowerNormal = false;
                         }
-                        else if (inButtonUpperActive && ((XmlReader)reader).Name.Equals("TabStripButtonUpperActiveColor"))
+                        else if (inButtonUpperActive && reader.Name.Equals("TabStripButtonUpperActiveColor"))
                         {
                             inButtonUpperActive = false;
                         }
-                        else if (inButtonLowerActive && ((XmlReader)reader).Name.Equals("TabStripButtonLowerActiveColor"))
+                        else if (inButtonLowerActive && reader.Name.Equals("TabStripButtonLowerActiveColor"))
                         {
                             inButtonLowerActive = false;
                         }
-                        else if (inButtonUpperPressed && ((XmlReader)reader).Name.Equals("TabStripButtonUpperPressedColor"))
+                        else if (inButtonUpperPressed && reader.Name.Equals("TabStripButtonUpperPressedColor"))
                         {
                             inButtonUpperPressed = false;
                         }
-                        else if (inButtonLowerPressed && ((XmlReader)reader).Name.Equals("TabStripButtonLowerPressedColor"))
+                        else if (inButtonLowerPressed && reader.Name.Equals("TabStripButtonLowerPressedColor"))
                         {
                             inButtonLowerPressed = false;
                         }
-                        else if (inRangeGroupBack && ((XmlReader)reader).Name.Equals("RangeGroupBackColor"))
+                        else if (inRangeGroupBack && reader.Name.Equals("RangeGroupBackColor"))
                         {
                             inRangeGroupBack = false;
                         }
-                        else if (inRangeGroupButtonBack && ((XmlReader)reader).Name.Equals("RangeGroupButtonBackColor"))
+                        else if (inRangeGroupButtonBack && reader.Name.Equals("RangeGroupButtonBackColor"))
                         {
                             inRangeGroupButtonBack = false;
                         }
-                        else if (inRangeGroupLine && ((XmlReader)reader).Name.Equals("RangeGroupLineColor"))
+                        else if (inRangeGroupLine && reader.Name.Equals("RangeGroupLineColor"))
                         {
                             inRangeGroupLine = false;
                         }
-                        else if (inRangeGroupButtonBorder && ((XmlReader)reader).Name.Equals("RangeGroupButtonBorderColor"))
+                        else if (inRangeGroupButtonBorder && reader.Name.Equals("RangeGroupButtonBorderColor"))
                         {
                             inRangeGroupButtonBorder = false;
                         }
-                        else if (inArrowEnabled && ((XmlReader)reader).Name.Equals("ArrowColorEnabled"))
+                        else if (inArrowEnabled && reader.Name.Equals("ArrowColorEnabled"))
                         {
                             inArrowEnabled = false;
                         }
-                        else if (inArrowDisabled && ((XmlReader)reader).Name.Equals("ArrowColorDisabled"))
+                        else if (inArrowDisabled && reader.Name.Equals("ArrowColorDisabled"))
                         {
                             inArrowDisabled = false;
                         }
-                        else if (inTabShape && ((XmlReader)reader).Name.Equals("SheetTabShape"))
+                        else if (inTabShape && reader.Name.Equals("SheetTabShape"))
                         {
                             inTabShape = false;
                         }
-                        else if (inButtonStyle && ((XmlReader)reader).Name.Equals("ButtonStyle"))
+                        else if (inButtonStyle && reader.Name.Equals("ButtonStyle"))
                         {
                             inButtonStyle = false;
                         }
-                        else if (inFlatStyle && ((XmlReader)reader).Name.Equals("FlatStyle"))
+                        else if (inFlatStyle && reader.Name.Equals("FlatStyle"))
                         {
                             inFlatStyle = false;
                         }

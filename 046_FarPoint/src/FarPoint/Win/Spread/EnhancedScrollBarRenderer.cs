@@ -366,22 +366,22 @@ namespace FarPoint.Win.Spread
             // Every band height comes from this value, so at 96 DPI a 17-pixel bar gives bands of
             // 1 pixel. RENDERERCONST_DPI is truncated to a whole number first, so at 144 DPI the
             // divisor is 25 (17 * 144 / 96 = 25.5), not 25.5.
-            float upDown = (float)bounds.Height / RENDERERCONST_DPI; //decide gradient area from the up and end of the bar.
+            float upDown = bounds.Height / RENDERERCONST_DPI; //decide gradient area from the up and end of the bar.
 
             // Outer edge band
-            this.pointA.X = (int)bounds.X;
+            this.pointA.X = bounds.X;
             // Both brush points share the bar's left edge and differ only in Y, so every brush in
             // this method runs top to bottom. Each band then spans the full width.
-            this.pointB.X = (int)bounds.X;
+            this.pointB.X = bounds.X;
             this.currentColorA = ColorHelper.BlendWithWhite(endColor, Arrow_ForeColor);
             this.currentColorB = ColorHelper.BlendWithWhite(endColor, Arrow_ForeColor);
-            this.pointA.Y = (int)bounds.Y;
+            this.pointA.Y = bounds.Y;
             // pointA and pointB are instance fields. Each call overwrites them, and each band
             // starts where the previous one ended, so the band order below is what stacks them
             // without gaps.
             this.pointB.Y = pointA.Y + upDown;                   
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, bounds.Width, pointB.Y - pointA.Y));
             // The second edge band is the plain end colour, which gives the bar a solid rim just
             // inside the darker outer band.
             currentColorA = endColor;
@@ -389,7 +389,7 @@ namespace FarPoint.Win.Spread
             pointA.Y = pointB.Y;
             pointB.Y = pointA.Y + upDown;               
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, bounds.Width, pointB.Y - pointA.Y));
 
             // Gradient bands (transparentInfo)
             currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[0]);
@@ -400,7 +400,7 @@ namespace FarPoint.Win.Spread
             pointA.Y = pointB.Y;
             pointB.Y = pointA.Y + upDown;                   
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, bounds.Width, pointB.Y - pointA.Y));
 
             currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[2]);
             currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[3]);
@@ -409,7 +409,7 @@ namespace FarPoint.Win.Spread
             // For a height of 17 it runs from 3 to 8, because the division is on whole numbers.
             pointB.Y = bounds.Height / 2;                
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, bounds.Width, pointB.Y - pointA.Y));
 
             currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[4]);
             currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[5]);
@@ -419,7 +419,7 @@ namespace FarPoint.Win.Spread
             // from 8 to 14.
             pointB.Y = bounds.Height - 3;                  
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, bounds.Width, pointB.Y - pointA.Y));
 
             currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[6]);
             currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[7]);
@@ -428,14 +428,14 @@ namespace FarPoint.Win.Spread
             // and then 15 to 16.
             pointB.Y = pointA.Y + upDown;                
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, bounds.Width, pointB.Y - pointA.Y));
             
             currentColorA = endColor;
             currentColorB = endColor;
             pointA.Y = pointB.Y;
             pointB.Y = pointA.Y + upDown;                
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, bounds.Width, pointB.Y - pointA.Y));
 
             // Closing band
             currentColorA = ColorHelper.BlendWithWhite(endColor, Arrow_HotForeColor);
@@ -451,7 +451,7 @@ namespace FarPoint.Win.Spread
                 pointA.Y = pointB.Y - 1;
             }
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, (float)bounds.Width, pointB.Y - pointA.Y));            
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, bounds.Width, pointB.Y - pointA.Y));            
         }
 
         /// <summary>
@@ -466,27 +466,27 @@ namespace FarPoint.Win.Spread
         {
             // This is the vertical twin of the horizontal gradient with X and Y swapped. At 96 DPI
             // a 17-pixel-wide bar gives bands 1 pixel wide.
-            float leftRight = (float)bounds.Width / RENDERERCONST_DPI; //decide gradient area from the left and right of the bar.
+            float leftRight = bounds.Width / RENDERERCONST_DPI; //decide gradient area from the left and right of the bar.
 
             // Outer edge band
-            this.pointA.Y = (int)bounds.Y;
+            this.pointA.Y = bounds.Y;
             // Both brush points share the bar's top, so every brush in this method runs left to
             // right.
-            this.pointB.Y = (int)bounds.Y;
+            this.pointB.Y = bounds.Y;
             this.currentColorA = ColorHelper.BlendWithWhite(endColor, Arrow_ForeColor);
             this.currentColorB = ColorHelper.BlendWithWhite(endColor, Arrow_ForeColor);
-            this.pointA.X = (int)bounds.X;
+            this.pointA.X = bounds.X;
             // The bands are laid side by side from the left edge. Each one starts at the previous
             // pointB.X, so their order must stay as written.
             this.pointB.X = pointA.X + leftRight;
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, bounds.Height));
             currentColorA = endColor;
             currentColorB = endColor;
             pointA.X = pointB.X;
             pointB.X = pointA.X + leftRight;
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, bounds.Height));
 
             // Gradient bands (transparentInfo)
             currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[0]);
@@ -496,7 +496,7 @@ namespace FarPoint.Win.Spread
             pointA.X = pointB.X;
             pointB.X = pointA.X + leftRight;
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, bounds.Height));
 
             currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[2]);
             currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[3]);
@@ -505,7 +505,7 @@ namespace FarPoint.Win.Spread
             // 17 it ends at 8.
             pointB.X = bounds.Width / 2;
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, bounds.Height));
 
             currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[4]);
             currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[5]);
@@ -514,21 +514,21 @@ namespace FarPoint.Win.Spread
             // bands.
             pointB.X = bounds.Width - 3;
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, bounds.Height));
 
             currentColorA = ColorHelper.BlendWithWhite(startColor, transparentInfo[6]);
             currentColorB = ColorHelper.BlendWithWhite(startColor, transparentInfo[7]);
             pointA.X = pointB.X;
             pointB.X = pointA.X + leftRight;
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, bounds.Height));
 
             currentColorA = endColor; 
             currentColorB = endColor; 
             pointA.X = pointB.X;
             pointB.X = pointA.X + leftRight;
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, bounds.Height));
 
             // Closing band
             currentColorA = ColorHelper.BlendWithWhite(endColor, Arrow_HotForeColor);
@@ -536,7 +536,7 @@ namespace FarPoint.Win.Spread
             pointA.X = pointB.X;
             // The closing band always ends at bounds.Width and takes up whatever width rounding
             // left.
-            pointB.X = (int)bounds.Width;
+            pointB.X = bounds.Width;
             // When nothing is left, the band is moved back to one pixel wide. This keeps the brush
             // points distinct and the fill width positive.
             if (pointB.X - pointA.X < 1) // keep at least one pixel to fill
@@ -544,7 +544,7 @@ namespace FarPoint.Win.Spread
                 pointA.X = pointB.X - 1;
             }
             using (LinearGradientBrush trackBarBackBrush = new LinearGradientBrush(pointA, pointB, currentColorA, currentColorB))
-                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, (float)bounds.Height));            
+                g.FillRectangle(trackBarBackBrush, new RectangleF(pointA.X, pointA.Y, pointB.X - pointA.X, bounds.Height));            
         }
 
         /// <summary>
@@ -560,7 +560,7 @@ namespace FarPoint.Win.Spread
             // height + 1 pixels. For a 17 x 17 button at 96 DPI this gives y + 1 and a height of
             // 14.
             using (Pen borderPen = new Pen(borderColor))
-                g.DrawRectangle(borderPen, (float)bounds.X, bounds.Y + bounds.Height / RENDERERCONST_DPI, bounds.Width - 1, bounds.Height - (bounds.Height / RENDERERCONST_DPI) * 2 - 1);
+                g.DrawRectangle(borderPen, bounds.X, bounds.Y + bounds.Height / RENDERERCONST_DPI, bounds.Width - 1, bounds.Height - (bounds.Height / RENDERERCONST_DPI) * 2 - 1);
         }
 
 
@@ -576,7 +576,7 @@ namespace FarPoint.Win.Spread
             // for the same extra pixel that DrawRectangle adds. A 17-pixel-wide bar gives x + 1
             // and a width of 14.
             using (Pen borderPen = new Pen(borderColor))
-                g.DrawRectangle(borderPen, (float)bounds.X + bounds.Width / RENDERERCONST_DPI, (float)bounds.Y, bounds.Width - (bounds.Width / RENDERERCONST_DPI) * 2 - 1, bounds.Height - 1);
+                g.DrawRectangle(borderPen, bounds.X + bounds.Width / RENDERERCONST_DPI, bounds.Y, bounds.Width - (bounds.Width / RENDERERCONST_DPI) * 2 - 1, bounds.Height - 1);
         }
 
         #endregion

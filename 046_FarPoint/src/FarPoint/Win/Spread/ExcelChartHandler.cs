@@ -45,15 +45,15 @@ using Model = FarPoint.Win.Spread.Model;
 			// for auto series, then the cached name wrapped as a literal formula.
 			if (seriesDataField != null)
 			{
-				((Series)series).SeriesNameDataSource = seriesDataField;
+				series.SeriesNameDataSource = seriesDataField;
 			}
 			else if (cache.IsAutoSeries && !string.IsNullOrEmpty(cache.SeriesName))
 			{
-				((Series)series).SeriesName = cache.SeriesName;
+				series.SeriesName = cache.SeriesName;
 			}
 			else if (!string.IsNullOrEmpty(cache.SeriesName))
 			{
-				((Series)series).SeriesNameDataSource = CreateLiteralNameField(sheetIndex, sheet, cache.SeriesName);
+				series.SeriesNameDataSource = CreateLiteralNameField(sheetIndex, sheet, cache.SeriesName);
 			}
 			// Empty cells become gaps in the chart instead of zeros.
 			ChartDataSetting chartDataSetting = new ChartDataSetting(EmptyValueStyle.Gaps, false, true);
@@ -77,11 +77,11 @@ using Model = FarPoint.Win.Spread.Model;
 			SeriesDataField seriesDataField3 = CreateOrientedCategoryField(sheetIndex, sheet, cache.CategoryReader, cache.CategotyFormula, num, SegmentDataType.Text, cache.CategoryOrientation);
 			if (seriesDataField3 != null)
 			{
-				((YSeries)series).CategoryNames.DataSource = seriesDataField3;
+				series.CategoryNames.DataSource = seriesDataField3;
 			}
 			else if (cache.CategoryValueList != null && cache.CategoryValueList.Count > 0)
 			{
-				((YSeries)series).CategoryNames.DataSource = CreateTextListField(sheetIndex, sheet, cache.CategoryValueList);
+				series.CategoryNames.DataSource = CreateTextListField(sheetIndex, sheet, cache.CategoryValueList);
 			}
 		}
 
@@ -609,8 +609,8 @@ using Model = FarPoint.Win.Spread.Model;
 				// range. Otherwise both counts stay -1.
 				if (sheet.GetCustomName(nameExpression.Name) is ExternalRangeExpression externalRangeExpression)
 				{
-					rowCount = ((ExternalReferenceExpression)externalRangeExpression).RowCount;
-					columnCount = ((ExternalReferenceExpression)externalRangeExpression).ColumnCount;
+					rowCount = externalRangeExpression.RowCount;
+					columnCount = externalRangeExpression.ColumnCount;
 				}
 			}
 			return result;
@@ -737,7 +737,7 @@ using Model = FarPoint.Win.Spread.Model;
 		{
 			if (series != null)
 			{
-				((Series)series).LabelVisible |= showPercentage;
+				series.LabelVisible |= showPercentage;
 				series.LabelContainsPercentage = showPercentage;
 			}
 		}

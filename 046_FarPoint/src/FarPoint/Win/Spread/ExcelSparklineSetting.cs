@@ -1760,7 +1760,7 @@ namespace FarPoint.Win.Spread
             // Otherwise a new detached group is built from the current settings. It is attached to
             // this object only if none was attached before, so an existing group is never
             // replaced.
-            GrapeCity.Spreadsheet.SparklineGroup group = new GrapeCity.Spreadsheet.SparklineGroup((GrapeCity.Spreadsheet.Worksheet)null);
+            GrapeCity.Spreadsheet.SparklineGroup group = new GrapeCity.Spreadsheet.SparklineGroup(null);
             ApplyToGroup(group);
             if (this.sparklineGroup == null)
             {

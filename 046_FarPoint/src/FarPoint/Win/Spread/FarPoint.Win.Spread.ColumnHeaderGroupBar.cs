@@ -247,7 +247,7 @@ namespace FarPoint.Win.Spread {
         private bool ShouldSerializeAlternatingRows() {
             // A SubDefaultSheetStyleModel never writes alternating rows, even when the sheet is
             // not locked.
-            if ((object)this.OwnerSheet.ColumnHeaderStyleModel is FarPoint.Win.Spread.Model.SubDefaultSheetStyleModel) {
+            if (this.OwnerSheet.ColumnHeaderStyleModel is FarPoint.Win.Spread.Model.SubDefaultSheetStyleModel) {
                 return false;
             }
             return !this.OwnerSheet.filterBarStyleLocked;
@@ -519,7 +519,7 @@ namespace FarPoint.Win.Spread {
                     column = (Column)(o);
                 }
             }
-            if (column != null && (object)column.Sheet.DataModel is FarPoint.Win.Spread.Model.IDataSourceSupport) {
+            if (column != null && column.Sheet.DataModel is FarPoint.Win.Spread.Model.IDataSourceSupport) {
                 object o = ((FarPoint.Win.Spread.Model.IDataSourceSupport)(object)column.Sheet.DataModel).DataSource;
                 if (o is System.Data.DataTable) {
                     table = (System.Data.DataTable)(o);

@@ -199,7 +199,7 @@ public partial class SheetView : System.ComponentModel.Component,
             if (SparklineContainer is DefaultSparklineContainer)
             {
                 GrapeCity.Spreadsheet.Reference rng = cellRange.ToReference();
-                ((GrapeCity.Spreadsheet.Worksheet)Worksheet).Range(new GrapeCity.Spreadsheet.Reference[] { rng }).SparklineGroups.Clear();
+                Worksheet.Range(new GrapeCity.Spreadsheet.Reference[] { rng }).SparklineGroups.Clear();
                 return;
             }
             // Collecting the sparklines clears them here, because collecting removes each
@@ -213,7 +213,7 @@ public partial class SheetView : System.ComponentModel.Component,
             if (SparklineContainer is DefaultSparklineContainer)
             {
                 GrapeCity.Spreadsheet.Reference rng = cellRange.ToReference();
-                ((GrapeCity.Spreadsheet.Worksheet)Worksheet).Range(new GrapeCity.Spreadsheet.Reference[] { rng }).SparklineGroups.ClearGroups();
+                Worksheet.Range(new GrapeCity.Spreadsheet.Reference[] { rng }).SparklineGroups.ClearGroups();
                 return;
             }
 
@@ -290,7 +290,7 @@ public partial class SheetView : System.ComponentModel.Component,
                 {
                     var gsrg = CellRange.ToReferences(a);
                     // A false result from the worksheet falls through to return null.
-                    if (((GrapeCity.Spreadsheet.Worksheet)worksheet).Range(gsrg).SparklineGroups.Group(b, c))
+                    if (worksheet.Range(gsrg).SparklineGroups.Group(b, c))
                         return sp.Group as ExcelSparklineGroup;
                 }
                 else if (sp.Group is ExcelSparklineGroup)
@@ -319,7 +319,7 @@ public partial class SheetView : System.ComponentModel.Component,
             if (SparklineContainer is DefaultSparklineContainer)
             {
                 GrapeCity.Spreadsheet.Reference gsrg = location.ToReference();
-                ((GrapeCity.Spreadsheet.Worksheet)Worksheet).Range(new GrapeCity.Spreadsheet.Reference[] { gsrg }).SparklineGroups.Ungroup();
+                Worksheet.Range(new GrapeCity.Spreadsheet.Reference[] { gsrg }).SparklineGroups.Ungroup();
                 return;
             }
             // This loop uses Row, Column and the counts as given, so -1 whole-axis ranges are not
@@ -351,7 +351,7 @@ public partial class SheetView : System.ComponentModel.Component,
             if (SparklineContainer is DefaultSparklineContainer)
             {
                 var gsrg = CellRange.ToReferences(location);
-                ((GrapeCity.Spreadsheet.Worksheet)Worksheet).Range(gsrg).SparklineGroups.Ungroup();
+                Worksheet.Range(gsrg).SparklineGroups.Ungroup();
                 return;
             }
 
@@ -712,7 +712,7 @@ public partial class SheetView : System.ComponentModel.Component,
 
                     if (zoomFactor != 1f)
                     {
-                        s = new Size((int)System.Math.Ceiling((float)s.Width / zoomFactor), (int)System.Math.Ceiling((float)s.Height / zoomFactor));
+                        s = new Size((int)System.Math.Ceiling(s.Width / zoomFactor), (int)System.Math.Ceiling(s.Height / zoomFactor));
                     }
                     je.RestoreFonts();
                 }
@@ -770,7 +770,7 @@ public partial class SheetView : System.ComponentModel.Component,
             {
                 if (firstRowInView != lastRowInView && HeaderAutoText.Letters != this.RowHeaderAutoText && this.rowHeaderDataModel is SubDefaultSheetDataModel && this.rowHeaderStyleModel is SubDefaultSheetStyleModel)
                 { // Header display modes other than letters
-                    var rows = new GrapeCity.Spreadsheet.Win.ColumnEnumerator((GrapeCity.Spreadsheet.Worksheet)this.worksheet.RowHeader, firstRowInView, lastRowInView, start);
+                    var rows = new GrapeCity.Spreadsheet.Win.ColumnEnumerator(this.worksheet.RowHeader, firstRowInView, lastRowInView, start);
                     
                     int currentModelSheetRow = -1;
                     

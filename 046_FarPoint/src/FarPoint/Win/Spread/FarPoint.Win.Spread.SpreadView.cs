@@ -32,7 +32,7 @@ namespace FarPoint.Win.Spread {
             // For a spanned cell, the column passed to the menu comes from span.Depth instead of
             // the segment index.
             int columnIndex = span == null ? columnSegment.Index : span.Depth;
-            DropDown = new AutoFilterMenu(sheet, columnIndex, table, (GrapeCity.Spreadsheet.PivotTables.IPivotField)null);
+            DropDown = new AutoFilterMenu(sheet, columnIndex, table, null);
             DropDown.FilterChanged += new AutoFilterMenu.FilterChangedHandler(OnAutoFilterMenuFilterChanged);
             DropDown.Closed += new ToolStripDropDownClosedEventHandler(OnTouchStripDropDownClosed);
             DropDown.RightToLeft = RightToLeft.No;
@@ -60,7 +60,7 @@ namespace FarPoint.Win.Spread {
             ContextMenuStrip menu = DropDown;
             // The owner may veto the menu or swap in another one through the ref argument.
             // Whatever menu comes back is the one shown.
-            if (Owner.ShouldShowContextMenu(mouseArgs, ref menu, (table != null ? (object)table : (object)sheet), ContextMenuType.TabStrip)) {
+            if (Owner.ShouldShowContextMenu(mouseArgs, ref menu, (table != null ? table : sheet), ContextMenuType.TabStrip)) {
                 menu.Show(spreadControl, location, ToolStripDropDownDirection.Default);
                 menu.Focus();
             }

@@ -371,7 +371,7 @@ internal class TableStyleListBox : ListBox {
       }
       
       // Text is always drawn in black at the top-left of the item bounds.
-      e.Graphics.DrawString(Items[e.Index].ToString(), font, Brushes.Black, (float) e.Bounds.Location.X, (float) e.Bounds.Location.Y);
+      e.Graphics.DrawString(Items[e.Index].ToString(), font, Brushes.Black, e.Bounds.Location.X, e.Bounds.Location.Y);
       e.DrawFocusRectangle();
       // Each branch above creates a new font, so this one dispose covers whichever was chosen.
       font.Dispose();

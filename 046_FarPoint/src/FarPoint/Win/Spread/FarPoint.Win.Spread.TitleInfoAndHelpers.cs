@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Returns the font of the title.
         /// </summary>
-        [DefaultValue((string)null), RefreshProperties(RefreshProperties.All), FpDescription("TitleInfo.Font")]
+        [DefaultValue(null), RefreshProperties(RefreshProperties.All), FpDescription("TitleInfo.Font")]
         public Font Font
         {
             get
@@ -156,7 +156,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        [DefaultValue((string)null), RefreshProperties(RefreshProperties.All), NotifyParentProperty(true), TypeConverter(typeof(FarPoint.Win.Spread.CellType.DesignTimeCellTypeConverter)), FpDescription("TitleInfo.CellType")]
+        [DefaultValue(null), RefreshProperties(RefreshProperties.All), NotifyParentProperty(true), TypeConverter(typeof(FarPoint.Win.Spread.CellType.DesignTimeCellTypeConverter)), FpDescription("TitleInfo.CellType")]
 		public CellType.ICellType CellType
 		{
 			get
@@ -189,7 +189,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Returns or sets border.
         /// </summary>
-        [DefaultValue((string)null), RefreshProperties(RefreshProperties.All), NotifyParentProperty(true), TypeConverter(typeof(FarPoint.Win.BorderConverter)), FpDescription("TitleInfo.Border")]
+        [DefaultValue(null), RefreshProperties(RefreshProperties.All), NotifyParentProperty(true), TypeConverter(typeof(FarPoint.Win.BorderConverter)), FpDescription("TitleInfo.Border")]
         public IBorder Border
         {
             get
@@ -256,7 +256,7 @@ namespace FarPoint.Win.Spread
                 // raise TitleText even when the text is unchanged.
                 if (this.value != null && styleInfo.Formatter != null)
                 {
-                    object parsed = (object)styleInfo.Formatter.Parse(value);
+                    object parsed = styleInfo.Formatter.Parse(value);
                     if (this.value != parsed)
                     {
                         this.value = parsed;
@@ -274,7 +274,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        [DefaultValue((string)null), Browsable(false)]
+        [DefaultValue(null), Browsable(false)]
         public object Value
         {
             get
@@ -873,7 +873,7 @@ internal class ColorConversionHelper
         }
         else if (color.Type == GrapeCity.Spreadsheet.ColorType.RGB && color.A == 128)
         {
-            return GrapeCity.Spreadsheet.Color.FromArgb((int)color.R, (int)color.G, (int)color.B);
+            return GrapeCity.Spreadsheet.Color.FromArgb(color.R, color.G, color.B);
         }
         return color;
     }
@@ -903,7 +903,7 @@ internal class ColorConversionHelper
         if (color.Type == GrapeCity.Spreadsheet.ColorType.RGB)
         {
             // Alpha 128 marks RGB colours in the same way, for ConvertSchemeColor to strip again.
-            return GrapeCity.Core.SchemeColor.CreateArgbColor((int)color.R, (int)color.G, (int)color.B, (byte)128);
+            return GrapeCity.Core.SchemeColor.CreateArgbColor(color.R, color.G, color.B, 128);
         }
         // Colours that are neither theme nor RGB are left to the workbook's colour manager.
         return workbook.WorkbookSet.ColorManager.ToSchemeColor(workbook, color);

@@ -12,15 +12,15 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Flag values are distinct powers of two; a new feature needs the next unused bit, 512.
         /// </summary>
-        private const uint FEATURES_RICH_CLIPBOARD = (uint)1;
-        private const uint FEATURES_ENHANCED_SHAPE_ENGINE = (uint)2;
-        private const uint FEATURES_EXCEL_COMPATIBLE_KEYBOARD_SHORTCUTS = (uint)4;
-        private const uint FEATURES_AUTO_CREATE_HYPERLINK = (uint)8;
-        private const uint FEATURES_AUTO_EXPAND_TABLE = (uint)16;
-        private const uint FEATURES_AUTO_CREATE_CALCULATED_TABLE_COLUMNS = (uint)32;
-        private const uint FEATURES_RICH_TEXT = (uint)64;
-        private const uint FEATURES_EXCEL_COMPATIBLE_PRINT_HEADER_FOOTER = (uint)128;
-        private const uint FEATURES_ENHANCED_CHART_ENGINE = (uint)256;
+        private const uint FEATURES_RICH_CLIPBOARD = 1;
+        private const uint FEATURES_ENHANCED_SHAPE_ENGINE = 2;
+        private const uint FEATURES_EXCEL_COMPATIBLE_KEYBOARD_SHORTCUTS = 4;
+        private const uint FEATURES_AUTO_CREATE_HYPERLINK = 8;
+        private const uint FEATURES_AUTO_EXPAND_TABLE = 16;
+        private const uint FEATURES_AUTO_CREATE_CALCULATED_TABLE_COLUMNS = 32;
+        private const uint FEATURES_RICH_TEXT = 64;
+        private const uint FEATURES_EXCEL_COMPATIBLE_PRINT_HEADER_FOOTER = 128;
+        private const uint FEATURES_ENHANCED_CHART_ENGINE = 256;
         private RalraNo _spread;
         private uint _features;
         private RichTextEditMode _richTextEdit;

@@ -58,7 +58,7 @@ namespace FarPoint.Win.Spread
             // Only changes to the filter row (0) or to the whole model (-1) come from this model
             // and can change the default style name, so only those rebuild the local default
             // style.
-            if (sender == (object)styleModel && e.Type == SheetStyleModelEventType.CellsUpdated)
+            if (sender == styleModel && e.Type == SheetStyleModelEventType.CellsUpdated)
             {
                 if (e.Row == -1 || e.Row == 0)
                 {
@@ -416,7 +416,7 @@ namespace FarPoint.Win.Spread
 					_cachedFilterItem.NextNonNullIndex(ref i);
 				}
 			}
-			info.AddValue("_cachedFilterItem", (Array)array);
+			info.AddValue("_cachedFilterItem", array);
 
 			info.AddValue("height",this._height);
 		}
@@ -663,7 +663,7 @@ namespace FarPoint.Win.Spread
 				NamedStyleCollection ns = styleModel.NamedStyles;
 				if (ns != null)
 				{
-					NamedStyle link = (NamedStyle)ns.Find(_defaultStyle.Name);
+					NamedStyle link = ns.Find(_defaultStyle.Name);
 					if (link != null)
 					{
 						if (!_defaultStyle.isUpdating)
@@ -751,7 +751,7 @@ namespace FarPoint.Win.Spread
 
 			if (namedStyles != null && styleName.Length > 0)
 			{
-				foundStyle = (NamedStyle)namedStyles.Find(styleName);
+				foundStyle = namedStyles.Find(styleName);
 			}
 
 			if (foundStyle != null)

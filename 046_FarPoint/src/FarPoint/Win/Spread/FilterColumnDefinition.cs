@@ -31,7 +31,7 @@ namespace FarPoint.Win.Spread
             {
                 for (int i = 0; i < source.filters.Count; i++)
                 {
-                    this.filters.Add((IFilterItem)source.filters[i]);
+                    this.filters.Add(source.filters[i]);
                 }
             }
         }

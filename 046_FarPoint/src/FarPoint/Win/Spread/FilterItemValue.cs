@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread
 
         bool IEquatable<FilterItemValue>.Equals(FilterItemValue other)
         {
-			return this.Equals((object)other);
+			return this.Equals(other);
         }
 
         /// <summary>

@@ -359,7 +359,7 @@ namespace FarPoint.Win.Spread
           IWorksheet worksheet,
           object cellValue,
           FormatCells.FormatCellsTab activeTab = FormatCells.FormatCellsTab.Number)
-          : this((byte)0, worksheet)
+          : this(0, worksheet)
         {
             this.styleFormat = styleFormat;
             this.cellValue = cellValue;
@@ -469,7 +469,7 @@ namespace FarPoint.Win.Spread
           CellNote note,
           bool fontOnly,
           FormatCells.FormatCellsTab activeTab = FormatCells.FormatCellsTab.Number)
-          : this((byte)DialogComment, worksheet)
+          : this(DialogComment, worksheet)
         {
             this.cellNote = note;
             this.showNormalFont = true;
@@ -608,7 +608,7 @@ namespace FarPoint.Win.Spread
         public FormatCells(
           IRange cells,
           FormatCells.FormatCellsTab activeTab = FormatCells.FormatCellsTab.Number)
-          : this((byte)0, cells.Worksheet)
+          : this(0, cells.Worksheet)
         {
             this.cells = cells;
             this.UpdateTabItemSize();
@@ -757,7 +757,7 @@ namespace FarPoint.Win.Spread
                 PredefinedNumberFormats category;
                 formatCells.numberEditorControl.LoadFormat(
                     activeSheet.Workbook,
-                    (object)formatCells.cells.Value, default(NumberFormat), true, 3,
+                    formatCells.cells.Value, default(NumberFormat), true, 3,
                     out category);
                 formatCells.numberEditorControl.AttachHandlers();
                 formatCells.ShowDialogCore(spread.TopLevelControl);
@@ -981,12 +981,12 @@ namespace FarPoint.Win.Spread
           out ICellType cellType)
         {
             StyleExtendData extendData = style.Extended as StyleExtendData;
-            cellType = (ICellType)null;
+            cellType = null;
             if (extendData != null)
             {
                 // The shared StyleExtendData.Varied instance is checked by reference and maps to
                 // Other; an extended style with no Renderer maps to None.
-                if ((object)extendData == (object)StyleExtendData.Varied)
+                if (extendData == StyleExtendData.Varied)
                     return FormatCells.CellKind.Other;
                 if (extendData.Renderer == null)
                     return FormatCells.CellKind.None;
@@ -1151,7 +1151,7 @@ namespace FarPoint.Win.Spread
                 // All comment tabs write into a clone of the note, and the font goes into a clone
                 // of the rich text. The original note is changed only through ShapeActionsCommand,
                 // so the change can be undone.
-                Shape noteCopy = ((Shape)this.cellNote).Clone();
+                Shape noteCopy = this.cellNote.Clone();
                 this.marginsTab.AcceptData(noteCopy);
                 this.sizeControl.AcceptData(noteCopy);
                 this.colorsLinesControl.AcceptData(noteCopy);
@@ -1171,7 +1171,7 @@ namespace FarPoint.Win.Spread
             StyleFormat style = StyleFormat.Empty;
             bool? fontApply = new bool?();
             this.FormatModification = StyleFormatApplyment.None;
-            BaseCellType cellType = (BaseCellType)null;
+            BaseCellType cellType = null;
             bool hasNumber = this.tabControl.TabPages.Contains(this.tabPageNumber);
             bool hasAlignment = this.tabControl.TabPages.Contains(this.tabPageAlignment);
             bool hasFont = this.tabControl.TabPages.Contains(this.tabPageFont);
@@ -1182,11 +1182,11 @@ namespace FarPoint.Win.Spread
             // aborts the whole change before any command runs, and the dialog stays open.
             if (hasNumber && !this.numberEditorControl.ApplyTo(this.worksheet, r, ref style, out cellType) || hasAlignment && !this.alignmentEditorControl.ApplyTo(sheetView, r, ref style, ref fontApply) || hasFont && !this.fontEditorControl.TryApplyFont(ref style) || hasBorder && !this.borderEditorControl.ApplyBorderFormat(this.worksheet, r, ref style) || hasFill && !this.fillColorControl.ApplyToRange(r, ref style) || hasProtection && !this.protectionEditorControl.AcceptionChanged(r, ref style))
                 return false;
-            FormatCellsActionCommand cellsActionCommand = (FormatCellsActionCommand)null;
+            FormatCellsActionCommand cellsActionCommand = null;
             // When the number editor reports a cell-type change, the command carries the cell type
             // and takes its targets from the worksheet's selection instead of from r.
             if (this.numberEditorControl.ChangesCellType())
-                cellsActionCommand = new FormatCellsActionCommand(style, this.worksheet, fontApply, (object)cellType);
+                cellsActionCommand = new FormatCellsActionCommand(style, this.worksheet, fontApply, cellType);
             else if (r != null)
             {
                 // No command is issued when no tab has produced a style change and fontApply was

@@ -169,7 +169,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Gets or sets a formula to format the conditional cells.
         /// </summary>
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string Formula
         {
@@ -189,7 +189,7 @@ namespace FarPoint.Win.Spread
                             // The expression is rendered relative to the top-left cell of the
                             // formatted ranges, so its relative references come out as seen from
                             // that cell.
-                            SCConditionFormattingExtensions.FindTopLeft((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting, out int x, out int y);
+                            SCConditionFormattingExtensions.FindTopLeft(ConditionalFormatting, out int x, out int y);
                             return ParseFormula(val, SCConditionFormattingExtensions.GetWorksheet(worksheetRule), x, y);
                         }
                         else
@@ -225,7 +225,7 @@ namespace FarPoint.Win.Spread
                     // process formula depending on worksheet parent model existence
                     if (IsAttachedToWorksheet)
                     {
-                        SCConditionFormattingExtensions.FindTopLeft((GrapeCity.Spreadsheet.ConditionalFormatting)ConditionalFormatting, out int x, out int y);
+                        SCConditionFormattingExtensions.FindTopLeft(ConditionalFormatting, out int x, out int y);
                         // The formula is parsed against the top-left cell using the sheet's
                         // reference style, so in R1C1 style it is read in R1C1 notation and in any
                         // other style in A1 notation.

@@ -171,7 +171,7 @@ namespace FarPoint.Win.Spread
             }
             else if (defaultSheet != null)
             {
-                sheet = (((GrapeCity.Spreadsheet.Worksheet)defaultSheet.Worksheet).Workbook.Worksheets[sheetName] as SpreadWorksheet2)?.SheetView;
+                sheet = (defaultSheet.Worksheet.Workbook.Worksheets[sheetName] as SpreadWorksheet2)?.SheetView;
             }
             int row = Math.Min(r1, r2), column = Math.Min(c1, c2);
             int rowCount = Math.Abs(r2 - r1) + 1, columnCount = Math.Abs(c2 - c1) + 1;

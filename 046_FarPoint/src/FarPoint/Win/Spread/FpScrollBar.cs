@@ -1162,7 +1162,7 @@ namespace FarPoint.Win.Spread
             // getter builds the menu the first time it is read.
             if (e.Button == MouseButtons.Right)
             {
-                ((ToolStripDropDown)ContextMenuStrip).Show(this, new Point(e.X, e.Y));
+                ContextMenuStrip.Show(this, new Point(e.X, e.Y));
             }
             _impl.HandleMouseUp(e);
             base.OnMouseUp(e);

@@ -543,7 +543,7 @@ namespace FarPoint.Win.Spread
             // The converter parses the string, and any extra combo thumbs are then removed so that
             // the result keeps the rule of at most one thumb. An unparsable string gives a null
             // temp.
-            FpScrollBarButtonCollection temp = converter.ConvertFromString((string)value) as FpScrollBarButtonCollection;
+            FpScrollBarButtonCollection temp = converter.ConvertFromString(value) as FpScrollBarButtonCollection;
             this.items = temp.items;
             if (this.items != null)
                 RemoveExtraComboThumbs(this.items);

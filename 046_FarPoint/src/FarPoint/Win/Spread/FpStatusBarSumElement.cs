@@ -85,7 +85,7 @@ internal class RangeCellEnumerable : System.Collections.Generic.IEnumerable<Cell
 
 	System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 	{
-		return (System.Collections.IEnumerator)GetEnumerator();
+		return GetEnumerator();
 	}
 }
 

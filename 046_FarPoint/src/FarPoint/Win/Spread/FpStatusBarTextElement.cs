@@ -308,7 +308,7 @@ namespace FarPoint.Win.Spread
                 {
                     // Used only when no cell formatter is set; if formatting fails the raw value
                     // text is shown.
-                    GrapeCity.Spreadsheet.FormatResult result = this.SpreadFormatter.Format(this.value, ((GrapeCity.Spreadsheet.Workbook)Owner.Owner.Workbook).FormatOptions);
+                    GrapeCity.Spreadsheet.FormatResult result = this.SpreadFormatter.Format(this.value, Owner.Owner.Workbook.FormatOptions);
                     if (result.Success)
                     {
                         return result.Text;

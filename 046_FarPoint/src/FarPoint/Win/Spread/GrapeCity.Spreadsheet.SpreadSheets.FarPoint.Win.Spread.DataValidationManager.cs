@@ -92,7 +92,7 @@ namespace FarPoint.Win.Spread
       context.pendingActions = new List<ValidateActionState>();
       if (this.Worksheet != null)
       {
-        DataValidationExecutedResult executionState = this.Execute(context.RowIndex, context.ColumnIndex, (object) context);
+        DataValidationExecutedResult executionState = this.Execute(context.RowIndex, context.ColumnIndex, context);
         if (!(isValid = executionState.IsValid))
         {
           DataValidation dataValidation = executionState.DataValidation;
@@ -124,7 +124,7 @@ namespace FarPoint.Win.Spread
       out ErrorStyledValidateAction validateErr,
       out DialogResult dr)
     {
-      validateErr = (ErrorStyledValidateAction) null;
+      validateErr = null;
       // Abort is the result when no dialog was shown. Callers can tell that case apart from a
       // user's choice.
       dr = DialogResult.Abort;
@@ -141,15 +141,15 @@ namespace FarPoint.Win.Spread
             switch (validateErr.errorStyle)
             {
               case DataValidationErrorStyle.Stop:
-                dr = MessageBox.Show((IWin32Window) owner, text1, text2, MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, 0);
+                dr = MessageBox.Show(owner, text1, text2, MessageBoxButtons.RetryCancel, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1, 0);
                 // dr keeps only the result of the last dialog shown when several error actions are
                 // queued.
                 continue;
               case DataValidationErrorStyle.Warning:
-                dr = MessageBox.Show((IWin32Window) owner, text1 + "\n\n" + SpreadResources.ResourceStrings2.GetString("BuiltInDataValidation_MessageBox_Continue"), text2, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2, 0);
+                dr = MessageBox.Show(owner, text1 + "\n\n" + SpreadResources.ResourceStrings2.GetString("BuiltInDataValidation_MessageBox_Continue"), text2, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button2, 0);
                 continue;
               case DataValidationErrorStyle.Information:
-                dr = MessageBox.Show((IWin32Window) owner, text1 + "\n\n" + SpreadResources.ResourceStrings2.GetString("BuiltInDataValidation_MessageBox_Continue"), text2, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, 0);
+                dr = MessageBox.Show(owner, text1 + "\n\n" + SpreadResources.ResourceStrings2.GetString("BuiltInDataValidation_MessageBox_Continue"), text2, MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, 0);
                 continue;
               default:
                 continue;
@@ -195,7 +195,7 @@ namespace FarPoint.Win.Spread
             }
             else
             {
-              Array.Copy((Array) this.cellReferences, index + 1, (Array) this.cellReferences, index, this.cellReferenceCount - (index + 1));
+              Array.Copy(this.cellReferences, index + 1, this.cellReferences, index, this.cellReferenceCount - (index + 1));
               --this.cellReferenceCount;
             }
             return true;
@@ -226,7 +226,7 @@ namespace FarPoint.Win.Spread
           // "a, ,b" yields two items.
           strArray[index] = strArray[index].TrimStart();
           if (strArray[index].Length != 0)
-            arrayList.Add((object) strArray[index]);
+            arrayList.Add(strArray[index]);
         }
         strArray = (string[]) arrayList.ToArray(typeof (string));
       }
@@ -264,7 +264,7 @@ namespace FarPoint.Win.Spread
           for (int index = arrayList.Count - 1; index >= 0 && string.IsNullOrEmpty(arrayList[index] as string); --index)
             arrayList.RemoveAt(index);
           strArray = new string[arrayList.Count];
-          arrayList.CopyTo((Array) strArray);
+          arrayList.CopyTo(strArray);
         }
       }
       for (int index = 0; index < cellData.Count; ++index)
@@ -329,7 +329,7 @@ namespace FarPoint.Win.Spread
           }
           // An inverted range is skipped and gets no cell type.
           if (rowTop <= rowBottom && columnLeft <= columnRight)
-            owner.Worksheet.Import_SetDirectCellType((object) comboBoxCellType, rowTop, columnLeft, rowBottom, columnRight);
+            owner.Worksheet.Import_SetDirectCellType(comboBoxCellType, rowTop, columnLeft, rowBottom, columnRight);
         }
         // Row and column styles lose to existing cell styles. So any cell that already has its own
         // editor gets the combo box set directly, or it would keep its old cell type.
@@ -365,7 +365,7 @@ namespace FarPoint.Win.Spread
               StyleInfo objectStyleInfo = styleModel.GetStyleInfoFromObject(sparse);
               // Cells are reassigned only when their editor, formatter or renderer is not this
               // combo box instance. Cells with no editor already inherit the row or column style.
-              if (objectStyleInfo.Editor != null && ((object) objectStyleInfo.Editor != (object) comboBoxCellType || (object) comboBoxCellType != (object) objectStyleInfo.Formatter || (object) comboBoxCellType != (object) objectStyleInfo.Renderer))
+              if (objectStyleInfo.Editor != null && (objectStyleInfo.Editor != comboBoxCellType || comboBoxCellType != objectStyleInfo.Formatter || comboBoxCellType != objectStyleInfo.Renderer))
                 owner.Cells[row, column].CellType = comboBoxCellType;
               column = cellStyles.GetNextColumnAtOrAfter(row, column);
             }
@@ -382,7 +382,7 @@ namespace FarPoint.Win.Spread
             {
               object rowStyle = rowStyles[row];
               StyleInfo objectStyleInfo = styleModel.GetStyleInfoFromObject(rowStyle);
-              if (objectStyleInfo.Editor != null && ((object) objectStyleInfo.Editor != (object) comboBoxCellType || (object) comboBoxCellType != (object) objectStyleInfo.Formatter || (object) comboBoxCellType != (object) objectStyleInfo.Renderer))
+              if (objectStyleInfo.Editor != null && (objectStyleInfo.Editor != comboBoxCellType || comboBoxCellType != objectStyleInfo.Formatter || comboBoxCellType != objectStyleInfo.Renderer))
               {
                 for (int columnIndex2 = columnLeft; columnIndex2 < columnEnd; ++columnIndex2)
                 {
@@ -430,7 +430,7 @@ namespace FarPoint.Win.Spread
       {
         formula = formula.Substring(1, formula.Length - 2);
         string[] values = formula.Split(new char[1]{ ',' });
-        this.SetListCellType(sheetView, sheetView, (ArrayList) null, values, ranges, isEditable);
+        this.SetListCellType(sheetView, sheetView, null, values, ranges, isEditable);
       }
       else
       {
@@ -445,7 +445,7 @@ namespace FarPoint.Win.Spread
         object[] objArray = (object[]) ranges[0];
         int baseRow = (int) objArray[0];
         int baseColumn = (int) objArray[2];
-        Expression expression1 = (Expression) null;
+        Expression expression1 = null;
         try
         {
           ArrayList models = new ArrayList();
@@ -453,10 +453,10 @@ namespace FarPoint.Win.Spread
           if (sheetView.RalraNo != null)
           {
             foreach (SheetView sheet in sheetView.RalraNo.Sheets)
-              models.Add((object) sheet.Models.Data);
+              models.Add(sheet.Models.Data);
           }
           else
-            models.Add((object) defaultSheetDataModel);
+            models.Add(defaultSheetDataModel);
           expression1 = exprParser.Parse(formula, baseRow, baseColumn, false, defaultSheetDataModel.GetCustomFunctions(), defaultSheetDataModel.GetCustomNames(), models, ((FarPoint.Win.Spread.Model.ITableModelSupport) defaultSheetDataModel).GetAllTableData());
         }
         catch (FarPoint.Win.Spread.Model.ParseException)
@@ -513,19 +513,19 @@ namespace FarPoint.Win.Spread
               // the sheet's start, is ignored for that range.
               if (firstRow >= 0 && lastRow >= 0 && (firstColumn >= 0 && lastColumn >= 0))
               {
-                arrayList.Add((object) firstRow);
-                arrayList.Add((object) lastRow);
-                arrayList.Add((object) firstColumn);
-                arrayList.Add((object) lastColumn);
+                arrayList.Add(firstRow);
+                arrayList.Add(lastRow);
+                arrayList.Add(firstColumn);
+                arrayList.Add(lastColumn);
                 ArrayList cellData = new ArrayList();
-                cellData.Add((object) new object[4]
+                cellData.Add(new object[4]
                 {
-                  (object) rowTop,
-                  (object) rowBottom,
-                  (object) columnLeft,
-                  (object) columnRight
+                  rowTop,
+                  rowBottom,
+                  columnLeft,
+                  columnRight
                 });
-                this.SetListCellType(sheetView, sourceSheet, arrayList, (string[]) null, cellData, isEditable);
+                this.SetListCellType(sheetView, sourceSheet, arrayList, null, cellData, isEditable);
               }
             }
             else
@@ -553,19 +553,19 @@ namespace FarPoint.Win.Spread
                   }
                   if (firstRow >= 0 && lastRow >= 0 && (firstColumn >= 0 && lastColumn >= 0))
                   {
-                    arrayList.Add((object) firstRow);
-                    arrayList.Add((object) lastRow);
-                    arrayList.Add((object) firstColumn);
-                    arrayList.Add((object) lastColumn);
+                    arrayList.Add(firstRow);
+                    arrayList.Add(lastRow);
+                    arrayList.Add(firstColumn);
+                    arrayList.Add(lastColumn);
                     ArrayList cellData = new ArrayList();
-                    cellData.Add((object) new object[4]
+                    cellData.Add(new object[4]
                     {
-                      (object) index1,
-                      (object) index1,
-                      (object) index2,
-                      (object) index2
+                      index1,
+                      index1,
+                      index2,
+                      index2
                     });
-                    this.SetListCellType(sheetView, sourceSheet, arrayList, (string[]) null, cellData, isEditable);
+                    this.SetListCellType(sheetView, sourceSheet, arrayList, null, cellData, isEditable);
                   }
                 }
               }
@@ -592,7 +592,7 @@ namespace FarPoint.Win.Spread
       ref bool columnRelative)
     {
       ReferenceExpression referenceExpression1 = expression as ReferenceExpression;
-      sourceSheet = (SheetView) null;
+      sourceSheet = null;
       if (referenceExpression1 != null)
       {
         row = referenceExpression1.Row;
@@ -610,15 +610,15 @@ namespace FarPoint.Win.Spread
       NameExpression expression1 = expression as NameExpression;
       if (expression1 != null)
       {
-        Expression expression2 = (Expression) null;
+        Expression expression2 = null;
         ArrayList models = new ArrayList();
         if (ralraNo != null)
         {
           foreach (SheetView sheet in ralraNo.Sheets)
-            models.Add((object) sheet.Models.Data);
+            models.Add(sheet.Models.Data);
         }
         else
-          models.Add((object) activeView.Models.Data);
+          models.Add(activeView.Models.Data);
         if (ralraNo != null)
         {
           for (int index = 0; index < ralraNo.Sheets.Count; ++index)
@@ -642,7 +642,7 @@ namespace FarPoint.Win.Spread
                     if (sourceName.Equals(sheet.SheetName, StringComparison.InvariantCultureIgnoreCase))
                       sourceSheet = ralraNo.Sheets[index];
                     else
-                      expression2 = (Expression) null;
+                      expression2 = null;
                   }
                 }
               }
@@ -678,18 +678,18 @@ namespace FarPoint.Win.Spread
       ExternalRangeExpression rangeExpression = expression as ExternalRangeExpression;
       if (rangeExpression != null)
       {
-        row = ((ExternalReferenceExpression) rangeExpression).Row;
-        rowCount = ((ExternalReferenceExpression) rangeExpression).RowCount;
-        column = ((ExternalReferenceExpression) rangeExpression).Column;
-        columnCount = ((ExternalReferenceExpression) rangeExpression).ColumnCount;
-        rowRelative = ((ExternalReferenceExpression) rangeExpression).RowRelative;
-        columnRelative = ((ExternalReferenceExpression) rangeExpression).ColumnRelative;
+        row = rangeExpression.Row;
+        rowCount = rangeExpression.RowCount;
+        column = rangeExpression.Column;
+        columnCount = rangeExpression.ColumnCount;
+        rowRelative = rangeExpression.RowRelative;
+        columnRelative = rangeExpression.ColumnRelative;
         if (ralraNo != null)
         {
           for (int index = 0; index < ralraNo.Sheets.Count; ++index)
           {
             SheetView sheet = ralraNo.Sheets[index];
-            FarPoint.Win.Spread.Model.INameSupport source = ((ExternalReferenceExpression) rangeExpression).Source as FarPoint.Win.Spread.Model.INameSupport;
+            FarPoint.Win.Spread.Model.INameSupport source = rangeExpression.Source as FarPoint.Win.Spread.Model.INameSupport;
             // This sheet-name match is ordinal and case-sensitive, unlike the match for names
             // above.
             if (source != null && string.Compare(source.Name, sheet.SheetName) == 0)
@@ -795,8 +795,8 @@ namespace FarPoint.Win.Spread
         return;
       DataValidationFactory dataValidation = new DataValidationFactory();
       for (int index = 0; index < validators.Length; ++index)
-        dataValidation.AddItem((DataValidator) validators[index]);
-      this.AddValidation(hashKey, (DataValidation) dataValidation, replaceRange);
+        dataValidation.AddItem(validators[index]);
+      this.AddValidation(hashKey, dataValidation, replaceRange);
     }
 
     internal void WriteValidations(XmlTextWriter xmlWriter)
@@ -806,7 +806,7 @@ namespace FarPoint.Win.Spread
         return;
       // Formulas are written in invariant culture with index wrapping on, so files read the same
       // on any locale. The finally block restores both settings even if writing throws.
-      GrapeCity.CalcEngine.FormulaEngine formulaEngine = this.Worksheet != null ? this.Worksheet.Workbook.FormulaEngine : (GrapeCity.CalcEngine.FormulaEngine) null;
+      GrapeCity.CalcEngine.FormulaEngine formulaEngine = this.Worksheet != null ? this.Worksheet.Workbook.FormulaEngine : null;
       bool indexesWrappingEnabled = false;
       if (formulaEngine != null)
       {
@@ -814,11 +814,11 @@ namespace FarPoint.Win.Spread
         GrapeCity.CalcEngine.FormulaEngine.SetExplicitCulture(CultureInfo.InvariantCulture);
         formulaEngine.SetIndexesWrappingEnabled(true);
       }
-      ExportContext exportContext = new ExportContext((UnitConverter) null, (Func<string>) null);
+      ExportContext exportContext = new ExportContext((UnitConverter) null, null);
       try
       {
         xmlWriter.WriteStartElement("Validations");
-        xmlWriter.WriteAttributeString("count", count.ToString((IFormatProvider) CultureInfo.InvariantCulture));
+        xmlWriter.WriteAttributeString("count", count.ToString(CultureInfo.InvariantCulture));
         for (int index = 0; index < count; ++index)
         {
           DataValidation unsafeDataValidation = this.GetObject(index);
@@ -828,23 +828,23 @@ namespace FarPoint.Win.Spread
           {
             DataValidator[] items = unsafeDataValidation.GetItems();
             BaseDataValidator[] array = new BaseDataValidator[items.Length];
-            items.CopyTo((Array) array, 0);
+            items.CopyTo(array, 0);
             FarPoint.Win.Spread.Model.CellRange[] cellRangeArray = CellRangeConverter2.ToCellRangeArray(unsafeDataValidation.GetRangeRefs());
             xmlWriter.WriteStartElement("Validation");
             xmlWriter.WriteStartElement("CellRanges");
             foreach (FarPoint.Win.Spread.Model.CellRange cellRange in cellRangeArray)
             {
               xmlWriter.WriteStartElement("CellRange");
-              xmlWriter.WriteAttributeString("r", cellRange.Row.ToString((IFormatProvider) CultureInfo.InvariantCulture));
-              xmlWriter.WriteAttributeString("c", cellRange.Column.ToString((IFormatProvider) CultureInfo.InvariantCulture));
-              xmlWriter.WriteAttributeString("rc", cellRange.RowCount.ToString((IFormatProvider) CultureInfo.InvariantCulture));
-              xmlWriter.WriteAttributeString("cc", cellRange.ColumnCount.ToString((IFormatProvider) CultureInfo.InvariantCulture));
+              xmlWriter.WriteAttributeString("r", cellRange.Row.ToString(CultureInfo.InvariantCulture));
+              xmlWriter.WriteAttributeString("c", cellRange.Column.ToString(CultureInfo.InvariantCulture));
+              xmlWriter.WriteAttributeString("rc", cellRange.RowCount.ToString(CultureInfo.InvariantCulture));
+              xmlWriter.WriteAttributeString("cc", cellRange.ColumnCount.ToString(CultureInfo.InvariantCulture));
               xmlWriter.WriteEndElement();
             }
             xmlWriter.WriteEndElement();
             xmlWriter.WriteStartElement("Validators");
             for (int index1 = 0; index1 < array.Length; ++index1)
-              FarPoint.Win.Spread.Serializer.SerializeObject((object) array[index1], "Validator", xmlWriter, Assembly.GetExecutingAssembly());
+              FarPoint.Win.Spread.Serializer.SerializeObject(array[index1], "Validator", xmlWriter, Assembly.GetExecutingAssembly());
             xmlWriter.WriteEndElement();
             xmlWriter.WriteEndElement();
           }
@@ -879,10 +879,10 @@ namespace FarPoint.Win.Spread
       bool flag = false;
       if (count > 0)
       {
-        ExportContext context = new ExportContext((UnitConverter) null, (Func<string>) null);
+        ExportContext context = new ExportContext((UnitConverter) null, null);
         using (StringWriter stringWriter = new StringWriter())
         {
-          using (XmlWriter xmlWriter = XmlWriter.Create((TextWriter) stringWriter, new XmlWriterSettings()
+          using (XmlWriter xmlWriter = XmlWriter.Create(stringWriter, new XmlWriterSettings()
           {
             ConformanceLevel = ConformanceLevel.Fragment
           }))
@@ -894,10 +894,10 @@ namespace FarPoint.Win.Spread
               {
                 DataValidator[] items = unsafeDataValidation.GetItems();
                 BaseDataValidator[] baseDataValidatorArray = new BaseDataValidator[items.Length];
-                items.CopyTo((Array) baseDataValidatorArray, 0);
+                items.CopyTo(baseDataValidatorArray, 0);
                 FarPoint.Win.Spread.Model.CellRange[] cellRangeArray = CellRangeConverter2.ToCellRangeArray(unsafeDataValidation.GetRangeRefs());
-                info.AddValue("cellValidators[" + cellValidatorsCount.ToString() + "].Key", (object) cellRangeArray);
-                info.AddValue("cellValidators[" + cellValidatorsCount.ToString() + "].Value", (object) baseDataValidatorArray);
+                info.AddValue("cellValidators[" + cellValidatorsCount.ToString() + "].Key", cellRangeArray);
+                info.AddValue("cellValidators[" + cellValidatorsCount.ToString() + "].Value", baseDataValidatorArray);
                 ++cellValidatorsCount;
               }
               else
@@ -911,7 +911,7 @@ namespace FarPoint.Win.Spread
             if (flag)
             {
               xmlWriter.Flush();
-              info.AddValue("BuiltInDataValidations", (object) stringWriter.ToString());
+              info.AddValue("BuiltInDataValidations", stringWriter.ToString());
             }
           }
         }
@@ -944,7 +944,7 @@ namespace FarPoint.Win.Spread
       SheetView sheetView = (this.Worksheet as SpreadWorksheet2).SheetView;
       // Nothing is repainted when the references have no bounding range.
       FarPoint.Win.Spread.Model.CellRange range = sheetView.GetBoundingRange(this.cellReferences, out FarPoint.Win.Spread.Model.CellRange[] _);
-      if (range == (FarPoint.Win.Spread.Model.CellRange) null)
+      if (range == null)
         return;
       sheetView.InvalidateRange(range.Row, range.Column, range.RowCount, range.ColumnCount, 0, 0);
     }
@@ -961,7 +961,7 @@ namespace FarPoint.Win.Spread
       DataValidationManager validationManager = (DataValidationManager) other;
       validationManager.pendingEntryCount = this.pendingEntryCount;
       validationManager.pendingEntries = new DataValidationSnapshot[this.pendingEntryCount];
-      Array.Copy((Array) this.pendingEntries, (Array) validationManager.pendingEntries, this.pendingEntryCount);
+      Array.Copy(this.pendingEntries, validationManager.pendingEntries, this.pendingEntryCount);
     }
 
     /// <summary>
@@ -975,7 +975,7 @@ namespace FarPoint.Win.Spread
         for (int index = 0; index < this.pendingEntryCount; ++index)
         {
           DataValidationSnapshot watingLoad = this.pendingEntries[index];
-          BuiltInDataValidation builtInDataValidation = (BuiltInDataValidation) this.Add(watingLoad.RangeRefs, (DataValidationType) watingLoad.ValidationType, watingLoad.AlertStyle, watingLoad.Operator, watingLoad.Formula1, watingLoad.Formula2);
+          BuiltInDataValidation builtInDataValidation = this.Add(watingLoad.RangeRefs, (DataValidationType) watingLoad.ValidationType, watingLoad.AlertStyle, watingLoad.Operator, watingLoad.Formula1, watingLoad.Formula2);
           // Add may return null for a rule it rejects, and that snapshot's display settings are
           // then dropped.
           if (builtInDataValidation != null)
@@ -990,7 +990,7 @@ namespace FarPoint.Win.Spread
             builtInDataValidation.ShowInput = watingLoad.ShowInput;
           }
         }
-        this.pendingEntries = (DataValidationSnapshot[]) null;
+        this.pendingEntries = null;
         this.pendingEntryCount = 0;
       }
       else

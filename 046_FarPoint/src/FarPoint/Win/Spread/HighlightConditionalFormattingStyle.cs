@@ -546,7 +546,7 @@ namespace FarPoint.Win.Spread
 
         internal GrapeCity.Spreadsheet.DifferentialFormat CreateDifferentialFormat(SpreadWorkbookImpl workbook)
         {
-            Buffalo.Styles styles = ((Buffalo.Workbook)workbook).Styles;
+            Buffalo.Styles styles = workbook.Styles;
             Buffalo.DifferentialFormat diffFormat = styles.CreateDifferentialFormat();
             if (IsBackColorSet())
                 diffFormat.Fill = Buffalo.Win.SCStyleExtensions.GetFillFromBackColor(BackColor);

@@ -596,7 +596,7 @@ namespace FarPoint.Win.Spread
                         case XmlNodeType.Element:
                             if (r.Name.Equals("Key"))
                             {
-                                Keys modifiers = (Keys)0, keyCode = (Keys)0;
+                                Keys modifiers = 0, keyCode = 0;
                                 char keyChar = '\0';
                                 bool onKeyRelease = false;
 

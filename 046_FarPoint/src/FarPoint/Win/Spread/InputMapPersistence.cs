@@ -568,14 +568,14 @@ internal static class InputMapPersistence
 
             for (int i = 0; i < file.ChildNodes.Count; ++i)
             {
-                XmlNode node = (XmlNode)file.ChildNodes[i];
+                XmlNode node = file.ChildNodes[i];
                 if (node.Name == "InputMaps")
                 {
                     readInputMaps = true;
 
                     for (int j = 0; j < node.ChildNodes.Count; ++j)
                     {
-                        XmlNode input_map_node = (XmlNode)node.ChildNodes[j];
+                        XmlNode input_map_node = node.ChildNodes[j];
                         XmlNodeReader xmlreader = new XmlNodeReader(input_map_node);
 
                         inputMap = InputMapPersistence.m_LoadInputMap(xmlreader);

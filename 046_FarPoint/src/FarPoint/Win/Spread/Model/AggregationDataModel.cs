@@ -1632,7 +1632,7 @@ namespace FarPoint.Win.Spread.Model
 
                                     // The first SUBTOTAL argument is the aggregation type's
                                     // integer value, written as a double.
-                                    FarPoint.CalcEngine.DoubleExpression typeArgument = new FarPoint.CalcEngine.DoubleExpression((double)(int)aggType);
+                                    FarPoint.CalcEngine.DoubleExpression typeArgument = new FarPoint.CalcEngine.DoubleExpression((int)aggType);
                                     FarPoint.CalcEngine.ExternalRangeExpression rangeArgument = new FarPoint.CalcEngine.ExternalRangeExpression(_targetModel, -1, 0, 0, 1, false, true);
                                     FarPoint.CalcEngine.Expression expression = new FarPoint.CalcEngine.FunctionExpression(new FarPoint.CalcEngine.SubtotalFunctionInfo(), new FarPoint.CalcEngine.Expression[] { typeArgument, rangeArgument });
                                     IExpressionSupport aggmodel = _colAggModel as IExpressionSupport;
@@ -1665,7 +1665,7 @@ namespace FarPoint.Win.Spread.Model
                                 {
                                     // The aggregation type goes first in the argument list, and
                                     // the cell references for the group's rows follow it.
-                                    FarPoint.CalcEngine.DoubleExpression typeArgument = new FarPoint.CalcEngine.DoubleExpression((double)(int)aggType);
+                                    FarPoint.CalcEngine.DoubleExpression typeArgument = new FarPoint.CalcEngine.DoubleExpression((int)aggType);
                                     list.Add(typeArgument);
                                     MapAggregationCellExpressions(_targetGroup, cellRow, list);
                                     FarPoint.CalcEngine.Expression expression = new FarPoint.CalcEngine.FunctionExpression(new global::UnboundedSubtotalFunction(), (FarPoint.CalcEngine.Expression[])list.ToArray(typeof(FarPoint.CalcEngine.Expression)));

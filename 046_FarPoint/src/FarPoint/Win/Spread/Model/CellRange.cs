@@ -754,7 +754,7 @@ namespace FarPoint.Win.Spread.Model
                 return true;
             if ((obj1Null && !obj2Null) || ( !obj1Null && obj2Null) )
                 return false ;
-            return obj1.Equals( (object)obj2 );
+            return obj1.Equals( obj2 );
         }
 
         /// <summary>
@@ -1137,7 +1137,7 @@ namespace FarPoint.Win.Spread.Model
 
         bool IEquatable<CellRange>.Equals(CellRange other)
         {
-            return this.Equals((object)other);
+            return this.Equals(other);
         }
 
         #endregion

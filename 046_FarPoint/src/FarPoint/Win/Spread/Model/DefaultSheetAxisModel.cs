@@ -95,7 +95,7 @@ namespace FarPoint.Win.Spread.Model
             info.AddValue("DefaultSheetAxisModel_saveVersion", DefaultSheetAxisModel.kSaveVersion); // save version
             info.AddValue("parent", parent);
             info.AddValue("count", _count);
-            info.AddValue("orientation", (SheetAxisOrientation)orientation);
+            info.AddValue("orientation", orientation);
             info.AddValue("defaultInfo", defaultInfo);
             info.AddValue("individualInfo", individualInfo);
         }

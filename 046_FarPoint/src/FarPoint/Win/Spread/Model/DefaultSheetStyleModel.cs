@@ -2421,7 +2421,7 @@ namespace FarPoint.Win.Spread.Model
 		[EditorBrowsable(EditorBrowsableState.Never), Obsolete]
 		public virtual bool SetConditionalFormat(int row, int column, NamedStyle style, ComparisonOperator op, string value)
 		{
-			return SetConditionalFormat(row, column, style, op, value, (string)null);
+			return SetConditionalFormat(row, column, style, op, value, null);
 		}
 
 		/// <include file='doc\DefaultSheetStyleModel.uex' path='docs/doc[@for="DefaultSheetStyleModel.SetConditionalFormat1"]/*' />
@@ -2751,7 +2751,7 @@ namespace FarPoint.Win.Spread.Model
 					{
 						try
 						{
-							ConditionalFormat conditionalFormat = (ConditionalFormat)cfs[i];
+							ConditionalFormat conditionalFormat = cfs[i];
 							object firstValue = null;
 							object lastValue = null;
 							if (conditionalFormat.FirstConditionExpression != null)

@@ -214,14 +214,14 @@ namespace FarPoint.Win.Spread.Model
 				}
 
 				ArrayList list = new ArrayList();
-				list.AddRange(dateTimeFormat.GetAllDateTimePatterns((char)'d'));
-				list.AddRange(dateTimeFormat.GetAllDateTimePatterns((char)'g'));
-				list.AddRange(dateTimeFormat.GetAllDateTimePatterns((char)'G'));
-				list.AddRange(dateTimeFormat.GetAllDateTimePatterns((char)'D'));
-				list.AddRange(dateTimeFormat.GetAllDateTimePatterns((char)'t'));
-				list.AddRange(dateTimeFormat.GetAllDateTimePatterns((char)'T'));
-				list.AddRange(dateTimeFormat.GetAllDateTimePatterns((char)'m'));
-				list.AddRange(dateTimeFormat.GetAllDateTimePatterns((char)'y'));
+				list.AddRange(dateTimeFormat.GetAllDateTimePatterns('d'));
+				list.AddRange(dateTimeFormat.GetAllDateTimePatterns('g'));
+				list.AddRange(dateTimeFormat.GetAllDateTimePatterns('G'));
+				list.AddRange(dateTimeFormat.GetAllDateTimePatterns('D'));
+				list.AddRange(dateTimeFormat.GetAllDateTimePatterns('t'));
+				list.AddRange(dateTimeFormat.GetAllDateTimePatterns('T'));
+				list.AddRange(dateTimeFormat.GetAllDateTimePatterns('m'));
+				list.AddRange(dateTimeFormat.GetAllDateTimePatterns('y'));
 				
 				gregorianEnFormats = new string[list.Count];
 				list.CopyTo(gregorianEnFormats);

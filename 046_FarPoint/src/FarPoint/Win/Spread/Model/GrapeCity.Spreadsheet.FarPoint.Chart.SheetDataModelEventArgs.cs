@@ -204,7 +204,7 @@ namespace FarPoint.Win.Spread.Model
         internal virtual void CopyHandlersFrom(DefaultSheetDataModel source)
         {
             this.changedHandlers = source.changedHandlers;
-            this.afterChangedHandlers = ((BaseSheetDataModel)source).afterChangedHandlers;
+            this.afterChangedHandlers = source.afterChangedHandlers;
         }
 
         #region INonEmptyCells Member

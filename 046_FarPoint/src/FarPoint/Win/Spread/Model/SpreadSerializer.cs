@@ -1290,7 +1290,7 @@ namespace FarPoint.Win.Spread.Model
                                     // other index is applied to the cell.
                                     if (builtInFormatIndex != 0)
                                     {
-                                        sheetView.Worksheet.Cells[modelRow, modelColumn].ApplyNumberFormat(GrapeCity.Spreadsheet.BuiltInNumberFormats.GetBuiltInNumberFormat(builtInFormatIndex, (CultureInfo)null));
+                                        sheetView.Worksheet.Cells[modelRow, modelColumn].ApplyNumberFormat(GrapeCity.Spreadsheet.BuiltInNumberFormats.GetBuiltInNumberFormat(builtInFormatIndex, null));
                                     }
                                 }
                                 else

@@ -911,10 +911,10 @@ namespace FarPoint.Win.Spread.Model
                     if (!close || r.Read())
                     {
                         close = true;
-                        switch (((XmlReader)r).NodeType)
+                        switch (r.NodeType)
                         {
                             case XmlNodeType.Element:
-                                if (((XmlReader)r).Name.Equals("SheetName"))
+                                if (r.Name.Equals("SheetName"))
                                 {
                                     if (r.MoveToAttribute("whitespace"))
                                         continue;
@@ -923,15 +923,15 @@ namespace FarPoint.Win.Spread.Model
                                     readingSheetName = true;
                                     continue;
                                 }
-                                if (((XmlReader)r).Name.Equals("Rows"))
+                                if (r.Name.Equals("Rows"))
                                 {
                                     readingRows = true;
                                     continue;
                                 }
-                                if (readingRows && ((XmlReader)r).Name.Equals("Row"))
+                                if (readingRows && r.Name.Equals("Row"))
                                 {
                                     readingRow = true;
-                                    if (((XmlReader)r).MoveToAttribute("index"))
+                                    if (r.MoveToAttribute("index"))
                                     {
                                         rowIndex = XmlConvert.ToInt32(r.Value);
                                     }
@@ -1075,7 +1075,7 @@ namespace FarPoint.Win.Spread.Model
                                         return false;
                                     if (row2 == -1 || column2 == -1 || columnIndex == -1 || rowIndex == -1)
                                         return false;
-                                    ((XmlReader)r).MoveToContent();
+                                    r.MoveToContent();
                                     var originalFormula = Serializer.DeserializeString(r);
                                     // An array formula is stored as a single entry at its top-left
                                     // cell. The entry carries the full range and the current
@@ -1087,7 +1087,7 @@ namespace FarPoint.Win.Spread.Model
                                 }
                                 if (readingCell && r.Name.Equals("rcf"))
                                 {
-                                    ((XmlReader)r).MoveToContent();
+                                    r.MoveToContent();
                                     // An rcf element marks the cell as overriding a row or column
                                     // formula. Its text is read only to move the reader forward.
                                     formulaFromLoadTable[rowIndex, columnIndex] = DefaultSheetDataModel.FormulaEntry.OverrideInstance;

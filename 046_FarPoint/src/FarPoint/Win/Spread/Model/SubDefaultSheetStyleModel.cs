@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread.Model
 
 			// Bind all the style values back from the serialized datastorage.
 			//
-			ISheetStyleModel ssm = (ISheetStyleModel)this;
+			ISheetStyleModel ssm = this;
 
 			// The sheet-level style is applied even when loadedSheetInfo is null, so it is set to
 			// whatever the serialized data held.
@@ -352,7 +352,7 @@ namespace FarPoint.Win.Spread.Model
             bool hasCellStyles = false;
             int id;
             StyleInfo si;
-            ISheetStyleModel ssm = (ISheetStyleModel)this;
+            ISheetStyleModel ssm = this;
 			SpreadWorksheet theWorksheet = _subWorksheet;
 
 			w.WriteAttributeString("ignoreCreateWorksheet", this.ignoreCreateWorksheetWhenSerialize.ToString(System.Globalization.CultureInfo.InvariantCulture));
@@ -493,7 +493,7 @@ namespace FarPoint.Win.Spread.Model
             object obj;
             int row = -1;
             int column = -1;
-            ISheetStyleModel ssm = (ISheetStyleModel)this;
+            ISheetStyleModel ssm = this;
 			XmlReader xmlReader = r;
 
 			if (r.IsEmptyElement)
@@ -646,7 +646,7 @@ namespace FarPoint.Win.Spread.Model
         /// </summary>
         void ISerializable.GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            ISheetStyleModel ssm = (ISheetStyleModel)this;
+            ISheetStyleModel ssm = this;
 			Worksheet theWorksheet = _subWorksheet;
             int rows = _subWorksheet.RowCount;
             int cols = _subWorksheet.ColumnCount;
@@ -714,7 +714,7 @@ namespace FarPoint.Win.Spread.Model
 		internal void Import_CorrectRenderer(IRenderer renderer)
 		{
 			Worksheet theWorksheet = _subWorksheet;
-			ISheetStyleModel ssm = (ISheetStyleModel)this;
+			ISheetStyleModel ssm = this;
 			var enumerator = theWorksheet.CreateStyleEnumerator(WorksheetStyleEnumerator.Filter.Row);
 			while (enumerator.MoveNext())
 			{

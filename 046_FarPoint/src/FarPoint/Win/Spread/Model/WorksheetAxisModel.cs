@@ -1531,17 +1531,17 @@ namespace FarPoint.Win.Spread.Model
 					// the boolean properties marks a custom size.
 					if (hasStatus)
 					{
-						if ((flags & (short)0x1) == 0)
+						if ((flags & 0x1) == 0)
 						{
 							size = -1;
 						}
-						if ((booleanProperties & (short)0x8) > 0)
+						if ((booleanProperties & 0x8) > 0)
 						{
 							customerSize = true;
 						}
-						if ((flags & (short)0x2) > 0)
+						if ((flags & 0x2) > 0)
 						{
-							if ((booleanProperties & (short)0x10) > 0)
+							if ((booleanProperties & 0x10) > 0)
 							{
 								visible = true;
 							}
@@ -1550,9 +1550,9 @@ namespace FarPoint.Win.Spread.Model
 								visible = false;
 							}
 						}
-						if ((flags & (short)0x2000) > 0)
+						if ((flags & 0x2000) > 0)
 						{
-							if ((booleanProperties & (short)0x20) > 0)
+							if ((booleanProperties & 0x20) > 0)
 							{
 								resizable = true;
 							}
@@ -1738,7 +1738,7 @@ namespace FarPoint.Win.Spread.Model
 
 		internal bool HasCustomSize(int index)
 		{
-			return ((SpreadWorksheetAxisStorage)this.worksheetAxisStorage).HasCustomSize(index);
+			return this.worksheetAxisStorage.HasCustomSize(index);
 		}
 	}
 }

@@ -44,7 +44,7 @@ namespace FarPoint.Win.Spread.Model
         private bool cacheCanSerializeXml;
         private bool useCacheCanSerialize;
         private bool ignoreFilteredInfoChanging;
-        private NamedStyle compose = new NamedStyle((string)null);
+        private NamedStyle compose = new NamedStyle(null);
         private int derializedRowCount = -1;
         private int derializedColumnCount = -1;
         private StyleInfo composeBufferStyle = new StyleInfo();
@@ -183,7 +183,7 @@ namespace FarPoint.Win.Spread.Model
 
             alternatingStyleIds = (int[])info.GetValue("alternatingStyleIds", typeof(int[]));
             filteredRowStyleIds = (SparseArray2)info.GetValue("filteredRowStyleIds", typeof(SparseArray2));
-            compose = new NamedStyle((string)null);
+            compose = new NamedStyle(null);
 
             try
             {
@@ -350,7 +350,7 @@ namespace FarPoint.Win.Spread.Model
                             if (style is string)
                                 w.WriteAttributeString("Name", (string)style);
                             else
-                                Serializer.SerializeObject(style, (string)null, w, Assembly.GetExecutingAssembly());
+                                Serializer.SerializeObject(style, null, w, Assembly.GetExecutingAssembly());
                             w.WriteEndElement();
                         }
                     }
@@ -722,7 +722,7 @@ namespace FarPoint.Win.Spread.Model
                     w.WriteAttributeString(GetTagName("Name"), namedStyle.Name);
                 }
                 else
-                    Serializer.SerializeObject(o, (string)null, w, Assembly.GetExecutingAssembly());
+                    Serializer.SerializeObject(o, null, w, Assembly.GetExecutingAssembly());
             }
             w.WriteEndElement();
         }
@@ -754,7 +754,7 @@ namespace FarPoint.Win.Spread.Model
                 }
             }
             else
-                Serializer.SerializeObject(o, (string)null, w, Assembly.GetExecutingAssembly());
+                Serializer.SerializeObject(o, null, w, Assembly.GetExecutingAssembly());
             w.WriteEndElement();
         }
 
@@ -789,7 +789,7 @@ namespace FarPoint.Win.Spread.Model
                 }
             }
             else
-                Serializer.SerializeObject(o, (string)null, w, Assembly.GetExecutingAssembly());
+                Serializer.SerializeObject(o, null, w, Assembly.GetExecutingAssembly());
             w.WriteEndElement();
         }
 
@@ -3080,9 +3080,9 @@ namespace FarPoint.Win.Spread.Model
                         else if (si.CellType is CheckBoxCellType)
                         {
                             if (cellValue != null)
-                                if (cellValue.Equals((object)1))
+                                if (cellValue.Equals(1))
                                     cellValue = true;
-                                else if (cellValue.Equals((object)0))
+                                else if (cellValue.Equals(0))
                                     cellValue = false;
                         }
                         value = cellValue;
@@ -3131,7 +3131,7 @@ namespace FarPoint.Win.Spread.Model
                             List<ExpressionView> views = new List<ExpressionView>();
                             if (!string.IsNullOrEmpty(firstCondition))
                             {
-                                var exp = ((GrapeCity.Spreadsheet.Worksheet)_worksheet).CreateExpressionView((conditionalFormatRow == -1 ? 0 : conditionalFormatRow),
+                                var exp = _worksheet.CreateExpressionView((conditionalFormatRow == -1 ? 0 : conditionalFormatRow),
                                (conditionalFormatColumn == -1 ? 0 : conditionalFormatColumn),
                                (conditionalFormatRow == -1 ? _worksheet.RowCount - 1 : conditionalFormatRow),
                                (conditionalFormatColumn == -1 ? _worksheet.ColumnCount - 1 : conditionalFormatColumn), firstCondition, true);
@@ -3174,7 +3174,7 @@ namespace FarPoint.Win.Spread.Model
 
                             if (!string.IsNullOrEmpty(lastCondition))
                             {
-                                var exp = ((GrapeCity.Spreadsheet.Worksheet)_worksheet).CreateExpressionView((conditionalFormatRow == -1 ? 0 : conditionalFormatRow),
+                                var exp = _worksheet.CreateExpressionView((conditionalFormatRow == -1 ? 0 : conditionalFormatRow),
                                (conditionalFormatColumn == -1 ? 0 : conditionalFormatColumn),
                                (conditionalFormatRow == -1 ? _worksheet.RowCount - 1 : conditionalFormatRow),
                                (conditionalFormatColumn == -1 ? _worksheet.ColumnCount - 1 : conditionalFormatColumn), lastCondition, true);

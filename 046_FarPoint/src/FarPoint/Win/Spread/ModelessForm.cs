@@ -214,7 +214,7 @@ namespace FarPoint.Win.Spread
                     var hwnd = m.LParam;
                     // The low word of wParam carries the activation state, and lParam is the
                     // window on the other side of the change.
-                    int state = (int)NativeMethods2.ImageResources.LowWord(m.WParam);
+                    int state = NativeMethods2.ImageResources.LowWord(m.WParam);
                     // When this form loses activation while still shown and owned, the owner frame
                     // is told it is active. The owner keeps the look of an active window while the
                     // user works in the spreadsheet.
@@ -2001,7 +2001,7 @@ namespace FarPoint.Win.Spread
             // button1Base
             //
             this.button1Base.BackgroundImageLayout = ImageLayout.Center;
-            this.button1Base.Anchor = ((System.Windows.Forms.AnchorStyles)(AnchorStyles.Right));
+            this.button1Base.Anchor = AnchorStyles.Right;
             this.button1Base.Margin = new System.Windows.Forms.Padding(0);
             this.button1Base.Name = "ChartDataIndicatorButton";
             this.button1Base.Size = new System.Drawing.Size(17, 17);

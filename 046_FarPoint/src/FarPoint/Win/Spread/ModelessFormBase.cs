@@ -428,7 +428,7 @@ namespace FarPoint.Win.Spread
 
         internal virtual string CreateFormulaText(Worksheet sheet, SpreadTable table, int row, int column, StructuredItemSpecifiers specs, int columnStart, int columnCount, bool reference)
         {
-            return ((GrapeCity.Spreadsheet.Table)table).CreateFormula(sheet, row, column, specs, columnStart, columnCount, reference);
+            return table.CreateFormula(sheet, row, column, specs, columnStart, columnCount, reference);
         }
 
         private void ActiveTextBox_Disposed(object sender, EventArgs e)
@@ -1486,7 +1486,7 @@ namespace FarPoint.Win.Spread
                 {
                     var exter = (ExternalRangeExpression)expression;
                     sheetView = exter.Source is INameSupport
-                        ? spread.Sheets[((INameSupport)((ExternalRangeExpression)exter).Source).Name]
+                        ? spread.Sheets[((INameSupport)(exter).Source).Name]
                         : null;
                     var row = sheetView == null || (useStartSheetReferenceStyle ? referenceStyle : sheetView.ReferenceStyle) != ReferenceStyle.R1C1 ||
                         !exter.RowRelative || this.AnchorCell == null
@@ -1503,7 +1503,7 @@ namespace FarPoint.Win.Spread
                 {
                     var exter = (ExternalCellExpression)expression;
                     sheetView = exter.Source is INameSupport
-                        ? spread.Sheets[((INameSupport)((ExternalCellExpression)exter).Source).Name]
+                        ? spread.Sheets[((INameSupport)(exter).Source).Name]
                         : null;
                     var row =
                         sheetView == null || (useStartSheetReferenceStyle ? referenceStyle : sheetView.ReferenceStyle) != ReferenceStyle.R1C1 ||

@@ -300,7 +300,7 @@ namespace FarPoint.Win.Spread
                     Rectangle bounds = e.TextRectangle;
                     bounds.Width -= 20;
 
-                    e = new ToolStripItemTextRenderEventArgs(e.Graphics, (ToolStripItem)e.Item, e.Text, bounds,
+                    e = new ToolStripItemTextRenderEventArgs(e.Graphics, e.Item, e.Text, bounds,
                                                              e.TextColor, e.TextFont, e.TextFormat);
                 }
             }

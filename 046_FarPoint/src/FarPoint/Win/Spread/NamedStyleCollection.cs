@@ -88,7 +88,7 @@ namespace FarPoint.Win.Spread
 
             public object Preprocess(object e)
             {
-                return new NamedStyleCollection((GcSpreadWorkbook)w);
+                return new NamedStyleCollection(w);
             }
 
             #endregion
@@ -168,7 +168,7 @@ namespace FarPoint.Win.Spread
         /// Creates a new instance of the NamedStyleCollection class.
         /// </summary>
         public NamedStyleCollection()
-            :this((GcSpreadWorkbook)null)
+            :this(null)
         {
         }
 
@@ -800,7 +800,7 @@ namespace FarPoint.Win.Spread
                 // The style is composed in full before it is registered, so the workbook receives
                 // complete values and not only the overrides.
                 style.EnsureComposition();
-                ((StyleInfo)style).SetPropertyFlag(134217728);
+                style.SetPropertyFlag(134217728);
                 indexByName[sName] = workbook.SetStyleInfo(style, 1);
                 string sParent = style.Parent;
                 // Reset is followed by re-assigning the name and parent, which were saved
@@ -1066,7 +1066,7 @@ namespace FarPoint.Win.Spread
 
                     // The event fires before the new name is added to nameLookup, so handlers that
                     // look up the new style by name will not find it yet.
-                    OnChanged(new NamedStyleCollectionEventArgs(NamedStyleCollectionEventType.ItemAdded, (NamedStyle)null, style));
+                    OnChanged(new NamedStyleCollectionEventArgs(NamedStyleCollectionEventType.ItemAdded, null, style));
                     nameLookup.Add(name, index);
                     style.Changed += new System.EventHandler(this.item_Changed);
                     return;
@@ -1100,7 +1100,7 @@ namespace FarPoint.Win.Spread
                             nameLookup[o] = (int)nameLookup[o] + 1;
                         }
                     }
-                    this.OnChanged(new NamedStyleCollectionEventArgs(NamedStyleCollectionEventType.ItemAdded, (NamedStyle)null, style));
+                    this.OnChanged(new NamedStyleCollectionEventArgs(NamedStyleCollectionEventType.ItemAdded, null, style));
                     nameLookup.Add(style.Name, index);
                     style.Changed += new EventHandler(this.item_Changed);
                     return;
@@ -1215,7 +1215,7 @@ namespace FarPoint.Win.Spread
                 Changed(this, e);
             }
             if (workbook != null && workbook.WorkbookSet != null) {
-                SpreadWorksheet2 sheet = ((GcWorkbook)workbook).ActiveSheet as SpreadWorksheet2;
+                SpreadWorksheet2 sheet = workbook.ActiveSheet as SpreadWorksheet2;
                 if (sheet != null)
                     sheet.SheetView?.InvalidateRange(-1, -1, -1, -1, 0, 0);
             }

@@ -374,7 +374,7 @@ namespace FarPoint.Win.Spread
         
         internal bool ShouldSerializeHorizontalAlignment()
         {
-            return ((short)this.HorizontalAlignment) != ((short)DefaultHorizontalAlignment);
+            return (this.HorizontalAlignment) != ((short)DefaultHorizontalAlignment);
         }
         
         internal bool ShouldSerializePadding()
@@ -384,7 +384,7 @@ namespace FarPoint.Win.Spread
         
         internal bool ShouldSerializeVerticalAlignment()
         {
-            return ((short)this.VerticalAlignment) != ((short)DefaultVerticalAlignment);
+            return (this.VerticalAlignment) != ((short)DefaultVerticalAlignment);
         }
         
         internal bool ShouldSerializeVisible()

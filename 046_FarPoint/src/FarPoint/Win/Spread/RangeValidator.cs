@@ -634,9 +634,9 @@ namespace FarPoint.Win.Spread
         static bool FallBackLessThanOrEqual( object o1 , object ov , BoundKind swap)
 		{
 			if(swap == RangeValidator.BoundKind.UpperBound)
-				return IsAtMost((object)System.Convert.ToDouble(o1,CultureInfo.InvariantCulture) ,(object)System.Convert.ToDouble(ov,CultureInfo.InvariantCulture));
+				return IsAtMost(System.Convert.ToDouble(o1,CultureInfo.InvariantCulture) ,System.Convert.ToDouble(ov,CultureInfo.InvariantCulture));
 			else
-				return IsAtLeast((object)System.Convert.ToDouble(o1,CultureInfo.InvariantCulture) , (object)System.Convert.ToDouble(ov,CultureInfo.InvariantCulture));
+				return IsAtLeast(System.Convert.ToDouble(o1,CultureInfo.InvariantCulture) , System.Convert.ToDouble(ov,CultureInfo.InvariantCulture));
 		}
 		static bool IsNumberic( object o )
 		{

@@ -1688,10 +1688,10 @@ namespace FarPoint.Win.Spread
 				int first = groupModel.GetIndex(row);
 				int last = groupModel.GetIndex(row2);
 				if (first >= 0 && last >= 0)
-					return ((GrapeCity.Spreadsheet.Worksheet)m_parent.Worksheet).Rows[first, last];
-				return ((GrapeCity.Spreadsheet.Worksheet)m_parent.Worksheet).Rows[row, row2];
+					return m_parent.Worksheet.Rows[first, last];
+				return m_parent.Worksheet.Rows[row, row2];
 			}
-			return ((GrapeCity.Spreadsheet.Worksheet)m_parent.Worksheet).Rows[row, row2];
+			return m_parent.Worksheet.Rows[row, row2];
 		}
 
 		/// <summary>
@@ -1804,7 +1804,7 @@ namespace FarPoint.Win.Spread
 			{
 				formatter1 = apNfed.Formatter;
 			}
-            if ((object)formatter1 != (object)formatter)
+            if (formatter1 != formatter)
             {
                 NumberFormatExtendData aped;
                 // Existing number-format data is cloned, so other settings in it carry over and
@@ -3529,7 +3529,7 @@ namespace FarPoint.Win.Spread
 									cni = (StyleExtendData) so;
 									// Fonts are compared by reference, so an equal but separate
 									// Font is still written.
-									if (!cni.HasLockFont() || (object)cni.LockFont != (object)value)
+									if (!cni.HasLockFont() || cni.LockFont != value)
 									{
 										cni = (StyleExtendData) cni.CloneInternal();
 										cni.LockFont = value;
@@ -5244,7 +5244,7 @@ namespace FarPoint.Win.Spread
 					// example, view rows 3 to 5 mapped to model row 10 give rows 10 to 12. It is
 					// built once, so later changes to the sort order do not move it. It stays null
 					// in the header, footer and corner areas.
-					_validationRange = ((GrapeCity.Spreadsheet.Worksheet)m_parent.Worksheet).Cells[modelrow, -1, modelrow + viewrow2 - viewrow, -1];
+					_validationRange = m_parent.Worksheet.Cells[modelrow, -1, modelrow + viewrow2 - viewrow, -1];
 				}
 				return _validationRange?.Validation;
 			}

@@ -531,7 +531,7 @@ namespace FarPoint.Win.Spread
             value = SpreadSerializer.NormalizeLineEndings(value);
             // The sixth argument false pastes the text as formatted input; SetClipValue passes
             // true to paste values.
-            FarPoint.Win.Spread.Model.SpreadSerializer.PasteTextToModels(OwnerSheet, row, column, rowCount, columnCount, false, true, false, false, value, "\r\n", "\t", (string)null, false, columnCountDefaultFit, true, false, false, false);
+            FarPoint.Win.Spread.Model.SpreadSerializer.PasteTextToModels(OwnerSheet, row, column, rowCount, columnCount, false, true, false, false, value, "\r\n", "\t", null, false, columnCountDefaultFit, true, false, false, false);
         }
 
 
@@ -590,7 +590,7 @@ namespace FarPoint.Win.Spread
             }
 
             value = SpreadSerializer.NormalizeLineEndings(value);
-            FarPoint.Win.Spread.Model.SpreadSerializer.PasteTextToModels(OwnerSheet, row, column, rowCount, columnCount, true, true, false, false, value, "\r\n", "\t", (string)null, false, columnCountDefaultFit, true, false, false, false);
+            FarPoint.Win.Spread.Model.SpreadSerializer.PasteTextToModels(OwnerSheet, row, column, rowCount, columnCount, true, true, false, false, value, "\r\n", "\t", null, false, columnCountDefaultFit, true, false, false, false);
         }
 
         public override string ToString()

@@ -443,7 +443,7 @@ namespace FarPoint.Win.Spread
 		{
 			// A null sheet is replaced by a fresh sheet with no data model and empty named styles.
 			// The skin then captures that new sheet's default look.
-			if(sheetView == null) sheetView = new SheetView((ISheetDataModel)null, new NamedStyleCollection());
+			if(sheetView == null) sheetView = new SheetView(null, new NamedStyleCollection());
 
 			_backColor = sheetView.GrayAreaBackColor;
 			
@@ -1284,7 +1284,7 @@ namespace FarPoint.Win.Spread
 					GrapeCity.Spreadsheet.StyleFormat style = GrapeCity.Spreadsheet.StyleFormat.Empty;
                     style.Fill = new GrapeCity.Spreadsheet.Fill(CellBackColor.ToColorData());
                     style.Font = new GrapeCity.Spreadsheet.Font(CellForeColor.ToColorData());
-					((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).SetStyleFormat(-1, 0, -1, sheet.ColumnCount - 1, style);
+					sheet.Worksheet.SetStyleFormat(-1, 0, -1, sheet.ColumnCount - 1, style);
 				}
 			}
 			else

@@ -116,10 +116,10 @@ namespace FarPoint.Win.Spread
 			// kept in fields.
 			int activeRow = info.GetInt32("activeRow");
 			int activeColumn = info.GetInt32("activeColumn");
-			((GrapeCity.Spreadsheet.Worksheet)worksheet).View.SetActiveCell(activeRow, activeColumn, false, false);
+			worksheet.View.SetActiveCell(activeRow, activeColumn, false, false);
 
-			((GrapeCity.Spreadsheet.Worksheet)worksheet).View.SplitRow = info.GetInt32("frozenRowCount");
-			((GrapeCity.Spreadsheet.Worksheet)worksheet).View.SplitColumn = info.GetInt32("frozenColumnCount");
+			worksheet.View.SplitRow = info.GetInt32("frozenRowCount");
+			worksheet.View.SplitColumn = info.GetInt32("frozenColumnCount");
 
             // Background image keys exist from version 10. Each is tried separately so that a
             // missing layout does not discard a restored image.
@@ -163,7 +163,7 @@ namespace FarPoint.Win.Spread
 			{
 				try
 				{
-					((GrapeCity.Spreadsheet.Worksheet)worksheet).View.DisplayZeros = info.GetBoolean("displayZero");
+					worksheet.View.DisplayZeros = info.GetBoolean("displayZero");
 					this.VisualStyleSetting = (VisualStyles)info.GetValue("visualStyles", typeof(VisualStyles));
 				}
 				catch (System.Runtime.Serialization.SerializationException)
@@ -298,14 +298,14 @@ namespace FarPoint.Win.Spread
 				// bound to this sheet. An instance that is already a SheetNamedStyle only has its
 				// sheet back-reference re-pointed.
 				NamedStyle tempStyle = (NamedStyle)info.GetValue("filterBarHeaderStyle", typeof(NamedStyle));
-				if ((object)tempStyle is global::SheetNamedStyle)
+				if (tempStyle is global::SheetNamedStyle)
 				{
 					this.FilterBarHeaderStyle2 = (global::SheetNamedStyle)(object)tempStyle;
 					FilterBarHeaderStyle2.sheet = this;
 				}
 				else
 				{
-					this.FilterBarHeaderStyle2 = new global::SheetNamedStyle(this, tempStyle.Name, tempStyle.Parent, (StyleInfo)tempStyle);
+					this.FilterBarHeaderStyle2 = new global::SheetNamedStyle(this, tempStyle.Name, tempStyle.Parent, tempStyle);
 				}
 
                 this.savedConditionalFormattingModel = (IConditionalFormattingModel)info.GetValue("cfModel", typeof(IConditionalFormattingModel));
@@ -375,14 +375,14 @@ namespace FarPoint.Win.Spread
             // Sheet corner style is read for every version. Like the filter bar header style, it
             // is wrapped when it is not a SheetNamedStyle.
             NamedStyle sheetCornerStyle = (NamedStyle)info.GetValue("sheetCornerStyle", typeof(NamedStyle));
-            if ((object)sheetCornerStyle is global::SheetNamedStyle)
+            if (sheetCornerStyle is global::SheetNamedStyle)
             {
                 this.SheetCornerStyle2 = (global::SheetNamedStyle)(object)sheetCornerStyle;
                 SheetCornerStyle2.sheet = this;
             }
             else
             {
-                this.SheetCornerStyle2 = new global::SheetNamedStyle(this, sheetCornerStyle.Name, sheetCornerStyle.Parent, (StyleInfo)sheetCornerStyle);
+                this.SheetCornerStyle2 = new global::SheetNamedStyle(this, sheetCornerStyle.Name, sheetCornerStyle.Parent, sheetCornerStyle);
             }
 
 
@@ -393,16 +393,16 @@ namespace FarPoint.Win.Spread
             {
                 tempFooterCornerStyle = (NamedStyle)info.GetValue("columnFooterSheetCornerStyle", typeof(NamedStyle));
             }
-            if ((object)tempFooterCornerStyle is global::SheetNamedStyle)
+            if (tempFooterCornerStyle is global::SheetNamedStyle)
             {
                 ColumnFooterSheetCornerStyle2 = (global::SheetNamedStyle)(object)tempFooterCornerStyle;
                 ColumnFooterSheetCornerStyle2.sheet = this;
             }
-            else if ((object)tempFooterCornerStyle != null)
+            else if (tempFooterCornerStyle != null)
             {
-                ColumnFooterSheetCornerStyle2 = new global::SheetNamedStyle(this, tempFooterCornerStyle.Name, tempFooterCornerStyle.Parent, (StyleInfo)tempFooterCornerStyle);
+                ColumnFooterSheetCornerStyle2 = new global::SheetNamedStyle(this, tempFooterCornerStyle.Name, tempFooterCornerStyle.Parent, tempFooterCornerStyle);
             }
-            if ((object)ColumnFooterSheetCornerStyle2 == null)
+            if (ColumnFooterSheetCornerStyle2 == null)
             {
                 ColumnFooterSheetCornerStyle2 = new global::SheetNamedStyle(this, null, DefaultStyleCollection.SkinCornerFooterStyle.Name);
             }
@@ -522,7 +522,7 @@ namespace FarPoint.Win.Spread
             // footer one is only created if it is still null.
             RowHeaderDirectStyle = new global::SheetNamedStyle(this, null, DefaultStyleCollection.SkinRowHeaderStyle.Name);
 			ColumnHeaderDirectStyle = new global::SheetNamedStyle(this, null, DefaultStyleCollection.SkinColumnHeaderStyle.Name);
-			if((object)ColumnFooterDirectStyle == null)
+			if(ColumnFooterDirectStyle == null)
 				ColumnFooterDirectStyle = new global::SheetNamedStyle(this, null, DefaultStyleCollection.SkinColumnFooterStyle.Name);
 			StyleDirectStyle = new global::SheetNamedStyle(this, null, filterButtonStyleID);
 
@@ -672,7 +672,7 @@ namespace FarPoint.Win.Spread
                                             // a Validation element.
                                             while (r.Read() && r.Name == "Validation")
                                             {
-                                                GrapeCity.Spreadsheet.Win.DataValidationExtensions.ReadElements(r, ((GrapeCity.Spreadsheet.Worksheet)worksheet).DataValidations);
+                                                GrapeCity.Spreadsheet.Win.DataValidationExtensions.ReadElements(r, worksheet.DataValidations);
                                             }
                                         }
                                     }
@@ -716,7 +716,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     if (r.Read())
                                     {
-                                        GrapeCity.Spreadsheet.Win.DataValidationExtensions.ReadDataValidations(r, (GrapeCity.Spreadsheet.Worksheet)worksheet);
+                                        GrapeCity.Spreadsheet.Win.DataValidationExtensions.ReadDataValidations(r, worksheet);
                                     }
                                 }
                                 isValidating = true;
@@ -756,7 +756,7 @@ namespace FarPoint.Win.Spread
                 {
                     var tabColor = (Color)info.GetValue("TabColor", typeof(Color)); ;
                     if (!tabColor.IsEmpty)
-                        ((GrapeCity.Spreadsheet.Worksheet)worksheet).TabColor = GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToColorData(tabColor);
+                        worksheet.TabColor = GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToColorData(tabColor);
                 }
             }
             if (this.serializedVersion >= 19)
@@ -764,12 +764,12 @@ namespace FarPoint.Win.Spread
                 // An empty frozen line color keeps the worksheet's own setting.
                 Color c = (Color)info.GetValue("FrozenLineColor", typeof(Color));
                 if (!c.IsEmpty)
-                    ((GrapeCity.Spreadsheet.Worksheet)worksheet).Options.FrozenLineColor = GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToColorData(c);
+                    worksheet.Options.FrozenLineColor = GrapeCity.Spreadsheet.Win.SCStyleExtensions.ToColorData(c);
                 this.FrozenTrailingStickToEdge = (RowCol)info.GetValue("FrozenTrailingStickToEdge", typeof(RowCol));
             }
             if (this.serializedVersion >= 20)
             {
-                ((GrapeCity.Spreadsheet.Worksheet)worksheet).Options.FrozenLineThickness = info.GetInt32("frozenLineThickness");
+                worksheet.Options.FrozenLineThickness = info.GetInt32("frozenLineThickness");
             }
 
 		}

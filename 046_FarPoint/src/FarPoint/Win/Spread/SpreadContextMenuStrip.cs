@@ -292,7 +292,7 @@ namespace FarPoint.Win.Spread
 			// Icon size scales with DPI; at 150% scaling 16 * 1.5 = 24 pixels.
 			int menuImageSize = (int)Math.Round( 16f * FarPoint.Win.DPISupporting.DPIUtils.ScaleFactor, MidpointRounding.AwayFromZero );
 
-			menuItem = new ToolStripMenuItem( rm.GetString( "ContextMenu.CellTypes" ), null, (EventHandler)null, "ContextMenu.CellTypes" );
+			menuItem = new ToolStripMenuItem( rm.GetString( "ContextMenu.CellTypes" ), null, null, "ContextMenu.CellTypes" );
 			menu.Items.Insert( atIndex, menuItem );
 			string[] names = new string[]
 			{
@@ -584,7 +584,7 @@ namespace FarPoint.Win.Spread
 			options.Add( new ToolStripGallery.GalleryItem() { Name = "LinkedPicture", Image = g.CreateChecked( "Home.Clipboard.Paste.LinkedPicture", GalleryImageSize ), Text = rm.GetString( "ContextMenu.PasteSpecial.Groups.Options.LinkedPicture" ) } );
 
 			root.DropDownItems.Add( new ToolStripSeparator() );
-			ToolStripMenuItem openItem = new ToolStripMenuItem( rm.GetString( "ContextMenu.PasteSpecial" ), null, (EventHandler)null, "PasteSpecial" );
+			ToolStripMenuItem openItem = new ToolStripMenuItem( rm.GetString( "ContextMenu.PasteSpecial" ), null, null, "PasteSpecial" );
 			root.DropDownItems.Add( openItem );
 			// Lets a click on the submenu root open the dialog like the trailing item.
 			menuStrip.SetClickableDropDownItem( root, openItem );
@@ -746,7 +746,7 @@ namespace FarPoint.Win.Spread
 				{
 					if (isCopy)
 					{
-						if (canPaste && ((GrapeCity.Spreadsheet.Conditional.ConditionalObjects<CfRule, GrapeCity.Spreadsheet.ConditionalFormatting, CfExecutedResult>)sheet.FormatConditions).IsAvailable(false))
+						if (canPaste && sheet.FormatConditions.IsAvailable(false))
 							flags |= MergeConditionalFormattingFlag;
 
 						// A single-cell source gives nothing to transpose; several ranges or any
@@ -3027,7 +3027,7 @@ namespace FarPoint.Win.Spread
 			}
 			else
 			{
-				Reference[] referenceRanges = worksheet.GetAppliedRange( (Reference[])null );
+				Reference[] referenceRanges = worksheet.GetAppliedRange( null );
 				if (FlattenStyles)
 				{
 					if (arg is ManipulationOptions)
@@ -3808,7 +3808,7 @@ namespace FarPoint.Win.Spread
 
 			if (clickItem is ToolStripMenuItem item && item.DropDownItems.Count > 0)
 				return;
-			switch ((string)clickItem.Name)
+			switch (clickItem.Name)
 			{
 				case "NewComment":
 				case "ReplyComment":

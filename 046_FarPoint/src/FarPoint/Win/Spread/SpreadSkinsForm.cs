@@ -291,7 +291,7 @@ namespace FarPoint.Win.Spread
             // 
             // listSaved - list box for custom skins
             // 
-            this.listSaved.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            this.listSaved.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
                 | System.Windows.Forms.AnchorStyles.Right)));
             this.listSaved.Dock = System.Windows.Forms.DockStyle.Fill;
             this.listSaved.Location = new System.Drawing.Point(8, 8);
@@ -303,7 +303,7 @@ namespace FarPoint.Win.Spread
             // 
             // buttonDelete - delete button
             // 
-            this.buttonDelete.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+            this.buttonDelete.Anchor = ((((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
                 | System.Windows.Forms.AnchorStyles.Right)));
             this.buttonDelete.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.buttonDelete.Location = new System.Drawing.Point(8, 210);
@@ -329,7 +329,7 @@ namespace FarPoint.Win.Spread
             // 
             // propertyGrid - property grid for creating custom skins
             // 
-            this.propertyGrid.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+            this.propertyGrid.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
                 | System.Windows.Forms.AnchorStyles.Right)));
             this.propertyGrid.CommandsVisibleIfAvailable = true;
             this.propertyGrid.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -347,7 +347,7 @@ namespace FarPoint.Win.Spread
             // 
             // buttonSave - save button
             // 
-            this.buttonSave.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+            this.buttonSave.Anchor = ((((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
                 | System.Windows.Forms.AnchorStyles.Right)));
             this.buttonSave.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.buttonSave.Location = new System.Drawing.Point(8, 210);

@@ -56,7 +56,7 @@ namespace FarPoint.Win.Spread
 				}
 				// Only a ColumnHeaderRenderer can report an image box. For any other renderer, hit
 				// keeps the result of the first test, so the whole header cell acts as the button.
-				if (style.Renderer != null && (object)style.Renderer is FarPoint.Win.Spread.CellType.ColumnHeaderRenderer)
+				if (style.Renderer != null && style.Renderer is FarPoint.Win.Spread.CellType.ColumnHeaderRenderer)
 				{
 					int cellColumn, cellRow, cellColumnCount, cellRowCount;
 					// A span supplies the merged extent, so the measured rectangle covers the
@@ -157,7 +157,7 @@ namespace FarPoint.Win.Spread
 				int rowCount = sheet.DataModel.RowCount;
 				// When the model reports non-empty extents, the restriction is measured against
 				// used cells rather than the full model size.
-				if ((object)sheet.DataModel is FarPoint.Win.Spread.Model.INonEmptyCells)
+				if (sheet.DataModel is FarPoint.Win.Spread.Model.INonEmptyCells)
 				{
 					columnCount = ((FarPoint.Win.Spread.Model.INonEmptyCells)sheet.DataModel).NonEmptyColumnCount;
 					rowCount = ((FarPoint.Win.Spread.Model.INonEmptyCells)sheet.DataModel).NonEmptyRowCount;
@@ -947,7 +947,7 @@ namespace FarPoint.Win.Spread
 					{
 						// Shape activity counts only when requested and only with the enhanced
 						// shape engine.
-						return includeShapes && this.spreadControl.Features.EnhancedShapeEngine && (this.spreadControl.AnnotationHandler.CurrentInteraction != ShapeInteraction.None || (sheet != null && ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).Drawing.ContainsSelectedDrawingObjects));
+						return includeShapes && this.spreadControl.Features.EnhancedShapeEngine && (this.spreadControl.AnnotationHandler.CurrentInteraction != ShapeInteraction.None || (sheet != null && sheet.Worksheet.Drawing.ContainsSelectedDrawingObjects));
 					}
 				}
 			}

@@ -673,7 +673,7 @@ namespace FarPoint.Win.Spread
 							AutoTextSettings subSheet4 = worksheet3 as AutoTextSettings;
 							if (subSheet4 != null)
 							{
-								SpreadWorksheet2 owner = ((Worksheet)subSheet4).Owner as SpreadWorksheet2;
+								SpreadWorksheet2 owner = subSheet4.Owner as SpreadWorksheet2;
 								if (owner != null)
 								{
 									flag = owner.actionShouldFireCellChange;
@@ -1183,11 +1183,11 @@ namespace FarPoint.Win.Spread
 									ShapeEditingData shapeEditingData = drawing.ShapeEditingData;
 									if (shapeEditingData != null)
 									{
-										if (shapeEditingData.IsEditingShapeNodes && shapeEditingData.Shape != null && (object)shapeEditingData.Shape.Root == (object)drawingObject.Root)
+										if (shapeEditingData.IsEditingShapeNodes && shapeEditingData.Shape != null && shapeEditingData.Shape.Root == drawingObject.Root)
 										{
 											flag2 = true;
 										}
-										else if (shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Shape && (object)shapeEditingData.Shape == (object)drawingObject)
+										else if (shapeEditingData.EditingType == ShapeEditingData.ShapeEditingType.Shape && shapeEditingData.Shape == drawingObject)
 										{
 											GrapeCity.Drawing.Rectangle rectangle5 = rectangle;
 											// The shape being edited gets 2 px on each side for
@@ -1333,7 +1333,7 @@ namespace FarPoint.Win.Spread
 					if (shape3 != null && shape3.Selected)
 					{
 						GrapeCity.Spreadsheet.Drawing.Shape chartShape = ((DrawingObject)shape3).FindChartShape(true);
-						if (chartShape != null && (object)chartShape != (object)shape3)
+						if (chartShape != null && chartShape != shape3)
 						{
 							spreadView.SelectChartOnSheet(sheet);
 						}
@@ -1386,7 +1386,7 @@ namespace FarPoint.Win.Spread
 				case GrapeCity.Spreadsheet.Drawing.ShapeChangeType.ShapeUpdated:
 				{
 					GrapeCity.Spreadsheet.Drawing.IShape shape4 = e.Shape;
-					if (shape4 != null && shape4.Selected && ((IShapeBase)shape4).Type == GrapeCity.Spreadsheet.Drawing.ShapeType.Chart)
+					if (shape4 != null && shape4.Selected && shape4.Type == GrapeCity.Spreadsheet.Drawing.ShapeType.Chart)
 					{
 						spreadView.SelectChartOnSheet(sheet);
 					}
@@ -1402,7 +1402,7 @@ namespace FarPoint.Win.Spread
 					if (drawing.ContainsSelectedDrawingObjects)
 					{
 						GrapeCity.Spreadsheet.Drawing.Shape uniqueSelectedShape = WorksheetDrawing.GetUniqueSelectedShape(drawing.SelectedDrawingObjects[0]);
-						if (drawing.SelectedDrawingObjectCount > 1 || uniqueSelectedShape == null || uniqueSelectedShape.Type == GrapeCity.Spreadsheet.Drawing.ShapeType.Chart || ((sheet.ProtectionMode != ProtectionMode.Sheet && (sheet.Locks & WorksheetLocks.Objects) != WorksheetLocks.None) && ((DrawingObject)uniqueSelectedShape).Locked))
+						if (drawing.SelectedDrawingObjectCount > 1 || uniqueSelectedShape == null || uniqueSelectedShape.Type == GrapeCity.Spreadsheet.Drawing.ShapeType.Chart || ((sheet.ProtectionMode != ProtectionMode.Sheet && (sheet.Locks & WorksheetLocks.Objects) != WorksheetLocks.None) && uniqueSelectedShape.Locked))
 						{
 							spreadView.FormulaTextBox.ReadOnly = true;
 							return;
@@ -1844,7 +1844,7 @@ namespace FarPoint.Win.Spread
 				Hyperlink hyperlink = data as Hyperlink;
 				if (hyperlink != null)
 				{
-					SpreadWorksheet2 sheet = ((DrawingObject)shape).WorksheetDrawing.Worksheet as SpreadWorksheet2;
+					SpreadWorksheet2 sheet = shape.WorksheetDrawing.Worksheet as SpreadWorksheet2;
 					if (sheet != null)
 					{
 						sheet.WorkbookImpl.spreadControl.ActiveView.OpenHyperlink(sheet.SheetView, -1, -1, hyperlink);
@@ -2028,7 +2028,7 @@ namespace FarPoint.Win.Spread
 				double offsetX;
 				double offsetY;
 				spreadView.GetViewportVirtualOffsets(row, column, out offsetX, out offsetY);
-				GrapeCity.Drawing.Rectangle result = new GrapeCity.Drawing.Rectangle(0.0, 0.0, (double)viewportRectangle.Width, (double)viewportRectangle.Height);
+				GrapeCity.Drawing.Rectangle result = new GrapeCity.Drawing.Rectangle(0.0, 0.0, viewportRectangle.Width, viewportRectangle.Height);
 				result.Offset(offsetX, offsetY);
 				float scale = 1f / spreadView.ScaleDimensionX;
 				result.Scale((double)scale, (double)scale);

@@ -109,7 +109,7 @@ namespace FarPoint.Win.Spread
                 // The workbook receives the style's settings before Reset clears them; only the
                 // name and parent are copied back, so the local object then holds just these two
                 // values and the AddRefNamedStyle link to the workbook index.
-                index = wsPtr.SetStyleInfo((GrapeCity.Spreadsheet.Win.BaseStyleInfo)inStyle, 1);
+                index = wsPtr.SetStyleInfo(inStyle, 1);
                 parent = inStyle.Parent;
                 name = inStyle.Name;
                 inStyle.Reset();
@@ -120,7 +120,7 @@ namespace FarPoint.Win.Spread
             if (outStyle != null)
             {
                 outStyle.EnsureComposition();
-                index = wsPtr.SetStyleInfo((GrapeCity.Spreadsheet.Win.BaseStyleInfo)outStyle, 1);
+                index = wsPtr.SetStyleInfo(outStyle, 1);
                 parent = outStyle.Parent;
                 name = outStyle.Name;
                 outStyle.Reset();

@@ -388,7 +388,7 @@ namespace FarPoint.Win.Spread
                     GrapeCity.Spreadsheet.Color color = this._owner.Sheets[index].Worksheet.TabColor;
                     if (!color.IsNoDefinedColor())
                     {
-                        theBackColor = color.ToDrawingColor((GrapeCity.Spreadsheet.Workbook)this._owner.Workbook);
+                        theBackColor = color.ToDrawingColor(this._owner.Workbook);
                     }
 
                     if (theBackColor.IsEmpty)
@@ -624,7 +624,7 @@ namespace FarPoint.Win.Spread
                     {
                         GrapeCity.Spreadsheet.Worksheet _sheet = this._owner.Sheets[index].Worksheet;
                         GrapeCity.Spreadsheet.Color color = _sheet.TabColor;
-                        GrapeCity.Spreadsheet.Workbook workbook = (GrapeCity.Spreadsheet.Workbook)this._owner.Workbook;
+                        GrapeCity.Spreadsheet.Workbook workbook = this._owner.Workbook;
 
                         // With no tab colour, a normal worksheet shows its default cell back
                         // colour, or the composite style of the sheet as a whole when that is
@@ -1261,8 +1261,8 @@ internal class TabLayoutBounds
 		}
 		FarPoint.Win.VerticalAlignment verticalAlignment = FarPoint.Win.Spread.AlignmentHelper.GetVerticalAlignment(alignment);
 		FarPoint.Win.HorizontalAlignment horizontalAlignment = FarPoint.Win.Spread.AlignmentHelper.GetHorizontalAlignment(alignment);
-		float width = Math.Min(bounds.Width, (float)num);
-		float height = Math.Min(bounds.Height, (float)num);
+		float width = Math.Min(bounds.Width, num);
+		float height = Math.Min(bounds.Height, num);
 		float x = 0f;
 		switch (horizontalAlignment)
 		{
@@ -1302,7 +1302,7 @@ internal class TabLayoutBounds
 			}
 		}
 		RectangleF rect = new RectangleF(x, y, width, height);
-		rect.Inflate((float)-IndicatorMargin, (float)-IndicatorMargin);
+		rect.Inflate(-IndicatorMargin, -IndicatorMargin);
 		return rect;
 	}
 

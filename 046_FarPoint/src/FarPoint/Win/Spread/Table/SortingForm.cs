@@ -95,7 +95,7 @@ namespace FarPoint.Win.Spread.Table
 						// A fourth fixed column the width of the scroll bar keeps the header
 						// labels aligned over the rows when the list scrolls.
 						tblGridView.ColumnCount = 4;
-						tblGridView.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, (float)(int)Math.Round(18f*this.scaleFactor, MidpointRounding.AwayFromZero)));
+						tblGridView.ColumnStyles.Add(new ColumnStyle(SizeType.Absolute, (int)Math.Round(18f*this.scaleFactor, MidpointRounding.AwayFromZero)));
 						tblGridView.SetColumnSpan(lblOrder, 2);
 
 						tblGridView.SetColumnSpan(pnSortInfoMainLayout, 4);
@@ -223,13 +223,13 @@ namespace FarPoint.Win.Spread.Table
 				var tableContainer = (TableHandle) domainOwner;
 				TableView tableView = tableContainer.TableView;
 				CellRange datatable = tableView.DataRange;
-				this.sheetView = ((SpreadWorksheet2) GrapeCity.Spreadsheet.Win.TableCommonExtensions.GetWorksheet((GrapeCity.Spreadsheet.Table) tableContainer)).SheetView;
+				this.sheetView = ((SpreadWorksheet2) GrapeCity.Spreadsheet.Win.TableCommonExtensions.GetWorksheet(tableContainer)).SheetView;
 				for (int i = 0, count = tableView.TableColumns.Count; i < count; i++)
 				{
 					// Table columns are numbered from the data range start, e.g. DataRange.Column
 					// 2 gives sheet columns 2, 3, 4 for three table columns.
 					columns.Add(new Tuple<int, string>(i + datatable.Column, tableView.TableColumns[i].Name));
-					FilterData filterData = ResourceStrings3.GetFilterData(this.sheetView, ((GrapeCity.Spreadsheet.Table) tableContainer).AutoFilter, tableView.DataRange.Column + i);
+					FilterData filterData = ResourceStrings3.GetFilterData(this.sheetView, tableContainer.AutoFilter, tableView.DataRange.Column + i);
 					dataInfos.Add(filterData);
 				}
 				tableHeader = tableView.HeaderRowVisible;
@@ -341,13 +341,13 @@ namespace FarPoint.Win.Spread.Table
 			if (this.btCopyLevel.Image != null)
 				this.btCopyLevel.Image.Dispose();
 			this.btAddLevel.TextImageRelation = TextImageRelation.ImageBeforeText;
-			this.btAddLevel.Image = (Image) DPIUtils.GetBitmap(assembly, "FarPoint.Win.Spread.Table.Icons.AddLevel.png", this.scaleFactor);
+			this.btAddLevel.Image = DPIUtils.GetBitmap(assembly, "FarPoint.Win.Spread.Table.Icons.AddLevel.png", this.scaleFactor);
 			this.btAddLevel.ImageAlign = ContentAlignment.MiddleLeft;
 			this.btDeleteLevel.TextImageRelation = TextImageRelation.ImageBeforeText;
-			this.btDeleteLevel.Image = (Image) DPIUtils.GetBitmap(assembly, "FarPoint.Win.Spread.Table.Icons.DeleteLevel.png", this.scaleFactor);
+			this.btDeleteLevel.Image = DPIUtils.GetBitmap(assembly, "FarPoint.Win.Spread.Table.Icons.DeleteLevel.png", this.scaleFactor);
 			this.btDeleteLevel.ImageAlign = ContentAlignment.MiddleLeft;
 			this.btCopyLevel.TextImageRelation = TextImageRelation.ImageBeforeText;
-			this.btCopyLevel.Image = (Image) DPIUtils.GetBitmap(assembly, "FarPoint.Win.Spread.Table.Icons.CopyLevel.png", this.scaleFactor);
+			this.btCopyLevel.Image = DPIUtils.GetBitmap(assembly, "FarPoint.Win.Spread.Table.Icons.CopyLevel.png", this.scaleFactor);
 			this.btCopyLevel.ImageAlign = ContentAlignment.MiddleLeft;
 		}
 
@@ -368,7 +368,7 @@ namespace FarPoint.Win.Spread.Table
 		private void InitSortItems()
 		{
 			SortingItemControl selectedItem = null;
-			SortingItemControl item = new SortingItemControl(this.columns, this.dataInfos, (GrapeCity.Spreadsheet.Sort)null, (ISortField)null, this.sheetView);
+			SortingItemControl item = new SortingItemControl(this.columns, this.dataInfos, null, null, this.sheetView);
 			// The throwaway item only measures the row width; the form's minimum width grows to
 			// fit it but never shrinks below the designer minimum.
 			int preferredWidth = item.PreferredSize.Width + this.tblMain.Margin.Left + this.tblMain.Margin.Right;
@@ -656,10 +656,10 @@ namespace FarPoint.Win.Spread.Table
 					int column = ((ISort)sort).SortFields[index1].Key.Column;
 					// The message names the column by its label in columns; if the column is not
 					// listed, the dialog still refuses to close but shows no message.
-					var tuple = Array.Find(this.columns, (Predicate<Tuple<int, string>>)(item => item.Item1 == column));
+					var tuple = Array.Find(this.columns, (item => item.Item1 == column));
 					if (tuple != null)
 					{
-						MessageBox.Show(string.Format(SpreadResources.ResourceStrings2.GetString("Table.SortInfoDuplicate"), (object) tuple.Item2), "Spread", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+						MessageBox.Show(string.Format(SpreadResources.ResourceStrings2.GetString("Table.SortInfoDuplicate"), tuple.Item2), "Spread", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 					}
 					return;
 				}
@@ -681,7 +681,7 @@ namespace FarPoint.Win.Spread.Table
 
 		private void OnAddLevelClick(object sender, EventArgs e)
 		{
-			SortingItemControl item = new SortingItemControl(this.columns, this.dataInfos, (GrapeCity.Spreadsheet.Sort)null, (ISortField)null, this.sheetView);
+			SortingItemControl item = new SortingItemControl(this.columns, this.dataInfos, null, null, this.sheetView);
 			item.Click += new EventHandler(OnSortItemClick);
 			item.SizeChanged += new EventHandler(OnSortItemSizeChanged);
 			item.NavigationRequested += new SortingItemControl.NavigationHandler(OnNavigationRequested);

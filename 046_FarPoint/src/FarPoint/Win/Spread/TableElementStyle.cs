@@ -1154,13 +1154,13 @@ namespace FarPoint.Win.Spread
                     // Compares references, not values: only when all six sides are the very same
                     // object (or all null) does the designer emit the short constructor. Sides
                     // that are equal but separate objects still use the six-argument form.
-                    if (((object)format.LeftSide == (object)format.RightSide) &&
-                        ((object)format.TopSide == (object)format.BottomSide) &&
-                        ((object)format.HorizontalSide == (object)format.VerticalSide) &&
-                        ((object)format.LeftSide == (object)format.TopSide) &&
-                        ((object)format.LeftSide == (object)format.HorizontalSide))
+                    if ((format.LeftSide == format.RightSide) &&
+                        (format.TopSide == format.BottomSide) &&
+                        (format.HorizontalSide == format.VerticalSide) &&
+                        (format.LeftSide == format.TopSide) &&
+                        (format.LeftSide == format.HorizontalSide))
                     {
-                        if ((object)format.LeftSide == null)
+                        if (format.LeftSide == null)
                         {
                             // All sides null maps to the parameterless constructor, which builds
                             // the same empty border.

@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread
                 // filter, and the local fields are only the fallback.
                 if (IsUseSpreadCommonData)
                 {
-                    GrapeCity.Spreadsheet.Top10Filter filter = (GrapeCity.Spreadsheet.Top10Filter)(SheetTop10Filter)(object)spreadFilter;
+                    GrapeCity.Spreadsheet.Top10Filter filter = (SheetTop10Filter)(object)spreadFilter;
                     return filter.FilterValue;
                 }
                 else
@@ -473,7 +473,7 @@ namespace FarPoint.Win.Spread
                     //converted the unfilteredRows into model index to find the item from the model
                     for (int i = 0; i < unfilteredRows2.Length; i++)
                     {
-                        unfilteredRows2[i] = (int)sheetView.GetModelRowFromViewRow(uRows[i]);
+                        unfilteredRows2[i] = sheetView.GetModelRowFromViewRow(uRows[i]);
                     }
                 }
                 else
@@ -1048,7 +1048,7 @@ namespace FarPoint.Win.Spread
             // t is how many values to keep. In percent mode it is a share of the values that
             // converted to numbers (mrowo), not of all rows in the range. For example, rank 20
             // over 10 numeric cells gives t = 2.
-            var t = isPercent ? GetNoOfItemsToShow(mrowo) : (int)rank;
+            var t = isPercent ? GetNoOfItemsToShow(mrowo) : rank;
             int start, limit;
             if (t < mrowo)
             {
@@ -1262,7 +1262,7 @@ namespace FarPoint.Win.Spread
             {
                 comparer = DescendingComparer.Instance;
             }
-            int idx = destinationArray.BinarySearch(d, IsDescending ? (IComparer<double>)comparer : Comparer<double>.Default);
+            int idx = destinationArray.BinarySearch(d, IsDescending ? comparer : Comparer<double>.Default);
             int endIndex = destinationArray.Count;
             if (idx < 0)
             {

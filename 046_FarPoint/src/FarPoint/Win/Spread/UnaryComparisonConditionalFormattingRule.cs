@@ -198,7 +198,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Gets or sets the value to compare against.
         /// </summary>
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public object Value
         {
@@ -243,7 +243,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// Gets or sets the formula to compare against.
         /// </summary>
-        [DefaultValue((string)null)]
+        [DefaultValue(null)]
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public string Formula
         {
@@ -261,7 +261,7 @@ namespace FarPoint.Win.Spread
                     if (IsAttachedToWorksheet)
                     {
                         int row, column;
-                        SCConditionFormattingExtensions.FindTopLeft((GrapeCity.Spreadsheet.ConditionalFormatting)this.ConditionalFormatting, out row, out column);
+                        SCConditionFormattingExtensions.FindTopLeft(this.ConditionalFormatting, out row, out column);
                         return ParseFormula(cfValue, SCConditionFormattingExtensions.GetWorksheet(worksheetRule), row, column);
                     }
                     return ParseFormula(cfValue, null, 0, 0);
@@ -294,7 +294,7 @@ namespace FarPoint.Win.Spread
             if (IsAttachedToWorksheet)
             {
                 int row, column;
-                SCConditionFormattingExtensions.FindTopLeft((GrapeCity.Spreadsheet.ConditionalFormatting)this.ConditionalFormatting, out row, out column);
+                SCConditionFormattingExtensions.FindTopLeft(this.ConditionalFormatting, out row, out column);
                 // An attached rule parses the formula at the top-left cell, in R1C1 or A1 style to
                 // match the sheet. A detached rule stores the text without a cell position.
                 ClassicRule.SetValue(0, ConditionalFormattingUtils.CreateValueFromFormula(normalized, row, column, this.ConditionalFormatting.SheetView.ReferenceStyle == Model.ReferenceStyle.R1C1, SCConditionFormattingExtensions.GetWorksheet(worksheetRule), null));
@@ -513,7 +513,7 @@ namespace FarPoint.Win.Spread
         internal override ClassicRuleWrapper CreateClassicRule()
         {
             ClassicRuleWrapper rule = base.CreateClassicRule();
-            ((GrapeCity.Spreadsheet.ClassicCfRule)rule).Operator = GrapeCity.Spreadsheet.Operator.EqualTo;
+            rule.Operator = GrapeCity.Spreadsheet.Operator.EqualTo;
             return rule;
         }
 

@@ -19,7 +19,7 @@ namespace FarPoint.Win.Spread.UndoRedo
 	{
         private const ManipulationOptions TargetManipulationOptions = (ManipulationOptions)3;
         private const ManipulationOptions FullManipulationOptions = (ManipulationOptions)2047;
-        private const ManipulationOptions NoManipulationOptions = (ManipulationOptions)0;
+        private const ManipulationOptions NoManipulationOptions = 0;
         private const RangeActionsCommand.Actions CopyRangeActions = (RangeActionsCommand.Actions)2;
         private const RangeActionsCommand.Actions MoveRangeActions = (RangeActionsCommand.Actions)3;
 
@@ -409,7 +409,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         this._tableViewSnapshotsAll = FormulaSnapshot.CreateFromCells(_spreadView.Owner, impactedCellAddresses, impactedTableNames, impactedDefinedNames);
                     }
                     //snapshot of range used for auto filter
-                    var autoFilter = ((Worksheet)sheetView.Worksheet).AutoFilter;
+                    var autoFilter = sheetView.Worksheet.AutoFilter;
                     if (autoFilter != null)
                     {
                         // A filter whose range has Row equal to -1 is not snapshotted.
@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 // The copy is built on a detached worksheet, so later edits to the
                                 // live filter do not reach the snapshot.
-                                this._oldAutoFilter = ((Worksheet)WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(afr.Row, afr.Column, afr.Row2, afr.Column2) as GrapeCity.Spreadsheet.AutoFilter;
+                                this._oldAutoFilter = (WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(afr.Row, afr.Column, afr.Row2, afr.Column2) as GrapeCity.Spreadsheet.AutoFilter;
                                 ((SpreadAutoFilterBase)autoFilter).CopyToInternal(_oldAutoFilter);
                             }
                         }
@@ -483,8 +483,8 @@ namespace FarPoint.Win.Spread.UndoRedo
                 // info.
                 if (sheetView.HasAutoFilterSort())
                 {
-                    CellRange sortRange = new CellRange(((Worksheet)sheetView.Worksheet).AutoFilter.Sort.Range);
-                    if (sortRange != ((CellRange)null))
+                    CellRange sortRange = new CellRange(sheetView.Worksheet.AutoFilter.Sort.Range);
+                    if (sortRange != null)
                     {
                         if (!copy && sourceDataRange.Contains(sortRange))
                         {
@@ -502,8 +502,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 
             //save the data of source/target data range
             if (this.cellInfo == null &&
-                sourceDataRange != (CellRange)null && sourceDataRange.IsValidRange(sheetView, false) &&
-                targetDataRange != (CellRange)null && targetDataRange.IsValidRange(sheetView, false))
+                sourceDataRange != null && sourceDataRange.IsValidRange(sheetView, false) &&
+                targetDataRange != null && targetDataRange.IsValidRange(sheetView, false))
             {
                 //Store Auto Row Heights 
                 bool wasLoading = sheetView.IsLoading;
@@ -621,8 +621,8 @@ namespace FarPoint.Win.Spread.UndoRedo
             {
                 CellRange targetDataRange = new CellRange(this.targetRow, this.targetColumn, this.rowCount, this.columnCount);
                 CellRange sourceDataRange = new CellRange(this.row, this.column, this.rowCount, this.columnCount);
-                if ((sourceDataRange != (CellRange)null) && sourceDataRange.IsValidRange(sheetView, false) &&
-                    (targetDataRange != (CellRange)null) && targetDataRange.IsValidRange(sheetView, false))
+                if ((sourceDataRange != null) && sourceDataRange.IsValidRange(sheetView, false) &&
+                    (targetDataRange != null) && targetDataRange.IsValidRange(sheetView, false))
                 {
                     bool oldUndo = sheetView.DrawingContainer.IsUndoRedoInProgress;
                     try
@@ -930,8 +930,8 @@ namespace FarPoint.Win.Spread.UndoRedo
             bool performedAction = false;
             _spreadView = (sender as SpreadView);
 
-            if ((sourceDataRange != (CellRange)null) && sourceDataRange.IsValidRange(sheetView, false) &&
-                    (targetDataRange != (CellRange)null) && targetDataRange.IsValidRange(sheetView, false) &&
+            if ((sourceDataRange != null) && sourceDataRange.IsValidRange(sheetView, false) &&
+                    (targetDataRange != null) && targetDataRange.IsValidRange(sheetView, false) &&
                     (_spreadView == null || _spreadView.CanSelectRange(sheetView, targetRow, targetColumn, targetRow + rowCount - 1, targetColumn + columnCount - 1)))
             {
                 //the source or target is out of the column range.

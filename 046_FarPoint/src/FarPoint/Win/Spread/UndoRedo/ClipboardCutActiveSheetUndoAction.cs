@@ -70,7 +70,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 // The range covers the whole sheet, rows 0..RowCount-1 and columns
                                 // 0..ColumnCount-1. For example, a 100 x 26 sheet gives
                                 // (0,0)-(99,25).
-                                GrapeCity.Spreadsheet.Commands.Command command = new GrapeCity.Spreadsheet.Commands.LegacyClipboardCutCommand((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, 0, 0, this.sheet.RowCount - 1, this.sheet.ColumnCount - 1,
+                                GrapeCity.Spreadsheet.Commands.Command command = new GrapeCity.Spreadsheet.Commands.LegacyClipboardCutCommand(this.sheet.Worksheet, 0, 0, this.sheet.RowCount - 1, this.sheet.ColumnCount - 1,
                                     GrapeCity.Spreadsheet.ManipulationOptions.ClearControlCellReferences | 
                                     GrapeCity.Spreadsheet.ManipulationOptions.ClearARH);
                                 var wb = this.spreadView.Owner.Workbook;

@@ -146,7 +146,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 					Reference autoFilterRange = filter.Range;
 					// The filter is copied into a filter owned by a detached worksheet, so later
 					// changes to the live sheet's filter cannot alter the saved copy.
-					savedAutoFilter = (SpreadAutoFilterBase)((Worksheet)global::WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(autoFilterRange.Row, autoFilterRange.Column, autoFilterRange.Row2, autoFilterRange.Column2);
+					savedAutoFilter = (SpreadAutoFilterBase)(global::WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(autoFilterRange.Row, autoFilterRange.Column, autoFilterRange.Row2, autoFilterRange.Column2);
 					filter.CopyToInternal(savedAutoFilter);
 				}
 			}
@@ -722,7 +722,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 				if (currentFilter != null) {
 					currentFilter.Delete();
 				}
-				Reference range = ((SpreadAutoFilterBase)savedAutoFilter).Range;
+				Reference range = savedAutoFilter.Range;
 				sheetView.Worksheet.Cells[range.Row, range.Column, range.Row2, range.Column2].AutoFilter(false, true);
 				savedAutoFilter.CopyToInternal(sheetView.Worksheet.AutoFilter);
 

@@ -115,7 +115,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         ws.OnSheetRenamed();
                         // Tables are renamed against the active sheet before the sheet is
                         // inserted.
-                        ws.ClipboardPaste_RenameTables(((Workbook)spreadView.Owner.Workbook).ActiveSheet);
+                        ws.ClipboardPaste_RenameTables(spreadView.Owner.Workbook.ActiveSheet);
 
                         this.spreadView.Sheets.Insert(this.sheetIndex, this.sheet);
 
@@ -170,9 +170,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                         // right away.
                         if (this.contentStream != null)
                         {
-                            CommandExtension.ProcessStream((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, 0, 0, this.sheet.RowCount - 1, this.sheet.ColumnCount - 1,
+                            CommandExtension.ProcessStream(this.sheet.Worksheet, 0, 0, this.sheet.RowCount - 1, this.sheet.ColumnCount - 1,
                                 (ManipulationOptions.ClearARH | ManipulationOptions.ClearControlCellReferences | SheetView.SupportedManipulationOptions | SheetView.CopyManipulationOptions),
-                                this.contentStream, (GrapeCity.Spreadsheet.Worksheet)null, true, true).Workbook.Close(false, (string)null, true);
+                                this.contentStream, null, true, true).Workbook.Close(false, null, true);
                         }
 
 
@@ -187,7 +187,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         {
                             foreach (ISparklineGroup group in this.sheet.SparklineContainer)
                             {
-                                ExcelSparklineGroup group2 = (ExcelSparklineGroup)((ICloneable)group).Clone();
+                                ExcelSparklineGroup group2 = (ExcelSparklineGroup)(group).Clone();
                                 ((ExcelSparklineSetting)group2.Setting).CopySettings((ExcelSparklineSetting)((ExcelSparklineGroup)group).Setting);
                                 ExcelSparklineSetting setting = (ExcelSparklineSetting)((ExcelSparklineSetting)group2.Setting).Clone();
                                 group2.Setting = setting;
@@ -261,9 +261,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                         int count = this.spreadView.Sheets.Count;
                         for (int i = 0; i < count; i++)
                         {
-                            ((Worksheet)this.spreadView.Sheets[i].Worksheet).View.TabSelected = false;
+                            (this.spreadView.Sheets[i].Worksheet).View.TabSelected = false;
                         }
-                        ((Worksheet)this.spreadView.Sheets[this.sheetIndex].Worksheet).View.TabSelected = true;
+                        (this.spreadView.Sheets[this.sheetIndex].Worksheet).View.TabSelected = true;
                         flag = true;
                         this.sheet.ReferenceStyle = referenceStyle;
                     }

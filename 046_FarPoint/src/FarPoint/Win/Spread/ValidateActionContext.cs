@@ -188,7 +188,7 @@ namespace FarPoint.Win.Spread
                     // Unwraps a CalcError so conditions compare against the error value instead of
                     // the wrapper object.
                     CalcError e = this.editValue as CalcError;
-                    return GrapeCity.CalcEngine.CalcErrors.TryParse(e.ToString(), out var error) ? (object)error : e;
+                    return GrapeCity.CalcEngine.CalcErrors.TryParse(e.ToString(), out var error) ? error : e;
                 }
                 else
                 {

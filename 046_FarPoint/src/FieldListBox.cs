@@ -101,7 +101,7 @@ internal sealed class FieldListBox : ListBox
 		if (showValues)
 		{
 			CellValue cellValue = default(CellValue);
-			float maxWidth = (float)width;
+			float maxWidth = width;
 			int[] heights = new int[fieldCount];
 			int nameHeight = 0;
 			System.Drawing.Font nameFont = this.fieldNameFont;
@@ -128,7 +128,7 @@ internal sealed class FieldListBox : ListBox
 			int padding = (int)(3f * spread.BaseZoomFactor);
 			// Every item starts from name height plus three paddings. Value heights are added per
 			// field in the next loop, so the list gets its full height without scrolling.
-			float totalHeight = (float)((nameHeight + padding * 3) * fieldCount);
+			float totalHeight = ((nameHeight + padding * 3) * fieldCount);
 			int textWidth = (int)System.Math.Ceiling(maxWidth);
 			// Values wrap at the widest name, or at the list width if that is larger.
 			proposedSize = new System.Drawing.Size(textWidth, 2147483647);
@@ -163,7 +163,7 @@ internal sealed class FieldListBox : ListBox
 							valueHeight = 16;
 						}
 						heights[index] = valueHeight + nameHeight + padding * 3;
-						totalHeight += (float)valueHeight;
+						totalHeight += valueHeight;
 					}
 					else
 					{
@@ -440,7 +440,7 @@ internal sealed class FieldListBox : ListBox
 				ToolTip tip = this.toolTip;
 				// A tooltip is shown only when the name is wider than the space drawn for it,
 				// using the same width rule as OnDrawItem.
-				if (width > (float)this.GetAvailableTextWidth(base.Width))
+				if (width > this.GetAvailableTextWidth(base.Width))
 				{
 					if (tip == null)
 					{

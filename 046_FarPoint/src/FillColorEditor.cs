@@ -482,7 +482,7 @@ internal class FillColorEditor : UserControl
 
         this._colorSetSelector.SelectedColor = newColor;
         var bAutoColor = newColor.IsAutoColor();
-        this.defaultColorPanel.Tag = bAutoColor ? (object)newColor : null;
+        this.defaultColorPanel.Tag = bAutoColor ? newColor : null;
         // If the selector could not keep the colour (for example, one from More Colors that is not
         // in its sets), it is stored in _backColor. Auto is stored in the Tag instead.
         if (this._colorSetSelector.SelectedColor.IsEmpty())

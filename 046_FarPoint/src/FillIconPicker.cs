@@ -341,7 +341,7 @@ internal class FillIconPicker : Control
         int num4 = this.isFillMode ? this.fills.Count : this.icons.Count;
         width += 5 + num2 * 8;
         // Rows needed, rounded up: 20 items gives 3 rows.
-        int val = (int)Math.Ceiling((double)num4 / 8.0);
+        int val = (int)Math.Ceiling(num4 / 8.0);
         height += 5 + num3 * Math.Min(val, 8);
         width += 14;
         height += 14;
@@ -378,7 +378,7 @@ internal class FillIconPicker : Control
         int num3 = this.cellSize.Height + 5;
         int num4 = this.isFillMode ? this.fills.Count : this.icons.Count;
         width = 40 + 9 * num;
-        height += 5 + num3 * (int)Math.Ceiling((double)num4 / 8.0);
+        height += 5 + num3 * (int)Math.Ceiling(num4 / 8.0);
         height += 14;
         if (this.hasFooter)
         {
@@ -401,7 +401,7 @@ internal class FillIconPicker : Control
         int num = (int)(this.baseIconSize * this.scaleFactor);
         Size size = this.CalculateCompactSize();
         int num2 = this.isFillMode ? this.fills.Count : this.icons.Count;
-        int num3 = (int)Math.Ceiling((double)num2 / 8.0);
+        int num3 = (int)Math.Ceiling(num2 / 8.0);
         if (size.Height > base.Height && num3 > 1)
         {
             // Right-aligned inside the 1 or 2 pixel frame, and placed below the header row when
@@ -433,7 +433,7 @@ internal class FillIconPicker : Control
             }
             this.scrollBar.Location = location;
             this.scrollBar.Height = val;
-            this.rowCount = (int)Math.Ceiling((double)num2 / 8.0);
+            this.rowCount = (int)Math.Ceiling(num2 / 8.0);
             this.scrollBar.Minimum = 0;
             // One scroll step equals one row of 8 cells. Value is the index of the first visible
             // row.
@@ -444,7 +444,7 @@ internal class FillIconPicker : Control
         }
         else
         {
-            this.rowCount = (int)Math.Ceiling((double)num2 / 8.0);
+            this.rowCount = (int)Math.Ceiling(num2 / 8.0);
             if (this.scrollBar != null)
             {
                 this.scrollBar.ValueChanged -= this.OnScrollValueChanged;

@@ -41,7 +41,7 @@ internal class FilterDialog : System.Windows.Forms.Form
 							// filtered on, and false marks it as a font colour filter.
 							return new GrapeCity.Spreadsheet.ColorFilter(fill.PatternColor, false);
 						}
-						return new GrapeCity.Spreadsheet.ColorFilter((GrapeCity.Spreadsheet.IWorkbook)workbook, this.picker.SelectedFill);
+						return new GrapeCity.Spreadsheet.ColorFilter(workbook, this.picker.SelectedFill);
 					}
 					return new GrapeCity.Spreadsheet.IconFilter(this.picker.SelectedIcon.ToCfIcon());
 				}
@@ -55,7 +55,7 @@ internal class FilterDialog : System.Windows.Forms.Form
 					}
 					else
 					{
-						filter = new ColorFilterAdapter((GrapeCity.Spreadsheet.IWorkbook)workbook, this.picker.SelectedFill);
+						filter = new ColorFilterAdapter(workbook, this.picker.SelectedFill);
 					}
 				}
 				else
@@ -173,7 +173,7 @@ internal class FilterDialog : System.Windows.Forms.Form
 		graphics.Dispose();
 		this.picker.Scale(new SizeF(this.scaleFactor, this.scaleFactor));
 		System.Drawing.Size pickerSize = this.picker.CalculateCompactSize();
-		this.tableLayoutPanel1.RowStyles[1].Height = ((float)(pickerSize.Height + (int)(10f * this.scaleFactor)));
+		this.tableLayoutPanel1.RowStyles[1].Height = ((pickerSize.Height + (int)(10f * this.scaleFactor)));
 		this.picker.Dock = System.Windows.Forms.DockStyle.Fill;
 		this.tableLayoutPanel1.Controls.Add(this.picker, 0, 1);
 		int totalHeight = 0;
@@ -181,7 +181,7 @@ internal class FilterDialog : System.Windows.Forms.Form
 		{
 			totalHeight += (int)rowStyle.Height;
 		}
-		int width = (int)(Math.Max(textSize.Width, (float)pickerSize.Width) + (float)(2 * this.labelTitle.Location.X));
+		int width = (int)(Math.Max(textSize.Width, pickerSize.Width) + (2 * this.labelTitle.Location.X));
 		// The width never drops below 289, the designed form width, so the buttons keep their
 		// room.
 		this.ClientSize = (new System.Drawing.Size(Math.Max(289, width), totalHeight));

@@ -315,7 +315,7 @@ internal static class FilterHelpers
                 case FilterCondition.ValueKind.Text:
                     return new CustomFilterCriteria(@operator, a.TextValue.ToString());
                 case FilterCondition.ValueKind.Empty:
-                    return new CustomFilterCriteria(@operator, (string)null);
+                    return new CustomFilterCriteria(@operator, null);
                 case FilterCondition.ValueKind.Number:
                     return new CustomFilterCriteria(@operator, a.NumericValue);
                 case FilterCondition.ValueKind.Bool:
@@ -338,7 +338,7 @@ internal static class FilterHelpers
             }
         }
 
-        return new CustomFilterCriteria(@operator, (string)null);
+        return new CustomFilterCriteria(@operator, null);
     }
 
     public static FilterCondition ToFilterCondition(this CustomFilterCriteria a, CustomFilterItem b, int c)
@@ -350,33 +350,33 @@ internal static class FilterHelpers
         }
 
         CustomFilterOperatorType operatorType = a.Operator.ToCustomFilterOperatorType();
-        if (((IReadonlyPrimitiveValue)a.Value).ValueType == PrimitiveValueType.Text)
+        if (a.Value.ValueType == PrimitiveValueType.Text)
         {
-            return new FilterCondition(operatorType, ((IReadonlyPrimitiveValue)a.Value).GetText(null, true), b, c, a.GetStringContainWildcard());
+            return new FilterCondition(operatorType, a.Value.GetText(null, true), b, c, a.GetStringContainWildcard());
         }
 
-        if (((IReadonlyPrimitiveValue)a.Value).ValueType == PrimitiveValueType.Number)
+        if (a.Value.ValueType == PrimitiveValueType.Number)
         {
-            return new FilterCondition(operatorType, ((IReadonlyPrimitiveValue)a.Value).GetNumber(null, true), b, c, a.GetStringContainWildcard());
+            return new FilterCondition(operatorType, a.Value.GetNumber(null, true), b, c, a.GetStringContainWildcard());
         }
 
-        if (((IReadonlyPrimitiveValue)a.Value).ValueType == PrimitiveValueType.Empty)
+        if (a.Value.ValueType == PrimitiveValueType.Empty)
         {
             return new FilterCondition(operatorType, string.Empty, b, c, a.GetStringContainWildcard());
         }
 
-        if (((IReadonlyPrimitiveValue)a.Value).ValueType == PrimitiveValueType.Logical)
+        if (a.Value.ValueType == PrimitiveValueType.Logical)
         {
-            return new FilterCondition(operatorType, ((IReadonlyPrimitiveValue)a.Value).GetLogical(null, true), b, c, a.GetStringContainWildcard());
+            return new FilterCondition(operatorType, a.Value.GetLogical(null, true), b, c, a.GetStringContainWildcard());
         }
 
-        if (((IReadonlyPrimitiveValue)a.Value).ValueType == PrimitiveValueType.Date)
+        if (a.Value.ValueType == PrimitiveValueType.Date)
         {
-            return new FilterCondition(operatorType, ((IReadonlyPrimitiveValue)a.Value).GetDate(null, true), b, c, a.GetStringContainWildcard());
+            return new FilterCondition(operatorType, a.Value.GetDate(null, true), b, c, a.GetStringContainWildcard());
         }
 
         // Any value type not matched above is treated as an error value.
-        return new FilterCondition(operatorType, ValueConverter.ToFarPointError(((IReadonlyPrimitiveValue)a.Value).GetError(null)), b, c, a.GetStringContainWildcard());
+        return new FilterCondition(operatorType, ValueConverter.ToFarPointError(a.Value.GetError(null)), b, c, a.GetStringContainWildcard());
     }
 
     public static object GetCriteriaValue(this CustomFilterCriteria a)
@@ -386,18 +386,18 @@ internal static class FilterHelpers
             return null;
         }
 
-        switch (((IReadonlyPrimitiveValue)a.Value).ValueType)
+        switch (a.Value.ValueType)
         {
             case PrimitiveValueType.Text:
-                return ((IReadonlyPrimitiveValue)a.Value).GetText(null, true);
+                return a.Value.GetText(null, true);
             case PrimitiveValueType.Number:
-                return ((IReadonlyPrimitiveValue)a.Value).GetNumber(null, true);
+                return a.Value.GetNumber(null, true);
             case PrimitiveValueType.Logical:
-                return ((IReadonlyPrimitiveValue)a.Value).GetLogical(null, true);
+                return a.Value.GetLogical(null, true);
             case PrimitiveValueType.Error:
-                return ValueConverter.ToFarPointError(((IReadonlyPrimitiveValue)a.Value).GetError(null));
+                return ValueConverter.ToFarPointError(a.Value.GetError(null));
             case PrimitiveValueType.Date:
-                return ((IReadonlyPrimitiveValue)a.Value).GetDate(null, true);
+                return a.Value.GetDate(null, true);
         }
 
         return null;

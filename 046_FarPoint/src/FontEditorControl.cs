@@ -653,7 +653,7 @@ internal class FontEditorControl : UserControl, IDataAcceptor
 		GrapeCity.Spreadsheet.RichText richText = new GrapeCity.Spreadsheet.RichText(strText);
 		richText.Format(fontResult);
 
-		cellType.PaintContent((IPaintingContext)context, new Rectangle(rectX, r.Y, sizeToMeasureText.Width + space, viewportSize.Height), richText, ref cfResult);
+		cellType.PaintContent(context, new Rectangle(rectX, r.Y, sizeToMeasureText.Width + space, viewportSize.Height), richText, ref cfResult);
 		// The two baseline rules are drawn to the left and right of the sample, at ascent height
 		// below the vertically centred origin.
 		e.Graphics.DrawLine(Pens.Black, 0, rectY + emAscent, rectX - space / 2, rectY + emAscent);

@@ -496,7 +496,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
         // MainLabel
         // 
         MainLabel.AutoSize = true;
-        MainLabel.Font = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+        MainLabel.Font = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold, GraphicsUnit.Point, 0);
         MainLabel.Name = "lblMainLabel";
         MainLabel.MinimumSize = new System.Drawing.Size(136, 21);
         MainLabel.TabIndex = 0;
@@ -517,7 +517,7 @@ internal class FormatCellsRuleEditor : RuleEditorBase
         // 
         // PreviewLabel
         // 
-        PreviewLabel.Font = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+        PreviewLabel.Font = new System.Drawing.Font(this.Font.FontFamily, this.Font.Size, FontStyle.Bold, GraphicsUnit.Point, 0);
         PreviewLabel.Dock = DockStyle.Fill;
         PreviewLabel.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
         PreviewLabel.AutoSize = true;

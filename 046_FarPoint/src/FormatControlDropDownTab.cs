@@ -39,7 +39,7 @@ internal sealed class FormatControlDropDownTab : UserControl, IDataAcceptor
     /// </summary>
     public void LoadControl(GrapeCity.Spreadsheet.FormControls.Control control)
     {
-        this._sheet = ((DrawingObject)control).WorksheetDrawing.Worksheet;
+        this._sheet = control.WorksheetDrawing.Worksheet;
         this.chk3DShading.Checked = control.Display3DShading;
         var excelControl = (IControlFormat)control;
         this.txtInputRange.Text = excelControl.ListFillRange;
@@ -72,13 +72,13 @@ internal sealed class FormatControlDropDownTab : UserControl, IDataAcceptor
         {
             this.txtInputRange.TextBox.Focus();
             this.txtInputRange.TextBox.SelectAll();
-            message = ((MultilingualResourcesManager)new MultilingualResourcesManager(typeof(GoalSeekForm))).GetString("ReferenceParsedError");
+            message = (new MultilingualResourcesManager(typeof(GoalSeekForm))).GetString("ReferenceParsedError");
         }
         else if (!FormatControlCheckBoxTab.IsValidReference(this.txtCellLink.Text, spread))
         {
             this.txtCellLink.TextBox.Focus();
             this.txtCellLink.TextBox.SelectAll();
-            message = ((MultilingualResourcesManager)new MultilingualResourcesManager(typeof(GoalSeekForm))).GetString("ReferenceParsedError");
+            message = (new MultilingualResourcesManager(typeof(GoalSeekForm))).GetString("ReferenceParsedError");
         }
         else if((FormatControlSpinnerTab.ValidateTextBox(this.txtDropdownLines, out message)) == true)
         {

@@ -1017,8 +1017,8 @@ internal class FormulaBinding : IResettable, ISupportInitialize, IDisposable
                 {
                     return CalcError.Name;
                 }
-                if (args.Length < (int)f.MinArgs ||
-                    (int)f.MaxArgs < args.Length)
+                if (args.Length < f.MinArgs ||
+                    f.MaxArgs < args.Length)
                 //Illegal argument count.
                 {
                     return CalcError.Value;

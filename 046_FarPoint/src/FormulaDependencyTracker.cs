@@ -100,7 +100,7 @@ internal class FormulaDependencyTracker
                 // range.
                 if (entry.Value.Row == row && entry.Value.Column == column)
                 {
-                    RangeIndex<CellCalc>.RangeBounds bounds = ((RangeIndex<CellCalc>.RangeEntryBase)entry).Bounds;
+                    RangeIndex<CellCalc>.RangeBounds bounds = entry.Bounds;
                     // A bound of -1 means the whole axis, so start becomes 0 and the count becomes
                     // the model's full size.
                     int startRow = (bounds.Top == -1 ? 0 : bounds.Top);

@@ -2069,7 +2069,7 @@ internal class FormulaEditorForm : System.Windows.Forms.Form
         // 
         // label1
         // 
-        this.labelFunctionCategory.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+        this.labelFunctionCategory.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelFunctionCategory.Location = new Point(26, 8);
         this.labelFunctionCategory.Name = "label1";
         this.labelFunctionCategory.Size = new Size(112, 16);
@@ -2078,7 +2078,7 @@ internal class FormulaEditorForm : System.Windows.Forms.Form
         // 
         // label2
         // 
-        this.labelFunctionList.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+        this.labelFunctionList.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelFunctionList.Location = new Point(170, 8);
         this.labelFunctionList.Name = "label2";
         this.labelFunctionList.Size = new Size(96, 16);
@@ -2104,7 +2104,7 @@ internal class FormulaEditorForm : System.Windows.Forms.Form
         // 
         // label4
         // 
-        this.label4.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+        this.label4.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.label4.Location = new Point(6, 184);
         this.label4.Name = "label4";
         this.label4.Size = new Size(310, 42);

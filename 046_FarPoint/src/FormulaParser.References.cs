@@ -482,7 +482,7 @@ internal partial class FormulaParser
         System.Text.StringBuilder sb = new System.Text.StringBuilder((string)tokens[stackTopIndex - 1]);
         sb.Append(operatorOrOperand);
         sb.Append((string)tokens[stackTopIndex]);
-        tokens[stackTopIndex - 1] = ((System.Text.StringBuilder)sb).ToString();
+        tokens[stackTopIndex - 1] = sb.ToString();
         tokens.RemoveAt(stackTopIndex);
     }
 
@@ -505,7 +505,7 @@ internal partial class FormulaParser
             sb.Append("(");
             sb.Append((string)tokens[stackTopIndex]);
             sb.Append(")");
-            tokens[stackTopIndex] = ((System.Text.StringBuilder)sb).ToString();
+            tokens[stackTopIndex] = sb.ToString();
             return;
         }
 
@@ -513,7 +513,7 @@ internal partial class FormulaParser
         {
             sb.Append((string)tokens[stackTopIndex]);
             sb.Append("%");
-            tokens[stackTopIndex] = ((System.Text.StringBuilder)sb).ToString();
+            tokens[stackTopIndex] = sb.ToString();
             return;
         }
         sb.Append(theOperator);
@@ -536,13 +536,13 @@ internal partial class FormulaParser
                 }
             }
             sb.Append(")");
-            tokens[stackTopIndex - (operandCountCount - 1)] = ((System.Text.StringBuilder)sb).ToString();
+            tokens[stackTopIndex - (operandCountCount - 1)] = sb.ToString();
             // Removes the consumed operands above the one now holding the joined text.
             tokens.RemoveRange(tokenLength - (operandCountCount - 1), operandCountCount - 1);
             return;
         }
         sb.Append("()");
-        tokens.Add(((System.Text.StringBuilder)sb).ToString());
+        tokens.Add(sb.ToString());
     }
 
     #endregion WriteFunctionCall method

@@ -29,8 +29,8 @@ internal class FreehandTool : ShapeTool
 	{
 		// A 1 by 1 starting bound keeps the initial stroke non-empty.
 		_stroke = new(e.X, e.Y, e.X + 1, e.Y + 1);
-		((Figure)_stroke).PenWidth = ((FarPoint.Win.Spread.RalraNo)surface.Owner).ActiveSheet.ScaleDimensionX;
-		((Figure)_stroke).LineColor = surface.ForeColor;
+		_stroke.PenWidth = ((FarPoint.Win.Spread.RalraNo)surface.Owner).ActiveSheet.ScaleDimensionX;
+		_stroke.LineColor = surface.ForeColor;
 		StartShape(surface, _stroke);
 		_lastX = e.X;
 		_lastY = e.Y;

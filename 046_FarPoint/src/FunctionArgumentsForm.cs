@@ -125,7 +125,7 @@ internal partial class FunctionArgumentsForm : ModelessFormBase {
 			List<int> populated = argsPopulated;
 			string name = currentEntry.Function.Name;
 			string argList;
-			string separator = ((WorkbookBase)spread.Workbook).FormulaEngine.ColumnSeparator.ToString();
+			string separator = spread.Workbook.FormulaEngine.ColumnSeparator.ToString();
 			if (populated != null && populated.Count > 0) {
 				// argsPopulated is kept sorted, so its last element is the highest filled index.
 				// Every slot up to it is joined, and unfilled slots in between become empty
@@ -768,7 +768,7 @@ internal partial class FunctionArgumentsForm : ModelessFormBase {
 		VScrollBar scrollbar = this.scrollAgr;
 		SyntaxHighlightEntry currentEntry = this.entry;
 		int fn = this.fn;
-		var lp = ((WorkbookBase)spread.Workbook).WorkbookSet.LanguagePackage;
+		var lp = spread.Workbook.WorkbookSet.LanguagePackage;
 
 		Function func = currentEntry.Function;
 		int optionalArgIndex = LanguagePackage.GetArgumentCount(func, 0, fn, out bool isVariableArguments);
@@ -958,7 +958,7 @@ internal partial class FunctionArgumentsForm : ModelessFormBase {
 				CalcError error;
 				if (ValidateNamedRangesOnExecute(formula, worksheet, argType, out str, out error, startIdx, argCount)) {
 					result.Text = str;
-					SetResultLabelStyle(result, (int)error != 0, DefaultForeColor);
+					SetResultLabelStyle(result, error != 0, DefaultForeColor);
 				} else {
 					result.Text = strInvalid;
 					SetResultLabelStyle(result, true, DefaultForeColor);

@@ -50,7 +50,7 @@ namespace GrapeCity.Spreadsheet.Win.ConditionalFormatting
         public static object GetValue(ExpressionView view, int row, int column, out CalcError err)
         {
             object value = view.GetValue(row, column);
-            err = value is CalcError ? (CalcError)value : (CalcError)0;
+            err = value is CalcError ? (CalcError)value : 0;
             return value;
         }
 

@@ -293,7 +293,7 @@ namespace GrapeCity.Spreadsheet.Win
             {
                 if (string.IsNullOrEmpty(image.Filename))
                     return;
-                img = new ImageBrush((Stream)null) { Link = image.Filename };
+                img = new ImageBrush(null) { Link = image.Filename };
                 img.Load();
             }
             var bmp = new Bitmap(img.OpenStream());

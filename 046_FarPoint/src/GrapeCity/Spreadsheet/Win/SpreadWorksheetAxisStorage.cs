@@ -295,7 +295,7 @@ namespace GrapeCity.Spreadsheet.Win
                 {
                     Size = customSize || size >= 0 ? size : -1,
                     Hidden = !visible,
-                    Resizable = resizableValue ? (bool?)null : false,
+                    Resizable = resizableValue ? null : false,
                     MergePolicy = mergePolicy.HasValue ? (int)mergePolicy.Value : -1,
                     ExtendData = data
                 });

@@ -223,13 +223,13 @@ internal sealed partial class GraphicsDrawingContext : GrapeCity.Drawing.IDrawin
               if (flipV) rectangle.Y = (2 * centerPoint.Y) - rectangle.Bottom;
               var matrix = new System.Drawing.Drawing2D.Matrix(1.0f, 0.0f, 0.0f, 1.0f, -fcenterPoint.X, -fcenterPoint.Y);
               matrix.Rotate(-fR, MatrixOrder.Append);
-              matrix.Scale(flipH ? -1 : 1, (float)(flipV ? -1 : 1), MatrixOrder.Append);
+              matrix.Scale(flipH ? -1 : 1, (flipV ? -1 : 1), MatrixOrder.Append);
               matrix.Translate(fcenterPoint.X, fcenterPoint.Y, MatrixOrder.Append);
               matrix.TransformPoints(ptrs);
               matrix.Dispose();
               TransformShadowPoints(outerShadowEffect, rectangle, ptrs, zoom, shape.ThreeDRotation);
               matrix = new System.Drawing.Drawing2D.Matrix(1.0f, 0.0f, 0.0f, 1.0f, -fcenterPoint.X, -fcenterPoint.Y);
-              matrix.Scale(flipH ? -1 : 1, (float)(flipV ? -1 : 1), MatrixOrder.Append);
+              matrix.Scale(flipH ? -1 : 1, (flipV ? -1 : 1), MatrixOrder.Append);
               matrix.Rotate(fR, MatrixOrder.Append);
               matrix.Translate(fcenterPoint.X, fcenterPoint.Y, MatrixOrder.Append);
               matrix.TransformPoints(ptrs);

@@ -131,7 +131,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 		// Zero or negative bounds produce no gradient brush at all.
 		if (c.Width <= 0f || c.Height <= 0f)
 		{
-			return (System.Drawing.Brush)null;
+			return null;
 		}
 		System.Drawing.Drawing2D.GraphicsPath graphicsPath;
 		if (d != null)
@@ -223,7 +223,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 		// Null or hidden brushes give null, and so does an ImageBrush with neither data nor link.
 		if (b == null || !b.Visible)
 		{
-			return (System.Drawing.Brush)null;
+			return null;
 		}
 		System.Drawing.Brush result;
 		if (b is SolidColorBrush)
@@ -432,12 +432,12 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 		{
 			if (!(b is ImageBrush))
 			{
-				return (System.Drawing.Brush)null;
+				return null;
 			}
 			double num = 1.0 - b.Transparency;
 			if (c.Width <= 0f || c.Height <= 0f || num == 0.0)
 			{
-				return (System.Drawing.Brush)null;
+				return null;
 			}
 			ImageBrush imageBrush = (ImageBrush)b;
 			System.Drawing.Image image;
@@ -449,7 +449,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 			{
 				if (imageBrush.Link == null)
 				{
-					return (System.Drawing.Brush)null;
+					return null;
 				}
 				image = System.Drawing.Image.FromFile(imageBrush.Link);
 			}
@@ -517,28 +517,28 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 				case RectAlignment.Top:
 					// Centred alignments split the leftover space evenly. For width 200 and a
 					// 50-pixel image at scale 1, X is Left+75 plus the offset.
-					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset + (c.Width - (float)width * num2) / 2f, c.Top + (float)imageBrush.VerticalOffset);
+					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset + (c.Width - width * num2) / 2f, c.Top + (float)imageBrush.VerticalOffset);
 					break;
 				case RectAlignment.TopRight:
-					point = new System.Drawing.PointF(c.Right - (float)imageBrush.RightOffset - (float)width * num2, c.Top + (float)imageBrush.VerticalOffset);
+					point = new System.Drawing.PointF(c.Right - (float)imageBrush.RightOffset - width * num2, c.Top + (float)imageBrush.VerticalOffset);
 					break;
 				case RectAlignment.Left:
-					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset, c.Top + (float)imageBrush.VerticalOffset + (c.Height - (float)height * num3) / 2f);
+					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset, c.Top + (float)imageBrush.VerticalOffset + (c.Height - height * num3) / 2f);
 					break;
 				case RectAlignment.Center:
-					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset + (c.Width - (float)width * num2) / 2f, c.Top + (float)imageBrush.VerticalOffset + (c.Height - (float)height * num3) / 2f);
+					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset + (c.Width - width * num2) / 2f, c.Top + (float)imageBrush.VerticalOffset + (c.Height - height * num3) / 2f);
 					break;
 				case RectAlignment.Right:
-					point = new System.Drawing.PointF(c.Right - (float)imageBrush.RightOffset - (float)width * num2, c.Top + (float)imageBrush.VerticalOffset + (c.Height - (float)height * num3) / 2f);
+					point = new System.Drawing.PointF(c.Right - (float)imageBrush.RightOffset - width * num2, c.Top + (float)imageBrush.VerticalOffset + (c.Height - height * num3) / 2f);
 					break;
 				case RectAlignment.BottomLeft:
-					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset, c.Bottom - (float)imageBrush.BottomOffset - (float)height * num3);
+					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset, c.Bottom - (float)imageBrush.BottomOffset - height * num3);
 					break;
 				case RectAlignment.Bottom:
-					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset + (c.Width - (float)width * num2) / 2f, c.Bottom - (float)imageBrush.BottomOffset + -(float)height * num3);
+					point = new System.Drawing.PointF(c.Left + (float)imageBrush.HorizontalOffset + (c.Width - width * num2) / 2f, c.Bottom - (float)imageBrush.BottomOffset + -(float)height * num3);
 					break;
 				case RectAlignment.BottomRight:
-					point = new System.Drawing.PointF(c.Right - (float)imageBrush.RightOffset - (float)width * num2, c.Bottom - (float)imageBrush.BottomOffset - (float)height * num3);
+					point = new System.Drawing.PointF(c.Right - (float)imageBrush.RightOffset - width * num2, c.Bottom - (float)imageBrush.BottomOffset - height * num3);
 					break;
 				}
 				sizeF = new System.Drawing.SizeF(num2, num3);
@@ -552,15 +552,15 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 				// by the caller's fill area.
 				case AspectRatio.UniformToFill:
 				{
-					float num4 = c.Width / (float)width;
-					float num5 = c.Height / (float)height;
+					float num4 = c.Width / width;
+					float num5 = c.Height / height;
 					if (num4 > num5)
 					{
-						c.Height = num4 * (float)height;
+						c.Height = num4 * height;
 					}
 					else
 					{
-						c.Width = num5 * (float)width;
+						c.Width = num5 * width;
 					}
 					break;
 				}
@@ -568,21 +568,21 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 				// image, the width shrinks to 100.
 				case AspectRatio.Uniform:
 				{
-					float num4 = c.Width / (float)width;
-					float num5 = c.Height / (float)height;
+					float num4 = c.Width / width;
+					float num5 = c.Height / height;
 					if (num4 > num5)
 					{
-						c.Width = num5 * (float)width;
+						c.Width = num5 * width;
 					}
 					else
 					{
-						c.Height = num4 * (float)height;
+						c.Height = num4 * height;
 					}
 					break;
 				}
 				case AspectRatio.OriginalSize:
-					c.Width = (float)image.Width;
-					c.Height = (float)image.Height;
+					c.Width = image.Width;
+					c.Height = image.Height;
 					break;
 				}
 				// Clamp draws the stretched image once, without repeating it outside its area.
@@ -603,7 +603,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 				float num10 = c.Top + (float)(num7 * imageBrush.TopOffset);
 				float num11 = c.Bottom - (float)(num7 * imageBrush.BottomOffset);
 				point = new System.Drawing.PointF(num8, num10);
-				sizeF = new System.Drawing.SizeF((num9 - num8) / (float)width, (num11 - num10) / (float)height);
+				sizeF = new System.Drawing.SizeF((num9 - num8) / width, (num11 - num10) / height);
 			}
 			// Identity translation and scaling are skipped. The translation is applied before the
 			// scale, so scaling happens in the brush's local space, starting from the point.
@@ -651,7 +651,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 			GrapeCity.Drawing.Rectangle bounds = d.Bounds;
 			if (b == null || !b.Visible || b == GrapeCity.Drawing.Brush.Empty)
 			{
-				result = (System.Drawing.Brush[])null;
+				result = null;
 			}
 			else
 			{
@@ -674,7 +674,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 								e
 							};
 						}
-						return (System.Drawing.Brush[])null;
+						return null;
 					}
 					else
 					{
@@ -765,7 +765,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 				}
 				else
 				{
-					result = (System.Drawing.Brush[])null;
+					result = null;
 				}
 			}
 		}

@@ -61,7 +61,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
                 {
                     // Only the alpha byte of each ARGB pixel is kept, so any nonzero alpha marks
                     // the pixel as occupied by the source image.
-                    ctx.Occupied[row][col] = (uint)pb[row * stride + col] >> 24;
+                    ctx.Occupied[row][col] = pb[row * stride + col] >> 24;
                     // Every cell starts at the glow radius, the largest distance the sweeps track;
                     // cells left at that value get no glow.
                     ctx.Distances[row][col] = ctx.MaxRunLength;

@@ -22,10 +22,10 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
   internal static Pen CreatePen(GrapeCity.Spreadsheet.IWorkbook workbook, GrapeCity.Drawing.Pen linePen, RectangleF bounds, ShapeVisual visual, double zoom, bool brushFlag, Color defaultColor, Pen groupPen = null, bool relativeCompound = true)
   {
     if (linePen == null || linePen == GrapeCity.Drawing.Pen.NoPen || !linePen.Visible)
-      return (Pen) null;
+      return null;
     bool isGroupPen = linePen == GrapeCity.Drawing.Pen.GroupPen;
     if (isGroupPen && groupPen == null)
-      return (Pen) null;
+      return null;
     double scaledWidth = isGroupPen ? (double) groupPen.Width : linePen.Width;
     if (zoom != 1.0)
       scaledWidth *= zoom;
@@ -46,17 +46,17 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
           float offset = (float) linePen.Width;
           bounds.Inflate(offset, offset);
         }
-        brush = GraphicsDrawingContext.CreateBrush(workbook, linePen.Brush, bounds, (GraphicsPath) null, brushFlag, defaultColor, null);
+        brush = GraphicsDrawingContext.CreateBrush(workbook, linePen.Brush, bounds, null, brushFlag, defaultColor, null);
       }
       else
       {
         // Only the first brush is used for the outline. A group pen takes its brush from the group
         // pen passed in.
-        Brush[] brushArray = isGroupPen ? GraphicsDrawingContext.CreateBrushes(workbook, GrapeCity.Drawing.Brush.Group, true, visual, groupPen.Brush, brushFlag, Color.Black) : GraphicsDrawingContext.CreateBrushes(workbook, linePen.Brush, true, visual, (Brush) null, brushFlag, Color.Black);
-        brush = brushArray == null ? (Brush) null : brushArray[0];
+        Brush[] brushArray = isGroupPen ? GraphicsDrawingContext.CreateBrushes(workbook, GrapeCity.Drawing.Brush.Group, true, visual, groupPen.Brush, brushFlag, Color.Black) : GraphicsDrawingContext.CreateBrushes(workbook, linePen.Brush, true, visual, null, brushFlag, Color.Black);
+        brush = brushArray == null ? null : brushArray[0];
       }
       if (brush == null)
-        return (Pen) null;
+        return null;
       pen = new Pen(brush, (float) width);
       switch (linePen.DashStyle)
       {
@@ -207,7 +207,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
   private static float[] BuildCompoundArray(float width, float[] ratios, bool relative)
   {
     float[] values = new float[ratios.Length];
-    Array.Copy((Array) ratios, (Array) values, ratios.Length);
+    Array.Copy(ratios, values, ratios.Length);
     int length = values.Length;
     if (relative)
     {
@@ -256,7 +256,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     double capScale = lineEnd.LineCapScale == 0.0 ? 1.0 : lineEnd.LineCapScale;
     double capWidth = GrapeCity.Spreadsheet.UI.UIHelper.GetLineCapSize(lineEnd.Width, lineEnd.Type, capScale) * zoom;
     double capLength = GrapeCity.Spreadsheet.UI.UIHelper.GetLineCapSize(lineEnd.Length, lineEnd.Type, capScale) * zoom;
-    GraphicsPath graphicsPath = (GraphicsPath) null;
+    GraphicsPath graphicsPath = null;
     System.Drawing.Drawing2D.CustomLineCap customLineCap;
     switch (lineEnd.Type)
     {
@@ -267,22 +267,22 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
             pen.StartCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
           else
             pen.EndCap = System.Drawing.Drawing2D.LineCap.ArrowAnchor;
-          customLineCap = (System.Drawing.Drawing2D.CustomLineCap) null;
+          customLineCap = null;
           break;
         }
         else
         {
-          customLineCap = (System.Drawing.Drawing2D.CustomLineCap) new System.Drawing.Drawing2D.AdjustableArrowCap((float) capWidth, (float) capLength, true);
+          customLineCap = new System.Drawing.Drawing2D.AdjustableArrowCap((float) capWidth, (float) capLength, true);
           break;
         }
       case GrapeCity.Drawing.ArrowheadStyle.Open:
-        customLineCap = (System.Drawing.Drawing2D.CustomLineCap) new System.Drawing.Drawing2D.AdjustableArrowCap((float) capWidth, (float) capLength, false);
+        customLineCap = new System.Drawing.Drawing2D.AdjustableArrowCap((float) capWidth, (float) capLength, false);
         break;
       case GrapeCity.Drawing.ArrowheadStyle.Stealth:
         System.Drawing.Drawing2D.AdjustableArrowCap adjustableArrowCap = new System.Drawing.Drawing2D.AdjustableArrowCap((float) capWidth, (float) capLength, true);
         // The stealth shape is an arrow whose back is notched inward by a third of its width.
         adjustableArrowCap.MiddleInset = (float) (capWidth * 0.333333343267441);
-        customLineCap = (System.Drawing.Drawing2D.CustomLineCap) adjustableArrowCap;
+        customLineCap = adjustableArrowCap;
         break;
       case GrapeCity.Drawing.ArrowheadStyle.Diamond:
         if (lineEnd.Width == GrapeCity.Drawing.ArrowheadWidth.Default && lineEnd.Length == GrapeCity.Drawing.ArrowheadLength.Default)
@@ -291,7 +291,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
             pen.StartCap = System.Drawing.Drawing2D.LineCap.DiamondAnchor;
           else
             pen.EndCap = System.Drawing.Drawing2D.LineCap.DiamondAnchor;
-          customLineCap = (System.Drawing.Drawing2D.CustomLineCap) null;
+          customLineCap = null;
           break;
         }
         else
@@ -309,7 +309,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
             new System.Drawing.PointF(0.0f, (float) capLength)
           };
           graphicsPath.AddPolygon(points);
-          customLineCap = new System.Drawing.Drawing2D.CustomLineCap(graphicsPath, (GraphicsPath) null);
+          customLineCap = new System.Drawing.Drawing2D.CustomLineCap(graphicsPath, null);
           break;
         }
       case GrapeCity.Drawing.ArrowheadStyle.Oval:
@@ -319,18 +319,18 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
             pen.StartCap = System.Drawing.Drawing2D.LineCap.RoundAnchor;
           else
             pen.EndCap = System.Drawing.Drawing2D.LineCap.RoundAnchor;
-          customLineCap = (System.Drawing.Drawing2D.CustomLineCap) null;
+          customLineCap = null;
           break;
         }
         else
         {
           graphicsPath = new GraphicsPath();
           graphicsPath.AddEllipse((float) (-capWidth * 0.5), (float) (-capLength * 0.5), (float) capWidth, (float) capLength);
-          customLineCap = new System.Drawing.Drawing2D.CustomLineCap(graphicsPath, (GraphicsPath) null);
+          customLineCap = new System.Drawing.Drawing2D.CustomLineCap(graphicsPath, null);
           break;
         }
       default:
-        customLineCap = (System.Drawing.Drawing2D.CustomLineCap) null;
+        customLineCap = null;
         break;
     }
     if (customLineCap == null)
@@ -355,7 +355,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
   /// </summary>
   public void DrawText(GrapeCity.Drawing.TextDocument document, GrapeCity.Drawing.Rectangle bounds)
   {
-    double zoomScale = GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi((IDrawingContext) this);
+    double zoomScale = GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi(this);
     GrapeCity.Drawing.TextBodyProperties bodyProperties = document.BodyProperties;
     bool usingPercentage = bodyProperties.IsUsingPercentage;
     double left = bounds.Left;
@@ -383,10 +383,10 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     // The origin and size are rounded separately, so the text box size does not depend on where
     // its fractional origin falls.
     double roundedLeft = System.Math.Round(left);
-    double textRight = roundedLeft + (double) (int) System.Math.Round(right - left);
+    double textRight = roundedLeft + (int) System.Math.Round(right - left);
     double textLeft = roundedLeft;
     double roundedTop = System.Math.Round(top);
-    double textBottom = roundedTop + (double) (int) System.Math.Round(bottom - top);
+    double textBottom = roundedTop + (int) System.Math.Round(bottom - top);
     double textTop = roundedTop;
     GrapeCity.Drawing.Rectangle textBounds = new GrapeCity.Drawing.Rectangle(textLeft, textTop, textRight, textBottom);
     double rotation = document.BodyProperties.Rotation;
@@ -509,7 +509,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     GrapeCity.Spreadsheet.FormatResult formatResult = GrapeCity.Spreadsheet.FormatResult.Create(richText);
     GrapeCity.Drawing.Rect rect = bounds.ToRect();
     GrapeCity.Spreadsheet.Font baseFont = this.DefaultFont.GetValueOrDefault();
-    WindowsGraphics.TextPaintingData paintingData = WindowsGraphics.TextPaintingData.Create(this.workbook, (IDrawingContext) this, ref baseFont);
+    WindowsGraphics.TextPaintingData paintingData = WindowsGraphics.TextPaintingData.Create(this.workbook, this, ref baseFont);
     paintingData.IgnoreMultipleLinesIndent = ignoreIndent;
     TextFormatFlags flags = TextFormatFlags.Default;
     // When both vertical bits are set, neither case matches and the top alignment default applies.
@@ -561,7 +561,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     bounds.Round();
     GrapeCity.Drawing.Rect rect = bounds.ToRect();
     GrapeCity.Spreadsheet.FormatResult formatResult = GrapeCity.Spreadsheet.FormatResult.Create(text, GrapeCity.Spreadsheet.DisplayValueStyle.Preview, GrapeCity.Spreadsheet.FormatColorEnum.None);
-    WindowsGraphics.TextPaintingData paintingData = WindowsGraphics.TextPaintingData.Create(this.workbook, (IDrawingContext) this, ref font);
+    WindowsGraphics.TextPaintingData paintingData = WindowsGraphics.TextPaintingData.Create(this.workbook, this, ref font);
     // A rotation of 255 is the marker for stacked vertical text. The overflow flags below test for
     // it.
     paintingData.TextRotation = (format & GrapeCity.Drawing.DrawingTextFormat.VerticalText) != GrapeCity.Drawing.DrawingTextFormat.Default ? 255 : (int) rotation;
@@ -618,7 +618,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
   /// </summary>
   object IDrawingContext.IntersectClip(GrapeCity.Drawing.Rectangle bounds)
   {
-    object clip = (object) this.graphics.Clip;
+    object clip = this.graphics.Clip;
     this.graphics.IntersectClip(new RectangleF((float) bounds.X, (float) bounds.Y, (float) bounds.Width, (float) bounds.Height));
     return clip;
   }
@@ -648,8 +648,8 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     // Any alignment other than Center draws the icon at 16 by 16 in the top-left corner and
     // ignores bounds.
     bounds = alignment == GrapeCity.Drawing.RectAlignment.Center ? bounds : new GrapeCity.Drawing.Rectangle(0.0, 0.0, 16.0, 16.0);
-    this.graphics.DrawImage((Image) icon, ToRectangleF(bounds));
-    ((Image) icon).Dispose();
+    this.graphics.DrawImage(icon, ToRectangleF(bounds));
+    icon.Dispose();
   }
 
   /// <summary>
@@ -669,16 +669,16 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
       {
         if (!(filter is GrapeCity.Spreadsheet.Imaging.Filters.GrayscaleFilter))
           continue;
-        int width = ((Image) image).Width;
-        int height = ((Image) image).Height;
-        Bitmap grayBitmap = this.CreateBitmap(((Image) image).Width, ((Image) image).Height, PixelFormat.Format32bppArgb);
-        using (Graphics target = Graphics.FromImage((Image) grayBitmap))
+        int width = image.Width;
+        int height = image.Height;
+        Bitmap grayBitmap = this.CreateBitmap(image.Width, image.Height, PixelFormat.Format32bppArgb);
+        using (Graphics target = Graphics.FromImage(grayBitmap))
         {
           System.Drawing.Imaging.ImageAttributes imageAttributes = CreateGrayscaleAttributes();
-          target.DrawImage((Image) image, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, imageAttributes);
+          target.DrawImage(image, new Rectangle(0, 0, width, height), 0, 0, width, height, GraphicsUnit.Pixel, imageAttributes);
           imageAttributes.Dispose();
         }
-        ((Image) image).Dispose();
+        image.Dispose();
         image = grayBitmap;
       }
     }
@@ -692,30 +692,30 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
   /// </summary>
   private Bitmap ApplyColorSubstitution(Bitmap source, GrapeCity.Spreadsheet.Imaging.Filters.ColorSubstitutionFilter filter)
   {
-    Bitmap result = this.CreateBitmap(((Image) source).Width, ((Image) source).Height, PixelFormat.Format32bppArgb);
-    System.Drawing.Imaging.BitmapData sourceData = source.LockBits(new Rectangle(0, 0, ((Image) source).Width, ((Image) source).Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
-    System.Drawing.Imaging.BitmapData resultData = result.LockBits(new Rectangle(0, 0, ((Image) result).Width, ((Image) result).Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
+    Bitmap result = this.CreateBitmap(source.Width, source.Height, PixelFormat.Format32bppArgb);
+    System.Drawing.Imaging.BitmapData sourceData = source.LockBits(new Rectangle(0, 0, source.Width, source.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+    System.Drawing.Imaging.BitmapData resultData = result.LockBits(new Rectangle(0, 0, result.Width, result.Height), ImageLockMode.WriteOnly, PixelFormat.Format32bppArgb);
     // Source and result share size and the 32-bit ARGB format, so their strides match and one
     // buffer serves both. The byte order per pixel is B, G, R, A.
     byte[] pixels = new byte[resultData.Stride * resultData.Height];
     Marshal.Copy(sourceData.Scan0, pixels, 0, pixels.Length);
     source.UnlockBits(sourceData);
-    int newRed = (int) filter.NewColor.R;
-    int newGreen = (int) filter.NewColor.G;
-    int newBlue = (int) filter.NewColor.B;
-    int oldRed = (int) filter.Color.R;
-    int oldGreen = (int) filter.Color.G;
-    int oldBlue = (int) filter.Color.B;
+    int newRed = filter.NewColor.R;
+    int newGreen = filter.NewColor.G;
+    int newBlue = filter.NewColor.B;
+    int oldRed = filter.Color.R;
+    int oldGreen = filter.Color.G;
+    int oldBlue = filter.Color.B;
     int minValue = 0;
-    int maxValue = (int) byte.MaxValue;
+    int maxValue = byte.MaxValue;
     for (int index = 0; index < pixels.Length; index += 4)
     {
-      int alpha = (int) pixels[index + 3];
+      int alpha = pixels[index + 3];
       if (alpha != 0)
       {
-        int blue = (int) pixels[index];
-        int green = (int) pixels[index + 1];
-        int red = (int) pixels[index + 2];
+        int blue = pixels[index];
+        int green = pixels[index + 1];
+        int red = pixels[index + 2];
         if (blue < oldBlue + filter.ThresholdValue && blue > oldBlue - filter.ThresholdValue && (green < oldGreen + filter.ThresholdValue && green > oldGreen - filter.ThresholdValue) && (red < oldRed + filter.ThresholdValue && red > oldRed - filter.ThresholdValue))
         {
           // Take old colour 100, pixel value 110 and new colour 50: the result is 100-110+50 = 40,
@@ -752,7 +752,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     TextRenderingHint renderingHint = graphics.TextRenderingHint;
     // The system brush is shared, so only a brush created here is disposed.
     bool isSystemColor = color == SystemColors.ControlText;
-    Brush brush = isSystemColor ? SystemBrushes.ControlText : (Brush) new SolidBrush(color);
+    Brush brush = isSystemColor ? SystemBrushes.ControlText : new SolidBrush(color);
     StringFormat format = new StringFormat();
     format.Alignment = StringAlignment.Center;
     format.LineAlignment = StringAlignment.Center;
@@ -795,9 +795,9 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
     if (this.graphics != null)
     {
       this.graphics.Dispose();
-      this.graphics = (Graphics) null;
+      this.graphics = null;
     }
-    this.windowsGraphics = (WindowsGraphics) null;
+    this.windowsGraphics = null;
   }
 
   public GrapeCity.Drawing.Rectangle MeasureVisualShape(GrapeCity.Drawing.IVisualShape shape)

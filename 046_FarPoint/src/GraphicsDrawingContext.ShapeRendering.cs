@@ -388,97 +388,97 @@ internal sealed partial class GraphicsDrawingContext : DrawingContext
             return;
         }
 
-        ((OuterShadowEffect)effect).Radius = 0;
-        ((OuterShadowEffect)effect).RotateWithShape = false;
-        ((OuterShadowEffect)effect).Alignment = RectAlignment.None;
-        ((OuterShadowEffect)effect).HorizontalScalingFactor = 1;
-        ((OuterShadowEffect)effect).VerticalScalingFactor = 1;
-        ((OuterShadowEffect)effect).HorizontalSkew = 0;
-        ((OuterShadowEffect)effect).VerticalSkew = 0;
+        effect.Radius = 0;
+        effect.RotateWithShape = false;
+        effect.Alignment = RectAlignment.None;
+        effect.HorizontalScalingFactor = 1;
+        effect.VerticalScalingFactor = 1;
+        effect.HorizontalSkew = 0;
+        effect.VerticalSkew = 0;
         switch (effect.PresetShadow)
         {
             case PresetShadow.Shadow1:
                 {
-                    ((OuterShadowEffect)effect).HorizontalScalingFactor = 1.25;
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = 1.25;
-                    ((OuterShadowEffect)effect).Alignment = RectAlignment.TopLeft;
+                    effect.HorizontalScalingFactor = 1.25;
+                    effect.VerticalScalingFactor = 1.25;
+                    effect.Alignment = RectAlignment.TopLeft;
                     break;
                 }
 
             case PresetShadow.Shadow2:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = 0.5;
-                    ((OuterShadowEffect)effect).HorizontalSkew = 41;
+                    effect.VerticalScalingFactor = 0.5;
+                    effect.HorizontalSkew = 41;
                     break;
                 }
 
             case PresetShadow.Shadow3:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = 0.5;
-                    ((OuterShadowEffect)effect).HorizontalSkew = 319;
+                    effect.VerticalScalingFactor = 0.5;
+                    effect.HorizontalSkew = 319;
                     break;
                 }
 
             // A negative vertical scale mirrors the shadow below the baseline.
             case PresetShadow.Shadow6:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = -0.5;
-                    ((OuterShadowEffect)effect).HorizontalSkew = 41;
+                    effect.VerticalScalingFactor = -0.5;
+                    effect.HorizontalSkew = 41;
                     break;
                 }
 
             case PresetShadow.Shadow7:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = -0.5;
-                    ((OuterShadowEffect)effect).HorizontalSkew = 319;
+                    effect.VerticalScalingFactor = -0.5;
+                    effect.HorizontalSkew = 319;
                     break;
                 }
 
             case PresetShadow.Shadow10:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = 0.5;
+                    effect.VerticalScalingFactor = 0.5;
                     break;
                 }
 
             case PresetShadow.Shadow12:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = -1;
+                    effect.VerticalScalingFactor = -1;
                     break;
                 }
 
             case PresetShadow.Shadow13:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = 0.5;
-                    ((OuterShadowEffect)effect).HorizontalSkew = 41;
+                    effect.VerticalScalingFactor = 0.5;
+                    effect.HorizontalSkew = 41;
                     break;
                 }
 
             case PresetShadow.Shadow14:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = 0.5;
-                    ((OuterShadowEffect)effect).HorizontalSkew = 319;
+                    effect.VerticalScalingFactor = 0.5;
+                    effect.HorizontalSkew = 319;
                     break;
                 }
 
             case PresetShadow.Shadow17:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = -0.5;
-                    ((OuterShadowEffect)effect).HorizontalSkew = 41;
+                    effect.VerticalScalingFactor = -0.5;
+                    effect.HorizontalSkew = 41;
                     break;
                 }
 
             case PresetShadow.Shadow18:
                 {
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = -0.5;
-                    ((OuterShadowEffect)effect).HorizontalSkew = 319;
+                    effect.VerticalScalingFactor = -0.5;
+                    effect.HorizontalSkew = 319;
                     break;
                 }
 
             case PresetShadow.Shadow19:
                 {
-                    ((OuterShadowEffect)effect).HorizontalScalingFactor = 0.75;
-                    ((OuterShadowEffect)effect).VerticalScalingFactor = 0.75;
-                    ((OuterShadowEffect)effect).Alignment = RectAlignment.BottomRight;
+                    effect.HorizontalScalingFactor = 0.75;
+                    effect.VerticalScalingFactor = 0.75;
+                    effect.Alignment = RectAlignment.BottomRight;
                     break;
                 }
         }
@@ -561,7 +561,7 @@ internal sealed partial class GraphicsDrawingContext : DrawingContext
             }
 
             double zoom;
-            zoom = GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi((DrawingContext)this);
+            zoom = GrapeCity.Spreadsheet.Utils.ZoomScaleIncludeDpi(this);
             bool flipHorizontal;
             flipHorizontal = shape.FlipHorizontal && applyFlip;
             bool flipVertical;
@@ -727,7 +727,7 @@ internal sealed partial class GraphicsDrawingContext : DrawingContext
             matrix = new global::System.Drawing.Drawing2D.Matrix(1f, 0f, 0f, 1, -(float)center.X, -(float)center.Y);
             if (flipHorizontal | flipVertical)
             {
-                matrix.Scale(flipHorizontal ? -1 : 1, (float)(flipVertical ? -1 : 1), global::System.Drawing.Drawing2D.MatrixOrder.Append);
+                matrix.Scale(flipHorizontal ? -1 : 1, (flipVertical ? -1 : 1), global::System.Drawing.Drawing2D.MatrixOrder.Append);
             }
 
             matrix.Translate((float)center.X, (float)center.Y, global::System.Drawing.Drawing2D.MatrixOrder.Append);

@@ -759,7 +759,7 @@ internal sealed partial class GraphicsDrawingContext : IDrawingContext
 
 			if (shape2 != null)
 			{
-				if (((DrawingObject)shape2).Parent is GroupShape)
+				if (shape2.Parent is GroupShape)
 				{
 					overrideBrush = CreateGroupBrush(shape2, delta);
 				}

@@ -123,10 +123,10 @@ internal class GridLayout
         this._baseOffset = offset;
         this._currentZoom = zoom;
         this._currentTranslation = new ManipulationBounds(0.0, 0.0);
-        this._horizontalEdges = (double[]) null;
-        this._verticalEdges = (double[]) null;
-        this._scaledHorizontalEdges = (double[]) null;
-        this._scaledVerticalEdges = (double[]) null;
+        this._horizontalEdges = null;
+        this._verticalEdges = null;
+        this._scaledHorizontalEdges = null;
+        this._scaledVerticalEdges = null;
         // There are count sizes and count + 1 gaps. The gap before the first item uses index -1.
         this._horizontalSizes = new double[this._layout.LastRow];
         this._horizontalGaps = new double[this._horizontalSizes.Length + 1];

@@ -10,7 +10,7 @@ internal class Gs1128Barcode : Code128Barcode
     protected override void Validate()
     {
         var bytes = new byte[this.dataBytes.Length + 1];
-        bytes[0] = (byte)240;
+        bytes[0] = 240;
         for (int i = 0; i < this.dataBytes.Length; i++)
         {
             bytes[i + 1] = this.dataBytes[i];
@@ -48,7 +48,7 @@ internal class Gs1128Barcode : Code128Barcode
         }
 
         var bytes2 = new byte[bytes.Length + 1];
-        bytes2[0] = (byte)240;
+        bytes2[0] = 240;
         for (int i = 0; i < bytes.Length; i++)
         {
             bytes2[i + 1] = bytes[i];

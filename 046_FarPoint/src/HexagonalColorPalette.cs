@@ -127,7 +127,7 @@ internal sealed class HexagonalColorPalette : Control
             Rectangle bounds = swatch.Bounds;
             if (bounds.Contains(x, y))
             {
-                double distance = this.DistanceSquared(((double) bounds.X) + (((double) bounds.Width) / 2.0), ((double) bounds.Y) + (((double) bounds.Height) / 2.0), x, y);
+                double distance = this.DistanceSquared((bounds.X) + (bounds.Width / 2.0), (bounds.Y) + (bounds.Height / 2.0), x, y);
                 if (distance < nearest)
                 {
                     nearest = distance;
@@ -248,7 +248,7 @@ internal sealed class HexagonalColorPalette : Control
                 {
                     // Inner rings are lighter. With 7 rings, ring 1 gives 0.936*6/7 + 0.12 ≈ 0.922
                     // and ring 6 gives ≈ 0.254.
-                    double lightness = ((0.936 * (this.ringCount - ring)) / ((double) this.ringCount)) + 0.12;
+                    double lightness = ((0.936 * (this.ringCount - ring)) / this.ringCount) + 0.12;
                     float hue = GetHue(x - centerX, y - centerY);
                     this.swatches[index].SetHexagon(x, y, size);
                     this.swatches[index].FillColor = HslToColor(hue, lightness, 1.0);
@@ -669,7 +669,7 @@ internal sealed class HexagonalColorPalette : Control
         /// </summary>
         public void SetHexagon(float x, float y, int size)
         {
-            float side = ((float) size) * 0.5773503f;
+            float side = (size) * 0.5773503f;
             // The upper corners move up one pixel and the lower corners move down one pixel, so
             // adjacent rows leave no gaps.
             this.corners[0] = new Point((int) Math.Floor((double) (x - (size / 2))), ((int) Math.Floor((double) (y - (side / 2f)))) - 1);
@@ -756,7 +756,7 @@ internal class BrushColorPicker : ColorPicker
         }
         else if (this.fillBrush is GrapeCity.Drawing.SolidColorBrush)
         {
-            color = ((GrapeCity.Spreadsheet.WorkbookBase) base._workbook).WorkbookSet.ColorManager.ToColor((GrapeCity.Spreadsheet.IWorkbook) base._workbook, ((GrapeCity.Drawing.SolidColorBrush) this.fillBrush).Color);
+            color = base._workbook.WorkbookSet.ColorManager.ToColor(base._workbook, ((GrapeCity.Drawing.SolidColorBrush) this.fillBrush).Color);
         }
         base.Color = color;
         // A colour is only added to the recent list when it is defined.

@@ -563,8 +563,8 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
             else
             {
                 if (activeSheet == null) return;
-                if (((ICollection<ConditionalFormatting>)activeSheet.ConditionalFormatting).Contains(cf))
-                    ((ICollection<ConditionalFormatting>)activeSheet.ConditionalFormatting).Remove(cf);
+                if (activeSheet.ConditionalFormatting.Contains(cf))
+                    activeSheet.ConditionalFormatting.Remove(cf);
             }
 
             if (tbColor != null)
@@ -996,8 +996,8 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
         // Cancel removes the previewed rule from the sheet, since the preview had registered it on
         // that sheet.
         if (activeSheet == null) return;
-        if (((ICollection<ConditionalFormatting>)activeSheet.ConditionalFormatting).Contains(cf))
-            ((ICollection<ConditionalFormatting>)activeSheet.ConditionalFormatting).Remove(cf);
+        if (activeSheet.ConditionalFormatting.Contains(cf))
+            activeSheet.ConditionalFormatting.Remove(cf);
         spread.ActiveSheet = activeSheet;
         this.Close();
     }
@@ -1065,7 +1065,7 @@ internal class HighlightCellValuesDialog : ConditionalFormatForm
         // lbDesc
         // 
         this.lbDesc.AutoSize = true;
-        this.lbDesc.Font = new System.Drawing.Font(this.Font.FontFamily, base.Font.Size, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.lbDesc.Font = new System.Drawing.Font(this.Font.FontFamily, base.Font.Size, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.lbDesc.Dock = System.Windows.Forms.DockStyle.Left;
         this.lbDesc.Name = "lbDesc";
         this.lbDesc.TabIndex = 1;

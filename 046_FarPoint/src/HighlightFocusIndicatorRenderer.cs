@@ -197,7 +197,7 @@ internal class HighlightFocusIndicatorRenderer : FlatFocusIndicatorRenderer
         if (!g.IsVisible(bnds))
             return;
 
-        half_size = (int)(size / 2);
+        half_size = (size / 2);
 
         int xLeft = orig.Left;
         // For a one-pixel span both edges use the same coordinate, so the corner squares overlap.

@@ -24,7 +24,7 @@ internal class IconPickerItem : DropDownPickerButton
         // than measuring itself.
         host.AutoSize = false;
         base.DropDown = new PickerDropDown();
-        ((ToolStrip)base.DropDown).Items.Add(host);
+        base.DropDown.Items.Add(host);
     }
 
     public IconPicker Picker => host.Control as IconPicker;
@@ -130,7 +130,7 @@ internal class IconPickerItem : DropDownPickerButton
             // must not be disposed here.
             var solidBrush3 = Picker.SelectedFill.ToGdiBrush(workbook, ref rectangle, out var disposeBrush);
             // A null brush falls back to the window background so the outlined box still appears.
-            var solidBrush4 = (Brush)(solidBrush3 ?? SystemBrushes.Window);
+            var solidBrush4 = (solidBrush3 ?? SystemBrushes.Window);
             var pen = new Pen(System.Drawing.Color.Gray);
             a.FillRectangle(solidBrush4, rectangle);
             a.DrawRectangle(pen, rectangle);

@@ -23,7 +23,7 @@ internal class IconSetPickerItem : DropDownPickerButton
         host = new ToolStripControlHost(a);
         host.AutoSize = false;
         base.DropDown = new PickerDropDown();
-        ((ToolStrip)base.DropDown).Items.Add(host);
+        base.DropDown.Items.Add(host);
         // Moves focus into the list when the drop-down gets it, so keyboard navigation works
         // straight away.
         base.DropDown.GotFocus += OnDropDownGotFocus;

@@ -107,7 +107,7 @@ internal class ImageListBox2 : ListBox
 
         // The border is shrunk by the pen width so its right and bottom edges stay inside the
         // item.
-        var pen = new Pen(borderColor, (float)this._radius);
+        var pen = new Pen(borderColor, this._radius);
         graph.DrawRectangle(pen, new Rectangle(drawRect.X,drawRect.Y,drawRect.Width-this._radius,drawRect.Height-this._radius));
         pen.Dispose();
     }

@@ -105,7 +105,7 @@ internal class ImportResolverImpl : SpreadBaseImportResolver
         WorksheetDocumentCaching docCaching = null;
         if (sc.IsDocumentCaching())
         {
-            if ((object)workbook.documentCaching == null)
+            if (workbook.documentCaching == null)
             {
                 workbook.documentCaching = new DocumentCaching2();
             }
@@ -117,7 +117,7 @@ internal class ImportResolverImpl : SpreadBaseImportResolver
         {
             // Kept as a self-closing element string, so the drawing reference can be written back
             // with the same prefix and id.
-            docCaching.drawing = string.Format("<drawing {0}:id=\"{1}\" />", (object)relPrefix, (object)relId);
+            docCaching.drawing = string.Format("<drawing {0}:id=\"{1}\" />", relPrefix, relId);
             docCaching.drawingId = relId;
         }
 
@@ -290,7 +290,7 @@ internal class ImportResolverImpl : SpreadBaseImportResolver
                     if (ps != null && sheet != null)
                     {
                         request.pageSetupsBySheet.Add(sheet.Name, ps);
-                        ((SpreadBaseImportContext)context).LoadPageSetupInfo((SpreadWorksheet)sheet);
+                        ((SpreadBaseImportContext)context).LoadPageSetupInfo(sheet);
                     }
                     isResolved = true;
                 }

@@ -1499,7 +1499,7 @@ internal class InputMapEditorForm : Form
             keystroke = new Keystroke(kyCode, kyModifiers);
         }
 
-        if (((int)keystroke.KeyCode) != 0)
+        if ((keystroke.KeyCode) != 0)
         {
             InputMap inputMap = GetShownInputMap();
             inputMap.PutMatching(keystroke, actionMap);
@@ -1883,7 +1883,7 @@ internal class InputMapEditorForm : Form
             // 
             // buttonPreview
             // 
-            this.buttonPreview.Anchor = (AnchorStyles)(AnchorStyles.Right | AnchorStyles.Bottom);
+            this.buttonPreview.Anchor = (AnchorStyles.Right | AnchorStyles.Bottom);
             this.buttonPreview.Size = new System.Drawing.Size(100, 23);
             this.buttonPreview.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.buttonPreview.Name = "buttonPreview";
@@ -1915,7 +1915,7 @@ internal class InputMapEditorForm : Form
             // 
             // buttonDelete
             // 
-            this.buttonDelete.Anchor = (AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right);
+            this.buttonDelete.Anchor = (AnchorStyles.Left | AnchorStyles.Right);
             this.buttonDelete.Name = "buttonDelete";
             this.buttonDelete.Size = new System.Drawing.Size(80, 24);
             this.buttonDelete.TabIndex = 24;
@@ -1925,7 +1925,7 @@ internal class InputMapEditorForm : Form
             // 
             // buttonAdd
             // 
-            this.buttonAdd.Anchor = (AnchorStyles)(AnchorStyles.Left | AnchorStyles.Right);
+            this.buttonAdd.Anchor = (AnchorStyles.Left | AnchorStyles.Right);
             this.buttonAdd.Name = "buttonAdd";
             this.buttonAdd.Size = new System.Drawing.Size(80, 24);
             this.buttonAdd.TabIndex = 23;
@@ -2232,7 +2232,7 @@ internal class InputMapEditorForm : Form
             this.tableLayoutPanel11.AutoSize = true;
             this.tableLayoutPanel11.AutoSizeMode = System.Windows.Forms.AutoSizeMode.GrowAndShrink;
             this.tableLayoutPanel11.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.tableLayoutPanel11.Anchor = (AnchorStyles)(AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
+            this.tableLayoutPanel11.Anchor = (AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right);
             this.tableLayoutPanel11.ColumnCount = 1;
             this.tableLayoutPanel11.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.tableLayoutPanel11.Controls.Add(this.grpCurrentSetting, 0, 0);

@@ -580,7 +580,7 @@ internal class InsertFunctionDialog : Form
         // 
         // lblFunctionDescription
         // 
-        this.lblFunctionDescription.Anchor = ((System.Windows.Forms.AnchorStyles)((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        this.lblFunctionDescription.Anchor = (((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
             | System.Windows.Forms.AnchorStyles.Right)));
         this.lblFunctionDescription.Location = new System.Drawing.Point(12, 230);

@@ -40,91 +40,91 @@ class InterfaceRendererConverter : TypeConverter
 					FarPoint.Win.Spread.EnhancedInterfaceRenderer component = ((FarPoint.Win.Spread.EnhancedInterfaceRenderer) skin.InterfaceRenderer).Clone() as FarPoint.Win.Spread.EnhancedInterfaceRenderer;
 					// Each listed key must be in dict with a value of the cast type. A missing key
 					// or a wrong type makes the cast throw.
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).ArrowColorDisabled != ((Color)(dict["ArrowColorDisabled"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).ArrowColorDisabled = ((Color)(dict["ArrowColorDisabled"]));
+					if (component.ArrowColorDisabled != ((Color)(dict["ArrowColorDisabled"]))) 
+						component.ArrowColorDisabled = ((Color)(dict["ArrowColorDisabled"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).ArrowColorEnabled != ((Color)(dict["ArrowColorEnabled"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).ArrowColorEnabled = ((Color)(dict["ArrowColorEnabled"]));
+					if (component.ArrowColorEnabled != ((Color)(dict["ArrowColorEnabled"]))) 
+						component.ArrowColorEnabled = ((Color)(dict["ArrowColorEnabled"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).ForeColor != ((Color)(dict["ForeColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).ForeColor = ((Color)(dict["ForeColor"]));
+					if (component.ForeColor != ((Color)(dict["ForeColor"]))) 
+						component.ForeColor = ((Color)(dict["ForeColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).GrayAreaColor != ((Color)(dict["GrayAreaColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).GrayAreaColor = ((Color)(dict["GrayAreaColor"]));
+					if (component.GrayAreaColor != ((Color)(dict["GrayAreaColor"]))) 
+						component.GrayAreaColor = ((Color)(dict["GrayAreaColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).RangeGroupBackgroundColor != ((Color)(dict["RangeGroupBackgroundColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).RangeGroupBackgroundColor = ((Color)(dict["RangeGroupBackgroundColor"]));
+					if (component.RangeGroupBackgroundColor != ((Color)(dict["RangeGroupBackgroundColor"]))) 
+						component.RangeGroupBackgroundColor = ((Color)(dict["RangeGroupBackgroundColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).RangeGroupButtonBorderColor != ((Color)(dict["RangeGroupButtonBorderColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).RangeGroupButtonBorderColor = ((Color)(dict["RangeGroupButtonBorderColor"]));
+					if (component.RangeGroupButtonBorderColor != ((Color)(dict["RangeGroupButtonBorderColor"]))) 
+						component.RangeGroupButtonBorderColor = ((Color)(dict["RangeGroupButtonBorderColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).RangeGroupLineColor != ((Color)(dict["RangeGroupLineColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).RangeGroupLineColor = ((Color)(dict["RangeGroupLineColor"]));
+					if (component.RangeGroupLineColor != ((Color)(dict["RangeGroupLineColor"]))) 
+						component.RangeGroupLineColor = ((Color)(dict["RangeGroupLineColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).ScrollBoxBackgroundColor != ((Color)(dict["ScrollBoxBackgroundColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).ScrollBoxBackgroundColor = ((Color)(dict["ScrollBoxBackgroundColor"]));
+					if (component.ScrollBoxBackgroundColor != ((Color)(dict["ScrollBoxBackgroundColor"]))) 
+						component.ScrollBoxBackgroundColor = ((Color)(dict["ScrollBoxBackgroundColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabBorderColor != ((Color)(dict["SheetTabBorderColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabBorderColor = ((Color)(dict["SheetTabBorderColor"]));
+					if (component.SheetTabBorderColor != ((Color)(dict["SheetTabBorderColor"]))) 
+						component.SheetTabBorderColor = ((Color)(dict["SheetTabBorderColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabLowerActiveColor != ((Color)(dict["SheetTabLowerActiveColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabLowerActiveColor = ((Color)(dict["SheetTabLowerActiveColor"]));
+					if (component.SheetTabLowerActiveColor != ((Color)(dict["SheetTabLowerActiveColor"]))) 
+						component.SheetTabLowerActiveColor = ((Color)(dict["SheetTabLowerActiveColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabLowerNormalColor != ((Color)(dict["SheetTabLowerNormalColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabLowerNormalColor = ((Color)(dict["SheetTabLowerNormalColor"]));
+					if (component.SheetTabLowerNormalColor != ((Color)(dict["SheetTabLowerNormalColor"]))) 
+						component.SheetTabLowerNormalColor = ((Color)(dict["SheetTabLowerNormalColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabUpperActiveColor != ((Color)(dict["SheetTabUpperActiveColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabUpperActiveColor = ((Color)(dict["SheetTabUpperActiveColor"]));
+					if (component.SheetTabUpperActiveColor != ((Color)(dict["SheetTabUpperActiveColor"]))) 
+						component.SheetTabUpperActiveColor = ((Color)(dict["SheetTabUpperActiveColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabUpperNormalColor != ((Color)(dict["SheetTabUpperNormalColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SheetTabUpperNormalColor = ((Color)(dict["SheetTabUpperNormalColor"]));
+					if (component.SheetTabUpperNormalColor != ((Color)(dict["SheetTabUpperNormalColor"]))) 
+						component.SheetTabUpperNormalColor = ((Color)(dict["SheetTabUpperNormalColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBarBackgroundColor != ((Color)(dict["SplitBarBackgroundColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBarBackgroundColor = ((Color)(dict["SplitBarBackgroundColor"]));
+					if (component.SplitBarBackgroundColor != ((Color)(dict["SplitBarBackgroundColor"]))) 
+						component.SplitBarBackgroundColor = ((Color)(dict["SplitBarBackgroundColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBarDarkColor != ((Color)(dict["SplitBarDarkColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBarDarkColor = ((Color)(dict["SplitBarDarkColor"]));
+					if (component.SplitBarDarkColor != ((Color)(dict["SplitBarDarkColor"]))) 
+						component.SplitBarDarkColor = ((Color)(dict["SplitBarDarkColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBarLightColor != ((Color)(dict["SplitBarLightColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBarLightColor = ((Color)(dict["SplitBarLightColor"]));
+					if (component.SplitBarLightColor != ((Color)(dict["SplitBarLightColor"]))) 
+						component.SplitBarLightColor = ((Color)(dict["SplitBarLightColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBoxBackgroundColor != ((Color)(dict["SplitBoxBackgroundColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBoxBackgroundColor = ((Color)(dict["SplitBoxBackgroundColor"]));
+					if (component.SplitBoxBackgroundColor != ((Color)(dict["SplitBoxBackgroundColor"]))) 
+						component.SplitBoxBackgroundColor = ((Color)(dict["SplitBoxBackgroundColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBoxBorderColor != ((Color)(dict["SplitBoxBorderColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).SplitBoxBorderColor = ((Color)(dict["SplitBoxBorderColor"]));
+					if (component.SplitBoxBorderColor != ((Color)(dict["SplitBoxBorderColor"]))) 
+						component.SplitBoxBorderColor = ((Color)(dict["SplitBoxBorderColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripBackgroundColor != ((Color)(dict["TabStripBackgroundColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripBackgroundColor = ((Color)(dict["TabStripBackgroundColor"]));
+					if (component.TabStripBackgroundColor != ((Color)(dict["TabStripBackgroundColor"]))) 
+						component.TabStripBackgroundColor = ((Color)(dict["TabStripBackgroundColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabShape != ((FarPoint.Win.Spread.EnhancedInterfaceRenderer.SheetTabShape)(dict["TabShape"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabShape = ((FarPoint.Win.Spread.EnhancedInterfaceRenderer.SheetTabShape)(dict["TabShape"]));
+					if (component.TabShape != ((FarPoint.Win.Spread.EnhancedInterfaceRenderer.SheetTabShape)(dict["TabShape"]))) 
+						component.TabShape = ((FarPoint.Win.Spread.EnhancedInterfaceRenderer.SheetTabShape)(dict["TabShape"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonLowerActiveColor != ((Color)(dict["TabStripButtonLowerActiveColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonLowerActiveColor = ((Color)(dict["TabStripButtonLowerActiveColor"]));
+					if (component.TabStripButtonLowerActiveColor != ((Color)(dict["TabStripButtonLowerActiveColor"]))) 
+						component.TabStripButtonLowerActiveColor = ((Color)(dict["TabStripButtonLowerActiveColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonLowerNormalColor != ((Color)(dict["TabStripButtonLowerNormalColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonLowerNormalColor = ((Color)(dict["TabStripButtonLowerNormalColor"]));
+					if (component.TabStripButtonLowerNormalColor != ((Color)(dict["TabStripButtonLowerNormalColor"]))) 
+						component.TabStripButtonLowerNormalColor = ((Color)(dict["TabStripButtonLowerNormalColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonLowerPressedColor != ((Color)(dict["TabStripButtonLowerPressedColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonLowerPressedColor = ((Color)(dict["TabStripButtonLowerPressedColor"]));
+					if (component.TabStripButtonLowerPressedColor != ((Color)(dict["TabStripButtonLowerPressedColor"]))) 
+						component.TabStripButtonLowerPressedColor = ((Color)(dict["TabStripButtonLowerPressedColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonUpperActiveColor != ((Color)(dict["TabStripButtonUpperActiveColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonUpperActiveColor = ((Color)(dict["TabStripButtonUpperActiveColor"]));
+					if (component.TabStripButtonUpperActiveColor != ((Color)(dict["TabStripButtonUpperActiveColor"]))) 
+						component.TabStripButtonUpperActiveColor = ((Color)(dict["TabStripButtonUpperActiveColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonUpperNormalColor != ((Color)(dict["TabStripButtonUpperNormalColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonUpperNormalColor = ((Color)(dict["TabStripButtonUpperNormalColor"]));
+					if (component.TabStripButtonUpperNormalColor != ((Color)(dict["TabStripButtonUpperNormalColor"]))) 
+						component.TabStripButtonUpperNormalColor = ((Color)(dict["TabStripButtonUpperNormalColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonUpperPressedColor != ((Color)(dict["TabStripButtonUpperPressedColor"]))) 
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonUpperPressedColor = ((Color)(dict["TabStripButtonUpperPressedColor"]));
+					if (component.TabStripButtonUpperPressedColor != ((Color)(dict["TabStripButtonUpperPressedColor"]))) 
+						component.TabStripButtonUpperPressedColor = ((Color)(dict["TabStripButtonUpperPressedColor"]));
 
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer) component).TabStripButtonStyle != ((FarPoint.Win.Spread.EnhancedInterfaceRenderer.ButtonStyles)(dict["TabStripButtonStyle"])))
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer)component).TabStripButtonStyle = ((FarPoint.Win.Spread.EnhancedInterfaceRenderer.ButtonStyles)(dict["TabStripButtonStyle"]));
+					if (component.TabStripButtonStyle != ((FarPoint.Win.Spread.EnhancedInterfaceRenderer.ButtonStyles)(dict["TabStripButtonStyle"])))
+						component.TabStripButtonStyle = ((FarPoint.Win.Spread.EnhancedInterfaceRenderer.ButtonStyles)(dict["TabStripButtonStyle"]));
 
 					// FlatStyle is the Windows Forms enum, unlike the two renderer-specific enums
 					// used for TabShape and TabStripButtonStyle.
-					if (((FarPoint.Win.Spread.EnhancedInterfaceRenderer)component).TabStripButtonFlatStyle != ((FlatStyle)(dict["TabStripButtonFlatStyle"])))
-						((FarPoint.Win.Spread.EnhancedInterfaceRenderer)component).TabStripButtonFlatStyle = ((FlatStyle)(dict["TabStripButtonFlatStyle"]));
+					if (component.TabStripButtonFlatStyle != ((FlatStyle)(dict["TabStripButtonFlatStyle"])))
+						component.TabStripButtonFlatStyle = ((FlatStyle)(dict["TabStripButtonFlatStyle"]));
 
 					return component;
 				}

@@ -518,8 +518,8 @@ internal class LineStyleSelector : UserControl
 	/// </summary>
 	public static void DrawDoubleLine(Graphics a, bool b, PointF c, PointF d, Color e)
 	{
-		float num = (float)(b ? 1 : 2) * DPIUtils.ScaleFactor;
-		float num2 = (float)(b ? 2 : 3) * DPIUtils.ScaleFactor;
+		float num = (b ? 1 : 2) * DPIUtils.ScaleFactor;
+		float num2 = (b ? 2 : 3) * DPIUtils.ScaleFactor;
 		using (Pen pen = new Pen(e, DPIUtils.ScaleFactor))
 		{
 			if (c.X == d.X)
@@ -557,7 +557,7 @@ internal class LineStyleSelector : UserControl
 		int num4 = num;
 		int cy = num;
 		SizeF sizeF = a.Graphics.MeasureString(noneText, base.Font);
-		a.Graphics.DrawString(noneText, base.Font, SystemBrushes.ControlText, (float)num4 + ((float)num3 - sizeF.Width) / 2f, (float)cy + ((float)num2 - sizeF.Height) / 2f);
+		a.Graphics.DrawString(noneText, base.Font, SystemBrushes.ControlText, num4 + (num3 - sizeF.Width) / 2f, cy + (num2 - sizeF.Height) / 2f);
 		cy = num + num2 + num2 / 2;
 		DrawFineDotted(a.Graphics, new Point(num4, cy), new Point(num4 + num3, cy), lineColor);
 		cy += num2;

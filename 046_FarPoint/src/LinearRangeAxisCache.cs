@@ -288,7 +288,7 @@ internal class LinearRangeAxisCache {
     /// With formulas displayed, widths double. Width 64 at zoom 1.25 gives 64 × 1.25 × 2 = 160.
     /// </summary>
     protected virtual int ComputeColumnWidth(int column) {
-        int factor = ((GrapeCity.Spreadsheet.Worksheet)this.sheetView.Worksheet).View.DisplayFormulas ? 2 : 1;
+        int factor = this.sheetView.Worksheet.View.DisplayFormulas ? 2 : 1;
         if (this.isZoomed) {
             return DoubleMath.CeilingRounded(this.sheetView.GetColumnWidth(column) * this.zoomFactor * factor);
         }

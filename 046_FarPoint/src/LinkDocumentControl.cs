@@ -285,7 +285,7 @@ internal class LinkDocumentControl : UserControl
                         {
                             // Matched by object identity against the reference source returned by
                             // the engine.
-                            if ((object)w == (object)refSource)
+                            if (w == refSource)
                             {
                                 tvPlaces.SelectedNode = n;
                                 break;

@@ -67,7 +67,7 @@ internal sealed class ListBoxMouseHandler : ControlInteraction<FormControls.List
 				ViewInteractionBase.InvalidateObjectPanes(view, rect, false, false);
 				// Press position and item feed the drag threshold and the Extended range anchor in
 				// UpdateDragSelection.
-				this.pressPoint = new GrapeCity.Drawing.Point((double)e.X, (double)e.Y);
+				this.pressPoint = new GrapeCity.Drawing.Point(e.X, e.Y);
 				this.anchorIndex = hi.Value;
 			}
 			return true;

@@ -186,7 +186,7 @@ internal class ManipulationController
     private double Dampen(double overshoot)
     {
         // Keeps the sign of the overshoot while damping its size against MaxOverscroll.
-        return InterpolationMath.ComputeOffset(Math.Abs(overshoot), MaxOverscroll) * (double) Math.Sign(overshoot);
+        return InterpolationMath.ComputeOffset(Math.Abs(overshoot), MaxOverscroll) * Math.Sign(overshoot);
     }
 
     private Density ComputeLockDirection(ManipulationBounds cumulative)
@@ -249,7 +249,7 @@ internal class ManipulationController
     {
         if (this._animationCompleted == null)
             return;
-        this._animationCompleted((object) this, EventArgs.Empty);
+        this._animationCompleted(this, EventArgs.Empty);
     }
 
     public class DirectionLatch

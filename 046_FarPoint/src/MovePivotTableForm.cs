@@ -253,7 +253,7 @@ internal class MovePivotTableForm : ModelessFormBase
         // differ from the sheet the reference points to.
         var r = v.GetReference(null, 0);
         var reference = new Reference(r.TopLeft.Row, r.TopLeft.Column, r.BottomRight.Row, r.BottomRight.Column);
-        var sheet = (Worksheet)((Workbook)spread.Workbook).ActiveSheet;
+        var sheet = spread.Workbook.ActiveSheet;
         sheet.RefineAccessibleRangeReference(ref reference);
         return reference;
     }
@@ -402,7 +402,7 @@ internal class MovePivotTableForm : ModelessFormBase
         // 
         // txtLocation
         // 
-        this.txtLocation.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        this.txtLocation.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
         this.txtLocation.AutoExcludeSheetName = true;
         this.txtLocation.AutoIncludeEqualSign = true;
         this.txtLocation.AutoSize = true;

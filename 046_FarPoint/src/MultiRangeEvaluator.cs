@@ -375,8 +375,8 @@ internal class MultiRangeEvaluator
 		int firstColumn = firstReference.Column + (firstReference.ColumnRelative ? column : 0);
 		int secondRow = secondReference.Row + (secondReference.RowRelative ? row : 0);
 		int secondColumn = secondReference.Column + (secondReference.ColumnRelative ? column : 0);
-		int rowEnd = ((firstReference.RowCount == -1) || (secondReference.RowCount == -1)) || ((firstRow == -1) || (secondRow == -1)) ? -1 : Math.Max((int) (firstRow + firstReference.RowCount), (int) (secondRow + secondReference.RowCount));
-		int columnEnd = ((firstReference.ColumnCount == -1) || (secondReference.ColumnCount == -1)) || ((firstColumn == -1) || (secondColumn == -1)) ? -1 : Math.Max((int) (firstColumn + firstReference.ColumnCount), (int) (secondColumn + secondReference.ColumnCount));
+		int rowEnd = ((firstReference.RowCount == -1) || (secondReference.RowCount == -1)) || ((firstRow == -1) || (secondRow == -1)) ? -1 : Math.Max((firstRow + firstReference.RowCount), (secondRow + secondReference.RowCount));
+		int columnEnd = ((firstReference.ColumnCount == -1) || (secondReference.ColumnCount == -1)) || ((firstColumn == -1) || (secondColumn == -1)) ? -1 : Math.Max((firstColumn + firstReference.ColumnCount), (secondColumn + secondReference.ColumnCount));
 		int startRow = Math.Min(firstRow, secondRow);
 		int startColumn = Math.Min(firstColumn, secondColumn);
 		int rowCount = rowEnd != -1 ? rowEnd - startRow : -1;

@@ -59,7 +59,7 @@ internal class NumericSettingsForm : Form
     this.ApplyResources();
     // Sets the default choices before the first show: "." decimal, "," thousands, trailing minus
     // on.
-    this.OnResetClick((object) null, EventArgs.Empty);
+    this.OnResetClick(null, EventArgs.Empty);
     int x = this.decimalSeparatorLabel.Right + 10;
     // Both combo boxes start at the same x, 10 pixels past the wider label, so localized label
     // text cannot overlap them.
@@ -102,25 +102,25 @@ internal class NumericSettingsForm : Form
   private void AddDecimalSeparatorItem()
   {
     string text = this.decimalSeparatorComboBox.Text;
-    if (this.decimalSeparatorComboBox.Items.Contains((object) text))
+    if (this.decimalSeparatorComboBox.Items.Contains(text))
       return;
     // Indexes 0 and 1 hold the built-in "," and "."; index 2 is the custom slot.
     if (this.decimalSeparatorComboBox.Items.Count > 2)
-      this.decimalSeparatorComboBox.Items[2] = (object) text;
+      this.decimalSeparatorComboBox.Items[2] = text;
     else
-      this.decimalSeparatorComboBox.Items.Add((object) text);
+      this.decimalSeparatorComboBox.Items.Add(text);
   }
 
   private void AddThousandsSeparatorItem()
   {
     string text = this.thousandsSeparatorComboBox.Text;
-    if (this.thousandsSeparatorComboBox.Items.Contains((object) text))
+    if (this.thousandsSeparatorComboBox.Items.Contains(text))
       return;
     // Indexes 0 to 3 hold the built-in separators; index 4 is the custom slot.
     if (this.thousandsSeparatorComboBox.Items.Count > 4)
-      this.thousandsSeparatorComboBox.Items[4] = (object) text;
+      this.thousandsSeparatorComboBox.Items[4] = text;
     else
-      this.thousandsSeparatorComboBox.Items.Add((object) text);
+      this.thousandsSeparatorComboBox.Items.Add(text);
   }
 
   private void OnResetClick(object sender, EventArgs e)
@@ -186,13 +186,13 @@ internal class NumericSettingsForm : Form
     this.thousandsSeparatorLabel.TabIndex = 3;
     this.thousandsSeparatorLabel.Text = "&Thousands separator";
     this.decimalSeparatorComboBox.FormattingEnabled = true;
-    this.decimalSeparatorComboBox.Items.AddRange(new object[2]{ (object) ",", (object) "." });
+    this.decimalSeparatorComboBox.Items.AddRange(new object[2]{ ",", "." });
     this.decimalSeparatorComboBox.Location = new Point(129, 24);
     this.decimalSeparatorComboBox.Name = "cmbDecimalSeparator";
     this.decimalSeparatorComboBox.Size = new Size(93, 21);
     this.decimalSeparatorComboBox.TabIndex = 2;
     this.thousandsSeparatorComboBox.FormattingEnabled = true;
-    this.thousandsSeparatorComboBox.Items.AddRange(new object[4]{ (object) ",", (object) ".", (object) " ", (object) "'" });
+    this.thousandsSeparatorComboBox.Items.AddRange(new object[4]{ ",", ".", " ", "'" });
     this.thousandsSeparatorComboBox.Location = new Point(129, 48);
     this.thousandsSeparatorComboBox.Name = "cmbThousansSeparator";
     this.thousandsSeparatorComboBox.Size = new Size(93, 21);
@@ -231,21 +231,21 @@ internal class NumericSettingsForm : Form
     this.cancelButton.Text = "Cancel";
     this.cancelButton.UseVisualStyleBackColor = true;
     this.cancelButton.Click += new EventHandler(this.OnCancelClick);
-    this.AcceptButton = (IButtonControl) this.okButton;
+    this.AcceptButton = this.okButton;
     this.AutoScaleDimensions = new SizeF(96f, 96f);
     this.AutoScaleMode = AutoScaleMode.Dpi;
-    this.CancelButton = (IButtonControl) this.cancelButton;
+    this.CancelButton = this.cancelButton;
     this.ClientSize = new Size(334, 175);
-    this.Controls.Add((Control) this.cancelButton);
-    this.Controls.Add((Control) this.okButton);
-    this.Controls.Add((Control) this.trailingMinusCheckBox);
-    this.Controls.Add((Control) this.resetButton);
-    this.Controls.Add((Control) this.thousandsSeparatorComboBox);
-    this.Controls.Add((Control) this.decimalSeparatorComboBox);
-    this.Controls.Add((Control) this.thousandsSeparatorLabel);
-    this.Controls.Add((Control) this.decimalSeparatorLabel);
-    this.Controls.Add((Control) this.noteLabel);
-    this.Controls.Add((Control) this.settingsLabel);
+    this.Controls.Add(this.cancelButton);
+    this.Controls.Add(this.okButton);
+    this.Controls.Add(this.trailingMinusCheckBox);
+    this.Controls.Add(this.resetButton);
+    this.Controls.Add(this.thousandsSeparatorComboBox);
+    this.Controls.Add(this.decimalSeparatorComboBox);
+    this.Controls.Add(this.thousandsSeparatorLabel);
+    this.Controls.Add(this.decimalSeparatorLabel);
+    this.Controls.Add(this.noteLabel);
+    this.Controls.Add(this.settingsLabel);
     this.FormBorderStyle = FormBorderStyle.FixedSingle;
     this.MaximizeBox = false;
     this.MinimizeBox = false;

@@ -325,7 +325,7 @@ internal class PaddedContextMenu : ContextMenuStrip
       // as the minimum tracking size used below.
       if (windowMessage.WParam != IntPtr.Zero)
       {
-        preferredSize = ((Control)this).GetPreferredSize(Size.Empty);
+        preferredSize = this.GetPreferredSize(Size.Empty);
         if (preferredSize.Width > base.Width || preferredSize.Height > base.Height)
         {
           base.Size = preferredSize;
@@ -340,7 +340,7 @@ internal class PaddedContextMenu : ContextMenuStrip
       {
         // Pointer coordinates arrive in screen space and are hit-tested in client space.
         Point point = new Point(windowMessage.LParam.ToInt32());
-                Point val = ((Control)this).PointToClient(point);
+                Point val = this.PointToClient(point);
         int q = HitTestNonClient(val);
         if (q != int.MinValue)
         {

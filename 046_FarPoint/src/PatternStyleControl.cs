@@ -122,7 +122,7 @@ class PatternStyleControl : GridBase {
         Pen pen1 = new Pen(focusBorderColor);
         // The fill band is half the scaled spacing, truncated by integer division. For example,
         // spacing 6 at scale 1.5 gives 9, and 9 / 2 gives a width of 4.
-        Pen pen2 = new Pen(focusFillColor, (float)(y / 2));
+        Pen pen2 = new Pen(focusFillColor, (y / 2));
         pen2.Alignment = PenAlignment.Inset;
         pen1.Alignment = PenAlignment.Inset;
         // Both pens are inset so they stay inside the item bounds. The band is drawn first and the

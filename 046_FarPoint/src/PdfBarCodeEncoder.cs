@@ -208,7 +208,7 @@ internal class PdfBarCodeEncoder : BarCodeRenderer
             {
                 for (int l = 0; l < ModeCharacters[i].Length; l++)
                 {
-                    CharacterModes[(int)ModeCharacters[i][l]] |= j;
+                    CharacterModes[ModeCharacters[i][l]] |= j;
                 }
                 j <<= 1;
             }
@@ -708,7 +708,7 @@ internal class PdfBarCodeEncoder : BarCodeRenderer
                 {
                     // Reads six bytes as a big-endian base-256 number, which is below 2^48.
                     // It is written as exactly 5 base-900 digits, leading zeros included.
-                    d = d * 256L + (long)this.dataBytes[nStartPos + k];
+                    d = d * 256L + this.dataBytes[nStartPos + k];
                     k++;
                 }
                 for (int j = 4; j >= 0; j--)

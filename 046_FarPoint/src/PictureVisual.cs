@@ -17,7 +17,7 @@ internal sealed class PictureVisual : ShapeVisual, GrapeCity.Drawing.IDrawingVis
     /// <summary>
     /// Keeps the stream and content type unread; ToBrush later hands them straight to the brush.
     /// </summary>
-    public PictureVisual(System.IO.Stream stream, string mimeType) : base(((GrapeCity.Spreadsheet.Drawing.Shape)null), 96)
+    public PictureVisual(System.IO.Stream stream, string mimeType) : base(null, 96)
     {
         sourceStream = stream;
         contentType = mimeType;

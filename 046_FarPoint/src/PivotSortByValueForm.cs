@@ -740,7 +740,7 @@ internal class PivotSortByValueForm : Form
 		// 
 		// btnCancel
 		// 
-		this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+		this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 		this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 		this.btnCancel.Margin = new System.Windows.Forms.Padding(3, 3, 0, 3);
 		this.btnCancel.Name = "btnCancel";
@@ -751,7 +751,7 @@ internal class PivotSortByValueForm : Form
 		// 
 		// btnOk
 		// 
-		this.btnOk.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+		this.btnOk.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
 		this.btnOk.Margin = new System.Windows.Forms.Padding(3, 3, 9, 3);
 		this.btnOk.Name = "btnOk";
 		this.btnOk.Size = new System.Drawing.Size(80, 25);

@@ -931,7 +931,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         isVisible = item.Visible = isItem;
                         if (isVisible)
                         {
-                            ((ToolStripMenuItem) menu).Enabled = isMoveableToBefore;
+                            menu.Enabled = isMoveableToBefore;
                             itemText = pivotItem.Caption;
                         }
                         break;
@@ -941,13 +941,13 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         isVisible = item.Visible = isItem;
                         if (isVisible)
                         {
-                            ((ToolStripMenuItem)menu).Enabled = isMoveableToAfter;
+                            menu.Enabled = isMoveableToAfter;
                             itemText = pivotItem.Caption;
                         }
                         break;
                         
                     case MenuNames.MoveFieldToBeginning:
-                        ((ToolStripMenuItem)menu).Enabled = (position != 0);
+                        menu.Enabled = (position != 0);
                         if (isDataField)
                         {
                             itemTag = "MoveValuesToBeginning";
@@ -963,7 +963,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                             // Field Up and Down reuse the MoveValueUp and MoveValueDown resource
                             // texts as their format strings.
                             itemTag = MenuNames.MoveValueUp.ToString();
-                            ((ToolStripMenuItem)menu).Enabled = (position != 0);
+                            menu.Enabled = (position != 0);
                         }
                         break;
 
@@ -972,7 +972,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         if (isVisible)
                         {
                             itemTag = MenuNames.MoveValueDown.ToString();
-                            ((ToolStripMenuItem)menu).Enabled = (position != focusFieldCount - 1);
+                            menu.Enabled = (position != focusFieldCount - 1);
                         }
                         break;
 
@@ -980,7 +980,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         isVisible = item.Visible = (isRowItem || isDataField || isPageOrder);
                         if (isVisible)
                         {
-                            ((ToolStripMenuItem)menu).Enabled = (position != 0);
+                            menu.Enabled = (position != 0);
                             if (isDataField)
                             {
                                 itemTag = "MoveValuesToLeft";
@@ -992,7 +992,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         isVisible = item.Visible = (isRowItem || isDataField || isPageOrder);
                         if (isVisible)
                         {
-                            ((ToolStripMenuItem)menu).Enabled = (position != focusFieldCount - 1);
+                            menu.Enabled = (position != focusFieldCount - 1);
                             if (isDataField)
                             {
                                 itemTag = "MoveValuesToRight";
@@ -1001,7 +1001,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         break;
                         
                     case MenuNames.MoveFieldEnd:
-                        ((ToolStripMenuItem)menu).Enabled = (position != focusFieldCount - 1);
+                        menu.Enabled = (position != focusFieldCount - 1);
                         if (isDataField)
                         {
                             itemTag = "MoveValuesToEnd";
@@ -1010,7 +1010,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                     case MenuNames.MoveFiledToColumns:
                         // Only row fields offer a move to columns, and only column fields a move
                         // to rows.
-                        isVisible = ((ToolStripMenuItem)menu).Visible = isRowItem;
+                        isVisible = menu.Visible = isRowItem;
                         if (isVisible && isDataField)
                         {
                             itemTag = "MoveValuesColumns";
@@ -1018,7 +1018,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         break;
 
                     case MenuNames.MoveFiledToRows:
-                        isVisible = ((ToolStripMenuItem)menu).Visible = isColItem;
+                        isVisible = menu.Visible = isColItem;
                         if (isVisible && isDataField)
                         {
                             itemTag = "MoveValuesToRows";
@@ -1027,7 +1027,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                 }
                 if (isVisible)
                 {
-                    ((ToolStripMenuItem)menu).Text = isDataField ? 
+                    menu.Text = isDataField ? 
                         res.GetString(itemTag) :
                         string.Format(res.GetString(itemTag), itemText);
                 }
@@ -1135,7 +1135,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         SetMenuVisible(menu, menuName, isVisible);
                         if (isVisible)
                         {
-                            ((ToolStripMenuItem) menu).Text =
+                            menu.Text =
                                 res.GetString(isDataItem ? "MoveValuesTo" : "Move");
                             // Moving a page field needs at least two page fields to move among.
                             enabled = isPivotTableAllowed &&
@@ -1193,7 +1193,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         {
                             menu.Text = string.Format(res.GetString(menu.Name), (field.Caption ?? field.Name));
                             // Checked whenever any subtotal flag is set.
-                            menu.CheckState = ((int)field.Subtotals == 0) ? CheckState.Unchecked : CheckState.Checked;
+                            menu.CheckState = (field.Subtotals == 0) ? CheckState.Unchecked : CheckState.Checked;
                         }
                         enabled = isPivotTableAllowed;
                         break;
@@ -1424,7 +1424,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         return;
                     }
 
-                    bool newIsAsc = ((ToolStripMenuItem) menu).Name == nameof(MenuNames.SortASC);
+                    bool newIsAsc = menu.Name == nameof(MenuNames.SortASC);
 
                     var ac = activeCell.PivotCell;
                     command = PivotTableContextMenu.CreateSortCommand(pivotTable, newIsAsc, ac, out index, out fieldIndex, out sortType);  
@@ -1550,7 +1550,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                         return;
                     }
                     // Toggles subtotals: any set turns them all off, none set turns on Automatic.
-                    command = PivotTableCommand.UpdatePivotField(pivotTable, focusField, null, null, (int)focusField.Subtotals != 0 ? ConsolidationFunction.None : ConsolidationFunction.Automatic, null, null, null);
+                    command = PivotTableCommand.UpdatePivotField(pivotTable, focusField, null, null, focusField.Subtotals != 0 ? ConsolidationFunction.None : ConsolidationFunction.Automatic, null, null, null);
                     break;
                 case nameof(MenuNames.Expand):
                     {
@@ -1577,7 +1577,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                     {
                         // The tag holds the target field name from the drill item. Without an
                         // item, the focused field is used.
-                        command = PivotTableCommand.DrillToPivotField(pivotTable, (focusItem == null) ? focusField : focusItem.Field, focusItem, ((ToolStripMenuItem)menu).Tag.ToString());
+                        command = PivotTableCommand.DrillToPivotField(pivotTable, (focusItem == null) ? focusField : focusItem.Field, focusItem, menu.Tag.ToString());
                         break;
                     }
                 case nameof(MenuNames.Group):
@@ -1674,7 +1674,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                 case nameof(MenuNames.SummarizeByAverage):
                 case nameof(MenuNames.SummarizeByProduct):
                     // Summarize items are tagged with ConsolidationFunction, not MenuNames.
-                    var newFunc = (ConsolidationFunction)((ToolStripMenuItem)menu).Tag;
+                    var newFunc = (ConsolidationFunction)(menu).Tag;
                     if (!PivotTableHelper.CanChangeFieldFunction(pivotTable, newFunc))
                     {
                         var resx = new ResourceManager(typeof(PivotValueFieldSettingsForm));
@@ -1699,7 +1699,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                 case nameof(PivotFieldCalculation.PercentOfTotal):
                 case nameof(PivotFieldCalculation.PercentOfParentRow):
                     // These calculations need no base field and apply at once.
-                    command = (PivotTableCommand.UpdateDataFieldSettings(pivotTable, focusField, null, (PivotFieldCalculation)(((ToolStripMenuItem)menu).Tag)));
+                    command = (PivotTableCommand.UpdateDataFieldSettings(pivotTable, focusField, null, (PivotFieldCalculation)(menu.Tag)));
                     break;
 
                 case nameof(PivotFieldCalculation.RunningTotal):
@@ -1712,7 +1712,7 @@ internal class PivotTableContextMenu : ContextMenuStripEx
                 case nameof(PivotFieldCalculation.PercentOf):
                     // These need a base field or item, so the dialog is opened with the
                     // calculation parsed from the item name.
-                    var showValuesAndTypeAsForm = BuiltInDialogs.CreatePivotItemCalculationForm(spread, focusField, focusItem, (PivotFieldCalculation)Enum.Parse(typeof(PivotFieldCalculation), (((ToolStripMenuItem)menu).Name)));
+                    var showValuesAndTypeAsForm = BuiltInDialogs.CreatePivotItemCalculationForm(spread, focusField, focusItem, (PivotFieldCalculation)Enum.Parse(typeof(PivotFieldCalculation), (menu.Name)));
                     showValuesAndTypeAsForm.StartPosition = FormStartPosition.CenterParent;
                     showValuesAndTypeAsForm.ShowDialog(spread.TopLevelControl);
                     break;

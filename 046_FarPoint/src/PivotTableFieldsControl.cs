@@ -283,7 +283,7 @@ internal class PivotTableFieldsControl : UserControl
 		string errMsgKey = null;
 		bool hasPivotFormula = this._pivotTable.PivotFormulas.Count > 0;
 		IPivotField sf = this._pivotTable.PivotFields[fieldIndex];
-		bool isCalculatedItems = ((IPivotItems)sf.CalculatedItems).Count > 0;
+		bool isCalculatedItems = sf.CalculatedItems.Count > 0;
 		bool isCalculatedField = sf.IsCalculated;
 		int groupFieldType;
 		bool groupOption;
@@ -385,7 +385,7 @@ internal class PivotTableFieldsControl : UserControl
 			int groupFieldType;
 			bool groupOption;
 			bool isGroupField = UIHelper.IsGroupField(sf, out groupFieldType, out groupOption);
-			bool isCalculatedItems = ((IPivotItems)sf.CalculatedItems).Count > 0;
+			bool isCalculatedItems = sf.CalculatedItems.Count > 0;
 			if (isGroupField)
 			{
 				if (toOrientation == PivotFieldOrientation.Data && hasPivotFormula)
@@ -1420,7 +1420,7 @@ internal class PivotTableFieldsControl : UserControl
 			ConsolidationFunction function = sourceField.IsCalculated ? ConsolidationFunction.Sum : ConsolidationFunction.Automatic;
 			field.Function = function == ConsolidationFunction.Automatic ? PivotTableHelper.GetAutoConsolidationFunction(sourceField) : function;
 			field.Name = GetSummarizeByNumber(this._pivotTable, field.Index, field.Function);
-			field.NumFormat = PivotTableHelper.GetDefaultNumberFormat((Workbook)this._spread.Workbook, sourceField, field.Function).FormatCode;
+			field.NumFormat = PivotTableHelper.GetDefaultNumberFormat(this._spread.Workbook, sourceField, field.Function).FormatCode;
 			field.BaseField = -1;
 		}
 	}

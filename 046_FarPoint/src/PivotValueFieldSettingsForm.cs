@@ -374,7 +374,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
             // With no number format chosen through the Number Format button, a format is derived
             // from the calculation and function.
             if (numberFormat.IsEmpty()) {
-                numberFormat = GrapeCity.Spreadsheet.PivotTables.PivotTableHelper.GetUpdateNumberFormat((GrapeCity.Spreadsheet.IWorkbook)_spread.Workbook, field, calculation, function);
+                numberFormat = GrapeCity.Spreadsheet.PivotTables.PivotTableHelper.GetUpdateNumberFormat(_spread.Workbook, field, calculation, function);
             }
             var customName = txtCustomName.Text;
             GrapeCity.Spreadsheet.Commands.Command command = GrapeCity.Spreadsheet.Commands.PivotTables.PivotTableCommand.CreateFieldSettings(
@@ -545,7 +545,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // txtCustomName
         //
-        txtCustomName.Anchor = ((System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
+        txtCustomName.Anchor = ((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
         txtCustomName.Location = new System.Drawing.Point(88, 29);
         txtCustomName.Name = "txtCustomName";
         txtCustomName.Size = new System.Drawing.Size(347, 20);
@@ -638,7 +638,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // lstSummaryValue
         //
-        lstSummaryValue.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left));
+        lstSummaryValue.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left));
         lstSummaryValue.FormattingEnabled = true;
         lstSummaryValue.Location = new System.Drawing.Point(3, 67);
         lstSummaryValue.Name = "lstSummaryValue";
@@ -648,7 +648,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // plnSummaryLine
         //
-        plnSummaryLine.Anchor = ((System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
+        plnSummaryLine.Anchor = ((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
         plnSummaryLine.BackColor = System.Drawing.SystemColors.ScrollBar;
         plnSummaryLine.Location = new System.Drawing.Point(3, 19);
         plnSummaryLine.Margin = new System.Windows.Forms.Padding(3, 3, 3, 6);
@@ -668,7 +668,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // tblShowValue
         //
-        tblShowValue.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
+        tblShowValue.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
         tblShowValue.ColumnCount = 1;
         tblShowValue.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
         tblShowValue.Controls.Add(pnlShowValueLine, 0, 1);
@@ -688,7 +688,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // pnlShowValueLine
         //
-        pnlShowValueLine.Anchor = ((System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
+        pnlShowValueLine.Anchor = ((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
         pnlShowValueLine.BackColor = System.Drawing.SystemColors.ScrollBar;
         pnlShowValueLine.Location = new System.Drawing.Point(3, 19);
         pnlShowValueLine.Margin = new System.Windows.Forms.Padding(3, 3, 3, 6);
@@ -711,7 +711,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // tblShowValueBaseFiled
         //
-        tblShowValueBaseFiled.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
+        tblShowValueBaseFiled.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
         tblShowValueBaseFiled.ColumnCount = 3;
         tblShowValueBaseFiled.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
         tblShowValueBaseFiled.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
@@ -731,7 +731,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // lstBaseItem
         //
-        lstBaseItem.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
+        lstBaseItem.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
         lstBaseItem.FormattingEnabled = true;
         lstBaseItem.Location = new System.Drawing.Point(215, 22);
         lstBaseItem.Name = "lstBaseItem";
@@ -765,7 +765,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // lstBaseField
         //
-        lstBaseField.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
+        lstBaseField.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
         lstBaseField.FormattingEnabled = true;
         lstBaseField.Location = new System.Drawing.Point(3, 22);
         lstBaseField.Name = "lstBaseField";
@@ -775,7 +775,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // cboShowValuesAs
         //
-        cboShowValuesAs.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        cboShowValuesAs.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
         cboShowValuesAs.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         cboShowValuesAs.FormattingEnabled = true;
         cboShowValuesAs.Location = new System.Drawing.Point(3, 29);

@@ -28,8 +28,8 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 		GrapeCity.Spreadsheet.PivotTables.IPivotFilter otherFilter;
 		GrapeCity.Spreadsheet.PivotTables.IPivotFilter value;
 		PivotSelectionHelper.GetPivotFilters(pivotField, out otherFilter, out value);
-		((System.Windows.Forms.ListControl)this.filterTypeComboBox).DisplayMember = "key";
-		((System.Windows.Forms.ListControl)this.filterTypeComboBox).ValueMember = "value";
+		this.filterTypeComboBox.DisplayMember = "key";
+		this.filterTypeComboBox.ValueMember = "value";
 		List<KeyValuePair<string, GrapeCity.Spreadsheet.PivotTables.PivotFilterType>> list = this.CreateFilterTypeList();
 		// A requested type not offered in the list falls back to ManualEqual.
 		bool flag = list.Any(matcher.MatchesFilterType);
@@ -41,15 +41,15 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 		// attached makes the final SelectedValue assignment a real change, so OnFilterTypeChanged
 		// runs once and sets the second-value visibility.
 		this.filterTypeComboBox.DataSource = list;
-		((System.Windows.Forms.ListControl)this.filterTypeComboBox).SelectedIndex = -1;
+		this.filterTypeComboBox.SelectedIndex = -1;
 		this.filterTypeComboBox.SelectedIndexChanged += this.OnFilterTypeChanged;
 		this.ApplyLocalizedText();
 		int count = pivotTable.DataFields.Count;
 		if (count > 0)
 		{
 			List<KeyValuePair<GrapeCity.Spreadsheet.PivotTables.IPivotField, string>> list2 = new List<KeyValuePair<GrapeCity.Spreadsheet.PivotTables.IPivotField, string>>();
-			((System.Windows.Forms.ListControl)this.dataFieldComboBox).DisplayMember = "value";
-			((System.Windows.Forms.ListControl)this.dataFieldComboBox).ValueMember = "key";
+			this.dataFieldComboBox.DisplayMember = "value";
+			this.dataFieldComboBox.ValueMember = "key";
 			for (int i = 0; i < count; i++)
 			{
 				GrapeCity.Spreadsheet.PivotTables.IPivotField dataField = pivotTable.DataFields[i];
@@ -59,7 +59,7 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 			double num = PivotValueFilterForm.GetMaxTextWidth(this.dataFieldComboBox, list2);
 			// Widest name plus scroll bar width plus 10 px of padding. The form grows by the same
 			// amount so the other columns keep their width; it never shrinks.
-			int num2 = (int)Math.Ceiling(num + (double)SystemInformation.VerticalScrollBarWidth) + 10;
+			int num2 = (int)Math.Ceiling(num + SystemInformation.VerticalScrollBarWidth) + 10;
 			if (num2 > this.dataFieldComboBox.Width)
 			{
 				base.Width += num2 - this.dataFieldComboBox.Width;
@@ -88,23 +88,23 @@ internal class PivotValueFilterForm : System.Windows.Forms.Form
 			}
 			else
 			{
-				((System.Windows.Forms.ListControl)this.dataFieldComboBox).SelectedIndex = 0;
+				this.dataFieldComboBox.SelectedIndex = 0;
 			}
 		}
-		((System.Windows.Forms.ListControl)this.filterTypeComboBox).SelectedValue = matcher.filterType;
+		this.filterTypeComboBox.SelectedValue = matcher.filterType;
 	}
 
 	internal static double GetMaxTextWidth(ComboBox comboBox, List<KeyValuePair<GrapeCity.Spreadsheet.PivotTables.IPivotField, string>> items)
 	{
 		double result = 0.0;
 		double result2 = 0.0;
-		Graphics graphics = ((System.Windows.Forms.Control)comboBox).CreateGraphics();
+		Graphics graphics = comboBox.CreateGraphics();
 		foreach (KeyValuePair<GrapeCity.Spreadsheet.PivotTables.IPivotField, string> current in items)
 		{
 			string value = current.Value;
 			// A layout width of int.MaxValue keeps MeasureString from wrapping, so each width is
 			// for a single line. An empty list gives 0.
-			result = (double)graphics.MeasureString(value, ((System.Windows.Forms.Control)comboBox).Font, 2147483647).Width;
+			result = (double)graphics.MeasureString(value, comboBox.Font, 2147483647).Width;
 			if (result2 < result)
 			{
 				result2 = result;

@@ -57,7 +57,7 @@ internal class RangeSnapshot
         {
             // Dynamic array support is read once here, because spilled cells are only skipped when
             // the engine has that feature enabled.
-            var isDynamic = (((WorkbookBase)sheetView.Worksheet.WorkbookImpl).WorkbookSet.CalculationEngine.CalcFeatures & CalcFeatures.IncludeDynamicArrayFeatures) != 0;
+            var isDynamic = (sheetView.Worksheet.WorkbookImpl.WorkbookSet.CalculationEngine.CalcFeatures & CalcFeatures.IncludeDynamicArrayFeatures) != 0;
             var worksheet = sheetView.Worksheet;
             this.values = new object[endRow - row + 1][];
             this.hasFormula = new bool[endRow - row + 1][];
@@ -166,7 +166,7 @@ internal class RangeSnapshot
                             }
                         }
                     }
-                    else if (isDynamic && ((Worksheet)worksheet).IsSpilledCell(modelRow, modelColumn))
+                    else if (isDynamic && worksheet.IsSpilledCell(modelRow, modelColumn))
                     {
                         this.values[r - row][c - column] = null;
                     }
@@ -193,7 +193,7 @@ internal class RangeSnapshot
 
         if (this.arrayFormulas != null)
         {
-            var argSeparator = ((WorkbookBase)sheetView.Worksheet.WorkbookImpl).FormulaEngine.Culture.TextInfo.ListSeparator[0];
+            var argSeparator = sheetView.Worksheet.WorkbookImpl.FormulaEngine.Culture.TextInfo.ListSeparator[0];
 
             foreach (var item in this.arrayFormulas)
             {
@@ -215,7 +215,7 @@ internal class RangeSnapshot
                     // The data table reference starts one row and one column above and left of the
                     // stored range.
                     var rangeRef = new RangeReference(range.Row - 1, range.Column - 1, range.Row2, range.Column2);
-                   ((Worksheet)sheetView.Worksheet).Range(rangeRef).DataTable(args[0], args[1]);
+                   sheetView.Worksheet.Range(rangeRef).DataTable(args[0], args[1]);
                 }
                 else
                 {

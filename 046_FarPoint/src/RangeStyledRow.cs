@@ -85,37 +85,37 @@ internal sealed class RangeStyledRow : Row
                     {
                         if (!directInfo.BackColor.Equals(_info.BackColor))
                             _info.ResetBackColor();
-                        if (directInfo.Border == null && _info.Border != null || directInfo.Border != null && !directInfo.Border.Equals((object)_info.Border))
+                        if (directInfo.Border == null && _info.Border != null || directInfo.Border != null && !directInfo.Border.Equals(_info.Border))
                             _info.ResetBorder();
                         if (_info.CellPadding != null && directInfo.CellPadding == null || directInfo.CellPadding != null && !directInfo.CellPadding.Equals(_info.CellPadding))
                             _info.ResetCellPadding();
-                        if (_info.CellType != null && directInfo.CellType == null || directInfo.CellType != null && !directInfo.CellType.Equals((object)_info.CellType))
+                        if (_info.CellType != null && directInfo.CellType == null || directInfo.CellType != null && !directInfo.CellType.Equals(_info.CellType))
                             _info.ResetCellType();
                         if (!directInfo.CanFocus.Equals((object)_info.CanFocus))
                             _info.ResetCanFocus();
-                        if (_info.Font != null && directInfo.Font == null || directInfo.Font != null && !directInfo.Font.Equals((object)_info.Font))
+                        if (_info.Font != null && directInfo.Font == null || directInfo.Font != null && !directInfo.Font.Equals(_info.Font))
                             _info.ResetFont();
                         if (!directInfo.ForeColor.Equals(_info.ForeColor))
                             _info.ResetForeColor();
-                        if (!directInfo.HorizontalAlignment.Equals((object)_info.HorizontalAlignment))
+                        if (!directInfo.HorizontalAlignment.Equals(_info.HorizontalAlignment))
                             _info.ResetHorizontalAlignment();
                         if (!directInfo.Locked.Equals(_info.Locked))
                             _info.ResetLocked();
-                        if (!directInfo.NoteIndicatorColor.Equals((object)_info.NoteIndicatorColor))
+                        if (!directInfo.NoteIndicatorColor.Equals(_info.NoteIndicatorColor))
                             _info.ResetNoteIndicatorColor();
-                        if (!directInfo.NoteIndicatorPosition.Equals((object)_info.NoteIndicatorPosition))
+                        if (!directInfo.NoteIndicatorPosition.Equals(_info.NoteIndicatorPosition))
                             _info.ResetNoteIndicatorPosition();
-                        if (!directInfo.NoteIndicatorSize.Equals((object)_info.NoteIndicatorSize))
+                        if (!directInfo.NoteIndicatorSize.Equals(_info.NoteIndicatorSize))
                             _info.ResetNoteIndicatorSize();
-                        if (!directInfo.NoteStyle.Equals((object)_info.NoteStyle))
+                        if (!directInfo.NoteStyle.Equals(_info.NoteStyle))
                             _info.ResetNoteStyle();
                         if (!directInfo.TabStop.Equals((object)_info.TabStop))
                             _info.ResetTabStop();
                         if (!directInfo.TextIndent.Equals((object)_info.TextIndent))
                             _info.ResetTextIndent();
-                        if (!directInfo.VerticalAlignment.Equals((object)_info.VerticalAlignment))
+                        if (!directInfo.VerticalAlignment.Equals(_info.VerticalAlignment))
                             _info.ResetVerticalAlignment();
-                        if (!directInfo.VisualStyles.Equals((object)_info.VisualStyles))
+                        if (!directInfo.VisualStyles.Equals(_info.VisualStyles))
                             _info.ResetVisualStyles();
                     }
                     else

@@ -34,24 +34,24 @@ internal class ResizeHandlePainter : HandlePainterBase
 		// Handle size scales from 96 DPI: at 144 DPI, 6 * 1.5 gives 9 pixels.
 		float num1 = (float)targetGraphics.DpiX / 96f;
 		int num2 = (int)Math.Round((double)(6f * num1), MidpointRounding.AwayFromZero);
-		targetGraphics.FillRectangle(brush, X - (float)num2, Y - (float)num2, (float)num2, (float)num2);
-		targetGraphics.DrawRectangle(pen, X - (float)num2, Y - (float)num2, (float)num2, (float)num2);
+		targetGraphics.FillRectangle(brush, X - num2, Y - num2, num2, num2);
+		targetGraphics.DrawRectangle(pen, X - num2, Y - num2, num2, num2);
 		// Middle handles are centred on the midpoint by half the size, using integer halving; a
 		// size of 9 is offset by 4.
-		targetGraphics.FillRectangle(brush, x - (float)(num2 / 2), Y - (float)num2, (float)num2, (float)num2);
-		targetGraphics.DrawRectangle(pen, x - (float)(num2 / 2), Y - (float)num2, (float)num2, (float)num2);
-		targetGraphics.FillRectangle(brush, Right, Y - (float)num2, (float)num2, (float)num2);
-		targetGraphics.DrawRectangle(pen, Right, Y - (float)num2, (float)num2, (float)num2);
-		targetGraphics.FillRectangle(brush, Right, y - (float)(num2 / 2), (float)num2, (float)num2);
-		targetGraphics.DrawRectangle(pen, Right, y - (float)(num2 / 2), (float)num2, (float)num2);
-		targetGraphics.FillRectangle(brush, Right, Bottom, (float)num2, (float)num2);
-		targetGraphics.DrawRectangle(pen, Right, Bottom, (float)num2, (float)num2);
-		targetGraphics.FillRectangle(brush, x - (float)(num2 / 2), Bottom, (float)num2, (float)num2);
-		targetGraphics.DrawRectangle(pen, x - (float)(num2 / 2), Bottom, (float)num2, (float)num2);
-		targetGraphics.FillRectangle(brush, X - (float)num2, Bottom, (float)num2, (float)num2);
-		targetGraphics.DrawRectangle(pen, X - (float)num2, Bottom, (float)num2, (float)num2);
-		targetGraphics.FillRectangle(brush, X - (float)num2, y - (float)(num2 / 2), (float)num2, (float)num2);
-		targetGraphics.DrawRectangle(pen, X - (float)num2, y - (float)(num2 / 2), (float)num2, (float)num2);
+		targetGraphics.FillRectangle(brush, x - (num2 / 2), Y - num2, num2, num2);
+		targetGraphics.DrawRectangle(pen, x - (num2 / 2), Y - num2, num2, num2);
+		targetGraphics.FillRectangle(brush, Right, Y - num2, num2, num2);
+		targetGraphics.DrawRectangle(pen, Right, Y - num2, num2, num2);
+		targetGraphics.FillRectangle(brush, Right, y - (num2 / 2), num2, num2);
+		targetGraphics.DrawRectangle(pen, Right, y - (num2 / 2), num2, num2);
+		targetGraphics.FillRectangle(brush, Right, Bottom, num2, num2);
+		targetGraphics.DrawRectangle(pen, Right, Bottom, num2, num2);
+		targetGraphics.FillRectangle(brush, x - (num2 / 2), Bottom, num2, num2);
+		targetGraphics.DrawRectangle(pen, x - (num2 / 2), Bottom, num2, num2);
+		targetGraphics.FillRectangle(brush, X - num2, Bottom, num2, num2);
+		targetGraphics.DrawRectangle(pen, X - num2, Bottom, num2, num2);
+		targetGraphics.FillRectangle(brush, X - num2, y - (num2 / 2), num2, num2);
+		targetGraphics.DrawRectangle(pen, X - num2, y - (num2 / 2), num2, num2);
 		pen.Dispose();
 		brush.Dispose();
 	}

@@ -15,7 +15,7 @@ internal class ScaledCheckedListBox : CheckedListBox
 		{
 			// The height is derived from the unscaled base each time, so repeated DPI changes do
 			// not compound; e.g. base 17 at factor 1.5 gives 25.5, rounded away from zero to 26.
-			return (int)Math.Round((double)((float)baseItemHeight * scaleFactor), MidpointRounding.AwayFromZero);
+			return (int)Math.Round((double)(baseItemHeight * scaleFactor), MidpointRounding.AwayFromZero);
 		}
 		set
 		{

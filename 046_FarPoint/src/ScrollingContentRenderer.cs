@@ -119,7 +119,7 @@ internal class ScrollingContentRenderer
                     try
                     {
                         FarPoint.Win.Spread.Model.CellRange spanCell = _sheetView.GetSpanCell(row, intIndex);
-                        if (spanCell != (FarPoint.Win.Spread.Model.CellRange)null)
+                        if (spanCell != null)
                         {
                             // A column that lies past the span's extent is skipped entirely. A
                             // column inside the span shows the anchor cell's style and value.

@@ -205,7 +205,7 @@ internal class SelectionFramePainter : HandlePainterBase
 		// against unrotated handles.
 		if (obj is GrapeCity.Spreadsheet.Drawing.Shape shape && shape.Rotation != 0.0)
 		{
-			GrapeCity.Drawing.Point tarPt = GrapeCity.Drawing.GeometryHelper.Rotate(new GrapeCity.Drawing.Point(rect.Left + rect.Width * 0.5, rect.Top + rect.Height * 0.5), new GrapeCity.Drawing.Point((double)hitX, (double)hitY), -shape.Rotation * Math.PI / 180.0);
+			GrapeCity.Drawing.Point tarPt = GrapeCity.Drawing.GeometryHelper.Rotate(new GrapeCity.Drawing.Point(rect.Left + rect.Width * 0.5, rect.Top + rect.Height * 0.5), new GrapeCity.Drawing.Point(hitX, hitY), -shape.Rotation * Math.PI / 180.0);
 			hitX = (int)tarPt.X;
 			hitY = (int)tarPt.Y;
 		}

@@ -512,7 +512,7 @@ internal class ShapeFramePainter : HandlePainterBase
         graphics.IntersectClip(new RectangleF((float)bounds.X, (float)bounds.Y, (float)bounds.Width, (float)bounds.Height));
         for (int i = 0; i < selectionShapes.Length; i++)
         {
-            GrapeCity.Drawing.Rectangle childBounds = ((DrawingObject)shape).CalculateRect(context, selectionShapes[i], bounds, 1);
+            GrapeCity.Drawing.Rectangle childBounds = shape.CalculateRect(context, selectionShapes[i], bounds, 1);
             DrawSelectionGeometries(context, selectionShapes[i], childBounds);
         }
         graphics.Clip = clip;
@@ -526,7 +526,7 @@ internal class ShapeFramePainter : HandlePainterBase
         {
             for (int i = 0; i < selectionShapes.Length; i++)
             {
-                GrapeCity.Drawing.Rectangle childBounds = ((DrawingObject)shape).CalculateRect(context, selectionShapes[i], bounds, 1);
+                GrapeCity.Drawing.Rectangle childBounds = shape.CalculateRect(context, selectionShapes[i], bounds, 1);
                 DrawSelectionGeometries(context, selectionShapes[i], childBounds);
             }
             return;
@@ -666,7 +666,7 @@ internal class ShapeFramePainter : HandlePainterBase
                 {
                     for (int i = 0; i < children.Length; i++)
                     {
-                        GrapeCity.Drawing.Rectangle r = ((DrawingObject)shape).CalculateRect(null, children[i], maxRect, 1);
+                        GrapeCity.Drawing.Rectangle r = shape.CalculateRect(null, children[i], maxRect, 1);
                         r.Inflate(5 * zoomFactor, 5 * zoomFactor);
                         rect.Union(r);
                     }

@@ -132,7 +132,7 @@ internal sealed partial class ShapeResolver
             return;
         }
         SheetView sheetView = worksheet.SheetView;
-        WorksheetDrawing drawing = ((Worksheet)worksheet).Drawing;
+        WorksheetDrawing drawing = worksheet.Drawing;
         double scale = info.Scale > 0 ? info.Scale : 1.0;
         System.Drawing.Graphics measure = GraphicsRenderer.MeasureGraphics;
         Rectangle region = GetRectangleFromAnchors(measure, sheetView, info.StartAnchor, info.EndAnchor, scale);

@@ -282,7 +282,7 @@ internal class ShapeVisual : IVisualShape, IDisposable
                             // Pictures are tested against their picture brush rather than the
                             // inherited fill, so a picture with no fill can still be hit inside.
                             Brush brush = sh.Type == ShapeType.Picture || sh.Type == ShapeType.ClippingPicture ? ((GrapeCity.Spreadsheet.Drawing.Picture)sh).PictureBrush : sh.GetInheritedBrush();
-                            bool hasFill = child.FillMode != GeometryFillMode.NoFill && (object)brush != null && (object)brush != GrapeCity.Drawing.Brush.Empty && brush.Visible;
+                            bool hasFill = child.FillMode != GeometryFillMode.NoFill && brush != null && brush != GrapeCity.Drawing.Brush.Empty && brush.Visible;
                             bounds = child.Bounds;
                             if (child.Geometries == null)
                             {
@@ -338,7 +338,7 @@ internal class ShapeVisual : IVisualShape, IDisposable
                 {
                     return HitTestImage(x, y);
                 }
-                bool hasFill = it.FillMode != GeometryFillMode.NoFill && (object)brush != null && (object)brush != GrapeCity.Drawing.Brush.Empty && brush.Visible;
+                bool hasFill = it.FillMode != GeometryFillMode.NoFill && brush != null && brush != GrapeCity.Drawing.Brush.Empty && brush.Visible;
                 var cp = (System.Drawing.Drawing2D.GraphicsPath)path.Clone();
                 var rotation = this.ThreeDRotation;
                 // The transformed clone is tested first for fill and stroke; the untransformed
@@ -535,7 +535,7 @@ internal class ShapeVisual : IVisualShape, IDisposable
             // Chart elements get a 2 px margin and other shapes 16 px. The pen width is added on
             // top, and the total is used as the width of the test pen. For example, a 1 px pen on
             // a shape gives a 17 px band.
-            float stroke = (float)((chartHitTestResult != null) ? 2 : 16);
+            float stroke = ((chartHitTestResult != null) ? 2 : 16);
 
             float extraRange = (float)((Pen == null) ? 1 : Pen.Width) + stroke;
             var gp = path;
@@ -560,7 +560,7 @@ internal class ShapeVisual : IVisualShape, IDisposable
     internal bool IsTextChild()
     {
         var parent = this.Parent;
-        return parent != null && parent.TextVisualElement == (object)this;
+        return parent != null && parent.TextVisualElement == this;
     }
 
     internal bool IsTextOfParent()
@@ -1181,7 +1181,7 @@ internal class ShapeVisual : IVisualShape, IDisposable
 
         var wsd = ((GrapeCity.Spreadsheet.Drawing.Shape)shape).WorksheetDrawing;
         var ed = wsd?.ShapeEditingData;
-        bool placeholder = (object)ed != null && ed.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.Crop;
+        bool placeholder = ed != null && ed.EditingType == GrapeCity.Spreadsheet.Drawing.ShapeEditingData.ShapeEditingType.Crop;
         if (placeholder)
         {
             // While cropping, the source image and target picture are shown without 3D rotation.
@@ -1285,7 +1285,7 @@ internal class ShapeVisual : IVisualShape, IDisposable
         }
         if (this.Snapshot != null)
         {
-            ((System.Drawing.Image)this.Snapshot).Dispose();
+            this.Snapshot.Dispose();
             this.Snapshot = null;
         }
         if (this.SourceShape != null)

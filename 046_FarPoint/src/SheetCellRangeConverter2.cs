@@ -152,7 +152,7 @@ internal class SheetCellRangeConverter2 : ExpandableObjectConverter
                 }
                 // The edited range is turned back into text, and that text becomes the parent
                 // value.
-                strValue = (string)converter.ConvertToString(sheetCellRange);
+                strValue = converter.ConvertToString(sheetCellRange);
             }
             // To inforce the modification notification
             try { propertyDescriptor.SetValue(chart, strValue); }

@@ -73,7 +73,7 @@ internal class SheetStateBackup
                 var sheetView = spreadReference.Sheets[i];
                 // The engine sheet is found by the view's sheet name, so names must be unique and
                 // match at this point.
-                var wrapperSheet = (SpreadWorksheet2)((Workbook)workbook).Sheets[sheetView.SheetName];
+                var wrapperSheet = (SpreadWorksheet2)(workbook).Sheets[sheetView.SheetName];
 
                 // Slots 0 to 2 hold the sheet itself and its two sub-sheets (p_d, then p_b);
                 // restore reads them in the same order.
@@ -129,7 +129,7 @@ internal class SheetStateBackup
             for (int i = 0; i < sheetCount; ++i)
             {
                 var sheetView = spreadReference.Sheets[i];
-                var wrapperSheet = (SpreadWorksheet2)((Workbook)workbook).Sheets[sheetView.SheetName];
+                var wrapperSheet = (SpreadWorksheet2)(workbook).Sheets[sheetView.SheetName];
                 outlineBackups[i] = wrapperSheet.Export_BackupOutlineStorage();
                 viewBackups[i] = wrapperSheet.Export_BackupView();
             }
@@ -144,7 +144,7 @@ internal class SheetStateBackup
     public void RestoreSheetState(Action<SheetView> afterRestore)
     {
         var spreadReference = workbook.spreadControl;
-        var winUIManager = workbook != null ? ((CustomWorkbookSet)((WorkbookBase)workbook).WorkbookSet).WinUIManager : null;
+        var winUIManager = workbook != null ? ((CustomWorkbookSet)(workbook).WorkbookSet).WinUIManager : null;
         if (winUIManager != null)
         {
             winUIManager.SuspendProcessUIManager();
@@ -223,7 +223,7 @@ internal class SheetStateBackup
                 // current filter.
                 if (autoFilterBackups != null)
                 {
-                    var tables = ((Worksheet)wrapperSheet).Tables;
+                    var tables = wrapperSheet.Tables;
                     if (tables.Count > 0)
                     {
                         var tableCount = tables.Count;
@@ -231,7 +231,7 @@ internal class SheetStateBackup
                         {
                             var table = (TableHandle)tables[t];
                             AutoFilter autoFilter;
-                            if (autoFilterBackups.TryGetValue(((Table)table).Name, out autoFilter))
+                            if (autoFilterBackups.TryGetValue(table.Name, out autoFilter))
                             {
                                 table.Export_RestoreAutoFilter(autoFilter);
                             }

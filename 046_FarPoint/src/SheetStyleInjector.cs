@@ -40,13 +40,13 @@ internal class SheetStyleInjector : IDeserializeInjector
       if (this.side == UnsetSide)
       {
         DefaultSheetStyleModel sheetStyleModel = (DefaultSheetStyleModel) obj;
-        obj = (object) new WorksheetStyleModel(this.worksheet, sheetStyleModel.Parent, sheetStyleModel.NamedStyles){ SynchronizeWorksheet = true };
+        obj = new WorksheetStyleModel(this.worksheet, sheetStyleModel.Parent, sheetStyleModel.NamedStyles){ SynchronizeWorksheet = true };
         sheet.defaultsLockPending = flag;
       }
     }
     else if (type == typeof (SubDefaultSheetStyleModel))
     {
-      obj = (object) new SubDefaultSheetStyleModel((GrapeCity.Spreadsheet.Worksheet) this.worksheet, this.side);
+      obj = new SubDefaultSheetStyleModel(this.worksheet, this.side);
       // Each side turns off its own sheet feature; any other side value changes nothing on the
       // sheet.
       switch (this.side)

@@ -31,7 +31,7 @@ internal class SizeControl : UserControl
         InitializeComponent();
         drawing = shape.WorksheetDrawing;
         if (drawing == null && spread != null && spread.ActiveSheet != null)
-            drawing = ((GrapeCity.Spreadsheet.Worksheet)spread.ActiveSheet.Worksheet).Drawing;
+            drawing = spread.ActiveSheet.Worksheet.Drawing;
         Rectangle bounds = drawing != null ? drawing.GetRectangle(shape.StartAnchorPoint, shape.EndAnchorPoint) : Rectangle.Empty;
         originalWidth = bounds.Width;
         originalHeight = bounds.Height;

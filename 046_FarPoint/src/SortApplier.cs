@@ -102,7 +102,7 @@ internal static class SortApplier
                         break;
                     case SortBy.CellIcon:
                         sort.SortFields.Add(index, SortOn.Icon, order, SortDataOption.Normal).SortOnValue =
-                            complex.IconSetIndex != null ? (object)complex.IconSetIndex.ToCfIcon() : null;
+                            complex.IconSetIndex != null ? complex.IconSetIndex.ToCfIcon() : null;
                         break;
                     default:
                         sort.SortFields.Add(index, SortOn.Value, order, SortDataOption.Normal);

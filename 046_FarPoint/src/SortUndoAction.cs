@@ -22,20 +22,20 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
     }
     protected override bool SaveUndoState() {
         FarPoint.Win.Spread.TableView table = null;
-        if ((object)this.sheet != null && !string.IsNullOrEmpty(this.tableName)) {
+        if (this.sheet != null && !string.IsNullOrEmpty(this.tableName)) {
             if ((table = this.sheet.GetTable(this.tableName)) != null) {
                 FarPoint.Win.Spread.RalraNo spread = this.sheet.GetFirstOwnerSpread();
-                if ((object)spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0) {
+                if (spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0) {
                     FarPoint.Win.Spread.Model.CellRange dataRange = table.DataRange;
-                    this.savedRowHeights = GrapeCity.Spreadsheet.Win.WorksheetExtension.GetAutoHeights((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, dataRange.Row, dataRange.Row2, true);
+                    this.savedRowHeights = GrapeCity.Spreadsheet.Win.WorksheetExtension.GetAutoHeights(this.sheet.Worksheet, dataRange.Row, dataRange.Row2, true);
                 } else {
                     this.savedRowHeights = null;
                 }
                 // Without the Style legacy flag, a range command snapshots the whole data area and
                 // undo replays it, so savedSort stays unused. The 2047 is passed as given.
-                if ((object)spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Style) == 0) {
+                if (spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.Style) == 0) {
                     GrapeCity.Spreadsheet.Reference[] references = new GrapeCity.Spreadsheet.Reference[]{new GrapeCity.Spreadsheet.Reference(table.DataRange.Row, table.DataRange.Column, table.DataRange.Row2, table.DataRange.Column2)};
-                    styleCommand = new GrapeCity.Spreadsheet.Commands.RangeActionsCommand((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, references, (GrapeCity.Spreadsheet.ManipulationOptions)2047);
+                    styleCommand = new GrapeCity.Spreadsheet.Commands.RangeActionsCommand(this.sheet.Worksheet, references, (GrapeCity.Spreadsheet.ManipulationOptions)2047);
                     styleCommand.SaveUndoState();
                     return true;
                 }
@@ -51,9 +51,9 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
     }
     public override bool Undo(object view) {
         FarPoint.Win.Spread.TableView table = null;
-        if ((object)this.sheet != null && !string.IsNullOrEmpty(this.tableName)) {
+        if (this.sheet != null && !string.IsNullOrEmpty(this.tableName)) {
             if ((table = this.sheet.GetTable(this.tableName)) != null) {
-                if ((object)styleCommand != null) {
+                if (styleCommand != null) {
                     styleCommand.Undo(false);
                 } else {
                     // Undo reapplies the saved sort using the index map recorded when the new sort
@@ -61,11 +61,11 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                     table.ApplySort(this.savedSort, this.sortedIndexes, false);
                 }
                 if (this.savedRowHeights != null) {
-                    GrapeCity.Spreadsheet.Win.WorksheetExtension.SetAutoHeights((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, this.savedRowHeights, table.DataRange.Row);
+                    GrapeCity.Spreadsheet.Win.WorksheetExtension.SetAutoHeights(this.sheet.Worksheet, this.savedRowHeights, table.DataRange.Row);
                     this.sheet.RefreshSpreadViews();
                 }
-                FarPoint.Win.Spread.SpreadWinUIManager uiManager = (object)((GrapeCity.Spreadsheet.WorkbookBase)this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
-                if ((object)uiManager != null) {
+                FarPoint.Win.Spread.SpreadWinUIManager uiManager = (object)(this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
+                if (uiManager != null) {
                     GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs args = new GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs();
                     args.Sort = true;
                     uiManager.RaiseStateChanged(args);
@@ -77,12 +77,12 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
     }
     public override bool PerformUndoAction(object view) {
         SaveUndoState();
-        if ((object)this.sheet != null && !string.IsNullOrEmpty(this.tableName)) {
+        if (this.sheet != null && !string.IsNullOrEmpty(this.tableName)) {
             FarPoint.Win.Spread.TableView table;
             if ((table = this.sheet.GetTable(this.tableName)) != null) {
                 bool result = true;
                 FarPoint.Win.Spread.RalraNo spread = this.sheet.GetFirstOwnerSpread();
-                bool autoHeight = (object)spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0;
+                bool autoHeight = spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0;
                 int[] newOrder = null;
                 GrapeCity.Spreadsheet.Table innerTable = table.BoundTable;
                 GrapeCity.Spreadsheet.Sort sort = innerTable.Sort;
@@ -104,8 +104,8 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                     // Heights start after a visible header row, matching the sorted data rows.
                     this.sheet.Worksheet.ApplySortedRowHeights(firstRow, dataRange.Column, dataRange.Column2, newOrder);
                 }
-                uiManager = (object)((GrapeCity.Spreadsheet.WorkbookBase)this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
-                if ((object)uiManager != null) {
+                uiManager = (object)(this.sheet.GetFirstOwnerSpread().Workbook).WorkbookSet.UIManager as FarPoint.Win.Spread.SpreadWinUIManager;
+                if (uiManager != null) {
                     GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs args = new GrapeCity.Spreadsheet.UI.WorksheetStateEventArgs();
                     args.Sort = true;
                     uiManager.RaiseStateChanged(args);
@@ -123,7 +123,7 @@ internal class SortUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             if (!FarPoint.Win.Spread.SpreadView.IsSheetUnlockedFor(worksheet, (GrapeCity.Spreadsheet.WorksheetLocks)2048)) {
                 return false;
             }
-            if (((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != (GrapeCity.Spreadsheet.ProtectionMode)2) {
+            if (worksheet.ProtectionMode != (GrapeCity.Spreadsheet.ProtectionMode)2) {
                 FarPoint.Win.Spread.TableView table = this.sheet.GetTable(this.tableName);
                 GrapeCity.Spreadsheet.Table innerTable = table.BoundTable;
                 GrapeCity.Spreadsheet.Reference range = new GrapeCity.Spreadsheet.Reference(innerTable.Range.Row + (innerTable.ShowHeaders != false ? 1 : 0), innerTable.Range.Column, innerTable.Range.Row2 - (innerTable.ShowTotals != false ? 1 : 0), innerTable.Range.Column2);

@@ -34,7 +34,7 @@ internal class SpanModelDeserializeInjector : IDeserializeInjector
     {
       return obj;
     }
-    GrapeCity.Spreadsheet.Worksheet sheet = (GrapeCity.Spreadsheet.Worksheet) this.worksheet;
+    GrapeCity.Spreadsheet.Worksheet sheet = this.worksheet;
     // Side2 is the row header, Side0 the column header, Side1 the column footer (as the sheet
     // attaches its header span models).
     switch (this.side)

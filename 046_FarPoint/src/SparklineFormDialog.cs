@@ -66,7 +66,7 @@ internal class SparklineFormDialog : InputFormulaForm
         if (isDateAxis)
         {
             this._status = EditMode2.DateAxis;
-            ((Control)this.locationPanel).Height -= ((Control)this.txtLocationRange).Height;
+            this.locationPanel.Height -= this.txtLocationRange.Height;
         }
         else
         {
@@ -288,14 +288,14 @@ internal class SparklineFormDialog : InputFormulaForm
         if (this._status == EditMode2.DateAxis)
         {
             base.ActiveControl = this.txtDataRange;
-            ((Control)this.txtLocationRange).Visible = ((Control)this.lblLocationDescription).Visible = ((Control)this.lblLocationRange).Visible = false;
-            ((Control)this.txtLocationRange).Enabled = ((Control)this.lblLocationDescription).Enabled = ((Control)this.lblLocationRange).Enabled = false;
+            this.txtLocationRange.Visible = this.lblLocationDescription.Visible = this.lblLocationRange.Visible = false;
+            this.txtLocationRange.Enabled = this.lblLocationDescription.Enabled = this.lblLocationRange.Enabled = false;
             // Zero-height rows 2 and 3 hide the location row, and the panel is resized to rows 0
             // and 1 plus the margin.
             this.locationPanel.RowStyles[2].Height = 0;
             this.locationPanel.RowStyles[3].Height = 0;
             var height = ((int)(this.locationPanel.RowStyles[0].Height + this.locationPanel.RowStyles[1].Height)) + this.locationPanel.Margin.Vertical;
-            ((Control)this.locationPanel).Height = height;
+            this.locationPanel.Height = height;
 
             _selectedCell = spread.ActiveSheet.ActiveCell;
             _sheetView = spread.ActiveSheet;
@@ -304,8 +304,8 @@ internal class SparklineFormDialog : InputFormulaForm
 
             if (!string.IsNullOrEmpty(datetimeAxis))
             {
-                ((Control)this.txtDataRange).Text = "=" + datetimeAxis;
-                ((Control)this.txtDataRange).Select();
+                this.txtDataRange.Text = "=" + datetimeAxis;
+                this.txtDataRange.Select();
             }
         }
         else if (this._status == EditMode2.EditGroup)
@@ -362,22 +362,22 @@ internal class SparklineFormDialog : InputFormulaForm
 
                 if (!string.IsNullOrEmpty(formula))
                 {
-                    ((Control)this.txtLocationRange).Text = "=" + formula;
+                    this.txtLocationRange.Text = "=" + formula;
                 }
 
-                ((Control)this.txtDataRange).Text = ((GrapeCity.Spreadsheet.ISparklineGroup)this._currentSparklineGroup.Group).SourceData;
+                this.txtDataRange.Text = ((GrapeCity.Spreadsheet.ISparklineGroup)this._currentSparklineGroup.Group).SourceData;
                 base.ActiveControl = this.txtLocationRange;
             }
         }
         else if (this._status == EditMode2.EditData)
         {
             base.ActiveControl = this.txtDataRange;
-            ((Control)this.txtLocationRange).Visible = ((Control)this.lblLocationDescription).Visible = ((Control)this.lblLocationRange).Visible = false;
-            ((Control)this.txtLocationRange).Enabled = ((Control)this.lblLocationDescription).Enabled = ((Control)this.lblLocationRange).Enabled = false;
+            this.txtLocationRange.Visible = this.lblLocationDescription.Visible = this.lblLocationRange.Visible = false;
+            this.txtLocationRange.Enabled = this.lblLocationDescription.Enabled = this.lblLocationRange.Enabled = false;
             this.locationPanel.RowStyles[2].Height = 0;
             this.locationPanel.RowStyles[3].Height = 0;
             var height = ((int)(this.locationPanel.RowStyles[0].Height + this.locationPanel.RowStyles[1].Height)) + this.locationPanel.Margin.Vertical;
-            ((Control)this.locationPanel).Height = height;
+            this.locationPanel.Height = height;
 
             CellRange dataCellRange = _currentSparkline.GetCellRange();
             if (dataCellRange != null)
@@ -393,7 +393,7 @@ internal class SparklineFormDialog : InputFormulaForm
             
             if (!string.IsNullOrEmpty(formula))
             {
-                ((Control)this.txtLocationRange).Text = "=" + formula;
+                this.txtLocationRange.Text = "=" + formula;
             }
 
             // The existing data formula is shown with a leading equals sign, and only when there
@@ -401,7 +401,7 @@ internal class SparklineFormDialog : InputFormulaForm
             var _formula = _currentSparkline.GetFormulaText(true, default(bool?));
             if(!string.IsNullOrEmpty(_formula))
             {
-                ((Control)this.txtDataRange).Text ="="+_formula;
+                this.txtDataRange.Text ="="+_formula;
             }
         }
         else
@@ -422,7 +422,7 @@ internal class SparklineFormDialog : InputFormulaForm
                 bool isSingleRange = true;
                 for (int i = 0; i < _selections.Length; i++)
                 {
-                    s = (CellRange)_selections[i];
+                    s = _selections[i];
                     if (s.RowCount > 1 && s.ColumnCount > 1)
                     {
                         isSingleRange = false;
@@ -431,7 +431,7 @@ internal class SparklineFormDialog : InputFormulaForm
                 }
                 for (int i = 0; i < _selections.Length; i++)
                 {
-                    s = (CellRange)_selections[i];
+                    s = _selections[i];
                     for (int j = s.Column; j < s.Column + s.ColumnCount; j++)
                     {
                         for (int k = s.Row; k < s.Row + s.RowCount; k++)
@@ -455,13 +455,13 @@ internal class SparklineFormDialog : InputFormulaForm
                 {
 
                     OldSpread.SheetView localStartSheet = this.txtDataRange.AutoExcludeSheetName ? startSheet : null;
-                    ((Control)this.txtDataRange).Text = GetFormula(_selections, true, this.txtDataRange.FormulaAsRelative, localStartSheet);
+                    this.txtDataRange.Text = GetFormula(_selections, true, this.txtDataRange.FormulaAsRelative, localStartSheet);
                     base.ActiveControl = this.txtLocationRange;
                 }
                 else
                 {
                     OldSpread.SheetView localStartSheet = this.txtLocationRange.AutoExcludeSheetName ? startSheet : null;
-                    ((Control)this.txtLocationRange).Text = GetFormula(_selections, true, this.txtLocationRange.FormulaAsRelative, localStartSheet);
+                    this.txtLocationRange.Text = GetFormula(_selections, true, this.txtLocationRange.FormulaAsRelative, localStartSheet);
                     base.ActiveControl = this.txtDataRange;
                 }
             }
@@ -470,7 +470,7 @@ internal class SparklineFormDialog : InputFormulaForm
                 Cell activeCell = spread.ActiveSheet.ActiveCell;
                 OldSpread.SheetView localStartSheet = this.txtLocationRange.AutoExcludeSheetName ? startSheet : null;
 
-                ((Control)this.txtLocationRange).Text = GetFormula(new CellRange[] { new OldSpread.Model.CellRange(activeCell.Row.Index, activeCell.Column.Index, 1, 1) }, true, this.txtLocationRange.FormulaAsRelative, localStartSheet);
+                this.txtLocationRange.Text = GetFormula(new CellRange[] { new OldSpread.Model.CellRange(activeCell.Row.Index, activeCell.Column.Index, 1, 1) }, true, this.txtLocationRange.FormulaAsRelative, localStartSheet);
                 base.ActiveControl = this.txtDataRange;
             }
 
@@ -1026,26 +1026,26 @@ internal class SparklineFormDialog : InputFormulaForm
         if (expr1 is CalcEngine.ExternalRangeExpression)
         {
             CalcEngine.ExternalRangeExpression e = (CalcEngine.ExternalRangeExpression)expr1;
-            isRowRelative = ((CalcEngine.ExternalReferenceExpression)e).RowRelative;
-            isColumnRelative = ((CalcEngine.ExternalReferenceExpression)e).ColumnRelative;
+            isRowRelative = e.RowRelative;
+            isColumnRelative = e.ColumnRelative;
         }
         else if (expr1 is CalcEngine.RangeExpression)
         {
             CalcEngine.RangeExpression e = (CalcEngine.RangeExpression)expr1;
-            isRowRelative = ((CalcEngine.ReferenceExpression)e).RowRelative;
-            isColumnRelative = ((CalcEngine.ReferenceExpression)e).ColumnRelative;
+            isRowRelative = e.RowRelative;
+            isColumnRelative = e.ColumnRelative;
         }
         else if (expr1 is CalcEngine.CellExpression)
         {
             CalcEngine.CellExpression e = (CalcEngine.CellExpression)expr1;
-            isRowRelative = ((CalcEngine.ReferenceExpression)e).RowRelative; ;
-            isColumnRelative = ((CalcEngine.ReferenceExpression)e).ColumnRelative;
+            isRowRelative = e.RowRelative; ;
+            isColumnRelative = e.ColumnRelative;
         }
         else if (expr1 is CalcEngine.ExternalCellExpression)
         {
             CalcEngine.ExternalCellExpression e = (CalcEngine.ExternalCellExpression)expr1;
-            isRowRelative = ((CalcEngine.ExternalReferenceExpression)e).RowRelative;
-            isColumnRelative = ((CalcEngine.ExternalReferenceExpression)e).ColumnRelative;
+            isRowRelative = e.RowRelative;
+            isColumnRelative = e.ColumnRelative;
         }
     }
 

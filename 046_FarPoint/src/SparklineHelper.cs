@@ -68,7 +68,7 @@ public static partial class SparklineHelper
         }
 
         SortedList<FarPoint.Win.Spread.StyleInfo, NamedStyle> sl = styles;
-		if ((object) sl != null)
+		if (sl != null)
 		{
 			if (nsc == null)
 			{

@@ -280,7 +280,7 @@ internal static class SpreadBinaryHelper
 		// 3, height 2 and imageSize 24 give (24 - 18) / 2 = 3 padding bytes per row. A negative
 		// result is clamped to 0.
 		long pixelBytes = (long)width * height * ((bitCount == 24) ? 3 : 1);
-		long paddingValue = ((long)imageSize - (long)width * height * 3) / height;
+		long paddingValue = (imageSize - (long)width * height * 3) / height;
 		int padding = (int)((paddingValue >= 0) ? paddingValue : 0);
 		System.IO.Stream dataStream = reader.BaseStream;
 		// This size check runs only on seekable streams. On other streams, short data surfaces as

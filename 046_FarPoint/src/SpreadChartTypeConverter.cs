@@ -55,14 +55,14 @@ internal class SpreadChartTypeConverter : TypeConverter
                 if (anchor != null)
                 {
                     chart2 = chart;
-                    return new InstanceDescriptor(typeof(FarPoint.Win.Spread.Chart.SpreadChart).GetConstructor(new Type[] { typeof(Series), typeof(string), typeof(bool), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(bool), typeof(bool) }), new object[] { chart2.LastModifiedSeries, chart2.Name, chart2.Visible, anchor.StartRow, anchor.StartColumn, anchor.EndRow, anchor.EndColumn, anchor.Order, anchor.Index, anchor.RowSpanExtra, anchor.ColumnSpanExtra, chart2.canChangeVisibleProperty, ((PSShape)chart2).dynamicSize }, false);
+                    return new InstanceDescriptor(typeof(FarPoint.Win.Spread.Chart.SpreadChart).GetConstructor(new Type[] { typeof(Series), typeof(string), typeof(bool), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(bool), typeof(bool) }), new object[] { chart2.LastModifiedSeries, chart2.Name, chart2.Visible, anchor.StartRow, anchor.StartColumn, anchor.EndRow, anchor.EndColumn, anchor.Order, anchor.Index, anchor.RowSpanExtra, anchor.ColumnSpanExtra, chart2.canChangeVisibleProperty, chart2.dynamicSize }, false);
                 }
                 // A hidden chart with no anchor still needs the full constructor to keep Visible
                 // false. The -1 values mark it as unanchored.
                 if (!chart.Visible && chart.canChangeVisibleProperty)
                 {
                     chart2 = chart;
-                    return new InstanceDescriptor(typeof(FarPoint.Win.Spread.Chart.SpreadChart).GetConstructor(new Type[] { typeof(Series), typeof(string), typeof(bool), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(bool), typeof(bool) }), new object[] { chart2.LastModifiedSeries, chart2.Name, chart2.Visible, -1, -1, -1, -1, 0, 0, 0, 0, chart2.canChangeVisibleProperty, ((PSShape)chart2).dynamicSize }, false);
+                    return new InstanceDescriptor(typeof(FarPoint.Win.Spread.Chart.SpreadChart).GetConstructor(new Type[] { typeof(Series), typeof(string), typeof(bool), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(int), typeof(bool), typeof(bool) }), new object[] { chart2.LastModifiedSeries, chart2.Name, chart2.Visible, -1, -1, -1, -1, 0, 0, 0, 0, chart2.canChangeVisibleProperty, chart2.dynamicSize }, false);
                 }
                 chart2 = chart;
                 // Otherwise only the last modified series and the name are needed.

@@ -328,7 +328,7 @@ internal sealed class SpreadMenuRenderer : ToolStripProfessionalRenderer
                 {
                     // Centred text with no image margin spans the whole strip width, minus the
                     // same gap on both sides.
-                    textRect.Width = ((ToolStripItemRenderEventArgs)e).ToolStrip.Width - textRect.X * 2;
+                    textRect.Width = e.ToolStrip.Width - textRect.X * 2;
                     e.TextFormat |= TextFormatFlags.HorizontalCenter;
                 }
                 // Height is the item height less 4 pixels for vertical padding; other alignments
@@ -378,13 +378,13 @@ internal sealed class SpreadMenuRenderer : ToolStripProfessionalRenderer
     /// </summary>
     protected override void OnRenderSeparator(ToolStripSeparatorRenderEventArgs e)
     {
-        ContextMenuStripEx strip = ((ToolStripItemRenderEventArgs)e).ToolStrip as ContextMenuStripEx;
+        ContextMenuStripEx strip = e.ToolStrip as ContextMenuStripEx;
         if (strip != null && !strip.ShowImageMargin)
         {
             Color color = base.ColorTable.SeparatorDark;
             Pen pen = new Pen(color);
-            Graphics graphics = ((ToolStripItemRenderEventArgs)e).Graphics;
-            Size size = ((ToolStripItemRenderEventArgs)e).Item.Size;
+            Graphics graphics = e.Graphics;
+            Size size = e.Item.Size;
             int y = size.Height / 2;
             graphics.DrawLine(pen, 0, y, size.Width - 1, y);
             pen.Dispose();

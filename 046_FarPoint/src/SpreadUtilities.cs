@@ -26,7 +26,7 @@ internal static class LegacyWorkbookFactory
         // layer stays.
         if ((behavior & LegacyBehaviors.Style) == 0)
         {
-            var bookStyle = (GrapeCity.Spreadsheet.StyleTable)((GrapeCity.Spreadsheet.Workbook)book).Styles;
+            var bookStyle = (GrapeCity.Spreadsheet.StyleTable)(book).Styles;
             bookStyle.AddLowLayerTableCompositor(null);
             bookStyle.RejectCompositors();
         }

@@ -93,10 +93,10 @@ internal sealed partial class SpreadWorksheet2
         switch (function)
         {
             case AggregateFunction.Count:
-                result.SetValue(null, (double)numbers.Count);
+                result.SetValue(null, numbers.Count);
                 break;
             case AggregateFunction.CountA:
-                result.SetValue(null, (double)countA);
+                result.SetValue(null, countA);
                 break;
             case AggregateFunction.Sum:
                 double sum = 0;
@@ -222,7 +222,7 @@ internal sealed partial class SpreadWorksheet2
         while (cells.MoveNext())
         {
             Expression expression = cells.CurrentExpression;
-            Expression moved = expression.Rewrite(r => string.Equals(r.SheetName, source.Name, StringComparison.OrdinalIgnoreCase) ? new ReferenceExpression(r.Reference, target.Name) : (Expression)r);
+            Expression moved = expression.Rewrite(r => string.Equals(r.SheetName, source.Name, StringComparison.OrdinalIgnoreCase) ? new ReferenceExpression(r.Reference, target.Name) : r);
             if (!ReferenceEquals(moved, expression))
                 changed.Add(Tuple.Create(cells.RowIndex, cells.ColumnIndex, moved));
         }

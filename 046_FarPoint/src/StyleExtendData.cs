@@ -120,7 +120,7 @@ internal sealed class StyleExtendData : SpreadWinExtendData
     /// </summary>
     internal ICellType CellType
     {
-        get { return editor is ICellType && (object)editor == (object)renderer ? (ICellType)editor : null; }
+        get { return editor is ICellType && editor == renderer ? (ICellType)editor : null; }
         set
         {
             Editor = value;
@@ -333,14 +333,14 @@ internal sealed class StyleExtendData : SpreadWinExtendData
             return false;
         if (flags != other.flags)
             return false;
-        return (!HasEditor() || (object)editor == (object)other.editor)
-            && (!HasRenderer() || (object)renderer == (object)other.renderer)
+        return (!HasEditor() || editor == other.editor)
+            && (!HasRenderer() || renderer == other.renderer)
             && (!HasParent() || parent == other.parent)
             && (!HasNoteStyle() || noteStyle == other.noteStyle)
             && (!HasCanFocus() || canFocus == other.canFocus)
             && (!HasTabStop() || tabStop == other.tabStop)
             && (!HasVisualStyles() || visualStyles == other.visualStyles)
-            && (!HasLockFont() || (object)lockFont == (object)other.lockFont)
+            && (!HasLockFont() || lockFont == other.lockFont)
             && (!HasLockBackColor() || lockBackColor == other.lockBackColor)
             && (!HasLockForeColor() || lockForeColor == other.lockForeColor)
             && (!HasImeMode() || imeMode == other.imeMode)

@@ -108,16 +108,16 @@ internal sealed class StyledColumn : Column
         if (this._dataFieldCache != column.DataField)
           this._dataFieldCache = string.Empty;
         // A mismatch falls back to None, the declared default.
-        if (!this._mergePolicy.Equals((object) column.MergePolicy))
+        if (!this._mergePolicy.Equals(column.MergePolicy))
           this._mergePolicy = MergePolicy.None;
         // Unlike most flags, a mismatch here falls back to true, which is this property's default.
         if (this._showSortIndicator != column.ShowSortIndicator)
           this._showSortIndicator = true;
-        if (!this._sortIndicator.Equals((object) column.SortIndicator))
+        if (!this._sortIndicator.Equals(column.SortIndicator))
           this._sortIndicator = SortIndicator.None;
         // Mixed widths fall back to 0 rather than the default 60. For example, widths of 60 and 80
         // give 0.
-        if ((double) this._widthCache != (double) column.Width)
+        if (this._widthCache != (double) column.Width)
           this._widthCache = 0.0f;
         if (this._pageBreakCache != column.PageBreak)
           this._pageBreakCache = false;
@@ -130,7 +130,7 @@ internal sealed class StyledColumn : Column
         {
           // Each column's direct style is fetched fresh, with no buffer to reuse. It is only
           // compared against, never changed.
-          StyleInfo styledDirectInfo = styleModel.GetDirectInfo(-1, index, (StyleInfo) null);
+          StyleInfo styledDirectInfo = styleModel.GetDirectInfo(-1, index, null);
           if (styledDirectInfo != null)
           {
             if (!styledDirectInfo.BackColor.Equals(this._styleInfo.BackColor))
@@ -139,35 +139,35 @@ internal sealed class StyledColumn : Column
             // but unequal. Two null borders count as equal and are kept.
             if (this._styleInfo.Border != null && styledDirectInfo.Border == null || styledDirectInfo.Border != null && !styledDirectInfo.Border.Equals(this._styleInfo.Border))
               this._styleInfo.ResetBorder();
-            if (this._styleInfo.CellPadding != (CellPadding) null && styledDirectInfo.CellPadding == (CellPadding) null || styledDirectInfo.CellPadding != (CellPadding) null && !styledDirectInfo.CellPadding.Equals((object) this._styleInfo.CellPadding))
+            if (this._styleInfo.CellPadding != null && styledDirectInfo.CellPadding == null || styledDirectInfo.CellPadding != null && !styledDirectInfo.CellPadding.Equals((object) this._styleInfo.CellPadding))
               this._styleInfo.ResetCellPadding();
-            if (this._styleInfo.CellType != null && styledDirectInfo.CellType == null || styledDirectInfo.CellType != null && !styledDirectInfo.CellType.Equals((object) this._styleInfo.CellType))
+            if (this._styleInfo.CellType != null && styledDirectInfo.CellType == null || styledDirectInfo.CellType != null && !styledDirectInfo.CellType.Equals(this._styleInfo.CellType))
               this._styleInfo.ResetCellType();
             if (!styledDirectInfo.CanFocus.Equals(this._styleInfo.CanFocus))
               this._styleInfo.ResetCanFocus();
-            if (this._styleInfo.Font != null && styledDirectInfo.Font == null || styledDirectInfo.Font != null && !styledDirectInfo.Font.Equals((object) this._styleInfo.Font))
+            if (this._styleInfo.Font != null && styledDirectInfo.Font == null || styledDirectInfo.Font != null && !styledDirectInfo.Font.Equals(this._styleInfo.Font))
               this._styleInfo.ResetFont();
             if (!styledDirectInfo.ForeColor.Equals(this._styleInfo.ForeColor))
               this._styleInfo.ResetForeColor();
-            if (!styledDirectInfo.HorizontalAlignment.Equals((object) this._styleInfo.HorizontalAlignment))
+            if (!styledDirectInfo.HorizontalAlignment.Equals(this._styleInfo.HorizontalAlignment))
               this._styleInfo.ResetHorizontalAlignment();
             if (!styledDirectInfo.Locked.Equals(this._styleInfo.Locked))
               this._styleInfo.ResetLocked();
             if (!styledDirectInfo.NoteIndicatorColor.Equals(this._styleInfo.NoteIndicatorColor))
               this._styleInfo.ResetNoteIndicatorColor();
-            if (!styledDirectInfo.NoteIndicatorPosition.Equals((object) this._styleInfo.NoteIndicatorPosition))
+            if (!styledDirectInfo.NoteIndicatorPosition.Equals(this._styleInfo.NoteIndicatorPosition))
               this._styleInfo.ResetNoteIndicatorPosition();
             if (!styledDirectInfo.NoteIndicatorSize.Equals(this._styleInfo.NoteIndicatorSize))
               this._styleInfo.ResetNoteIndicatorSize();
-            if (!styledDirectInfo.NoteStyle.Equals((object) this._styleInfo.NoteStyle))
+            if (!styledDirectInfo.NoteStyle.Equals(this._styleInfo.NoteStyle))
               this._styleInfo.ResetNoteStyle();
             if (!styledDirectInfo.TabStop.Equals(this._styleInfo.TabStop))
               this._styleInfo.ResetTabStop();
             if (!styledDirectInfo.TextIndent.Equals(this._styleInfo.TextIndent))
               this._styleInfo.ResetTextIndent();
-            if (!styledDirectInfo.VerticalAlignment.Equals((object) this._styleInfo.VerticalAlignment))
+            if (!styledDirectInfo.VerticalAlignment.Equals(this._styleInfo.VerticalAlignment))
               this._styleInfo.ResetVerticalAlignment();
-            if (!styledDirectInfo.VisualStyles.Equals((object) this._styleInfo.VisualStyles))
+            if (!styledDirectInfo.VisualStyles.Equals(this._styleInfo.VisualStyles))
               this._styleInfo.ResetVisualStyles();
           }
           else
@@ -527,7 +527,7 @@ internal sealed class StyledColumn : Column
       {
         // When no padding is set, an empty one is created so the caller always gets an object it
         // can edit and whose changes are observed.
-        if (this._styleInfo.CellPadding == (CellPadding) null)
+        if (this._styleInfo.CellPadding == null)
           this._styleInfo.CellPadding = new CellPadding();
         // The handler is removed before it is added, so repeated reads of this getter leave
         // exactly one subscription. Removing a handler that was never added does nothing.

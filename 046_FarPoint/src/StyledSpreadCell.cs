@@ -171,7 +171,7 @@ internal sealed class StyledSpreadCell : Cell
                     sheetView.Worksheet.MapGroupIndex(ref row2, ref column2, (xmodel as GroupStyleModel));
                 }
 
-                _format = (GrapeCity.Spreadsheet.StyleFormat)model.GetStyleFormat(row2, column2);
+                _format = model.GetStyleFormat(row2, column2);
                 _formated = true;
             }
             else
@@ -179,7 +179,7 @@ internal sealed class StyledSpreadCell : Cell
                 // The previous _info is passed in as a reusable buffer. The result is copied on
                 // the next lines so that Reset calls made while merging never alter the model's
                 // own StyleInfo.
-                _info = (StyleInfo)xmodel.GetDirectInfo(rowField, columnField, _info);
+                _info = xmodel.GetDirectInfo(rowField, columnField, _info);
 
                 if (_info != null)
                 {
@@ -863,7 +863,7 @@ DefaultValue( "" )
                     }
                     // The format is read at the anchor cell only; it is not merged across the
                     // block as in UpdateView.
-                    this._format = (StyleFormat)model.GetStyleFormat(row, column);
+                    this._format = model.GetStyleFormat(row, column);
                     this._formated = true;
                 }
 

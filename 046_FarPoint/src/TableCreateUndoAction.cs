@@ -46,7 +46,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
         if (clipCaptured) {
             return true;
         }
-        if ((object)this.sheet != null) {
+        if (this.sheet != null) {
             this.rowBelowOccupied = false;
             FarPoint.Win.Spread.RalraNo spread = null;
             spread = ((FarPoint.Win.Spread.SpreadView)this.sheet.SpreadViews[0]).Owner;
@@ -55,13 +55,13 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             int rowIndex, columnIndex;
             FarPoint.Win.Spread.CellInfo cell;
             if (this.fromSelection) {
-                if ((object)this.sheet != null) {
+                if (this.sheet != null) {
                     // Capture happens only while no windowless editor or object is active, and
                     // only while no snapshot is held.
-                    if ((object)spread != null && (object)spread.ActiveWindowlessObject == null && savedCells == null) {
-                        if (this.range == (FarPoint.Win.Spread.Model.CellRange)null) {
+                    if (spread != null && spread.ActiveWindowlessObject == null && savedCells == null) {
+                        if (this.range == null) {
                             this.range = this.sheet.GetSelection(0);
-                            if (this.range == (FarPoint.Win.Spread.Model.CellRange)null) {
+                            if (this.range == null) {
                                 // With no selection, the active cell is used as a 1x1 range.
                                 this.range = new FarPoint.Win.Spread.Model.CellRange(this.sheet.ActiveRowIndex, this.sheet.ActiveColumnIndex, 1, 1);
                             }
@@ -84,7 +84,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                             if ((spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0) {
                                 // Heights are captured for the whole table range, not just the
                                 // saved row, because AutoFitRow in Perform can change any of them.
-                                this.savedRowHeights = GrapeCity.Spreadsheet.Win.WorksheetExtension.GetAutoHeights((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, this.range.Row, this.range.Row2, true);
+                                this.savedRowHeights = GrapeCity.Spreadsheet.Win.WorksheetExtension.GetAutoHeights(this.sheet.Worksheet, this.range.Row, this.range.Row2, true);
                             } else {
                                 this.savedRowHeights = null;
                             }
@@ -125,7 +125,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             if (hasRowBelow) {
                 // When that row already has content, nothing is saved and heights are taken down
                 // to the sheet's last row, because the whole lower area can shift.
-                this.rowBelowOccupied = !((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet).IsEmpty(this.savedRange.Row, this.savedRange.Column, 1, this.savedRange.ColumnCount);
+                this.rowBelowOccupied = !this.sheet.Worksheet.IsEmpty(this.savedRange.Row, this.savedRange.Column, 1, this.savedRange.ColumnCount);
                 if (!this.rowBelowOccupied) {
                     FarPoint.Win.Spread.RowClipInfoRange rowClipBelow = null;
                     FarPoint.Win.Spread.ColumnClipInfoRange columnClipBelow = null;
@@ -134,14 +134,14 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                     }
                     if (this.savedRange.IsValidRange(this.sheet, false)) {
                         savedCells = FarPoint.Win.Spread.CellInfoRange.FromCellRange(this.sheet, this.savedRange, ref rowClipBelow, ref columnClipBelow);
-                        if ((object)spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0) {
-                            this.savedRowHeights = GrapeCity.Spreadsheet.Win.WorksheetExtension.GetAutoHeights((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, this.range.Row, this.range.Row2, true);
+                        if (spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0) {
+                            this.savedRowHeights = GrapeCity.Spreadsheet.Win.WorksheetExtension.GetAutoHeights(this.sheet.Worksheet, this.range.Row, this.range.Row2, true);
                         } else {
                             this.savedRowHeights = null;
                         }
                     }
-                } else if ((object)spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0) {
-                    this.savedRowHeights = GrapeCity.Spreadsheet.Win.WorksheetExtension.GetAutoHeights((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, this.range.Row, this.sheet.RowCount - 1, true);
+                } else if (spread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0) {
+                    this.savedRowHeights = GrapeCity.Spreadsheet.Win.WorksheetExtension.GetAutoHeights(this.sheet.Worksheet, this.range.Row, this.sheet.RowCount - 1, true);
                 } else {
                     this.savedRowHeights = null;
                 }
@@ -162,11 +162,11 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 if (this.rangeMoved) {
                     this.sheet.MoveRange(this.startRow + 1, this.startColumn, this.startRow, this.startColumn, this.rowCount, this.columnCount, false);
                 }
-                if (this.savedRange != (FarPoint.Win.Spread.Model.CellRange)null) {
+                if (this.savedRange != null) {
                     System.Windows.Forms.DataObject dataObject = new System.Windows.Forms.DataObject();
                     if (savedCells != null) {
                         savedCells.ClipboardBehavior |= FarPoint.Win.Spread.ClipboardBehavior.Undo;
-                        dataObject.SetData((object)savedCells);
+                        dataObject.SetData(savedCells);
                         bool wasLoading = this.sheet.IsLoading;
                         int activeRow = this.sheet.ActiveRowIndex;
                         int activeColumn = this.sheet.ActiveColumnIndex;
@@ -183,11 +183,11 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                         }
                     }
                 }
-            } else if (this.fromSelection && this.savedRange != (FarPoint.Win.Spread.Model.CellRange)null && (object)this.sheet != null) {
+            } else if (this.fromSelection && this.savedRange != null && this.sheet != null) {
                 System.Windows.Forms.DataObject selectionData = new System.Windows.Forms.DataObject();
                 if (savedCells != null) {
                     savedCells.ClipboardBehavior |= FarPoint.Win.Spread.ClipboardBehavior.Undo;
-                    selectionData.SetData((object)savedCells);
+                    selectionData.SetData(savedCells);
                     bool wasLoadingBefore = this.sheet.IsLoading;
                     try {
                         this.sheet.IsLoading = true;
@@ -199,14 +199,14 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                     }
                 }
             }
-            if (this.range != (FarPoint.Win.Spread.Model.CellRange)null) {
+            if (this.range != null) {
                 this.sheet.ClearSelection();
                 this.sheet.SelectionModel.AddSelection(this.range.Row, this.range.Column, this.range.RowCount, this.range.ColumnCount);
             }
             if (this.savedRowHeights != null) {
                 // Heights are written back starting at the range's first row, where they were
                 // captured.
-                GrapeCity.Spreadsheet.Win.WorksheetExtension.SetAutoHeights((GrapeCity.Spreadsheet.Worksheet)this.sheet.Worksheet, this.savedRowHeights, System.Math.Max(this.range.Row, 0));
+                GrapeCity.Spreadsheet.Win.WorksheetExtension.SetAutoHeights(this.sheet.Worksheet, this.savedRowHeights, System.Math.Max(this.range.Row, 0));
                 this.sheet.RefreshSpreadViews();
             }
             this.sheet.GetFirstOwnerSpread().NotifyCellFullUpdate();
@@ -216,7 +216,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
     }
     public override bool PerformUndoAction(object view) {
         SaveUndoState();
-        if ((object)this.sheet != null && this.table != null) {
+        if (this.sheet != null && this.table != null) {
             if (!this.fromSelection) {
                 // A range-based table always marks its data as moved, which Undo relies on to
                 // shift it back.
@@ -229,7 +229,7 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             }
             this.sheet.Worksheet.WorkbookImpl.RestoreIsCopiedTable(false);
             bool attached;
-            if (!this.fromSelection && !this.table.DataRange.Equals((object)this.range)) {
+            if (!this.fromSelection && !this.table.DataRange.Equals(this.range)) {
                 // When the table's data range differs from the requested range, the third flag is
                 // forced to true even for a range-based create.
                 attached = this.sheet.AttachTable(this.table, true, true);
@@ -244,10 +244,10 @@ internal class TableCreateUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
                 FarPoint.Win.Spread.Model.CellRange dataRange = this.table.DataRange;
                 FarPoint.Win.Spread.RalraNo ownerSpread = this.sheet.GetFirstOwnerSpread();
                 spread = ownerSpread;
-                if ((object)ownerSpread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0) {
+                if (ownerSpread != null && (spread.LegacyBehaviors & FarPoint.Win.Spread.LegacyBehaviors.AutoRowHeight) == 0) {
                     this.sheet.Worksheet.AutoFitRow(dataRange.Row, dataRange.Column, this.rangeMoved && this.rowBelowOccupied ? this.rowCount - 1 : dataRange.Row2, dataRange.Column2, false, false);
                 }
-                bool formShowing = (object)spread != null && spread.ActiveView.IsModelessFormShowing;
+                bool formShowing = spread != null && spread.ActiveView.IsModelessFormShowing;
                 if (formShowing) {
                     // The modeless-form flag is dropped while the selection changes and then put
                     // back afterwards.

@@ -37,7 +37,7 @@ internal class TableManager : ITableRangeManager
     /// <summary>The worksheet's tables.</summary>
     internal Tables Tables
     {
-        get { return ((Worksheet)this.sheetView.Worksheet).Tables; }
+        get { return this.sheetView.Worksheet.Tables; }
     }
 
     /// <summary>The number of tables on the sheet.</summary>
@@ -199,7 +199,7 @@ internal class TableManager : ITableRangeManager
         string name = tableView.Name;
         if (!string.IsNullOrEmpty(name))
         {
-            foreach (Worksheet sheet in ((Worksheet)this.sheetView.Worksheet).Workbook.Worksheets)
+            foreach (Worksheet sheet in this.sheetView.Worksheet.Workbook.Worksheets)
                 if (sheet.Tables[name] != null)
                     throw new ArgumentException(global::SpreadResources.ResourceStrings2.GetString("ITableModelSupport.NameExist"));
         }
@@ -281,11 +281,11 @@ internal class TableManager : ITableRangeManager
         DefaultRowFilter rowFilter = this.sheetView.RowFilter as DefaultRowFilter;
         if (rowFilter != null && rowFilter.SpreadCommonAutoFilter != null)
         {
-            Reference range = ((GrapeCity.Spreadsheet.AutoFilter)rowFilter.SpreadCommonAutoFilter).Range;
+            Reference range = rowFilter.SpreadCommonAutoFilter.Range;
             if (tableBlock.Intersects(range) && !(tableBlock.Contains(range.Row, range.Column) && tableBlock.Contains(range.Row2, range.Column2)))
                 return true;
         }
-        GrapeCity.Spreadsheet.AutoFilter autoFilter = ((Worksheet)this.sheetView.Worksheet).AutoFilter;
+        GrapeCity.Spreadsheet.AutoFilter autoFilter = this.sheetView.Worksheet.AutoFilter;
         if (autoFilter != null)
         {
             Reference range = autoFilter.Range;

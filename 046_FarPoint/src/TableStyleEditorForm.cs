@@ -418,7 +418,7 @@ internal class TableStyleEditorForm : Form
         // are refreshed.
         new_style.Name = this.nameTextBox.Text;
         if (new_style.isBound)
-            (((Workbook)new_style.styleOwner).ActiveSheet as SpreadWorksheet2).SheetView.RefreshSpreadViews();
+            (new_style.styleOwner.ActiveSheet as SpreadWorksheet2).SheetView.RefreshSpreadViews();
     }
 
     TableElementStyle GetElementStyle(int list_index)
@@ -720,7 +720,7 @@ internal class TableStyleEditorForm : Form
         // stripe indexes 3-6 up with the table indexes 1-4. The mapping below follows
         // FlatMappingElementType, where table index 1 is FirstRowStripe, and not the property
         // order used by ApplyStripeSize.
-        int l_index = ((ListBox)this.tableElementListBox).SelectedIndex + (PivotTable == null ? 0 : -2);
+        int l_index = this.tableElementListBox.SelectedIndex + (PivotTable == null ? 0 : -2);
         switch (l_index)
         {
             case 1:
@@ -837,7 +837,7 @@ internal class TableStyleEditorForm : Form
             var wb = this.spread.Workbook;
 
             TableStyleElementType element_type
-                = FlatMappingElementType(((ListBox)this.tableElementListBox).SelectedIndex);
+                = FlatMappingElementType(this.tableElementListBox.SelectedIndex);
 
             Tuple<StyleFormat, int> t;
             if (this.flatStyleFormats.TryGetValue(element_type, out t))
@@ -885,7 +885,7 @@ internal class TableStyleEditorForm : Form
             SpreadFontStyle ufs = null;
             FarPoint.Win.Spread.CellType.IFormatter format = null;
 
-            TableElementStyle _ses = GetElementStyle(((ListBox)this.tableElementListBox).SelectedIndex);
+            TableElementStyle _ses = GetElementStyle(this.tableElementListBox.SelectedIndex);
             if (null != _ses)
             {
                 ufs = new SpreadFontStyle(_ses.FontStyle, _ses.StrikeOut, _ses.Underline);
@@ -945,7 +945,7 @@ internal class TableStyleEditorForm : Form
 
             if (this.Flat)
             {
-                MarkChanged(FlatMappingElementType(((ListBox)this.tableElementListBox).SelectedIndex), StyleFormat.Empty);
+                MarkChanged(FlatMappingElementType(this.tableElementListBox.SelectedIndex), StyleFormat.Empty);
                 MarkChangedStripeSize(1);
             }
 
@@ -970,7 +970,7 @@ internal class TableStyleEditorForm : Form
             // The pivot list is shifted by 2 as in MarkChangedStripeSize. Indexes 1-4 map to the
             // column-stripe sizes first and then the row-stripe sizes, matching the list order and
             // GetElementStyle.
-            int index = ((ListBox)this.tableElementListBox).SelectedIndex + (PivotTable == null ? 0 : -2);
+            int index = this.tableElementListBox.SelectedIndex + (PivotTable == null ? 0 : -2);
             switch (index)
             {
                 case 1:
@@ -998,7 +998,7 @@ internal class TableStyleEditorForm : Form
         {
             if (PivotTable == null)
             {
-                int index = ((ListBox)this.tableElementListBox).SelectedIndex;
+                int index = this.tableElementListBox.SelectedIndex;
                 switch (index)
                 {
                     case 0:
@@ -1044,7 +1044,7 @@ internal class TableStyleEditorForm : Form
             }
             else
             {
-                int index = ((ListBox)this.tableElementListBox).SelectedIndex;
+                int index = this.tableElementListBox.SelectedIndex;
                 switch (index)
                 {
                     case 0:
@@ -1271,7 +1271,7 @@ internal class TableStyleEditorForm : Form
 
                 if (Flat)
                 {
-                    TableStyleElementType index = FlatMappingElementType(((ListBox)this.tableElementListBox).SelectedIndex);
+                    TableStyleElementType index = FlatMappingElementType(this.tableElementListBox.SelectedIndex);
                     Tuple<StyleFormat, int> t;
                     if (this.flatStyleFormats.TryGetValue(index, out t))
                     {
@@ -1340,7 +1340,7 @@ internal class TableStyleEditorForm : Form
         // Indexes 1-4 after the shift are the four stripe entries in both lists. Only those
         // entries show the stripe-size box, and the box is preloaded with size minus 1 because
         // combo index 0 means size 1.
-        int index = ((ListBox)this.tableElementListBox).SelectedIndex +
+        int index = this.tableElementListBox.SelectedIndex +
             (PivotTable == null ? 0 : -2);
 
         this.stripeSizeGroupBox.Visible = index == 1 || index == 2 ||
@@ -1365,7 +1365,7 @@ internal class TableStyleEditorForm : Form
         if (Flat)
         {
             Tuple<StyleFormat, int> t;
-            if (this.flatStyleFormats.TryGetValue(FlatMappingElementType(((ListBox)this.tableElementListBox).SelectedIndex), out t))
+            if (this.flatStyleFormats.TryGetValue(FlatMappingElementType(this.tableElementListBox.SelectedIndex), out t))
             {
                 // Clear stays enabled while a stripe size other than 1 is set, even when the
                 // element has no formatting, so that Clear can reset the size.
@@ -1387,7 +1387,7 @@ internal class TableStyleEditorForm : Form
         }
         else
         {
-            TableElementStyle tes = GetElementStyle(((ListBox)this.tableElementListBox).SelectedIndex);
+            TableElementStyle tes = GetElementStyle(this.tableElementListBox.SelectedIndex);
 
             if ((null == tes || tes.IsEmpty) &&
                 (!this.stripeSizeComboBox.Visible ||
@@ -1421,7 +1421,7 @@ internal class TableStyleEditorForm : Form
         {
             this.clearButton.Enabled = true;
 
-            switch (((ListBox)this.tableElementListBox).SelectedIndex + (PivotTable == null ? 0 : -2))
+            switch (this.tableElementListBox.SelectedIndex + (PivotTable == null ? 0 : -2))
             {
                 case 1:
                     if (null == this.editingStyle.FirstColumnStripe)
@@ -1443,7 +1443,7 @@ internal class TableStyleEditorForm : Form
         }
         else
         {
-            var ses = GetElementStyle(((ListBox)this.tableElementListBox).SelectedIndex);
+            var ses = GetElementStyle(this.tableElementListBox.SelectedIndex);
             if (null == ses || ses.IsEmpty)
                 this.clearButton.Enabled = false;
             else

@@ -69,7 +69,7 @@ class ThirteenDigitBarcode : NumericBarcodeBase
         }
 
         // encodedBytes[0] is consumed here, so the bar loops start at index 1.
-        NumericBarcodeBase.ParityPattern parity = NumericBarcodeBase.ParityPattern.ParityTable[(int) encodedBytes[code++]];
+        NumericBarcodeBase.ParityPattern parity = NumericBarcodeBase.ParityPattern.ParityTable[encodedBytes[code++]];
 
         // "Guard bars" start Left side
         barXLeft = this.BarWidth;
@@ -80,7 +80,7 @@ class ThirteenDigitBarcode : NumericBarcodeBase
         // Left side
         barXLeft = barXLeft + this.ModuleWidth;
         for (j = 0; j < iLen / 2; j++) {
-            NumericBarcodeBase.SevenModulePattern left = NumericBarcodeBase.SevenModulePattern.LeftPatterns[parity.Parity[j]][(int) encodedBytes[code]];
+            NumericBarcodeBase.SevenModulePattern left = NumericBarcodeBase.SevenModulePattern.LeftPatterns[parity.Parity[j]][encodedBytes[code]];
             for(k=0; k<7; k++){
                 if (left.Modules[k] == 1)
                 {
@@ -99,7 +99,7 @@ class ThirteenDigitBarcode : NumericBarcodeBase
         // Right side
         barXLeft = barXLeft + this.ModuleWidth*2;
         for (j = 0; j < iLen / 2; j++) {
-            NumericBarcodeBase.SevenModulePattern right = NumericBarcodeBase.SevenModulePattern.RightPatterns[(int) encodedBytes[code]];
+            NumericBarcodeBase.SevenModulePattern right = NumericBarcodeBase.SevenModulePattern.RightPatterns[encodedBytes[code]];
             for(k=0; k<7; k++){
                 if (right.Modules[k] == 1)
                 {

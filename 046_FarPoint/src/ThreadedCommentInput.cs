@@ -777,7 +777,7 @@ internal class ThreadedCommentInput : UserControl
         // lblPlaceHolderText
         // 
         this.lblPlaceHolderText.AutoSize = true;
-        this.lblPlaceHolderText.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+        this.lblPlaceHolderText.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Regular, GraphicsUnit.Point, 0);
         this.lblPlaceHolderText.ForeColor = Color.FromArgb(96, 94, 92);
         this.lblPlaceHolderText.Location = new Point(7, 4);
         this.lblPlaceHolderText.Name = "lblPlaceHolderText";
@@ -790,7 +790,7 @@ internal class ThreadedCommentInput : UserControl
         this.txtComment.AcceptsReturn = true;
         this.txtComment.BorderStyle = BorderStyle.None;
         this.txtComment.Dock = DockStyle.Fill;
-        this.txtComment.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+        this.txtComment.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Regular, GraphicsUnit.Point, 0);
         this.txtComment.Location = new Point(11, 4);
         this.txtComment.Margin = new Padding(0);
         this.txtComment.Multiline = true;
@@ -803,7 +803,7 @@ internal class ThreadedCommentInput : UserControl
         this.lblError.AutoSize = true;
         this.lblError.Dock = DockStyle.Bottom;
         this.lblError.Margin = new Padding(0, 3, 0, 3);
-        this.lblError.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Regular, GraphicsUnit.Point, ((byte)(0)));
+        this.lblError.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Regular, GraphicsUnit.Point, 0);
         this.lblError.ForeColor = Color.FromArgb(165, 0, 0);
         this.lblError.Location = new Point(10, 20);
         this.lblError.Name = "lblError";
@@ -882,7 +882,7 @@ internal class ThreadedCommentInput : UserControl
         // 
         // labelTip
         // 
-        this.labelTip.Anchor = ((AnchorStyles)((AnchorStyles.Left | AnchorStyles.Right)));
+        this.labelTip.Anchor = (((AnchorStyles.Left | AnchorStyles.Right)));
         this.labelTip.AutoSize = true;
         this.labelTip.Margin = new Padding(0, 3, 0, 3);
         this.labelTip.Padding = new Padding(0);

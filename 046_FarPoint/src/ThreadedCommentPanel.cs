@@ -157,7 +157,7 @@ internal class ThreadedCommentPanel : UserControl
         hiddenLinkPanel.AutoSize = true;
         hiddenLinkPanel.TabIndex = 4;
         moreRepliesLabel.AutoSize = true;
-        moreRepliesLabel.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+        moreRepliesLabel.Font = new Font("Microsoft Sans Serif", 9F, FontStyle.Bold, GraphicsUnit.Point, 0);
         moreRepliesLabel.ForeColor = Color.FromArgb(33, 115, 70);
         moreRepliesLabel.Location = new Point(42, 1);
         moreRepliesLabel.Margin = new Padding(0);
@@ -1007,7 +1007,7 @@ internal class ThreadedCommentPanel : UserControl
             {
                 // The cast to object forces a reference comparison, so only the hovered view
                 // itself keeps its hover state.
-                if ((object) view != hovered)
+                if (view != hovered)
                 {
                     view.SetHovered(false);
                 }

@@ -457,7 +457,7 @@ internal partial class ThreadedCommentView : UserControl
 		this.menuButton.TabIndex = 1;
 		// The menu button is 4/3 as wide as it is tall. Example: a headerButtonSize of 21 gives a
 		// width of 28.
-		this.menuButton.Width = (int)((float)ThreadedCommentView.headerButtonSize * 1.3333334f);
+		this.menuButton.Width = (int)(ThreadedCommentView.headerButtonSize * 1.3333334f);
 		this.menuButton.Height = ThreadedCommentView.headerButtonSize;
 		this.menuButton.TabStop = !(this.mode == Marker.Marker3);
 		this.editButton.Dock = DockStyle.Right;
@@ -561,7 +561,7 @@ internal partial class ThreadedCommentView : UserControl
 		}
 		// Save and cancel are each 1.5 times the measured height wide. Example: a height of 20
 		// gives a width of 30.
-		int num = (int)((float)ThreadedCommentView.editButtonHeight * 1.5f);
+		int num = (int)(ThreadedCommentView.editButtonHeight * 1.5f);
 		this.buttonsPanel.Controls.Add(this.saveButton);
 		this.buttonsPanel.Controls.Add(this.cancelButton);
 		this.buttonsPanel.Dock = DockStyle.Top;
@@ -1163,7 +1163,7 @@ internal partial class ThreadedCommentView : UserControl
 			// Layout runs first so each item's Height is real before it is used to size the icons.
 			contextMenuStripEx.PerformLayout(contextMenuStripEx, "Bounds");
 			// Icons are 75% of the item height. Example: a 24 px item gets 18 by 18 px icons.
-			int num = (int)((float)toolStripItem.Height * 0.75f);
+			int num = (int)(toolStripItem.Height * 0.75f);
 			toolStripItem.Image = new Bitmap(container.IsPendingShow, new Size(num, num));
 			toolStripItem2.Image = new Bitmap(container.View, new Size(num, num));
 			return;
@@ -1173,7 +1173,7 @@ internal partial class ThreadedCommentView : UserControl
 		toolStripItem3.Click += this.OnMenuItemClick;
 		contextMenuStripEx.PerformLayout(contextMenuStripEx, "Bounds");
 		{
-			int num2 = (int)((float)toolStripItem3.Height * 0.75f);
+			int num2 = (int)(toolStripItem3.Height * 0.75f);
 			toolStripItem3.Image = new Bitmap(container.IsPendingShow, new Size(num2, num2));
 		}
 	}

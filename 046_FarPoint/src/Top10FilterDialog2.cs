@@ -100,7 +100,7 @@ internal class Top10FilterDialog2 : global::System.Windows.Forms.Form
 			}
 
 			// Values below 1 or above the NumericUpDown bounds make this assignment throw.
-			_rankUpDown.Value = (decimal)val.Value;
+			_rankUpDown.Value = val.Value;
 			if(val.FilterByPercent)
 			{
 				_itemTypeComboBox.SelectedIndex = 1;

@@ -1323,7 +1323,7 @@ internal class FilterValueEntry : IComparable<FilterValueEntry>, IEquatable<Filt
 
     bool IEquatable<FilterValueEntry>.Equals(FilterValueEntry other)
     {
-        return this.Equals((object)other);
+        return this.Equals(other);
     }
     #endregion
 }

@@ -78,7 +78,7 @@ class TwelveDigitBarcode : NumericBarcodeBase
         barXLeft = barXLeft + this.ModuleWidth;
         for (j = 0; j < iLen / 2; j++) 
         {
-            NumericBarcodeBase.SevenModulePattern left = NumericBarcodeBase.SevenModulePattern.LeftPatterns[0][(int) encodedBytes[code]];
+            NumericBarcodeBase.SevenModulePattern left = NumericBarcodeBase.SevenModulePattern.LeftPatterns[0][encodedBytes[code]];
             // The first left digit is drawn at guard height, like the guard bars.
             barSubHeight = (j == 0) ? columnHeight : barHeight;
             for(k=0; k<7; k++)
@@ -101,7 +101,7 @@ class TwelveDigitBarcode : NumericBarcodeBase
         barXLeft = barXLeft + (this.ModuleWidth*2);
         for (j = 0; j < iLen / 2; j++) 
         {
-            NumericBarcodeBase.SevenModulePattern right = NumericBarcodeBase.SevenModulePattern.RightPatterns[(int) encodedBytes[code]];
+            NumericBarcodeBase.SevenModulePattern right = NumericBarcodeBase.SevenModulePattern.RightPatterns[encodedBytes[code]];
             // Index 5 is the last right-hand digit, which is also drawn at guard height.
             barSubHeight = (j == 5) ? columnHeight : barHeight;
             for(k=0; k<7; k++){

@@ -387,7 +387,7 @@ internal class UnaryComparisonRuleEditor : CellsRuleEditor
 		secondValueTextBox.Size = firstValueTextBox.Size;
 		// Both value boxes take the combo's height so the row lines up whatever height the text
 		// boxes had.
-		firstValueTextBox.Height = secondValueTextBox.Height = ((Control)comparisonCombo).Height;
+		firstValueTextBox.Height = secondValueTextBox.Height = comparisonCombo.Height;
 	} 
 	private void OnValueTextBoxEnter(object sender, System.EventArgs e)
 	{ 

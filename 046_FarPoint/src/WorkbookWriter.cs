@@ -524,8 +524,8 @@ internal class WorkbookWriter
       }
       else
       {
-         sheetView = (SheetView)defaultSheetView;
-         sheetView2 = (SheetView)defaultSheetView;
+         sheetView = defaultSheetView;
+         sheetView2 = defaultSheetView;
       }
 
       ST.WorksheetStyleModel worksheetStyleModel = sheetView.StyleModel as ST.WorksheetStyleModel;
@@ -789,7 +789,7 @@ internal class WorkbookWriter
          rowCount = reference.RowCount;
          column = reference.Column;
          columnCount = reference.ColumnCount;
-         listSheetIndex = (int)sheetIndex;
+         listSheetIndex = sheetIndex;
          rowRelative = reference.RowRelative;
          columnRelative = reference.ColumnRelative;
          return true;
@@ -838,7 +838,7 @@ internal class WorkbookWriter
          {
             SheetView sheetView = currentSheet;
             expression = sheetView.GetCustomName(nameExpression.Name);
-            listSheetIndex = (int)sheetIndex;
+            listSheetIndex = sheetIndex;
          }
 
          if (expression != null)
@@ -1635,7 +1635,7 @@ internal class WorkbookWriter
                         float sizeInPoints = font.SizeInPoints;
                         if (fontSize != -1)
                         {
-                           sizeInPoints = (float)fontSize;
+                           sizeInPoints = fontSize;
                         }
                         namedStyle.Font = new Font(font.FontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), sizeInPoints, fontStyle, GraphicsUnit.Point, styleInfo.Font.GdiCharSet);
                      }
@@ -1666,7 +1666,7 @@ internal class WorkbookWriter
                         float sizeInPoints = font.SizeInPoints;
                         if (fontSize != -1)
                         {
-                           sizeInPoints = (float)fontSize;
+                           sizeInPoints = fontSize;
                         }
                         namedStyle.Font = new Font(font.FontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), sizeInPoints, fontStyle, GraphicsUnit.Point, styleInfo.Font.GdiCharSet);
                      }
@@ -1695,7 +1695,7 @@ internal class WorkbookWriter
                      float sizeInPoints = font.SizeInPoints;
                      if (fontSize != -1)
                      {
-                        sizeInPoints = (float)fontSize;
+                        sizeInPoints = fontSize;
                      }
                      namedStyle.Font = new Font(font.FontFamily.GetName(System.Globalization.CultureInfo.CurrentCulture.LCID), sizeInPoints, fontStyle, GraphicsUnit.Point, styleInfo.Font.GdiCharSet);
                   }
@@ -2112,7 +2112,7 @@ internal class WorkbookWriter
          {
             if (exportFormatted)
             {
-               if ((object) cellType is IPreventExportCustomizable)
+               if (cellType is IPreventExportCustomizable)
                {
                   if (exportValue != null)
                   {

@@ -13,7 +13,7 @@ internal static class WorksheetFactory
   /// </summary>
   internal static bool AreSameSheet(SpreadWorksheet2 first, SpreadWorksheet2 second)
   {
-    return first != null && second != null && (object) first.Workbook == (object) second.Workbook;
+    return first != null && second != null && first.Workbook == second.Workbook;
   }
 
   /// <summary>

@@ -58,7 +58,7 @@ class WorksheetModelInjector : FarPoint.Win.IDeserializeInjector
                     columnCount = _worksheet.ColumnCount;
                     break;
             }
-            value = new FarPoint.Win.Spread.Model.SubDefaultSheetDataModel(rowCount, columnCount, (GrapeCity.Spreadsheet.Worksheet)_worksheet, _side);
+            value = new FarPoint.Win.Spread.Model.SubDefaultSheetDataModel(rowCount, columnCount, _worksheet, _side);
         }
         return value;
     }

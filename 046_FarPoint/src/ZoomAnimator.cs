@@ -99,8 +99,8 @@ internal class ZoomAnimator
             {
                 // Linear interpolation. For example, zoom going from 1.0 to 2.0 at elapsed = 50
                 // gives 1.0 / 200 * 50 + 1.0 = 1.25.
-                double zoom = (this._targetState.Zoom - this._startState.Zoom) / (double) ZoomAnimator._duration * (double) elapsed + this._startState.Zoom;
-                ManipulationBounds offset = (this._targetState.Offset - this._startState.Offset) / (double) ZoomAnimator._duration * (double) elapsed + this._startState.Offset;
+                double zoom = (this._targetState.Zoom - this._startState.Zoom) / ZoomAnimator._duration * elapsed + this._startState.Zoom;
+                ManipulationBounds offset = (this._targetState.Offset - this._startState.Offset) / ZoomAnimator._duration * elapsed + this._startState.Offset;
                 args = new ViewChangedEventArgs(new ViewState(offset, zoom));
             }
             scope.ScopeValues["_zoomFactor"] = args.State.Zoom;

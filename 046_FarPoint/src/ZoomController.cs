@@ -262,7 +262,7 @@ internal class ZoomController
     {
         if (this._refreshRequested == null)
             return;
-        this._refreshRequested((object) this, EventArgs.Empty);
+        this._refreshRequested(this, EventArgs.Empty);
     }
 
     private void OnLayoutApplied()

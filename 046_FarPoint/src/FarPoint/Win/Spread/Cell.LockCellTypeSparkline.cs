@@ -67,7 +67,7 @@ namespace FarPoint.Win.Spread
                                     // id.
                                     int modelIndex = this.GetStyleId();
                                     // flag keeps the old style id unless a write happens. When the
-                                    // stored renderer already equals value, m_o gets the same id
+                                    // stored renderer already equals value, ApplyStyleId gets the same id
                                     // twice.
                                     int flag = modelIndex;
                                     if (this.ExtendDataStore.TryGetExtendData(modelIndex, out extendData))
@@ -734,7 +734,7 @@ namespace FarPoint.Win.Spread
                     ep = new NumberFormatExtendData();
                 }
                 ep.Formatter = formatter;
-                // SetFormatter returns the style id that now holds the new record, and m_o gets
+                // SetFormatter returns the style id that now holds the new record, and ApplyStyleId gets
                 // both the old id and the new one.
                 this.sheetView.Worksheet.ApplyStyleId(this.rowField, this.columnField, styleId, this.ExtendDataStore.SetFormatter(styleId, ep, false), this.GetStyleModel(), this.isGroupStyle, 0x100, false, false, true);
             }

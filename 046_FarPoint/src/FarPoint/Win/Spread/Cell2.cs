@@ -912,7 +912,7 @@ namespace FarPoint.Win.Spread
                         if (useExtendData)
                         {
                             // In a group style, row and column are mapped to target coordinates
-                            // through m_p before the style format is cleared. The loop indices
+                            // through MapGroupIndex before the style format is cleared. The loop indices
                             // themselves are not changed.
                             int x = row, y = column;
 

@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread.CellType
 			}
 
 			g.Restore(gs);
-			// Only on the zoom path is font the result of FontScaler.m_a. At zoom 1 it is still
+			// Only on the zoom path is font the result of FontScaler.Scale. At zoom 1 it is still
 			// appearance.Font, which belongs to the appearance and must not be disposed.
 			if (zoomFactor != 1f)
 			{

@@ -557,7 +557,7 @@ namespace FarPoint.Win.Spread.Chart
                 if (parent is not null)
                 {
                     // A selected chart gets its indicator rebuilt against the restored model;
-                    // otherwise m_h is called.
+                    // otherwise InvalidateChartView is called.
                     if (chart.IsChartObjectSelected())
                     {
                         parent.ActiveView.HideChartIndicator();
@@ -759,7 +759,7 @@ namespace FarPoint.Win.Spread.Chart
                             break;
                         }
                 }
-                // a2 is cleared during the m_aa call and then set back to the value saved before
+                // suppressModelEvents is cleared during the RefreshChart call and then set back to the value saved before
                 // the switch.
                 this.TargetChart.suppressModelEvents = false;
                 this.TargetChart.RefreshChart();
@@ -773,7 +773,7 @@ namespace FarPoint.Win.Spread.Chart
                         parent.ActiveView.HideChartIndicator();
                         parent.ActiveView.ShowChartIndicator(chart);
                     }
-                    // m_h is called only when this chart is not the active element, independent of
+                    // InvalidateChartView is called only when this chart is not the active element, independent of
                     // the selection check above.
                     if (parent.windowlessElement != this.TargetChart)
                     {

@@ -209,7 +209,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
 
             bool dynamicMove = shape.DynamicMove;
             bool flag2 = IsSizingIgnoredCamera(shape);
-            // Nothing happens for shapes that neither move nor pass m_al, for unchanged sizes, and
+            // Nothing happens for shapes that neither move nor pass IsSizingIgnoredCamera, for unchanged sizes, and
             // for hidden shapes without a locator.
             if (!dynamicMove && !flag2 || oldSize == newSize || (!shape.Visible && shape.ShapeLocator == null)) {
                 return;
@@ -234,7 +234,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
             }
             bool flag4 = IsAnchorInRange(tagInfo2, index, index, isRow, dynamicMove, flag2);
             bool inScrollableRange = IsInScrollableRange(shape, tagInfo2);
-            // A computed anchor is kept as the shape's locator only when m_bg reports true.
+            // A computed anchor is kept as the shape's locator only when IsAnchorInRange reports true.
             if (shape.ShapeLocator == null && flag4) {
                 shape.ShapeLocator = tagInfo2;
             }

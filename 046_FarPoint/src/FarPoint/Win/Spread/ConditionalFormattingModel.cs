@@ -480,7 +480,7 @@ namespace FarPoint.Win.Spread
 
         /// <summary>
         /// With usePriority false, the item's rules are numbered one after another, starting just
-        /// after the value ConditionalFormattingUtils.m_q returns for this model. With usePriority
+        /// after the value ConditionalFormattingUtils.GetMaxRulePriority returns for this model. With usePriority
         /// true, the rules keep the priorities they already have. Deserialization and range changes
         /// use this so the order is not renumbered.
         /// </summary>
@@ -1015,7 +1015,7 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// Makes all priorities strictly rising in the order ConditionalFormattingUtils.m_p
+        /// Makes all priorities strictly rising in the order ConditionalFormattingUtils.SortRulesByPriority
         /// returns. Any value that is not greater than the one before it becomes one more. Example:
         /// 1, 1, 3, 2 becomes 1, 2, 3, 4. Only rules whose value changed are set.
         /// </summary>

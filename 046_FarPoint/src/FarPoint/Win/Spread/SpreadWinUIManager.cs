@@ -208,7 +208,7 @@ namespace FarPoint.Win.Spread
 		}
 
 		/// <summary>
-		/// For SpreadWorksheet2, the event info holds p_k rather than the engine worksheet.
+		/// For SpreadWorksheet2, the event info holds SheetView rather than the engine worksheet.
 		/// Requires CircularInfos to have been created by OnCircularChanged or GetListCircularCell.
 		/// </summary>
 		protected override void AddCircularInfoIntoEventArg(Worksheet sheet, int row, int col)

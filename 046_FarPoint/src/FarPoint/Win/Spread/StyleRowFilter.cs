@@ -84,7 +84,7 @@ namespace FarPoint.Win.Spread
         }
 
         /// <summary>
-        /// m_k is called on each style that is present; AttachStyles calls it too before
+        /// EnsureComposition is called on each style that is present; AttachStyles calls it too before
         /// registering a style again.
         /// </summary>
         private void DetachStyles()

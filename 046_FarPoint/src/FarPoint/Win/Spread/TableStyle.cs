@@ -533,7 +533,7 @@ namespace FarPoint.Win.Spread
             get
             {
                 // While bound, the result is built from the native element's formatting and the
-                // owner workbook, with AlignmentHelper.m_a. An element the native style does not
+                // owner workbook, with DifferentialFormatExtensions.ToTableElementStyle. An element the native style does not
                 // define gives null, not an empty style.
                 if (isBound)
                 {
@@ -555,7 +555,7 @@ namespace FarPoint.Win.Spread
                     if (isBound)
                     {
                         // While bound, the value is written into the native formatting with
-                        // AlignmentHelper.m_e. The TableElementStyle object itself is not kept.
+                        // DifferentialFormatExtensions.ApplyTableElementStyle. The TableElementStyle object itself is not kept.
                         // Setting null clears the native formatting instead of storing null.
                         if (value != null)
                         {

@@ -306,7 +306,7 @@ internal class FormulaDependencyTracker
                     if (infos == null || infos.ModelName != link.Sheet.Model.Name)
                         infos = FormulaDependentInfos.GetOrCreate(dependents, link.Sheet.Model.Name, true);
 
-                    // Objects are keyed by their sheet's p_a plus the link index, not by row and
+                    // Objects are keyed by their sheet's Consumer plus the link index, not by row and
                     // column.
                     infos.AddObject(link.Sheet.Consumer, link.Index);
                 }

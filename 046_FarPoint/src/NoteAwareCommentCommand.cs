@@ -42,7 +42,7 @@ internal class NoteAwareCommentCommand : CommentCommand
 	public override CommandResult Undo(bool notify = true)
 	{
 		RalraNo ralraNo = ((SpreadWorksheet2)(object)Worksheet).SheetView.GetFirstOwnerSpread();
-		// Runs m_bh first when the annotation handler is tracking, before the base undo runs.
+		// Runs FinishShapeEdit first when the annotation handler is tracking, before the base undo runs.
 		if (ralraNo.AnnotationHandler.IsTracking)
 		{
 			ralraNo.AnnotationHandler.FinishShapeEdit();

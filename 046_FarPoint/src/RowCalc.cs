@@ -397,7 +397,7 @@ class RowCalc
                     info = FormulaDependentInfos.GetOrCreate(infos, cell.SheetModel.Name, true);
                 }
 
-                // m_a may return null, in which case that dependent is left out.
+                // GetOrCreate may return null, in which case that dependent is left out.
                 if (info != null)
                 {
                     info.AddCell(cell.Row, cell.Column);

@@ -223,7 +223,7 @@ internal class TextConditionRuleEditor : CellsRuleEditor
 				TextConditionalFormattingRule textRule = (TextConditionalFormattingRule)rule;
 				string formula = string.Empty;
 				object value;
-				// m_ab is called only to detect a formula. When none is found, the raw box text is
+				// GetFormulaAndValue is called only to detect a formula. When none is found, the raw box text is
 				// stored rather than the parsed value.
 				ConditionalFormattingUtils.GetFormulaAndValue(this.EditForm.ActiveInnerTextBox, this.EditForm.StartSheet2, rule, valueTextBox.Text, out formula, out value);
 				if (!string.IsNullOrEmpty(formula))

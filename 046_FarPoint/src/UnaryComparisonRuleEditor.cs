@@ -506,7 +506,7 @@ internal class UnaryComparisonRuleEditor : CellsRuleEditor
 					betweenRule.IsNotBetween = isNotBetween;
 					string formula = string.Empty;
 					object value;
-					// m_ab splits the typed text into either a formula or a plain value. A
+					// GetFormulaAndValue splits the typed text into either a formula or a plain value. A
 					// non-empty formula wins, and only one of the two is set on the rule.
 					ConditionalFormattingUtils.GetFormulaAndValue(this.EditForm.ActiveInnerTextBox, this.EditForm.StartSheet2, rule, firstValueTextBox.Text, out formula, out value);
 					if (!string.IsNullOrEmpty(formula))

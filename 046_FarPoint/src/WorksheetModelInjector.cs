@@ -52,7 +52,7 @@ class WorksheetModelInjector : FarPoint.Win.IDeserializeInjector
                     columnCount = _worksheet.RowHeader.ColumnCount;
                     break;
                 // This covers unlisted sides, including the unset marker, and takes its row count
-                // from p_c.
+                // from ColumnFooter.
                 default:
                     rowCount = _worksheet.ColumnFooter.RowCount;
                     columnCount = _worksheet.ColumnCount;

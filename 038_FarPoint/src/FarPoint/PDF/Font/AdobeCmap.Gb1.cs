@@ -1,7 +1,7 @@
 namespace FarPoint.PDF.Font {
 	public partial class AdobeCmap {
-		internal partial class AdobeCmapDefaults : FarPoint.PDF.Font.AdobeCmap.AdobeCmapBase {
-			internal AdobeCmapDefaults() : base("") {}
+		internal partial class AdobeCmapGb1 : FarPoint.PDF.Font.AdobeCmap.AdobeCmapBase {
+			internal AdobeCmapGb1() : base("") {}
 		}
 	}
 }

@@ -2,9 +2,9 @@ namespace FarPoint.PDF.Font
 {
     public partial class AdobeCmap
     {
-        internal partial class AdobeCmapDefaults2 : AdobeCmapBase
+        internal partial class AdobeCmapJapan1 : AdobeCmapBase
         {
-            internal AdobeCmapDefaults2()
+            internal AdobeCmapJapan1()
                 : base("")
             {
             }

@@ -2,7 +2,7 @@ namespace FarPoint.PDF.Font
 {
     public partial class AdobeCmap
     {
-        internal partial class AdobeCmapDefaults2 : AdobeCmapBase
+        internal partial class AdobeCmapJapan1 : AdobeCmapBase
         {
             public const string DefaultValue = "";
         }

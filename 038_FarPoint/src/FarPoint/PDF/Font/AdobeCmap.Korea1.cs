@@ -5,9 +5,9 @@ namespace FarPoint.PDF.Font
     /// </summary>
     public partial class AdobeCmap 
     {
-        internal partial class AdobeCmapDefaults3 : AdobeCmapBase
+        internal partial class AdobeCmapKorea1 : AdobeCmapBase
         {
-            internal AdobeCmapDefaults3() : base("")
+            internal AdobeCmapKorea1() : base("")
             {
             }
         }

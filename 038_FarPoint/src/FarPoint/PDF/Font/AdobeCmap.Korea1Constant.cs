@@ -2,7 +2,7 @@ namespace FarPoint.PDF.Font
 {
     public partial class AdobeCmap
     {
-        internal partial class AdobeCmapDefaults3 : AdobeCmap.AdobeCmapBase
+        internal partial class AdobeCmapKorea1 : AdobeCmap.AdobeCmapBase
         {
             public const string Marker = "";
         }

@@ -118,7 +118,7 @@ namespace FarPoint.PDF.Font
 				lock(syncRoot)
 				{
 					if (gb1Instance == null)
-						gb1Instance = new AdobeCmapDefaults();
+						gb1Instance = new AdobeCmapGb1();
 					return gb1Instance;
 				}
 			}
@@ -134,7 +134,7 @@ namespace FarPoint.PDF.Font
 				lock(syncRoot)
 				{
 					if (japan1Instance == null)
-						japan1Instance = new AdobeCmapDefaults2();
+						japan1Instance = new AdobeCmapJapan1();
 					return japan1Instance;
 				}
 			}
@@ -150,7 +150,7 @@ namespace FarPoint.PDF.Font
 				lock(syncRoot)
 				{
 					if (korea1Instance == null)
-						korea1Instance = new AdobeCmapDefaults3();
+						korea1Instance = new AdobeCmapKorea1();
 					return korea1Instance;
 				}
 			}

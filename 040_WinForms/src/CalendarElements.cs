@@ -17,7 +17,7 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(owner, be.e);
+			return new FilteredElementEnumerator(owner, ElementFilter.e);
 		}
 	}
 
@@ -32,7 +32,7 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(this.owner, be.b);
+			return new FilteredElementEnumerator(this.owner, ElementFilter.b);
 		}
 	}
 
@@ -47,7 +47,7 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(this.owner, be.c);
+			return new FilteredElementEnumerator(this.owner, ElementFilter.c);
 		}
 	}
 
@@ -62,7 +62,7 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(this.owner, be.d);
+			return new FilteredElementEnumerator(this.owner, ElementFilter.d);
 		}
 	}
 
@@ -77,27 +77,27 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(this.owner, be.a);
+			return new FilteredElementEnumerator(this.owner, ElementFilter.a);
 		}
 	}
 
 	protected class FilteredElementEnumerator : ElementEnumerator
 	{
-		private be filter;
+		private ElementFilter filter;
 
 		public FilteredElementEnumerator(Elements owner)
 			: base(owner)
 		{
-			filter = be.a;
+			filter = ElementFilter.a;
 		}
 
-		public FilteredElementEnumerator(Elements owner, be filter)
+		public FilteredElementEnumerator(Elements owner, ElementFilter filter)
 			: this(owner)
 		{
 			this.filter = filter;
 		}
 
-		public FilteredElementEnumerator(Elements owner, be filter, bool returnIndices, int minIndex, int maxIndex)
+		public FilteredElementEnumerator(Elements owner, ElementFilter filter, bool returnIndices, int minIndex, int maxIndex)
 			: this(owner, filter)
 		{
 			returnIndex = returnIndices;
@@ -118,19 +118,19 @@ internal class CalendarElements : Elements
 				}
 				if (elements != null)
 				{
-					if (filter == be.c && elements[index] is RecurringDateElement)
+					if (filter == ElementFilter.c && elements[index] is RecurringDateElement)
 					{
 						return elements[index];
 					}
-					if (filter == be.d && elements[index] is SpecificDateElement)
+					if (filter == ElementFilter.d && elements[index] is SpecificDateElement)
 					{
 						return elements[index];
 					}
-					if (filter == be.b && elements[index] is DayElement && !(elements[index] is RecurringDateElement) && !(elements[index] is SpecificDateElement))
+					if (filter == ElementFilter.b && elements[index] is DayElement && !(elements[index] is RecurringDateElement) && !(elements[index] is SpecificDateElement))
 					{
 						return elements[index];
 					}
-					if (filter == be.e)
+					if (filter == ElementFilter.e)
 					{
 						return elements[index];
 					}
@@ -152,21 +152,21 @@ internal class CalendarElements : Elements
 				return false;
 			}
 			index++;
-			if (filter == be.c)
+			if (filter == ElementFilter.c)
 			{
 				while (index < num && !(elements[index] is RecurringDateElement))
 				{
 					index++;
 				}
 			}
-			else if (filter == be.d)
+			else if (filter == ElementFilter.d)
 			{
 				while (index < num && !(elements[index] is SpecificDateElement))
 				{
 					index++;
 				}
 			}
-			else if (filter == be.b)
+			else if (filter == ElementFilter.b)
 			{
 				// Plain day cells only: recurring and one-off dates derive from DayElement but are
 				// left out here.
@@ -175,7 +175,7 @@ internal class CalendarElements : Elements
 					index++;
 				}
 			}
-			else if (filter == be.e)
+			else if (filter == ElementFilter.e)
 			{
 				while (index < num && !(elements[index] is Control))
 				{

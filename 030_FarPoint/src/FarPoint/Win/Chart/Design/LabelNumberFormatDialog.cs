@@ -308,7 +308,7 @@ namespace FarPoint.Win.Chart.Design
         /// <summary>
         /// Gets/Sets String about the number format.
         /// </summary>
-        public string _x
+        public string FormatCode
         {
             get
             {
@@ -324,9 +324,9 @@ namespace FarPoint.Win.Chart.Design
         /// setup a number format user interface
         /// </summary>
         /// <param name="numberFormat"></param>
-        public void _b(string numberFormat)
+        public void SetFormatCode(string numberFormat)
         {
-            this._x = numberFormat;
+            this.FormatCode = numberFormat;
             InitializeControls_();
             // m_bInitiate stays false until the text and controls are set up, so control events
             // raised during setup do not overwrite the format code.
@@ -336,7 +336,7 @@ namespace FarPoint.Win.Chart.Design
         /// <summary>
         /// Initializing a control from ILabelFormatter
         /// </summary>
-        public void _c(ILabelFormatter formatter)
+        public void LoadFormatter(ILabelFormatter formatter)
         {
             // Controls are built first so the format-type list already holds the plugins that are
             // searched below.
@@ -467,7 +467,7 @@ namespace FarPoint.Win.Chart.Design
         /// <summary>
         /// returns fucus object
         /// </summary>
-        public object _y
+        public object Formatter
         {
             get
             {
@@ -485,13 +485,13 @@ namespace FarPoint.Win.Chart.Design
                     foreach (ILabelFormatterPlugin plugin in m_labelFormatters)
                     {
                         if (plugin.EditingControl == null 
-                            && plugin.SetFormatCode(_x))
+                            && plugin.SetFormatCode(FormatCode))
                         {
                             return plugin.Formatter;
                         }
                     }
                 }
-                return _x;
+                return FormatCode;
             }
         }
 
@@ -737,11 +737,11 @@ namespace FarPoint.Win.Chart.Design
             switch (numFormatType)
             {
                 case NumberFormatType.None:
-                    this._x = string.Empty;
+                    this.FormatCode = string.Empty;
                     break;
                 case NumberFormatType.Number:
                     bool bSeparator = cbThousandSeparator.Checked;
-                    this._x =
+                    this.FormatCode =
                         m_numFmtMaker.GetNumber(decimalPlaces, bSeparator);
                     break;
                 case NumberFormatType.Currency:
@@ -750,15 +750,15 @@ namespace FarPoint.Win.Chart.Design
                     {
                         LabelNumberFormatDialog.CurrencyInfo  currencyInfo =
                             (LabelNumberFormatDialog.CurrencyInfo)cmbCurrencySymbol.SelectedItem;
-                        this._x =
+                        this.FormatCode =
                             m_numFmtMaker.GetCurrency(currencyInfo, decimalPlaces);
                     }
                     break;
                 case NumberFormatType.Percentage:
-                    this._x = m_numFmtMaker.GetPercentage(decimalPlaces);
+                    this.FormatCode = m_numFmtMaker.GetPercentage(decimalPlaces);
                     break;
                 case NumberFormatType.Scientific:
-                    this._x = m_numFmtMaker.GetExponential(decimalPlaces);
+                    this.FormatCode = m_numFmtMaker.GetExponential(decimalPlaces);
                     break;
                 default:
                     break;

@@ -570,11 +570,11 @@ internal class MaskFormatter3 : MaskFormatterBase, IManageFmtInput2, IManageFmtI
 			if (round)
 			{
 				if (originalValue is float)
-					originalValue = (float)NumberRounding.m_e((float)originalValue, digits);
+					originalValue = (float)NumberRounding.RoundFloat((float)originalValue, digits);
 				else if (originalValue is double)
-					originalValue = NumberRounding.m_d((double)originalValue, digits);
+					originalValue = NumberRounding.RoundDouble((double)originalValue, digits);
 				else if (originalValue is decimal)
-					originalValue = NumberRounding.m_c((decimal)originalValue, digits);
+					originalValue = NumberRounding.RoundDecimal((decimal)originalValue, digits);
 			}
 		}
 
@@ -4955,7 +4955,7 @@ internal class MaskFormatter3 : MaskFormatterBase, IManageFmtInput2, IManageFmtI
 				int dig = 7;
 				if (num1 != -1)
 					dig = str2.Length - num1 - 1;
-				fIncrement = NumberRounding.m_e(fIncrement, dig);
+				fIncrement = NumberRounding.RoundFloat(fIncrement, dig);
 			}
 			dblValue = (val != null) ? Convert.ToDouble(val) : Convert.ToDouble(originalValue);
 			dblValue += fIncrement;

@@ -640,7 +640,7 @@ internal class MaskedValue
                             float thisVal = System.Math.Abs(FloatValue);
                             // Only the fractional part is replaced. The existing whole part is
                             // kept, and the sign of the current value is applied again afterwards.
-                            thisVal = (float)NumberRounding.m_f(thisVal) + System.Convert.ToSingle(fieldValue);
+                            thisVal = (float)NumberRounding.Truncate(thisVal) + System.Convert.ToSingle(fieldValue);
                             if (FloatValue < 0f)
                                 thisVal *= -1;
                             FloatValue = thisVal;
@@ -656,7 +656,7 @@ internal class MaskedValue
                         if (HasDouble)
                         {
                             double thisVal = System.Math.Abs(DoubleValue);
-                            thisVal = NumberRounding.m_f(thisVal) + System.Convert.ToDouble(fieldValue);
+                            thisVal = NumberRounding.Truncate(thisVal) + System.Convert.ToDouble(fieldValue);
                             if (DoubleValue < 0d)
                                 thisVal *= -1;
                             DoubleValue = thisVal;
@@ -708,7 +708,7 @@ internal class MaskedValue
                             // The existing fraction is kept and the entered value becomes the
                             // whole part. Here the sign comes from the entered value and not from
                             // the old one.
-                            thisVal = System.Math.Abs(System.Convert.ToSingle(fieldValue)) + (thisVal - (float)NumberRounding.m_f(thisVal));
+                            thisVal = System.Math.Abs(System.Convert.ToSingle(fieldValue)) + (thisVal - (float)NumberRounding.Truncate(thisVal));
                             if (System.Convert.ToSingle(fieldValue) < 0f)
                                 thisVal *= -1;
                             FloatValue = thisVal;
@@ -726,7 +726,7 @@ internal class MaskedValue
                         {
 
                             double thisVal = System.Math.Abs(DoubleValue);
-                            thisVal = System.Math.Abs(System.Convert.ToDouble(fieldValue)) + (thisVal - NumberRounding.m_f(thisVal));
+                            thisVal = System.Math.Abs(System.Convert.ToDouble(fieldValue)) + (thisVal - NumberRounding.Truncate(thisVal));
                             if (System.Convert.ToDouble(fieldValue) < 0d)
                                 thisVal *= -1;
                             DoubleValue = thisVal;
@@ -919,7 +919,7 @@ internal class MaskedValue
             {
                 double origDouble = System.Convert.ToDouble(orig);
                 double tempDouble = System.Math.Abs(origDouble);
-                tempDouble = NumberRounding.m_f(tempDouble);
+                tempDouble = NumberRounding.Truncate(tempDouble);
                 if (origDouble < 0)
                     orig = -tempDouble;
                 else
@@ -1263,7 +1263,7 @@ internal class MaskedValue
                             if (HasFloat)
                             {
                                 tempFloat = System.Math.Abs(FloatValue);
-                                tempFloat -= (float)NumberRounding.m_f(tempFloat);
+                                tempFloat -= (float)NumberRounding.Truncate(tempFloat);
                             }
                             // MinDecimals can raise the number of fixed digits. The cap below
                             // still limits the total to iDefCenIndex.
@@ -1293,7 +1293,7 @@ internal class MaskedValue
                             if (HasDouble)
                             {
                                 tempDouble = System.Math.Abs(DoubleValue);
-                                tempDouble = System.Math.Abs(tempDouble - NumberRounding.m_f(tempDouble));
+                                tempDouble = System.Math.Abs(tempDouble - NumberRounding.Truncate(tempDouble));
                             }
 
                             if (MinDecimals > iTopIndex)
@@ -1377,7 +1377,7 @@ internal class MaskedValue
                         {
                             // With no decimals the magnitude is rounded. Otherwise the fraction is
                             // dropped, because the fraction field shows it.
-                            floatValue = (MinDecimals == 0) ? ((float)NumberRounding.m_e(System.Math.Abs(FloatValue), 0)) : ((float)NumberRounding.m_f(System.Math.Abs(FloatValue)));
+                            floatValue = (MinDecimals == 0) ? ((float)NumberRounding.RoundFloat(System.Math.Abs(FloatValue), 0)) : ((float)NumberRounding.Truncate(System.Math.Abs(FloatValue)));
                         }
 
                         // A zero whole part shows as empty text unless bIsCalendarChars4 is set.
@@ -1416,7 +1416,7 @@ internal class MaskedValue
                             // is a whole number. Any other value goes through the rounding below.
                             if (!double.TryParse(System.Math.Abs(DoubleValue).ToString(), System.Globalization.NumberStyles.Integer, CultureInfo.CurrentCulture, out doubleValue))
                             {
-                                doubleValue = (MinDecimals == 0) ? (NumberRounding.m_d(System.Math.Abs(DoubleValue), 0)) : (NumberRounding.m_f(System.Math.Abs(DoubleValue)));
+                                doubleValue = (MinDecimals == 0) ? (NumberRounding.RoundDouble(System.Math.Abs(DoubleValue), 0)) : (NumberRounding.Truncate(System.Math.Abs(DoubleValue)));
                             }
                         }
 
@@ -1453,7 +1453,7 @@ internal class MaskedValue
                         decimal decimalValue = 0;
                         if (HasDecimal)
                         {
-                            decimalValue = (MinDecimals == 0) ? (NumberRounding.m_c(System.Math.Abs(DecimalValue), 0)) : (decimal.Floor(System.Math.Abs(DecimalValue)));
+                            decimalValue = (MinDecimals == 0) ? (NumberRounding.RoundDecimal(System.Math.Abs(DecimalValue), 0)) : (decimal.Floor(System.Math.Abs(DecimalValue)));
                         }
 
                         if (decimalValue == decimal.Zero && !bIsCalendarChars4)

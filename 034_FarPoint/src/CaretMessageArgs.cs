@@ -12,7 +12,7 @@ internal class CaretMessageArgs : EventArgs
 
     public CaretMessageArgs(Message m, Control owner)
     {
-        int packed = MessageParamReader.m_a(m.LParam);
+        int packed = MessageParamReader.ToInt32(m.LParam);
         location = NativeTouchMethods.ScreenToClient(owner, new Point(NativeTouchMethods.m_f(packed), NativeTouchMethods.m_g(packed)));
     }
 

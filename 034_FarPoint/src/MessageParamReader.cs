@@ -8,7 +8,7 @@ internal static class MessageParamReader
 	/// <summary>
 	/// The low 32 bits of param.
 	/// </summary>
-	internal static int m_a(IntPtr param)
+	internal static int ToInt32(IntPtr param)
 	{
 		return unchecked((int)param.ToInt64());
 	}

@@ -232,7 +232,7 @@ internal static class NativeTouchMethods
 	/// </summary>
 	internal static Point LOPOINT(Control control, IntPtr lParam)
 	{
-		int packed = MessageParamReader.m_a(lParam);
+		int packed = MessageParamReader.ToInt32(lParam);
 		return ScreenToClient(control, new Point(m_f(packed), m_g(packed)));
 	}
 

@@ -1,20 +1,20 @@
 /// <summary>
 /// Packs and unpacks the two 16-bit halves of a message value, such as a point in
-/// EM_CHARFROMPOS: m_a packs x (low) and y (high), m_b gives the low half, m_c the high half.
+/// EM_CHARFROMPOS: Pack packs x (low) and y (high), LowWord gives the low half, HighWord the high half.
 /// </summary>
 internal static class PointMessageHelper
 {
-	internal static uint m_a(ushort low, ushort high)
+	internal static uint Pack(ushort low, ushort high)
 	{
 		return (uint)(low | (high << 16));
 	}
 
-	internal static ushort m_b(uint value)
+	internal static ushort LowWord(uint value)
 	{
 		return (ushort)(value & 0xFFFF);
 	}
 
-	internal static ushort m_c(uint value)
+	internal static ushort HighWord(uint value)
 	{
 		return (ushort)(value >> 16);
 	}

@@ -605,8 +605,8 @@ internal class TouchInputHandler : TouchHandlerBase, ITouchMessageFilter, ITouch
 	private Point GetClientPoint(Message m)
 	{
 		//only get the position of message bits
-		int x = NativeTouchMethods.m_f(MessageParamReader.m_a(m.LParam));
-		int y = NativeTouchMethods.m_g(MessageParamReader.m_a(m.LParam));
+		int x = NativeTouchMethods.m_f(MessageParamReader.ToInt32(m.LParam));
+		int y = NativeTouchMethods.m_g(MessageParamReader.ToInt32(m.LParam));
 		return NativeTouchMethods.ScreenToClient(this.registry.RegisteredControl, new Point(x, y));
 	}
 

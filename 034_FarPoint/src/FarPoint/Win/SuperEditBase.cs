@@ -4483,9 +4483,9 @@ namespace FarPoint.Win
         {
             // EM_CHARFROMPOS takes the point packed into one value. The reply's X is used as the
             // character index.
-            Message msg = Message.Create(this.textbox.Handle, 0xD7/*EM_CHARFROMPOS*/, IntPtr.Zero, new IntPtr((long)PointMessageHelper.m_a((ushort)(pt.X), (ushort)(pt.Y))));
+            Message msg = Message.Create(this.textbox.Handle, 0xD7/*EM_CHARFROMPOS*/, IntPtr.Zero, new IntPtr((long)PointMessageHelper.Pack((ushort)(pt.X), (ushort)(pt.Y))));
             this.textbox.ProcessSendMessage(ref msg);
-            return new Point((int)PointMessageHelper.m_b((uint)(long)msg.Result), (int)PointMessageHelper.m_c((uint)(long)msg.Result));
+            return new Point((int)PointMessageHelper.LowWord((uint)(long)msg.Result), (int)PointMessageHelper.HighWord((uint)(long)msg.Result));
         }
 
         /// <summary>

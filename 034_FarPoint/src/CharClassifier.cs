@@ -8,7 +8,7 @@ internal static class CharClassifier
 	/// <summary>
 	/// Decimal digit.
 	/// </summary>
-	internal static bool m_ad(char c)
+	internal static bool IsDigit(char c)
 	{
 		return char.IsDigit(c);
 	}
@@ -16,7 +16,7 @@ internal static class CharClassifier
 	/// <summary>
 	/// Strong left-to-right character: a letter of a script written left to right.
 	/// </summary>
-	internal static bool m_af(char c)
+	internal static bool IsStrongLeftToRight(char c)
 	{
 		return char.IsLetter(c) && !m_ah(c);
 	}
@@ -50,7 +50,7 @@ internal static class CharClassifier
 	/// <summary>
 	/// Symbol (math, currency, modifier and other symbols).
 	/// </summary>
-	internal static bool m_p(char c)
+	internal static bool IsSymbol(char c)
 	{
 		return char.IsSymbol(c);
 	}

@@ -1201,11 +1201,11 @@ internal class TextRendering
                 {
                     segment.Direction = 1;
                 }
-                if (CharClassifier.m_af(text[index][0]))
+                if (CharClassifier.IsStrongLeftToRight(text[index][0]))
                 {
                     segment.Direction = 0;
                 }
-                if (!CharClassifier.m_af(text[index][0]) && !CharClassifier.m_ah(text[index][0]))
+                if (!CharClassifier.IsStrongLeftToRight(text[index][0]) && !CharClassifier.m_ah(text[index][0]))
                 {
                     segment.Direction = -1;
                 }
@@ -1358,8 +1358,8 @@ internal class TextRendering
                 int stop = convertedLength + begin;
                 bool startWide = CharClassifier.m_e(strings[begin][0]);
                 bool startRtl = CharClassifier.m_ah(strings[begin][0]);
-                bool startClassD = CharClassifier.m_ad(strings[begin][0]);
-                bool startClassP = CharClassifier.m_p(strings[begin][0]);
+                bool startClassD = CharClassifier.IsDigit(strings[begin][0]);
+                bool startClassP = CharClassifier.IsSymbol(strings[begin][0]);
                 bool startsWithPrefix = strings[begin][0].Equals('&');
                 if (this.HotkeyMode == HotkeyPrefix.None)
                 {
@@ -1385,7 +1385,7 @@ internal class TextRendering
                                 convertedLength = 1;
                                 break;
                             }
-                            else if (CharClassifier.m_e(strings[i][0]) != startWide || CharClassifier.m_ah(strings[i][0]) != startRtl || CharClassifier.m_ad(strings[i][0]) != startClassD || CharClassifier.m_p(strings[i][0]) != startClassP)
+                            else if (CharClassifier.m_e(strings[i][0]) != startWide || CharClassifier.m_ah(strings[i][0]) != startRtl || CharClassifier.IsDigit(strings[i][0]) != startClassD || CharClassifier.IsSymbol(strings[i][0]) != startClassP)
                             {
                                 convertedLength = i - begin;
                                 break;
@@ -1411,7 +1411,7 @@ internal class TextRendering
                             {
                                 continue;
                             }
-                            if (CharClassifier.m_e(strings[i][0]) == startWide && CharClassifier.m_ah(strings[i][0]) == startRtl && CharClassifier.m_ad(strings[i][0]) == startClassD && CharClassifier.m_p(strings[i][0]) == startClassP && !strings[i][0].Equals('&'))
+                            if (CharClassifier.m_e(strings[i][0]) == startWide && CharClassifier.m_ah(strings[i][0]) == startRtl && CharClassifier.IsDigit(strings[i][0]) == startClassD && CharClassifier.IsSymbol(strings[i][0]) == startClassP && !strings[i][0].Equals('&'))
                             {
                                 continue;
                             }
@@ -1424,8 +1424,8 @@ internal class TextRendering
                             {
                                 startWide = CharClassifier.m_e(strings[i][0]);
                                 startRtl = CharClassifier.m_ah(strings[i][0]);
-                                startClassD = CharClassifier.m_ad(strings[i][0]);
-                                startClassP = CharClassifier.m_p(strings[i][0]);
+                                startClassD = CharClassifier.IsDigit(strings[i][0]);
+                                startClassP = CharClassifier.IsSymbol(strings[i][0]);
                                 afterPrefix = false;
                             }
                             else
@@ -2091,7 +2091,7 @@ internal class TextRendering
                         if (character.Equals("\u200f") && i + 1 < text.Count)
                         {
                             var next = text[i + 1];
-                            if (CharClassifier.m_p(next[0]))
+                            if (CharClassifier.IsSymbol(next[0]))
                             {
                                 output = text[i] + next;
                             }

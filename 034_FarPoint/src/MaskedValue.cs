@@ -791,11 +791,11 @@ internal class MaskedValue
             return;
         }
 
-        if (EraPart > 0 && CalendarSetting._a != null)
+        if (EraPart > 0 && CalendarSetting._calendar != null)
         {
             try
             {
-                DayOfWeekPart = (int) (CalendarSetting._a.GetDayOfWeek(val)) + 1;
+                DayOfWeekPart = (int) (CalendarSetting._calendar.GetDayOfWeek(val)) + 1;
             } 
             catch (ArgumentOutOfRangeException)
             {
@@ -845,7 +845,7 @@ internal class MaskedValue
                 
                 if (cal != null)
                 {
-                    isMaxWholeCalendar = CalendarInfo.m_c(cal, dateOr, ref EraPart, ref YearPart, ref MonthPart, ref DayPart);
+                    isMaxWholeCalendar = CalendarInfo.TrySplitDate(cal, dateOr, ref EraPart, ref YearPart, ref MonthPart, ref DayPart);
                     if (isMaxWholeCalendar)
                     {
                         CalendarSetting = cal;
@@ -1062,11 +1062,11 @@ internal class MaskedValue
             int tempYear = YearPart;            
             int tempMonth = MonthPart;
             int tempDay = DayPart;
-            if(CalendarSetting != null && CalendarSetting._a != null)
+            if(CalendarSetting != null && CalendarSetting._calendar != null)
             {   
                 // Calendar correction only happens when a calendar is present. Otherwise the date
                 // fields pass through unchanged.
-                FixForInValidDate(CalendarSetting._a, ref YearPart, ref MonthPart, ref DayPart, EraPart);
+                FixForInValidDate(CalendarSetting._calendar, ref YearPart, ref MonthPart, ref DayPart, EraPart);
             }
 
             if(tempYear != YearPart || tempMonth != MonthPart || tempDay != DayPart)
@@ -1717,7 +1717,7 @@ internal class MaskedValue
 
                     if (YearPart > 0)
                     {
-                        dt = CalendarInfo.m_b(CalendarSetting, EraPart, this.YearPart, MonthPart, DayPart);
+                        dt = CalendarInfo.ToDateTime(CalendarSetting, EraPart, this.YearPart, MonthPart, DayPart);
                     }
                     else
                     {
@@ -1862,7 +1862,7 @@ internal class MaskedValue
 
             try
             {   
-                retTime = CalendarInfo.m_b(CalendarSetting, EraPart, this.YearPart, MonthPart, DayPart);
+                retTime = CalendarInfo.ToDateTime(CalendarSetting, EraPart, this.YearPart, MonthPart, DayPart);
             }
             catch (ArgumentException)
             {
@@ -2221,7 +2221,7 @@ internal class MaskedValue
                 // month and day can still move.
                 if (this.YearPart > 0)
                 {                 
-                    tempDate = CalendarInfo.m_b(CalendarSetting, EraPart, this.YearPart, MonthPart, DayPart);
+                    tempDate = CalendarInfo.ToDateTime(CalendarSetting, EraPart, this.YearPart, MonthPart, DayPart);
                 }
                 else
                 {
@@ -2239,7 +2239,7 @@ internal class MaskedValue
                 // day fields.
                 tempDate = tempDate.AddDays((double)amount);
 
-                CalendarInfo.m_c(CalendarSetting, tempDate, ref EraPart, ref YearPart, ref MonthPart, ref DayPart);        
+                CalendarInfo.TrySplitDate(CalendarSetting, tempDate, ref EraPart, ref YearPart, ref MonthPart, ref DayPart);        
             }
             return isSuccess;
         }
@@ -2278,9 +2278,9 @@ internal class MaskedValue
 
     protected int GetMonthsInYear()
     {
-       if (CalendarSetting != null && CalendarSetting._a != null)
+       if (CalendarSetting != null && CalendarSetting._calendar != null)
         {
-            return GetMonthsInYear(CalendarSetting._a, YearPart, EraPart);
+            return GetMonthsInYear(CalendarSetting._calendar, YearPart, EraPart);
         }        
         
         return 12;
@@ -2317,9 +2317,9 @@ internal class MaskedValue
 
     protected int GetDaysInMonth()
     {
-        if (CalendarSetting != null && CalendarSetting._a != null)
+        if (CalendarSetting != null && CalendarSetting._calendar != null)
         {
-            return GetDaysInMonth(CalendarSetting._a, YearPart, MonthPart, EraPart);
+            return GetDaysInMonth(CalendarSetting._calendar, YearPart, MonthPart, EraPart);
         }
         
         return 31;
@@ -2503,7 +2503,7 @@ internal class MaskedValue
         int newEra;
         Calendar cal;        
         
-        cal = (CalendarSetting != null) ? (CalendarSetting._a) : (null);
+        cal = (CalendarSetting != null) ? (CalendarSetting._calendar) : (null);
         if (cal == null)
         {
             cal = new GregorianCalendar();
@@ -2702,7 +2702,7 @@ internal class MaskedValue
 
         try
         {
-            tempDate = CalendarInfo.m_b(CalendarSetting, EraPart, this.YearPart, MonthPart, DayPart);
+            tempDate = CalendarInfo.ToDateTime(CalendarSetting, EraPart, this.YearPart, MonthPart, DayPart);
         }
         catch(ArgumentException)
         {
@@ -2948,13 +2948,13 @@ internal class MaskedValue
 
         // Missing data or an era out of range leaves the value as it is and counts as success.
         if (year == -1 || tempEra < 1 ||
-            CalendarSetting == null || tempEra > CalendarSetting._b.Length)
+            CalendarSetting == null || tempEra > CalendarSetting._eras.Length)
         {
             return true;
         }
 
-        int minYear = GetMinimumBound(CalendarSetting._a, tempEra).Year;        
-        int maxYear = GetMaximumBound(CalendarSetting._a, tempEra).Year;        
+        int minYear = GetMinimumBound(CalendarSetting._calendar, tempEra).Year;        
+        int maxYear = GetMaximumBound(CalendarSetting._calendar, tempEra).Year;        
 
         // need to verify the year is within the era bounds
         if(year < minYear || year > maxYear)
@@ -2962,7 +2962,7 @@ internal class MaskedValue
             year = 1;
         }
 
-        FixForInValidDate(CalendarSetting._a, ref year, ref month, ref day, tempEra);                     
+        FixForInValidDate(CalendarSetting._calendar, ref year, ref month, ref day, tempEra);                     
 
         // Try the date; if it is not valid in the era,
         // retry with the year set to 1, then to 2.
@@ -2976,8 +2976,8 @@ internal class MaskedValue
             ct++;
             try
             {
-                valDate = CalendarInfo.m_b(CalendarSetting, tempEra, year, month, day);
-                if(CalendarSetting.m_a(valDate, tempEra))
+                valDate = CalendarInfo.ToDateTime(CalendarSetting, tempEra, year, month, day);
+                if(CalendarSetting.IsInEra(valDate, tempEra))
                 {   
                     valDateIsValid = true;
                     break;
@@ -3011,7 +3011,7 @@ internal class MaskedValue
             valDate = (DateTime)pMaxValue;
         }
 
-        CalendarInfo.m_c(CalendarSetting, valDate, ref EraPart, ref YearPart, ref MonthPart, ref DayPart);
+        CalendarInfo.TrySplitDate(CalendarSetting, valDate, ref EraPart, ref YearPart, ref MonthPart, ref DayPart);
         UpdateDayOfWeek(); // calc the day of week
 
         return true;

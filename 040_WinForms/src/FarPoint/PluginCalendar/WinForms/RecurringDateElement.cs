@@ -7,9 +7,9 @@ namespace FarPoint.PluginCalendar.WinForms;
 
 public class RecurringDateElement : DayElement
 {
-	private int _a;
+	private int _month;
 
-	private int _b;
+	private int _day;
 
 	public bool Visible => base.Visible;
 
@@ -18,11 +18,11 @@ public class RecurringDateElement : DayElement
 	/// <summary>
 	/// Year 4 is a leap year, so a "0229" recurring date still builds a DateTime.
 	/// </summary>
-	public virtual DateTime RecurringDate => new DateTime(4, _a, _b);
+	public virtual DateTime RecurringDate => new DateTime(4, _month, _day);
 
-	public virtual int Month => _a;
+	public virtual int Month => _month;
 
-	public override int Day => _b;
+	public override int Day => _day;
 
 	/// <summary>
 	/// Takes four digits as MMDD, for example "1225" gives month 12 and day 25. The month and day
@@ -43,9 +43,9 @@ public class RecurringDateElement : DayElement
 		}
 		Border = new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);
 		base.Name = recurringDate;
-		_a = Convert.ToInt32(recurringDate.Substring(0, 2));
-		_b = Convert.ToInt32(recurringDate.Substring(2, 2));
-		Text = _b.ToString();
+		_month = Convert.ToInt32(recurringDate.Substring(0, 2));
+		_day = Convert.ToInt32(recurringDate.Substring(2, 2));
+		Text = _day.ToString();
 	}
 
 	internal RecurringDateElement(object source)
@@ -53,14 +53,14 @@ public class RecurringDateElement : DayElement
 	{
 		if (source != null && source is RecurringDateElement)
 		{
-			_a = ((RecurringDateElement)source).Month;
-			_b = ((RecurringDateElement)source).Day;
+			_month = ((RecurringDateElement)source).Month;
+			_day = ((RecurringDateElement)source).Day;
 			base.Name = ((RecurringDateElement)source).Name;
 			// Keeps the text the base copy brought over from the source, falling back to the day
 			// number when it is empty.
 			if (Text == null || Text.Length == 0)
 			{
-				Text = _b.ToString();
+				Text = _day.ToString();
 				return;
 			}
 			Text = ((RecurringDateElement)source).Text;

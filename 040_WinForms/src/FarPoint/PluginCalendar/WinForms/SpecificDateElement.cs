@@ -7,23 +7,23 @@ namespace FarPoint.PluginCalendar.WinForms;
 
 public class SpecificDateElement : DayElement
 {
-	private int _c;
+	private int _year;
 
-	private int _a;
+	private int _month;
 
-	private int _b;
+	private int _day;
 
 	public bool Visible => base.Visible;
 
 	public string Name => base.Name;
 
-	public virtual DateTime SpecificDate => new DateTime(_c, _a, _b);
+	public virtual DateTime SpecificDate => new DateTime(_year, _month, _day);
 
-	public virtual int Year => _c;
+	public virtual int Year => _year;
 
-	public virtual int Month => _a;
+	public virtual int Month => _month;
 
-	public override int Day => _b;
+	public override int Day => _day;
 
 	/// <summary>
 	/// Takes eight digits as YYYYMMDD, for example "20240315" gives year 2024, month 3, day 15.
@@ -44,10 +44,10 @@ public class SpecificDateElement : DayElement
 		}
 		Border = new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);
 		base.Name = specificDate;
-		_c = Convert.ToInt32(specificDate.Substring(0, 4));
-		_a = Convert.ToInt32(specificDate.Substring(4, 2));
-		_b = Convert.ToInt32(specificDate.Substring(6, 2));
-		Text = _b.ToString();
+		_year = Convert.ToInt32(specificDate.Substring(0, 4));
+		_month = Convert.ToInt32(specificDate.Substring(4, 2));
+		_day = Convert.ToInt32(specificDate.Substring(6, 2));
+		Text = _day.ToString();
 	}
 
 	internal SpecificDateElement(object source)
@@ -55,15 +55,15 @@ public class SpecificDateElement : DayElement
 	{
 		if (source != null && source is SpecificDateElement)
 		{
-			_c = ((SpecificDateElement)source).Year;
-			_a = ((SpecificDateElement)source).Month;
-			_b = ((SpecificDateElement)source).Day;
+			_year = ((SpecificDateElement)source).Year;
+			_month = ((SpecificDateElement)source).Month;
+			_day = ((SpecificDateElement)source).Day;
 			base.Name = ((SpecificDateElement)source).Name;
 			// Keeps the text the base copy brought over from the source, falling back to the day
 			// number when it is empty.
 			if (Text == null || Text.Length == 0)
 			{
-				Text = _b.ToString();
+				Text = _day.ToString();
 				return;
 			}
 			Text = ((SpecificDateElement)source).Text;

@@ -58,7 +58,7 @@ internal class common
 	/// Takes note, by chart name, of the context menu set on each chart of the spread and of the
 	/// sheet the chart stands on.
 	/// </summary>
-	internal static void m_c(RalraNo spread, ref Dictionary<string, ContextMenuStrip> menus, ref Dictionary<string, string> sheets)
+	internal static void SaveChartContextMenus(RalraNo spread, ref Dictionary<string, ContextMenuStrip> menus, ref Dictionary<string, string> sheets)
 	{
 		menus = new Dictionary<string, ContextMenuStrip>();
 		sheets = new Dictionary<string, string>();
@@ -78,7 +78,7 @@ internal class common
 	/// Takes the context menus off the spread's charts before the spread is opened again, so the
 	/// charts that are dropped hold none of them.
 	/// </summary>
-	internal static void m_e(RalraNo spread)
+	internal static void ResetChartContextMenus(RalraNo spread)
 	{
 		foreach (SheetView sheet in spread.Sheets)
 		{
@@ -91,10 +91,10 @@ internal class common
 	}
 
 	/// <summary>
-	/// Gives the charts of the opened spread back the context menus noted by <see cref="m_c"/>,
+	/// Gives the charts of the opened spread back the context menus noted by <see cref="SaveChartContextMenus"/>,
 	/// matching chart and sheet names.
 	/// </summary>
-	internal static void m_d(RalraNo spread, Dictionary<string, ContextMenuStrip> menus, Dictionary<string, string> sheets)
+	internal static void RestoreChartContextMenus(RalraNo spread, Dictionary<string, ContextMenuStrip> menus, Dictionary<string, string> sheets)
 	{
 		foreach (SheetView sheet in spread.Sheets)
 		{

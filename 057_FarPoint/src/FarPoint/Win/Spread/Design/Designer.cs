@@ -162,10 +162,10 @@ namespace FarPoint.Win.Spread.Design
 				Applying(this, EventArgs.Empty);
 			Dictionary<string, ContextMenuStrip> menus = null;
 			Dictionary<string, string> tags = null;
-			common.m_c(this.target, ref menus, ref tags);
-			common.m_e(this.target);
+			common.SaveChartContextMenus(this.target, ref menus, ref tags);
+			common.ResetChartContextMenus(this.target);
 			OpenKeepingBindings(this.target.Sheets, delegate { CopySpread(this.spreadDesigner.Spread, this.target); });
-			common.m_d(this.target, menus, tags);
+			common.RestoreChartContextMenus(this.target, menus, tags);
 			if (Applied != null)
 				Applied(this, EventArgs.Empty);
 		}

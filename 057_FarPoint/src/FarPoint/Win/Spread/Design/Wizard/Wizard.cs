@@ -78,7 +78,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 				lstRows[i++] = st.RowCount;
 			}
 
-			common.m_c(currentSpreadForWizard, ref _ctMenusCol, ref _tags);
+			common.SaveChartContextMenus(currentSpreadForWizard, ref _ctMenusCol, ref _tags);
 
 			stm = new MemoryStream();
 		   
@@ -99,7 +99,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 						// Rewind before Open, since Save left the position at the end of the
 						// stream.
 						stm.Seek(0, SeekOrigin.Begin);
-						common.m_e(currentSpreadForWizard);
+						common.ResetChartContextMenus(currentSpreadForWizard);
 						DesignerTransaction transaction = null;
 						IDesignerHost host = null;
 						if (currentSpreadForWizard.Site != null)
@@ -169,7 +169,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 							st.RowCount = lstRows[i];
 							++i;
 						}
-						common.m_d(currentSpreadForWizard, _ctMenusCol, _tags);
+						common.RestoreChartContextMenus(currentSpreadForWizard, _ctMenusCol, _tags);
 						spreadCtrl.NotifyComponentChanged();
 						spreadCtrl.RefreshDesignerActions();
 					}
@@ -182,7 +182,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 				if (!spreadCtrl.ShowWizard(stepIndex))
 				{
 					stm.Seek(0, SeekOrigin.Begin);
-					common.m_e(currentSpreadForWizard);
+					common.ResetChartContextMenus(currentSpreadForWizard);
 					DesignerTransaction transaction = null;
 					IDesignerHost host = null;
 					if (currentSpreadForWizard.Site != null)
@@ -245,7 +245,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 						++i;
 					}
 
-					common.m_d(currentSpreadForWizard, _ctMenusCol, _tags);
+					common.RestoreChartContextMenus(currentSpreadForWizard, _ctMenusCol, _tags);
 					spreadCtrl.NotifyComponentChanged();
 					spreadCtrl.RefreshDesignerActions();
 				}

@@ -95,7 +95,7 @@ internal class WizardController : PresenterBase
 
 		PrepareSteps(startStep);
 
-		if (smForWizard.m_l() != System.Windows.Forms.DialogResult.OK)
+		if (smForWizard.ShowModal() != System.Windows.Forms.DialogResult.OK)
 		{
 			return false;
 		}
@@ -104,8 +104,8 @@ internal class WizardController : PresenterBase
 
 	internal void PrepareSteps(int idx)
 	{
-		smForWizard.p_b = _uiData.Name;
-		smForWizard.p_a = this;
+		smForWizard.Title = _uiData.Name;
+		smForWizard.Controller = this;
 		if (_uiData.Steps != null)
 		{
 			WizardPage p=null;
@@ -113,7 +113,7 @@ internal class WizardController : PresenterBase
 			foreach (WizardPage stp in _uiData.Steps)
 			{
 				p = stp;
-				smForWizard.m_i(p);
+				smForWizard.AddPage(p);
 			}
 		}
 
@@ -123,7 +123,7 @@ internal class WizardController : PresenterBase
 
 	public void SetStepAction(StepAction action, bool _enabled)
 	{
-		smForWizard.m_k(action, _enabled);
+		smForWizard.EnableStepAction(action, _enabled);
 	}
 
 	public bool GoToStep(int _activeStepIndex)
@@ -179,7 +179,7 @@ internal class WizardController : PresenterBase
 				{
 					SetStepAction(StepAction.NextStep, false);
 				}
-				smForWizard.m_j(_activeStepIndex);
+				smForWizard.ActivateStep(_activeStepIndex);
 			}
 		}
 		return true;

@@ -17,14 +17,14 @@ namespace FarPoint.Win.Spread.Design.Wizard
 			this.spread = spread;
 		}
 
-		public override DialogResult m_l()
+		public override DialogResult ShowModal()
 		{
 			IUIService uiService = null;
 			if (this.spread.Site != null)
 				uiService = this.spread.Site.GetService(typeof(IUIService)) as IUIService;
 			if (uiService != null)
 				return uiService.ShowDialog(this);
-			return base.m_l();
+			return base.ShowModal();
 		}
 	}
 }

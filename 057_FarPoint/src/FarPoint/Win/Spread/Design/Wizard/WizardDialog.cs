@@ -97,7 +97,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 		/// <summary>
 		/// The controller the buttons drive.
 		/// </summary>
-		public WizardController p_a
+		public WizardController Controller
 		{
 			get { return controller; }
 			set { controller = value; }
@@ -106,7 +106,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 		/// <summary>
 		/// The wizard's title.
 		/// </summary>
-		public string p_b
+		public string Title
 		{
 			get { return this.Text; }
 			set { this.Text = value; }
@@ -115,7 +115,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 		/// <summary>
 		/// Adds a page, hidden until the controller shows it, and its step name to the list.
 		/// </summary>
-		public void m_i(WizardPage page)
+		public void AddPage(WizardPage page)
 		{
 			page.Visible = false;
 			page.Dock = DockStyle.Fill;
@@ -127,7 +127,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 		/// Marks the page at the index as the active step; the page may have renamed its step when
 		/// it was shown.
 		/// </summary>
-		public void m_j(int index)
+		public void ActivateStep(int index)
 		{
 			WizardPage page = (WizardPage)this.pagePanel.Controls[index];
 			if (page.StepName != null)
@@ -139,7 +139,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 		/// <summary>
 		/// Turns the button of a step action on or off.
 		/// </summary>
-		public void m_k(StepAction action, bool enabled)
+		public void EnableStepAction(StepAction action, bool enabled)
 		{
 			switch (action)
 			{
@@ -161,7 +161,7 @@ namespace FarPoint.Win.Spread.Design.Wizard
 		/// <summary>
 		/// Shows the wizard modally and returns how it was closed.
 		/// </summary>
-		public virtual DialogResult m_l()
+		public virtual DialogResult ShowModal()
 		{
 			return this.ShowDialog();
 		}

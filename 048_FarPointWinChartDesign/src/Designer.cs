@@ -154,7 +154,7 @@ namespace FarPoint.Win.Chart.Design
       _designChart.Interactive = true;
       this._splitContainer2.Panel1.Controls.Clear();
       this._splitContainer2.Panel1.Controls.Add(_designChart);
-      _designChart.m_d();
+      _designChart.MarkAsDesignerChart();
     }
 
     private void LoadImages()

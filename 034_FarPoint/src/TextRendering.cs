@@ -1155,7 +1155,7 @@ internal class TextRendering
 
             /// <summary>
             /// Sets Direction from the first significant character. 10, 11, 12, 13 and 20 mark the
-            /// explicit bidi control characters; 1 is m_ah, 0 is m_af or m_e, and -1 is neither.
+            /// explicit bidi control characters; 1 is m_ah, 0 is IsStrongLeftToRight or m_e, and -1 is neither.
             /// Text that parses as a decimal gets 2, or 3 when preceded by m_ag characters under
             /// one culture.
             /// </summary>
@@ -2087,7 +2087,7 @@ internal class TextRendering
                         }
                         string output = string.Empty;
                         // A right-to-left mark is drawn joined with the next character when that
-                        // character is m_p, or else replaced by it. Both characters are consumed.
+                        // character is IsSymbol, or else replaced by it. Both characters are consumed.
                         if (character.Equals("\u200f") && i + 1 < text.Count)
                         {
                             var next = text[i + 1];

@@ -27,7 +27,7 @@ namespace FarPoint.Win.Chart
 				if (valueAxis.MinorTickVisible)
 				{
 					float minorTickLength = valueAxis.MinorTickLength;
-					// Minor ticks are placed at the values in p_g, and major ticks at the values
+					// Minor ticks are placed at the values in ValueMinorValues, and major ticks at the values
 					// in Maximums.
 					foreach (double value in context.ValueMinorValues)
 					{
@@ -341,7 +341,7 @@ namespace FarPoint.Win.Chart
 				BoxWhiskerSeries.BoxStatistics stats = statistics[i];
 				if (stats != null)
 				{
-					// With a category map, p_j maps a slot to a data point index. A value of -1,
+					// With a category map, Scale.Indexes maps a slot to a data point index. A value of -1,
 					// or an index past the series end, means the slot has no point and is left
 					// empty.
 					int pointIndex = context.Scale.UseDateValues ? context.Scale.Indexes[i] : i;

@@ -320,7 +320,7 @@ namespace FarPoint.Win.Chart
                 SunburstSeries ss = (SunburstSeries)s;
 
                 // A sunburst symbol is drawn only for a node with a positive total. pointIndex
-                // must be a valid index into p_e whenever p_e is not empty.
+                // must be a valid index into TreeData.Nodes whenever TreeData.Nodes is not empty.
                 if ((ss.TreeData.Nodes.Count > 0) && (ss.TreeData.Nodes[pointIndex].TotalValue > 0d))
                 {
                     // Fill precedence is the per-point fill, then the series fill, then a default

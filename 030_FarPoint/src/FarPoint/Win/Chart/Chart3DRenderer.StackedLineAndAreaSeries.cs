@@ -12,7 +12,7 @@ namespace FarPoint.Win.Chart
 		/// <summary>
 		/// Builds per-series segments, marker boxes, label bounds and drop lines for a stacked line
 		/// group. Each series sits on top of the running sum of the visible series before it.
-		/// Hidden series still get an empty LineLayout, so layout.p_a stays index-aligned with
+		/// Hidden series still get an empty LineLayout, so layout.Items stays index-aligned with
 		/// stackedSeries.Series.
 		/// </summary>
 		private StackedLineLayout BuildStackedLineLayout(PlotContext2 plot, YPlotArea plotArea, StackedLineSeries stackedSeries, int depthIndex)
@@ -726,7 +726,7 @@ namespace FarPoint.Win.Chart
 		{
 			StackedAreaLayout layout = new StackedAreaLayout();
 			bool percent = stackedSeries.Percent;
-			// Only the first series in the group has its base passed through plot.m_d, as in the
+			// Only the first series in the group has its base passed through plot.ClampY, as in the
 			// stacked line drop base. Later series use the raw previous stack top. The flag is
 			// cleared after the first series even if that series is hidden.
 			bool firstVisible = true;

@@ -17,7 +17,7 @@ namespace FarPoint.Win.Chart
         /// </summary>
         private HitTest HitTestBarSeries(Graphics g, PlotContext context, YPlotArea plotArea, BarSeries series, Series parentSeries, int seriesIndex, float x, float y)
         {
-            // A point outside context.p_e can never hit a bar. Returning early also skips the cost
+            // A point outside context.PlotBounds can never hit a bar. Returning early also skips the cost
             // of building the layout.
             if (!ChartDrawingHelpers.IsPointInBounds(x, y, context.PlotBounds.X, context.PlotBounds.Y, context.PlotBounds.Right, context.PlotBounds.Bottom))
             {
@@ -57,7 +57,7 @@ namespace FarPoint.Win.Chart
 
         /// <summary>
         /// Fills and outlines each visible bar, dims the points that are not selected, and records
-        /// the series' error bar elements in errorBarElements. Drawing is clipped to context.p_e,
+        /// the series' error bar elements in errorBarElements. Drawing is clipped to context.PlotBounds,
         /// and the graphics state is restored before returning.
         /// </summary>
         private void DrawBarSeries(Graphics g, PlotContext context, YPlotArea plotArea, BarSeries series, int seriesIndex, ValueHolder state, Dictionary<Series, ErrorBarElement[]> errorBarElements)
@@ -206,7 +206,7 @@ namespace FarPoint.Win.Chart
                 MarkerElement marker = layout.Markers[i];
                 if (labelElement != null && marker != null && marker.IsVisible)
                 {
-                    // When context.p_n.avx is set, layout slot i maps to data point p_j[i].
+                    // When context.Scale.UseDateValues is set, layout slot i maps to data point Scale.Indexes[i].
                     // Otherwise the slot index is the point index.
                     int pointIndex = ((!context.Scale.UseDateValues) ? i : context.Scale.Indexes[i]);
                     bool isCustomText;
@@ -285,7 +285,7 @@ namespace FarPoint.Win.Chart
                     }
 
                     int category = l;
-                    // The key map is stored even when the point is skipped by the context.m_b
+                    // The key map is stored even when the point is skipped by the context.IsSegmentVisible
                     // check below. The slot then has a key map but no elements.
                     Dictionary<ElementKey, int> elementKeys = new Dictionary<ElementKey, int>();
                     layout.PointIndexes[l] = elementKeys;
@@ -354,7 +354,7 @@ namespace FarPoint.Win.Chart
                     layout.BottomPoints[l] = lowerWhiskerLine;
                     LayoutRectangle minCap = null;
                     // Caps span the middle third of the box width, and are added only when
-                    // context.m_a accepts the inlier value. Their labels below depend on the cap
+                    // context.IsPointVisible accepts the inlier value. Their labels below depend on the cap
                     // being present.
                     if (context.IsPointVisible(category, statistics.MinInlier))
                     {
@@ -482,7 +482,7 @@ namespace FarPoint.Win.Chart
                             float meanBottom = context.ToValueX(context.ToPixels(statistics.Mean)) + meanMarkerSize / 2f;
                             if (boxWhiskerSeries2.ShowMeanLine)
                             {
-                                // Mean-line points are collected even when context.m_a rejects the
+                                // Mean-line points are collected even when context.IsPointVisible rejects the
                                 // mean, so the line can run to values the marker check would skip.
                                 meanPoints.Add(new PointF(left + width / 2f, context.ToValueX(context.ToPixels(statistics.Mean))));
                             }
@@ -517,7 +517,7 @@ namespace FarPoint.Win.Chart
                         {
                             string text4 = string.Empty;
                             // In vertical plots each quartile and median label is added only when
-                            // context.m_a accepts its value. The horizontal branch below adds them
+                            // context.IsPointVisible accepts its value. The horizontal branch below adds them
                             // without that check.
                             if (context.IsPointVisible(category, statistics.LowerQuartile))
                             {
@@ -860,7 +860,7 @@ namespace FarPoint.Win.Chart
         private PointLayoutCollection LayoutClusteredBarSeries(Graphics g, PlotContext context, YPlotArea plotArea, ClusteredBarSeries clusteredSeries, int seriesIndex)
         {
             PointLayoutCollection layouts = new PointLayoutCollection(clusteredSeries.Series.Count);
-            // AutoOrigin takes the origin from context.p_r.p_f. Otherwise the series' Origin is
+            // AutoOrigin takes the origin from context.AxisRange.Position. Otherwise the series' Origin is
             // used.
             double origin = (clusteredSeries.AutoOrigin ? context.AxisRange.Position : clusteredSeries.Origin);
             // The first pass gathers finite values from all series, so partial pyramid and cone

@@ -828,7 +828,7 @@ namespace FarPoint.Win.Chart
 			double totalValue = node.TotalValue;
 			double num3 = 0.0;
 			// Ring radii are proportional to depth. The root recursion starts at level 1, so with
-			// p_a 3 the first ring spans r/3 to 2r/3 and the centre disc stays empty.
+			// TreeData.Depth 3 the first ring spans r/3 to 2r/3 and the centre disc stays empty.
 			float num4 = radiusX * ((float)level / (float)series.TreeData.Depth);
 			float num5 = radiusY * ((float)level / (float)series.TreeData.Depth);
 			float num6 = radiusX * ((float)(level + 1) / (float)series.TreeData.Depth);

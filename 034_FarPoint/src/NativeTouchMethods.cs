@@ -68,13 +68,13 @@ internal static class NativeTouchMethods
 	}
 
 	/// <summary>
-	/// A POINT: go is x, _b is y.
+	/// A POINT: x and y.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential)]
 	internal struct PixelLocation
 	{
-		public int go;
-		public int _b;
+		public int x;
+		public int y;
 	}
 
 	/// <summary>
@@ -90,7 +90,7 @@ internal static class NativeTouchMethods
 	}
 
 	/// <summary>
-	/// POINTER_INFO; _g is the pixel location.
+	/// POINTER_INFO; pixelLocation is the pixel location.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential)]
 	internal struct PointerInfo
@@ -101,7 +101,7 @@ internal static class NativeTouchMethods
 		public PointerFlags _pointerFlags;
 		public IntPtr sourceDevice;
 		public IntPtr hwndTarget;
-		public PixelLocation _g;
+		public PixelLocation pixelLocation;
 		public PixelLocation himetricLocation;
 		public PixelLocation pixelLocationRaw;
 		public PixelLocation himetricLocationRaw;

@@ -786,7 +786,7 @@ internal class TouchManipulationProcessor
                 NativeTouchMethods.PointerInfo pointerInfo;
                 NativeTouchMethods.GetPointerInfo(contact.ID, out pointerInfo);
 
-                Point point = new Point(pointerInfo._g.go, pointerInfo._g._b);
+                Point point = new Point(pointerInfo.pixelLocation.x, pointerInfo.pixelLocation.y);
                 point = NativeTouchMethods.ScreenToClient(null, point);
                 if (TapTolerance.IsWithinTapTolerance(point, contact.CurrentPosition))
                 {

@@ -13,7 +13,7 @@ internal class CaretMessageArgs : EventArgs
     public CaretMessageArgs(Message m, Control owner)
     {
         int packed = MessageParamReader.ToInt32(m.LParam);
-        location = NativeTouchMethods.ScreenToClient(owner, new Point(NativeTouchMethods.m_f(packed), NativeTouchMethods.m_g(packed)));
+        location = NativeTouchMethods.ScreenToClient(owner, new Point(NativeTouchMethods.GET_X_LPARAM(packed), NativeTouchMethods.GET_Y_LPARAM(packed)));
     }
 
     public Point Location

@@ -214,7 +214,7 @@ internal static class NativeTouchMethods
 	/// <summary>
 	/// Signed x of a packed screen position.
 	/// </summary>
-	internal static int m_f(int lParam)
+	internal static int GET_X_LPARAM(int lParam)
 	{
 		return (short)(lParam & 0xFFFF);
 	}
@@ -222,7 +222,7 @@ internal static class NativeTouchMethods
 	/// <summary>
 	/// Signed y of a packed screen position.
 	/// </summary>
-	internal static int m_g(int lParam)
+	internal static int GET_Y_LPARAM(int lParam)
 	{
 		return (short)((lParam >> 16) & 0xFFFF);
 	}
@@ -233,7 +233,7 @@ internal static class NativeTouchMethods
 	internal static Point LOPOINT(Control control, IntPtr lParam)
 	{
 		int packed = MessageParamReader.ToInt32(lParam);
-		return ScreenToClient(control, new Point(m_f(packed), m_g(packed)));
+		return ScreenToClient(control, new Point(GET_X_LPARAM(packed), GET_Y_LPARAM(packed)));
 	}
 
 	/// <summary>
@@ -260,7 +260,7 @@ internal static class NativeTouchMethods
 	/// <summary>
 	/// Scale of control's (or the screen's) resolution to 96 dpi on each axis.
 	/// </summary>
-	internal static PointF m_af(Control control)
+	internal static PointF GetDpiScale(Control control)
 	{
 		Graphics g = control != null && control.IsHandleCreated ? control.CreateGraphics() : Graphics.FromHwnd(IntPtr.Zero);
 		using (g)
@@ -272,7 +272,7 @@ internal static class NativeTouchMethods
 	/// <summary>
 	/// Captures the mouse for hwnd.
 	/// </summary>
-	internal static void m_j(IntPtr hwnd)
+	internal static void SetMouseCapture(IntPtr hwnd)
 	{
 		SetCapture(hwnd);
 	}
@@ -280,7 +280,7 @@ internal static class NativeTouchMethods
 	/// <summary>
 	/// Ends the mouse capture of hwnd, when it holds it and release is asked for.
 	/// </summary>
-	internal static void m_k(IntPtr hwnd, bool release)
+	internal static void ReleaseMouseCapture(IntPtr hwnd, bool release)
 	{
 		if (release && GetCapture() == hwnd)
 		{
@@ -292,7 +292,7 @@ internal static class NativeTouchMethods
 	/// Posts a mouse move to hwnd at the client position (x, y), with the left button down when
 	/// buttonDown is set.
 	/// </summary>
-	internal static void m_l(IntPtr hwnd, int x, int y, bool buttonDown)
+	internal static void PostMouseMove(IntPtr hwnd, int x, int y, bool buttonDown)
 	{
 		int lParam = (y << 16) | (x & 0xFFFF);
 		PostMessage(hwnd, WM_MOUSEMOVE, (IntPtr)(buttonDown ? MK_LBUTTON : 0), (IntPtr)lParam);

@@ -11,10 +11,10 @@ static class TapTolerance
 
 	public static bool IsWithinTapTolerance(Point first, Point second)
 	{
-		float limitX = 10f / NativeTouchMethods.m_af(null).X;
-		float limitY = 10f / NativeTouchMethods.m_af(null).Y;
-		float radiusX = 12f / NativeTouchMethods.m_af(null).Y;
-		float radiusY = 12f / NativeTouchMethods.m_af(null).Y;
+		float limitX = 10f / NativeTouchMethods.GetDpiScale(null).X;
+		float limitY = 10f / NativeTouchMethods.GetDpiScale(null).Y;
+		float radiusX = 12f / NativeTouchMethods.GetDpiScale(null).Y;
+		float radiusY = 12f / NativeTouchMethods.GetDpiScale(null).Y;
 
 		int dx = first.X - second.X;
 		int dy = first.Y - second.Y;

@@ -423,7 +423,7 @@ internal class TouchInputHandler : TouchHandlerBase, ITouchMessageFilter, ITouch
 
 	public bool PreProcessWndProc(ref Message m)
 	{
-		if (TouchSupport.p_a)
+		if (TouchSupport.IsPointerInputSupported)
 		{
 			switch (m.Msg)
 			{
@@ -605,8 +605,8 @@ internal class TouchInputHandler : TouchHandlerBase, ITouchMessageFilter, ITouch
 	private Point GetClientPoint(Message m)
 	{
 		//only get the position of message bits
-		int x = NativeTouchMethods.m_f(MessageParamReader.ToInt32(m.LParam));
-		int y = NativeTouchMethods.m_g(MessageParamReader.ToInt32(m.LParam));
+		int x = NativeTouchMethods.GET_X_LPARAM(MessageParamReader.ToInt32(m.LParam));
+		int y = NativeTouchMethods.GET_Y_LPARAM(MessageParamReader.ToInt32(m.LParam));
 		return NativeTouchMethods.ScreenToClient(this.registry.RegisteredControl, new Point(x, y));
 	}
 
@@ -670,7 +670,7 @@ internal class TouchInputHandler : TouchHandlerBase, ITouchMessageFilter, ITouch
 
 	public void ReleaseMouseCapture()
 	{
-		NativeTouchMethods.m_k(this.registry.ManipulationControl.Handle, true);
+		NativeTouchMethods.ReleaseMouseCapture(this.registry.ManipulationControl.Handle, true);
 	}
 
 	/// <summary>
@@ -680,10 +680,10 @@ internal class TouchInputHandler : TouchHandlerBase, ITouchMessageFilter, ITouch
 	{
 		if (!this.isCapturing)
 		{
-			NativeTouchMethods.m_j(this.registry.ManipulationControl.Handle);
+			NativeTouchMethods.SetMouseCapture(this.registry.ManipulationControl.Handle);
 			this.isCapturing = true;
 		}
-		NativeTouchMethods.m_l(this.registry.ManipulationControl.Handle, point.X, point.Y, false);
+		NativeTouchMethods.PostMouseMove(this.registry.ManipulationControl.Handle, point.X, point.Y, false);
 	}
 
 	public void RaiseManipulationStage(ManipulationEventKind kind, TouchRoutedEventArgs e)

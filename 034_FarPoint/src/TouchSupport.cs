@@ -1,11 +1,11 @@
 using System;
 
 /// <summary>
-/// Whether the system sends pointer messages (p_a): Windows 8 (6.2) and later.
+/// Whether the system sends pointer messages (IsPointerInputSupported): Windows 8 (6.2) and later.
 /// </summary>
 internal static class TouchSupport
 {
-	internal static bool p_a
+	internal static bool IsPointerInputSupported
 	{
 		get
 		{

@@ -2883,8 +2883,8 @@ namespace FarPoint.Win
 
                 if (inputScope.HasValue)
                 {
-                    InputScopeHelper.m_a(m_listControl.Handle, inputScope.Value);
-                    InputScopeHelper.m_a(m_form.Handle, inputScope.Value);
+                    InputScopeHelper.ApplyInputScope(m_listControl.Handle, inputScope.Value);
+                    InputScopeHelper.ApplyInputScope(m_form.Handle, inputScope.Value);
                 }
 
                 if (m_listControl != null)

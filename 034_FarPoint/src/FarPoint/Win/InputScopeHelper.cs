@@ -12,7 +12,7 @@ namespace FarPoint.Win
 		/// <summary>
 		/// Sets the input scope of hwnd; Inherit clears it back to the default.
 		/// </summary>
-		internal static void m_a(IntPtr hwnd, InputScopeNameValue scope)
+		internal static void ApplyInputScope(IntPtr hwnd, InputScopeNameValue scope)
 		{
 			if (hwnd == IntPtr.Zero || Environment.OSVersion.Platform != PlatformID.Win32NT)
 			{

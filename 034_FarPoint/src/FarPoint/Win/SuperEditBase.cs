@@ -4650,13 +4650,13 @@ namespace FarPoint.Win
 
             if (this.textbox != null && this.textbox.IsHandleCreated)
             {
-                InputScopeHelper.m_a(this.textbox.Handle, scope);
+                InputScopeHelper.ApplyInputScope(this.textbox.Handle, scope);
                 return;
             }
 
             if (IsHandleCreated)
             {
-                InputScopeHelper.m_a(this.Handle, scope);
+                InputScopeHelper.ApplyInputScope(this.Handle, scope);
             }
         }
 

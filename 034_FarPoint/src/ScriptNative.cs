@@ -70,7 +70,7 @@ internal static class ScriptNative
 	}
 
 	/// <summary>
-	/// SCRIPT_ANALYSIS: p_b is the right-to-left flag of the run, p_c its right-to-left layout
+	/// SCRIPT_ANALYSIS: IsRightToLeft is the right-to-left flag of the run, IsLayoutRightToLeft its right-to-left layout
 	/// flag.
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential)]
@@ -79,25 +79,25 @@ internal static class ScriptNative
 		public ushort bits;
 		public ushort state;
 
-		public bool p_b
+		public bool IsRightToLeft
 		{
 			get { return (bits & 0x0400) != 0; }
 		}
 
-		public bool p_c
+		public bool IsLayoutRightToLeft
 		{
 			get { return (bits & 0x0800) != 0; }
 		}
 	}
 
 	/// <summary>
-	/// SCRIPT_ITEM: where a run starts and how it is to be shaped (_b).
+	/// SCRIPT_ITEM: where a run starts and how it is to be shaped (analysis).
 	/// </summary>
 	[StructLayout(LayoutKind.Sequential)]
-	internal struct _e
+	internal struct ScriptItem
 	{
 		public int iCharPos;
-		public RunAnalysis _b;
+		public RunAnalysis analysis;
 	}
 
 	[StructLayout(LayoutKind.Sequential)]
@@ -111,29 +111,29 @@ internal static class ScriptNative
 
 	/// <summary>
 	/// ScriptStringAnalyse: analyses text for ordering; items receives the analysis, freed by
-	/// m_e.
+	/// ScriptStringFree.
 	/// </summary>
 	[DllImport("usp10.dll", EntryPoint = "ScriptStringAnalyse", CharSet = CharSet.Unicode)]
-	internal static extern int m_a(IntPtr hdc, string text, int length, int glyphs, int charset, ScriptItemFlags flags, int reqWidth,
+	internal static extern int ScriptStringAnalyse(IntPtr hdc, string text, int length, int glyphs, int charset, ScriptItemFlags flags, int reqWidth,
 		ref ScriptAnalysis control, ref ScriptControl state, int[] dx, ref ScriptState tabdef, byte[] inClass, ref IntPtr items);
 
 	/// <summary>
 	/// ScriptStringGetOrder: the visual position of each character.
 	/// </summary>
 	[DllImport("usp10.dll", EntryPoint = "ScriptStringGetOrder")]
-	internal static extern int m_b(IntPtr analysis, int[] order);
+	internal static extern int ScriptStringGetOrder(IntPtr analysis, int[] order);
 
 	/// <summary>
 	/// ScriptItemize: splits text into runs of one script and direction.
 	/// </summary>
 	[DllImport("usp10.dll", EntryPoint = "ScriptItemize", CharSet = CharSet.Unicode)]
-	internal static extern int m_d(string text, int length, int maxItems, ref ScriptAnalysis control, ref ScriptControl state, IntPtr items, ref int itemCount);
+	internal static extern int ScriptItemize(string text, int length, int maxItems, ref ScriptAnalysis control, ref ScriptControl state, IntPtr items, ref int itemCount);
 
 	/// <summary>
 	/// ScriptStringFree.
 	/// </summary>
 	[DllImport("usp10.dll", EntryPoint = "ScriptStringFree")]
-	internal static extern int m_e(ref IntPtr analysis);
+	internal static extern int ScriptStringFree(ref IntPtr analysis);
 
 	[DllImport("user32.dll", CharSet = CharSet.Unicode)]
 	private static extern int DrawTextW(IntPtr hdc, string text, int length, ref RECT rect, int format);
@@ -160,7 +160,7 @@ internal static class ScriptNative
 	/// <summary>
 	/// The size of one line of text in the font selected into hdc.
 	/// </summary>
-	internal static Size m_m(IntPtr hdc, string text, int length, HotkeyPrefix prefix)
+	internal static Size MeasureText(IntPtr hdc, string text, int length, HotkeyPrefix prefix)
 	{
 		RECT r = new RECT();
 		DrawTextW(hdc, text, length, ref r, DT_CALCRECT | DT_SINGLELINE | PrefixFlags(prefix));
@@ -170,7 +170,7 @@ internal static class ScriptNative
 	/// <summary>
 	/// Draws one line of text at bounds; an odd embedding level reads right to left.
 	/// </summary>
-	internal static void m_l(IntPtr hdc, Rectangle bounds, string text, int length, HotkeyPrefix prefix, int level)
+	internal static void DrawText(IntPtr hdc, Rectangle bounds, string text, int length, HotkeyPrefix prefix, int level)
 	{
 		Draw(hdc, bounds, text, length, PrefixFlags(prefix) | ((level & 1) != 0 ? DT_RTLREADING : 0));
 	}
@@ -178,17 +178,17 @@ internal static class ScriptNative
 	/// <summary>
 	/// Draws one line of text in the disabled (gray) color.
 	/// </summary>
-	internal static void m_n(IntPtr hdc, Rectangle bounds, string text, int length, HotkeyPrefix prefix, int level)
+	internal static void DrawDisabledText(IntPtr hdc, Rectangle bounds, string text, int length, HotkeyPrefix prefix, int level)
 	{
 		int old = SetTextColor(hdc, GetSysColor(COLOR_GRAYTEXT));
-		m_l(hdc, bounds, text, length, prefix, level);
+		DrawText(hdc, bounds, text, length, prefix, level);
 		SetTextColor(hdc, old);
 	}
 
 	/// <summary>
 	/// Draws one line of text left to right.
 	/// </summary>
-	internal static void m_k(IntPtr hdc, Rectangle bounds, string text, int length, HotkeyPrefix prefix)
+	internal static void DrawTextLeftToRight(IntPtr hdc, Rectangle bounds, string text, int length, HotkeyPrefix prefix)
 	{
 		Draw(hdc, bounds, text, length, PrefixFlags(prefix));
 	}

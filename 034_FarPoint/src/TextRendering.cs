@@ -522,7 +522,7 @@ internal class TextRendering
             if (context is TextRendering.IDrawingTarget)
             {
                 // The context must be a RenderContext, because the cast reads its hotkey mode.
-                return ScriptNative.m_m((context as TextRendering.IDrawingTarget).DeviceContext, text, text.Length, ((TextRendering.Layout.RenderContext)context).HotkeyMode);
+                return ScriptNative.MeasureText((context as TextRendering.IDrawingTarget).DeviceContext, text, text.Length, ((TextRendering.Layout.RenderContext)context).HotkeyMode);
             }
             return Size.Empty;
         }
@@ -543,24 +543,24 @@ internal class TextRendering
                 if (context is TextRendering.Layout.RenderContext)
                 {
                     TextRendering.Layout.RenderContext renderContext = (TextRendering.Layout.RenderContext)context;
-                    // Disabled hosts go through m_n instead of m_l. Both directions use the same
+                    // Disabled hosts go through DrawDisabledText instead of DrawText. Both directions use the same
                     // call in each case.
                     if (renderContext.Host.Enabled)
                     {
                         if (renderContext.RightToLeft)
-                            ScriptNative.m_l((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, renderContext.HotkeyMode, level);
+                            ScriptNative.DrawText((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, renderContext.HotkeyMode, level);
                         else
-                            ScriptNative.m_l((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, renderContext.HotkeyMode, level);
+                            ScriptNative.DrawText((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, renderContext.HotkeyMode, level);
                         return;
                     }
                     else if (renderContext.RightToLeft)
-                        ScriptNative.m_n((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, renderContext.HotkeyMode, level);
+                        ScriptNative.DrawDisabledText((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, renderContext.HotkeyMode, level);
                     else
-                        ScriptNative.m_n((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, renderContext.HotkeyMode, level);
+                        ScriptNative.DrawDisabledText((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, renderContext.HotkeyMode, level);
                     return;
                 }
                 // A drawing target that is not a RenderContext draws with no mnemonic handling.
-                ScriptNative.m_k((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, HotkeyPrefix.None);
+                ScriptNative.DrawTextLeftToRight((context as TextRendering.IDrawingTarget).DeviceContext, bounds, text, text.Length, HotkeyPrefix.None);
             }
         }
     }
@@ -1278,7 +1278,7 @@ internal class TextRendering
                         int width = 0;
                         if (!this.Context2.UseCustomMeasurer)
                         {
-                            width = ScriptNative.m_m(this.Context2.Host.Hdc, word, word.Length, this.HotkeyMode).Width;
+                            width = ScriptNative.MeasureText(this.Context2.Host.Hdc, word, word.Length, this.HotkeyMode).Width;
                         }
                         else
                         {
@@ -3933,28 +3933,28 @@ internal class TextRendering
                     {
                         // The buffer size for script items is 1.5 times the length plus 16, so a
                         // short string still gets room for several items.
-                        ScriptNative.m_a(deviceContext.Hdc, joined, joined.Length, (int)(1.5 * joined.Length) + 16, -1, (ScriptNative.ScriptItemFlags.b | ScriptNative.ScriptItemFlags.h | ScriptNative.ScriptItemFlags.i | ScriptNative.ScriptItemFlags.k | ScriptNative.ScriptItemFlags.m), 0, ref analysis, ref control, null, ref state, null, ref items);
+                        ScriptNative.ScriptStringAnalyse(deviceContext.Hdc, joined, joined.Length, (int)(1.5 * joined.Length) + 16, -1, (ScriptNative.ScriptItemFlags.b | ScriptNative.ScriptItemFlags.h | ScriptNative.ScriptItemFlags.i | ScriptNative.ScriptItemFlags.k | ScriptNative.ScriptItemFlags.m), 0, ref analysis, ref control, null, ref state, null, ref items);
                     }
                     else
                     {
-                        ScriptNative.m_a(deviceContext.Hdc, joined, joined.Length, (int)(1.5 * joined.Length) + 16, -1, (ScriptNative.ScriptItemFlags.b | ScriptNative.ScriptItemFlags.h | ScriptNative.ScriptItemFlags.i | ScriptNative.ScriptItemFlags.m), 0, ref analysis, ref control, null, ref state, null, ref items);
+                        ScriptNative.ScriptStringAnalyse(deviceContext.Hdc, joined, joined.Length, (int)(1.5 * joined.Length) + 16, -1, (ScriptNative.ScriptItemFlags.b | ScriptNative.ScriptItemFlags.h | ScriptNative.ScriptItemFlags.i | ScriptNative.ScriptItemFlags.m), 0, ref analysis, ref control, null, ref state, null, ref items);
                     }
                 }
                 else if (hotkey == System.Drawing.Text.HotkeyPrefix.Show || hotkey == System.Drawing.Text.HotkeyPrefix.Hide)
                 {
-                    ScriptNative.m_a(deviceContext.Hdc, joined, joined.Length, (int)(1.5 * joined.Length) + 16, -1, (ScriptNative.ScriptItemFlags.b | ScriptNative.ScriptItemFlags.h | ScriptNative.ScriptItemFlags.k | ScriptNative.ScriptItemFlags.m), 0, ref analysis, ref control, null, ref state, null, ref items);
+                    ScriptNative.ScriptStringAnalyse(deviceContext.Hdc, joined, joined.Length, (int)(1.5 * joined.Length) + 16, -1, (ScriptNative.ScriptItemFlags.b | ScriptNative.ScriptItemFlags.h | ScriptNative.ScriptItemFlags.k | ScriptNative.ScriptItemFlags.m), 0, ref analysis, ref control, null, ref state, null, ref items);
                 }
                 else
                 {
-                    ScriptNative.m_a(deviceContext.Hdc, joined, joined.Length, (int)(1.5 * joined.Length) + 16, -1, (ScriptNative.ScriptItemFlags.b | ScriptNative.ScriptItemFlags.h | ScriptNative.ScriptItemFlags.m), 0, ref analysis, ref control, null, ref state, null, ref items);
+                    ScriptNative.ScriptStringAnalyse(deviceContext.Hdc, joined, joined.Length, (int)(1.5 * joined.Length) + 16, -1, (ScriptNative.ScriptItemFlags.b | ScriptNative.ScriptItemFlags.h | ScriptNative.ScriptItemFlags.m), 0, ref analysis, ref control, null, ref state, null, ref items);
                 }
                 int[] visualPositions = new int[joined.Length];
-                ScriptNative.m_b(items, visualPositions);
+                ScriptNative.ScriptStringGetOrder(items, visualPositions);
                 // The item buffer from the itemizer is freed here, once the positions have been
                 // read from it.
                 if (items != System.IntPtr.Zero)
                 {
-                    ScriptNative.m_e(ref items);
+                    ScriptNative.ScriptStringFree(ref items);
                 }
                 var ordered = new System.Collections.ArrayList();
                 for (int j = 0; j < visualPositions.Length; j++)

@@ -4286,19 +4286,19 @@ namespace FarPoint.Win.Text
                 IntPtr items = IntPtr.Zero;
                 try
                 {
-                    items = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(ScriptNative._e)) * (s.Length + 1));
-                    ScriptNative.m_d(s, s.Length, s.Length, ref control, ref state, items, ref itemCount);
+                    items = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(ScriptNative.ScriptItem)) * (s.Length + 1));
+                    ScriptNative.ScriptItemize(s, s.Length, s.Length, ref control, ref state, items, ref itemCount);
                     long address = items.ToInt64();
                     for (int i = 0; i < itemCount; i++)
                     {
                         IntPtr itemPtr = new IntPtr(address);
-                        ScriptNative._e item = (ScriptNative._e)Marshal.PtrToStructure(itemPtr, typeof(ScriptNative._e));
-                        if (item._b.p_b || item._b.p_c)
+                        ScriptNative.ScriptItem item = (ScriptNative.ScriptItem)Marshal.PtrToStructure(itemPtr, typeof(ScriptNative.ScriptItem));
+                        if (item.analysis.IsRightToLeft || item.analysis.IsLayoutRightToLeft)
                         {
                             isComplex = true;
                             break;
                         }
-                        address += Marshal.SizeOf(typeof(ScriptNative._e));
+                        address += Marshal.SizeOf(typeof(ScriptNative.ScriptItem));
                     }
                 }
                 catch

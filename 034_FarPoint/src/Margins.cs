@@ -1,21 +1,21 @@
 /// <summary>
-/// Space kept inside a text layout block: p_a left, p_b top, p_c right, p_d bottom. e is the
+/// Space kept inside a text layout block on its Left, Top, Right and Bottom sides. Empty is the
 /// empty margin.
 /// </summary>
 internal struct Margins
 {
-    public int p_a;
-    public int p_b;
-    public int p_c;
-    public int p_d;
+    public int Left;
+    public int Top;
+    public int Right;
+    public int Bottom;
 
-    public static readonly Margins e = new Margins();
+    public static readonly Margins Empty = new Margins();
 
     public Margins(int left, int top, int right, int bottom)
     {
-        p_a = left;
-        p_b = top;
-        p_c = right;
-        p_d = bottom;
+        Left = left;
+        Top = top;
+        Right = right;
+        Bottom = bottom;
     }
 }

@@ -2143,7 +2143,7 @@ internal class TextRendering
             {
                 get
                 {
-                    return new System.Drawing.Rectangle(this.Margins.p_a, this.Margins.p_b, this.Extent.Width - this.Margins.p_a - this.Margins.p_c, this.Extent.Height - this.Margins.p_b - this.Margins.p_d);
+                    return new System.Drawing.Rectangle(this.Margins.Left, this.Margins.Top, this.Extent.Width - this.Margins.Left - this.Margins.Right, this.Extent.Height - this.Margins.Top - this.Margins.Bottom);
                 }
             }
 
@@ -2167,7 +2167,7 @@ internal class TextRendering
 
             public System.Drawing.Size Extent = System.Drawing.Size.Empty;
 
-            public Margins Margins = Margins.e;
+            public Margins Margins = Margins.Empty;
 
             public TextRendering.Layout.RunLayout[] Runs = new TextRendering.Layout.RunLayout[0];
 
@@ -2190,7 +2190,7 @@ internal class TextRendering
             {
                 get
                 {
-                    return new System.Drawing.Rectangle(this.Margins.p_a, this.Margins.p_b, this.Extent.Width - this.Margins.p_a - this.Margins.p_c, this.Extent.Height - this.Margins.p_b - this.Margins.p_d);
+                    return new System.Drawing.Rectangle(this.Margins.Left, this.Margins.Top, this.Extent.Width - this.Margins.Left - this.Margins.Right, this.Extent.Height - this.Margins.Top - this.Margins.Bottom);
                 }
             }
 
@@ -2217,7 +2217,7 @@ internal class TextRendering
 
             public System.Drawing.Size Extent = System.Drawing.Size.Empty;
 
-            public Margins Margins = Margins.e;
+            public Margins Margins = Margins.Empty;
 
             public TextRendering.TextRange Range = TextRendering.TextRange.Empty;
 
@@ -2237,7 +2237,7 @@ internal class TextRendering
             {
                 get
                 {
-                    return new System.Drawing.Rectangle(this.Margins.p_a, this.Margins.p_b, this.Extent.Width - this.Margins.p_a - this.Margins.p_c, this.Extent.Height - this.Margins.p_b - this.Margins.p_d);
+                    return new System.Drawing.Rectangle(this.Margins.Left, this.Margins.Top, this.Extent.Width - this.Margins.Left - this.Margins.Right, this.Extent.Height - this.Margins.Top - this.Margins.Bottom);
                 }
             }
 
@@ -2245,7 +2245,7 @@ internal class TextRendering
 
             public System.Drawing.Size Extent = System.Drawing.Size.Empty;
 
-            public Margins Margins = Margins.e;
+            public Margins Margins = Margins.Empty;
         }
 
 
@@ -2322,7 +2322,7 @@ internal class TextRendering
 
                 public int RightMargin;
 
-                public Margins Margins = Margins.e;
+                public Margins Margins = Margins.Empty;
             }
 
             System.Collections.Hashtable _styles = new System.Collections.Hashtable();
@@ -2331,7 +2331,7 @@ internal class TextRendering
 
             TextRendering.Layout.TabSettings _settings;
 
-            public Margins Margins = Margins.e;
+            public Margins Margins = Margins.Empty;
 
             public TextRendering.Layout.TabSettings Settings
             {
@@ -2396,8 +2396,8 @@ internal class TextRendering
                 var style = this.GetStyle(row);
                 var cellLayout = new TextRendering.Layout.CellLayout();
                 cellLayout.Extent.Width = this.CreateRow(row).Bounds.Width;
-                cellLayout.Margins.p_a = style.LeftMargin;
-                cellLayout.Margins.p_c = style.RightMargin;
+                cellLayout.Margins.Left = style.LeftMargin;
+                cellLayout.Margins.Right = style.RightMargin;
                 return cellLayout;
             }
 
@@ -3296,7 +3296,7 @@ internal class TextRendering
                             height = (this._runs[i] as TextRendering.Layout.RunLayout).Extent.Height;
                         }
                     }
-                    this.Cell.Extent.Height = height + this.Cell.Margins.p_b + this.Cell.Margins.p_d;
+                    this.Cell.Extent.Height = height + this.Cell.Margins.Top + this.Cell.Margins.Bottom;
                     this._cells.Add(this.Cell);
                     this.Cell = this._factory.CreateCell(this._rows.Count, this._cells.Count);
                     // _cells was just added to, so the previous cell is always present here.
@@ -3342,7 +3342,7 @@ internal class TextRendering
                         {
                             height = this.Cell.EndBreak.Extent.Height;
                         }
-                        this.Cell.Extent.Height = height + this.Cell.Margins.p_b + this.Cell.Margins.p_d;
+                        this.Cell.Extent.Height = height + this.Cell.Margins.Top + this.Cell.Margins.Bottom;
                         this._cells.Add(this.Cell);
                         this.Cell = this._factory.CreateCell(this._rows.Count, this._cells.Count);
                         this.Cell.Location.Y = ((this._cells.Count == 0) ? 0 : (this._cells[this._cells.Count - 1] as TextRendering.Layout.CellLayout).Location.Y + (this._cells[this._cells.Count - 1] as TextRendering.Layout.CellLayout).Extent.Height);
@@ -3377,7 +3377,7 @@ internal class TextRendering
                     {
                         height = this._measurer.Measure(this._context, " ").Height;
                     }
-                    this.Row.Extent.Height = height + this.Row.Margins.p_b + this.Row.Margins.p_d;
+                    this.Row.Extent.Height = height + this.Row.Margins.Top + this.Row.Margins.Bottom;
                     TextRendering.Layout.RunLayout lineBreak = this._factory.CreateRun();
                     lineBreak.Kind = TextRendering.SegmentKind.LineBreak;
                     this._runs.Add(lineBreak);
@@ -3459,7 +3459,7 @@ internal class TextRendering
                     {
                         height += this.Result.Rows[i].Extent.Height;
                     }
-                    this.Result.Extent.Height = height + this.Result.Margins.p_b + this.Result.Margins.p_d;
+                    this.Result.Extent.Height = height + this.Result.Margins.Top + this.Result.Margins.Bottom;
                     this.Row = null;
                     this.Cell = null;
                     this._rows.Clear();
@@ -4008,7 +4008,7 @@ internal class TextRendering
                             }
                             count += rects.Rows[i].Cells.Length;
                         }
-                        total += rects.Rows[i].Margins.p_b + rects.Rows[i].Margins.p_d;
+                        total += rects.Rows[i].Margins.Top + rects.Rows[i].Margins.Bottom;
                     }
                     double gap = 0.0;
                     int y = 0;
@@ -4081,7 +4081,7 @@ internal class TextRendering
                             }
                             // The trailing gap after the last cell is not counted in the row
                             // height.
-                            rects.Rows[rowIndex].Extent.Height = y - shift + rects.Rows[rowIndex].Margins.p_b + rects.Rows[rowIndex].Margins.p_d;
+                            rects.Rows[rowIndex].Extent.Height = y - shift + rects.Rows[rowIndex].Margins.Top + rects.Rows[rowIndex].Margins.Bottom;
                         }
                         else
                         {
@@ -4262,11 +4262,11 @@ internal class TextRendering
                     {
                         if (this._cos > 0.0)
                         {
-                            bounds.X += (int)((double)(layout.Rows[rowIndex].Location.Y + layout.Rows[rowIndex].Margins.p_b + bounds.Bottom) * this._cos / this._sin);
+                            bounds.X += (int)((double)(layout.Rows[rowIndex].Location.Y + layout.Rows[rowIndex].Margins.Top + bounds.Bottom) * this._cos / this._sin);
                         }
                         else if (this._cos < 0.0)
                         {
-                            bounds.X -= (int)((double)(layout.Rows[rowIndex].Location.Y + layout.Rows[rowIndex].Margins.p_b + bounds.Bottom) * -this._cos / this._sin);
+                            bounds.X -= (int)((double)(layout.Rows[rowIndex].Location.Y + layout.Rows[rowIndex].Margins.Top + bounds.Bottom) * -this._cos / this._sin);
                         }
                     }
                     return true;
@@ -4300,7 +4300,7 @@ internal class TextRendering
                     }
                     else
                     {
-                        rowBounds.Offset(origin.X + rects.Margins.p_a, origin.Y + rects.Margins.p_b);
+                        rowBounds.Offset(origin.X + rects.Margins.Left, origin.Y + rects.Margins.Top);
                         for (int j = 0; j < row.Cells.Length; j++, index++)
                         {
                             TextRendering.Layout.CellLayout cell = row.Cells[j];
@@ -4311,14 +4311,14 @@ internal class TextRendering
                             }
                             else
                             {
-                                cellBounds.Offset(rowBounds.X + row.Margins.p_a, rowBounds.Y + row.Margins.p_b);
+                                cellBounds.Offset(rowBounds.X + row.Margins.Left, rowBounds.Y + row.Margins.Top);
                                 // A cell that both starts and ends inside the same run is drawn in
                                 // one partial call.
                                 if (cell.StartBreak != null && cell.EndBreak != null && cell.StartBreak.RowIndex == cell.EndBreak.RowIndex)
                                 {
                                     TextRendering.Layout.BreakPoint start = cell.StartBreak;
                                     var breakBounds = new System.Drawing.Rectangle(start.Location, start.Extent);
-                                    breakBounds.Offset(cellBounds.X + cell.Margins.p_a, cellBounds.Y + cell.Margins.p_b);
+                                    breakBounds.Offset(cellBounds.X + cell.Margins.Left, cellBounds.Y + cell.Margins.Top);
                                     reader.MoveTo(start.RowIndex);
                                     this.PaintPartial(context, breakBounds, reader, rects.Runs[start.RowIndex], cell.StartBreak, cell.EndBreak);
                                 }
@@ -4328,7 +4328,7 @@ internal class TextRendering
                                     {
                                         TextRendering.Layout.BreakPoint start = cell.StartBreak;
                                         var startBounds = new System.Drawing.Rectangle(start.Location, start.Extent);
-                                        startBounds.Offset(cellBounds.X + cell.Margins.p_a, cellBounds.Y + cell.Margins.p_b);
+                                        startBounds.Offset(cellBounds.X + cell.Margins.Left, cellBounds.Y + cell.Margins.Top);
                                         reader.MoveTo(start.RowIndex);
                                         this.PaintPartial(context, startBounds, reader, rects.Runs[start.RowIndex], cell.StartBreak, null);
                                     }
@@ -4339,7 +4339,7 @@ internal class TextRendering
                                         {
                                             TextRendering.Layout.RunLayout run = rects.Runs[cell.Range.Start + k];
                                             var runBounds = new System.Drawing.Rectangle(run.Location, run.Extent);
-                                            runBounds.Offset(cellBounds.X + cell.Margins.p_a, cellBounds.Y + cell.Margins.p_b);
+                                            runBounds.Offset(cellBounds.X + cell.Margins.Left, cellBounds.Y + cell.Margins.Top);
                                             reader.MoveTo(cell.Range.Start + k);
                                             System.Drawing.Rectangle paintBounds = new System.Drawing.Rectangle(runBounds.Left, runBounds.Top, runBounds.Width, runBounds.Height);
                                             // The last flag tells PaintRun whether this run ends
@@ -4351,7 +4351,7 @@ internal class TextRendering
                                     {
                                         TextRendering.Layout.BreakPoint end = cell.EndBreak;
                                         var endBounds = new System.Drawing.Rectangle(end.Location, end.Extent);
-                                        endBounds.Offset(cellBounds.X + cell.Margins.p_a, cellBounds.Y + cell.Margins.p_b);
+                                        endBounds.Offset(cellBounds.X + cell.Margins.Left, cellBounds.Y + cell.Margins.Top);
                                         reader.MoveTo(end.RowIndex);
                                         this.PaintPartial(context, endBounds, reader, rects.Runs[end.RowIndex], null, cell.EndBreak);
                                     }
@@ -5022,14 +5022,14 @@ internal class TextRendering
                 {
                     for (int j = 0; j < rects.Rows[i].Cells.Length; j++)
                     {
-                        int cellWidth = TextRendering.Layout.BlockPainter.CellWidth(rects, i, j) + rects.Rows[i].Cells[j].Margins.p_a + rects.Rows[i].Cells[j].Margins.p_c + rects.Rows[i].Margins.p_a + rects.Rows[i].Margins.p_c;
+                        int cellWidth = TextRendering.Layout.BlockPainter.CellWidth(rects, i, j) + rects.Rows[i].Cells[j].Margins.Left + rects.Rows[i].Cells[j].Margins.Right + rects.Rows[i].Margins.Left + rects.Rows[i].Margins.Right;
                         if (width < cellWidth)
                         {
                             width = cellWidth;
                         }
                     }
                 }
-                width += rects.Margins.p_a + rects.Margins.p_c;
+                width += rects.Margins.Left + rects.Margins.Right;
                 if (System.Math.Abs(angle) == 1.5707963267948966)
                 {
                     int height = 0;
@@ -5046,7 +5046,7 @@ internal class TextRendering
                                 height += rects.Rows[k].Cells[l].Extent.Height;
                             }
                         }
-                        height += rects.Rows[k].Margins.p_b + rects.Rows[k].Margins.p_d;
+                        height += rects.Rows[k].Margins.Top + rects.Rows[k].Margins.Bottom;
                     }
                     return new System.Drawing.Size(height, width);
                 }
@@ -5066,7 +5066,7 @@ internal class TextRendering
                                 height += rects.Rows[m].Cells[n].Extent.Height;
                             }
                         }
-                        height += rects.Rows[m].Margins.p_b + rects.Rows[m].Margins.p_d;
+                        height += rects.Rows[m].Margins.Top + rects.Rows[m].Margins.Bottom;
                     }
                     return new System.Drawing.Size(width, height);
                 }
@@ -5191,7 +5191,7 @@ internal class TextRendering
                     {
                         for (int j = 0; j < rects.Rows[i].Cells.Length; j++)
                         {
-                            int cellWidth = TextRendering.Layout.BlockPainter.CellWidth(rects, i, j) + rects.Rows[i].Cells[j].Margins.p_a + rects.Rows[i].Cells[j].Margins.p_c;
+                            int cellWidth = TextRendering.Layout.BlockPainter.CellWidth(rects, i, j) + rects.Rows[i].Cells[j].Margins.Left + rects.Rows[i].Cells[j].Margins.Right;
                             int height = rects.Rows[i].Cells[j].Extent.Height;
                             if (maxWidth < cellWidth)
                             {

@@ -378,7 +378,7 @@ namespace FarPoint.Win.Text
                     // previous row's Y plus its height. For example, with margin 2 and rows of
                     // height 14, the rows start at 2, 16 and 30.
                     if (i == 0)
-                        textLayout.Rows[i].Location.Y = textLayout.Margins.p_b;
+                        textLayout.Rows[i].Location.Y = textLayout.Margins.Top;
                     if (i > 0)
                         textLayout.Rows[i].Location.Y = textLayout.Rows[i - 1].Location.Y + textLayout.Rows[i - 1].Extent.Height;
                 }

@@ -94,8 +94,8 @@ internal class DeviceContext
                             // ignores viewport and window extents in the other fixed modes.
                             NativeGdi.SetMapMode(hdc, 8);
                             NativeGdi.NativeSize previous;
-                            NativeGdi.SetViewportExtEx(hdc, horizontal.p_a, vertical.p_a, out previous);
-                            NativeGdi.SetWindowExtEx(hdc, horizontal.p_b, vertical.p_b, out previous);
+                            NativeGdi.SetViewportExtEx(hdc, horizontal.Numerator, vertical.Numerator, out previous);
+                            NativeGdi.SetWindowExtEx(hdc, horizontal.Denominator, vertical.Denominator, out previous);
                         }
                         // The world transform is only set when there is a page scale or a managed
                         // transform. The product puts the existing world matrix first, then the
@@ -214,8 +214,8 @@ internal class DeviceContext
             }
             NativeGdi.SetMapMode(Hdc, 8);
             NativeGdi.NativeSize previous;
-            NativeGdi.SetViewportExtEx(Hdc, value.Start.p_a, value.End.p_a, out previous);
-            NativeGdi.SetWindowExtEx(Hdc, value.Start.p_b, value.End.p_b, out previous);
+            NativeGdi.SetViewportExtEx(Hdc, value.Start.Numerator, value.End.Numerator, out previous);
+            NativeGdi.SetWindowExtEx(Hdc, value.Start.Denominator, value.End.Denominator, out previous);
         }
     }
 

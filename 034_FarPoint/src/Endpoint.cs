@@ -1,13 +1,13 @@
 using System;
 
 /// <summary>
-/// A ratio p_a / p_b of two integers, kept in lowest terms with a positive denominator, as the
+/// A ratio Numerator / Denominator of two integers, kept in lowest terms with a positive denominator, as the
 /// viewport and window extents of a device context are. ~ gives the reciprocal.
 /// </summary>
 internal struct Endpoint
 {
-    public int p_a;
-    public int p_b;
+    public int Numerator;
+    public int Denominator;
 
     public Endpoint(int numerator, int denominator)
     {
@@ -26,8 +26,8 @@ internal struct Endpoint
             numerator /= divisor;
             denominator /= divisor;
         }
-        p_a = numerator;
-        p_b = denominator;
+        Numerator = numerator;
+        Denominator = denominator;
     }
 
     private static int GreatestCommonDivisor(int a, int b)
@@ -56,17 +56,17 @@ internal struct Endpoint
 
     public static Endpoint operator ~(Endpoint value)
     {
-        return new Endpoint(value.p_b, value.p_a);
+        return new Endpoint(value.Denominator, value.Numerator);
     }
 
     public static Endpoint operator *(Endpoint a, Endpoint b)
     {
-        return new Endpoint(checked(a.p_a * b.p_a), checked(a.p_b * b.p_b));
+        return new Endpoint(checked(a.Numerator * b.Numerator), checked(a.Denominator * b.Denominator));
     }
 
     public static bool operator ==(Endpoint a, Endpoint b)
     {
-        return a.p_a == b.p_a && a.p_b == b.p_b;
+        return a.Numerator == b.Numerator && a.Denominator == b.Denominator;
     }
 
     public static bool operator !=(Endpoint a, Endpoint b)
@@ -81,11 +81,11 @@ internal struct Endpoint
 
     public override int GetHashCode()
     {
-        return p_a ^ (p_b << 16);
+        return Numerator ^ (Denominator << 16);
     }
 
     public override string ToString()
     {
-        return p_a + "/" + p_b;
+        return Numerator + "/" + Denominator;
     }
 }

@@ -155,8 +155,8 @@ namespace FarPoint.Win.Text
             // released, since the DC holds the intersected clip.
             if ((clip != null) && (hRgn != IntPtr.Zero))
             {
-                scaleWidth = context.Extents.Start.p_a / context.Extents.Start.p_b;
-                scaleHeight = context.Extents.End.p_a / context.Extents.End.p_b;
+                scaleWidth = context.Extents.Start.Numerator / context.Extents.Start.Denominator;
+                scaleHeight = context.Extents.End.Numerator / context.Extents.End.Denominator;
                 matrix.Scale(scaleWidth, scaleHeight);
                 clip.Transform(matrix);
                 context.ApplyClipRegion(hRgn, CombineMode.Intersect);

@@ -41,9 +41,9 @@ internal partial class Matrix2 : ICloneable
         int rowCount = 0;
         for (int i = 0; i < vectors.Length; i++)
         {
-            if (rowCount < vectors[i].p_a)
+            if (rowCount < vectors[i].Count)
             {
-                rowCount = vectors[i].p_a;
+                rowCount = vectors[i].Count;
             }
         }
 
@@ -972,11 +972,11 @@ internal sealed class Point2D : Vector
     {
         set
         {
-            _a[0] = value;
+            _values[0] = value;
         }
         get
         {
-            return _a[0];
+            return _values[0];
         }
     }
 
@@ -987,11 +987,11 @@ internal sealed class Point2D : Vector
     {
         set
         {
-            this._a[1] = value;
+            this._values[1] = value;
         }
         get
         {
-            return this._a[1];
+            return this._values[1];
         }
     }
 

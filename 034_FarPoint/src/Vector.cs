@@ -1,30 +1,30 @@
 using System.Text;
 
 /// <summary>
-/// A column or row of doubles used to build and read the rows and columns of a Matrix2. _a holds
-/// the elements and p_a is their count.
+/// A column or row of doubles used to build and read the rows and columns of a Matrix2. _values holds
+/// the elements and Count is their count.
 /// </summary>
 internal class Vector
 {
-    protected double[] _a;
+    protected double[] _values;
 
     /// <summary>
     /// Copies the values, so a caller may reuse its buffer for the next vector.
     /// </summary>
     public Vector(double[] values)
     {
-        _a = (double[])values.Clone();
+        _values = (double[])values.Clone();
     }
 
-    public int p_a
+    public int Count
     {
-        get { return _a.Length; }
+        get { return _values.Length; }
     }
 
     public double this[int index]
     {
-        get { return _a[index]; }
-        set { _a[index] = value; }
+        get { return _values[index]; }
+        set { _values[index] = value; }
     }
 
     /// <summary>
@@ -34,13 +34,13 @@ internal class Vector
     {
         StringBuilder sb = new StringBuilder();
         sb.Append("{");
-        for (int i = 0; i < _a.Length; i++)
+        for (int i = 0; i < _values.Length; i++)
         {
             if (i > 0)
             {
                 sb.Append(", ");
             }
-            sb.Append(_a[i]);
+            sb.Append(_values[i]);
         }
         sb.Append("}");
         return sb.ToString();

@@ -2951,7 +2951,7 @@ namespace FarPoint.Win
                 {
                     // While the list is open an editable text box is made not selectable and shows
                     // an arrow cursor. The closing branch restores both.
-                    TextboxPriv.m_l(ControlStyles.Selectable, false);
+                    TextboxPriv.SwitchControlStyle(ControlStyles.Selectable, false);
                     if (this.Cursor == Cursors.Default)
                     {
                         this.TextboxPriv.Cursor = Cursors.Arrow;
@@ -2969,7 +2969,7 @@ namespace FarPoint.Win
                 // handlers, the touch font and the watched parents.
                 if (this.m_editable)
                 {
-                    TextboxPriv.m_l(ControlStyles.Selectable, true);
+                    TextboxPriv.SwitchControlStyle(ControlStyles.Selectable, true);
                     TextboxPriv.Cursor = this.Cursor;
                     SetStyle(ControlStyles.Selectable, true);
                 }

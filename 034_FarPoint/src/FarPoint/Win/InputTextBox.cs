@@ -108,7 +108,7 @@ namespace FarPoint.Win
 		/// <summary>
 		/// Switches a control style of the text box, such as Selectable, from its owner.
 		/// </summary>
-		internal void m_l(ControlStyles flag, bool value)
+		internal void SwitchControlStyle(ControlStyles flag, bool value)
 		{
 			SetStyle(flag, value);
 		}

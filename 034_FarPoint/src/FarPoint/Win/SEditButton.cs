@@ -43,31 +43,31 @@ namespace FarPoint.Win
 			Elements.Add(popUp);
 			Elements.Add(slideLeft);
 			Elements.Add(slideRight);
-			m_a();
+			LayoutParts();
 		}
 
 		public bool SpinVisible
 		{
 			get { return spinVisible; }
-			set { spinVisible = value; if (value) dropdownVisible = popupVisible = slideVisible = false; m_a(); }
+			set { spinVisible = value; if (value) dropdownVisible = popupVisible = slideVisible = false; LayoutParts(); }
 		}
 
 		public bool DropdownVisible
 		{
 			get { return dropdownVisible; }
-			set { dropdownVisible = value; if (value) spinVisible = popupVisible = slideVisible = false; m_a(); }
+			set { dropdownVisible = value; if (value) spinVisible = popupVisible = slideVisible = false; LayoutParts(); }
 		}
 
 		public bool PopupVisible
 		{
 			get { return popupVisible; }
-			set { popupVisible = value; if (value) spinVisible = dropdownVisible = slideVisible = false; m_a(); }
+			set { popupVisible = value; if (value) spinVisible = dropdownVisible = slideVisible = false; LayoutParts(); }
 		}
 
 		public bool SlideVisible
 		{
 			get { return slideVisible; }
-			set { slideVisible = value; if (value) spinVisible = dropdownVisible = popupVisible = false; m_a(); }
+			set { slideVisible = value; if (value) spinVisible = dropdownVisible = popupVisible = false; LayoutParts(); }
 		}
 
 		/// <summary>
@@ -95,7 +95,7 @@ namespace FarPoint.Win
 		/// Lays the switched-on parts out in the button area, side by side in the order spin,
 		/// drop-down, pop-up, slide; parts switched off are hidden.
 		/// </summary>
-		internal void m_a()
+		internal void LayoutParts()
 		{
 			Rectangle r = Rectangle;
 			int groups = (spinVisible ? 1 : 0) + (dropdownVisible ? 1 : 0) + (popupVisible ? 1 : 0) + (slideVisible ? 1 : 0);
@@ -144,7 +144,7 @@ namespace FarPoint.Win
 		public override void SetBounds(Rectangle rectInput)
 		{
 			base.SetBounds(rectInput);
-			m_a();
+			LayoutParts();
 		}
 
 		/// <summary>

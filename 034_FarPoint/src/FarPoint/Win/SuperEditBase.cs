@@ -3034,7 +3034,7 @@ namespace FarPoint.Win
             {
                 this.editButton.SetBounds(rectButton);
             }
-            this.editButton.m_a();
+            this.editButton.LayoutParts();
         }
 
         private void CreateTextBox()

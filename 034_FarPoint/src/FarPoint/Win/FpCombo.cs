@@ -3090,7 +3090,7 @@ namespace FarPoint.Win
                     {
                         this.popUpXP1.PopupClosed -= new PopupClosedEventHandler(OnDropDownClosed);
                         this.popUpXP1.PopupCancel -= new PopupCancelEventHandler(OnDropDownCancelled);
-                        this.popUpXP1._k = true;
+                        this.popUpXP1.suppressClosedEvent = true;
                     }
                     this.m_form.Close();
 
@@ -3104,9 +3104,9 @@ namespace FarPoint.Win
 
                     if (this.popUpXP1 != null)
                     {
-                        if (this.popUpXP1._k)
+                        if (this.popUpXP1.suppressClosedEvent)
                         {
-                            this.popUpXP1._k = false;
+                            this.popUpXP1.suppressClosedEvent = false;
                         }
                         this.popUpXP1.ClosePopup();
                         this.popUpXP1 = null;

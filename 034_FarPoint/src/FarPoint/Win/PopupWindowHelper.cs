@@ -24,7 +24,7 @@ namespace FarPoint.Win
 		/// Set by the owner while it closes the pop-up form itself, so that close raises no
 		/// PopupClosed event.
 		/// </summary>
-		internal bool _k;
+		internal bool suppressClosedEvent;
 
 		public event PopupClosedEventHandler PopupClosed;
 
@@ -106,7 +106,7 @@ namespace FarPoint.Win
 			shown.FormClosed -= new FormClosedEventHandler(OnPopupFormClosed);
 			popup = null;
 			closing = false;
-			if (!_k)
+			if (!suppressClosedEvent)
 			{
 				OnPopupClosed(new PopupClosedEventArgs(shown));
 			}

@@ -689,7 +689,7 @@ namespace FarPoint.Win
 	/// </summary>
 	public class ElementAddNotifyEventArgs
 	{
-		private object _e;
+		private object _element;
 		/// <summary>
 		/// Gets the element that is being added from Elements collection.
 		/// </summary>
@@ -697,7 +697,7 @@ namespace FarPoint.Win
 		{
 			get
 			{
-				return this._e;
+				return this._element;
 			}
 		}
 		/// <summary>
@@ -705,7 +705,7 @@ namespace FarPoint.Win
 		/// </summary>
 		public ElementAddNotifyEventArgs(object element)
 		{
-			this._e = element;
+			this._element = element;
 		}
 	}
 
@@ -714,7 +714,7 @@ namespace FarPoint.Win
 	/// </summary>
 	public class ElementDeletingNotifyEventArgs
 	{
-		private object _e;
+		private object _element;
 		/// <summary>
 		/// Gets the element that is being deleted from Elements collection.
 		/// </summary>
@@ -722,7 +722,7 @@ namespace FarPoint.Win
 		{
 			get
 			{
-				return this._e;
+				return this._element;
 			}
 		}
 		/// <summary>
@@ -730,7 +730,7 @@ namespace FarPoint.Win
 		/// </summary>
 		public ElementDeletingNotifyEventArgs(object element)
 		{
-			this._e = element;
+			this._element = element;
 		}
 	}
 

@@ -511,8 +511,8 @@ namespace FarPoint.PDF.Font
 				{
 					using (FontCmapReader reader = new FontCmapReader(f.Name, null))
 					{
-						reader.m_a();
-						int cid = reader.p_e.m_a(c);		// glyph index
+						reader.Load();
+						int cid = reader.Cmap.GetGlyph(c);		// glyph index
 						if (cid != -1)
 						{
 							found += f.Name + "\n";
@@ -542,9 +542,9 @@ namespace FarPoint.PDF.Font
 				{
 					using (FontCmapReader reader = new FontCmapReader(f.Name, null))
 					{
-						reader.m_a();
+						reader.Load();
 						// One match is enough to list the font, so the loop stops there.
-						foreach (int i in reader.p_a)
+						foreach (int i in reader.CodePages)
 						{
 							if (i == codePage)
 							{

@@ -48,7 +48,7 @@ namespace FarPoint.PDF.Font
 			int face = 0;
 			if (fontName.EndsWith(":LINK", StringComparison.Ordinal))
 			{
-				path = m_g(fontName);
+				path = GetLinkedFontFile(fontName);
 			}
 			else if (fontName.IndexOfAny(new char[] { '/', '\\' }) != -1 || File.Exists(fontName))
 			{
@@ -96,7 +96,7 @@ namespace FarPoint.PDF.Font
 		/// <summary>
 		/// Gets the Windows code pages the font covers, from its OS/2 table.
 		/// </summary>
-		internal int[] p_a
+		internal int[] CodePages
 		{
 			get { return m_CodePages; }
 		}
@@ -104,7 +104,7 @@ namespace FarPoint.PDF.Font
 		/// <summary>
 		/// Gets the character to glyph map.
 		/// </summary>
-		internal CmapTable p_e
+		internal CmapTable Cmap
 		{
 			get { return m_Cmap; }
 		}
@@ -112,7 +112,7 @@ namespace FarPoint.PDF.Font
 		/// <summary>
 		/// Gets the font header: units per em and the glyph bounding box.
 		/// </summary>
-		internal HeadTable p_f
+		internal HeadTable Head
 		{
 			get { return m_Head; }
 		}
@@ -120,7 +120,7 @@ namespace FarPoint.PDF.Font
 		/// <summary>
 		/// Gets the horizontal header: ascender, descender and the largest advance width.
 		/// </summary>
-		internal HheaTable p_g
+		internal HheaTable Hhea
 		{
 			get { return m_Hhea; }
 		}
@@ -128,7 +128,7 @@ namespace FarPoint.PDF.Font
 		/// <summary>
 		/// Gets the advance widths of the glyphs.
 		/// </summary>
-		internal HmtxTable p_h
+		internal HmtxTable Hmtx
 		{
 			get { return m_Hmtx; }
 		}
@@ -136,7 +136,7 @@ namespace FarPoint.PDF.Font
 		/// <summary>
 		/// Gets the glyph offsets.
 		/// </summary>
-		internal LocaTable p_k
+		internal LocaTable Loca
 		{
 			get { return m_Loca; }
 		}
@@ -144,7 +144,7 @@ namespace FarPoint.PDF.Font
 		/// <summary>
 		/// Gets the family name.
 		/// </summary>
-		internal string p_o
+		internal string FamilyName
 		{
 			get { return m_Family; }
 		}
@@ -152,7 +152,7 @@ namespace FarPoint.PDF.Font
 		/// <summary>
 		/// Gets the PostScript name, the BaseFont of the PDF font.
 		/// </summary>
-		internal string p_p
+		internal string PostScriptName
 		{
 			get { return m_PostScriptName; }
 		}
@@ -161,7 +161,7 @@ namespace FarPoint.PDF.Font
 		/// Gets the family name to create a System.Drawing.Font with; the typographic family when
 		/// the font names one.
 		/// </summary>
-		internal string p_q
+		internal string DrawingFamilyName
 		{
 			get { return m_TypoFamily ?? m_Family; }
 		}
@@ -171,7 +171,7 @@ namespace FarPoint.PDF.Font
 		/// <summary>
 		/// Reads the tables; later calls do nothing.
 		/// </summary>
-		internal void m_a()
+		internal void Load()
 		{
 			if (m_Loaded)
 			{
@@ -209,7 +209,7 @@ namespace FarPoint.PDF.Font
 		/// "SystemDefault:LINK" (the end-user-defined character font set for the face, or for the
 		/// system), or null when none is set.
 		/// </summary>
-		internal static string m_g(string name)
+		internal static string GetLinkedFontFile(string name)
 		{
 			int i = name.LastIndexOf(':');
 			string face = i < 0 ? name : name.Substring(0, i);
@@ -244,7 +244,7 @@ namespace FarPoint.PDF.Font
 		/// </summary>
 		internal byte[] BuildFontFile(char[] chars, int[] cids, bool keepGlyphIds)
 		{
-			m_a();
+			Load();
 			int glyf = Table("glyf");
 			List<int> newToOld = new List<int>();
 			if (keepGlyphIds)
@@ -256,7 +256,7 @@ namespace FarPoint.PDF.Font
 				newToOld[0] = 0;
 				foreach (char c in chars)
 				{
-					int g = m_Cmap.m_a(c);
+					int g = m_Cmap.GetGlyph(c);
 					if (g > 0 && g < m_NumGlyphs)
 					{
 						newToOld[g] = g;
@@ -273,7 +273,7 @@ namespace FarPoint.PDF.Font
 					{
 						newToOld.Add(-1);
 					}
-					newToOld[cid] = m_Cmap.m_a(chars[i]);
+					newToOld[cid] = m_Cmap.GetGlyph(chars[i]);
 				}
 			}
 
@@ -324,8 +324,8 @@ namespace FarPoint.PDF.Font
 				{
 					continue;
 				}
-				int start = m_Loca.m_a(old);
-				int end = m_Loca.m_a(old + 1);
+				int start = m_Loca.GetOffset(old);
+				int end = m_Loca.GetOffset(old + 1);
 				if (end > start)
 				{
 					byte[] g = new byte[end - start];
@@ -340,7 +340,7 @@ namespace FarPoint.PDF.Font
 						glyfOut.WriteByte(0);
 					}
 				}
-				PutU16(hmtx, n * 4, (ushort)Math.Max(0, m_Hmtx.m_b(old)));
+				PutU16(hmtx, n * 4, (ushort)Math.Max(0, m_Hmtx.GetAdvanceWidth(old)));
 				PutU16(hmtx, n * 4 + 2, (ushort)m_Hmtx.LeftSideBearing(old));
 			}
 			PutU32(loca, count * 4, (uint)glyfOut.Length);
@@ -457,8 +457,8 @@ namespace FarPoint.PDF.Font
 		private IEnumerable<int> CompositeParts(int glyf, int glyph)
 		{
 			List<int> parts = new List<int>();
-			int start = m_Loca.m_a(glyph);
-			int end = m_Loca.m_a(glyph + 1);
+			int start = m_Loca.GetOffset(glyph);
+			int end = m_Loca.GetOffset(glyph + 1);
 			if (end - start < 10 || (short)U16(m_Data, glyf + start) >= 0)
 			{
 				return parts;
@@ -819,45 +819,45 @@ namespace FarPoint.PDF.Font
 		}
 
 		/// <summary>
-		/// The font header ('head'): bf is the units per em, _al to _ao the glyph bounding box
+		/// The font header ('head'): UnitsPerEm is the units per em, XMin to YMax the glyph bounding box
 		/// (xMin, yMin, xMax, yMax).
 		/// </summary>
 		internal class HeadTable
 		{
-			internal int bf;
-			internal int _al;
-			internal int _am;
-			internal int _an;
-			internal int _ao;
+			internal int UnitsPerEm;
+			internal int XMin;
+			internal int YMin;
+			internal int XMax;
+			internal int YMax;
 			internal int IndexToLocFormat;
 
 			internal HeadTable(byte[] d, int p)
 			{
-				bf = U16(d, p + 18);
-				_al = (short)U16(d, p + 36);
-				_am = (short)U16(d, p + 38);
-				_an = (short)U16(d, p + 40);
-				_ao = (short)U16(d, p + 42);
+				UnitsPerEm = U16(d, p + 18);
+				XMin = (short)U16(d, p + 36);
+				YMin = (short)U16(d, p + 38);
+				XMax = (short)U16(d, p + 40);
+				YMax = (short)U16(d, p + 42);
 				IndexToLocFormat = (short)U16(d, p + 50);
 			}
 		}
 
 		/// <summary>
-		/// The horizontal header ('hhea'): _aq is the ascender, _ar the descender (negative) and
-		/// _at the largest advance width.
+		/// The horizontal header ('hhea'): Ascender is the ascender, Descender the descender (negative) and
+		/// AdvanceWidthMax the largest advance width.
 		/// </summary>
 		internal class HheaTable
 		{
-			internal int _aq;
-			internal int _ar;
-			internal int _at;
+			internal int Ascender;
+			internal int Descender;
+			internal int AdvanceWidthMax;
 			internal int NumberOfHMetrics;
 
 			internal HheaTable(byte[] d, int p)
 			{
-				_aq = (short)U16(d, p + 4);
-				_ar = (short)U16(d, p + 6);
-				_at = U16(d, p + 10);
+				Ascender = (short)U16(d, p + 4);
+				Descender = (short)U16(d, p + 6);
+				AdvanceWidthMax = U16(d, p + 10);
 				NumberOfHMetrics = U16(d, p + 34);
 			}
 		}
@@ -883,7 +883,7 @@ namespace FarPoint.PDF.Font
 			/// <summary>
 			/// Returns the advance width of a glyph in font units, or -1 for no such glyph.
 			/// </summary>
-			internal int m_b(int glyph)
+			internal int GetAdvanceWidth(int glyph)
 			{
 				if (glyph < 0 || glyph >= m_NumGlyphs || m_Metrics == 0)
 				{
@@ -923,7 +923,7 @@ namespace FarPoint.PDF.Font
 			/// <summary>
 			/// Returns the offset of a glyph; the offset after the last glyph ends the data.
 			/// </summary>
-			internal int m_a(int glyph)
+			internal int GetOffset(int glyph)
 			{
 				glyph = Math.Max(0, Math.Min(glyph, m_NumGlyphs));
 				return m_Long ? (int)U32(m_Data, m_Pos + 4 * glyph) : 2 * U16(m_Data, m_Pos + 2 * glyph);
@@ -974,7 +974,7 @@ namespace FarPoint.PDF.Font
 			/// <summary>
 			/// Returns the glyph of a character, or -1 when the font has none.
 			/// </summary>
-			internal int m_a(char c)
+			internal int GetGlyph(char c)
 			{
 				int g = Lookup(c);
 				if (g <= 0 && m_Symbol && c < 0x100)

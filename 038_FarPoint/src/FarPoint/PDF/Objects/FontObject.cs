@@ -71,10 +71,10 @@ namespace FarPoint.PDF.Objects
             loadedFontData = true;
             // Embedding, once set on this font, is never switched off by a later caller.
             m_Embed = m_Embed ? m_Embed : embed;
-            fontReader.m_a();
+            fontReader.Load();
             // Ascent and descent are scaled to 1000 per em, the unit PDF font metrics use.
-            m_BaseLine = fontReader.p_g._aq * 1000 / fontReader.p_f.bf;
-            m_Descent = fontReader.p_g._ar * 1000 / fontReader.p_f.bf;
+            m_BaseLine = fontReader.Hhea.Ascender * 1000 / fontReader.Head.UnitsPerEm;
+            m_Descent = fontReader.Hhea.Descender * 1000 / fontReader.Head.UnitsPerEm;
             m_CIDFontType2 = new CIDFontType2Object(fontReader, pdfObjects, m_Embed);
             m_StandardFont = false;
             Dictionary = new DictionaryObject();
@@ -106,7 +106,7 @@ namespace FarPoint.PDF.Objects
             Dictionary["Type"] = "/Font";
             Dictionary["Subtype"] = m_StandardFont ? "/TrueType" : "/Type0";
             Dictionary["Name"] = "/" + m_Name;
-            Dictionary["BaseFont"] = "/" + fontReader.p_p;
+            Dictionary["BaseFont"] = "/" + fontReader.PostScriptName;
             if (m_Embed == false) {
                 // The checks run in a fixed priority (Japan1, GB1, CNS1, Korea1), and
                 // CurrentOrdering is narrowed to the single ordering that matched, so later width
@@ -147,13 +147,13 @@ namespace FarPoint.PDF.Objects
                 Dictionary["FirstChar"] = (int)from;
                 Dictionary["LastChar"] = (int)to;
                 object[] array = new object[to - from + 1];
-                var glyf = fontReader.p_h;
-                var ch2gl = fontReader.p_e;
-                var upEm = fontReader.p_f.bf;
-                var defW = fontReader.p_g._at * 1000 / fontReader.p_f.bf;
+                var glyf = fontReader.Hmtx;
+                var ch2gl = fontReader.Cmap;
+                var upEm = fontReader.Head.UnitsPerEm;
+                var defW = fontReader.Hhea.AdvanceWidthMax * 1000 / fontReader.Head.UnitsPerEm;
                 int j = 0;
                 for (var i = from; i <= to; i++) {
-                    var w = glyf.m_b(ch2gl.m_a(Encoding.ASCII.GetString(new byte[] { (byte)i })[0]));
+                    var w = glyf.GetAdvanceWidth(ch2gl.GetGlyph(Encoding.ASCII.GetString(new byte[] { (byte)i })[0]));
                     // Glyph widths are scaled from font units to 1000 per em; e.g. a width of 1024
                     // with 2048 units per em gives 500. Missing glyphs (-1) take the default
                     // width.
@@ -342,7 +342,7 @@ namespace FarPoint.PDF.Objects
                             bool isCJK = false;
                             // The first listed code page that can encode c decides the ordering;
                             // every code page is still scanned so isCJK reflects all of them.
-                            foreach (int cp in font.FontReader.p_a) {
+                            foreach (int cp in font.FontReader.CodePages) {
                                 if (!seccsess_charcode) {
                                     switch (cp) {
                                         case 932://Japanese Shift JIS
@@ -417,22 +417,22 @@ namespace FarPoint.PDF.Objects
                                 if ((ordering = AdobeCmap.DetectOrderingType(c, true)) == 0) seccsess_charcode = false;
                                 if (seccsess_charcode) {
                                     if ((ordering & OrderingType.Japan1) == OrderingType.Japan1) {
-                                        if (!ArrayContain(font.FontReader.p_a, 932)) {
+                                        if (!ArrayContain(font.FontReader.CodePages, 932)) {
                                             ordering &= ~OrderingType.Japan1;
                                         }
                                     }
                                     if ((ordering & OrderingType.GB1) == OrderingType.GB1) {
-                                        if (!ArrayContain(font.FontReader.p_a, 936)) {
+                                        if (!ArrayContain(font.FontReader.CodePages, 936)) {
                                             ordering &= ~OrderingType.GB1;
                                         }
                                     }
                                     if ((ordering & OrderingType.Korea1) == OrderingType.Korea1) {
-                                        if (!ArrayContain(font.FontReader.p_a, 949)) {
+                                        if (!ArrayContain(font.FontReader.CodePages, 949)) {
                                             ordering &= ~OrderingType.Korea1;
                                         }
                                     }
                                     if ((ordering & OrderingType.CNS1) == OrderingType.CNS1) {
-                                        if (!ArrayContain(font.FontReader.p_a, 950)) {
+                                        if (!ArrayContain(font.FontReader.CodePages, 950)) {
                                             ordering &= ~OrderingType.CNS1;
                                         }
                                     }
@@ -537,10 +537,10 @@ namespace FarPoint.PDF.Objects
                         sb.Append("/" + useFont.Name + " 1 Tf " + (useFont.IsStandardFont ? "(" : "<"));
                         oldFont = useFont;
                     }
-                    var glyf = useFont.FontReader.p_h;
-                    var defW = useFont.FontReader.p_g._at;
-                    var upEm = useFont.FontReader.p_f.bf;
-                    var w = glyf.m_b(index2);
+                    var glyf = useFont.FontReader.Hmtx;
+                    var defW = useFont.FontReader.Hhea.AdvanceWidthMax;
+                    var upEm = useFont.FontReader.Head.UnitsPerEm;
+                    var w = glyf.GetAdvanceWidth(index2);
                     if (w < 0) w = defW;
 
                     // Widths are summed in 1000-per-em units into strLen; the caller scales by
@@ -584,10 +584,10 @@ namespace FarPoint.PDF.Objects
                     string fn = name;
                     al.Add(res.GetFont(fn, m_Embed));
                 }
-                if (FontCmapReader.m_g(m_FontName + ":LINK") != null) {
+                if (FontCmapReader.GetLinkedFontFile(m_FontName + ":LINK") != null) {
                     al.Add(res.GetOrCreateFont(m_FontName + ":LINK", true, this));
                 }
-                if (FontCmapReader.m_g("SystemDefault:LINK") != null) {
+                if (FontCmapReader.GetLinkedFontFile("SystemDefault:LINK") != null) {
                     al.Add(res.GetFont("SystemDefault:LINK", true));
                 }
 
@@ -642,8 +642,8 @@ namespace FarPoint.PDF.Objects
                                             string n = (string)fontFile[wk[0]];
                                             if (n == null) {
                                                 fr2 = new FontCmapReader(wk[0], null);
-                                                fr2.m_a();
-                                                using (font = new System.Drawing.Font(fr2.p_q, 10)) {
+                                                fr2.Load();
+                                                using (font = new System.Drawing.Font(fr2.DrawingFamilyName, 10)) {
                                                     n = font.Name;
                                                     fontFile.Add(wk[0], n);
                                                 }
@@ -787,11 +787,11 @@ namespace FarPoint.PDF.Objects
                 Dictionary = new DictionaryObject();
                 Dictionary["Type"] = "/Font";
                 Dictionary["Subtype"] = "/CIDFontType2";
-                Dictionary["BaseFont"] = "/" + this.fontReader.p_p;
+                Dictionary["BaseFont"] = "/" + this.fontReader.PostScriptName;
                 Dictionary["CIDSystemInfo"] = cidsysinfo;
                 // DW is the default width in 1000-per-em units; WriteWidths omits every glyph
                 // whose width equals it.
-                Dictionary["DW"] = this.fontReader.p_g._at * 1000 / this.fontReader.p_f.bf;
+                Dictionary["DW"] = this.fontReader.Hhea.AdvanceWidthMax * 1000 / this.fontReader.Head.UnitsPerEm;
                 Dictionary["FontDescriptor"] = new ReferenceObject(m_FontDescriptor);
             }
 
@@ -805,15 +805,15 @@ namespace FarPoint.PDF.Objects
 
             internal void WriteWidths(char[] chars, int[] idxs, OrderingType ordering) {
                 int defw = (int)Dictionary["DW"];
-                var glyf = fontReader.p_h;
-                var ch2gl = fontReader.p_e;
-                var upEm = fontReader.p_f.bf;
+                var glyf = fontReader.Hmtx;
+                var ch2gl = fontReader.Cmap;
+                var upEm = fontReader.Head.UnitsPerEm;
                 StringBuilder sb = new StringBuilder();
                 sb.Append('[');
                 for (int i = 0; i < chars.Length; i++) {
-                    var gl = ch2gl.m_a(chars[i]);
+                    var gl = ch2gl.GetGlyph(chars[i]);
 
-                    var w = glyf.m_b(gl);
+                    var w = glyf.GetAdvanceWidth(gl);
                     if (w != -1) {
                         w = w * 1000 / upEm;
                         if (w != defw) {
@@ -863,17 +863,17 @@ namespace FarPoint.PDF.Objects
 
             internal FontDescriptorObject(FontCmapReader fontReader) {
                 this.fontReader = fontReader;
-                var upEm = this.fontReader.p_f.bf;
-                var hr = this.fontReader.p_f;
+                var upEm = this.fontReader.Head.UnitsPerEm;
+                var hr = this.fontReader.Head;
                 Dictionary = new DictionaryObject();
                 Dictionary["Type"] = "/FontDescriptor";
-                Dictionary["FontFamily"] = new StringObject(this.fontReader.p_o, Number);
-                Dictionary["FontName"] = "/" + this.fontReader.p_p;
-                Dictionary["Ascent"] = this.fontReader.p_g._aq * 1000 / upEm;
+                Dictionary["FontFamily"] = new StringObject(this.fontReader.FamilyName, Number);
+                Dictionary["FontName"] = "/" + this.fontReader.PostScriptName;
+                Dictionary["Ascent"] = this.fontReader.Hhea.Ascender * 1000 / upEm;
                 Dictionary["CapHeight"] = 500;
-                Dictionary["Descent"] = this.fontReader.p_g._ar * 1000 / upEm;
+                Dictionary["Descent"] = this.fontReader.Hhea.Descender * 1000 / upEm;
                 Dictionary["Flags"] = 32;
-                Dictionary["FontBBox"] = new ArrayObject(new object[] { hr._al * 1000 / upEm, hr._am * 1000 / upEm, hr._an * 1000 / upEm, hr._ao * 1000 / upEm });
+                Dictionary["FontBBox"] = new ArrayObject(new object[] { hr.XMin * 1000 / upEm, hr.YMin * 1000 / upEm, hr.XMax * 1000 / upEm, hr.YMax * 1000 / upEm });
                 Dictionary["ItalicAngle"] = 0;
                 Dictionary["StemV"] = 0;
             }
@@ -900,14 +900,14 @@ namespace FarPoint.PDF.Objects
                 // With chkEudc set, chars in the Private Use Area U+E000 to U+F8FF are never
                 // looked up here.
                 if (!chkEudc || c < '\uE000' || c > '\uF8FF') {
-                    gidx = fontReader.p_e.m_a(c);
+                    gidx = fontReader.Cmap.GetGlyph(c);
                     if (gidx != -1) {
                         // Spaces have no outline, so an empty glyph still counts for them; for
                         // other chars an empty loca span means the glyph is missing.
                         if (c != ' ' && c != '\u3000') {
                             if (c < '\u2000' || c > '\u200A') {
-                                var loca = fontReader.p_k;
-                                if (loca.m_a(gidx + 1) - loca.m_a(gidx) == 0) {
+                                var loca = fontReader.Loca;
+                                if (loca.GetOffset(gidx + 1) - loca.GetOffset(gidx) == 0) {
                                     gidx = -1;
                                 }
                             }

@@ -624,56 +624,56 @@ namespace FarPoint.Win.Chart
             ChartRenderer2.DrawBoxOutline(zx1, zy1, zz1, zx2, zy2, zz2, line);
         }
 
-        void DrawSideWallStripes(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a, int axisIndex)
+        void DrawSideWallStripes(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis, int axisIndex)
         {
             bool side = ChartRenderer2.IsXYRotationBackFacing(a);
             float zx = q.ToDisplayX(side ? 0 : 1, false);
             float zz1 = q.ToDisplayY(0, false);
             float zz2 = q.ToDisplayY(1, false);
 
-            for (int i = 0; i < _a.Stripes.Count; i++)
+            for (int i = 0; i < axis.Stripes.Count; i++)
             {
-                Stripe s = _a.Stripes[i];
+                Stripe s = axis.Stripes[i];
                 double f = s.From;
                 double t = s.To;
                 float y1 = q.ToPixels(q.SecondaryValueToScale(f));
                 float y2 = q.ToPixels(q.SecondaryValueToScale(t));
                 Fill fill = styles.ResolveStripeFill(s);
 
-                ApplyDoubleStep(axisIndex, a.YAxes.Count, i, _a.Stripes.Count);
+                ApplyDoubleStep(axisIndex, a.YAxes.Count, i, axis.Stripes.Count);
                 ChartRenderer2.FillBoxFacesAlongXRear(zx, y1, zz1, zx, y2, zz2, fill);
                 SetFourStepOffset();
             }
         }
 
-        void DrawSideWallIndexStripes(CoordinateMapper3D q, XYPlotArea a, IndexAxis _a)
+        void DrawSideWallIndexStripes(CoordinateMapper3D q, XYPlotArea a, IndexAxis axis)
         {
             bool side = ChartRenderer2.IsXYRotationBackFacing(a);
             float zx = q.ToDisplayX(side ? 0 : 1, false);
             float zy1 = q.ToPixels(0, false);
             float zy2 = q.ToPixels(1, false);
 
-            for (int i = 0; i < _a.Stripes.Count; i++)
+            for (int i = 0; i < axis.Stripes.Count; i++)
             {
-                Stripe s = _a.Stripes[i];
+                Stripe s = axis.Stripes[i];
                 double f = s.From;
                 double t = s.To;
                 float z1 = q.ToDisplayY(q.DepthValueToScale(f));
                 float z2 = q.ToDisplayY(q.DepthValueToScale(t));
                 Fill fill = styles.ResolveStripeFill(s);
 
-                ApplySingleStep(0, 1, i, _a.Stripes.Count);
+                ApplySingleStep(0, 1, i, axis.Stripes.Count);
                 ChartRenderer2.FillBoxFacesAlongXRear(zx, zy1, z1, zx, zy2, z2, fill);
                 SetFourStepOffset();
             }
         }
 
-        void DrawSideWallMinorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a)
+        void DrawSideWallMinorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis)
         {
-            if (!_a.MinorGridVisible)
+            if (!axis.MinorGridVisible)
                 return;
 
-            Line line = styles.ResolveValueAxisMinorGridLine(_a);
+            Line line = styles.ResolveValueAxisMinorGridLine(axis);
             bool side = ChartRenderer2.IsXYRotationBackFacing(a);
             float zx = q.ToDisplayX(side ? 0 : 1, false);
             float zz1 = q.ToDisplayY(0, false);
@@ -686,12 +686,12 @@ namespace FarPoint.Win.Chart
             }
         }
 
-        void DrawSideWallMinorIndexGrid(CoordinateMapper3D q, XYPlotArea a, IndexAxis _a)
+        void DrawSideWallMinorIndexGrid(CoordinateMapper3D q, XYPlotArea a, IndexAxis axis)
         {
-            if (!_a.MinorGridVisible)
+            if (!axis.MinorGridVisible)
                 return;
 
-            Line line = styles.ResolveIndexAxisMinorGridLine(_a);
+            Line line = styles.ResolveIndexAxisMinorGridLine(axis);
             bool side = ChartRenderer2.IsXYRotationBackFacing(a);
             float zx = q.ToDisplayX(side ? 0 : 1, false);
             float zy1 = q.ToPixels(0, false);
@@ -704,12 +704,12 @@ namespace FarPoint.Win.Chart
             }
         }
 
-        void DrawSideWallMajorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a)
+        void DrawSideWallMajorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis)
         {
-            if (!_a.MajorGridVisible)
+            if (!axis.MajorGridVisible)
                 return;
 
-            Line line = styles.ResolveValueAxisMajorGridLine(_a);
+            Line line = styles.ResolveValueAxisMajorGridLine(axis);
             bool side = ChartRenderer2.IsXYRotationBackFacing(a);
             float zx = q.ToDisplayX(side ? 0 : 1, false);
             float zz1 = q.ToDisplayY(0, false);
@@ -722,12 +722,12 @@ namespace FarPoint.Win.Chart
             }
         }
 
-        void DrawSideWallMajorIndexGrid(CoordinateMapper3D q, XYPlotArea a, IndexAxis _a)
+        void DrawSideWallMajorIndexGrid(CoordinateMapper3D q, XYPlotArea a, IndexAxis axis)
         {
-            if (!_a.MajorGridVisible)
+            if (!axis.MajorGridVisible)
                 return;
 
-            Line line = styles.ResolveIndexAxisMajorGridLine(_a);
+            Line line = styles.ResolveIndexAxisMajorGridLine(axis);
             bool side = ChartRenderer2.IsXYRotationBackFacing(a);
             float zx = q.ToDisplayX(side ? 0 : 1, false);
             float zy1 = q.ToPixels(0, false);
@@ -778,54 +778,54 @@ namespace FarPoint.Win.Chart
             ChartRenderer2.DrawBoxOutline(zx1, zy1, zz1, zx2, zy2, zz2, line);
         }
 
-        void DrawBottomWallStripes(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a, int axisIndex)
+        void DrawBottomWallStripes(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis, int axisIndex)
         {
             float zy = q.ToPixels(0, false);
             float zz1 = q.ToDisplayY(0, false);
             float zz2 = q.ToDisplayY(1, false);
 
-            for (int i = 0; i < _a.Stripes.Count; i++)
+            for (int i = 0; i < axis.Stripes.Count; i++)
             {
-                Stripe s = _a.Stripes[i];
+                Stripe s = axis.Stripes[i];
                 double f = s.From;
                 double t = s.To;
                 float x1 = q.ToDisplayX(q.PrimaryValueToScale(f));
                 float x2 = q.ToDisplayX(q.PrimaryValueToScale(t));
                 Fill fill = styles.ResolveStripeFill(s);
 
-                ApplyTripleStep(axisIndex, a.XAxes.Count, i, _a.Stripes.Count);
+                ApplyTripleStep(axisIndex, a.XAxes.Count, i, axis.Stripes.Count);
                 ChartRenderer2.FillBoxFacesAlongYRear(x1, zy, zz1, x2, zy, zz2, fill);
                 SetFourStepOffset();
             }
         }
 
-        void DrawBottomWallIndexStripes(CoordinateMapper3D q, XYPlotArea a, IndexAxis _a)
+        void DrawBottomWallIndexStripes(CoordinateMapper3D q, XYPlotArea a, IndexAxis axis)
         {
             float zx1 = q.ToDisplayX(0, false);
             float zx2 = q.ToDisplayX(1, false);
             float zy = q.ToPixels(0, false);
 
-            for (int i = 0; i < _a.Stripes.Count; i++)
+            for (int i = 0; i < axis.Stripes.Count; i++)
             {
-                Stripe s = _a.Stripes[i];
+                Stripe s = axis.Stripes[i];
                 double f = s.From;
                 double t = s.To;
                 float z1 = q.ToDisplayY(q.DepthValueToScale(f));
                 float z2 = q.ToDisplayY(q.DepthValueToScale(t));
                 Fill fill = styles.ResolveStripeFill(s);
 
-                ApplySingleStep(0, 1, i, _a.Stripes.Count);
+                ApplySingleStep(0, 1, i, axis.Stripes.Count);
                 ChartRenderer2.FillBoxFacesAlongYRear(zx1, zy, z1, zx2, zy, z2, fill);
                 SetFourStepOffset();
             }
         }
 
-        void DrawBottomWallMinorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a)
+        void DrawBottomWallMinorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis)
         {
-            if (!_a.MinorGridVisible)
+            if (!axis.MinorGridVisible)
                 return;
 
-            Line line = styles.ResolveValueAxisMinorGridLine(_a);
+            Line line = styles.ResolveValueAxisMinorGridLine(axis);
             float zy = q.ToPixels(0, false);
             float zz1 = q.ToDisplayY(0, false);
             float zz2 = q.ToDisplayY(1, false);
@@ -837,12 +837,12 @@ namespace FarPoint.Win.Chart
             }
         }
 
-        void DrawBottomWallMinorIndexGrid(CoordinateMapper3D q, XYPlotArea a, IndexAxis _a)
+        void DrawBottomWallMinorIndexGrid(CoordinateMapper3D q, XYPlotArea a, IndexAxis axis)
         {
-            if (!_a.MinorGridVisible)
+            if (!axis.MinorGridVisible)
                 return;
 
-            Line line = styles.ResolveIndexAxisMinorGridLine(_a);
+            Line line = styles.ResolveIndexAxisMinorGridLine(axis);
             float zx1 = q.ToDisplayX(0, false);
             float zx2 = q.ToDisplayX(1, false);
             float zy = q.ToPixels(0, false);
@@ -854,12 +854,12 @@ namespace FarPoint.Win.Chart
             }
         }
 
-        void DrawBottomWallMajorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a)
+        void DrawBottomWallMajorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis)
         {
-            if (!_a.MajorGridVisible)
+            if (!axis.MajorGridVisible)
                 return;
 
-            Line line = styles.ResolveValueAxisMajorGridLine(_a);
+            Line line = styles.ResolveValueAxisMajorGridLine(axis);
             float zy = q.ToPixels(0, false);
             float zz1 = q.ToDisplayY(0, false);
             float zz2 = q.ToDisplayY(1, false);
@@ -871,12 +871,12 @@ namespace FarPoint.Win.Chart
             }
         }
 
-        void DrawBottomWallMajorIndexGrid(CoordinateMapper3D q, XYPlotArea a, IndexAxis _a)
+        void DrawBottomWallMajorIndexGrid(CoordinateMapper3D q, XYPlotArea a, IndexAxis axis)
         {
-            if (!_a.MajorGridVisible)
+            if (!axis.MajorGridVisible)
                 return;
 
-            Line line = styles.ResolveIndexAxisMajorGridLine(_a);
+            Line line = styles.ResolveIndexAxisMajorGridLine(axis);
             float zx1 = q.ToDisplayX(0, false);
             float zx2 = q.ToDisplayX(1, false);
             float zy = q.ToPixels(0, false);
@@ -933,56 +933,56 @@ namespace FarPoint.Win.Chart
             ChartRenderer2.DrawBoxOutline(zx1, zy1, zz1, zx2, zy2, zz2, line);
         }
 
-        void DrawBackWallXStripes(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a, int axisIndex)
+        void DrawBackWallXStripes(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis, int axisIndex)
         {
             bool side = ChartRenderer2.IsXYPlotAreaFacing(a);
             float zy1 = q.ToPixels(0, false);
             float zy2 = q.ToPixels(1, false);
             float zz = q.ToDisplayY(side ? 0 : 1, false);
 
-            for (int i = 0; i < _a.Stripes.Count; i++)
+            for (int i = 0; i < axis.Stripes.Count; i++)
             {
-                Stripe s = _a.Stripes[i];
+                Stripe s = axis.Stripes[i];
                 double f = s.From;
                 double t = s.To;
                 float x1 = q.ToDisplayX(q.PrimaryValueToScale(f));
                 float x2 = q.ToDisplayX(q.PrimaryValueToScale(t));
                 Fill fill = styles.ResolveStripeFill(s);
 
-                ApplyTripleStep(axisIndex, a.XAxes.Count, i, _a.Stripes.Count);
+                ApplyTripleStep(axisIndex, a.XAxes.Count, i, axis.Stripes.Count);
                 ChartRenderer2.FillBoxFacesAlongZRear(x1, zy1, zz, x2, zy2, zz, fill);
                 SetFourStepOffset();
             }
         }
 
-        void DrawBackWallYStripes(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a, int axisIndex)
+        void DrawBackWallYStripes(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis, int axisIndex)
         {
             bool side = ChartRenderer2.IsXYPlotAreaFacing(a);
             float zx1 = q.ToDisplayX(0, false);
             float zx2 = q.ToDisplayX(1, false);
             float zz = q.ToDisplayY(side ? 0 : 1, false);
 
-            for (int i = 0; i < _a.Stripes.Count; i++)
+            for (int i = 0; i < axis.Stripes.Count; i++)
             {
-                Stripe s = _a.Stripes[i];
+                Stripe s = axis.Stripes[i];
                 double f = s.From;
                 double t = s.To;
                 float y1 = q.ToPixels(q.SecondaryValueToScale(f));
                 float y2 = q.ToPixels(q.SecondaryValueToScale(t));
                 Fill fill = styles.ResolveStripeFill(s);
 
-                ApplyDoubleStep(axisIndex, a.YAxes.Count, i, _a.Stripes.Count);
+                ApplyDoubleStep(axisIndex, a.YAxes.Count, i, axis.Stripes.Count);
                 ChartRenderer2.FillBoxFacesAlongZRear(zx1, y1, zz, zx2, y2, zz, fill);
                 SetFourStepOffset();
             }
         }
 
-        void DrawBackWallXMinorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a)
+        void DrawBackWallXMinorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis)
         {
-            if (!_a.MinorGridVisible)
+            if (!axis.MinorGridVisible)
                 return;
 
-            Line line = styles.ResolveValueAxisMinorGridLine(_a);
+            Line line = styles.ResolveValueAxisMinorGridLine(axis);
             bool side = ChartRenderer2.IsXYPlotAreaFacing(a);
             float zy1 = q.ToPixels(0, false);
             float zy2 = q.ToPixels(1, false);
@@ -995,12 +995,12 @@ namespace FarPoint.Win.Chart
             }
         }
 
-        void DrawBackWallYMinorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis _a)
+        void DrawBackWallYMinorGrid(CoordinateMapper3D q, XYPlotArea a, ValueAxis axis)
         {
-            if (!_a.MinorGridVisible)
+            if (!axis.MinorGridVisible)
                 return;
 
-            Line line = styles.ResolveValueAxisMinorGridLine(_a);
+            Line line = styles.ResolveValueAxisMinorGridLine(axis);
             bool side = ChartRenderer2.IsXYPlotAreaFacing(a);
             float zx1 = q.ToDisplayX(0, false);
             float zx2 = q.ToDisplayX(1, false);

@@ -51,11 +51,11 @@ namespace FarPoint.Win.Chart
 
                 if (pickMode)
                 {
-                    uint _k = ++pickCounter;
-                    Color c = GetPickColor(_k);
+                    uint pickId = ++pickCounter;
+                    Color c = GetPickColor(pickId);
                     ulong hit = pickIdBits;
                     pickIdBits |= Chart3DRenderer.PickIdFlag | ((ulong)i << 40) | ((ulong)j << 20); 
-                    pickIdMap.Add(_k, pickIdBits);
+                    pickIdMap.Add(pickId, pickIdBits);
                     pickIdBits = hit;
                     if (a.Vertical)
                         ChartRenderer2.DrawFilledBox(fx1, fy1, fx2, fy2, fx3, fy3, x, y, left, right, new SolidFill(c), bounds);

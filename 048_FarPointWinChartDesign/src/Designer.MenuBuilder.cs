@@ -444,12 +444,12 @@ namespace FarPoint.Win.Chart.Design
         //-----Level 1-PlotArea, Legend Area-----
         if (obj is PlotAreaCollection)
         {
-          arrToolStripItem = this._designer._typeHelper.CreatePlotAreaItems(node);
+          arrToolStripItem = this._designer._menuBuilder.CreatePlotAreaItems(node);
         }
 
         else if (obj is LabelAreaCollection)
         {
-          arrToolStripItem = this._designer._typeHelper.CreateLabelAreaItems(node);
+          arrToolStripItem = this._designer._menuBuilder.CreateLabelAreaItems(node);
         }
 
         else if (obj is LegendAreaCollection)

@@ -304,7 +304,7 @@ namespace FarPoint.Win.Chart.Design
         }
 
         List<ToolStripItem> items = new List<ToolStripItem>();
-        items = this._designer._typeHelper.GetMenuItemsFor(node);
+        items = this._designer._menuBuilder.GetMenuItemsFor(node);
         if (items.Count > 0)
         {
           this._designer._toolStripSplitButtonAdd.Enabled = true;

@@ -30,9 +30,9 @@ namespace FarPoint.Win.Chart.Design
     private const int WM_SYSCOMMAND = 0x0112;
     private const int SC_CLOSE = 0xF060;
 
-    private TreeBuilder _treeViewHelper;
-    private MenuBuilder _typeHelper;
-    private ToolbarUpdater _tscManager;
+    private TreeBuilder _treeBuilder;
+    private MenuBuilder _menuBuilder;
+    private ToolbarUpdater _toolbarUpdater;
     private ChartModel _model;
     private ChartViewType _viewType;
     private bool _modelUpdating;
@@ -125,12 +125,12 @@ namespace FarPoint.Win.Chart.Design
       _treeView.ImageList = _defaultImageList;
 
       // Create temporary classes to handle major logic
-      _tscManager = new ToolbarUpdater(this); 
-      _treeViewHelper = new TreeBuilder(this);
-      _typeHelper = new MenuBuilder(this);
+      _toolbarUpdater = new ToolbarUpdater(this); 
+      _treeBuilder = new TreeBuilder(this);
+      _menuBuilder = new MenuBuilder(this);
 
       // Initialize UI
-      _tscManager.InitializeToolbar();
+      _toolbarUpdater.InitializeToolbar();
       this.Text = Resources.DesignerFormText;
       this._btnApply.Text = Resources.BtnApplyText;
       this._btnOK.Text = Resources.BtnOKText;
@@ -223,7 +223,7 @@ namespace FarPoint.Win.Chart.Design
           // Only update designer model when designer is being load from a RallaTec not by calling designer constructor.
           if (_designChart != null)
           {
-            _treeViewHelper.RebuildTree(this._treeView);
+            _treeBuilder.RebuildTree(this._treeView);
             this._treeView.SelectedNode = this._treeView.Nodes[0];
           }
 
@@ -461,7 +461,7 @@ namespace FarPoint.Win.Chart.Design
 
       ContextMenuStrip cms = _designChart.ContextMenuStrip;
       cms.Items.Clear();
-      cms.Items.AddRange(_typeHelper.GetContextMenuItems(_designChart.SelectedObject));
+      cms.Items.AddRange(_menuBuilder.GetContextMenuItems(_designChart.SelectedObject));
       if (cms.Items.Count > 0)
       {
         // Get mouse position when click event occurs.
@@ -489,14 +489,14 @@ namespace FarPoint.Win.Chart.Design
       {
         // Renew Designer's activity
         this._treeSyncing = true;
-        _treeViewHelper.SyncTree(this._treeView);
+        _treeBuilder.SyncTree(this._treeView);
         this._treeSyncing = false;
       }
     }
 
     private void ResetToolStrip()
     {
-      _tscManager.UpdateToolbar();
+      _toolbarUpdater.UpdateToolbar();
     }
 
     //******************Setup designer's selected object by current object selection status on designer************
@@ -524,7 +524,7 @@ namespace FarPoint.Win.Chart.Design
         //the Selected node changes if the current selection is different from what's displayed in the tree view.
         if (this._treeView.SelectedNode == null || (this._treeView.SelectedNode != null && ChartHelper.UnwrapChartObject(this._treeView.SelectedNode.Tag) != selectedObject))
         {
-          TreeNode n = this._treeViewHelper.FindNode(this._treeView.Nodes[0], selectedObject);
+          TreeNode n = this._treeBuilder.FindNode(this._treeView.Nodes[0], selectedObject);
           this._treeView.SelectedNode = n;
         }
       }
@@ -571,11 +571,11 @@ namespace FarPoint.Win.Chart.Design
         DeleteUndoAction deleteUndoAction = e.Action as DeleteUndoAction;
         if (deleteUndoAction.ObjectDeleted is SeriesInfo)
         {
-          nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], (deleteUndoAction.ObjectDeleted as SeriesInfo).TargetObject);
+          nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], (deleteUndoAction.ObjectDeleted as SeriesInfo).TargetObject);
         }
         else
         {
-          nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], deleteUndoAction.ObjectDeleted);
+          nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], deleteUndoAction.ObjectDeleted);
         }
         if (nd != null)
         {
@@ -585,7 +585,7 @@ namespace FarPoint.Win.Chart.Design
       else if ((e.Action as ClipboardPasteUndoAction) != null)
       {
         this._treeSyncing = true;
-        this._treeViewHelper.SyncTree(this._treeView);
+        this._treeBuilder.SyncTree(this._treeView);
         RefreshChartContextMenu();
         this._treeSyncing = false;
         this.RefreshSelection();
@@ -606,18 +606,18 @@ namespace FarPoint.Win.Chart.Design
         DeleteUndoAction deleteUndoAction = e.Action as DeleteUndoAction;
         if (deleteUndoAction.ObjectDeleted is LabelArea)
         {
-          nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], this._designChart.Model.LabelAreas);
-          this._treeViewHelper.InsertLabelAreaNode(nd, deleteUndoAction.ObjectDeleted as LabelArea, deleteUndoAction.Index);
+          nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], this._designChart.Model.LabelAreas);
+          this._treeBuilder.InsertLabelAreaNode(nd, deleteUndoAction.ObjectDeleted as LabelArea, deleteUndoAction.Index);
         }
         else if (deleteUndoAction.ObjectDeleted is LegendArea)
         {
-          nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], this._designChart.Model.LegendAreas);
-          this._treeViewHelper.InsertLegendAreaNode(nd, deleteUndoAction.ObjectDeleted as LegendArea, deleteUndoAction.Index);
+          nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], this._designChart.Model.LegendAreas);
+          this._treeBuilder.InsertLegendAreaNode(nd, deleteUndoAction.ObjectDeleted as LegendArea, deleteUndoAction.Index);
         }
         else if (deleteUndoAction.ObjectDeleted is PlotArea)
         {
-          nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], this._designChart.Model.PlotAreas);
-          this._treeViewHelper.InsertPlotAreaNode(nd, deleteUndoAction.ObjectDeleted as PlotArea, deleteUndoAction.Index);
+          nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], this._designChart.Model.PlotAreas);
+          this._treeBuilder.InsertPlotAreaNode(nd, deleteUndoAction.ObjectDeleted as PlotArea, deleteUndoAction.Index);
         }
         else if (deleteUndoAction.ObjectDeleted is SeriesInfo)
         {
@@ -627,8 +627,8 @@ namespace FarPoint.Win.Chart.Design
           {
             seriesPlotArea = si.SeriesGroup;
           }
-          nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], seriesPlotArea);
-          this._treeViewHelper.InsertSeriesNode(nd, si.TargetObject, deleteUndoAction.Index);
+          nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], seriesPlotArea);
+          this._treeBuilder.InsertSeriesNode(nd, si.TargetObject, deleteUndoAction.Index);
         }
         this.RefreshSelection();
       }
@@ -637,11 +637,11 @@ namespace FarPoint.Win.Chart.Design
         ClipboardPasteUndoAction pasteUndoAction = e.Action as ClipboardPasteUndoAction;
         if (pasteUndoAction.PastingObject is SeriesInfo)
         {
-          nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], (pasteUndoAction.PastingObject as SeriesInfo).TargetObject);
+          nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], (pasteUndoAction.PastingObject as SeriesInfo).TargetObject);
         }
         else
         {
-          nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], pasteUndoAction.PastingObject);
+          nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], pasteUndoAction.PastingObject);
         }
         if (nd != null)
         {
@@ -666,7 +666,7 @@ namespace FarPoint.Win.Chart.Design
     {
       ContextMenuStrip cms = this._designChart.ContextMenuStrip;
       cms.Items.Clear();
-      cms.Items.AddRange(this._typeHelper.GetContextMenuItems(this._designChart.SelectedObject));
+      cms.Items.AddRange(this._menuBuilder.GetContextMenuItems(this._designChart.SelectedObject));
     }
 
     private void BtnCancel_Click(object sender, EventArgs e)
@@ -703,7 +703,7 @@ namespace FarPoint.Win.Chart.Design
     {
       InitChart();
       Attach();
-      _treeViewHelper.RebuildTree(this._treeView);
+      _treeBuilder.RebuildTree(this._treeView);
       this._treeView.SelectedNode = this._treeView.Nodes[0];
       UpdateDesignChart();
       this.HasApplicationChangedModel = false;
@@ -863,7 +863,7 @@ namespace FarPoint.Win.Chart.Design
       {
         this._treeView.SelectedNode = e.Node;
         // Get nearby object's ContextMenuStrip.
-        System.Windows.Forms.ContextMenuStrip cms = this._typeHelper.BuildContextMenu(e.Node);
+        System.Windows.Forms.ContextMenuStrip cms = this._menuBuilder.BuildContextMenu(e.Node);
 
         if (cms != null)
         {
@@ -902,7 +902,7 @@ namespace FarPoint.Win.Chart.Design
         System.Windows.Forms.TreeNode selectedNode = this._treeView.SelectedNode;
         if (selectedNode != null)
         {
-          System.Windows.Forms.ContextMenuStrip cms = this._typeHelper.BuildContextMenu(selectedNode);
+          System.Windows.Forms.ContextMenuStrip cms = this._menuBuilder.BuildContextMenu(selectedNode);
 
           // Get ContextMenuStrip position
           int x = selectedNode.Bounds.Left;
@@ -929,7 +929,7 @@ namespace FarPoint.Win.Chart.Design
         ViewType = ChartViewType.View2D;
         HasApplicationChangedModel = true;
         UpdateDesignChart();
-        _tscManager.UpdateAddMenu(this._treeView.SelectedNode);
+        _toolbarUpdater.UpdateAddMenu(this._treeView.SelectedNode);
       }
     }
 
@@ -940,7 +940,7 @@ namespace FarPoint.Win.Chart.Design
         ViewType = ChartViewType.View3D;
         HasApplicationChangedModel = true;
         UpdateDesignChart();
-        _tscManager.UpdateAddMenu(this._treeView.SelectedNode);
+        _toolbarUpdater.UpdateAddMenu(this._treeView.SelectedNode);
       }
     }
 
@@ -1232,7 +1232,7 @@ namespace FarPoint.Win.Chart.Design
       {
         object plotArea = ChartHelper.UnwrapChartObject(selectedNode.Tag);
         global::FarPoint.Win.Chart.Series newSeries = ChartHelper.CreateSeries(plotArea, senderMenu.Text);
-        this._treeViewHelper.AddSeriesNode(selectedNode, newSeries);
+        this._treeBuilder.AddSeriesNode(selectedNode, newSeries);
         selectedNode.Expand();
 
         // Remove old y axis of pareto series and add a new y axis
@@ -1252,7 +1252,7 @@ namespace FarPoint.Win.Chart.Design
           {
             oldYAxisNode.Remove();
             YPlotArea ypa = plotArea as YPlotArea;
-            this._treeViewHelper.AddAxisCollectionNode(selectedNode, Resources.TreeNodeYValueAxis, ypa.YAxes, AxisInfo.AxisType.Y);
+            this._treeBuilder.AddAxisCollectionNode(selectedNode, Resources.TreeNodeYValueAxis, ypa.YAxes, AxisInfo.AxisType.Y);
           }
         }
 
@@ -1302,7 +1302,7 @@ namespace FarPoint.Win.Chart.Design
       TreeNode nd = ChartHelper.UnwrapChartObject(senderMenu.Tag) as TreeNode;
       LightCollection lc = ChartHelper.UnwrapChartObject(nd.Tag) as LightCollection;
       Light nt = ChartHelper.CreateLightByName(lc, senderMenu.Text);
-      this._treeViewHelper.AddLightNode(nd, nt);
+      this._treeBuilder.AddLightNode(nd, nt);
       nd.Expand();
       UpdateDesignChart();
       this._modelUpdating = false;
@@ -1328,8 +1328,8 @@ namespace FarPoint.Win.Chart.Design
 
       TreeNode nd = (TreeNode)ChartHelper.UnwrapChartObject(senderMenu.Tag);
       PlotArea pa = ChartHelper.CreatePlotArea(Model, senderMenu.Text);
-      TreeNode ndParent = _treeViewHelper.FindNode(_treeView.Nodes[0], _model.PlotAreas);
-      _treeViewHelper.AddPlotAreaNode(ndParent, pa);
+      TreeNode ndParent = _treeBuilder.FindNode(_treeView.Nodes[0], _model.PlotAreas);
+      _treeBuilder.AddPlotAreaNode(ndParent, pa);
       ndParent.Expand();
       UpdateDesignChart();
 
@@ -1350,7 +1350,7 @@ namespace FarPoint.Win.Chart.Design
       string sAxisName = Resources.TreeNodeAxis + " " + nAxisId.ToString();
 
       FarPoint.Win.Chart.AxisInfo.AxisType axisType = newAxis is FarPoint.Win.Chart.ValueAxis ? ((FarPoint.Win.Chart.ValueAxis)newAxis).AxisInfoType : FarPoint.Win.Chart.AxisInfo.AxisType.Z;
-      this._treeViewHelper.AddTypedAxisNode(node, sAxisName, newAxis, axisType);
+      this._treeBuilder.AddTypedAxisNode(node, sAxisName, newAxis, axisType);
       node.Expand();
       UpdateDesignChart();
       this._modelUpdating = false;
@@ -1385,7 +1385,7 @@ namespace FarPoint.Win.Chart.Design
         }
         stripes.Add(newStripe);
 
-        this._treeViewHelper.AddStripeNode(node, newStripe);
+        this._treeBuilder.AddStripeNode(node, newStripe);
         node.Expand();
         UpdateDesignChart();
         this._modelUpdating = false;
@@ -1400,8 +1400,8 @@ namespace FarPoint.Win.Chart.Design
       FarPoint.Win.Chart.LegendArea newArea = ChartHelper.AddLegendArea(Model, String.Empty);
       newArea.Changed += LegendAreaChanged;
 
-      TreeNode nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], this._model.LegendAreas);
-      this._treeViewHelper.AddLegendAreaNode(nd, newArea);
+      TreeNode nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], this._model.LegendAreas);
+      this._treeBuilder.AddLegendAreaNode(nd, newArea);
 
       nd.Expand();
       UpdateDesignChart();
@@ -1417,8 +1417,8 @@ namespace FarPoint.Win.Chart.Design
       this._modelUpdating = true;
       FarPoint.Win.Chart.LabelArea newArea = ChartHelper.AddLabelArea(Model, Resources.NewLabelAreaText);
 
-      TreeNode nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], this._model.LabelAreas);
-      this._treeViewHelper.AddLabelAreaNode(nd, newArea);
+      TreeNode nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], this._model.LabelAreas);
+      this._treeBuilder.AddLabelAreaNode(nd, newArea);
       nd.Expand();
       UpdateDesignChart();
       SetAreaLayoutReadOnly(_designChart.Model, HasHistogramSeries(_designChart.Model));
@@ -1497,14 +1497,14 @@ namespace FarPoint.Win.Chart.Design
 
         if (ob is Axis)
         {
-          flag = this._treeViewHelper.RemoveAxisFromModel(node.Parent, (Axis)ob);
+          flag = this._treeBuilder.RemoveAxisFromModel(node.Parent, (Axis)ob);
           ((Axis)ob).Changed -= new EventHandler(AxisChanged);
           _allAxes.Remove((Axis)ob);
         }
         else if (ob is Stripe)
         {
           TreeNode pNd = node.Parent;
-          flag = this._treeViewHelper.RemoveStripeFromModel(pNd, (Stripe)ob);
+          flag = this._treeBuilder.RemoveStripeFromModel(pNd, (Stripe)ob);
         }
         else if (ob is Light)
         {
@@ -1905,7 +1905,7 @@ namespace FarPoint.Win.Chart.Design
       {
         //-----When Change LabelArea Text Item-----
         FarPoint.Win.Chart.LabelArea labArea = objPG as FarPoint.Win.Chart.LabelArea;
-        TreeNode t_labAreaNode = this._treeViewHelper.FindNode(this._treeView.Nodes[0], labArea);
+        TreeNode t_labAreaNode = this._treeBuilder.FindNode(this._treeView.Nodes[0], labArea);
         if (t_labAreaNode != null)
         {
           t_labAreaNode.Text = Resources.ContextMenuTextLabelArea + ": " + ((string)e.ChangedItem.Value).ToString(CultureInfo.CurrentCulture);
@@ -2211,7 +2211,7 @@ namespace FarPoint.Win.Chart.Design
       ValueAxis vAx = sender as ValueAxis;
       if (vAx != null)
       {
-        TreeNode nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], vAx);
+        TreeNode nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], vAx);
         if (nd != null)
         {
           nd.Text = Resources.TreeNodeAxis + " " + vAx.AxisId.ToString(CultureInfo.CurrentCulture);
@@ -2221,7 +2221,7 @@ namespace FarPoint.Win.Chart.Design
       PolarRadiusAxis prAx = sender as PolarRadiusAxis;
       if (prAx != null)
       {
-        TreeNode nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], prAx);
+        TreeNode nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], prAx);
         if (nd != null)
         {
           nd.Text = Resources.TreeNodeAxis + " " + prAx.AxisId.ToString(CultureInfo.CurrentCulture);
@@ -2231,7 +2231,7 @@ namespace FarPoint.Win.Chart.Design
       RadarValueAxis raAx = sender as RadarValueAxis;
       if (raAx != null)
       {
-        TreeNode nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], raAx);
+        TreeNode nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], raAx);
         if (nd != null)
         {
           nd.Text = Resources.TreeNodeAxis + " " + raAx.AxisId.ToString(CultureInfo.CurrentCulture);
@@ -2242,7 +2242,7 @@ namespace FarPoint.Win.Chart.Design
     private void LegendAreaChanged(object sender, EventArgs e)
     {
       LegendArea area = sender as LegendArea;
-      TreeNode nd = this._treeViewHelper.FindNode(this._treeView.Nodes[0], area);
+      TreeNode nd = this._treeBuilder.FindNode(this._treeView.Nodes[0], area);
       if (nd != null)
       {
         string newText = Resources.ContextMenuTextLegendArea + " " + area.LegendAreaId.ToString(CultureInfo.CurrentCulture);

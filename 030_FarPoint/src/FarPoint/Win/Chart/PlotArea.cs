@@ -714,7 +714,7 @@ namespace FarPoint.Win.Chart
 				_manualLayout = true;
 			}
 
-			// #31185-c　マルチシリーズ場合、VaryColorExcelPolicyが復元できない
+			// マルチシリーズ場合、VaryColorExcelPolicyが復元できない
 			string varyColorExcelPolicy = reader.GetAttribute("VaryColorExcelPolicy");
 			// A missing attribute means false.
 			if (!string.IsNullOrEmpty(varyColorExcelPolicy))
@@ -785,7 +785,7 @@ namespace FarPoint.Win.Chart
 			ChartHelpers.IValueConverter c_b = ChartHelpers.ValueConverters.CreateValueConverter(typeof(bool));
 			writer.WriteAttributeString("ManualLayout", c_b.ToInvariantString(_manualLayout));
 
-			// #31185-c　マルチシリーズ場合、VaryColorExcelPolicyが復元できない
+			// マルチシリーズ場合、VaryColorExcelPolicyが復元できない
 			writer.WriteAttributeString("VaryColorExcelPolicy", c_b.ToInvariantString(_varyColorExcelPolicy));
 
 			((IXmlSerializable)_series).WriteXml(writer);

@@ -1366,7 +1366,6 @@ namespace FarPoint.Win {
             // This changes the caller's StringFormat, so the flags stay set on it after the call.
             // Text is always single-line here; layout assumes one measured line.
             fmt.FormatFlags |= (StringFormatFlags.NoWrap);
-            //#59665
             if (rightToLeft)
                 fmt.FormatFlags |= (StringFormatFlags.DirectionRightToLeft);
             SizeF s1;

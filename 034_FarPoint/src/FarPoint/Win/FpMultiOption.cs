@@ -1158,7 +1158,7 @@ namespace FarPoint.Win
                 {
                     // Drawing from the state picture is serialised on that image object. This
                     // keeps concurrent paints from using the same Image at once.
-                    lock (radioPicture[numState]) //Bug#46842 - Frequently Access Violation at StateButton.DoPaint
+                    lock (radioPicture[numState]) // Frequently Access Violation at StateButton.DoPaint
                     {
                         if (isGrayScale == true)
                         {

@@ -191,7 +191,7 @@ namespace FarPoint.Win
 
 		private void PaintCore(IBorderGraphics g, float x, float y, float width, float height, bool rightToLeft, LineCap startCap, LineCap endCap, float dpiAdjustment = 0.0f)
     {
-			// don't paint if width and/or height is 0. #47831
+			// don't paint if width and/or height is 0.
 			if (width <= 0 || height <= 0)
 				return;
 		

@@ -66,8 +66,7 @@ internal static class ChartDataHelper
     internal static object InvokeMethodByName(object target, string methodName, object[] args)
     {
         MethodInfo mi = target.GetType().GetMethod(methodName);
-        object result = mi.Invoke(target, args);
-        return result;
+        return mi.Invoke(target, args);
     }
 
     /// <summary>

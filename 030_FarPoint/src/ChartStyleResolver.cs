@@ -1501,8 +1501,7 @@ internal class ChartStyleResolver
         // Unlike the resolvers, this ignores VaryColors. Any point index other than -1 picks the
         // colour, so point 7 with six palette entries gives entry 1. An index of -1 falls back to
         // the series index.
-        Fill fill = SeriesFills[((pointIndex != -1) ? pointIndex : seriesIndex) % SeriesFills.Length];
-        return fill;
+        return SeriesFills[((pointIndex != -1) ? pointIndex : seriesIndex) % SeriesFills.Length];
     }
 
     public Fill GetSunburstDefaultFill(SunburstSeries series, int seriesIndex, int pointIndex)

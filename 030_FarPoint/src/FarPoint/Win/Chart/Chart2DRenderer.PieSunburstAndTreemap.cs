@@ -909,8 +909,7 @@ namespace FarPoint.Win.Chart
 				{
 					// A top-level node reports its own key for both indices. Deeper nodes report
 					// the key of their top-level ancestor as the second index.
-					SeriesElementIndexHitTest result = new SeriesElementIndexHitTest(plotArea, null, series, (parentIndex == -1) ? treeNodePlotSegment.Key : treeNodePlotSegment.Key, (parentIndex == -1) ? treeNodePlotSegment.Key : parentIndex);
-					return result;
+					return new SeriesElementIndexHitTest(plotArea, null, series, (parentIndex == -1) ? treeNodePlotSegment.Key : treeNodePlotSegment.Key, (parentIndex == -1) ? treeNodePlotSegment.Key : parentIndex);
 				}
 			}
 			for (int i = 0; i < treeNodePlotSegment.Children.Count; i++)
@@ -944,8 +943,7 @@ namespace FarPoint.Win.Chart
 					float eighth = metrics.EighthValue;
 					if (ChartDrawingHelpers.IsPointInArc(first, second, third, fourth, fifth, sixth, seventh, eighth, x, y))
 					{
-						SeriesHitTest result = new SeriesHitTest(plotArea, null, series, i);
-						return result;
+						return new SeriesHitTest(plotArea, null, series, i);
 					}
 				}
 			}

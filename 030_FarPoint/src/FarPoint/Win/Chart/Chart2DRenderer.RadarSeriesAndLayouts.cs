@@ -409,40 +409,34 @@ namespace FarPoint.Win.Chart
 				bool reverse = yPlotArea.ZAxis.Reverse;
 				// A reversed Z axis flips the order, so with 4 series index 0 becomes 3 and index
 				// 3 becomes 0.
-				int result = reverse ? yPlotArea.Series.Count - 1 - index : index;
-				return result;
+				return reverse ? yPlotArea.Series.Count - 1 - index : index;
 			}
 			if (plotArea is XYPlotArea)
 			{
 				XYPlotArea xyPlotArea = (XYPlotArea)plotArea;
 				int index = FindSeriesIndex(xyPlotArea.Series, series);
 				bool reverse = xyPlotArea.ZAxis.Reverse;
-				int result = reverse ? xyPlotArea.Series.Count - 1 - index : index;
-				return result;
+				return reverse ? xyPlotArea.Series.Count - 1 - index : index;
 			}
 			if (plotArea is XYZPlotArea)
 			{
 				XYZPlotArea xyzPlotArea = (XYZPlotArea)plotArea;
-				int index = FindSeriesIndex(xyzPlotArea.Series, series);
-				return index;
+				return FindSeriesIndex(xyzPlotArea.Series, series);
 			}
 			if (plotArea is PiePlotArea)
 			{
 				PiePlotArea piePlotArea = (PiePlotArea)plotArea;
-				int index = FindSeriesIndex(piePlotArea.Series, series);
-				return index;
+				return FindSeriesIndex(piePlotArea.Series, series);
 			}
 			if (plotArea is PolarPlotArea)
 			{
 				PolarPlotArea polarPlotArea = (PolarPlotArea)plotArea;
-				int index = FindSeriesIndex(polarPlotArea.Series, series);
-				return index;
+				return FindSeriesIndex(polarPlotArea.Series, series);
 			}
 			if (plotArea is RadarPlotArea)
 			{
 				RadarPlotArea radarPlotArea = (RadarPlotArea)plotArea;
-				int index = FindSeriesIndex(radarPlotArea.Series, series);
-				return index;
+				return FindSeriesIndex(radarPlotArea.Series, series);
 			}
 			return -1;
 		}

@@ -1064,16 +1064,14 @@ namespace FarPoint.Win.Chart
         {
             SeriesInfo seriesInfo = activeGrip.Selection as SeriesInfo;
             bool vertical = (seriesInfo.PlotArea as YPlotArea).Vertical;
-            SeriesHitTest seriesHitTest = HitTestElements(layout.Labels, x, y, !vertical);
-            return seriesHitTest;
+            return HitTestElements(layout.Labels, x, y, !vertical);
         }
 
         private SeriesHitTest HitTestLabels(LabelLayoutData layout, float x, float y)
         {
             SeriesInfo seriesInfo = activeGrip.Selection as SeriesInfo;
             bool vertical = (seriesInfo.PlotArea as YPlotArea).Vertical;
-            SeriesHitTest seriesHitTest = HitTestElements(layout.Labels, x, y, !vertical);
-            return seriesHitTest;
+            return HitTestElements(layout.Labels, x, y, !vertical);
         }
 
         /// <summary>
@@ -1434,14 +1432,12 @@ namespace FarPoint.Win.Chart
 
         private SeriesHitTest HitTestXYPoints(XYPointErrorBars layout, float x, float y)
         {
-            SeriesHitTest seriesHitTest = HitTestElements(layout.Points, x, y, false);
-            return seriesHitTest;
+            return HitTestElements(layout.Points, x, y, false);
         }
 
         private SeriesHitTest HitTestXYLines(XYLineErrorBars layout, float x, float y)
         {
-            SeriesHitTest seriesHitTest = HitTestElements(layout.Points, x, y, false);
-            return seriesHitTest;
+            return HitTestElements(layout.Points, x, y, false);
         }
 
         /// <summary>
@@ -1507,26 +1503,22 @@ namespace FarPoint.Win.Chart
 
         private SeriesHitTest HitTestPointGroup(PointGroup2 layout, float x, float y)
         {
-            SeriesHitTest seriesHitTest = HitTestElements(layout.Points, x, y, false);
-            return seriesHitTest;
+            return HitTestElements(layout.Points, x, y, false);
         }
 
         private SeriesHitTest HitTestBarGroup(BarGroup layout, float x, float y)
         {
-            SeriesHitTest seriesHitTest = HitTestElements(layout.Points, x, y, false);
-            return seriesHitTest;
+            return HitTestElements(layout.Points, x, y, false);
         }
 
         private SeriesHitTest HitTestScatterGroup(ScatterGroup layout, float x, float y)
         {
-            SeriesHitTest seriesHitTest = HitTestElements(layout.Points, x, y, false);
-            return seriesHitTest;
+            return HitTestElements(layout.Points, x, y, false);
         }
 
         private SeriesHitTest HitTestScatterSeriesGroup(ScatterSeriesGroup layout, float x, float y)
         {
-            SeriesHitTest seriesHitTest = HitTestElements(layout.Points, x, y, false);
-            return seriesHitTest;
+            return HitTestElements(layout.Points, x, y, false);
         }
 
         /// <summary>

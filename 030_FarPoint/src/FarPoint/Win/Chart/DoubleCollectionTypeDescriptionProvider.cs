@@ -25,8 +25,7 @@ namespace FarPoint.Win.Chart
             if ( instance != null )
             {
                 // Create a type descriptor wrapper for this instance
-                ICustomTypeDescriptor td = new DoubleCollectionCustomTypeDescriptor( parent, instance );
-                return td;
+                return new DoubleCollectionCustomTypeDescriptor( parent, instance );
             }
 
 			// no instance, return base type descriptor
@@ -63,8 +62,7 @@ namespace FarPoint.Win.Chart
             DoubleCollectionPropertyDescriptor pdesc = new DoubleCollectionPropertyDescriptor();
             properties.Add( pdesc );
 
-            PropertyDescriptorCollection result = new PropertyDescriptorCollection( properties.ToArray() );
-            return result;
+            return new PropertyDescriptorCollection( properties.ToArray() );
         }
 
         /// <summary>

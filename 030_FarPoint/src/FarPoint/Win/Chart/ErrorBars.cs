@@ -158,8 +158,7 @@ namespace FarPoint.Win.Chart
 		/// </summary>
 		internal ErrorBars CopyFor(Series series)
 		{
-			ErrorBars result = new ErrorBars(series, barDirection, Type, ValueType, NoEndCap, Value, Border);
-			return result;
+			return new ErrorBars(series, barDirection, Type, ValueType, NoEndCap, Value, Border);
 		}
 
         #region Xml

@@ -657,45 +657,37 @@ internal class RadarCoordinateMapper3D
 
 	public double CategoryToUnit(double v)
 	{
-		double num = this.m_xAxis.ClampToRange(v);
-		return num;
+		return this.m_xAxis.ClampToRange(v);
 	}
 
 	public double ValueToUnit(double v)
 	{
-		double num = this.m_yAxis.ClampToRange(v);
-		return num;
+		return this.m_yAxis.ClampToRange(v);
 	}
 
 	public double DepthToUnit(double v)
 	{
-		double num = this.m_zAxis.ClampToRange(v);
-		return num;
+		return this.m_zAxis.ClampToRange(v);
 	}
 
 	public double CategoryToAngle(double p)
 	{
-		double num = this.CategoryToRadians(p, true);
-		double num1 = num;
-		return num1;
+		return this.CategoryToRadians(p, true);
 	}
 
 	public float GetPointX(double angle, double value)
 	{
-		float num = this.PolarToX(angle, value, true, true);
-		return num;
+		return this.PolarToX(angle, value, true, true);
 	}
 
 	public float GetPointY(double angle, double value)
 	{
-		float num = this.PolarToY(angle, value, true, true);
-		return num;
+		return this.PolarToY(angle, value, true, true);
 	}
 
 	public float GetPointDepth(double count)
 	{
-		float num = this.DepthToDevice(count, true);
-		return num;
+		return this.DepthToDevice(count, true);
 	}
 
 	public double CategoryToRadians(double p, bool useTransformation)

@@ -702,8 +702,7 @@ internal class LabelTextRenderer : TextRendererBase, IActivatable {
         RectangleF r = RectangleF.Empty;
         System.Drawing.PointF[] poly;
         SizeF measure;
-        SizeF size = MeasureTextLayout(g, text, font, r, direction, degree, out poly, out measure);
-        return size;
+        return MeasureTextLayout(g, text, font, r, direction, degree, out poly, out measure);
 	}
 
     /// <summary>
@@ -838,8 +837,7 @@ internal class LabelTextRenderer : TextRendererBase, IActivatable {
 			maxY = Math.Max(point.Y, maxY);
 		}
 
-		SizeF size = new SizeF((float)Math.Abs(maxX - minX), (float)Math.Abs(maxY - minY));
-		return size;
+		return new SizeF((float)Math.Abs(maxX - minX), (float)Math.Abs(maxY - minY));
 	}
 
 	/// <summary>

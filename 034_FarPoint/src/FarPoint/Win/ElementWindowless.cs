@@ -2151,8 +2151,7 @@ namespace FarPoint.Win
 		public virtual System.Object Clone()
 		{
 			// A clone always has the base type ElementWindowless, even when called on a subclass.
-			ElementWindowless cm = new ElementWindowless(this);
-			return cm;
+			return new ElementWindowless(this);
 		}
 
 		/// <summary>

@@ -247,8 +247,7 @@ namespace FarPoint.Win.SuperEdit
 
             Message msg = Message.Create(Handle, 193, new IntPtr(inc), IntPtr.Zero);
 			this.ProcessSendMessage(ref msg);
-			int retVal = (int)msg.Result;
-			return retVal;
+			return (int)msg.Result;
 		}
 
 		/// <summary>

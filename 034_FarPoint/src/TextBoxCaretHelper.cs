@@ -65,8 +65,7 @@ internal class TextBoxCaretHelper
             gtPt.X = 0;
             int isZeroColumn = textBox.GetCharIndexFromPosition(gtPt);
             isZeroColumn = isZeroColumn == 1 ? 1 : 0;
-            int column2 = charIndex - isZeroColumn + 1;
-            return column2;
+            return charIndex - isZeroColumn + 1;
         }
     }
 
@@ -199,8 +198,7 @@ internal class TextBoxCaretHelper
         // exactly on the edge still counts as visible.
         Rectangle cursorRect = new Rectangle(point, new Size(1, scrollOffset));
         area.Inflate(1, 1);
-        bool result = area.IntersectsWith(cursorRect);
-        return result;
+        return area.IntersectsWith(cursorRect);
     }
 
     /// <summary>

@@ -116,8 +116,7 @@ namespace FarPoint.PluginCalendar.WinForms
 		/// <include file='ReferenceXML/CustomDayElement.xml' path='doc/element[@name="DoGetClone"]/*'/>
 		public override object Clone()
 		{
-			DayElement elem = new DayElement(this);
-			return elem;
+			return new DayElement(this);
 		}
 
 		/// <summary>

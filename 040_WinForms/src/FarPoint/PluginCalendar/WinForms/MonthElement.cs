@@ -782,8 +782,7 @@ namespace FarPoint.PluginCalendar.WinForms
 		/// <include file='ReferenceXML/EditingShortcutReference.xml' path='Schema/element/MyReference/member[@name="DoGetClone"]/*'/>
 		public override object Clone()
 		{
-			MonthElement elem = new MonthElement(this);
-			return elem;
+			return new MonthElement(this);
 		}
 
 		/// <summary>

@@ -69,7 +69,6 @@ public class RecurringDateElement : DayElement
 
 	public override object Clone()
 	{
-		object result = new RecurringDateElement((object)this);
-		return result;
+		return new RecurringDateElement((object)this);
 	}
 }

@@ -76,7 +76,6 @@ public class SpecificDateElement : DayElement
 	/// </summary>
 	public override object Clone()
 	{
-		object result = new SpecificDateElement((object)this);
-		return result;
+		return new SpecificDateElement((object)this);
 	}
 }

@@ -269,8 +269,7 @@ namespace FarPoint.PluginCalendar.WinForms
         /// <returns>A new <see cref="Object"/>, containing a clone of this VelnoRex control.</returns>
         public override object Clone()
         {
-            VelnoRex clone = new VelnoRex(this);
-            return clone;
+            return new VelnoRex(this);
         }
 
         /// <summary>

@@ -216,8 +216,7 @@ namespace FarPoint.PluginCalendar.WinForms
 
 		public override object Clone()
 		{
-			WeekdaysElement elem = new WeekdaysElement(this);
-			return elem;
+			return new WeekdaysElement(this);
 		}
 
 	}

@@ -202,8 +202,8 @@ namespace FarPoint.Win.Chart
             for (int i = 0; i < _childNodes.Count; i++)
             {
                 ChartTreeNode childNode = _childNodes[i];
-                double tmpChildValue = (double)childNode.CalculateTotalValue(ignoreNonPositiveNode);
-                if (tmpChildValue > (double)0.0 || ignoreNonPositiveNode == false)
+                double tmpChildValue = childNode.CalculateTotalValue(ignoreNonPositiveNode);
+                if (tmpChildValue > 0.0 || ignoreNonPositiveNode == false)
                 {
                     tmpTotalValue += tmpChildValue;
                     childNode.ChildNodeIndex = index;

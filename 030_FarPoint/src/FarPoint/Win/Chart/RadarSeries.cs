@@ -93,7 +93,7 @@ namespace FarPoint.Win.Chart
 				{
 					// Any non-negative id is accepted; negative ids throw
 					// ArgumentOutOfRangeException.
-					if ((int)0 <= value)
+					if (0 <= value)
 					{
 						m_YAxisId = value;
 						this.OnChanged(EventArgs.Empty);

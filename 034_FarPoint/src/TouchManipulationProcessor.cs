@@ -706,11 +706,11 @@ internal class TouchManipulationProcessor
         double result;
         if (velocity < 0.0)
         {
-            result = velocity + deceleration * (double)num / (double)10000.0;
+            result = velocity + deceleration * (double)num / 10000.0;
         }
         else
         {
-            result = velocity - deceleration * (double)num / (double)10000.0;
+            result = velocity - deceleration * (double)num / 10000.0;
         }
         if ((result < 0.0 && velocity > 0.0) || (result > 0.0 && velocity < 0.0))
         {

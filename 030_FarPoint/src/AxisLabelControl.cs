@@ -297,7 +297,7 @@ internal class AxisLabelControl : UserControl {
 		// labelHeader
 		//
 		labelHeader.AutoSize = true;
-		labelHeader.Font = new Font("Tahoma", 11.25f, FontStyle.Bold, GraphicsUnit.Point, (byte)0);
+		labelHeader.Font = new Font("Tahoma", 11.25f, FontStyle.Bold, GraphicsUnit.Point, 0);
 		labelHeader.Location = new Point(2, 0);
 		labelHeader.Name = "labelHeader";
 		labelHeader.Size = new Size(49, 18);

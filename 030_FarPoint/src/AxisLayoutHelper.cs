@@ -24,7 +24,7 @@ internal static class AxisLayoutHelper
             (int)(rangeInfo.Origin - rangeInfo.Interval);
         if (rangeInfo.IsLogarithmic)
         {
-            if (!rangeInfo.Scale.TickBetween || !((AxisScaleBase)rangeInfo.Scale).RequiresRescale)
+            if (!rangeInfo.Scale.TickBetween || !rangeInfo.Scale.RequiresRescale)
             {
                 divCount--;
             }
@@ -36,7 +36,7 @@ internal static class AxisLayoutHelper
 
         if (rangeInfo.IsLogarithmic)
         {
-            if (!rangeInfo.Scale.TickBetween || !((AxisScaleBase)rangeInfo.Scale).RequiresRescale)
+            if (!rangeInfo.Scale.TickBetween || !rangeInfo.Scale.RequiresRescale)
             {
                 // When placed between ticks, the position moves back half a division so it sits at
                 // the centre of the category. For example, index 3 with 4 divisions gives 2/4 -

@@ -1379,7 +1379,7 @@ internal class BorderControl2 : UserControl
         // labelBorder
         // 
         this.labelBorder.AutoSize = true;
-        this.labelBorder.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.labelBorder.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelBorder.Location = new System.Drawing.Point(2, 1);
         this.labelBorder.Name = "labelBorder";
         this.labelBorder.Size = new System.Drawing.Size(59, 18);
@@ -1586,7 +1586,7 @@ internal class BorderControl2 : UserControl
         // labelColor
         // 
         this.labelColor.AutoSize = true;
-        this.labelColor.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.labelColor.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
         this.labelColor.Location = new System.Drawing.Point(12, 23);
         this.labelColor.Name = "labelColor";
         this.labelColor.Size = new System.Drawing.Size(36, 13);
@@ -1693,7 +1693,7 @@ internal class BorderControl2 : UserControl
         // 
         this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
         this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-        this.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(255)))), ((int)(((byte)(255)))), ((int)(((byte)(255)))));
+        this.BackColor = System.Drawing.Color.FromArgb(((byte)(255)), ((byte)(255)), ((byte)(255)));
         this.Controls.Add(this.labelBorder);
         this.Controls.Add(this.radioButtonFillSolid);
         this.Controls.Add(this.radioButtonFillAutomatic);

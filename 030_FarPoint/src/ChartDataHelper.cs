@@ -1074,12 +1074,12 @@ internal static class ChartDataHelper
                             seriesList = (series2 as IMixSeries).Series;
                         }
 
-                        if (seriesList.Contains(series) || (((object)series2) == ((object)item)))
+                        if (seriesList.Contains(series) || (series2 == item))
                         {
                             names = area2.Series;
                         }
                     }
-                    else if (((object)series2) == ((object)item))
+                    else if (series2 == item)
                     {
                         names = area2.Series;
                     }
@@ -1171,7 +1171,7 @@ internal static class ChartDataHelper
                         // Index axes are single properties and not collection members. The owning
                         // area object is returned so the caller can tell which area the axis
                         // belongs to.
-                        if ((((object)area.XAxis) == ((object)item)) || (((object)area.ZAxis) == ((object)item)))
+                        if ((area.XAxis == item) || (area.ZAxis == item))
                         {
                             names = area7;
                         }
@@ -1179,7 +1179,7 @@ internal static class ChartDataHelper
                     else if (area7 is XYPlotArea)
                     {
                         XYPlotArea area = area7 as XYPlotArea;
-                        if (((object)area.ZAxis) == ((object)item))
+                        if (area.ZAxis == item)
                         {
                             names = area7;
                         }
@@ -1193,7 +1193,7 @@ internal static class ChartDataHelper
                     if (area7 is RadarPlotArea)
                     {
                         RadarPlotArea area = area7 as RadarPlotArea;
-                        if (((object)area.XAxis) == ((object)item))
+                        if (area.XAxis == item)
                         {
                             names = area7;
                         }
@@ -1207,7 +1207,7 @@ internal static class ChartDataHelper
                     if (area7 is PolarPlotArea)
                     {
                         PolarPlotArea area = area7 as PolarPlotArea;
-                        if (((object)area.XAxis) == ((object)item))
+                        if (area.XAxis == item)
                         {
                             names = area7;
                         }
@@ -1235,7 +1235,7 @@ internal static class ChartDataHelper
             {
                 if (fF.IsStyleAvailable(flags))
                 {
-                    newFont = new Font(familyName, size, (System.Drawing.FontStyle)flags);
+                    newFont = new Font(familyName, size, flags);
                     break;
                 }
             }
@@ -1272,7 +1272,7 @@ internal static class ChartDataHelper
                 {
                     if (fF.IsStyleAvailable(flags))
                     {
-                        newFont = new Font(familyName, size, (System.Drawing.FontStyle)flags);
+                        newFont = new Font(familyName, size, flags);
                         break;
                     }
                 }

@@ -288,7 +288,7 @@ internal static class ChartDrawingHelpers
           textureBrush.TranslateTransform(b.X, b.Y);
           // The scale maps the image's pixel size onto the target rectangle. Example: a 100 by 50
           // image in a 200 by 200 rectangle is scaled by 2 on x and 4 on y.
-          textureBrush.ScaleTransform(b.Width / (float)image.Width, b.Height / (float)image.Height);
+          textureBrush.ScaleTransform(b.Width / image.Width, b.Height / image.Height);
           // Only an image that was resized here is disposed. The fill's own image belongs to the
           // fill and has to stay usable for later brushes.
           if (image != imageFill.Image)
@@ -319,7 +319,7 @@ internal static class ChartDrawingHelpers
       Color[] array = new Color[i];
       // The centre colour is the average of the two colours, channel by channel, with integer
       // division and no alpha. Example: (200,100,0) and (100,50,255) give (150,75,127).
-      Color value = Color.FromArgb(((int)gradientFill.Color0.R + (int)gradientFill.Color1.R) / 2, ((int)gradientFill.Color0.G + (int)gradientFill.Color1.G) / 2, ((int)gradientFill.Color0.B + (int)gradientFill.Color1.B) / 2);
+      Color value = Color.FromArgb((gradientFill.Color0.R + gradientFill.Color1.R) / 2, (gradientFill.Color0.G + gradientFill.Color1.G) / 2, (gradientFill.Color0.B + gradientFill.Color1.B) / 2);
       switch (gradientFill.Style)
       {
         case GradientStyle.Horizontal:
@@ -509,7 +509,7 @@ internal static class ChartDrawingHelpers
     // The remainder modulo 3 gives the width step and the size divided by 3 gives the length step.
     // Example: size 5 gives width 2 and length 1.667. Size 8 forces the length to equal the width,
     // which is 2.
-    float num = (float)(c % 3);
+    float num = c % 3;
     float num2 = c / 3f;
     if (c == 8)
     {
@@ -879,14 +879,14 @@ internal static class ChartDrawingHelpers
     Brush brush = ChartDrawingHelpers.CreateBrush(j, b2);
     List<PointF> list = new List<PointF>();
     List<PointF> list2 = new List<PointF>();
-    double num = 360.0 / (double)ChartDrawingHelpers.ArcSegmentCount;
+    double num = 360.0 / ChartDrawingHelpers.ArcSegmentCount;
     // The steps are snapped to the multiples of 360/48 = 7.5 degrees. The first and last points
     // are clamped to the exact start and end angles. Example: start 10, sweep 20 gives the angles
     // 10, 15, 22.5 and 30.
     double num2 = Math.Floor((double)h / num) * num;
-    for (int k = 0; num2 + (double)(k - 1) * num < (double)(h + i); k++)
+    for (int k = 0; num2 + (k - 1) * num < (double)(h + i); k++)
     {
-      double val = Math.Min(Math.Max((double)h, num2 + (double)k * num), (double)(h + i));
+      double val = Math.Min(Math.Max((double)h, num2 + k * num), (double)(h + i));
       float num3 = (float)Math.Cos(val * 3.1415926535897931 / 180.0);
       float num4 = (float)Math.Sin(val * 3.1415926535897931 / 180.0);
       float num5 = b + d * num3;
@@ -931,13 +931,13 @@ internal static class ChartDrawingHelpers
     }
     List<PointF> list = new List<PointF>();
     List<PointF> list2 = new List<PointF>();
-    double num = 360.0 / (double)ChartDrawingHelpers.ArcSegmentCount;
+    double num = 360.0 / ChartDrawingHelpers.ArcSegmentCount;
     // The same 7.5 degree stepping and ring shape as FillArcPolygon, so the outline matches the
     // fill exactly.
     double num2 = Math.Floor((double)h / num) * num;
-    for (int l = 0; num2 + (double)(l - 1) * num < (double)(h + i); l++)
+    for (int l = 0; num2 + (l - 1) * num < (double)(h + i); l++)
     {
-      double val = Math.Min(Math.Max((double)h, num2 + (double)l * num), (double)(h + i));
+      double val = Math.Min(Math.Max((double)h, num2 + l * num), (double)(h + i));
       double num3 = val * 3.1415926535897931 / 180.0;
       float num4 = (float)Math.Cos(num3);
       float num5 = (float)Math.Sin(num3);
@@ -963,7 +963,7 @@ internal static class ChartDrawingHelpers
     // and closes the curve.
     for (int i = 0; i <= ChartDrawingHelpers.EllipseSegmentCount; i++)
     {
-      double num = 6.2831853071795862 * (double)i / (double)ChartDrawingHelpers.EllipseSegmentCount;
+      double num = 6.2831853071795862 * i / ChartDrawingHelpers.EllipseSegmentCount;
       float x = b + d * (float)Math.Cos(num);
       float y = c + e * (float)Math.Sin(num);
       array[1] = new PointF(x, y);
@@ -985,7 +985,7 @@ internal static class ChartDrawingHelpers
     array[0] = new PointF(b, c);
     for (int i = 0; i <= ChartDrawingHelpers.EllipseSegmentCount; i++)
     {
-      double num = 6.2831853071795862 * (double)i / (double)ChartDrawingHelpers.EllipseSegmentCount;
+      double num = 6.2831853071795862 * i / ChartDrawingHelpers.EllipseSegmentCount;
       float num2 = (float)Math.Cos(num);
       float num3 = (float)Math.Sin(num);
       float x = b + d * num2;
@@ -1018,7 +1018,7 @@ internal static class ChartDrawingHelpers
     Pen pen = ChartDrawingHelpers.CreatePen(a, h);
     for (int i = 0; i <= ChartDrawingHelpers.EllipseSegmentCount; i++)
     {
-      double num3 = 6.2831853071795862 * (double)i / (double)ChartDrawingHelpers.EllipseSegmentCount;
+      double num3 = 6.2831853071795862 * i / ChartDrawingHelpers.EllipseSegmentCount;
       float x = b + d * (float)Math.Cos(num3);
       float y = c + e * (float)Math.Sin(num3);
       array[1] = new PointF(x, y);
@@ -1030,7 +1030,7 @@ internal static class ChartDrawingHelpers
     }
     for (int j = 0; j <= ChartDrawingHelpers.EllipseSegmentCount; j++)
     {
-      double num4 = 6.2831853071795862 * (double)j / (double)ChartDrawingHelpers.EllipseSegmentCount;
+      double num4 = 6.2831853071795862 * j / ChartDrawingHelpers.EllipseSegmentCount;
       float x2 = b + f * (float)Math.Cos(num4);
       float y2 = c + g * (float)Math.Sin(num4);
       array[1] = new PointF(x2, y2);
@@ -1063,7 +1063,7 @@ internal static class ChartDrawingHelpers
     Brush brush = ChartDrawingHelpers.CreateBrush(h, new RectangleF(b - f, c - g, 2f * f, 2f * g));
     for (int i = 0; i <= ChartDrawingHelpers.EllipseSegmentCount; i++)
     {
-      double num3 = 6.2831853071795862 * (double)i / (double)ChartDrawingHelpers.EllipseSegmentCount;
+      double num3 = 6.2831853071795862 * i / ChartDrawingHelpers.EllipseSegmentCount;
       float num4 = (float)Math.Cos(num3);
       float num5 = (float)Math.Sin(num3);
       float x = b + d * num4;

@@ -543,7 +543,7 @@ internal static class ChartHelpers
 			{
 				if (truncate != false && interval < 0f)
 				{
-					ticks.Add((double)(int)interval);
+					ticks.Add((int)interval);
 				}
 				else
 				{
@@ -585,7 +585,7 @@ internal static class ChartHelpers
 		{
 			if (truncate != false && interval < 0f)
 			{
-				ticks.Add((double)(int)interval);
+				ticks.Add((int)interval);
 			}
 			else
 			{
@@ -792,7 +792,7 @@ internal static class ChartHelpers
 				if (((ICompositeSeries)series).Series.Count == 1)
 				{
 					LineSeries child = ((ICompositeSeries)series).Series[0] as LineSeries;
-					if (child != (LineSeries)null)
+					if (child != null)
 					{
 						return child.VaryColors;
 					}
@@ -806,7 +806,7 @@ internal static class ChartHelpers
 				if (((ICompositeSeries)series).Series.Count == 1)
 				{
 					BarSeries child = ((ICompositeSeries)series).Series[0] as BarSeries;
-					if (child != (BarSeries)null)
+					if (child != null)
 					{
 						return child.VaryColors;
 					}
@@ -1080,7 +1080,7 @@ internal static class ChartHelpers
 				}
 				series = composite.Series[0] as YSeries;
 			}
-			if (series != (YSeries)null)
+			if (series != null)
 			{
 				object dataSource = series.CategoryNames.DataSource;
 				if ((dataSource != null) && (dataSource is IChartSupportDataSource))
@@ -1170,10 +1170,10 @@ internal static class ChartHelpers
 					series = null;
 				}
 			}
-			if (series != (YSeries)null)
+			if (series != null)
 			{
 				IMultiLevelData multiLevel;
-				if ((multiLevel = series.CategoryNames.DataSource as IMultiLevelData) != (IMultiLevelData)null)
+				if ((multiLevel = series.CategoryNames.DataSource as IMultiLevelData) != null)
 				{
 					categories = series.CategoryNames;
 					int columnCount = multiLevel.ColumnCount;
@@ -1561,7 +1561,7 @@ internal static class ChartHelpers
 		else if (item is ICustomTypeDescriptor)
 		{
 			PropertyDescriptor descriptor = ((ICustomTypeDescriptor)item).GetProperties().Find(propertyName, false);
-			if (descriptor != (PropertyDescriptor)null)
+			if (descriptor != null)
 			{
 				value = descriptor.GetValue(item);
 			}
@@ -1569,7 +1569,7 @@ internal static class ChartHelpers
 		else
 		{
 			PropertyInfo property = item.GetType().GetProperty(propertyName);
-			if (property != (PropertyInfo)null)
+			if (property != null)
 			{
 				value = property.GetValue(item, null);
 			}
@@ -1614,7 +1614,7 @@ internal static class ChartHelpers
 			if (item is ICustomTypeDescriptor)
 			{
 				PropertyDescriptor descriptor = ((ICustomTypeDescriptor)item).GetProperties().Find(propertyName, false);
-				if (descriptor != (PropertyDescriptor)null)
+				if (descriptor != null)
 				{
 					descriptor.SetValue(item, value);
 				}
@@ -1622,7 +1622,7 @@ internal static class ChartHelpers
 			else
 			{
 				PropertyInfo property = item.GetType().GetProperty(propertyName);
-				if (property != (PropertyInfo)null)
+				if (property != null)
 				{
 					property.SetValue(item, value, null);
 				}
@@ -1649,7 +1649,7 @@ internal static class ChartHelpers
 			if (item is ICustomTypeDescriptor)
 			{
 				PropertyDescriptor descriptor = ((ICustomTypeDescriptor)item).GetProperties().Find(propertyName, false);
-				if (descriptor != (PropertyDescriptor)null)
+				if (descriptor != null)
 				{
 					object value = descriptor.GetValue(item);
 					text = (value != null) ? value.ToString() : null;
@@ -1658,7 +1658,7 @@ internal static class ChartHelpers
 			else
 			{
 				PropertyInfo property = item.GetType().GetProperty(propertyName);
-				if (property != (PropertyInfo)null)
+				if (property != null)
 				{
 					object value = property.GetValue(item, null);
 					text = (value != null) ? value.ToString() : null;
@@ -1680,7 +1680,7 @@ internal static class ChartHelpers
 		text = string.Empty;
 		IMultiLevelData multiLevel;
 		object value;
-		if ((multiLevel = source as IMultiLevelData) != (IMultiLevelData)null && multiLevel.GetValue(row, column, out value))
+		if ((multiLevel = source as IMultiLevelData) != null && multiLevel.GetValue(row, column, out value))
 		{
 			text = GetStringFromItem(value, propertyName);
 			return true;
@@ -1701,7 +1701,7 @@ internal static class ChartHelpers
 			if (item is ICustomTypeDescriptor)
 			{
 				PropertyDescriptor descriptor = ((ICustomTypeDescriptor)item).GetProperties().Find(propertyName, false);
-				if (descriptor != (PropertyDescriptor)null)
+				if (descriptor != null)
 				{
 					descriptor.SetValue(item, value);
 				}
@@ -1709,7 +1709,7 @@ internal static class ChartHelpers
 			else
 			{
 				PropertyInfo property = item.GetType().GetProperty(propertyName);
-				if (property != (PropertyInfo)null)
+				if (property != null)
 				{
 					property.SetValue(item, value, null);
 				}
@@ -1859,7 +1859,7 @@ internal static class ChartHelpers
 		object result = null;
 		DataObject dataObject = (DataObject)Clipboard.GetDataObject();
 		byte[] data = dataObject.GetData(typeof(byte[])) as byte[];
-		if (data != (byte[])null)
+		if (data != null)
 		{
 			using (MemoryStream stream = new MemoryStream(data))
 			{
@@ -1882,7 +1882,7 @@ internal static class ChartHelpers
 			}
 		}
 
-		if (result != (object)null && result is ICloneable)
+		if (result != null && result is ICloneable)
 		{
 			result = ((ICloneable)result).Clone();
 		}
@@ -1951,7 +1951,7 @@ internal static class ChartHelpers
 					image = System.Drawing.Icon.ExtractAssociatedIcon(fileName).ToBitmap();
 				}
 				catch { }
-				if (image != (Image)null)
+				if (image != null)
 				{
 					return image;
 				}
@@ -2002,8 +2002,8 @@ internal static class ChartHelpers
 			Rectangle wa = Screen.GetWorkingArea(new Point(0, 0));
 			if (wa.Width < source.Width || wa.Height < source.Height)
 			{
-				float rhx = (float)source.Width / (float)wa.Width;
-				float rhy = (float)source.Height / (float)wa.Height;
+				float rhx = source.Width / (float)wa.Width;
+				float rhy = source.Height / (float)wa.Height;
 				float rh = Math.Max(rhx, rhy);
 				width = (int)(source.Width / rh);
 				height = (int)(source.Height / rh);
@@ -2115,7 +2115,7 @@ internal static class ChartHelpers
 			if (reader.Name == "DataField")
 			{
 				string field = reader.GetAttribute("value");
-				if (field != (string)null)
+				if (field != null)
 				{
 					collection.DataField = field;
 				}
@@ -2152,7 +2152,7 @@ internal static class ChartHelpers
 			if (reader.Name == "DataField")
 			{
 				string field = reader.GetAttribute("value");
-				if (field != (string)null)
+				if (field != null)
 				{
 					collection.DataField = field;
 				}
@@ -2221,7 +2221,7 @@ internal static class ChartHelpers
 				IValueConverter converter = null;
 				for (int i = 0; i < list.Count; i++)
 				{
-					if (converter == (IValueConverter)null && list[i] != (object)null)
+					if (converter == null && list[i] != null)
 					{
 						converter = ValueConverters.CreateValueConverter(list[i].GetType());
 					}
@@ -2264,7 +2264,7 @@ internal static class ChartHelpers
 			{
 				for (int i = 0; i < lists.Count; i++)
 				{
-					if (lists[i] != (object)null)
+					if (lists[i] != null)
 					{
 						writer.WriteStartElement("List" + i.ToString());
 						WriteListXml(writer, lists[i] as IList, null, prefix + i.ToString());
@@ -2510,10 +2510,10 @@ internal static class ChartHelpers
 
 	private static bool TryReadFromAssembly(XmlReader reader, Assembly assembly, StringPair names, ref object dataSource)
 	{
-		if (assembly != (Assembly)null)
+		if (assembly != null)
 		{
 			Type type = assembly.GetType(names.First, false);
-			if (type != (Type)null)
+			if (type != null)
 			{
 				return TryReadXmlSerializable(reader, type, ref dataSource);
 			}
@@ -2547,12 +2547,12 @@ internal static class ChartHelpers
 
 	private static bool TryReadXmlSerializable(XmlReader reader, Type type, ref object dataSource)
 	{
-		if (type == (Type)null || type.IsAbstract || !typeof(IXmlSerializable).IsAssignableFrom(type))
+		if (type == null || type.IsAbstract || !typeof(IXmlSerializable).IsAssignableFrom(type))
 		{
 			return false;
 		}
 		IXmlSerializable serializable = Activator.CreateInstance(type) as IXmlSerializable;
-		if (serializable != (IXmlSerializable)null)
+		if (serializable != null)
 		{
 			if (serializable is DataTable)
 			{
@@ -2597,7 +2597,7 @@ internal static class ChartHelpers
 			else
 			{
 				ICompositeSeries group;
-				if ((group = info.SeriesGroup as ICompositeSeries) != (ICompositeSeries)null)
+				if ((group = info.SeriesGroup as ICompositeSeries) != null)
 				{
 					group.Series.Remove(info.Series);
 				}
@@ -2878,7 +2878,7 @@ internal static class ChartHelpers
 
 			object IValueConverter.FromInvariantString(string text)
 			{
-				return this.converter.ConvertFromInvariantString(((object)text).ToString());
+				return this.converter.ConvertFromInvariantString(text.ToString());
 			}
 		}
 

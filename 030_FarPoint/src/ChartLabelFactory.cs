@@ -247,7 +247,7 @@ internal static class ChartLabelFactory
 		public string GetXValueText(out bool isNegative)
 		{
 			isNegative = false;
-			double value = ((XValues.Count <= 0) ? ((double)base.Index) : XValues[base.Index]);
+			double value = ((XValues.Count <= 0) ? base.Index : XValues[base.Index]);
 			if (base.Series.LabelNegativeRed && XValues.Count > 0 && value < 0.0)
 			{
 				isNegative = true;
@@ -868,7 +868,7 @@ internal static class ChartLabelFactory
 			isNegative = false;
 			// As in the XY case, an empty X list falls back to the point index and is never
 			// flagged negative.
-			double value = ((XValues.Count <= 0) ? ((double)base.Index) : XValues[base.Index]);
+			double value = ((XValues.Count <= 0) ? base.Index : XValues[base.Index]);
 			if (base.Series.LabelNegativeRed && XValues.Count > 0 && value < 0.0)
 			{
 				isNegative = true;

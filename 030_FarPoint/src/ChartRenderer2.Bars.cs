@@ -1190,7 +1190,7 @@ internal static partial class ChartRenderer2
             for (int i = 1; i <= gprpc; ++i)
             {
 
-                double lf = 2 * (System.Math.PI) * ((double)i) / ((double)gprpc);
+                double lf = 2 * (System.Math.PI) * i / gprpc;
 
                 float td_x = mdx + r * (float)System.Math.Sin(lf);
                 float td_y = mdy + r * (float)System.Math.Cos(lf);
@@ -1251,7 +1251,7 @@ internal static partial class ChartRenderer2
         for (int i = 1; i <= gprpc; ++i)
         {
 
-            double lf = 2 * (System.Math.PI) * ((double)i) / ((double)gprpc);
+            double lf = 2 * (System.Math.PI) * i / gprpc;
 
             float sine = (float)System.Math.Sin(lf);
             float cosine = (float)System.Math.Cos(lf);

@@ -197,10 +197,10 @@ internal static partial class ChartRenderer2
             }
             // Worked example: t = 0.25, c0.R = 200 and c1.R = 40 give 0.25 * 200 + 0.75 * 40 = 80.
             // The cast truncates toward zero instead of rounding.
-            int r = (int)(t * (float)c0.R + (1.0f - t) * (float)c1.R);
-            int g = (int)(t * (float)c0.G + (1.0f - t) * (float)c1.G);
-            int b = (int)(t * (float)c0.B + (1.0f - t) * (float)c1.B);
-            int a = (int)(t * (float)c0.A + (1.0f - t) * (float)c1.A);
+            int r = (int)(t * c0.R + (1.0f - t) * c1.R);
+            int g = (int)(t * c0.G + (1.0f - t) * c1.G);
+            int b = (int)(t * c0.B + (1.0f - t) * c1.B);
+            int a = (int)(t * c0.A + (1.0f - t) * c1.A);
             return Color.FromArgb(a, r, g, b);
         }
         else

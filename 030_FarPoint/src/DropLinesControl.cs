@@ -65,7 +65,7 @@ using System.Drawing.Drawing2D;
       set
       {
         // Assigning the same series again keeps the existing helper and raises no event.
-        if ((object)this._series != (object)value)
+        if (this._series != value)
         {
           this._series = value;
           // A new helper is built per series so the settings it holds always belong to the current
@@ -106,7 +106,7 @@ using System.Drawing.Drawing2D;
       string baseName = "FarPoint.Win.Chart.DropLinesControl";
       // The resource strings overwrite the designer's default captions.
       resourceManager = new System.Resources.ResourceManager(baseName, this.GetType().Assembly);
-      if ((object)resourceManager != null)
+      if (resourceManager != null)
       {
         this.checkBoxDropLinesVisible.Text = resourceManager.GetString("checkBoxDropLinesVisible");
         this.labelFill.Text = resourceManager.GetString("labelFill");
@@ -123,7 +123,7 @@ using System.Drawing.Drawing2D;
       // keeps those handlers from writing the just-read values back to the series and raising
       // Changed.
       this._notifyToolThreadSwap = false;
-      if ((object)this._series != (object)externalSeries)
+      if (this._series != externalSeries)
       {
         this.TargetSeries = externalSeries;
       }
@@ -222,7 +222,7 @@ using System.Drawing.Drawing2D;
       // labelFill
       // 
       this.labelFill.AutoSize = true;
-      this.labelFill.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+      this.labelFill.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
       this.labelFill.Location = new System.Drawing.Point(2, 1);
       this.labelFill.Name = "labelFill";
       this.labelFill.Size = new System.Drawing.Size(88, 18);

@@ -871,8 +871,8 @@ namespace FarPoint.Win.Chart
             _gapWidth = (float)info.GetValue("gapWidth", typeof(float));
             _isHistogramBar = (bool)info.GetValue("isHistogramBar", typeof(bool));
             _origin = (double)info.GetValue("origin", typeof(double));
-            _orgCategorySource = (object)info.GetValue("originalCategorySource", typeof(object));
-            _orgValueSource = (object)info.GetValue("originalValueSource", typeof(object));
+            _orgCategorySource = info.GetValue("originalCategorySource", typeof(object));
+            _orgValueSource = info.GetValue("originalValueSource", typeof(object));
             _varyColors = (bool)info.GetValue("varyColors", typeof(bool));
         }
 

@@ -70,7 +70,7 @@ namespace FarPoint.Win.Chart
         /// Fill are shared references with the source.
         /// </summary>
         public BoxWhiskerSeries(BoxWhiskerSeries series)
-          : base((YSeries)series)
+          : base(series)
         {
             quartileMethodValue = series.quartileMethodValue;
             showInnerPointsValue = series.showInnerPointsValue;
@@ -629,7 +629,7 @@ namespace FarPoint.Win.Chart
         public void GetObjectData(SerializationInfo info, StreamingContext context)
         {
             base.GetObjectData(info, context);
-            info.AddValue("quartileMethod", (object)this.quartileMethodValue);
+            info.AddValue("quartileMethod", this.quartileMethodValue);
             info.AddValue("labelContainsValue", this.labelContainsValue);
             info.AddValue("showMeanLine", this.showMeanLineValue);
             info.AddValue("showMeanMarkers", this.showMeanMarkersValue);

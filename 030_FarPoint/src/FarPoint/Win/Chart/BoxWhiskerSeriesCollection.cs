@@ -706,7 +706,7 @@ namespace FarPoint.Win.Chart
                 {
                     // The cast to Series means each member is written through its IXmlSerializable
                     // WriteXml.
-                    Series series = (Series)this.coll[i];
+                    Series series = this.coll[i];
                     ((System.Xml.Serialization.IXmlSerializable)series).WriteXml(writer);
                 }
             }

@@ -100,7 +100,7 @@ namespace FarPoint.Win.Chart
 										// can leave a gap wider than one unit. For example, with
 										// lastPos 2 and cp 6, the first sample sits at 2 + 4/8 =
 										// 2.5.
-										float x3 = isFiltered ? layout.ToValueY(layout.ToDisplayX(lastPos + (j + (double)1) * (cp - lastPos) / 8)) : layout.ToValueY(layout.ToDisplayX((double) (cp - 1) + ((j + 1) / 8d)));
+										float x3 = isFiltered ? layout.ToValueY(layout.ToDisplayX(lastPos + (j + (double)1) * (cp - lastPos) / 8)) : layout.ToValueY(layout.ToDisplayX(cp - 1 + ((j + 1) / 8d)));
 										// The spline is evaluated in data-index space (num-1 to
 										// num), not in axis space, so label index mapping must
 										// stay consistent with how the segments were built.

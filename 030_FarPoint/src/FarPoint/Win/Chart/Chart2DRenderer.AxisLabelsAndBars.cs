@@ -365,9 +365,9 @@ namespace FarPoint.Win.Chart
 							// Half-width of a slot is 1 / (2 * (gapWidth + 1)), so the box is
 							// centred on its category. For example, with gapWidth 1 the box spans
 							// position - 0.25 to position + 0.25 and fills half of the unit slot.
-							float left = context.ToValueY(context.ToDisplayX((double)position - 1.0 / (2.0 * ((double)gapWidth + 1.0))));
+							float left = context.ToValueY(context.ToDisplayX(position - 1.0 / (2.0 * ((double)gapWidth + 1.0))));
 							float lowerY = context.ToValueX(context.ToPixels(stats.LowerQuartile));
-							float right = context.ToValueY(context.ToDisplayX((double)position + 1.0 / (2.0 * ((double)gapWidth + 1.0))));
+							float right = context.ToValueY(context.ToDisplayX(position + 1.0 / (2.0 * ((double)gapWidth + 1.0))));
 							float upperY = context.ToValueX(context.ToPixels(stats.UpperQuartile));
 							float width = right - left;
 							float depth = 1f;
@@ -498,10 +498,10 @@ namespace FarPoint.Win.Chart
 									// The mean marker is a fixed 9 pixels, unlike the fallback
 									// size used for other points.
 									int meanMarkerSize = 9;
-									float meanLeft = left + width / 2f - (float)meanMarkerSize / 2f;
-									float meanTop = context.ToValueX(context.ToPixels(stats.Mean)) - (float)meanMarkerSize / 2f;
-									float meanRight = left + width / 2f + (float)meanMarkerSize / 2f;
-									float meanBottom = context.ToValueX(context.ToPixels(stats.Mean)) + (float)meanMarkerSize / 2f;
+									float meanLeft = left + width / 2f - meanMarkerSize / 2f;
+									float meanTop = context.ToValueX(context.ToPixels(stats.Mean)) - meanMarkerSize / 2f;
+									float meanRight = left + width / 2f + meanMarkerSize / 2f;
+									float meanBottom = context.ToValueX(context.ToPixels(stats.Mean)) + meanMarkerSize / 2f;
 									if (series.ShowMeanLine)
 									{
 										// Mean-line vertices are collected across all boxes,
@@ -713,8 +713,8 @@ namespace FarPoint.Win.Chart
 						}
 						if (context.IsSegmentVisible(position, origin, position, value2))
 						{
-							float left = context.ToValueY(context.ToDisplayX((double)position - 1.0 / (2.0 * ((double)gapWidth + 1.0))));
-							float right = context.ToValueY(context.ToDisplayX((double)position + 1.0 / (2.0 * ((double)gapWidth + 1.0))));
+							float left = context.ToValueY(context.ToDisplayX(position - 1.0 / (2.0 * ((double)gapWidth + 1.0))));
+							float right = context.ToValueY(context.ToDisplayX(position + 1.0 / (2.0 * ((double)gapWidth + 1.0))));
 							// For histograms, previousRight is 0 until the first bar is placed, so
 							// the first bar is never shifted. After that, left is pushed by at
 							// least 0.3 pixels so that adjacent bars show a gap. The shift is

@@ -86,10 +86,10 @@ namespace FarPoint.Win.Chart
 							// When mapped, the segment starts at the last drawn position, because
 							// mapped positions need not be consecutive; otherwise the previous
 							// point is always one category to the left.
-							Single x1 = (isMapped) ? context.ToValueY(context.ToDisplayX((Double)previousPosition)) : context.ToValueY(context.ToDisplayX((Double)(position - 1)));
+							Single x1 = (isMapped) ? context.ToValueY(context.ToDisplayX(previousPosition)) : context.ToValueY(context.ToDisplayX(position - 1));
 
 							Single y1 = context.ToValueX(context.ToPixels(previousValue));
-							Single x2 = context.ToValueY(context.ToDisplayX((Double)position));
+							Single x2 = context.ToValueY(context.ToDisplayX(position));
 							Single y2 = context.ToValueX(context.ToPixels(value));
 						
 							if (smoothed)
@@ -105,7 +105,7 @@ namespace FarPoint.Win.Chart
 									// distance; when mapped, that distance is position -
 									// previousPosition, which can exceed one when categories are
 									// skipped.
-									Single stepX = (isMapped) ? context.ToValueY(context.ToDisplayX((Double)previousPosition + (step + 1) * (Double)(position - previousPosition) / 8.0)) : context.ToValueY(context.ToDisplayX((Double)position - 1 + ((step + 1)) / 8.0));
+									Single stepX = (isMapped) ? context.ToValueY(context.ToDisplayX(previousPosition + (step + 1) * (Double)(position - previousPosition) / 8.0)) : context.ToValueY(context.ToDisplayX((Double)position - 1 + ((step + 1)) / 8.0));
 									// The spline segment for a point ends at index segmentIndex,
 									// so segment segmentIndex - 1 spans the previous point to this
 									// one; its parameter runs from segmentIndex - 1 to
@@ -138,7 +138,7 @@ namespace FarPoint.Win.Chart
 						if (context.IsPointVisible(position, value))
 						{
 							Single markerSize = ChartHelpers.GetMarkerSize(this.styleProvider.ResolveLinePointMarker(series, seriesIndex, pointIndex, false,multiSeries));
-							Single centerX = context.ToDisplayX((Double)position);
+							Single centerX = context.ToDisplayX(position);
 							Single centerY = context.ToPixels(value);
 							Single left = context.ToValueY(centerX - markerSize / 2f);
 							Single top = context.ToValueX(centerY - markerSize / 2f);
@@ -185,7 +185,7 @@ namespace FarPoint.Win.Chart
 						
 						if (series.DropLinesVisible && context.IsSegmentVisible(position, baseline, position, value))
 						{
-							Single dropX = context.ToValueY(context.ToDisplayX((Double)position));
+							Single dropX = context.ToValueY(context.ToDisplayX(position));
 							Single dropTop = context.ToValueX(context.ToPixels(value));
 							Single dropBottom = context.ToValueX(context.ToPixels(baseline));
 							result.Values[i] = new ValueTriple(dropX, dropTop, dropBottom);
@@ -621,9 +621,9 @@ namespace FarPoint.Win.Chart
                                 if (context.IsPointVisible(position, stacked))
 								{
 									Single markerSize = ChartHelpers.GetMarkerSize(this.styleProvider.ResolveLinePointMarker(lineSeries, s, position, false,multiSeries));
-									Single left = context.ToValueY(context.ToDisplayX((Double)position) - markerSize / 2f);
+									Single left = context.ToValueY(context.ToDisplayX(position) - markerSize / 2f);
 									Single top = context.ToValueX(context.ToPixels(stacked) - markerSize / 2f);
-									Single right = context.ToValueY(context.ToDisplayX((Double)position) + markerSize / 2f);
+									Single right = context.ToValueY(context.ToDisplayX(position) + markerSize / 2f);
 									Single bottom = context.ToValueX(context.ToPixels(stacked) + markerSize / 2f);
 									layout.Labels[i] = new IndexedElement(left, top, right, bottom, pointIndex);
 									if (lineSeries.LabelVisible)
@@ -658,7 +658,7 @@ namespace FarPoint.Win.Chart
 
 								if (context.IsSegmentVisible(position, context.MapValue(lowerBound), position, stacked))
 								{
-									Single dropX = context.ToValueY(context.ToDisplayX((Double)position));
+									Single dropX = context.ToValueY(context.ToDisplayX(position));
 									Single dropTop = context.ToValueX(context.ToPixels(stacked));
 									Single dropBottom = context.ToValueX(context.ToPixels(context.MapValue(lowerBound)));
 									layout.Values[i] = new ValueTriple(dropX, dropTop, dropBottom);
@@ -680,9 +680,9 @@ namespace FarPoint.Win.Chart
 							if (ChartHelpers.IsFiniteValue(previousValue) &&ChartHelpers.IsFiniteValue(value) && i > 0 && context.IsSegmentVisible(position, previousStacked, position, stacked))
 							{
 								
-								Single x1 = (isMapped) ? context.ToValueY(context.ToDisplayX((Double)previousPosition)) : context.ToValueY(context.ToDisplayX((Double)(position - 1)));
+								Single x1 = (isMapped) ? context.ToValueY(context.ToDisplayX(previousPosition)) : context.ToValueY(context.ToDisplayX(position - 1));
 								Single y1 = context.ToValueX(context.ToPixels(previousStacked));
-								Single x2 = context.ToValueY(context.ToDisplayX((Double)position));
+								Single x2 = context.ToValueY(context.ToDisplayX(position));
 								Single y2 = context.ToValueX(context.ToPixels(stacked));
 								// Stacked lines are never smoothed, so each group holds one
 								// straight segment, and its order is the slot, not the point

@@ -752,10 +752,10 @@ namespace FarPoint.Win.Chart
 			// Each series gets its own ring between the hole and the full radius. For example,
 			// with HoleSize 0.5 and 2 series, series 0 spans 0.5r to 0.75r and series 1 spans
 			// 0.75r to r.
-			float num4 = radiusX * (holeSize + (float)i * (1f - holeSize) / (float)plotArea.Series.Count);
-			float num5 = radiusY * (holeSize + (float)i * (1f - holeSize) / (float)plotArea.Series.Count);
-			float num6 = radiusX * (holeSize + (float)(i + 1) * (1f - holeSize) / (float)plotArea.Series.Count);
-			float num7 = radiusY * (holeSize + (float)(i + 1) * (1f - holeSize) / (float)plotArea.Series.Count);
+			float num4 = radiusX * (holeSize + i * (1f - holeSize) / plotArea.Series.Count);
+			float num5 = radiusY * (holeSize + i * (1f - holeSize) / plotArea.Series.Count);
+			float num6 = radiusX * (holeSize + (i + 1) * (1f - holeSize) / plotArea.Series.Count);
+			float num7 = radiusY * (holeSize + (i + 1) * (1f - holeSize) / plotArea.Series.Count);
 			for (int k = 0; k < series.Count; k++)
 			{
 				double num8 = Math.Abs(series.Values[k]);
@@ -829,10 +829,10 @@ namespace FarPoint.Win.Chart
 			double num3 = 0.0;
 			// Ring radii are proportional to depth. The root recursion starts at level 1, so with
 			// TreeData.Depth 3 the first ring spans r/3 to 2r/3 and the centre disc stays empty.
-			float num4 = radiusX * ((float)level / (float)series.TreeData.Depth);
-			float num5 = radiusY * ((float)level / (float)series.TreeData.Depth);
-			float num6 = radiusX * ((float)(level + 1) / (float)series.TreeData.Depth);
-			float num7 = radiusY * ((float)(level + 1) / (float)series.TreeData.Depth);
+			float num4 = radiusX * (level / (float)series.TreeData.Depth);
+			float num5 = radiusY * (level / (float)series.TreeData.Depth);
+			float num6 = radiusX * ((level + 1) / (float)series.TreeData.Depth);
+			float num7 = radiusY * ((level + 1) / (float)series.TreeData.Depth);
 			for (int i = 0; i < node.ChildNodes.Count; i++)
 			{
 				ChartTreeNode chartTreeNode = node.ChildNodes[i];

@@ -685,7 +685,7 @@ namespace FarPoint.Win.Chart
 					for (int j = 0; j < ((IMixSeries)current).Series.Count; j++)
 					{
 						Series child = ((IMixSeries)current).Series[j];
-						if (child.Equals((object)series))
+						if (child.Equals(series))
 						{
 							index = j;
 							// This break leaves only the inner loop, so the outer loop keeps
@@ -694,7 +694,7 @@ namespace FarPoint.Win.Chart
 						}
 					}
 				}
-				else if (current.Equals((object)series))
+				else if (current.Equals(series))
 				{
 					index = i;
 					break;
@@ -730,7 +730,7 @@ namespace FarPoint.Win.Chart
 						int axisIndex = 0;
 						for (int i = 0; i < yPlotArea.YAxes.Count; i++)
 						{
-							if ((object)yPlotArea.YAxes[i] == (object)valueAxis)
+							if (yPlotArea.YAxes[i] == valueAxis)
 							{
 								axisIndex = i;
 								break;

@@ -62,10 +62,10 @@ namespace FarPoint.Win.Chart
                             // On a mapped scale the left edge uses the previous point's actual
                             // position, because category values can skip positions. Unmapped slots
                             // are always adjacent.
-                            float x1 = mapped ? area2d.ToValueY(area2d.ToDisplayX((double)previousPosition)) : area2d.ToValueY(area2d.ToDisplayX((double)(position - 1)));
+                            float x1 = mapped ? area2d.ToValueY(area2d.ToDisplayX(previousPosition)) : area2d.ToValueY(area2d.ToDisplayX(position - 1));
                             float previousHighY = area2d.ToValueX(area2d.ToPixels(previousHigh));
                             float previousLowY = area2d.ToValueX(area2d.ToPixels(previousLow));
-                            float x2 = area2d.ToValueY(area2d.ToDisplayX((double)position));
+                            float x2 = area2d.ToValueY(area2d.ToDisplayX(position));
                             float highY = area2d.ToValueX(area2d.ToPixels(high));
                             float lowY = area2d.ToValueX(area2d.ToPixels(low));
                             result.Boxes[ix] = new AxisLayout(x1, previousHighY, previousLowY, x2, highY, lowY, pointIndex);
@@ -74,7 +74,7 @@ namespace FarPoint.Win.Chart
                         // when that midpoint and the full high-low span are inside the plot.
                         if (series.LabelVisible && area2d.IsPointVisible(position, (low + high) / 2.0) && area2d.IsSegmentVisible(position, low, position, high))
                         {
-                            float labelX = area2d.ToValueY(area2d.ToDisplayX((double)position));
+                            float labelX = area2d.ToValueY(area2d.ToDisplayX(position));
                             float labelY = area2d.ToValueX(area2d.ToPixels((high + low) / 2.0));
                             string text = ChartHelpers.GetPlotPointText(pa, series, pointIndex, out _);
                             if (text.Length > 0)
@@ -102,7 +102,7 @@ namespace FarPoint.Win.Chart
                         }
                         if (series.DropLinesVisible && area2d.IsSegmentVisible(position, low, position, high))
                         {
-                            float dropX = area2d.ToValueY(area2d.ToDisplayX((double)position));
+                            float dropX = area2d.ToValueY(area2d.ToDisplayX(position));
                             float dropHighY = area2d.ToValueX(area2d.ToPixels(high));
                             float dropLowY = area2d.ToValueX(area2d.ToPixels(low));
                             result.Points[ix] = new ValueTriple(dropX, dropHighY, dropLowY);
@@ -517,7 +517,7 @@ namespace FarPoint.Win.Chart
                         {
                             // Dimming applies only when the anchored series is the first visible
                             // series in the plot area, compared by reference.
-                            if (anchorHelper.PointIndex != -1 && i != anchorHelper.PointIndex && (object)anchorHelper.Series == (object)hitSeries)
+                            if (anchorHelper.PointIndex != -1 && i != anchorHelper.PointIndex && anchorHelper.Series == hitSeries)
                             {
                                 fill = this.styleProvider.DimFill(fill);
                                 line = this.styleProvider.DimLine(line);
@@ -1018,7 +1018,7 @@ namespace FarPoint.Win.Chart
                     {
                         // Without explicit X values, the point index stands in as the X
                         // coordinate.
-                        double x = ((xYPointSeries.XValues.Count > 0) ? xYPointSeries.XValues[i] : ((double)i));
+                        double x = ((xYPointSeries.XValues.Count > 0) ? xYPointSeries.XValues[i] : i);
                         if (ChartHelpers.IsFiniteValue(x))
                         {
                             if (autoMinimum)
@@ -1041,7 +1041,7 @@ namespace FarPoint.Win.Chart
                     ChartHelpers.SplineSegment[] segments = (smoothedLine ? ChartHelpers.BuildSplineSegments(xYLineSeries.XValues) : null);
                     for (int j = 0; j < xYLineSeries.Count; j++)
                     {
-                        double x = ((xYLineSeries.XValues.Count > 0) ? xYLineSeries.XValues[j] : ((double)j));
+                        double x = ((xYLineSeries.XValues.Count > 0) ? xYLineSeries.XValues[j] : j);
                         if (ChartHelpers.IsFiniteValue(x))
                         {
                             if (autoMinimum)
@@ -1060,7 +1060,7 @@ namespace FarPoint.Win.Chart
                         {
                             for (int k = 0; k < 7; k++)
                             {
-                                double smoothed = segments[j - 1].Evaluate((double)(j - 1) + (double)(k + 1) / 8.0);
+                                double smoothed = segments[j - 1].Evaluate(j - 1 + (k + 1) / 8.0);
                                 if (ChartHelpers.IsFiniteValue(smoothed))
                                 {
                                     if (autoMinimum)
@@ -1085,7 +1085,7 @@ namespace FarPoint.Win.Chart
                 xValueCount = xYBubbleSeries.XValues.Count;
                 for (int l = 0; l < xYBubbleSeries.Count; l++)
                 {
-                    double x = ((xYBubbleSeries.XValues.Count > 0) ? xYBubbleSeries.XValues[l] : ((double)l));
+                    double x = ((xYBubbleSeries.XValues.Count > 0) ? xYBubbleSeries.XValues[l] : l);
                     if (ChartHelpers.IsFiniteValue(x))
                     {
                         if (autoMinimum)

@@ -251,7 +251,7 @@ namespace FarPoint.Win.Chart
                                             // smoothed curve that bulges past its data points
                                             // still fits inside the axis range. For j = 3 the
                                             // samples fall at 2.125, 2.25, and so on up to 2.875.
-                                            double splineValue = splines[j - 1].Evaluate((double)(j - 1) + (double)((float)(k + 1) / 8f));
+                                            double splineValue = splines[j - 1].Evaluate(j - 1 + (double)((k + 1) / 8f));
                                             if (ChartHelpers.IsFiniteValue(splineValue))
                                             {
                                                 if (autoMinimum)
@@ -285,7 +285,7 @@ namespace FarPoint.Win.Chart
                         {
                             for (int row = 0; row < surfaceSeries.Values.Count; row++)
                             {
-                                maximum = System.Math.Max(maximum, (double)(surfaceSeries.Values[row].Count - 1));
+                                maximum = System.Math.Max(maximum, surfaceSeries.Values[row].Count - 1);
                             }
                         }
                     }
@@ -405,7 +405,7 @@ namespace FarPoint.Win.Chart
                                     {
                                         for (int k = 0; k < 7; k++)
                                         {
-                                            double splineValue = splines[j - 1].Evaluate((double)(j - 1) + (double)((float)(k + 1) / 8f));
+                                            double splineValue = splines[j - 1].Evaluate(j - 1 + (double)((k + 1) / 8f));
                                             if (ChartHelpers.IsFiniteValue(splineValue))
                                             {
                                                 if (autoMinimum)
@@ -1004,8 +1004,8 @@ namespace FarPoint.Win.Chart
                                 // Uses the same seven sample positions at eighths as the scale
                                 // computation, so every curve point drawn here was already counted
                                 // when the axis range was sized.
-                                float splineX = transform.ToValueY(transform.ToDisplayX(xSplines[i - 1].Evaluate((double)(i - 1) + (double)((float)(j + 1) / 8f))));
-                                float splineY = transform.ToValueX(transform.ToPixels(ySplines[i - 1].Evaluate((double)(i - 1) + (double)((float)(j + 1) / 8f))));
+                                float splineX = transform.ToValueY(transform.ToDisplayX(xSplines[i - 1].Evaluate(i - 1 + (double)((j + 1) / 8f))));
+                                float splineY = transform.ToValueX(transform.ToPixels(ySplines[i - 1].Evaluate(i - 1 + (double)((j + 1) / 8f))));
                                 // A segment is stored only if both ends are finite. Its slot stays
                                 // null otherwise, and hit testing and painting skip null slots.
                                 if (ChartHelpers.IsFiniteValue(x1) && ChartHelpers.IsFiniteValue(y1) && ChartHelpers.IsFiniteValue(splineX) && ChartHelpers.IsFiniteValue(splineY))

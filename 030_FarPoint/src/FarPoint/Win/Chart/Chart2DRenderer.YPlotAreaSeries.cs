@@ -390,7 +390,7 @@ namespace FarPoint.Win.Chart
             bool autoMinorUnit = axis.AutoMinorUnit;
             bool autoLabelUnit = axis.AutoLabelUnit;
             bool requiresRescale = RequiresAxisRescale(plotArea, null);
-            ((AxisScaleBase)scale).RequiresRescale = requiresRescale;
+            scale.RequiresRescale = requiresRescale;
             bool tickBetween = axis.TickBetween;
             // An automatic bound starts at the opposite extreme so the first Math.Min or Math.Max
             // with real data replaces it. If both stay at their start values, there was no data.
@@ -446,7 +446,7 @@ namespace FarPoint.Win.Chart
                     {
                         // A series that is not a data host adds its last position, Count - 1. A
                         // hidden data host adds only 0, so its points do not widen the axis.
-                        maximum = ((isDataHost || !(series is IChartDataHost)) ? Math.Max(maximum, (double)series.Count - 1.0) : Math.Max(maximum, 0.0));
+                        maximum = ((isDataHost || !(series is IChartDataHost)) ? Math.Max(maximum, series.Count - 1.0) : Math.Max(maximum, 0.0));
                     }
                 }
 

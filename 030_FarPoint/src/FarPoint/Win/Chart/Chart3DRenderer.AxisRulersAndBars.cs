@@ -456,12 +456,12 @@ namespace FarPoint.Win.Chart
                                 position += startIndex;
                             }
                         }
-                        if (context.IsRangeVisible(position, origin, seriesIndex, (double)position, value, (double)seriesIndex))
+                        if (context.IsRangeVisible(position, origin, seriesIndex, position, value, seriesIndex))
                         {
                             // The width works the same way: gapWidth 1 gives position ± 0.25, so
                             // half of each category slot is left as gap.
-                            float left = context.ToDisplayX(((double)position) - (0.5 / (gapWidth + 1.0)));
-                            float right = context.ToDisplayX(((double)position) + (0.5 / (gapWidth + 1.0)));
+                            float left = context.ToDisplayX(position - (0.5 / (gapWidth + 1.0)));
+                            float right = context.ToDisplayX(position + (0.5 / (gapWidth + 1.0)));
                             float valuePosition = context.ToPixels(value);
                             float startRatio = 1f;
                             // Partial shapes taper by how far the value sits from the extreme.
@@ -534,7 +534,7 @@ namespace FarPoint.Win.Chart
                     float startRatio = point.StartRatio;
                     // EndRatio carries the partial-shape factor worked out in CreateBarLayout.
                     float partialFactor = point.EndRatio;
-                    int pointIndex = ((SeriesPointBase)point).PointIndex;
+                    int pointIndex = point.PointIndex;
                     Line line = this.styles.ResolveBarBorder(series, seriesIndex, pointIndex);
                     Fill fill = this.styles.ResolveBarFill(series, seriesIndex, pointIndex, varyColors);
                     Bevel bottomBevel = this.styles.ResolveBarBottomBevel(series, seriesIndex, pointIndex);
@@ -694,7 +694,7 @@ namespace FarPoint.Win.Chart
                                     position += startIndex;
                                 }
                             }
-                            if (context.IsRangeVisible(position, origin, seriesIndex, (double)position, value, (double)seriesIndex))
+                            if (context.IsRangeVisible(position, origin, seriesIndex, position, value, seriesIndex))
                             {
                                 // Each category slot is split between the members. With gapWidth
                                 // 1.5, three members and overlap 0, the divisor is 4.5. Member 0
@@ -773,7 +773,7 @@ namespace FarPoint.Win.Chart
                     int count = memberLayout.Count;
                     // Here the member count of the clustered series, not the plot area's series
                     // count, decides whether colours vary.
-                    bool varyColors = (series != null) ? (((ICollection<Series>)((ICompositeSeries)series).Series).Count > 1) && !plotArea.VaryColorMultiSeries : (plotArea.Series.Count > 1) && !plotArea.VaryColorMultiSeries;
+                    bool varyColors = (series != null) ? (((ICompositeSeries)series).Series.Count > 1) && !plotArea.VaryColorMultiSeries : (plotArea.Series.Count > 1) && !plotArea.VaryColorMultiSeries;
                     int j = 0;
                     while (j < count)
                     {
@@ -788,7 +788,7 @@ namespace FarPoint.Win.Chart
                             float z2 = point.Z2;
                             float startRatio = point.StartRatio;
                             float partialFactor = point.EndRatio;
-                            int pointIndex = ((SeriesPointBase)point).PointIndex;
+                            int pointIndex = point.PointIndex;
                             Line line = this.styles.ResolveBarBorder(member, i, pointIndex);
                             Fill fill = this.styles.ResolveBarFill(member, i, pointIndex, varyColors);
                             Bevel bottomBevel = this.styles.ResolveBarBottomBevel(member, i, pointIndex);
@@ -994,8 +994,8 @@ namespace FarPoint.Win.Chart
                                         position += startIndex;
                                     }
                                 }
-                                float left = context.ToDisplayX(((double)position) - (0.5 / (series.GapWidth + 1.0)));
-                                float right = context.ToDisplayX(((double)position) + (0.5 / (series.GapWidth + 1.0)));
+                                float left = context.ToDisplayX(position - (0.5 / (series.GapWidth + 1.0)));
+                                float right = context.ToDisplayX(position + (0.5 / (series.GapWidth + 1.0)));
                                 float basePosition;
                                 float topPosition;
                                 float startRatio;
@@ -1045,7 +1045,7 @@ namespace FarPoint.Win.Chart
                                 // ClampToBase. Later members start exactly on the previous top so
                                 // the segments stay joined.
                                 double baseValue = firstVisible ? context.ClampY(bottom) : bottom;
-                                if (context.IsRangeVisible(position, baseValue, seriesIndex, (double)position, top, (double)seriesIndex))
+                                if (context.IsRangeVisible(position, baseValue, seriesIndex, position, top, seriesIndex))
                                 {
                                     basePosition = context.ToPixels(baseValue);
                                     topPosition = context.ToPixels(top);

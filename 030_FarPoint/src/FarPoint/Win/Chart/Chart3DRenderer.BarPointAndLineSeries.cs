@@ -172,8 +172,8 @@ namespace FarPoint.Win.Chart
             // Gives the series a depth slab centred on seriesIndex, with half-width 1 / (2 *
             // (gapDepth + 1)). With gapDepth 0 and seriesIndex 2 the slab runs from 1.5 to 2.5.
             // With gapDepth 150 it shrinks to about 1.9967 to 2.0033.
-            float z1 = plot.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-            float z2 = plot.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            float z1 = plot.ToDisplayY(seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            float z2 = plot.ToDisplayY(seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
             double origin = plot.AxisRange.Position;
 
             // Offset applied to a slot when the point map gives no usable category value, so
@@ -216,9 +216,9 @@ namespace FarPoint.Win.Chart
                             float markerSize = ChartHelpers.GetMarkerSize(this.styles.ResolvePointMarker(pointSeries, seriesIndex, actualPoint, multipleSeries));
                             // The marker box is centred on the data position and is markerSize
                             // wide on each axis.
-                            float x1 = plot.ToDisplayX((double)xIndex) - markerSize / 2f;
+                            float x1 = plot.ToDisplayX(xIndex) - markerSize / 2f;
                             float y1 = plot.ToPixels(value) - markerSize / 2f;
-                            float x2 = plot.ToDisplayX((double)xIndex) + markerSize / 2f;
+                            float x2 = plot.ToDisplayX(xIndex) + markerSize / 2f;
                             float y2 = plot.ToPixels(value) + markerSize / 2f;
                             layout.Markers[i] = new Arrow2(x1, y1, z1, x2, y2, z2, actualPoint);
                             if (pointSeries.LabelVisible)
@@ -252,7 +252,7 @@ namespace FarPoint.Win.Chart
                         // the nearer depth face, which is the larger of z1 and z2.
                         if (pointSeries.DropLinesVisible && plot.IsRangeVisible(xIndex, origin, seriesIndex, xIndex, value, seriesIndex))
                         {
-                            float x = plot.ToDisplayX((double)xIndex);
+                            float x = plot.ToDisplayX(xIndex);
                             float y = plot.ToPixels(value);
                             float z = Math.Max(z1, z2);
                             float baseY = plot.ToPixels(origin);
@@ -395,8 +395,8 @@ namespace FarPoint.Win.Chart
             StackedPointLayout layout = new StackedPointLayout(stackedPointSeries.Series.Count);
             bool percent = stackedPointSeries.Percent;
             float gapDepth = stackedPointSeries.GapDepth;
-            float z1 = plot.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-            float z2 = plot.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            float z1 = plot.ToDisplayY(seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            float z2 = plot.ToDisplayY(seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
             bool usesPointMap = plot.Scale.UseDateValues;
             // The totals and offsets arrays are sized from the stacked series' count, or from the
             // map length. Without a point map, each member reuses its own count below, so a member
@@ -480,9 +480,9 @@ namespace FarPoint.Win.Chart
                                 if (plot.IsPointVisible(xIndex, top, seriesIndex))
                                 {
                                     float markerSize = ChartHelpers.GetMarkerSize(this.styles.ResolvePointMarker(s, memberIndex, actualPoint, multipleSeries));
-                                    float x1 = plot.ToDisplayX((double)xIndex) - markerSize / 2f;
+                                    float x1 = plot.ToDisplayX(xIndex) - markerSize / 2f;
                                     float y1 = plot.ToPixels(top) - markerSize / 2f;
-                                    float x2 = plot.ToDisplayX((double)xIndex) + markerSize / 2f;
+                                    float x2 = plot.ToDisplayX(xIndex) + markerSize / 2f;
                                     float y2 = plot.ToPixels(top) + markerSize / 2f;
                                     seriesLayout.Markers[i] = new Arrow2(x1, y1, z1, x2, y2, z2, actualPoint);
                                     if (s.LabelVisible)
@@ -510,7 +510,7 @@ namespace FarPoint.Win.Chart
                                 // Bottom is normalized before the inside test and the projection.
                                 if (s.DropLinesVisible && plot.IsRangeVisible(xIndex, plot.ClampY(bottom), seriesIndex, xIndex, top, seriesIndex))
                                 {
-                                    float x = plot.ToDisplayX((double)xIndex);
+                                    float x = plot.ToDisplayX(xIndex);
                                     float y = plot.ToPixels(top);
                                     float z = Math.Max(z1, z2);
                                     float baseY = plot.ToPixels(plot.ClampY(bottom));
@@ -686,8 +686,8 @@ namespace FarPoint.Win.Chart
             LineLayout layout = new LineLayout(count);
             bool smoothedLine = lineSeries.SmoothedLine;
             float gapDepth = lineSeries.GapDepth;
-            float z1 = plot.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-            float z2 = plot.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            float z1 = plot.ToDisplayY(seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+            float z2 = plot.ToDisplayY(seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
             double origin = plot.AxisRange.Position;
             // Holds the raw value of the previous in-range point, including non-finite ones. A NaN
             // therefore breaks the line at the next point, rather than joining across the gap.
@@ -731,9 +731,9 @@ namespace FarPoint.Win.Chart
                         if (i > 0 && ChartHelpers.IsFiniteValue(previousValue) && plot.IsRangeVisible(xIndex - 1, previousValue, seriesIndex, xIndex, value, seriesIndex))
                         {
                             // Without a point map the previous slot is always xIndex - 1.
-                            float x1 = usesPointMap ? plot.ToDisplayX((double)previousX) : plot.ToDisplayX((double)(xIndex - 1));
+                            float x1 = usesPointMap ? plot.ToDisplayX(previousX) : plot.ToDisplayX(xIndex - 1);
                             float y1 = plot.ToPixels(previousValue);
-                            float x2 = plot.ToDisplayX((double)xIndex);
+                            float x2 = plot.ToDisplayX(xIndex);
                             float y2 = plot.ToPixels(value);
                             if (smoothedLine)
                             {
@@ -746,12 +746,12 @@ namespace FarPoint.Win.Chart
                                     int splineIndex = pointsArray != null ? pointsArray[actualPoint] : actualPoint;
                                     // Step k lies at (k + 1) / 8 of the way along x. For example,
                                     // from slot 3 to slot 5 the first sample is at x = 3.25.
-                                    float x3 = usesPointMap ? plot.ToDisplayX((double)previousX + (double)(step + 1) * ((double)xIndex - (double)previousX) / 8.0) : plot.ToDisplayX((double)(xIndex - 1) + (double)(step + 1) / 8.0);
+                                    float x3 = usesPointMap ? plot.ToDisplayX(previousX + (step + 1) * (xIndex - (double)previousX) / 8.0) : plot.ToDisplayX(xIndex - 1 + (step + 1) / 8.0);
                                     // The spline before this point is evaluated at its own
                                     // parameter, spline index - 1 plus the fraction. The data
                                     // point index must therefore be at least 1 here. That holds
                                     // because i > 0 is checked above.
-                                    float y3 = plot.ToPixels(splines[splineIndex - 1].Evaluate((double)(splineIndex - 1) + (double)(step + 1) / 8.0));
+                                    float y3 = plot.ToPixels(splines[splineIndex - 1].Evaluate(splineIndex - 1 + (step + 1) / 8.0));
                                     // A piece with any non-finite end is left null. The chain
                                     // still advances, so later pieces start from the sample point.
                                     if (ChartHelpers.IsFiniteValue(x1) && ChartHelpers.IsFiniteValue(y1) && ChartHelpers.IsFiniteValue(x3) && ChartHelpers.IsFiniteValue(y3))
@@ -771,9 +771,9 @@ namespace FarPoint.Win.Chart
                         if (plot.IsPointVisible(xIndex, value, seriesIndex))
                         {
                             float markerSize = ChartHelpers.GetMarkerSize(this.styles.ResolveLinePointMarker(lineSeries, seriesIndex, actualPoint, true, multipleSeries));
-                            float x1 = plot.ToDisplayX((double)xIndex) - markerSize / 2f;
+                            float x1 = plot.ToDisplayX(xIndex) - markerSize / 2f;
                             float y1 = plot.ToPixels(value) - markerSize / 2f;
-                            float x2 = plot.ToDisplayX((double)xIndex) + markerSize / 2f;
+                            float x2 = plot.ToDisplayX(xIndex) + markerSize / 2f;
                             float y2 = plot.ToPixels(value) + markerSize / 2f;
                             layout.Markers[i] = new Arrow2(x1, y1, z1, x2, y2, z2, actualPoint);
                             if (lineSeries.LabelVisible)
@@ -798,7 +798,7 @@ namespace FarPoint.Win.Chart
                         }
                         if (lineSeries.DropLinesVisible && plot.IsRangeVisible(xIndex, origin, seriesIndex, xIndex, value, seriesIndex))
                         {
-                            float x = plot.ToDisplayX((double)xIndex);
+                            float x = plot.ToDisplayX(xIndex);
                             float y = plot.ToPixels(value);
                             float z = Math.Max(z1, z2);
                             float baseY = plot.ToPixels(origin);

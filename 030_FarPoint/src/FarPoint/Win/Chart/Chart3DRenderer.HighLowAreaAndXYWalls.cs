@@ -42,7 +42,7 @@ namespace FarPoint.Win.Chart
                 float fy3 = r0.YLow2;
                 float y = r0.Z2;
 
-                int j = ((SeriesPointBase)r0).PointIndex;
+                int j = r0.PointIndex;
                 Line line = styles.ResolveHighLowAreaBorder(s, i, j);
                 Fill fill = styles.ResolveHighLowAreaFill(s, i, j);
 
@@ -332,7 +332,7 @@ namespace FarPoint.Win.Chart
                             continue;
                         for (int k = 0; k < 7; k++)
                         {
-                            double f = cs[j - 1].Evaluate((double)(j - 1) + (double)(k + 1)/8.0);
+                            double f = cs[j - 1].Evaluate(j - 1 + (k + 1) / 8.0);
 
                             if (!ChartHelpers.IsFiniteValue(f))
                                 continue;
@@ -453,7 +453,7 @@ namespace FarPoint.Win.Chart
 
                         for (int k = 0; k < 7; k++)
                         {
-                            double f = cs[j - 1].Evaluate((double)(j - 1) + (double)(k + 1)/8.0);
+                            double f = cs[j - 1].Evaluate(j - 1 + (k + 1) / 8.0);
 
                             if (!ChartHelpers.IsFiniteValue(f))
                                 continue;
@@ -525,7 +525,7 @@ namespace FarPoint.Win.Chart
             bool label = axis.AutoLabelUnit;
             bool b = axis.TickBetween;
             double _min = min ? 0 : axis.Minimum;
-            double _max = max ? (double)(area.Series.Count - 1) : axis.Maximum;
+            double _max = max ? area.Series.Count - 1 : axis.Maximum;
             double _major = major ? 1 : System.Math.Ceiling(axis.MajorUnit);
             double _minor = minor ? 1 : System.Math.Ceiling(axis.MinorUnit * 2) / 2;
             double _label = label ? 1 : System.Math.Ceiling(axis.LabelUnit);

@@ -800,7 +800,7 @@ namespace FarPoint.Win.Chart
             double minorUnit = autoMinorUnit? 1.0 : System.Math.Ceiling(axis.MinorUnit);
             double labelUnit = autoLabelUnit? 1.0 : System.Math.Ceiling(axis.LabelUnit);
             foreach (RadarSeries plotAreaSeries in plotArea.Series)
-                max = System.Math.Max(max, (double) plotAreaSeries.Count);
+                max = System.Math.Max(max, plotAreaSeries.Count);
             if (autoLabelUnit)
                 labelUnit = ChartHelpers.GetFixedUnit(min, max, majorUnit);
             res.Minimum = min;

@@ -257,7 +257,7 @@ namespace FarPoint.Win.Chart
 					{
 						continue;
 					}
-					int pointIndex = ((SeriesPointBase)segment).PointIndex;
+					int pointIndex = segment.PointIndex;
 					for (int k = 0; k < segment.Curves.Length; k++)
 					{
 						BezierCurve curve = segment.Curves[k];
@@ -616,7 +616,7 @@ namespace FarPoint.Win.Chart
 						float z2 = segment.Z2;
 						float base1 = segment.BaseY1;
 						float base2 = segment.BaseY2;
-						int pointIndex = ((SeriesPointBase)segmentGroup).PointIndex;
+						int pointIndex = segmentGroup.PointIndex;
 						Line line = styles.ResolveAreaBorder(series, depthIndex, pointIndex);
 						Fill fill = styles.ResolveAreaFill(series, depthIndex, pointIndex);
 						// Only the first sub-step of the first interval gets a start cap. The end
@@ -911,7 +911,7 @@ namespace FarPoint.Win.Chart
 					{
 						continue;
 					}
-					int pointIndex = ((SeriesPointBase)segmentGroup).PointIndex;
+					int pointIndex = segmentGroup.PointIndex;
 					Line line = styles.ResolveAreaBorder(series, i, pointIndex);
 					Fill fill = styles.ResolveAreaFill(series, i, pointIndex);
 					// The end caps depend only on the point index, so inner gaps in a stacked area

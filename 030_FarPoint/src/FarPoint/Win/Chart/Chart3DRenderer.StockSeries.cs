@@ -24,7 +24,7 @@ namespace FarPoint.Win.Chart
 			HighLowCloseGeometry geometry = new HighLowCloseGeometry(count);
 			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapWidth = series.GapWidth;
-			float z = context.ToDisplayY((double)seriesIndex);
+			float z = context.ToDisplayY(seriesIndex);
 			for (int i = 0; i < count; i++)
 			{
 				// A mapped index of -1, or an index past the series end, marks a category with no
@@ -55,11 +55,11 @@ namespace FarPoint.Win.Chart
 					// without its high-low line.
 					if (ChartHelpers.IsFiniteValue(highValue) && ChartHelpers.IsFiniteValue(lowValue) && ChartHelpers.IsFiniteValue(closeValue))
 					{
-						float x = context.ToDisplayX((double)category);
+						float x = context.ToDisplayX(category);
 						// The close tick reaches half a slot width to the right of the category
 						// centre. The slot width is 1/(gapWidth+1) category units. For example,
 						// gapWidth 1 gives an offset of 1/(2*2) = 0.25.
-						float xRight = context.ToDisplayX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float xRight = context.ToDisplayX(category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
 						float yHigh = context.ToPixels(highValue);
 						float yLow = context.ToPixels(lowValue);
 						float yClose = context.ToPixels(closeValue);
@@ -292,7 +292,7 @@ namespace FarPoint.Win.Chart
 			CandleSeriesModel geometry = new CandleSeriesModel(count);
 			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapWidth = series.GapWidth;
-			float z = context.ToDisplayY((double)seriesIndex);
+			float z = context.ToDisplayY(seriesIndex);
 			for (int i = 0; i < count; i++)
 			{
 				int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
@@ -316,9 +316,9 @@ namespace FarPoint.Win.Chart
 					}
 					if (ChartHelpers.IsFiniteValue(openValue) && ChartHelpers.IsFiniteValue(highValue) && ChartHelpers.IsFiniteValue(lowValue) && ChartHelpers.IsFiniteValue(closeValue))
 					{
-						float x = context.ToDisplayX((double)category);
-						float xLeft = context.ToDisplayX((double)category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float xRight = context.ToDisplayX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float x = context.ToDisplayX(category);
+						float xLeft = context.ToDisplayX(category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float xRight = context.ToDisplayX(category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
 						float yOpen = context.ToPixels(openValue);
 						float yHigh = context.ToPixels(highValue);
 						float yLow = context.ToPixels(lowValue);
@@ -556,9 +556,9 @@ namespace FarPoint.Win.Chart
 			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapWidth = series.GapWidth;
 			float gapDepth = series.GapDepth;
-			float z = context.ToDisplayY((double)seriesIndex);
-			float zFront = context.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-			float zBack = context.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float z = context.ToDisplayY(seriesIndex);
+			float zFront = context.ToDisplayY(seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zBack = context.ToDisplayY(seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
 			for (int i = 0; i < count; i++)
 			{
 				int pointIndex = (context.Scale.UseDateValues ? context.Scale.Indexes[i] : i);
@@ -582,9 +582,9 @@ namespace FarPoint.Win.Chart
 					}
 					if (ChartHelpers.IsFiniteValue(openValue) && ChartHelpers.IsFiniteValue(highValue) && ChartHelpers.IsFiniteValue(lowValue) && ChartHelpers.IsFiniteValue(closeValue))
 					{
-						float x = context.ToDisplayX((double)category);
-						float xLeft = context.ToDisplayX((double)category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float xRight = context.ToDisplayX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float x = context.ToDisplayX(category);
+						float xLeft = context.ToDisplayX(category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float xRight = context.ToDisplayX(category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
 						float yOpen = context.ToPixels(openValue);
 						float yHigh = context.ToPixels(highValue);
 						float yLow = context.ToPixels(lowValue);
@@ -793,8 +793,8 @@ namespace FarPoint.Win.Chart
 			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapWidth = series.GapWidth;
 			float gapDepth = series.GapDepth;
-			float zFront = context.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-			float zBack = context.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zFront = context.ToDisplayY(seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zBack = context.ToDisplayY(seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
 			List<double> categoryValues = mapped ? new List<double>() : null;
 			if (mapped)
 			{
@@ -823,8 +823,8 @@ namespace FarPoint.Win.Chart
 					// included.
 					if (ChartHelpers.IsFiniteValue(highValue) && ChartHelpers.IsFiniteValue(lowValue) && context.IsRangeVisible(category, lowValue, seriesIndex, category, highValue, seriesIndex))
 					{
-						float xLeft = context.ToDisplayX((double)category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
-						float xRight = context.ToDisplayX((double)category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float xLeft = context.ToDisplayX(category - 1.0 / (2.0 * ((double)gapWidth + 1.0)));
+						float xRight = context.ToDisplayX(category + 1.0 / (2.0 * ((double)gapWidth + 1.0)));
 						float yLow = context.ToPixels(lowValue);
 						float yHigh = context.ToPixels(highValue);
 						geometry.Elements[i] = new ElementBox(xLeft, yLow, zFront, xRight, yHigh, zBack, pointIndex);
@@ -877,7 +877,7 @@ namespace FarPoint.Win.Chart
 					float centerX = box.CenterX;
 					float right = box.Right;
 					float centerY = box.CenterY;
-					int pointIndex = ((SeriesPointBase)box).PointIndex;
+					int pointIndex = box.PointIndex;
 					Line ln = this.styles.ResolveHighLowBarBorder(series, seriesIndex, pointIndex);
 					Fill fl = this.styles.ResolveHighLowBarFill(series, seriesIndex, pointIndex, multiSeries);
 					Bevel topBevel = this.styles.ResolveHighLowBarBottomBevel(series, seriesIndex, pointIndex);
@@ -966,8 +966,8 @@ namespace FarPoint.Win.Chart
 			ElementGroup geometry = new ElementGroup(count);
 			int startIndex = ChartHelpers.GetSeriesStartIndex(context.Scale, series);
 			float gapDepth = series.GapDepth;
-			float zFront = context.ToDisplayY((double)seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
-			float zBack = context.ToDisplayY((double)seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zFront = context.ToDisplayY(seriesIndex - 1.0 / (2.0 * ((double)gapDepth + 1.0)));
+			float zBack = context.ToDisplayY(seriesIndex + 1.0 / (2.0 * ((double)gapDepth + 1.0)));
 			double previousHigh = 0.0;
 			double previousLow = 0.0;
 			List<double> categoryValues = mapped ? new List<double>() : null;
@@ -1005,10 +1005,10 @@ namespace FarPoint.Win.Chart
 							// With a category map the previous x comes from the last mapped
 							// category, because mapped categories need not be consecutive. Without
 							// a map the previous point is always one category to the left.
-							float xPrevious = mapped ? context.ToDisplayX((double)previousCategory) : context.ToDisplayX((double)(category - 1));
+							float xPrevious = mapped ? context.ToDisplayX(previousCategory) : context.ToDisplayX(category - 1);
 							float yPreviousHigh = context.ToPixels(previousHigh);
 							float yPreviousLow = context.ToPixels(previousLow);
-							float x = context.ToDisplayX((double)category);
+							float x = context.ToDisplayX(category);
 							float yHigh = context.ToPixels(highValue);
 							float yLow = context.ToPixels(lowValue);
 							geometry.Elements[i] = new AreaSegment3(xPrevious, yPreviousHigh, yPreviousLow, zFront, x, yHigh, yLow, zBack, pointIndex);
@@ -1017,7 +1017,7 @@ namespace FarPoint.Win.Chart
 						// that midpoint and the whole low-high range to be visible.
 						if (series.LabelVisible && context.IsPointVisible(category, (lowValue + highValue) / 2.0, seriesIndex) && context.IsRangeVisible(category, lowValue, seriesIndex, category, highValue, seriesIndex))
 						{
-							float labelX = context.ToDisplayX((double)category);
+							float labelX = context.ToDisplayX(category);
 							float labelY = context.ToPixels((lowValue + highValue) / 2.0);
 							bool textFlag;
 							string text = ChartHelpers.GetPlotPointText(plotArea, series, pointIndex, out textFlag);
@@ -1044,7 +1044,7 @@ namespace FarPoint.Win.Chart
 						}
 						if (series.DropLinesVisible && context.IsRangeVisible(category, lowValue, seriesIndex, category, highValue, seriesIndex))
 						{
-							float dropX = context.ToDisplayX((double)category);
+							float dropX = context.ToDisplayX(category);
 							float dropTop = context.ToPixels(highValue);
 							// The drop line sits on whichever z face is larger, so it lies on one
 							// face of the area slab.

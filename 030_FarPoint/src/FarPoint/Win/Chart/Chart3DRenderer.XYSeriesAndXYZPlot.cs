@@ -928,7 +928,7 @@ namespace FarPoint.Win.Chart
             bool autoMinorUnit = axis.AutoMinorUnit;
             bool autoLabelUnit = axis.AutoLabelUnit;
             bool requiresRescale  = this.RequiresAxisRescale(plotArea, axis);
-            ((AxisScaleBase)scale).RequiresRescale = requiresRescale;
+            scale.RequiresRescale = requiresRescale;
             // Auto limits start at opposite extremes so that the first finite value replaces both.
             double minimum  = autoMinimum ? double.MaxValue : axis.Minimum;
             double maximum = autoMaximum ? double.MinValue : axis.Maximum;

@@ -87,7 +87,7 @@ namespace FarPoint.Win.Chart
 			// Depth-offset scale shrinks as forwardX/width grows, and by a further
 			// forwardY/(height*width), so later cells get less offset. Example: forwardX 2, width
 			// 8, forwardY 0 gives 3 - 0.25 = 2.75, so factor = units = 0.125 * 2.75 = 0.34375.
-			float angle = 3f - (float)forwardX / (float)width - forwardY / ((float)height * (float)width);
+			float angle = 3f - forwardX / (float)width - forwardY / (height * (float)width);
 
 			float factor = this.StepX * angle;
 			float units = this.StepY * angle;
@@ -99,7 +99,7 @@ namespace FarPoint.Win.Chart
 		{
 			// Same ramp as the triple step but starting from 2. Example: forwardX 4, width 8 gives
 			// 2 - 0.5 = 1.5, so factor = units = 0.1875.
-			float angle = 2f - (float)forwardX / (float)width - forwardY / ((float)height * (float)width);
+			float angle = 2f - forwardX / (float)width - forwardY / (height * (float)width);
 
 			float factor = this.StepX * angle;
 			float units = this.StepY * angle;
@@ -111,7 +111,7 @@ namespace FarPoint.Win.Chart
 		{
 			// Starts from 1, so the result reaches zero or goes negative once forwardX reaches
 			// width. Example: forwardX 4, width 8 gives 0.5, so factor = units = 0.0625.
-			float angle = 1f - (float)forwardX / (float)width - forwardY / ((float)height * (float)width);
+			float angle = 1f - forwardX / (float)width - forwardY / (height * (float)width);
 
 			float factor = this.StepX * angle;
 			float units = this.StepY * angle;

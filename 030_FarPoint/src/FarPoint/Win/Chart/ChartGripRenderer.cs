@@ -73,7 +73,7 @@ namespace FarPoint.Win.Chart
                     int width = (int)Math.Ceiling( (double)( 5f * base.ChartScale / 2f ) );
                     RectangleF rect = dragState.DragBounds;
                     rect.Inflate( 1.5f, 1.5f );
-                    rect.Inflate( (float)width, (float)width );
+                    rect.Inflate(width, width);
                     // The series painters draw outlines and grips with no clipping of their own.
                     // This intersect keeps them near the selected series, and the saved clip is
                     // put back right after so the rest of Paint is not limited to it.

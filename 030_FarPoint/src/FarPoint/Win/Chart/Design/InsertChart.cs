@@ -1394,7 +1394,7 @@ namespace FarPoint.Win.Chart.Design
             // 
             // btnOk
             // 
-            this.btnOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnOk.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnOk.Location = new System.Drawing.Point(394, 4);
             this.btnOk.Name = "btnOk";
             this.btnOk.Size = new System.Drawing.Size(75, 23);
@@ -1405,7 +1405,7 @@ namespace FarPoint.Win.Chart.Design
             // 
             // btnCancel
             // 
-            this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Location = new System.Drawing.Point(475, 4);
             this.btnCancel.Name = "btnCancel";
@@ -1437,7 +1437,7 @@ namespace FarPoint.Win.Chart.Design
             this.listBoxChartCategories.Name = "listBoxChartCategories";
             this.listBoxChartCategories.Size = new System.Drawing.Size(130, 326);
             this.listBoxChartCategories.TabIndex = 4;
-            this.listBoxChartCategories.TextColor = System.Drawing.Color.FromArgb(((int)(((byte)(0)))), ((int)(((byte)(0)))), ((int)(((byte)(0)))));
+            this.listBoxChartCategories.TextColor = System.Drawing.Color.FromArgb(((byte)(0)), ((byte)(0)), ((byte)(0)));
             this.listBoxChartCategories.SelectedIndexChanged += new System.EventHandler(this.listBoxChartCategories_SelectedIndexChanged);
             // 
             // panel2
@@ -1465,8 +1465,8 @@ namespace FarPoint.Win.Chart.Design
             // 
             this.listViewChartType.Alignment = System.Windows.Forms.ListViewAlignment.Default;
             this.listViewChartType.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.listViewChartType.HeaderBackColor = System.Drawing.Color.FromArgb(((int)(((byte)(221)))), ((int)(((byte)(231)))), ((int)(((byte)(238)))));
-            this.listViewChartType.HeaderTextColor = System.Drawing.Color.FromArgb(((int)(((byte)(210)))), ((int)(((byte)(0)))), ((int)(((byte)(12)))), ((int)(((byte)(110)))));
+            this.listViewChartType.HeaderBackColor = System.Drawing.Color.FromArgb(((byte)(221)), ((byte)(231)), ((byte)(238)));
+            this.listViewChartType.HeaderTextColor = System.Drawing.Color.FromArgb(((byte)(210)), ((byte)(0)), ((byte)(12)), ((byte)(110)));
             this.listViewChartType.HeaderFont = new System.Drawing.Font("Tahoma", 8.0F, System.Drawing.FontStyle.Bold);
             this.listViewChartType.HideSelection = false;
             this.listViewChartType.ItemImageList = null;

@@ -42,7 +42,7 @@ namespace FarPoint.Win.Chart.Design
                     oldHandler = NumericUpDownExErrorEvent;
                     NumericUpDownExErrorEventHandler newHandler = (NumericUpDownExErrorEventHandler)System.Delegate.Combine(oldHandler, value);
                     handler = System.Threading.Interlocked.CompareExchange<NumericUpDownExErrorEventHandler>(ref NumericUpDownExErrorEvent, newHandler, oldHandler);
-                } while ((object)handler != (object)oldHandler);
+                } while (handler != (object)oldHandler);
             }
 
             remove
@@ -54,7 +54,7 @@ namespace FarPoint.Win.Chart.Design
                     oldHandler = NumericUpDownExErrorEvent;
                     NumericUpDownExErrorEventHandler newHandler = (NumericUpDownExErrorEventHandler)System.Delegate.Remove(oldHandler, value);
                     handler = System.Threading.Interlocked.CompareExchange<NumericUpDownExErrorEventHandler>(ref NumericUpDownExErrorEvent, newHandler, oldHandler);
-                } while ((object)handler != (object)oldHandler);
+                } while (handler != (object)oldHandler);
             }
         }
 

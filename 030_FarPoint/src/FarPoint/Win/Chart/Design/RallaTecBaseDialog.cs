@@ -280,7 +280,7 @@ namespace FarPoint.Win.Chart.Design
             // 
             // btnClose
             // 
-            closeButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            closeButton.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             closeButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             closeButton.Location = new System.Drawing.Point(426, 512);
             closeButton.Name = "btnClose";
@@ -306,9 +306,9 @@ namespace FarPoint.Win.Chart.Design
             // 
             // panelBase
             // 
-            basePanel.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top 
+            basePanel.Anchor = ((System.Windows.Forms.AnchorStyles.Top 
                         | System.Windows.Forms.AnchorStyles.Left) 
-                        | System.Windows.Forms.AnchorStyles.Right)));
+                        | System.Windows.Forms.AnchorStyles.Right);
             basePanel.BackColor = System.Drawing.Color.FromArgb(255, 255, 255);
             basePanel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
             basePanel.Location = new System.Drawing.Point(169, 7);

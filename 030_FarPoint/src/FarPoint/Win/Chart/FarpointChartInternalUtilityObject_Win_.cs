@@ -323,14 +323,14 @@ namespace FarPoint.Win.Chart {
 		/// .
 		/// </summary>
 		public IEnumerator<DoubleCollection> GetEnumerator() {
-			return (IEnumerator<DoubleCollection>) this.collections.GetEnumerator();
+			return this.collections.GetEnumerator();
 		}
 
 		#region System.Collections.IEnumerable
 
 		/// <exclude/>
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
-			return (System.Collections.IEnumerator) this.collections.GetEnumerator();
+			return this.collections.GetEnumerator();
 		}
 		#endregion
 
@@ -736,9 +736,9 @@ namespace FarPoint.Win.Chart {
 		public IEnumerator<string> GetEnumerator() {
 			// A never-written item enumerates as empty.
 			if ( this.values != null ) {
-				return (IEnumerator<string>) this.values.GetEnumerator();
+				return this.values.GetEnumerator();
 			} else {
-				return (IEnumerator<string>) new List<string>().GetEnumerator();
+				return new List<string>().GetEnumerator();
 			}
 		}
 
@@ -747,9 +747,9 @@ namespace FarPoint.Win.Chart {
 		/// <exclude/>
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
 			if ( this.values != null ) {
-				return (System.Collections.IEnumerator) this.values.GetEnumerator();
+				return this.values.GetEnumerator();
 			} else {
-				return (System.Collections.IEnumerator) new List<string>().GetEnumerator();
+				return new List<string>().GetEnumerator();
 			}
 		}
 		#endregion
@@ -1411,9 +1411,9 @@ namespace FarPoint.Win.Chart {
 				throw new NotSupportedException();
 			}
 			if ( this.items != null ) {
-				return (IEnumerator<StringCollectionItem>) this.items.GetEnumerator();
+				return this.items.GetEnumerator();
 			} else {
-				return (IEnumerator<StringCollectionItem>) new List<StringCollectionItem>().GetEnumerator();
+				return new List<StringCollectionItem>().GetEnumerator();
 			}
 		}
 
@@ -1425,9 +1425,9 @@ namespace FarPoint.Win.Chart {
 				throw new NotSupportedException();
 			}
 			if ( this.items != null ) {
-				return (System.Collections.IEnumerator) this.items.GetEnumerator();
+				return this.items.GetEnumerator();
 			} else {
-				return (System.Collections.IEnumerator) new List<StringCollectionItem>().GetEnumerator();
+				return new List<StringCollectionItem>().GetEnumerator();
 			}
 		}
 		#endregion
@@ -1562,7 +1562,7 @@ namespace FarPoint.Win.Chart {
 			// This goes through the DataSource property, so a non-null source is attached and its
 			// items are built at once. When the stored source is null, the setter sees no change
 			// and does nothing, because dataSource is still null at this point.
-			this.DataSource = ( object ) info.GetValue( "DataSource", typeof( object ) );
+			this.DataSource = info.GetValue("DataSource", typeof(object));
 			if ( this.dataSource == null ) {
 				// "StringCollections" is present only when GetObjectData found no data source. The
 				// two methods must keep this condition the same, or deserialization will look for

@@ -459,7 +459,7 @@ namespace FarPoint.Win.Chart
                 isSyncing = true;
                 // Convert.ToInt16 rounds the decimal. The result must lie within the track bar's
                 // 0..100 range, or the assignment throws.
-                trackBarGradientTransparency0.Value = (int) Convert.ToInt16(numericUpDownGradientTransparency0.Value);
+                trackBarGradientTransparency0.Value = Convert.ToInt16(numericUpDownGradientTransparency0.Value);
                 UpdateFill();
                 isSyncing = false;
             }
@@ -481,7 +481,7 @@ namespace FarPoint.Win.Chart
             if (!isSyncing)
             {
                 isSyncing = true;
-                trackBarGradientTransparency1.Value = (int) Convert.ToInt16(numericUpDownGradientTransparency1.Value);
+                trackBarGradientTransparency1.Value = Convert.ToInt16(numericUpDownGradientTransparency1.Value);
                 UpdateFill();
                 isSyncing = false;
             }
@@ -503,7 +503,7 @@ namespace FarPoint.Win.Chart
             if (!isSyncing)
             {
                 isSyncing = true;
-                trackBarSolidTransparency.Value = (int) Convert.ToInt16(numericUpDownSolidTransparency.Value);
+                trackBarSolidTransparency.Value = Convert.ToInt16(numericUpDownSolidTransparency.Value);
                 UpdateFill();
                 isSyncing = false;
             }
@@ -668,7 +668,7 @@ namespace FarPoint.Win.Chart
             // labelFill
             // 
             labelFill.AutoSize = true;
-            labelFill.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte) (0)));
+            labelFill.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             labelFill.Location = new System.Drawing.Point(2, 1);
             labelFill.Name = "labelFill";
             labelFill.Size = new System.Drawing.Size(32, 18);
@@ -983,7 +983,7 @@ namespace FarPoint.Win.Chart
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
-            this.BackColor = System.Drawing.Color.FromArgb(((int) (((byte) (255)))), ((int) (((byte) (255)))), ((int) (((byte) (255)))));
+            this.BackColor = System.Drawing.Color.FromArgb(((byte)(255)), ((byte)(255)), ((byte)(255)));
             this.Controls.Add(pnlGradientFill);
             this.Controls.Add(pnlSolidFill);
             this.Controls.Add(radioButtonImageFill);

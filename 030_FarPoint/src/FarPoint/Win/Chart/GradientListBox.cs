@@ -399,7 +399,7 @@ namespace FarPoint.Win.Chart
                 if ((int)m.WParam == 40)
                 {
                     int defValue;
-                    defValue = (int)this.SelectedIndex;
+                    defValue = this.SelectedIndex;
                     // Down on the last item wraps to the first. Both the old and the new rows are
                     // invalidated so the old highlight is cleared and the new one is painted.
                     if (defValue >= 0 && defValue == this.Items.Count - 1)
@@ -417,7 +417,7 @@ namespace FarPoint.Win.Chart
                 else if ((int)m.WParam == 38)
                 {
                     int defValue;
-                    defValue = (int)this.SelectedIndex;
+                    defValue = this.SelectedIndex;
                     // Up on the first item wraps to the last; as with Down, both rows are
                     // repainted.
                     if (defValue == 0)
@@ -457,7 +457,7 @@ namespace FarPoint.Win.Chart
             if (a.KeyData == Keys.Down && this.SelectedIndex >= 0)
             {
                 int defValue;
-                defValue = (int)this.SelectedIndex;
+                defValue = this.SelectedIndex;
                 if (defValue == this.Items.Count - 1)
                 {
                     this.SelectedIndex = 0;
@@ -470,7 +470,7 @@ namespace FarPoint.Win.Chart
             }
             else if (a.KeyData == Keys.Up && this.SelectedIndices.Count > 0)
             {
-                int a2 = (int)this.SelectedIndices[0] - 1;
+                int a2 = this.SelectedIndices[0] - 1;
                 if (a2 < 0)
                 {
                     this.SelectedIndices.Clear();

@@ -41,7 +41,7 @@ namespace FarPoint.Win.Chart
 		/// <see cref="HistogramBar"/>.
 		/// </summary>
 		/// <param name="series"> Specified a histogram bar series.</param>
-		public HistogramBar(HistogramBar series):base((BarSeries)series)
+		public HistogramBar(HistogramBar series):base(series)
 		{
 			GapWidth=series.GapWidth;
 			// The category names are copied into a new collection rather than shared, so editing

@@ -202,7 +202,7 @@ namespace FarPoint.Win.Chart
             this.rbBanner = new RadioButton();
             base.SuspendLayout();
             this.lbOption.AutoSize = true;
-            this.lbOption.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, (byte)(0));
+            this.lbOption.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
             this.lbOption.Location = new System.Drawing.Point(2, 1);
             this.lbOption.Name = "lbOption";
             this.lbOption.Size = new System.Drawing.Size(59, 18);

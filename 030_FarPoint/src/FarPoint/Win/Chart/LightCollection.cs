@@ -176,7 +176,7 @@ namespace FarPoint.Win.Chart
 		{
 			get
 			{
-				return (Light)inner[ index ];
+				return inner[index];
 			}
 			set
 			{
@@ -772,7 +772,7 @@ namespace FarPoint.Win.Chart
 
 			for ( int i = 0; i < inner.Count; ++i )
 			{
-				Light light = (Light)inner[ i ];
+				Light light = inner[i];
 				// Each light writes its own element named after its type, which ReadXml uses to
 				// choose the class to create.
 				light.WriteXml( writer );

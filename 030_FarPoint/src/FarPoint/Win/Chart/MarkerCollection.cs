@@ -151,7 +151,7 @@ namespace FarPoint.Win.Chart
         {
             get
             {
-                return ( object )this[ index ];
+                return this[index];
             }
             set
             {
@@ -277,9 +277,9 @@ namespace FarPoint.Win.Chart
         {
             if ( _items != null )
             {
-                return ( ( IEnumerator )_items.GetEnumerator() );
+                return _items.GetEnumerator();
             }
-            return ( ( IEnumerator )new List<Marker>().GetEnumerator() );
+            return new List<Marker>().GetEnumerator();
         }
 
         public bool Contains( Marker item )

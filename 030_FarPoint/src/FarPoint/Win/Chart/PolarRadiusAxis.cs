@@ -427,7 +427,7 @@ namespace FarPoint.Win.Chart
 			{
 				// Reference comparison: assigning an equal but distinct Font, Fill or Line still
 				// counts as a change and raises Changed.
-				if ((object)this.titleTextFont != (object)value)
+				if (this.titleTextFont != value)
 				{
 					this.titleTextFont = value;
 					this.OnChanged(EventArgs.Empty);
@@ -443,7 +443,7 @@ namespace FarPoint.Win.Chart
 			get { return this.labelTextFont; }
 			set
 			{
-				if ((object)this.labelTextFont != (object)value)
+				if (this.labelTextFont != value)
 				{
 					this.labelTextFont = value;
 					this.OnChanged(EventArgs.Empty);
@@ -459,7 +459,7 @@ namespace FarPoint.Win.Chart
 			get { return this.titleTextFill; }
 			set
 			{
-				if ((object)this.titleTextFill != (object)value)
+				if (this.titleTextFill != value)
 				{
 					this.titleTextFill = value;
 					this.OnChanged(EventArgs.Empty);
@@ -475,7 +475,7 @@ namespace FarPoint.Win.Chart
 			get { return this.labelTextFill; }
 			set
 			{
-				if ((object)this.labelTextFill != (object)value)
+				if (this.labelTextFill != value)
 				{
 					this.labelTextFill = value;
 					this.OnChanged(EventArgs.Empty);
@@ -491,7 +491,7 @@ namespace FarPoint.Win.Chart
 			get { return this.rulerLine; }
 			set
 			{
-				if ((object)this.rulerLine != (object)value)
+				if (this.rulerLine != value)
 				{
 					this.rulerLine = value;
 					this.OnChanged(EventArgs.Empty);
@@ -507,7 +507,7 @@ namespace FarPoint.Win.Chart
 			get { return this.majorGridLine; }
 			set
 			{
-				if ((object)this.majorGridLine != (object)value)
+				if (this.majorGridLine != value)
 				{
 					this.majorGridLine = value;
 					this.OnChanged(EventArgs.Empty);
@@ -523,7 +523,7 @@ namespace FarPoint.Win.Chart
 			get { return this.minorGridLine; }
 			set
 			{
-				if ((object)this.minorGridLine != (object)value)
+				if (this.minorGridLine != value)
 				{
 					this.minorGridLine = value;
 					this.OnChanged(EventArgs.Empty);

@@ -57,9 +57,9 @@ namespace FarPoint.Win.Chart
 			m_PointFills = new FillCollection();
 			m_PointMarkers = new MarkerCollection();
 
-			m_PointBorder = (Line)DefaultPointBorder;
-			m_PointFill = (Fill)DefaultPointFill;
-			m_PointMarker = (Marker)DefaultPointMarker;
+			m_PointBorder = DefaultPointBorder;
+			m_PointFill = DefaultPointFill;
+			m_PointMarker = DefaultPointMarker;
 			m_GapDepth = DefaultGapDepth;
 			m_VaryColors = DefaultVaryColors;
 			m_LabelContainsValue = DefaultLabelContainsValue;
@@ -212,7 +212,7 @@ namespace FarPoint.Win.Chart
 			{
 				// Compares by reference, so assigning a different object with equal content still
 				// raises Changed.
-				if ((object)m_PointBorder != (object)value)
+				if (m_PointBorder != value)
 				{
 					m_PointBorder = value;
 					this.OnChanged(EventArgs.Empty);
@@ -236,7 +236,7 @@ namespace FarPoint.Win.Chart
 			}
 			set
 			{
-				if ((object)m_PointFill != (object)value)
+				if (m_PointFill != value)
 				{
 					m_PointFill = value;
 					this.OnChanged(EventArgs.Empty);
@@ -260,7 +260,7 @@ namespace FarPoint.Win.Chart
 			}
 			set
 			{
-				if ((object)m_PointMarker != (object)value)
+				if (m_PointMarker != value)
 				{
 					m_PointMarker = value;
 					this.OnChanged(EventArgs.Empty);
@@ -290,7 +290,7 @@ namespace FarPoint.Win.Chart
 				{
 					// Accepted range is 0 to 5 inclusive, for example 0, 1.5 or 5; 5.1 or -0.1
 					// throws.
-					if ((float)0 <= value && value <= (float)5)
+					if (0 <= value && value <= 5)
 					{
 						m_GapDepth = value;
 						this.OnChanged(EventArgs.Empty);

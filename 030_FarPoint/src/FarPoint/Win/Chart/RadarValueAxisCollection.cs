@@ -134,7 +134,7 @@ namespace FarPoint.Win.Chart
 				// Assigning the element already at this index does nothing and raises no change
 				// notice; the null check sits inside this branch, so a null is only rejected when
 				// it would replace an existing axis.
-				if ((object)this.axes[index] != (object)value)
+				if (this.axes[index] != value)
 				{
 					if (value == null)
 					{
@@ -397,7 +397,7 @@ namespace FarPoint.Win.Chart
 					System.EventHandler handler3 = (System.EventHandler)System.Delegate.Combine(handler2, value);
 					handler1 = System.Threading.Interlocked.CompareExchange(ref this.changed, handler3, handler2);
 				}
-				while ((object)handler1 != (object)handler2);
+				while (handler1 != (object)handler2);
 			}
 			remove
 			{
@@ -410,7 +410,7 @@ namespace FarPoint.Win.Chart
 					System.EventHandler handler3 = (System.EventHandler)System.Delegate.Remove(handler2, value);
 					handler1 = System.Threading.Interlocked.CompareExchange(ref this.changed, handler3, handler2);
 				}
-				while ((object)handler1 != (object)handler2);
+				while (handler1 != (object)handler2);
 			}
 		}
 

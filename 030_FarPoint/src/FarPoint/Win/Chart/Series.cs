@@ -415,7 +415,7 @@ namespace FarPoint.Win.Chart
 			}
 			set
 			{
-				if ((object)this.labelTextFill != (object)value)
+				if (this.labelTextFill != value)
 				{
 					this.labelTextFill = value; 
 					OnChanged(EventArgs.Empty);
@@ -433,7 +433,7 @@ namespace FarPoint.Win.Chart
 			}
 			set
 			{
-				if ((object)this.labelBorder != (object)value)
+				if (this.labelBorder != value)
 				{
 					this.labelBorder = value; 
 					OnChanged(EventArgs.Empty);
@@ -451,7 +451,7 @@ namespace FarPoint.Win.Chart
 			}
 			set
 			{
-				if ((object)this.labelFill != (object)value)
+				if (this.labelFill != value)
 				{
 					this.labelFill = value; 
 					OnChanged(EventArgs.Empty);
@@ -981,7 +981,7 @@ namespace FarPoint.Win.Chart
 						this._seriesNameDataField = (string) entry.Value;
 						break;
 					case "SeriesNameDataSource":
-						this._seriesNameDataSource = (object) entry.Value;
+						this._seriesNameDataSource = entry.Value;
 						break;
 					case "StartXmlElement":
 						_startXmlElement = (string) entry.Value;

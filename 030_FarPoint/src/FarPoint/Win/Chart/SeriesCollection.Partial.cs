@@ -629,7 +629,7 @@ namespace FarPoint.Win.Chart
                     prev = target;
                     ListChangedEventHandler newEvent = (ListChangedEventHandler)Delegate.Combine(prev, value);
                     target = System.Threading.Interlocked.CompareExchange(ref _listChanged, newEvent, prev);
-                } while ((object)target != (object)prev);
+                } while (target != (object)prev);
             }
 
             // Same compare-exchange loop for unsubscribe. Removing a handler that was never added
@@ -642,7 +642,7 @@ namespace FarPoint.Win.Chart
                     prev = target;
                     ListChangedEventHandler newEvent = (ListChangedEventHandler)Delegate.Remove(prev, value);
                     target = System.Threading.Interlocked.CompareExchange(ref _listChanged, newEvent, prev);
-                } while ((object)target != (object)prev);
+                } while (target != (object)prev);
             }
         }
 

@@ -1450,7 +1450,7 @@ namespace FarPoint.Win.Chart
         {
             private int seriesIndex;
 
-            public BoxWhiskerSeriesLabelCreator(YPlotArea area, BoxWhiskerSeries series, int dataPointIndex, int seriesIndex) : base(area, (YSeries)series, dataPointIndex)
+            public BoxWhiskerSeriesLabelCreator(YPlotArea area, BoxWhiskerSeries series, int dataPointIndex, int seriesIndex) : base(area, series, dataPointIndex)
             {
                 this.seriesIndex = seriesIndex;
             }
@@ -1496,11 +1496,11 @@ namespace FarPoint.Win.Chart
 
         internal class HighLowChartLabelCreator : YSeriesLabelCreator
         {
-            public HighLowChartLabelCreator(YPlotArea area, HighLowAreaSeries series, int dataPointIndex) : this(area, (YSeries)series, dataPointIndex, series.HighValues, series.LowValues, series.LabelContainsHighValue, series.LabelContainsLowValue)
+            public HighLowChartLabelCreator(YPlotArea area, HighLowAreaSeries series, int dataPointIndex) : this(area, series, dataPointIndex, series.HighValues, series.LowValues, series.LabelContainsHighValue, series.LabelContainsLowValue)
             {
             }
 
-            public HighLowChartLabelCreator(YPlotArea area, HighLowBarSeries series, int dataPointIndex) : this(area, (YSeries)series, dataPointIndex, series.HighValues, series.LowValues, series.LabelContainsHighValue, series.LabelContainsLowValue)
+            public HighLowChartLabelCreator(YPlotArea area, HighLowBarSeries series, int dataPointIndex) : this(area, series, dataPointIndex, series.HighValues, series.LowValues, series.LabelContainsHighValue, series.LabelContainsLowValue)
             {
             }
 
@@ -1594,7 +1594,7 @@ namespace FarPoint.Win.Chart
 
         internal class HighLowCloseChartLabelCreator : HighLowChartLabelCreator
         {
-            public HighLowCloseChartLabelCreator(YPlotArea area, HighLowCloseSeries series, int dataPointIndex) : this(area, (YSeries)series, dataPointIndex, series.HighValues, series.LowValues, series.CloseValues, series.LabelContainsHighValue, series.LabelContainsLowValue, series.LabelContainsCloseValue)
+            public HighLowCloseChartLabelCreator(YPlotArea area, HighLowCloseSeries series, int dataPointIndex) : this(area, series, dataPointIndex, series.HighValues, series.LowValues, series.CloseValues, series.LabelContainsHighValue, series.LabelContainsLowValue, series.LabelContainsCloseValue)
             {
             }
 
@@ -1666,13 +1666,13 @@ namespace FarPoint.Win.Chart
 
         internal class OpenHighLowCloseChartLabelCreator : HighLowCloseChartLabelCreator
         {
-            public OpenHighLowCloseChartLabelCreator(YPlotArea area, OpenHighLowCloseSeries series, int dataPointIndex) : base(area, (YSeries)series, dataPointIndex, series.HighValues, series.LowValues, series.CloseValues, series.LabelContainsHighValue, series.LabelContainsLowValue, series.LabelContainsCloseValue)
+            public OpenHighLowCloseChartLabelCreator(YPlotArea area, OpenHighLowCloseSeries series, int dataPointIndex) : base(area, series, dataPointIndex, series.HighValues, series.LowValues, series.CloseValues, series.LabelContainsHighValue, series.LabelContainsLowValue, series.LabelContainsCloseValue)
             {
                 this.OpenValues = series.OpenValues;
                 this.OpenValueVisible = series.LabelContainsOpenValue;
             }
 
-            public OpenHighLowCloseChartLabelCreator(YPlotArea area, CandlestickSeries series, int dataPointIndex) : base(area, (YSeries)series, dataPointIndex, series.HighValues, series.LowValues, series.CloseValues, series.LabelContainsHighValue, series.LabelContainsLowValue, series.LabelContainsCloseValue)
+            public OpenHighLowCloseChartLabelCreator(YPlotArea area, CandlestickSeries series, int dataPointIndex) : base(area, series, dataPointIndex, series.HighValues, series.LowValues, series.CloseValues, series.LabelContainsHighValue, series.LabelContainsLowValue, series.LabelContainsCloseValue)
             {
                 this.OpenValues = series.OpenValues;
                 this.OpenValueVisible = series.LabelContainsOpenValue;

@@ -111,7 +111,7 @@ namespace FarPoint.Win.Chart
 		{
 			get
 			{
-				return (System.Collections.Generic.IList<Series>)(_areaSeriesCollection);
+				return _areaSeriesCollection;
 			}
 		}
 

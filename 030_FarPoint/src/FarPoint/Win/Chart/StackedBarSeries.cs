@@ -112,7 +112,7 @@ namespace FarPoint.Win.Chart
 		{
 			get
 			{
-				return (System.Collections.Generic.IList<Series>)(_barSeriesCollection);
+				return _barSeriesCollection;
 			}
 		}
 

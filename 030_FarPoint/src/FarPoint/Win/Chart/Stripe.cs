@@ -70,7 +70,7 @@ namespace FarPoint.Win.Chart
 			{
 				// This is a reference comparison, so assigning an equal but distinct Fill still
 				// raises Changed.
-				if ((object)m_fill != (object)value)
+				if (m_fill != value)
 				{
 					m_fill = value;
 					OnChanged(System.EventArgs.Empty);
@@ -205,7 +205,7 @@ namespace FarPoint.Win.Chart
 					System.EventHandler onOld = System.Threading.Interlocked.CompareExchange( ref _changed, (System.EventHandler) System.EventHandler.Combine( onNew, value ), onNew );
 					onWrite = onOld;
 				}
-				while ((object) onWrite != (object) onNew);
+				while (onWrite != (object) onNew);
 			}
 			remove
 			{
@@ -219,7 +219,7 @@ namespace FarPoint.Win.Chart
 					System.EventHandler onOld = System.Threading.Interlocked.CompareExchange(ref _changed, (System.EventHandler)System.Delegate.Remove(onNew, value), onNew);
 					onWrite = onOld;
 				}
-				while ((object)onWrite != (object)onNew);
+				while (onWrite != (object)onNew);
 			}
 		}
 

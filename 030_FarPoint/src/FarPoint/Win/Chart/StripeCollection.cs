@@ -401,7 +401,7 @@ namespace FarPoint.Win.Chart
 					System.EventHandler onOld = System.Threading.Interlocked.CompareExchange(ref _changed, (System.EventHandler)System.EventHandler.Combine(onNew, value), onNew);
 					onWrite = onOld;
 				}
-				while ((object)onWrite != (object)onNew);
+				while (onWrite != (object)onNew);
 			}
 			remove
 			{
@@ -414,7 +414,7 @@ namespace FarPoint.Win.Chart
 					System.EventHandler onOld = System.Threading.Interlocked.CompareExchange(ref _changed, (System.EventHandler)System.Delegate.Remove(onNew, value), onNew);
 					onWrite = onOld;
 				}
-				while ((object)onWrite != (object)onNew);
+				while (onWrite != (object)onNew);
 			}
 		}
 

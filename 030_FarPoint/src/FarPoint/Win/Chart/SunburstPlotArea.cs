@@ -63,7 +63,7 @@ namespace FarPoint.Win.Chart
 			{
 				// Reassigning the same wall does nothing; null is rejected so that the wall is
 				// never null.
-				if ((object)m_backWall != (object)value)
+				if (m_backWall != value)
 				{
 					if (value == null)
 						throw new System.ArgumentNullException( "value" );

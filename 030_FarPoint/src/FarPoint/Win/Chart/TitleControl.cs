@@ -35,7 +35,7 @@ namespace FarPoint.Win.Chart
             get => this.axis;
             set
             {
-                if ((object)this.axis != (object)value)
+                if (this.axis != value)
                 {
                     this.axis = value;
                     // Built with the isXAxis value from the last SetAxis call, or true if SetAxis
@@ -76,7 +76,7 @@ namespace FarPoint.Win.Chart
             resourceManager = new ResourceManager(name, this.GetType().Assembly);
             // A constructor never returns null, so this check always passes; GetString returns
             // null for a missing key.
-            if ((object)resourceManager != null)
+            if (resourceManager != null)
             {
                 this.checkBoxTitleVisible.Text = resourceManager.GetString("checkBoxTitleVisible");
                 this.labelHeader.Text = resourceManager.GetString("labelHeader");

@@ -53,7 +53,7 @@ namespace FarPoint.Win.Chart
             this.labelTitleOffSet.Size = new System.Drawing.Size(65, 13);
             this.labelTitleOffSet.TabIndex = 78;
             this.labelTitleOffSet.Text = "Title &Offset:";
-            this.labelTitleOffSet.Anchor = ((System.Windows.Forms.AnchorStyles) (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left));
+            this.labelTitleOffSet.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left;
             // 
             // checkBoxTitleVisible
             // 

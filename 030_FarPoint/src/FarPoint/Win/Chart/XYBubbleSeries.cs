@@ -590,7 +590,7 @@ namespace FarPoint.Win.Chart {
                 if (gapDepth != value) {
                     // Both 0 and 5 are accepted, and NaN fails the negated comparisons and is
                     // rejected.
-                    if (!((float)0 <= value) || !(value <= (float)5)) {
+                    if (!(0 <= value) || !(value <= 5)) {
                         throw new ArgumentOutOfRangeException("value");
                     }
 

@@ -75,7 +75,7 @@ namespace FarPoint.Win.Chart
     /// reference.
     /// </summary>
     public XYLineSeries(XYLineSeries series)
-      : base((XYSeries) series)
+      : base(series)
     {
       this.xValues = new DoubleCollection(series.xValues);
       this.yValues = new DoubleCollection(series.yValues);
@@ -108,7 +108,7 @@ namespace FarPoint.Win.Chart
     /// <summary>
     /// Clone goes through the copy constructor, so it follows the same copy-versus-share rules.
     /// </summary>
-    public object Clone() => (object) new XYLineSeries(this);
+    public object Clone() => new XYLineSeries(this);
 
     /// <summary>
     /// Two error bar slots, one per value axis.
@@ -242,7 +242,7 @@ namespace FarPoint.Win.Chart
       {
         // An equal value returns before the range check, so setting the current value never
         // throws.
-        if ((double) this.gapDepth == (double) value)
+        if (this.gapDepth == (double) value)
           return;
         // The negated comparisons also reject NaN, since every comparison with NaN is false. For
         // example, 5.0 is accepted while 5.1, -0.1 and NaN all throw.
@@ -327,7 +327,7 @@ namespace FarPoint.Win.Chart
 
     private void OnPointMarkersChanged(object sender, EventArgs e) => this.OnChanged(EventArgs.Empty);
 
-    public override XmlSchema GetSchema() => (XmlSchema) null;
+    public override XmlSchema GetSchema() => null;
 
     /// <summary>
     /// Attributes are read first, while the reader is still on the start element; base.ReadXml then
@@ -453,16 +453,16 @@ namespace FarPoint.Win.Chart
       ChartHelpers.IValueConverter floatConverter = ChartHelpers.ValueConverters.CreateValueConverter(typeof (float));
       // Null styles are left out rather than written as empty attributes.
       if (this.lineBorder != null)
-        writer.WriteAttributeString("LineBorder", lineConverter.ToInvariantString((object) this.lineBorder));
+        writer.WriteAttributeString("LineBorder", lineConverter.ToInvariantString(this.lineBorder));
       if (this.lineFill != null)
-        writer.WriteAttributeString("LineFill", fillConverter.ToInvariantString((object) this.lineFill));
+        writer.WriteAttributeString("LineFill", fillConverter.ToInvariantString(this.lineFill));
       if (this.pointBorder != null)
-        writer.WriteAttributeString("PointBorder", lineConverter.ToInvariantString((object) this.pointBorder));
+        writer.WriteAttributeString("PointBorder", lineConverter.ToInvariantString(this.pointBorder));
       if (this.pointFill != null)
-        writer.WriteAttributeString("PointFill", fillConverter.ToInvariantString((object) this.pointFill));
+        writer.WriteAttributeString("PointFill", fillConverter.ToInvariantString(this.pointFill));
       if (this.pointMarker != null)
-        writer.WriteAttributeString("PointMarker", markerConverter.ToInvariantString((object) this.pointMarker));
-      writer.WriteAttributeString("GapDepth", floatConverter.ToInvariantString((object) this.gapDepth));
+        writer.WriteAttributeString("PointMarker", markerConverter.ToInvariantString(this.pointMarker));
+      writer.WriteAttributeString("GapDepth", floatConverter.ToInvariantString(this.gapDepth));
       // bool.ToString writes True or False, and bool.Parse reads both back.
       writer.WriteAttributeString("SmoothedLine", this.smoothedLine.ToString());
       writer.WriteAttributeString("VaryColors", this.varyColors.ToString());
@@ -482,35 +482,35 @@ namespace FarPoint.Win.Chart
       if (this.lineFills != null && this.lineFills.Count > 0)
       {
         for (int index = 0; index < this.lineFills.Count; ++index)
-          writer.WriteAttributeString("LineFill" + index.ToString(), fillConverter.ToInvariantString((object) this.lineFills[index]));
+          writer.WriteAttributeString("LineFill" + index.ToString(), fillConverter.ToInvariantString(this.lineFills[index]));
       }
       writer.WriteEndElement();
       writer.WriteStartElement("LineBorders");
       if (this.lineBorders != null && this.lineBorders.Count > 0)
       {
         for (int index = 0; index < this.lineBorders.Count; ++index)
-          writer.WriteAttributeString("LineBorder" + index.ToString(), lineConverter.ToInvariantString((object) this.lineBorders[index]));
+          writer.WriteAttributeString("LineBorder" + index.ToString(), lineConverter.ToInvariantString(this.lineBorders[index]));
       }
       writer.WriteEndElement();
       writer.WriteStartElement("PointBorders");
       if (this.pointBorders != null && this.pointBorders.Count > 0)
       {
         for (int index = 0; index < this.pointBorders.Count; ++index)
-          writer.WriteAttributeString("PointBorder" + index.ToString(), lineConverter.ToInvariantString((object) this.pointBorders[index]));
+          writer.WriteAttributeString("PointBorder" + index.ToString(), lineConverter.ToInvariantString(this.pointBorders[index]));
       }
       writer.WriteEndElement();
       writer.WriteStartElement("PointFills");
       if (this.pointFills != null && this.pointFills.Count > 0)
       {
         for (int index = 0; index < this.pointFills.Count; ++index)
-          writer.WriteAttributeString("PointFill" + index.ToString(), fillConverter.ToInvariantString((object) this.pointFills[index]));
+          writer.WriteAttributeString("PointFill" + index.ToString(), fillConverter.ToInvariantString(this.pointFills[index]));
       }
       writer.WriteEndElement();
       writer.WriteStartElement("PointMarkers");
       if (this.pointMarkers != null && this.pointMarkers.Count > 0)
       {
         for (int index = 0; index < this.pointMarkers.Count; ++index)
-          writer.WriteAttributeString("pointMarker" + index.ToString(), markerConverter.ToInvariantString((object) this.pointMarkers[index]));
+          writer.WriteAttributeString("pointMarker" + index.ToString(), markerConverter.ToInvariantString(this.pointMarkers[index]));
       }
       writer.WriteEndElement();
       writer.WriteEndElement();

@@ -566,7 +566,7 @@ internal class GeneralLabelControl : UserControl
         // labelHeader
         // 
         this.labelHeader.AutoSize = true;
-        this.labelHeader.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.labelHeader.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelHeader.Location = new System.Drawing.Point(2, 1);
         this.labelHeader.Name = "labelHeader";
         this.labelHeader.Size = new System.Drawing.Size(67, 18);

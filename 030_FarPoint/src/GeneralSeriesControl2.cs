@@ -597,8 +597,8 @@ internal class GeneralSeriesControl2 : UserControl
         this._settings.ReservedFlag = this.checkBoxPercent.Checked;
         this._settings.SizeRepresentsArea = this.checkBoxSizeRepresentsArea.Checked;
         this._settings.BubbleSize = Convert.ToSingle(this.txtBubbleSize.NumericValue);
-        this._settings.GapDepth = (float)this.trackBarGapDepth.Value / 100f;
-        this._settings.GapWidth = (float)this.trackBarGapWidth.Value / 100f;
+        this._settings.GapDepth = this.trackBarGapDepth.Value / 100f;
+        this._settings.GapWidth = this.trackBarGapWidth.Value / 100f;
         this._settings.Origin = Convert.ToDouble(this.txtOrigin.NumericValue);
         // The chart is redrawn before listeners hear of the change.
         this._settings.Draw();
@@ -610,13 +610,13 @@ internal class GeneralSeriesControl2 : UserControl
         // The two controls mirror each other. Setting the up-down raises its ValueChanged, which
         // writes the same value back to the track bar. That raises no further event because the
         // value is unchanged, so the loop stops. For example, 150 becomes 1.50.
-        this.numericUpDownGapDepth.Value = Convert.ToDecimal((float)this.trackBarGapDepth.Value / 100f);
+        this.numericUpDownGapDepth.Value = Convert.ToDecimal(this.trackBarGapDepth.Value / 100f);
         this.ApplySettings();
     }
 
     private void trackBarGapWidth_ValueChanged(object sender, EventArgs e)
     {
-        this.numericUpDownGapWidth.Value = Convert.ToDecimal((float)this.trackBarGapWidth.Value / 100f);
+        this.numericUpDownGapWidth.Value = Convert.ToDecimal(this.trackBarGapWidth.Value / 100f);
         this.ApplySettings();
     }
 

@@ -540,190 +540,190 @@ internal static class NativeConstants2
     /// <summary>
     /// From here on, values are written in decimal. For example, PolygonOffsetFill 32823 is 0x8037.
     /// </summary>
-    public const uint PolygonOffsetFactor = (uint)32824;
-    public const uint PolygonOffsetUnits = (uint)10752;
-    public const uint PolygonOffsetPoint = (uint)10753;
-    public const uint PolygonOffsetLine = (uint)10754;
-    public const uint PolygonOffsetFill = (uint)32823;
+    public const uint PolygonOffsetFactor = 32824;
+    public const uint PolygonOffsetUnits = 10752;
+    public const uint PolygonOffsetPoint = 10753;
+    public const uint PolygonOffsetLine = 10754;
+    public const uint PolygonOffsetFill = 32823;
     /// <summary>
     /// The driver may store a sized format at another depth, so read the Texture*Size queries back
     /// when exact size matters.
     /// </summary>
-    public const uint Alpha4 = (uint)32827;
-    public const uint Alpha8 = (uint)32828;
-    public const uint Alpha12 = (uint)32829;
-    public const uint Alpha16 = (uint)32830;
-    public const uint Luminance4 = (uint)32831;
-    public const uint Luminance8 = (uint)32832;
-    public const uint Luminance12 = (uint)32833;
-    public const uint Luminance16 = (uint)32834;
-    public const uint Luminance4Alpha4 = (uint)32835;
-    public const uint Luminance6Alpha2 = (uint)32836;
-    public const uint Luminance8Alpha8 = (uint)32837;
-    public const uint Luminance12Alpha4 = (uint)32838;
-    public const uint Luminance12Alpha12 = (uint)32839;
-    public const uint Luminance16Alpha16 = (uint)32840;
-    public const uint Intensity = (uint)32841;
-    public const uint Intensity4 = (uint)32842;
-    public const uint Intensity8 = (uint)32843;
-    public const uint Intensity12 = (uint)32844;
-    public const uint Intensity16 = (uint)32845;
-    public const uint R3G3B2 = (uint)10768;
-    public const uint Rgb4 = (uint)32847;
-    public const uint Rgb5 = (uint)32848;
-    public const uint Rgb8 = (uint)32849;
-    public const uint Rgb10 = (uint)32850;
-    public const uint Rgb12 = (uint)32851;
-    public const uint Rgb16 = (uint)32852;
-    public const uint Rgba2 = (uint)32853;
-    public const uint Rgba4 = (uint)32854;
-    public const uint Rgb5A1 = (uint)32855;
-    public const uint Rgba8 = (uint)32856;
-    public const uint Rgb10A2 = (uint)32857;
-    public const uint Rgba12 = (uint)32858;
-    public const uint Rgba16 = (uint)32859;
-    public const uint TextureRedSize = (uint)32860;
-    public const uint TextureGreenSize = (uint)32861;
-    public const uint TextureBlueSize = (uint)32862;
-    public const uint TextureAlphaSize = (uint)32863;
-    public const uint TextureLuminanceSize = (uint)32864;
-    public const uint TextureIntensitySize = (uint)32865;
-    public const uint ProxyTexture1D = (uint)32867;
-    public const uint ProxyTexture2D = (uint)32868;
-    public const uint TexturePriority = (uint)32870;
-    public const uint TextureResident = (uint)32871;
-    public const uint TextureBinding1D = (uint)32872;
-    public const uint TextureBinding2D = (uint)32873;
-    public const uint VertexArray = (uint)32884;
-    public const uint NormalArray = (uint)32885;
-    public const uint ColorArray = (uint)32886;
-    public const uint IndexArray = (uint)32887;
-    public const uint TextureCoordArray = (uint)32888;
-    public const uint EdgeFlagArray = (uint)32889;
-    public const uint VertexArraySize = (uint)32890;
-    public const uint VertexArrayType = (uint)32891;
-    public const uint VertexArrayStride = (uint)32892;
-    public const uint NormalArrayType = (uint)32894;
-    public const uint NormalArrayStride = (uint)32895;
-    public const uint ColorArraySize = (uint)32897;
-    public const uint ColorArrayType = (uint)32898;
-    public const uint ColorArrayStride = (uint)32899;
-    public const uint IndexArrayType = (uint)32901;
-    public const uint IndexArrayStride = (uint)32902;
-    public const uint TextureCoordArraySize = (uint)32904;
-    public const uint TextureCoordArrayType = (uint)32905;
-    public const uint TextureCoordArrayStride = (uint)32906;
-    public const uint EdgeFlagArrayStride = (uint)32908;
-    public const uint VertexArrayPointer = (uint)32910;
-    public const uint NormalArrayPointer = (uint)32911;
-    public const uint ColorArrayPointer = (uint)32912;
-    public const uint IndexArrayPointer = (uint)32913;
-    public const uint TextureCoordArrayPointer = (uint)32914;
-    public const uint EdgeFlagArrayPointer = (uint)32915;
+    public const uint Alpha4 = 32827;
+    public const uint Alpha8 = 32828;
+    public const uint Alpha12 = 32829;
+    public const uint Alpha16 = 32830;
+    public const uint Luminance4 = 32831;
+    public const uint Luminance8 = 32832;
+    public const uint Luminance12 = 32833;
+    public const uint Luminance16 = 32834;
+    public const uint Luminance4Alpha4 = 32835;
+    public const uint Luminance6Alpha2 = 32836;
+    public const uint Luminance8Alpha8 = 32837;
+    public const uint Luminance12Alpha4 = 32838;
+    public const uint Luminance12Alpha12 = 32839;
+    public const uint Luminance16Alpha16 = 32840;
+    public const uint Intensity = 32841;
+    public const uint Intensity4 = 32842;
+    public const uint Intensity8 = 32843;
+    public const uint Intensity12 = 32844;
+    public const uint Intensity16 = 32845;
+    public const uint R3G3B2 = 10768;
+    public const uint Rgb4 = 32847;
+    public const uint Rgb5 = 32848;
+    public const uint Rgb8 = 32849;
+    public const uint Rgb10 = 32850;
+    public const uint Rgb12 = 32851;
+    public const uint Rgb16 = 32852;
+    public const uint Rgba2 = 32853;
+    public const uint Rgba4 = 32854;
+    public const uint Rgb5A1 = 32855;
+    public const uint Rgba8 = 32856;
+    public const uint Rgb10A2 = 32857;
+    public const uint Rgba12 = 32858;
+    public const uint Rgba16 = 32859;
+    public const uint TextureRedSize = 32860;
+    public const uint TextureGreenSize = 32861;
+    public const uint TextureBlueSize = 32862;
+    public const uint TextureAlphaSize = 32863;
+    public const uint TextureLuminanceSize = 32864;
+    public const uint TextureIntensitySize = 32865;
+    public const uint ProxyTexture1D = 32867;
+    public const uint ProxyTexture2D = 32868;
+    public const uint TexturePriority = 32870;
+    public const uint TextureResident = 32871;
+    public const uint TextureBinding1D = 32872;
+    public const uint TextureBinding2D = 32873;
+    public const uint VertexArray = 32884;
+    public const uint NormalArray = 32885;
+    public const uint ColorArray = 32886;
+    public const uint IndexArray = 32887;
+    public const uint TextureCoordArray = 32888;
+    public const uint EdgeFlagArray = 32889;
+    public const uint VertexArraySize = 32890;
+    public const uint VertexArrayType = 32891;
+    public const uint VertexArrayStride = 32892;
+    public const uint NormalArrayType = 32894;
+    public const uint NormalArrayStride = 32895;
+    public const uint ColorArraySize = 32897;
+    public const uint ColorArrayType = 32898;
+    public const uint ColorArrayStride = 32899;
+    public const uint IndexArrayType = 32901;
+    public const uint IndexArrayStride = 32902;
+    public const uint TextureCoordArraySize = 32904;
+    public const uint TextureCoordArrayType = 32905;
+    public const uint TextureCoordArrayStride = 32906;
+    public const uint EdgeFlagArrayStride = 32908;
+    public const uint VertexArrayPointer = 32910;
+    public const uint NormalArrayPointer = 32911;
+    public const uint ColorArrayPointer = 32912;
+    public const uint IndexArrayPointer = 32913;
+    public const uint TextureCoordArrayPointer = 32914;
+    public const uint EdgeFlagArrayPointer = 32915;
     /// <summary>
     /// Interleaved layouts name their components in memory order. For example, C4ubV3f is 4 color
     /// bytes followed by 3 floats, a 16-byte stride.
     /// </summary>
-    public const uint V2f = (uint)10784;
-    public const uint V3f = (uint)10785;
-    public const uint C4ubV2f = (uint)10786;
-    public const uint C4ubV3f = (uint)10787;
-    public const uint C3fV3f = (uint)10788;
-    public const uint N3fV3f = (uint)10789;
-    public const uint C4fN3fV3f = (uint)10790;
-    public const uint T2fV3f = (uint)10791;
-    public const uint T4fV4f = (uint)10792;
-    public const uint T2fC4ubV3f = (uint)10793;
-    public const uint T2fC3fV3f = (uint)10794;
-    public const uint T2fN3fV3f = (uint)10795;
-    public const uint T2fC4fN3fV3f = (uint)10796;
-    public const uint T4fC4fN3fV4f = (uint)10797;
+    public const uint V2f = 10784;
+    public const uint V3f = 10785;
+    public const uint C4ubV2f = 10786;
+    public const uint C4ubV3f = 10787;
+    public const uint C3fV3f = 10788;
+    public const uint N3fV3f = 10789;
+    public const uint C4fN3fV3f = 10790;
+    public const uint T2fV3f = 10791;
+    public const uint T4fV4f = 10792;
+    public const uint T2fC4ubV3f = 10793;
+    public const uint T2fC3fV3f = 10794;
+    public const uint T2fN3fV3f = 10795;
+    public const uint T2fC4fN3fV3f = 10796;
+    public const uint T4fC4fN3fV4f = 10797;
 
     /// <summary>
     /// These five are presence flags with value 1, not enumerants. Passed as a parameter, one would
     /// be read as 1.
     /// </summary>
-    public const uint ExtVertexArray = (uint)1;
-    public const uint ExtBgra = (uint)1;
-    public const uint ExtPalettedTexture = (uint)1;
-    public const uint WinSwapHint = (uint)1;
-    public const uint WinDrawRangeElements = (uint)1;
+    public const uint ExtVertexArray = 1;
+    public const uint ExtBgra = 1;
+    public const uint ExtPalettedTexture = 1;
+    public const uint WinSwapHint = 1;
+    public const uint WinDrawRangeElements = 1;
     /// <summary>
     /// Extension names carry the same values as the core names above, so either may be passed. The
     /// *CountExt entries have no core counterpart.
     /// </summary>
-    public const uint VertexArrayExt = (uint)32884;
-    public const uint NormalArrayExt = (uint)32885;
-    public const uint ColorArrayExt = (uint)32886;
-    public const uint IndexArrayExt = (uint)32887;
-    public const uint TextureCoordArrayExt = (uint)32888;
-    public const uint EdgeFlagArrayExt = (uint)32889;
-    public const uint VertexArraySizeExt = (uint)32890;
-    public const uint VertexArrayTypeExt = (uint)32891;
-    public const uint VertexArrayStrideExt = (uint)32892;
-    public const uint VertexArrayCountExt = (uint)32893;
-    public const uint NormalArrayTypeExt = (uint)32894;
-    public const uint NormalArrayStrideExt = (uint)32895;
-    public const uint NormalArrayCountExt = (uint)32896;
-    public const uint ColorArraySizeExt = (uint)32897;
-    public const uint ColorArrayTypeExt = (uint)32898;
-    public const uint ColorArrayStrideExt = (uint)32899;
-    public const uint ColorArrayCountExt = (uint)32900;
-    public const uint IndexArrayTypeExt = (uint)32901;
-    public const uint IndexArrayStrideExt = (uint)32902;
-    public const uint IndexArrayCountExt = (uint)32903;
-    public const uint TextureCoordArraySizeExt = (uint)32904;
-    public const uint TextureCoordArrayTypeExt = (uint)32905;
-    public const uint TextureCoordArrayStrideExt = (uint)32906;
-    public const uint TextureCoordArrayCountExt = (uint)32907;
-    public const uint EdgeFlagArrayStrideExt = (uint)32908;
-    public const uint EdgeFlagArrayCountExt = (uint)32909;
-    public const uint VertexArrayPointerExt = (uint)32910;
-    public const uint NormalArrayPointerExt = (uint)32911;
-    public const uint ColorArrayPointerExt = (uint)32912;
-    public const uint IndexArrayPointerExt = (uint)32913;
-    public const uint TextureCoordArrayPointerExt = (uint)32914;
-    public const uint EdgeFlagArrayPointerExt = (uint)32915;
+    public const uint VertexArrayExt = 32884;
+    public const uint NormalArrayExt = 32885;
+    public const uint ColorArrayExt = 32886;
+    public const uint IndexArrayExt = 32887;
+    public const uint TextureCoordArrayExt = 32888;
+    public const uint EdgeFlagArrayExt = 32889;
+    public const uint VertexArraySizeExt = 32890;
+    public const uint VertexArrayTypeExt = 32891;
+    public const uint VertexArrayStrideExt = 32892;
+    public const uint VertexArrayCountExt = 32893;
+    public const uint NormalArrayTypeExt = 32894;
+    public const uint NormalArrayStrideExt = 32895;
+    public const uint NormalArrayCountExt = 32896;
+    public const uint ColorArraySizeExt = 32897;
+    public const uint ColorArrayTypeExt = 32898;
+    public const uint ColorArrayStrideExt = 32899;
+    public const uint ColorArrayCountExt = 32900;
+    public const uint IndexArrayTypeExt = 32901;
+    public const uint IndexArrayStrideExt = 32902;
+    public const uint IndexArrayCountExt = 32903;
+    public const uint TextureCoordArraySizeExt = 32904;
+    public const uint TextureCoordArrayTypeExt = 32905;
+    public const uint TextureCoordArrayStrideExt = 32906;
+    public const uint TextureCoordArrayCountExt = 32907;
+    public const uint EdgeFlagArrayStrideExt = 32908;
+    public const uint EdgeFlagArrayCountExt = 32909;
+    public const uint VertexArrayPointerExt = 32910;
+    public const uint NormalArrayPointerExt = 32911;
+    public const uint ColorArrayPointerExt = 32912;
+    public const uint IndexArrayPointerExt = 32913;
+    public const uint TextureCoordArrayPointerExt = 32914;
+    public const uint EdgeFlagArrayPointerExt = 32915;
 
-    public const uint DoubleExt = (uint)5130;
+    public const uint DoubleExt = 5130;
 
     /// <summary>
     /// BGR and BGRA store blue first in memory, matching the Windows bitmap layout, so such image
     /// data can be uploaded without swapping bytes.
     /// </summary>
-    public const uint BgrExt = (uint)32992;
-    public const uint BgraExt = (uint)32993;
-    public const uint ColorTableFormatExt = (uint)32984;
-    public const uint ColorTableWidthExt = (uint)32985;
-    public const uint ColorTableRedSizeExt = (uint)32986;
-    public const uint ColorTableGreenSizeExt = (uint)32987;
-    public const uint ColorTableBlueSizeExt = (uint)32988;
-    public const uint ColorTableAlphaSizeExt = (uint)32989;
-    public const uint ColorTableLuminanceSizeExt = (uint)32990;
-    public const uint ColorTableIntensitySizeExt = (uint)32991;
-    public const uint ColorIndex1Ext = (uint)32994;
-    public const uint ColorIndex2Ext = (uint)32995;
-    public const uint ColorIndex4Ext = (uint)32996;
-    public const uint ColorIndex8Ext = (uint)32997;
-    public const uint ColorIndex12Ext = (uint)32998;
-    public const uint ColorIndex16Ext = (uint)32999;
-    public const uint MaxElementsVerticesWin = (uint)33000;
-    public const uint MaxElementsIndicesWin = (uint)33001;
-    public const uint PhongWin = (uint)33002;
-    public const uint PhongHintWin = (uint)33003;
-    public const uint FogSpecularTextureWin = (uint)33004;
+    public const uint BgrExt = 32992;
+    public const uint BgraExt = 32993;
+    public const uint ColorTableFormatExt = 32984;
+    public const uint ColorTableWidthExt = 32985;
+    public const uint ColorTableRedSizeExt = 32986;
+    public const uint ColorTableGreenSizeExt = 32987;
+    public const uint ColorTableBlueSizeExt = 32988;
+    public const uint ColorTableAlphaSizeExt = 32989;
+    public const uint ColorTableLuminanceSizeExt = 32990;
+    public const uint ColorTableIntensitySizeExt = 32991;
+    public const uint ColorIndex1Ext = 32994;
+    public const uint ColorIndex2Ext = 32995;
+    public const uint ColorIndex4Ext = 32996;
+    public const uint ColorIndex8Ext = 32997;
+    public const uint ColorIndex12Ext = 32998;
+    public const uint ColorIndex16Ext = 32999;
+    public const uint MaxElementsVerticesWin = 33000;
+    public const uint MaxElementsIndicesWin = 33001;
+    public const uint PhongWin = 33002;
+    public const uint PhongHintWin = 33003;
+    public const uint FogSpecularTextureWin = 33004;
     /// <summary>
     /// LogicOp shares 3057 (0xBF1) with IndexLogicOp, and TextureComponents shares 4099 (0x1003)
     /// with TextureInternalFormat.
     /// </summary>
-    public const uint LogicOp = (uint)3057;
-    public const uint TextureComponents = (uint)4099;
+    public const uint LogicOp = 3057;
+    public const uint TextureComponents = 4099;
     /// <summary>
     /// These two are the same value. Enabling it has an effect only on a pixel format chosen with
     /// SampleBuffers set.
     /// </summary>
-    public const uint Multisample = (uint)32925;
-    public const uint MultisampleArb = (uint)32925;
+    public const uint Multisample = 32925;
+    public const uint MultisampleArb = 32925;
 }
 
 /// <summary>

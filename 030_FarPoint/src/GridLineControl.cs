@@ -229,7 +229,7 @@ internal class GridLineControl : UserControl
         // labelHeader
         // 
         this.labelHeader.AutoSize = true;
-        this.labelHeader.Font = new Font("Tahoma", 11.25F, FontStyle.Bold, GraphicsUnit.Point, ((byte)(0)));
+        this.labelHeader.Font = new Font("Tahoma", 11.25F, FontStyle.Bold, GraphicsUnit.Point, 0);
         this.labelHeader.Location = new Point(2, 1);
         this.labelHeader.Name = "labelHeader";
         this.labelHeader.Size = new Size(76, 18);

@@ -200,7 +200,7 @@ internal class HoverListView : ListView
 		base.MultiSelect = false;
 		smallImageList = new ImageList();
 		// Version 5 gets the classic tile sizes; every later version uses the newer tile size.
-		switch ((int)Environment.OSVersion.Version.Major)
+		switch (Environment.OSVersion.Version.Major)
 		{
 		case 5:
 			Columns.Add("A", classicTileHeight);
@@ -243,7 +243,7 @@ internal class HoverListView : ListView
 		// A new ImageList with the scaled size replaces the old one, because the SmallImageList
 		// image size sets the tile size of every item.
 		smallImageList = new ImageList();
-		switch ((int)Environment.OSVersion.Version.Major)
+		switch (Environment.OSVersion.Version.Major)
 		{
 		case 5:
 			Columns.Add("A", classicTileHeight);
@@ -622,9 +622,9 @@ internal class HoverListView : ListView
 	/// </summary>
 	private static Color Blend(float alpha, Color color)
 	{
-		int r = (int)((float)(int)color.R * alpha + 255f * (255f - alpha)) / 255;
-		int g = (int)((float)(int)color.G * alpha + 255f * (255f - alpha)) / 255;
-		int b = (int)((float)(int)color.B * alpha + 255f * (255f - alpha)) / 255;
+		int r = (int)(color.R * alpha + 255f * (255f - alpha)) / 255;
+		int g = (int)(color.G * alpha + 255f * (255f - alpha)) / 255;
+		int b = (int)(color.B * alpha + 255f * (255f - alpha)) / 255;
 		return Color.FromArgb(r, g, b);
 	}
 

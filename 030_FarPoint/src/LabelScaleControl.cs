@@ -565,7 +565,7 @@ internal class LabelScaleControl : UserControl
         // labelHeader
         // 
         this.labelHeader.AutoSize = true;
-        this.labelHeader.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.labelHeader.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelHeader.Location = new System.Drawing.Point(2, 1);
         this.labelHeader.Name = "labelHeader";
         this.labelHeader.Size = new System.Drawing.Size(49, 18);
@@ -694,7 +694,7 @@ internal class LabelScaleControl : UserControl
         // 
         // txtMinimum
         // 
-        this.txtMinimum.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+        this.txtMinimum.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
         this.txtMinimum.StoredText = null;
         this.txtMinimum.Location = new System.Drawing.Point(230, 92);
         this.txtMinimum.Name = "txtMinimum";
@@ -705,7 +705,7 @@ internal class LabelScaleControl : UserControl
         // 
         // txtMinorUnit
         // 
-        this.txtMinorUnit.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+        this.txtMinorUnit.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
         this.txtMinorUnit.StoredText = null;
         this.txtMinorUnit.Location = new System.Drawing.Point(230, 46);
         this.txtMinorUnit.Name = "txtMinorUnit";
@@ -716,7 +716,7 @@ internal class LabelScaleControl : UserControl
         // 
         // txtMaximum
         // 
-        this.txtMaximum.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+        this.txtMaximum.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
         this.txtMaximum.StoredText = null;
         this.txtMaximum.Location = new System.Drawing.Point(230, 69);
         this.txtMaximum.Name = "txtMaximum";
@@ -727,7 +727,7 @@ internal class LabelScaleControl : UserControl
         // 
         // txtMajorUnit
         // 
-        this.txtMajorUnit.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+        this.txtMajorUnit.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
         this.txtMajorUnit.StoredText = null;
         this.txtMajorUnit.Location = new System.Drawing.Point(230, 23);
         this.txtMajorUnit.Name = "txtMajorUnit";

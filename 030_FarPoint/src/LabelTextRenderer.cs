@@ -193,8 +193,8 @@ internal class LabelTextRenderer : TextRendererBase, IActivatable {
 			for(int j = 0; j < measure.Height; j += size.Height){
 				PointF pt = new PointF(i, j);
 				SizeF sz = new SizeF(
-                        Math.Min(measure.Width - i, (float)size.Width),
-                        Math.Min(measure.Height - j, (float)size.Height));
+                        Math.Min(measure.Width - i, size.Width),
+                        Math.Min(measure.Height - j, size.Height));
 				SizeF sa;
 				Bitmap bmp = RenderTextTile(text, measure, font, fill2, pt, sz, direction, degrees, out sa);
 				// A null tile means GDI+ failed to render it; that tile is skipped and the rest
@@ -783,7 +783,7 @@ internal class LabelTextRenderer : TextRendererBase, IActivatable {
 
             // If a degree of rotation is specified, compute the measurement of the specified text when rotated by specified degrees.
             if (degree != 0 | loose) {
-                double radian = Math.PI * ((double)(degree) / 180.0);
+                double radian = Math.PI * (degree / 180.0);
 				// Compute the shape and size based on degree of rotation.
 				float zX = -measure.Width / 2.0f;
 				float zY = -measure.Height / 2.0f;

@@ -463,7 +463,7 @@ internal class MarkerControl : System.Windows.Forms.UserControl
         // labelHeader
         // 
         this.labelHeader.AutoSize = true;
-        this.labelHeader.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.labelHeader.Font = new System.Drawing.Font("Tahoma", 11.25F, System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.labelHeader.Location = new System.Drawing.Point(2, 1);
         this.labelHeader.Name = "labelHeader";
         this.labelHeader.Size = new System.Drawing.Size(62, 18);
@@ -588,7 +588,7 @@ internal class MarkerControl : System.Windows.Forms.UserControl
         // radioButtonX
         // 
         this.radioButtonX.AutoSize = true;
-        this.radioButtonX.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+        this.radioButtonX.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, 0);
         this.radioButtonX.Location = new System.Drawing.Point(4, 123);
         this.radioButtonX.Name = "radioButtonX";
         this.radioButtonX.Size = new System.Drawing.Size(31, 17);

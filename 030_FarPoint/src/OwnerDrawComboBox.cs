@@ -47,7 +47,7 @@ internal class OwnerDrawComboBox : ComboBox
             sText = this.GetItemText(this.Items[index]);
 
             SolidBrush b = new SolidBrush(e.ForeColor);
-            e.Graphics.DrawString(sText, e.Font, b, new PointF(e.Bounds.X, (float)e.Bounds.Y));
+            e.Graphics.DrawString(sText, e.Font, b, new PointF(e.Bounds.X, e.Bounds.Y));
             b.Dispose();
         }
     }

@@ -44,7 +44,7 @@ internal class Plot2DTransform : IChartDataModel
 		get
 		{
 			// The reversed flag, origin and interval all come from the X axis only.
-			return ((AxisScaleBase)XAxis).RequiresRescale;
+			return XAxis.RequiresRescale;
 		}
 	}
 	double IChartDataModel.Origin

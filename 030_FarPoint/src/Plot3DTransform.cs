@@ -29,7 +29,7 @@ internal class Plot3DTransform : IChartDataModel
 	{
 		get
 		{
-			return ((AxisScaleBase)XAxis).RequiresRescale;
+			return XAxis.RequiresRescale;
 		}
 	}
 	double IChartDataModel.Origin

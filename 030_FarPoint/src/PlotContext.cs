@@ -131,7 +131,7 @@ internal class PlotContext : IChartDataModel
 
 	bool IChartDataModel.IsReversed
 	{
-		get { return ((AxisScaleBase)this.indexScale).RequiresRescale; }
+		get { return this.indexScale.RequiresRescale; }
 	}
 
 	double IChartDataModel.Origin

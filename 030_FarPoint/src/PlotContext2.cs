@@ -138,7 +138,7 @@ internal class PlotContext2 : IChartDataModel
 
 	bool IChartDataModel.IsReversed
 	{
-		get { return ((AxisScaleBase)this.x).RequiresRescale; }
+		get { return this.x.RequiresRescale; }
 	}
 
 	double IChartDataModel.Origin

@@ -363,7 +363,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						{
 							// Bars are found by the point index they carry, because array slots
 							// can be null and do not have to line up with point indices.
-							if (d != null && ((SeriesPointBase)d).PointIndex == s.PointIndex)
+							if (d != null && d.PointIndex == s.PointIndex)
 							{
 								p = d;
 								break;
@@ -4215,7 +4215,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 									{
 										// Start-edge hits report the group's stored index minus
 										// one.
-										hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).PointIndex - 1);
+										hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, c.PointIndex - 1);
 										return hit;
 									}
 								}
@@ -4237,7 +4237,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 										{
 											// The closing edge reports the group's own stored
 											// index.
-											hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).PointIndex);
+											hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, c.PointIndex);
 											return hit;
 										}
 									}
@@ -4257,7 +4257,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 								{
 									if (rects[k].Contains(new PointF(x, y)))
 									{
-										hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).PointIndex - 1);
+										hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, c.PointIndex - 1);
 										return hit;
 									}
 								}
@@ -4278,7 +4278,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 									{
 										if (rects[k].Contains(new PointF(x, y)))
 										{
-											hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)c).PointIndex);
+											hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, c.PointIndex);
 											return hit;
 										}
 									}
@@ -4531,7 +4531,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 								{
 									// Bar hits report the bar's stored point index, matching how
 									// individual bars are selected.
-									hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, ((SeriesPointBase)en).PointIndex);
+									hit = new SeriesHitTest(s.PlotArea, s.SeriesGroup, s.Series, en.PointIndex);
 									return hit;
 								}
 							}
@@ -4546,7 +4546,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 						foreach (BarPoint d in items.Points)
 						{
 							// Matched by stored point index, as in CollectBarPointGrips.
-							if (d != null && ((SeriesPointBase)d).PointIndex == s.PointIndex)
+							if (d != null && d.PointIndex == s.PointIndex)
 							{
 								p = d;
 								break;

@@ -432,9 +432,9 @@ internal class ToolTipWindow : NativeWindow, IDisposable
                 {
                     // Fills the small bottom-right corner square left outside the cut outline,
                     // which gives the shadow tint.
-                    PointF tfPointFArray1 = new PointF(rectangle1.Right - num1 - 0.5f, (float)rectangle1.Bottom);
-                    PointF tfPointFArray2 = new PointF((float)rectangle1.Right, (float)rectangle1.Bottom);
-                    PointF tfPointFArray3 = new PointF((float)rectangle1.Right, rectangle1.Bottom - num1 - 0.5f);
+                    PointF tfPointFArray1 = new PointF(rectangle1.Right - num1 - 0.5f, rectangle1.Bottom);
+                    PointF tfPointFArray2 = new PointF(rectangle1.Right, rectangle1.Bottom);
+                    PointF tfPointFArray3 = new PointF(rectangle1.Right, rectangle1.Bottom - num1 - 0.5f);
                     PointF tfPointFArray4 = new PointF(rectangle1.Right - num1 - 0.5f, rectangle1.Bottom - num1 - 0.5f);
                     g.FillPolygon(brush, new PointF[] { tfPointFArray1, tfPointFArray2, tfPointFArray3, tfPointFArray4 });
 
@@ -495,11 +495,11 @@ internal class ToolTipWindow : NativeWindow, IDisposable
         }
         if (this.hideTimer != null)
         {
-            ((Component)this.hideTimer).Dispose();
+            this.hideTimer.Dispose();
         }
         if (this.showTimer != null)
         {
-            ((Component)this.showTimer).Dispose();
+            this.showTimer.Dispose();
         }
         ConverterRegistry.DestroyWindow(base.Handle);
         GC.SuppressFinalize(this);

@@ -181,7 +181,7 @@ internal class CoordinateMapper2D : IChartDataModel
 
 	bool IChartDataModel.IsReversed
 	{
-		get { return ((AxisScaleBase)this.PrimaryScale).RequiresRescale; }
+		get { return this.PrimaryScale.RequiresRescale; }
 	}
 
 	/// <summary>
@@ -410,7 +410,7 @@ internal class CoordinateMapper3D : IChartDataModel
 
 	bool IChartDataModel.IsReversed
 	{
-		get { return ((AxisScaleBase)this.PrimaryScale).RequiresRescale; }
+		get { return this.PrimaryScale.RequiresRescale; }
 	}
 
 	double IChartDataModel.Origin

@@ -450,8 +450,8 @@ namespace FarPoint.PluginCalendar.WinForms
 
 			// Grid of three rows and four columns, so the pop-up is four cells wide and three
 			// high.
-			height = (int)(maxH * 3);
-			width = (int)(maxW * 4);
+			height = maxH * 3;
+			width = maxW * 4;
 
 			g.Dispose();
 

@@ -69,6 +69,6 @@ public class RecurringDateElement : DayElement
 
 	public override object Clone()
 	{
-		return new RecurringDateElement((object)this);
+		return new RecurringDateElement(this);
 	}
 }

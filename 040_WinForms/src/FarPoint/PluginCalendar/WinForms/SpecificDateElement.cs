@@ -76,6 +76,6 @@ public class SpecificDateElement : DayElement
 	/// </summary>
 	public override object Clone()
 	{
-		return new SpecificDateElement((object)this);
+		return new SpecificDateElement(this);
 	}
 }

@@ -2575,9 +2575,9 @@ namespace FarPoint.PluginCalendar.WinForms
                         }
                         // SetBounds is called only on an actual change, to avoid needless layout
                         // and repaint in the element.
-                        if (((ElementWindowless)month).Rectangle != monthRect)
+                        if (month.Rectangle != monthRect)
                         {
-                            ((ElementWindowless)month).SetBounds(monthRect);
+                            month.SetBounds(monthRect);
                         }
                     }
                     if (year != null)
@@ -2611,9 +2611,9 @@ namespace FarPoint.PluginCalendar.WinForms
                                 yearRect = new Rectangle(activeRect.X, activeRect.Y, 0, 0);
                                 break;
                         }
-                        if (((ElementWindowless)year).Rectangle != yearRect)
+                        if (year.Rectangle != yearRect)
                         {
-                            ((ElementWindowless)year).SetBounds(yearRect);
+                            year.SetBounds(yearRect);
                         }
                     }
                 }
@@ -2664,13 +2664,13 @@ namespace FarPoint.PluginCalendar.WinForms
                     
                     // Single-line mode casts month and year without a null check, so it expects
                     // both elements to exist.
-                    if (((ElementWindowless)month).Rectangle != r)
+                    if (month.Rectangle != r)
                     {
-                        ((ElementWindowless)month).SetBounds(r);
+                        month.SetBounds(r);
                     }
-                    if (((ElementWindowless)year).Rectangle != r2)
+                    if (year.Rectangle != r2)
                     {
-                        ((ElementWindowless)year).SetBounds(r2);
+                        year.SetBounds(r2);
                     }
 
                    
@@ -2729,8 +2729,8 @@ namespace FarPoint.PluginCalendar.WinForms
 
             // The weekday of the 1st sets the column of the first day. DayOfWeek counts Sunday as
             // 0.
-            DateTime dt = new DateTime((int)year.Year, (int)month.Month, 1);
-            DayOfWeek firstDay = (DayOfWeek)dt.DayOfWeek;
+            DateTime dt = new DateTime(year.Year, month.Month, 1);
+            DayOfWeek firstDay = dt.DayOfWeek;
             int firstDayOfMonth = (int)firstDay;
             int daysInMonth = DateTime.DaysInMonth(year.Year, month.Month);
             if (!daysOnly)

@@ -54,15 +54,15 @@ namespace FarPoint.PluginCalendar.WinForms
       foreach (IYearChangingNotify yearChangingNotify in ((YearElement) obj).YearChangingNotifyList)
       {
         // A listener already in the list is not added a second time.
-        if (!this.m_alYearChangingNotifyList.Contains((object) yearChangingNotify))
-          this.m_alYearChangingNotifyList.Add((object) yearChangingNotify);
+        if (!this.m_alYearChangingNotifyList.Contains(yearChangingNotify))
+          this.m_alYearChangingNotifyList.Add(yearChangingNotify);
       }
       if (this.m_alYearChangedNotifyList == null)
         this.m_alYearChangedNotifyList = new ArrayList();
       foreach (IYearChangedNotify yearChangedNotify in ((YearElement) obj).YearChangedNotifyList)
       {
-        if (!this.m_alYearChangedNotifyList.Contains((object) yearChangedNotify))
-          this.m_alYearChangedNotifyList.Add((object) yearChangedNotify);
+        if (!this.m_alYearChangedNotifyList.Contains(yearChangedNotify))
+          this.m_alYearChangedNotifyList.Add(yearChangedNotify);
       }
     }
 
@@ -76,10 +76,10 @@ namespace FarPoint.PluginCalendar.WinForms
       this._bSetText = false;
       this.Year = DateTime.Today.Year;
       this.elementStyle = new ElementStyle();
-      this.m_Form = (Form) null;
+      this.m_Form = null;
       this.listShown = false;
       this.m_iPrevYear = this._year;
-      this.buttonElement = (ButtonElement) null;
+      this.buttonElement = null;
       this.m_bBackColorSet = false;
       this.m_bForeColorSet = false;
       this.m_alYearChangingNotifyList = new ArrayList();
@@ -274,7 +274,7 @@ namespace FarPoint.PluginCalendar.WinForms
           this.ForeColorPriv = ElementWindowless.FORE_COLOR_DEFAULT;
         if (!flag1)
           return;
-        this.FontPriv = (Font) null;
+        this.FontPriv = null;
       }
       else
         base.PaintTextAndPicture(g, r);
@@ -330,7 +330,7 @@ namespace FarPoint.PluginCalendar.WinForms
           while (num4 == 0)
           {
             SizeF sizeF1 = graphics.MeasureString("00000", new Font(font.FontFamily, num3 + 1f));
-            if ((double) sizeF1.Height > (double) (num2 / 3) || (double) sizeF1.Width > (double) (num1 / 4))
+            if ((double) sizeF1.Height > num2 / 3 || (double) sizeF1.Width > num1 / 4)
               num4 = 1;
             else
             {
@@ -360,16 +360,16 @@ namespace FarPoint.PluginCalendar.WinForms
         this.m_Form.DesktopLocation = new Point(Math.Max(0, screen.X + screen.Width - num1), screen.Y + screen.Height);
         ElementControl elementControl1 = new ElementControl();
         elementControl1.Name = "ddYearScrollLeft";
-        elementControl1.Border = (IBorder) new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);
-        elementControl1.ForegroundImage = new Picture((object) this.scrollDown.ForegroundImage);
+        elementControl1.Border = new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);
+        elementControl1.ForegroundImage = new Picture(this.scrollDown.ForegroundImage);
         elementControl1.CanFocus = false;
-        elementControl1.Parent = (Control) this.m_Form;
+        elementControl1.Parent = this.m_Form;
         elementControl1.Visible = true;
         elementControl1.Size = new Size(num5, num6);
         elementControl1.Location = new Point(0, 0);
         elementControl1.MouseUp += new MouseEventHandler(this.OnDDYearApply);
         elementControl1.KeyDown += new KeyEventHandler(this.OnDDYearKeyDown);
-        this.m_Form.Controls.Add((Control) elementControl1);
+        this.m_Form.Controls.Add(elementControl1);
         for (int i = 1; i < 11; ++i)
         {
           ElementControl elementControl2 = new ElementControl();
@@ -381,11 +381,11 @@ namespace FarPoint.PluginCalendar.WinForms
             elementControl2.Font = font;
           else
             elementControl2.Font = new Font(font.FontFamily, emSize);
-          elementControl2.Border = (IBorder) new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);
+          elementControl2.Border = new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);
           elementControl2.SetElementStyle(this.elementStyle);
           if (i == 5)
             elementControl2.SetState(ElementState.Inverted);
-          elementControl2.Parent = (Control) this.m_Form;
+          elementControl2.Parent = this.m_Form;
           elementControl2.Visible = true;
           elementControl2.Size = new Size(num5, num6);
           // Cell i goes to column i%4 and row i/4. Index 0 is the left scroll cell and index 11 is
@@ -393,26 +393,26 @@ namespace FarPoint.PluginCalendar.WinForms
           elementControl2.Location = new Point(i % 4 * num5, i / 4 * num6);
           elementControl2.MouseUp += new MouseEventHandler(this.OnDDYearApply);
           elementControl2.KeyDown += new KeyEventHandler(this.OnDDYearKeyDown);
-          this.m_Form.Controls.Add((Control) elementControl2);
+          this.m_Form.Controls.Add(elementControl2);
         }
         ElementControl elementControl3 = new ElementControl();
         elementControl3.Name = "ddYearScrollRight";
-        elementControl3.Border = (IBorder) new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);
-        elementControl3.ForegroundImage = new Picture((object) this.scrollUp.ForegroundImage);
+        elementControl3.Border = new BevelBorder(BevelBorderType.Raised, SystemColors.ControlLightLight, SystemColors.ControlDark, 1);
+        elementControl3.ForegroundImage = new Picture(this.scrollUp.ForegroundImage);
         elementControl3.CanFocus = false;
-        elementControl3.Parent = (Control) this.m_Form;
+        elementControl3.Parent = this.m_Form;
         elementControl3.Visible = true;
         elementControl3.Size = new Size(num5, num6);
         elementControl3.Location = new Point(3 * num5, 2 * num6);
         elementControl3.MouseUp += new MouseEventHandler(this.OnDDYearApply);
         elementControl3.KeyDown += new KeyEventHandler(this.OnDDYearKeyDown);
-        this.m_Form.Controls.Add((Control) elementControl3);
+        this.m_Form.Controls.Add(elementControl3);
         this.m_Form.KeyDown += new KeyEventHandler(this.OnDDYearKeyDown);
         this.m_Form.Size = new Size(num1, num2);
         this.m_Form.MaximumSize = new Size(num1, num2);
         this.m_Form.MinimumSize = new Size(num1, num2);
         this.m_Form.LostFocus += new EventHandler(this.FarPoint_Win_YearElement_LostFocus);
-        this.m_Form.Show((IWin32Window) this.Parent);
+        this.m_Form.Show(this.Parent);
       }
     }
 
@@ -496,7 +496,7 @@ namespace FarPoint.PluginCalendar.WinForms
         return;
       this.buttonElement.ToggleState();
       this.buttonElement.Update();
-      this.buttonElement = (ButtonElement) null;
+      this.buttonElement = null;
     }
 
     public virtual ArrayList YearChangingNotifyList
@@ -614,21 +614,21 @@ namespace FarPoint.PluginCalendar.WinForms
 
     public override object Clone()
     {
-      return (object) new YearElement((object) this);
+      return new YearElement(this);
     }
 
     public void AddYearChangingNotify(IYearChangingNotify target)
     {
       if (this.m_alYearChangingNotifyList == null)
         this.m_alYearChangingNotifyList = new ArrayList();
-      this.m_alYearChangingNotifyList.Add((object) target);
+      this.m_alYearChangingNotifyList.Add(target);
     }
 
     public void AddYearChangedNotify(IYearChangedNotify target)
     {
       if (this.m_alYearChangedNotifyList == null)
         this.m_alYearChangedNotifyList = new ArrayList();
-      this.m_alYearChangedNotifyList.Add((object) target);
+      this.m_alYearChangedNotifyList.Add(target);
     }
 
     /// <summary>
@@ -636,12 +636,12 @@ namespace FarPoint.PluginCalendar.WinForms
     /// </summary>
     public void RemoveYearChangingNotify(IYearChangingNotify target)
     {
-      this.m_alYearChangingNotifyList.Remove((object) target);
+      this.m_alYearChangingNotifyList.Remove(target);
     }
 
     public void RemoveYearChangedNotify(IYearChangedNotify target)
     {
-      this.m_alYearChangedNotifyList.Remove((object) target);
+      this.m_alYearChangedNotifyList.Remove(target);
     }
 
     /// <summary>
@@ -657,9 +657,9 @@ namespace FarPoint.PluginCalendar.WinForms
         {
           num = (int)target.Invoke(invocation, new object[3]
           {
-            (object) this,
-            (object) this._year,
-            (object) this.m_iPrevYear
+             this,
+             _year,
+             m_iPrevYear
           });
           break;
         }
@@ -678,11 +678,11 @@ namespace FarPoint.PluginCalendar.WinForms
       {
         if (invocation.Target is System.ComponentModel.ISynchronizeInvoke target && target.InvokeRequired)
         {
-          target.BeginInvoke((System.Delegate) invocation, new object[3]
+          target.BeginInvoke(invocation, new object[3]
           {
-            (object) this,
-            (object) this._year,
-            (object) this.m_iPrevYear
+             this,
+             _year,
+             m_iPrevYear
           });
           break;
         }
@@ -703,7 +703,7 @@ namespace FarPoint.PluginCalendar.WinForms
       {
         foreach (IYearChangingNotify changingNotify in this.m_alYearChangingNotifyList)
         {
-          num = this.InvokeYearChanging((Delegate) new YearElement.yearChangingDelegate(changingNotify.YearChangingNotify));
+          num = this.InvokeYearChanging(new YearElement.yearChangingDelegate(changingNotify.YearChangingNotify));
           if (num != 0)
           {
             this.YearPriv = this.m_iPrevYear;
@@ -722,7 +722,7 @@ namespace FarPoint.PluginCalendar.WinForms
       if (this.m_alYearChangedNotifyList == null)
         return;
       foreach (IYearChangedNotify changedNotify in this.m_alYearChangedNotifyList)
-        this.InvokeYearChanged((Delegate) new YearElement.yearChangedDelegate(changedNotify.YearChangedNotify));
+        this.InvokeYearChanged(new YearElement.yearChangedDelegate(changedNotify.YearChangedNotify));
     }
 
     public delegate int yearChangingDelegate(object yearElement, int year, int prevYear);

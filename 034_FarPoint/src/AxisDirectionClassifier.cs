@@ -15,7 +15,7 @@ static class AxisDirectionClassifier
         }
         // The angle uses the magnitude of dy/dx, so the signs of the movement do not matter, and
         // atan never exceeds 90°.
-        double angle = Math.Atan(Math.Abs((double)dy / (double)dx)) / 3.1415926535897931 * 180.0;
+        double angle = Math.Atan(Math.Abs(dy / (double)dx)) / 3.1415926535897931 * 180.0;
         // A shallow angle under 20° locks to X.
         if (angle < 20.0)
         {

@@ -100,9 +100,9 @@ internal class DeviceContext
                         // The world transform is only set when there is a page scale or a managed
                         // transform. The product puts the existing world matrix first, then the
                         // managed transform, then the page scale.
-                        if (!NearlyEqual(pageScale, 1f) || (Matrix2)transform != (Matrix2)new AffineMatrix())
+                        if (!NearlyEqual(pageScale, 1f) || transform != new AffineMatrix())
                         {
-                            Matrix2 product = (Matrix2)savedState.worldMatrix * (Matrix2)transform;
+                            Matrix2 product = savedState.worldMatrix * transform;
                             double[,] values = product.Values;
                             AffineMatrix combined = new AffineMatrix(values[0, 0], values[0, 1], values[1, 0], values[1, 1], values[2, 0], values[2, 1]);
                             combined.Scale(pageScale, pageScale);
@@ -430,7 +430,7 @@ internal class DeviceContext
             NativeGdi.SetWindowOrgEx(deviceHandle, state.windowExtent.X, state.windowExtent.Y, IntPtr.Zero);
             // A non-identity matrix needs the advanced mode (2) before SetWorldTransform.
             // Otherwise the DC is returned to the compatible mode (1).
-            if ((Matrix2)state.worldMatrix != (Matrix2)new AffineMatrix())
+            if (state.worldMatrix != new AffineMatrix())
             {
                 NativeGdi.SetGraphicsMode(deviceHandle, 2);
                 NativeGdi.NativeMatrix matrix = new NativeGdi.NativeMatrix((float)state.worldMatrix.M11, (float)state.worldMatrix.Values, (float)state.worldMatrix.ColumnCount, (float)state.worldMatrix.RowCount, (float)state.worldMatrix.IsIdentity, (float)state.worldMatrix.Columns);

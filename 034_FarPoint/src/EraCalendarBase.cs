@@ -21,7 +21,7 @@ internal abstract class EraCalendarBase:Calendar
 	/// <summary>
 	/// Initializes a new instance of the <see cref="EraCalendarBase"/> class.
 	/// </summary>
-	public EraCalendarBase() : this((EraInfo[])null)
+	public EraCalendarBase() : this(null)
 	{
 	}
 

@@ -322,7 +322,7 @@ internal class EraConfiguration
 				// Clearing the resolver stops the load from fetching external entities or DTDs.
 				document.XmlResolver = null;
 				document.Load(ConfigFilePath);
-				string typeName = ((XmlAttribute)document.SelectSingleNode(SectionXPath).Attributes["type"]).Value;
+				string typeName = document.SelectSingleNode(SectionXPath).Attributes["type"].Value;
 				Type type = Type.GetType(typeName, false, true);
 				if (type == null)
 				{

@@ -449,7 +449,7 @@ namespace FarPoint.Win {
 		/// Image for the unchecked state.
 		/// </summary>
 		[PropertyKey("CheckBoxPicture.False")]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		[Editor("System.Drawing.Design.ImageEditor, System.Drawing.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[TypeConverter(typeof(FpImageConverter))]
 		public Image False {
@@ -467,7 +467,7 @@ namespace FarPoint.Win {
 		/// Image for the unchecked disabled state.
 		/// </summary>
 		[PropertyKey("CheckBoxPicture.FalseDisabled")]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		[Editor("System.Drawing.Design.ImageEditor, System.Drawing.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[TypeConverter(typeof(FpImageConverter))]
 		public Image FalseDisabled {
@@ -485,7 +485,7 @@ namespace FarPoint.Win {
 		/// Image for the unchecked pressed state.
 		/// </summary>
 		[PropertyKey("CheckBoxPicture.FalsePressed")]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		[Editor("System.Drawing.Design.ImageEditor, System.Drawing.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[TypeConverter(typeof(FpImageConverter))]
 		public Image FalsePressed {
@@ -503,7 +503,7 @@ namespace FarPoint.Win {
 		/// Image for the indeterminate state.
 		/// </summary>
 		[PropertyKey("CheckBoxPicture.Indeterminate")]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		[Editor("System.Drawing.Design.ImageEditor, System.Drawing.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[TypeConverter(typeof(FpImageConverter))]
 		public Image Indeterminate {
@@ -521,7 +521,7 @@ namespace FarPoint.Win {
 		/// Image for the indeterminate disabled state.
 		/// </summary>
 		[PropertyKey("CheckBoxPicture.IndeterminateDisabled")]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		[Editor("System.Drawing.Design.ImageEditor, System.Drawing.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[TypeConverter(typeof(FpImageConverter))]
 		public Image IndeterminateDisabled {
@@ -539,7 +539,7 @@ namespace FarPoint.Win {
 		/// Image for the indeterminate pressed state.
 		/// </summary>
 		[PropertyKey("CheckBoxPicture.IndeterminatePressed")]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		[Editor("System.Drawing.Design.ImageEditor, System.Drawing.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[TypeConverter(typeof(FpImageConverter))]
 		public Image IndeterminatePressed {
@@ -557,7 +557,7 @@ namespace FarPoint.Win {
 		/// Image for the checked state.
 		/// </summary>
 		[PropertyKey("CheckBoxPicture.True")]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		[Editor("System.Drawing.Design.ImageEditor, System.Drawing.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[TypeConverter(typeof(FpImageConverter))]
 		public Image True {
@@ -575,7 +575,7 @@ namespace FarPoint.Win {
 		/// Image for the checked disabled state.
 		/// </summary>
 		[PropertyKey("CheckBoxPicture.TrueDisabled")]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		[Editor("System.Drawing.Design.ImageEditor, System.Drawing.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[TypeConverter(typeof(FpImageConverter))]
 		public Image TrueDisabled {
@@ -593,7 +593,7 @@ namespace FarPoint.Win {
 		/// Image for the checked pressed state.
 		/// </summary>
 		[PropertyKey("CheckBoxPicture.TruePressed")]
-		[DefaultValue((string)null)]
+		[DefaultValue(null)]
 		[Editor("System.Drawing.Design.ImageEditor, System.Drawing.Design, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, version=2.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[TypeConverter(typeof(FpImageConverter))]
 		public Image TruePressed {

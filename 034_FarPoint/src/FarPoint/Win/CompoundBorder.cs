@@ -171,7 +171,7 @@ namespace FarPoint.Win
 		/// </summary>
 		public override bool Equals(object o)
 		{
-			return (this.CompareTo((object)o) == 0);
+			return (this.CompareTo(o) == 0);
 		}
 
 		public void Paint(Graphics g, int x, int y, int width, int height)

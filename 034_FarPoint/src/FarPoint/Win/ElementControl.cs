@@ -1371,7 +1371,7 @@ namespace FarPoint.Win
 			{
 				cUse = SystemColors.GrayText;
 			}
-			ElementWindowless.DrawRotatedText(g, text, GetFont(), cUse, rText, halignPriv, valignPriv, textOrient, wrapPriv, false, sf.HotkeyPrefix, sf.Trimming, rText.Height, true, (double)angle, RightToLeft == RightToLeft.Yes);
+			ElementWindowless.DrawRotatedText(g, text, GetFont(), cUse, rText, halignPriv, valignPriv, textOrient, wrapPriv, false, sf.HotkeyPrefix, sf.Trimming, rText.Height, true, angle, RightToLeft == RightToLeft.Yes);
 			sf.Dispose();
 		}
 

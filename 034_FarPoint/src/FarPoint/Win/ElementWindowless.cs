@@ -2488,7 +2488,7 @@ namespace FarPoint.Win
 				Color cUse = IsGrayscale ? ToGrayscale(this.foreColor) : this.foreColor;
 				// Inactive or disabled elements always draw in GrayText, which overrides both
 				// ForeColor and grayscale.
-				DrawRotatedText(g, textPriv, fontUse, State == ElementState.Inactive || !Enabled ? SystemColors.GrayText : cUse, rText, halignPriv, valignPriv, textOrient, wrapPriv, false, sf.HotkeyPrefix, sf.Trimming, rText.Height, true, (double)angle, this.rightToLeft);
+				DrawRotatedText(g, textPriv, fontUse, State == ElementState.Inactive || !Enabled ? SystemColors.GrayText : cUse, rText, halignPriv, valignPriv, textOrient, wrapPriv, false, sf.HotkeyPrefix, sf.Trimming, rText.Height, true, angle, this.rightToLeft);
 				sf.Dispose();
 			}
 		}

@@ -1289,14 +1289,14 @@ namespace FarPoint.Win
             // A pressed button without PictureDown keeps showing Picture.
             if (pressed && pictDown != null)
             {
-                imagergn_w = (float)pictDown.Width;
-                imagergn_h = (float)pictDown.Height;
+                imagergn_w = pictDown.Width;
+                imagergn_h = pictDown.Height;
                 Pict = pictDown;
             }
             else if (pictUp != null)
             {
-                imagergn_w = (float)pictUp.Width;
-                imagergn_h = (float)pictUp.Height;
+                imagergn_w = pictUp.Width;
+                imagergn_h = pictUp.Height;
                 Pict = pictUp;
             }
             // The 2-pixel gap between picture and text applies only when a picture is drawn.
@@ -1462,7 +1462,7 @@ namespace FarPoint.Win
             {
                 // Coordinates are truncated to whole pixels. The picture is drawn at its own pixel
                 // size, not scaled to fit the button.
-                RectangleF imageRect = new RectangleF((float)(int)imagergn_x, (float)(int)imagergn_y, (float)(int)imagergn_w, (float)(int)imagergn_h);
+                RectangleF imageRect = new RectangleF((int)imagergn_x, (int)imagergn_y, (int)imagergn_w, (int)imagergn_h);
 
                 // DoPaint is static and may draw one Image object for several buttons. The lock
                 // serializes use of that object, because a GDI+ image cannot be used concurrently.
@@ -1497,7 +1497,7 @@ namespace FarPoint.Win
 
                 // The origin is truncated and the size rounded up. For example, (10.7, 5.2, 40.3,
                 // 14.1) becomes (10, 5, 41, 15).
-                textrgn = new RectangleF((float)(int)textrgn_x, (float)(int)textrgn_y, (float)Math.Ceiling(textrgn_w), (float)Math.Ceiling(textrgn_h));
+                textrgn = new RectangleF((int)textrgn_x, (int)textrgn_y, (float)Math.Ceiling(textrgn_w), (float)Math.Ceiling(textrgn_h));
 
                 // Multi-line text gets a trailing newline if it lacks one, so "A\nB" is drawn as
                 // "A\nB\n". Single-line text is left as it is.

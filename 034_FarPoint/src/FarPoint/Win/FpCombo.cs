@@ -1531,7 +1531,7 @@ namespace FarPoint.Win
                     // as WM_CHAR to this control, so WndProc runs the typed search.
                     int msg = 0x0102;
                     Message m = Message.Create(base.Handle, msg,
-                        new IntPtr((int)e.KeyChar), new IntPtr(0));
+                        new IntPtr(e.KeyChar), new IntPtr(0));
                     base.WindowTarget.OnMessage(ref m);
                 }
             }
@@ -2783,7 +2783,7 @@ namespace FarPoint.Win
                 }
                 this.m_control.Move += new EventHandler(OnControlMove);
                 this.m_control.MouseDown += new MouseEventHandler(OnControlMouseDown);
-                this.m_control2 = (Control)this.TopLevelControl;
+                this.m_control2 = this.TopLevelControl;
                 if (this.m_control != this.m_control2 && this.m_control2 != null)
                 {
                     this.m_control2.Move += new EventHandler(OnControlMove);

@@ -601,7 +601,7 @@ namespace FarPoint.Win
                 // The same negative-X shift used in OnMouseDown is applied here. The release point
                 // is then tested in the same coordinate space as the press.
                 if (this.RightToLeft == RightToLeft.Yes && focusedItem != -1 && rcItems[focusedItem].X < 0)    // hscroll
-                    e = new MouseEventArgs(e.Button, e.Clicks, (int)(e.X + rcItems[focusedItem].X), e.Y, e.Delta);
+                    e = new MouseEventArgs(e.Button, e.Clicks, e.X + rcItems[focusedItem].X, e.Y, e.Delta);
 
                 // A click selects an item only if it is released inside the same item it was
                 // pressed on. Dragging off cancels the selection.

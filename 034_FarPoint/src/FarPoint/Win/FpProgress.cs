@@ -1120,7 +1120,7 @@ namespace FarPoint.Win
 			}
 			else
 			{
-				factor = (double)(localVal-minimum)/(double)(maximum-minimum);
+				factor = (localVal - minimum) / (double)(maximum-minimum);
 			}
 			// The percent comes from the clamped value rounded to two decimals. For example,
 			// minimum 0, maximum 200 and value 50 give factor 0.25 and localVal 25. The Value
@@ -1194,7 +1194,7 @@ namespace FarPoint.Win
 				return sz; 
 			}
 
-			double factor = (double)val/(double)(minimum+maximum);
+			double factor = val / (double)(minimum+maximum);
 			val = (int)(factor*100);
 			string s = val.ToString()+"%";
 			return MeasureProgressSize(g,font,s,minimum,maximum,orientation);
@@ -1209,7 +1209,7 @@ namespace FarPoint.Win
 				return sz;
 			}
 
-			double factor = (double)val/(double)(minimum+maximum);
+			double factor = val / (double)(minimum+maximum);
 			val = (int)(factor*100);
 
 			string s = null;

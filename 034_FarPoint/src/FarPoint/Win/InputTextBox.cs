@@ -658,7 +658,7 @@ namespace FarPoint.Win
 
 		{
 
-			int keyChar = (int) charCode;
+			int keyChar = charCode;
 
 
 

@@ -166,7 +166,7 @@ namespace FarPoint.Win
 		/// Returns 48/DpiX, for example 0.5 at 96 DPI and 0.25 at 192 DPI. It is subtracted from
 		/// line end points to shorten them.
 		/// </summary>
-		internal static float GetLineScale(Graphics g) => (((float)48) / g.DpiX);
+		internal static float GetLineScale(Graphics g) => (48 / g.DpiX);
 
 		/// <summary>
     /// Not used by users.

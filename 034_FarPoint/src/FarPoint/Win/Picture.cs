@@ -306,7 +306,7 @@ namespace FarPoint.Win
 
 		public virtual object Clone()
 		{
-			return new Picture((object)this);
+			return new Picture(this);
 		}
 
 		public void Dispose()

@@ -703,8 +703,8 @@ namespace FarPoint.Win.SuperEdit{
 						}
 					}else{
 						numFmt.CurrencyDecimalDigits = 0;
-						if((iFinalPreDecimalValue <= (long)System.Int32.MaxValue) 
-							&& (iFinalPreDecimalValue >= (long)System.Int32.MinValue))
+						if((iFinalPreDecimalValue <= int.MaxValue) 
+							&& (iFinalPreDecimalValue >= int.MinValue))
 							pVar = System.Convert.ToInt32(iFinalPreDecimalValue);
 						else if((iFinalPreDecimalValue <= System.Int64.MaxValue) 
 							&& (iFinalPreDecimalValue >= System.Int64.MinValue))
@@ -728,7 +728,7 @@ namespace FarPoint.Win.SuperEdit{
 
 						// Decimal 0.0 with scale 1. It is overwritten whenever the value fits in
 						// decimal range.
-						decimal val = new Decimal(0, 0, 0, false, (byte)1);
+						decimal val = new Decimal(0, 0, 0, false, 1);
 						bool use32 = false;
 						double dblPreVal = 0;
 						
@@ -786,8 +786,8 @@ namespace FarPoint.Win.SuperEdit{
 						// null.
 						if(numFmt1.NumberDecimalDigits == 0)
 						{
-							if(iFinalPreDecimalValue <= (long)System.Int32.MaxValue 
-								&& iFinalPreDecimalValue >= (long)System.Int32.MinValue)
+							if(iFinalPreDecimalValue <= int.MaxValue 
+                                && iFinalPreDecimalValue >= int.MinValue)
 							{
 								pVar = System.Convert.ToInt32(iFinalPreDecimalValue);
 							}
@@ -1511,7 +1511,7 @@ namespace FarPoint.Win.SuperEdit{
 					{
 						return false;
 					}
-					pParams.TimeParts[pParams.TimePartsCount] = (int)number;
+					pParams.TimeParts[pParams.TimePartsCount] = number;
 					pParams.TimePartsCount++;
 					iRetSymUse = fpseSymbolNumberUsedForTime;
 					break;
@@ -1521,7 +1521,7 @@ namespace FarPoint.Win.SuperEdit{
 					{
 						return false;
 					}
-					pParams.DateParts[pParams.DatePartsCount] = (int)number;
+					pParams.DateParts[pParams.DatePartsCount] = number;
 					pParams.DatePartsCount++;
 					iRetSymUse = fpseSymbolNumberUsedForDate;
 					break;
@@ -1530,18 +1530,18 @@ namespace FarPoint.Win.SuperEdit{
 					if(pParams.DatePartsCount < pParams.DatePartsAllowed)
 					{
 					
-						pParams.DateParts[pParams.DatePartsCount] = (int)number;
+						pParams.DateParts[pParams.DatePartsCount] = number;
 						pParams.DatePartsCount++;
 
 						iRetSymUse = fpseSymbolNumberUsedForDate;
 					}else{
-						pParams.PendingNumberValue = (int)number;
+						pParams.PendingNumberValue = number;
 						pParams.IsPendingNumber = true;
 					}
 					break;
 
 				default:
-					pParams.PendingNumberValue = (int)number;
+					pParams.PendingNumberValue = number;
 					pParams.IsPendingNumber = true;
 					break;
 			}

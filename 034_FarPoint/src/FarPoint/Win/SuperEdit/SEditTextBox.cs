@@ -1434,7 +1434,7 @@ namespace FarPoint.Win.SuperEdit
 				int selSt = this.SelectionStart + this.SelectionLength;
 				try
 				{               
-					if (this._formatter.ManageInput.IncrementValue(this.Text, selSt, (incdec == null) ? ((object) incValue) : incdec, wrap, this._formatter.ManageInput.InitialValue, out newValue, out caretPos))
+					if (this._formatter.ManageInput.IncrementValue(this.Text, selSt, (incdec == null) ? incValue : incdec, wrap, this._formatter.ManageInput.InitialValue, out newValue, out caretPos))
 					{
 						SetBaseText(newValue);
 						SelectionLength = 0;

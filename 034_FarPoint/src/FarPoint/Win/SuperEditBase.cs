@@ -1935,12 +1935,12 @@ namespace FarPoint.Win
         {
             get
             {
-                return ((TextBox)TextboxPriv).WordWrap;
+                return TextboxPriv.WordWrap;
             }
             set
             {
-                if (((TextBox)TextboxPriv) != null && ((TextBox)TextboxPriv).WordWrap != value)
-                    ((TextBox)TextboxPriv).WordWrap = value;
+                if (TextboxPriv != null && TextboxPriv.WordWrap != value)
+                    TextboxPriv.WordWrap = value;
             }
         }
 
@@ -2269,7 +2269,7 @@ namespace FarPoint.Win
         [EditorBrowsable(EditorBrowsableState.Never)]
         protected virtual IRegionalSettings GetRegionalSettingsPriv()
         {
-            return (IRegionalSettings)regionalSettings;
+            return regionalSettings;
         }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
@@ -3900,7 +3900,7 @@ namespace FarPoint.Win
             {
                 if (!this.DesignMode)
                 {
-                    ((Control)this.TextboxPriv).Visible = true;
+                    this.TextboxPriv.Visible = true;
                 }
                 if (!this.DesignMode)
                 {
@@ -3912,18 +3912,18 @@ namespace FarPoint.Win
 
             // A modified box pushes its text back through any active Text or Value binding. Empty
             // text becomes a null Value.
-            if (((TextBox)textbox).Modified)
+            if (textbox.Modified)
             {
 
                 foreach (Binding binding in this.DataBindings)
                 {
                     if (binding.PropertyName == "Text" && binding.IsBinding)
                     {
-                        Text = ((TextBox)textbox).Text;
+                        Text = textbox.Text;
                     }
                     else if (binding.PropertyName == "Value" && binding.IsBinding)
                     {
-                        if (((TextBox)textbox).Text == null || ((TextBox)textbox).Text.Length == 0 && AllowNull)
+                        if (textbox.Text == null || textbox.Text.Length == 0 && AllowNull)
                             this.Value = null;
                         else
                             this.Value = textbox.Value;
@@ -4429,7 +4429,7 @@ namespace FarPoint.Win
                     bool goForward = c != (int)(Keys.Tab | Keys.Shift);
                     // Forward search starts from the text box, so the text box itself is skipped.
                     // Backward search starts from the outer control.
-                    Control childControl = form.GetNextControl(goForward ? TextboxPriv : (Control)this, goForward);
+                    Control childControl = form.GetNextControl(goForward ? TextboxPriv : this, goForward);
                     if (childControl == null)
                         childControl = form.GetNextControl(null, goForward);
 
@@ -4483,9 +4483,9 @@ namespace FarPoint.Win
         {
             // EM_CHARFROMPOS takes the point packed into one value. The reply's X is used as the
             // character index.
-            Message msg = Message.Create(this.textbox.Handle, 0xD7/*EM_CHARFROMPOS*/, IntPtr.Zero, new IntPtr((long)PointMessageHelper.Pack((ushort)(pt.X), (ushort)(pt.Y))));
+            Message msg = Message.Create(this.textbox.Handle, 0xD7/*EM_CHARFROMPOS*/, IntPtr.Zero, new IntPtr(PointMessageHelper.Pack((ushort)(pt.X), (ushort)(pt.Y))));
             this.textbox.ProcessSendMessage(ref msg);
-            return new Point((int)PointMessageHelper.LowWord((uint)(long)msg.Result), (int)PointMessageHelper.HighWord((uint)(long)msg.Result));
+            return new Point(PointMessageHelper.LowWord((uint)(long)msg.Result), PointMessageHelper.HighWord((uint)(long)msg.Result));
         }
 
         /// <summary>

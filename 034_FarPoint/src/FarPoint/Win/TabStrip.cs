@@ -709,7 +709,7 @@ namespace FarPoint.Win
             graphicsPath = (GraphicsPath)(graphicsPath.Clone());
             Matrix m = new Matrix();
             Rectangle tabBounds = System.Drawing.Rectangle.Round(this.tabPaths[index].GetBounds());
-            m.Translate((float)tabBounds.X, (float)tabBounds.Y, MatrixOrder.Append);
+            m.Translate(tabBounds.X, tabBounds.Y, MatrixOrder.Append);
             graphicsPath.Transform(m);
             Rectangle result = System.Drawing.Rectangle.Round(graphicsPath.GetBounds());
             graphicsPath.Dispose();
@@ -937,7 +937,7 @@ namespace FarPoint.Win
                         graphicsPath = (GraphicsPath)(graphicsPath.Clone());
                         Matrix matrix = new Matrix();
                         Rectangle shapeBounds = System.Drawing.Rectangle.Round(this.tabPaths[index].GetBounds());
-                        matrix.Translate((float)shapeBounds.X, (float)shapeBounds.Y, MatrixOrder.Append);
+                        matrix.Translate(shapeBounds.X, shapeBounds.Y, MatrixOrder.Append);
                         graphicsPath.Transform(matrix);
                         customShape = true;
                     }
@@ -947,7 +947,7 @@ namespace FarPoint.Win
                     {
                         graphicsPath = (GraphicsPath)(graphicsPath.Clone());
                         Matrix matrix = new Matrix();
-                        matrix.Translate(0f, (float)this.activeTabInflate, MatrixOrder.Append);
+                        matrix.Translate(0f, this.activeTabInflate, MatrixOrder.Append);
                         graphicsPath.Transform(matrix);
                     }
                     bounds = System.Drawing.Rectangle.Round(graphicsPath.GetBounds());
@@ -957,15 +957,15 @@ namespace FarPoint.Win
                         case TabOrientation.Top:
                             break;
                         case TabOrientation.Right:
-                            e.Graphics.TranslateTransform((float)(bounds.Width / 2), 0f);
+                            e.Graphics.TranslateTransform(bounds.Width / 2, 0f);
                             e.Graphics.RotateTransform(90f);
                             break;
                         case TabOrientation.Left:
-                            e.Graphics.TranslateTransform((float)(bounds.Width / 2), (float)bounds.Height);
+                            e.Graphics.TranslateTransform(bounds.Width / 2, bounds.Height);
                             e.Graphics.RotateTransform(-90f);
                             break;
                         case TabOrientation.Bottom:
-                            e.Graphics.TranslateTransform((float)bounds.Width, (float)(bounds.Height / 2));
+                            e.Graphics.TranslateTransform(bounds.Width, bounds.Height / 2);
                             e.Graphics.RotateTransform(180f);
                             break;
                     }
@@ -1004,7 +1004,7 @@ namespace FarPoint.Win
                         }
                         bounds.X += tabPicture.Image.Width + 2;
                     }
-                    e.Graphics.DrawString(text, this.tabManager.GetTabFont(index), foreBrush, (float)bounds.X, (float)(bounds.Y + bounds.Height / 2 - this.tabManager.GetTabFont(index).Height / 2));
+                    e.Graphics.DrawString(text, this.tabManager.GetTabFont(index), foreBrush, bounds.X, bounds.Y + bounds.Height / 2 - this.tabManager.GetTabFont(index).Height / 2);
                     e.Graphics.ResetClip();
                     e.Graphics.ResetTransform();
                     backBrush.Dispose();
@@ -1067,7 +1067,7 @@ namespace FarPoint.Win
                     graphicsPath = (GraphicsPath)(graphicsPath.Clone());
                     Matrix matrix = new Matrix();
                     Rectangle shapeBounds = System.Drawing.Rectangle.Round(this.tabPaths[selectedTab].GetBounds());
-                    matrix.Translate((float)shapeBounds.X, (float)shapeBounds.Y, MatrixOrder.Append);
+                    matrix.Translate(shapeBounds.X, shapeBounds.Y, MatrixOrder.Append);
                     graphicsPath.Transform(matrix);
                     customShape = true;
                 }
@@ -1077,15 +1077,15 @@ namespace FarPoint.Win
                     case TabOrientation.Top:
                         break;
                     case TabOrientation.Left:
-                        e.Graphics.TranslateTransform((float)(bounds.Width / 2), (float)bounds.Height);
+                        e.Graphics.TranslateTransform(bounds.Width / 2, bounds.Height);
                         e.Graphics.RotateTransform(-90f);
                         break;
                     case TabOrientation.Right:
-                        e.Graphics.TranslateTransform((float)(bounds.Width / 2), 0f);
+                        e.Graphics.TranslateTransform(bounds.Width / 2, 0f);
                         e.Graphics.RotateTransform(90f);
                         break;
                     case TabOrientation.Bottom:
-                        e.Graphics.TranslateTransform((float)bounds.Width, (float)(bounds.Height / 2));
+                        e.Graphics.TranslateTransform(bounds.Width, bounds.Height / 2);
                         e.Graphics.RotateTransform(180f);
                         break;
                 }
@@ -1128,7 +1128,7 @@ namespace FarPoint.Win
                     }
                     bounds.X += tabPicture.Image.Width + 2;
                 }
-                e.Graphics.DrawString(text, this.tabManager.GetTabFont(selectedTab), foreBrush, (float)bounds.X, (float)(bounds.Y + bounds.Height / 2 - this.tabManager.GetTabFont(selectedTab).Height / 2));
+                e.Graphics.DrawString(text, this.tabManager.GetTabFont(selectedTab), foreBrush, bounds.X, bounds.Y + bounds.Height / 2 - this.tabManager.GetTabFont(selectedTab).Height / 2);
                 e.Graphics.ResetClip();
                 e.Graphics.ResetTransform();
                 backBrush.Dispose();
@@ -1152,7 +1152,7 @@ namespace FarPoint.Win
                         graphicsPath = (GraphicsPath)(graphicsPath.Clone());
                         Matrix matrix = new Matrix();
                         Rectangle shapeBounds = System.Drawing.Rectangle.Round(this.tabPaths[this.Count - 1].GetBounds());
-                        matrix.Translate((float)shapeBounds.X, (float)shapeBounds.Y, MatrixOrder.Append);
+                        matrix.Translate(shapeBounds.X, shapeBounds.Y, MatrixOrder.Append);
                         graphicsPath.Transform(matrix);
                     }
                     bounds = System.Drawing.Rectangle.Round(graphicsPath.GetBounds());
@@ -1173,7 +1173,7 @@ namespace FarPoint.Win
                         graphicsPath = (GraphicsPath)(graphicsPath.Clone());
                         Matrix matrix = new Matrix();
                         Rectangle shapeBounds = System.Drawing.Rectangle.Round(this.tabPaths[this.insertionBarTab].GetBounds());
-                        matrix.Translate((float)shapeBounds.X, (float)shapeBounds.Y, MatrixOrder.Append);
+                        matrix.Translate(shapeBounds.X, shapeBounds.Y, MatrixOrder.Append);
                         graphicsPath.Transform(matrix);
                     }
                     bounds = System.Drawing.Rectangle.Round(graphicsPath.GetBounds());

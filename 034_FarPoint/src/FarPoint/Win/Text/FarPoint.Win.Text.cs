@@ -1278,7 +1278,7 @@ namespace FarPoint.Win.Text
                         if (useGdi && MeasureSizeMethod != null)
                         {
                             txtList[num] = (Size)MeasureSizeMethod.Invoke(null, new object[] { graphics, line, font, new Size(Int32.MaxValue, Int32.MaxValue), flags }); //height
-                            linex_sizeF[num] = new SizeF((float)txtList[num].Width, (float)txtList[num].Height);
+                            linex_sizeF[num] = new SizeF(txtList[num].Width, txtList[num].Height);
                         }
                         else
                         {
@@ -1561,7 +1561,7 @@ namespace FarPoint.Win.Text
                         if (useGdi && MeasureSizeMethod != null)
                         {
                             txtList[0] = (Size)MeasureSizeMethod.Invoke(null, new object[] { graphics, line, font, new Size(Int32.MaxValue, Int32.MaxValue), flags }); //height
-                            size = new SizeF((float)txtList[0].Width, (float)txtList[0].Height);
+                            size = new SizeF(txtList[0].Width, txtList[0].Height);
                         }
                         else
                             size = graphics.MeasureString(line, font, int.MaxValue, format);
@@ -1627,15 +1627,15 @@ namespace FarPoint.Win.Text
                         if (Math.Max(start + 1, length) >= text.Length)
                         {
                             text = text + Encoding.Unicode.GetString(new byte[] {
-                                            (byte)38,
-                                            (byte)32
+                                            38,
+                                            32
                                         });
                         }
                         else
                         {
                             text = text.Insert(num4, Encoding.Unicode.GetString(new byte[] {
-                                            (byte)38,
-                                            (byte)32
+                                            38,
+                                            32
                                         }));
                         }
                         ellipsisAdded = true;
@@ -1728,8 +1728,8 @@ namespace FarPoint.Win.Text
                         {
                             key = fontStyleName1.Append(Encoding.Unicode.GetString(new byte[]
                             {
-                                            (byte)38,
-                                            (byte)32
+                                            38,
+                                            32
                             })).Append(fontStyleNameArray).ToString();
                             ellipsisAdded = true;
                         }
@@ -1780,15 +1780,15 @@ namespace FarPoint.Win.Text
                         if (Math.Max(start + 1, length) >= text.Length)
                         {
                             text = text + Encoding.Unicode.GetString(new byte[] {
-                                            (byte)38,
-                                            (byte)32
+                                            38,
+                                            32
                                         });
                         }
                         else
                         {
                             text = text.Insert(num4, Encoding.Unicode.GetString(new byte[] {
-                                            (byte)38,
-                                            (byte)32
+                                            38,
+                                            32
                                         }));
                         }
                         ellipsisAdded = true;
@@ -1971,12 +1971,12 @@ namespace FarPoint.Win.Text
                 || halign == HorizontalAlignment.Distributed
                 || halign == HorizontalAlignment.Justify)
             {
-                rectangle.Offset((float)textIndent, 0);
-                rectangle.Width -= (float)textIndent;
+                rectangle.Offset(textIndent, 0);
+                rectangle.Width -= textIndent;
             }
             else if (halign == HorizontalAlignment.Right)
             {
-                rectangle.Width -= (float)textIndent;
+                rectangle.Width -= textIndent;
             }
         }
         /// <summary>
@@ -2027,12 +2027,12 @@ namespace FarPoint.Win.Text
                 || halign == HorizontalAlignment.Distributed
                 || halign == HorizontalAlignment.Justify)
             {
-                rectangle.Offset((float)textIndent, 0);
-                rectangle.Width -= (float)textIndent;
+                rectangle.Offset(textIndent, 0);
+                rectangle.Width -= textIndent;
             }
             else if (halign == HorizontalAlignment.Right)
             {
-                rectangle.Width -= (float)textIndent;
+                rectangle.Width -= textIndent;
             }
         }
         private static void AdjustVerticalFlipped(Graphics graphics, string text, Font font, ref RectangleF rectangle, HorizontalAlignment halign, VerticalAlignment valign, ref StringTrimming stringTrim, int textIndent, StringFormat format, ref float value, bool isDisplay, ref SizeF size, ref SizeF size_text)
@@ -2078,12 +2078,12 @@ namespace FarPoint.Win.Text
                 || valign == VerticalAlignment.Distributed
                 || valign == VerticalAlignment.Justify)
             {
-                rectangle.Height -= (float)textIndent;
+                rectangle.Height -= textIndent;
             }
             else if (valign == VerticalAlignment.Bottom)
             {
-                rectangle.Height -= (float)textIndent;
-                rectangle.Offset((float)0, textIndent);
+                rectangle.Height -= textIndent;
+                rectangle.Offset(0, textIndent);
             }
         }
         private static void AdjustVertical(Graphics graphics, string text, Font font, ref RectangleF rectangle, HorizontalAlignment halign, VerticalAlignment valign, ref StringTrimming stringTrim, int textIndent, StringFormat format, ref float value, bool isDisplay, ref SizeF size, ref SizeF size_text)
@@ -2118,12 +2118,12 @@ namespace FarPoint.Win.Text
                     || valign == VerticalAlignment.Distributed
                     || valign == VerticalAlignment.Justify)
                 {
-                    rectangle.Offset((float)0, textIndent);
-                    rectangle.Height -= (float)textIndent;
+                    rectangle.Offset(0, textIndent);
+                    rectangle.Height -= textIndent;
                 }
                 else if (valign == VerticalAlignment.Bottom)
                 {
-                    rectangle.Height -= (float)textIndent;
+                    rectangle.Height -= textIndent;
                 }
             }
         }
@@ -2447,7 +2447,7 @@ namespace FarPoint.Win.Text
                                     if (isDisplay && MeasureSizeMethod != null)
                                     {
                                         Size size1 = (Size)MeasureSizeMethod.Invoke(null, new object[] { graphics, line, font, new Size(Int32.MaxValue, Int32.MaxValue), flags });
-                                        size = new SizeF((float)size1.Width, (float)size1.Height);
+                                        size = new SizeF(size1.Width, size1.Height);
                                     }
                                     else
                                     {
@@ -3393,7 +3393,7 @@ namespace FarPoint.Win.Text
                                     if (isDisplay && MeasureSizeMethod != null)
                                     {
                                         txtList[index] = (Size)MeasureSizeMethod.Invoke(null, new object[] { g, line, font, new Size(int.MaxValue, int.MaxValue), flags });
-                                        linex_sizeF[index] = new SizeF((float)txtList[index].Width, (float)txtList[index].Height);
+                                        linex_sizeF[index] = new SizeF(txtList[index].Width, txtList[index].Height);
                                     }
                                     else
                                     {
@@ -3502,7 +3502,7 @@ namespace FarPoint.Win.Text
                                 if (isDisplay && MeasureSizeMethod != null)
                                 {
                                     txtList[0] = (Size)MeasureSizeMethod.Invoke(null, new object[] { g, line, font, new Size(int.MaxValue, int.MaxValue), flags });
-                                    size = new SizeF((float)txtList[0].Width, (float)txtList[0].Height);
+                                    size = new SizeF(txtList[0].Width, txtList[0].Height);
                                 }
                                 else
                                 {
@@ -3858,7 +3858,7 @@ namespace FarPoint.Win.Text
                                 if (isDisplay && MeasureSizeMethod != null)
                                 {
                                     Size measured = (Size)MeasureSizeMethod.Invoke(null, new object[] { g, line, font, new Size(int.MaxValue, int.MaxValue), flags });
-                                    charSize = new SizeF((float)measured.Width, (float)measured.Height);
+                                    charSize = new SizeF(measured.Width, measured.Height);
                                 }
                                 else
                                 {
@@ -3928,7 +3928,7 @@ namespace FarPoint.Win.Text
             do
             {
                 part = text.Length > MaxTextLength ? text.Substring(0, MaxTextLength) : text;
-                g.MeasureString(part, font, new SizeF(rectangle.Width, (float)(font.Height * 3 / 2)), format, out charsFitted, out linesFilled);
+                g.MeasureString(part, font, new SizeF(rectangle.Width, font.Height * 3 / 2), format, out charsFitted, out linesFilled);
                 if (charsFitted <= 0)
                     charsFitted = 1;
                 part = text.Substring(0, charsFitted);
@@ -4005,7 +4005,7 @@ namespace FarPoint.Win.Text
         {
             // Padding is an eighth of the em height, rounded up; for example, an em height of 13.3
             // gives 2.
-            return (int)Math.Ceiling((double)(GetEmHeight(g, f) / (float)AddingSpaceDivisor));
+            return (int)Math.Ceiling((double)(GetEmHeight(g, f) / AddingSpaceDivisor));
         }
 
         internal static float GetEmHeight(Graphics g, Font font)

@@ -509,7 +509,7 @@ internal class MaskFormatter3 : MaskFormatterBase, IManageFmtInput2, IManageFmtI
 	/// </summary>
 	public virtual string FormatValueCore(object originalValue)
 	{
-		if (originalValue == (object)DBNull.Value)
+		if (originalValue == DBNull.Value)
 			return null;
 
 		MaskedValue parsedValue = new MaskedValue();
@@ -4907,8 +4907,8 @@ internal class MaskFormatter3 : MaskFormatterBase, IManageFmtInput2, IManageFmtI
 		double dblValue = 0;
 		// Percent limits are scaled by 100 to match the shown value. For example, a maximum of 0.5
 		// becomes 50.
-		object MaximumValueCopy = MaskKind == MaskType.Percent && MaxValue != null ? (object)(Convert.ToDouble(MaxValue) * 100d) : MaxValue;
-		object MinimumValueCopy = MaskKind == MaskType.Percent && MinValue != null ? (object)(Convert.ToDouble(MinValue) * 100d) : MinValue;
+		object MaximumValueCopy = MaskKind == MaskType.Percent && MaxValue != null ? Convert.ToDouble(MaxValue) * 100d : MaxValue;
+		object MinimumValueCopy = MaskKind == MaskType.Percent && MinValue != null ? Convert.ToDouble(MinValue) * 100d : MinValue;
 
 		outText = null;
 		outPos = key;
@@ -4974,7 +4974,7 @@ internal class MaskFormatter3 : MaskFormatterBase, IManageFmtInput2, IManageFmtI
 				return 0;
 		}
 
-		btVal.TrySetValue((object)(intType ? cashValue : dblValue), MaskKind, null);
+		btVal.TrySetValue(intType ? cashValue : dblValue, MaskKind, null);
 		outText = BuildText(btVal);
 		if (outText != null && enteredText != outText)
 			outPos = GetCaretAfterSet(enteredText, key, outText);
@@ -5022,7 +5022,7 @@ internal class MaskFormatter3 : MaskFormatterBase, IManageFmtInput2, IManageFmtI
 				}
 			}
 
-			if (TokenCodes.Length == 0 || originalValue == null || !dateVal.TrySetValue((object)(DateTime)originalValue, MaskKind, eras))
+			if (TokenCodes.Length == 0 || originalValue == null || !dateVal.TrySetValue((DateTime)originalValue, MaskKind, eras))
 				return -1;
 
 			identifier = TokenCodes[0];

@@ -489,7 +489,7 @@ internal class MaskedValue
 
         // Adjust these for the prefix characters.
         p1 = (p1 < charCount) ? 0 : (p1 - charCount);
-        p1 = (int) Math.Min(limit, p1);
+        p1 = Math.Min(limit, p1);
         
         // If there is a prefix and it is going to be deleted we want
         // to make sure any selection is deleted as well.
@@ -501,7 +501,7 @@ internal class MaskedValue
         }
 
         // Make sure p2 never goes beyond the set limit as well.
-        p2 = (int) Math.Min(p2, limit - p1);           
+        p2 = Math.Min(p2, limit - p1);           
     }
 
 
@@ -2237,7 +2237,7 @@ internal class MaskedValue
                 // Stepping through a DateTime lets the day roll over into the next or previous
                 // month and year. The result is then written back into the era, year, month and
                 // day fields.
-                tempDate = tempDate.AddDays((double)amount);
+                tempDate = tempDate.AddDays(amount);
 
                 CalendarInfo.TrySplitDate(CalendarSetting, tempDate, ref EraPart, ref YearPart, ref MonthPart, ref DayPart);        
             }

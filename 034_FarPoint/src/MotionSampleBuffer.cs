@@ -36,15 +36,15 @@ internal class MotionSampleBuffer : RingBuffer<MotionSample>
             }
             // A sample with zero elapsed ticks divides by zero.
             double num4 = this.GetRate(num3, this[i].elapsedTicks);
-            num4 *= (double)(i + 1);
+            num4 *= i + 1;
             num += num4;
         }
-        return num / (double)num2 * 10000.0;
+        return num / num2 * 10000.0;
     }
 
     private double GetRate(double value, long ticks)
     {
-        return value / (double)ticks;
+        return value / ticks;
     }
 
     /// <summary>

@@ -3711,7 +3711,7 @@ internal class TextRendering
                         {
                             carry += gap;
                             int shift = (int)carry;
-                            carry -= (double)shift;
+                            carry -= shift;
                             x += shift;
                             size.Width -= shift;
                         }
@@ -3721,7 +3721,7 @@ internal class TextRendering
                             {
                                 carry += ((startChars > 0) ? (startChars - 1) : 0) * gap;
                                 int shift = (int)carry;
-                                carry -= (double)shift;
+                                carry -= shift;
                                 cell.StartBreak.Extent.Width += shift;
                                 cell.StartBreak.Tag = shift;
                             }
@@ -3731,7 +3731,7 @@ internal class TextRendering
                             {
                                 carry += gap;
                                 int shift2 = (int)carry;
-                                carry -= (double)shift2;
+                                carry -= shift2;
                                 x += shift2;
                             }
                             switch (this.VerticalPlacement)
@@ -3777,7 +3777,7 @@ internal class TextRendering
                                 {
                                     carry += gap;
                                     int shift = (int)carry;
-                                    carry -= (double)shift;
+                                    carry -= shift;
                                     run.Location.X = x;
                                     x += run.Extent.Width + shift;
                                 }
@@ -3795,7 +3795,7 @@ internal class TextRendering
                                         }
                                         carry += chars * gap;
                                         int shift = (int)carry;
-                                        carry -= (double)shift;
+                                        carry -= shift;
                                         added += shift;
                                         // Each element is widened by its share of inter-character
                                         // gaps. The extra is stored in Offset so that PaintSpread
@@ -3808,7 +3808,7 @@ internal class TextRendering
                                         {
                                             carry += gap;
                                             shift = (int)carry;
-                                            carry -= (double)shift;
+                                            carry -= shift;
                                             elementX += shift;
                                             added += shift;
                                         }
@@ -3830,7 +3830,7 @@ internal class TextRendering
                             {
                                 carry += gap;
                                 int shift = (int)carry;
-                                carry -= (double)shift;
+                                carry -= shift;
                                 x += shift;
                             }
                             switch (this.VerticalPlacement)
@@ -3857,7 +3857,7 @@ internal class TextRendering
                                 }
                                 carry += chars * gap;
                                 int shift = (int)carry;
-                                carry -= (double)shift;
+                                carry -= shift;
                                 cell.EndBreak.Extent.Width += shift;
                                 cell.EndBreak.Tag = shift;
                             }
@@ -4023,11 +4023,11 @@ internal class TextRendering
                         }
                         else if (this.LineAlign == TextRendering.Layout.TextJustify.Justified)
                         {
-                            gap = (double)(rects.Bounds.Height - total) / (double)(count + 1);
+                            gap = (rects.Bounds.Height - total) / (double)(count + 1);
                         }
                         else
                         {
-                            gap = (double)(rects.Bounds.Height - total) / (double)(count - 1);
+                            gap = (rects.Bounds.Height - total) / (double)(count - 1);
                         }
                     }
                     if (gap < 0.0)
@@ -4040,7 +4040,7 @@ internal class TextRendering
                     {
                         carry += gap;
                         shift = (int)carry;
-                        carry -= (double)shift;
+                        carry -= shift;
                         y += shift;
                     }
                     int[] rowOrder = new int[rects.Rows.Length];
@@ -4076,7 +4076,7 @@ internal class TextRendering
                                 y += rects.Rows[rowIndex].Cells[cellIndex].Extent.Height;
                                 carry += gap;
                                 shift = (int)carry;
-                                carry -= (double)shift;
+                                carry -= shift;
                                 y += shift;
                             }
                             // The trailing gap after the last cell is not counted in the row
@@ -4087,7 +4087,7 @@ internal class TextRendering
                         {
                             carry += gap;
                             shift = (int)carry;
-                            carry -= (double)shift;
+                            carry -= shift;
                         }
                         y = rects.Rows[rowIndex].Location.Y + rects.Rows[rowIndex].Extent.Height + shift;
                     }
@@ -4262,11 +4262,11 @@ internal class TextRendering
                     {
                         if (this._cos > 0.0)
                         {
-                            bounds.X += (int)((double)(layout.Rows[rowIndex].Location.Y + layout.Rows[rowIndex].Margins.Top + bounds.Bottom) * this._cos / this._sin);
+                            bounds.X += (int)((layout.Rows[rowIndex].Location.Y + layout.Rows[rowIndex].Margins.Top + bounds.Bottom) * this._cos / this._sin);
                         }
                         else if (this._cos < 0.0)
                         {
-                            bounds.X -= (int)((double)(layout.Rows[rowIndex].Location.Y + layout.Rows[rowIndex].Margins.Top + bounds.Bottom) * -this._cos / this._sin);
+                            bounds.X -= (int)((layout.Rows[rowIndex].Location.Y + layout.Rows[rowIndex].Margins.Top + bounds.Bottom) * -this._cos / this._sin);
                         }
                     }
                     return true;
@@ -4428,7 +4428,7 @@ internal class TextRendering
                 {
                     // Step per character. For example, a width of 40 with an extra of 9 over 4
                     // characters is (40 + 9/3) / 4 = 10.75.
-                    step = ((double)bounds.Width + (double)extra / (double)(segment.Range.Length - 1)) / segment.Range.Length;
+                    step = (bounds.Width + extra / (double)(segment.Range.Length - 1)) / segment.Range.Length;
                 }
                 else
                 {
@@ -4448,13 +4448,13 @@ internal class TextRendering
                         carry += step;
                         shift = (int)carry;
                         carry -= shift;
-                        bounds.X += (int)System.Math.Truncate((double)shift / 2.0);
+                        bounds.X += (int)System.Math.Truncate(shift / 2.0);
                     }
                     this._painter.Paint(context, bounds, new TextRendering.TextSegment(new TextRendering.TextRange(segment.Range.Start + i, count), segment.Kind), level);
                     if (count == 2)
                     {
                         i++;
-                        bounds.X += (int)System.Math.Truncate((double)shift * 4.0 / 10.0);
+                        bounds.X += (int)System.Math.Truncate(shift * 4.0 / 10.0);
                     }
                     carry += step;
                     int advance = (int)carry;
@@ -4722,7 +4722,7 @@ internal class TextRendering
                         }
                         // The block is shifted by the first line's height times cos/sin, matching
                         // the shift applied per row by RotationTransform.
-                        this._layoutPainter.PaintBlock(context, new System.Drawing.Point((int)((double)firstHeight * cos / sin), 0), rects, reader);
+                        this._layoutPainter.PaintBlock(context, new System.Drawing.Point((int)(firstHeight * cos / sin), 0), rects, reader);
                     }
                     else
                     {
@@ -4795,7 +4795,7 @@ internal class TextRendering
                         {
                             firstHeight = rects.Rows[0].Cells[0].Extent.Height;
                         }
-                        this._layoutPainter.PaintBlock(context, new System.Drawing.Point((int)((double)firstHeight * cos / sin), 0), rects, reader);
+                        this._layoutPainter.PaintBlock(context, new System.Drawing.Point((int)(firstHeight * cos / sin), 0), rects, reader);
                     }
                 }
                 else if (sin == 0.0 && cos == 1.0)
@@ -4892,7 +4892,7 @@ internal class TextRendering
                         {
                             firstHeight = rects.Rows[0].Cells[0].Extent.Height;
                         }
-                        this._layoutPainter.PaintBlock(context, new System.Drawing.Point(-rects.Extent.Width + (int)((double)firstHeight * cos / sin), 0), rects, reader);
+                        this._layoutPainter.PaintBlock(context, new System.Drawing.Point(-rects.Extent.Width + (int)(firstHeight * cos / sin), 0), rects, reader);
                     }
                     else
                     {
@@ -4966,7 +4966,7 @@ internal class TextRendering
                         {
                             firstHeight = rects.Rows[0].Cells[0].Extent.Height;
                         }
-                        this._layoutPainter.PaintBlock(context, new System.Drawing.Point(-rects.Extent.Width + (int)((double)firstHeight * cos / sin), 0), rects, reader);
+                        this._layoutPainter.PaintBlock(context, new System.Drawing.Point(-rects.Extent.Width + (int)(firstHeight * cos / sin), 0), rects, reader);
                     }
                 }
                 else if (TextRendering.Layout.RotatedPainter.ApproxEquals(sin, 0.0) && TextRendering.Layout.RotatedPainter.ApproxEquals(cos, -1.0))
@@ -4974,7 +4974,7 @@ internal class TextRendering
                     // Upside-down text is rotated by pi and then moved to the bottom-right corner,
                     // so it reads from that corner.
                     matrix.RotateBy(3.1415926535897931, System.Drawing.Drawing2D.MatrixOrder.Append);
-                    matrix.TranslateBy((double)bounds.Right, (double)bounds.Bottom, System.Drawing.Drawing2D.MatrixOrder.Prepend);
+                    matrix.TranslateBy(bounds.Right, bounds.Bottom, System.Drawing.Drawing2D.MatrixOrder.Prepend);
                     deviceContext.WorldTransform = matrix;
                     var origin = System.Drawing.Point.Empty;
                     switch (vertical)
@@ -5109,7 +5109,7 @@ internal class TextRendering
                 {
                     return s.Width;
                 }
-                return (int)System.Math.Ceiling(System.Math.Abs((double)s.Height / sin));
+                return (int)System.Math.Ceiling(System.Math.Abs(s.Height / sin));
             }
 
             public static int ExtentHeight(System.Drawing.Size s, double angle)
@@ -5119,7 +5119,7 @@ internal class TextRendering
                 {
                     return s.Height;
                 }
-                return (int)System.Math.Ceiling(System.Math.Abs((double)s.Width * sin));
+                return (int)System.Math.Ceiling(System.Math.Abs(s.Width * sin));
             }
 
             /// <summary>
@@ -5148,11 +5148,11 @@ internal class TextRendering
                     }
                     if (sin == 0.0 || sin == 1.0)
                     {
-                        size = new System.Drawing.Size((int)((double)rects.Extent.Height / sin + (double)rects.Extent.Width * cos), (int)((double)rects.Extent.Width * sin));
+                        size = new System.Drawing.Size((int)(rects.Extent.Height / sin + rects.Extent.Width * cos), (int)(rects.Extent.Width * sin));
                     }
                     else
                     {
-                        size = new System.Drawing.Size((int)System.Math.Ceiling((double)rects.Extent.Height / sin + (double)rects.Extent.Width * cos), (int)System.Math.Ceiling((double)rects.Extent.Width * sin));
+                        size = new System.Drawing.Size((int)System.Math.Ceiling(rects.Extent.Height / sin + rects.Extent.Width * cos), (int)System.Math.Ceiling(rects.Extent.Width * sin));
                     }
                     int firstHeight;
                     if (rects.Rows.Length == 0)
@@ -5167,7 +5167,7 @@ internal class TextRendering
                     {
                         firstHeight = rects.Rows[0].Extent.Height;
                     }
-                    int shift = (int)((double)firstHeight * cos);
+                    int shift = (int)(firstHeight * cos);
                     int lastHeight;
                     if (rects.Rows.Length == 0)
                     {
@@ -5181,10 +5181,10 @@ internal class TextRendering
                     {
                         lastHeight = rects.Rows[rects.Rows.Length - 1].Cells[rects.Rows[rects.Rows.Length - 1].Cells.Length - 1].Extent.Height;
                     }
-                    int overhang = (int)((double)lastHeight * cos * cos / sin);
+                    int overhang = (int)(lastHeight * cos * cos / sin);
                     size.Width -= overhang;
                     size.Height += shift;
-                    offsetX = (int)((double)firstHeight * cos);
+                    offsetX = (int)(firstHeight * cos);
                     int maxWidth = 0;
                     int totalHeight = 0;
                     for (int i = 0; i < rects.Rows.Length; i++)
@@ -5200,8 +5200,8 @@ internal class TextRendering
                             totalHeight += height;
                         }
                     }
-                    rotated.Width = (int)((double)totalHeight * sin) + (int)((double)maxWidth * cos) + (int)((double)(totalHeight - lastHeight) / sin);
-                    rotated.Height = (int)((double)maxWidth * sin) + shift;
+                    rotated.Width = (int)(totalHeight * sin) + (int)(maxWidth * cos) + (int)((totalHeight - lastHeight) / sin);
+                    rotated.Height = (int)(maxWidth * sin) + shift;
                     offsetY = size.Height - rotated.Height;
                 }
                 return size;

@@ -364,7 +364,7 @@ internal class TouchManipulationProcessor
 
         if (num > 0 && this.HasMode(ManipulationModes.Rotate))
         {
-            rotation /= (double)num;
+            rotation /= num;
         }
         else
         {
@@ -376,10 +376,10 @@ internal class TouchManipulationProcessor
             // scale is the ratio of summed radii. Example: radii summing to 120 now and 100 before
             // give 1.2, and with two fingers expansion is (120-100)/2 = 10 px.
             scale = num3 / num4;
-            expansion = (num3 - num4) / (double)num2;
+            expansion = (num3 - num4) / num2;
             // averageDistance is kept so inertia can turn expansion speed back into a scale
             // factor. When no finger qualifies it becomes 0, and inertia then keeps scale at 1.
-            this.averageDistance = num3 / (double)num2;
+            this.averageDistance = num3 / num2;
             return;
         }
         this.averageDistance = 0.0;
@@ -447,8 +447,8 @@ internal class TouchManipulationProcessor
             num3 += contact.PendingPosition.Value.X;
             num4 += contact.PendingPosition.Value.Y;
         }
-        currentCenter = new PointF(num3 / (float)this.contacts.Count, num4 / (float)this.contacts.Count);
-        previousCenter = new PointF(num / (float)this.contacts.Count, num2 / (float)this.contacts.Count);
+        currentCenter = new PointF(num3 / this.contacts.Count, num4 / this.contacts.Count);
+        previousCenter = new PointF(num / this.contacts.Count, num2 / this.contacts.Count);
     }
 
     private bool HasPivot()
@@ -706,11 +706,11 @@ internal class TouchManipulationProcessor
         double result;
         if (velocity < 0.0)
         {
-            result = velocity + deceleration * (double)num / 10000.0;
+            result = velocity + deceleration * num / 10000.0;
         }
         else
         {
-            result = velocity - deceleration * (double)num / 10000.0;
+            result = velocity - deceleration * num / 10000.0;
         }
         if ((result < 0.0 && velocity > 0.0) || (result > 0.0 && velocity < 0.0))
         {

@@ -158,12 +158,12 @@ static class ChartHelper
         }
         foreach (PlotArea area in model.PlotAreas)
         {
-            if ((object)area == target) return target;
+            if (area == target) return target;
             foreach (Series series in area.Series)
             {
                 // A composite or mix series never matches as a leaf series here. Its child series
                 // are searched instead, and a match is wrapped with the container as the parent.
-                if ((object)series == target && !(series is ICompositeSeries) && !(series is IMixSeries))
+                if (series == target && !(series is ICompositeSeries) && !(series is IMixSeries))
                 {
                     return (new SeriesInfo(area, null, series, -1));
                 }
@@ -176,7 +176,7 @@ static class ChartHelper
                         list = (series as IMixSeries).Series;
                     foreach (Series item in list)
                     {
-                        if ((object)item == target)
+                        if (item == target)
                         {
                             return (new SeriesInfo(area, series, item, -1));
                         }
@@ -189,18 +189,18 @@ static class ChartHelper
             if (area is YPlotArea)
             {
                 YPlotArea area2 = (YPlotArea)area;
-                if ((object)area2.XAxis == target)
+                if (area2.XAxis == target)
                 {
                     return (new AxisInfo(area, AxisInfo.AxisType.X, (FarPoint.Win.Chart.Axis)target));
                 }
                 foreach (ValueAxis axis in area2.YAxes)
                 {
-                    if ((object)axis == target)
+                    if (axis == target)
                     {
                         return (new AxisInfo(area, AxisInfo.AxisType.Y, axis));
                     }
                 }
-                if ((object)area2.ZAxis == target)
+                if (area2.ZAxis == target)
                 {
                     return (new AxisInfo(area, AxisInfo.AxisType.Z, (FarPoint.Win.Chart.Axis)target));
                 }
@@ -210,19 +210,19 @@ static class ChartHelper
                 XYPlotArea area2 = (XYPlotArea)area;
                 foreach (ValueAxis axis in area2.XAxes)
                 {
-                    if ((object)axis == target)
+                    if (axis == target)
                     {
                         return (new AxisInfo(area, AxisInfo.AxisType.X, axis));
                     }
                 }
                 foreach (ValueAxis axis in area2.YAxes)
                 {
-                    if ((object)axis == target)
+                    if (axis == target)
                     {
                         return (new AxisInfo(area, AxisInfo.AxisType.Y, axis));
                     }
                 }
-                if ((object)area2.ZAxis == target)
+                if (area2.ZAxis == target)
                 {
                     return (new AxisInfo(area, AxisInfo.AxisType.Z, (FarPoint.Win.Chart.Axis)target));
                 }
@@ -232,21 +232,21 @@ static class ChartHelper
                 XYZPlotArea area2 = (XYZPlotArea)area;
                 foreach (ValueAxis axis in area2.XAxes)
                 {
-                    if ((object)axis == target)
+                    if (axis == target)
                     {
                         return (new AxisInfo(area, AxisInfo.AxisType.X, axis));
                     }
                 }
                 foreach (ValueAxis axis in area2.YAxes)
                 {
-                    if ((object)axis == target)
+                    if (axis == target)
                     {
                         return (new AxisInfo(area, AxisInfo.AxisType.Y, axis));
                     }
                 }
                 foreach (ValueAxis axis in area2.ZAxes)
                 {
-                    if ((object)axis == target)
+                    if (axis == target)
                     {
                         return (new AxisInfo(area, AxisInfo.AxisType.Z, axis));
                     }
@@ -255,13 +255,13 @@ static class ChartHelper
             else if (area is RadarPlotArea)
             {
                 RadarPlotArea area2 = (RadarPlotArea)area;
-                if (target == (object)area2.XAxis)
+                if (target == area2.XAxis)
                 {
                     return (new AxisInfo(area, AxisInfo.AxisType.X, (FarPoint.Win.Chart.Axis)target));
                 }
                 foreach (RadarValueAxis axis in area2.YAxes)
                 {
-                    if ((object)axis == target)
+                    if (axis == target)
                     {
                         return (new AxisInfo(area, AxisInfo.AxisType.Y, axis));
                     }
@@ -270,13 +270,13 @@ static class ChartHelper
             else if (area is PolarPlotArea)
             {
                 PolarPlotArea area2 = (PolarPlotArea)area;
-                if (target == (object)area2.XAxis)
+                if (target == area2.XAxis)
                 {
                     return (new AxisInfo(area, AxisInfo.AxisType.X, (FarPoint.Win.Chart.Axis)target));
                 }
                 foreach (PolarRadiusAxis axis in area2.YAxes)
                 {
-                    if ((object)axis == target)
+                    if (axis == target)
                     {
                         return (new AxisInfo(area, AxisInfo.AxisType.Y, axis));
                     }
@@ -285,11 +285,11 @@ static class ChartHelper
         }
         foreach (LabelArea area in model.LabelAreas)
         {
-            if ((object)area == target) return target;
+            if (area == target) return target;
         }
         foreach (LegendArea area in model.LegendAreas)
         {
-            if ((object)area == target) return target;
+            if (area == target) return target;
         }
         return null;
     }
@@ -912,8 +912,8 @@ static class ChartHelper
                 // The larger ratio fits both sides on screen while keeping the aspect ratio. For
                 // example, a 3840x1040 image on a 1920x1040 area gives ratios 2 and 1; using 2
                 // yields 1920x520.
-                float xRatio = (float)src.Width / (float)r.Width;
-                float yRatio = (float)src.Height / (float)r.Height;
+                float xRatio = src.Width / (float)r.Width;
+                float yRatio = src.Height / (float)r.Height;
                 float ratio = Math.Max(xRatio, yRatio);
 
                 width = (int)(src.Width / ratio);

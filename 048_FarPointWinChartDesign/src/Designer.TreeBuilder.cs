@@ -413,7 +413,7 @@ namespace FarPoint.Win.Chart.Design
 
       private void InsertStripeNode(System.Windows.Forms.TreeNode parentNode, FarPoint.Win.Chart.Stripe stripe, int index)
       {
-        TreeNode stripeTree = new TreeNode(((object)stripe).GetType().Name, 25, 25);
+        TreeNode stripeTree = new TreeNode(stripe.GetType().Name, 25, 25);
         stripeTree.Tag = stripe;
         if (index == -1)
         {
@@ -425,9 +425,9 @@ namespace FarPoint.Win.Chart.Design
 
       private TreeNode CreateSeriesNode(Series series)
       {
-        TreeNode serTNode = new TreeNode(Designer.GetSeriesName(((object)series).GetType()));
+        TreeNode serTNode = new TreeNode(Designer.GetSeriesName(series.GetType()));
         serTNode.Tag = series;
-        serTNode.ImageIndex = Designer.GetSeriesImageIndex(((object)series).GetType());
+        serTNode.ImageIndex = Designer.GetSeriesImageIndex(series.GetType());
         serTNode.SelectedImageIndex = serTNode.ImageIndex;
 
         if (series.ActiveErrorBars != null)
@@ -790,7 +790,7 @@ namespace FarPoint.Win.Chart.Design
 
       private void SyncRadarIndexAxis(FarPoint.Win.Chart.RadarIndexAxis axis, System.Windows.Forms.TreeNode axisNode, string text)
       {
-        if (ChartHelper.UnwrapChartObject(axisNode.Tag) != (object)axis)
+        if (ChartHelper.UnwrapChartObject(axisNode.Tag) != axis)
         {
           this.AddAxisNode(axisNode, text, axis);
         }
@@ -829,7 +829,7 @@ namespace FarPoint.Win.Chart.Design
 
       private void SyncPolarAngleAxis(FarPoint.Win.Chart.PolarAngleAxis axis, System.Windows.Forms.TreeNode axisNode, string text)
       {
-        if (ChartHelper.UnwrapChartObject(axisNode.Tag) != (object)axis)
+        if (ChartHelper.UnwrapChartObject(axisNode.Tag) != axis)
         {
           this.AddAxisNode(axisNode, text, axis);
         }
@@ -868,7 +868,7 @@ namespace FarPoint.Win.Chart.Design
 
       private void SyncIndexAxis(FarPoint.Win.Chart.IndexAxis axis, System.Windows.Forms.TreeNode axisNode, string text)
       {
-        if (ChartHelper.UnwrapChartObject(axisNode.Tag) == (object)axis)
+        if (ChartHelper.UnwrapChartObject(axisNode.Tag) == axis)
         {
           TreeNode rootNode = axisNode;
           this.SyncStripes(axis.Stripes, rootNode);

@@ -33,7 +33,7 @@ namespace FarPoint.Win.Chart.Design
                         // rather than onto a property.
                         ExpressionContext expressionContext = new ExpressionContext(leftValue, typeof(DoubleCollection), value, collection);
                         manager.Context.Push(expressionContext);
-                        CodeStatementCollection codestatementcollection = base.GetSerializer(manager, (object)collection).Serialize(manager, collection) as CodeStatementCollection;
+                        CodeStatementCollection codestatementcollection = base.GetSerializer(manager, collection).Serialize(manager, collection) as CodeStatementCollection;
                         // Pop must pair with the Push above; without it, later serialization would
                         // target this local.
                         manager.Context.Pop();

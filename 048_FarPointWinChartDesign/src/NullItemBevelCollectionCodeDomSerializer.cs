@@ -38,7 +38,7 @@ namespace FarPoint.Win.Chart.Design
                             // are not written.
                             cay = new CodeObjectCreateExpression(new CodeTypeReference(b.GetType()), new CodePrimitiveExpression(b.Width), new CodePrimitiveExpression(b.Height));
                         }
-                        CodeExpression bevelExpression = cay != null ? (CodeExpression)cay : SerializeToExpression(manager, b);
+                        CodeExpression bevelExpression = cay != null ? cay : SerializeToExpression(manager, b);
                         CodeMethodInvokeExpression invoke = new CodeMethodInvokeExpression(expression, "SetBevel", new CodePrimitiveExpression(i), bevelExpression);
                         statements.Add(invoke);
                     }

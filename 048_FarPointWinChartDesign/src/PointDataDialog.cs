@@ -122,7 +122,7 @@ namespace FarPoint.Win.Chart.Design
         {
             foreach (DataGridViewRow row in dtGridPoints.Rows)
             {
-                DataGridViewRowHeaderCell cell = row.HeaderCell as DataGridViewRowHeaderCell;
+                DataGridViewRowHeaderCell cell = row.HeaderCell;
                 // The row menu depends on whether this row is the placeholder, which controls
                 // whether a Delete item is added.
                 cell.ContextMenuStrip = CreateContextMenuRow(cell.RowIndex);
@@ -1188,7 +1188,7 @@ namespace FarPoint.Win.Chart.Design
         {
             for (int i = 0; i < values.Count; i++)
             {
-                int n = (i < dtGridPoints.Rows.Count - 1) ? i : (int)dtGridPoints.Rows.Add();
+                int n = (i < dtGridPoints.Rows.Count - 1) ? i : dtGridPoints.Rows.Add();
                 dtGridPoints.Rows[n].Cells[index].Value = values[i];
             }
         }
@@ -1387,7 +1387,7 @@ namespace FarPoint.Win.Chart.Design
             // 
             // buttonUp
             // 
-            this.buttonUp.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.buttonUp.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this.buttonUp.Location = new System.Drawing.Point(3, 3);
             this.buttonUp.Name = "buttonUp";
             this.buttonUp.Size = new System.Drawing.Size(25, 23);
@@ -1398,7 +1398,7 @@ namespace FarPoint.Win.Chart.Design
             // 
             // btnRight
             // 
-            this.btnRight.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnRight.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this.btnRight.Location = new System.Drawing.Point(3, 90);
             this.btnRight.Name = "btnRight";
             this.btnRight.Size = new System.Drawing.Size(25, 23);
@@ -1410,7 +1410,7 @@ namespace FarPoint.Win.Chart.Design
             // 
             // buttonDown
             // 
-            this.buttonDown.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.buttonDown.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this.buttonDown.Location = new System.Drawing.Point(3, 32);
             this.buttonDown.Name = "buttonDown";
             this.buttonDown.Size = new System.Drawing.Size(25, 23);
@@ -1421,7 +1421,7 @@ namespace FarPoint.Win.Chart.Design
             // 
             // btnLeft
             // 
-            this.btnLeft.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnLeft.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right);
             this.btnLeft.Location = new System.Drawing.Point(3, 61);
             this.btnLeft.Name = "btnLeft";
             this.btnLeft.Size = new System.Drawing.Size(25, 23);
@@ -1487,8 +1487,8 @@ namespace FarPoint.Win.Chart.Design
             // 
             // groupBoxSeperator
             // 
-            this.groupBoxSeperator.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+            this.groupBoxSeperator.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right);
             this.groupBoxSeperator.Location = new System.Drawing.Point(8, 6);
             this.groupBoxSeperator.Name = "groupBoxSeperator";
             this.groupBoxSeperator.Size = new System.Drawing.Size(405, 10);
@@ -1497,7 +1497,7 @@ namespace FarPoint.Win.Chart.Design
             // 
             // btnOK
             // 
-            this.btnOK.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnOK.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnOK.DialogResult = System.Windows.Forms.DialogResult.OK;
             this.btnOK.Location = new System.Drawing.Point(176, 19);
             this.btnOK.Name = "btnOK";
@@ -1509,7 +1509,7 @@ namespace FarPoint.Win.Chart.Design
             // 
             // btnCancel
             // 
-            this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             this.btnCancel.Location = new System.Drawing.Point(257, 19);
             this.btnCancel.Name = "btnCancel";

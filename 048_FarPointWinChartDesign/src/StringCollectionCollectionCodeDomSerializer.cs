@@ -30,7 +30,7 @@ namespace FarPoint.Win.Chart.Design
                     {
                         ExpressionContext expressionContext = new ExpressionContext(leftValue, typeof(StringCollectionItem), value, collection);
                         manager.Context.Push(expressionContext);
-                        CodeStatementCollection codestatementcollection = base.GetSerializer(manager, (object)collection).Serialize(manager, collection) as CodeStatementCollection;
+                        CodeStatementCollection codestatementcollection = base.GetSerializer(manager, collection).Serialize(manager, collection) as CodeStatementCollection;
                         manager.Context.Pop();
                         foreach (CodeStatement item in codestatementcollection)
                         {

@@ -703,8 +703,8 @@ namespace FarPoint.Win.SuperEdit{
 						}
 					}else{
 						numFmt.CurrencyDecimalDigits = 0;
-						if((iFinalPreDecimalValue <= int.MaxValue) 
-							&& (iFinalPreDecimalValue >= int.MinValue))
+						if((iFinalPreDecimalValue <= System.Int32.MaxValue) 
+							&& (iFinalPreDecimalValue >= System.Int32.MinValue))
 							pVar = System.Convert.ToInt32(iFinalPreDecimalValue);
 						else if((iFinalPreDecimalValue <= System.Int64.MaxValue) 
 							&& (iFinalPreDecimalValue >= System.Int64.MinValue))
@@ -786,8 +786,8 @@ namespace FarPoint.Win.SuperEdit{
 						// null.
 						if(numFmt1.NumberDecimalDigits == 0)
 						{
-							if(iFinalPreDecimalValue <= int.MaxValue 
-                                && iFinalPreDecimalValue >= int.MinValue)
+							if(iFinalPreDecimalValue <= System.Int32.MaxValue 
+								&& iFinalPreDecimalValue >= System.Int32.MinValue)
 							{
 								pVar = System.Convert.ToInt32(iFinalPreDecimalValue);
 							}

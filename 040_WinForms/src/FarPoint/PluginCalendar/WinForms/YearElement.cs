@@ -657,9 +657,9 @@ namespace FarPoint.PluginCalendar.WinForms
         {
           num = (int)target.Invoke(invocation, new object[3]
           {
-             this,
-             _year,
-             m_iPrevYear
+            this,
+            this._year,
+            this.m_iPrevYear
           });
           break;
         }
@@ -680,9 +680,9 @@ namespace FarPoint.PluginCalendar.WinForms
         {
           target.BeginInvoke(invocation, new object[3]
           {
-             this,
-             _year,
-             m_iPrevYear
+            this,
+            this._year,
+            this.m_iPrevYear
           });
           break;
         }

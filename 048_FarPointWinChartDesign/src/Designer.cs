@@ -1559,7 +1559,7 @@ namespace FarPoint.Win.Chart.Design
           else
           {
             ICompositeSeries parentCs = si.SeriesGroup as ICompositeSeries;
-                        parentCs.Series.Remove(si.Series);
+            parentCs.Series.Remove(si.Series);
           }
         }
       }

@@ -19,7 +19,7 @@ namespace FarPoint.PDF.Drawing.EMF.Records
 			num += num2;
 			// Four bytes are allowed per point and the product is taken in ulong so a huge count
 			// cannot overflow. For example, 3 points need 12 bytes after the base fields.
-			if (pos < 0 || pos > buf.Length || (ulong)cpts * 4uL > (ulong)(buf.Length - pos))
+			if (pos < 0 || pos > buf.Length || cpts * 4uL > (ulong)(buf.Length - pos))
 			{
 				throw new ArgumentException("Point count exceeds the record data.");
 			}

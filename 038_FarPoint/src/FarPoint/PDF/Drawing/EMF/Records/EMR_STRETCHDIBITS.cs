@@ -130,8 +130,8 @@ namespace FarPoint.PDF.Drawing.EMF.Records
 			// cbBitsSrc is a signed int, so a value with the top bit set reads as negative and is
 			// rejected along with any size larger than the bytes left after the bits offset. The long
 			// arithmetic keeps the subtraction from wrapping.
-			long srcPos = (long)start + offBitsSrc;
-			if (cbBitsSrc < 0 || (long)cbBitsSrc > (long)buf.Length - srcPos)
+			long srcPos = start + offBitsSrc;
+			if (cbBitsSrc < 0 || cbBitsSrc > buf.Length - srcPos)
 			{
 				throw new ArgumentException("The bitmap size exceeds the record data.", "buf");
 			}

@@ -526,11 +526,11 @@ namespace FarPoint.PDF.Objects
 				stream.Seek(10L, SeekOrigin.Begin);
 				uint dataOffset = ReadUInt32(stream);
 				byte[] raw = new byte[width * height * 3 + padding * height];
-				stream.Seek((long)dataOffset, SeekOrigin.Begin);
-				stream.Read(raw, 0, (int)(stream.Length - (long)dataOffset));
+				stream.Seek(dataOffset, SeekOrigin.Begin);
+				stream.Read(raw, 0, (int)(stream.Length - dataOffset));
 
 				// 末尾からたどり、BGR を RGB に並べ替えながら行の上下を入れ替える
-				for (int pos = (int)(stream.Length - (long)dataOffset - 1L); pos >= 0; pos -= 3)
+				for (int pos = (int)(stream.Length - dataOffset - 1L); pos >= 0; pos -= 3)
 				{
 					if (written % rowBytes == 0)
 					{
@@ -560,7 +560,7 @@ namespace FarPoint.PDF.Objects
 				byte b2 = (byte)stream.ReadByte();
 				byte b3 = (byte)stream.ReadByte();
 				byte b4 = (byte)stream.ReadByte();
-				return (uint)((uint)b4 << 24 | (uint)b3 << 16 | (uint)b2 << 8 | b1);
+				return (uint)b4 << 24 | (uint)b3 << 16 | (uint)b2 << 8 | b1;
 			}
 		}
 

@@ -157,7 +157,7 @@ namespace FarPoint.PDF.Objects
                     // Glyph widths are scaled from font units to 1000 per em; e.g. a width of 1024
                     // with 2048 units per em gives 500. Missing glyphs (-1) take the default
                     // width.
-                    if (w == -1) { w = (int)defW; } else { w = w * 1000 / upEm; };
+                    if (w == -1) { w = defW; } else { w = w * 1000 / upEm; };
                     array[j++] = w;
                 }
                 Dictionary["Widths"] = array;

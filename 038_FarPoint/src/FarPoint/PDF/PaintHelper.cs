@@ -263,7 +263,7 @@ namespace FarPoint.PDF
             int[] lineCounts = new int[array2.Length - 1];
             // space is the fraction of the pen width covered by one unit; at width 4 it is 0.25,
             // so unit i sits at i * 0.25.
-            float space = (float)1 / p.Width;
+            float space = 1 / p.Width;
             int intWidth = (int)System.Math.Ceiling(p.Width);
             int intIndex = 0;
             for (int i = 0; i < intWidth; i++)
@@ -575,7 +575,7 @@ namespace FarPoint.PDF
         {
             float offsetX; float Y;
 
-            float drawedWidth = (float)0;
+            float drawedWidth = 0;
             offsetX = lineRect.X; Y = lineRect.Y;
             System.Drawing.RectangleF layoutRectangle = new System.Drawing.RectangleF(lineRect.X, lineRect.Y, lineRect.Width, lineRect.Height);
             string lineString = string.Empty;
@@ -719,7 +719,7 @@ namespace FarPoint.PDF
 
             // The source must be a palette image for any entry to match; the result is always
             // saved as GIF.
-            using (Bitmap origBitmap = new Bitmap((Stream)origBitmapMemoryStream))
+            using (Bitmap origBitmap = new Bitmap(origBitmapMemoryStream))
             {
                 // Create a Bitmap the same size.
                 using (Bitmap newBitmap = new Bitmap(origBitmap.Width, origBitmap.Height, origBitmap.PixelFormat))

@@ -134,7 +134,7 @@ namespace FarPoint.PDF
 				finally
 				{
 					// The page is ended; its content is kept for the writer.
-					((PDFObject)graphics.p_a).Dispose();
+					graphics.p_a.Dispose();
 				}
 			}
 			while (e.HasMorePages);

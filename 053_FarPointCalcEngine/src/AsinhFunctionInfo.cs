@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => (object)(Math.Log(x + Math.Sqrt(x * x + 1))));
+            return CalcHelper.Number(args[0], x => Math.Log(x + Math.Sqrt(x * x + 1)));
         }
     }
 }

@@ -66,7 +66,7 @@ namespace FarPoint.CalcEngine
             {
                 return error;
             }
-            return count == 0 ? (object)CalcError.DivideByZero : sum / count;
+            return count == 0 ? CalcError.DivideByZero : sum / count;
         }
     }
 }

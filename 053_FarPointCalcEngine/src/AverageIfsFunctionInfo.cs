@@ -60,7 +60,7 @@ namespace FarPoint.CalcEngine
             {
                 return error;
             }
-            return count == 0 ? (object)CalcError.DivideByZero : sum / count;
+            return count == 0 ? CalcError.DivideByZero : sum / count;
         }
     }
 }

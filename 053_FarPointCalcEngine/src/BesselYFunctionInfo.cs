@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number2(args[0], args[1], (x, n) => { n = Math.Truncate(n); return x <= 0 || n < 0 ? (object)CalcError.Number : StatHelper.BesselY(x, (int)n); });
+            return CalcHelper.Number2(args[0], args[1], (x, n) => { n = Math.Truncate(n); return x <= 0 || n < 0 ? CalcError.Number : StatHelper.BesselY(x, (int)n); });
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => x < 1 || x > 255 ? (object)CalcError.Value : ((char)(int)x).ToString());
+            return CalcHelper.Number(args[0], x => x < 1 || x > 255 ? CalcError.Value : ((char)(int)x).ToString());
         }
     }
 }

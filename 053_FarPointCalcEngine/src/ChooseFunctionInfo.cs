@@ -58,7 +58,7 @@ namespace FarPoint.CalcEngine
             {
                 return CalcError.Value;
             }
-            return args[i] is CalcMissingArgument ? (object)0.0 : args[i];
+            return args[i] is CalcMissingArgument ? 0.0 : args[i];
         }
 
         public override bool AcceptsReferenceReturn()

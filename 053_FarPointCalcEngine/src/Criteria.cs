@@ -29,7 +29,7 @@ namespace FarPoint.CalcEngine
             string text = criteria as string;
             if (text == null)
             {
-                value = CalcConvert.IsNumber(criteria) ? (object)CalcConvert.ToDouble(criteria) : criteria;
+                value = CalcConvert.IsNumber(criteria) ? CalcConvert.ToDouble(criteria) : criteria;
                 return;
             }
             foreach (string prefix in new string[] { ">=", "<=", "<>", "=", ">", "<" })

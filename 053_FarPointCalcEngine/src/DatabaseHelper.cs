@@ -84,7 +84,7 @@ namespace FarPoint.CalcEngine
                 }
                 if (chosen)
                 {
-                    values.Add(field >= 0 && field < database.ColumnCount ? database.GetValue(row, field) : (object)true);
+                    values.Add(field >= 0 && field < database.ColumnCount ? database.GetValue(row, field) : true);
                 }
             }
             return null;

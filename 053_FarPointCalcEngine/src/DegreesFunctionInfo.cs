@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => (object)(x * 180.0 / Math.PI));
+            return CalcHelper.Number(args[0], x => x * 180.0 / Math.PI);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object arg0, object arg1)
         {
-            return CalcHelper.Number2(arg0, arg1, (x, y) => y == 0.0 ? (object)CalcError.DivideByZero : x / y);
+            return CalcHelper.Number2(arg0, arg1, (x, y) => y == 0.0 ? CalcError.DivideByZero : x / y);
         }
     }
 }

@@ -46,7 +46,7 @@ namespace FarPoint.CalcEngine
             {
                 return CalcHelper.Number2(args[0], args[1], (a, b) => StatHelper.Erf(b) - StatHelper.Erf(a));
             }
-            return CalcHelper.Number(args[0], x => (object)StatHelper.Erf(x));
+            return CalcHelper.Number(args[0], x => StatHelper.Erf(x));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => (object)StatHelper.Erfc(x));
+            return CalcHelper.Number(args[0], x => StatHelper.Erfc(x));
         }
     }
 }

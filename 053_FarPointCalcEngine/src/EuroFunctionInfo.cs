@@ -44,7 +44,7 @@ namespace FarPoint.CalcEngine
                 return error;
             }
             double rate;
-            return Rates.TryGetValue(code.Trim(), out rate) ? (object)rate : CalcError.Value;
+            return Rates.TryGetValue(code.Trim(), out rate) ? rate : CalcError.Value;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object arg0, object arg1)
         {
-            return CalcHelper.Number2(arg0, arg1, (x, y) => (x == 0.0 && y == 0.0) || (x < 0.0 && y != Math.Floor(y)) ? (object)CalcError.Number : (x == 0.0 && y < 0.0 ? (object)CalcError.DivideByZero : Math.Pow(x, y)));
+            return CalcHelper.Number2(arg0, arg1, (x, y) => (x == 0.0 && y == 0.0) || (x < 0.0 && y != Math.Floor(y)) ? CalcError.Number : (x == 0.0 && y < 0.0 ? CalcError.DivideByZero : Math.Pow(x, y)));
         }
     }
 }

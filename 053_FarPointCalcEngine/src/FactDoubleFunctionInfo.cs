@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => x < -1 || x > 300 ? (object)CalcError.Number : FactDouble((int)x));
+            return CalcHelper.Number(args[0], x => x < -1 || x > 300 ? CalcError.Number : FactDouble((int)x));
         }
 
         private static double FactDouble(int n)

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => x < 0 || x > 170 ? (object)CalcError.Number : StatHelper.Factorial((int)x));
+            return CalcHelper.Number(args[0], x => x < 0 || x > 170 ? CalcError.Number : StatHelper.Factorial((int)x));
         }
     }
 }

@@ -59,7 +59,7 @@ namespace FarPoint.CalcEngine
             }
             int from = (int)start - 1;
             int index = within.IndexOf(find, from, StringComparison.Ordinal);
-            return index < 0 ? (object)CalcError.Value : (double)(index + 1);
+            return index < 0 ? CalcError.Value : (double)(index + 1);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => x <= -1 || x >= 1 ? (object)CalcError.Number : 0.5 * Math.Log((1 + x) / (1 - x)));
+            return CalcHelper.Number(args[0], x => x <= -1 || x >= 1 ? CalcError.Number : 0.5 * Math.Log((1 + x) / (1 - x)));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], y => (object)((Math.Exp(2 * y) - 1) / (Math.Exp(2 * y) + 1)));
+            return CalcHelper.Number(args[0], y => (Math.Exp(2 * y) - 1) / (Math.Exp(2 * y) + 1));
         }
     }
 }

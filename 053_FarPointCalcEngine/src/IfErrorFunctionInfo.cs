@@ -50,9 +50,9 @@ namespace FarPoint.CalcEngine
             object value = args[0];
             if (value is CalcError)
             {
-                return args[1] is CalcMissingArgument ? (object)0.0 : args[1];
+                return args[1] is CalcMissingArgument ? 0.0 : args[1];
             }
-            return CalcHelper.Map(value, v => v is CalcError ? (args[1] is CalcMissingArgument ? (object)0.0 : CalcHelper.Scalar(args[1])) : v);
+            return CalcHelper.Map(value, v => v is CalcError ? (args[1] is CalcMissingArgument ? 0.0 : CalcHelper.Scalar(args[1])) : v);
         }
     }
 }

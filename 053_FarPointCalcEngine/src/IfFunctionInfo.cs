@@ -55,13 +55,13 @@ namespace FarPoint.CalcEngine
             }
             if (condition)
             {
-                return args[1] is CalcMissingArgument ? (object)0.0 : args[1];
+                return args[1] is CalcMissingArgument ? 0.0 : args[1];
             }
             if (args.Length < 3)
             {
                 return false;
             }
-            return args[2] is CalcMissingArgument || args[2] == null ? (object)0.0 : args[2];
+            return args[2] is CalcMissingArgument || args[2] == null ? 0.0 : args[2];
         }
 
         public override bool AcceptsReferenceReturn()

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => (object)(Math.Floor(x)));
+            return CalcHelper.Number(args[0], x => Math.Floor(x));
         }
     }
 }

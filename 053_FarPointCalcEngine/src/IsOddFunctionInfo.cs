@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => (object)(Math.Truncate(x) % 2 != 0));
+            return CalcHelper.Number(args[0], x => Math.Truncate(x) % 2 != 0);
         }
     }
 }

@@ -56,7 +56,7 @@ namespace FarPoint.CalcEngine
             {
                 value = CalcHelper.Scalar(value);
             }
-            return CalcHelper.Map(value, v => (object)test(v is CalcMissingArgument ? null : v));
+            return CalcHelper.Map(value, v => test(v is CalcMissingArgument ? null : v));
         }
     }
 }

@@ -42,8 +42,8 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            object b = CalcHelper.IsGiven(args, 1) ? args[1] : (object)10.0;
-            return CalcHelper.Number2(args[0], b, (x, y) => x <= 0 || y <= 0 ? (object)CalcError.Number : (y == 1 ? (object)CalcError.DivideByZero : Math.Log(x) / Math.Log(y)));
+            object b = CalcHelper.IsGiven(args, 1) ? args[1] : 10.0;
+            return CalcHelper.Number2(args[0], b, (x, y) => x <= 0 || y <= 0 ? CalcError.Number : (y == 1 ? CalcError.DivideByZero : Math.Log(x) / Math.Log(y)));
         }
     }
 }

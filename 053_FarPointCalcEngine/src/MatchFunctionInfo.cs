@@ -62,7 +62,7 @@ namespace FarPoint.CalcEngine
             }
             int count = array.RowCount * array.ColumnCount;
             int found = LookupHelper.Find(args[0], count, i => array.RowCount == 1 ? array.GetValue(0, i) : array.GetValue(i, 0), Math.Sign(type));
-            return found < 0 ? (object)CalcError.NotAvailable : (double)(found + 1);
+            return found < 0 ? CalcError.NotAvailable : (double)(found + 1);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace FarPoint.CalcEngine
             double rate = v[0], pmt = v[1], pv = v[2], fv = v[3], type = v[4] != 0 ? 1 : 0;
             if (rate == 0)
             {
-                return pmt == 0 ? (object)CalcError.Number : -(pv + fv) / pmt;
+                return pmt == 0 ? CalcError.Number : -(pv + fv) / pmt;
             }
             double a = pmt * (1 + rate * type) / rate;
             return CalcHelper.Result(Math.Log((a - fv) / (a + pv)) / Math.Log(1 + rate));

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], z => (object)StatHelper.NormSDist(z));
+            return CalcHelper.Number(args[0], z => StatHelper.NormSDist(z));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], p => p <= 0 || p >= 1 ? (object)CalcError.Number : StatHelper.NormSInv(p));
+            return CalcHelper.Number(args[0], p => p <= 0 || p >= 1 ? CalcError.Number : StatHelper.NormSInv(p));
         }
     }
 }

@@ -385,7 +385,7 @@ namespace FarPoint.CalcEngine
             {
                 return new BooleanExpression(false);
             }
-            return sheet == null ? (Expression)new NameExpression(word) : new ExternalNameExpression(sheet, word);
+            return sheet == null ? new NameExpression(word) : new ExternalNameExpression(sheet, word);
         }
 
         private Expression ReadFunction(string name)

@@ -19,7 +19,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object arg)
         {
-            return CalcHelper.Number(arg, x => (object)(x / 100.0));
+            return CalcHelper.Number(arg, x => x / 100.0);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number2(args[0], args[1], (n, k) => { n = Math.Truncate(n); k = Math.Truncate(k); return n <= 0 || k < 0 || k > n ? (object)CalcError.Number : Math.Round(Math.Exp(StatHelper.GammaLn(n + 1) - StatHelper.GammaLn(n - k + 1))); });
+            return CalcHelper.Number2(args[0], args[1], (n, k) => { n = Math.Truncate(n); k = Math.Truncate(k); return n <= 0 || k < 0 || k > n ? CalcError.Number : Math.Round(Math.Exp(StatHelper.GammaLn(n + 1) - StatHelper.GammaLn(n - k + 1))); });
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number2(args[0], args[1], (x, y) => y == 0 ? (object)CalcError.DivideByZero : Math.Truncate(x / y));
+            return CalcHelper.Number2(args[0], args[1], (x, y) => y == 0 ? CalcError.DivideByZero : Math.Truncate(x / y));
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => (object)(x * Math.PI / 180.0));
+            return CalcHelper.Number(args[0], x => x * Math.PI / 180.0);
         }
     }
 }

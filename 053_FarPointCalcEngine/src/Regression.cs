@@ -214,7 +214,7 @@ namespace FarPoint.CalcEngine
                 table[0, c] = CalcHelper.Result(exponential ? Math.Exp(Coefficients[i]) : Coefficients[i]);
                 if (stats)
                 {
-                    table[1, c] = double.IsNaN(StandardErrors[i]) ? (object)CalcError.NotAvailable : StandardErrors[i];
+                    table[1, c] = double.IsNaN(StandardErrors[i]) ? CalcError.NotAvailable : StandardErrors[i];
                 }
             }
             if (stats)

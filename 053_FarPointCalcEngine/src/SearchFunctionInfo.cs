@@ -69,7 +69,7 @@ namespace FarPoint.CalcEngine
                 Match m = new Regex(Criteria.WildcardToRegex(find), RegexOptions.IgnoreCase | RegexOptions.Singleline).Match(within, from);
                 index = m.Success ? m.Index : -1;
             }
-            return index < 0 ? (object)CalcError.Value : (double)(index + 1);
+            return index < 0 ? CalcError.Value : (double)(index + 1);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => (object)((double)Math.Sign(x)));
+            return CalcHelper.Number(args[0], x => (double)Math.Sign(x));
         }
     }
 }

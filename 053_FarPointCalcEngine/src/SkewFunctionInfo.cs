@@ -69,7 +69,7 @@ namespace FarPoint.CalcEngine
             {
                 sum += Math.Pow((v - mean) / s, 3);
             }
-            return (double)n / ((n - 1.0) * (n - 2)) * sum;
+            return n / ((n - 1.0) * (n - 2)) * sum;
         }
     }
 }

@@ -43,7 +43,7 @@ namespace FarPoint.CalcEngine
             {
                 return error;
             }
-            return v[2] == 0 ? (object)CalcError.DivideByZero : (v[0] - v[1]) / v[2];
+            return v[2] == 0 ? CalcError.DivideByZero : (v[0] - v[1]) / v[2];
         }
     }
 }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => x < 0 ? (object)CalcError.Number : Math.Sqrt(x * Math.PI));
+            return CalcHelper.Number(args[0], x => x < 0 ? CalcError.Number : Math.Sqrt(x * Math.PI));
         }
     }
 }

@@ -357,7 +357,7 @@ namespace FarPoint.CalcEngine
         internal static object StDev(List<double> values, bool sample)
         {
             object v = Variance(values, sample);
-            return v is double ? (object)Math.Sqrt((double)v) : v;
+            return v is double ? Math.Sqrt((double)v) : v;
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object arg0, object arg1)
         {
-            return CalcHelper.Number2(arg0, arg1, (x, y) => (object)(x - y));
+            return CalcHelper.Number2(arg0, arg1, (x, y) => x - y);
         }
     }
 }

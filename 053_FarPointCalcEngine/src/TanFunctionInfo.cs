@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => (object)(Math.Tan(x)));
+            return CalcHelper.Number(args[0], x => Math.Tan(x));
         }
     }
 }

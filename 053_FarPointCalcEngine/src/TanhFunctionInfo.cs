@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Number(args[0], x => (object)(Math.Tanh(x)));
+            return CalcHelper.Number(args[0], x => Math.Tanh(x));
         }
     }
 }

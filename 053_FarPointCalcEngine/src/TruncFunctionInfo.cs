@@ -42,7 +42,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            object digits = CalcHelper.IsGiven(args, 1) ? args[1] : (object)0.0;
+            object digits = CalcHelper.IsGiven(args, 1) ? args[1] : 0.0;
             return CalcHelper.Number2(args[0], digits, (x, d) => RoundFunctionInfo.RoundTo(x, d, -1));
         }
     }

@@ -46,13 +46,13 @@ namespace FarPoint.CalcEngine
                 double d = 0;
                 if (v is string)
                 {
-                    return CalcConvert.TryParseNumber((string)v, ref d) ? (object)d : CalcError.Value;
+                    return CalcConvert.TryParseNumber((string)v, ref d) ? d : CalcError.Value;
                 }
                 if (v is bool)
                 {
                     return CalcError.Value;
                 }
-                return CalcConvert.TryConvert(v, ref d) ? (object)d : CalcError.Value;
+                return CalcConvert.TryConvert(v, ref d) ? d : CalcError.Value;
             });
         }
     }

@@ -37,7 +37,7 @@ namespace FarPoint.CalcEngine
 
         public override object Evaluate(object[] args)
         {
-            return CalcHelper.Map(args[0], v => { double d; CalcError error = CalcHelper.TryNumber(v, out d); if (error != null) { return error; } if (d < 0 || d >= 2958466) { return CalcError.Number; } DateTime t = DateTime.FromOADate(d); return (object)(double)(t.Year); });
+            return CalcHelper.Map(args[0], v => { double d; CalcError error = CalcHelper.TryNumber(v, out d); if (error != null) { return error; } if (d < 0 || d >= 2958466) { return CalcError.Number; } DateTime t = DateTime.FromOADate(d); return (double)(t.Year); });
         }
     }
 }

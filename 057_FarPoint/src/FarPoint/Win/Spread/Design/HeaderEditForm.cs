@@ -211,14 +211,14 @@ namespace FarPoint.Win.Spread.Design
 			this.HeaderLabel1.TabIndex = 4;
 			this.HeaderLabel1.Text = "Apply to &Column";
 			this.HeaderLabel1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-			this.OKButton.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+			this.OKButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.OKButton.ImeMode = System.Windows.Forms.ImeMode.NoControl;
 			this.OKButton.Location = new System.Drawing.Point(53, 414);
 			this.OKButton.Name = "HeaderOKBtn";
 			this.OKButton.Size = new System.Drawing.Size(88, 27);
 			this.OKButton.TabIndex = 15;
 			this.OKButton.Text = "OK";
-			this.CancelButton.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+			this.CancelButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.CancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 			this.CancelButton.ImeMode = System.Windows.Forms.ImeMode.NoControl;
 			this.CancelButton.Location = new System.Drawing.Point(145, 414);
@@ -284,21 +284,21 @@ namespace FarPoint.Win.Spread.Design
 			this.sheetView1.PrintInfo.ZoomFactor = 1f;
 			this.sheetView1.RowHeader.DefaultStyleName = "";
 			this.sheetView1.ReferenceStyle = FarPoint.Win.Spread.Model.ReferenceStyle.A1;
-			this.ApplyButton.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+			this.ApplyButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.ApplyButton.ImeMode = System.Windows.Forms.ImeMode.NoControl;
 			this.ApplyButton.Location = new System.Drawing.Point(237, 414);
 			this.ApplyButton.Name = "HeaderApplyBtn";
 			this.ApplyButton.Size = new System.Drawing.Size(88, 27);
 			this.ApplyButton.TabIndex = 17;
 			this.ApplyButton.Text = "Apply";
-			this.Helpbtn.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
+			this.Helpbtn.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 			this.Helpbtn.ImeMode = System.Windows.Forms.ImeMode.NoControl;
 			this.Helpbtn.Location = new System.Drawing.Point(329, 414);
 			this.Helpbtn.Name = "HeaderHelpBtn";
 			this.Helpbtn.Size = new System.Drawing.Size(88, 27);
 			this.Helpbtn.TabIndex = 18;
 			this.Helpbtn.Text = "Help";
-			this.Panel1.Anchor = (System.Windows.Forms.AnchorStyles)(System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
+			this.Panel1.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
 			this.Panel1.Controls.Add(this.RalraNo1);
 			this.Panel1.Controls.Add(this.Splitter1);
 			this.Panel1.Controls.Add(this.PropertyGrid1);
@@ -1572,7 +1572,7 @@ namespace FarPoint.Win.Spread.Design
 				target.NamedStyles = namedStyles;
 				for ( int i = 0; i < numStyles; i++ )
 				{
-					namedStyles.Add( (NamedStyle) ((StyleInfo)namedstyle[i]).Clone() );
+					namedStyles.Add( (NamedStyle)namedstyle[i].Clone() );
 				}
 			}
 		}				
@@ -1856,7 +1856,7 @@ namespace FarPoint.Win.Spread.Design
                 // selected, that object is a wrapper, so the property must exist on the wrapper
                 // type as well; if it does not, nothing is toggled.
                 PropertyDescriptor pi = TypeDescriptor.GetProperties(selObj.GetType())[s_property];
-                if (pi != (PropertyDescriptor)null)
+                if (pi != null)
                 {
                     foreach (System.Attribute attr in pi.Attributes)
                     {
@@ -1868,7 +1868,7 @@ namespace FarPoint.Win.Spread.Design
                             // every grid that describes this property, not just this dialog. That
                             // is why the Closing handler resets it to false.
                             System.Reflection.FieldInfo isRdlField = attr.GetType().GetField("isReadOnly", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-                            if (isRdlField != (System.Reflection.FieldInfo)null)
+                            if (isRdlField != null)
                             {
                                 isRdlField.SetValue(attr, readOnly);
                             }

@@ -78,7 +78,7 @@ namespace FarPoint.Win.Spread.Design
             // 
             // startupscreen_Image
             //
-            this.backgroundPicture.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.backgroundPicture.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
             this.backgroundPicture.Name = "startupscreen_Image";
             this.backgroundPicture.BackgroundImage = ((System.Drawing.Bitmap)(resources.GetObject("startupscreen_Image.Image")));
             this.backgroundPicture.BackgroundImageLayout = ImageLayout.Tile;
@@ -142,7 +142,7 @@ namespace FarPoint.Win.Spread.Design
             // 
             // startupscreen_Image2
             // 
-            this.secondaryPicture.Anchor = ((AnchorStyles)(((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right)));
+            this.secondaryPicture.Anchor = ((AnchorStyles.Top | AnchorStyles.Left) | AnchorStyles.Right);
             this.secondaryPicture.Image = ((System.Drawing.Bitmap)(resources.GetObject("startupscreen_Image2.Image")));
             this.secondaryPicture.Name = "startupscreen_Image2";
             if (this.autoLaunchEnabled)

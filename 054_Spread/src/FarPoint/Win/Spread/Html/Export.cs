@@ -685,7 +685,7 @@ namespace FarPoint.Win.Spread.Html
             {
                 isColumnOverflow = sheetView.ContainingViews[0].AllowCellOverflow;
                 cellFlowingFactor = sheetView.ContainingViews[0].GetMaximumCellOverflowWidth();
-                font = ((System.Windows.Forms.Control)sheetView.ContainingViews[0].Owner).Font;
+                font = sheetView.ContainingViews[0].Owner.Font;
             }
             if ((rowStart.Count > 0) && (columnWidth.Count > 0))
             {
@@ -1453,7 +1453,7 @@ namespace FarPoint.Win.Spread.Html
                     cell1.Font.Size = FontUnit.Point((int)cellFont.Size);
                 }
                 cell1.Font.Strikeout = cellFont.Strikethrough;
-                cell1.Font.Underline = (int)cellFont.Underline != 0;
+                cell1.Font.Underline = cellFont.Underline != 0;
             }
 
             if (subSpan != null)
@@ -1518,7 +1518,7 @@ namespace FarPoint.Win.Spread.Html
 
             // Right-to-left hosts get direction:rtl, which makes the browser lay the columns out
             // mirrored.
-            if ((sheetView.ContainingViews.Length > 0) && (((System.Windows.Forms.Control)sheetView.ContainingViews[0].Owner).RightToLeft == RightToLeft.Yes))
+            if ((sheetView.ContainingViews.Length > 0) && (sheetView.ContainingViews[0].Owner.RightToLeft == RightToLeft.Yes))
             {
                 table1.Attributes.CssStyle.Add("direction", "rtl");
             }
@@ -1594,7 +1594,7 @@ namespace FarPoint.Win.Spread.Html
                     }
                     else
                     {
-                        cntrTableRow.Height = new Unit((double)start1.Size, UnitType.Pixel);
+                        cntrTableRow.Height = new Unit(start1.Size, UnitType.Pixel);
                     }
                     // The test uses != rather than <, so num15 must never exceed helper1.Count;
                     // the Math.Min above guarantees that.
@@ -1631,7 +1631,7 @@ namespace FarPoint.Win.Spread.Html
                 }
                 else
                 {
-                    cntrTableRow.Height = new Unit((double)start1.Size, UnitType.Pixel);
+                    cntrTableRow.Height = new Unit(start1.Size, UnitType.Pixel);
                 }
                 if (rowHeaders)
                 {
@@ -1694,7 +1694,7 @@ namespace FarPoint.Win.Spread.Html
                     start1 = helper5[launchNum];
                     // Footer rows always get an explicit height; zero-height footer rows never get
                     // here because CalcColumnFooterStartHelper drops them.
-                    cntrTableRow.Height = new Unit((double)start1.Size, UnitType.Pixel);
+                    cntrTableRow.Height = new Unit(start1.Size, UnitType.Pixel);
                     for (num2 = 0; num2 != helper1.Count; num2++)
                     {
                         width1 = helper1[num2];

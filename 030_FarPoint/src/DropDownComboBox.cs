@@ -37,11 +37,11 @@ class DropDownComboBox : ComboBox {
 	internal void OpenList() {
 		// This is CB_SHOWDROPDOWN. A wParam of 0 hides the list, so the names OpenList and
 		// CloseList are swapped relative to the effect.
-		SendMessage(this.Handle, 0x014F, (IntPtr)0, IntPtr.Zero);
+		SendMessage(this.Handle, CB_SHOWDROPDOWN, (IntPtr)0, IntPtr.Zero);
 	}
 
 	internal void CloseList() {
-		SendMessage(this.Handle, 0x014F, (IntPtr)1, IntPtr.Zero);
+		SendMessage(this.Handle, CB_SHOWDROPDOWN, (IntPtr)1, IntPtr.Zero);
 	}
 
 	protected override bool ProcessCmdKey(ref Message msg, Keys keyData) {

@@ -30,27 +30,27 @@ internal class HoverListView : ListView
 
 	private const int DefaultHeaderHeight = 21;
 
-	private int imageWidth = 48;
+	private int imageWidth = DefaultImageWidth;
 
-	private int imageHeight = 48;
+	private int imageHeight = DefaultImageHeight;
 
-	private int toolTipOffset = 22;
+	private int toolTipOffset = DefaultToolTipOffset;
 
-	private int classicTileWidth = 43;
+	private int classicTileWidth = DefaultClassicTileWidth;
 
-	private int classicTileHeight = 53;
+	private int classicTileHeight = DefaultClassicTileHeight;
 
-	private int classicSpacing = 21;
+	private int classicSpacing = DefaultClassicSpacing;
 
-	private int itemPadding = 33;
+	private int itemPadding = DefaultItemPadding;
 
-	private int tileWidth = 42;
+	private int tileWidth = DefaultTileWidth;
 
-	private int tileHeight = 56;
+	private int tileHeight = DefaultTileHeight;
 
-	private int itemSpacing = 21;
+	private int itemSpacing = DefaultItemSpacing;
 
-	private int headerHeight = 21;
+	private int headerHeight = DefaultHeaderHeight;
 
 	private bool groupGapKnown;
 

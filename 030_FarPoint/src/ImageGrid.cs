@@ -153,7 +153,7 @@ internal class ImageGrid : Control
     private int _selectedIndex = -1;
     private int _hoverIndex = -1;
     private int _columns = 3;
-    private Size _itemSize = new Size(24, 24);
+    private Size _itemSize = new Size(DefaultItemWidth, DefaultItemHeight);
     private const int NoSelection = -1;
     private const int DefaultColumns = 3;
     private const int DefaultItemWidth = 24;

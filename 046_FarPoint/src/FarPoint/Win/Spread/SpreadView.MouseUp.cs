@@ -1367,7 +1367,7 @@ namespace FarPoint.Win.Spread
                             if ((
                                 (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                                 ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
-                                !this.HasHorizontalOverflow) &&
+                                !this.AllowRowMoveInternal) &&
                                 (sheetView_My.HasLockedCells(anchorRow, 0, anchorRow + columnViewportCount - 1, sheetView_My.ColumnCount - 1) ||
                                 sheetView_My.HasLockedCells(rowViewportInfo.Origin, 0, rowViewportInfo.Origin, sheetView_My.ColumnCount - 1)))
                             {
@@ -1477,7 +1477,7 @@ namespace FarPoint.Win.Spread
                         if ((
                             (worksheet.WorkbookImpl.LegacyBehaviors & LegacyBehaviors.Protect) == 0 &&
                             ((GrapeCity.Spreadsheet.Worksheet)worksheet).ProtectionMode != GrapeCity.Spreadsheet.ProtectionMode.None &&
-                            !this.HasHorizontalOverflow) &&
+                            !this.AllowRowMoveInternal) &&
                             sheetView_My.HasLockedCells(0, 0, sheetView_My.RowCount - 1, sheetView_My.ColumnCount - 1)
                             )
                         {

@@ -802,7 +802,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal bool HasHorizontalOverflow
+        internal bool AllowRowMoveInternal
         {
             get
             {

@@ -469,7 +469,7 @@ namespace FarPoint.Win.Spread
 					{
 						this.ToggleRowExpanded(row, activeColumn);
 						selectionHandled |= onExpandButton;
-					} else if (this.HasHorizontalOverflow && sheet.OperationModeInternal != OperationMode.ReadOnly && !this.IsModelessFormShowing && !this.spreadControl.AnnotationHandler.IsEditing)
+					} else if (this.AllowRowMoveInternal && sheet.OperationModeInternal != OperationMode.ReadOnly && !this.IsModelessFormShowing && !this.spreadControl.AnnotationHandler.IsEditing)
 					{
 						// The selection state is captured before it changes, so a MultiSelect
 						// click that toggles a row off can be detected.

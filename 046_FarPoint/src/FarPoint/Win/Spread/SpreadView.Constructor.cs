@@ -122,7 +122,7 @@ namespace FarPoint.Win.Spread
                     drawModes = (ButtonDrawModes)info.GetValue("buttonDrawMode", typeof(ButtonDrawModes));
                     showNoteIndicators = info.GetBoolean("cellNoteIndicatorVisible");
                     clipboardOptions = (ClipboardOptions)info.GetValue("clipboardOptions", typeof(ClipboardOptions));
-                    isAddingRow = info.GetBoolean("editModePermanent");
+                    editModePermanent = info.GetBoolean("editModePermanent");
                     isSelectAllOnEdit = info.GetBoolean("editModeReplace");
                     allowRowResize = info.GetBoolean("moveActiveOnFocus");
                     allowColumnResize = info.GetBoolean("retainSelBlock");
@@ -272,7 +272,7 @@ namespace FarPoint.Win.Spread
             info.AddValue("buttonDrawMode", this.drawModes);
             info.AddValue("cellNoteIndicatorVisible", this.showNoteIndicators);
             info.AddValue("clipboardOptions", this.clipboardOptions);
-            info.AddValue("editModePermanent", this.isAddingRow);
+            info.AddValue("editModePermanent", this.editModePermanent);
             info.AddValue("editModeReplace", this.isSelectAllOnEdit);
             info.AddValue("moveActiveOnFocus", this.allowRowResize);
             info.AddValue("retainSelBlock", this.allowColumnResize);
@@ -392,7 +392,7 @@ namespace FarPoint.Win.Spread
             drawModes = ButtonDrawModes.Always;
             showNoteIndicators = true;
             clipboardOptions = ClipboardOptions.AllHeaders;
-            isAddingRow = false;
+            editModePermanent = false;
             isSelectAllOnEdit = false;
             allowRowResize = true;
             allowColumnResize = true;

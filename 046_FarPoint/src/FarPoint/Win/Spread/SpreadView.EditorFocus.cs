@@ -731,7 +731,7 @@ namespace FarPoint.Win.Spread
 
                     // These flags are changed for the duration and restored in the finally block,
                     // even when an exception or the early return occurs.
-                    bool savedAddingRow = isAddingRow;
+                    bool savedEditModePermanent = editModePermanent;
                     bool savedSelectAll = isSelectAllOnEdit;
 
                     try
@@ -754,7 +754,7 @@ namespace FarPoint.Win.Spread
                         sheetView.isLoadingFormulas = true;
                         this.isCommittingNewRow = true;
 
-                        isAddingRow = false;
+                        editModePermanent = false;
                         isSelectAllOnEdit = false;
 
 
@@ -895,7 +895,7 @@ namespace FarPoint.Win.Spread
                         sheetView.isLoadingFormulas = false;
                         this.isCommittingNewRow = false;
 
-                        isAddingRow = savedAddingRow;
+                        editModePermanent = savedEditModePermanent;
                         isSelectAllOnEdit = savedSelectAll;
 
                     }

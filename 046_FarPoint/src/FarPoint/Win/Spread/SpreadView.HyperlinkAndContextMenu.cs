@@ -396,7 +396,7 @@ namespace FarPoint.Win.Spread
             tpt.drawModes = drawModes;
             tpt.showNoteIndicators = showNoteIndicators;
             tpt.clipboardOptions = clipboardOptions;
-            tpt.isAddingRow = isAddingRow;
+            tpt.editModePermanent = editModePermanent;
             tpt.isSelectAllOnEdit = isSelectAllOnEdit;
             tpt.allowRowResize = allowRowResize;
             tpt.allowColumnResize = allowColumnResize;

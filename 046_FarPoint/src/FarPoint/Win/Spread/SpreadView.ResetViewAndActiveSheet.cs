@@ -192,7 +192,7 @@ namespace FarPoint.Win.Spread
             this.drawModes = ButtonDrawModes.Always;
             this.showNoteIndicators = true;
             this.clipboardOptions = FarPoint.Win.Spread.ClipboardOptions.AllHeaders;
-            this.isAddingRow = false;
+            this.editModePermanent = false;
             this.isSelectAllOnEdit = false;
             this.allowRowResize = true;
             this.allowColumnResize = true;

@@ -832,7 +832,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    return isAddingRow;
+                    return editModePermanent;
                 }
             }
         }

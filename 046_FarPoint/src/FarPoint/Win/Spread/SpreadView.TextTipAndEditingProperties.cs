@@ -724,10 +724,10 @@ namespace FarPoint.Win.Spread
         [DefaultValue(false)]
         public bool EditModePermanent
         {
-            get { return isAddingRow; }
+            get { return editModePermanent; }
             set
             {
-                if (isAddingRow == value)
+                if (editModePermanent == value)
                     return;
 
                 // Only the active view resets its selection state and its hovered header. The
@@ -736,7 +736,7 @@ namespace FarPoint.Win.Spread
                 if (isActive)
                     this.ResetSelectionState(!this.EditModePermanent);
 
-                isAddingRow = value;
+                editModePermanent = value;
                 if (isActive)
                     InvalidateHoveredHeader();
 

@@ -185,7 +185,7 @@ namespace FarPoint.Win.Spread
 		protected static VisualStyleTheme tabButtonTheme;
 		private SpreadView parentView;
 		private bool clipboardPasteToFill;
-		private bool isAddingRow;
+		private bool editModePermanent;
 		private bool isSelectAllOnEdit;
 		private bool isDraggingViewport;
 		private int dragRowIndex;

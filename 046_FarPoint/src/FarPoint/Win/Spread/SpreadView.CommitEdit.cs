@@ -674,13 +674,13 @@ namespace FarPoint.Win.Spread
                                 performAutoFit = false;
                                 try
                                 {
-                                    // When the edit came from the formula bar, formulaEditing is
+                                    // When the edit came from the formula bar, allowUserFormulas is
                                     // forced on while the action runs and restored afterwards.
                                     // Code run during the action therefore sees the edit as a
                                     // formula-bar edit.
-                                    bool formulaEditingFlag = formulaEditing;
+                                    bool savedAllowUserFormulas = allowUserFormulas;
                                     if (blFormulaEditor)
-                                        formulaEditing = true;
+                                        allowUserFormulas = true;
                                     // Only tables touching the target range are queried. The loop
                                     // below keeps those that are bound and cannot add rows,
                                     // compacting them to the front of the array.
@@ -740,7 +740,7 @@ namespace FarPoint.Win.Spread
                                             ok = UndoManager.Execute(comm);
                                     }
                                     if (blFormulaEditor)
-                                        formulaEditing = formulaEditingFlag;
+                                        allowUserFormulas = savedAllowUserFormulas;
                                 }
                                 catch
                                 {

@@ -116,7 +116,7 @@ namespace FarPoint.Win.Spread
                     allowDragDrop = info.GetBoolean("allowDragDrop");
                     allowDragFill = info.GetBoolean("allowDragFill");
                     dragFillArmed = info.GetBoolean("enableDragFillMenu");
-                    formulaEditing = info.GetBoolean("allowUserFormulas");
+                    allowUserFormulas = info.GetBoolean("allowUserFormulas");
                     autoClipboard = info.GetBoolean("autoClipboard");
                     borderCollapseMode = (BorderCollapse)info.GetValue("borderCollapse", typeof(BorderCollapse));
                     drawModes = (ButtonDrawModes)info.GetValue("buttonDrawMode", typeof(ButtonDrawModes));
@@ -266,7 +266,7 @@ namespace FarPoint.Win.Spread
             info.AddValue("allowDragDrop", this.allowDragDrop);
             info.AddValue("allowDragFill", this.allowDragFill);
             info.AddValue("enableDragFillMenu", this.dragFillArmed);
-            info.AddValue("allowUserFormulas", this.formulaEditing);
+            info.AddValue("allowUserFormulas", this.allowUserFormulas);
             info.AddValue("autoClipboard", this.autoClipboard);
             info.AddValue("borderCollapse", this.borderCollapseMode);
             info.AddValue("buttonDrawMode", this.drawModes);
@@ -386,7 +386,7 @@ namespace FarPoint.Win.Spread
             allowDragFill = false;
             dragFillArmed = true;
             activeDragFill = null;
-            formulaEditing = false;
+            allowUserFormulas = false;
             autoClipboard = true;
             borderCollapseMode = BorderCollapse.Separate;
             drawModes = ButtonDrawModes.Always;

@@ -390,7 +390,7 @@ namespace FarPoint.Win.Spread
             tpt.dragFillArmed = dragFillArmed;
             tpt.activeDragFill = activeDragFill;
 
-            tpt.formulaEditing = formulaEditing;
+            tpt.allowUserFormulas = allowUserFormulas;
             tpt.autoClipboard = autoClipboard;
             tpt.borderCollapseMode = borderCollapseMode;
             tpt.drawModes = drawModes;

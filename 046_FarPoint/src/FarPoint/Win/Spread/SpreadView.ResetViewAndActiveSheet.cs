@@ -183,7 +183,7 @@ namespace FarPoint.Win.Spread
             this.allowDragFill = false;
             this.dragFillArmed = true;
             this.activeDragFill = null;
-            this.formulaEditing = false;
+            this.allowUserFormulas = false;
             this.autoClipboard = true;
             if (this.borderCollapseMode == FarPoint.Win.Spread.BorderCollapse.Separate)
             {

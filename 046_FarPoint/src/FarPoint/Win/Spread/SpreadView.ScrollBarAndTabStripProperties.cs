@@ -847,7 +847,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    return formulaEditing;
+                    return allowUserFormulas;
                 }
             }
         }
@@ -1744,11 +1744,11 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                return formulaEditing;
+                return allowUserFormulas;
             }
             set
             {
-                formulaEditing = value;
+                allowUserFormulas = value;
             }
         }
 

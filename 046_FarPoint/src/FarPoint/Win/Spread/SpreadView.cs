@@ -168,7 +168,7 @@ namespace FarPoint.Win.Spread
 		private bool allowEditOverflow;
 		private bool allowDragDrop;
 		private bool allowDragFill;
-		private bool formulaEditing;
+		private bool allowUserFormulas;
 		private ButtonDrawModes drawModes;
 		private FarPoint.Win.VisualStyles defaultVisualStyles;
 		private VisualStyleTheme visualStyleTheme;

@@ -2444,7 +2444,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                             if (shapeFocus == null)
                                 break;
 
-                            view.inputMap = shapeFocus;
+                            view.ShapeFocusInputMap = shapeFocus;
                             break;
                         case "inputMapWhenChildHasFocus":
                             var childFocus = OpenXmlHelper.ReadObject(xmlReader) as InputMap;
@@ -3097,7 +3097,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
             if (view.ShouldSerializeInputMapWhenShapeHasFocus())
             {
-                OpenXmlHelper.WriteObject(xmlWriter, "inputMapWhenShapeHasFocus", view.inputMap, null);
+                OpenXmlHelper.WriteObject(xmlWriter, "inputMapWhenShapeHasFocus", view.ShapeFocusInputMap, null);
             }
 
             if (view.ShouldSerializeInputMapWhenChildHasFocus())

@@ -91,7 +91,7 @@ namespace FarPoint.Win.Spread
                     MultiSelectAncestorInputMap = (InputMap)info.GetValue("inputMapWhenAncestorOfFocusMultiSelect", typeof(InputMap));
                     ExtendedSelectInputMap = (InputMap)info.GetValue("inputMapWhenFocusExtendedSelect", typeof(InputMap));
                     ExtendedSelectAncestorInputMap = (InputMap)info.GetValue("inputMapWhenAncestorOfFocusExtendedSelect", typeof(InputMap));
-                    inputMap = (InputMap)info.GetValue("inputMapWhenShapeHasFocus", typeof(InputMap));
+                    ShapeFocusInputMap = (InputMap)info.GetValue("inputMapWhenShapeHasFocus", typeof(InputMap));
 
                     ChildFocusInputMap = (InputMap)info.GetValue("inputMapWhenChildHasFocus", typeof(InputMap));
                     SetCellOverflow(info.GetBoolean("allowCellOverflow"));
@@ -250,7 +250,7 @@ namespace FarPoint.Win.Spread
             info.AddValue("inputMapWhenAncestorOfFocusMultiSelect", this.MultiSelectAncestorInputMap);
             info.AddValue("inputMapWhenFocusExtendedSelect", this.ExtendedSelectInputMap);
             info.AddValue("inputMapWhenAncestorOfFocusExtendedSelect", this.ExtendedSelectAncestorInputMap);
-            info.AddValue("inputMapWhenShapeHasFocus", this.inputMap);
+            info.AddValue("inputMapWhenShapeHasFocus", this.ShapeFocusInputMap);
             info.AddValue("inputMapWhenChildHasFocus", this.ChildFocusInputMap);
             info.AddValue("allowCellOverflow", this.allowCellOverflow);
             info.AddValue("allowEditOverflow", this.allowEditOverflow);
@@ -326,7 +326,7 @@ namespace FarPoint.Win.Spread
             MultiSelectAncestorInputMap = CreatePageRangeInputMap(excelShortcuts);
             ExtendedSelectInputMap = CreateItemInputMap(excelShortcuts);
             ExtendedSelectAncestorInputMap = CreateItemRangeInputMap(excelShortcuts);
-            inputMap = CreateShapeInputMap(excelShortcuts);
+            ShapeFocusInputMap = CreateShapeInputMap(excelShortcuts);
             ChildFocusInputMap = CreateChildFocusInputMap();
         }
 

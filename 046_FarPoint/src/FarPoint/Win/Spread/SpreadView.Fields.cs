@@ -46,7 +46,7 @@ namespace FarPoint.Win.Spread
         internal InputMap MultiSelectAncestorInputMap = CreatePageRangeInputMap(false);
         internal InputMap ExtendedSelectInputMap = CreateItemInputMap(false);
         internal InputMap ExtendedSelectAncestorInputMap = CreateItemRangeInputMap(false);
-        internal InputMap inputMap = CreateShapeInputMap(false);
+        internal InputMap ShapeFocusInputMap = CreateShapeInputMap(false);
         internal InputMap ChildFocusInputMap = CreateChildFocusInputMap();
         private bool autoClipboard = true;
         private BorderCollapse borderCollapseMode = FarPoint.Win.Spread.BorderCollapse.Separate;
@@ -916,7 +916,7 @@ namespace FarPoint.Win.Spread
 
         internal bool ShouldSerializeInputMapWhenShapeHasFocus()
         {
-            return (!InputMapPersistence.AreInputMapsEqual(this.inputMap.Parent, defaultInputMap3));
+            return (!InputMapPersistence.AreInputMapsEqual(this.ShapeFocusInputMap.Parent, defaultInputMap3));
         }
 
         internal bool ShouldSerializeInputMapWhenChildHasFocus()

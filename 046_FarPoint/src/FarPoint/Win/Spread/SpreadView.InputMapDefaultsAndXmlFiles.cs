@@ -426,9 +426,9 @@ namespace FarPoint.Win.Spread
 		internal void ApplyShapeFocusMap()
 		{
 			InputMap shapeInputMap = CreateShapeInputMap();
-			inputMap = CreateShapeInputMap(false);
-			if (InputMapPersistence.AreInputMapsEqual(shapeInputMap, inputMap.Parent))
-				inputMap.Parent = shapeInputMap;
+			ShapeFocusInputMap = CreateShapeInputMap(false);
+			if (InputMapPersistence.AreInputMapsEqual(shapeInputMap, ShapeFocusInputMap.Parent))
+				ShapeFocusInputMap.Parent = shapeInputMap;
 		}
 		internal void ApplyChildFocusMap()
 		{
@@ -473,7 +473,7 @@ namespace FarPoint.Win.Spread
 			MultiSelectAncestorInputMap = CreatePageRangeInputMap(useExcelShortcuts);
 			ExtendedSelectInputMap = CreateItemInputMap(useExcelShortcuts);
 			ExtendedSelectAncestorInputMap = CreateItemRangeInputMap(useExcelShortcuts);
-			inputMap = CreateShapeInputMap(useExcelShortcuts);
+			ShapeFocusInputMap = CreateShapeInputMap(useExcelShortcuts);
 			ChildFocusInputMap = CreateChildFocusInputMap();
 		}
 		internal void ResetInputMapsWithLegacy(SetInputMapOption option)
@@ -510,7 +510,7 @@ namespace FarPoint.Win.Spread
 			MultiSelectAncestorInputMap = CreatePageRangeInputMap(useExcelShortcuts).CloneMap();
 			ExtendedSelectInputMap = CreateItemInputMap(useExcelShortcuts).CloneMap();
 			ExtendedSelectAncestorInputMap = CreateItemRangeInputMap(useExcelShortcuts).CloneMap();
-			inputMap = CreateShapeInputMap(useExcelShortcuts).CloneMap();
+			ShapeFocusInputMap = CreateShapeInputMap(useExcelShortcuts).CloneMap();
 			ChildFocusInputMap = CreateChildFocusInputMap().CloneMap();
 		}
 
@@ -535,7 +535,7 @@ namespace FarPoint.Win.Spread
 				otherSpreadView.MultiSelectAncestorInputMap = MultiSelectAncestorInputMap;
 				otherSpreadView.ExtendedSelectInputMap = ExtendedSelectInputMap;
 				otherSpreadView.ExtendedSelectAncestorInputMap = ExtendedSelectAncestorInputMap;
-				otherSpreadView.inputMap = inputMap;
+				otherSpreadView.ShapeFocusInputMap = ShapeFocusInputMap;
 				otherSpreadView.ChildFocusInputMap = ChildFocusInputMap;
 			}
 		}

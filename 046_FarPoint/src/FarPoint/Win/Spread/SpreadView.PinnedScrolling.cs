@@ -140,7 +140,7 @@ namespace FarPoint.Win.Spread
         /// <returns>The InputMap, or null if none has been specified.</returns>
         public virtual FarPoint.Win.Spread.InputMap GetInputMapWhenShapeHasFocus()
         {
-            return this.inputMap;
+            return this.ShapeFocusInputMap;
         }
 
         /// <summary>
@@ -149,7 +149,7 @@ namespace FarPoint.Win.Spread
         /// <param name="value">The InputMap to use, or null to specify no bindings</param>
         public virtual void SetInputMapWhenShapeHasFocus(FarPoint.Win.Spread.InputMap value)
         {
-            this.inputMap = value;
+            this.ShapeFocusInputMap = value;
         }
 
         /// <summary>

@@ -2374,7 +2374,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
                             if (focusedReadOnly == null)
                                 break;
 
-                            view.inputMap2 = focusedReadOnly;
+                            view.ReadOnlyInputMap = focusedReadOnly;
                             break;
                         case "inputMapWhenAncestorOfFocusedReadOnly":
                             var ancestorReadOnly = OpenXmlHelper.ReadObject(xmlReader) as InputMap;
@@ -3047,7 +3047,7 @@ internal sealed class SpreadWorkbookImpl : SpreadWorkbook, IExtension<Workbook>,
 
             if (view.ShouldSerializeInputMapWhenFocusedReadOnly())
             {
-                OpenXmlHelper.WriteObject(xmlWriter, "inputMapWhenFocusedReadOnly", view.inputMap2, null);
+                OpenXmlHelper.WriteObject(xmlWriter, "inputMapWhenFocusedReadOnly", view.ReadOnlyInputMap, null);
             }
 
             if (view.ShouldSerializeInputMapWhenAncestorOfFocusedReadOnly())

@@ -81,7 +81,7 @@ namespace FarPoint.Win.Spread
                     splitBoxAlignment = (SplitBoxAlignment)info.GetValue("rowSplitBoxAlignment", typeof(SplitBoxAlignment));
                     NormalInputMap = (InputMap)info.GetValue("inputMapWhenFocusNormal", typeof(InputMap));
                     NormalAncestorInputMap = (InputMap)info.GetValue("inputMapWhenAncestorOfFocusNormal", typeof(InputMap));
-                    inputMap2 = (InputMap)info.GetValue("inputMapWhenFocusReadOnly", typeof(InputMap));
+                    ReadOnlyInputMap = (InputMap)info.GetValue("inputMapWhenFocusReadOnly", typeof(InputMap));
                     ReadOnlyAncestorInputMap = (InputMap)info.GetValue("inputMapWhenAncestorOfFocusReadOnly", typeof(InputMap));
                     RowModeInputMap = (InputMap)info.GetValue("inputMapWhenFocusRowMode", typeof(InputMap));
                     RowModeAncestorInputMap = (InputMap)info.GetValue("inputMapWhenAncestorOfFocusRowMode", typeof(InputMap));
@@ -240,7 +240,7 @@ namespace FarPoint.Win.Spread
             info.AddValue("rowSplitBoxAlignment", this.splitBoxAlignment);
             info.AddValue("inputMapWhenFocusNormal", this.NormalInputMap);
             info.AddValue("inputMapWhenAncestorOfFocusNormal", this.NormalAncestorInputMap);
-            info.AddValue("inputMapWhenFocusReadOnly", this.inputMap2);
+            info.AddValue("inputMapWhenFocusReadOnly", this.ReadOnlyInputMap);
             info.AddValue("inputMapWhenAncestorOfFocusReadOnly", this.ReadOnlyAncestorInputMap);
             info.AddValue("inputMapWhenFocusRowMode", this.RowModeInputMap);
             info.AddValue("inputMapWhenAncestorOfFocusRowMode", this.RowModeAncestorInputMap);
@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread
             bool excelShortcuts = spreadControl != null && spreadControl.UsesExcelKeyboardShortcuts;
             NormalInputMap = CreateBaseInputMap(excelShortcuts, includeAll);
             NormalAncestorInputMap = CreateSheetInputMap(excelShortcuts, includeAll);
-            inputMap2 = CreateCellInputMap(excelShortcuts);
+            ReadOnlyInputMap = CreateCellInputMap(excelShortcuts);
             ReadOnlyAncestorInputMap = CreateCellRangeInputMap(excelShortcuts);
             RowModeInputMap = CreateRowInputMap(excelShortcuts);
             RowModeAncestorInputMap = CreateRowRangeInputMap(excelShortcuts);

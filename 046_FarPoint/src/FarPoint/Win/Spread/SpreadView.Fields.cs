@@ -36,7 +36,7 @@ namespace FarPoint.Win.Spread
         private TabStripPolicy tabStripPolicy = FarPoint.Win.Spread.TabStripPolicy.AsNeeded;
         internal InputMap NormalInputMap = CreateBaseInputMap(false, true);
         internal InputMap NormalAncestorInputMap = CreateSheetInputMap(false, true);
-        internal InputMap inputMap2 = CreateCellInputMap(false);
+        internal InputMap ReadOnlyInputMap = CreateCellInputMap(false);
         internal InputMap ReadOnlyAncestorInputMap = CreateCellRangeInputMap(false);
         internal InputMap RowModeInputMap = CreateRowInputMap(false);
         internal InputMap RowModeAncestorInputMap = CreateRowRangeInputMap(false);

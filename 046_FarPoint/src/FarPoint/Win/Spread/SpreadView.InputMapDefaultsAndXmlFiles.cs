@@ -344,8 +344,8 @@ namespace FarPoint.Win.Spread
 						p_oInputMap = NormalInputMap;
 						break;
 					case OperationMode.ReadOnly:
-						inputMap2 = CreateCellInputMap(p_bUseCustomShortcutKeys);
-						p_oInputMap = inputMap2;
+						ReadOnlyInputMap = CreateCellInputMap(p_bUseCustomShortcutKeys);
+						p_oInputMap = ReadOnlyInputMap;
 						break;
 					case OperationMode.RowMode:
 						RowModeInputMap = CreateRowInputMap(p_bUseCustomShortcutKeys);
@@ -463,7 +463,7 @@ namespace FarPoint.Win.Spread
 
 			// Every mode field is rebuilt, so all per-view customizations are discarded. The shape
 			// map receives the Excel flag as its attachClipboardMap argument.
-			inputMap2 = CreateCellInputMap(useExcelShortcuts);
+			ReadOnlyInputMap = CreateCellInputMap(useExcelShortcuts);
 			ReadOnlyAncestorInputMap = CreateCellRangeInputMap(useExcelShortcuts);
 			RowModeInputMap = CreateRowInputMap(useExcelShortcuts);
 			RowModeAncestorInputMap = CreateRowRangeInputMap(useExcelShortcuts);
@@ -500,7 +500,7 @@ namespace FarPoint.Win.Spread
 				NormalInputMap.Parent.Remove(new Keystroke(Keys.F4, Keys.None));
 			}
 		
-			inputMap2 = CreateCellInputMap(useExcelShortcuts).CloneMap();
+			ReadOnlyInputMap = CreateCellInputMap(useExcelShortcuts).CloneMap();
 			ReadOnlyAncestorInputMap = CreateCellRangeInputMap(useExcelShortcuts).CloneMap();
 			RowModeInputMap = CreateRowInputMap(useExcelShortcuts).CloneMap();
 			RowModeAncestorInputMap = CreateRowRangeInputMap(useExcelShortcuts).CloneMap();
@@ -525,7 +525,7 @@ namespace FarPoint.Win.Spread
 			{
 				otherSpreadView.NormalInputMap = NormalInputMap;
 				otherSpreadView.NormalAncestorInputMap = NormalAncestorInputMap;
-				otherSpreadView.inputMap2 = inputMap2;
+				otherSpreadView.ReadOnlyInputMap = ReadOnlyInputMap;
 				otherSpreadView.ReadOnlyAncestorInputMap = ReadOnlyAncestorInputMap;
 				otherSpreadView.RowModeInputMap = RowModeInputMap;
 				otherSpreadView.RowModeAncestorInputMap = RowModeAncestorInputMap;

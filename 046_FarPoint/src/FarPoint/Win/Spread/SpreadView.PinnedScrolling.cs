@@ -38,7 +38,7 @@ namespace FarPoint.Win.Spread
                         case OperationMode.Normal:
                             return this.NormalInputMap;
                         case OperationMode.ReadOnly:
-                            return this.inputMap2;
+                            return this.ReadOnlyInputMap;
                         case OperationMode.RowMode:
                             return this.RowModeInputMap;
                         case OperationMode.SingleSelect:
@@ -92,7 +92,7 @@ namespace FarPoint.Win.Spread
                             this.NormalInputMap = value;
                             break;
                         case OperationMode.ReadOnly:
-                            this.inputMap2 = value;
+                            this.ReadOnlyInputMap = value;
                             break;
                         case OperationMode.RowMode:
                             this.RowModeInputMap = value;

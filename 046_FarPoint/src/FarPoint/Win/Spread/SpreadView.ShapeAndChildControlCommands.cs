@@ -948,7 +948,7 @@ namespace FarPoint.Win.Spread
 
         internal bool ShouldSerializeInputMapWhenFocusedReadOnly()
         {
-            return !InputMapPersistence.AreInputMapsEqual(this.inputMap2.Parent, DefaultTabInputMap);
+            return !InputMapPersistence.AreInputMapsEqual(this.ReadOnlyInputMap.Parent, DefaultTabInputMap);
         }
 
         internal bool ShouldSerializeInputMapWhenAncestorOfFocusedReadOnly()

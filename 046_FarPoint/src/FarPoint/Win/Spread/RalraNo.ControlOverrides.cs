@@ -349,7 +349,7 @@ namespace FarPoint.Win.Spread
             }
             if (!MouseProcessingSkipped)
             {
-                this.spreadView.HandleMouseDown3(e);
+                this.spreadView.ProcessMouseDown(e);
             }
             // The skip flag covers a single event and is cleared whether or not processing was
             // skipped.

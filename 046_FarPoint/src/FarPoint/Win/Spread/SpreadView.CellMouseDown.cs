@@ -1413,7 +1413,7 @@ namespace FarPoint.Win.Spread
 							if (linkedSpread.Bounds.Contains(e.X, e.Y))
 							{
 								GetRootWorkbook().activeSpreadView = linkedSpread;
-								linkedSpread.HandleMouseDown3(e);
+								linkedSpread.ProcessMouseDown(e);
 								linkedSpread.UpdateFormulaTextBox(false);
 								return;
 							}

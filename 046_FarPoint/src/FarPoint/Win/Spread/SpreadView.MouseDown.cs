@@ -134,7 +134,7 @@ namespace FarPoint.Win.Spread
             return false;
         }
         
-        internal void HandleMouseDown3(MouseEventArgs e)
+        internal void ProcessMouseDown(MouseEventArgs e)
         {
             isMouseHandled = false;
             pendingClick = null;

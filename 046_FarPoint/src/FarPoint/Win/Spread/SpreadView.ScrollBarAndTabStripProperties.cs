@@ -2145,7 +2145,7 @@ namespace FarPoint.Win.Spread
             pt = spreadControl.PointToClient(pt);
             // The tip is shown by simulating a left mouse press at the cursor's position,
             // converted to client coordinates.
-            HandleMouseDown3(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, pt.X, pt.Y, 0));
+            ProcessMouseDown(new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, pt.X, pt.Y, 0));
         }
 
         /// <summary>

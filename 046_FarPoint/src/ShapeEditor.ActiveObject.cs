@@ -19,7 +19,7 @@ internal sealed partial class ShapeEditor {
 	/// interaction, node/segment editing, resize handles of selected shapes, crop handles, hit
 	/// objects, then hover dispatch.
 	/// </summary>
-	public bool ProcessMouseMove2(SpreadView view, int rowViewportIndex, int columnViewportIndex, Worksheet worksheet, MouseEventArgs e) {
+	public bool HandleShapeMouseMove(SpreadView view, int rowViewportIndex, int columnViewportIndex, Worksheet worksheet, MouseEventArgs e) {
 		ShapeEditor.PointerState pointer = default(ShapeEditor.PointerState);
 		pointer.Owner = this;
 		pointer.View = view;

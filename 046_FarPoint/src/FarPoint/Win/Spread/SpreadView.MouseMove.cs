@@ -49,7 +49,7 @@ namespace FarPoint.Win.Spread
 				}
 				// A true result means the tracker consumed the move, so nothing else, including
 				// the mouseDownLocation update at the end, happens for this event.
-				if (this.spreadControl.AnnotationHandler.ProcessMouseMove2(this, viewportRow, viewportColumn, sheetView.Worksheet, e))
+				if (this.spreadControl.AnnotationHandler.HandleShapeMouseMove(this, viewportRow, viewportColumn, sheetView.Worksheet, e))
 				{
 					return;
 				}

@@ -381,7 +381,7 @@ namespace FarPoint.Win.Spread
 						if ((int)m.WParam == 229 && IsImeBlockedKey((int)m.LParam >> 16 & 255) && spreadImeHelper.GetImeMode(base.Handle) != System.Windows.Forms.ImeMode.Off && !EditMode)
 						{
 							SpreadView view = spreadView.GetActiveWorkbook();
-							view.StartCellEditing2(null, view.CanEditFormulaAtActiveCell(), ref m, null, false, false);
+							view.StartCellEditingCore(null, view.CanEditFormulaAtActiveCell(), ref m, null, false, false);
 						}
 						break;
 					// WM_CONTEXTMENU

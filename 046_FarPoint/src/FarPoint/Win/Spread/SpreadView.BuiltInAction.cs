@@ -504,7 +504,7 @@ namespace FarPoint.Win.Spread
       {
         SpreadView spreadView = (SpreadView) a;
         Message message = new Message();
-        spreadView.StartCellEditing2(null, spreadView.CanEditFormulaAtActiveCell(), ref message, null, false, this.keepSelection);
+        spreadView.StartCellEditingCore(null, spreadView.CanEditFormulaAtActiveCell(), ref message, null, false, this.keepSelection);
       }
     }
 

@@ -965,7 +965,7 @@ namespace FarPoint.Win.Spread
 						{
 							Message msg = new Message();
 
-							StartCellEditing2(e, CanEditFormulaAtActiveCell(), ref msg, null, false,
+							StartCellEditingCore(e, CanEditFormulaAtActiveCell(), ref msg, null, false,
 								inputMap.Get(new Keystroke(System.Windows.Forms.Keys.F2, System.Windows.Forms.Keys.None)) == null);
 						}
 					}

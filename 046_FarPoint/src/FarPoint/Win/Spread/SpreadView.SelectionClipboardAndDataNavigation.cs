@@ -448,10 +448,10 @@ using FarPoint.Win.Spread.Chart;
         private void ClearActiveCellValue() {
             // An editor is started first when none exists, so that activeEditor can be used below.
             if(editorControl==null){
-                // StartCellEditing2 takes a Message by ref, so an empty one is supplied because no
+                // StartCellEditingCore takes a Message by ref, so an empty one is supplied because no
                 // window message triggered the edit.
                 Message m = new Message();
-                StartCellEditing2(null,false,ref m,"",false,false);
+                StartCellEditingCore(null,false,ref m,"",false,false);
             }
             if(activeEditor!=null){
                 // Read-only or static editors keep their value, and NotifyEditorChanged is skipped

@@ -209,7 +209,7 @@ namespace FarPoint.Win.Spread
         {
             // An empty Message means no keystroke triggered the edit.
             Message pressTrigger = new Message();
-            this.StartCellEditing2(e, formula, ref pressTrigger, null, unconditional, false);
+            this.StartCellEditingCore(e, formula, ref pressTrigger, null, unconditional, false);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread
         /// triggering key, click or window message is then passed to it, and the formula bar is
         /// updated.
         /// </summary>
-        internal void StartCellEditing2(EventArgs eventArgs, bool editFormula, ref Message message, object initialValue = null, bool suppressFocus = false, bool preserveState = false)
+        internal void StartCellEditingCore(EventArgs eventArgs, bool editFormula, ref Message message, object initialValue = null, bool suppressFocus = false, bool preserveState = false)
         {
             SheetView sheet = GetSheetView();
             bool fontsScaled = false;

@@ -1277,7 +1277,7 @@ namespace FarPoint.Win.Spread
 		{
 			public override void PerformAction(object target)
 			{
-				((SpreadView)target).ClearSelection2();
+				((SpreadView)target).DeleteSelectionContents();
 			}
 		}
 

@@ -333,7 +333,7 @@ using FarPoint.Win.Spread.Chart;
             Owner.RefreshVolatileCells();
         }
 
-        internal void ClearSelection2() {
+        internal void DeleteSelectionContents() {
             if (AutoClipboardInternal) {
                 Sheets[ActiveSheetIndex].DeleteSelectionContents();
             }

@@ -872,12 +872,12 @@ class ColumnCalc
     /// </summary>
     public void ExpandColumn()
     {
-        _model.UpdateRange(-1, _column, -1, 1);
+        _model.LockRange(-1, _column, -1, 1);
     }
 
     public void ExpandColumnAt(int row, int column)
     {
-        _model.UpdateRange(row, _column, column, 1);
+        _model.LockRange(row, _column, column, 1);
     }
 
     #endregion
@@ -889,12 +889,12 @@ class ColumnCalc
     /// </summary>
     public void ShrinkColumn()
     {
-        _model.RefreshRange3(-1, _column, -1, 1);
+        _model.UnlockRange(-1, _column, -1, 1);
     }
 
     public void ShrinkColumnAt(int srow, int scol)
     {
-        _model.RefreshRange3(srow, _column, scol, 1);
+        _model.UnlockRange(srow, _column, scol, 1);
     }
 
     #endregion

@@ -119,22 +119,22 @@ class RowCalc
     {
         // A count of -1 with column -1 is passed to mean the whole row; InsertRowRange passes an
         // explicit column span instead.
-        sheet.UpdateRange(rowIndex, -1, 1, -1);
+        sheet.LockRange(rowIndex, -1, 1, -1);
     }
 
     public void InsertRowRange(int column, int columnCount)
     {
-        sheet.UpdateRange(rowIndex, column, 1, columnCount);
+        sheet.LockRange(rowIndex, column, 1, columnCount);
     }
 
     public void RemoveRow()
     {
-        sheet.RefreshRange3(rowIndex, -1, 1, -1);
+        sheet.UnlockRange(rowIndex, -1, 1, -1);
     }
 
     public void RemoveRowRange(int column, int columnCount)
     {
-        sheet.RefreshRange3(rowIndex, column, 1, columnCount);
+        sheet.UnlockRange(rowIndex, column, 1, columnCount);
     }
 
     public void SetLocked(bool value)

@@ -514,7 +514,7 @@ namespace FarPoint.Win.Spread.Model
         /// Locks the calc state of every existing cell in the range. A -1 row or column expands the
         /// range to the full RowCount or ColumnCount.
         /// </summary>
-        internal void UpdateRange(int row, int column, int rows, int columns)
+        internal void LockRange(int row, int column, int rows, int columns)
         {
             if ((row == -1))
             {
@@ -542,10 +542,10 @@ namespace FarPoint.Win.Spread.Model
         }
 
         /// <summary>
-        /// Counterpart of UpdateRange that unlocks the same cells. It uses the same -1 expansion so
+        /// Counterpart of LockRange that unlocks the same cells. It uses the same -1 expansion so
         /// that the calls pair up over the same area.
         /// </summary>
-        internal void RefreshRange3(int row, int column, int rows, int columns)
+        internal void UnlockRange(int row, int column, int rows, int columns)
         {
             if ((row == -1))
             {

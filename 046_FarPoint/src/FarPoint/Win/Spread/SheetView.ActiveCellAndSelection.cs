@@ -882,8 +882,8 @@ namespace FarPoint.Win.Spread
             bool result = false;
             bool autoCalculation = AutoCalculation;
             AutoCalculation = false;
-            FrozenColumnCount2 = 1;
-            FrozenRowCount2 = 1;
+            LoadedColumnHeaderRowCount = 1;
+            LoadedRowHeaderColumnCount = 1;
             RalraNo ralraNo = this.RalraNo;
             FormulaTextBox textBox = ralraNo == null ? null : ralraNo.FormulaEditor;
             try

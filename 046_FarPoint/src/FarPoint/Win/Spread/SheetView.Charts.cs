@@ -1067,8 +1067,8 @@ namespace FarPoint.Win.Spread
         [NonSerialized]
         private System.Collections.ArrayList childViews = new System.Collections.ArrayList();
 
-        int FrozenRowCount2 = 1;
-        int FrozenColumnCount2 = 1;
+        int LoadedRowHeaderColumnCount = 1;
+        int LoadedColumnHeaderRowCount = 1;
 
         internal bool AllowSelection = true;
 

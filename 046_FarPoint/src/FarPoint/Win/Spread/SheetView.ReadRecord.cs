@@ -209,31 +209,31 @@ namespace FarPoint.Win.Spread
                             bottom = new ComplexBorderSide(true, sideColors[3], sideWidths[3], dashStyles[3], dashPatterns[3], (float[])null);
                         }
                         ComplexBorder border = new ComplexBorder(left, top, right, bottom);
-                        if ((column < this.FrozenRowCount2) && (column != -1) && (row < this.FrozenColumnCount2) && (row != -1))
+                        if ((column < this.LoadedRowHeaderColumnCount) && (column != -1) && (row < this.LoadedColumnHeaderRowCount) && (row != -1))
                         {
                             return true;
                         }
-                        if ((column < this.FrozenRowCount2) && (column != -1))
+                        if ((column < this.LoadedRowHeaderColumnCount) && (column != -1))
                         {
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, style);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, style);
                             style.Border = border;
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(style));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(style));
                             return true;
                         }
-                        if ((row < this.FrozenColumnCount2) && (row != -1))
+                        if ((row < this.LoadedColumnHeaderRowCount) && (row != -1))
                         {
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, style);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, style);
                             style.Border = border;
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(style));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(style));
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if ((row != -1))
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         if ((row >= 0) && (column >= 0))
                         {
@@ -275,13 +275,13 @@ namespace FarPoint.Win.Spread
                         {
                             Name = "Color" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString()
                         };
-                        if ((column < this.FrozenRowCount2) && (column != -1) && (row < this.FrozenColumnCount2) && (row != -1))
+                        if ((column < this.LoadedRowHeaderColumnCount) && (column != -1) && (row < this.LoadedColumnHeaderRowCount) && (row != -1))
                         {
                             return true;
                         }
-                        if ((column < this.FrozenRowCount2) && (column != -1))
+                        if ((column < this.LoadedRowHeaderColumnCount) && (column != -1))
                         {
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, style2);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, style2);
                             if (backFlag == 0)
                             {
                                 style2.BackColor = backColor;
@@ -290,12 +290,12 @@ namespace FarPoint.Win.Spread
                             {
                                 style2.ForeColor = foreColor;
                             }
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(style2));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(style2));
                             return true;
                         }
-                        if ((row < this.FrozenColumnCount2) && (row != -1))
+                        if ((row < this.LoadedColumnHeaderRowCount) && (row != -1))
                         {
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, style2);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, style2);
                             if (backFlag == 0)
                             {
                                 style2.BackColor = backColor;
@@ -304,16 +304,16 @@ namespace FarPoint.Win.Spread
                             {
                                 style2.ForeColor = foreColor;
                             }
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(style2));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(style2));
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if ((row != -1))
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         if ((row >= 0) && (column >= 0))
                         {
@@ -419,7 +419,7 @@ namespace FarPoint.Win.Spread
                                     width = width * dpiX / 1440d;
                                     break;
                             }
-                            if (column < this.FrozenRowCount2 && column != -1)
+                            if (column < this.LoadedRowHeaderColumnCount && column != -1)
                             {
                                 this.RowHeaderColumnAxisModel.SetSize(column, Convert.ToInt32(width));
                             }
@@ -427,7 +427,7 @@ namespace FarPoint.Win.Spread
                             {
                                 if (column != -1)
                                 {
-                                    column -= this.FrozenRowCount2;
+                                    column -= this.LoadedRowHeaderColumnCount;
                                 }
                                 this.ColumnAxisModel.SetSize(column, Convert.ToInt32(width));
                             }
@@ -522,39 +522,39 @@ namespace FarPoint.Win.Spread
                         {
                             Name = "Font" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString()
                         };
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, style);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, style);
                             style.Font = this.cachedFonts[fontIndex];
                             if (this.cachedFontHeights != null && fontIndex < this.cachedFontHeights.Length)
                             {
                                 this.cachedFontHeights[fontIndex]++;
                             }
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(style));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(style));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, style);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, style);
                             style.Font = this.cachedFonts[fontIndex];
                             if (this.cachedFontHeights != null && fontIndex < this.cachedFontHeights.Length)
                             {
                                 this.cachedFontHeights[fontIndex]++;
                             }
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(style));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(style));
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         if (row >= 0 && column >= 0)
                         {
@@ -589,17 +589,17 @@ namespace FarPoint.Win.Spread
                         int column = binaryReader.ReadInt32();
                         int row = binaryReader.ReadInt32();
                         string formula = SpreadBinaryHelper.ReadString(binaryReader, recordLength - 14, textFormat);
-                        if (column < this.FrozenRowCount2 && column != -1 || row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 || row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.SetFormula(row, column, formula);
                         return true;
@@ -612,17 +612,17 @@ namespace FarPoint.Win.Spread
                         binaryReader.ReadByte();
                         int length = binaryReader.ReadInt32();
                         Expression expression = this.ParseFormula2(binaryReader, length, textFormat, Sheets);
-                        if (column < this.FrozenRowCount2 && column != -1 || row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 || row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.SetExpression(row, column, expression);
                         return true;
@@ -694,27 +694,27 @@ namespace FarPoint.Win.Spread
                         int column = binaryReader.ReadInt32();
                         int row = binaryReader.ReadInt32();
                         int tag = binaryReader.ReadInt32();
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            this.RowHeaderDataModel.SetTag(row == -1 ? row : row - this.FrozenColumnCount2, column, tag);
+                            this.RowHeaderDataModel.SetTag(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, tag);
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            this.ColumnHeaderDataModel.SetTag(row, column == -1 ? column : column - this.FrozenRowCount2, tag);
+                            this.ColumnHeaderDataModel.SetTag(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, tag);
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.DataModel.SetTag(row, column, tag);
                         return true;
@@ -735,31 +735,31 @@ namespace FarPoint.Win.Spread
                         int row = binaryReader.ReadInt32();
                         byte locked = binaryReader.ReadByte();
                         NamedStyle style = new NamedStyle();
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, style);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, style);
                             style.Locked = Convert.ToBoolean(locked, CultureInfo.InvariantCulture);
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(style));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(style));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, style);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, style);
                             style.Locked = Convert.ToBoolean(locked, CultureInfo.InvariantCulture);
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(style));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(style));
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         if (row >= 0 && column >= 0)
                         {
@@ -875,14 +875,14 @@ namespace FarPoint.Win.Spread
                             }
                         }
                         double pixels = twips * dpiY / 1440d;
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             this.ColumnHeaderRowAxisModel.SetSize(row, Convert.ToInt32(pixels));
                             return true;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.RowAxisModel.SetSize(row, Convert.ToInt32(pixels));
                         return true;
@@ -1107,38 +1107,38 @@ namespace FarPoint.Win.Spread
                         {
                             style.HorizontalAlignment = CellHorizontalAlignment.Right;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (ButtonCellType)this.cachedSpans[typeIndex] : buttonType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Button" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (ButtonCellType)this.cachedSpans[typeIndex] : buttonType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Button" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (ButtonCellType)this.cachedSpans[typeIndex] : buttonType;
@@ -1270,38 +1270,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(checkType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (CheckBoxCellType)this.cachedSpans[typeIndex] : checkType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "CheckBox" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (CheckBoxCellType)this.cachedSpans[typeIndex] : checkType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "CheckBox" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (CheckBoxCellType)this.cachedSpans[typeIndex] : checkType;
@@ -1378,38 +1378,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(comboType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (ComboBoxCellType)this.cachedSpans[typeIndex] : comboType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "ComboBox" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (ComboBoxCellType)this.cachedSpans[typeIndex] : comboType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "ComboBox" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (ComboBoxCellType)this.cachedSpans[typeIndex] : comboType;
@@ -1600,38 +1600,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(dateType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (DateTimeCellType)this.cachedSpans[typeIndex] : dateType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "DateTime" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (DateTimeCellType)this.cachedSpans[typeIndex] : dateType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "DateTime" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (DateTimeCellType)this.cachedSpans[typeIndex] : dateType;
@@ -1752,38 +1752,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(textType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (TextCellType)this.cachedSpans[typeIndex] : textType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Text" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (TextCellType)this.cachedSpans[typeIndex] : textType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Text" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (TextCellType)this.cachedSpans[typeIndex] : textType;
@@ -1894,38 +1894,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(currencyType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (CurrencyCellType)this.cachedSpans[typeIndex] : currencyType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Currency" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (CurrencyCellType)this.cachedSpans[typeIndex] : currencyType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Currency" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (CurrencyCellType)this.cachedSpans[typeIndex] : currencyType;
@@ -1997,38 +1997,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(numberType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (NumberCellType)this.cachedSpans[typeIndex] : numberType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Number" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (NumberCellType)this.cachedSpans[typeIndex] : numberType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Number" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (NumberCellType)this.cachedSpans[typeIndex] : numberType;
@@ -2156,38 +2156,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(maskType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (MaskCellType)this.cachedSpans[typeIndex] : maskType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Mask" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (MaskCellType)this.cachedSpans[typeIndex] : maskType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Mask" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (MaskCellType)this.cachedSpans[typeIndex] : maskType;
@@ -2287,38 +2287,38 @@ namespace FarPoint.Win.Spread
                         {
                             emptyType.BackgroundImage = new Picture(picture, renderStyle, Color.Empty, pictureAlignH, pictureAlignV);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = emptyType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Empty" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = emptyType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Empty" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = emptyType;
@@ -2424,17 +2424,17 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(textType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 || row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 || row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
@@ -2572,38 +2572,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(timeType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (DateTimeCellType)this.cachedSpans[typeIndex] : timeType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Time" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (DateTimeCellType)this.cachedSpans[typeIndex] : timeType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Time" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (DateTimeCellType)this.cachedSpans[typeIndex] : timeType;
@@ -2644,13 +2644,13 @@ namespace FarPoint.Win.Spread
                     {
                         int column = binaryReader.ReadInt32();
                         short resizable = binaryReader.ReadInt16();
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         switch (resizable)
                         {
@@ -2667,13 +2667,13 @@ namespace FarPoint.Win.Spread
                     {
                         int row = binaryReader.ReadInt32();
                         short resizable = binaryReader.ReadInt16();
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         switch (resizable)
                         {
@@ -2691,27 +2691,27 @@ namespace FarPoint.Win.Spread
                         int column = binaryReader.ReadInt32();
                         int row = binaryReader.ReadInt32();
                         int value = binaryReader.ReadInt32();
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            this.RowHeaderDataModel.SetValue(row == -1 ? row : row - this.FrozenColumnCount2, column, value);
+                            this.RowHeaderDataModel.SetValue(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, value);
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            this.ColumnHeaderDataModel.SetValue(row, column == -1 ? column : column - this.FrozenRowCount2, value);
+                            this.ColumnHeaderDataModel.SetValue(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, value);
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         if (worksheetModel != null)
                         {
@@ -2726,27 +2726,27 @@ namespace FarPoint.Win.Spread
                         int column = binaryReader.ReadInt32();
                         int row = binaryReader.ReadInt32();
                         double value = binaryReader.ReadDouble();
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            this.RowHeaderDataModel.SetValue(row == -1 ? row : row - this.FrozenColumnCount2, column, value);
+                            this.RowHeaderDataModel.SetValue(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, value);
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            this.ColumnHeaderDataModel.SetValue(row, column == -1 ? column : column - this.FrozenRowCount2, value);
+                            this.ColumnHeaderDataModel.SetValue(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, value);
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         if (worksheetModel != null)
                         {
@@ -2761,47 +2761,47 @@ namespace FarPoint.Win.Spread
                         int column = binaryReader.ReadInt32();
                         int row = binaryReader.ReadInt32();
                         string text = SpreadBinaryHelper.ReadString(binaryReader, recordLength - 14, textFormat);
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            if (row < this.FrozenColumnCount2)
+                            if (row < this.LoadedColumnHeaderRowCount)
                             {
                                 return true;
                             }
-                            ICellType headerCellType = this.RowHeader.Cells[row == -1 ? row : row - this.FrozenColumnCount2, column].CellType;
+                            ICellType headerCellType = this.RowHeader.Cells[row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column].CellType;
                             if (headerCellType is DateTimeCellType)
                             {
-                                this.RowHeaderDataModel.SetValue(row == -1 ? row : row - this.FrozenColumnCount2, column, DateTime.Parse(text, CultureInfo.InvariantCulture));
+                                this.RowHeaderDataModel.SetValue(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, DateTime.Parse(text, CultureInfo.InvariantCulture));
                                 return true;
                             }
-                            this.RowHeaderDataModel.SetValue(row == -1 ? row : row - this.FrozenColumnCount2, column, text);
+                            this.RowHeaderDataModel.SetValue(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, text);
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            if (column < this.FrozenRowCount2)
+                            if (column < this.LoadedRowHeaderColumnCount)
                             {
                                 return true;
                             }
-                            ICellType headerCellType = this.ColumnHeader.Cells[row, column == -1 ? column : column - this.FrozenRowCount2].CellType;
+                            ICellType headerCellType = this.ColumnHeader.Cells[row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount].CellType;
                             if (headerCellType is DateTimeCellType)
                             {
-                                this.ColumnHeaderDataModel.SetValue(row, column == -1 ? column : column - this.FrozenRowCount2, DateTime.Parse(text, CultureInfo.InvariantCulture));
+                                this.ColumnHeaderDataModel.SetValue(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, DateTime.Parse(text, CultureInfo.InvariantCulture));
                                 return true;
                             }
-                            this.ColumnHeaderDataModel.SetValue(row, column == -1 ? column : column - this.FrozenRowCount2, text);
+                            this.ColumnHeaderDataModel.SetValue(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, text);
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         StyleInfo info = new StyleInfo();
                         this.StyleModel.GetCompositeInfo(row, column, -1, info);
@@ -2926,13 +2926,13 @@ namespace FarPoint.Win.Spread
                     {
                         int column = binaryReader.ReadInt32();
                         byte pageBreak = binaryReader.ReadByte();
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         this.ColumnAxisModel.SetPageBreak(column, Convert.ToBoolean(pageBreak, CultureInfo.InvariantCulture));
                         return true;
@@ -2941,13 +2941,13 @@ namespace FarPoint.Win.Spread
                     {
                         int row = binaryReader.ReadInt32();
                         byte pageBreak = binaryReader.ReadByte();
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.RowAxisModel.SetPageBreak(row, Convert.ToBoolean(pageBreak, CultureInfo.InvariantCulture));
                         return true;
@@ -3198,31 +3198,31 @@ namespace FarPoint.Win.Spread
                             bottom = new ComplexBorderSide(true, sideColors[3], sideWidths[3], dashStyles[3], dashPatterns[3], (float[])null);
                         }
                         ComplexBorder border = new ComplexBorder(left, top, right, bottom);
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, style);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, style);
                             style.Border = border;
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(style));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(style));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, style);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, style);
                             style.Border = border;
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(style));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(style));
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         if (row >= 0 && column >= 0)
                         {
@@ -3295,14 +3295,14 @@ namespace FarPoint.Win.Spread
                     {
                         int column = binaryReader.ReadInt32();
                         byte hidden = binaryReader.ReadByte();
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             this.RowHeader.Visible = !Convert.ToBoolean(hidden);
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         bool visible = !Convert.ToBoolean(hidden, CultureInfo.InvariantCulture);
                         if (visible == this.ColumnAxisModel.GetVisible(-1))
@@ -3316,14 +3316,14 @@ namespace FarPoint.Win.Spread
                     {
                         int row = binaryReader.ReadInt32();
                         byte hidden = binaryReader.ReadByte();
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             this.ColumnHeader.Visible = !Convert.ToBoolean(hidden);
                             return true;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         bool visible = !Convert.ToBoolean(hidden, CultureInfo.InvariantCulture);
                         if (visible == this.RowAxisModel.GetVisible(-1))
@@ -3407,38 +3407,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(comboType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (ComboBoxCellType)this.cachedSpans[typeIndex] : comboType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "ComboEx" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (ComboBoxCellType)this.cachedSpans[typeIndex] : comboType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "ComboEx" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (ComboBoxCellType)this.cachedSpans[typeIndex] : comboType;
@@ -3486,27 +3486,27 @@ namespace FarPoint.Win.Spread
                         int column = binaryReader.ReadInt32();
                         int row = binaryReader.ReadInt32();
                         string note = SpreadBinaryHelper.ReadString(binaryReader, recordLength - 14, textFormat);
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            this.RowHeaderDataModel.SetNote(row == -1 ? row : row - this.FrozenColumnCount2, column, note);
+                            this.RowHeaderDataModel.SetNote(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, note);
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            this.ColumnHeaderDataModel.SetNote(row, column == -1 ? column : column - this.FrozenRowCount2, note);
+                            this.ColumnHeaderDataModel.SetNote(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, note);
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.DataModel.SetNote(row, column, note);
                         return true;
@@ -3540,13 +3540,13 @@ namespace FarPoint.Win.Spread
                     {
                         int column = binaryReader.ReadInt32();
                         short indicator = binaryReader.ReadInt16();
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         switch (indicator)
                         {
@@ -3576,25 +3576,25 @@ namespace FarPoint.Win.Spread
                             int row = binaryReader.ReadInt32();
                             int columnCount = binaryReader.ReadInt32();
                             int rowCount = binaryReader.ReadInt32();
-                            if (column >= this.FrozenRowCount2 || column == -1 || row >= this.FrozenColumnCount2 || row == -1)
+                            if (column >= this.LoadedRowHeaderColumnCount || column == -1 || row >= this.LoadedColumnHeaderRowCount || row == -1)
                             {
-                                if (column < this.FrozenRowCount2 && column != -1)
+                                if (column < this.LoadedRowHeaderColumnCount && column != -1)
                                 {
-                                    this.RowHeaderSpanModel.Add(row == -1 ? row : row - this.FrozenColumnCount2, column, rowCount, columnCount);
+                                    this.RowHeaderSpanModel.Add(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, rowCount, columnCount);
                                 }
-                                else if (row < this.FrozenColumnCount2 && row != -1)
+                                else if (row < this.LoadedColumnHeaderRowCount && row != -1)
                                 {
-                                    this.ColumnHeaderSpanModel.Add(row, column == -1 ? column : column - this.FrozenRowCount2, rowCount, columnCount);
+                                    this.ColumnHeaderSpanModel.Add(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, rowCount, columnCount);
                                 }
                                 else
                                 {
                                     if (column != -1)
                                     {
-                                        column -= this.FrozenRowCount2;
+                                        column -= this.LoadedRowHeaderColumnCount;
                                     }
                                     if (row != -1)
                                     {
-                                        row -= this.FrozenColumnCount2;
+                                        row -= this.LoadedColumnHeaderRowCount;
                                     }
                                     this.SpanModel.Add(row, column, rowCount, columnCount);
                                 }
@@ -3606,13 +3606,13 @@ namespace FarPoint.Win.Spread
                     {
                         int column = binaryReader.ReadInt32();
                         byte merge = binaryReader.ReadByte();
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         switch (merge)
                         {
@@ -3636,14 +3636,14 @@ namespace FarPoint.Win.Spread
                     }
                 case 92:
                     {
-                        this.FrozenRowCount2 = binaryReader.ReadInt32();
+                        this.LoadedRowHeaderColumnCount = binaryReader.ReadInt32();
                         int rowHeaderAutoTextIndex = binaryReader.ReadInt32();
-                        this.FrozenColumnCount2 = binaryReader.ReadInt32();
+                        this.LoadedColumnHeaderRowCount = binaryReader.ReadInt32();
                         int columnHeaderAutoTextIndex = binaryReader.ReadInt32();
                         int columnHeaderAutoSortIndex = binaryReader.ReadInt32();
-                        this.RowHeaderColumnCount = this.FrozenRowCount2;
+                        this.RowHeaderColumnCount = this.LoadedRowHeaderColumnCount;
                         this.RowHeader.AutoTextIndex = rowHeaderAutoTextIndex;
-                        this.ColumnHeaderRowCount = this.FrozenColumnCount2;
+                        this.ColumnHeaderRowCount = this.LoadedColumnHeaderRowCount;
                         this.ColumnHeader.AutoTextIndex = columnHeaderAutoTextIndex;
                         this.ColumnHeader.AutoSortIndex = columnHeaderAutoSortIndex;
                         return true;
@@ -3652,13 +3652,13 @@ namespace FarPoint.Win.Spread
                     {
                         int row = binaryReader.ReadInt32();
                         byte merge = binaryReader.ReadByte();
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         switch (merge)
                         {
@@ -3681,13 +3681,13 @@ namespace FarPoint.Win.Spread
                         byte autoSearch = binaryReader.ReadByte();
                         StyleInfo style = new StyleInfo();
                         ComboBoxCellType comboType = new ComboBoxCellType();
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, style);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, style);
                             if (style.CellType is ComboBoxCellType)
                             {
                                 ((ComboBoxCellType)style.CellType).AutoSearch = (AutoSearch)autoSearch;
@@ -3697,12 +3697,12 @@ namespace FarPoint.Win.Spread
                                 comboType.AutoSearch = (AutoSearch)autoSearch;
                                 style.CellType = comboType;
                             }
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, style);
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, style);
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, style);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, style);
                             if (style.CellType is ComboBoxCellType)
                             {
                                 ((ComboBoxCellType)style.CellType).AutoSearch = (AutoSearch)autoSearch;
@@ -3712,16 +3712,16 @@ namespace FarPoint.Win.Spread
                                 comboType.AutoSearch = (AutoSearch)autoSearch;
                                 style.CellType = comboType;
                             }
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, style);
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, style);
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, style);
                         if (style.CellType is ComboBoxCellType)
@@ -3746,27 +3746,27 @@ namespace FarPoint.Win.Spread
                         int column = binaryReader.ReadInt32();
                         int row = binaryReader.ReadInt32();
                         string tag = SpreadBinaryHelper.ReadString(binaryReader, recordLength - 14, textFormat);
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
-                            this.RowHeaderDataModel.SetTag(row == -1 ? row : row - this.FrozenColumnCount2, column, tag);
+                            this.RowHeaderDataModel.SetTag(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, tag);
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
-                            this.ColumnHeaderDataModel.SetTag(row, column == -1 ? column : column - this.FrozenRowCount2, tag);
+                            this.ColumnHeaderDataModel.SetTag(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, tag);
                             return true;
                         }
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         if (row == -1 && column == -1)
                         {
@@ -3995,38 +3995,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(currencyType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (CurrencyCellType)this.cachedSpans[typeIndex] : currencyType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Currency" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (CurrencyCellType)this.cachedSpans[typeIndex] : currencyType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Currency" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (CurrencyCellType)this.cachedSpans[typeIndex] : currencyType;
@@ -4176,38 +4176,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(numberType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (NumberCellType)this.cachedSpans[typeIndex] : numberType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Number" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (NumberCellType)this.cachedSpans[typeIndex] : numberType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Number" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (NumberCellType)this.cachedSpans[typeIndex] : numberType;
@@ -4366,38 +4366,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(percentType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (PercentCellType)this.cachedSpans[typeIndex] : percentType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Percent" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (PercentCellType)this.cachedSpans[typeIndex] : percentType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Percent" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (PercentCellType)this.cachedSpans[typeIndex] : percentType;
@@ -4497,38 +4497,38 @@ namespace FarPoint.Win.Spread
                             this.cachedSpans.Add(generalType);
                             this.cachedSpanOwners.Add(typeXml);
                         }
-                        if (column < this.FrozenRowCount2 && column != -1 && row < this.FrozenColumnCount2 && row != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1 && row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
                         }
-                        if (column < this.FrozenRowCount2 && column != -1)
+                        if (column < this.LoadedRowHeaderColumnCount && column != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, headerStyle);
+                            this.RowHeaderStyleModel.GetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, headerStyle);
                             style.CellType = typeFound ? (GeneralCellType)this.cachedSpans[typeIndex] : generalType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Scientific" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.FrozenColumnCount2, column, this.GetOrAddNamedStyle(headerStyle));
+                            this.RowHeaderStyleModel.SetDirectInfo(row == -1 ? row : row - this.LoadedColumnHeaderRowCount, column, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
-                        if (row < this.FrozenColumnCount2 && row != -1)
+                        if (row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             NamedStyle headerStyle = new NamedStyle();
-                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, headerStyle);
+                            this.ColumnHeaderStyleModel.GetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, headerStyle);
                             style.CellType = typeFound ? (GeneralCellType)this.cachedSpans[typeIndex] : generalType;
                             headerStyle.Compose(style, true);
                             headerStyle.Name = "Scientific" + binaryReader.BaseStream.Position.ToString() + DateTime.Now.Ticks.ToString();
-                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.FrozenRowCount2, this.GetOrAddNamedStyle(headerStyle));
+                            this.ColumnHeaderStyleModel.SetDirectInfo(row, column == -1 ? column : column - this.LoadedRowHeaderColumnCount, this.GetOrAddNamedStyle(headerStyle));
                             return true;
                         }
                         StyleInfo cellStyle = new StyleInfo();
                         if (column != -1)
                         {
-                            column -= this.FrozenRowCount2;
+                            column -= this.LoadedRowHeaderColumnCount;
                         }
                         if (row != -1)
                         {
-                            row -= this.FrozenColumnCount2;
+                            row -= this.LoadedColumnHeaderRowCount;
                         }
                         this.StyleModel.GetDirectInfo(row, column, cellStyle);
                         style.CellType = typeFound ? (GeneralCellType)this.cachedSpans[typeIndex] : generalType;

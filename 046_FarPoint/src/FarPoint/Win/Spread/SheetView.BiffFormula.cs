@@ -30,7 +30,7 @@ namespace FarPoint.Win.Spread
 		ICloneable, IRangeGroupSupport, IDisposable,
 		ISerializeSupport3, ISerializeStyles2, ICustomTypeDescriptor, IImportState
 	{
-		private FarPoint.CalcEngine.Expression ParseFormula2(BinaryReader reader, int len, byte biffVer, SheetViewCollection sheets)
+		private FarPoint.CalcEngine.Expression ParseBiffFormula(BinaryReader reader, int len, byte biffVer, SheetViewCollection sheets)
 		{
 			Stack formulaStack = new Stack();
 

@@ -611,7 +611,7 @@ namespace FarPoint.Win.Spread
                         binaryReader.ReadByte();
                         binaryReader.ReadByte();
                         int length = binaryReader.ReadInt32();
-                        Expression expression = this.ParseFormula2(binaryReader, length, textFormat, Sheets);
+                        Expression expression = this.ParseBiffFormula(binaryReader, length, textFormat, Sheets);
                         if (column < this.LoadedRowHeaderColumnCount && column != -1 || row < this.LoadedColumnHeaderRowCount && row != -1)
                         {
                             return true;
@@ -809,7 +809,7 @@ namespace FarPoint.Win.Spread
                             int nameLength = binaryReader.ReadInt32();
                             int expressionLength = binaryReader.ReadInt32();
                             string name = SpreadBinaryHelper.ReadString(binaryReader, nameLength, textFormat);
-                            Expression expression = this.ParseFormula2(binaryReader, expressionLength, textFormat, Sheets);
+                            Expression expression = this.ParseBiffFormula(binaryReader, expressionLength, textFormat, Sheets);
                             this.AddCustomName(name, expression);
                             this.nameTable[i] = name;
                         }

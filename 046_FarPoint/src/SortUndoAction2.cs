@@ -119,7 +119,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 				} else {
 					// Reorders the range back by passing the row order saved from the forward
 					// sort.
-					this.sheetView.SortRange2(this.sortRange.Row, this.sortRange.Column, this.sortRange.RowCount, this.sortRange.ColumnCount, true, (this.sortConditions != null) ? SortApplier.GetSortInfos(sort) : null, this.rowOrder, false, sort, null);
+					this.sheetView.SortRangeCore(this.sortRange.Row, this.sortRange.Column, this.sortRange.RowCount, this.sortRange.ColumnCount, true, (this.sortConditions != null) ? SortApplier.GetSortInfos(sort) : null, this.rowOrder, false, sort, null);
 				}
 			} else {
 				int[] newOrder;
@@ -231,7 +231,7 @@ class SortUndoAction2 : FarPoint.Win.Spread.UndoRedo.UndoAction
 				} else {
 					var sortInfos = SortApplier.GetSortInfos(this.newSort);
 					if (sortInfos != null && sortInfos.Length != 0) {
-						sorted = (this.rowOrder = this.sheetView.SortRange2(startRow, this.range.Column, rowCount, this.range.ColumnCount, true, sortInfos, null, true, this.newSort, autoFilter)) != null;
+						sorted = (this.rowOrder = this.sheetView.SortRangeCore(startRow, this.range.Column, rowCount, this.range.ColumnCount, true, sortInfos, null, true, this.newSort, autoFilter)) != null;
 					} else {
 						this.sheetView.Worksheet.AutoFilter.Sort.Clear();
 						sorted = true;

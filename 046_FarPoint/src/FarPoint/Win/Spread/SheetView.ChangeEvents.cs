@@ -520,9 +520,9 @@ namespace FarPoint.Win.Spread {
 
         public bool SortRange(int row, int column, int rowCount, int columnCount, bool byRows, SortInfo[] sortInfo)
         {
-            // Returns true only when SortRange2 produces a non-null result, so a sort that yields
+            // Returns true only when SortRangeCore produces a non-null result, so a sort that yields
             // no result reports false.
-            return this.SortRange2(row, column, rowCount, columnCount, byRows, sortInfo, null, true, null, null) != null;
+            return this.SortRangeCore(row, column, rowCount, columnCount, byRows, sortInfo, null, true, null, null) != null;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace FarPoint.Win.Spread
         /// applied, or null when the arguments are rejected, the range holds a span or a table, a
         /// Sorting handler cancels, or ending a data-source edit fails.
         /// </summary>
-        internal int[] SortRange2(int row, int column, int rowCount, int columnCount, bool visible, SortInfo[] sortInfo, int[] order, bool bMirror, GrapeCity.Spreadsheet.Sort sort = null, GrapeCity.Spreadsheet.AutoFilter filter = null)
+        internal int[] SortRangeCore(int row, int column, int rowCount, int columnCount, bool visible, SortInfo[] sortInfo, int[] order, bool bMirror, GrapeCity.Spreadsheet.Sort sort = null, GrapeCity.Spreadsheet.AutoFilter filter = null)
         {
             // A caller-supplied order skips the sort engine entirely and is applied as given, and
             // the row pass then walks it from the bottom of the block upward.

@@ -19,7 +19,7 @@ namespace FarPoint.Win.Spread
         /// rows, and neither for a plain cell block. The both -1 case goes through the first two
         /// branches and then the corner block.
         /// </summary>
-        internal void ClearRange2(int row, int column, int rowCount, int columnCount, bool dataOnly, ClipboardCopyOptions copyOptions, bool reserved, bool dontNotify = false)
+        internal void ClearRangeCore(int row, int column, int rowCount, int columnCount, bool dataOnly, ClipboardCopyOptions copyOptions, bool reserved, bool dontNotify = false)
         {
             // The *Done and *Cleared flags record which models have already been handled by a bulk
             // range call. Later per-column or per-row loops then skip them, so no model is cleared

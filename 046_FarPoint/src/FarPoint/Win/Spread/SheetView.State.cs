@@ -108,7 +108,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         public void ClearRange(int row, int column, int rowCount, int columnCount, bool dataOnly)
         {
-            ClearRange2(row, column, rowCount, columnCount, dataOnly, ClipboardCopyOptions.All, false);
+            ClearRangeCore(row, column, rowCount, columnCount, dataOnly, ClipboardCopyOptions.All, false);
         }
 
         /// <summary>Widens the reference so that it covers every span it touches.</summary>

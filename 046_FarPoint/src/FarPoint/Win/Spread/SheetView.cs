@@ -627,7 +627,7 @@ namespace FarPoint.Win.Spread
             }
             // Uses the target after any span collapse above, so a selected span clears only its
             // anchor cell.
-            ClearRange2(row, column, rowCount, columnCount, false, copyOptions, true, true);
+            ClearRangeCore(row, column, rowCount, columnCount, false, copyOptions, true, true);
             if (keepTables && tables != null)
             {
                 foreach (ITableRange table in tables)

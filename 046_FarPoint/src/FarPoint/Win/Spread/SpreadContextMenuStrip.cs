@@ -3065,7 +3065,7 @@ namespace FarPoint.Win.Spread
 								e.DataChanged = true;
 								break;
 							case ManipulationOptions.Formatting:
-								this._spread.ActiveSheet.ClearRange2( reference.Row, reference.Column,
+								this._spread.ActiveSheet.ClearRangeCore( reference.Row, reference.Column,
 									reference.RowCount, reference.ColumnCount, false, ClipboardCopyOptions.Formatting, false );
 								break;
 							case ManipulationOptions.Comments:

@@ -1140,7 +1140,7 @@ namespace FarPoint.Win.Spread {
                                 int clearRows = range.Row == -1 ? RowCount : range.RowCount;
                                 int clearRow = range.Row == -1 ? 0 : range.Row;
                                 int clearColumn = range.Column == -1 ? 0 : range.Column;
-                                ClearRange2(clearRow, clearColumn, clearRows, clearColumns, true, options == ClipboardPasteOptions.AsStringSkipHidden ? ClipboardCopyOptions.AsStringSkipHidden : ClipboardCopyOptions.AsString, true, false);
+                                ClearRangeCore(clearRow, clearColumn, clearRows, clearColumns, true, options == ClipboardPasteOptions.AsStringSkipHidden ? ClipboardCopyOptions.AsStringSkipHidden : ClipboardCopyOptions.AsString, true, false);
                                 pasted = true;
                             }
                         }

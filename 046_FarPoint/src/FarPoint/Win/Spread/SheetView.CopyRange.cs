@@ -22,7 +22,7 @@ namespace FarPoint.Win.Spread
         /// as size and visibility, Super for AllowAutoFilter, and Hyper for auto-sort settings. In
         /// the code shown the three out dictionaries are always set to null.
         /// </summary>
-        internal void CopyRange2(int row0, int col0, int row1, int col1, int rowCount, int colCount, ModifierFlags options, bool copyValueAndFormatOnly, bool useClipboardTextForCopyPasteTextFormat, out Dictionary<string, FormulaSnapshot> formatDataTable, out Dictionary<string, FarPoint.Win.Spread.Model.ITableRange> srcTableRanges, out Dictionary<string, FarPoint.Win.Spread.Model.ITableRange> dstTableRanges, bool copyForClipboard = false)
+        internal void CopyRangeWithSnapshots(int row0, int col0, int row1, int col1, int rowCount, int colCount, ModifierFlags options, bool copyValueAndFormatOnly, bool useClipboardTextForCopyPasteTextFormat, out Dictionary<string, FormulaSnapshot> formatDataTable, out Dictionary<string, FarPoint.Win.Spread.Model.ITableRange> srcTableRanges, out Dictionary<string, FarPoint.Win.Spread.Model.ITableRange> dstTableRanges, bool copyForClipboard = false)
         {
             bool copied = false;
             bool dataDone = false;

@@ -245,7 +245,7 @@ namespace FarPoint.Win.Spread
         }
         internal void CopyRangeCore(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount, bool dataOnly, bool option)
         {
-            // Data-only copies pass the Shift flag while full copies pass AllModifiers; CopyRange2
+            // Data-only copies pass the Shift flag while full copies pass AllModifiers; CopyRangeWithSnapshots
             // reads these flags to decide whether formatting is copied.
             global::ModifierFlags m = (dataOnly) ? global::ModifierFlags.Shift : global::ModifierFlags.AllModifiers;
             CopyRangeWithFlags(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, m, option, false);
@@ -255,9 +255,9 @@ namespace FarPoint.Win.Spread
             System.Collections.Generic.Dictionary<string, global::FormulaSnapshot> formulas = null;
             System.Collections.Generic.Dictionary<string, ITableRange> sourceTables = null;
             System.Collections.Generic.Dictionary<string, ITableRange> destTables = null;
-            // The formula snapshots and table maps returned by CopyRange2 are not used by this
+            // The formula snapshots and table maps returned by CopyRangeWithSnapshots are not used by this
             // overload.
-            CopyRange2(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, flags, option, false, out formulas, out sourceTables, out destTables, finalOption);
+            CopyRangeWithSnapshots(fromRow, fromColumn, toRow, toColumn, rowCount, columnCount, flags, option, false, out formulas, out sourceTables, out destTables, finalOption);
         }
         #endregion
     }

@@ -1085,10 +1085,10 @@ namespace FarPoint.Win.Spread.UndoRedo
                                         SheetView.CaptureDataValidations(sheetView, ref this._drawingsInfo, new List<CellRange> { new CellRange(row,column, rowCount, columnCount), new CellRange(targetRow, targetColumn, rowCount, columnCount) });
                                     }
 
-                                    // CopyRange2 fills the three table and formula snapshot
+                                    // CopyRangeWithSnapshots fills the three table and formula snapshot
                                     // dictionaries through out parameters, replacing anything
                                     // SaveUndoState stored there.
-                                    sheetView.CopyRange2(row, column, targetRow, targetColumn, rowCount, columnCount, ModifierFlags.AllModifiers, false, true, out _tableViewSnapshotsAll, out _tableSnapshotsEntireObject, out _tableSnapshotsClipboard, false);
+                                    sheetView.CopyRangeWithSnapshots(row, column, targetRow, targetColumn, rowCount, columnCount, ModifierFlags.AllModifiers, false, true, out _tableViewSnapshotsAll, out _tableSnapshotsEntireObject, out _tableSnapshotsClipboard, false);
 
                                     var ralraNo = sheetView.GetFirstOwnerSpread();
                                     if (ralraNo != null && (ralraNo.LegacyBehaviors & LegacyBehaviors.AutoRowHeight) == 0)

@@ -1127,14 +1127,14 @@ using PropertyChangingEventArgs = System.ComponentModel.PropertyChangingEventArg
         #endregion
 
         #region Table events
-        internal event global::RecordHandler TableChanged2;
+        internal event global::RecordHandler TablePropertyChanged;
 
         private void RaiseTablePropertyChanged(TableView table, string propName)
         {
             // Raised for every property change, before the style check in OnTablePropertyChanged.
-            if (this.TableChanged2 != null)
+            if (this.TablePropertyChanged != null)
             {
-                this.TableChanged2(this, new global::TableViewEventArgs(table, propName));
+                this.TablePropertyChanged(this, new global::TableViewEventArgs(table, propName));
             }
         }
         #endregion

@@ -64,7 +64,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
         activeSheetView.CellChanged -= HandleCellsChanged;
         activeSheetView.ColumnChanged -= HandleColumnsChanged;
         activeSheetView.RowChanged -= HandleRowsChanged;
-        activeSheetView.TableChanged2 -= InvalidateTableStyleCells;
+        activeSheetView.TablePropertyChanged -= InvalidateTableStyleCells;
         bool isWorksheet = activeSheetView.IsWorksheet;
         // Every model handler is removed first and then added again. This keeps the attach
         // idempotent, so the same sheet can be attached several times without firing handlers
@@ -101,7 +101,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
             activeSheetView.CellChanged += HandleCellsChanged;
             activeSheetView.ColumnChanged += HandleColumnsChanged;
             activeSheetView.RowChanged += HandleRowsChanged;
-            activeSheetView.TableChanged2 += InvalidateTableStyleCells;
+            activeSheetView.TablePropertyChanged += InvalidateTableStyleCells;
             sheetDataModel.Changed += OnSheetDataModelChanged;
             sheetStyleModel.Changed += OnSheetStyleModelChanged;
             sheetAxisModel.Changed += OnSheetAxisModelChanged;
@@ -300,7 +300,7 @@ public partial class SpreadView : ISerializable, IDisposable, global::IPageLayou
             activeSheetView.CellChanged -= HandleCellsChanged;
             activeSheetView.ColumnChanged -= HandleColumnsChanged;
             activeSheetView.RowChanged -= HandleRowsChanged;
-            activeSheetView.TableChanged2 -= InvalidateTableStyleCells;
+            activeSheetView.TablePropertyChanged -= InvalidateTableStyleCells;
             sheetDataModel.Changed -= OnSheetDataModelChanged;
             sheetStyleModel.Changed -= OnSheetStyleModelChanged;
             sheetAxisModel.Changed -= OnSheetAxisModelChanged;

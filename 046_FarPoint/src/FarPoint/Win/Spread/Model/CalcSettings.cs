@@ -15,7 +15,7 @@ namespace FarPoint.Win.Spread.Model
 			/// instance, so callers compare by reference to see whether anything moved. A column of
 			/// -1 marks a formula with no anchor column, such as a name or row formula.
 			/// </summary>
-			internal Expression AdjustExpression2(DefaultSheetDataModel sheet, int row, int column, Expression expression, ISheetDataModel changedSheet, int changedColumn, int count)
+			internal Expression AdjustExpressionForColumnInsert(DefaultSheetDataModel sheet, int row, int column, Expression expression, ISheetDataModel changedSheet, int changedColumn, int count)
 			{
 				Expression result = expression;
 				if(expression is ReferenceExpression)
@@ -126,7 +126,7 @@ namespace FarPoint.Win.Spread.Model
 				else if(expression is ParenthesesExpression)
 				{
 					ParenthesesExpression paren = (ParenthesesExpression)expression;
-					Expression parenArg = AdjustExpression2(sheet, row, column, paren.Arg, changedSheet, changedColumn, count);
+					Expression parenArg = AdjustExpressionForColumnInsert(sheet, row, column, paren.Arg, changedSheet, changedColumn, count);
 					if(parenArg != paren.Arg)
 					{
 						result = new ParenthesesExpression(parenArg);
@@ -135,7 +135,7 @@ namespace FarPoint.Win.Spread.Model
 				else if(expression is UnaryOperatorExpression)
 				{
 					UnaryOperatorExpression unary = (UnaryOperatorExpression)expression;
-					Expression unaryArg = AdjustExpression2(sheet, row, column, unary.Arg, changedSheet, changedColumn, count);
+					Expression unaryArg = AdjustExpressionForColumnInsert(sheet, row, column, unary.Arg, changedSheet, changedColumn, count);
 					if(unaryArg != unary.Arg)
 					{
 						result = new UnaryOperatorExpression(unary.Operator, unaryArg);
@@ -144,8 +144,8 @@ namespace FarPoint.Win.Spread.Model
 				else if(expression is BinaryOperatorExpression)
 				{
 					BinaryOperatorExpression binary = (BinaryOperatorExpression)expression;
-					Expression left = AdjustExpression2(sheet, row, column, binary.Arg0, changedSheet, changedColumn, count);
-					Expression right = AdjustExpression2(sheet, row, column, binary.Arg1, changedSheet, changedColumn, count);
+					Expression left = AdjustExpressionForColumnInsert(sheet, row, column, binary.Arg0, changedSheet, changedColumn, count);
+					Expression right = AdjustExpressionForColumnInsert(sheet, row, column, binary.Arg1, changedSheet, changedColumn, count);
 					if(left != binary.Arg0 || right != binary.Arg1)
 					{
 						result = new BinaryOperatorExpression(binary.Operator, left, right);
@@ -154,8 +154,8 @@ namespace FarPoint.Win.Spread.Model
 				else if(expression is MultiRangeExpression)
 				{
 					MultiRangeExpression multi = (MultiRangeExpression)expression;
-					Expression first = AdjustExpression2(sheet, row, column, multi.FirstReference, changedSheet, changedColumn, count);
-					Expression last = AdjustExpression2(sheet, row, column, multi.LastReference, changedSheet, changedColumn, count);
+					Expression first = AdjustExpressionForColumnInsert(sheet, row, column, multi.FirstReference, changedSheet, changedColumn, count);
+					Expression last = AdjustExpressionForColumnInsert(sheet, row, column, multi.LastReference, changedSheet, changedColumn, count);
 					if(first != multi.FirstReference || last != multi.LastReference)
 					{
 						result = new MultiRangeExpression(first, last);
@@ -170,7 +170,7 @@ namespace FarPoint.Win.Spread.Model
 					// nothing.
 					for(int i = 0; i < function.ArgCount; i++)
 					{
-						Expression arg = AdjustExpression2(sheet, row, column, function.GetArg(i), changedSheet, changedColumn, count);
+						Expression arg = AdjustExpressionForColumnInsert(sheet, row, column, function.GetArg(i), changedSheet, changedColumn, count);
 						if(arg != function.GetArg(i))
 						{
 							args = new Expression[function.ArgCount];
@@ -186,7 +186,7 @@ namespace FarPoint.Win.Spread.Model
 							{
 								// The changed argument is already stored, so only the remaining
 								// slots are recomputed.
-								args[j] = AdjustExpression2(sheet, row, column, function.GetArg(j), changedSheet, changedColumn, count);
+								args[j] = AdjustExpressionForColumnInsert(sheet, row, column, function.GetArg(j), changedSheet, changedColumn, count);
 							}
 						}
 						// A function that is not bound is rebuilt by name, so the name is kept.
@@ -710,7 +710,7 @@ namespace FarPoint.Win.Spread.Model
 				foreach(DictionaryEntry entry in cells) 
 				{
 					NameDefinition name = (NameDefinition)entry.Value;
-					Expression adjusted = AdjustExpression2(null, -1, -1, name.Expression, sheet, column, count);
+					Expression adjusted = AdjustExpressionForColumnInsert(null, -1, -1, name.Expression, sheet, column, count);
 					if(adjusted != name.Expression)
 					{
 						ReplaceNameFormula(name, adjusted);
@@ -718,7 +718,7 @@ namespace FarPoint.Win.Spread.Model
 				}
 				foreach(NameDefinition named in AllNamedFormulas) 
 				{
-					Expression namedAdjusted = AdjustExpression2(null, -1, -1, named.Expression, sheet, column, count);
+					Expression namedAdjusted = AdjustExpressionForColumnInsert(null, -1, -1, named.Expression, sheet, column, count);
 					if(namedAdjusted != named.Expression)
 					{
 						ReplaceNameFormula(named, namedAdjusted);
@@ -734,7 +734,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression cellFormula = (Expression)cellSheet.CellExpressions[cellRow, cellColumn];
 					if(cellFormula != null)
 					{
-						cellSheet.ApplyCellExpression(cellRow, cellColumn, AdjustExpression2(cellSheet, cellRow, cellColumn, cellFormula, sheet, column, count));
+						cellSheet.ApplyCellExpression(cellRow, cellColumn, AdjustExpressionForColumnInsert(cellSheet, cellRow, cellColumn, cellFormula, sheet, column, count));
 					}
 					else if(cellSheet.rowFormulas2[cellRow] != null || cellSheet.columnFormulas2[cellColumn] != null)
 					{
@@ -751,7 +751,7 @@ namespace FarPoint.Win.Spread.Model
 					{
 						// Row formulas have no anchor column, so relative column references in
 						// them are skipped.
-						rowSheet.SetRowExpression(rowIndex, AdjustExpression2(rowSheet, rowIndex, -1, rowFormula, sheet, column, count));
+						rowSheet.SetRowExpression(rowIndex, AdjustExpressionForColumnInsert(rowSheet, rowIndex, -1, rowFormula, sheet, column, count));
 					}
 					RemovePendingRow(dirtyRows);
 				}
@@ -762,7 +762,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression columnFormula = (Expression)columnSheet.columnFormulas2[columnIndex];
 					if(columnFormula != null)
 					{
-						columnSheet.SetColumnExpression(columnIndex, AdjustExpression2(columnSheet, -1, columnIndex, columnFormula, sheet, column, count));
+						columnSheet.SetColumnExpression(columnIndex, AdjustExpressionForColumnInsert(columnSheet, -1, columnIndex, columnFormula, sheet, column, count));
 					}
 					RemovePendingColumn(columnFixups);
 				}

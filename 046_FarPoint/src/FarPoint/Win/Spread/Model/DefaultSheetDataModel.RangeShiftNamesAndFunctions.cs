@@ -194,7 +194,7 @@ namespace FarPoint.Win.Spread.Model
 			/// -1 for both in a named formula, row -1 for a column formula, column -1 for a row
 			/// formula.
 			/// </summary>
-			internal Expression AdjustExpression2(DefaultSheetDataModel that, int row, int column, Expression expression, RangeShift shift)
+			internal Expression AdjustExpressionForSwap(DefaultSheetDataModel that, int row, int column, Expression expression, RangeShift shift)
 			{
 				Expression result = expression;
 				if (expression is ReferenceExpression)
@@ -455,7 +455,7 @@ namespace FarPoint.Win.Spread.Model
 				else if (expression is ParenthesesExpression)
 				{
 					ParenthesesExpression parentheses = (ParenthesesExpression)expression;
-					Expression arg = this.AdjustExpression2(that, row, column, parentheses.Arg, shift);
+					Expression arg = this.AdjustExpressionForSwap(that, row, column, parentheses.Arg, shift);
 					if (arg != parentheses.Arg)
 					{
 						result = new ParenthesesExpression(arg);
@@ -464,7 +464,7 @@ namespace FarPoint.Win.Spread.Model
 				else if (expression is UnaryOperatorExpression)
 				{
 					UnaryOperatorExpression unary = (UnaryOperatorExpression)expression;
-					Expression arg = this.AdjustExpression2(that, row, column, unary.Arg, shift);
+					Expression arg = this.AdjustExpressionForSwap(that, row, column, unary.Arg, shift);
 					if (arg != unary.Arg)
 					{
 						result = new UnaryOperatorExpression(unary.Operator, arg);
@@ -473,8 +473,8 @@ namespace FarPoint.Win.Spread.Model
 				else if (expression is BinaryOperatorExpression)
 				{
 					BinaryOperatorExpression binary = (BinaryOperatorExpression)expression;
-					Expression arg0 = this.AdjustExpression2(that, row, column, binary.Arg0, shift);
-					Expression arg1 = this.AdjustExpression2(that, row, column, binary.Arg1, shift);
+					Expression arg0 = this.AdjustExpressionForSwap(that, row, column, binary.Arg0, shift);
+					Expression arg1 = this.AdjustExpressionForSwap(that, row, column, binary.Arg1, shift);
 					if (arg0 != binary.Arg0 || arg1 != binary.Arg1)
 					{
 						result = new BinaryOperatorExpression(binary.Operator, arg0, arg1);
@@ -483,8 +483,8 @@ namespace FarPoint.Win.Spread.Model
 				else if (expression is MultiRangeExpression)
 				{
 					MultiRangeExpression multiRange = (MultiRangeExpression)expression;
-					Expression first = this.AdjustExpression2(that, row, column, multiRange.FirstReference, shift);
-					Expression last = this.AdjustExpression2(that, row, column, multiRange.LastReference, shift);
+					Expression first = this.AdjustExpressionForSwap(that, row, column, multiRange.FirstReference, shift);
+					Expression last = this.AdjustExpressionForSwap(that, row, column, multiRange.LastReference, shift);
 					if (first != multiRange.FirstReference || last != multiRange.LastReference)
 					{
 						result = new MultiRangeExpression(first, last);
@@ -500,7 +500,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression[] args = null;
 					for (int i = 0; i < function.ArgCount; i++)
 					{
-						Expression arg = this.AdjustExpression2(that, row, column, function.GetArg(i), shift);
+						Expression arg = this.AdjustExpressionForSwap(that, row, column, function.GetArg(i), shift);
 						if (arg != function.GetArg(i))
 						{
 							args = new Expression[function.ArgCount];
@@ -514,7 +514,7 @@ namespace FarPoint.Win.Spread.Model
 						{
 							if (args[i2] == null)
 							{
-								args[i2] = this.AdjustExpression2(that, row, column, function.GetArg(i2), shift);
+								args[i2] = this.AdjustExpressionForSwap(that, row, column, function.GetArg(i2), shift);
 							}
 						}
 						// Keeps an unresolved function by name when no FunctionInfo is bound, so
@@ -543,7 +543,7 @@ namespace FarPoint.Win.Spread.Model
 				foreach (DictionaryEntry dictionaryEntry in this.cells)
 				{
 					NameDefinition name = (NameDefinition)dictionaryEntry.Value;
-					Expression adjusted = this.AdjustExpression2(null, -1, -1, name.Expression, shift);
+					Expression adjusted = this.AdjustExpressionForSwap(null, -1, -1, name.Expression, shift);
 					if (adjusted != name.Expression)
 					{
 						this.ReplaceNameFormula(name, adjusted);
@@ -551,7 +551,7 @@ namespace FarPoint.Win.Spread.Model
 				}
 				foreach (NameDefinition name in this.AllNamedFormulas)
 				{
-					Expression adjusted = this.AdjustExpression2(null, -1, -1, name.Expression, shift);
+					Expression adjusted = this.AdjustExpressionForSwap(null, -1, -1, name.Expression, shift);
 					if (adjusted != name.Expression)
 					{
 						this.ReplaceNameFormula(name, adjusted);
@@ -567,7 +567,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression expression = (Expression)sheet.CellExpressions[row, column];
 					if (expression != null)
 					{
-						sheet.ApplyCellExpression(row, column, this.AdjustExpression2(sheet, row, column, expression, shift));
+						sheet.ApplyCellExpression(row, column, this.AdjustExpressionForSwap(sheet, row, column, expression, shift));
 					}
 					else if (sheet.rowFormulas2[row] != null || sheet.columnFormulas2[column] != null)
 					{
@@ -582,7 +582,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression expression = (Expression)sheet.rowFormulas2[row];
 					if (expression != null)
 					{
-						sheet.SetRowExpression(row, this.AdjustExpression2(sheet, row, -1, expression, shift));
+						sheet.SetRowExpression(row, this.AdjustExpressionForSwap(sheet, row, -1, expression, shift));
 					}
 					this.RemovePendingRow(this.dirtyRows);
 				}
@@ -593,7 +593,7 @@ namespace FarPoint.Win.Spread.Model
 					Expression expression = (Expression)sheet.columnFormulas2[column];
 					if (expression != null)
 					{
-						sheet.SetColumnExpression(column, this.AdjustExpression2(sheet, -1, column, expression, shift));
+						sheet.SetColumnExpression(column, this.AdjustExpressionForSwap(sheet, -1, column, expression, shift));
 					}
 					this.RemovePendingColumn(this.columnFixups);
 				}

@@ -1479,7 +1479,7 @@ internal class WorkbookWriter
          }
       }
 
-      int r = Math.Max(num + 1, Math.Max(sheetView.GetNonEmptyNotesRowCount2(), lastAreaRow + 1));
+      int r = Math.Max(num + 1, Math.Max(sheetView.GetNonEmptyNotesRowCount(), lastAreaRow + 1));
       if (sheetView.RowCount != r)
           sheetView.Worksheet.RemoveRows(r, sheetView.RowCount - r, false);
 
@@ -1487,7 +1487,7 @@ internal class WorkbookWriter
        if (sheetView.ActiveRowIndex >= sheetView.RowCount)
           sheetView.ActiveRowIndex = sheetView.RowCount - 1;
 
-      int c = Math.Max(num2 + 1, Math.Max(sheetView.GetNonEmptyNotesColumnCount2(), lastAreaColumn + 1));
+      int c = Math.Max(num2 + 1, Math.Max(sheetView.GetNonEmptyNotesColumnCount(), lastAreaColumn + 1));
       if (sheetView.ColumnCount != c)
           sheetView.Worksheet.RemoveColumns(c, sheetView.ColumnCount - c, false);
 

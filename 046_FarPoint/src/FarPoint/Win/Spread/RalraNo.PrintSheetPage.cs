@@ -278,8 +278,8 @@ namespace FarPoint.Win.Spread
 
                     if (spread.DataModel is DefaultSheetDataModel sheetDataModel)
                     {
-                        int notesRowCount = spread.GetNonEmptyNotesRowCount2();
-                        int notesColumnCount = spread.GetNonEmptyNotesColumnCount2();
+                        int notesRowCount = spread.GetNonEmptyNotesRowCount();
+                        int notesColumnCount = spread.GetNonEmptyNotesColumnCount();
                         // The sparse note matrix is only walked when the sheet has at least one
                         // non-empty note in both directions.
                         if (notesRowCount > 0 && notesColumnCount > 0)

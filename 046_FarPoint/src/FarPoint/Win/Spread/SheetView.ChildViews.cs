@@ -997,7 +997,7 @@ namespace FarPoint.Win.Spread
         /// <summary>
         /// -1 means the data model is not a DefaultSheetDataModel.
         /// </summary>
-        internal int GetNonEmptyNotesColumnCount2()
+        internal int GetNonEmptyNotesColumnCount()
         {
             if (this.dataModel is DefaultSheetDataModel)
             {
@@ -1006,7 +1006,7 @@ namespace FarPoint.Win.Spread
             return -1;
         }
 
-        internal int GetNonEmptyNotesRowCount2()
+        internal int GetNonEmptyNotesRowCount()
         {
             if (this.dataModel is DefaultSheetDataModel)
             {

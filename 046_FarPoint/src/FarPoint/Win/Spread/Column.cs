@@ -5453,7 +5453,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (this.Sheet.RalraNo != null)
                     {
-                        int defaultWidth = this.Sheet.RalraNo.ActiveSkin.DefaultRowHeaderColumnWidth; return !(this.Sheet.GetColumnSizeOrDefault2(this.modelcolumn, defaultWidth) == defaultWidth);
+                        int defaultWidth = this.Sheet.RalraNo.ActiveSkin.DefaultRowHeaderColumnWidth; return !(this.Sheet.GetRowHeaderColumnWidthOrDefault(this.modelcolumn, defaultWidth) == defaultWidth);
                     }
                     return !(this.Width == 35);
 

@@ -769,7 +769,7 @@ namespace FarPoint.Win.Spread
                 int berh = ActiveSkin.DefaultRowHeaderColumnWidth;
                 for (int i = 0; i < sheet.RowHeaderColumnCount; i++)
                 {
-                    float num10 = (sheet.RowHeaderColumnAxisModel.GetVisible(i) ? ((float)sheet.GetColumnSizeOrDefault2(i, berh)) : ((float)0)) * this.printZoomOverride * num6;
+                    float num10 = (sheet.RowHeaderColumnAxisModel.GetVisible(i) ? ((float)sheet.GetRowHeaderColumnWidthOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride * num6;
                     empty.Width += num10;
                 }
             }

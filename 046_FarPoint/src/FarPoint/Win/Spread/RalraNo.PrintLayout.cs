@@ -189,7 +189,7 @@ namespace FarPoint.Win.Spread
         {
           // Hidden header columns add 0. Columns without a set size use the skin default before
           // zooming.
-          float headerColumnWidth = SpreadView.RoundToInt((sheet.RowHeaderColumnAxisModel.GetVisible(headerColumnIndex) ? sheet.GetColumnSizeOrDefault2(headerColumnIndex, defaultRowHeaderWidth) : 0) * zoomFactor);
+          float headerColumnWidth = SpreadView.RoundToInt((sheet.RowHeaderColumnAxisModel.GetVisible(headerColumnIndex) ? sheet.GetRowHeaderColumnWidthOrDefault(headerColumnIndex, defaultRowHeaderWidth) : 0) * zoomFactor);
           sheet.PrintInfo.SpanBounds.Width += headerColumnWidth;
         }
       }

@@ -630,7 +630,7 @@ namespace FarPoint.Win.Spread
         int num7 = this.ActiveSkin.DefaultRowHeaderColumnWidth;
         for (int index = 0; index < sheetView.RowHeaderColumnCount; ++index)
         {
-          float num8 = (sheetView.RowHeaderColumnAxisModel.GetVisible(index) ? sheetView.GetColumnSizeOrDefault2(index, num7) : 0) * num5;
+          float num8 = (sheetView.RowHeaderColumnAxisModel.GetVisible(index) ? sheetView.GetRowHeaderColumnWidthOrDefault(index, num7) : 0) * num5;
           num6 += num8;
         }
         

@@ -1440,7 +1440,7 @@ namespace FarPoint.Win.Spread
                                         modelRow = GetModelRowFromViewRow(viewRow);
                                         for (modelColumn = 0; modelColumn < this.rowHeaderDataModel.ColumnCount; modelColumn++)
                                         {
-                                            if (this.rowHeaderAxisModel.GetVisible(modelColumn) && (GetColumnSizeOrDefault2(modelColumn, rowHeaderColumnWidth) != 0))
+                                            if (this.rowHeaderAxisModel.GetVisible(modelColumn) && (GetRowHeaderColumnWidthOrDefault(modelColumn, rowHeaderColumnWidth) != 0))
                                             {
                                                 this.rowHeaderDataModel.SetValue(modelRow, modelColumn, null);
                                             }

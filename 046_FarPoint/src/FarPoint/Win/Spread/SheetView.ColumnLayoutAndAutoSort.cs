@@ -242,7 +242,7 @@ namespace FarPoint.Win.Spread
                     RalraNo spread = ((SpreadView)rootSheet.spreadViews[0]).Owner;
                     System.Drawing.Graphics graphics = spread.CreateGraphics();
                     Appearance appearance = new Appearance();
-                    int headerWidth = GetColumnSizeOrDefault2(-1, spread.ActiveSkin.DefaultRowHeaderColumnWidth);
+                    int headerWidth = GetRowHeaderColumnWidthOrDefault(-1, spread.ActiveSkin.DefaultRowHeaderColumnWidth);
                     int sheetRowCount = RowCount;
                     System.Drawing.Size size = new Size(100, 100);
                     index = -1;

@@ -397,7 +397,7 @@ namespace FarPoint.Win.Spread
         #endregion
 
         #region sizes
-        internal int GetColumnSizeOrDefault2(int row, int defaultSize)
+        internal int GetRowHeaderColumnWidthOrDefault(int row, int defaultSize)
         {
             // A hidden header row counts as width 0, which is not -1, so the default is used only
             // for a visible row with no stored size.

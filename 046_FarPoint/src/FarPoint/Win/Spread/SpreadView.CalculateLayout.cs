@@ -782,7 +782,7 @@ namespace FarPoint.Win.Spread
             int width = 0;
             for (int column = 0; column < sheet.RowHeaderColumnCount; column++)
             {
-                width += DoubleMath.CeilingRounded(sheet.GetColumnSizeOrDefault2(column, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * this.ScaleDimensionX);
+                width += DoubleMath.CeilingRounded(sheet.GetRowHeaderColumnWidthOrDefault(column, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * this.ScaleDimensionX);
             }
             return width;
         }

@@ -96,7 +96,7 @@ namespace FarPoint.Win.Spread
                         // The current size is read with the skin's default row-header width as the
                         // fallback, so an unset header column compared against the drag does not
                         // count as changed when the widths match.
-                        if (org.GetColumnSizeOrDefault2(this.resizingColumn, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) != width)
+                        if (org.GetRowHeaderColumnWidthOrDefault(this.resizingColumn, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) != width)
                         {
                             if (this.AllowUndoInternal)
                             {

@@ -781,7 +781,7 @@ namespace FarPoint.Win.Spread
                     colInfoIndex < count && startPos > sheetView.PrintInfo.SpanBounds.X - (int)sheetView.PrintInfo.HeaderOffset;
                     colInfoIndex++)
                 {
-                    colWidth = RoundToInt(sheetView.GetColumnSizeOrDefault2(colInfoIndex, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor);
+                    colWidth = RoundToInt(sheetView.GetRowHeaderColumnWidthOrDefault(colInfoIndex, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor);
                     // For example, a start of 500 and a width of 40 give a band from 460 to 500,
                     // and the next band ends at 460.
                     ret.Add(new global::ColumnSegment(colInfoIndex, startPos - colWidth, colWidth));
@@ -796,7 +796,7 @@ namespace FarPoint.Win.Spread
                     colInfoIndex < count && startPos < sheetView.PrintInfo.SpanBounds.X + sheetView.PrintInfo.SpanBounds.Width + (int)sheetView.PrintInfo.HeaderOffset;
                     colInfoIndex++)
                 {
-                    colWidth = RoundToInt(sheetView.GetColumnSizeOrDefault2(colInfoIndex, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor);
+                    colWidth = RoundToInt(sheetView.GetRowHeaderColumnWidthOrDefault(colInfoIndex, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor);
                     ret.Add(new global::ColumnSegment(colInfoIndex, startPos, colWidth));
                     startPos += colWidth;
                 }
@@ -853,22 +853,22 @@ namespace FarPoint.Win.Spread
                         {
                             for (int i = span.Column + 1; i <= rowFrom; i++)
                             {
-                                startX += RoundToInt(sheetView.GetColumnSizeOrDefault2(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
+                                startX += RoundToInt(sheetView.GetRowHeaderColumnWidthOrDefault(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
                             }
                             for (int i = rowFrom + 1; i <= span.Column; i++)
                             {
-                                startX -= RoundToInt(sheetView.GetColumnSizeOrDefault2(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
+                                startX -= RoundToInt(sheetView.GetRowHeaderColumnWidthOrDefault(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
                             }
                         }
                         else
                         {
                             for (int i = span.Column; i < rowFrom; i++)
                             {
-                                startX -= RoundToInt(sheetView.GetColumnSizeOrDefault2(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
+                                startX -= RoundToInt(sheetView.GetRowHeaderColumnWidthOrDefault(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
                             }
                             for (int i = rowFrom; i < span.Column; i++)
                             {
-                                startX += RoundToInt(sheetView.GetColumnSizeOrDefault2(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
+                                startX += RoundToInt(sheetView.GetRowHeaderColumnWidthOrDefault(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
                             }
                         }
                         // The y position moves back by rows above the first visible row and
@@ -889,7 +889,7 @@ namespace FarPoint.Win.Spread
                         // first.
                         for (int i = span.Column; i < span.Column + span.ColumnCount && i < sheetView.RowHeader.ColumnCount; i++)
                         {
-                            int currentWidth = RoundToInt(sheetView.GetColumnSizeOrDefault2(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
+                            int currentWidth = RoundToInt(sheetView.GetRowHeaderColumnWidthOrDefault(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * printingZoomFactor * columnsWidthScale);
                             if (!IsLeftToRight() && i != span.Column)
                             {
                                 startX -= currentWidth;

@@ -101,7 +101,7 @@ namespace FarPoint.Win.Spread
 								if (i == autoTextIndex)
 									xOffset -= autoTextIndexPixelWidth;
 								else
-									xOffset -= DoubleMath.CeilingRounded(sheet.GetColumnSizeOrDefault2(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * renderScale);
+									xOffset -= DoubleMath.CeilingRounded(sheet.GetRowHeaderColumnWidthOrDefault(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * renderScale);
 							}
 
 							for (var i = left; i < range.Column; ++i)
@@ -109,7 +109,7 @@ namespace FarPoint.Win.Spread
 								if (i == autoTextIndex)
 									xOffset += autoTextIndexPixelWidth;
 								else
-									xOffset += DoubleMath.CeilingRounded(sheet.GetColumnSizeOrDefault2(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * renderScale);
+									xOffset += DoubleMath.CeilingRounded(sheet.GetRowHeaderColumnWidthOrDefault(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * renderScale);
 							}
 
 							// Each column is rounded up on its own before summing, so these loops
@@ -119,7 +119,7 @@ namespace FarPoint.Win.Spread
 								if (i == autoTextIndex)
 									width += autoTextIndexPixelWidth;
 								else
-									width += DoubleMath.CeilingRounded(sheet.GetColumnSizeOrDefault2(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * renderScale);
+									width += DoubleMath.CeilingRounded(sheet.GetRowHeaderColumnWidthOrDefault(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * renderScale);
 							}
 						}
 

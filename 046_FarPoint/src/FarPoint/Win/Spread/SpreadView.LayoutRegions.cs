@@ -773,7 +773,7 @@ namespace FarPoint.Win.Spread
             int columnCount = sheetView.RowHeader.ColumnCount;
             for (int column = 0; column < columnCount; column++)
             {
-                width += DoubleMath.CeilingRounded(sheetView.GetColumnSizeOrDefault2(column, defaultWidth) * ScaleDimensionX);
+                width += DoubleMath.CeilingRounded(sheetView.GetRowHeaderColumnWidthOrDefault(column, defaultWidth) * ScaleDimensionX);
             }
             return width;
         }
@@ -1020,7 +1020,7 @@ namespace FarPoint.Win.Spread
                 }
                 else
                 {
-                    width = sheetView.GetColumnSizeOrDefault2(column, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth);
+                    width = sheetView.GetRowHeaderColumnWidthOrDefault(column, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth);
                 }
                 int scaledWidth = DoubleMath.CeilingRounded(width * ScaleDimensionX);
                 if (IsLeftToRight())
@@ -1087,7 +1087,7 @@ namespace FarPoint.Win.Spread
             if (column == autoTextIndex && sheetView.RowHeaderAutoText != HeaderAutoText.Blank)
             {
                 // A stored width of -1 marks the auto-text column as auto-sized.
-                int width = sheetView.GetColumnSizeOrDefault2(column, -1);
+                int width = sheetView.GetRowHeaderColumnWidthOrDefault(column, -1);
                 if (width < 0)
                 {
                     SpreadSkin skin = this.spreadControl.ActiveSkin;
@@ -1156,7 +1156,7 @@ namespace FarPoint.Win.Spread
                 }
                 return width;
             }
-            return sheetView.GetColumnSizeOrDefault2(column, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth);
+            return sheetView.GetRowHeaderColumnWidthOrDefault(column, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth);
         }
     }
 }

@@ -596,7 +596,7 @@ namespace FarPoint.Win.Spread
 
                                             // This value is the row-header column's width, even
                                             // though it is stored in a variable named for height.
-                                            rowHeaderHeightNew = view.GetColumnSizeOrDefault2(l, maxRowHeaderWidthFromGrid);
+                                            rowHeaderHeightNew = view.GetRowHeaderColumnWidthOrDefault(l, maxRowHeaderWidthFromGrid);
 
                                             object value = (rolerendererGrp2 is RowHeaderRenderer) ? view.GetRowLabel(trH, l) : view.GetRowHeaderValue<object>(trH, l);
 

@@ -841,22 +841,22 @@ namespace FarPoint.Win.Spread
 						{
 							for (int i = cellRange.Column + 1; i <= firstColumn; i++)
 							{
-								x += RoundToInt((float)sheet.GetColumnSizeOrDefault2(i, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+								x += RoundToInt((float)sheet.GetRowHeaderColumnWidthOrDefault(i, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							}
 							for (int j = firstColumn + 1; j <= cellRange.Column; j++)
 							{
-								x -= RoundToInt((float)sheet.GetColumnSizeOrDefault2(j, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+								x -= RoundToInt((float)sheet.GetRowHeaderColumnWidthOrDefault(j, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							}
 						}
 						else
 						{
 							for (int k = cellRange.Column; k < firstColumn; k++)
 							{
-								x -= RoundToInt((float)sheet.GetColumnSizeOrDefault2(k, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+								x -= RoundToInt((float)sheet.GetRowHeaderColumnWidthOrDefault(k, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							}
 							for (int l = firstColumn; l < cellRange.Column; l++)
 							{
-								x += RoundToInt((float)sheet.GetColumnSizeOrDefault2(l, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+								x += RoundToInt((float)sheet.GetRowHeaderColumnWidthOrDefault(l, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							}
 						}
 						// A span starting above the first visible row moves y up by the skipped
@@ -874,7 +874,7 @@ namespace FarPoint.Win.Spread
 						// 40-unit columns give 60 + 60 = 120.
 						for (int column = cellRange.Column; column < cellRange.Column + cellRange.ColumnCount && column < sheet.RowHeader.ColumnCount; column++)
 						{
-							int columnWidth = RoundToInt((float)sheet.GetColumnSizeOrDefault2(column, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
+							int columnWidth = RoundToInt((float)sheet.GetRowHeaderColumnWidthOrDefault(column, defaultRowHeaderColumnWidth) * printingZoomFactor * (float)widthScale);
 							// In right-to-left layout x shifts left by every column after the
 							// first, so x ends at the span's leftmost edge.
 							if (!this.IsLeftToRight() && column != cellRange.Column)

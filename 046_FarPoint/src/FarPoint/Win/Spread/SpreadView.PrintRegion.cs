@@ -70,7 +70,7 @@ namespace FarPoint.Win.Spread
             {
                 for (int i = 0; i < sheet.RowHeaderColumnCount; ++i)
                 {
-                    float height = sheet.GetColumnSizeOrDefault2(i, rowHeaderWidth);
+                    float height = sheet.GetRowHeaderColumnWidthOrDefault(i, rowHeaderWidth);
                     float widthPrt = (float)height * num;
                     width += RoundToInt(widthPrt);
                 }

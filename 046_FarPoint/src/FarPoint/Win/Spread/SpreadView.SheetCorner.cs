@@ -527,11 +527,11 @@ namespace FarPoint.Win.Spread
                         // 40 at scale 1.5 give -(60 + 60) = -120.
                         for (int i = cellRange.Column; i < firstColumn; i++)
                         {
-                            num -= global::DoubleMath.CeilingRounded(sheetView.GetColumnSizeOrDefault2(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * ScaleDimensionX);
+                            num -= global::DoubleMath.CeilingRounded(sheetView.GetRowHeaderColumnWidthOrDefault(i, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * ScaleDimensionX);
                         }
                         for (int j = firstColumn; j < cellRange.Column; j++)
                         {
-                            num += global::DoubleMath.CeilingRounded(sheetView.GetColumnSizeOrDefault2(j, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * ScaleDimensionX);
+                            num += global::DoubleMath.CeilingRounded(sheetView.GetRowHeaderColumnWidthOrDefault(j, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * ScaleDimensionX);
                         }
                         for (int k = cellRange.Row; k < firstRow; k++)
                         {
@@ -545,7 +545,7 @@ namespace FarPoint.Win.Spread
                         // row count, so a span reaching past the header adds nothing beyond it.
                         for (int m = cellRange.Column; m < cellRange.Column + cellRange.ColumnCount && m < sheetView.RowHeader.ColumnCount; m++)
                         {
-                            num3 += global::DoubleMath.CeilingRounded(sheetView.GetColumnSizeOrDefault2(m, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * ScaleDimensionX);
+                            num3 += global::DoubleMath.CeilingRounded(sheetView.GetRowHeaderColumnWidthOrDefault(m, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth) * ScaleDimensionX);
                         }
                         for (int n = cellRange.Row; n < cellRange.Row + cellRange.RowCount && n < sheetView.ColumnHeader.RowCount; n++)
                         {

@@ -327,7 +327,7 @@ namespace FarPoint.Win.Spread
                     format.FormatFlags |= StringFormatFlags.FitBlackBox;
 
                     int columnWidth = isRowHeader
-                        ? sheet.GetColumnSizeOrDefault2(this.LastTipColumn, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth)
+                        ? sheet.GetRowHeaderColumnWidthOrDefault(this.LastTipColumn, this.spreadControl.ActiveSkin.DefaultRowHeaderColumnWidth)
                         : sheet.GetColumnWidth(this.LastTipColumn);
                     // When formulas are displayed, the width is doubled before the clipping test.
                     // This matches the wider columns shown in that mode.

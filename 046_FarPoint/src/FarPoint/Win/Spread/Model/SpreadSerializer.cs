@@ -3111,7 +3111,7 @@ namespace FarPoint.Win.Spread.Model
                     {
 						if (rowHeaders)
 						{
-							if (columnAxis.GetVisible(col) == false || sheetView.GetColumnSizeOrDefault2(col, defaultRowHeaderColumnWidth) == 0)
+							if (columnAxis.GetVisible(col) == false || sheetView.GetRowHeaderColumnWidthOrDefault(col, defaultRowHeaderColumnWidth) == 0)
 							{
 								if (!extendForHidden)
 									continue;

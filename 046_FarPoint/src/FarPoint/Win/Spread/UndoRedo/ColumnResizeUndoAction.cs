@@ -73,7 +73,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         {
                             bool flag2 = rowHeader ? sheetView.RowHeaderColumnAxisModel.IsPropertySet(j, FarPoint.Win.Spread.Model.SheetAxisProperty.Size) : sheetView.ColumnAxisModel.IsPropertySet(j, FarPoint.Win.Spread.Model.SheetAxisProperty.Size);
                             ((bool[])overflags[i])[j - columnWidthChangeExtents.FirstColumn] = flag2;
-                            ((int[])sizes[i])[j - columnWidthChangeExtents.FirstColumn] = rowHeader ? sheetView.GetColumnSizeOrDefault2(j, headerdefault) : sheetView.GetColumnWidth(j);
+                            ((int[])sizes[i])[j - columnWidthChangeExtents.FirstColumn] = rowHeader ? sheetView.GetRowHeaderColumnWidthOrDefault(j, headerdefault) : sheetView.GetColumnWidth(j);
                             ((bool[])visibles[i])[j - columnWidthChangeExtents.FirstColumn] = rowHeader ? sheetView.RowHeaderColumnAxisModel.GetVisible(j) : sheetView.GetColumnVisible(j);
                         }
                         else
@@ -154,7 +154,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         if ((0 <= j) && (j < columnCount))
                         {
                             if (rowHeader == true && (sheetView.GetRowHeaderColumnResizable(j) || sheetView.RalraNo.IsDesignerBehaviorEnabled)
-                                && currentColWidth != sheetView.GetColumnSizeOrDefault2(j, headerdefault))
+                                && currentColWidth != sheetView.GetRowHeaderColumnWidthOrDefault(j, headerdefault))
                             {
                                 sheetView.SetHeaderSize(j, currentColWidth);
                                 colchanged = true;

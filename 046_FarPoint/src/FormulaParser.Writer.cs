@@ -41,7 +41,7 @@ internal partial class FormulaParser
     /// Converts the formula of a defined name (print area, custom name): references are written in
     /// the reference class, as Excel stores them in NAME records.
     /// </summary>
-    public ArrayList m_o(int sheetIndex, Expression expression, ArrayList newSST, ArrayList dataModels)
+    public ArrayList ConvertNameFormula(int sheetIndex, Expression expression, ArrayList newSST, ArrayList dataModels)
     {
         return Convert(sheetIndex, expression, newSST, dataModels, ArgumentKind.Default, AddressMode.Default);
     }

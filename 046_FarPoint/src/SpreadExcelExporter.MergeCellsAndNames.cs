@@ -622,7 +622,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                                 _helper.ParsedTokens = this.SharedFormulaIndexes;
                                 _helper.SheetIndexes = this.columnIndexes;
                                 _helper.IsArrayContext = external;
-                                ArrayList reference = _helper.m_o(i, printArea, this.SharedFormulaRecords, this.dataModels);
+                                ArrayList reference = _helper.ConvertNameFormula(i, printArea, this.SharedFormulaRecords, this.dataModels);
 
                                 // check if DefinedName exists or not, if exists than update other wise add.
                                 if (this.columnIndexMaps[i + 1].ContainsKey(_printAreaStr))
@@ -750,7 +750,7 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
                     temp = _parser.ExternalizeExpressionCore(temp as Expression, dataModel, true);
                 }
 
-                ArrayList _defRef = helper.m_o(sheetIndex, temp as Expression, this.SharedFormulaRecords, this.dataModels);
+                ArrayList _defRef = helper.ConvertNameFormula(sheetIndex, temp as Expression, this.SharedFormulaRecords, this.dataModels);
 
                 // check if DefinedName exists or not, if exists than update other wise add.
                 if (defNameIndex != -1)

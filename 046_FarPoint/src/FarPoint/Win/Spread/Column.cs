@@ -1149,12 +1149,12 @@ namespace FarPoint.Win.Spread
                 {
                     // The old flag value is kept and restored in finally, so nested calls end with
                     // the flag they started with.
-                    bool oldValue = Sheet.DrawingContainer.x;
+                    bool oldValue = Sheet.DrawingContainer.isAdjustingShapeBounds;
                     bool layoutSuspendSet = false;
 
                     try
                     {
-                        Sheet.DrawingContainer.x = true;
+                        Sheet.DrawingContainer.isAdjustingShapeBounds = true;
 
                         // Layout is suspended only on owners whose view is not already suspended,
                         // and one flag records whether any were. The finally block then resumes
@@ -1190,7 +1190,7 @@ namespace FarPoint.Win.Spread
                     }
                     finally
                     {
-                        Sheet.DrawingContainer.x = oldValue;
+                        Sheet.DrawingContainer.isAdjustingShapeBounds = oldValue;
 
                         if (layoutSuspendSet)
                         {

@@ -788,8 +788,8 @@ namespace FarPoint.Win.Spread
             {
                 // The drawing flag is forced on only for the view refresh, and the finally block
                 // restores it even if the refresh throws.
-                bool previousFlag = drawingShapes.x;
-                drawingShapes.x = true;
+                bool previousFlag = drawingShapes.isAdjustingShapeBounds;
+                drawingShapes.isAdjustingShapeBounds = true;
 
                 // With no specific groups, the whole cache for the axis is reset; otherwise only
                 // each group's span is reset.
@@ -818,7 +818,7 @@ namespace FarPoint.Win.Spread
                 }
                 finally
                 {
-                    drawingShapes.x = previousFlag;
+                    drawingShapes.isAdjustingShapeBounds = previousFlag;
                 }
             }
 

@@ -831,8 +831,8 @@ namespace FarPoint.Win.Spread
                                             // Both flags are set for the group operation and
                                             // restored in finally, so an exception cannot leave
                                             // shapes or batch moving switched on.
-                                            bool savedShapeFlag = sheetView_My.DrawingContainer.x;
-                                            sheetView_My.DrawingContainer.x = true;
+                                            bool savedShapeFlag = sheetView_My.DrawingContainer.isAdjustingShapeBounds;
+                                            sheetView_My.DrawingContainer.isAdjustingShapeBounds = true;
                                             bool isBatchUpdate = sheetView_My.isMovingRange;
                                             sheetView_My.isMovingRange = true;
                                             try
@@ -854,7 +854,7 @@ namespace FarPoint.Win.Spread
                                             finally
                                             {
                                                 sheetView_My.isMovingRange = isBatchUpdate;
-                                                sheetView_My.DrawingContainer.x = savedShapeFlag;
+                                                sheetView_My.DrawingContainer.isAdjustingShapeBounds = savedShapeFlag;
                                                 if (sheetView_My.AutoUpdateNotes)
                                                 {
                                                     sheetView_My.UpdateNotes(-1, -1);

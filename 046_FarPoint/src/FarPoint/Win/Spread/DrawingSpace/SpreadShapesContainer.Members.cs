@@ -12,7 +12,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
     public partial class SpreadShapesContainer
     {
         /// <summary>Set while shape bounds are changed by the container itself; resize handlers then do nothing.</summary>
-        internal bool x;
+        internal bool isAdjustingShapeBounds;
         /// <summary>Set while a change is grouped; repaint requests of the shapes are ignored meanwhile.</summary>
         internal bool suppressRepaint;
         /// <summary>Set while drawing updates are batched (between BeginUpdate and EndUpdate).</summary>

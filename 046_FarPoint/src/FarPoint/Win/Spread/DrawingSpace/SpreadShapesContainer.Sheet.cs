@@ -15,11 +15,11 @@ namespace FarPoint.Win.Spread.DrawingSpace {
         /// <summary>
         /// Called when `count` columns starting at `column` are removed, `width` being their total
         /// pixel width. It moves, shrinks or queues shapes for removal. It returns at once when
-        /// there are no shapes, or while `x` is set (line 104 sets it around bounds changes, so
+        /// there are no shapes, or while `isAdjustingShapeBounds` is set (line 104 sets it around bounds changes, so
         /// nested calls made by those changes stop here).
         /// </summary>
         internal void AdjustShapesForColumnResize(int column, int count, int width) {
-            if (ContainedObjects.Count == 0 || x) {
+            if (ContainedObjects.Count == 0 || isAdjustingShapeBounds) {
                 return;
             }
             bool isGrouped = sheetView != null && sheetView.DataModel is GroupDataModel;
@@ -132,10 +132,10 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 } else if (pSShape.DynamicSize) {
                     flag13 = true;
                 }
-                // `x` stays set while bounds change, so re-entrant resize calls return at line 20.
+                // `isAdjustingShapeBounds` stays set while bounds change, so re-entrant resize calls return at line 20.
                 // It is restored afterwards, even if it was already set.
-                bool saveInIncreaseCountRecalc = x;
-                x = true;
+                bool saveInIncreaseCountRecalc = isAdjustingShapeBounds;
+                isAdjustingShapeBounds = true;
                 Rectangle rectangle_2 = pSShape.Rectangle;
                 // The shape starts right of the removed span, so it only shifts left by `width`.
                 if (rectangle_2.X > left + width) {
@@ -182,7 +182,7 @@ namespace FarPoint.Win.Spread.DrawingSpace {
                 } else if (left + width < rectangle_2.X + rectangle_2.Width && IsSizingIgnoredCamera(pSShape)) {
                     pSShape.SetBoundsSafely(rectangle_2.X, rectangle_2.Y, rectangle_2.Width - width, rectangle_2.Height);
                 }
-                x = saveInIncreaseCountRecalc;
+                isAdjustingShapeBounds = saveInIncreaseCountRecalc;
                 // Shapes queued for removal are not written back to the shapes collection.
                 if (list == null || !list.Contains(pSShape)) {
                     UpdateShapesCollection(pSShape);

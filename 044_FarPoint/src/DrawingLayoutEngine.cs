@@ -406,7 +406,7 @@ internal sealed class DrawingLayoutEngine : WorksheetDrawing
 		Point commentIndicatorLocation = base.GetCommentIndicatorLocation(context, cellNote, zoomFactor, applyDisplayFormulas);
 		// The indicator location is made relative to the comment rectangle.
 		commentIndicatorLocation.Offset(-rectangle.X, -rectangle.Y);
-		if (spread != null && spread.IsInitializing2)
+		if (spread != null && spread.IsPrintingToPdf)
 		{
 			SheetView activeSheet = spread.ActiveSheet;
 			// For printing, the location is recomputed from page anchors as the indicator's offset

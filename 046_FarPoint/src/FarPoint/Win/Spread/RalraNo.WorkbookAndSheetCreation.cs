@@ -361,7 +361,7 @@ namespace FarPoint.Win.Spread
 
         #endregion
 
-        internal bool IsInitializing2
+        internal bool IsPrintingToPdf
         {
             get
             {

@@ -1989,7 +1989,7 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
             // 
             // textBoxEditor
             // 
-            this.textBoxEditor.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+            this.textBoxEditor.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
             this.textBoxEditor.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.textBoxEditor.Location = new System.Drawing.Point(1, 126);
             this.textBoxEditor.Name = "textBoxEditor";
@@ -2001,8 +2001,8 @@ internal class BarCodeSettings : IOptionSetter, IDisposable, ISerializeSupport
             // 
             // pictureBoxBarCode
             // 
-            this.pictureBoxBarCode.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
-                        | System.Windows.Forms.AnchorStyles.Right)));
+            this.pictureBoxBarCode.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left)
+                        | System.Windows.Forms.AnchorStyles.Right;
             this.pictureBoxBarCode.Location = new System.Drawing.Point(1, 2);
             this.pictureBoxBarCode.Name = "pictureBoxBarCode";
             this.pictureBoxBarCode.Size = new System.Drawing.Size(149, 120);

@@ -404,9 +404,9 @@ internal class CellStyleCollectionEditor : UserControl, ICollectionHost<Appearan
         // 
         // cellStylePropertyGrid
         // 
-        this.cellStylePropertyGrid.Anchor = (((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        this.cellStylePropertyGrid.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
         | System.Windows.Forms.AnchorStyles.Left) 
-        | System.Windows.Forms.AnchorStyles.Right)));
+        | System.Windows.Forms.AnchorStyles.Right;
         this.cellStylePropertyGrid.Location = new System.Drawing.Point(419, 27);
         this.cellStylePropertyGrid.Margin = new System.Windows.Forms.Padding(4);
         this.cellStylePropertyGrid.Name = "cellStylePropertyGrid";
@@ -459,8 +459,8 @@ internal class CellStyleCollectionEditor : UserControl, ICollectionHost<Appearan
         // 
         // itemsListBox
         // 
-        this.itemsListBox.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
-        | System.Windows.Forms.AnchorStyles.Left)));
+        this.itemsListBox.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        | System.Windows.Forms.AnchorStyles.Left;
         this.itemsListBox.FormattingEnabled = true;
         this.itemsListBox.IntegralHeight = false;
         this.itemsListBox.ItemHeight = 16;
@@ -508,8 +508,8 @@ internal class CellStyleCollectionEditor : UserControl, ICollectionHost<Appearan
         // 
         // panel1
         // 
-        this.panel1.Anchor = ((((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
-        | System.Windows.Forms.AnchorStyles.Right)));
+        this.panel1.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+        | System.Windows.Forms.AnchorStyles.Right;
         this.panel1.Controls.Add(this._previewPanel);
         this.panel1.Location = new System.Drawing.Point(419, 300);
         this.panel1.Margin = new System.Windows.Forms.Padding(4);

@@ -658,7 +658,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
         // cmbTypeMax
         //
         this.cmbTypeMax.AutoSize = true;
-        this.cmbTypeMax.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        this.cmbTypeMax.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
         this.cmbTypeMax.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.cmbTypeMax.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
         this.cmbTypeMax.FormattingEnabled = true;
@@ -687,7 +687,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
         // cmbTypeMid
         //
         this.cmbTypeMid.AutoSize = true;
-        this.cmbTypeMid.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        this.cmbTypeMid.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
         this.cmbTypeMid.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.cmbTypeMid.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
         this.cmbTypeMid.FormattingEnabled = true;
@@ -738,7 +738,7 @@ internal class ColorScaleEditor : AllCellsRuleEditor
         // cmbTypeMin
         //
         this.cmbTypeMin.AutoSize = true;
-        this.cmbTypeMin.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        this.cmbTypeMin.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
         this.cmbTypeMin.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         this.cmbTypeMin.DrawMode = System.Windows.Forms.DrawMode.OwnerDrawFixed;
         this.cmbTypeMin.FormattingEnabled = true;

@@ -1298,7 +1298,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 		// 
 		// okButton
 		// 
-		this.okButton.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+		this.okButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 		this.okButton.Location = new System.Drawing.Point(417, 291);
 		this.okButton.Name = "OK";
 		this.okButton.TabIndex = 7;
@@ -1308,7 +1308,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 		// 
 		// cancelButton
 		// 
-		this.cancelButton.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+		this.cancelButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 		this.cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 		this.cancelButton.Location = new System.Drawing.Point(520, 291);
 		this.cancelButton.Name = "Cancel";
@@ -1345,7 +1345,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 		// 
 		// btApplies
 		// 
-		this.btApplies.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+		this.btApplies.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
 		this.btApplies.DialogResult = System.Windows.Forms.DialogResult.Cancel;
 		this.btApplies.Location = new System.Drawing.Point(623, 291);
 		this.btApplies.Name = "btApplies";

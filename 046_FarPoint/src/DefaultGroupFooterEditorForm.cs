@@ -476,7 +476,7 @@ internal class DefaultGroupFooterEditorForm : Form
         // 
         // buttonApply
         // 
-        this.buttonApply.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right)));
+        this.buttonApply.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right;
         this.buttonApply.Location = new System.Drawing.Point(462, 17);
         this.buttonApply.Name = "buttonApply";
         this.buttonApply.Size = new System.Drawing.Size(75, 25);
@@ -487,7 +487,7 @@ internal class DefaultGroupFooterEditorForm : Form
         // 
         // buttonOkay
         // 
-        this.buttonOkay.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right)));
+        this.buttonOkay.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right;
         this.buttonOkay.DialogResult = System.Windows.Forms.DialogResult.OK;
         this.buttonOkay.Location = new System.Drawing.Point(300, 17);
         this.buttonOkay.Name = "buttonOkay";
@@ -499,7 +499,7 @@ internal class DefaultGroupFooterEditorForm : Form
         // 
         // buttonCancel
         // 
-        this.buttonCancel.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right)));
+        this.buttonCancel.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Right;
         this.buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         this.buttonCancel.Location = new System.Drawing.Point(381, 17);
         this.buttonCancel.Name = "buttonCancel";

@@ -1170,7 +1170,7 @@ internal class HeaderFooterEditor : System.Windows.Forms.UserControl
         // lblPreview
         // 
         this.m_labelPreview.AutoSize = true;
-        this.m_labelPreview.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, (((System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Bold))), System.Drawing.GraphicsUnit.Point, 0);
+        this.m_labelPreview.Font = new System.Drawing.Font("Microsoft Sans Serif", 8.25F, System.Drawing.FontStyle.Italic | System.Drawing.FontStyle.Bold, System.Drawing.GraphicsUnit.Point, 0);
         this.m_labelPreview.Location = new System.Drawing.Point(12, 230);
         this.m_labelPreview.Name = "lblPreview";
         this.m_labelPreview.Size = new System.Drawing.Size(51, 13);

@@ -580,9 +580,9 @@ internal class InsertFunctionDialog : Form
         // 
         // lblFunctionDescription
         // 
-        this.lblFunctionDescription.Anchor = (((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+        this.lblFunctionDescription.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
             | System.Windows.Forms.AnchorStyles.Left)
-            | System.Windows.Forms.AnchorStyles.Right)));
+            | System.Windows.Forms.AnchorStyles.Right;
         this.lblFunctionDescription.Location = new System.Drawing.Point(12, 230);
         this.lblFunctionDescription.Margin = new System.Windows.Forms.Padding(2, 0, 2, 0);
         this.lblFunctionDescription.Name = "lblFunctionDescription";

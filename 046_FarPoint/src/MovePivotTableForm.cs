@@ -402,7 +402,7 @@ internal class MovePivotTableForm : ModelessFormBase
         // 
         // txtLocation
         // 
-        this.txtLocation.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        this.txtLocation.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
         this.txtLocation.AutoExcludeSheetName = true;
         this.txtLocation.AutoIncludeEqualSign = true;
         this.txtLocation.AutoSize = true;

@@ -215,7 +215,7 @@ internal class PasteSpecialDialog : Form
         // 
         // lbSourceValue
         // 
-        lbSourceValue.Anchor = (((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+        lbSourceValue.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         lbSourceValue.AutoSize = true;
         lbSourceValue.Location = new System.Drawing.Point(59, 9);
         lbSourceValue.Name = "lbSourceValue";
@@ -252,7 +252,7 @@ internal class PasteSpecialDialog : Form
         // 
         // btDivider
         // 
-        this.btDivider.Anchor = (((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+        this.btDivider.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         this.btDivider.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
         this.btDivider.Location = new System.Drawing.Point(55, 286);
         this.btDivider.Name = "btDivider";
@@ -269,7 +269,7 @@ internal class PasteSpecialDialog : Form
         // 
         // lbClipboardFmtDesc
         // 
-        lbClipboardFmtDesc.Anchor = (((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+        lbClipboardFmtDesc.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         lbClipboardFmtDesc.AutoSize = true;
         lbClipboardFmtDesc.Location = new System.Drawing.Point(92, 306);
         lbClipboardFmtDesc.MaximumSize = new System.Drawing.Size(383, 0);
@@ -280,7 +280,7 @@ internal class PasteSpecialDialog : Form
         // 
         // btnOK
         // 
-        btnOK.Anchor = (((AnchorStyles.Bottom | AnchorStyles.Right)));
+        btnOK.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
         btnOK.Location = new System.Drawing.Point(316, 370);
         btnOK.Name = "btnOK";
         btnOK.Size = new System.Drawing.Size(75, 23);
@@ -291,7 +291,7 @@ internal class PasteSpecialDialog : Form
         // 
         // btnCancel
         // 
-        this.btnCancel.Anchor = (((AnchorStyles.Bottom | AnchorStyles.Right)));
+        this.btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
         this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         this.btnCancel.Location = new System.Drawing.Point(397, 370);
         this.btnCancel.Name = "btnCancel";
@@ -315,7 +315,7 @@ internal class PasteSpecialDialog : Form
         // 
         // pnlDisplayAsIcon
         // 
-        this.pnlDisplayAsIcon.Anchor = (((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+        this.pnlDisplayAsIcon.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         this.pnlDisplayAsIcon.Controls.Add(this.btnChangeIcon);
         this.pnlDisplayAsIcon.Controls.Add(lbIcon);
         this.pnlDisplayAsIcon.Controls.Add(pbIcon);
@@ -381,7 +381,7 @@ internal class PasteSpecialDialog : Form
         // 
         // panel1
         // 
-        panel1.Anchor = (((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right)));
+        panel1.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
         panel1.Controls.Add(panel3);
         panel1.Controls.Add(panel2);
         panel1.Location = new System.Drawing.Point(15, 48);

@@ -638,7 +638,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // lstSummaryValue
         //
-        lstSummaryValue.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left));
+        lstSummaryValue.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left;
         lstSummaryValue.FormattingEnabled = true;
         lstSummaryValue.Location = new System.Drawing.Point(3, 67);
         lstSummaryValue.Name = "lstSummaryValue";
@@ -668,7 +668,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // tblShowValue
         //
-        tblShowValue.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
+        tblShowValue.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right;
         tblShowValue.ColumnCount = 1;
         tblShowValue.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 100F));
         tblShowValue.Controls.Add(pnlShowValueLine, 0, 1);
@@ -711,7 +711,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // tblShowValueBaseFiled
         //
-        tblShowValueBaseFiled.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
+        tblShowValueBaseFiled.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right;
         tblShowValueBaseFiled.ColumnCount = 3;
         tblShowValueBaseFiled.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Percent, 50F));
         tblShowValueBaseFiled.ColumnStyles.Add(new System.Windows.Forms.ColumnStyle(System.Windows.Forms.SizeType.Absolute, 10F));
@@ -731,7 +731,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // lstBaseItem
         //
-        lstBaseItem.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
+        lstBaseItem.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right;
         lstBaseItem.FormattingEnabled = true;
         lstBaseItem.Location = new System.Drawing.Point(215, 22);
         lstBaseItem.Name = "lstBaseItem";
@@ -765,7 +765,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // lstBaseField
         //
-        lstBaseField.Anchor = (((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right);
+        lstBaseField.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom) | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right;
         lstBaseField.FormattingEnabled = true;
         lstBaseField.Location = new System.Drawing.Point(3, 22);
         lstBaseField.Name = "lstBaseField";
@@ -775,7 +775,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // cboShowValuesAs
         //
-        cboShowValuesAs.Anchor = (((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right)));
+        cboShowValuesAs.Anchor = System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
         cboShowValuesAs.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
         cboShowValuesAs.FormattingEnabled = true;
         cboShowValuesAs.Location = new System.Drawing.Point(3, 29);

@@ -65,7 +65,7 @@ internal class TextRotationEditor : System.Windows.Forms.UserControl
         // 
         // buttonOK
         // 
-        this.buttonOK.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+        this.buttonOK.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
         this.buttonOK.Location = new System.Drawing.Point(3, 148);
         this.buttonOK.Name = "buttonOK";
         this.buttonOK.Size = new System.Drawing.Size(65, 23);
@@ -75,7 +75,7 @@ internal class TextRotationEditor : System.Windows.Forms.UserControl
         // 
         // buttonCancel
         // 
-        this.buttonCancel.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
+        this.buttonCancel.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left;
         this.buttonCancel.Location = new System.Drawing.Point(74, 148);
         this.buttonCancel.Name = "buttonCancel";
         this.buttonCancel.Size = new System.Drawing.Size(65, 23);
@@ -105,9 +105,9 @@ internal class TextRotationEditor : System.Windows.Forms.UserControl
         // 
         // panel
         // 
-        this.panel.Anchor = ((((System.Windows.Forms.AnchorStyles.Top
+        this.panel.Anchor = (System.Windows.Forms.AnchorStyles.Top
                     | System.Windows.Forms.AnchorStyles.Left)
-                    | System.Windows.Forms.AnchorStyles.Right)));
+                    | System.Windows.Forms.AnchorStyles.Right;
         this.panel.BackColor = System.Drawing.SystemColors.Window;
         this.panel.Controls.Add(this.numericUpDownDegree);
         this.panel.Controls.Add(this.m_rotationAngle);
@@ -118,9 +118,9 @@ internal class TextRotationEditor : System.Windows.Forms.UserControl
         // 
         // rotationAngle
         // 
-        this.m_rotationAngle.Anchor = ((((System.Windows.Forms.AnchorStyles.Top
+        this.m_rotationAngle.Anchor = (System.Windows.Forms.AnchorStyles.Top
                     | System.Windows.Forms.AnchorStyles.Left)
-                    | System.Windows.Forms.AnchorStyles.Right)));
+                    | System.Windows.Forms.AnchorStyles.Right;
         this.m_rotationAngle.Counterclockwise = false;
         this.m_rotationAngle.BackColor = System.Drawing.SystemColors.Window;
         this.m_rotationAngle.Location = new System.Drawing.Point(57, 3);

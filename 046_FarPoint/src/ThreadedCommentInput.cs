@@ -882,7 +882,7 @@ internal class ThreadedCommentInput : UserControl
         // 
         // labelTip
         // 
-        this.labelTip.Anchor = (((AnchorStyles.Left | AnchorStyles.Right)));
+        this.labelTip.Anchor = AnchorStyles.Left | AnchorStyles.Right;
         this.labelTip.AutoSize = true;
         this.labelTip.Margin = new Padding(0, 3, 0, 3);
         this.labelTip.Padding = new Padding(0);

@@ -291,8 +291,8 @@ namespace FarPoint.Win.Spread
             // 
             // listSaved - list box for custom skins
             // 
-            this.listSaved.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-                | System.Windows.Forms.AnchorStyles.Right)));
+            this.listSaved.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+                | System.Windows.Forms.AnchorStyles.Right;
             this.listSaved.Dock = System.Windows.Forms.DockStyle.Fill;
             this.listSaved.Location = new System.Drawing.Point(8, 8);
             this.listSaved.Name = "listBox2";
@@ -303,8 +303,8 @@ namespace FarPoint.Win.Spread
             // 
             // buttonDelete - delete button
             // 
-            this.buttonDelete.Anchor = ((((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
-                | System.Windows.Forms.AnchorStyles.Right)));
+            this.buttonDelete.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+                | System.Windows.Forms.AnchorStyles.Right;
             this.buttonDelete.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.buttonDelete.Location = new System.Drawing.Point(8, 210);
             this.buttonDelete.Name = "buttonDeleteSkin";
@@ -329,8 +329,8 @@ namespace FarPoint.Win.Spread
             // 
             // propertyGrid - property grid for creating custom skins
             // 
-            this.propertyGrid.Anchor = ((((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
-                | System.Windows.Forms.AnchorStyles.Right)));
+            this.propertyGrid.Anchor = (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) 
+                | System.Windows.Forms.AnchorStyles.Right;
             this.propertyGrid.CommandsVisibleIfAvailable = true;
             this.propertyGrid.Dock = System.Windows.Forms.DockStyle.Fill;
             this.propertyGrid.HelpVisible = true;
@@ -347,8 +347,8 @@ namespace FarPoint.Win.Spread
             // 
             // buttonSave - save button
             // 
-            this.buttonSave.Anchor = ((((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
-                | System.Windows.Forms.AnchorStyles.Right)));
+            this.buttonSave.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left) 
+                | System.Windows.Forms.AnchorStyles.Right;
             this.buttonSave.Dock = System.Windows.Forms.DockStyle.Bottom;
             this.buttonSave.Location = new System.Drawing.Point(8, 210);
             this.buttonSave.Name = "buttonSaveSkin";

@@ -211,7 +211,7 @@ namespace FarPoint.Win.Spread.Dialogs {
             this.mainPanel = new System.Windows.Forms.TableLayoutPanel();
             this.mainPanel.SuspendLayout();
             this.SuspendLayout();
-            this.cancelButton.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.cancelButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
             this.cancelButton.AutoSize = true;
             this.cancelButton.Location = new System.Drawing.Point(183, 386);
             this.cancelButton.Name = "btnCancel";
@@ -219,7 +219,7 @@ namespace FarPoint.Win.Spread.Dialogs {
             this.cancelButton.TabIndex = 1;
             this.cancelButton.Text = "Cancel";
             this.cancelButton.UseVisualStyleBackColor = true;
-            this.btnBack.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.btnBack.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
             this.btnBack.AutoSize = true;
             this.btnBack.Location = new System.Drawing.Point(264, 386);
             this.btnBack.Name = "btnBack";
@@ -227,7 +227,7 @@ namespace FarPoint.Win.Spread.Dialogs {
             this.btnBack.TabIndex = 2;
             this.btnBack.Text = "< Back";
             this.btnBack.UseVisualStyleBackColor = true;
-            this.nextButton.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.nextButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
             this.nextButton.AutoSize = true;
             this.nextButton.Location = new System.Drawing.Point(345, 386);
             this.nextButton.Name = "btnNext";
@@ -235,7 +235,7 @@ namespace FarPoint.Win.Spread.Dialogs {
             this.nextButton.TabIndex = 3;
             this.nextButton.Text = "Next >";
             this.nextButton.UseVisualStyleBackColor = true;
-            this.finishButton.Anchor = (((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+            this.finishButton.Anchor = System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right;
             this.finishButton.AutoSize = true;
             this.finishButton.Location = new System.Drawing.Point(426, 386);
             this.finishButton.Name = "btnFinish";

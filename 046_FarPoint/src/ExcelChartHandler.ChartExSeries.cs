@@ -747,7 +747,7 @@ internal partial class ExcelChartHandler : JalneFenChartReader2, JalneFenChartRe
             foreach (Series series in plotArea.Series)
             {
                 ICompositeSeries composite = series as ICompositeSeries;
-                if ((composite != null) && (series != null) && (composite is ClusteredBoxWhiskerSeries) && (((composite as ClusteredBoxWhiskerSeries)).YAxisId == yAxisId))
+                if ((composite != null) && (series != null) && (composite is ClusteredBoxWhiskerSeries) && ((composite as ClusteredBoxWhiskerSeries).YAxisId == yAxisId))
                 {
                     result = composite as ClusteredBoxWhiskerSeries;
                     break;

@@ -173,7 +173,7 @@ internal class FilterDialog : System.Windows.Forms.Form
 		graphics.Dispose();
 		this.picker.Scale(new SizeF(this.scaleFactor, this.scaleFactor));
 		System.Drawing.Size pickerSize = this.picker.CalculateCompactSize();
-		this.tableLayoutPanel1.RowStyles[1].Height = ((pickerSize.Height + (int)(10f * this.scaleFactor)));
+		this.tableLayoutPanel1.RowStyles[1].Height = (pickerSize.Height + (int)(10f * this.scaleFactor));
 		this.picker.Dock = System.Windows.Forms.DockStyle.Fill;
 		this.tableLayoutPanel1.Controls.Add(this.picker, 0, 1);
 		int totalHeight = 0;

@@ -504,7 +504,7 @@ internal class FormatControlDialog : ModelessFormBase
         this.tabControl.Dock = DockStyle.Fill;
         this.tabControl.TabIndex = 1;
         // btnCancel
-        this.btnCancel.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
+        this.btnCancel.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
         this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
         this.btnCancel.Name = "btnCancel";
         this.btnCancel.TabIndex = 3;
@@ -512,7 +512,7 @@ internal class FormatControlDialog : ModelessFormBase
         this.btnCancel.UseVisualStyleBackColor = true;
         this.btnCancel.Click += new System.EventHandler(this.OnButtonCancel_Click);
         // btnOK
-        this.btnOK.Anchor = ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
+        this.btnOK.Anchor = (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
         this.btnOK.Name = "btnOK";
         this.btnOK.TabIndex = 2;
         this.btnOK.Text = "OK";

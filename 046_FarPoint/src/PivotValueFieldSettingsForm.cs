@@ -545,7 +545,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // txtCustomName
         //
-        txtCustomName.Anchor = ((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
+        txtCustomName.Anchor = (System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
         txtCustomName.Location = new System.Drawing.Point(88, 29);
         txtCustomName.Name = "txtCustomName";
         txtCustomName.Size = new System.Drawing.Size(347, 20);
@@ -648,7 +648,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // plnSummaryLine
         //
-        plnSummaryLine.Anchor = ((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
+        plnSummaryLine.Anchor = (System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
         plnSummaryLine.BackColor = System.Drawing.SystemColors.ScrollBar;
         plnSummaryLine.Location = new System.Drawing.Point(3, 19);
         plnSummaryLine.Margin = new System.Windows.Forms.Padding(3, 3, 3, 6);
@@ -688,7 +688,7 @@ internal class PivotValueFieldSettingsForm : System.Windows.Forms.Form {
         //
         // pnlShowValueLine
         //
-        pnlShowValueLine.Anchor = ((System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
+        pnlShowValueLine.Anchor = (System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
         pnlShowValueLine.BackColor = System.Drawing.SystemColors.ScrollBar;
         pnlShowValueLine.Location = new System.Drawing.Point(3, 19);
         pnlShowValueLine.Margin = new System.Windows.Forms.Padding(3, 3, 3, 6);

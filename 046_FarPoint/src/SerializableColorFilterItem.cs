@@ -364,7 +364,7 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 						// word index is position / 64 and bit is position % 64, so position 70
 						// reads bit 6 of maskBits[1]. A set bit means the formatting rule's color
 						// equals the filter color.
-						if ((maskBits[tempCountIndex >> 6] & unchecked((1UL << (tempCountIndex & 63)))) != 0)
+						if ((maskBits[tempCountIndex >> 6] & unchecked(1UL << (tempCountIndex & 63))) != 0)
 						{
 							filteredRowIndexes.Add(maskedColumnRow);
 						}
@@ -378,7 +378,7 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 						tempCountIndex = conditionRowIndexes.BinarySearch(tempCfIndex);
 						if (tempCountIndex >= 0)
 						{
-							if ((maskBits[tempCountIndex >> 6] & unchecked((1UL << (tempCountIndex & 63)))) != 0)
+							if ((maskBits[tempCountIndex >> 6] & unchecked(1UL << (tempCountIndex & 63))) != 0)
 							{
 								filteredRowIndexes.Add(maskedColumnRow);
 							}
@@ -503,7 +503,7 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 							maskedColumnRow = usePrePainting ? sheetView.GetViewRowFromModelRow(row) : row;
 							if (row == tempConditionRow)
 							{
-								if ((maskBits[tempCountIndex >> 6] & unchecked((1UL << (tempCountIndex & 63)))) != 0)
+								if ((maskBits[tempCountIndex >> 6] & unchecked(1UL << (tempCountIndex & 63))) != 0)
 								{
 									filteredRowIndexes.Add(maskedColumnRow);
 								}
@@ -761,7 +761,7 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 						}
 						if (isTrueColor && ownStyle.ForeColor.ToArgb() == nativeColor)
 						{
-							maskBits[result_modelRows.Count >> 6] |= unchecked((1UL << (result_modelRows.Count & 63)));
+							maskBits[result_modelRows.Count >> 6] |= unchecked(1UL << (result_modelRows.Count & 63));
 						}
 						result_modelRows.Add(modelRow);
 					}
@@ -777,7 +777,7 @@ internal class SerializableColorFilterItem : BaseFilterItem, IFilterListItem, IF
 						}
 						if (isTrueColor && ownStyle.BackColor.ToArgb() == nativeColor)
 						{
-							maskBits[result_modelRows.Count >> 6] |= unchecked((1UL << (result_modelRows.Count & 63)));
+							maskBits[result_modelRows.Count >> 6] |= unchecked(1UL << (result_modelRows.Count & 63));
 						}
 						result_modelRows.Add(modelRow);
 					}

@@ -105,7 +105,7 @@ namespace FarPoint.Win.Chart
 									// distance; when mapped, that distance is position -
 									// previousPosition, which can exceed one when categories are
 									// skipped.
-									Single stepX = (isMapped) ? context.ToValueY(context.ToDisplayX(previousPosition + (step + 1) * (Double)(position - previousPosition) / 8.0)) : context.ToValueY(context.ToDisplayX((Double)position - 1 + ((step + 1)) / 8.0));
+									Single stepX = (isMapped) ? context.ToValueY(context.ToDisplayX(previousPosition + (step + 1) * (Double)(position - previousPosition) / 8.0)) : context.ToValueY(context.ToDisplayX((Double)position - 1 + (step + 1) / 8.0));
 									// The spline segment for a point ends at index segmentIndex,
 									// so segment segmentIndex - 1 spans the previous point to this
 									// one; its parameter runs from segmentIndex - 1 to

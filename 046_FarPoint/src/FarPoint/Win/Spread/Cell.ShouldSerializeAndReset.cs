@@ -210,7 +210,7 @@ namespace FarPoint.Win.Spread
                         sb.Append(sheetView.ToColumnLetters(viewcolumn + 2 - sheetView.StartingColumnNumber));
                         // The row number is formatted with the current culture here, unlike the
                         // absolute overload, which uses the invariant culture.
-                        sb.Append(((viewrow + 1)).ToString());
+                        sb.Append((viewrow + 1).ToString());
                         if (viewrow != viewrow2 || viewcolumn != viewcolumn2)
                         {
                             sb.Append(":");

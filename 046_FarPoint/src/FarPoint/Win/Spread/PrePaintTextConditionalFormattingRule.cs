@@ -499,7 +499,7 @@ namespace FarPoint.Win.Spread
                     // With common data, the flag is held by the worksheet rule: an icon set
                     // adapter maps it to ShowIconOnly, anything else is cast as a data bar and
                     // maps it to the inverse of ShowValue.
-                    return worksheetRule is CfRuleAdapter2 ? ((worksheetRule as CfRuleAdapter2)).ShowIconOnly : !((worksheetRule as DatabarCfRuleAdapter)).ShowValue;
+                    return worksheetRule is CfRuleAdapter2 ? (worksheetRule as CfRuleAdapter2).ShowIconOnly : !(worksheetRule as DatabarCfRuleAdapter).ShowValue;
                 }
                 return _showCFOnly;
             }
@@ -513,11 +513,11 @@ namespace FarPoint.Win.Spread
                     {
                         if (worksheetRule is CfRuleAdapter2)
                         {
-                            ((worksheetRule as CfRuleAdapter2)).ShowIconOnly = value;
+                            (worksheetRule as CfRuleAdapter2).ShowIconOnly = value;
                         }
                         else
                         {
-                            ((worksheetRule as DatabarCfRuleAdapter)).ShowValue = !value;
+                            (worksheetRule as DatabarCfRuleAdapter).ShowValue = !value;
                         }
                     }
                     else

@@ -1001,7 +1001,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             SupplementToolStrip.AutoSize = true;
             SupplementToolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { SupplementSeparator1, LineButton, RectangleButton, EllipseButton, ImageButton, TextButton, SupplementSeparator2, BackColorButton, OutlineColorButton, ForeColorButton, SupplementSeparator3, ThicknessButton, OutlineStyleButton, ShadowButton });
             SupplementToolStrip.Dock = DockStyle.None;
-            SupplementToolStrip.Anchor = ((AnchorStyles.Top | AnchorStyles.Left));
+            SupplementToolStrip.Anchor = (AnchorStyles.Top | AnchorStyles.Left);
             SupplementToolStrip.Location = new Point(216, 0);
             SupplementToolStrip.Name = "ToolBar2";
             SupplementToolStrip.ShowItemToolTips = true;
@@ -1087,7 +1087,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             MainToolStrip.AutoSize = true;
             MainToolStrip.Items.AddRange(new System.Windows.Forms.ToolStripItem[] { DrawButton, MainSeparator1, PropertiesButton });
             MainToolStrip.Dock = DockStyle.None;
-            MainToolStrip.Anchor = ((AnchorStyles.Top | AnchorStyles.Left));
+            MainToolStrip.Anchor = (AnchorStyles.Top | AnchorStyles.Left);
             MainToolStrip.Name = "ToolBar1";
             MainToolStrip.ShowItemToolTips = true;
             MainToolStrip.Size = new Size(544, 30);
@@ -2636,8 +2636,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
         {
             input.AutoSizeMode = AutoSizeMode.GrowAndShrink;
             input.AutoSize = input.TextInputPrompt.AutoSize = true;
-            input.TextInputPrompt.Anchor = ((AnchorStyles.Top | AnchorStyles.Left));
-            input.TextInputInputBox.Anchor = ((AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right));
+            input.TextInputPrompt.Anchor = (AnchorStyles.Top | AnchorStyles.Left);
+            input.TextInputInputBox.Anchor = (AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right);
         }
 
         /// <summary>

@@ -82,7 +82,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             dataGridViewCellStyle1.SelectionBackColor = System.Drawing.SystemColors.Highlight;
             dataGridViewCellStyle1.SelectionForeColor = System.Drawing.SystemColors.HighlightText;
             dataGridViewCellStyle1.WrapMode = System.Windows.Forms.DataGridViewTriState.False;
-            this.dataGridViewSymbolTable.Anchor =  ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right));
+            this.dataGridViewSymbolTable.Anchor =  (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right);
             this.dataGridViewSymbolTable.TabStop = false;
             this.dataGridViewSymbolTable.AllowUserToAddRows = false;
             this.dataGridViewSymbolTable.AllowUserToDeleteRows = false;
@@ -114,7 +114,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             this.textBoxCharCode.Name = "textBoxCharCode";
             this.textBoxCharCode.Size = new System.Drawing.Size(100, 25);
             this.textBoxCharCode.TabIndex = 2;
-            this.textBoxCharCode.Anchor =  ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left));
+            this.textBoxCharCode.Anchor =  (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left);
             // label1
             this.label1.AutoSize = true;
             this.label1.Location = new System.Drawing.Point(12, 286);
@@ -123,12 +123,12 @@ namespace FarPoint.Win.Spread.DrawingSpace
             this.label1.TabIndex = 1;
             this.label1.Text = "&Character code:";
             this.label1.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
-            this.label1.Anchor =  ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left));
+            this.label1.Anchor =  (System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left);
             this.label1.Dock= System.Windows.Forms.DockStyle.Left;
             // flowLayoutPanel1
             this.flowLayoutPanel1.Size = new System.Drawing.Size(200, 23);
             this.flowLayoutPanel1.AutoSize = true;
-            this.flowLayoutPanel1.Anchor =  ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left));
+            this.flowLayoutPanel1.Anchor =  (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left);
             this.flowLayoutPanel1.Location = new System.Drawing.Point(9, 286);
             this.flowLayoutPanel1.Controls.Add(this.label1);
             this.flowLayoutPanel1.Controls.Add(this.textBoxCharCode);
@@ -141,7 +141,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             buttonInsert.TabIndex = 5;
             buttonInsert.Text = "&Insert";
             buttonInsert.UseVisualStyleBackColor = true;
-            buttonInsert.Anchor =  ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
+            buttonInsert.Anchor =  (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             buttonInsert.Click += new System.EventHandler(this.OnInsertClick);
             // buttonCancel
             buttonCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
@@ -151,7 +151,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
             buttonCancel.TabIndex = 6;
             buttonCancel.Text = "Cancel";
             buttonCancel.UseVisualStyleBackColor = true;
-            buttonCancel.Anchor =  ((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right));
+            buttonCancel.Anchor =  (System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right);
             buttonCancel.Click += new System.EventHandler(this.OnCancelClick);
             // label2
             this.label2.AutoSize = true;

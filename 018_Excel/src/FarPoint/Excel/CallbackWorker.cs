@@ -252,7 +252,7 @@ internal class SheetReader : BackgroundWorkerBase
 
     internal new List<SheetLoadState> Error
     {
-        get { return _tp; }
+        get { return _error; }
     }
 
     public new short IsJoined
@@ -260,7 +260,7 @@ internal class SheetReader : BackgroundWorkerBase
         get { return _SheetIndex; }
     }
 
-    private List<SheetLoadState> _tp = new List<SheetLoadState>();
+    private List<SheetLoadState> _error = new List<SheetLoadState>();
     internal Hashtable SharedFormulas = new Hashtable();
     private List<FormulaGroup> _formulaGroups = new List<FormulaGroup>();
 

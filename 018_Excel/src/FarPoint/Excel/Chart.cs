@@ -14,50 +14,50 @@ namespace FarPoint.Excel
         /// <summary>
         /// x-coordinate of the top left of the chart.
         /// </summary>
-        private int _a;
+        private int _x;
         /// <summary>
         /// The y-coordinate of the top left of the chart.
         /// </summary>
-        private int _b;
+        private int _y;
         /// <summary>
         /// Horizontal size of the chart.
         /// </summary>
-        private int _c;
+        private int _dx;
         /// <summary>
         /// Vertical size of the chart.
         /// </summary>
-        private int _d;
+        private int _dy;
         /// <summary>
         /// Gets or sets the x-coordinate of the top left of the chart.
         /// </summary>
         public int x
         {
-            get { return _a; }
-            set { _a = value; }
+            get { return _x; }
+            set { _x = value; }
         }
         /// <summary>
         /// Gets or sets the y-coordinate of the top left of the chart.
         /// </summary>
         public int y
         {
-            get { return _b; }
-            set { _b = value; }
+            get { return _y; }
+            set { _y = value; }
         }
         /// <summary>
         /// Gets or sets Horizontal size of the chart.
         /// </summary>
         public int dx
         {
-            get { return _c; }
-            set { _c = value; }
+            get { return _dx; }
+            set { _dx = value; }
         }
         /// <summary>
         /// Gets or sets Vertical size of the chart.
         /// </summary>
         public int dy
         {
-            get { return _d; }
-            set { _d = value; }
+            get { return _dy; }
+            set { _dy = value; }
         }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
@@ -66,18 +66,18 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadInt32();
-            _b = reader.ReadInt32();
-            _c = reader.ReadInt32();
-            _d = reader.ReadInt32();
+            _x = reader.ReadInt32();
+            _y = reader.ReadInt32();
+            _dx = reader.ReadInt32();
+            _dy = reader.ReadInt32();
         }
         public int Read(byte[] buffer, int offset)
         {
             // Little-endian 32-bit values, low byte first, as ReadInt32 reads them.
-            _a = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
-            _b = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
-            _c = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
-            _d = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
+            _x = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
+            _y = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
+            _dx = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
+            _dy = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
 
             // Returns the offset just past the sixteen consumed bytes.
             return offset;
@@ -91,10 +91,10 @@ namespace FarPoint.Excel
         public void Write(BinaryWriter writer)
         {
             // Written in the same order as read: position, then size.
-            writer.Write(_a);
-            writer.Write(_b);
-            writer.Write(_c);
-            writer.Write(_d);
+            writer.Write(_x);
+            writer.Write(_y);
+            writer.Write(_dx);
+            writer.Write(_dy);
         }
         public BiffRec Type
         {

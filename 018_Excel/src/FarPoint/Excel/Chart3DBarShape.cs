@@ -14,16 +14,16 @@ namespace FarPoint.Excel
         /// <summary>
         /// Two single-byte fields, giving the 2 bytes in Size.
         /// </summary>
-        private byte _a;
-        private byte _b;
+        private byte _riser;
+        private byte _taperField;
         /// <summary>
         /// Specifies the shape of the data points in a three-dimensional chart.
         /// </summary>
-        public byte riser { get { return _a; } set { _a = value; } }
+        public byte riser { get { return _riser; } set { _riser = value; } }
         /// <summary>
         /// Specifies the shape of the top of a data point when chart3dBarShape is set to 0x01.
         /// </summary>
-        public byte TaperField { get { return _b; } set { _b = value; } }
+        public byte TaperField { get { return _taperField; } set { _taperField = value; } }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
         /// </summary>
@@ -31,8 +31,8 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadByte();
-            _b = reader.ReadByte();
+            _riser = reader.ReadByte();
+            _taperField = reader.ReadByte();
         }
         /// <summary>
         /// Writes the BIFF8 structure to the specified BinaryWriter object.
@@ -41,8 +41,8 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            writer.Write(_a);
-            writer.Write(_b);
+            writer.Write(_riser);
+            writer.Write(_taperField);
         }
         public BiffRec Type
         {

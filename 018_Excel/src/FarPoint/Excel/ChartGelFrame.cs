@@ -15,19 +15,19 @@ namespace FarPoint.Excel
         /// The second property table is optional and is present only when the record holds more
         /// bytes than the first.
         /// </summary>
-        private OfficeArtFOPT _a;
-        private OfficeArtTertiaryFOPT _b;
-        private int _c;
+        private OfficeArtFOPT _opt1;
+        private OfficeArtTertiaryFOPT _opt2;
+        private int _size;
 
         /// <summary>
         /// Gets or sets OfficeArtFOPT record structure that specifies an array of properties.(2 byte)
         /// </summary>
-        public OfficeArtFOPT OPT1 { get { return _a; } set { _a = value; } }
+        public OfficeArtFOPT OPT1 { get { return _opt1; } set { _opt1 = value; } }
 
         /// <summary>
         /// Gets or sets OfficeArtTertiaryFOPT record structure that specifies an array of properties. If the cb field of the OfficeArtRecordHeader that is part of OPT1 is less than 0x0012, then OPT2 MUST NOT be present.(4 byte)
         /// </summary>
-        public OfficeArtTertiaryFOPT OPT2 { get { return _b; } set { _b = value; } }
+        public OfficeArtTertiaryFOPT OPT2 { get { return _opt2; } set { _opt2 = value; } }
         /// <summary>
         /// constructor
         /// </summary>
@@ -41,25 +41,25 @@ namespace FarPoint.Excel
         {
             // Total body length from the record header; Read compares it against the first table
             // to decide whether a second one follows.
-            _c = size;
+            _size = size;
         }
         public void Read(BinaryReader reader)
         {
-            _a = new OfficeArtFOPT();
-            _a.Read(reader);
+            _opt1 = new OfficeArtFOPT();
+            _opt1.Read(reader);
             // Reads the tertiary table only when the primary table does not fill the record.
-            if (_a.Size < _c)
+            if (_opt1.Size < _size)
             {
-                _b = new OfficeArtTertiaryFOPT();
-                _b.Read(reader);
+                _opt2 = new OfficeArtTertiaryFOPT();
+                _opt2.Read(reader);
             }
         }
         public void Write(BinaryWriter writer)
         {
-            if (_a != null) { _a.Write(writer); }
+            if (_opt1 != null) { _opt1.Write(writer); }
             // Each table is written only if present, so a record without OPT2 writes back just the
             // primary table.
-            if (_b != null) { _b.Write(writer); }
+            if (_opt2 != null) { _opt2.Write(writer); }
         }
         public BiffRec Type
         {
@@ -69,16 +69,16 @@ namespace FarPoint.Excel
         {
             // Reports the stored length rather than summing the tables; it is 0 when the
             // parameterless constructor was used.
-            get { return _c; }
-            set { _c = value; }
+            get { return _size; }
+            set { _size = value; }
         }
     }
 
     [CLSCompliant(false), EditorBrowsableAttribute(EditorBrowsableState.Never)]
     public class GelFrame_Continue : IBiff8Structure
     {
-        private int _a;
-        private byte[] _b;
+        private int _size;
+        private byte[] _cb;
 
         /// <summary>
         /// The size is the payload length of the CONTINUE record that carries the rest of the
@@ -86,25 +86,25 @@ namespace FarPoint.Excel
         /// </summary>
         public GelFrame_Continue(int size)
         {
-            _a = size;
+            _size = size;
         }
 
         public byte[] cb
         {
-            get { return _b; }
-            set { _b = value; }
+            get { return _cb; }
+            set { _cb = value; }
         }
 
         public void Read(BinaryReader reader)
         {
-            _b = reader.ReadBytes(_a);
+            _cb = reader.ReadBytes(_size);
         }
 
         public void Write(BinaryWriter writer)
         {
             // Unlike the other raw-byte records there is no null check, so writing before Read or
             // before setting cb throws.
-            writer.Write(_b);
+            writer.Write(_cb);
         }
 
         public BiffRec Type
@@ -114,7 +114,7 @@ namespace FarPoint.Excel
 
         public int Size
         {
-            get { return _a; }
+            get { return _size; }
         }
     }
 }

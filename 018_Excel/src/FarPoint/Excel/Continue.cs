@@ -15,28 +15,28 @@ namespace FarPoint.Excel
         /// <summary>
         /// Body length taken from the record header; Read consumes exactly this many bytes.
         /// </summary>
-        private int _a;
-        private IBiff8Structure _b;
-        private byte[] _c;
+        private int _size;
+        private IBiff8Structure _parent;
+        private byte[] _data;
         /// <summary>
         /// Reference to parent structure
         /// </summary>
         public IBiff8Structure Parent
         {
-            get { return _b; }
-            set { _b = value; }
+            get { return _parent; }
+            set { _parent = value; }
         }
         public byte[] data
         {
-            get { return _c; }
-            set { _c = value; }
+            get { return _data; }
+            set { _data = value; }
         }
         /// <summary>
         /// constructor
         /// </summary>
         public Continue(int size)
         {
-            _a = size;
+            _size = size;
         }
         /// <summary>
         /// reading this structure from stream
@@ -45,7 +45,7 @@ namespace FarPoint.Excel
         {
             // Bytes are kept uninterpreted so the continued data can be written back in its
             // original split.
-            _c = reader.ReadBytes(_a);
+            _data = reader.ReadBytes(_size);
         }
         /// <summary>
         /// writing this structure to stream
@@ -53,9 +53,9 @@ namespace FarPoint.Excel
         public void Write(BinaryWriter writer)
         {
             // A null payload writes nothing while Size still reports the constructed length.
-            if (_c != null)
+            if (_data != null)
             {
-                writer.Write(_c);
+                writer.Write(_data);
             }
         }
         public BiffRec Type
@@ -64,7 +64,7 @@ namespace FarPoint.Excel
         }
         public int Size
         {
-            get { return _a; }
+            get { return _size; }
         }
     }
 }

@@ -15,26 +15,26 @@ namespace FarPoint.Excel
         /// Whole record body length including the FrtRefHeader; Read subtracts the header size to
         /// get the data length.
         /// </summary>
-        private int _a;
-        private FrtRefHeader _b;
-        private byte[] _c;
+        private int _size;
+        private FrtRefHeader _frtRefHeader;
+        private byte[] _rgb;
 
         /// <summary>
         /// Gets or sets FrtRefHeader structure that specifies the option flags for the record.
         /// </summary>
-        public FrtRefHeader frtRefHeader { get { return _b; } set { _b = value; } }
+        public FrtRefHeader frtRefHeader { get { return _frtRefHeader; } set { _frtRefHeader = value; } }
 
         /// <summary>
         /// Gets or sets A byte array that contains bytes of the OfficeArtDgContainer recordf.
         /// </summary>
-        public byte[] rgb { get { return _c; } set { _c = value; } }
+        public byte[] rgb { get { return _rgb; } set { _rgb = value; } }
         /// <summary>
         /// Constructor.
         /// </summary>
         /// <param name="size">Specifies byte size of this structure. The FrtRefHeader structure is not included.</param>
         public ContinueFrt12(int size)
         {
-            _a = size;
+            _size = size;
         }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
@@ -43,11 +43,11 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _b = new FrtRefHeader();
-            _b.Read(reader);
+            _frtRefHeader = new FrtRefHeader();
+            _frtRefHeader.Read(reader);
             // Data length is the body length less the header; a body shorter than the header gives
             // a negative count, and ReadBytes throws on that.
-            _c = reader.ReadBytes(_a - _b.Size);
+            _rgb = reader.ReadBytes(_size - _frtRefHeader.Size);
         }
 
 
@@ -58,12 +58,12 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            if (_b != null)
+            if (_frtRefHeader != null)
             {
-                _b.Write(writer);
+                _frtRefHeader.Write(writer);
             }
             // Writes without a null check, so rgb must be set before writing.
-            writer.Write(_c);
+            writer.Write(_rgb);
         }
 
         #region Method
@@ -82,7 +82,7 @@ namespace FarPoint.Excel
         {
             // Returns the constructed length, which, as read, already counts the header despite
             // the summary.
-            get { return _a; }
+            get { return _size; }
         }
         #endregion
     }

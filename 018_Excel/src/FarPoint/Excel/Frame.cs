@@ -14,15 +14,15 @@ namespace FarPoint.Excel
         /// <summary>
         /// Two 16-bit fields, the frame type and a flag word, giving the 4 bytes in Size.
         /// </summary>
-        private ushort _a;
-        private bool _b;
-        private bool _c;
+        private ushort _frt;
+        private bool _fAutoSize;
+        private bool _fAutoPosition;
 
         ///<summary>Specifies the record identifier.</summary>
         public ushort frt
         {
-            get { return _a; }
-            set { _a = value; }
+            get { return _frt; }
+            set { _frt = value; }
         }
 
         /// <summary>
@@ -30,16 +30,16 @@ namespace FarPoint.Excel
         /// </summary>
         public bool fAutoSize
         {
-            get { return _b; }
-            set { _b = value; }
+            get { return _fAutoSize; }
+            set { _fAutoSize = value; }
         }
         /// <summary>
         ///  When set the top left corner of the frame is calculated automatically.
         /// </summary>
         public bool fAutoPosition
         {
-            get { return _c; }
-            set { _c = value; }
+            get { return _fAutoPosition; }
+            set { _fAutoPosition = value; }
         }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
@@ -48,15 +48,15 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadUInt16();
+            _frt = reader.ReadUInt16();
             // The flag word carries fAutoSize in bit 0 and fAutoPosition in bit 1; any other bits
             // are not kept.
             short tmp = reader.ReadInt16();
 
             // Tests one bit each; a flag word of 3 sets both properties and 2 sets only
             // fAutoPosition.
-            _b = ((tmp & 1) == 1);
-            _c = ((tmp & 2) == 2);
+            _fAutoSize = ((tmp & 1) == 1);
+            _fAutoPosition = ((tmp & 2) == 2);
         }
 
 
@@ -67,12 +67,12 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            writer.Write(_a);
+            writer.Write(_frt);
             // Rebuilt from the two flags alone, so any other bits read from the file are written
             // back as zero.
             short tmp = 0;
-            if (_b) tmp |= 1;
-            if (_c) tmp |= 2;
+            if (_fAutoSize) tmp |= 1;
+            if (_fAutoPosition) tmp |= 2;
 
             // Flags follow the frame type, matching the order Read expects.
             writer.Write(tmp);

@@ -15,23 +15,23 @@ namespace FarPoint.Excel
         /// Drawing Escher records are kept as an uninterpreted byte block and written back
         /// verbatim.
         /// </summary>
-        private byte[] _b;
+        private byte[] _rgChildRec;
         /// <summary>
         /// Set by the constructor to the record body length; Read takes exactly this many bytes.
         /// </summary>
-        private int _a = -1;
+        private int _size = -1;
 
         /// <summary>
         /// Gets or sets A byte array that contains zero or more drawing Escher records.
         /// </summary>
-        public byte[] rgChildRec { get { return _b; } set { _b = value; } }
+        public byte[] rgChildRec { get { return _rgChildRec; } set { _rgChildRec = value; } }
         /// <summary>
         /// Constructor.
         /// </summary>
         /// <param name="size">Specifies byte size of this structure.</param>
         public MsoDrawing(int size)
         {
-            _a = size;
+            _size = size;
         }
 
         /// <summary>
@@ -43,7 +43,7 @@ namespace FarPoint.Excel
         {
             // Consumes the full record body as given by the size; a short stream yields a shorter
             // array instead of an exception.
-            _b = reader.ReadBytes(_a);
+            _rgChildRec = reader.ReadBytes(_size);
         }
 
 
@@ -56,9 +56,9 @@ namespace FarPoint.Excel
         {
             // Writes only what is held, so if rgChildRec is replaced with an array of another
             // length, Size no longer matches the written bytes.
-            if (_b != null)
+            if (_rgChildRec != null)
             {
-                writer.Write(_b);
+                writer.Write(_rgChildRec);
             }
         }
 
@@ -77,7 +77,7 @@ namespace FarPoint.Excel
         public int Size
         {
             // Returns the constructed length, not the current array length.
-            get { return _a; }
+            get { return _size; }
 
         }
 

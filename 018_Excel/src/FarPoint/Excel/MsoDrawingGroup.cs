@@ -15,24 +15,24 @@ namespace FarPoint.Excel
         /// Raw Escher bytes are kept opaque and written back unchanged, so drawing group data
         /// survives a load and save without being parsed.
         /// </summary>
-        private byte[] _b;
+        private byte[] _rgChildRec;
         /// <summary>
         /// Starts at -1 until the constructor supplies the byte count; every instance is built
         /// through the sized constructor, so Read always uses that count.
         /// </summary>
-        private int _a = -1;
+        private int _size = -1;
 
         /// <summary>
         /// Gets or sets A byte array that contains zero or more drawing group Escher records.
         /// </summary>
-        public byte[] rgChildRec { get { return _b; } set { _b = value; } }
+        public byte[] rgChildRec { get { return _rgChildRec; } set { _rgChildRec = value; } }
         /// <summary>
         /// Constructor.
         /// </summary>
         /// <param name="size">Specifies byte size of this structure.</param>
         public MsoDrawingGroup(int size)
         {
-            _a = size;
+            _size = size;
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace FarPoint.Excel
         {
             // Reads exactly the size given at construction; ReadBytes returns fewer bytes if the
             // stream ends early, so the array can be shorter than Size.
-            _b = reader.ReadBytes(_a);
+            _rgChildRec = reader.ReadBytes(_size);
         }
 
 
@@ -57,9 +57,9 @@ namespace FarPoint.Excel
         {
             // A null array writes nothing; a shorter array read from a truncated stream writes
             // fewer bytes than Size reports.
-            if (_b != null)
+            if (_rgChildRec != null)
             {
-                writer.Write(_b);
+                writer.Write(_rgChildRec);
             }
         }
 
@@ -78,10 +78,10 @@ namespace FarPoint.Excel
         /// </summary>
         public int Size
         {
-            get { return _a; }
+            get { return _size; }
             // Only subclasses can change the size, so code replacing rgChildRec from outside must
             // keep its length equal to the constructed size.
-            protected set { _a = value; }
+            protected set { _size = value; }
         }
         #endregion
     }

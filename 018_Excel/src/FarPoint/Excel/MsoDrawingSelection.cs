@@ -15,19 +15,19 @@ namespace FarPoint.Excel
         /// Byte count of the record body, fixed at construction and used both for reading and for
         /// the reported Size.
         /// </summary>
-        private int _a;
+        private int _size;
         /// <summary>
         /// Selection data is kept as raw bytes and round-tripped without interpretation.
         /// </summary>
-        private byte[] _b;
+        private byte[] _selection;
 
         /// <summary>
         /// Gets or sets A byte array that contains zero or more drawing Escher records.
         /// </summary>
         public byte[] selection
         {
-            get { return _b; }
-            set { _b = value; }
+            get { return _selection; }
+            set { _selection = value; }
         }
         /// <summary>
         /// Constructor.
@@ -37,7 +37,7 @@ namespace FarPoint.Excel
         {
             // The size must be the record body length from the record header, since Read consumes
             // exactly this many bytes.
-            _a = size;
+            _size = size;
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace FarPoint.Excel
         public void Read(BinaryReader reader)
         {
             // A truncated stream gives a shorter array here rather than throwing.
-            _b = reader.ReadBytes(_a); 
+            _selection = reader.ReadBytes(_size); 
         }
         /// <summary>
         /// Writes the BIFF8 structure to the specified BinaryWriter object.
@@ -59,9 +59,9 @@ namespace FarPoint.Excel
         {
             // Nothing is written when no selection bytes are held, even though Size still reports
             // the constructed length.
-            if (_b != null)
+            if (_selection != null)
             {
-                writer.Write(_b);
+                writer.Write(_selection);
             }
         }
 
@@ -78,7 +78,7 @@ namespace FarPoint.Excel
         /// </summary>
         public int Size
         {
-            get { return _a; }
+            get { return _size; }
 
         }
         #endregion

@@ -90,7 +90,7 @@ namespace FarPoint.Excel
 
 		private double _num;
 
-		private SpanRecord _fe;
+		private SpanRecord _spanRecordValue;
 
 		/// <summary>
 		/// 
@@ -114,11 +114,11 @@ namespace FarPoint.Excel
 		{
 			get
 			{
-				return this._fe;
+				return this._spanRecordValue;
 			}
 			set
 			{
-				this._fe = value;
+				this._spanRecordValue = value;
 			}
 		}
 	
@@ -136,11 +136,11 @@ namespace FarPoint.Excel
 			// A leading 0xFFFF marks the span form instead of an IEEE double.
 			if (num0 == -1)
 			{
-				this._fe = new SpanRecord();
-				this._fe.Read(reader);
+				this._spanRecordValue = new SpanRecord();
+				this._spanRecordValue.Read(reader);
 				// A last index of 0x100 is read as not-a-number; any other span leaves num at its
 				// previous value.
-				if (this._fe.LastIndex == 0x100)
+				if (this._spanRecordValue.LastIndex == 0x100)
 				{
 					this._num = Double.NaN;
 				}

@@ -7,43 +7,43 @@ namespace FarPoint.Excel
     [CLSCompliant(false), EditorBrowsable(EditorBrowsableState.Never)]
     public class OfficeArtSpContainer : IOfficeDrawingStructure, IBiff8Structure, ICloneable, IBiff8StructureOptimizedSupport
     {
-        private OfficeArtRecordHeader _a;
+        private OfficeArtRecordHeader _recordHeader;
 
-        private OfficeArtFSPGR _b;
+        private OfficeArtFSPGR _shapeGroup;
 
-        private OfficeArtFSP _c;
+        private OfficeArtFSP _shapeProp;
 
-        private OfficeArtFPSPL _d;
+        private OfficeArtFPSPL _deletedShape;
 
-        private OfficeArtFOPT _e;
+        private OfficeArtFOPT _shapePrimaryOptions;
 
-        private OfficeArtSecondaryFOPT _f;
+        private OfficeArtSecondaryFOPT _shapeSecondaryOptions1;
 
-        private OfficeArtTertiaryFOPT _g;
+        private OfficeArtTertiaryFOPT _shapeTertiaryOptions1;
 
-        private OfficeArtChildAnchor _h;
+        private OfficeArtChildAnchor _childAnchor;
 
-        private IOfficeDrawingStructure _i;
+        private IOfficeDrawingStructure _clientAnchor;
 
-        private OfficeArtClientData _j;
+        private OfficeArtClientData _clientData;
 
-        private OfficeArtClientTextbox _k;
+        private OfficeArtClientTextbox _clientTextbox;
 
-        private OfficeArtSecondaryFOPT _l;
+        private OfficeArtSecondaryFOPT _shapeSecondaryOptions2;
 
-        private OfficeArtTertiaryFOPT _m;
+        private OfficeArtTertiaryFOPT _shapeTertiaryOptions2;
 
-        private ClientAnchorType _n;
+        private ClientAnchorType _clientAnchorType;
 
         public OfficeArtRecordHeader RecordHeader
         {
             get
             {
-                return this._a;
+                return this._recordHeader;
             }
             set
             {
-                this._a = value;
+                this._recordHeader = value;
             }
         }
 
@@ -51,11 +51,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._b;
+                return this._shapeGroup;
             }
             set
             {
-                this._b = value;
+                this._shapeGroup = value;
             }
         }
 
@@ -63,11 +63,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._c;
+                return this._shapeProp;
             }
             set
             {
-                this._c = value;
+                this._shapeProp = value;
             }
         }
 
@@ -75,11 +75,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._d;
+                return this._deletedShape;
             }
             set
             {
-                this._d = value;
+                this._deletedShape = value;
             }
         }
 
@@ -87,11 +87,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._e;
+                return this._shapePrimaryOptions;
             }
             set
             {
-                this._e = value;
+                this._shapePrimaryOptions = value;
             }
         }
 
@@ -99,11 +99,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._f;
+                return this._shapeSecondaryOptions1;
             }
             set
             {
-                this._f = value;
+                this._shapeSecondaryOptions1 = value;
             }
         }
 
@@ -111,11 +111,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._g;
+                return this._shapeTertiaryOptions1;
             }
             set
             {
-                this._g = value;
+                this._shapeTertiaryOptions1 = value;
             }
         }
 
@@ -123,11 +123,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._h;
+                return this._childAnchor;
             }
             set
             {
-                this._h = value;
+                this._childAnchor = value;
             }
         }
 
@@ -135,11 +135,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._i;
+                return this._clientAnchor;
             }
             set
             {
-                this._i = value;
+                this._clientAnchor = value;
             }
         }
 
@@ -147,11 +147,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._j;
+                return this._clientData;
             }
             set
             {
-                this._j = value;
+                this._clientData = value;
             }
         }
 
@@ -159,11 +159,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._k;
+                return this._clientTextbox;
             }
             set
             {
-                this._k = value;
+                this._clientTextbox = value;
             }
         }
 
@@ -171,11 +171,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._l;
+                return this._shapeSecondaryOptions2;
             }
             set
             {
-                this._l = value;
+                this._shapeSecondaryOptions2 = value;
             }
         }
 
@@ -183,11 +183,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._m;
+                return this._shapeTertiaryOptions2;
             }
             set
             {
-                this._m = value;
+                this._shapeTertiaryOptions2 = value;
             }
         }
 
@@ -195,11 +195,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._n;
+                return this._clientAnchorType;
             }
             set
             {
-                this._n = value;
+                this._clientAnchorType = value;
             }
         }
 
@@ -592,19 +592,19 @@ namespace FarPoint.Excel
     [CLSCompliant(false), EditorBrowsable(EditorBrowsableState.Never)]
     public class OfficeArtSolverContainer : IOfficeDrawingStructure, IBiff8Structure, IBiff8StructureOptimizedSupport
     {
-        private OfficeArtRecordHeader _a;
+        private OfficeArtRecordHeader _recordHeader;
 
-        private IOfficeDrawingStructure[] _b;
+        private IOfficeDrawingStructure[] _rules;
 
         public OfficeArtRecordHeader RecordHeader
         {
             get
             {
-                return this._a;
+                return this._recordHeader;
             }
             set
             {
-                this._a = value;
+                this._recordHeader = value;
             }
         }
 
@@ -612,11 +612,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._b;
+                return this._rules;
             }
             set
             {
-                this._b = value;
+                this._rules = value;
             }
         }
 
@@ -744,25 +744,25 @@ namespace FarPoint.Excel
     [CLSCompliant(false), EditorBrowsable(EditorBrowsableState.Never)]
     public class OfficeArtFSPGR : IOfficeDrawingStructure, IBiff8Structure
     {
-        private OfficeArtRecordHeader _a;
+        private OfficeArtRecordHeader _recordHeader;
 
-        private int _b;
+        private int _xLeft;
 
-        private int _c;
+        private int _yTop;
 
-        private int _d;
+        private int _xRight;
 
-        private int _e;
+        private int _yBottom;
 
         public OfficeArtRecordHeader RecordHeader
         {
             get
             {
-                return this._a;
+                return this._recordHeader;
             }
             set
             {
-                this._a = value;
+                this._recordHeader = value;
             }
         }
 
@@ -770,11 +770,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._b;
+                return this._xLeft;
             }
             set
             {
-                this._b = value;
+                this._xLeft = value;
             }
         }
 
@@ -782,11 +782,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._c;
+                return this._yTop;
             }
             set
             {
-                this._c = value;
+                this._yTop = value;
             }
         }
 
@@ -794,11 +794,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._d;
+                return this._xRight;
             }
             set
             {
-                this._d = value;
+                this._xRight = value;
             }
         }
 
@@ -806,11 +806,11 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._e;
+                return this._yBottom;
             }
             set
             {
-                this._e = value;
+                this._yBottom = value;
             }
         }
 

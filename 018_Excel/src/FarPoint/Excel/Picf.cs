@@ -15,40 +15,40 @@ namespace FarPoint.Excel
         /// Layout: format, 2 reserved bytes, a flag word, then an 8-byte scale, giving the 14 bytes
         /// in Size.
         /// </summary>
-        private ushort _a;
-        private byte _b;
-        private byte _c;
-        private byte _d;
-        private double _e;
+        private ushort _ptyp;
+        private byte _fTopBottom;
+        private byte _fBackFront;
+        private byte _fSide;
+        private double _numScale;
 
         /// <summary>
         /// Gets or sets A value that specifies the data format of cached image.
         /// </summary>
-        public ushort ptyp { get { return _a; } set { _a = value; } }
+        public ushort ptyp { get { return _ptyp; } set { _ptyp = value; } }
 
         ///<summary>Specifies whether the picture has corrected top-bottom.</summary>
         public byte fTopBottom
         {
-            get { return _b; }
-            set { _b = value; }
+            get { return _fTopBottom; }
+            set { _fTopBottom = value; }
         }
         ///<summary>Specifies whether the picture has corrected back-front.</summary>
         public byte fBackFront
         {
-            get { return _c; }
-            set { _c = value; }
+            get { return _fBackFront; }
+            set { _fBackFront = value; }
         }
         ///<summary>Specifies whether the picture has corrected side.</summary>
         public byte fSide
         {
-            get { return _d; }
-            set { _d = value; }
+            get { return _fSide; }
+            set { _fSide = value; }
         }
 
         /// <summary>
         /// Gets or sets the scaling value of the picture.
         /// </summary>
-        public double numScale { get { return _e; } set { _e = value; } }
+        public double numScale { get { return _numScale; } set { _numScale = value; } }
 
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
@@ -57,17 +57,17 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadUInt16();
+            _ptyp = reader.ReadUInt16();
             // This 16-bit field is read and discarded; Write emits 0 in its place.
             short tmp = reader.ReadInt16();
             short tmp2 = reader.ReadInt16();
             // Bits 9, 10 and 11 of the flag word each become a 0 or 1 value; 0x0600 gives
             // fTopBottom 1 and fBackFront 1.
-            _b = (byte)((tmp2 & 512) >> 9);
-            _c = (byte)((tmp2 & 1024) >> 10);
-            _d = (byte)((tmp2 & 2048) >> 11);
+            _fTopBottom = (byte)((tmp2 & 512) >> 9);
+            _fBackFront = (byte)((tmp2 & 1024) >> 10);
+            _fSide = (byte)((tmp2 & 2048) >> 11);
 
-            _e = reader.ReadDouble();
+            _numScale = reader.ReadDouble();
         }
 
 
@@ -78,16 +78,16 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            writer.Write(_a);
+            writer.Write(_ptyp);
             writer.Write((short)0);
             int tmp = 0;
             // Values above 1 spill into the next bits, because each byte is shifted without
             // masking.
-            tmp = _b << 9 | _c << 10 | _d << 11;
+            tmp = _fTopBottom << 9 | _fBackFront << 10 | _fSide << 11;
             // Other bits of the original flag word are not kept.
             writer.Write((short)tmp);
 
-            writer.Write(_e);
+            writer.Write(_numScale);
         }
 
         /// <summary>

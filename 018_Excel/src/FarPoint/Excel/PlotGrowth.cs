@@ -15,16 +15,16 @@ namespace FarPoint.Excel
         /// Both factors are stored as signed 32-bit values and round-trip unchanged; the eight
         /// bytes match Size.
         /// </summary>
-        private int _a;
-        private int _b;
+        private int _dxPlotGrowth;
+        private int _dyPlotGrowth;
         /// <summary>
         /// Horizontal scaling factor.
         /// </summary>
-        public int dxPlotGrowth { get { return _a; } set { _a = value; } }
+        public int dxPlotGrowth { get { return _dxPlotGrowth; } set { _dxPlotGrowth = value; } }
         /// <summary>
         /// Vertical scaling factor.
         /// </summary>
-        public int dyPlotGrowth { get { return _b; } set { _b = value; } }
+        public int dyPlotGrowth { get { return _dyPlotGrowth; } set { _dyPlotGrowth = value; } }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
         /// </summary>
@@ -32,8 +32,8 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadInt32();
-            _b = reader.ReadInt32();
+            _dxPlotGrowth = reader.ReadInt32();
+            _dyPlotGrowth = reader.ReadInt32();
         }
 
         /// <summary>
@@ -43,15 +43,15 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            writer.Write(_a);
-            writer.Write(_b);
+            writer.Write(_dxPlotGrowth);
+            writer.Write(_dyPlotGrowth);
         }
         public int Read(byte[] buffer, int offset)
         {
             // Assembles a little-endian 32-bit value; bytes 00 00 01 00 give 0x00010000. Shifting
             // into bit 31 makes high values negative, as in ReadInt32.
-            _a = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
-            _b = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
+            _dxPlotGrowth = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
+            _dyPlotGrowth = buffer[offset++] | (buffer[offset++] << 8) | (buffer[offset++] << 16) | (buffer[offset++] << 24);
 
             // Returns the offset just past the eight consumed bytes.
             return offset;

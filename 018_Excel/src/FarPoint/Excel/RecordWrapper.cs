@@ -9,7 +9,7 @@ namespace FarPoint.Excel
 
         private ChartContainer _a;
 
-        private IBiff8Structure _b;
+        private IBiff8Structure _structure;
 
         #endregion
 
@@ -21,7 +21,7 @@ namespace FarPoint.Excel
         public RecordWrapper(ChartContainer a, IBiff8Structure b)
         {
             this._a = a;
-            this._b = b;
+            this._structure = b;
         }
 
         #endregion
@@ -30,7 +30,7 @@ namespace FarPoint.Excel
 
         public IBiff8Structure Structure
         {
-            get { return this._b; }
+            get { return this._structure; }
         }
 
         public short FirstIndex

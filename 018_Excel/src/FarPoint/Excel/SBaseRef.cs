@@ -15,12 +15,12 @@ namespace FarPoint.Excel
         /// Holds the only field of the record; the record body is exactly one Ref8U, so the
         /// structure adds no header or padding of its own.
         /// </summary>
-        private Ref8U _a;
+        private Ref8U _ref;
 
         /// <summary>
         /// Gets or sets RefU structure that specifies a range of cells on another worksheet in the workbook in the external cell reference.
         /// </summary>
-        public Ref8U Ref { get { return _a; } set { _a = value; } }
+        public Ref8U Ref { get { return _ref; } set { _ref = value; } }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
         /// </summary>
@@ -30,7 +30,7 @@ namespace FarPoint.Excel
         {
             // A fresh Ref8U is created on every read, so a previously assigned instance is
             // replaced rather than filled in place.
-            _a = new Ref8U(); _a.Read(reader);
+            _ref = new Ref8U(); _ref.Read(reader);
         }
 
         /// <summary>
@@ -42,9 +42,9 @@ namespace FarPoint.Excel
         {
             // When no reference was read or assigned, nothing is written, and the emitted bytes
             // then fall short of the fixed Size reported below.
-            if (_a != null)
+            if (_ref != null)
             {
-                _a.Write(writer);
+                _ref.Write(writer);
             }
         }
 

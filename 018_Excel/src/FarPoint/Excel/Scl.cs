@@ -15,18 +15,18 @@ namespace FarPoint.Excel
         /// <summary>
         /// Numerator of the zoom ratio; together with the denominator, 3 over 4 means 75 percent.
         /// </summary>
-        private short _a;
-        private short _b;
+        private short _nscl;
+        private short _dscl;
 
         /// <summary>
         /// Gets or sets A signed integer whose value is the numerator of the fraction, which specifies the zoom ratio.
         /// </summary>
-        public short nscl { get { return _a; } set { _a = value; } }
+        public short nscl { get { return _nscl; } set { _nscl = value; } }
 
         /// <summary>
         /// Gets or sets A signed integer whose value is the denominator of the fraction, which specifies the zoom ratio.
         /// </summary>
-        public short dscl { get { return _b; } set { _b = value; } }
+        public short dscl { get { return _dscl; } set { _dscl = value; } }
 
         /// <summary>
         /// Gets ration of nscl / dscl as float.
@@ -38,12 +38,12 @@ namespace FarPoint.Excel
             {
                 // A zero denominator is rejected before dividing, because float division would
                 // otherwise return infinity or NaN instead of failing.
-                if (_b == 0) { throw new ArgumentException("dsclField"); }
+                if (_dscl == 0) { throw new ArgumentException("dsclField"); }
 
                 // Both values are converted to float so the ratio keeps its fraction; 3 over 4
                 // gives 0.75, whereas integer division would give 0.
-                float nr = Convert.ToSingle(_a, CultureInfo.InvariantCulture);
-                float dnr = Convert.ToSingle(_b, CultureInfo.InvariantCulture);
+                float nr = Convert.ToSingle(_nscl, CultureInfo.InvariantCulture);
+                float dnr = Convert.ToSingle(_dscl, CultureInfo.InvariantCulture);
                 return (float)(nr / dnr);
             }
         }
@@ -54,8 +54,8 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadInt16();
-            _b = reader.ReadInt16();
+            _nscl = reader.ReadInt16();
+            _dscl = reader.ReadInt16();
         }
 
 
@@ -66,8 +66,8 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            writer.Write(_a);
-            writer.Write(_b);
+            writer.Write(_nscl);
+            writer.Write(_dscl);
         }
 
         #region Method
@@ -76,8 +76,8 @@ namespace FarPoint.Excel
         {
             // Little-endian: the low byte comes first, so bytes 0x4B, 0x00 give 75. The cast to
             // short keeps values of 0x8000 and up negative.
-            _a = (short)(buffer[offset++] | (buffer[offset++] << 8));
-            _b = (short)(buffer[offset++] | (buffer[offset++] << 8));
+            _nscl = (short)(buffer[offset++] | (buffer[offset++] << 8));
+            _dscl = (short)(buffer[offset++] | (buffer[offset++] << 8));
             // Returns the offset just past the four consumed bytes so the caller can continue
             // parsing from there.
             return offset;

@@ -14,11 +14,11 @@ namespace FarPoint.Excel
         /// <summary>
         /// The text follows a 16-bit id field that this class does not keep.
         /// </summary>
-        private ShortXLUnicodeString _a;
+        private ShortXLUnicodeString _stText;
         /// <summary>
         /// Shorthand XLUnicode text.The number of bytes assigned to cch MUST NOT be greater than 2,048 (0x0800).
         /// </summary>
-        public ShortXLUnicodeString stText { get { return _a; } set { _a = value; } }
+        public ShortXLUnicodeString stText { get { return _stText; } set { _stText = value; } }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
         /// </summary>
@@ -28,8 +28,8 @@ namespace FarPoint.Excel
         {
             // The id is read and discarded; Write always emits 0.
             short tmp = reader.ReadInt16();//id
-            _a = new ShortXLUnicodeString();
-            _a.Read(reader);
+            _stText = new ShortXLUnicodeString();
+            _stText.Read(reader);
         }
         /// <summary>
         /// Writes the BIFF8 structure to the specified BinaryWriter object.
@@ -39,7 +39,7 @@ namespace FarPoint.Excel
         public void Write(BinaryWriter writer)
         {
             writer.Write((short)0);//id
-            if (_a != null) { _a.Write(writer); }
+            if (_stText != null) { _stText.Write(writer); }
         }
         /// <summary>
         /// Gets type of this structure.
@@ -54,7 +54,7 @@ namespace FarPoint.Excel
         public int Size
         {
             // Two id bytes plus the string; throws when stText is null.
-            get { return 2 + _a.Size; }
+            get { return 2 + _stText.Size; }
         }
     }
 }

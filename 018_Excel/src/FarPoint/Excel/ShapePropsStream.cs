@@ -12,9 +12,9 @@ namespace FarPoint.Excel
     [CLSCompliant(false), EditorBrowsableAttribute(EditorBrowsableState.Never)]
     public class ShapePropsStream : IBiff8Structure
     {
-        private FrtHeader _a;
-        private ushort _b;
-        private uint _c;
+        private FrtHeader _frtHeader;
+        private ushort _wObjContext;
+        private uint _dwChecksum;
         /// <summary>
         /// Byte length of the text; it must match the buffer length, since both are written and
         /// Read uses it to size the buffer.
@@ -25,17 +25,17 @@ namespace FarPoint.Excel
         /// <summary>
         /// Gets or sets FrtHeader structure that specifies the option flags for this record.
         /// </summary>
-        public FrtHeader frtHeader { get { return _a; } set { _a = value; } }
+        public FrtHeader frtHeader { get { return _frtHeader; } set { _frtHeader = value; } }
 
         /// <summary>
         /// Gets or sets Undefined and must be ignored.
         /// </summary>
-        public ushort wObjContext { get { return _b; } set { _b = value; } }
+        public ushort wObjContext { get { return _wObjContext; } set { _wObjContext = value; } }
 
         /// <summary>
         /// Gets or sets Undefined and must be ignored.
         /// </summary>
-        public uint dwChecksum { get { return _c; } set { _c = value; } }
+        public uint dwChecksum { get { return _dwChecksum; } set { _dwChecksum = value; } }
 
         /// <summary>
         /// Gets or sets Undefined and must be ignored.
@@ -91,12 +91,12 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = new FrtHeader();
-            _a.Read(reader);
-            _b = reader.ReadUInt16();
+            _frtHeader = new FrtHeader();
+            _frtHeader.Read(reader);
+            _wObjContext = reader.ReadUInt16();
             // Two reserved bytes are skipped; Write emits zero for them.
             reader.ReadInt16();
-            _c = reader.ReadUInt32();
+            _dwChecksum = reader.ReadUInt32();
             // The length prefix comes before the text bytes and must be read first to size the
             // buffer.
             _d = reader.ReadInt32();
@@ -111,13 +111,13 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            if (_a != null)
+            if (_frtHeader != null)
             {
-                _a.Write(writer);
+                _frtHeader.Write(writer);
             }
-            writer.Write(_b);
+            writer.Write(_wObjContext);
             writer.Write((short)0);
-            writer.Write(_c);
+            writer.Write(_dwChecksum);
             writer.Write(_d);
             writer.Write(_e);
         }
@@ -137,7 +137,7 @@ namespace FarPoint.Excel
             {
                 // Header, two 16-bit fields, the checksum, the length prefix and the text; this
                 // throws when the header or text is null.
-                return _a.Size + 2 + 2 + 4 + 4 + _e.Length;
+                return _frtHeader.Size + 2 + 2 + 4 + 4 + _e.Length;
             }
         }
     }

@@ -8,9 +8,9 @@ namespace FarPoint.Excel
     /// </summary>
     internal abstract class SheetBlock : ChartRecordBase
     {
-        short _e;
-        short _f;
-        ChartSheetType _g;
+        short _firstIndex;
+        short _secondIndex;
+        ChartSheetType _sheetType;
 
         /// <summary>
         /// The parameters are stored as the first index, second index and sheet type; every
@@ -19,17 +19,17 @@ namespace FarPoint.Excel
         protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, List<IBiff8Structure> list, bool isMSOFound)
             : base(null, list, 0, isMSOFound)
         {
-            this._e = oBJECTLINKROW;
-            this._f = oBJECTLINKCOL;
-            this._g = oChartSheetType;
+            this._firstIndex = oBJECTLINKROW;
+            this._secondIndex = oBJECTLINKCOL;
+            this._sheetType = oChartSheetType;
         }
 
         protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, List<IBiff8Structure> list)
             : base(null, list, 0)
         {
-            this._e = oBJECTLINKROW;
-            this._f = oBJECTLINKCOL;
-            this._g = oChartSheetType;
+            this._firstIndex = oBJECTLINKROW;
+            this._secondIndex = oBJECTLINKCOL;
+            this._sheetType = oChartSheetType;
         }
 
         /// <summary>
@@ -38,17 +38,17 @@ namespace FarPoint.Excel
         protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, JalneFenChartWriter writer)
             : base((ChartContainer)null)
         {
-            this._e = oBJECTLINKROW;
-            this._f = oBJECTLINKCOL;
-            this._g = oChartSheetType;
+            this._firstIndex = oBJECTLINKROW;
+            this._secondIndex = oBJECTLINKCOL;
+            this._sheetType = oChartSheetType;
         }
 
         protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, JalneFenChartWriter writer, bool isMSOFound)
             : base((ChartContainer)null)
         {
-            this._e = oBJECTLINKROW;
-            this._f = oBJECTLINKCOL;
-            this._g = oChartSheetType;
+            this._firstIndex = oBJECTLINKROW;
+            this._secondIndex = oBJECTLINKCOL;
+            this._sheetType = oChartSheetType;
             this.hasDrawingRecords = isMSOFound;
         }
 
@@ -58,7 +58,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._e;
+                return this._firstIndex;
             }
         }
 
@@ -66,7 +66,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._f;
+                return this._secondIndex;
             }
         }
 
@@ -74,7 +74,7 @@ namespace FarPoint.Excel
         {
             get
             {
-                return this._g;
+                return this._sheetType;
             }
         }
 

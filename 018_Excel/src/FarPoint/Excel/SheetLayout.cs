@@ -17,13 +17,13 @@ namespace FarPoint.Excel
         /// </summary>
         Dictionary<int, List<double>> _p;
 
-        Dictionary<int, List<double>> _q;
+        Dictionary<int, List<double>> _xValues;
 
-        Dictionary<int, List<string>> _r;
+        Dictionary<int, List<string>> _labels;
 
-        Dictionary<int, List<double>> _s;
+        Dictionary<int, List<double>> _errorValues;
 
-        bool _o = false;
+        bool _isProtected = false;
 
         #endregion
 
@@ -37,20 +37,20 @@ namespace FarPoint.Excel
 
         public Dictionary<int, List<double>> XValues
         {
-            get { return _q; }
-            set { _q = value; }
+            get { return _xValues; }
+            set { _xValues = value; }
         }
 
         public Dictionary<int, List<string>> Labels
         {
-            get { return _r; }
-            set { _r = value; }
+            get { return _labels; }
+            set { _labels = value; }
         }
 
         public Dictionary<int, List<double>> ErrorValues
         {
-            get { return _s; }
-            set { _s = value; }
+            get { return _errorValues; }
+            set { _errorValues = value; }
         }
 
         public ExcelShape Shape
@@ -72,7 +72,7 @@ namespace FarPoint.Excel
 
         public bool IsProtected
         {
-            get { return _o; }
+            get { return _isProtected; }
         }
 
         #endregion
@@ -297,9 +297,9 @@ namespace FarPoint.Excel
 
                 // The series maps are shared with the cell-data block, not copied.
                 this._p = _sourceLink.FirstValues;
-                this._q = _sourceLink.ThirdValues;
-                this._r = _sourceLink.StringValues;
-                this._s = _sourceLink.SecondValues;
+                this._xValues = _sourceLink.ThirdValues;
+                this._labels = _sourceLink.StringValues;
+                this._errorValues = _sourceLink.SecondValues;
             }
 
             // Only the last reader created is closed; the earlier ones are abandoned.
@@ -421,7 +421,7 @@ namespace FarPoint.Excel
                         ChartBlock _plotArea = chartunit as ChartBlock;
                         _plotArea.ReadChart(reader);
                         // The protection flag reflects only the last chart block applied.
-                        this._o = _plotArea.HasPlotAreas;
+                        this._isProtected = _plotArea.HasPlotAreas;
                     }
                 }
             }
@@ -436,9 +436,9 @@ namespace FarPoint.Excel
             // Fresh empty maps replace any loaded series data before they are handed to the
             // cell-data block.
             this._p = new Dictionary<int, List<double>>();
-            this._r = new Dictionary<int, List<string>>();
-            this._s = new Dictionary<int, List<double>>();
-            this._q = new Dictionary<int, List<double>>();
+            this._labels = new Dictionary<int, List<string>>();
+            this._errorValues = new Dictionary<int, List<double>>();
+            this._xValues = new Dictionary<int, List<double>>();
             if (this.SheetType == ChartSheetType.ChartSheet)
             {
                 System.Drawing.Color tabcolor = System.Drawing.Color.Empty;
@@ -475,10 +475,10 @@ namespace FarPoint.Excel
             SheetCellData sourceLink = new SheetCellData(this);
             // The maps are passed by reference, so whatever the block fills during its write shows
             // up in this sheet's properties.
-            sourceLink.StringValues = this._r;
-            sourceLink.SecondValues = this._s;
+            sourceLink.StringValues = this._labels;
+            sourceLink.SecondValues = this._errorValues;
             sourceLink.FirstValues = this._p;
-            sourceLink.ThirdValues = this._q;
+            sourceLink.ThirdValues = this._xValues;
             sourceLink.WriteRecords(writer);
             base.Children.Add(sourceLink);
 

@@ -14,11 +14,11 @@ namespace FarPoint.Excel
         /// <summary>
         /// Read and written back as is so the 2-byte record round-trips.
         /// </summary>
-        private short _a;
+        private short _reserved;
         /// <summary>
         /// Not used. MUST be ignored.
         /// </summary>
-        public short reserved { get { return _a; } set { _a = value; } }
+        public short reserved { get { return _reserved; } set { _reserved = value; } }
         /// <summary>
         /// Reads the data for a BIFF8 structure from the specified System.IO.BinaryReader.
         /// </summary>
@@ -26,7 +26,7 @@ namespace FarPoint.Excel
         /// with an Stream object containing BIFF data.</param>
         public void Read(BinaryReader reader)
         {
-            _a = reader.ReadInt16();
+            _reserved = reader.ReadInt16();
         }
         /// <summary>
         /// Writes the BIFF8 structure to the specified BinaryWriter object.
@@ -35,7 +35,7 @@ namespace FarPoint.Excel
         /// with an Stream object.</param>
         public void Write(BinaryWriter writer)
         {
-            writer.Write(_a);
+            writer.Write(_reserved);
         }
         public BiffRec Type
         {

@@ -19,8 +19,8 @@ namespace FarPoint.Excel
         /// Byte length of the text; it must match the buffer length, since both are written and
         /// Read uses it to size the buffer.
         /// </summary>
-        private int _d = 0;
-        private byte[] _e;
+        private int _cb = 0;
+        private byte[] _rgb;
 
         /// <summary>
         /// Gets or sets FrtHeader structure that specifies the option flags for this record.
@@ -44,15 +44,15 @@ namespace FarPoint.Excel
         {
             get
             {
-                if (_e == null) { return null; }
+                if (_rgb == null) { return null; }
 
                 bool unicode = false;
-                for (int i = 0; i < _e.Length; i++)
+                for (int i = 0; i < _rgb.Length; i++)
                 {
                     // Any byte above 0x7F makes the whole buffer decode as UTF-16, otherwise as
                     // ASCII; pure-ASCII UTF-16 still contains zero bytes, but none above 0x7F, so
                     // it decodes as ASCII with embedded NULs.
-                    if (_e[i] > 0x7F)
+                    if (_rgb[i] > 0x7F)
                     {   // 0x7F = 0111 1111
 
                         unicode = true;
@@ -64,11 +64,11 @@ namespace FarPoint.Excel
                 if (unicode)
                 {
                     // UTF-16 decoding of an odd byte count drops or replaces the trailing byte.
-                    udata = Encoding.Unicode.GetChars(_e, 0, _d);
+                    udata = Encoding.Unicode.GetChars(_rgb, 0, _cb);
                 }
                 else
                 {
-                    udata = Encoding.ASCII.GetChars(_e, 0, _d);
+                    udata = Encoding.ASCII.GetChars(_rgb, 0, _cb);
                 }
 
                 return new string(udata);
@@ -76,10 +76,10 @@ namespace FarPoint.Excel
 
             set
             {
-                // Setting encodes as ASCII, so non-ASCII characters become '?', and _d is kept
+                // Setting encodes as ASCII, so non-ASCII characters become '?', and _cb is kept
                 // equal to the byte count.
-                _e = Encoding.ASCII.GetBytes(value);
-                _d = _e.Length;
+                _rgb = Encoding.ASCII.GetBytes(value);
+                _cb = _rgb.Length;
             }
         }
 
@@ -99,8 +99,8 @@ namespace FarPoint.Excel
             _dwChecksum = reader.ReadUInt32();
             // The length prefix comes before the text bytes and must be read first to size the
             // buffer.
-            _d = reader.ReadInt32();
-            _e = reader.ReadBytes(_d);
+            _cb = reader.ReadInt32();
+            _rgb = reader.ReadBytes(_cb);
         }
 
 
@@ -118,8 +118,8 @@ namespace FarPoint.Excel
             writer.Write(_wObjContext);
             writer.Write((short)0);
             writer.Write(_dwChecksum);
-            writer.Write(_d);
-            writer.Write(_e);
+            writer.Write(_cb);
+            writer.Write(_rgb);
         }
         /// <summary>
         /// Gets type of this structure.
@@ -137,7 +137,7 @@ namespace FarPoint.Excel
             {
                 // Header, two 16-bit fields, the checksum, the length prefix and the text; this
                 // throws when the header or text is null.
-                return _frtHeader.Size + 2 + 2 + 4 + 4 + _e.Length;
+                return _frtHeader.Size + 2 + 2 + 4 + 4 + _rgb.Length;
             }
         }
     }

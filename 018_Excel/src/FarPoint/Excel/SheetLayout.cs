@@ -15,7 +15,7 @@ namespace FarPoint.Excel
         /// <summary>
         /// The four series maps stay null until a cell-data block is read or WriteRecords runs.
         /// </summary>
-        Dictionary<int, List<double>> _p;
+        Dictionary<int, List<double>> _values;
 
         Dictionary<int, List<double>> _xValues;
 
@@ -31,8 +31,8 @@ namespace FarPoint.Excel
 
         public Dictionary<int, List<double>> Values
         {
-            get { return _p; }
-            set { _p = value; }
+            get { return _values; }
+            set { _values = value; }
         }
 
         public Dictionary<int, List<double>> XValues
@@ -296,7 +296,7 @@ namespace FarPoint.Excel
                 }
 
                 // The series maps are shared with the cell-data block, not copied.
-                this._p = _sourceLink.FirstValues;
+                this._values = _sourceLink.FirstValues;
                 this._xValues = _sourceLink.ThirdValues;
                 this._labels = _sourceLink.StringValues;
                 this._errorValues = _sourceLink.SecondValues;
@@ -435,7 +435,7 @@ namespace FarPoint.Excel
         {
             // Fresh empty maps replace any loaded series data before they are handed to the
             // cell-data block.
-            this._p = new Dictionary<int, List<double>>();
+            this._values = new Dictionary<int, List<double>>();
             this._labels = new Dictionary<int, List<string>>();
             this._errorValues = new Dictionary<int, List<double>>();
             this._xValues = new Dictionary<int, List<double>>();
@@ -477,7 +477,7 @@ namespace FarPoint.Excel
             // up in this sheet's properties.
             sourceLink.StringValues = this._labels;
             sourceLink.SecondValues = this._errorValues;
-            sourceLink.FirstValues = this._p;
+            sourceLink.FirstValues = this._values;
             sourceLink.ThirdValues = this._xValues;
             sourceLink.WriteRecords(writer);
             base.Children.Add(sourceLink);

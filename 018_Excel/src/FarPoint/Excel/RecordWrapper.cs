@@ -7,7 +7,7 @@ namespace FarPoint.Excel
     {
         #region Members
 
-        private ChartContainer _a;
+        private ChartContainer _parent;
 
         private IBiff8Structure _structure;
 
@@ -18,10 +18,10 @@ namespace FarPoint.Excel
         /// <summary>
         /// The parent may be null, but then the index and sheet type getters throw.
         /// </summary>
-        public RecordWrapper(ChartContainer a, IBiff8Structure b)
+        public RecordWrapper(ChartContainer parent, IBiff8Structure structure)
         {
-            this._a = a;
-            this._structure = b;
+            this._parent = parent;
+            this._structure = structure;
         }
 
         #endregion
@@ -50,7 +50,7 @@ namespace FarPoint.Excel
 
         public ChartItem Parent
         {
-            get { return this._a; }
+            get { return this._parent; }
         }
 
         #endregion

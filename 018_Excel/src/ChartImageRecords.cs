@@ -55,23 +55,23 @@ internal class ChartImageRecords : ChartRecordBase
             return;
         }
         byte[] byBytes = null;
-        foreach (ChartRecordItem qu in this.Children)
+        foreach (ChartRecordItem child in this.Children)
         {
-            if (qu != null)
+            if (child != null)
             {
-                ChartRecordItem qu2 = qu;
-                IBiff8Structure p_e = qu2.Structure;
-                switch (p_e.Type)
+                ChartRecordItem childRecord = child;
+                IBiff8Structure record = childRecord.Structure;
+                switch (record.Type)
                 {
                     case BiffRec.BKHIM:
                     {
-                        BackgroundImage him = p_e as BackgroundImage;
+                        BackgroundImage him = record as BackgroundImage;
                         byBytes = him.imageBlob;
                         break;
                     }
                     case BiffRec.CONTINUE:
                     {
-                        Continue continue2 = p_e as Continue;
+                        Continue continue2 = record as Continue;
                         int length = byBytes != null ? byBytes.Length : 0;
                         byte[] combined = new byte[length + continue2.data.Length];
                         if (byBytes != null)

@@ -138,65 +138,65 @@ internal class PageSetupRecords : ChartRecordBase
         {
             return;
         }
-        foreach (ChartItem qu in this.Children)
+        foreach (ChartItem child in this.Children)
         {
-            if (qu is ChartRecordItem)
+            if (child is ChartRecordItem)
             {
-                ChartRecordItem qu2 = qu as ChartRecordItem;
-                IBiff8Structure p_e = qu2.Structure;
-                switch (p_e.Type)
+                ChartRecordItem childRecord = child as ChartRecordItem;
+                IBiff8Structure record = childRecord.Structure;
+                switch (record.Type)
                 {
                     case BiffRec.HEADER:
                         {
-                            Header header = p_e as Header;
+                            Header header = record as Header;
                             rec.BiffRead.ExcelSetHeader(this.SheetIndex, header.HeaderString);
                         }
                         break;
                     case BiffRec.FOOTER:
                         {
-                            Footer footer = p_e as Footer;
+                            Footer footer = record as Footer;
                             rec.BiffRead.ExcelSetFooter(this.SheetIndex, footer.FooterString);
                         }
                         break;
                     case BiffRec.HCENTER:
                         {
-                            HCenter center = p_e as HCenter;
+                            HCenter center = record as HCenter;
                             rec.BiffRead.ExcelSetHCenter(this.SheetIndex, center.hcenter);
                         }
                         break;
                     case BiffRec.VCENTER:
                         {
-                            VCenter center2 = p_e as VCenter;
+                            VCenter center2 = record as VCenter;
                             rec.BiffRead.ExcelSetVCenter(this.SheetIndex, center2.vcenter);
                         }
                         break;
                     case BiffRec.LEFTMARGIN:
                         {
-                            LeftMargin margin = p_e as LeftMargin;
+                            LeftMargin margin = record as LeftMargin;
                             rec.BiffRead.ExcelSetLeftMargin(this.SheetIndex, margin.Inches);
                         }
                         break;
                     case BiffRec.RIGHTMARGIN:
                         {
-                            RightMargin margin2 = p_e as RightMargin;
+                            RightMargin margin2 = record as RightMargin;
                             rec.BiffRead.ExcelSetRightMargin(this.SheetIndex, margin2.Inches);
                         }
                         break;
                     case BiffRec.TOPMARGIN:
                         {
-                            TopMargin margin3 = p_e as TopMargin;
+                            TopMargin margin3 = record as TopMargin;
                             rec.BiffRead.ExcelSetTopMargin(this.SheetIndex, margin3.Inches);
                         }
                         break;
                     case BiffRec.BOTTOMMARGIN:
                         {
-                            BottomMargin margin4 = p_e as BottomMargin;
+                            BottomMargin margin4 = record as BottomMargin;
                             rec.BiffRead.ExcelSetBottomMargin(this.SheetIndex, margin4.Inches);
                         }
                         break;
                     case BiffRec.SETUP:
                         {
-                            Setup setup = p_e as Setup;
+                            Setup setup = record as Setup;
                             rec.BiffRead.ExcelSetPageSetup(this.SheetIndex, setup.paperSize, setup.scale, setup.pageStart, setup.fitWidth, setup.fitHeight, setup.leftToRight, setup.isPortrait, setup.noPls, setup.noColor, setup.draft, setup.notes, setup.noOrient, setup.usePage, setup.endNote, setup.iRes, setup.iVRes, setup.numHdr, setup.numFtr, setup.copies, false);
                         }
                         break;

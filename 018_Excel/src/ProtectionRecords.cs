@@ -71,17 +71,17 @@ internal class ProtectionRecords : ChartRecordBase
         {
             return;
         }
-        foreach (ChartItem qu in this.Children)
+        foreach (ChartItem child in this.Children)
         {
-            if (qu is ChartRecordItem)
+            if (child is ChartRecordItem)
             {
-                ChartRecordItem qu2 = qu as ChartRecordItem;
-                IBiff8Structure p_e = qu2.Structure;
-                switch (p_e.Type)
+                ChartRecordItem childRecord = child as ChartRecordItem;
+                IBiff8Structure record = childRecord.Structure;
+                switch (record.Type)
                 {
                     case BiffRec.PROTECT:
                     {
-                        Protect protect = p_e as Protect;
+                        Protect protect = record as Protect;
                         rec.BiffRead.ExcelSetProtect(this.SheetIndex, protect.fLock);
                         break;
                     }

@@ -27,9 +27,9 @@ internal class DrawingObjectRecords : ChartRecordBase
                 MsoDrawingRecord record = new MsoDrawingRecord(this, rst, index + num);
                 if (record.RecordCount > 0)
                 {
-                    foreach (ChartItem qu in record.Children)
+                    foreach (ChartItem child in record.Children)
                     {
-                        this.Children.Add(qu);
+                        this.Children.Add(child);
                     }
                     num += record.RecordCount;
                 }
@@ -40,9 +40,9 @@ internal class DrawingObjectRecords : ChartRecordBase
                 ObjectRecord record2 = new ObjectRecord(this, rst, index + num);
                 if (record2.RecordCount > 0)
                 {
-                    foreach (ChartItem qu2 in record2.Children)
+                    foreach (ChartItem child2 in record2.Children)
                     {
-                        this.Children.Add(qu2);
+                        this.Children.Add(child2);
                     }
                     num += record2.RecordCount;
                     structure = rst[index + num];

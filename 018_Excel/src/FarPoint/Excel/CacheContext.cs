@@ -22,7 +22,7 @@ namespace FarPoint.Excel
             public MemoryFolder Folder { get; private set; }
 
             /// <summary>The VML drawing parts whose notes or pictures were read with document caching on.</summary>
-            internal System.Collections.Generic.List<string> _f = new System.Collections.Generic.List<string>();
+            internal System.Collections.Generic.List<string> VmlDrawingParts = new System.Collections.Generic.List<string>();
 
             /// <summary>The sheet drawings read with document caching on, by sheet, for a save to write again.</summary>
             internal System.Collections.Generic.Dictionary<short, EntityClassLibrary.DrawingML.CT_Drawing1> Drawings = new System.Collections.Generic.Dictionary<short, EntityClassLibrary.DrawingML.CT_Drawing1>();

@@ -177,7 +177,7 @@ namespace FarPoint.Excel
                     // The drawing file name is recorded in the cache state only when caching is on
                     // and at least one note or picture was read.
                     CacheContext.CacheState us = des.Cache;
-                    us._f.Add(xRels.FileName);
+                    us.VmlDrawingParts.Add(xRels.FileName);
                 }
             }
             return true;

@@ -176,8 +176,8 @@ namespace FarPoint.Excel
                 {
                     // The drawing file name is recorded in the cache state only when caching is on
                     // and at least one note or picture was read.
-                    CacheContext.CacheState us = des.Cache;
-                    us.VmlDrawingParts.Add(xRels.FileName);
+                    CacheContext.CacheState cacheState = des.Cache;
+                    cacheState.VmlDrawingParts.Add(xRels.FileName);
                 }
             }
             return true;

@@ -67,90 +67,90 @@ internal partial class ChartAxisBuilder
     }
 
     /// <summary>
-    /// Both outputs are null when the axis element is null. d stays null when the axis has no
+    /// Both outputs are null when the axis element is null. axisTitle stays null when the axis has no
     /// title, so callers must check both.
     /// </summary>
-    private static void BuildDateAxis(CT_DateAx a, CT_OfficeStyleSheet b, out ValueAxisSettings c, out CellTextFormat d)
+    private static void BuildDateAxis(CT_DateAx dateAxis, CT_OfficeStyleSheet styleSheet, out ValueAxisSettings axisSettings, out CellTextFormat axisTitle)
     {
-        c = null;
-        d = null;
-        if (a != null)
+        axisSettings = null;
+        axisTitle = null;
+        if (dateAxis != null)
         {
-            if (a.title != null)
+            if (dateAxis.title != null)
             {
-                d = new CellTextFormat();
-                d.FormulaText = ChartAxisBuilder.DefaultTitleText2;
+                axisTitle = new CellTextFormat();
+                axisTitle.FormulaText = ChartAxisBuilder.DefaultTitleText2;
                 FontStyle fontStyle;
-                ReadTitleProperties(a.title, b, d, 10F, out fontStyle);
+                ReadTitleProperties(dateAxis.title, styleSheet, axisTitle, 10F, out fontStyle);
                 // With a Regular style the shared DefaultFont instance is reused; any other style
                 // builds a new font with the same name and size. Without a DefaultFont,
                 // DefaultFontName at 10 points is used.
-                if (d.Font == null)
+                if (axisTitle.Font == null)
                     if (ChartAxisBuilder.DefaultFont != null)
-                        d.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
+                        axisTitle.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
                     else
-                        d.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
-                if (d.ForeColor.IsEmpty)
-                    d.ForeColor = ChartAxisBuilder.DefaultTextColor;
+                        axisTitle.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
+                if (axisTitle.ForeColor.IsEmpty)
+                    axisTitle.ForeColor = ChartAxisBuilder.DefaultTextColor;
             }
-            c = new ValueAxisSettings();
-            c.IsAutoMin = true;
+            axisSettings = new ValueAxisSettings();
+            axisSettings.IsAutoMin = true;
             // -1 marks an element that was absent from the file.
-            c.Precision = a.axId == null ? -1 : (int)a.axId.val;
-            c.TickCount = a.crossAx == null ? -1 : (int)a.crossAx.val;
-            c.Format = new CellStyle();
-            if (a.delete != null && a.delete.val)
-                c.IsLogarithmic = false;
-            if (a.Item != null)
+            axisSettings.Precision = dateAxis.axId == null ? -1 : (int)dateAxis.axId.val;
+            axisSettings.TickCount = dateAxis.crossAx == null ? -1 : (int)dateAxis.crossAx.val;
+            axisSettings.Format = new CellStyle();
+            if (dateAxis.delete != null && dateAxis.delete.val)
+                axisSettings.IsLogarithmic = false;
+            if (dateAxis.Item != null)
             {
                 // The current values are passed in so that an unrecognised crossing leaves them
                 // unchanged.
-                double axisAt = c.MajorUnit;
-                AxisLocation axisLocation = c.Location;
-                ReadCrossesValue(a.Item, ref axisLocation, ref axisAt);
-                c.MajorUnit = axisAt;
-                c.Location = axisLocation;
+                double axisAt = axisSettings.MajorUnit;
+                AxisLocation axisLocation = axisSettings.Location;
+                ReadCrossesValue(dateAxis.Item, ref axisLocation, ref axisAt);
+                axisSettings.MajorUnit = axisAt;
+                axisSettings.Location = axisLocation;
             }
             // Units and scaling are read only when the base time unit is absent or is day; other
             // base units leave these settings at their defaults.
-            if ((a.baseTimeUnit == null || (a.baseTimeUnit != null && a.baseTimeUnit.val == ST_TimeUnit.days)))
+            if ((dateAxis.baseTimeUnit == null || (dateAxis.baseTimeUnit != null && dateAxis.baseTimeUnit.val == ST_TimeUnit.days)))
             {
-                ApplyAxisUnits(a.majorUnit, a.minorUnit, c);
+                ApplyAxisUnits(dateAxis.majorUnit, dateAxis.minorUnit, axisSettings);
             }
-            ApplyAutoFlag(a.auto, c);
-            if ((a.baseTimeUnit == null || (a.baseTimeUnit != null && a.baseTimeUnit.val == ST_TimeUnit.days)))
+            ApplyAutoFlag(dateAxis.auto, axisSettings);
+            if ((dateAxis.baseTimeUnit == null || (dateAxis.baseTimeUnit != null && dateAxis.baseTimeUnit.val == ST_TimeUnit.days)))
             {
-                ApplyScaling(a.scaling, c);
+                ApplyScaling(dateAxis.scaling, axisSettings);
             }
-            ApplyLabelOffset(a.lblOffset, c);
-            ApplyAxisNumberFormat(a.numFmt, c);
+            ApplyLabelOffset(dateAxis.lblOffset, axisSettings);
+            ApplyAxisNumberFormat(dateAxis.numFmt, axisSettings);
             // The date axis always gets a CrossesAt of 1.0, whatever the file holds.
-            c.CrossesAt = 1.0;
-            c.IsInverted = true;
+            axisSettings.CrossesAt = 1.0;
+            axisSettings.IsInverted = true;
             // ParseTickMark returns false for a missing element, so a date axis with no major tick
             // mark element ends up with IsHidden false. The value and series axes handle this case
             // differently.
-            c.Format.IsHidden = ParseTickMark(a.majorTickMark);
-            c.Format.IsLocked = ParseTickMark(a.minorTickMark);
-            c.Format.IsMerged = ParseTickLabelVisible(a.tickLblPos);
-            c.Format.TopBorder = CreateLineBorder(a.spPr, b);
+            axisSettings.Format.IsHidden = ParseTickMark(dateAxis.majorTickMark);
+            axisSettings.Format.IsLocked = ParseTickMark(dateAxis.minorTickMark);
+            axisSettings.Format.IsMerged = ParseTickLabelVisible(dateAxis.tickLblPos);
+            axisSettings.Format.TopBorder = CreateLineBorder(dateAxis.spPr, styleSheet);
             // A gridlines element without shape properties still turns the gridlines on, with a
             // default visible border.
-            if (a.majorGridlines != null)
+            if (dateAxis.majorGridlines != null)
             {
-                if (a.majorGridlines.spPr != null)
-                    c.Format.BottomBorder = CreateLineBorder(a.majorGridlines.spPr, b);
+                if (dateAxis.majorGridlines.spPr != null)
+                    axisSettings.Format.BottomBorder = CreateLineBorder(dateAxis.majorGridlines.spPr, styleSheet);
                 else
-                    c.Format.BottomBorder = new CellBorder(true);
+                    axisSettings.Format.BottomBorder = new CellBorder(true);
             }
-            if (a.minorGridlines != null)
+            if (dateAxis.minorGridlines != null)
             {
-                if (a.minorGridlines.spPr != null)
-                    c.Format.LeftBorder = CreateLineBorder(a.minorGridlines.spPr, b);
+                if (dateAxis.minorGridlines.spPr != null)
+                    axisSettings.Format.LeftBorder = CreateLineBorder(dateAxis.minorGridlines.spPr, styleSheet);
                 else
-                    c.Format.LeftBorder = new CellBorder(true);
+                    axisSettings.Format.LeftBorder = new CellBorder(true);
             }
-            ApplyTextProperties(a.txPr, a.spPr, b, c.Format);
+            ApplyTextProperties(dateAxis.txPr, dateAxis.spPr, styleSheet, axisSettings.Format);
         }
     }
 
@@ -158,84 +158,84 @@ internal partial class ChartAxisBuilder
     /// Same layout as BuildDateAxis. In addition, this reads display units, the crossBetween
     /// setting and, for SpreadWin only, the title overlay and manual layout.
     /// </summary>
-    private static void BuildValueAxis(CT_ValAx a, CT_OfficeStyleSheet b, out CategoryAxisSettings c, out CellTextFormat d)
+    private static void BuildValueAxis(CT_ValAx valueAxis, CT_OfficeStyleSheet styleSheet, out CategoryAxisSettings axisSettings, out CellTextFormat axisTitle)
     {
         // Computed once, because the SpreadWin-only branch below depends on it.
         bool isSupportSpreadWin = supportedProduct != null && supportedProduct.Product == SupportedProduct.SpreadWin;
-        c = null;
-        d = null;
-        if (a != null)
+        axisSettings = null;
+        axisTitle = null;
+        if (valueAxis != null)
         {
-            if (a.title != null)
+            if (valueAxis.title != null)
             {
-                d = new CellTextFormat();
-                d.FormulaText = ChartAxisBuilder.DefaultTitleText2;
+                axisTitle = new CellTextFormat();
+                axisTitle.FormulaText = ChartAxisBuilder.DefaultTitleText2;
                 FontStyle fontStyle;
-                ReadTitleProperties(a.title, b, d, 10F, out fontStyle);
-                if (d.Font == null)
+                ReadTitleProperties(valueAxis.title, styleSheet, axisTitle, 10F, out fontStyle);
+                if (axisTitle.Font == null)
                     if (ChartAxisBuilder.DefaultFont != null)
-                        d.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
+                        axisTitle.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
                     else
-                        d.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
-                if (d.ForeColor.IsEmpty)
-                    d.ForeColor = ChartAxisBuilder.DefaultTextColor;
+                        axisTitle.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
+                if (axisTitle.ForeColor.IsEmpty)
+                    axisTitle.ForeColor = ChartAxisBuilder.DefaultTextColor;
             }
-            c = new CategoryAxisSettings();
-            c.Index = a.axId == null ? -1 : (int)a.axId.val;
-            c.Count = a.crossAx == null ? -1 : (int)a.crossAx.val;
+            axisSettings = new CategoryAxisSettings();
+            axisSettings.Index = valueAxis.axId == null ? -1 : (int)valueAxis.axId.val;
+            axisSettings.Count = valueAxis.crossAx == null ? -1 : (int)valueAxis.crossAx.val;
             if (isSupportSpreadWin)
             {
-                if (a.title != null && a.title.overlay != null)
-                    d.IsLocked = c.IsOpposite = a.title.overlay.val;
-                if (a.title!=null && a.title.layout!=null&&a.title.layout.manualLayout != null)
-                    c.IsCrossingAtMax = true;
+                if (valueAxis.title != null && valueAxis.title.overlay != null)
+                    axisTitle.IsLocked = axisSettings.IsOpposite = valueAxis.title.overlay.val;
+                if (valueAxis.title!=null && valueAxis.title.layout!=null&&valueAxis.title.layout.manualLayout != null)
+                    axisSettings.IsCrossingAtMax = true;
             }
-            if (a.delete != null && a.delete.val)
-                c.IsReversed = false;
-            if (a.Item != null)
+            if (valueAxis.delete != null && valueAxis.delete.val)
+                axisSettings.IsReversed = false;
+            if (valueAxis.Item != null)
             {
                 // Seeded with the current values, so an unrecognised crossing leaves them
                 // unchanged.
-                double axisAt = c.Spacing;
-                AxisLocation axisLocation = c.Location;
-                ReadCrossesValue(a.Item, ref axisLocation, ref axisAt);
-                c.Spacing = axisAt;
-                c.Location = axisLocation;
+                double axisAt = axisSettings.Spacing;
+                AxisLocation axisLocation = axisSettings.Location;
+                ReadCrossesValue(valueAxis.Item, ref axisLocation, ref axisAt);
+                axisSettings.Spacing = axisAt;
+                axisSettings.Location = axisLocation;
             }
-            c.Format = new CellStyle();
-            ApplyScaling(a.scaling, c);
-            ApplyAxisUnits(a.majorUnit, a.minorUnit, c);
-            ApplyDisplayUnits(a.dispUnits, c);
-            ApplyAxisNumberFormat(a.numFmt, c);
+            axisSettings.Format = new CellStyle();
+            ApplyScaling(valueAxis.scaling, axisSettings);
+            ApplyAxisUnits(valueAxis.majorUnit, valueAxis.minorUnit, axisSettings);
+            ApplyDisplayUnits(valueAxis.dispUnits, axisSettings);
+            ApplyAxisNumberFormat(valueAxis.numFmt, axisSettings);
             // For value axes a missing major tick mark element sets IsHidden to true, unlike the
             // date axis.
-            if (a.majorTickMark == null)
-                c.Format.IsHidden = true;
+            if (valueAxis.majorTickMark == null)
+                axisSettings.Format.IsHidden = true;
             else
-                c.Format.IsHidden = ParseTickMark(a.majorTickMark);
-            c.Format.IsLocked = ParseTickMark(a.minorTickMark);
-            c.Format.IsMerged = ParseTickLabelVisible(a.tickLblPos);
-            if (a.crossBetween != null)
+                axisSettings.Format.IsHidden = ParseTickMark(valueAxis.majorTickMark);
+            axisSettings.Format.IsLocked = ParseTickMark(valueAxis.minorTickMark);
+            axisSettings.Format.IsMerged = ParseTickLabelVisible(valueAxis.tickLblPos);
+            if (valueAxis.crossBetween != null)
             {
                 // midCat gives false; every other crossBetween value gives true.
-                c.IsTickMarksVisible = (a.crossBetween.val == ST_CrossBetween.midCat ? false : true);
+                axisSettings.IsTickMarksVisible = (valueAxis.crossBetween.val == ST_CrossBetween.midCat ? false : true);
             }
-            c.Format.TopBorder = CreateLineBorder(a.spPr, b);
-            if (a.majorGridlines != null)
+            axisSettings.Format.TopBorder = CreateLineBorder(valueAxis.spPr, styleSheet);
+            if (valueAxis.majorGridlines != null)
             {
-                if (a.majorGridlines.spPr != null)
-                    c.Format.BottomBorder = CreateLineBorder(a.majorGridlines.spPr, b);
+                if (valueAxis.majorGridlines.spPr != null)
+                    axisSettings.Format.BottomBorder = CreateLineBorder(valueAxis.majorGridlines.spPr, styleSheet);
                 else
-                    c.Format.BottomBorder = new CellBorder(true);
+                    axisSettings.Format.BottomBorder = new CellBorder(true);
             }
-            if (a.minorGridlines != null)
+            if (valueAxis.minorGridlines != null)
             {
-                if (a.minorGridlines.spPr != null)
-                    c.Format.LeftBorder = CreateLineBorder(a.minorGridlines.spPr, b);
+                if (valueAxis.minorGridlines.spPr != null)
+                    axisSettings.Format.LeftBorder = CreateLineBorder(valueAxis.minorGridlines.spPr, styleSheet);
                 else
-                    c.Format.LeftBorder = new CellBorder(true);
+                    axisSettings.Format.LeftBorder = new CellBorder(true);
             }
-            ApplyTextProperties(a.txPr, a.spPr, b, c.Format);
+            ApplyTextProperties(valueAxis.txPr, valueAxis.spPr, styleSheet, axisSettings.Format);
         }
     }
 
@@ -356,77 +356,77 @@ internal partial class ChartAxisBuilder
     /// <summary>
     /// Same layout as BuildDateAxis, plus label and tick-mark skip and the axis position.
     /// </summary>
-    private static void BuildSeriesAxis(CT_SerAx a, CT_OfficeStyleSheet b, out SeriesAxisSettings c, out CellTextFormat d)
+    private static void BuildSeriesAxis(CT_SerAx seriesAxis, CT_OfficeStyleSheet styleSheet, out SeriesAxisSettings axisSettings, out CellTextFormat axisTitle)
     {
-        c = null;
-        d = null;
-        if (a != null)
+        axisSettings = null;
+        axisTitle = null;
+        if (seriesAxis != null)
         {
-            if (a.title != null)
+            if (seriesAxis.title != null)
             {
-                d = new CellTextFormat();
-                d.FormulaText = ChartAxisBuilder.DefaultTitleText2;
+                axisTitle = new CellTextFormat();
+                axisTitle.FormulaText = ChartAxisBuilder.DefaultTitleText2;
                 FontStyle fontStyle;
-                ReadTitleProperties(a.title, b, d, 10F, out fontStyle);
-                if (d.Font == null)
+                ReadTitleProperties(seriesAxis.title, styleSheet, axisTitle, 10F, out fontStyle);
+                if (axisTitle.Font == null)
                     if (ChartAxisBuilder.DefaultFont != null)
-                        d.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
+                        axisTitle.Font = fontStyle == FontStyle.Regular ? ChartAxisBuilder.DefaultFont : CreateFont(ChartAxisBuilder.DefaultFont.Name, ChartAxisBuilder.DefaultFont.Size, fontStyle);
                     else
-                        d.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
-                if (d.ForeColor.IsEmpty)
-                    d.ForeColor = ChartAxisBuilder.DefaultTextColor;
+                        axisTitle.Font = CreateFont(ChartAxisBuilder.DefaultFontName, 10F, fontStyle);
+                if (axisTitle.ForeColor.IsEmpty)
+                    axisTitle.ForeColor = ChartAxisBuilder.DefaultTextColor;
             }
-            c = new SeriesAxisSettings();
-            if (a.delete != null && a.delete.val)
-                c.IsStacked = false;
-            ApplyScaling(a.scaling, c);
-            ApplyAxisNumberFormat(a.numFmt, c);
+            axisSettings = new SeriesAxisSettings();
+            if (seriesAxis.delete != null && seriesAxis.delete.val)
+                axisSettings.IsStacked = false;
+            ApplyScaling(seriesAxis.scaling, axisSettings);
+            ApplyAxisNumberFormat(seriesAxis.numFmt, axisSettings);
             // The label skip is set before tickMarkSkip is read, so a tick-mark skip above 1
             // overrides the IsInverted value set here.
-            c.Origin = GetTickLabelSkip(a.tickLblSkip);
-            if (c.Origin == 1)
+            axisSettings.Origin = GetTickLabelSkip(seriesAxis.tickLblSkip);
+            if (axisSettings.Origin == 1)
             {
-                c.IsInverted = true;
+                axisSettings.IsInverted = true;
             }
 
-            if (a.axPos != null)
+            if (seriesAxis.axPos != null)
             {
                 // Right and top positions map to AtMaximum; every other position, including bottom
                 // and left, maps to AtMinimum.
-                c.Location = a.axPos.val == ST_AxPos.r || a.axPos.val == ST_AxPos.t ? AxisLocation.AtMaximum : AxisLocation.AtMinimum;
+                axisSettings.Location = seriesAxis.axPos.val == ST_AxPos.r || seriesAxis.axPos.val == ST_AxPos.t ? AxisLocation.AtMaximum : AxisLocation.AtMinimum;
             }
 
             // A skip of 0 or 1 keeps the automatic tick spacing.
-            if (a.tickMarkSkip != null && a.tickMarkSkip.val > 1)
+            if (seriesAxis.tickMarkSkip != null && seriesAxis.tickMarkSkip.val > 1)
             {
-                c.IsAutoMajor = false;
-                c.IsInverted = false;
-                c.MajorUnit = (int)a.tickMarkSkip.val;
+                axisSettings.IsAutoMajor = false;
+                axisSettings.IsInverted = false;
+                axisSettings.MajorUnit = (int)seriesAxis.tickMarkSkip.val;
 
             }
-            c.Format = new CellStyle();
-            if (a.majorTickMark == null)
-                c.Format.IsHidden = true;
+            axisSettings.Format = new CellStyle();
+            if (seriesAxis.majorTickMark == null)
+                axisSettings.Format.IsHidden = true;
             else
-                c.Format.IsHidden = ParseTickMark(a.majorTickMark);
-            c.Format.IsLocked = ParseTickMark(a.minorTickMark);
-            c.Format.IsMerged = ParseTickLabelVisible(a.tickLblPos);
-            c.Format.TopBorder = CreateLineBorder(a.spPr, b);
-            if (a.majorGridlines != null)
+                axisSettings.Format.IsHidden = ParseTickMark(seriesAxis.majorTickMark);
+            axisSettings.Format.IsLocked = ParseTickMark(seriesAxis.minorTickMark);
+            axisSettings.Format.IsMerged = ParseTickLabelVisible(seriesAxis.tickLblPos);
+            axisSettings.Format.TopBorder = CreateLineBorder(seriesAxis.spPr, styleSheet);
+            if (seriesAxis.majorGridlines != null)
             {
-                if (a.majorGridlines.spPr != null)
-                    c.Format.BottomBorder = CreateLineBorder(a.majorGridlines.spPr, b);
+                if (seriesAxis.majorGridlines.spPr != null)
+                    axisSettings.Format.BottomBorder = CreateLineBorder(seriesAxis.majorGridlines.spPr, styleSheet);
                 else
-                    c.Format.BottomBorder = new CellBorder(true);
+                    axisSettings.Format.BottomBorder = new CellBorder(true);
             }
-            if (a.minorGridlines != null)
+            if (seriesAxis.minorGridlines != null)
             {
-                if (a.minorGridlines.spPr != null)
-                    c.Format.LeftBorder = CreateLineBorder(a.minorGridlines.spPr, b);
+                if (seriesAxis.minorGridlines.spPr != null)
+                    axisSettings.Format.LeftBorder = CreateLineBorder(seriesAxis.minorGridlines.spPr, styleSheet);
                 else
-                    c.Format.LeftBorder = new CellBorder(true);
+                    axisSettings.Format.LeftBorder = new CellBorder(true);
             }
-            ApplyTextProperties(a.txPr, a.spPr, b, c.Format);
+            ApplyTextProperties(seriesAxis.txPr, seriesAxis.spPr, styleSheet, axisSettings.Format);
         }
     }
 
@@ -434,34 +434,34 @@ internal partial class ChartAxisBuilder
     /// Each bound, when present, turns off its auto flag. Orientation values other than minMax and
     /// maxMin leave IsReversed unchanged.
     /// </summary>
-    private static void ApplyScaling(CT_Scaling a, AxisBase b)
+    private static void ApplyScaling(CT_Scaling scaling, AxisBase axis)
     {
-        if (a != null)
+        if (scaling != null)
         {
-            if (a.max != null)
+            if (scaling.max != null)
             {
-                b.IsAutoMax = false;
-                b.Minimum = a.max.val;
+                axis.IsAutoMax = false;
+                axis.Minimum = scaling.max.val;
             }
-            if (a.min != null)
+            if (scaling.min != null)
             {
-                b.IsAutoMin = false;
-                b.Maximum = a.min.val;
+                axis.IsAutoMin = false;
+                axis.Maximum = scaling.min.val;
             }
-            if (a.orientation != null)
+            if (scaling.orientation != null)
             {
-                var v = a.orientation.val;
+                var v = scaling.orientation.val;
                 if (v == ST_Orientation.minMax)
-                    b.IsReversed = false;
+                    axis.IsReversed = false;
                 else if (v == ST_Orientation.maxMin)
-                    b.IsReversed = true;
+                    axis.IsReversed = true;
             }
             // The log base is applied only to CategoryAxisSettings; other axis kinds ignore it.
-            if (a.logBase != null && b is CategoryAxisSettings)
+            if (scaling.logBase != null && axis is CategoryAxisSettings)
             {
-                var o = b as CategoryAxisSettings;
+                var o = axis as CategoryAxisSettings;
                 o.IsAutoSpacing = true;
-                o.Offset = a.logBase.val;
+                o.Offset = scaling.logBase.val;
             }
         }
     }
@@ -513,10 +513,10 @@ internal partial class ChartAxisBuilder
     /// Every kind of tick mark except none counts as visible. A missing element counts as no tick
     /// marks.
     /// </summary>
-    private static bool ParseTickMark(CT_TickMark a)
+    private static bool ParseTickMark(CT_TickMark tickMark)
     {
-        if (a != null)
-            switch (a.val)
+        if (tickMark != null)
+            switch (tickMark.val)
             {
                 case ST_TickMark.cross:
                     return true;
@@ -530,10 +530,10 @@ internal partial class ChartAxisBuilder
         return false;
     }
 
-    private static bool ParseExtTickMarks(CT_TickMarks a)
+    private static bool ParseExtTickMarks(CT_TickMarks tickMarks)
     {
-        if (a != null)
-            switch (a.type)
+        if (tickMarks != null)
+            switch (tickMarks.type)
             {
                 case ST_TickMarksType.cross:
                     return true;
@@ -551,10 +551,10 @@ internal partial class ChartAxisBuilder
     /// Labels count as shown unless the position is none. A missing element also means shown,
     /// unlike tick marks.
     /// </summary>
-    private static bool ParseTickLabelVisible(CT_TickLblPos a)
+    private static bool ParseTickLabelVisible(CT_TickLblPos tickLabelPosition)
     {
-        if (a != null)
-            switch (a.val)
+        if (tickLabelPosition != null)
+            switch (tickLabelPosition.val)
             {
                 case ST_TickLblPos.high:
                     return true;
@@ -568,51 +568,51 @@ internal partial class ChartAxisBuilder
         return true;
     }
 
-    private static CellBorder CreateLineBorder(FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ShapeProperties a, CT_OfficeStyleSheet b)
+    private static CellBorder CreateLineBorder(FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ShapeProperties shapeProperties, CT_OfficeStyleSheet styleSheet)
     {
 
         // Returns null when there are no shape properties or no line element. The writers then
         // skip the rule line, or turn off the major gridline.
         CellBorder ret = null;
-        if (a != null && a.ln != null)
+        if (shapeProperties != null && shapeProperties.ln != null)
         {
             ret = new CellBorder();
             // The fill checks run in order, so noFill wins over solidFill and solidFill wins over
             // gradFill. A line with none of these gets a border with no Line set.
-            if (a.ln.noFill != null)
+            if (shapeProperties.ln.noFill != null)
             {
                 ret.IsVisible = false;
                 BorderLine borderLine = new BorderLine();
                 borderLine.Style = LineStyle.None;
                 ret.Line = borderLine;
             }
-            else if (a.ln.solidFill != null)
+            else if (shapeProperties.ln.solidFill != null)
             {
                 ret.IsVisible = true;
                 BorderLine borderLine = new BorderLine();
-                borderLine.LineColor = GetSolidFillColor(a.ln.solidFill, b);
+                borderLine.LineColor = GetSolidFillColor(shapeProperties.ln.solidFill, styleSheet);
                 // The line width is stored in EMUs and converted to points. If EmuPerPoint is
                 // 12700, a width of 25400 gives 2 points.
-                borderLine.Width = a.ln.w / ChartAxisBuilder.EmuPerPoint;
+                borderLine.Width = shapeProperties.ln.w / ChartAxisBuilder.EmuPerPoint;
                 borderLine.Style = LineStyle.Solid;
                 ret.Line = borderLine;
             }
-            else if (a.ln.gradFill != null)
+            else if (shapeProperties.ln.gradFill != null)
             {
                 ret.IsVisible = true;
                 BorderLine borderLine = new BorderLine();
                 // A line can't show a gradient, so the first gradient stop with a non-empty color
                 // becomes the line color. If every stop is empty, LineColor keeps its default.
-                for (int i = 0; i < a.ln.gradFill.gsLst.Length; i++)
+                for (int i = 0; i < shapeProperties.ln.gradFill.gsLst.Length; i++)
                 {
-                    Color color = GetGradientStopColor(a.ln.gradFill.gsLst[i], b);
+                    Color color = GetGradientStopColor(shapeProperties.ln.gradFill.gsLst[i], styleSheet);
                     if (!color.IsEmpty)
                     {
                         borderLine.LineColor = color;
                         break;
                     }
                 }
-                borderLine.Width = a.ln.w / ChartAxisBuilder.EmuPerPoint;
+                borderLine.Width = shapeProperties.ln.w / ChartAxisBuilder.EmuPerPoint;
                 borderLine.Style = LineStyle.Solid;
                 ret.Line = borderLine;
             }
@@ -624,45 +624,45 @@ internal partial class ChartAxisBuilder
     /// Same rules as CreateLineBorder, but for the extended-format shape properties and their color
     /// helpers.
     /// </summary>
-    private static CellBorder CreateExtLineBorder(FarPoint.Excel.EntityClassLibrary.DrawingEx.CT_ShapeProperties a, CT_OfficeStyleSheet b)
+    private static CellBorder CreateExtLineBorder(FarPoint.Excel.EntityClassLibrary.DrawingEx.CT_ShapeProperties shapeProperties, CT_OfficeStyleSheet styleSheet)
     {
 
         CellBorder ret = null;
-        if (a != null && a.ln != null)
+        if (shapeProperties != null && shapeProperties.ln != null)
         {
             ret = new CellBorder();
-            if (a.ln.noFill != null)
+            if (shapeProperties.ln.noFill != null)
             {
                 ret.IsVisible = false;
                 BorderLine borderLine = new BorderLine();
                 borderLine.Style = LineStyle.None;
                 ret.Line = borderLine;
             }
-            else if (a.ln.solidFill != null)
+            else if (shapeProperties.ln.solidFill != null)
             {
                 ret.IsVisible = true;
                 BorderLine borderLine = new BorderLine();
-                borderLine.LineColor = GetSolidFillColor(a.ln.solidFill, b);
+                borderLine.LineColor = GetSolidFillColor(shapeProperties.ln.solidFill, styleSheet);
                 // The width is again converted from EMUs to points.
-                borderLine.Width = a.ln.w / ChartAxisBuilder.EmuPerPoint;
+                borderLine.Width = shapeProperties.ln.w / ChartAxisBuilder.EmuPerPoint;
                 borderLine.Style = LineStyle.Solid;
                 ret.Line = borderLine;
             }
-            else if (a.ln.gradFill != null)
+            else if (shapeProperties.ln.gradFill != null)
             {
                 ret.IsVisible = true;
                 BorderLine borderLine = new BorderLine();
                 // The first gradient stop with a non-empty color wins, as in CreateLineBorder.
-                for (int i = 0; i < a.ln.gradFill.gsLst.Length; i++)
+                for (int i = 0; i < shapeProperties.ln.gradFill.gsLst.Length; i++)
                 {
-                    Color color = GetGradientStopColor(a.ln.gradFill.gsLst[i], b);
+                    Color color = GetGradientStopColor(shapeProperties.ln.gradFill.gsLst[i], styleSheet);
                     if (!color.IsEmpty)
                     {
                         borderLine.LineColor = color;
                         break;
                     }
                 }
-                borderLine.Width = a.ln.w / ChartAxisBuilder.EmuPerPoint;
+                borderLine.Width = shapeProperties.ln.w / ChartAxisBuilder.EmuPerPoint;
                 borderLine.Style = LineStyle.Solid;
                 ret.Line = borderLine;
             }
@@ -674,29 +674,29 @@ internal partial class ChartAxisBuilder
     /// The text defaults come first, so that the shape fill and body properties are applied to a
     /// style that already has its font and color.
     /// </summary>
-    private static void ApplyTextProperties(CT_TextBody a, FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ShapeProperties b, CT_OfficeStyleSheet c, CellStyle style)
+    private static void ApplyTextProperties(CT_TextBody textBody, FarPoint.Excel.EntityClassLibrary.DrawingML.CT_ShapeProperties shapeProperties, CT_OfficeStyleSheet styleSheet, CellStyle style)
     {
-        ApplyTextDefaults(a, c, style);
-        if (b != null)
+        ApplyTextDefaults(textBody, styleSheet, style);
+        if (shapeProperties != null)
         {
             Pattern pattern;
-            GetShapePattern(b, c, out pattern);
+            GetShapePattern(shapeProperties, styleSheet, out pattern);
             if (pattern != null)
                 style.Fill = pattern.Fill;
         }
-        if (a != null)
-            ApplyBodyProperties(style, a.bodyPr);
+        if (textBody != null)
+            ApplyBodyProperties(style, textBody.bodyPr);
     }
 
     /// <summary>
     /// When the text body is null, only the fallback font and color at the end are applied.
     /// </summary>
-    private static void ApplyTextDefaults(CT_TextBody a, CT_OfficeStyleSheet b, CellStyle style)
+    private static void ApplyTextDefaults(CT_TextBody textBody, CT_OfficeStyleSheet styleSheet, CellStyle style)
     {
-        if (a != null)
+        if (textBody != null)
         {
             FontStyle fontstyle;
-            style.Font = GetTextBodyFont(a, b, 10F, out fontstyle);
+            style.Font = GetTextBodyFont(textBody, styleSheet, 10F, out fontstyle);
             if (style.Font == null)
             {
                 if (ChartAxisBuilder.DefaultFont != null)
@@ -706,9 +706,9 @@ internal partial class ChartAxisBuilder
             }
             // Only the default run fill of the first paragraph sets the label color; later
             // paragraphs are ignored.
-            if (a != null && a.p != null && a.p.Length > 0 && a.p[0].pPr != null && a.p[0].pPr.defRPr != null && a.p[0].pPr.defRPr.solidFill != null)
+            if (textBody != null && textBody.p != null && textBody.p.Length > 0 && textBody.p[0].pPr != null && textBody.p[0].pPr.defRPr != null && textBody.p[0].pPr.defRPr.solidFill != null)
             {
-                style.ForeColor = GetSolidFillColor(a.p[0].pPr.defRPr.solidFill, b);
+                style.ForeColor = GetSolidFillColor(textBody.p[0].pPr.defRPr.solidFill, styleSheet);
             }
         }
         // This fallback also covers a null text body, so style.Font is never left null.
@@ -722,58 +722,58 @@ internal partial class ChartAxisBuilder
     /// Sends a date axis to the reader as the category axis with index 0. Readers that implement
     /// JalneFenChartReader2 get the overloads that take more settings.
     /// </summary>
-    private static void WriteCategoryAxis(JalneFenChartReader a, short b, int c, PlotAreaType d, ValueAxisSettings axis)
+    private static void WriteCategoryAxis(JalneFenChartReader host, short sheetIndex, int chartIndex, PlotAreaType plotAreaType, ValueAxisSettings axis)
     {
         bool isSupportSpreadWin = supportedProduct != null && supportedProduct.Product == SupportedProduct.SpreadWin;
         if (axis != null)
         {
-            if (a is JalneFenChartReader2)
+            if (host is JalneFenChartReader2)
             {
-                ((JalneFenChartReader2)a).ExcelCreateXAxis(b, c, 0, d, axis.Location, axis.MajorUnit, axis.IsAutoMin, axis.IsVisible);
+                ((JalneFenChartReader2)host).ExcelCreateXAxis(sheetIndex, chartIndex, 0, plotAreaType, axis.Location, axis.MajorUnit, axis.IsAutoMin, axis.IsVisible);
             }
             else
             {
-                a.ExcelCreateXAxis(b, c, 0, d, axis.Location);
+                host.ExcelCreateXAxis(sheetIndex, chartIndex, 0, plotAreaType, axis.Location);
             }
 
             // This overload of ExcelSetAxisScale takes the reversal, auto and crossing settings.
             // The later call with more arguments sends the bounds and units.
-            a.ExcelSetAxisScale(b, c, d, AxisType.CategoryAxis, 0, axis.IsReversed, axis.IsAutoMax, axis.IsInverted, axis.CrossesAt);
-            if (a is JalneFenChartReader2)
+            host.ExcelSetAxisScale(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, axis.IsReversed, axis.IsAutoMax, axis.IsInverted, axis.CrossesAt);
+            if (host is JalneFenChartReader2)
             {
-                ((JalneFenChartReader2)a).ExcelSetAxisLabelFormat(b, c, d, AxisType.CategoryAxis, 0, false, axis.LabelSkip, axis.Title, axis.IsAutoMin);
+                ((JalneFenChartReader2)host).ExcelSetAxisLabelFormat(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, false, axis.LabelSkip, axis.Title, axis.IsAutoMin);
             }
             else
             {
-                a.ExcelSetAxisLabelFormat(b, c, d, AxisType.CategoryAxis, 0, false, axis.LabelSkip, axis.Title);
+                host.ExcelSetAxisLabelFormat(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, false, axis.LabelSkip, axis.Title);
             }
             //According the spec
             //Competitive "A notable problem with this element is that it can only
             //               offset the labels by a certain percentage (between 0 and 100) of the space between two category gridlines,
             //               so unless the distance between two category gridlines is set to 2 mm, this element is unable to offset labels by 1 mm.
-            if ((isSupportSpreadWin && d == PlotAreaType.YPlotArea && axis.TickLabelRotation > 0 && (a is JalneFenChartReader8 || axis.TickLabelRotation != 100)) ||
-               d == PlotAreaType.YPlotArea && axis.TickLabelRotation > 0 && axis.TickLabelRotation != 100 ||
+            if ((isSupportSpreadWin && plotAreaType == PlotAreaType.YPlotArea && axis.TickLabelRotation > 0 && (host is JalneFenChartReader8 || axis.TickLabelRotation != 100)) ||
+               plotAreaType == PlotAreaType.YPlotArea && axis.TickLabelRotation > 0 && axis.TickLabelRotation != 100 ||
                axis.IsTickMarksVisible)
             {
                 // The receiver reads these entries by their string keys, so changing the key names
                 // changes what the reader gets.
                 Dictionary<string, object> axisTest = new Dictionary<string, object>();
                 Dictionary<string, object> axisSetting = new Dictionary<string, object>();
-                axisSetting.Add("PlotAreaType", d);
+                axisSetting.Add("PlotAreaType", plotAreaType);
                 axisSetting.Add("AxisType", AxisType.CategoryAxis);
                 axisSetting.Add("Index", 0);
                 axisSetting.Add("LabelOffset", axis.TickLabelRotation);
                 axisSetting.Add("MultiLevel", axis.IsTickMarksVisible);
                 axisTest.Add("ExcelSetAxisInfo", axisSetting);
-                ((JalneFenChartReaderSetting)a).SetChartInfo(b, c, axisTest, null);//only Spread set axis info to chart according to user specified value.or only chart has the multilevel axis.
+                ((JalneFenChartReaderSetting)host).SetChartInfo(sheetIndex, chartIndex, axisTest, null);//only Spread set axis info to chart according to user specified value.or only chart has the multilevel axis.
             }
 
-            JalneFenChart excelChart = a as JalneFenChart;
+            JalneFenChart excelChart = host as JalneFenChart;
             // The crossing and scale call is made unless the reader is an JalneFenChart that reports
             // no cross-axis support.
             if (excelChart == null || excelChart.SupportCrossAxis())
             {
-                a.ExcelSetAxisScale(b, c, d, AxisType.CategoryAxis, 0, axis.IsAutoMajor, axis.Maximum, axis.IsGridLinesVisible, axis.Minimum, axis.IsCrossingAtMax, axis.LogBase, axis.IsAutoMinor, axis.Origin);
+                host.ExcelSetAxisScale(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, axis.IsAutoMajor, axis.Maximum, axis.IsGridLinesVisible, axis.Minimum, axis.IsCrossingAtMax, axis.LogBase, axis.IsAutoMinor, axis.Origin);
             }
             if (axis.Format != null)
             {
@@ -782,42 +782,42 @@ internal partial class ChartAxisBuilder
                     if (axis.Format.BottomBorder != null)
                     {
                         CellBorder line = axis.Format.BottomBorder;
-                        a.ExcelSetAxisMajorGridLine(b, c, d, AxisType.CategoryAxis, 0, line.Line, line.IsVisible);
+                        host.ExcelSetAxisMajorGridLine(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, line.Line, line.IsVisible);
                     }
                     else
                     {
                         // An axis without major gridlines sends an explicit off, so gridlines the
                         // reader shows by default get turned off.
-                        a.ExcelSetAxisMajorGridLine(b, c, d, AxisType.CategoryAxis, 0, null, false);
+                        host.ExcelSetAxisMajorGridLine(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, null, false);
                     }
                     if (axis.Format.LeftBorder != null)
                     {
                         CellBorder line = axis.Format.LeftBorder;
-                        a.ExcelSetAxisMinorGridLine(b, c, d, AxisType.CategoryAxis, 0, line.Line, line.IsVisible);
+                        host.ExcelSetAxisMinorGridLine(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, line.Line, line.IsVisible);
                     }
                     if (axis.Format.TopBorder != null)
                     {
                         CellBorder line = axis.Format.TopBorder;
-                        a.ExcelSetAxisRuleLine(b, c, d, AxisType.CategoryAxis, 0, line.Line, line.IsVisible);
+                        host.ExcelSetAxisRuleLine(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, line.Line, line.IsVisible);
                     }
                 }
-                a.ExcelSetAxisTick(b, c, d, AxisType.CategoryAxis, 0, axis.Format.IsHidden, axis.Format.IsLocked, axis.Format.IsMerged);
+                host.ExcelSetAxisTick(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, axis.Format.IsHidden, axis.Format.IsLocked, axis.Format.IsMerged);
                 if (axis.Format.Font != null)
                 {
-                    if (a is JalneFenChartReader2)
+                    if (host is JalneFenChartReader2)
                     {
-                        ((JalneFenChartReader2)a).ExcelSetAxisLabels(b, c, d, AxisType.CategoryAxis, 0, axis.Format.Font, axis.Format.ForeColor, axis.Format.VerticalText, axis.Format.TextRotation);
+                        ((JalneFenChartReader2)host).ExcelSetAxisLabels(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, axis.Format.Font, axis.Format.ForeColor, axis.Format.VerticalText, axis.Format.TextRotation);
                     }
                     else
                     {
-                        a.ExcelSetAxisLabels(b, c, d, AxisType.CategoryAxis, 0, axis.Format.Font, axis.Format.ForeColor);
+                        host.ExcelSetAxisLabels(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, axis.Format.Font, axis.Format.ForeColor);
                     }
                 }
             }
             // The visibility call is made only when the flag is false, so visible axes keep the
             // reader's default.
             if (!axis.IsLogarithmic)
-                a.ExcelSetAxisVisible(b, c, d, AxisType.CategoryAxis, 0, axis.IsLogarithmic);
+                host.ExcelSetAxisVisible(sheetIndex, chartIndex, plotAreaType, AxisType.CategoryAxis, 0, axis.IsLogarithmic);
         }
     }
 
@@ -825,96 +825,96 @@ internal partial class ChartAxisBuilder
     /// Creates a value or category axis at the given index and sends its scale, labels, gridlines,
     /// ticks and fonts to the reader.
     /// </summary>
-    private static void WriteAxis(JalneFenChartReader a, short b, int c, CategoryAxisSettings axis, PlotAreaType _PlotAreaType, AxisType _AxisType, int _AxisIndex)
+    private static void WriteAxis(JalneFenChartReader host, short sheetIndex, int chartIndex, CategoryAxisSettings axis, PlotAreaType _PlotAreaType, AxisType _AxisType, int _AxisIndex)
     {
         if (axis != null)
         {
             if (_AxisType == AxisType.ValueAxis)
             {
-                if (a is JalneFenChartReader2)
+                if (host is JalneFenChartReader2)
                 {
-                    ((JalneFenChartReader2)a).ExcelCreateYAxis(b, c, _AxisIndex, _PlotAreaType, axis.Location, axis.Spacing);
+                    ((JalneFenChartReader2)host).ExcelCreateYAxis(sheetIndex, chartIndex, _AxisIndex, _PlotAreaType, axis.Location, axis.Spacing);
                 }
                 else
                 {
-                    a.ExcelCreateYAxis(b, c, _AxisIndex, _PlotAreaType, axis.Location);
+                    host.ExcelCreateYAxis(sheetIndex, chartIndex, _AxisIndex, _PlotAreaType, axis.Location);
                 }
             }
-            else if (a is JalneFenChartReader2)
+            else if (host is JalneFenChartReader2)
             {
-                ((JalneFenChartReader2)a).ExcelCreateXAxis(b, c, _AxisIndex, _PlotAreaType, axis.Location, axis.Spacing, axis.IsAutoMin, axis.IsVisible);
+                ((JalneFenChartReader2)host).ExcelCreateXAxis(sheetIndex, chartIndex, _AxisIndex, _PlotAreaType, axis.Location, axis.Spacing, axis.IsAutoMin, axis.IsVisible);
             }
             else
             {
-                a.ExcelCreateXAxis(b, c, _AxisIndex, _PlotAreaType, axis.Location);
+                host.ExcelCreateXAxis(sheetIndex, chartIndex, _AxisIndex, _PlotAreaType, axis.Location);
             }
             // The last two arguments are always true and 1.0 for these axes.
-            a.ExcelSetAxisScale(b, c, _PlotAreaType, _AxisType, _AxisIndex, axis.IsLabelsVisible, axis.IsTickMarksVisible, true, 1.0);
+            host.ExcelSetAxisScale(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, axis.IsLabelsVisible, axis.IsTickMarksVisible, true, 1.0);
 
-            JalneFenChart excelChart = a as JalneFenChart;
+            JalneFenChart excelChart = host as JalneFenChart;
             // The full scale call is always made for value axes. Category axes get it when
             // IsAutoMin is set, or when the reader is an JalneFenChart without cross-axis support.
             if (_AxisType == AxisType.ValueAxis ||
                (_AxisType != AxisType.ValueAxis && axis.IsAutoMin) ||
                (excelChart != null && !excelChart.SupportCrossAxis()))
             {
-                a.ExcelSetAxisScale(b, c, _PlotAreaType, _AxisType, _AxisIndex, axis.IsAutoMax, axis.Maximum, axis.IsAutoMinor, axis.Minimum, axis.IsLogarithmic, axis.MinorUnit, axis.IsAutoMajor, axis.MajorUnit);
+                host.ExcelSetAxisScale(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, axis.IsAutoMax, axis.Maximum, axis.IsAutoMinor, axis.Minimum, axis.IsLogarithmic, axis.MinorUnit, axis.IsAutoMajor, axis.MajorUnit);
             }
-            if (a is JalneFenChartReader2)
+            if (host is JalneFenChartReader2)
             {
-                ((JalneFenChartReader2)a).ExcelSetAxisLabelFormat(b, c, _PlotAreaType, _AxisType, _AxisIndex, false, axis.LabelSkip, axis.Title, axis.IsAutoMin);
+                ((JalneFenChartReader2)host).ExcelSetAxisLabelFormat(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, false, axis.LabelSkip, axis.Title, axis.IsAutoMin);
             }
             else
             {
-                a.ExcelSetAxisLabelFormat(b, c, _PlotAreaType, _AxisType, _AxisIndex, false, axis.LabelSkip, axis.Title);
+                host.ExcelSetAxisLabelFormat(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, false, axis.LabelSkip, axis.Title);
             }
 
             // Skipped when spacing is not automatic and Width is 0, which is the case when the
             // file had no display units.
             if (axis.IsAutoSpacing || axis.Width != 0)
             {
-                a.ExcelSetYAxisScale(b, c, _PlotAreaType, _AxisType, _AxisIndex, axis.IsAutoSpacing, axis.Offset, axis.Width);
+                host.ExcelSetYAxisScale(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, axis.IsAutoSpacing, axis.Offset, axis.Width);
             }
             if (axis.Format != null)
             {
                 if (axis.Format.BottomBorder != null)
                 {
                     CellBorder line = axis.Format.BottomBorder;
-                    a.ExcelSetAxisMajorGridLine(b, c, _PlotAreaType, _AxisType, _AxisIndex, line.Line, line.IsVisible);
+                    host.ExcelSetAxisMajorGridLine(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, line.Line, line.IsVisible);
                 }
                 else
                 {
                     // An axis without major gridlines sends an explicit off, so gridlines the
                     // reader shows by default get turned off.
-                    a.ExcelSetAxisMajorGridLine(b, c, _PlotAreaType, _AxisType, _AxisIndex, null, false);
+                    host.ExcelSetAxisMajorGridLine(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, null, false);
                 }
                 if (axis.Format.LeftBorder != null)
                 {
                     CellBorder line = axis.Format.LeftBorder;
-                    a.ExcelSetAxisMinorGridLine(b, c, _PlotAreaType, _AxisType, _AxisIndex, line.Line, line.IsVisible);
+                    host.ExcelSetAxisMinorGridLine(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, line.Line, line.IsVisible);
                 }
                 if (axis.Format.TopBorder != null)
                 {
                     CellBorder line = axis.Format.TopBorder;
-                    a.ExcelSetAxisRuleLine(b, c, _PlotAreaType, _AxisType, _AxisIndex, line.Line, line.IsVisible);
+                    host.ExcelSetAxisRuleLine(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, line.Line, line.IsVisible);
                 }
-                a.ExcelSetAxisTick(b, c, _PlotAreaType, _AxisType, _AxisIndex, axis.Format.IsHidden, axis.Format.IsLocked, axis.Format.IsMerged);
+                host.ExcelSetAxisTick(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, axis.Format.IsHidden, axis.Format.IsLocked, axis.Format.IsMerged);
                 if (axis.Format.Font != null)
                 {
-                    if (a is JalneFenChartReader2)
+                    if (host is JalneFenChartReader2)
                     {
-                        ((JalneFenChartReader2)a).ExcelSetAxisLabels(b, c, _PlotAreaType, _AxisType, _AxisIndex, axis.Format.Font, axis.Format.ForeColor, axis.Format.VerticalText, axis.Format.TextRotation);
+                        ((JalneFenChartReader2)host).ExcelSetAxisLabels(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, axis.Format.Font, axis.Format.ForeColor, axis.Format.VerticalText, axis.Format.TextRotation);
                     }
                     else
                     {
-                        a.ExcelSetAxisLabels(b, c, _PlotAreaType, _AxisType, _AxisIndex, axis.Format.Font, axis.Format.ForeColor);
+                        host.ExcelSetAxisLabels(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, axis.Format.Font, axis.Format.ForeColor);
                     }
                 }
             }
             // The visibility call is made only when the flag is false, so visible axes keep the
             // reader's default.
             if (!axis.IsReversed)
-                a.ExcelSetAxisVisible(b, c, _PlotAreaType, _AxisType, _AxisIndex, axis.IsReversed);
+                host.ExcelSetAxisVisible(sheetIndex, chartIndex, _PlotAreaType, _AxisType, _AxisIndex, axis.IsReversed);
         }
     }
 

@@ -16,24 +16,24 @@ internal partial class ChartAxisBuilder
     /// With no chart element the output list stays null. A chart with no series also yields null
     /// rather than an empty list.
     /// </summary>
-    private static void BuildBubbleSeries(FarPoint.Excel.JalneFenChart a, CT_BubbleChart b, CT_OfficeStyleSheet c, int d, out List<SeriesCache> e)
+    private static void BuildBubbleSeries(FarPoint.Excel.JalneFenChart chart, CT_BubbleChart bubbleChart, CT_OfficeStyleSheet styleSheet, int order, out List<SeriesCache> seriesCaches)
     {
-        e = null;
-        if (b != null)
+        seriesCaches = null;
+        if (bubbleChart != null)
         {
-            var varyColors = b.varyColors != null ? b.varyColors.val : false;
-            var axisIds = ReadUnsignedIntList(b.axId);
-            BuildBubbleSeriesList(a,b, b.ser, c, d, SeriesType.Bubble, varyColors, axisIds, out e);
+            var varyColors = bubbleChart.varyColors != null ? bubbleChart.varyColors.val : false;
+            var axisIds = ReadUnsignedIntList(bubbleChart.axId);
+            BuildBubbleSeriesList(chart,bubbleChart, bubbleChart.ser, styleSheet, order, SeriesType.Bubble, varyColors, axisIds, out seriesCaches);
         }
     }
 
-    private static void BuildBubbleSeriesList(FarPoint.Excel.JalneFenChart a, CT_BubbleChart tagBubbleChart, CT_BubbleSer[] series, CT_OfficeStyleSheet d, int aiOrder, SeriesType aeSeriesType, bool aZVaryColors, List<int> axisIds, out List<SeriesCache> h)
+    private static void BuildBubbleSeriesList(FarPoint.Excel.JalneFenChart chart, CT_BubbleChart tagBubbleChart, CT_BubbleSer[] series, CT_OfficeStyleSheet styleSheet, int aiOrder, SeriesType aeSeriesType, bool aZVaryColors, List<int> axisIds, out List<SeriesCache> seriesCaches)
     {
-        h = null;
+        seriesCaches = null;
 
         if (series != null)
         {
-            h = new List<SeriesCache>();
+            seriesCaches = new List<SeriesCache>();
             for (int i = 0; i < series.Length; i++)
             {
                 CT_BubbleSer tagSer = series[i];
@@ -68,7 +68,7 @@ internal partial class ChartAxisBuilder
                 if (tagSer.spPr != null)
                 {
                     FarPoint.Excel.Pattern pattern;
-                    GetShapePattern(tagSer.spPr, d, out pattern);
+                    GetShapePattern(tagSer.spPr, styleSheet, out pattern);
                     j.SeriesPattern = pattern;
                 }
                 // Area is the default. Only a stated sizeRepresents other than area turns it off.
@@ -92,12 +92,12 @@ internal partial class ChartAxisBuilder
 
                 if (tagSer.dLbls != null && tagSer.dLbls.Items != null && tagSer.dLbls.ItemsElementName != null)
                 {
-                    ApplyDataLabelOptions(a, tagSer.dLbls.Items, tagSer.dLbls.ItemsElementName, j);
+                    ApplyDataLabelOptions(chart, tagSer.dLbls.Items, tagSer.dLbls.ItemsElementName, j);
                 }
 
                 if (tagSer.dPt != null && tagSer.dPt.Length > 0)
                 {
-                    ApplyDataPointPatterns(tagSer.dPt, d, j);
+                    ApplyDataPointPatterns(tagSer.dPt, styleSheet, j);
                 }
                
                 //ErrorBars
@@ -105,19 +105,19 @@ internal partial class ChartAxisBuilder
                 {
                     foreach (var item in tagSer.errBars)
                     {
-                        item.ApplyStyleSheet(d);
+                        item.ApplyStyleSheet(styleSheet);
                     }
 
                     j.ErrorBars = tagSer.errBars;
                 }
 
-                h.Add(j);
+                seriesCaches.Add(j);
             }
 
         }
     }
 
-    private static void SetBubbleSizeData(CT_NumDataSource tagNumDataSource, SeriesCache j)
+    private static void SetBubbleSizeData(CT_NumDataSource tagNumDataSource, SeriesCache seriesCache)
     {
         if (tagNumDataSource != null && tagNumDataSource.Item != null)
         {
@@ -126,15 +126,15 @@ internal partial class ChartAxisBuilder
             if (tagNumDataSource.Item is CT_NumRef)
             {
                 CT_NumRef numRef = tagNumDataSource.Item as CT_NumRef;
-                j.BubbleFormula = numRef.f;
-                j.BubbleCount = iValCount;
+                seriesCache.BubbleFormula = numRef.f;
+                seriesCache.BubbleCount = iValCount;
             }
             else if (tagNumDataSource.Item is CT_NumData)
             {
                 CT_NumData numData = tagNumDataSource.Item as CT_NumData;
                 // Literal data keeps its values and uses the declared ptCount as the count.
-                j.BubbleList = ReadNumberValues(numData, out iValCount);
-                j.BubbleCount = iValCount;
+                seriesCache.BubbleList = ReadNumberValues(numData, out iValCount);
+                seriesCache.BubbleCount = iValCount;
             }
         }
     }
@@ -142,15 +142,15 @@ internal partial class ChartAxisBuilder
     /// <summary>
     /// With no chart element the output list stays null.
     /// </summary>
-    private static void BuildRadarSeries(FarPoint.Excel.JalneFenChart a, CT_RadarChart b, CT_OfficeStyleSheet c, int d, out List<SeriesCache> e)
+    private static void BuildRadarSeries(FarPoint.Excel.JalneFenChart chart, CT_RadarChart radarChart, CT_OfficeStyleSheet styleSheet, int order, out List<SeriesCache> seriesCaches)
     {
-        e = null;
-        if (b != null)
+        seriesCaches = null;
+        if (radarChart != null)
         {
-            var type = GetRadarSeriesType(b.radarStyle);
-            var varyColors = b.varyColors != null ? b.varyColors.val : false;
-            var axisIds = ReadUnsignedIntList(b.axId);
-            BuildRadarSeriesList(a, b.ser, c, d, type, varyColors, axisIds, out e);
+            var type = GetRadarSeriesType(radarChart.radarStyle);
+            var varyColors = radarChart.varyColors != null ? radarChart.varyColors.val : false;
+            var axisIds = ReadUnsignedIntList(radarChart.axId);
+            BuildRadarSeriesList(chart, radarChart.ser, styleSheet, order, type, varyColors, axisIds, out seriesCaches);
         }
     }
 
@@ -175,13 +175,13 @@ internal partial class ChartAxisBuilder
         return SeriesType.Radar;
     }
 
-    private static void BuildRadarSeriesList(FarPoint.Excel.JalneFenChart a, CT_RadarSer[] series, CT_OfficeStyleSheet c, int aiOrder, SeriesType type, bool varyColors, List<int> axisIds, out List<SeriesCache> f)
+    private static void BuildRadarSeriesList(FarPoint.Excel.JalneFenChart chart, CT_RadarSer[] series, CT_OfficeStyleSheet styleSheet, int aiOrder, SeriesType type, bool varyColors, List<int> axisIds, out List<SeriesCache> seriesCaches)
     {
-        f = null;
+        seriesCaches = null;
 
         if (series != null)
         {
-            f = new List<SeriesCache>();
+            seriesCaches = new List<SeriesCache>();
             for (int i = 0; i < series.Length; i++)
             {
                 CT_RadarSer tagSer = series[i];
@@ -215,11 +215,11 @@ internal partial class ChartAxisBuilder
                     // the outline, and with no outline the pattern is set to null.
                     if (type == SeriesType.FillRadar)
                     {
-                        GetShapePattern(tagSer.spPr, c, out pattern);
+                        GetShapePattern(tagSer.spPr, styleSheet, out pattern);
                     }
                     else if (tagSer.spPr.ln != null)
                     {
-                        CreateLinePattern(tagSer.spPr.ln, c, out pattern, 2.25f, false);
+                        CreateLinePattern(tagSer.spPr.ln, styleSheet, out pattern, 2.25f, false);
                     }
                     else
                     {
@@ -231,28 +231,28 @@ internal partial class ChartAxisBuilder
                 j.SeriesPattern.IsLinePattern = true;
 
                 // Marker
-                ApplyMarker(tagSer.marker, c, j.SeriesPattern);
+                ApplyMarker(tagSer.marker, styleSheet, j.SeriesPattern);
 
                 if (tagSer.dLbls != null && tagSer.dLbls.Items != null && tagSer.dLbls.ItemsElementName != null)
                 {
-                    ApplyDataLabelOptions(a, tagSer.dLbls.Items, tagSer.dLbls.ItemsElementName, j);
+                    ApplyDataLabelOptions(chart, tagSer.dLbls.Items, tagSer.dLbls.ItemsElementName, j);
                 }
 
                 // DataPoint
                 if (tagSer.dPt != null && tagSer.dPt.Length > 0)
                 {
-                    ApplyDataPointPatterns(tagSer.dPt, c, j);
+                    ApplyDataPointPatterns(tagSer.dPt, styleSheet, j);
                 }
 
-                f.Add(j);
+                seriesCaches.Add(j);
             }
 
         }
     }
 
-    private static void BuildChartExSeries(FarPoint.Excel.JalneFenChart a, CT_PlotAreaRegion tagPlotAreaRegion, CT_ChartData tagChartData, CT_OfficeStyleSheet c, int aiOrder, out List<SeriesCache> f, out SeriesType seriesType, out bool useGap, CT_ChartStyle tagChartStyle, CT_ColorStyle pTagColorStyle)
+    private static void BuildChartExSeries(FarPoint.Excel.JalneFenChart chart, CT_PlotAreaRegion tagPlotAreaRegion, CT_ChartData tagChartData, CT_OfficeStyleSheet styleSheet, int aiOrder, out List<SeriesCache> seriesCaches, out SeriesType seriesType, out bool useGap, CT_ChartStyle tagChartStyle, CT_ColorStyle pTagColorStyle)
     {
-        f = null;
+        seriesCaches = null;
         // Gaps are on for every chart type except funnel.
         useGap = true;
         seriesType = SeriesType.None;
@@ -266,7 +266,7 @@ internal partial class ChartAxisBuilder
             {
                 useGap = false;
             }
-            f = new List<SeriesCache>();
+            seriesCaches = new List<SeriesCache>();
             for (int i = 0; i < series.Length; i++)
             {
                 CT_Series tagSer = series[i];
@@ -445,7 +445,7 @@ internal partial class ChartAxisBuilder
                 Color foreColor = System.Drawing.Color.White;
                 // Each style part below overrides the series only when the style sheet actually
                 // produced it.
-                ReadStyleEntry(c, tagChartStyle.dataLabel, pTagColorStyle, out fillInfo, out border, out font, out foreColor);
+                ReadStyleEntry(styleSheet, tagChartStyle.dataLabel, pTagColorStyle, out fillInfo, out border, out font, out foreColor);
 
                 if (font != null)
                 {
@@ -471,12 +471,12 @@ internal partial class ChartAxisBuilder
                 var dataPointStyle = tagChartStyle.dataPoint;
                 FarPoint.Excel.Pattern pattern;
                 // The last flag marks the pareto line series so its pattern is built as a line.
-                BuildShapePattern(tagSer.spPr, c, out pattern, tagSer.layoutId == ST_SeriesLayout.paretoLine, j, true);
+                BuildShapePattern(tagSer.spPr, styleSheet, out pattern, tagSer.layoutId == ST_SeriesLayout.paretoLine, j, true);
                 j.SeriesPattern = pattern;
 
                 // The style sheet, style entry and color style are kept on the pattern together
                 // with the fields already resolved.
-                j.SeriesPattern.officeStyleSheet = c;
+                j.SeriesPattern.officeStyleSheet = styleSheet;
                 j.SeriesPattern.styleEntry = dataPointStyle;
                 j.SeriesPattern.colorStyle = pTagColorStyle;
 
@@ -496,12 +496,12 @@ internal partial class ChartAxisBuilder
                             || tagSer.layoutId == ST_SeriesLayout.waterfall
                             || tagSer.layoutId == ST_SeriesLayout.clusteredColumn))
                     {
-                        GetStyleBorder(c, tagChartStyle.dataPointLine, out lineInfo, pTagColorStyle, true);
+                        GetStyleBorder(styleSheet, tagChartStyle.dataPointLine, out lineInfo, pTagColorStyle, true);
                     }
                     else
                     {
 
-                        GetStyleBorder(c, dataPointStyle, out lineInfo, pTagColorStyle, true);
+                        GetStyleBorder(styleSheet, dataPointStyle, out lineInfo, pTagColorStyle, true);
                     }
 
                     // A zero-width style border is widened to DefaultBorderWidth.
@@ -516,7 +516,7 @@ internal partial class ChartAxisBuilder
                 if (j.SeriesPattern.Fill == null)
                 {
                     FillInfo fillInfo2 = null;
-                    GetStyleEntryFill(c, dataPointStyle, pTagColorStyle, out fillInfo2);
+                    GetStyleEntryFill(styleSheet, dataPointStyle, pTagColorStyle, out fillInfo2);
                     j.SeriesPattern.DefaultFill = fillInfo2;
                 }
 
@@ -525,10 +525,10 @@ internal partial class ChartAxisBuilder
                 CT_DataPoint[] dPt = tagSer.dataPt;
                 if (dPt != null && dPt.Length > 0)
                 {
-                    ApplyExtendedDataPoints(dPt, c, j, dataPointStyle, pTagColorStyle, j);
+                    ApplyExtendedDataPoints(dPt, styleSheet, j, dataPointStyle, pTagColorStyle, j);
                 }
 
-                f.Add(j);
+                seriesCaches.Add(j);
             }
         }
     }
@@ -583,37 +583,37 @@ internal partial class ChartAxisBuilder
         return type;
     }
 
-    private static void SetSeriesName(CT_SerTx tagSerTx, SeriesCache j)
+    private static void SetSeriesName(CT_SerTx tagSerTx, SeriesCache seriesCache)
     {
-        if (tagSerTx != null && tagSerTx.Item != null && j != null)
+        if (tagSerTx != null && tagSerTx.Item != null && seriesCache != null)
         {
             // Marked as specified as soon as any name item exists, even when a reference cache
             // yields no usable name.
-            j.SeriesNameSpecified = true;
+            seriesCache.SeriesNameSpecified = true;
 
             if (tagSerTx.Item is CT_StrRef)
             {
                 int iValCount;
                 CT_StrRef strRef = tagSerTx.Item as CT_StrRef;
-                j.SeriesNameFormula = strRef.f;
+                seriesCache.SeriesNameFormula = strRef.f;
                 List<string> valueList = ReadStringCache(strRef.strCache, out iValCount);
                 // The cached name is used only when the declared point count is exactly 1.
                 if (iValCount == 1)
                 {
-                    j.SeriesName = valueList[0];
+                    seriesCache.SeriesName = valueList[0];
                 }
             }
             else if (tagSerTx.Item is String)
             {
-                j.SeriesName = tagSerTx.Item.ToString();
+                seriesCache.SeriesName = tagSerTx.Item.ToString();
             }
         }
     }
-    private static void SetSeriesTitleText(CT_Text tagText, SeriesCache j)
+    private static void SetSeriesTitleText(CT_Text tagText, SeriesCache seriesCache)
     {
-        if (tagText != null && tagText.Item != null && j != null)
+        if (tagText != null && tagText.Item != null && seriesCache != null)
         {
-            j.SeriesNameSpecified = true;
+            seriesCache.SeriesNameSpecified = true;
 
             if (tagText.Item is CT_TextData)
             {
@@ -626,20 +626,20 @@ internal partial class ChartAxisBuilder
                     {
                         if (textData.Items[j1] is String)
                         {
-                            j.SeriesName = textData.Items[j1].ToString();
+                            seriesCache.SeriesName = textData.Items[j1].ToString();
                         }
                         else if (textData.Items[j1] is CT_Formula)
                         {
-                            j.SeriesNameFormula = (textData.Items[j1] as CT_Formula).Value;
+                            seriesCache.SeriesNameFormula = (textData.Items[j1] as CT_Formula).Value;
                         }
                     }
                 }
             }
         }
     }
-    private static void SetCategoryData(CT_AxDataSource tagAxDataSource, SeriesCache j)
+    private static void SetCategoryData(CT_AxDataSource tagAxDataSource, SeriesCache seriesCache)
     {
-        if (tagAxDataSource != null && tagAxDataSource.Item != null && j != null)
+        if (tagAxDataSource != null && tagAxDataSource.Item != null && seriesCache != null)
         {
             int iValCount;
             // References store their formula plus cached values. Literal data stores values only
@@ -647,38 +647,38 @@ internal partial class ChartAxisBuilder
             if (tagAxDataSource.Item is CT_StrRef)
             {
                 CT_StrRef strRef = tagAxDataSource.Item as CT_StrRef;
-                j.CategotyFormula = strRef.f;
+                seriesCache.CategotyFormula = strRef.f;
                 List<string> valueList = ReadStringCache(strRef.strCache, out iValCount);
-                j.CategoryValueList = valueList;
-                j.CategoryCount = iValCount;
+                seriesCache.CategoryValueList = valueList;
+                seriesCache.CategoryCount = iValCount;
             }
             else if (tagAxDataSource.Item is CT_StrData)
             {
                 CT_StrData strData = tagAxDataSource.Item as CT_StrData;
                 List<string> valueList = ReadStringCache(strData, out iValCount);
-                j.CategoryValueList = valueList;
-                j.CategoryCount = iValCount;
+                seriesCache.CategoryValueList = valueList;
+                seriesCache.CategoryCount = iValCount;
             }
             else if (tagAxDataSource.Item is CT_NumRef)
             {
                 CT_NumRef numRef = tagAxDataSource.Item as CT_NumRef;
-                j.CategotyFormula = numRef.f;
+                seriesCache.CategotyFormula = numRef.f;
                 // Numeric categories keep both a text list and a double list of the same points.
                 // The count comes from the declared ptCount.
                 List<string> valueList = ReadNumberStrings(numRef.numCache, out iValCount);
                 List<double> numberList = ReadNumberValues(numRef.numCache, out iValCount);
-                j.CategoryValueList = valueList;
-                j.CategoryDoubleList = numberList;
-                j.CategoryCount = iValCount;
+                seriesCache.CategoryValueList = valueList;
+                seriesCache.CategoryDoubleList = numberList;
+                seriesCache.CategoryCount = iValCount;
             }
             else if (tagAxDataSource.Item is CT_NumData)
             {
                 CT_NumData numData = tagAxDataSource.Item as CT_NumData;
                 List<string> valueList = ReadNumberStrings(numData, out iValCount);
                 List<double> numberList = ReadNumberValues(numData, out iValCount);
-                j.CategoryValueList = valueList;
-                j.CategoryDoubleList = numberList;
-                j.CategoryCount = iValCount;
+                seriesCache.CategoryValueList = valueList;
+                seriesCache.CategoryDoubleList = numberList;
+                seriesCache.CategoryCount = iValCount;
             }
             else if (tagAxDataSource.Item is CT_MultiLvlStrRef)
             {
@@ -696,7 +696,7 @@ internal partial class ChartAxisBuilder
                     f = f.Replace(")", String.Empty);
                 }
 
-                j.CategotyFormula = f;
+                seriesCache.CategotyFormula = f;
 
 
             }
@@ -704,12 +704,12 @@ internal partial class ChartAxisBuilder
     }
     /// <summary>
     /// Uses only the first data block whose id matches the series dataId and returns once that
-    /// block is processed. With no match the series keeps whatever it already had. j.SeriesType
+    /// block is processed. With no match the series keeps whatever it already had. seriesCache.SeriesType
     /// must already be set, because it decides whether sunburst and treemap levels are read.
     /// </summary>
-    private static void SetDataDimensions(CT_DataId tagSerDataId, SeriesCache j, CT_ChartData tagChartData)
+    private static void SetDataDimensions(CT_DataId tagSerDataId, SeriesCache seriesCache, CT_ChartData tagChartData)
     {
-        if (tagChartData != null && tagChartData.data != null && j != null)
+        if (tagChartData != null && tagChartData.data != null && seriesCache != null)
         {
             CT_Data[] data = tagChartData.data;
             for (int dataIndex = 0; dataIndex < data.Length; dataIndex++)
@@ -747,7 +747,7 @@ internal partial class ChartAxisBuilder
                                 }
                             }
                             // Get CategoryCollectionValueList
-                            else if (j.SeriesType == SeriesType.Sunburst || j.SeriesType == SeriesType.TreeMap)
+                            else if (seriesCache.SeriesType == SeriesType.Sunburst || seriesCache.SeriesType == SeriesType.TreeMap)
                             {
                                 lstCollectionValueList = new List<IList<string>>();
                                 for (int i = 0; i < tagCatDimension.Items.Length; i++)
@@ -788,28 +788,28 @@ internal partial class ChartAxisBuilder
                         {
                             if (objFormula != null)
                             {
-                                j.ValueFormula = objFormula.ToString();
-                                j.DataOrientation = orientation;
+                                seriesCache.ValueFormula = objFormula.ToString();
+                                seriesCache.DataOrientation = orientation;
                             }
                             if (lstNumberValueList != null)
                             {
-                                j.ValueList = lstNumberValueList;
+                                seriesCache.ValueList = lstNumberValueList;
                             }
                         }
                         else if (objType.ToString() == ST_StringDimensionType.cat.ToString())
                         {
                             if (objFormula != null)
                             {
-                                j.CategotyFormula = objFormula.ToString();
-                                j.CategoryOrientation = orientation;
+                                seriesCache.CategotyFormula = objFormula.ToString();
+                                seriesCache.CategoryOrientation = orientation;
                             }
                             if (lstValueList != null)
                             {
-                                j.CategoryValueList = lstValueList;
+                                seriesCache.CategoryValueList = lstValueList;
                             }
                             if (lstCollectionValueList != null)
                             {
-                                j.CategoryCollectionValueList = lstCollectionValueList;
+                                seriesCache.CategoryCollectionValueList = lstCollectionValueList;
                             }
                         }
                     } // end for
@@ -819,9 +819,9 @@ internal partial class ChartAxisBuilder
         }
     }
 
-    private static void SetValueData(CT_NumDataSource tagNumDataSource, SeriesCache j)
+    private static void SetValueData(CT_NumDataSource tagNumDataSource, SeriesCache seriesCache)
     {
-        if (tagNumDataSource != null && tagNumDataSource.Item != null && j != null)
+        if (tagNumDataSource != null && tagNumDataSource.Item != null && seriesCache != null)
         {
             int iValCount;
             // A reference stores its formula and cached values. The number format comes from the
@@ -829,20 +829,20 @@ internal partial class ChartAxisBuilder
             if (tagNumDataSource.Item is CT_NumRef)
             {
                 CT_NumRef numRef = tagNumDataSource.Item as CT_NumRef;
-                j.ValueFormula = numRef.f;
-                j.ValueList = ReadNumberValues(numRef.numCache, out iValCount);
+                seriesCache.ValueFormula = numRef.f;
+                seriesCache.ValueList = ReadNumberValues(numRef.numCache, out iValCount);
                 if (numRef.numCache != null)
                 {
-                    j.LabelNumberFormat = numRef.numCache.formatCode;
+                    seriesCache.LabelNumberFormat = numRef.numCache.formatCode;
                 }
-                j.ValueCount = iValCount;
+                seriesCache.ValueCount = iValCount;
             }
             else if (tagNumDataSource.Item is CT_NumData)
             {
                 CT_NumData numData = tagNumDataSource.Item as CT_NumData;
-                j.ValueList = ReadNumberValues(numData, out iValCount);
-                j.LabelNumberFormat = numData.formatCode;
-                j.ValueCount = iValCount;
+                seriesCache.ValueList = ReadNumberValues(numData, out iValCount);
+                seriesCache.LabelNumberFormat = numData.formatCode;
+                seriesCache.ValueCount = iValCount;
             }
         }
     }

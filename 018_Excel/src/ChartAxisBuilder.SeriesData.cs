@@ -37,67 +37,67 @@ internal partial class ChartAxisBuilder
             for (int i = 0; i < series.Length; i++)
             {
                 CT_BubbleSer tagSer = series[i];
-                SeriesCache j = new SeriesCache();
-                j.SeriesType = aeSeriesType;
-                j.SeriesIndex = i + aiOrder;
+                SeriesCache seriesCache = new SeriesCache();
+                seriesCache.SeriesType = aeSeriesType;
+                seriesCache.SeriesIndex = i + aiOrder;
 
-                j.VaryColors = aZVaryColors;
+                seriesCache.VaryColors = aZVaryColors;
                 // Expects at least two axis ids, X first and Y second. Fewer makes the indexer
                 // throw ArgumentOutOfRangeException.
-                j.XAxisID = axisIds[0];
-                j.YAxisID = axisIds[1];
+                seriesCache.XAxisID = axisIds[0];
+                seriesCache.YAxisID = axisIds[1];
 
                 if (tagSer.tx != null)
                 {
-                    SetSeriesName(tagSer.tx, j);
+                    SetSeriesName(tagSer.tx, seriesCache);
                 }
                 if (tagSer.xVal != null)
                 {
-                    SetCategoryData(tagSer.xVal, j);
+                    SetCategoryData(tagSer.xVal, seriesCache);
                 }
                 if (tagSer.yVal != null)
                 {
-                    SetValueData(tagSer.yVal, j);
+                    SetValueData(tagSer.yVal, seriesCache);
                 }
 
                 if (tagSer.bubbleSize != null)
                 {
-                    SetBubbleSizeData(tagSer.bubbleSize, j);
+                    SetBubbleSizeData(tagSer.bubbleSize, seriesCache);
 
                 }
                 if (tagSer.spPr != null)
                 {
                     FarPoint.Excel.Pattern pattern;
                     GetShapePattern(tagSer.spPr, styleSheet, out pattern);
-                    j.SeriesPattern = pattern;
+                    seriesCache.SeriesPattern = pattern;
                 }
                 // Area is the default. Only a stated sizeRepresents other than area turns it off.
-                j.SeriesPattern.SizeRepresentArea = true;
+                seriesCache.SeriesPattern.SizeRepresentArea = true;
                 if(tagBubbleChart != null && tagBubbleChart.sizeRepresents != null)
                 {
-                    j.SeriesPattern.SizeRepresentArea = (tagBubbleChart.sizeRepresents.val == ST_SizeRepresents.area);
+                    seriesCache.SeriesPattern.SizeRepresentArea = (tagBubbleChart.sizeRepresents.val == ST_SizeRepresents.area);
                 }
 
                 if(tagBubbleChart != null && tagBubbleChart.bubbleScale != null)
                 {
                     // Example: a bubbleScale of 100 gives 0.25 and 200 gives 0.5.
-                    j.SeriesPattern.BubbleSize = (float)((float)tagBubbleChart.bubbleScale.val / 400f);
+                    seriesCache.SeriesPattern.BubbleSize = (float)((float)tagBubbleChart.bubbleScale.val / 400f);
                 }
                 if(tagBubbleChart != null && tagBubbleChart.showNegBubbles != null)
                 {
                     // FInvertNeg takes showNegBubbles as is; when the attribute is absent the
                     // pattern keeps its value.
-                    j.SeriesPattern.FInvertNeg = tagBubbleChart.showNegBubbles.val;
+                    seriesCache.SeriesPattern.FInvertNeg = tagBubbleChart.showNegBubbles.val;
                 }
 
                 if (tagSer.dLbls != null && tagSer.dLbls.Items != null && tagSer.dLbls.ItemsElementName != null)
                 {
-                    ApplyDataLabelOptions(chart, tagSer.dLbls.Items, tagSer.dLbls.ItemsElementName, j);
+                    ApplyDataLabelOptions(chart, tagSer.dLbls.Items, tagSer.dLbls.ItemsElementName, seriesCache);
                 }
 
                 if (tagSer.dPt != null && tagSer.dPt.Length > 0)
                 {
-                    ApplyDataPointPatterns(tagSer.dPt, styleSheet, j);
+                    ApplyDataPointPatterns(tagSer.dPt, styleSheet, seriesCache);
                 }
                
                 //ErrorBars
@@ -108,10 +108,10 @@ internal partial class ChartAxisBuilder
                         item.ApplyStyleSheet(styleSheet);
                     }
 
-                    j.ErrorBars = tagSer.errBars;
+                    seriesCache.ErrorBars = tagSer.errBars;
                 }
 
-                seriesCaches.Add(j);
+                seriesCaches.Add(seriesCache);
             }
 
         }
@@ -185,27 +185,27 @@ internal partial class ChartAxisBuilder
             for (int i = 0; i < series.Length; i++)
             {
                 CT_RadarSer tagSer = series[i];
-                SeriesCache j = new SeriesCache();
-                j.SeriesType = type;
-                j.SeriesIndex = i + aiOrder;
+                SeriesCache seriesCache = new SeriesCache();
+                seriesCache.SeriesType = type;
+                seriesCache.SeriesIndex = i + aiOrder;
 
-                j.VaryColors = varyColors;
+                seriesCache.VaryColors = varyColors;
                 // Same two-axis precondition as bubble series: X id first, Y id second.
-                j.XAxisID = axisIds[0];
-                j.YAxisID = axisIds[1];
+                seriesCache.XAxisID = axisIds[0];
+                seriesCache.YAxisID = axisIds[1];
 
                 if (tagSer.tx != null)
                 {
-                    SetSeriesName(tagSer.tx, j);
+                    SetSeriesName(tagSer.tx, seriesCache);
                 }
                 if (tagSer.cat != null)
                 {
-                    SetCategoryData(tagSer.cat, j);
+                    SetCategoryData(tagSer.cat, seriesCache);
                 }
 
                 if (tagSer.val != null)
                 {
-                    SetValueData(tagSer.val, j);
+                    SetValueData(tagSer.val, seriesCache);
                 }
 
                 if (tagSer.spPr != null)
@@ -225,26 +225,26 @@ internal partial class ChartAxisBuilder
                     {
                         pattern = null;
                     }
-                    j.SeriesPattern = pattern;
+                    seriesCache.SeriesPattern = pattern;
                 }
                 // Set for every radar style, including filled.
-                j.SeriesPattern.IsLinePattern = true;
+                seriesCache.SeriesPattern.IsLinePattern = true;
 
                 // Marker
-                ApplyMarker(tagSer.marker, styleSheet, j.SeriesPattern);
+                ApplyMarker(tagSer.marker, styleSheet, seriesCache.SeriesPattern);
 
                 if (tagSer.dLbls != null && tagSer.dLbls.Items != null && tagSer.dLbls.ItemsElementName != null)
                 {
-                    ApplyDataLabelOptions(chart, tagSer.dLbls.Items, tagSer.dLbls.ItemsElementName, j);
+                    ApplyDataLabelOptions(chart, tagSer.dLbls.Items, tagSer.dLbls.ItemsElementName, seriesCache);
                 }
 
                 // DataPoint
                 if (tagSer.dPt != null && tagSer.dPt.Length > 0)
                 {
-                    ApplyDataPointPatterns(tagSer.dPt, styleSheet, j);
+                    ApplyDataPointPatterns(tagSer.dPt, styleSheet, seriesCache);
                 }
 
-                seriesCaches.Add(j);
+                seriesCaches.Add(seriesCache);
             }
 
         }
@@ -272,21 +272,21 @@ internal partial class ChartAxisBuilder
                 CT_Series tagSer = series[i];
                 var axisIds = ReadExUnsignedIntList(tagSer.axisId);
 
-                SeriesCache j = new SeriesCache();
-                j.SeriesIndex = i + aiOrder;
-                j.SeriesType = seriesType;
-                j.XAxisID = 0;
+                SeriesCache seriesCache = new SeriesCache();
+                seriesCache.SeriesIndex = i + aiOrder;
+                seriesCache.SeriesType = seriesType;
+                seriesCache.XAxisID = 0;
                 // XAxisID is always 0. YAxisID takes the first listed axis id, or 1 when the
                 // series lists none.
-                j.YAxisID = axisIds.Count > 0 ? axisIds[0] : 1;
-                j.IsHidden = tagSer.hidden;
+                seriesCache.YAxisID = axisIds.Count > 0 ? axisIds[0] : 1;
+                seriesCache.IsHidden = tagSer.hidden;
 
 
                 if (tagSer.ownerIdxSpecified)
                 {
                     // Convert.ToInt16 throws OverflowException for an index outside the Int16
                     // range.
-                    j.OwnerIndex = System.Convert.ToInt16(tagSer.ownerIdx);
+                    seriesCache.OwnerIndex = System.Convert.ToInt16(tagSer.ownerIdx);
                 }
 
                 if (tagSer.layoutPr != null)
@@ -300,17 +300,17 @@ internal partial class ChartAxisBuilder
                             // unsigned int gives a bin count.
                             if (binning.Item == null)
                             {
-                                j.BinType = HistogramBinType.Automatic;
+                                seriesCache.BinType = HistogramBinType.Automatic;
                             }
                             else if (binning.Item is CT_Double)
                             {
-                                j.BinType = HistogramBinType.BinSize;
-                                j.BinSize = (binning.Item as CT_Double).val;
+                                seriesCache.BinType = HistogramBinType.BinSize;
+                                seriesCache.BinSize = (binning.Item as CT_Double).val;
                             }
                             else if (binning.Item is CT_UnsignedInt)
                             {
-                                j.BinType = HistogramBinType.BinCount;
-                                j.BinCount = (binning.Item as CT_UnsignedInt).val;
+                                seriesCache.BinType = HistogramBinType.BinCount;
+                                seriesCache.BinCount = (binning.Item as CT_UnsignedInt).val;
                             }
 
                             // The bound is either the literal auto or a number. A present bound
@@ -318,52 +318,52 @@ internal partial class ChartAxisBuilder
                             // OverFlow as it was.
                             if (binning.overflow != null)
                             {
-                                j.OverFlow = true;
+                                seriesCache.OverFlow = true;
                                 if (((object)binning.overflow).ToString() == "auto")
                                 {
-                                    j.AutoOverFlow = true;
+                                    seriesCache.AutoOverFlow = true;
                                 }
                                 else
                                 {
-                                    j.AutoOverFlow = false;
+                                    seriesCache.AutoOverFlow = false;
                                     // The number is written and parsed with invariant culture, so
                                     // 2.5 stays 2.5 whatever the locale. A non-numeric string
                                     // makes Double.Parse throw FormatException.
-                                    j.OverFlowValue = Double.Parse(binning.overflow.ToString(CultureInfo.InvariantCulture.NumberFormat), CultureInfo.InvariantCulture);
+                                    seriesCache.OverFlowValue = Double.Parse(binning.overflow.ToString(CultureInfo.InvariantCulture.NumberFormat), CultureInfo.InvariantCulture);
                                 }
                             }
                             else
                             {
-                                j.AutoOverFlow = true;
+                                seriesCache.AutoOverFlow = true;
                             }
 
                             // Same rules as the overflow bound: present sets UnderFlow, "auto"
                             // means automatic, anything else must parse as a number.
                             if (binning.underflow != null)
                             {
-                                j.UnderFlow = true;
+                                seriesCache.UnderFlow = true;
                                 if (((object)binning.underflow).ToString() == "auto")
                                 {
-                                    j.AutoUnderFlow = true;
+                                    seriesCache.AutoUnderFlow = true;
                                 }
                                 else
                                 {
-                                    j.AutoUnderFlow = false;
-                                    j.UnderFlowValue = Double.Parse(binning.underflow.ToString(CultureInfo.InvariantCulture.NumberFormat), CultureInfo.InvariantCulture);
+                                    seriesCache.AutoUnderFlow = false;
+                                    seriesCache.UnderFlowValue = Double.Parse(binning.underflow.ToString(CultureInfo.InvariantCulture.NumberFormat), CultureInfo.InvariantCulture);
                                 }
                             }
                             else
                             {
-                                j.AutoUnderFlow = true;
+                                seriesCache.AutoUnderFlow = true;
                             }
                         }
                         else if (tagSer.layoutPr.Item is CT_Aggregation)
                         {
                             // Aggregation bins by category with both bounds automatic. The
                             // OverFlow and UnderFlow flags are not touched.
-                            j.BinType = HistogramBinType.ByCategory;
-                            j.AutoOverFlow = true;
-                            j.AutoUnderFlow = true;
+                            seriesCache.BinType = HistogramBinType.ByCategory;
+                            seriesCache.AutoOverFlow = true;
+                            seriesCache.AutoUnderFlow = true;
                         }
                     }
 
@@ -373,13 +373,13 @@ internal partial class ChartAxisBuilder
                         switch (tagSer.layoutPr.parentLabelLayout.val)
                         {
                             case ST_ParentLabelLayout.banner:
-                                j.LabelOption = LabelOption.Banner;
+                                seriesCache.LabelOption = LabelOption.Banner;
                                 break;
                             case ST_ParentLabelLayout.none:
-                                j.LabelOption = LabelOption.None;
+                                seriesCache.LabelOption = LabelOption.None;
                                 break;
                             case ST_ParentLabelLayout.overlapping:
-                                j.LabelOption = LabelOption.Overlapping;
+                                seriesCache.LabelOption = LabelOption.Overlapping;
                                 break;
                         }
                     }
@@ -388,16 +388,16 @@ internal partial class ChartAxisBuilder
                     // keeps its default.
                     if (tagSer.layoutPr.visibility != null && tagSer.layoutPr.visibility.connectorLinesSpecified)
                     {
-                        j.ShowConnectorLine = tagSer.layoutPr.visibility.connectorLines;
+                        seriesCache.ShowConnectorLine = tagSer.layoutPr.visibility.connectorLines;
                     }
 
                     if(tagSer.layoutPr.subtotals != null && tagSer.layoutPr.subtotals.idx != null )
                     {
                         // Subtotal point indices are copied one to one, keeping their order.
-                        j.Totals = new uint[tagSer.layoutPr.subtotals.idx.Length];
-                        for(int k =0;k<j.Totals.Length;k++)
+                        seriesCache.Totals = new uint[tagSer.layoutPr.subtotals.idx.Length];
+                        for(int k =0;k<seriesCache.Totals.Length;k++)
                         {
-                            j.Totals[k] = tagSer.layoutPr.subtotals.idx[k].val;
+                            seriesCache.Totals[k] = tagSer.layoutPr.subtotals.idx[k].val;
 
                         }
                     }
@@ -407,36 +407,36 @@ internal partial class ChartAxisBuilder
                     // absent attribute gives the property type's default.
                     if (tagSer.layoutPr.visibility != null)
                     {
-                        j.MeanLine = tagSer.layoutPr.visibility.meanLine;
+                        seriesCache.MeanLine = tagSer.layoutPr.visibility.meanLine;
                     }
                     if (tagSer.layoutPr.visibility != null)
                     {
-                        j.MeanMarker = tagSer.layoutPr.visibility.meanMarker;
+                        seriesCache.MeanMarker = tagSer.layoutPr.visibility.meanMarker;
                     }
                     if (tagSer.layoutPr.visibility != null)
                     {
-                        j.Nonoutliers = tagSer.layoutPr.visibility.nonoutliers;
+                        seriesCache.Nonoutliers = tagSer.layoutPr.visibility.nonoutliers;
                     }
                     if (tagSer.layoutPr.visibility != null)
                     {
-                        j.Outliers = tagSer.layoutPr.visibility.outliers;
+                        seriesCache.Outliers = tagSer.layoutPr.visibility.outliers;
                     }
                     if (tagSer.layoutPr.statistics != null)
                     {
 
                         // Any quartile method other than inclusive maps to ExclusiveMedian.
-                        j.QuartileMethod = (tagSer.layoutPr.statistics.quartileMethod != ST_QuartileMethod.inclusive) ? BoxWhiskerQuartileMethodType.ExclusiveMedian : BoxWhiskerQuartileMethodType.InclusiveMedian;
+                        seriesCache.QuartileMethod = (tagSer.layoutPr.statistics.quartileMethod != ST_QuartileMethod.inclusive) ? BoxWhiskerQuartileMethodType.ExclusiveMedian : BoxWhiskerQuartileMethodType.InclusiveMedian;
                     }
                 }
 
                 if (tagSer.tx != null)
                 {
-                    SetSeriesTitleText(tagSer.tx, j);
+                    SetSeriesTitleText(tagSer.tx, seriesCache);
                 }
 
                 if (tagSer.dataId != null)
                 {
-                    SetDataDimensions(tagSer.dataId, j, tagChartData);
+                    SetDataDimensions(tagSer.dataId, seriesCache, tagChartData);
                 }
 
                 BorderLine border = null;
@@ -449,39 +449,39 @@ internal partial class ChartAxisBuilder
 
                 if (font != null)
                 {
-                    j.SeriesLabelFont = font;
+                    seriesCache.SeriesLabelFont = font;
                 }
 
                 if (fillInfo != null)
                 {
-                    j.SeriesLabelFillInfor = fillInfo;
+                    seriesCache.SeriesLabelFillInfor = fillInfo;
                 }
 
                 if (border != null)
                 {
-                    j.SeriesLabelBorder = border;
+                    seriesCache.SeriesLabelBorder = border;
                 }
                 // Color.Empty means the style gave no text color, so the series keeps its own.
                 if (foreColor != Color.Empty)
                 {
-                    j.SeriesLabelForeColor = foreColor;
+                    seriesCache.SeriesLabelForeColor = foreColor;
                 }
 
                 // DataPoint
                 var dataPointStyle = tagChartStyle.dataPoint;
                 FarPoint.Excel.Pattern pattern;
                 // The last flag marks the pareto line series so its pattern is built as a line.
-                BuildShapePattern(tagSer.spPr, styleSheet, out pattern, tagSer.layoutId == ST_SeriesLayout.paretoLine, j, true);
-                j.SeriesPattern = pattern;
+                BuildShapePattern(tagSer.spPr, styleSheet, out pattern, tagSer.layoutId == ST_SeriesLayout.paretoLine, seriesCache, true);
+                seriesCache.SeriesPattern = pattern;
 
                 // The style sheet, style entry and color style are kept on the pattern together
                 // with the fields already resolved.
-                j.SeriesPattern.officeStyleSheet = styleSheet;
-                j.SeriesPattern.styleEntry = dataPointStyle;
-                j.SeriesPattern.colorStyle = pTagColorStyle;
+                seriesCache.SeriesPattern.officeStyleSheet = styleSheet;
+                seriesCache.SeriesPattern.styleEntry = dataPointStyle;
+                seriesCache.SeriesPattern.colorStyle = pTagColorStyle;
 
                 // Get Style -> Border
-                if (j.SeriesPattern.Border == null)
+                if (seriesCache.SeriesPattern.Border == null)
                 {
                     BorderLine lineInfo = null;
                     // Because && binds tighter than ||, this reads as: a pareto line always takes
@@ -509,26 +509,26 @@ internal partial class ChartAxisBuilder
                     {
                         lineInfo.Width = DefaultBorderWidth;
                     }
-                    j.SeriesPattern.DefaultBorder = lineInfo;
+                    seriesCache.SeriesPattern.DefaultBorder = lineInfo;
                 }
 
                 // Get Style -> Fill
-                if (j.SeriesPattern.Fill == null)
+                if (seriesCache.SeriesPattern.Fill == null)
                 {
                     FillInfo fillInfo2 = null;
                     GetStyleEntryFill(styleSheet, dataPointStyle, pTagColorStyle, out fillInfo2);
-                    j.SeriesPattern.DefaultFill = fillInfo2;
+                    seriesCache.SeriesPattern.DefaultFill = fillInfo2;
                 }
 
-                ApplyDataLabels(tagSer.dataLabels, j);
+                ApplyDataLabels(tagSer.dataLabels, seriesCache);
 
                 CT_DataPoint[] dPt = tagSer.dataPt;
                 if (dPt != null && dPt.Length > 0)
                 {
-                    ApplyExtendedDataPoints(dPt, styleSheet, j, dataPointStyle, pTagColorStyle, j);
+                    ApplyExtendedDataPoints(dPt, styleSheet, seriesCache, dataPointStyle, pTagColorStyle, seriesCache);
                 }
 
-                seriesCaches.Add(j);
+                seriesCaches.Add(seriesCache);
             }
         }
     }

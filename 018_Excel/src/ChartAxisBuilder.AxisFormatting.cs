@@ -333,7 +333,7 @@ internal partial class ChartAxisBuilder
             bodyType = new CT_TextBody();
             bodyType.bodyPr = new CT_TextBodyProperties();
             bodyType.bodyPr.vert = ExcelXMLHelpers.GetDrawingTextVerticalType(verticalType);
-            // The rotation is scaled by ExcelXMLHelpers._e per unit before it is stored in rot.
+            // The rotation is scaled by ExcelXMLHelpers.RotationUnit per unit before it is stored in rot.
             bodyType.bodyPr.rot = ExcelXMLHelpers.RotationUnit * rotation;
             ExcelXMLHelpers.SetTextBodySpecified(bodyType.bodyPr);
             List<CT_TextParagraph> paragraphList = new List<CT_TextParagraph>();

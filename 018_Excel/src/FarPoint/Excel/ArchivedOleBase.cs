@@ -51,7 +51,7 @@ namespace FarPoint.Excel
 					
 					propertysets.Append(System.BitConverter.GetBytes(property.Id));
 					propertysets.Append(System.BitConverter.GetBytes((uint)count));
-					// Each following offset grows by the previous entry's p_a.
+					// Each following offset grows by the previous entry's content length.
 					count += content.Length;
 					val_part.AppendBuffer(content);
 				}

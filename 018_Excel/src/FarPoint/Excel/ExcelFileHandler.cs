@@ -632,8 +632,8 @@ namespace FarPoint.Excel{
 
 				BiffPasswordHandler bds = new BiffPasswordHandler( biffWriter as ISupportedProduct );
 				MemoryStream exportedStream = null;
-				// Unlike the open path, this calls m_e and not m_f and m_c. The stream is
-				// encrypted with m_h rather than decrypted.
+				// Unlike the open path, this calls SetPassword and not ReadEncryptionInfo and DeriveBlockKey. The stream is
+				// encrypted with EncryptStream rather than decrypted.
 				bds.SetPassword( password, 0 );
 				if( bds.VerifyPassword() )
 				{

@@ -1122,8 +1122,7 @@ namespace FarPoint.Excel
                 return false;
             }
 
-            bool ret = EncryptStreams(inStream, out outStream, password);
-            return ret;
+            return EncryptStreams(inStream, out outStream, password);
         }
 
         //---------------------------------------------------------------------

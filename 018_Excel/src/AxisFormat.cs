@@ -91,7 +91,7 @@ internal class AxisFormat : ChartRecordBase
         if (biff8Structure1.Type == BiffRec.IFMTRECORD)
         {
             IFmtRecord iFmtRecord = new IFmtRecord();
-            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
             iFmtRecord.Read(binaryReader);
             this.Children.Add(this.WrapRecord(iFmtRecord));
             ++num1;
@@ -100,7 +100,7 @@ internal class AxisFormat : ChartRecordBase
         if (biff8Structure1.Type == BiffRec.TICK)
         {
             Tick tick = new Tick();
-            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
             tick.Read(binaryReader);
             this.Children.Add(this.WrapRecord(tick));
             ++num1;
@@ -109,7 +109,7 @@ internal class AxisFormat : ChartRecordBase
         if (biff8Structure1.Type == BiffRec.FONTX)
         {
             FontX fontX = new FontX();
-            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
             fontX.Read(binaryReader);
             this.Children.Add(this.WrapRecord(fontX));
             ++num1;
@@ -119,12 +119,12 @@ internal class AxisFormat : ChartRecordBase
         // neither kind follows; a line format without a preceding axis line is also accepted.
         while (biff8Structure1.Type == BiffRec.AXISLINE || biff8Structure1.Type == BiffRec.LINEFORMAT)
         {
-            AxisLine axisLine = (AxisLine)null;
-            LineFormat lineFormat = (LineFormat)null;
+            AxisLine axisLine = null;
+            LineFormat lineFormat = null;
             if (biff8Structure1.Type == BiffRec.AXISLINE)
             {
                 axisLine = new AxisLine();
-                binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+                binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
                 axisLine.Read(binaryReader);
                 this.Children.Add(this.WrapRecord(axisLine));
                 ++num1;
@@ -133,7 +133,7 @@ internal class AxisFormat : ChartRecordBase
             if (biff8Structure1.Type == BiffRec.LINEFORMAT)
             {
                 lineFormat = new LineFormat();
-                binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+                binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
                 lineFormat.Read(binaryReader);
                 this.Children.Add(this.WrapRecord(lineFormat));
                 ++num1;
@@ -143,7 +143,7 @@ internal class AxisFormat : ChartRecordBase
         if (biff8Structure1.Type == BiffRec.AREAFORAMT)
         {
             AreaFormat areaFormat = new AreaFormat();
-            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
             areaFormat.Read(binaryReader);
             this.Children.Add(this.WrapRecord(areaFormat));
             ++num1;
@@ -176,7 +176,7 @@ internal class AxisFormat : ChartRecordBase
         if (biff8Structure1.Type == BiffRec.TEXTPROPSSTREAM)
         {
             TextPropsStream textPropsStream = new TextPropsStream();
-            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
             textPropsStream.Read(binaryReader);
             this.Children.Add(this.WrapRecord(textPropsStream));
             ++num1;
@@ -186,7 +186,7 @@ internal class AxisFormat : ChartRecordBase
             while (biff8Structure2.Type == BiffRec.CONTINUEFRT12)
             {
                 ContinueFrt12 continueFrt12 = new ContinueFrt12(biff8Structure2.Size);
-                binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure2.Bytes));
+                binaryReader = new BinaryReader(new MemoryStream(biff8Structure2.Bytes));
                 continueFrt12.Read(binaryReader);
                 this.Children.Add(this.WrapRecord(continueFrt12));
                 ++num1;
@@ -223,23 +223,23 @@ internal class AxisFormat : ChartRecordBase
                         Tick tick = structure as Tick;
                         // Tick fields are stored in CellStyle flags that WriteTick reads back:
                         // minor tick to IsLocked, major to IsHidden, label position to IsMerged.
-                        if ((int)tick.tktMinor != 0)
+                        if (tick.tktMinor != 0)
                             this.style.IsLocked = true;
-                        if ((int)tick.tktMajor == 0)
+                        if (tick.tktMajor == 0)
                             this.style.IsHidden = false;
-                        if ((int)tick.tlt == 0)
+                        if (tick.tlt == 0)
                             this.style.IsMerged = false;
                         this.style.ForeColor = tick.icvTextColor;
                         // A rotation byte of 255 marks stacked vertical text rather than an angle,
                         // so it is not passed to the angle conversion.
-                        if ((int)tick.TextRotation == (int)byte.MaxValue)
+                        if (tick.TextRotation == byte.MaxValue)
                         {
                             this.style.VerticalText = TextVerticalType.wordArtVert;
                             this.style.TextRotation = 0;
                             break;
                         }
                         this.style.VerticalText = TextVerticalType.horz;
-                        this.style.TextRotation = OfficeArtRecordProbe.ConvertRotationAngle((int)tick.TextRotation);
+                        this.style.TextRotation = OfficeArtRecordProbe.ConvertRotationAngle(tick.TextRotation);
                         break;
                     case BiffRec.FONTX:
                         // The font index is kept in Alignment; WriteFont treats -1 as no font
@@ -247,7 +247,7 @@ internal class AxisFormat : ChartRecordBase
                         this.style.Alignment = (short)(structure as FontX).iFont;
                         break;
                     case BiffRec.AXISLINE:
-                        num = (short)(structure as AxisLine).id;
+                        num = (structure as AxisLine).id;
                         break;
                     case BiffRec.LINEFORMAT:
                         LineFormat lineFormat = structure as LineFormat;
@@ -257,7 +257,7 @@ internal class AxisFormat : ChartRecordBase
                         if (!lineFormat.fAxisOn && lineFormat.lns == LineStyle.None)
                         {
                             border.IsVisible = false;
-                            if (num == (short)0)
+                            if (num == 0)
                                 this.axisLineVisible = false;
                         }
                         border.Line = new BorderLine();
@@ -268,7 +268,7 @@ internal class AxisFormat : ChartRecordBase
                             border.Line.LineColor = lineFormat.icvLineColor;
                         border.Line.Style = lineFormat.lns;
                         // Stored width is scaled by 1.5, e.g. a weight of 2 becomes a width of 3.
-                        border.Line.Width = (float)lineFormat.we * 1.5f;
+                        border.Line.Width = lineFormat.we * 1.5f;
                         // Axis line ids map to borders: 0 top, 1 bottom, 2 left, 3 right.
                         switch (num)
                         {
@@ -298,7 +298,7 @@ internal class AxisFormat : ChartRecordBase
                         {
                             this.style.Fill = new FillInfo();
                             // Colors are copied only for a non-zero fill pattern.
-                            if ((uint)areaFormat.fls > 0U)
+                            if (areaFormat.fls > 0U)
                             {
                                 this.style.Fill.BackColor = areaFormat.rgbBack.color;
                                 this.style.Fill.ForeColor = areaFormat.rgbFore.color;
@@ -334,7 +334,7 @@ internal class AxisFormat : ChartRecordBase
                             this.style.Fill.BackColor = shapeFill.BackColor;
                     }
                     else
-                        this.style.Fill = (FillInfo)null;
+                        this.style.Fill = null;
                 }
             }
         }
@@ -395,7 +395,7 @@ internal class AxisFormat : ChartRecordBase
                 break;
             case TextVerticalType.wordArtVert:
             case TextVerticalType.wordArtVertRtl:
-                tick1.TextRotation = (byte)byte.MaxValue;
+                tick1.TextRotation = byte.MaxValue;
                 break;
             case TextVerticalType.vert:
             case TextVerticalType.mongolianVert:
@@ -411,7 +411,7 @@ internal class AxisFormat : ChartRecordBase
 
     private void WriteFont()
     {
-        if (this.style.Alignment == (short)-1)
+        if (this.style.Alignment == -1)
             return;
         FontX fontX1 = new FontX();
         fontX1.iFont = (ushort)this.style.Alignment;
@@ -420,12 +420,12 @@ internal class AxisFormat : ChartRecordBase
 
     private void WriteAxisLines()
     {
-        AxisLine axisLine = (AxisLine)null;
-        LineFormat lineFormat = (LineFormat)null;
+        AxisLine axisLine = null;
+        LineFormat lineFormat = null;
         if (this.style.TopBorder != null)
         {
             axisLine = new AxisLine();
-            axisLine.id = (short)0;
+            axisLine.id = 0;
             lineFormat = new LineFormat();
             // Unlike the other sides, the top border's fAxisOn follows axisLineVisible, which
             // LoadFormatting derives from axis line id 0.
@@ -445,7 +445,7 @@ internal class AxisFormat : ChartRecordBase
         if (this.style.BottomBorder != null)
         {
             axisLine = new AxisLine();
-            axisLine.id = (short)1;
+            axisLine.id = 1;
             lineFormat = new LineFormat();
             lineFormat.fAxisOn = this.style.BottomBorder.IsVisible;
             if (this.style.BottomBorder.Line != null)
@@ -460,7 +460,7 @@ internal class AxisFormat : ChartRecordBase
         if (this.style.LeftBorder != null)
         {
             axisLine = new AxisLine();
-            axisLine.id = (short)2;
+            axisLine.id = 2;
             lineFormat = new LineFormat();
             lineFormat.fAxisOn = this.style.LeftBorder.IsVisible;
             if (this.style.LeftBorder.Line != null)
@@ -475,7 +475,7 @@ internal class AxisFormat : ChartRecordBase
         if (this.style.RightBorder == null)
             return;
         axisLine = new AxisLine();
-        axisLine.id = (short)3;
+        axisLine.id = 3;
         lineFormat = new LineFormat();
         lineFormat.fAxisOn = this.style.RightBorder.IsVisible;
         if (this.style.RightBorder.Line != null)

@@ -38,12 +38,12 @@ internal class AxisScale : ChartRecordBase
         int num1 = 0;
         if (startIndex > bytes.Count)
             return num1;
-        BinaryReader binaryReader = (BinaryReader)null;
+        BinaryReader binaryReader = null;
         UndefinedBiff8Structure biff8Structure1 = (UndefinedBiff8Structure)bytes[startIndex];
         if (biff8Structure1.Type == BiffRec.YMULT)
         {
             YMult yMult = new YMult();
-            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
             yMult.Read(binaryReader);
             this.Children.Add(this.WrapRecord(yMult));
             ++num1;
@@ -52,7 +52,7 @@ internal class AxisScale : ChartRecordBase
         if (biff8Structure1.Type == BiffRec.STARTOBJECT)
         {
             StartObject startObject = new StartObject();
-            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
             startObject.Read(binaryReader);
             this.Children.Add(this.WrapRecord(startObject));
             ++num1;
@@ -81,7 +81,7 @@ internal class AxisScale : ChartRecordBase
         if (biff8Structure1.Type == BiffRec.ENDOBJECT)
         {
             EndObject endObject = new EndObject(biff8Structure1.Size);
-            binaryReader = new BinaryReader((Stream)new MemoryStream(biff8Structure1.Bytes));
+            binaryReader = new BinaryReader(new MemoryStream(biff8Structure1.Bytes));
             endObject.Read(binaryReader);
             this.Children.Add(this.WrapRecord(endObject));
             ++num1;
@@ -102,7 +102,7 @@ internal class AxisScale : ChartRecordBase
                 // record is used.
                 this.multiplier = this.MultiplierFromId(ymult.axmid);
                 if (this.multiplier == -1.0)
-                    this.multiplier = (double)ymult.numLabelMultiplier;
+                    this.multiplier = ymult.numLabelMultiplier;
             }
         }
     }
@@ -110,11 +110,11 @@ internal class AxisScale : ChartRecordBase
     private double MultiplierFromId(short _num)
     {
         double num = -1.0;
-        if (_num == (short)0)
+        if (_num == 0)
             num = 1.0;
-        else if (_num >= (short)1 && _num <= (short)8)
-            num = Math.Pow(10.0, (double)((int)_num + 1));
-        else if (_num == (short)9)
+        else if (_num >= 1 && _num <= 8)
+            num = Math.Pow(10.0, _num + 1);
+        else if (_num == 9)
             num = 1E+12;
         return num;
     }
@@ -127,13 +127,13 @@ internal class AxisScale : ChartRecordBase
         this.WriteMultiplier();
         StartObject startObject = new StartObject();
         startObject.frtHeaderOld = new FrtHeaderOld();
-        startObject.frtHeaderOld.rt = (ushort)2132;
+        startObject.frtHeaderOld.rt = 2132;
         startObject.frtHeaderOld.grbitFrt = new FrtFlags();
         startObject.iObjectKind = ObjectKind.AttachedLabelRule;
         this.Children.Add(this.WrapRecord(startObject));
         EndObject endObject = new EndObject();
         endObject.frtHeaderOld = new FrtHeaderOld();
-        endObject.frtHeaderOld.rt = (ushort)2133;
+        endObject.frtHeaderOld.rt = 2133;
         endObject.frtHeaderOld.grbitFrt = new FrtFlags();
         endObject.iObjectKind = ObjectKind.AttachedLabelRule;
         this.Children.Add(this.WrapRecord(endObject));
@@ -143,7 +143,7 @@ internal class AxisScale : ChartRecordBase
     {
         YMult ymult = new YMult();
         ymult.frtHeaderOld = new FrtHeaderOld();
-        ymult.frtHeaderOld.rt = (ushort)2135;
+        ymult.frtHeaderOld.rt = 2135;
         ymult.frtHeaderOld.grbitFrt = new FrtFlags();
         ymult.axmid = this.MultiplierToId(this.multiplier);
         // The custom value is always written as well, so a multiplier with no id still round-trips
@@ -160,27 +160,27 @@ internal class AxisScale : ChartRecordBase
     {
         short num;
         if (_real == 1.0)
-            num = (short)0;
+            num = 0;
         else if (_real == 100.0)
-            num = (short)1;
+            num = 1;
         else if (_real == 1000.0)
-            num = (short)2;
+            num = 2;
         else if (_real == 10000.0)
-            num = (short)3;
+            num = 3;
         else if (_real == 100000.0)
-            num = (short)4;
+            num = 4;
         else if (_real == 1000000.0)
-            num = (short)5;
+            num = 5;
         else if (_real == 10000000.0)
-            num = (short)6;
+            num = 6;
         else if (_real == 100000000.0)
-            num = (short)7;
+            num = 7;
         else if (_real == 1000000000.0)
-            num = (short)8;
+            num = 8;
         else if (_real == 1E+12)
-            num = (short)9;
+            num = 9;
         else
-            num = (short)-1;
+            num = -1;
         return num;
     }
 }

@@ -9,7 +9,7 @@ using FarPoint.Excel;
 /// </summary>
 internal class BiffWriter2
 {
-	private static readonly Encoding utf8Encoding = (Encoding)new UTF8Encoding(false, true);
+	private static readonly Encoding utf8Encoding = new UTF8Encoding(false, true);
 
 	private Stream stream;
 
@@ -65,7 +65,7 @@ internal class BiffWriter2
 	/// </summary>
 	internal void WriteInt16(short value)
 	{
-		((BiffWriter2)this).WriteUInt16((ushort)value);
+		(this).WriteUInt16((ushort)value);
 	}
 
 	internal static void WriteInt16To(short value, MemoryStream target)
@@ -361,7 +361,7 @@ internal class BiffWriter2
 		array = text.ToCharArray();
 		// Grows the length before writing; the BinaryWriter then writes at the current position,
 		// not at the new end.
-		target.SetLength(target.Length + (long)text.Length);
+		target.SetLength(target.Length + text.Length);
 		// BinaryWriter encodes chars as UTF-8 by default, so non-ASCII text takes more bytes than
 		// the length grown above.
 		new BinaryWriter(target).Write(array);
@@ -380,7 +380,7 @@ internal class BiffWriter2
 	{
 		byte[] array = null;
 		int length = header.ToBytes(out array);
-		target.SetLength(target.Length + (long)length);
+		target.SetLength(target.Length + length);
 		new BinaryWriter(target).Write(array);
 	}
 
@@ -420,7 +420,7 @@ internal class BiffWriter2
 	internal void WriteStructure(IBiff8Structure structure)
 	{
 		// A zero record type is refused before any header bytes reach the stream.
-		if ((ushort)structure.Type == 0)
+		if (structure.Type == 0)
 		{
 			throw new ArgumentException(PriraLioResource.resourceManager.GetString("PriraLio.InvalidBiff8Structure"));
 		}
@@ -451,7 +451,7 @@ internal class BiffWriter2
 		};
 		BiffWriter2.WriteRecordTo(header, target);
 		// As in AppendChars, the length grows before writing at the current position.
-		target.SetLength(target.Length + (long)structure.Size);
+		target.SetLength(target.Length + structure.Size);
 		structure.Write(new BinaryWriter(target));
 	}
 

@@ -179,12 +179,12 @@ internal class CategoryAxisRecord : ChartRecordBase
                         FarPoint.Excel.AxcExt catExt = data as FarPoint.Excel.AxcExt;
                         if (catExt.fDateAxis == 1)
                         {
-                            ((ValueAxisSettings)this._catSeriesData).IsAutoMin = true;
+                            (this._catSeriesData).IsAutoMin = true;
                         }
 
                         // Explicit date-axis bounds are taken only for a date axis with duBase 0,
                         // or when the chart reports it cannot cross axes.
-                        if ((catExt.fDateAxis == 1 && (short)catExt.duBase == 0) || 
+                        if ((catExt.fDateAxis == 1 && catExt.duBase == 0) || 
                             (_order_values != null && !_order_values.SupportCrossAxis()))
                         {
 
@@ -224,7 +224,7 @@ internal class CategoryAxisRecord : ChartRecordBase
 
                             }
                         }
-                        ((ValueAxisSettings)this._catSeriesData).IsVisible = (catExt.fAutoDate == 1);
+                        (this._catSeriesData).IsVisible = (catExt.fAutoDate == 1);
                         continue;
                     case FarPoint.Excel.BiffRec.CATLAB:
                         FarPoint.Excel.CatLab catLab = data as FarPoint.Excel.CatLab;

@@ -227,7 +227,7 @@ internal partial class ChartAxisBuilder
                 pattern = new Pattern();
             }
             // The explosion percentage becomes a fraction: 25 gives 0.25.
-            pattern.PieExplode = (float)dataPoint.explosion.val / 100f;
+            pattern.PieExplode = dataPoint.explosion.val / 100f;
         }
     }
 

@@ -47,14 +47,14 @@ internal partial class ChartAxisBuilder
 				borderLine = new global::FarPoint.Excel.BorderLine();
 				// DrawingML line widths are in EMU, and 12700 EMU make one point. For example, w =
 				// 25400 gives a 2 pt line.
-				borderLine.Width = (float)chartLines.spPr.ln.w / 12700f;
+				borderLine.Width = chartLines.spPr.ln.w / 12700f;
 				borderLine.Style = global::FarPoint.Excel.LineStyle.Solid;
 				borderLine.LineColor = ChartAxisBuilder.GetSolidFillColor(chartLines.spPr.ln.solidFill, styleSheet);
 			}
 			else if (chartLines.spPr != null && chartLines.spPr.ln != null && chartLines.spPr.ln.gradFill != null)
 			{
 				borderLine = new global::FarPoint.Excel.BorderLine();
-				borderLine.Width = (float)chartLines.spPr.ln.w / 12700f;
+				borderLine.Width = chartLines.spPr.ln.w / 12700f;
 				borderLine.Style = global::FarPoint.Excel.LineStyle.Solid;
 				Color startColor;
 				Color endColor;
@@ -262,7 +262,7 @@ internal partial class ChartAxisBuilder
 				}
 				if (lineProperties.wSpecified)
 				{
-					pattern.Border.Width = (float)lineProperties.w / 12700f;
+					pattern.Border.Width = lineProperties.w / 12700f;
 				}
 				else
 				{
@@ -280,7 +280,7 @@ internal partial class ChartAxisBuilder
 				pattern.Border.Style = global::FarPoint.Excel.LineStyle.Solid;
 				if (lineProperties.wSpecified)
 				{
-					pattern.Border.Width = (float)lineProperties.w / 12700f;
+					pattern.Border.Width = lineProperties.w / 12700f;
 					return;
 				}
 				pattern.Border.Width = defaultWidth;
@@ -296,7 +296,7 @@ internal partial class ChartAxisBuilder
 				pattern.Border.Style = global::FarPoint.Excel.LineStyle.Solid;
 				if (lineProperties.wSpecified)
 				{
-					pattern.Border.Width = (float)lineProperties.w / 12700f;
+					pattern.Border.Width = lineProperties.w / 12700f;
 					return;
 				}
 				pattern.Border.Width = defaultWidth;
@@ -404,11 +404,11 @@ internal partial class ChartAxisBuilder
 				{
 					// Explosion is a percentage of the radius stored as a whole number. For
 					// example, 25 becomes 0.25. Missing explosion means 0.
-					seriesCache.SeriesPattern.PieExplode = ((pieSer.explosion != null) ? ((float)pieSer.explosion.val / 100f) : 0f);
+					seriesCache.SeriesPattern.PieExplode = ((pieSer.explosion != null) ? (pieSer.explosion.val / 100f) : 0f);
 				}
 				else if (seriesType == global::FarPoint.Excel.SeriesType.Doughnut && i == pieSeries.Length - 1)
 				{
-					seriesCache.SeriesPattern.PieExplode = ((pieSer.explosion != null) ? ((float)pieSer.explosion.val / 100f) : 0f);
+					seriesCache.SeriesPattern.PieExplode = ((pieSer.explosion != null) ? (pieSer.explosion.val / 100f) : 0f);
 				}
 				if (pieSer.dLbls != null && pieSer.dLbls.Items != null && pieSer.dLbls.ItemsElementName != null)
 				{
@@ -458,7 +458,7 @@ internal partial class ChartAxisBuilder
 			global::FarPoint.Excel.BorderLine dropLineBorder = ChartAxisBuilder.CreateDropLineBorder(area3DChart.dropLines, styleSheet, out hasDropLines);
 			// gapDepth is a percentage. For example, 150 becomes 1.5, and a missing element also
 			// gives 1.5.
-			float gapDepth = (area3DChart.gapDepth != null) ? ((float)area3DChart.gapDepth.val / 100f) : 1.5f;
+			float gapDepth = (area3DChart.gapDepth != null) ? (area3DChart.gapDepth.val / 100f) : 1.5f;
 			List<int> axisIds = ChartAxisBuilder.ReadUnsignedIntList(area3DChart.axId);
 			ChartAxisBuilder.CreateAreaSeries(chart, area3DChart.ser, gapDepth, styleSheet, startIndex, seriesType, varyColors, isPercent, hasDropLines, dropLineBorder, axisIds, out seriesCaches);
 		}
@@ -934,7 +934,7 @@ internal partial class ChartAxisBuilder
 			{
 				// Hole size is a percentage. For example, 50 becomes 0.5. It is set only on the
 				// first record, so the doughnut is built from that record's pattern.
-				seriesCaches[0].SeriesPattern.PieHoleSize = (float)((double)doughnutChart.holeSize.val / 100.0);
+				seriesCaches[0].SeriesPattern.PieHoleSize = (float)(doughnutChart.holeSize.val / 100.0);
 			}
 		}
 	}

@@ -81,7 +81,7 @@ internal partial class ChartAxisBuilder
                 if(tagBubbleChart != null && tagBubbleChart.bubbleScale != null)
                 {
                     // Example: a bubbleScale of 100 gives 0.25 and 200 gives 0.5.
-                    seriesCache.SeriesPattern.BubbleSize = (float)((float)tagBubbleChart.bubbleScale.val / 400f);
+                    seriesCache.SeriesPattern.BubbleSize = (float)(tagBubbleChart.bubbleScale.val / 400f);
                 }
                 if(tagBubbleChart != null && tagBubbleChart.showNegBubbles != null)
                 {
@@ -319,7 +319,7 @@ internal partial class ChartAxisBuilder
                             if (binning.overflow != null)
                             {
                                 seriesCache.OverFlow = true;
-                                if (((object)binning.overflow).ToString() == "auto")
+                                if ((binning.overflow).ToString() == "auto")
                                 {
                                     seriesCache.AutoOverFlow = true;
                                 }
@@ -342,7 +342,7 @@ internal partial class ChartAxisBuilder
                             if (binning.underflow != null)
                             {
                                 seriesCache.UnderFlow = true;
-                                if (((object)binning.underflow).ToString() == "auto")
+                                if ((binning.underflow).ToString() == "auto")
                                 {
                                     seriesCache.AutoUnderFlow = true;
                                 }
@@ -741,7 +741,7 @@ internal partial class ChartAxisBuilder
                             {
                                 objFormula = (tagCatDimension.Items[0] as CT_Formula).Value;
                                 var dir = (tagCatDimension.Items[0] as CT_Formula).dir;
-                                if ((int)dir == (int)ST_FormulaDirection.col)
+                                if (dir == (int)ST_FormulaDirection.col)
                                 {
                                     orientation = "Vertical";
                                 }
@@ -772,7 +772,7 @@ internal partial class ChartAxisBuilder
                             {
                                 objFormula = (tagValDimension.Items[0] as CT_Formula).Value;
                                 var dir = (tagValDimension.Items[0] as CT_Formula).dir;
-                                if ((int)dir == (int)ST_FormulaDirection.col)
+                                if (dir == (int)ST_FormulaDirection.col)
                                 {
                                     orientation = "Vertical";
                                 }

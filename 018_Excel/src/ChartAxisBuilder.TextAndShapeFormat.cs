@@ -289,7 +289,7 @@ internal partial class ChartAxisBuilder {
             }
             if (textCharacterProperties.szSpecified) {
                 // sz 1050 gives 10.5 points.
-                fSize = ((float)textCharacterProperties.sz) / 100.0F;
+                fSize = (textCharacterProperties.sz) / 100.0F;
             }
 
             if (!string.IsNullOrEmpty(typeface)) {
@@ -408,7 +408,7 @@ internal partial class ChartAxisBuilder {
             // Replaces the caller's size only when sz is flagged as specified. sz 1200 gives 12
             // points.
             if (pTextCharacterProperties.szSpecified) {
-                fontSizeDefault = (((float)pTextCharacterProperties.sz) / 100.0F);
+                fontSizeDefault = ((pTextCharacterProperties.sz) / 100.0F);
             }
 
             if (!string.IsNullOrEmpty(typeface)) {
@@ -541,7 +541,7 @@ internal partial class ChartAxisBuilder {
             }
 
             if (pTextCharacterProperties.szSpecified) {
-                fontSizeDefault = (((float)pTextCharacterProperties.sz) / 100.0F);
+                fontSizeDefault = ((pTextCharacterProperties.sz) / 100.0F);
             }
 
             if (!string.IsNullOrEmpty(typeface)) {

@@ -233,20 +233,20 @@ internal partial class ChartAxisBuilder
             {
                 // rotX feeds anElev and rotY feeds anRot. Values are narrowed to short, so
                 // out-of-range input wraps instead of failing.
-                result.anElev = cT_View3D.rotX != null ? (short)cT_View3D.rotX.val : (short)15;
+                result.anElev = cT_View3D.rotX != null ? cT_View3D.rotX.val : (short)15;
                 result.anRot = cT_View3D.rotY != null ? (short)cT_View3D.rotY.val : (short)0;
             }
             else
             {
-                result.anElev = cT_View3D.rotX != null ? (short)cT_View3D.rotX.val : (short)15;
+                result.anElev = cT_View3D.rotX != null ? cT_View3D.rotX.val : (short)15;
                 result.anRot = cT_View3D.rotY != null ? (short)cT_View3D.rotY.val : (short)20;
             }
             result.RightAngle = cT_View3D.rAngAx != null ? cT_View3D.rAngAx.val : false;
             result.pcDepth = cT_View3D.depthPercent != null ? (short)cT_View3D.depthPercent.val : (short)100;
             // Height percent is unsigned, unlike the other fields, so a negative file value would
             // wrap to a large number.
-            result.pcHeigh = cT_View3D.hPercent != null ? (ushort)cT_View3D.hPercent.val : (ushort)100;
-            result.pcDist = cT_View3D.perspective != null ? (short)cT_View3D.perspective.val : (short)15;
+            result.pcHeigh = cT_View3D.hPercent != null ? cT_View3D.hPercent.val : (ushort)100;
+            result.pcDist = cT_View3D.perspective != null ? cT_View3D.perspective.val : (short)15;
         }
         return result;
     }

@@ -34,7 +34,7 @@ internal class CompoundHeader
     {
         get
         {
-            return Convert.ToInt32(Math.Pow(2.0, (double)this.sectorShift));
+            return Convert.ToInt32(Math.Pow(2.0, this.sectorShift));
         }
     }
 
@@ -42,7 +42,7 @@ internal class CompoundHeader
     {
         get
         {
-            return Convert.ToInt32(Math.Pow(2.0, (double)this.miniSectorShift));
+            return Convert.ToInt32(Math.Pow(2.0, this.miniSectorShift));
         }
     }
 

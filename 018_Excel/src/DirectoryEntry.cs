@@ -195,7 +195,7 @@ internal class DirectoryEntry
 			// Every read of Stream rewinds a seekable stream, so each caller starts at offset 0.
 			if (this.stream != null && this.stream.CanSeek)
 			{
-				this.stream.Seek((long)0, SeekOrigin.Begin);
+				this.stream.Seek(0, SeekOrigin.Begin);
 			}
 			return this.stream;
 		}
@@ -277,9 +277,9 @@ internal class DirectoryEntry
 		}
 		// Streams at or above the cutoff use regular sectors, rounded up. A stream one byte past
 		// two sectors needs 3.
-		if (this.stream.Length >= (long)CompoundFile.MiniStreamCutoff)
+		if (this.stream.Length >= CompoundFile.MiniStreamCutoff)
 		{
-			return (int)Math.Ceiling((double)((double)this.stream.Length / (double)CompoundFile.SectorSize));
+			return (int)Math.Ceiling((double)(this.stream.Length / (double)CompoundFile.SectorSize));
 		}
 		return 0;
 	}
@@ -294,9 +294,9 @@ internal class DirectoryEntry
 		{
 			return 0;
 		}
-		if (this.stream.Length < (long)CompoundFile.MiniStreamCutoff)
+		if (this.stream.Length < CompoundFile.MiniStreamCutoff)
 		{
-			return (int)Math.Ceiling((double)((double)this.stream.Length / (double)CompoundFile.MiniSectorSize));
+			return (int)Math.Ceiling((double)(this.stream.Length / (double)CompoundFile.MiniSectorSize));
 		}
 		return 0;
 	}
@@ -309,7 +309,7 @@ internal class DirectoryEntry
 		}
 		// This uses the same test as CountMiniSectors, so an entry counts in exactly one sector
 		// kind.
-		if (!(this.stream != null) || !(this.stream.Length < (long)CompoundFile.MiniStreamCutoff))
+		if (!(this.stream != null) || !(this.stream.Length < CompoundFile.MiniStreamCutoff))
 		{
 			return false;
 		}

@@ -84,9 +84,9 @@ namespace FarPoint.Excel
 			Enabled = nameZ;
 			// Parameters map crosswise: valueLen goes to Position, valuep to Index, and namep to
 			// Limit.
-			Position= (int) valueLen;
-			Index= (int) valuep;
-			Limit= (int) namep;
+			Position= valueLen;
+			Index= valuep;
+			Limit= namep;
 		}
     }
     internal class Section

@@ -455,7 +455,7 @@ namespace FarPoint.Excel
             // three places must change together.
             if (CommonObject.ObjectType != (int)ObjectType.ComboBox && CommonObject.ObjectType != (int)ObjectType.List)
             {
-                writer.Write((Int32)0);
+                writer.Write(0);
             }
 
         }

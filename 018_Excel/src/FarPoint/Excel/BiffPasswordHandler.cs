@@ -424,7 +424,7 @@ namespace FarPoint.Excel
 
                     if (record.RecordType == BiffRec.FILEPASS)
                     {
-                        xlsStreamSrc.Read(buffer, readSize, (int)record.Length);
+                        xlsStreamSrc.Read(buffer, readSize, record.Length);
 
                         // The FILEPASS body is 2-byte type, 2-byte key version, 2-byte hash
                         // version (6 bytes), then salt at 6, verifier at 22 and hash at 38.
@@ -446,12 +446,12 @@ namespace FarPoint.Excel
                     else if (IsBofRecord(record))
                     {
                         // BOF bodies are copied from the source unchanged.
-                        xlsStreamSrc.Read(buffer, readSize, (int)record.Length);
+                        xlsStreamSrc.Read(buffer, readSize, record.Length);
 
                     }
                     else
                     {
-                        tempStream.Read(buffer, readSize, (int)record.Length);
+                        tempStream.Read(buffer, readSize, record.Length);
 
                     }
 

@@ -1305,8 +1305,8 @@ namespace FarPoint.Excel
 
 		private int GetInt(byte b1, byte b2)
 		{
-			int i1 = (int)b1 & 0xff;
-			int i2 = (int)b2 & 0xff;
+			int i1 = b1 & 0xff;
+			int i2 = b2 & 0xff;
 			return (i2 << 8) | i1;
 		}
 
@@ -1688,9 +1688,9 @@ namespace FarPoint.Excel
 			short bFontColor = reader.ReadInt16();
 			short bFontWeight = reader.ReadInt16();
 			reader.ReadInt16();
-			byte underline = (byte)reader.ReadByte();
-			byte reserved = (byte)reader.ReadByte();
-			byte bFontFamily = (byte)reader.ReadByte();
+			byte underline = reader.ReadByte();
+			byte reserved = reader.ReadByte();
+			byte bFontFamily = reader.ReadByte();
 
 			reader.BaseStream.Seek(1, SeekOrigin.Current); //skip reserved
 
@@ -2743,7 +2743,7 @@ namespace FarPoint.Excel
 				int bytesRead = strBytes.Length;
 				if (!fUnCompress)
 				{
-					int curLen = Math.Min((int)cch, strBytes.Length);
+					int curLen = Math.Min(cch, strBytes.Length);
 					byte[] bytes = new byte[curLen * 2];
 					for (int x = 0; x < curLen; x++)
 					{

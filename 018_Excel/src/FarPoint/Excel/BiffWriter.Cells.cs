@@ -236,7 +236,7 @@ namespace FarPoint.Excel
                     // units (for example _size equal to columnWidthUnit gives 256), style index,
                     // option word, and a trailing constant 2.
                     cv.RecordType = BiffRec.COLINFO;
-                    cv.Length = (ushort)12;
+                    cv.Length = 12;
                     BiffWriter2.WriteRecordTo(cv, ms);
 
                     BiffWriter2.WriteUInt16To(currentcol._first, ms);
@@ -400,11 +400,11 @@ namespace FarPoint.Excel
                         // height is left to the reader to fit.
                         if ((SaveFlags & ExcelSaveFlags.AutoRowHeight) == ExcelSaveFlags.AutoRowHeight)
                         {
-                            colOptions = (short)0x0;
+                            colOptions = 0x0;
                         }
                         else
                         {
-                            colOptions = (short)0x40;
+                            colOptions = 0x40;
                         }
                     }
 
@@ -560,7 +560,7 @@ namespace FarPoint.Excel
                                 {
                                     BiffWriter2.WriteByteTo(0x01, ms);
                                     BiffWriter2.WriteByteTo(0x00, ms);
-                                    BiffWriter2.WriteByteTo((byte)((bool)value ? (byte)0x01 : (byte)0x00), ms);
+                                    BiffWriter2.WriteByteTo((bool)value ? (byte)0x01 : (byte)0x00, ms);
                                     BiffWriter2.WriteByteTo(0x00, ms);
                                     BiffWriter2.WriteByteTo(0x00, ms);
                                     BiffWriter2.WriteByteTo(0x00, ms);

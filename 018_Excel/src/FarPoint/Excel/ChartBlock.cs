@@ -523,8 +523,8 @@ namespace FarPoint.Excel
                             {
                                 // The plot area counts as auto-positioned only when the layout
                                 // targets the outer area and every mode is the automatic one.
-                                plotAreaFrame.Position.IsEnabled = (crtLayout12A.fLayoutTargetInner == 0 && (short)crtLayout12A.wXMode == 0
-                                && (short)crtLayout12A.wYMode == 0 && (short)crtLayout12A.wWidthMode == 0 && crtLayout12A.wHeightMode == CrtLayout12Mode.L12MAUTO);
+                                plotAreaFrame.Position.IsEnabled = (crtLayout12A.fLayoutTargetInner == 0 && crtLayout12A.wXMode == 0
+                                && crtLayout12A.wYMode == 0 && crtLayout12A.wWidthMode == 0 && crtLayout12A.wHeightMode == CrtLayout12Mode.L12MAUTO);
                                 if (!plotAreaFrame.Position.IsEnabled)
                                 {
                                     // Fallback fractions of the chart area used for any side the
@@ -534,11 +534,11 @@ namespace FarPoint.Excel
                                     float y = 0.05f;
                                     float w = 0.6f;
                                     float h = 0.85f;
-                                    if ((short)crtLayout12A.wXMode != 0)
+                                    if (crtLayout12A.wXMode != 0)
                                     {
                                         x = (float)crtLayout12A.x;
                                     }
-                                    if ((short)crtLayout12A.wYMode != 0)
+                                    if (crtLayout12A.wYMode != 0)
                                     {
                                         y = (float)crtLayout12A.y;
                                     }
@@ -4075,7 +4075,7 @@ namespace FarPoint.Excel
             // Stores the title position as an offset from the top centre, in 1/4000 units: x 0.6
             // gives Left 400. ApplyChartTitle adds the same 0.5 and 0.02 back.
             reval.Left = (short)((pointf1.X - (float).5) * 4000);
-            reval.Top = (short)((pointf1.Y - .02) * (double)4000);
+            reval.Top = (short)((pointf1.Y - .02) * 4000);
             return reval;
         }
 

@@ -76,7 +76,7 @@ namespace FarPoint.Excel
 			writer.Write(cb_);
 			if(xmltkChain_ != null) xmltkChain_.Write(writer);
 			// The record count is always written as zero, whatever was read.
-			writer.Write((int)0); //cRecords
+			writer.Write(0); //cRecords
 		}
 
 		public BiffRec Type

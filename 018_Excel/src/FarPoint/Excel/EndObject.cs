@@ -143,12 +143,12 @@ namespace FarPoint.Excel
     {
       this._frtHeaderOld = new FrtHeaderOld();
       offset = this._frtHeaderOld.ReadFromBuffer(buffer, offset);
-      this._iObjectKind = (ObjectKind)((short)((ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8)));
+      this._iObjectKind = (ObjectKind)((short)((ushort)(buffer[offset++] | buffer[offset++] << 8)));
       if (this._size > 6)
       {
-        this._unused1 = (ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8);
-        this._unused2 = (ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8);
-        this._unused3 = (ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8);
+        this._unused1 = (ushort)(buffer[offset++] | buffer[offset++] << 8);
+        this._unused2 = (ushort)(buffer[offset++] | buffer[offset++] << 8);
+        this._unused3 = (ushort)(buffer[offset++] | buffer[offset++] << 8);
       }
       return offset;
     }

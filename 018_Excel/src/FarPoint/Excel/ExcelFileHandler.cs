@@ -589,7 +589,7 @@ namespace FarPoint.Excel{
 			// The buffer type depends on the writer. Optimized export gets OptimizedMemoryStream,
 			// the SpreadWin product gets BiffMemoryStream, and everything else gets a plain
 			// MemoryStream.
-			MemoryStream streamToWrite = ( !isOptimized ) ? ( isSpreadWinProduct ? ( MemoryStream ) new BiffMemoryStream() : new MemoryStream() ) : new OptimizedMemoryStream();
+			MemoryStream streamToWrite = ( !isOptimized ) ? ( isSpreadWinProduct ? new BiffMemoryStream() : new MemoryStream() ) : new OptimizedMemoryStream();
 
 			writer = new BiffWriter( biffWriter, streamToWrite, workbook );
 
@@ -770,7 +770,7 @@ namespace FarPoint.Excel{
 
 			bool isOptimized = biffWriter is IOptimizedMemoryExcelExport;
 
-			MemoryStream streamToWrite = ( !isOptimized ) ? ( isSpreadWinProduct ? ( MemoryStream ) new BiffMemoryStream() : new MemoryStream() ) : new OptimizedMemoryStream();
+			MemoryStream streamToWrite = ( !isOptimized ) ? ( isSpreadWinProduct ? new BiffMemoryStream() : new MemoryStream() ) : new OptimizedMemoryStream();
 
 			writer = new BiffWriter( biffWriter, streamToWrite, workbook );
 

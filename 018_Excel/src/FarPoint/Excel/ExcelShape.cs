@@ -1552,7 +1552,7 @@ class ShapeColor
 
         // Masks through a long so that a raw value with the top bit set does not shift in sign
         // bits. For example, 0x08000005 gives kind 8.
-        int num = (int)((KIND_MASK & (long)i) >> KIND_SHIFT);
+        int num = (int)((KIND_MASK & i) >> KIND_SHIFT);
 
         this._kind = (ColorKind)num;
     }
@@ -1578,7 +1578,7 @@ class ShapeColor
     /// </summary>
     internal void ResolveColor(byte[,] pic, bool isGrayScale)
     {
-        if ((int)this._kind == 0)
+        if (this._kind == 0)
         {
             // Kind 0 stores the colour directly, with red in the low byte and blue in the third
             // byte, the same layout ToRgb produces.

@@ -98,7 +98,7 @@ namespace FarPoint.Excel
 
             if (record.Type == BiffRec.ENDOBJECT)
             {
-                EndObject endObject = new EndObject((int)record.Size);
+                EndObject endObject = new EndObject(record.Size);
                 reader = new BinaryReader(new MemoryStream(record.Bytes));
 
                 endObject.Read(reader);

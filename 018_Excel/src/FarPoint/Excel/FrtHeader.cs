@@ -110,7 +110,7 @@ namespace FarPoint.Excel
 		{
 			// BitConverter uses the machine's byte order, so this matches the little-endian stream
 			// form only on little-endian hosts.
-			this._rt = (ushort)( BitConverter.ToUInt16( buffer, offset ) );
+			this._rt = BitConverter.ToUInt16( buffer, offset );
 			offset += 2;
 			this._grbitFrt = new FrtFlags();
 			offset = this._grbitFrt.ReadFromBuffer( buffer, offset );

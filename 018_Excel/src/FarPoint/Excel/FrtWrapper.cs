@@ -47,8 +47,8 @@ namespace FarPoint.Excel
 			BiffRecordHeader fHeader = new BiffRecordHeader();
 			fHeader.Read(reader);
 
-			byte [] tempArr = reader.ReadBytes((int)fHeader.Length);
-			wrappedRecord_ = new UndefinedBiff8Structure((int)fHeader.Length, fHeader.RecordType, tempArr);
+			byte [] tempArr = reader.ReadBytes(fHeader.Length);
+			wrappedRecord_ = new UndefinedBiff8Structure(fHeader.Length, fHeader.RecordType, tempArr);
 			
 		}
 		/// <summary>
@@ -66,7 +66,7 @@ namespace FarPoint.Excel
 			byte [] tempArr = new byte[size];
 			Array.Copy(arr, index, tempArr, 0, size);
 			index = index + size;
-			wrappedRecord_ = new UndefinedBiff8Structure((int)fHeader.Length, fHeader.RecordType, tempArr);
+			wrappedRecord_ = new UndefinedBiff8Structure(fHeader.Length, fHeader.RecordType, tempArr);
 			return index;
 		}
 		public void Write(BinaryWriter writer)

@@ -100,11 +100,11 @@ namespace FarPoint.Excel
 				// byte ignored; a colour built in code keeps its alpha.
 				if ( this._isFRecord )
 				{
-					return Color.FromArgb( 255, (int)red, (int)green, (int)blue );
+					return Color.FromArgb( 255, red, green, blue );
 				}
 				else
 				{
-					return Color.FromArgb( (int)reserved, (int)red, (int)green, (int)blue );
+					return Color.FromArgb( reserved, red, green, blue );
 				}
 			}
 			set

@@ -54,7 +54,7 @@ namespace FarPoint.Excel
         }
         public void Write(BinaryWriter writer)
         {
-            ushort buf = (ushort)0;
+            ushort buf = 0;
             // Write uses the same bit positions Read decodes, so any change must be made in both
             // places.
             buf = (ushort)(buf | ((byte)pathType << 13));
@@ -66,7 +66,7 @@ namespace FarPoint.Excel
             }
             else buf = (ushort)(buf | segments);
 
-            writer.Write((ushort)buf);
+            writer.Write(buf);
         }
 
         public BiffRec Type

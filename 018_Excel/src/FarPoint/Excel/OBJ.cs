@@ -252,7 +252,7 @@ namespace FarPoint.Excel
             // written back as zero.
             hsState = (byte)(reader.ReadByte() & 0x03);
             // The type byte is kept whole, unlike the visibility byte.
-            SheetType = (byte)(reader.ReadByte());
+            SheetType = reader.ReadByte();
             stName=new ShortXLUnicodeString();
             stName.Read(reader);
         }

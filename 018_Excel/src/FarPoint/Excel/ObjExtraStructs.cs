@@ -139,11 +139,11 @@ namespace FarPoint.Excel
             // NoThreeD in bit 3 and the two-bit selection type in bits 4-5. Example: 0x13 gives
             // fUseCB, fValidPlex and a selection type of 1.
             byte flags = reader.ReadByte();
-            this.fUseCB = ((int)flags & 1) == 1;
-            this.fValidPlex = ((int)flags & 2) == 2;
-            this.fValidIds = ((int)flags & 4) == 4;
-            this.NoThreeD = ((int)flags & 8) == 8;
-            this.wListSelType = (byte)((int)flags >> 4 & 3);
+            this.fUseCB = (flags & 1) == 1;
+            this.fValidPlex = (flags & 2) == 2;
+            this.fValidIds = (flags & 4) == 4;
+            this.NoThreeD = (flags & 8) == 8;
+            this.wListSelType = (byte)(flags >> 4 & 3);
             this.ListType = reader.ReadByte();
             this.idEdit = reader.ReadUInt16();
             // Only object type 20 carries drop-down data after idEdit.
@@ -156,8 +156,8 @@ namespace FarPoint.Excel
             // so zero lines leaves an empty array.
             if (this.fValidPlex)
             {
-                this.rgLines = new XLUnicodeString[(int)this.cLines];
-                for (int i = 0; i < (int)this.cLines; i++)
+                this.rgLines = new XLUnicodeString[this.cLines];
+                for (int i = 0; i < this.cLines; i++)
                 {
                     this.rgLines[i] = new XLUnicodeString();
                     this.rgLines[i].Read(reader);
@@ -166,7 +166,7 @@ namespace FarPoint.Excel
             // Any non-zero selection type adds one selection byte per line, cLines bytes in all.
             if (this.wListSelType != 0)
             {
-                this.bsels = reader.ReadBytes((int)this.cLines);
+                this.bsels = reader.ReadBytes(this.cLines);
             }
         }
 
@@ -199,7 +199,7 @@ namespace FarPoint.Excel
             }
             // The selection type is shifted without masking, so values above 3 would spill into
             // bits 6-7.
-            flags |= (byte)((int)this.wListSelType << 4);
+            flags |= (byte)(this.wListSelType << 4);
             writer.Write(flags);
             writer.Write(this.ListType);
             writer.Write(this.idEdit);

@@ -135,7 +135,7 @@ namespace FarPoint.Excel
 			{
 				// Columns past the sheet width are pinned to the last column (255 by default) with
 				// a full offset of 1024, so the shape ends at that column's right edge.
-				if (value >= (int)_nSheetWidth)
+				if (value >= _nSheetWidth)
 				{
 					this.colR = (ushort)(this._nSheetWidth - 1);
 					this.dxR = 1024;
@@ -201,7 +201,7 @@ namespace FarPoint.Excel
 			{
 				// Rows past the sheet height are pinned to the last row (65535 by default) with an
 				// offset of 256.
-				if (value >= (int)_nSheetHeight)
+				if (value >= _nSheetHeight)
 				{
 					this.rwB = (ushort)(this._nSheetHeight - 1);
 					_BtmChgHeight = false;
@@ -239,7 +239,7 @@ namespace FarPoint.Excel
 			set
 			{
 				// Same clamping as Right_New, though this setter leaves _RightChgWidth unchanged.
-				if (value >= (int)_nSheetWidth)
+				if (value >= _nSheetWidth)
 				{
 					this.colR = (ushort)(this._nSheetWidth - 1);
 					this.dxR = 1024;
@@ -274,7 +274,7 @@ namespace FarPoint.Excel
 			set
 			{
 				// Same clamping as Bottom_New, though this setter leaves _BtmChgHeight unchanged.
-				if (value >= (int)_nSheetHeight)
+				if (value >= _nSheetHeight)
 				{
 					this.rwB = (ushort)(this._nSheetHeight - 1);
 					this.dyB = 256;

@@ -51,10 +51,10 @@ namespace FarPoint.Excel
 
 		public int Read(byte[] buffer, int offset)
 		{
-			this.spidmax = ((uint)((int)buffer[offset++] | (int)buffer[offset++] << 8 | (int)buffer[offset++] << 16) | (uint)((uint)buffer[offset++] << 24));
-			this.cidcl = ((uint)((int)buffer[offset++] | (int)buffer[offset++] << 8 | (int)buffer[offset++] << 16) | (uint)((uint)buffer[offset++] << 24));
-			this.cspSaved = ((uint)((int)buffer[offset++] | (int)buffer[offset++] << 8 | (int)buffer[offset++] << 16) | (uint)((uint)buffer[offset++] << 24));
-			this.cdgSaved = ((uint)((int)buffer[offset++] | (int)buffer[offset++] << 8 | (int)buffer[offset++] << 16) | (uint)((uint)buffer[offset++] << 24));
+			this.spidmax = ((uint)(buffer[offset++] | buffer[offset++] << 8 | buffer[offset++] << 16) | ((uint)buffer[offset++] << 24));
+			this.cidcl = ((uint)(buffer[offset++] | buffer[offset++] << 8 | buffer[offset++] << 16) | ((uint)buffer[offset++] << 24));
+			this.cspSaved = ((uint)(buffer[offset++] | buffer[offset++] << 8 | buffer[offset++] << 16) | ((uint)buffer[offset++] << 24));
+			this.cdgSaved = ((uint)(buffer[offset++] | buffer[offset++] << 8 | buffer[offset++] << 16) | ((uint)buffer[offset++] << 24));
 			return offset;
 		}
 

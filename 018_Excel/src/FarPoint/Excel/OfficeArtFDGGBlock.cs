@@ -63,7 +63,7 @@ namespace FarPoint.Excel
             // the 16-byte FDGG.
             long available = reader.BaseStream.CanSeek
                 ? reader.BaseStream.Length - reader.BaseStream.Position
-                : (long)this.Header.recLen - 16L;
+                : this.Header.recLen - 16L;
             this.Rgidcl = new OfficeArtIDCL[this.GetClusterCount(available)];
             for (int i = 0; i < this.Rgidcl.Length; i++)
             {
@@ -97,7 +97,7 @@ namespace FarPoint.Excel
         private int GetClusterCount(long availableBytes)
         {
             uint cidcl = this.GroupHeader.cidcl;
-            if (cidcl == 0U || (long)(cidcl - 1U) * 8L > availableBytes)
+            if (cidcl == 0U || (cidcl - 1U) * 8L > availableBytes)
             {
                 throw new InvalidDataException();
             }

@@ -183,7 +183,7 @@ namespace FarPoint.Excel
 
             // The shape type travels in the header's instance field, not in the body, so it is
             // only known after the header has been read.
-            ShapeType = (ShapeType)(ushort)rh.recInstance;
+            ShapeType = (ShapeType)rh.recInstance;
             // Body layout after the 8-byte header: spid (4 bytes), flag word (2 bytes), then 2
             // bytes that are skipped. That is 8 bytes, matching Size 16 minus the header.
             spid = reader.ReadUInt32();
@@ -222,7 +222,7 @@ namespace FarPoint.Excel
             rh = new OfficeArtRecordHeader();
             offset = rh.Read(recordPayload, offset);
 
-            ShapeType = (ShapeType)(ushort)rh.recInstance;
+            ShapeType = (ShapeType)rh.recInstance;
             // Little-endian spid. The top byte is cast to uint before the shift so that a byte of
             // 0x80 or more does not pass through a negative int. For example, bytes 01 00 00 80
             // give 0x80000001.

@@ -412,7 +412,7 @@ namespace FarPoint.Excel
 			{
 				throw new InvalidDataException();
 			}
-            int tmpLength = (int)Math.Min((long)( this.PropertyTableSize.Value - tmpSize ), (long)( buffer.Length - offset ));
+            int tmpLength = (int)Math.Min(this.PropertyTableSize.Value - tmpSize, buffer.Length - offset);
             this.complexData = new byte[tmpLength];
             Array.Copy(buffer, offset, this.complexData, 0, tmpLength);
             offset += tmpLength;

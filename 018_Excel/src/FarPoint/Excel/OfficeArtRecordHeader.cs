@@ -46,21 +46,21 @@ namespace FarPoint.Excel
             short options = reader.ReadInt16();
             // The low 4 bits hold the version and the upper 12 bits the instance. Reading into a
             // signed short sign-extends the instance when bit 15 is set.
-            this.recVer = (byte)((int)options & 15);
-            this.recInstance = (ushort)((int)options >> 4);
+            this.recVer = (byte)(options & 15);
+            this.recInstance = (ushort)(options >> 4);
             this.recType = (OfficeArtRecordType)((int)reader.ReadUInt16());
             this.recLen = reader.ReadUInt32();
         }
 
         public int Read(byte[] buffer, int offset)
         {
-            short options = (short)((int)buffer[offset++] | (int)buffer[offset++] << 8);
-            this.recVer = (byte)((int)options & 15);
-            this.recInstance = (ushort)((int)options >> 4);
-            this.recType = (OfficeArtRecordType)((ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8));
+            short options = (short)(buffer[offset++] | buffer[offset++] << 8);
+            this.recVer = (byte)(options & 15);
+            this.recInstance = (ushort)(options >> 4);
+            this.recType = (OfficeArtRecordType)((ushort)(buffer[offset++] | buffer[offset++] << 8));
             // Assembled little-endian. The top byte is cast to uint so shifting it by 24 cannot go
             // through a negative int.
-            this.recLen = ((uint)((int)buffer[offset++] | (int)buffer[offset++] << 8 | (int)buffer[offset++] << 16) | (uint)((uint)buffer[offset++] << 24));
+            this.recLen = ((uint)(buffer[offset++] | buffer[offset++] << 8 | buffer[offset++] << 16) | ((uint)buffer[offset++] << 24));
             return offset;
         }
 
@@ -70,7 +70,7 @@ namespace FarPoint.Excel
         {
             // The instance is shifted back above the 4 version bits. Only the low 12 bits of the
             // instance fit in the ushort.
-            writer.Write((ushort)((int)this.recInstance << 4 | (int)this.recVer));
+            writer.Write((ushort)(this.recInstance << 4 | this.recVer));
             writer.Write((ushort)this.recType);
             writer.Write(this.recLen);
         }

@@ -604,8 +604,8 @@ namespace FarPoint.Excel
 			offset = this.rh.Read(buffer, offset);
 			// Little-endian decode of two 32-bit values, matching what BinaryReader.ReadUInt32
 			// returns on the stream path.
-			this.csp = ((uint)buffer[offset++] | (uint)buffer[offset++] << 8 | (uint)buffer[offset++] << 16 | (uint)buffer[offset++] << 24);
-			this.spidCur = ((uint)buffer[offset++] | (uint)buffer[offset++] << 8 | (uint)buffer[offset++] << 16 | (uint)buffer[offset++] << 24);
+			this.csp = (buffer[offset++] | (uint)buffer[offset++] << 8 | (uint)buffer[offset++] << 16 | (uint)buffer[offset++] << 24);
+			this.spidCur = (buffer[offset++] | (uint)buffer[offset++] << 8 | (uint)buffer[offset++] << 16 | (uint)buffer[offset++] << 24);
 			return offset;
 		}
 
@@ -696,7 +696,7 @@ namespace FarPoint.Excel
 			this.rh.Read(reader);
 			// The item count comes from recInstance; a zero count yields an empty array and
 			// nothing more is read.
-			this.rgfrit = new OfficeArtFRIT[(int)this.rh.recInstance];
+			this.rgfrit = new OfficeArtFRIT[this.rh.recInstance];
 			for (int i = 0; i < this.rgfrit.Length; i++)
 			{
 				this.rgfrit[i] = new OfficeArtFRIT();
@@ -708,7 +708,7 @@ namespace FarPoint.Excel
 		{
 			this.rh = new OfficeArtRecordHeader();
 			offset = this.rh.Read(buffer, offset);
-			this.rgfrit = new OfficeArtFRIT[(int)this.rh.recInstance];
+			this.rgfrit = new OfficeArtFRIT[this.rh.recInstance];
 			for (int i = 0; i < this.rgfrit.Length; i++)
 			{
 				this.rgfrit[i] = new OfficeArtFRIT();
@@ -804,8 +804,8 @@ namespace FarPoint.Excel
 		public int Read(byte[] buffer, int offset)
 		{
 			// Little-endian 16-bit decode; bytes 0x34 0x12 give 0x1234.
-			this.fridNew = (ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8);
-			this.fridOld = (ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8);
+			this.fridNew = (ushort)(buffer[offset++] | buffer[offset++] << 8);
+			this.fridOld = (ushort)(buffer[offset++] | buffer[offset++] << 8);
 			return offset;
 		}
 

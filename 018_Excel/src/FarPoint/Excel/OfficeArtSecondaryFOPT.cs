@@ -53,7 +53,7 @@ namespace FarPoint.Excel
             fopt = new OfficeArtRGFOPTE();
             // Count and table size must be set before fopt reads, because they bound how much of
             // the stream it consumes.
-            fopt.PropertyCount = (uint)rh.recInstance;
+            fopt.PropertyCount = rh.recInstance;
             fopt.PropertyTableSize = rh.recLen;
             // Everything after the header belongs to fopt. This record adds no fields of its own.
             fopt.Read(reader);
@@ -74,7 +74,7 @@ namespace FarPoint.Excel
             fopt = new OfficeArtRGFOPTE();
             // Same preconditions as the stream reader: count and byte size come from the header
             // before the table is parsed.
-            fopt.PropertyCount = (uint)rh.recInstance;
+            fopt.PropertyCount = rh.recInstance;
             fopt.PropertyTableSize = rh.recLen;
             offset = fopt.Read(buffer, offset);
 

@@ -53,7 +53,7 @@ namespace FarPoint.Excel
             fopt = new OfficeArtRGFOPTE();
             // Count and size must be set on fopt before it reads, because they limit what it
             // consumes.
-            fopt.PropertyCount = (uint)rh.recInstance;
+            fopt.PropertyCount = rh.recInstance;
             fopt.PropertyTableSize = rh.recLen;
             // The table fills the rest of the record. No other fields follow.
             fopt.Read(reader);
@@ -73,7 +73,7 @@ namespace FarPoint.Excel
             offset = rh.Read(buffer, offset);
             fopt = new OfficeArtRGFOPTE();
             // Same preconditions as the stream reader. The header values bound the table parse.
-            fopt.PropertyCount = (uint)rh.recInstance;
+            fopt.PropertyCount = rh.recInstance;
             fopt.PropertyTableSize = rh.recLen;
             offset = fopt.Read(buffer, offset);
 

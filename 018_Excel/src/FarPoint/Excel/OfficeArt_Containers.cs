@@ -235,49 +235,49 @@ namespace FarPoint.Excel
             // Each optional child is read only while fewer than recLen bytes have been consumed
             // and the next header has the expected type, so a missing child is skipped and reading
             // never runs past the container's declared length.
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeGroup, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeGroup, reader))
             {
                 this.shapeGroup = new OfficeArtFSPGR();
                 this.shapeGroup.Read(reader);
                 num += this.shapeGroup.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.Shape, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.Shape, reader))
             {
                 this.shapeProp = new OfficeArtFSP();
                 this.shapeProp.Read(reader);
                 num += this.shapeProp.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.DeletedShape, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.DeletedShape, reader))
             {
                 this.deletedShape = new OfficeArtFPSPL();
                 this.deletedShape.Read(reader);
                 num += this.deletedShape.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeProperties, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeProperties, reader))
             {
                 this.shapePrimaryOptions = new OfficeArtFOPT();
                 this.shapePrimaryOptions.Read(reader);
                 num += this.shapePrimaryOptions.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeSecondaryProperties, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeSecondaryProperties, reader))
             {
                 this.shapeSecondaryOptions1 = new OfficeArtSecondaryFOPT();
                 this.shapeSecondaryOptions1.Read(reader);
                 num += this.shapeSecondaryOptions1.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeTertiaryProperties, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeTertiaryProperties, reader))
             {
                 this.shapeTertiaryOptions1 = new OfficeArtTertiaryFOPT();
                 this.shapeTertiaryOptions1.Read(reader);
                 num += this.shapeTertiaryOptions1.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ChildAnchor, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ChildAnchor, reader))
             {
                 this.childAnchor = new OfficeArtChildAnchor();
                 this.childAnchor.Read(reader);
                 num += this.childAnchor.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ClientAnchor, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ClientAnchor, reader))
             {
                 // The client anchor header alone does not say which layout follows; the
                 // ClientAnchorType given at construction picks the concrete anchor class.
@@ -302,13 +302,13 @@ namespace FarPoint.Excel
                 this.clientAnchor.Read(reader);
                 num += this.clientAnchor.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ClientData, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ClientData, reader))
             {
                 this.clientData = new OfficeArtClientData();
                 this.clientData.Read(reader);
                 num += this.clientData.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ClientTextbox, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ClientTextbox, reader))
             {
                 this.clientTextbox = new OfficeArtClientTextbox();
                 this.clientTextbox.Read(reader);
@@ -317,13 +317,13 @@ namespace FarPoint.Excel
             // ShapeSecondaryProperties and ShapeTertiaryProperties are probed a second time after
             // the client records; a second occurrence lands in the "2" slots, while one seen
             // before the child anchor fills the "1" slots.
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeSecondaryProperties, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeSecondaryProperties, reader))
             {
                 this.shapeSecondaryOptions2 = new OfficeArtSecondaryFOPT();
                 this.shapeSecondaryOptions2.Read(reader);
                 num += this.shapeSecondaryOptions2.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeTertiaryProperties, reader))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsNextRecordOfType(OfficeArtRecordType.ShapeTertiaryProperties, reader))
             {
                 this.shapeTertiaryOptions2 = new OfficeArtTertiaryFOPT();
                 this.shapeTertiaryOptions2.Read(reader);
@@ -338,7 +338,7 @@ namespace FarPoint.Excel
             int num = 0;
             // Same fixed order and recLen guard as the stream reader; offset advances by each
             // child's returned position while num tracks the bytes counted against recLen.
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeGroup, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeGroup, buffer, offset))
             {
                 this.shapeGroup = new OfficeArtFSPGR();
                 // Shape group and shape use ReadFromBuffer, the other children use Read(byte[],
@@ -346,43 +346,43 @@ namespace FarPoint.Excel
                 offset = this.shapeGroup.ReadFromBuffer(buffer, offset);
                 num += this.shapeGroup.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.Shape, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.Shape, buffer, offset))
             {
                 this.shapeProp = new OfficeArtFSP();
                 offset = this.shapeProp.ReadFromBuffer(buffer, offset);
                 num += this.shapeProp.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.DeletedShape, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.DeletedShape, buffer, offset))
             {
                 this.deletedShape = new OfficeArtFPSPL();
                 offset = this.deletedShape.ReadFromBuffer(buffer, offset);
                 num += this.deletedShape.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeProperties, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeProperties, buffer, offset))
             {
                 this.shapePrimaryOptions = new OfficeArtFOPT();
                 offset = this.shapePrimaryOptions.Read(buffer, offset);
                 num += this.shapePrimaryOptions.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeSecondaryProperties, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeSecondaryProperties, buffer, offset))
             {
                 this.shapeSecondaryOptions1 = new OfficeArtSecondaryFOPT();
                 offset = this.shapeSecondaryOptions1.Read(buffer, offset);
                 num += this.shapeSecondaryOptions1.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeTertiaryProperties, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeTertiaryProperties, buffer, offset))
             {
                 this.shapeTertiaryOptions1 = new OfficeArtTertiaryFOPT();
                 offset = this.shapeTertiaryOptions1.Read(buffer, offset);
                 num += this.shapeTertiaryOptions1.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ChildAnchor, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ChildAnchor, buffer, offset))
             {
                 this.childAnchor = new OfficeArtChildAnchor();
                 offset = this.childAnchor.Read(buffer, offset);
                 num += this.childAnchor.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ClientAnchor, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ClientAnchor, buffer, offset))
             {
                 switch (this.ClientAnchorType)
                 {
@@ -403,25 +403,25 @@ namespace FarPoint.Excel
                 offset = ((IBiff8StructureOptimizedSupport)this.clientAnchor).Read(buffer, offset);
                 num += this.clientAnchor.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ClientData, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ClientData, buffer, offset))
             {
                 this.clientData = new OfficeArtClientData();
                 offset = this.clientData.Read(buffer, offset);
                 num += this.clientData.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ClientTextbox, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ClientTextbox, buffer, offset))
             {
                 this.clientTextbox = new OfficeArtClientTextbox();
                 offset = this.clientTextbox.Read(buffer, offset);
                 num += this.clientTextbox.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeSecondaryProperties, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeSecondaryProperties, buffer, offset))
             {
                 this.shapeSecondaryOptions2 = new OfficeArtSecondaryFOPT();
                 offset = this.shapeSecondaryOptions2.Read(buffer, offset);
                 num += this.shapeSecondaryOptions2.Size;
             }
-            if ((ulong)this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeTertiaryProperties, buffer, offset))
+            if (this.RecordHeader.recLen > (ulong)((long)num) && OfficeArtRecordProbe.IsRecordOfTypeAt(OfficeArtRecordType.ShapeTertiaryProperties, buffer, offset))
             {
                 this.shapeTertiaryOptions2 = new OfficeArtTertiaryFOPT();
                 offset = this.shapeTertiaryOptions2.Read(buffer, offset);
@@ -842,10 +842,10 @@ namespace FarPoint.Excel
             offset = this.RecordHeader.Read(buffer, offset);
             // Each coordinate is four little-endian bytes, lowest byte first, matching
             // BinaryReader.ReadInt32 in the stream reader; bytes 0x10, 0x27, 0, 0 give 10000.
-            this.xLeft = (int)buffer[offset++] + ((int)buffer[offset++] << 8) + ((int)buffer[offset++] << 16) + ((int)(buffer[offset++]) << 24);
-            this.yTop = (int)buffer[offset++] + ((int)buffer[offset++] << 8) + ((int)buffer[offset++] << 16) + ((int)(buffer[offset++]) << 24);
-            this.xRight = (int)buffer[offset++] + ((int)buffer[offset++] << 8) + ((int)buffer[offset++] << 16) + ((int)(buffer[offset++]) << 24);
-            this.yBottom = (int)buffer[offset++] + ((int)buffer[offset++] << 8) + ((int)buffer[offset++] << 16) + ((int)(buffer[offset++]) << 24);
+            this.xLeft = buffer[offset++] + (buffer[offset++] << 8) + (buffer[offset++] << 16) + ((buffer[offset++]) << 24);
+            this.yTop = buffer[offset++] + (buffer[offset++] << 8) + (buffer[offset++] << 16) + ((buffer[offset++]) << 24);
+            this.xRight = buffer[offset++] + (buffer[offset++] << 8) + (buffer[offset++] << 16) + ((buffer[offset++]) << 24);
+            this.yBottom = buffer[offset++] + (buffer[offset++] << 8) + (buffer[offset++] << 16) + ((buffer[offset++]) << 24);
             return offset;
         }
 

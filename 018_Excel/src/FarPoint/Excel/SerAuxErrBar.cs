@@ -47,12 +47,12 @@ namespace FarPoint.Excel
 		/// </summary>
 		public void Read(BinaryReader reader)
 		{
-			sertm_ = (byte)reader.ReadByte();
+			sertm_ = reader.ReadByte();
 			ebsrc_ = (ErrBarType) reader.ReadByte();
 			fTeeTop_ = reader.ReadByte();
 			reader.ReadByte();//fBarOver
 			numValue_ = reader.ReadDouble();
-			cnum_ = (ushort)reader.ReadUInt16();
+			cnum_ = reader.ReadUInt16();
 		}
 		
 		public void Write(BinaryWriter writer)

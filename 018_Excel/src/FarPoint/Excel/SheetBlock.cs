@@ -36,7 +36,7 @@ namespace FarPoint.Excel
         /// The writer is not used here; the write path fills children later through WriteRecords.
         /// </summary>
         protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, JalneFenChartWriter writer)
-            : base((ChartContainer)null)
+            : base(null)
         {
             this._firstIndex = oBJECTLINKROW;
             this._secondIndex = oBJECTLINKCOL;
@@ -44,7 +44,7 @@ namespace FarPoint.Excel
         }
 
         protected SheetBlock(short oBJECTLINKROW, short oBJECTLINKCOL, ChartSheetType oChartSheetType, JalneFenChartWriter writer, bool isMSOFound)
-            : base((ChartContainer)null)
+            : base(null)
         {
             this._firstIndex = oBJECTLINKROW;
             this._secondIndex = oBJECTLINKCOL;

@@ -72,7 +72,7 @@ namespace FarPoint.Excel
 
         // The setter updates _xclrType and, while an optional tail exists, the tail's colour too,
         // as an untinted RGB colour (the only kind CFColor.Color can be given).
-        this._xclrType = (int)ColorPalette.ConvertColorFPToXLS(value,0x7F);
+        this._xclrType = ColorPalette.ConvertColorFPToXLS(value,0x7F);
         if (this._sheetExtOptional != null)
         {
           this._sheetExtOptional.cfColor.xclrType = XColorType.XCLRRGB;
@@ -111,7 +111,7 @@ namespace FarPoint.Excel
       this._frtHeader.Read(reader);
 
       this._cb = reader.ReadUInt32();
-      this._xclrType = (int)reader.ReadInt32();
+      this._xclrType = reader.ReadInt32();
 
       // Only a cb of exactly 40 signals the optional tail; any other value stops after the colour
       // type.
@@ -133,11 +133,11 @@ namespace FarPoint.Excel
       {
         this._frtHeader = new FrtHeader();
         // A missing header is created with record type 0x0862 and kept, so later calls reuse it.
-        this._frtHeader.rt = (ushort)0x0862;
+        this._frtHeader.rt = 0x0862;
         this._frtHeader.Write(writer);
       }
-      writer.Write((uint)this._cb);
-      writer.Write((int)this._xclrType);
+      writer.Write(this._cb);
+      writer.Write(this._xclrType);
       // cb is written even when the tail is null, in which case the written bytes and the declared
       // cb disagree.
       if (this._cb == 40 && _sheetExtOptional!=null)

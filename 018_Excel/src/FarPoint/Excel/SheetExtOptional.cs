@@ -91,7 +91,7 @@ namespace FarPoint.Excel
     /// </summary>
     public void Read(BinaryReader reader)
     {
-      int reserved1 = (int)reader.ReadInt32();
+      int reserved1 = reader.ReadInt32();
       // Low 7 bits hold the colour index, so values range from 0 to 127.
       this._icvPlain12 = (byte)(reserved1 & 0x7F);
       // Bit 7 carries fCondFmtCalc and bit 8 fNotPublished; bits above 8 are

@@ -125,10 +125,10 @@ namespace FarPoint.Excel
       offset = this._frtHeaderOld.ReadFromBuffer(buffer, offset);
       // Buffer reads are little-endian: the low byte comes first and the high byte is shifted left
       // by 8.
-      this._iObjectKind = (ObjectKind)((short)((ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8)));
-      this._iObjectContext = (ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8);
-      this._iObjectInstance1 = (ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8);
-      this._iObjectInstance2 = (ushort)((int)buffer[offset++] | (int)buffer[offset++] << 8);
+      this._iObjectKind = (ObjectKind)((short)((ushort)(buffer[offset++] | buffer[offset++] << 8)));
+      this._iObjectContext = (ushort)(buffer[offset++] | buffer[offset++] << 8);
+      this._iObjectInstance1 = (ushort)(buffer[offset++] | buffer[offset++] << 8);
+      this._iObjectInstance2 = (ushort)(buffer[offset++] | buffer[offset++] << 8);
       // The returned offset points just past this structure, ready for the next read.
       return offset;
     }

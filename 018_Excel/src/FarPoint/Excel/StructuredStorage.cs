@@ -26,7 +26,7 @@ namespace FarPoint.Excel
 			// stream.
 			BinaryReader		bReader = new BinaryReader(stream);
 			// This will get the OLE header hex 0xd0cf1ll
-			ulong               headerStorage1 = (ulong)bReader.ReadUInt64();
+			ulong               headerStorage1 = bReader.ReadUInt64();
 			int					results = -1;
 
 			// This value is the eight-byte compound document signature, read little-endian from
@@ -83,7 +83,7 @@ namespace FarPoint.Excel
 		{
 			BinaryReader		bReader = new BinaryReader(inStream);
 			// This will get the OLE header hex 0xd0cf1ll
-			ulong               headerStorage1 = (ulong)bReader.ReadUInt64();
+			ulong               headerStorage1 = bReader.ReadUInt64();
 
 			int					propsIndex = -1;			// the root entry's index
 			int					workbookIndex = -1;		// the workbook's index
@@ -104,28 +104,28 @@ namespace FarPoint.Excel
 			//---------------------------
 			// go to bat sector low
 			inStream.Seek(0x2C, SeekOrigin.Begin);
-			uint                batSec = (uint)bReader.ReadUInt32();
+			uint                batSec = bReader.ReadUInt32();
 
 			// get first sector of properties
 			inStream.Seek(0x30, SeekOrigin.Begin);
-			int                 propStart = (int)bReader.ReadInt32();
+			int                 propStart = bReader.ReadInt32();
 
 
 			// get first secID from extra bat sectors
 			inStream.Seek(0x44, SeekOrigin.Begin);
-			int                 extraBAT = (int)bReader.ReadInt32();
+			int                 extraBAT = bReader.ReadInt32();
 
 			// see if there are extra bat sectors
 			inStream.Seek(0x48, SeekOrigin.Begin);
-			int                 numExBAT = (int)bReader.ReadInt32();
+			int                 numExBAT = bReader.ReadInt32();
 
 			// go to sbat start
 			inStream.Seek(0x3C, SeekOrigin.Begin);
-			int                 sbatStart = (int)bReader.ReadInt32();
+			int                 sbatStart = bReader.ReadInt32();
 			
 			// number of sbats
 			inStream.Seek(0x40, SeekOrigin.Begin);
-			int                 num_sbats = (int)bReader.ReadInt32();
+			int                 num_sbats = bReader.ReadInt32();
 
 			// every sector counted by the header has to lie inside the stream
 			long                fileSectors = inStream.Length / 0x200;
@@ -145,7 +145,7 @@ namespace FarPoint.Excel
 			int					maxSize = (int)Math.Min(batSec,0x6D);
 			for (index = 0; index < maxSize; index++)
 			{
-				batArray[index] = (int)bReader.ReadInt32();
+				batArray[index] = bReader.ReadInt32();
 			}
 
 			// get any extra bat stuff
@@ -174,7 +174,7 @@ namespace FarPoint.Excel
 					maxSize = (int)Math.Min(batSec,maxSize + 0x80);
 					for (; index < maxSize ; index++ )
 					{
-						batArray[index] = (int)bReader.ReadInt32();
+						batArray[index] = bReader.ReadInt32();
 					}
 					// Each extra sector carries 127 table sector IDs plus one link, so the slot
 					// holding the link is not counted as filled.
@@ -198,7 +198,7 @@ namespace FarPoint.Excel
 				for (index = 0; index < (0x200 / 4); index++)
 				{
 					// this is an INT sized read
-					completeBAT[batPtr++] = (int)bReader.ReadInt32();
+					completeBAT[batPtr++] = bReader.ReadInt32();
 				}
 			}
 
@@ -237,8 +237,8 @@ namespace FarPoint.Excel
 			// In each 0x80-byte entry, offset 0x74 holds the start sector and offset 0x78 holds
 			// the stream size.
 			tempStream.Seek(0x74, System.IO.SeekOrigin.Begin);
-			workbookIndex = (int)workbookTmpReader.ReadInt32();
-			workbookLength = (int)workbookTmpReader.ReadInt32();
+			workbookIndex = workbookTmpReader.ReadInt32();
+			workbookLength = workbookTmpReader.ReadInt32();
 			workbookTmpReader.Close();
 
 			// This rejects sizes larger than the file, and it also caps the allocation of
@@ -264,7 +264,7 @@ namespace FarPoint.Excel
 				tempStream = new MemoryStream((byte[])fullProperties[rootEntryProperty]);
 				workbookTmpReader = new BinaryReader(tempStream);
 				tempStream.Seek(0x74, System.IO.SeekOrigin.Begin);
-				propsIndex = (int)workbookTmpReader.ReadInt32();
+				propsIndex = workbookTmpReader.ReadInt32();
 				workbookTmpReader.Close();
 			}
 
@@ -304,7 +304,7 @@ namespace FarPoint.Excel
 				// Process each block
 				for (index = 0; index < secBATSpan; index++)
 				{
-					secBATID[index] = (int)secBATReader.ReadInt32();
+					secBATID[index] = secBATReader.ReadInt32();
 				}
 				secBATReader.Close();
 
@@ -513,11 +513,11 @@ namespace FarPoint.Excel
 			sectorChain.Add(-2);
 
 			// this section writes the primary header
-			bWriter.Write((ulong)0xe11ab1a1e011cfd0L);		// 0x00 : ole 2.0 identifier
-			bWriter.Write((int)0);					// 0x08 : clsid
-			bWriter.Write((int)0);					// 0x0C : clsid
+			bWriter.Write(0xe11ab1a1e011cfd0L);		// 0x00 : ole 2.0 identifier
+			bWriter.Write(0);					// 0x08 : clsid
+			bWriter.Write(0);					// 0x0C : clsid
 			storage.Seek(0x14, SeekOrigin.Begin);
-			bWriter.Write((int)0);					// 0x14 : clsid
+			bWriter.Write(0);					// 0x14 : clsid
 			bWriter.Write((short)0x3e);				// 0x18 : version (Microsoft-speak for significant
 													// change in data types)
 			bWriter.Write((short)0x3);				// 0x1A : dll version
@@ -526,16 +526,16 @@ namespace FarPoint.Excel
 			// 0x1E : Sector bitshift(512b sectors)
 			bWriter.Write((short)9);
 			// 0x20 : Mini sector bitshift(64b sectors)
-			bWriter.Write((int)6);
-			bWriter.Write((int)0);					// 0x24 : unused
-			bWriter.Write((int)0);					// 0x28 : unused
+			bWriter.Write(6);
+			bWriter.Write(0);					// 0x24 : unused
+			bWriter.Write(0);					// 0x28 : unused
 			bWriter.Write(numsatsectors);			// 0x2c : SAT sectors (count)
 			// The directory sector comes directly after the extra and table sectors.
 			bWriter.Write(numdifsectors + numsatsectors); // 0x30 : idStartSector (doc prop sID)
 			bWriter.Write(0);						// 0x34 : unknown
 			bWriter.Write(0x1000);					// 0x38 : small stream size
 			// No small blocks are written, which is consistent with the 0x1000 padding above.
-			bWriter.Write((int)-2);				// 0x3c : SBAT Start (none)
+			bWriter.Write(-2);				// 0x3c : SBAT Start (none)
 			bWriter.Write(0);						// 0x40 : SBAT length (count)
 
 			// Do we have anymore DIFSectors - if so, use idExtraStartSector (first DIF sID
@@ -548,7 +548,7 @@ namespace FarPoint.Excel
 			} 
 			else
 			{
-				bWriter.Write((int)-2);
+				bWriter.Write(-2);
 				bWriter.Write(0);
 			}
 
@@ -565,17 +565,17 @@ namespace FarPoint.Excel
 			// Type 5 marks the root, and the child link points to entry 1, the workbook.
 			rootBinWriter.Write((byte)0x05);
 			rootBinWriter.Write((byte)0x00);
-			rootBinWriter.Write((int)-1); // propleft
-			rootBinWriter.Write((int)-1); // propright
-			rootBinWriter.Write((int)1);  // propdir
+			rootBinWriter.Write(-1); // propleft
+			rootBinWriter.Write(-1); // propright
+			rootBinWriter.Write(1);  // propdir
 
 			rootentrystream.Seek(0x64, SeekOrigin.Begin);
-			rootBinWriter.Write((int)0x00);
-			rootBinWriter.Write((int)0x00);
-			rootBinWriter.Write((int)0x00);
-			rootBinWriter.Write((int)0x00);
-			rootBinWriter.Write((int)-2); // secid of start
-			rootBinWriter.Write((int)0x00); // rootentry size
+			rootBinWriter.Write(0x00);
+			rootBinWriter.Write(0x00);
+			rootBinWriter.Write(0x00);
+			rootBinWriter.Write(0x00);
+			rootBinWriter.Write(-2); // secid of start
+			rootBinWriter.Write(0x00); // rootentry size
 
 			// write the workbook property
 			Byte[] workbookEntry = new byte[0x80];
@@ -590,15 +590,15 @@ namespace FarPoint.Excel
 			// Type 2 is what IsWorkbook requires at offset 0x42.
 			workbookBinWriter.Write((byte)0x02);
 			workbookBinWriter.Write((byte)0x01);
-			workbookBinWriter.Write((int)-1); // propleft not set
-			workbookBinWriter.Write((int)-1); // propright not set
-			workbookBinWriter.Write((int)-1); // propdir not set
+			workbookBinWriter.Write(-1); // propleft not set
+			workbookBinWriter.Write(-1); // propright not set
+			workbookBinWriter.Write(-1); // propdir not set
 
 			workbookentrystream.Seek(0x64, SeekOrigin.Begin);
-			workbookBinWriter.Write((int)0x00);
-			workbookBinWriter.Write((int)0x00);
-			workbookBinWriter.Write((int)0x00);
-			workbookBinWriter.Write((int)0x00);
+			workbookBinWriter.Write(0x00);
+			workbookBinWriter.Write(0x00);
+			workbookBinWriter.Write(0x00);
+			workbookBinWriter.Write(0x00);
 			// Data starts in the sector right after the directory.
 			workbookBinWriter.Write(numdifsectors + numsatsectors + 1); // secid of start
 			// This size includes the padding up to 0x1000.
@@ -611,9 +611,9 @@ namespace FarPoint.Excel
 			// In the unused entries, only the left, right and child links are set, each to -1.
 			propentrystream.Seek(0x44, SeekOrigin.Begin);
 
-			propBinWriter.Write((int)-1);
-			propBinWriter.Write((int)-1);
-			propBinWriter.Write((int)-1);
+			propBinWriter.Write(-1);
+			propBinWriter.Write(-1);
+			propBinWriter.Write(-1);
 
 			int headerRestCount = 0;
 
@@ -646,12 +646,12 @@ namespace FarPoint.Excel
 			if ( lastBorderRest > 0 )
 			{
 				for(tmpIndex = lastBorderRest; tmpIndex < 0x200;tmpIndex+=4) 
-					bWriter.Write((int)-1);
+					bWriter.Write(-1);
 			}
 
 			// write the sectorchain (0x03, 0x04, 0x05....)
 			secIDmarker = 1 + numdifsectors;
-			foreach(int item in sectorChain) bWriter.Write((int)item);
+			foreach(int item in sectorChain) bWriter.Write(item);
 
 			// check if the end of the sector is reached if no, fill it with fill bytes
 			lastBorderRest = sectorChain.Count * 4 % 0x200;
@@ -659,7 +659,7 @@ namespace FarPoint.Excel
 			// The table is padded with -1 up to the sector boundary.
 			if ( lastBorderRest > 0 )
 			{
-				for(tmpIndex= lastBorderRest;tmpIndex < 0x200;tmpIndex+=4) bWriter.Write((int)-1);
+				for(tmpIndex= lastBorderRest;tmpIndex < 0x200;tmpIndex+=4) bWriter.Write(-1);
 			}
 
 			// write the workbook properties

@@ -147,13 +147,13 @@ namespace FarPoint.Excel
 
 				// Find the property in the NFILE_PPDNext pattern.
 				memStream.Seek(0x44, System.IO.SeekOrigin.Begin);
-				int nextNum = (int) bReader.ReadInt32();
+				int nextNum = bReader.ReadInt32();
 				// Find the property in the NFILE_PPDPrev pattern.
 				memStream.Seek(0x48, System.IO.SeekOrigin.Begin);
-				int prevNum = (int) bReader.ReadInt32();
+				int prevNum = bReader.ReadInt32();
 				// Find the property in the NCHILDIDX_PPD pattern.
 				memStream.Seek(0x4C, System.IO.SeekOrigin.Begin);
-				int subPps = (int) bReader.ReadInt32();
+				int subPps = bReader.ReadInt32();
 
 				// Pushing in this order pops next first, then prev, then child.
 				pending.Push(subPps);
@@ -198,13 +198,13 @@ namespace FarPoint.Excel
 
 				// Find the property in the NFILE_PPDNext pattern.
 				memStream.Seek(0x44, System.IO.SeekOrigin.Begin);
-				int nextNum = (int) bReader.ReadInt32();
+				int nextNum = bReader.ReadInt32();
 				// Find the property in the NFILE_PPDPrev pattern.
 				memStream.Seek(0x48, System.IO.SeekOrigin.Begin);
-				int prevNum = (int) bReader.ReadInt32();
+				int prevNum = bReader.ReadInt32();
 				// Find the property in the NCHILDIDX_PPD pattern.
 				memStream.Seek(0x4C, System.IO.SeekOrigin.Begin);
-				int subPps = (int) bReader.ReadInt32();
+				int subPps = bReader.ReadInt32();
 
 				pending.Push(subPps);
 				pending.Push(prevNum);

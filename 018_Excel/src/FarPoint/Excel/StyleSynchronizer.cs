@@ -145,7 +145,7 @@ namespace FarPoint.Excel
 					stylesheet.cellXfs.xf[i].protection.locked = style.Locked;
 				}
 				// Every cell format is based on cell style format 0, the single "Normal" style.
-				stylesheet.cellXfs.xf[i].xfId = (uint)0;
+				stylesheet.cellXfs.xf[i].xfId = 0;
 				stylesheet.cellXfs.xf[i].xfIdSpecified = true;
 			}
 
@@ -155,7 +155,7 @@ namespace FarPoint.Excel
 				stylesheet.cellStyleXfs = new CT_CellStyleXfs();
 				stylesheet.cellStyleXfs.xf = new CT_Xf[1];
 				stylesheet.cellStyleXfs.countSpecified = true;
-				stylesheet.cellStyleXfs.count = (UInt32)1;
+				stylesheet.cellStyleXfs.count = 1;
 				// The one cell style format is the same object as the first cell format.
 				stylesheet.cellStyleXfs.xf[0] = stylesheet.cellXfs.xf[0];
 			}
@@ -164,9 +164,9 @@ namespace FarPoint.Excel
 			stylesheet.cellStyles = new CT_CellStyles();
 			stylesheet.cellStyles.cellStyle = new CT_CellStyle[1];
 			stylesheet.cellStyles.countSpecified = true;
-			stylesheet.cellStyles.count = (UInt32)1;
+			stylesheet.cellStyles.count = 1;
 			stylesheet.cellStyles.cellStyle[0] = new CT_CellStyle();
-			stylesheet.cellStyles.cellStyle[0].xfId = (UInt32)0;
+			stylesheet.cellStyles.cellStyle[0].xfId = 0;
 			stylesheet.cellStyles.cellStyle[0].name = "Normal";
 
 			//fonts

@@ -253,7 +253,7 @@ namespace FarPoint.Excel
 		/// <summary>
 		/// A fixed six-byte opaque block with no record type of its own.
 		/// </summary>
-		public ControlInfo() : base(6, ((BiffRec)0x0000))
+		public ControlInfo() : base(6, (0x0000))
 		{
 		}
 	}

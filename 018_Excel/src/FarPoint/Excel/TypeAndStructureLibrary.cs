@@ -277,7 +277,7 @@ namespace FarPoint.Excel
             {
                 // Type 0, ninched and themed colours all map to Transparent; numTint is not
                 // applied to any type.
-                if ((short)xclrType == 0)
+                if (xclrType == 0)
                     return Color.Transparent;
 
                 if (xclrType == XColorType.XCLRINDEXED)
@@ -302,7 +302,7 @@ namespace FarPoint.Excel
                 // Color, or the setter throws.
                 if(xclrType == XColorType.XCLRRGB)
                 {
-                    xclrValue = ((int)value.A << 24) | ((int)value.B << 16) | ((int)value.G << 8) | (int)value.R;
+                    xclrValue = (value.A << 24) | (value.B << 16) | (value.G << 8) | value.R;
                     return;
                 }
 

@@ -69,14 +69,14 @@ namespace FarPoint.Excel
             // current position. If that position is not at the end, the length grows by more than
             // was written.
             memStream.SetLength(memStream.Length + value.Length);
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(value);
         }
 
         internal static void Write(byte[] value, MemoryStream memStream, int startIndex,int byteCount)
         {
             memStream.SetLength(memStream.Length + byteCount);
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(value, startIndex, byteCount);
         }
 
@@ -104,7 +104,7 @@ namespace FarPoint.Excel
         internal static void Write(byte value, MemoryStream memStream)
         {
             memStream.SetLength(memStream.Length + System.Runtime.InteropServices.Marshal.SizeOf(value));
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(value);
         }
 
@@ -130,7 +130,7 @@ namespace FarPoint.Excel
         internal static void Write(short value, MemoryStream memStream)
         {
             memStream.SetLength(memStream.Length + System.Runtime.InteropServices.Marshal.SizeOf(value));
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(value);
         }
 
@@ -156,7 +156,7 @@ namespace FarPoint.Excel
         internal static void Write(ushort value, MemoryStream memStream)
         {
             memStream.SetLength(memStream.Length + System.Runtime.InteropServices.Marshal.SizeOf(value));
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(value);
         }
 
@@ -182,7 +182,7 @@ namespace FarPoint.Excel
         internal static void Write(int value, MemoryStream memStream)
         {
             memStream.SetLength(memStream.Length + System.Runtime.InteropServices.Marshal.SizeOf(value));
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(value);
         }
 
@@ -208,7 +208,7 @@ namespace FarPoint.Excel
         internal static void Write(uint value, MemoryStream memStream)
         {
             memStream.SetLength(memStream.Length + System.Runtime.InteropServices.Marshal.SizeOf(value));
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(value);
         }
 
@@ -235,7 +235,7 @@ namespace FarPoint.Excel
         internal static void Write(double value, MemoryStream memStream)
         {
             memStream.SetLength(memStream.Length + System.Runtime.InteropServices.Marshal.SizeOf(value));
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(value);
         }
 
@@ -267,7 +267,7 @@ namespace FarPoint.Excel
             char[] chars = new char[value.Length];
             chars = value.ToCharArray();
             memStream.SetLength(memStream.Length + value.Length * System.Runtime.InteropServices.Marshal.SizeOf(typeof(char)));
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(chars);
         }
 
@@ -293,7 +293,7 @@ namespace FarPoint.Excel
             byte[] bytes = null;
             int size = value.ToByteArray(out bytes);
             memStream.SetLength(memStream.Length + size);
-            BinaryWriter bw = new BinaryWriter((Stream)memStream);
+            BinaryWriter bw = new BinaryWriter(memStream);
             bw.Write(bytes, 0, size);
         }
 

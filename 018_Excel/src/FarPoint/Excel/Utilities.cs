@@ -140,9 +140,9 @@ namespace FarPoint.Excel
             if (useCustomPalette == (byte)eCustomizeColors.DoNotUse && paletteOverrideIndex < 0)
                 return -1; //shouldn't happen
 
-            byte r = (byte)color.R;
-            byte g = (byte)color.G;
-            byte b = (byte)color.B;
+            byte r = color.R;
+            byte g = color.G;
+            byte b = color.B;
             // Look for an existing palette match, if we can find one just return it
             for (int i = 0; i < 56; i++)
             {

@@ -235,17 +235,17 @@ namespace FarPoint.Excel
       this._frtRefHeader = new FrtRefHeaderU();
       this._frtRefHeader.Read(reader);
 
-      this._tws = (byte)reader.ReadByte();
-      this._twd = (byte)reader.ReadByte();
-      Int16 grbitOptions = (Int16)(reader.ReadInt16());
+      this._tws = reader.ReadByte();
+      this._twd = reader.ReadByte();
+      Int16 grbitOptions = reader.ReadInt16();
 
       // Bit 1 holds fAutoRepublish and bit 3 fMhtml; the other option bits are dropped and written
       // back as zero.
       this._fAutoRepublish = (grbitOptions & 0x0002) == 0x0002;
       this._fMhtml = (grbitOptions & 0x0008) == 0x0008;
-      Int32 reserved = (Int32)reader.ReadInt32();
+      Int32 reserved = reader.ReadInt32();
 
-      this._nStyleID = (int)(reader.ReadInt32());
+      this._nStyleID = reader.ReadInt32();
       this._cb = reader.ReadInt32();
 
       this._srcName = new WebString();
@@ -261,13 +261,13 @@ namespace FarPoint.Excel
       this._stTitle.Read(reader);
 
       // A source type of 5 adds a 4-byte chart id after the strings.
-      if (this._tws == (byte)0x05)
-        this._crtid = (int)reader.ReadInt32();
+      if (this._tws == 0x05)
+        this._crtid = reader.ReadInt32();
 
       // The remaining bytes equal the record size minus the fixed 30-byte portion, the four string
       // sizes, the optional 4-byte id and the 2-byte terminator. For example, a size of 60 with
       // strings of 4, 4, 2 and 2 bytes and no id leaves 60 - 44 = 16 bytes.
-      int byteCount = _size - (30 + this._srcName.Size + this._stFileDest.Size + this._stDivId.Size + this._stTitle.Size + ((this._tws == (byte)0x05) ? 4 : 0) + 2 );
+      int byteCount = _size - (30 + this._srcName.Size + this._stFileDest.Size + this._stDivId.Size + this._stTitle.Size + ((this._tws == 0x05) ? 4 : 0) + 2 );
       this._frtRgb = reader.ReadBytes(byteCount);
       // Consumes the trailing 2-byte terminator, which is not kept.
       reader.ReadInt16();
@@ -291,9 +291,9 @@ namespace FarPoint.Excel
        if (this._fMhtml)
           _grbitOptions |= 0x0008;
       
-      writer.Write((Int16)_grbitOptions);
+      writer.Write(_grbitOptions);
       // The reserved word is always written as zero.
-      writer.Write((Int32)0x0000);
+      writer.Write(0x0000);
 
       writer.Write(this._nStyleID);
       writer.Write(this._cb);
@@ -310,8 +310,8 @@ namespace FarPoint.Excel
       if (this._stTitle != null)
         this._stTitle.Write(writer);
 
-      if (this._tws == (byte)0x05)
-        writer.Write((int)this._crtid);
+      if (this._tws == 0x05)
+        writer.Write(this._crtid);
 
       if (this._frtRgb != null && this._frtRgb.Length != 0)
         writer.Write(this._frtRgb);

@@ -882,7 +882,7 @@ namespace FarPoint.Excel
                 case ST_CellType.str:
                     return cell.v;
                 case ST_CellType.b:
-                    return cell.v == null ? (object)null : cell.v == "1" || string.Equals(cell.v, "true", StringComparison.OrdinalIgnoreCase);
+                    return cell.v == null ? null : cell.v == "1" || string.Equals(cell.v, "true", StringComparison.OrdinalIgnoreCase);
                 case ST_CellType.e:
                     if (cell.v == null)
                         return null;

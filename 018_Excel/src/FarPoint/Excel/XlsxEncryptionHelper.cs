@@ -205,11 +205,11 @@ namespace FarPoint.Excel
                 // The header follows the compound file layout: signature, then a zero class ID, so
                 // bytes 8 to 19 stay zero. The seek to 20 relies on the stream growing with zero
                 // fill past its current end.
-                bw.Write((ulong)0xE11AB1A1E011CFD0);
+                bw.Write(0xE11AB1A1E011CFD0);
                 bw.Write((long)0);
                 memoryStream.Seek(20, SeekOrigin.Begin);
                 // pack the the doc header
-                bw.Write((int)0);
+                bw.Write(0);
                 // Minor version 0x3E, major version 3 (512-byte sectors), byte order mark 0xFFFE,
                 // sector shift 9 (2^9 = 512).
                 bw.Write((ushort)0x3e);
@@ -218,34 +218,34 @@ namespace FarPoint.Excel
                 bw.Write((ushort)0x9);
                 // Mini sector shift 6 (2^6 = 64) in the low two bytes, then reserved zeros. The
                 // directory sector count that follows must be 0 for major version 3.
-                bw.Write((int)0x06);
-                bw.Write((int)0);
-                bw.Write((int)0);
+                bw.Write(0x06);
+                bw.Write(0);
+                bw.Write(0);
                 // Number of BAT sectors, then the first directory sector, which comes after the
                 // XBAT, BAT and mini FAT sectors.
-                bw.Write((int)bat_blocks);
-                bw.Write((int)(xbat_count2 + bat_blocks + xbat_count));
-                bw.Write((int)0);
+                bw.Write(bat_blocks);
+                bw.Write(xbat_count2 + bat_blocks + xbat_count);
+                bw.Write(0);
                 // Mini stream cutoff. Streams smaller than this are read from the mini stream,
                 // which is why the package is padded to at least this size.
-                bw.Write((int)0x1000);
+                bw.Write(0x1000);
 
 
                 // The first mini FAT sector directly follows the BAT sectors. xbat_count is its
                 // sector count.
-                bw.Write((int)(bat_blocks + xbat_count2));
-                bw.Write((int)(xbat_count));
+                bw.Write(bat_blocks + xbat_count2);
+                bw.Write(xbat_count);
                 if (xbat_count2 > 0)
                 {
                     // The first XBAT sector is sector 0. With no XBAT, -2 marks the chain as
                     // empty.
-                    bw.Write((int)0);
-                    bw.Write((int)xbat_count2);
+                    bw.Write(0);
+                    bw.Write(xbat_count2);
                 }
                 else
                 {
-                    bw.Write((int)-2);
-                    bw.Write((int)0);
+                    bw.Write(-2);
+                    bw.Write(0);
                 }
 
                 // Write bats in header
@@ -264,7 +264,7 @@ namespace FarPoint.Excel
 
                     else
                     {
-                        bw.Write((int)-1);
+                        bw.Write(-1);
                     }
                 }
                 //Write Property Storage
@@ -473,19 +473,19 @@ namespace FarPoint.Excel
                 // storage, then color 0.
                 bw.Write((char)5);
                 bw.Write((char)0);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
+                bw.Write(-1);
+                bw.Write(-1);
                 // The child is entry 1, which is EncryptionInfo.
-                bw.Write((int)1);
+                bw.Write(1);
                 memoryStream.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
                 // The root entry's start and size describe the mini stream, which lives in
                 // ordinary sectors.
                 bw.Write(start);
-                bw.Write((int)832);
+                bw.Write(832);
 
                 return dir;
             }
@@ -510,16 +510,16 @@ namespace FarPoint.Excel
                 bw.Write((char)1);
                 // Left sibling 3 and right sibling 2 link the other top-level entries into the
                 // root's tree.
-                bw.Write((int)3);
-                bw.Write((int)2);
-                bw.Write((int)-1);
+                bw.Write(3);
+                bw.Write(2);
+                bw.Write(-1);
                 memoryStream.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)248);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(248);
                 return dir;
             }
 
@@ -541,14 +541,14 @@ namespace FarPoint.Excel
                 bw.Write((short)34);
                 bw.Write((char)2);
                 bw.Write((char)0);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
+                bw.Write(-1);
+                bw.Write(-1);
+                bw.Write(-1);
                 memoryStream.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
                 bw.Write(start);
                 bw.Write(Len);
                 return dir;
@@ -575,16 +575,16 @@ namespace FarPoint.Excel
                 bw.Write((short)24);
                 bw.Write((char)1);
                 bw.Write((char)0);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
-                bw.Write((int)5);
+                bw.Write(-1);
+                bw.Write(-1);
+                bw.Write(5);
                 memoryStream.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
 
                 return dir;
             }
@@ -606,16 +606,16 @@ namespace FarPoint.Excel
                 bw.Write((short)16);
                 bw.Write((char)2);
                 bw.Write((char)1);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
+                bw.Write(-1);
+                bw.Write(-1);
+                bw.Write(-1);
                 memoryStream.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)4);
-                bw.Write((int)76);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(4);
+                bw.Write(76);
                 return dir;
             }
 
@@ -636,16 +636,16 @@ namespace FarPoint.Excel
                 bw.Write((short)26);
                 bw.Write((char)2);
                 bw.Write((char)1);
-                bw.Write((int)4);
-                bw.Write((int)6);
-                bw.Write((int)-1);
+                bw.Write(4);
+                bw.Write(6);
+                bw.Write(-1);
                 memoryStream.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)6);
-                bw.Write((int)112);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(6);
+                bw.Write(112);
                 return dir;
             }
 
@@ -666,16 +666,16 @@ namespace FarPoint.Excel
                 bw.Write((short)28);
                 bw.Write((char)1);
                 bw.Write((char)1);
-                bw.Write((int)-1);
-                bw.Write((int)8);
-                bw.Write((int)7);
+                bw.Write(-1);
+                bw.Write(8);
+                bw.Write(7);
                 bw.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
 
                 return dir;
             }
@@ -697,16 +697,16 @@ namespace FarPoint.Excel
                 bw.Write((short)52);
                 bw.Write((char)2);
                 bw.Write((char)1);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
+                bw.Write(-1);
+                bw.Write(-1);
+                bw.Write(-1);
                 memoryStream.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)8);
-                bw.Write((int)64);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(8);
+                bw.Write(64);
                 return dir;
             }
 
@@ -727,16 +727,16 @@ namespace FarPoint.Excel
                 bw.Write((short)28);
                 bw.Write((char)1);
                 bw.Write((char)0);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
-                bw.Write((int)9);
+                bw.Write(-1);
+                bw.Write(-1);
+                bw.Write(9);
                 memoryStream.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
                 return dir;
             }
 
@@ -757,16 +757,16 @@ namespace FarPoint.Excel
                 bw.Write((short)52);
                 bw.Write((char)1);
                 bw.Write((char)1);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
-                bw.Write((int)10);
+                bw.Write(-1);
+                bw.Write(-1);
+                bw.Write(10);
                 memoryStream.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
                 return dir;
             }
 
@@ -789,16 +789,16 @@ namespace FarPoint.Excel
                 bw.Write((short)18);
                 bw.Write((char)2);
                 bw.Write((char)1);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
+                bw.Write(-1);
+                bw.Write(-1);
+                bw.Write(-1);
                 bw.Seek(0x64, SeekOrigin.Begin);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)0);
-                bw.Write((int)9);
-                bw.Write((int)208);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(0);
+                bw.Write(9);
+                bw.Write(208);
                 memoryStream.Close();
                 bw.Close();
 
@@ -821,9 +821,9 @@ namespace FarPoint.Excel
                 memoryStream.Seek(64, SeekOrigin.Begin);
                 bw.Write((short)0);
                 bw.Write((short)0);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
-                bw.Write((int)-1);
+                bw.Write(-1);
+                bw.Write(-1);
+                bw.Write(-1);
 
                 return dir;
             }
@@ -908,15 +908,15 @@ namespace FarPoint.Excel
                 bw.Write(Encoding.Unicode.GetBytes("Microsoft.Container.EncryptionTransform"));
                 // Two zero bytes pad the 78-byte name to a multiple of 4.
                 bw.Write((short)0);
-                bw.Write((int)(1));
-                bw.Write((int)(1));
-                bw.Write((int)(1));
-                bw.Write((int)(7));
+                bw.Write(1);
+                bw.Write(1);
+                bw.Write(1);
+                bw.Write(7);
                 bw.Write(Encoding.Unicode.GetBytes("AES128"));
                 bw.Write((byte)(0));
-                bw.Write((int)(16));
-                bw.Write((int)(0));
-                bw.Write((int)(4));
+                bw.Write(16);
+                bw.Write(0);
+                bw.Write(4);
                 bw.Close();
 
                 return memoryStream.ToArray();

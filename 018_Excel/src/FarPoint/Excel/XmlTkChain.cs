@@ -107,7 +107,7 @@ namespace FarPoint.Excel
       // Version and reserved bytes are always written as zero, whatever recordVersion holds.
       writer.Write((byte)0);
       writer.Write((byte)0);
-      writer.Write((ushort)this._xmltkParent);
+      writer.Write(this._xmltkParent);
 
       // Only parsed child structures are written, so raw chainRecords bytes read from a file are
       // not written back.

@@ -316,7 +316,7 @@ internal class SeriesFormatBlock : ChartRecordBase
                         PieFormat trueiPie =  str as PieFormat;
                         // The file stores explosion as a whole percentage, while Pattern holds a
                         // fraction. For example, 25 becomes 0.25F.
-                        Pattern.PieExplode = (float)trueiPie.pcExplode / 100F;
+                        Pattern.PieExplode = trueiPie.pcExplode / 100F;
                         break;
                     case BiffRec.SERFMT:
                         SerFmt trueSerFmt =  str as SerFmt;

@@ -237,7 +237,7 @@ internal class SeriesValueRecord : ChartRecordBase
 			{
 				this.valueReader.BaseStream.Position = 0L;
 			}
-			brai.Formula.rgce = this.valueReader.ReadBytes((int)length);
+			brai.Formula.rgce = this.valueReader.ReadBytes(length);
 		}
 		else if ((string.IsNullOrEmpty(this.seriesName) && this.referenceKind == 0 && !this.keepUnlinked) || (!this.IsCategoryLiteral && this.referenceKind == 2) || (!this.IsBubbleLiteral && this.referenceKind == 3))
 		{

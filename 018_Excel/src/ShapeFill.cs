@@ -412,13 +412,13 @@ internal class ShapeFill : ChartRecordBase
                 {
                     // The darken amount falls as the shade value rises. For example, sd = 255
                     // gives 0 and sd = 0 gives 1.
-                    ret = ControlPaint.Dark(b, 1 - (float)sd / 255.0F);
+                    ret = ControlPaint.Dark(b, 1 - sd / 255.0F);
                 }
                 else if (LightenFlag == (LightenFlag & a))
                 {
                     // The lighten amount runs from 2 at sd = 0 down to 0 at sd = 255. For example,
                     // sd = 128 gives about 0.996.
-                    ret = ControlPaint.Light(b, 2 - 2 * ((float)sd / 255.0F));
+                    ret = ControlPaint.Light(b, 2 - 2 * (sd / 255.0F));
                 }
             }
             else
@@ -628,7 +628,7 @@ internal class ShapeFill : ChartRecordBase
             OfficeArtFOPTE opi3 = new OfficeArtFOPTE();
             opi3.OptionId = (ushort)OfficeArtFOPTEOPID.FILL_OPACITY;
             // Alpha is written as a fraction of 255. For example, A = 255 gives 1.0.
-            opi3.OperandValue = FixedPointConverter.ToFixedPoint((float)foreColor.A / (float)255);
+            opi3.OperandValue = FixedPointConverter.ToFixedPoint(foreColor.A / (float)255);
             opids.Add(opi3);
 
             OfficeArtFOPTE opi4 = new OfficeArtFOPTE();
@@ -638,7 +638,7 @@ internal class ShapeFill : ChartRecordBase
 
             OfficeArtFOPTE opi5 = new OfficeArtFOPTE();
             opi5.OptionId = (ushort)(OfficeArtFOPTEOPID)388;
-            opi5.OperandValue = FixedPointConverter.ToFixedPoint((float)backColor.A / (float)255); //OfficeArtFOPTEOPID.FILL_BACK_OPACITY
+            opi5.OperandValue = FixedPointConverter.ToFixedPoint(backColor.A / (float)255); //OfficeArtFOPTEOPID.FILL_BACK_OPACITY
             opids.Add(opi5);
 
             OfficeArtFOPTE opia = new OfficeArtFOPTE();

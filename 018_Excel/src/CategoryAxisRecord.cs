@@ -230,7 +230,7 @@ internal class CategoryAxisRecord : ChartRecordBase
                         FarPoint.Excel.CatLab catLab = data as FarPoint.Excel.CatLab;
                         // The settings object is always a ValueAxisSettings here, so this check
                         // always succeeds.
-                        if (this._catSeriesData is ValueAxisSettings) (this._catSeriesData as ValueAxisSettings).TickLabelRotation = (short)catLab.wOffset;
+                        if (this._catSeriesData is ValueAxisSettings) this._catSeriesData.TickLabelRotation = (short)catLab.wOffset;
                         continue;
                     default:
                         continue;
@@ -331,7 +331,7 @@ internal class CategoryAxisRecord : ChartRecordBase
         if (this._catSeriesData is ValueAxisSettings)
         {
             FarPoint.Excel.AxcExt axcExt = new FarPoint.Excel.AxcExt();
-            ValueAxisSettings settings = this._catSeriesData as ValueAxisSettings;
+            ValueAxisSettings settings = this._catSeriesData;
             axcExt.fAutoBase = 1;
             axcExt.fAutoCross = (byte)((this._location == FarPoint.Excel.AxisLocation.Auto) ? 1 : 0);
             axcExt.fAutoDate = (byte)((this._catSeriesData.IsVisible) ? 1 : 0);
@@ -366,7 +366,7 @@ internal class CategoryAxisRecord : ChartRecordBase
     private void WriteCatLab()
     {        
         if (!(this._catSeriesData is ValueAxisSettings))   return;
-        ValueAxisSettings settings = this._catSeriesData as ValueAxisSettings;
+        ValueAxisSettings settings = this._catSeriesData;
         // A negative rotation suppresses the CATLAB record completely.
         if (settings.TickLabelRotation >= 0)
         {

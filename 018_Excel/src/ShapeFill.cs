@@ -319,8 +319,8 @@ internal class ShapeFill : ChartRecordBase
         /// </summary>
         private void LoadPalette()
         {
-            ChartContainer parent = base.ParentContainer as ChartContainer;
-            for (; parent != null && !(parent is ChartRootContext); parent = parent.ParentContainer as ChartContainer)
+            ChartContainer parent = base.ParentContainer;
+            for (; parent != null && !(parent is ChartRootContext); parent = parent.ParentContainer)
             { }
             ChartRootContext da = parent as ChartRootContext;
             if (da != null)

@@ -145,7 +145,7 @@ internal class ValueAxisRecord : ChartRecordBase
                         if (valRange.fReversed == 1)
                             this._valueSeriesData.IsLabelsVisible = true;
                         if (valRange.fLog == 1)
-                            (this._valueSeriesData as CategoryAxisSettings).IsAutoSpacing = true;
+                            this._valueSeriesData.IsAutoSpacing = true;
                         if (valRange.fMaxCross == 1)
                         {
                             this._location = FarPoint.Excel.AxisLocation.AtMaximum;
@@ -166,7 +166,7 @@ internal class ValueAxisRecord : ChartRecordBase
                 {
                     AxisScale scale = lv as AxisScale;
                     scale.ReadChart(_reader);
-                    (this._valueSeriesData as CategoryAxisSettings).Width = scale.Multiplier;
+                    this._valueSeriesData.Width = scale.Multiplier;
                 }
                 else if (lv is AxisFormat)
                 {
@@ -210,7 +210,7 @@ internal class ValueAxisRecord : ChartRecordBase
         FarPoint.Excel.ValueRange valueRange = new FarPoint.Excel.ValueRange();
         if ((this._valueSeriesData) is CategoryAxisSettings)
         {
-            CategoryAxisSettings settings = (this._valueSeriesData) as CategoryAxisSettings;
+            CategoryAxisSettings settings = this._valueSeriesData;
             valueRange.fAutoMin = (byte)((settings.IsAutoMax) ? 1 : 0);
             valueRange.fAutoMax = (byte)((settings.IsAutoMinor) ? 1 : 0);
             valueRange.fAutoMinor = (byte)((settings.IsLogarithmic) ? 1 : 0);
@@ -239,7 +239,7 @@ internal class ValueAxisRecord : ChartRecordBase
     {
         if ((this._valueSeriesData) is CategoryAxisSettings)
         {
-            CategoryAxisSettings settings = (this._valueSeriesData) as CategoryAxisSettings;
+            CategoryAxisSettings settings = this._valueSeriesData;
             // A scale block is written only for a positive multiplier other than 1, so 1 and
             // invalid widths are left out.
             if (settings.Width != 1.0 && settings.Width > 0.0)

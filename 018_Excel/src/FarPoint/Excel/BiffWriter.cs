@@ -108,7 +108,7 @@ namespace FarPoint.Excel
             ArrayList macroNames = new ArrayList();
             Host.ExcelGetNames(null, null, macroNames, false);
 
-            // [BugID: 499799] clear stream unconditionally
+            // clear stream unconditionally
             ExternSheet externSheet = new ExternSheet(); // make a empty externSheet
             List<short> sheetIndexes = null;
             List<SupBookBiff8Structure> supBooks = new List<SupBookBiff8Structure>();

@@ -18,10 +18,10 @@ internal class DataGroup : ChartRecordBase
     {
     }
 
-    protected override int ReadRecords(List<IBiff8Structure> a, int b)
+    protected override int ReadRecords(List<IBiff8Structure> records, int startIndex)
     {
         int num = 0;
-        if (b > a.Count)
+        if (startIndex > records.Count)
         {
             return num;
         }
@@ -29,42 +29,42 @@ internal class DataGroup : ChartRecordBase
         UndefinedBiff8Structure structure = null;
         // Each record is found by searching from the current offset with FindRecord, where -1 means not
         // found. The count grows by one for each record found, no matter how far ahead it was.
-        int index = base.FindRecord(a, b + num, BiffRec.DAT);
+        int index = base.FindRecord(records, startIndex + num, BiffRec.DAT);
         if (index != -1)
         {
-            structure = (UndefinedBiff8Structure) a[index];
+            structure = (UndefinedBiff8Structure) records[index];
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             ChartDataFlags pobj = new ChartDataFlags();
             pobj.Read(input);
             Children.Add(WrapRecord(pobj));
             num++;
         }
-        index = base.FindRecord(a, b + num, BiffRec.BEGIN);
+        index = base.FindRecord(records, startIndex + num, BiffRec.BEGIN);
         if (index != -1)
         {
-            structure = (UndefinedBiff8Structure) a[index];
+            structure = (UndefinedBiff8Structure) records[index];
             Begin begin = new Begin();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             begin.Read(input);
             Children.Add(WrapRecord(begin));
             num++;
         }
-        index = base.FindRecord(a, b + num, BiffRec.LEGEND);
+        index = base.FindRecord(records, startIndex + num, BiffRec.LEGEND);
         if (index != -1)
         {
             // The nested legend starts at the current offset, not at the index that was found, so
             // a gap between the two would make it read the wrong record.
-            LegendGroup item = new LegendGroup(this, a, b + num);
+            LegendGroup item = new LegendGroup(this, records, startIndex + num);
             if (item.RecordCount > 0)
             {
                 num += item.RecordCount;
                 Children.Add(item);
             }
         }
-        index = base.FindRecord(a, b + num, BiffRec.END);
+        index = base.FindRecord(records, startIndex + num, BiffRec.END);
         if (index != -1)
         {
-            structure = (UndefinedBiff8Structure) a[index];
+            structure = (UndefinedBiff8Structure) records[index];
             End pobj = new End();
             input = new BinaryReader(new MemoryStream(structure.Bytes));
             pobj.Read(input);
@@ -78,12 +78,12 @@ internal class DataGroup : ChartRecordBase
         return num;
     }
 
-    public override void ReadChart(JalneFenChartReader a)
+    public override void ReadChart(JalneFenChartReader reader)
     {
         throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
     }
 
-    public override void WriteRecords(JalneFenChartWriter a)
+    public override void WriteRecords(JalneFenChartWriter writer)
     {
         throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
     }

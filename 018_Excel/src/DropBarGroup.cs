@@ -34,19 +34,19 @@ internal class DropBarGroup : ChartRecordBase
     }
 
     /// <summary>
-    /// Returns how many records, starting at b, belong to this block. Records are consumed only in
+    /// Returns how many records, starting at startIndex, belong to this block. Records are consumed only in
     /// the order given in the class summary. Every consumed record before END must be followed by
     /// another entry in the list, because the next one is read without a bounds check.
     /// </summary>
-    protected override int ReadRecords(List<IBiff8Structure> a, int b)
+    protected override int ReadRecords(List<IBiff8Structure> records, int startIndex)
     {
         int num = 0;
-        if (b > a.Count)
+        if (startIndex > records.Count)
         {
             return num;
         }
         BinaryReader input = null;
-        UndefinedBiff8Structure structure = (UndefinedBiff8Structure) a[b];
+        UndefinedBiff8Structure structure = (UndefinedBiff8Structure) records[startIndex];
         if (structure.Type == BiffRec.DROPBAR)
         {
             input = new BinaryReader(new MemoryStream(structure.Bytes));
@@ -54,7 +54,7 @@ internal class DropBarGroup : ChartRecordBase
             pobj.Read(input);
             Children.Add(WrapRecord(pobj));
             num++;
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.BEGIN)
         {
@@ -63,7 +63,7 @@ internal class DropBarGroup : ChartRecordBase
             begin.Read(input);
             Children.Add(WrapRecord(begin));
             num++;
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.LINEFORMAT)
         {
@@ -72,7 +72,7 @@ internal class DropBarGroup : ChartRecordBase
             pobj.Read(input);
             Children.Add(WrapRecord(pobj));
             num++;
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.AREAFORAMT)
         {
@@ -81,27 +81,27 @@ internal class DropBarGroup : ChartRecordBase
             pobj.Read(input);
             Children.Add(WrapRecord(pobj));
             num++;
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.GELFRAME)
         {
-            ShapeFill item = new ShapeFill(this, a, b + num);
+            ShapeFill item = new ShapeFill(this, records, startIndex + num);
             if (item.RecordCount > 0)
             {
                 num += item.RecordCount;
                 Children.Add(item);
             }
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.SHAPEPROPSSTREAM)
         {
-            ShapePropertiesBlock item = new ShapePropertiesBlock(this, a, b + num);
+            ShapePropertiesBlock item = new ShapePropertiesBlock(this, records, startIndex + num);
             if (item.RecordCount > 0)
             {
                 num += item.RecordCount;
                 Children.Add(item);
             }
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.END)
         {
@@ -118,7 +118,7 @@ internal class DropBarGroup : ChartRecordBase
         return num;
     }
 
-    public override void ReadChart(JalneFenChartReader a)
+    public override void ReadChart(JalneFenChartReader reader)
     {
         // A new Pattern is created on every read, so Fill and Border stay null unless a
         // non-automatic format record sets them.
@@ -188,7 +188,7 @@ internal class DropBarGroup : ChartRecordBase
             if (cycle2 is ShapeFill)
             {
                 ShapeFill item = cycle2 as ShapeFill;
-                item.ReadChart(a);
+                item.ReadChart(reader);
                 if ((this.dropBarInfo.DropBarFormat != null) && (this.dropBarInfo.DropBarFormat.Fill != null))
                 {
                     if (item.HasSolidFill)
@@ -226,7 +226,7 @@ internal class DropBarGroup : ChartRecordBase
     /// Writes records in the same order ReadRecords expects. Nothing is written while BarSettings
     /// is null.
     /// </summary>
-    public override void WriteRecords(JalneFenChartWriter a)
+    public override void WriteRecords(JalneFenChartWriter writer)
     {
         if (this.dropBarInfo != null)
         {
@@ -234,7 +234,7 @@ internal class DropBarGroup : ChartRecordBase
             Children.Add(this.WrapRecord(new Begin()));
             this.WriteLineFormat();
             this.WriteAreaFormat();
-            this.WriteShapeFill(a);
+            this.WriteShapeFill(writer);
             Children.Add(this.WrapRecord(new End()));
         }
     }
@@ -323,7 +323,7 @@ internal class DropBarGroup : ChartRecordBase
         Children.Add(this.WrapRecord(pobj));
     }
 
-    private void WriteShapeFill(JalneFenChartWriter a)
+    private void WriteShapeFill(JalneFenChartWriter writer)
     {
         // The gel frame is written only for a fill that has colours. Empty-colour fills rely on
         // the AREAFORMAT record alone.
@@ -334,7 +334,7 @@ internal class DropBarGroup : ChartRecordBase
                 BackColor = this.dropBarInfo.DropBarFormat.Fill.BackColor,
                 ShadingStyle = this.dropBarInfo.DropBarFormat.Fill.ShadingStyle
             };
-            item.WriteRecords(a);
+            item.WriteRecords(writer);
             Children.Add(item);
         }
     }

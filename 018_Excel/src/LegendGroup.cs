@@ -48,20 +48,20 @@ internal class LegendGroup : ChartRecordBase
     }
 
     /// <summary>
-    /// Returns how many records of the list, starting at index b, belong to this legend. Each
+    /// Returns how many records of the list, starting at index startIndex, belong to this legend. Each
     /// optional record is consumed only in the fixed order checked below, so a record that appears
     /// out of that order ends the block early. After each step the code reads the next entry
     /// without a bounds check, so the list must hold a record after every consumed one.
     /// </summary>
-    protected override int ReadRecords(List<IBiff8Structure> a, int b)
+    protected override int ReadRecords(List<IBiff8Structure> records, int startIndex)
     {
         int num = 0;
-        if (b > a.Count)
+        if (startIndex > records.Count)
         {
             return num;
         }
         BinaryReader input = null;
-        UndefinedBiff8Structure structure = (UndefinedBiff8Structure) a[b];
+        UndefinedBiff8Structure structure = (UndefinedBiff8Structure) records[startIndex];
         if (structure.Type == BiffRec.LEGEND)
         {
             input = new BinaryReader(new MemoryStream(structure.Bytes));
@@ -71,7 +71,7 @@ internal class LegendGroup : ChartRecordBase
             num++;
             // The reader is reused for each record and only the last one is closed at the end; the
             // earlier readers are left to the garbage collector.
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.BEGIN)
         {
@@ -80,7 +80,7 @@ internal class LegendGroup : ChartRecordBase
             begin.Read(input);
             Children.Add(WrapRecord(begin));
             num++;
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.POS)
         {
@@ -89,11 +89,11 @@ internal class LegendGroup : ChartRecordBase
             pobj.Read(input);
             Children.Add(WrapRecord(pobj));
             num++;
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.TEXT)
         {
-            TextRecord item = new TextRecord(this, a, b + num);
+            TextRecord item = new TextRecord(this, records, startIndex + num);
             // A nested group that consumed nothing is dropped and does not advance the position.
             // The next test then sees the same record again.
             if (item.RecordCount > 0)
@@ -101,17 +101,17 @@ internal class LegendGroup : ChartRecordBase
                 num += item.RecordCount;
                 Children.Add(item);
             }
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.FRAME)
         {
-            FrameFormatGroup item = new FrameFormatGroup(this, a, b + num);
+            FrameFormatGroup item = new FrameFormatGroup(this, records, startIndex + num);
             if (item.RecordCount > 0)
             {
                 num += item.RecordCount;
                 Children.Add(item);
             }
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (structure.Type == BiffRec.CRTLAYOUT12)
         {
@@ -120,40 +120,40 @@ internal class LegendGroup : ChartRecordBase
             pobj.Read(input);
             Children.Add(WrapRecord(pobj));
             num++;
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if ((structure.Type == BiffRec.RICHTEXTSTREAM) || (structure.Type == BiffRec.TEXTPROPSSTREAM))
         {
-            RichTextGroup item = new RichTextGroup(this, a, b + num);
+            RichTextGroup item = new RichTextGroup(this, records, startIndex + num);
             if (item.RecordCount > 0)
             {
                 num += item.RecordCount;
                 Children.Add(item);
             }
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         // Future-record blocks may repeat, and each one may be closed by its own END. That END is
         // consumed here only when another block follows it, so the loop can see that block.
         while (structure.Type == BiffRec.CRTMLFRT)
         {
-            CrtMlFrtBlock item = new CrtMlFrtBlock(this, a, b + num);
+            CrtMlFrtBlock item = new CrtMlFrtBlock(this, records, startIndex + num);
             if (item.RecordCount > 0)
             {
                 num += item.RecordCount;
                 Children.Add(item);
             }
-            structure = (UndefinedBiff8Structure) a[b + num];
-            if ((structure.Type == BiffRec.END) && (((UndefinedBiff8Structure) a[b + num + 1]).Type == BiffRec.CRTMLFRT))
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
+            if ((structure.Type == BiffRec.END) && (((UndefinedBiff8Structure) records[startIndex + num + 1]).Type == BiffRec.CRTMLFRT))
             {
                 num++;
-                structure = (UndefinedBiff8Structure) a[b + num];
+                structure = (UndefinedBiff8Structure) records[startIndex + num];
             }
         }
         // This END closes the BEGIN of the legend block itself.
         if (structure.Type == BiffRec.END)
         {
             num++;
-            structure = (UndefinedBiff8Structure) a[b + num];
+            structure = (UndefinedBiff8Structure) records[startIndex + num];
         }
         if (input != null)
         {
@@ -167,7 +167,7 @@ internal class LegendGroup : ChartRecordBase
     /// JalneFenChartReader8, its placement takes over, and ApplyLegendPosition then skips the LEGEND
     /// record's own wType mapping.
     /// </summary>
-    public override void ReadChart(JalneFenChartReader a)
+    public override void ReadChart(JalneFenChartReader reader)
     {
         this.settings = new LegendSettings();
         Legend legend = null;
@@ -194,7 +194,7 @@ internal class LegendGroup : ChartRecordBase
                 CrtLayout12 layout = structure as CrtLayout12;
                 // Layout records are read only by an JalneFenChartReader8, so only that reader sets
                 // fIsExcel2007.
-                if (!(a is JalneFenChartReader8))
+                if (!(reader is JalneFenChartReader8))
                 {
                     continue;
                 }
@@ -251,26 +251,26 @@ internal class LegendGroup : ChartRecordBase
                 if (cycle2 is TextRecord)
                 {
                     TextRecord item = cycle2 as TextRecord;
-                    item.ReadChart(a);
+                    item.ReadChart(reader);
                     this.settings.TextFormat = item.Format;
                 }
                 if (cycle2 is FrameFormatGroup)
                 {
                     FrameFormatGroup item = cycle2 as FrameFormatGroup;
-                    item.ReadChart(a);
+                    item.ReadChart(reader);
                     this.settings.Pattern = item.Pattern;
                 }
                 // The overlay flag comes only from the future-record block, and only when the
                 // reader is an JalneFenChartReader8.
-                if ((a is JalneFenChartReader8) && (cycle2 is CrtMlFrtBlock))
+                if ((reader is JalneFenChartReader8) && (cycle2 is CrtMlFrtBlock))
                 {
                     CrtMlFrtBlock item = cycle2 as CrtMlFrtBlock;
-                    item.ReadChart(a);
+                    item.ReadChart(reader);
                     this.settings.IsIncludedInLayout = item.XmlTkEnabled;
                 }
             }
         }
-        this.ApplyLegendPosition(legend, pos, this.settings, a, fIsExcel2007);
+        this.ApplyLegendPosition(legend, pos, this.settings, reader, fIsExcel2007);
     }
 
     /// <summary>
@@ -362,34 +362,34 @@ internal class LegendGroup : ChartRecordBase
     /// JalneFenChartWriter5, then END. ReadRecords expects this same order when the data is read
     /// back.
     /// </summary>
-    public override void WriteRecords(JalneFenChartWriter a)
+    public override void WriteRecords(JalneFenChartWriter writer)
     {
         if (this.settings != null)
         {
             // For an JalneFenChartWriter5, the writer's legend-area values replace the settings
             // before anything is written. Later methods depend on these values: WriteLayout checks
             // IsFrameVisible and WriteOverlay checks IsIncludedInLayout.
-            if (a is JalneFenChartWriter5)
+            if (writer is JalneFenChartWriter5)
             {
                 bool flag;
                 bool flag2;
                 int num;
                 bool flag3 = false;
-                ((JalneFenChartWriter5) a).ExcelGetLegendAreaInfo(this.SheetIndex, this.ChartIndex, out flag, out flag2, out num, out flag3);
+                ((JalneFenChartWriter5) writer).ExcelGetLegendAreaInfo(this.SheetIndex, this.ChartIndex, out flag, out flag2, out num, out flag3);
                 this.settings.IsIncludedInLayout = flag;
                 this.settings.IsFrameVisible = flag2;
                 this.settings.Placement = this.ToLegendPosition(num);
                 this.settings.IsVisible = flag3;
             }
-            this.WriteLegend(a);
+            this.WriteLegend(writer);
             Children.Add(this.WrapRecord(new Begin()));
-            this.WritePos(a);
-            this.WriteText(a);
-            this.WriteFrame(a);
-            if (a is JalneFenChartWriter5)
+            this.WritePos(writer);
+            this.WriteText(writer);
+            this.WriteFrame(writer);
+            if (writer is JalneFenChartWriter5)
             {
-                this.WriteLayout(a);
-                this.WriteOverlay(a);
+                this.WriteLayout(writer);
+                this.WriteOverlay(writer);
             }
             Children.Add(this.WrapRecord(new End()));
         }

@@ -81,10 +81,10 @@ internal class ShapeFill : ChartRecordBase
         /// optional picture group. Returns how many list entries were used, or 0 when the start
         /// index is past the end.
         /// </summary>
-        protected override int ReadRecords(List<IBiff8Structure> a, int b)
+        protected override int ReadRecords(List<IBiff8Structure> records, int startIndex)
         {
             int count = 0;
-            if (b >= a.Count)
+            if (startIndex >= records.Count)
             {
                 return count;
             }
@@ -96,7 +96,7 @@ internal class ShapeFill : ChartRecordBase
 
             // Only the first GELFRAME's header is inspected. If it is not a shape-property header,
             // the whole run is still skipped but its bytes are not collected.
-            UndefinedBiff8Structure ubstr = (UndefinedBiff8Structure)a[b + count];
+            UndefinedBiff8Structure ubstr = (UndefinedBiff8Structure)records[startIndex + count];
             if (ubstr.Type == BiffRec.GELFRAME)
             {
                 rgbDataList = new List<byte[]>();
@@ -109,7 +109,7 @@ internal class ShapeFill : ChartRecordBase
                     isFPData = true;
                 }
             }
-            ubstr = (UndefinedBiff8Structure)a[b + count];
+            ubstr = (UndefinedBiff8Structure)records[startIndex + count];
             // Fragments are collected in file order, because the property table may be split
             // across records and only parses correctly once the pieces are rejoined.
             while (ubstr.Type == BiffRec.GELFRAME)
@@ -121,7 +121,7 @@ internal class ShapeFill : ChartRecordBase
                 }
 
                 count++;
-                ubstr = (UndefinedBiff8Structure)a[b + count];
+                ubstr = (UndefinedBiff8Structure)records[startIndex + count];
                 while (ubstr.Type == BiffRec.CONTINUE)
                 {
                     if (isFPData)
@@ -131,7 +131,7 @@ internal class ShapeFill : ChartRecordBase
                     }
 
                     count++;
-                    ubstr = (UndefinedBiff8Structure)a[b + count];
+                    ubstr = (UndefinedBiff8Structure)records[startIndex + count];
                 }
             }
 
@@ -156,9 +156,9 @@ internal class ShapeFill : ChartRecordBase
             // The picture group is taken only if the lookahead finds PICF. Its consumed count is
             // added only when it actually read something, so an empty group never shifts the
             // position.
-            if (ContainsRecord(a, b + count, PicfLookAhead, BiffRec.PICF))
+            if (ContainsRecord(records, startIndex + count, PicfLookAhead, BiffRec.PICF))
             {
-                ShapeGroup2 ad = new ShapeGroup2(this, a, b + count);
+                ShapeGroup2 ad = new ShapeGroup2(this, records, startIndex + count);
                 if (ad.RecordCount > 0)
                 {
                     count += ad.RecordCount;
@@ -176,7 +176,7 @@ internal class ShapeFill : ChartRecordBase
         /// Applies every parsed GELFRAME in order, so a later table overrides colours set by an
         /// earlier one. Nested picture groups are passed the reader too.
         /// </summary>
-        public override void ReadChart(JalneFenChartReader a)
+        public override void ReadChart(JalneFenChartReader reader)
         {
             foreach (ChartItem u in Children)
             {
@@ -201,7 +201,7 @@ internal class ShapeFill : ChartRecordBase
                 if (u is ChartContainer && u is ShapeGroup2)
                 {
                     ShapeGroup2 ad = u as ShapeGroup2;
-                    ad.ReadChart(a);
+                    ad.ReadChart(reader);
                 }
             }
         }
@@ -546,7 +546,7 @@ internal class ShapeFill : ChartRecordBase
         /// Writing only builds a new GELFRAME from the current properties. Nothing read earlier is
         /// reused.
         /// </summary>
-        public override void WriteRecords(JalneFenChartWriter a)
+        public override void WriteRecords(JalneFenChartWriter writer)
         {
             BuildGelFrame();
         }
@@ -888,15 +888,15 @@ internal class ShapeGroup2 : ChartRecordBase
         /// <summary>
         /// Returns 0 when nothing matches, and the caller then discards the group.
         /// </summary>
-        protected override int ReadRecords(List<IBiff8Structure> a, int b)
+        protected override int ReadRecords(List<IBiff8Structure> records, int startIndex)
         {
             int count = 0;
-            if (b >= a.Count)
+            if (startIndex >= records.Count)
             {
                 return count;
             }
             BinaryReader reader = null;
-            UndefinedBiff8Structure ubstr = (UndefinedBiff8Structure)a[b + count];
+            UndefinedBiff8Structure ubstr = (UndefinedBiff8Structure)records[startIndex + count];
             if (ubstr.Type == BiffRec.BEGIN)
             {
                 Begin frt = new Begin();
@@ -908,7 +908,7 @@ internal class ShapeGroup2 : ChartRecordBase
 
             // The next entry is read even if BEGIN was absent. This lets a group without BEGIN
             // still have its PICF and END consumed.
-            ubstr = (UndefinedBiff8Structure)a[b + count];
+            ubstr = (UndefinedBiff8Structure)records[startIndex + count];
             if (ubstr.Type == BiffRec.PICF)
             {
                 Picf frt = new Picf();
@@ -918,7 +918,7 @@ internal class ShapeGroup2 : ChartRecordBase
                 count++;
             }
 
-            ubstr = (UndefinedBiff8Structure)a[b + count];
+            ubstr = (UndefinedBiff8Structure)records[startIndex + count];
             if (ubstr.Type == BiffRec.END)
             {
                 End frt = new End();
@@ -938,13 +938,13 @@ internal class ShapeGroup2 : ChartRecordBase
         /// <summary>
         /// Picture groups carry no fill data, so reading applies nothing.
         /// </summary>
-        public override void ReadChart(JalneFenChartReader a)
+        public override void ReadChart(JalneFenChartReader reader)
         {
         }
         #endregion // Excel composition methods
         #region Excel write, read out methods
 
-        public override void WriteRecords(JalneFenChartWriter a)
+        public override void WriteRecords(JalneFenChartWriter writer)
         {
             throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
         }
@@ -968,15 +968,15 @@ internal class ShapePropertiesBlock : ChartRecordBase
 
         #region Excel composition methods
 
-        protected override int ReadRecords(List<IBiff8Structure> a, int b)
+        protected override int ReadRecords(List<IBiff8Structure> records, int startIndex)
         {
             int count = 0;
-            if (b >= a.Count)
+            if (startIndex >= records.Count)
             {
                 return count;
             }
             BinaryReader reader = null;
-            UndefinedBiff8Structure ubstr = (UndefinedBiff8Structure)a[b + count];
+            UndefinedBiff8Structure ubstr = (UndefinedBiff8Structure)records[startIndex + count];
             if (ubstr.Type == BiffRec.SHAPEPROPSSTREAM)
             {
                 ShapePropsStream frt = new ShapePropsStream();
@@ -984,7 +984,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
                 frt.Read(reader);
                 Children.Add(WrapRecord(frt));
                 count++;
-                ubstr = (UndefinedBiff8Structure)a[b + count];
+                ubstr = (UndefinedBiff8Structure)records[startIndex + count];
                 // Continuation records are counted only after a stream record has been seen. A
                 // CONTINUEFRT12 on its own is left unconsumed.
                 while (ubstr.Type == BiffRec.CONTINUEFRT12)
@@ -994,7 +994,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
                     cont.Read(reader);
                     Children.Add(WrapRecord(cont));
                     count++;
-                    ubstr = (UndefinedBiff8Structure)a[b + count];
+                    ubstr = (UndefinedBiff8Structure)records[startIndex + count];
                 }
             }
 
@@ -1005,7 +1005,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
             return count;
         }
 
-        public override void ReadChart(JalneFenChartReader a)
+        public override void ReadChart(JalneFenChartReader reader)
         {
             throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
         }
@@ -1013,7 +1013,7 @@ internal class ShapePropertiesBlock : ChartRecordBase
 
         #region Excel write, read out methods
 
-        public override void WriteRecords(JalneFenChartWriter a)
+        public override void WriteRecords(JalneFenChartWriter writer)
         {
             throw new Exception(PriraLioResource.resourceManager.GetString("PriraLio.MethodNotImplemented"));
         }

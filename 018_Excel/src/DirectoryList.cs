@@ -45,10 +45,10 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 	{
 	}
 
-	public DirectoryEntry CreateEntry(string a)
+	public DirectoryEntry CreateEntry(string name)
 	{
 		DirectoryEntry item = new DirectoryEntry();
-		item.Name = a;
+		item.Name = name;
 		if (this.entries == null)
 		{
 			this.entries = new List<DirectoryEntry>();
@@ -59,11 +59,11 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 		return item;
 	}
 
-	public void Add(DirectoryEntry a)
+	public void Add(DirectoryEntry entry)
 	{
 		// A deleted entry (the blank padding of a loaded directory, copied by Clone) keeps its
 		// place too: the indexes of the tree links must not move.
-		this.entries.Add(a);
+		this.entries.Add(entry);
 	}
 
 	public void Clear()
@@ -71,13 +71,13 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 		this.entries.Clear();
 	}
 
-	public int FindIndex(string a)
+	public int FindIndex(string name)
 	{
 		for (int i = 0; i < this.entries.Count; i++)
 		{
 			// The match ignores case and compares the whole name with the trimmed query, and the
 			// first hit wins. For example, "Work" does not find "Workbook".
-			if (this.entries[i].Name.ToUpper() == a.Trim().ToUpper())
+			if (this.entries[i].Name.ToUpper() == name.Trim().ToUpper())
 			{
 				return i;
 			}
@@ -85,12 +85,12 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 		return -1;
 	}
 
-	public bool ContainsName(string a)
+	public bool ContainsName(string name)
 	{
-		return this.FindIndex(a) >= 0;
+		return this.FindIndex(name) >= 0;
 	}
 
-	public bool RemoveByName(string a)
+	public bool RemoveByName(string name)
 	{
 		bool result = false;
 		int num = 0;
@@ -98,7 +98,7 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 		// entry shifts into it. The query is not trimmed here.
 		while (num < this.entries.Count)
 		{
-			if (this.entries[num].Name.ToUpper() == a.ToUpper())
+			if (this.entries[num].Name.ToUpper() == name.ToUpper())
 			{
 				this.entries.RemoveAt(num);
 				result = true;
@@ -124,35 +124,35 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 	}
 
 	/// <summary>
-	/// Reads b records and appends them after any existing entries.
+	/// Reads count records and appends them after any existing entries.
 	/// </summary>
-	public void ReadEntries(System.IO.BinaryReader a, int b)
+	public void ReadEntries(System.IO.BinaryReader reader, int count)
 	{
-		for (int i = 0; i < b; i++)
+		for (int i = 0; i < count; i++)
 		{
 			DirectoryEntry obj = new DirectoryEntry();
-			obj.Read(a);
+			obj.Read(reader);
 			this.entries.Add(obj);
 		}
 	}
 
-	public void WriteEntries(System.IO.BinaryWriter a, int b, int c)
+	public void WriteEntries(System.IO.BinaryWriter writer, int startIndex, int count)
 	{
-		// Writes c entries starting at index b. b + c must not exceed Count.
-		for (int i = b; i < b + c; i++)
+		// Writes count entries starting at startIndex. startIndex + count must not exceed Count.
+		for (int i = startIndex; i < startIndex + count; i++)
 		{
-			this.entries[i].Write(a);
+			this.entries[i].Write(writer);
 		}
 	}
 
-	public bool Contains(DirectoryEntry a)
+	public bool Contains(DirectoryEntry entry)
 	{
-		return this.entries.Contains(a);
+		return this.entries.Contains(entry);
 	}
 
-	public void CopyTo(DirectoryEntry[] a, int b)
+	public void CopyTo(DirectoryEntry[] array, int arrayIndex)
 	{
-		this.entries.CopyTo(a, b);
+		this.entries.CopyTo(array, arrayIndex);
 	}
 
 	public bool IsReadOnly
@@ -163,14 +163,14 @@ internal class DirectoryList : System.Collections.Generic.ICollection<DirectoryE
 		}
 	}
 
-	public bool Remove(DirectoryEntry a)
+	public bool Remove(DirectoryEntry entry)
 	{
-		return this.entries.Remove(a);
+		return this.entries.Remove(entry);
 	}
 
-	public void RemoveAt(int a)
+	public void RemoveAt(int index)
 	{
-		this.entries.RemoveAt(a);
+		this.entries.RemoveAt(index);
 	}
 
 	public System.Collections.Generic.IEnumerator<DirectoryEntry> GetEnumerator()

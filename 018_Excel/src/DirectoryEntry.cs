@@ -222,47 +222,47 @@ internal class DirectoryEntry
 		}
 	}
 
-	public void Read(BinaryReader a)
+	public void Read(BinaryReader reader)
 	{
 		// This order must match Write byte for byte.
-		this.nameChars = a.ReadChars(this.nameChars.Length);
-		this.nameLength = a.ReadInt16();
-		this.kind = (EntryType)a.ReadByte();
-		this.flags = (NodeColor)a.ReadByte();
-		this.id = a.ReadInt32();
-		this.parentId = a.ReadInt32();
-		this.index = a.ReadInt32();
-		this.classId1 = a.ReadInt32();
-		this.classId2 = a.ReadInt32();
-		this.classId3 = a.ReadInt32();
-		this.classId4 = a.ReadInt32();
-		this.stateBits = a.ReadInt32();
-		this.createdTime = a.ReadInt64();
-		this.modifiedTime = a.ReadInt64();
-		this.capacity = a.ReadInt32();
-		this.sequence = a.ReadInt32();
-		this.reserved = a.ReadInt32();
+		this.nameChars = reader.ReadChars(this.nameChars.Length);
+		this.nameLength = reader.ReadInt16();
+		this.kind = (EntryType)reader.ReadByte();
+		this.flags = (NodeColor)reader.ReadByte();
+		this.id = reader.ReadInt32();
+		this.parentId = reader.ReadInt32();
+		this.index = reader.ReadInt32();
+		this.classId1 = reader.ReadInt32();
+		this.classId2 = reader.ReadInt32();
+		this.classId3 = reader.ReadInt32();
+		this.classId4 = reader.ReadInt32();
+		this.stateBits = reader.ReadInt32();
+		this.createdTime = reader.ReadInt64();
+		this.modifiedTime = reader.ReadInt64();
+		this.capacity = reader.ReadInt32();
+		this.sequence = reader.ReadInt32();
+		this.reserved = reader.ReadInt32();
 	}
 
-	public void Write(BinaryWriter a)
+	public void Write(BinaryWriter writer)
 	{
-		a.Write(this.nameChars);
-		a.Write(this.nameLength);
-		a.Write((byte)this.kind);
-		a.Write((byte)this.flags);
-		a.Write(this.id);
-		a.Write(this.parentId);
-		a.Write(this.index);
-		a.Write(this.classId1);
-		a.Write(this.classId2);
-		a.Write(this.classId3);
-		a.Write(this.classId4);
-		a.Write(this.stateBits);
-		a.Write(this.createdTime);
-		a.Write(this.modifiedTime);
-		a.Write(this.capacity);
-		a.Write(this.sequence);
-		a.Write(this.reserved);
+		writer.Write(this.nameChars);
+		writer.Write(this.nameLength);
+		writer.Write((byte)this.kind);
+		writer.Write((byte)this.flags);
+		writer.Write(this.id);
+		writer.Write(this.parentId);
+		writer.Write(this.index);
+		writer.Write(this.classId1);
+		writer.Write(this.classId2);
+		writer.Write(this.classId3);
+		writer.Write(this.classId4);
+		writer.Write(this.stateBits);
+		writer.Write(this.createdTime);
+		writer.Write(this.modifiedTime);
+		writer.Write(this.capacity);
+		writer.Write(this.sequence);
+		writer.Write(this.reserved);
 	}
 
 	public int CountRegularSectors()

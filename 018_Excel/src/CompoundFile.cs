@@ -1461,10 +1461,10 @@ internal class CompoundFile : System.IDisposable
         }
     }
 
-    private void WriteContents(BinaryWriter a)
+    private void WriteContents(BinaryWriter writer)
     {
         // write the header
-        this._header.Write(a);
+        this._header.Write(writer);
 
         // write streams
         for (int i = 0; i < this._directory.Count; i++)
@@ -1473,31 +1473,31 @@ internal class CompoundFile : System.IDisposable
             {
                 if (this._directory[i].IsMiniStream())
                 {
-                    SeekMiniSector(this._directory[i].Capacity, a);
+                    SeekMiniSector(this._directory[i].Capacity, writer);
                 }
                 else
                 {
-                    SeekSector(this._directory[i].Capacity, a);
+                    SeekSector(this._directory[i].Capacity, writer);
                 }
 
-                ((MemoryStream)this._directory[i].Stream).WriteTo(a.BaseStream);
+                ((MemoryStream)this._directory[i].Stream).WriteTo(writer.BaseStream);
             }
         }
 
         // move to the directory sectors
-        SeekSector(this._header.FirstDirectorySector, a);
+        SeekSector(this._header.FirstDirectorySector, writer);
 
         // write directory entries
         for (int i = 0; i < this._directory.Count; i++)
         {
-            this._directory[i].Write(a);
+            this._directory[i].Write(writer);
         }
 
         // write the mini FAT
         if (_header.FirstMiniFatSector != FreeSectorMarker)
         {
-            SeekSector(_header.FirstMiniFatSector, a);
-            this._miniFat.WriteEntries(a, 0, this._miniFat.Count);
+            SeekSector(_header.FirstMiniFatSector, writer);
+            this._miniFat.WriteEntries(writer, 0, this._miniFat.Count);
         }
 
 
@@ -1506,12 +1506,12 @@ internal class CompoundFile : System.IDisposable
 
         for (int i = 0; i < this._difat.Count; i++)
         {
-            SeekSector(this._difat[i], a);
+            SeekSector(this._difat[i], writer);
 
             // write FAT
             int count = SectorSize / 4;
 
-            this._fat.WriteEntries(a, index, count);
+            this._fat.WriteEntries(writer, index, count);
 
             index += count;
         }
@@ -1526,10 +1526,10 @@ internal class CompoundFile : System.IDisposable
         while (index < _header.FatSectorCount)
         {
             // move to the DIFAT sector
-            SeekSector(difatSector, a);
+            SeekSector(difatSector, writer);
 
             // write DIFAT (last indice in DIFAT must point to the next DIFAT chain sector)
-            _difat.WriteEntries(a, index, indicesPerSector);
+            _difat.WriteEntries(writer, index, indicesPerSector);
 
             index += indicesPerSector;
 
@@ -1538,16 +1538,16 @@ internal class CompoundFile : System.IDisposable
                 difatSector++;
 
                 // add the next DIFAT sector position (indice)
-                a.Write(difatSector);
+                writer.Write(difatSector);
             }
             else
             {
                 // it's the last sector, so there is no next DIFAT sector 
-                a.Write(EndOfChainMarker);
+                writer.Write(EndOfChainMarker);
             }
         }
 
-        a.Flush();
+        writer.Flush();
     }
 
     private void SeekSector(int r, BinaryReader s)

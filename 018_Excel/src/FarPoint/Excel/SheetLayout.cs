@@ -79,15 +79,15 @@ namespace FarPoint.Excel
 
         #region Ctor
 
-        public SheetLayout(ChartContainer a, List<IBiff8Structure> b, int c)
-            : base(a, b, c)
+        public SheetLayout(ChartContainer parent, List<IBiff8Structure> records, int startIndex)
+            : base(parent, records, startIndex)
         {
             // The consumed record count is stored so the caller can skip past this block.
-            base.consumedCount = this.ReadRecords(b, c);
+            base.consumedCount = this.ReadRecords(records, startIndex);
         }
 
-        public SheetLayout(ChartContainer a)
-            : base(a)
+        public SheetLayout(ChartContainer parent)
+            : base(parent)
         { }
 
         #endregion

@@ -92,21 +92,21 @@ namespace FarPoint.Excel
         /// added. Any child that is neither a container nor a record item throws
         /// InvalidCastException.
         /// </summary>
-        protected List<IBiff8Structure> CollectStructures(ChartContainer a)
+        protected List<IBiff8Structure> CollectStructures(ChartContainer container)
         {
             List<IBiff8Structure> _list = new List<IBiff8Structure>();
-            for (int i = 0; i < a.Children.Count; i++)
+            for (int i = 0; i < container.Children.Count; i++)
             {
-                if (a.Children[i] is ChartContainer)
+                if (container.Children[i] is ChartContainer)
                 {
-                    ChartContainer _child = a.Children[i] as ChartContainer;
+                    ChartContainer _child = container.Children[i] as ChartContainer;
                     // Recursion flattens nested containers in place, so a child's records sit
                     // between its siblings' records.
                     _list.AddRange(this.CollectStructures(_child));
                 }
-                else if (a.Children[i] is ChartRecordItem)
+                else if (container.Children[i] is ChartRecordItem)
                 {
-                    ChartRecordItem _simple = a.Children[i] as ChartRecordItem;
+                    ChartRecordItem _simple = container.Children[i] as ChartRecordItem;
                     _list.Add(_simple.Structure);
                 }
                 else

@@ -8,15 +8,15 @@ namespace FarPoint.Excel
     internal partial class BiffWriter
     {
         /// <summary>
-        /// Copies the pictures used by this writer's shapes from its own drawing group into a,
-        /// renumbering each shape's blip reference to the picture's new position in a's blip store.
+        /// Copies the pictures used by this writer's shapes from its own drawing group into drawingGroup,
+        /// renumbering each shape's blip reference to the picture's new position in drawingGroup's blip store.
         /// If either container is null, the other is returned unchanged.
         /// </summary>
-        private OfficeArtDggContainer MergeBlipStores(OfficeArtDggContainer a)
+        private OfficeArtDggContainer MergeBlipStores(OfficeArtDggContainer drawingGroup)
         {
             OfficeArtDggContainer oafDgg = GetDrawingGroup();
-            if (oafDgg == null) return a;
-            else if (a == null) return oafDgg;
+            if (oafDgg == null) return drawingGroup;
+            else if (drawingGroup == null) return oafDgg;
 
             for (int t = 0; t < SheetCount; t++)
             {
@@ -33,20 +33,20 @@ namespace FarPoint.Excel
                         {
                             // The store is created lazily with record version 15, the value used
                             // here for containers.
-                            if (a.blipStore == null)
+                            if (drawingGroup.blipStore == null)
                             {
-                                a.blipStore = new OfficeArtBStoreContainer();
-                                a.blipStore.rh = new OfficeArtRecordHeader();
-                                a.blipStore.rh.recType = a.blipStore.OfficeDrawingType;
-                                a.blipStore.rh.recVer = 15;
+                                drawingGroup.blipStore = new OfficeArtBStoreContainer();
+                                drawingGroup.blipStore.rh = new OfficeArtRecordHeader();
+                                drawingGroup.blipStore.rh.recType = drawingGroup.blipStore.OfficeDrawingType;
+                                drawingGroup.blipStore.rh.recVer = 15;
                             }
 
-                            a.blipStore.AddFileBlock(a2[0]);
-                            a.blipStore.AddFileBlock(a2[1]);
+                            drawingGroup.blipStore.AddFileBlock(a2[0]);
+                            drawingGroup.blipStore.AddFileBlock(a2[1]);
 
                             // The reference becomes the store count right after adding, i.e. the
                             // 1-based index of the picture just appended.
-                            pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.SetProperty((OfficeArtFOPTEOPID.PIC_BLIP_ID), a.blipStore.BlipCount, true);
+                            pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.SetProperty((OfficeArtFOPTEOPID.PIC_BLIP_ID), drawingGroup.blipStore.BlipCount, true);
                             // The options header records the property count as its instance and
                             // the body size, i.e. total size minus the 8-byte record header, as
                             // its length.
@@ -55,8 +55,8 @@ namespace FarPoint.Excel
 
                             // The store header must track the blip count and body size after every
                             // addition, or readers see a stale count.
-                            a.blipStore.rh.recInstance = (ushort)a.blipStore.BlipCount;
-                            a.blipStore.rh.recLen = (uint)(a.blipStore.Size - 8);
+                            drawingGroup.blipStore.rh.recInstance = (ushort)drawingGroup.blipStore.BlipCount;
+                            drawingGroup.blipStore.rh.recLen = (uint)(drawingGroup.blipStore.Size - 8);
                         }
                     }
 
@@ -67,23 +67,23 @@ namespace FarPoint.Excel
                         IOfficeDrawingStructure[] a2 = oafDgg.blipStore.GetFileBlock(a1);
                         if (a2 != null && a2.Length == 2)
                         {
-                            if (a.blipStore == null)
+                            if (drawingGroup.blipStore == null)
                             {
-                                a.blipStore = new OfficeArtBStoreContainer();
-                                a.blipStore.rh = new OfficeArtRecordHeader();
-                                a.blipStore.rh.recType = a.blipStore.OfficeDrawingType;
-                                a.blipStore.rh.recVer = 15;
+                                drawingGroup.blipStore = new OfficeArtBStoreContainer();
+                                drawingGroup.blipStore.rh = new OfficeArtRecordHeader();
+                                drawingGroup.blipStore.rh.recType = drawingGroup.blipStore.OfficeDrawingType;
+                                drawingGroup.blipStore.rh.recVer = 15;
                             }
 
-                            a.blipStore.AddFileBlock(a2[0]);
-                            a.blipStore.AddFileBlock(a2[1]);
+                            drawingGroup.blipStore.AddFileBlock(a2[0]);
+                            drawingGroup.blipStore.AddFileBlock(a2[1]);
 
-                            pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.SetProperty((OfficeArtFOPTEOPID.BLIP_ID), a.blipStore.BlipCount, true);
+                            pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.SetProperty((OfficeArtFOPTEOPID.BLIP_ID), drawingGroup.blipStore.BlipCount, true);
                             pItems[i].ShapeContainer.shapePrimaryOptions.Header.recInstance = (ushort)pItems[i].ShapeContainer.shapePrimaryOptions.PropertyTable.rgfopte.Length;
                             pItems[i].ShapeContainer.shapePrimaryOptions.Header.recLen = (uint)(pItems[i].ShapeContainer.shapePrimaryOptions.Size - 8);
 
-                            a.blipStore.rh.recInstance = (ushort)a.blipStore.BlipCount;
-                            a.blipStore.rh.recLen = (uint)(a.blipStore.Size - 8);
+                            drawingGroup.blipStore.rh.recInstance = (ushort)drawingGroup.blipStore.BlipCount;
+                            drawingGroup.blipStore.rh.recLen = (uint)(drawingGroup.blipStore.Size - 8);
                         }
                     }
                     // Every shape's OBJ record is queued whether or not it referred to a picture.
@@ -93,15 +93,15 @@ namespace FarPoint.Excel
 
             // The outer container length is refreshed last because the blip store inside it may
             // have grown.
-            a.Header.recLen = (uint)(a.Size - 8);
-            return a;
+            drawingGroup.Header.recLen = (uint)(drawingGroup.Size - 8);
+            return drawingGroup;
         }
 
         /// <summary>
-        /// Writes only SUPBOOK and EXTERNSHEET records, with no defined names; a is always replaced
+        /// Writes only SUPBOOK and EXTERNSHEET records, with no defined names; stream is always replaced
         /// with a new stream, even when nothing is written.
         /// </summary>
-        internal bool WriteExternalLinks(ref MemoryStream a)
+        internal bool WriteExternalLinks(ref MemoryStream stream)
         {
             BiffRecordHeader recordBuffer = new BiffRecordHeader();
 
@@ -113,7 +113,7 @@ namespace FarPoint.Excel
             List<short> sheetIndexes = null;
             List<SupBookBiff8Structure> supBooks = new List<SupBookBiff8Structure>();
 
-            a = new MemoryStream();
+            stream = new MemoryStream();
 
             if (macroNames.Count > 0)
             {
@@ -136,13 +136,13 @@ namespace FarPoint.Excel
             {
                 for (int i = 0; i < supBooks.Count; i++)
                 {
-                    BiffWriter2.WriteStructureTo(supBooks[i], a);
+                    BiffWriter2.WriteStructureTo(supBooks[i], stream);
                 }
             }
             // 2. extern sheet
             if (externSheet.rgXTI != null)
             {
-                BiffWriter2.WriteStructureTo(externSheet, a);
+                BiffWriter2.WriteStructureTo(externSheet, stream);
             }
 
             return true;
@@ -152,7 +152,7 @@ namespace FarPoint.Excel
         /// Builds the list of NAME records, including print titles and names stored on the
         /// workbook, then writes SUPBOOK, EXTERNNAME, EXTERNSHEET and NAME records in that order.
         /// </summary>
-        internal bool WriteNameRecords(ref MemoryStream a, ExcelSaveFlags saveFlags)
+        internal bool WriteNameRecords(ref MemoryStream stream, ExcelSaveFlags saveFlags)
         {
             BiffRecordHeader recordBuffer = new BiffRecordHeader();
 
@@ -353,20 +353,20 @@ namespace FarPoint.Excel
             CollectFormulaReferences(names, supBooks, extNames, externSheet);
 
             bool isSpwin = Host is ISupportedProduct && ((ISupportedProduct)Host).Product == SupportedProduct.SpreadWin;
-            a = isSpwin ? new BiffMemoryStream() : new MemoryStream();
+            stream = isSpwin ? new BiffMemoryStream() : new MemoryStream();
 
             // 1. extern references
             if (supBooks.Count > 0)
             {
                 for (int i = 0; i < supBooks.Count; i++)
                 {
-                    BiffWriter2.WriteStructureTo(supBooks[i], a);
+                    BiffWriter2.WriteStructureTo(supBooks[i], stream);
                     // write local external name
                     if (supBooks[i].cch == 0x3A01 || (supBooks[i].virtPath != null && supBooks[i].virtPath.Text == "EUROTOOL.XLA"))
                     {
                         for (int k = 0; k < extNames.Count; k++)
                         {
-                            BiffWriter2.WriteStructureTo(extNames[k], a);
+                            BiffWriter2.WriteStructureTo(extNames[k], stream);
                         }
                     }
                 }
@@ -374,13 +374,13 @@ namespace FarPoint.Excel
             // 2. extern sheet
             if (externSheet.rgXTI != null)
             {
-                BiffWriter2.WriteStructureTo(externSheet, a);
+                BiffWriter2.WriteStructureTo(externSheet, stream);
             }
 
             // 3. Name.
             for (int i = 0; names != null && i < names.Count; i++)
             {
-                BiffWriter2.WriteStructureTo(names[i], a);
+                BiffWriter2.WriteStructureTo(names[i], stream);
             }
 
             return true;
@@ -390,7 +390,7 @@ namespace FarPoint.Excel
         /// Remaps the 3-D and name references in object formulas, both those read from the stored
         /// workbook's worksheets and those of the current shapes, into the lists being built.
         /// </summary>
-        private void CollectFormulaReferences(List<Lbl> a, List<SupBookBiff8Structure> b, List<ExternName> c, ExternSheet d)
+        private void CollectFormulaReferences(List<Lbl> names, List<SupBookBiff8Structure> supBooks, List<ExternName> externNames, ExternSheet externSheet)
         {
             // Dependent objects
             if (Workbook != null)
@@ -407,12 +407,12 @@ namespace FarPoint.Excel
                                 if (o.macro != null && o.macro.Formula != null && o.macro.Formula.fmla != null)
                                 {
                                     ObjectParsedFormula originalFormula = o.macro.Formula.fmla;
-                                    RemapFormulaTokens(originalFormula, a, b, c, d);
+                                    RemapFormulaTokens(originalFormula, names, supBooks, externNames, externSheet);
                                 }
                                 if (o.ListBox != null && o.ListBox.Formula != null && o.ListBox.Formula.fmla != null)
                                 {
                                     ObjectParsedFormula listFormula = o.ListBox.Formula.fmla;
-                                    RemapFormulaTokens(listFormula, a, b, c, d);
+                                    RemapFormulaTokens(listFormula, names, supBooks, externNames, externSheet);
                                 }
                             }
                         }
@@ -426,108 +426,108 @@ namespace FarPoint.Excel
                         if (list[i].ObjRecord.macro != null && list[i].ObjRecord.macro.Formula != null && list[i].ObjRecord.macro.Formula.fmla != null)
                         {
                             ObjectParsedFormula originalFormula = list[i].ObjRecord.macro.Formula.fmla;
-                            RemapFormulaTokens(originalFormula, a, b, c, d);
+                            RemapFormulaTokens(originalFormula, names, supBooks, externNames, externSheet);
                         }
                     }
                 }
             }
         }
 
-        private void RemapFormulaTokens(ObjectParsedFormula a, IList<Lbl> b, IList<SupBookBiff8Structure> c, IList<ExternName> d, ExternSheet e)
+        private void RemapFormulaTokens(ObjectParsedFormula formula, IList<Lbl> names, IList<SupBookBiff8Structure> supBooks, IList<ExternName> externNames, ExternSheet externSheet)
         {
-            if (a == null)
+            if (formula == null)
                 return;
             // Only the first token is examined and remapped; a null or empty rgce is not guarded
             // against.
-            if (a.rgce[0] is PtgName)
+            if (formula.rgce[0] is PtgName)
             {
                 // ushort.MaxValue tells RemapNameReference there is no sheet reference, so a plain
                 // name index passes through unchanged.
                 ushort ixti = ushort.MaxValue;
-                uint nameindex = ((PtgName)a.rgce[0]).nameIndex;
-                RemapNameReference(ref ixti, ref nameindex, b, c, d, e);
-                ((PtgName)a.rgce[0]).nameIndex = nameindex;
+                uint nameindex = ((PtgName)formula.rgce[0]).nameIndex;
+                RemapNameReference(ref ixti, ref nameindex, names, supBooks, externNames, externSheet);
+                ((PtgName)formula.rgce[0]).nameIndex = nameindex;
                 return;
             }
-            if (a.rgce[0] is PtgNameX)
+            if (formula.rgce[0] is PtgNameX)
             {
                 // ixti_bak keeps the index as read from the source file, so repeated saves remap
                 // from it rather than from an already remapped value.
-                ushort ixti1 = ((PtgNameX)a.rgce[0]).ixti_bak.HasValue ? ((PtgNameX)a.rgce[0]).ixti_bak.Value : ((PtgNameX)a.rgce[0]).ixti;
-                uint nameindex = ((PtgNameX)a.rgce[0]).nameIndex;
-                RemapNameReference(ref ixti1, ref nameindex, b, c, d, e);
+                ushort ixti1 = ((PtgNameX)formula.rgce[0]).ixti_bak.HasValue ? ((PtgNameX)formula.rgce[0]).ixti_bak.Value : ((PtgNameX)formula.rgce[0]).ixti;
+                uint nameindex = ((PtgNameX)formula.rgce[0]).nameIndex;
+                RemapNameReference(ref ixti1, ref nameindex, names, supBooks, externNames, externSheet);
                 // The token is rewritten only on its first remap; later calls still register the
                 // supporting book and XTI in the target lists.
-                if (!((PtgNameX)a.rgce[0]).ixti_bak.HasValue)
+                if (!((PtgNameX)formula.rgce[0]).ixti_bak.HasValue)
                 {
-                    ((PtgNameX)a.rgce[0]).ixti_bak = ((PtgNameX)a.rgce[0]).ixti;
-                    ((PtgNameX)a.rgce[0]).ixti = ixti1;
-                    ((PtgNameX)a.rgce[0]).nameIndex = nameindex;
+                    ((PtgNameX)formula.rgce[0]).ixti_bak = ((PtgNameX)formula.rgce[0]).ixti;
+                    ((PtgNameX)formula.rgce[0]).ixti = ixti1;
+                    ((PtgNameX)formula.rgce[0]).nameIndex = nameindex;
                 }
                 return;
             }
-            if (a.rgce[0] is PtgRef3d)
+            if (formula.rgce[0] is PtgRef3d)
             {
-                ushort ixti = ((PtgRef3d)a.rgce[0]).ixti_bak.HasValue ? ((PtgRef3d)a.rgce[0]).ixti_bak.Value : ((PtgRef3d)a.rgce[0]).ixti;
+                ushort ixti = ((PtgRef3d)formula.rgce[0]).ixti_bak.HasValue ? ((PtgRef3d)formula.rgce[0]).ixti_bak.Value : ((PtgRef3d)formula.rgce[0]).ixti;
                 uint nameindex = 0;
-                RemapNameReference(ref ixti, ref nameindex, b, c, d, e);
-                if (!((PtgRef3d)a.rgce[0]).ixti_bak.HasValue)
+                RemapNameReference(ref ixti, ref nameindex, names, supBooks, externNames, externSheet);
+                if (!((PtgRef3d)formula.rgce[0]).ixti_bak.HasValue)
                 {
-                    ((PtgRef3d)a.rgce[0]).ixti_bak = ((PtgRef3d)a.rgce[0]).ixti;
-                    ((PtgRef3d)a.rgce[0]).ixti = ixti;
-                }
-                return;
-            }
-
-            if (a.rgce[0] is PtgRefErr3d)
-            {
-                ushort ixti = ((PtgRefErr3d)a.rgce[0]).ixti_bak.HasValue ? ((PtgRefErr3d)a.rgce[0]).ixti_bak.Value : ((PtgRefErr3d)a.rgce[0]).ixti;
-                uint nameindex = 0;
-                RemapNameReference(ref ixti, ref nameindex, b, c, d, e);
-                if (!((PtgRefErr3d)a.rgce[0]).ixti_bak.HasValue)
-                {
-                    ((PtgRefErr3d)a.rgce[0]).ixti_bak = ((PtgRefErr3d)a.rgce[0]).ixti;
-                    ((PtgRefErr3d)a.rgce[0]).ixti = ixti;
+                    ((PtgRef3d)formula.rgce[0]).ixti_bak = ((PtgRef3d)formula.rgce[0]).ixti;
+                    ((PtgRef3d)formula.rgce[0]).ixti = ixti;
                 }
                 return;
             }
 
-            if (a.rgce[0] is PtgArea3d)
+            if (formula.rgce[0] is PtgRefErr3d)
             {
-                ushort ixti = ((PtgArea3d)a.rgce[0]).ixti_bak.HasValue ? ((PtgArea3d)a.rgce[0]).ixti_bak.Value : ((PtgArea3d)a.rgce[0]).ixti;
+                ushort ixti = ((PtgRefErr3d)formula.rgce[0]).ixti_bak.HasValue ? ((PtgRefErr3d)formula.rgce[0]).ixti_bak.Value : ((PtgRefErr3d)formula.rgce[0]).ixti;
                 uint nameindex = 0;
-                RemapNameReference(ref ixti, ref nameindex, b, c, d, e);
-                if (!((PtgArea3d)a.rgce[0]).ixti_bak.HasValue)
+                RemapNameReference(ref ixti, ref nameindex, names, supBooks, externNames, externSheet);
+                if (!((PtgRefErr3d)formula.rgce[0]).ixti_bak.HasValue)
                 {
-                    ((PtgArea3d)a.rgce[0]).ixti_bak = ((PtgArea3d)a.rgce[0]).ixti;
-                    ((PtgArea3d)a.rgce[0]).ixti = ixti;
+                    ((PtgRefErr3d)formula.rgce[0]).ixti_bak = ((PtgRefErr3d)formula.rgce[0]).ixti;
+                    ((PtgRefErr3d)formula.rgce[0]).ixti = ixti;
                 }
                 return;
             }
 
-            if (a.rgce[0] is PtgAreaErr3d)
+            if (formula.rgce[0] is PtgArea3d)
             {
-                ushort ixti = ((PtgAreaErr3d)a.rgce[0]).ixti_bak.HasValue ? ((PtgAreaErr3d)a.rgce[0]).ixti_bak.Value : ((PtgAreaErr3d)a.rgce[0]).ixti;
+                ushort ixti = ((PtgArea3d)formula.rgce[0]).ixti_bak.HasValue ? ((PtgArea3d)formula.rgce[0]).ixti_bak.Value : ((PtgArea3d)formula.rgce[0]).ixti;
                 uint nameindex = 0;
-                RemapNameReference(ref ixti, ref nameindex, b, c, d, e);
-                if (!((PtgAreaErr3d)a.rgce[0]).ixti_bak.HasValue)
+                RemapNameReference(ref ixti, ref nameindex, names, supBooks, externNames, externSheet);
+                if (!((PtgArea3d)formula.rgce[0]).ixti_bak.HasValue)
                 {
-                    ((PtgAreaErr3d)a.rgce[0]).ixti_bak = ((PtgAreaErr3d)a.rgce[0]).ixti;
-                    ((PtgAreaErr3d)a.rgce[0]).ixti = ixti;
+                    ((PtgArea3d)formula.rgce[0]).ixti_bak = ((PtgArea3d)formula.rgce[0]).ixti;
+                    ((PtgArea3d)formula.rgce[0]).ixti = ixti;
+                }
+                return;
+            }
+
+            if (formula.rgce[0] is PtgAreaErr3d)
+            {
+                ushort ixti = ((PtgAreaErr3d)formula.rgce[0]).ixti_bak.HasValue ? ((PtgAreaErr3d)formula.rgce[0]).ixti_bak.Value : ((PtgAreaErr3d)formula.rgce[0]).ixti;
+                uint nameindex = 0;
+                RemapNameReference(ref ixti, ref nameindex, names, supBooks, externNames, externSheet);
+                if (!((PtgAreaErr3d)formula.rgce[0]).ixti_bak.HasValue)
+                {
+                    ((PtgAreaErr3d)formula.rgce[0]).ixti_bak = ((PtgAreaErr3d)formula.rgce[0]).ixti;
+                    ((PtgAreaErr3d)formula.rgce[0]).ixti = ixti;
                 }
                 return;
             }
         }
 
         /// <summary>
-        /// Translates XTI index a from the source workbook's EXTERNSHEET into f, adding the
-        /// supporting book and XTI when absent; b is left unchanged.
+        /// Translates XTI index ixti from the source workbook's EXTERNSHEET into externSheet, adding the
+        /// supporting book and XTI when absent; nameIndex is left unchanged.
         /// </summary>
-        private void RemapNameReference(ref ushort a, ref uint b, IList<Lbl> c, IList<SupBookBiff8Structure> d, IList<ExternName> e, ExternSheet f)
+        private void RemapNameReference(ref ushort ixti, ref uint nameIndex, IList<Lbl> names, IList<SupBookBiff8Structure> supBooks, IList<ExternName> externNames, ExternSheet externSheet)
         {
             if (Workbook != null)
             {
-                if (a != ushort.MaxValue)
+                if (ixti != ushort.MaxValue)
                 {
                     List<IBiff8Structure> extSheets = RecordFilter.SelectRecords(Workbook.Records, BiffRec.EXTERNSHEET);
                     // The source workbook is expected to hold at least one EXTERNSHEET record when
@@ -536,36 +536,36 @@ namespace FarPoint.Excel
                     List<IBiff8Structure> tSupBooks = RecordFilter.SelectRecords(Workbook.Records, BiffRec.SUPBOOK);
                     if (temp != null)
                     {
-                        SupBookBiff8Structure supbook = tSupBooks[temp.rgXTI[a].iSupBook] as SupBookBiff8Structure;
-                        int supBookIndex = FindSupBook(supbook, d);
+                        SupBookBiff8Structure supbook = tSupBooks[temp.rgXTI[ixti].iSupBook] as SupBookBiff8Structure;
+                        int supBookIndex = FindSupBook(supbook, supBooks);
                         if (supBookIndex == -1)
                         {
-                            d.Add(supbook);
-                            supBookIndex = d.Count - 1;
+                            supBooks.Add(supbook);
+                            supBookIndex = supBooks.Count - 1;
                         }
-                        // Reusing an existing equal XTI keeps each book and sheet range in f only
+                        // Reusing an existing equal XTI keeps each book and sheet range in externSheet only
                         // once.
-                        int xtiIndex = FindXti((ushort)supBookIndex, temp.rgXTI[a].itabFirst, temp.rgXTI[a].itabLast, f.rgXTI);
+                        int xtiIndex = FindXti((ushort)supBookIndex, temp.rgXTI[ixti].itabFirst, temp.rgXTI[ixti].itabLast, externSheet.rgXTI);
                         if (xtiIndex == -1)
                         {
                             XTI i = new XTI();
                             i.iSupBook = (ushort)supBookIndex;
-                            i.itabFirst = temp.rgXTI[a].itabFirst;
-                            i.itabLast = temp.rgXTI[a].itabLast;
-                            f.AddXti(i);
-                            xtiIndex = f.rgXTI.Length - 1;
+                            i.itabFirst = temp.rgXTI[ixti].itabFirst;
+                            i.itabLast = temp.rgXTI[ixti].itabLast;
+                            externSheet.AddXti(i);
+                            xtiIndex = externSheet.rgXTI.Length - 1;
                         }
-                        a = (ushort)xtiIndex;
+                        ixti = (ushort)xtiIndex;
                     }
                 }
             }
         }
 
-        private static int FindSupBook(SupBookBiff8Structure a, IList<SupBookBiff8Structure> b)
+        private static int FindSupBook(SupBookBiff8Structure supBook, IList<SupBookBiff8Structure> supBooks)
         {
-            for (int i = 0; b != null && i < b.Count; i++)
+            for (int i = 0; supBooks != null && i < supBooks.Count; i++)
             {
-                if (a.Equals(b[i]))
+                if (supBook.Equals(supBooks[i]))
                 {
                     return i;
                 }
@@ -573,11 +573,11 @@ namespace FarPoint.Excel
             return -1;
         }
 
-        private static int FindXti(ushort a, short b, short c, XTI[] d)
+        private static int FindXti(ushort supBookIndex, short firstSheet, short lastSheet, XTI[] xtis)
         {
-            for (int i = 0; d != null && i < d.Length; i++)
+            for (int i = 0; xtis != null && i < xtis.Length; i++)
             {
-                if (a == d[i].iSupBook && b == d[i].itabFirst && c == d[i].itabLast)
+                if (supBookIndex == xtis[i].iSupBook && firstSheet == xtis[i].itabFirst && lastSheet == xtis[i].itabLast)
                 {
                     return i;
                 }
@@ -585,22 +585,22 @@ namespace FarPoint.Excel
             return -1;
         }
 
-        private static XTI CreateXti(ushort a, short b, short c)
+        private static XTI CreateXti(ushort supBookIndex, short firstSheet, short lastSheet)
         {
             XTI xti = new XTI();
-            xti.iSupBook = a;
-            xti.itabFirst = b;
-            xti.itabLast = c;
+            xti.iSupBook = supBookIndex;
+            xti.itabFirst = firstSheet;
+            xti.itabLast = lastSheet;
             return xti;
         }
 
         /// <summary>
         /// Keeps the first occurrence of each sheet index, then normalises the list.
         /// </summary>
-        private List<short> GetDistinctSheetIndexes(IEnumerable a)
+        private List<short> GetDistinctSheetIndexes(IEnumerable sheetIndexes)
         {
             List<short> list = new List<short>();
-            foreach (short i in a)
+            foreach (short i in sheetIndexes)
             {
                 short sheet = i;
                 if (list.IndexOf(sheet) == -1)
@@ -612,14 +612,14 @@ namespace FarPoint.Excel
             return list;
         }
 
-        private static List<ExternName> CreateExternNames(IList a)
+        private static List<ExternName> CreateExternNames(IList localizedNames)
         {
             List<ExternName> list = new List<ExternName>();
-            for (int i = 0; i < a.Count; i++)
+            for (int i = 0; i < localizedNames.Count; i++)
             {
-                if (a[i] != null && ((ArrayList)a[i]).Count != 0)
+                if (localizedNames[i] != null && ((ArrayList)localizedNames[i]).Count != 0)
                 {
-                    ArrayList arrayList = (ArrayList)a[i];
+                    ArrayList arrayList = (ArrayList)localizedNames[i];
                     for (int j = 0; j < arrayList.Count; j++)
                     {
                         ExternName name = new ExternName();
@@ -647,14 +647,14 @@ namespace FarPoint.Excel
         /// Builds the add-in supporting book when any localized name list contains EUROCONVERT;
         /// otherwise a list with entries gets the add-in marker, ctab 1 and cch 0x3A01.
         /// </summary>
-        private static SupBookBiff8Structure CreateEuroToolSupBook(IList a)
+        private static SupBookBiff8Structure CreateEuroToolSupBook(IList localizedNames)
         {
             SupBookBiff8Structure b = new SupBookBiff8Structure();
-            for (int i = 0; i < a.Count; i++)
+            for (int i = 0; i < localizedNames.Count; i++)
             {
-                if (a[i] != null && ((ArrayList)a[i]).Count != 0)
+                if (localizedNames[i] != null && ((ArrayList)localizedNames[i]).Count != 0)
                 {
-                    int index = ((ArrayList)a[i]).IndexOf("EUROCONVERT");
+                    int index = ((ArrayList)localizedNames[i]).IndexOf("EUROCONVERT");
                     if (index != -1)
                     {
                         // These strings become the sheet names of the add-in book, and ctab is set
@@ -672,7 +672,7 @@ namespace FarPoint.Excel
                         }
                         break;
                     }
-                    else if (a.Count > 0)
+                    else if (localizedNames.Count > 0)
                     {
                         b.ctab = 1;
                         b.cch = 0x3A01;
@@ -692,25 +692,25 @@ namespace FarPoint.Excel
         }
 
         /// <summary>
-        /// Turns host name strings and formula byte lists into NAME records; a, b and c must be
+        /// Turns host name strings and formula byte lists into NAME records; names, formulas and sheetIndexes must be
         /// parallel lists of equal length.
         /// </summary>
-        private List<Lbl> CreateDefinedNames(IList a, IList b, IList c)
+        private List<Lbl> CreateDefinedNames(IList names, IList formulas, IList sheetIndexes)
         {
             List<Lbl> lbls = new List<Lbl>();
             ISupportedProduct supportedProduct = Host as ISupportedProduct;
             bool isWeb = supportedProduct != null && supportedProduct.Product == SupportedProduct.SpreadWeb;
-            for (int i = 0, cnt = a.Count; i < cnt; i++)
+            for (int i = 0, cnt = names.Count; i < cnt; i++)
             {
-                string name = a[i] as string;
+                string name = names[i] as string;
                 if (name != null)
                 {
                     Lbl t = new Lbl();
 
                     List<byte> rgce = new List<byte>();
-                    if (b[i] != null && b[i] is ArrayList)
+                    if (formulas[i] != null && formulas[i] is ArrayList)
                     {
-                        ArrayList tList = (ArrayList)b[i];
+                        ArrayList tList = (ArrayList)formulas[i];
                         for (int j = 0; j < tList.Count; j++)
                         {
                             rgce.AddRange((byte[])tList[j]);
@@ -723,7 +723,7 @@ namespace FarPoint.Excel
                     //  Check for build name codes
                     int builtInIndex = excelHelper.GetBuiltInDefinedNameCode(name);
 
-                    short sheetIndex = (short)c[i];
+                    short sheetIndex = (short)sheetIndexes[i];
 
                     bool bulitIn = false;
                     bool fFunc = true;
@@ -844,10 +844,10 @@ namespace FarPoint.Excel
 
         /// <summary>
         /// Builds one built-in print-title name per sheet that has title rows or columns; in the
-        /// web product, only sheets listed in a are included, and the token's sheet index is the
+        /// web product, only sheets listed in sheets are included, and the token's sheet index is the
         /// sheet's position in that list.
         /// </summary>
-        private List<Lbl> CreatePrintTitleNames(ArrayList a)
+        private List<Lbl> CreatePrintTitleNames(ArrayList sheets)
         {
             List<Lbl> titles = new List<Lbl>();
             for (short sheet = 0; sheet < SheetCount; sheet++)
@@ -862,7 +862,7 @@ namespace FarPoint.Excel
                 short sheetIndex;
                 if (((ISupportedProduct)Host).Product == SupportedProduct.SpreadWeb)
                 {
-                    sheetIndex = (short)a.IndexOf(sheet);
+                    sheetIndex = (short)sheets.IndexOf(sheet);
                     if (sheetIndex == -1) continue;
                 }
                 else
@@ -962,15 +962,15 @@ namespace FarPoint.Excel
             return titles;
         }
 
-        private static bool HasExternNames(ArrayList a)
+        private static bool HasExternNames(ArrayList localizedNames)
         {
-            if (a != null && a.Count > 0)
+            if (localizedNames != null && localizedNames.Count > 0)
             {
-                for (int i = 0; i < a.Count; i++)
+                for (int i = 0; i < localizedNames.Count; i++)
                 {
                     // Every element is expected to be an ArrayList; a null element would throw
                     // here.
-                    if (((ArrayList)a[i]).Count > 0)
+                    if (((ArrayList)localizedNames[i]).Count > 0)
                     {
                         return true;
                     }
@@ -981,9 +981,9 @@ namespace FarPoint.Excel
 
         /// <summary>
         /// Writes the shared string table as an SST followed by CONTINUE records as needed, then an
-        /// EXTSST record; nothing is written and a is untouched when there are no strings.
+        /// EXTSST record; nothing is written and stream is untouched when there are no strings.
         /// </summary>
-        internal bool WriteSharedStringTable(ref MemoryStream a)
+        internal bool WriteSharedStringTable(ref MemoryStream stream)
         {
             if (SharedStringData != null && SharedStringData.Count > 0)
             {
@@ -1118,16 +1118,16 @@ namespace FarPoint.Excel
                 pageNames.Add(recordBytes.ToArray());
                 recordBytes.Close();
 
-                a = new MemoryStream();
+                stream = new MemoryStream();
                 foreach (object o in pageNames)
                 {
                     if (o is BiffRecordHeader)
                     {
-                        BiffWriter2.WriteRecordTo((BiffRecordHeader)o, a);
+                        BiffWriter2.WriteRecordTo((BiffRecordHeader)o, stream);
                     }
                     else if (o is byte[])
                     {
-                        BiffWriter2.WriteBytesTo((byte[])o, a);
+                        BiffWriter2.WriteBytesTo((byte[])o, stream);
                     }
                 }
                 //EXTSST
@@ -1137,9 +1137,9 @@ namespace FarPoint.Excel
                 // The EXTSST body is a 2-byte bucket size followed by 1024 zero bytes, so its
                 // length is 1026.
                 recordBuffer.Length = 2 + 1024;
-                BiffWriter2.WriteRecordTo(recordBuffer, a);
-                BiffWriter2.WriteInt16To(1, a);
-                BiffWriter2.WriteBytesTo(extr, a);
+                BiffWriter2.WriteRecordTo(recordBuffer, stream);
+                BiffWriter2.WriteInt16To(1, stream);
+                BiffWriter2.WriteBytesTo(extr, stream);
             }
             return true;
         }

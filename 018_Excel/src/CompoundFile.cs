@@ -1639,42 +1639,42 @@ internal class CompoundFile : System.IDisposable
     }
 
 
-    private void BuildBalancedTree(int r, int s, int f, List<int> b)
+    private void BuildBalancedTree(int rootIndex, int first, int last, List<int> entryIndices)
     {
-        if (s >= f)
+        if (first >= last)
         {
             return;
         }
 
-        int nodeIndex = b[r];
+        int nodeIndex = entryIndices[rootIndex];
 
         // left root node
-        if (s != r)
+        if (first != rootIndex)
         {
-            int leftIndex = s + (r - s) / 2;
+            int leftIndex = first + (rootIndex - first) / 2;
 
-            this._directory[nodeIndex].Id = b[leftIndex];
+            this._directory[nodeIndex].Id = entryIndices[leftIndex];
 
-            BuildBalancedTree(leftIndex, s, r - 1, b);
+            BuildBalancedTree(leftIndex, first, rootIndex - 1, entryIndices);
         }
 
         // right root node
-        if (f != r)
+        if (last != rootIndex)
         {
-            int rightIndex = r + 1 + (f - r) / 2;
+            int rightIndex = rootIndex + 1 + (last - rootIndex) / 2;
 
-            this._directory[nodeIndex].ParentId = b[rightIndex];
+            this._directory[nodeIndex].ParentId = entryIndices[rightIndex];
 
-            BuildBalancedTree(rightIndex, r + 1, f, b);
+            BuildBalancedTree(rightIndex, rootIndex + 1, last, entryIndices);
         }
     }
 
-    private void ClearSiblings(List<int> r)
+    private void ClearSiblings(List<int> entryIndices)
     {
-        for (int i = 0; i < r.Count; ++i)
+        for (int i = 0; i < entryIndices.Count; ++i)
         {
-            this._directory[r[i]].Id = DirectoryEntry.NoIndex;
-            this._directory[r[i]].ParentId = DirectoryEntry.NoIndex;
+            this._directory[entryIndices[i]].Id = DirectoryEntry.NoIndex;
+            this._directory[entryIndices[i]].ParentId = DirectoryEntry.NoIndex;
         }
     }
 

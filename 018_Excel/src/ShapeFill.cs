@@ -63,14 +63,14 @@ internal class ShapeFill : ChartRecordBase
             set { picture = value; }
         }
 
-        public ShapeFill(ChartContainer a, List<IBiff8Structure> b, int c) : base(a, b, c)
+        public ShapeFill(ChartContainer parent, List<IBiff8Structure> records, int startIndex) : base(parent, records, startIndex)
         {
             // The base constructor only positions the object. The number of consumed records comes
             // from ReadRecords, so the caller can advance past them.
-            consumedCount = ReadRecords(b, c);
+            consumedCount = ReadRecords(records, startIndex);
         }
 
-        public ShapeFill(ChartContainer a) : base(a)
+        public ShapeFill(ChartContainer parent) : base(parent)
         {
         }
 
@@ -874,12 +874,12 @@ internal class ShapeFill : ChartRecordBase
 /// </summary>
 internal class ShapeGroup2 : ChartRecordBase
     {
-        public ShapeGroup2(ChartContainer a, List<IBiff8Structure> b, int c) : base(a, b, c)
+        public ShapeGroup2(ChartContainer parent, List<IBiff8Structure> records, int startIndex) : base(parent, records, startIndex)
         {
-            consumedCount = ReadRecords(b, c);
+            consumedCount = ReadRecords(records, startIndex);
         }
 
-        public ShapeGroup2(ChartContainer a) : base(a)
+        public ShapeGroup2(ChartContainer parent) : base(parent)
         {
         }
 
@@ -957,12 +957,12 @@ internal class ShapeGroup2 : ChartRecordBase
 /// </summary>
 internal class ShapePropertiesBlock : ChartRecordBase
     {
-        public ShapePropertiesBlock(ChartContainer a, List<IBiff8Structure> b, int c) : base(a, b, c)
+        public ShapePropertiesBlock(ChartContainer parent, List<IBiff8Structure> records, int startIndex) : base(parent, records, startIndex)
         {
-            consumedCount = ReadRecords(b, c);
+            consumedCount = ReadRecords(records, startIndex);
         }
 
-        public ShapePropertiesBlock(ChartContainer a) : base(a)
+        public ShapePropertiesBlock(ChartContainer parent) : base(parent)
         {
         }
 

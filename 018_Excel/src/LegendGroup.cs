@@ -395,11 +395,11 @@ internal class LegendGroup : ChartRecordBase
         }
     }
 
-    private void WriteLayout(JalneFenChartWriter a)
+    private void WriteLayout(JalneFenChartWriter writer)
     {
         // A layout record is written only when the frame is hidden, which is the case the reader
         // maps back to an automatic layout.
-        if ((a is JalneFenChartWriter5) && !this.settings.IsFrameVisible)
+        if ((writer is JalneFenChartWriter5) && !this.settings.IsFrameVisible)
         {
             CrtLayout12 pobj = new CrtLayout12 {
                 frtHeader = new FrtHeader
@@ -432,9 +432,9 @@ internal class LegendGroup : ChartRecordBase
         }
     }
 
-    private void WriteOverlay(JalneFenChartWriter a)
+    private void WriteOverlay(JalneFenChartWriter writer)
     {
-        if ((a is JalneFenChartWriter5) && this.settings.IsIncludedInLayout)
+        if ((writer is JalneFenChartWriter5) && this.settings.IsIncludedInLayout)
         {
             CrtMlFrt pobj = new CrtMlFrt(0) {
                 frtHeader = new FrtHeader {
@@ -523,7 +523,7 @@ internal class LegendGroup : ChartRecordBase
         return num;
     }
 
-    private void WriteLegend(JalneFenChartWriter a)
+    private void WriteLegend(JalneFenChartWriter writer)
     {
         Legend pobj = new Legend();
         pobj.wSpace = 1;
@@ -545,7 +545,7 @@ internal class LegendGroup : ChartRecordBase
             pobj.dx = this.settings.Position.Column;
             pobj.dy = this.settings.Position.Row;
             pobj.fVert = this.settings.IsVisible ? ((byte) 1) : ((byte) 0);
-            if (a is JalneFenChartWriter5)
+            if (writer is JalneFenChartWriter5)
             {
                 // For an JalneFenChartWriter5, fVert is recomputed from placement and frame
                 // visibility, replacing the IsVisible value set just above.
@@ -557,9 +557,9 @@ internal class LegendGroup : ChartRecordBase
         Children.Add(this.WrapRecord(pobj));
     }
 
-    private void WritePos(JalneFenChartWriter a)
+    private void WritePos(JalneFenChartWriter writer)
     {
-        if (a != null)
+        if (writer != null)
         {
             Pos pobj = new Pos {
                 mdTopLt = PositionMode.MDCHART,
@@ -578,8 +578,8 @@ internal class LegendGroup : ChartRecordBase
                 // For an JalneFenChartWriter5, the legend size is stored in Position.Bottom and
                 // Position.Right. WriteLayout later XORs these fields into its checksum. Each
                 // dimension is truncated to a short.
-                a.ExcelGetLegendSizeInPoint(this.SheetIndex, this.ChartIndex, out size);
-                if (a is JalneFenChartWriter5)
+                writer.ExcelGetLegendSizeInPoint(this.SheetIndex, this.ChartIndex, out size);
+                if (writer is JalneFenChartWriter5)
                 {
                     this.settings.Position.Bottom = (short) size.Width;
                     this.settings.Position.Right = (short) size.Height;
@@ -591,17 +591,17 @@ internal class LegendGroup : ChartRecordBase
         }
     }
 
-    private void WriteText(JalneFenChartWriter a)
+    private void WriteText(JalneFenChartWriter writer)
     {
         TextRecord item = new TextRecord(this);
         // The TEXT record is always written, even when TextFormat is null.
         item.UseFixedOffset = true;
         item.Format = this.settings.TextFormat;
-        item.WriteRecords(a);
+        item.WriteRecords(writer);
         Children.Add(item);
     }
 
-    private void WriteFrame(JalneFenChartWriter a)
+    private void WriteFrame(JalneFenChartWriter writer)
     {
         if (this.settings.Pattern != null)
         {
@@ -610,7 +610,7 @@ internal class LegendGroup : ChartRecordBase
             // This changes the pattern object held by the settings, not a copy, so AutoPosition
             // stays true after the write.
             item.Pattern.AutoPosition = true;
-            item.WriteRecords(a);
+            item.WriteRecords(writer);
             Children.Add(item);
         }
     }

@@ -211,7 +211,7 @@ internal class ShapeFill : ChartRecordBase
         /// because darken and lighten back colours are derived from it. That includes any alpha
         /// already applied to it.
         /// </summary>
-        private void ApplyFillProperties(OfficeArtRGFOPTE a)
+        private void ApplyFillProperties(OfficeArtRGFOPTE properties)
         {
             if (palette == null)
             {
@@ -221,20 +221,20 @@ internal class ShapeFill : ChartRecordBase
             // Without a fillType entry the fill is treated as solid for shading purposes, but
             // neither fill flag is set.
             MsoFillType fillType = MsoFillType.MSO_FILL_SOLID;
-            OfficeArtRGFOPTE.Property p = a.GetProperty(OfficeArtFOPTEOPID.FILL_TYPE);
+            OfficeArtRGFOPTE.Property p = properties.GetProperty(OfficeArtFOPTEOPID.FILL_TYPE);
             if (p != null)
             {
                 fillType = (MsoFillType)p.Value;
                 SetFillFlags(fillType);
             }
 
-            OfficeArtRGFOPTE.Property p1 = a.GetProperty(OfficeArtFOPTEOPID.FILL_COLOR);
+            OfficeArtRGFOPTE.Property p1 = properties.GetProperty(OfficeArtFOPTEOPID.FILL_COLOR);
             if (p1 != null)
             {
                 foreColor = ToColor(p1.Value, palette);
             }
 
-            OfficeArtRGFOPTE.Property p2 = a.GetProperty(OfficeArtFOPTEOPID.FILL_OPACITY);
+            OfficeArtRGFOPTE.Property p2 = properties.GetProperty(OfficeArtFOPTEOPID.FILL_OPACITY);
             if (p2 != null)
             {
                 // The stored opacity is scaled to 0..255 and truncated. For example, 0.5 becomes
@@ -254,13 +254,13 @@ internal class ShapeFill : ChartRecordBase
                 }
             }
 
-            OfficeArtRGFOPTE.Property p3 = a.GetProperty(OfficeArtFOPTEOPID.FILL_BACK_COLOR);
+            OfficeArtRGFOPTE.Property p3 = properties.GetProperty(OfficeArtFOPTEOPID.FILL_BACK_COLOR);
             if (p3 != null)
             {
                 backColor = ToBackColor(p3.Value, foreColor, palette);
             }
 
-            OfficeArtRGFOPTE.Property p4 = a.GetProperty(OfficeArtFOPTEOPID.FILL_BACK_OPACITY);
+            OfficeArtRGFOPTE.Property p4 = properties.GetProperty(OfficeArtFOPTEOPID.FILL_BACK_OPACITY);
             if (p4 != null)
             {
                 float f = FixedPointConverter.FromFixedPoint(p4.Value);
@@ -275,37 +275,37 @@ internal class ShapeFill : ChartRecordBase
             // The four fillTo edges default to 0 when absent. This matters because the all-zero
             // combination is itself mapped to a shading style below.
             int fillToLeft = 0;
-            OfficeArtRGFOPTE.Property pm = a.GetProperty(OfficeArtFOPTEOPID.FILL_TO_LEFT);
+            OfficeArtRGFOPTE.Property pm = properties.GetProperty(OfficeArtFOPTEOPID.FILL_TO_LEFT);
             if (pm != null)
             {
                 fillToLeft = pm.Value;
             }
             int fillToRight = 0;
-            OfficeArtRGFOPTE.Property p9 = a.GetProperty(OfficeArtFOPTEOPID.FILL_TO_RIGHT);
+            OfficeArtRGFOPTE.Property p9 = properties.GetProperty(OfficeArtFOPTEOPID.FILL_TO_RIGHT);
             if (p9 != null)
             {
                 fillToRight = p9.Value;
             }
             int fillToTop = 0;
-            OfficeArtRGFOPTE.Property p10 = a.GetProperty(OfficeArtFOPTEOPID.FILL_TO_TOP);
+            OfficeArtRGFOPTE.Property p10 = properties.GetProperty(OfficeArtFOPTEOPID.FILL_TO_TOP);
             if (p10 != null)
             {
                 fillToTop = p10.Value;
             }
             int fillToBottom = 0;
-            OfficeArtRGFOPTE.Property p11 = a.GetProperty(OfficeArtFOPTEOPID.FILL_TO_BOTTOM);
+            OfficeArtRGFOPTE.Property p11 = properties.GetProperty(OfficeArtFOPTEOPID.FILL_TO_BOTTOM);
             if (p11 != null)
             {
                 fillToBottom = p11.Value;
             }
             int IPFillAngle = 0;
-            OfficeArtRGFOPTE.Property p5 = a.GetProperty(OfficeArtFOPTEOPID.FILL_ANGLE);
+            OfficeArtRGFOPTE.Property p5 = properties.GetProperty(OfficeArtFOPTEOPID.FILL_ANGLE);
             if (p5 != null)
             {
                 IPFillAngle = p5.Value;
             }
             int IPFillFocus = 0;
-            OfficeArtRGFOPTE.Property p6 = a.GetProperty(OfficeArtFOPTEOPID.FILL_FOCUS);
+            OfficeArtRGFOPTE.Property p6 = properties.GetProperty(OfficeArtFOPTEOPID.FILL_FOCUS);
             if (p6 != null)
             {
                 IPFillFocus = p6.Value;
@@ -333,9 +333,9 @@ internal class ShapeFill : ChartRecordBase
         /// The flags are only ever set, never cleared. A pattern, texture or picture fill leaves
         /// both flags unchanged. Any type not listed counts as a gradient.
         /// </summary>
-        private void SetFillFlags(MsoFillType a)
+        private void SetFillFlags(MsoFillType fillType)
         {
-            switch (a)
+            switch (fillType)
             {
                 case MsoFillType.MSO_FILL_SOLID:
                 {
@@ -360,27 +360,27 @@ internal class ShapeFill : ChartRecordBase
         /// The top byte selects how the low 24 bits are read. An RGB value stores red in the lowest
         /// byte. For example, 0x00336699 gives red 0x99, green 0x66 and blue 0x33 with full alpha.
         /// </summary>
-        private Color ToColor(int a, byte[,] b)
+        private Color ToColor(int colorValue, byte[,] colorTable)
         {
             Color ret = Color.Empty;
-            int ColorType = (int)((a & ColorTypeMask) >> ColorTypeShift);
+            int ColorType = (int)((colorValue & ColorTypeMask) >> ColorTypeShift);
             ColorKind ct = (ColorKind)ColorType;
             if (ct == ColorKind._a || ct == ColorKind._c)
             {
-                int r = (a & 0xFF);
-                int g = (a & 0xFF00) >> 8;
-                int bl = (a & BlueMask) >> BlueShift;
+                int r = (colorValue & 0xFF);
+                int g = (colorValue & 0xFF00) >> 8;
+                int bl = (colorValue & BlueMask) >> BlueShift;
                 ret = Color.FromArgb(r, g, bl);
             }
             else if (ct == ColorKind._e)
             {
-                int index = (ColorIndexMask & a);
-                ret = Utilities.ColorFromIndex(index, 255, b);
+                int index = (ColorIndexMask & colorValue);
+                ret = Utilities.ColorFromIndex(index, 255, colorTable);
             }
             else if (ct == ColorKind._f)
             {
                 // Only system indexes 1 and 17 are mapped. Any other index yields Color.Empty.
-                int sysColorIndex = (ColorIndexMask & a);
+                int sysColorIndex = (ColorIndexMask & colorValue);
                 if (sysColorIndex == 1)
                 {
                     ret = Color.Black;
@@ -400,38 +400,38 @@ internal class ShapeFill : ChartRecordBase
         /// the darken bit is tested before the lighten bit. If neither bit is set, the result is
         /// Color.Empty.
         /// </summary>
-        private Color ToBackColor(int a, Color b, byte[,] c)
+        private Color ToBackColor(int colorValue, Color foreColor, byte[,] colorTable)
         {
             Color ret = Color.Empty;
-            int ColorType = (int)((a & ColorTypeMask) >> ColorTypeShift);
+            int ColorType = (int)((colorValue & ColorTypeMask) >> ColorTypeShift);
             ColorKind ct = (ColorKind)ColorType;
             if (ColorKind._f == ct)
             {
-                int sd = (BlueMask & a) >> BlueShift;
-                if (DarkenFlag == (DarkenFlag & a))
+                int sd = (BlueMask & colorValue) >> BlueShift;
+                if (DarkenFlag == (DarkenFlag & colorValue))
                 {
                     // The darken amount falls as the shade value rises. For example, sd = 255
                     // gives 0 and sd = 0 gives 1.
-                    ret = ControlPaint.Dark(b, 1 - sd / 255.0F);
+                    ret = ControlPaint.Dark(foreColor, 1 - sd / 255.0F);
                 }
-                else if (LightenFlag == (LightenFlag & a))
+                else if (LightenFlag == (LightenFlag & colorValue))
                 {
                     // The lighten amount runs from 2 at sd = 0 down to 0 at sd = 255. For example,
                     // sd = 128 gives about 0.996.
-                    ret = ControlPaint.Light(b, 2 - 2 * (sd / 255.0F));
+                    ret = ControlPaint.Light(foreColor, 2 - 2 * (sd / 255.0F));
                 }
             }
             else
             {
-                ret = ToColor(a, c);
+                ret = ToColor(colorValue, colorTable);
             }
 
             return ret;
         }
 
-        private Color WithAlpha(Color a, int b)
+        private Color WithAlpha(Color color, int alpha)
         {
-            return Color.FromArgb(b, a);
+            return Color.FromArgb(alpha, color);
         }
 
         /// <summary>
@@ -518,22 +518,22 @@ internal class ShapeFill : ChartRecordBase
         /// C# % keeps the sign of the left operand. For example, -270 % 180 is -90, so it maps to
         /// Horizontal. Also 60 maps to DiagonalDown and 120 to DiagonalUp.
         /// </summary>
-        private ShadingStyle ShadingFromAngle(float a)
+        private ShadingStyle ShadingFromAngle(float angle)
         {
             ShadingStyle ret = ShadingStyle.None;
-            if (a % 180 == 0)
+            if (angle % 180 == 0)
             {
                 ret = ShadingStyle.Vertical;
             }
-            else if (a % 90 == 0)
+            else if (angle % 90 == 0)
             {
                 ret = ShadingStyle.Horizontal;
             }
-            else if (Math.Abs(a % 180) > 90)
+            else if (Math.Abs(angle % 180) > 90)
             {
                 ret = ShadingStyle.DiagonalUp;
             }
-            else if (Math.Abs(a % 180) < 90)
+            else if (Math.Abs(angle % 180) < 90)
             {
                 ret = ShadingStyle.DiagonalDown;
             }
@@ -565,46 +565,46 @@ internal class ShapeFill : ChartRecordBase
         }
 
         /// <summary>
-        /// c is the entry count and s is the table size in bytes. Each entry takes 6 bytes, so 30
+        /// count is the entry count and size is the table size in bytes. Each entry takes 6 bytes, so 30
         /// entries give 180 bytes. These must agree with what CreatePrimaryProperties returns,
         /// which is 30 entries.
         /// </summary>
-        private OfficeArtFOPT CreatePrimaryOptions(int c, int s)
+        private OfficeArtFOPT CreatePrimaryOptions(int count, int size)
         {
             OfficeArtFOPT ret = new OfficeArtFOPT();
             OfficeArtRecordHeader rh = new OfficeArtRecordHeader();
             ret.Header = rh;
 
             rh.recVer = 3; // must
-            rh.recInstance = (ushort)c;
+            rh.recInstance = (ushort)count;
             rh.recType = OfficeArtRecordType.ShapeProperties;
             // The header length and the table size are given the same value.
-            rh.recLen = (uint)s; // same as below segment value
+            rh.recLen = (uint)size; // same as below segment value
 
             OfficeArtRGFOPTE fopt = new OfficeArtRGFOPTE();
             ret.PropertyTable = fopt;
-            fopt.PropertyCount = (uint)c;
-            fopt.PropertyTableSize = (uint)s;
+            fopt.PropertyCount = (uint)count;
+            fopt.PropertyTableSize = (uint)size;
             fopt.rgfopte = CreatePrimaryProperties();
 
             return ret;
         }
 
-        private OfficeArtTertiaryFOPT CreateTertiaryOptions(int c, int s)
+        private OfficeArtTertiaryFOPT CreateTertiaryOptions(int count, int size)
         {
             OfficeArtTertiaryFOPT ret = new OfficeArtTertiaryFOPT();
             OfficeArtRecordHeader rh = new OfficeArtRecordHeader();
             ret.rh = rh;
 
             rh.recVer = 3; // must
-            rh.recInstance = (ushort)c;
+            rh.recInstance = (ushort)count;
             rh.recType = OfficeArtRecordType.ShapeProperties;
-            rh.recLen = (uint)s;
+            rh.recLen = (uint)size;
 
             OfficeArtRGFOPTE fopt = new OfficeArtRGFOPTE();
             ret.fopt = fopt;
-            fopt.PropertyCount = (uint)c;
-            fopt.PropertyTableSize = (uint)s;
+            fopt.PropertyCount = (uint)count;
+            fopt.PropertyTableSize = (uint)size;
             fopt.rgfopte = CreateTertiaryProperties();
 
             return ret;
@@ -828,10 +828,10 @@ internal class ShapeFill : ChartRecordBase
         /// This is the inverse of the angle table used when reading. FromCorner and FromCenter have
         /// no angle of their own and share -45 with DiagonalDown. ShadingStyle.None gives 0.
         /// </summary>
-        private float GetFillAngle(ShadingStyle a)
+        private float GetFillAngle(ShadingStyle style)
         {
             float ret = 0;
-            switch (a)
+            switch (style)
             {
                 case ShadingStyle.Vertical:
                     ret = 0;
@@ -856,12 +856,12 @@ internal class ShapeFill : ChartRecordBase
         /// 0x22, B = 0x33 gives 0x02332211. Alpha is dropped here and is written through the
         /// opacity entries instead.
         /// </summary>
-        private int ToColorValue(Color a)
+        private int ToColorValue(Color color)
         {
             int ret = 0x02000000;
-            byte bR = a.R;
-            byte bG = a.G;
-            byte bB = a.B;
+            byte bR = color.R;
+            byte bG = color.G;
+            byte bB = color.B;
             int iVal = bR + (bG << 8) + (bB << BlueShift);
             return ret + iVal;
         }

@@ -295,13 +295,13 @@ internal class SheetCellData : ChartRecordBase
     /// <summary>
     /// Function to convert first byte of a cell in SIIndexBiffRec in double value
     /// </summary>
-    /// <param name="a">first byte of a cell </param>
+    /// <param name="bBoolErr">first byte of a cell </param>
     /// <returns></returns>
-    private double BoolErrToDouble(byte a) // BOOLERR.bBoolErr
+    private double BoolErrToDouble(byte bBoolErr) // BOOLERR.bBoolErr
     {
         // Only 0x2A maps to NaN, which marks a gap in the series. Every other byte, including a
         // true boolean, maps to 0.0.
-        if (a == 0x2A)
+        if (bBoolErr == 0x2A)
         {
             return double.NaN;
         }
@@ -314,21 +314,21 @@ internal class SheetCellData : ChartRecordBase
     /// <summary>
     /// Function to convert second and third bytes in SIIndexBiffRec into a string value
     /// </summary>
-    /// <param name="a">second byte in cell</param>
-    /// <param name="b">third byte in cell</param>
+    /// <param name="bBoolErr">second byte in cell</param>
+    /// <param name="fError">third byte in cell</param>
     /// <returns></returns>
-    private string BoolErrToText(byte a, byte b) // BOOLERR.bBoolErr: BOOLERR.fError
+    private string BoolErrToText(byte bBoolErr, byte fError) // BOOLERR.bBoolErr: BOOLERR.fError
     {
         string s = string.Empty;
         // A second byte of 0x00 marks a boolean: "True" for a first byte of 0x01, else "False".
         // Otherwise the first byte selects an error text, and any code not listed gives "False".
-        if (b == 0x00)
+        if (fError == 0x00)
         {
-            s = (a == 0x01) ? "True" : "False";
+            s = (bBoolErr == 0x01) ? "True" : "False";
         }
         else
         {
-            switch (a)
+            switch (bBoolErr)
             {
                 case 0x00:
                     s = "#NULL!";

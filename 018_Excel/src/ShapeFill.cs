@@ -439,13 +439,13 @@ internal class ShapeFill : ChartRecordBase
         /// angles first. The shape and centre types decide from the four fillTo edges, where 32768
         /// is half of 65536.
         /// </summary>
-        private ShadingStyle GetShadingStyle(MsoFillType a, int b, int c, int d, int e, int f, int g)
+        private ShadingStyle GetShadingStyle(MsoFillType fillType, int fillAngle, int fillFocus, int fillToLeft, int fillToTop, int fillToRight, int fillToBottom)
         {
             ShadingStyle ret = ShadingStyle.None;
             if (hasGradientFill)
             {
-                float fAngle = FixedPointConverter.FromFixedPoint(b);
-                if (a == MsoFillType.MSO_FILL_SHADE_SCALE || a == MsoFillType.MSO_FILL_SHADE)
+                float fAngle = FixedPointConverter.FromFixedPoint(fillAngle);
+                if (fillType == MsoFillType.MSO_FILL_SHADE_SCALE || fillType == MsoFillType.MSO_FILL_SHADE)
                 {
                     // Float equality is used. Only angles that convert exactly hit these branches,
                     // and every other angle falls through to ShadingFromAngle.
@@ -470,34 +470,34 @@ internal class ShapeFill : ChartRecordBase
                         ret = ShadingFromAngle(fAngle);
                     }
                 }
-                else if (a == MsoFillType.MSO_FILL_SHADE_SHAPE || a == MsoFillType.MSO_FILL_SHADE_CENTER)
+                else if (fillType == MsoFillType.MSO_FILL_SHADE_SHAPE || fillType == MsoFillType.MSO_FILL_SHADE_CENTER)
                 {
-                    if (d == 32768 && e == 32768 && f == 32768 && g == 32768)
+                    if (fillToLeft == 32768 && fillToTop == 32768 && fillToRight == 32768 && fillToBottom == 32768)
                     {
                         // With all edges at the centre, only focus 100 or 0 gives a style. Any
                         // other focus leaves None.
-                        if (c == 100)
+                        if (fillFocus == 100)
                         {
                             ret = ShadingStyle.FromCenter;
                         }
-                        else if (c == 0)
+                        else if (fillFocus == 0)
                         {
                             ret = ShadingStyle.FromCorner;
                         }
                     }
-                    else if (d == 0 && e == 0 && f == 0 && g == 0)
+                    else if (fillToLeft == 0 && fillToTop == 0 && fillToRight == 0 && fillToBottom == 0)
                     {
                         ret = ShadingStyle.DiagonalUp;
                     }
-                    else if (d == 65536 && e == 0 && f == 65536 && g == 0)
+                    else if (fillToLeft == 65536 && fillToTop == 0 && fillToRight == 65536 && fillToBottom == 0)
                     {
                         ret = ShadingStyle.DiagonalDown;
                     }
-                    else if (d == 0 && e == 65536 && f == 0 && g == 65536)
+                    else if (fillToLeft == 0 && fillToTop == 65536 && fillToRight == 0 && fillToBottom == 65536)
                     {
                         ret = ShadingStyle.DiagonalDown;
                     }
-                    else if (d == 65536 && e == 65536 && f == 65536 && g == 65536)
+                    else if (fillToLeft == 65536 && fillToTop == 65536 && fillToRight == 65536 && fillToBottom == 65536)
                     {
                         ret = ShadingStyle.DiagonalUp;
                     }

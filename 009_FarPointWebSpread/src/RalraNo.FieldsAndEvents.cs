@@ -86,24 +86,24 @@ namespace FarPoint.Web.Spread
 
         #region Event fields
 
-        private SpreadCommandEventHandler cancelCommand;   // CancelCommand
-        private SpreadCommandEventHandler insertCommand;   // InsertCommand
-        private SpreadCommandEventHandler deleteCommand;   // DeleteCommand
-        private SpreadCommandEventHandler editCommand;   // EditCommand
-        private SpreadCommandEventHandler sortColumnCommand;   // SortColumnCommand
-        private SpreadCommandEventHandler updateCommand;   // UpdateCommand
-        private SpreadCommandEventHandler topRowChanged;   // TopRowChanged
-        private SpreadCommandEventHandler activeRowChanged;   // ActiveRowChanged
-        private SpreadCommandEventHandler buttonCommand;   // ButtonCommand
-        private CreateButtonEventHandler createButton;    // CreateButton
-        private CreateChildViewEventHandler childViewCreated; // ChildViewCreated
-        private SpreadCommandEventHandler cellClick;   // CellClick
-        private SpreadCommandEventHandler rowHeaderClick;   // RowHeaderClick
-        private SpreadCommandEventHandler columnHeaderClick;   // ColumnHeaderClick
-        private SpreadCommandEventHandler errorCommand;   // ErrorCommand
-        private EventHandler activeSheetChanged;                // ActiveSheetChanged
-        private SheetViewStateEventHandler saveOrLoadSheetState;  // SaveOrLoadSheetState
-        private AggregateEventHandler aggregate;       // Aggregate
+        private SpreadCommandEventHandler cancelCommand;
+        private SpreadCommandEventHandler insertCommand;
+        private SpreadCommandEventHandler deleteCommand;
+        private SpreadCommandEventHandler editCommand;
+        private SpreadCommandEventHandler sortColumnCommand;
+        private SpreadCommandEventHandler updateCommand;
+        private SpreadCommandEventHandler topRowChanged;
+        private SpreadCommandEventHandler activeRowChanged;
+        private SpreadCommandEventHandler buttonCommand;
+        private CreateButtonEventHandler createButton;
+        private CreateChildViewEventHandler childViewCreated;
+        private SpreadCommandEventHandler cellClick;
+        private SpreadCommandEventHandler rowHeaderClick;
+        private SpreadCommandEventHandler columnHeaderClick;
+        private SpreadCommandEventHandler errorCommand;
+        private EventHandler activeSheetChanged;
+        private SheetViewStateEventHandler saveOrLoadSheetState;
+        private AggregateEventHandler aggregate;
         private GroupingEventHandler grouping;
         private EventHandler grouped;
         private FetchGroupTextEventHandler fetchGroupText;

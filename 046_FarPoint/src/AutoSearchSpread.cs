@@ -621,7 +621,7 @@ internal class AutoSearchSpread : RalraNo, ISubEditor, ISubEditorParentInfo
         int rows = this.Sheets[0].RowCount < this.dropDownRows ? this.Sheets[0].RowCount : this.dropDownRows;
         int colheaderheight = this.ActiveSkin.DefaultColumnHeaderRowHeight;
         // The extra 6 pixels go to the border, in addition to the header height.
-        size.Height = (this.Sheets[0].ColumnHeaderVisible ? (int)(this.Sheets[0].GetColumnSizeOrDefault(0, colheaderheight) * this.ZoomFactor) : 0) + 6;
+        size.Height = (this.Sheets[0].ColumnHeaderVisible ? (int)(this.Sheets[0].GetColumnHeaderRowHeightOrDefault(0, colheaderheight) * this.ZoomFactor) : 0) + 6;
         for (int i = 0; i < rows; i++)
         {
             size.Height += (int)(this.Sheets[0].Rows[i].Height * this.ZoomFactor);

@@ -751,7 +751,7 @@ namespace FarPoint.Win.Spread
                 int berh = ActiveSkin.DefaultColumnHeaderRowHeight;
                 for (int i = 0; i < sheet.ColumnHeaderRowCount; i++)
                 {
-                    float num8 = (sheet.ColumnHeaderRowAxisModel.GetVisible(i) ? ((float)sheet.GetColumnSizeOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
+                    float num8 = (sheet.ColumnHeaderRowAxisModel.GetVisible(i) ? ((float)sheet.GetColumnHeaderRowHeightOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
                     empty.Height += num8;
                 }
             }
@@ -760,7 +760,7 @@ namespace FarPoint.Win.Spread
                 int berh = ActiveSkin.DefaultColumnFooterRowHeight;
                 for (int i = 0; i < sheet.ColumnFooterRowCount; i++)
                 {
-                    float num9 = (sheet.ColumnFooterRowAxisModel.GetVisible(i) ? ((float)sheet.GetRowHeaderSizeOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
+                    float num9 = (sheet.ColumnFooterRowAxisModel.GetVisible(i) ? ((float)sheet.GetColumnFooterRowHeightOrDefault(i, berh)) : ((float)0)) * this.printZoomOverride;
                     empty.Height += num9;
                 }
             }

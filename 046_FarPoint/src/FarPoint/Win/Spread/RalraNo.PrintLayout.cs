@@ -198,7 +198,7 @@ namespace FarPoint.Win.Spread
         int headerRowHeight = this.ActiveSkin.DefaultColumnHeaderRowHeight;
         for (int headerRowIndex = 0; headerRowIndex < sheet.ColumnHeaderRowCount; ++headerRowIndex)
         {
-          float rowHeight = SpreadView.RoundToInt((sheet.ColumnHeaderRowAxisModel.GetVisible(headerRowIndex) ? sheet.GetColumnSizeOrDefault(headerRowIndex, headerRowHeight) : 0) * zoomFactor);
+          float rowHeight = SpreadView.RoundToInt((sheet.ColumnHeaderRowAxisModel.GetVisible(headerRowIndex) ? sheet.GetColumnHeaderRowHeightOrDefault(headerRowIndex, headerRowHeight) : 0) * zoomFactor);
           sheet.PrintInfo.ShapeBounds.Height += rowHeight;
                     if (!isExcelLayout) {
                         sheet.PrintInfo.CornerBounds.Height += rowHeight;
@@ -211,7 +211,7 @@ namespace FarPoint.Win.Spread
         int footerRowHeight = this.ActiveSkin.DefaultColumnFooterRowHeight;
         for (int footerRowIndex = 0; footerRowIndex < sheet.ColumnFooterRowCount; ++footerRowIndex)
         {
-          float rowHeight = SpreadView.RoundToInt((sheet.ColumnFooterRowAxisModel.GetVisible(footerRowIndex) ? sheet.GetRowHeaderSizeOrDefault(footerRowIndex, footerRowHeight) : 0) * zoomFactor);
+          float rowHeight = SpreadView.RoundToInt((sheet.ColumnFooterRowAxisModel.GetVisible(footerRowIndex) ? sheet.GetColumnFooterRowHeightOrDefault(footerRowIndex, footerRowHeight) : 0) * zoomFactor);
           sheet.PrintInfo.ColumnHeaderBounds.Height += rowHeight;
                     if (!isExcelLayout) {
                         sheet.PrintInfo.ColumnFooterBounds.Height += rowHeight;

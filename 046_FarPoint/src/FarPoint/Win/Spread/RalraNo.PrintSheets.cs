@@ -614,7 +614,7 @@ namespace FarPoint.Win.Spread
         int num7 = this.ActiveSkin.DefaultColumnHeaderRowHeight;
         for (int index = 0; index < sheetView.ColumnHeaderRowCount; ++index)
         {
-          float num8 = (sheetView.ColumnHeaderRowAxisModel.GetVisible(index) ? sheetView.GetColumnSizeOrDefault(index, num7) : 0) * num5;
+          float num8 = (sheetView.ColumnHeaderRowAxisModel.GetVisible(index) ? sheetView.GetColumnHeaderRowHeightOrDefault(index, num7) : 0) * num5;
           num6 += num8;
         }
        

@@ -761,7 +761,7 @@ namespace FarPoint.Win.Spread
                                         modelColumn = GetModelColumnFromViewColumn(viewColumn);
                                         for (modelRow = 0; modelRow < this.columnHeaderDataModel.RowCount; modelRow++)
                                         {
-                                            if (this.columnHeaderAxisModel.GetVisible(modelRow) && (GetColumnSizeOrDefault(modelRow, headerRowHeight) != 0))
+                                            if (this.columnHeaderAxisModel.GetVisible(modelRow) && (GetColumnHeaderRowHeightOrDefault(modelRow, headerRowHeight) != 0))
                                             {
                                                 this.columnHeaderDataModel.SetValue(modelRow, modelColumn, null);
                                             }
@@ -826,7 +826,7 @@ namespace FarPoint.Win.Spread
                                         modelColumn = GetModelColumnFromViewColumn(viewColumn);
                                         for (modelRow = 0; modelRow < this.ColumnFooterDataModel2.RowCount; modelRow++)
                                         {
-                                            if (this.columnFooterAxisModel.GetVisible(modelRow) && (GetRowHeaderSizeOrDefault(modelRow, footerRowHeight) != 0))
+                                            if (this.columnFooterAxisModel.GetVisible(modelRow) && (GetColumnFooterRowHeightOrDefault(modelRow, footerRowHeight) != 0))
                                             {
                                                 this.ColumnFooterDataModel2.SetValue(modelRow, modelColumn, null);
                                             }

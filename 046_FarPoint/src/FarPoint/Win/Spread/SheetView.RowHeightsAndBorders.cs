@@ -215,7 +215,7 @@ namespace FarPoint.Win.Spread
       /// <summary>
       /// A hidden index yields 0, not the default; only a stored size of -1 yields defaultSize.
       /// </summary>
-      internal int GetColumnSizeOrDefault(int index, int defaultSize)
+      internal int GetColumnHeaderRowHeightOrDefault(int index, int defaultSize)
       {
         int size = this.columnHeaderAxisModel.GetVisible(index) ? this.columnHeaderAxisModel.GetSize(index) : 0;
         if (size != -1)
@@ -223,7 +223,7 @@ namespace FarPoint.Win.Spread
         return defaultSize;
       }
 
-      internal int GetRowHeaderSizeOrDefault(int index, int defaultSize)
+      internal int GetColumnFooterRowHeightOrDefault(int index, int defaultSize)
       {
         int size = this.columnFooterAxisModel.GetVisible(index) ? this.columnFooterAxisModel.GetSize(index) : 0;
         if (size != -1)
@@ -231,12 +231,12 @@ namespace FarPoint.Win.Spread
         return defaultSize;
       }
 
-      internal void SetColumnSize(int index, int size)
+      internal void SetColumnHeaderRowHeight(int index, int size)
       {
         this.columnHeaderAxisModel.SetSize(index, size);
       }
 
-      internal void SetRowHeaderSize(int index, int size)
+      internal void SetColumnFooterRowHeight(int index, int size)
       {
         this.columnFooterAxisModel.SetSize(index, size);
       }

@@ -149,7 +149,7 @@ namespace FarPoint.Win.Spread
                 {
                     for (int headerRow = 0; headerRow < sheet.ColumnHeaderRowCount; headerRow++)
                     {
-                        layout.ContentHeight += DoubleMath.CeilingRounded(sheet.GetColumnSizeOrDefault(headerRow, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * scale);
+                        layout.ContentHeight += DoubleMath.CeilingRounded(sheet.GetColumnHeaderRowHeightOrDefault(headerRow, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * scale);
                     }
                     layout.ContentHeight = Math.Min(availableHeight, layout.ContentHeight);
                     availableHeight = Math.Max(0, availableHeight - layout.ContentHeight);
@@ -158,7 +158,7 @@ namespace FarPoint.Win.Spread
                 {
                     for (int footerRow = 0; footerRow < sheet.ColumnFooterRowCount; footerRow++)
                     {
-                        layout.ScrollHeight += DoubleMath.CeilingRounded(sheet.GetRowHeaderSizeOrDefault(footerRow, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * scale);
+                        layout.ScrollHeight += DoubleMath.CeilingRounded(sheet.GetColumnFooterRowHeightOrDefault(footerRow, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * scale);
                     }
                     layout.ScrollHeight = Math.Min(availableHeight, layout.ScrollHeight);
                     availableHeight = Math.Max(0, availableHeight - layout.ScrollHeight);

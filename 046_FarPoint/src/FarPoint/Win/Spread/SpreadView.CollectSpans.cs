@@ -123,14 +123,14 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheetView.ColumnHeaderRowAxisModel.GetVisible(m))
                             {
-                                num7 -= RoundToInt(sheetView.GetColumnSizeOrDefault(m, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * printingZoomFactor);
+                                num7 -= RoundToInt(sheetView.GetColumnHeaderRowHeightOrDefault(m, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * printingZoomFactor);
                             }
                         }
                         for (int n = num; n < range.Row; n++)
                         {
                             if (sheetView.ColumnHeaderRowAxisModel.GetVisible(n))
                             {
-                                num7 += RoundToInt(sheetView.GetColumnSizeOrDefault(n, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * printingZoomFactor);
+                                num7 += RoundToInt(sheetView.GetColumnHeaderRowHeightOrDefault(n, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * printingZoomFactor);
                             }
                         }
                         for (int num25 = range.Column; num25 < (range.Column + range.ColumnCount); num25++)
@@ -167,7 +167,7 @@ namespace FarPoint.Win.Spread
                             }
                             if (sheetView.ColumnHeaderRowAxisModel.GetVisible(num28))
                             {
-                                num11 += RoundToInt(sheetView.GetColumnSizeOrDefault(num28, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * printingZoomFactor);
+                                num11 += RoundToInt(sheetView.GetColumnHeaderRowHeightOrDefault(num28, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * printingZoomFactor);
                             }
                         }
                         // One entry per intersecting span: start cell, counts as stored in the

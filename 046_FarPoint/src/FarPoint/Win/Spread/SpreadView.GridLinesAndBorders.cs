@@ -729,7 +729,7 @@ namespace FarPoint.Win.Spread
             {
                 // Each height is the row size times the print zoom, rounded. For example, 20 at a
                 // zoom of 0.75 gives 15, so the bands start at Y, Y+15 and Y+30.
-                rowHeight = RoundToInt(sheetView.GetRowHeaderSizeOrDefault(rowInfoIndex, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * printingZoomFactor);
+                rowHeight = RoundToInt(sheetView.GetColumnFooterRowHeightOrDefault(rowInfoIndex, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * printingZoomFactor);
                 columnInfos.Add(new global::BandRange(rowInfoIndex, startPos, rowHeight));
                 startPos += rowHeight;
             }
@@ -757,7 +757,7 @@ namespace FarPoint.Win.Spread
                     rowInfoIndex < count && startPos < printY;
                     rowInfoIndex++)
             {
-                rowHeight = RoundToInt(sheetView.GetColumnSizeOrDefault(rowInfoIndex, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * printingZoomFactor);
+                rowHeight = RoundToInt(sheetView.GetColumnHeaderRowHeightOrDefault(rowInfoIndex, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * printingZoomFactor);
                 columnInfos.Add(new global::BandRange(rowInfoIndex, startPos, rowHeight));
                 startPos += rowHeight;
             }
@@ -1018,14 +1018,14 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheetView.ColumnFooterRowAxisModel.GetVisible(i))
                             {
-                                startX -= RoundToInt(sheetView.GetRowHeaderSizeOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * printingZoomFactor);
+                                startX -= RoundToInt(sheetView.GetColumnFooterRowHeightOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * printingZoomFactor);
                             }
                         }
                         for (int i = columnFrom; i < span.Row; i++)
                         {
                             if (sheetView.ColumnFooterRowAxisModel.GetVisible(i))
                             {
-                                startX += RoundToInt(sheetView.GetRowHeaderSizeOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * printingZoomFactor);
+                                startX += RoundToInt(sheetView.GetColumnFooterRowHeightOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * printingZoomFactor);
                             }
                         }
                         // Only visible columns add to the merge width, and the loop stops at the
@@ -1046,7 +1046,7 @@ namespace FarPoint.Win.Spread
                         {
                             if (sheetView.ColumnFooterRowAxisModel.GetVisible(i))
                             {
-                                height += RoundToInt(sheetView.GetRowHeaderSizeOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * printingZoomFactor);
+                                height += RoundToInt(sheetView.GetColumnFooterRowHeightOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * printingZoomFactor);
                             }
                         }
                         // Because the axes are swapped, startY is passed as the x position and

@@ -242,11 +242,11 @@ namespace FarPoint.Win.Spread
 						else
 						{
 							for (var i = range.Row; i < top; ++i)
-								yOffset -= DoubleMath.CeilingRounded(sheet.GetColumnSizeOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * scale);
+								yOffset -= DoubleMath.CeilingRounded(sheet.GetColumnHeaderRowHeightOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * scale);
 							for (var i = top; i < range.Row; ++i)
-								yOffset += DoubleMath.CeilingRounded(sheet.GetColumnSizeOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * scale);
+								yOffset += DoubleMath.CeilingRounded(sheet.GetColumnHeaderRowHeightOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * scale);
 							for (var i = range.Row; i < range.Row + range.RowCount && i < sheet.ColumnHeader.RowCount; ++i)
-								height += DoubleMath.CeilingRounded(sheet.GetColumnSizeOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * scale);
+								height += DoubleMath.CeilingRounded(sheet.GetColumnHeaderRowHeightOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * scale);
 						}
 
 						if (IsLeftToRight())
@@ -343,11 +343,11 @@ namespace FarPoint.Win.Spread
 						else
 						{
 							for (var i = range.Row; i < top; ++i)
-								yOffset -= DoubleMath.CeilingRounded(sheet.GetRowHeaderSizeOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * scale);
+								yOffset -= DoubleMath.CeilingRounded(sheet.GetColumnFooterRowHeightOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * scale);
 							for (var i = top; i < range.Row; ++i)
-								yOffset += DoubleMath.CeilingRounded(sheet.GetRowHeaderSizeOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * scale);
+								yOffset += DoubleMath.CeilingRounded(sheet.GetColumnFooterRowHeightOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * scale);
 							for (var i = range.Row; i < range.Row + range.RowCount && i < sheet.ColumnFooter.RowCount; ++i)
-								height += DoubleMath.CeilingRounded(sheet.GetRowHeaderSizeOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * scale);
+								height += DoubleMath.CeilingRounded(sheet.GetColumnFooterRowHeightOrDefault(i, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * scale);
 						}
 
 						if (IsLeftToRight())

@@ -714,14 +714,14 @@ namespace FarPoint.Win.Spread
                     {
                         // For a column header row the height is stored as a column-header row
                         // size, compared with the skin's default header height.
-                        if (sheet.GetColumnSizeOrDefault(this.ResizeRowIndex, Owner.ActiveSkin.DefaultColumnHeaderRowHeight) != height)
+                        if (sheet.GetColumnHeaderRowHeightOrDefault(this.ResizeRowIndex, Owner.ActiveSkin.DefaultColumnHeaderRowHeight) != height)
                         {
                             if (AllowUndoInternal)
                                 changed = UndoManager.PerformUndoAction(new FarPoint.Win.Spread.UndoRedo.RowResizeUndoAction(sheet,
                                     new RowHeightChangeExtents[] { new RowHeightChangeExtents(ResizeRowIndex, ResizeRowIndex) }, height, true));
                             else
                             {
-                                sheet.SetColumnSize(this.ResizeRowIndex, height);
+                                sheet.SetColumnHeaderRowHeight(this.ResizeRowIndex, height);
                                 extents.Add(new RowHeightChangeExtents(this.ResizeRowIndex, this.ResizeRowIndex));
                                 changed = true;
                             }
@@ -732,14 +732,14 @@ namespace FarPoint.Win.Spread
                         // Footer rows measure from the tracker top down to the fixed bottom limit,
                         // since they resize upward.
                         height = (int)Math.Ceiling((ResizeTracker.MaxTop - ResizeTracker.Top) / ScaleDimensionX);
-                        if (sheet.GetRowHeaderSizeOrDefault(this.ResizeRowIndex, Owner.ActiveSkin.DefaultColumnFooterRowHeight) != height)
+                        if (sheet.GetColumnFooterRowHeightOrDefault(this.ResizeRowIndex, Owner.ActiveSkin.DefaultColumnFooterRowHeight) != height)
                         {
                             if (AllowUndoInternal)
                                 changed = UndoManager.PerformUndoAction(new FarPoint.Win.Spread.UndoRedo.RowResizeUndoAction(sheet,
                                     new RowHeightChangeExtents[] { new RowHeightChangeExtents(ResizeRowIndex, ResizeRowIndex) }, height, false, true));
                             else
                             {
-                                sheet.SetRowHeaderSize(this.ResizeRowIndex, height);
+                                sheet.SetColumnFooterRowHeight(this.ResizeRowIndex, height);
                                 extents.Add(new RowHeightChangeExtents(this.ResizeRowIndex, this.ResizeRowIndex));
                                 changed = true;
                             }

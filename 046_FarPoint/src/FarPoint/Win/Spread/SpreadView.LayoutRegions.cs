@@ -456,7 +456,7 @@ namespace FarPoint.Win.Spread
             {
                 for (int row = 0; row < rowCount; row++)
                 {
-                    int height = DoubleMath.CeilingRounded(sheetView.GetColumnSizeOrDefault(row, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ScaleDimensionX);
+                    int height = DoubleMath.CeilingRounded(sheetView.GetColumnHeaderRowHeightOrDefault(row, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ScaleDimensionX);
                     regions.Add(new BandRange(row, y, height));
                     y += height;
                 }
@@ -478,7 +478,7 @@ namespace FarPoint.Win.Spread
             {
                 for (int row = 0; row < rowCount; row++)
                 {
-                    int height = DoubleMath.CeilingRounded(sheetView.GetRowHeaderSizeOrDefault(row, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * ScaleDimensionX);
+                    int height = DoubleMath.CeilingRounded(sheetView.GetColumnFooterRowHeightOrDefault(row, this.spreadControl.ActiveSkin.DefaultColumnFooterRowHeight) * ScaleDimensionX);
                     regions.Add(new BandRange(row, y, height));
                     y += height;
                 }
@@ -867,14 +867,14 @@ namespace FarPoint.Win.Spread
             {
                 for (int row = 0; row < sheetView.ColumnHeaderRowCount; row++)
                 {
-                    height += DoubleMath.CeilingRounded(sheetView.GetColumnSizeOrDefault(row, defaultHeaderRowHeight) * ScaleDimensionX);
+                    height += DoubleMath.CeilingRounded(sheetView.GetColumnHeaderRowHeightOrDefault(row, defaultHeaderRowHeight) * ScaleDimensionX);
                 }
             }
             if (sheetView.ColumnFooterVisible)
             {
                 for (int row = 0; row < sheetView.ColumnFooterRowCount; row++)
                 {
-                    height += DoubleMath.CeilingRounded(sheetView.GetRowHeaderSizeOrDefault(row, defaultFooterRowHeight) * ScaleDimensionX);
+                    height += DoubleMath.CeilingRounded(sheetView.GetColumnFooterRowHeightOrDefault(row, defaultFooterRowHeight) * ScaleDimensionX);
                 }
             }
             height += (int)GetTotalTitleHeight(sheetView);

@@ -174,7 +174,7 @@ namespace FarPoint.Win.Spread
                             // Header row height falls back from the row's own size, to the axis
                             // default, to the skin default. This keeps the bitmap height above
                             // zero, which the Bitmap constructor requires.
-                            int height = (int)(view.GetColumnSizeOrDefault(headerIndex, spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ControlScaleDimension);
+                            int height = (int)(view.GetColumnHeaderRowHeightOrDefault(headerIndex, spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ControlScaleDimension);
 
                             if (height <= 0)
                             {
@@ -337,7 +337,7 @@ namespace FarPoint.Win.Spread
                                 {
                                     // The footer row height is passed as the fallback size for
                                     // header rows here.
-                                    columnHeaderHeight = view.GetColumnSizeOrDefault(l, DefaultColumnFooterRowHeight);
+                                    columnHeaderHeight = view.GetColumnHeaderRowHeightOrDefault(l, DefaultColumnFooterRowHeight);
                                     columnWidthTmp = columnWidths[i];
 
                                     if (columnWidthTmp == 0)

@@ -863,11 +863,11 @@ namespace FarPoint.Win.Spread
 						// row heights; one starting below moves it down.
 						for (int m = cellRange.Row; m < firstRow; m++)
 						{
-							y -= RoundToInt((float)sheet.GetColumnSizeOrDefault(m, defaultColumnHeaderRowHeight) * printingZoomFactor);
+							y -= RoundToInt((float)sheet.GetColumnHeaderRowHeightOrDefault(m, defaultColumnHeaderRowHeight) * printingZoomFactor);
 						}
 						for (int n = firstRow; n < cellRange.Row; n++)
 						{
-							y += RoundToInt((float)sheet.GetColumnSizeOrDefault(n, defaultColumnHeaderRowHeight) * printingZoomFactor);
+							y += RoundToInt((float)sheet.GetColumnHeaderRowHeightOrDefault(n, defaultColumnHeaderRowHeight) * printingZoomFactor);
 						}
 						// Width and height are summed only over columns and rows that exist, so a
 						// span reaching past the end is cut short. For example, at zoom 1.5 two
@@ -885,7 +885,7 @@ namespace FarPoint.Win.Spread
 						}
 						for (int row = cellRange.Row; row < cellRange.Row + cellRange.RowCount && row < sheet.RowCount; row++)
 						{
-							spanHeight += RoundToInt((float)sheet.GetColumnSizeOrDefault(row, defaultColumnHeaderRowHeight) * printingZoomFactor);
+							spanHeight += RoundToInt((float)sheet.GetColumnHeaderRowHeightOrDefault(row, defaultColumnHeaderRowHeight) * printingZoomFactor);
 						}
 						group.Add(new global::CellSpanInfo(cellRange.Row, cellRange.Column, cellRange.RowCount, cellRange.ColumnCount, x, y, spanWidth, spanHeight));
 					}

@@ -57,7 +57,7 @@ namespace FarPoint.Win.Spread
             {
                 for (int i = 0; i < sheet.ColumnHeaderRowCount; ++i)
                 {
-                    float height = sheet.GetColumnSizeOrDefault(i, columnHeaderHeight);
+                    float height = sheet.GetColumnHeaderRowHeightOrDefault(i, columnHeaderHeight);
                     float heightPrt = (float)height * num;
                     lineLen += RoundToInt(heightPrt);
                 }

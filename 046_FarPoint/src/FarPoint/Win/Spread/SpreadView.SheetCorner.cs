@@ -535,11 +535,11 @@ namespace FarPoint.Win.Spread
                         }
                         for (int k = cellRange.Row; k < firstRow; k++)
                         {
-                            num2 -= global::DoubleMath.CeilingRounded(sheetView.GetColumnSizeOrDefault(k, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ScaleDimensionX);
+                            num2 -= global::DoubleMath.CeilingRounded(sheetView.GetColumnHeaderRowHeightOrDefault(k, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ScaleDimensionX);
                         }
                         for (int l = firstRow; l < cellRange.Row; l++)
                         {
-                            num2 += global::DoubleMath.CeilingRounded(sheetView.GetColumnSizeOrDefault(l, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ScaleDimensionX);
+                            num2 += global::DoubleMath.CeilingRounded(sheetView.GetColumnHeaderRowHeightOrDefault(l, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ScaleDimensionX);
                         }
                         // Width and height stop at the row header column count and column header
                         // row count, so a span reaching past the header adds nothing beyond it.
@@ -549,7 +549,7 @@ namespace FarPoint.Win.Spread
                         }
                         for (int n = cellRange.Row; n < cellRange.Row + cellRange.RowCount && n < sheetView.ColumnHeader.RowCount; n++)
                         {
-                            num4 += global::DoubleMath.CeilingRounded(sheetView.GetColumnSizeOrDefault(n, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ScaleDimensionX);
+                            num4 += global::DoubleMath.CeilingRounded(sheetView.GetColumnHeaderRowHeightOrDefault(n, this.spreadControl.ActiveSkin.DefaultColumnHeaderRowHeight) * ScaleDimensionX);
                         }
                         // Left to right, X is the first segment start plus the offset. Right to
                         // left, X is mirrored from the segment's far edge. For example, start 0,

@@ -185,8 +185,8 @@ namespace FarPoint.Win.Spread.UndoRedo
                                             : sheetView.GetRowVisible(j);
                             ((bool[])viewaxisvisibles[i])[j - rche.FirstRow] = viewaxisvisible;
                             ((int[])heights[i])[j - rche.FirstRow] = (columnHeader
-                                ? sheetView.GetColumnSizeOrDefault(j, hDefHeight) : columnFooter
-                                ? sheetView.GetRowHeaderSizeOrDefault(j, fDefHeight) : sheetView.GetRowHeight(j));
+                                ? sheetView.GetColumnHeaderRowHeightOrDefault(j, hDefHeight) : columnFooter
+                                ? sheetView.GetColumnFooterRowHeightOrDefault(j, fDefHeight) : sheetView.GetRowHeight(j));
 
                             // Under a group data model, the view row is mapped to its worksheet
                             // index before Hidden is read. Indexes outside the worksheet are
@@ -304,9 +304,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                                 if (sheetView.GetColumnHeaderSizeable(j) || sheetView.RalraNo.IsDesignerBehaviorEnabled)
                                 {
                                     // compares with the default header height
-                                    if (height != sheetView.GetColumnSizeOrDefault(j, hDefHeight))
+                                    if (height != sheetView.GetColumnHeaderRowHeightOrDefault(j, hDefHeight))
                                     {
-                                        sheetView.SetColumnSize(j, height);
+                                        sheetView.SetColumnHeaderRowHeight(j, height);
                                         resized = true;
                                         continue;
                                     }
@@ -316,7 +316,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 if (sheetView.GetColumnFooterSizeable(j) || sheetView.RalraNo.IsDesignerBehaviorEnabled || sheetView.RalraNo.IsDesignerBehaviorEnabled)
                                 {
-                                    sheetView.SetRowHeaderSize(j, height);
+                                    sheetView.SetColumnFooterRowHeight(j, height);
                                     resized = true;
                                     continue;
                                 }
@@ -456,7 +456,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 if (sheetView.GetColumnHeaderSizeable(j) || sheetView.RalraNo.IsDesignerBehaviorEnabled)
                                 {
-                                    sheetView.SetColumnSize(j, oldheight);
+                                    sheetView.SetColumnHeaderRowHeight(j, oldheight);
                                     // If the size was not explicitly set before, it is reset so
                                     // the row inherits its default height again.
                                     if (!viewvisible)
@@ -471,7 +471,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 if (sheetView.GetColumnFooterSizeable(j) || sheetView.RalraNo.IsDesignerBehaviorEnabled)
                                 {
-                                    sheetView.SetRowHeaderSize(j, oldheight);
+                                    sheetView.SetColumnFooterRowHeight(j, oldheight);
                                     if (!viewvisible)
                                     {
                                         sheetView.ColumnFooterRowAxisModel.ResetProperty(j, SheetAxisProperty.Size);

@@ -318,7 +318,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal bool IsInitializing
+        internal bool IsPrintPreviewShowing
         {
             get
             {

@@ -126,7 +126,7 @@ namespace FarPoint.Win.Spread
                     System.Drawing.RectangleF agp = GetPrintRegion(ju, b.PrintInfo.ShowBorder, out int aki);
                     if (b.PrintInfo.ShowBorder)
                     {
-                        if (this.spreadControl.IsInitializing)
+                        if (this.spreadControl.IsPrintPreviewShowing)
                         {
                             if (aab)
                             {
@@ -161,7 +161,7 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        if (this.spreadControl.IsInitializing)
+                        if (this.spreadControl.IsPrintPreviewShowing)
                         {
                             if (aab)
                             {

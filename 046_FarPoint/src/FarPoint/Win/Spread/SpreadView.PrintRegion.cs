@@ -439,7 +439,7 @@ namespace FarPoint.Win.Spread
                 }
                 // The title Y depends on lineLen, so it must be set after GetPrintRegion runs.
                 // With a border the title sits one unit higher than without.
-                if (!spreadControl.UsesEnhancedBorders() && spreadControl.IsInitializing)
+                if (!spreadControl.UsesEnhancedBorders() && spreadControl.IsPrintPreviewShowing)
                 {
 
                     if (useRowHeaders)
@@ -475,7 +475,7 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            else if (!spreadControl.UsesEnhancedBorders() && spreadControl.IsInitializing)
+            else if (!spreadControl.UsesEnhancedBorders() && spreadControl.IsPrintPreviewShowing)
             {
                 if (useRowHeaders)
                 {

@@ -1265,7 +1265,7 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
-		private class FormulaEntryAction : ActionBase
+		private class CutSelectionAction : ActionBase
 		{
 			public override void PerformAction(object target)
 			{
@@ -1273,7 +1273,7 @@ namespace FarPoint.Win.Spread
 			}
 		}
 
-		private class FormulaCancelAction : ActionBase
+		private class DeleteSelectionContentsAction : ActionBase
 		{
 			public override void PerformAction(object target)
 			{

@@ -684,7 +684,7 @@ namespace FarPoint.Win.Spread
 
                     if (!this.isChartLocked)
                     {
-                        HandleMouseDown2(e);
+                        HandleTabStripMouseDown(e);
                     }
                 }
                 else

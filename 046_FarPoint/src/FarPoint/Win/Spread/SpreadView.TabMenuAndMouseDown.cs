@@ -212,7 +212,7 @@ namespace FarPoint.Win.Spread
             }
         }
 
-        internal void HandleMouseDown2(MouseEventArgs e)
+        internal void HandleTabStripMouseDown(MouseEventArgs e)
         {
             bool refreshNeeded = false;
 

@@ -229,7 +229,7 @@ internal class ScrollingContentRenderer
                             ZoomFactorIncludeDpi = this._spreadView.ScaleDimensionX / this._spreadView.Owner.EffectiveZoomFactor
                         };
                         Rectangle rectangle = rects[rectIndex++];
-                        FarPoint.Win.Spread.SpreadView.PaintCell2(renderContext, null, cellTypeEx, rectangle, rectangle, null, ref cfResult, value);
+                        FarPoint.Win.Spread.SpreadView.PaintUniversalCell(renderContext, null, cellTypeEx, rectangle, rectangle, null, ref cfResult, value);
                         desktopGraphics.Dispose();
                     }
                     else

@@ -253,7 +253,7 @@ namespace FarPoint.Win.Spread
         /// background is clipped to backgroundRect. Content is clipped to contentRect, which is
         /// widened first for centered text that overflows. An empty rectangle skips that part.
         /// </summary>
-        internal static void PaintCell2(SpreadCellPainter painter, SpreadView view, FarPoint.Win.Spread.CellType.IUniversalCellType cellType,
+        internal static void PaintUniversalCell(SpreadCellPainter painter, SpreadView view, FarPoint.Win.Spread.CellType.IUniversalCellType cellType,
             Rectangle contentRect, Rectangle backgroundRect, GraphicsPath path, ref GrapeCity.Spreadsheet.CfExecutedResult result, object value)
         {
             Graphics graphics = painter.Graphics;

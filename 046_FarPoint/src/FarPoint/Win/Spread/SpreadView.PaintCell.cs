@@ -9,7 +9,7 @@ namespace FarPoint.Win.Spread
 {
     public partial class SpreadView : ISerializable, IDisposable, IPageLayoutMetrics
     {
-        private void PaintCell3(bool interactive, SpreadCellPainter painter, int hoverRow, int hoverColumn, GridLayout2 layout, BandRange rowBand, ColumnSegment columnSegment, CellSpanInfo span, SheetView sheet, bool rightToLeft, RalraNo spread, bool extraFlag, bool paintSelection, int paneRow, int paneColumn, ColumnSegmentList columnSegments, int groupColumn, VisualStyles visualStyles, float zoomFactor, ColumnSegmentList printColumnSegments, bool useSpan, int activeColumn, int activeRow, Appearance appearance, ref GrapeCity.Spreadsheet.CfExecutedResult result, int focusLeft, int focusTop, int focusRight, int focusBottom, bool reservedFlag, int row, int column, int left, int top, int width, int height, GridLine horizontalGridLine, GridLine verticalGridLine, OperationMode operationMode, bool isProtected, FarPoint.Win.Spread.Model.ISheetSelectionModel selectionModel, SelectionStyles selectionStyle, int gridLeft, int gridTop, int gridRight, int gridBottom, int borderLeft, int borderRight, int borderTop, object value, int modelRow, int modelColumn, bool suppressSelection, ExtraRendererSettings rendererSettings, IBorder border, bool showNote, bool showErrors, bool printing, bool isPreview, bool useGeneralRenderer, Dictionary<CellSpanInfo, Bitmap[]> bitmapCache, bool clipToBounds, Rectangle clipBounds, bool paintBackground, bool paintContent, Rectangle clipRectangle)
+        private void PaintGridCell(bool interactive, SpreadCellPainter painter, int hoverRow, int hoverColumn, GridLayout2 layout, BandRange rowBand, ColumnSegment columnSegment, CellSpanInfo span, SheetView sheet, bool rightToLeft, RalraNo spread, bool extraFlag, bool paintSelection, int paneRow, int paneColumn, ColumnSegmentList columnSegments, int groupColumn, VisualStyles visualStyles, float zoomFactor, ColumnSegmentList printColumnSegments, bool useSpan, int activeColumn, int activeRow, Appearance appearance, ref GrapeCity.Spreadsheet.CfExecutedResult result, int focusLeft, int focusTop, int focusRight, int focusBottom, bool reservedFlag, int row, int column, int left, int top, int width, int height, GridLine horizontalGridLine, GridLine verticalGridLine, OperationMode operationMode, bool isProtected, FarPoint.Win.Spread.Model.ISheetSelectionModel selectionModel, SelectionStyles selectionStyle, int gridLeft, int gridTop, int gridRight, int gridBottom, int borderLeft, int borderRight, int borderTop, object value, int modelRow, int modelColumn, bool suppressSelection, ExtraRendererSettings rendererSettings, IBorder border, bool showNote, bool showErrors, bool printing, bool isPreview, bool useGeneralRenderer, Dictionary<CellSpanInfo, Bitmap[]> bitmapCache, bool clipToBounds, Rectangle clipBounds, bool paintBackground, bool paintContent, Rectangle clipRectangle)
         {
             // The painter is shared. It is set to the model row and column first, because later
             // painter calls read them.
@@ -80,7 +80,7 @@ namespace FarPoint.Win.Spread
             bool enhancedBackground = paintBackground && enhancedSpan;
             bool enhancedContent = paintContent && enhancedSpan;
             // If the format names no renderer, the active skin's renderer is used. A universal
-            // cell type is painted through the shared painter and PaintCell2. Any other renderer
+            // cell type is painted through the shared painter and PaintUniversalCell. Any other renderer
             // goes through m_ba.
             FarPoint.Win.Spread.CellType.IRenderer renderer = CellPainter.GetRenderer(ref result.Format) ?? spread.ActiveSkin.Renderer;
             FarPoint.Win.Spread.CellType.IUniversalCellType universalCellType = renderer as FarPoint.Win.Spread.CellType.IUniversalCellType;
@@ -418,7 +418,7 @@ namespace FarPoint.Win.Spread
                                             // focus painting for this cell.
                                             if (enhancedBorders && !paintContent && span != null && span.Mode == 2)
                                             {
-                                                PaintCell2(painter, this, universalCellType, Rectangle.Empty, paintRect, null, ref result, value);
+                                                PaintUniversalCell(painter, this, universalCellType, Rectangle.Empty, paintRect, null, ref result, value);
                                                 painter.ZoomFactorIncludeDpi = zoomFactorIncludeDpi;
                                                 paintedBySpan = true;
                                             }
@@ -467,11 +467,11 @@ namespace FarPoint.Win.Spread
                                                     }
                                                     if (!enhancedSpan)
                                                     {
-                                                        PaintCell2(painter, this, universalCellType, cellRect, paintRect, null, ref result, value);
+                                                        PaintUniversalCell(painter, this, universalCellType, cellRect, paintRect, null, ref result, value);
                                                     }
                                                     else
                                                     {
-                                                        PaintCell2(painter, this, universalCellType, (enhancedContent ? cellRect : Rectangle.Empty), (enhancedBackground ? paintRect : Rectangle.Empty), null, ref result, value);
+                                                        PaintUniversalCell(painter, this, universalCellType, (enhancedContent ? cellRect : Rectangle.Empty), (enhancedBackground ? paintRect : Rectangle.Empty), null, ref result, value);
                                                     }
                                                     if (!enhancedBorders && region != null)
                                                     {
@@ -608,7 +608,7 @@ namespace FarPoint.Win.Spread
                                         }
                                         if (enhancedBorders && !paintContent && span != null && span.Mode == 2)
                                         {
-                                            PaintCell2(painter, this, universalCellType, Rectangle.Empty, paintRect, null, ref result, value);
+                                            PaintUniversalCell(painter, this, universalCellType, Rectangle.Empty, paintRect, null, ref result, value);
                                             painter.ZoomFactorIncludeDpi = zoomFactorIncludeDpi2;
                                             paintedBySpan = true;
                                         }
@@ -663,11 +663,11 @@ namespace FarPoint.Win.Spread
                                                 }
                                                 if (!enhancedSpan)
                                                 {
-                                                    PaintCell2(painter, this, universalCellType, cellRect, paintRect, null, ref result, value);
+                                                    PaintUniversalCell(painter, this, universalCellType, cellRect, paintRect, null, ref result, value);
                                                 }
                                                 else
                                                 {
-                                                    PaintCell2(painter, this, universalCellType, (enhancedContent ? cellRect : Rectangle.Empty), (enhancedBackground ? paintRect : Rectangle.Empty), null, ref result, value);
+                                                    PaintUniversalCell(painter, this, universalCellType, (enhancedContent ? cellRect : Rectangle.Empty), (enhancedBackground ? paintRect : Rectangle.Empty), null, ref result, value);
                                                 }
                                                 if (!enhancedBorders && region != null)
                                                 {

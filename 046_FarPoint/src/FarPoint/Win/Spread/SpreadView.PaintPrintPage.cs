@@ -620,7 +620,7 @@ namespace FarPoint.Win.Spread
                                         {
                                             pdfGraphics.SetClip(iconViewport, CombineMode.Replace);
                                         }
-                                        PaintCell4(graphicsA, printSheet, rowLevel, columnLevel, pdfGraphics, viewColumnEntries, viewEntries, itemEntry, columnEntry, rowEntry, startNoneRepeatingColumnaWidth, splitWidth, splitHeight, rowIndex, columnIndex, dX, dY, dWidth, dHeight, appearance, 
+                                        PrintCell(graphicsA, printSheet, rowLevel, columnLevel, pdfGraphics, viewColumnEntries, viewEntries, itemEntry, columnEntry, rowEntry, startNoneRepeatingColumnaWidth, splitWidth, splitHeight, rowIndex, columnIndex, dX, dY, dWidth, dHeight, appearance, 
                                             ref hashtable, rowHeaderColWidth, 
                                             frozenColumnEntries, columnStart, rowEnd, columnEnd, rowStart, containerStete, horizontalGridLine, verticalGridLine, rightFrozen, dataViewRect, iconViewport, hasBackgroundImage, 
                                             printingZoomFactor, printRect, ref extraRendererSettings);

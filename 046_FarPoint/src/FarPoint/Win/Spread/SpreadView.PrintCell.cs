@@ -24,7 +24,7 @@ namespace FarPoint.Win.Spread
         /// adjacent cells share edges. extraRendererSettings is updated in place and reused by the
         /// caller for the next cell.
         /// </summary>
-        private void PaintCell4(Graphics g, SheetView activeSheet, int activeRow, int activeCol, FarPoint.PDF.PdfGraphics pdfContext, ColumnSegmentList activeRowHeader, CellLayout printRenderer, BandRange area, ColumnSegment rv, CellSpanInfo spanCell, int borderLeft, int borderRight, int borderTop, int row, int vcol, int x, int y, int w, int h, Appearance appearance, ref Hashtable imageSpanTable, int groupColumn, ColumnSegmentList activeColumnHeader, int minLeft, int minRight, int minTop, int minBottom, GraphicsState oldG, GridLine vgl, GridLine hgl, bool rightToLeft, Rectangle rectClip, Rectangle r1, bool paintGray, float scaleFactor, Rectangle printArea, ref ExtraRendererSettings extraRendererSettings)
+        private void PrintCell(Graphics g, SheetView activeSheet, int activeRow, int activeCol, FarPoint.PDF.PdfGraphics pdfContext, ColumnSegmentList activeRowHeader, CellLayout printRenderer, BandRange area, ColumnSegment rv, CellSpanInfo spanCell, int borderLeft, int borderRight, int borderTop, int row, int vcol, int x, int y, int w, int h, Appearance appearance, ref Hashtable imageSpanTable, int groupColumn, ColumnSegmentList activeColumnHeader, int minLeft, int minRight, int minTop, int minBottom, GraphicsState oldG, GridLine vgl, GridLine hgl, bool rightToLeft, Rectangle rectClip, Rectangle r1, bool paintGray, float scaleFactor, Rectangle printArea, ref ExtraRendererSettings extraRendererSettings)
         {
             object val;
             IBorder border;

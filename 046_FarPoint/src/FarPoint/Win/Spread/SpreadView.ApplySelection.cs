@@ -415,7 +415,7 @@ namespace FarPoint.Win.Spread
             if (anchor != null && ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).View.SelectionCount > 0)
             {
                 Reference last = ((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).View.GetSelection(((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).View.SelectionCount - 1);
-                view.InvalidateRange2(last.Row, last.Column, last.RowCount, last.ColumnCount);
+                view.InvalidateRangeWithHeaders(last.Row, last.Column, last.RowCount, last.ColumnCount);
                 worksheetView.RemoveAt(((GrapeCity.Spreadsheet.Worksheet)sheet.Worksheet).View.SelectionCount - 1);
             }
             var activeRow = sheet.ActiveRowIndex;
@@ -432,12 +432,12 @@ namespace FarPoint.Win.Spread
                     continue;
                 }
                 worksheetView.AddSelection(range.Row, range.Column, range.Row < 0 ? -1 : range.Row2, range.Column < 0 ? -1 : range.Column2, false, false);
-                view.InvalidateRange2(range.Row, range.Column, range.RowCount, range.ColumnCount);
+                view.InvalidateRangeWithHeaders(range.Row, range.Column, range.RowCount, range.ColumnCount);
             }
             if (activeRange != null)
             {
                 worksheetView.AddSelection(activeRange.Row, activeRange.Column, activeRange.Row < 0 ? -1 : activeRange.Row2, activeRange.Column < 0 ? -1 : activeRange.Column2, true, false);
-                view.InvalidateRange2(activeRange.Row, activeRange.Column, activeRange.RowCount, activeRange.ColumnCount);
+                view.InvalidateRangeWithHeaders(activeRange.Row, activeRange.Column, activeRange.RowCount, activeRange.ColumnCount);
             }
             return activeRange;
         }

@@ -846,7 +846,7 @@ namespace FarPoint.Win.Spread
 					if (cellRangeItem != null && !cellRangeItem.Contains(activeRowIndex, activeColumnIndex))
 					{
 						sheet.Worksheet.View.RemoveAt(i);
-						this.InvalidateRange2(cellRangeItem.Row, cellRangeItem.Column, cellRangeItem.RowCount, cellRangeItem.ColumnCount);
+						this.InvalidateRangeWithHeaders(cellRangeItem.Row, cellRangeItem.Column, cellRangeItem.RowCount, cellRangeItem.ColumnCount);
 					}
 				}
 				selectionModel.SetAnchor(activeRowIndex, activeColumnIndex);

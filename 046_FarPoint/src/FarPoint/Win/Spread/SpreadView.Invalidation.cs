@@ -13,7 +13,7 @@ namespace FarPoint.Win.Spread
         /// repaint. A row or column of -1 stands for the header side of that axis, so a -1 row also
         /// repaints the column header, footer and filter bar cells over the given columns.
         /// </summary>
-        internal void InvalidateRange2(int row, int column, int rowCount, int columnCount)
+        internal void InvalidateRangeWithHeaders(int row, int column, int rowCount, int columnCount)
         {
             SheetView activeSheetView = GetSheetView();
             // The method does nothing when the current sheet view is the same object as

@@ -451,7 +451,7 @@ namespace FarPoint.Win.Spread
                     width = segment.Width;
                     height = band.Count;
                 }
-                IFocusIndicatorRenderer renderer = this.spreadControl.ActiveSkin.FocusIndicatorRenderer != null ? this.spreadControl.ActiveSkin.FocusIndicatorRenderer : focusIndicatorRenderer2;
+                IFocusIndicatorRenderer renderer = this.spreadControl.ActiveSkin.FocusIndicatorRenderer != null ? this.spreadControl.ActiveSkin.FocusIndicatorRenderer : fallbackFocusIndicatorRenderer;
 
                 bool dropIndicatorHandled = false;
                 if (isDragDropActive && !isCopyKeyDown)

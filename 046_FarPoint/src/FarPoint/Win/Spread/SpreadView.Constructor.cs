@@ -345,8 +345,8 @@ namespace FarPoint.Win.Spread
             this.horizontalScrollMode = default(HorizontalScrollMode);
 
             this.focusIndicatorRenderer = defaultFocusIndicatorRenderer;
-            this.focusIndicatorRenderer2 = new DefaultFocusIndicatorRenderer(2);
-            this.focusIndicatorRenderer3 = new DefaultFocusIndicatorRenderer(2);
+            this.fallbackFocusIndicatorRenderer = new DefaultFocusIndicatorRenderer(2);
+            this.spareFocusIndicatorRenderer = new DefaultFocusIndicatorRenderer(2);
 
             sharedState = new Hashtable();
             horizontalScrollBarPolicy = ScrollBarPolicy.Always;

@@ -25,8 +25,8 @@ namespace FarPoint.Win.Spread
         private IErrorIconRenderer errorIconRenderer = new DefaultErrorIconRenderer();
         private FilterBarHeaderIcon filterBarGlyphPainter = new FilterBarHeaderIcon();
         private IFocusIndicatorRenderer focusIndicatorRenderer = defaultFocusIndicatorRenderer;
-        private IFocusIndicatorRenderer focusIndicatorRenderer2 = new DefaultFocusIndicatorRenderer(2);
-        private IFocusIndicatorRenderer focusIndicatorRenderer3 = new DefaultFocusIndicatorRenderer(2);
+        private IFocusIndicatorRenderer fallbackFocusIndicatorRenderer = new DefaultFocusIndicatorRenderer(2);
+        private IFocusIndicatorRenderer spareFocusIndicatorRenderer = new DefaultFocusIndicatorRenderer(2);
         private Rectangle clipBounds = Rectangle.Empty;
         private Hashtable sharedState = new Hashtable();
         private ScrollBarPolicy horizontalScrollBarPolicy = ScrollBarPolicy.Always;

@@ -355,8 +355,8 @@ namespace FarPoint.Win.Spread
             tpt.verticalScrollMode = verticalScrollMode;
             tpt.horizontalScrollMode = horizontalScrollMode;
             tpt.focusIndicatorRenderer = defaultFocusIndicatorRenderer;
-            tpt.focusIndicatorRenderer2 = focusIndicatorRenderer2;
-            tpt.focusIndicatorRenderer3 = focusIndicatorRenderer3;
+            tpt.fallbackFocusIndicatorRenderer = fallbackFocusIndicatorRenderer;
+            tpt.spareFocusIndicatorRenderer = spareFocusIndicatorRenderer;
 
             tpt.sharedState = new Hashtable();
             tpt.horizontalScrollBarPolicy = horizontalScrollBarPolicy;

@@ -149,7 +149,7 @@ namespace FarPoint.Win.Spread
                         bool flag26 = false;
                         bool flag27 = false;
                         bool flag28 = false;
-                        if (!this.drawMoveMarkers && (this.columnGroupBar || this.columnIndicatorActive) && (this.focusIndicatorRenderer2 != null))
+                        if (!this.drawMoveMarkers && (this.columnGroupBar || this.columnIndicatorActive) && (this.fallbackFocusIndicatorRenderer != null))
                         {
                             if (this.columnGroupBar)
                             {
@@ -256,7 +256,7 @@ namespace FarPoint.Win.Spread
                                             rectangle2.Y = rectangle2.Y + topOffset;
                                             rectangle2.Height = rectangle2.Height - topOffset;
                                         }
-                                        this.focusIndicatorRenderer2.Paint(a, rectangle2.X, rectangle2.Y, rectangle2.Width, rectangle2.Height, flag25, flag26, flag27, flag28);
+                                        this.fallbackFocusIndicatorRenderer.Paint(a, rectangle2.X, rectangle2.Y, rectangle2.Width, rectangle2.Height, flag25, flag26, flag27, flag28);
                                     }
                                 }
                             }

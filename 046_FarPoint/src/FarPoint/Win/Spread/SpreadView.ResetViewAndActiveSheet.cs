@@ -131,8 +131,8 @@ namespace FarPoint.Win.Spread
             this.defaultNoteRenderer = new DefaultNoteIndicatorRenderer();
             this.errorIconRenderer = new DefaultErrorIconRenderer();
             this.StopPaintTimer();
-            this.focusIndicatorRenderer2 = new DefaultFocusIndicatorRenderer(2);
-            this.focusIndicatorRenderer3 = new DefaultFocusIndicatorRenderer(2);
+            this.fallbackFocusIndicatorRenderer = new DefaultFocusIndicatorRenderer(2);
+            this.spareFocusIndicatorRenderer = new DefaultFocusIndicatorRenderer(2);
             this.horizontalScrollBarPolicy = ScrollBarPolicy.Always;
             this.scrollBarPolicy = ScrollBarPolicy.Always;
             this.trackPolicy = FarPoint.Win.Spread.ScrollBarTrackPolicy.Off;

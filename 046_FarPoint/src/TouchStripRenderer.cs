@@ -408,11 +408,11 @@ internal class SpreadTouchStripRenderer : ToolStripRenderer
 internal class RangeDragOutline
 {
 
-    private Control m_ctl;
-    private int m_l;
-    private int m_t;
-    private int m_w;
-    private int m_h;
+    private Control m_control;
+    private int m_left;
+    private int m_top;
+    private int m_width;
+    private int m_height;
     private int m_minX;
     private int m_minY;
     private int m_maxX;
@@ -427,13 +427,13 @@ internal class RangeDragOutline
     public RangeDragOutline(Control ctl, int x, int y, int w, int h,
       int minX, int minY, int maxX, int maxY)
     {
-        m_ctl = ctl;
+        m_control = ctl;
         // Clamps the starting position like SetLeft and SetTop do, so Left and Top are always
         // within range.
-        m_l = Math.Max(minX, Math.Min(x, maxX));
-        m_t = Math.Max(minY, Math.Min(y, maxY));
-        m_w = w;
-        m_h = h;
+        m_left = Math.Max(minX, Math.Min(x, maxX));
+        m_top = Math.Max(minY, Math.Min(y, maxY));
+        m_width = w;
+        m_height = h;
         m_minX = minX;
         m_minY = minY;
         m_maxX = maxX;
@@ -461,7 +461,7 @@ internal class RangeDragOutline
     {
         get
         {
-            return m_l;
+            return m_left;
         }
     }
 
@@ -469,7 +469,7 @@ internal class RangeDragOutline
     {
         get
         {
-            return m_t;
+            return m_top;
         }
     }
 
@@ -477,7 +477,7 @@ internal class RangeDragOutline
     {
         get
         {
-            return m_w;
+            return m_width;
         }
     }
 
@@ -485,7 +485,7 @@ internal class RangeDragOutline
     {
         get
         {
-            return m_h;
+            return m_height;
         }
     }
 
@@ -531,10 +531,10 @@ internal class RangeDragOutline
 
     private void InvertRectangle()
     {
-        Rectangle rect = m_ctl.RectangleToScreen(new Rectangle(m_l, m_t, m_w, m_h));
+        Rectangle rect = m_control.RectangleToScreen(new Rectangle(m_left, m_top, m_width, m_height));
         // Intersects with every ancestor's client area so the inversion never spills outside
         // visible parent windows.
-        for (Control p = m_ctl; p != null; p = p.Parent)
+        for (Control p = m_control; p != null; p = p.Parent)
         {
             rect.Intersect(p.RectangleToScreen(p.ClientRectangle));
         }
@@ -553,8 +553,8 @@ internal class RangeDragOutline
             if (m_reversibleControl == null)
             {
                 m_reversibleControl = new SpreadMouseOverlay();
-                m_ctl.Controls.Add(this.m_reversibleControl);
-                m_reversibleControl.SetBounds(m_l, m_t, m_w, m_h);
+                m_control.Controls.Add(this.m_reversibleControl);
+                m_reversibleControl.SetBounds(m_left, m_top, m_width, m_height);
 
                 m_reversibleControl.BringToFront();
 
@@ -565,7 +565,7 @@ internal class RangeDragOutline
         {
             // Finishes pending paints first so they don't overwrite the inverted area and leave
             // traces.
-            m_ctl.Update();
+            m_control.Update();
             InvertRectangle();
         }
     }
@@ -575,12 +575,12 @@ internal class RangeDragOutline
         x = Math.Max(m_minX, Math.Min(x, m_maxX));
         // Nothing happens when the clamped value doesn't change, so IsMoved stays false for moves
         // held against a limit.
-        if (m_l != x)
+        if (m_left != x)
         {
 
             if (oldVersion >= framework45Version)
             {
-                m_l = x;
+                m_left = x;
                 m_moved = true;
 
                 UpdateOverlay();
@@ -591,7 +591,7 @@ internal class RangeDragOutline
                 // Erases the old outline, moves, then draws the new one; changing this order
                 // leaves stale inverted pixels.
                 InvertRectangle();
-                m_l = x;
+                m_left = x;
                 m_moved = true;
                 InvertRectangle();
             }
@@ -601,11 +601,11 @@ internal class RangeDragOutline
     public void SetTop(int y)
     {
         y = Math.Max(m_minY, Math.Min(y, m_maxY));
-        if (m_t != y)
+        if (m_top != y)
         {
             if (oldVersion >= framework45Version)
             {
-                m_t = y;
+                m_top = y;
                 m_moved = true;
 
                 UpdateOverlay();
@@ -614,7 +614,7 @@ internal class RangeDragOutline
             else
             {
                 InvertRectangle();
-                m_t = y;
+                m_top = y;
                 m_moved = true;
                 InvertRectangle();
             }
@@ -628,7 +628,7 @@ internal class RangeDragOutline
             if (m_reversibleControl != null)
             {
                 // Removes the overlay from the control without disposing it.
-                m_ctl.Controls.Remove(m_reversibleControl);
+                m_control.Controls.Remove(m_reversibleControl);
             }
             return;
         }
@@ -642,14 +642,14 @@ internal class RangeDragOutline
     {
         if (m_reversibleControl != null)
         {
-            if (m_reversibleControl.Parent != m_ctl)
+            if (m_reversibleControl.Parent != m_control)
             {
-                m_ctl.Controls.Add(m_reversibleControl);
+                m_control.Controls.Add(m_reversibleControl);
             }
-            m_reversibleControl.SetBounds(m_l, m_t, m_w, m_h);
+            m_reversibleControl.SetBounds(m_left, m_top, m_width, m_height);
 
             // Repaints right away so the overlay keeps up with the pointer during the drag.
-            m_ctl.Update();
+            m_control.Update();
         }
     }
 }

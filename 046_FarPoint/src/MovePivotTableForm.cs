@@ -10,7 +10,7 @@ using CalcEngine = GrapeCity.CalcEngine;
 
 internal class MovePivotTableForm : ModelessFormBase
 {
-    private IPivotTable m_pt;
+    private IPivotTable m_pivotTable;
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
     private System.Windows.Forms.Label lblWorksheet;
@@ -86,8 +86,8 @@ internal class MovePivotTableForm : ModelessFormBase
         ws.View.GetActiveCell(out row, out col);
         // The pivot table is taken from the active cell, so the dialog assumes the active cell is
         // inside a pivot table.
-        m_pt = ws.Cells[row, col].PivotTable;
-        var location = m_pt.Location;
+        m_pivotTable = ws.Cells[row, col].PivotTable;
+        var location = m_pivotTable.Location;
         var address = UIHelper.GetAddress(location, false, wb.FormulaEngine.IsA1Reference);
         txtLocation.TextBox.Text = address;
     }
@@ -164,8 +164,8 @@ internal class MovePivotTableForm : ModelessFormBase
                             // new top-left. For a 10-row, 4-column table at row 5, column 2, the
                             // corner is row 14, column 5, and both must be below the sheet's row
                             // and column counts.
-                            var refBottomRow = refTopRow + (this.m_pt.TableRange1 is null ? 0 : this.m_pt.TableRange1.RowCount - 1);
-                            var refBottomCol = refTopCol + this.m_pt.TableRange2.ColumnCount - 1;
+                            var refBottomRow = refTopRow + (this.m_pivotTable.TableRange1 is null ? 0 : this.m_pivotTable.TableRange1.RowCount - 1);
+                            var refBottomCol = refTopCol + this.m_pivotTable.TableRange2.ColumnCount - 1;
                             if (refBottomRow >= refSheet.RowCount || refBottomCol >= refSheet.ColumnCount)
                             {
                                 message = string.Format(resources.GetString("DoesNotFitOnTheSheet.Text"));
@@ -174,19 +174,19 @@ internal class MovePivotTableForm : ModelessFormBase
                             }
                             else
                             {
-                                if (this.m_pt.Location.Worksheet == refSheet)
+                                if (this.m_pivotTable.Location.Worksheet == refSheet)
                                 {
                                     // An unchanged top-left on the same sheet means no move, so
                                     // the form closes and nothing happens.
-                                    if (this.m_pt.Location.Range.Row == refTopRow && this.m_pt.Location.Range.Column == refTopCol)
+                                    if (this.m_pivotTable.Location.Range.Row == refTopRow && this.m_pivotTable.Location.Range.Column == refTopCol)
                                     {
                                         this.Close();
                                         return false;//if user doesn't change location, do nothing
                                     }
                                     //checking if overlapping
-                                    var firstRange = this.m_pt.TableRange1;
+                                    var firstRange = this.m_pivotTable.TableRange1;
                                     if (firstRange is null)
-                                        firstRange = this.m_pt.TableRange2;
+                                        firstRange = this.m_pivotTable.TableRange2;
                                     var oldRange = new Reference(firstRange.Row, firstRange.Column, firstRange.Row2, firstRange.Column2);
                                     bool isOverlapping = oldRange.Contains(refTopRow, refTopCol);
                                     // On the same sheet, a target inside the table's own range, or

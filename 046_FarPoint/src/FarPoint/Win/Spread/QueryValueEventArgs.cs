@@ -14,18 +14,18 @@ namespace FarPoint.Win.Spread
     /// </summary>
     public class QueryValueEventArgs : EventArgs
     {
-    	string _n;
-    	object _r;
+    	string _customName;
+    	object _result;
 
            /// <summary>
            /// Constructor.
            /// </summary>
     	public QueryValueEventArgs(string customName)
     	{
-    		_n = customName;
+    		_customName = customName;
     		// Result starts as null until a handler assigns it, so a caller reading it must treat
     		// null as "no handler supplied a value".
-    		_r = null;
+    		_result = null;
     	}
     	/// <summary>
            /// name
@@ -34,7 +34,7 @@ namespace FarPoint.Win.Spread
     	{
     		get
     		{
-    			return _n;
+    			return _customName;
     		}
     	}
     	/// <summary>
@@ -44,11 +44,11 @@ namespace FarPoint.Win.Spread
     	{
     		get
     		{
-    			return _r;
+    			return _result;
     		}
     		set
     		{
-    			_r = value;
+    			_result = value;
     		}
     	}
     }

@@ -166,9 +166,9 @@ namespace FarPoint.Win.Spread
         {
             if (view != null && view.Worksheet != null)
             {
-                List<ConditionalFormatting> p_b = this.Formattings;
+                List<ConditionalFormatting> formattings = this.Formattings;
                 this.sheetView = view;
-                foreach (ConditionalFormatting current in p_b)
+                foreach (ConditionalFormatting current in formattings)
                 {
                     current.AttachToSheet(view, updateRules, isLoading);
                 }

@@ -40,9 +40,9 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        DefaultSheetSelectionModel m_val = new DefaultSheetSelectionModel(this.worksheet);
-                        m_val.CopySelectionsFrom((DefaultSheetSelectionModel)value);
-                        selectionModel = documentModels.SelectionModel2 = m_val;
+                        DefaultSheetSelectionModel selectionCopy = new DefaultSheetSelectionModel(this.worksheet);
+                        selectionCopy.CopySelectionsFrom((DefaultSheetSelectionModel)value);
+                        selectionModel = documentModels.SelectionModel2 = selectionCopy;
                     }
                     ((DefaultSheetSelectionModel)selectionModel).Changed += new SheetSelectionModelEventHandler(OnSelectionModelChanged);
                 }
@@ -193,13 +193,13 @@ namespace FarPoint.Win.Spread
                 var e = m.GetEnumerator(row, column, rowCount, columnCount);
                 while (e != null && e.MoveNext())
                 {
-                    CellRange m_ran = (CellRange)e.Current;
+                    CellRange spanRange = (CellRange)e.Current;
                     int oldRowCount = rowCount;
                     int oldcolumnCount = columnCount;
                     // Growing the range can pull in spans that the old enumerator never covered,
                     // so the enumeration restarts over the enlarged bounds whenever either count
                     // changes. This repeats until a full pass adds nothing.
-                    ExpandRangeForSpan(result, m_ran, ref row, ref column, ref rowCount, ref columnCount);
+                    ExpandRangeForSpan(result, spanRange, ref row, ref column, ref rowCount, ref columnCount);
                     if (oldcolumnCount != columnCount || oldRowCount != rowCount)
                     {
                         e = m.GetEnumerator(row, column, rowCount, columnCount);
@@ -552,9 +552,9 @@ namespace FarPoint.Win.Spread
                     }
                     else
                     {
-                        DefaultSheetSpanModel m_val = new DefaultSheetSpanModel(this.worksheet);
-                        m_val.TransferSpans(((DefaultSheetSpanModel)value).Sheet);
-                        spanModel = documentModels.SpanModel2 = m_val;
+                        DefaultSheetSpanModel spanCopy = new DefaultSheetSpanModel(this.worksheet);
+                        spanCopy.TransferSpans(((DefaultSheetSpanModel)value).Sheet);
+                        spanModel = documentModels.SpanModel2 = spanCopy;
                     }
 
                 }

@@ -754,15 +754,15 @@ namespace FarPoint.Win.Spread
 
         internal bool TryGetRowGroupCenter(int row, int viewportIndex, out int center)
         {
-            RowSegmentList _array = GetRowPane(viewportIndex, true);
-            BandRange _i = _array.GetSegment(row);
-            bool _result = (_i != null) && (_i.Count != 0);
-            if (_result)
+            RowSegmentList pane = GetRowPane(viewportIndex, true);
+            BandRange segment = pane.GetSegment(row);
+            bool hasSegment = (segment != null) && (segment.Count != 0);
+            if (hasSegment)
             {
                 // Centers a group-level-wide glyph inside the row's span. Example: Start 100,
                 // Count 30 and level width 18 give 100 + (30 - 18) / 2 = 106. A row shorter than
                 // the level width gives a negative offset, so the glyph starts above the row.
-                center = _i.Start + (_i.Count - GetGroupLevelWidth()) / 2;
+                center = segment.Start + (segment.Count - GetGroupLevelWidth()) / 2;
             }
             else
             {
@@ -770,56 +770,56 @@ namespace FarPoint.Win.Spread
                 // that is not in the pane and a zero-height row are treated alike.
                 center = int.MinValue;
             }
-            return _result;
+            return hasSegment;
         }
 
         internal bool TryGetColumnGroupCenter(int column, int viewportIndex, out int center)
         {
-            ColumnSegmentList _array = GetColumnPane(viewportIndex, true);
-            ColumnSegment _i = _array.GetSegment(column);
-            bool _result = (_i != null) && (_i.Width != 0);
-            if (_result)
+            ColumnSegmentList pane = GetColumnPane(viewportIndex, true);
+            ColumnSegment segment = pane.GetSegment(column);
+            bool hasSegment = (segment != null) && (segment.Width != 0);
+            if (hasSegment)
             {
                 // Same centering as for rows, across the column's width. Example: Start 200, Width
                 // 60 and level width 18 give 200 + 21 = 221.
-                center = _i.Start + (_i.Width - GetGroupLevelWidth()) / 2;
+                center = segment.Start + (segment.Width - GetGroupLevelWidth()) / 2;
             }
             else
             {
                 center = int.MinValue;
             }
-            return _result;
+            return hasSegment;
         }
 
         private bool TryGetGroupRectangle(int index, bool isRow, int viewportIndex, out Rectangle bounds)
         {
-            GridLayout2 _w = GetViewportLayout(true);
+            GridLayout2 layout = GetViewportLayout(true);
             if (isRow)
             {
-                RowSegmentList _array = GetRowPane(viewportIndex, true);
-                BandRange _i = _array.GetSegment(index);
-                if (_i == null)
+                RowSegmentList pane = GetRowPane(viewportIndex, true);
+                BandRange segment = pane.GetSegment(index);
+                if (segment == null)
                 {
                     bounds = default(Rectangle);
                     return false;
                 }
                 // The row outline bar starts at the column band's left edge and is as wide as the
                 // whole row outline area, not one level.
-                bounds = new Rectangle(_w.ColumnBandLeft, _i.Start, GetRowRangeGroupWidth(), _i.Count);
+                bounds = new Rectangle(layout.ColumnBandLeft, segment.Start, GetRowRangeGroupWidth(), segment.Count);
                 return true;
             }
             else
             {
-                ColumnSegmentList _array = GetColumnPane(viewportIndex, true);
-                ColumnSegment _i = _array.GetSegment(index);
-                if (_i == null)
+                ColumnSegmentList pane = GetColumnPane(viewportIndex, true);
+                ColumnSegment segment = pane.GetSegment(index);
+                if (segment == null)
                 {
                     bounds = default(Rectangle);
                     return false;
                 }
                 // The column outline bar starts at the row band's top and is as tall as the whole
                 // column outline area.
-                bounds = new Rectangle(_i.Start, _w.RowBandTop, _i.Width, GetColumnRangeGroupHeight());
+                bounds = new Rectangle(segment.Start, layout.RowBandTop, segment.Width, GetColumnRangeGroupHeight());
                 return true;
             }
         }
@@ -833,78 +833,78 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private bool TryFindRowGroupEdge(RangeGroupInfo group, int index, int viewportIndex, out int position, bool forward)
         {
-            int _idx = -1;
-            RowSegmentList _array = GetRowPane(viewportIndex, true);
-            int _sidx = forward ? group.Start : group.End;
-            int _eidx = forward ? group.End + 1 : group.Start - 1;
-            int _dir = forward ? 1 : -1;
+            int foundIndex = -1;
+            RowSegmentList pane = GetRowPane(viewportIndex, true);
+            int startIndex = forward ? group.Start : group.End;
+            int endIndex = forward ? group.End + 1 : group.Start - 1;
+            int step = forward ? 1 : -1;
             // An inverted group (Start greater than End) skips the scan and reports not found.
             if (group.Start <= group.End)
             {
                 // The bound runs to End + 1 or Start - 1, so a group whose own rows are all hidden
                 // can still take its edge from the neighbouring row.
-                for (int i = _sidx; forward ? (i <= _eidx) : (i >= _eidx); i += _dir)
+                for (int i = startIndex; forward ? (i <= endIndex) : (i >= endIndex); i += step)
                 {
-                    BandRange _i = _array.GetSegment(i);
-                    if (_i != null && _i.Count != 0)
+                    BandRange segment = pane.GetSegment(i);
+                    if (segment != null && segment.Count != 0)
                     {
-                        _idx = i;
+                        foundIndex = i;
                         break;
                     }
                 }
             }
-            if (_idx < 0)
+            if (foundIndex < 0)
             {
                 position = -1;
                 return false;
             }
             else
             {
-                BandRange _i = _array.GetSegment(_idx);
-                position = _i.Start + (forward ? 0 : _i.Count);
-                return _idx == index;
+                BandRange segment = pane.GetSegment(foundIndex);
+                position = segment.Start + (forward ? 0 : segment.Count);
+                return foundIndex == index;
             }
         }
 
         private bool TryFindColumnGroupEdge(RangeGroupInfo group, int index, int viewportIndex, out int position, bool forward)
         {
-            ColumnSegmentList _array = GetColumnPane(viewportIndex, true);
-            int _idx = -1;
-            int _sidx = forward ? group.Start : group.End;
-            int _eidx = forward ? group.End + 1 : group.Start - 1;
-            int _dir = forward ? 1 : -1;
+            ColumnSegmentList pane = GetColumnPane(viewportIndex, true);
+            int foundIndex = -1;
+            int startIndex = forward ? group.Start : group.End;
+            int endIndex = forward ? group.End + 1 : group.Start - 1;
+            int step = forward ? 1 : -1;
             if (group.Start <= group.End)
             {
-                for (int i = _sidx; forward ? (i <= _eidx) : (i >= _eidx); i += _dir)
+                for (int i = startIndex; forward ? (i <= endIndex) : (i >= endIndex); i += step)
                 {
-                    ColumnSegment _i = _array.GetSegment(i);
-                    if (_i != null && _i.Width != 0)
+                    ColumnSegment segment = pane.GetSegment(i);
+                    if (segment != null && segment.Width != 0)
                     {
-                        _idx = i;
+                        foundIndex = i;
                         break;
                     }
                 }
             }
-            if (_idx < 0)
+            if (foundIndex < 0)
             {
                 position = -1;
                 return false;
             }
             else
             {
-                ColumnSegment _i = _array.GetSegment(_idx);
+                ColumnSegment segment = pane.GetSegment(foundIndex);
                 // The edge is Start when the scan direction matches the reading direction and
                 // Start + Width otherwise. Going forward in right-to-left, the leading edge of a
                 // column is its right side.
                 if (!(IsLeftToRight() ^ forward))
                 {
-                    position = _i.Start;
+                    position = segment.Start;
                 }
                 else
                 {
-                    position = _i.Start + _i.Width;
+                    position = segment.Start + segment.Width;
                 }
-                return _idx == index;
+                return foundIndex == index;
             }
         }
 
@@ -915,132 +915,132 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private int GetRowGroupEdge(RangeGroupInfo group, int viewportIndex, out bool found, bool forward)
         {
-            bool _b = false;
-            int _r = int.MinValue;
-            RowSegmentList _array = GetRowPane(viewportIndex, true);
-            RowSegmentList _array2 = GetCachedRowPane(viewportIndex);
-            int _eidx = forward ? group.End + 1 : group.Start - 1;
-            BandRange _i = _array.GetSegment(_eidx);
+            bool hasEdge = false;
+            int edge = int.MinValue;
+            RowSegmentList pane = GetRowPane(viewportIndex, true);
+            RowSegmentList cachedPane = GetCachedRowPane(viewportIndex);
+            int endIndex = forward ? group.End + 1 : group.Start - 1;
+            BandRange segment = pane.GetSegment(endIndex);
             SheetView _sheetView = GetSheetView();
             // The neighbouring row is outside the pane, so the edge is taken from the last segment
             // (forward) or first segment (backward) in the pane when the neighbour lies beyond it.
-            if (_i == null)
+            if (segment == null)
             {
-                BandRange _i2 = forward ? _array.GetBottommost(true) : _array.GetTopmost(true);
-                if (_i2 != null)
+                BandRange edgeSegment = forward ? pane.GetBottommost(true) : pane.GetTopmost(true);
+                if (edgeSegment != null)
                 {
-                    if (forward && _eidx >= _i2.Origin || !forward && _eidx <= _i2.Origin)
+                    if (forward && endIndex >= edgeSegment.Origin || !forward && endIndex <= edgeSegment.Origin)
                     {
                         // For an expanded row, the cached pane may hold the segment with its
                         // expanded extent. That segment replaces the plain one so the line reaches
                         // past the child content.
-                        if (_sheetView != null && _sheetView.IsRowExpanded(_i2.Origin) && _array2 != null)
+                        if (_sheetView != null && _sheetView.IsRowExpanded(edgeSegment.Origin) && cachedPane != null)
                         {
-                            for (int i = 0; i < _array2.Count; i++)
+                            for (int i = 0; i < cachedPane.Count; i++)
                             {
-                                if (_array2[i] != null && _array2[i].Origin == _i2.Origin)
+                                if (cachedPane[i] != null && cachedPane[i].Origin == edgeSegment.Origin)
                                 {
-                                    _i2 = _array2[i];
+                                    edgeSegment = cachedPane[i];
                                     break;
                                 }
                             }
                         }
                         // Going forward the edge includes the segment's Trailing extent, so the
                         // line covers whatever follows the row's own height.
-                        _r = _i2.Start + (forward ? (_i2.Count + _i2.Trailing) : 0);
-                        _b = true;
+                        edge = edgeSegment.Start + (forward ? (edgeSegment.Count + edgeSegment.Trailing) : 0);
+                        hasEdge = true;
                     }
                     else
                     {
                         // The neighbour lies before the pane's edge segment, so the group's own
                         // end row (or start row going backward) serves as the anchor.
-                        _i2 = _array.GetSegment(forward ? group.End : group.Start);
-                        if (_i2 != null)
+                        edgeSegment = pane.GetSegment(forward ? group.End : group.Start);
+                        if (edgeSegment != null)
                         {
-                            _r = _i2.Start + (forward ? (_i2.Count + _i2.Trailing) : 0);
-                            _b = true;
+                            edge = edgeSegment.Start + (forward ? (edgeSegment.Count + edgeSegment.Trailing) : 0);
+                            hasEdge = true;
                         }
                     }
                 }
             }
-            else if (_i.Count == 0)
+            else if (segment.Count == 0)
             {
                 // The neighbouring row is hidden (zero height), so the group's own boundary row
                 // supplies the edge. If that row is also outside the pane, the hidden row's Start
                 // is used.
-                BandRange _i2 = _array.GetSegment(forward ? group.End : group.Start);
-                if (_i2 != null)
+                BandRange edgeSegment = pane.GetSegment(forward ? group.End : group.Start);
+                if (edgeSegment != null)
                 {
-                    _r = _i2.Start + (forward ? (_i2.Count + _i2.Trailing) : 0);
+                    edge = edgeSegment.Start + (forward ? (edgeSegment.Count + edgeSegment.Trailing) : 0);
                 }
                 else
                 {
-                    _r = _i.Start;
+                    edge = segment.Start;
                 }
-                _b = true;
+                hasEdge = true;
             }
             else
             {
                 // A visible neighbour: the line stops at its near edge, then moves toward the
                 // neighbour's center by half the slack when the row is at least one level wide.
                 // Example: forward, Start 300, Count 40 and level width 18 give 300 + 11 = 311.
-                _r = _i.Start + (forward ? 0 : _i.Count);
-                if (_i.Count >= GetGroupLevelWidth())
+                edge = segment.Start + (forward ? 0 : segment.Count);
+                if (segment.Count >= GetGroupLevelWidth())
                 {
-                    _r += (_i.Count - GetGroupLevelWidth()) / 2 * (forward ? 1 : -1);
+                    edge += (segment.Count - GetGroupLevelWidth()) / 2 * (forward ? 1 : -1);
                 }
-                _b = true;
+                hasEdge = true;
             }
-            found = _b;
-            return _r;
+            found = hasEdge;
+            return edge;
         }
 
         private int GetColumnGroupEdge(RangeGroupInfo group, int viewportIndex, out bool found, bool forward)
         {
-            int _r = int.MinValue;
-            bool _b = false;
-            ColumnSegmentList _array = GetColumnPane(viewportIndex, true);
-            int _eidx = forward ? group.End + 1 : group.Start - 1;
-            ColumnSegment _i = _array.GetSegment(_eidx);
-            if (_i == null)
+            int edge = int.MinValue;
+            bool hasEdge = false;
+            ColumnSegmentList pane = GetColumnPane(viewportIndex, true);
+            int endIndex = forward ? group.End + 1 : group.Start - 1;
+            ColumnSegment segment = pane.GetSegment(endIndex);
+            if (segment == null)
             {
                 // The same as the row version, but "last" and "first" follow reading direction: a
                 // forward search in right-to-left takes the first segment.
-                ColumnSegment _i2 = !(IsLeftToRight() ^ forward) ? _array.GetRightmost(true) : _array.GetLeftmost(true);
-                if (_i2 != null)
+                ColumnSegment edgeSegment = !(IsLeftToRight() ^ forward) ? pane.GetRightmost(true) : pane.GetLeftmost(true);
+                if (edgeSegment != null)
                 {
                     // This test compares End + 1 in both directions and has no Trailing term,
                     // unlike the row version.
-                    if (group.End + 1 >= _i2.Index)
+                    if (group.End + 1 >= edgeSegment.Index)
                     {
-                        _r = !(IsLeftToRight() ^ forward) ? (_i2.Start + _i2.Width) : _i2.Start;
-                        _b = true;
+                        edge = !(IsLeftToRight() ^ forward) ? (edgeSegment.Start + edgeSegment.Width) : edgeSegment.Start;
+                        hasEdge = true;
                     }
                     else
                     {
-                        _i2 = _array.GetSegment(forward ? group.End : group.Start);
-                        if (_i2 != null)
+                        edgeSegment = pane.GetSegment(forward ? group.End : group.Start);
+                        if (edgeSegment != null)
                         {
                             // This branch picks the right edge in left-to-right and the left edge
                             // otherwise, whatever the direction.
-                            _r = (IsLeftToRight() ? (_i2.Start + _i2.Width) : _i2.Start);
-                            _b = true;
+                            edge = (IsLeftToRight() ? (edgeSegment.Start + edgeSegment.Width) : edgeSegment.Start);
+                            hasEdge = true;
                         }
                     }
                 }
             }
-            else if (_i.Width == 0)
+            else if (segment.Width == 0)
             {
-                ColumnSegment _i2 = _array.GetSegment(forward ? group.End : group.Start);
-                if (_i2 != null)
+                ColumnSegment edgeSegment = pane.GetSegment(forward ? group.End : group.Start);
+                if (edgeSegment != null)
                 {
-                    _r = !(IsLeftToRight() ^ forward) ? (_i2.Start + _i2.Width) : _i2.Start;
+                    edge = !(IsLeftToRight() ^ forward) ? (edgeSegment.Start + edgeSegment.Width) : edgeSegment.Start;
                 }
                 else
                 {
-                    _r = _i.Start;
+                    edge = segment.Start;
                 }
-                _b = true;
+                hasEdge = true;
             }
             else
             {
@@ -1050,24 +1050,24 @@ namespace FarPoint.Win.Spread
                 // direction.
                 if (!(IsLeftToRight() ^ forward))
                 {
-                    _r = _i.Start;
-                    if (GetGroupLevelWidth() <= _i.Width)
+                    edge = segment.Start;
+                    if (GetGroupLevelWidth() <= segment.Width)
                     {
-                        _r += (_i.Width - GetGroupLevelWidth()) / 2;
+                        edge += (segment.Width - GetGroupLevelWidth()) / 2;
                     }
                 }
                 else
                 {
-                    _r = _i.Start + _i.Width - 1;
-                    if (GetGroupLevelWidth() <= _i.Width)
+                    edge = segment.Start + segment.Width - 1;
+                    if (GetGroupLevelWidth() <= segment.Width)
                     {
-                        _r -= (_i.Width - GetGroupLevelWidth()) / 2;
+                        edge -= (segment.Width - GetGroupLevelWidth()) / 2;
                     }
                 }
-                _b = true;
+                hasEdge = true;
             }
-            found = _b;
-            return _r;
+            found = hasEdge;
+            return edge;
         }
 
         internal int GetGroupLevelWidth() => GetScaledGroupLevelWidth(GetSheetView());
@@ -1132,13 +1132,13 @@ namespace FarPoint.Win.Spread
         {
             if ((this.ShowOutline & RowCol.Columns) != 0)
             {
-                int _c = (sheet == null) ? 0 : ((IRangeGroupSupport)sheet).GetRangeGroupLevels(false);
+                int levels = (sheet == null) ? 0 : ((IRangeGroupSupport)sheet).GetRangeGroupLevels(false);
                 // Same sizing rule as the row bar: (levels + 1) * level width + 2, or 0 when there
                 // are no levels or columns are not outlined.
-                _c = (_c == 0) ? 0 : (_c + 1);
-                if (_c != 0)
+                levels = (levels == 0) ? 0 : (levels + 1);
+                if (levels != 0)
                 {
-                    return 2 + _c * this.GetGroupLevelWidth();
+                    return 2 + levels * this.GetGroupLevelWidth();
                 }
                 return 0;
             }
@@ -1147,24 +1147,24 @@ namespace FarPoint.Win.Spread
 
         internal int GetColumnGroupBarY()
         {
-            GridLayout2 _w = GetViewportLayout(true);
+            GridLayout2 layout = GetViewportLayout(true);
             // Places a level-wide glyph in the vertical middle of the content area below the
             // column outline bar.
-            return _w.RowBandTop + this.GetColumnRangeGroupHeight() + (_w.ContentHeight - this.GetGroupLevelWidth()) / 2;
+            return layout.RowBandTop + this.GetColumnRangeGroupHeight() + (layout.ContentHeight - this.GetGroupLevelWidth()) / 2;
         }
 
         private int GetGroupLinePosition(RangeGroupInfo group)
         {
-            GridLayout2 _w = GetViewportLayout(true);
+            GridLayout2 layout = GetViewportLayout(true);
             // One slot per level below RowBandTop + 1, with a 5-pixel mark centered in the slot.
             // Example: level 2 and width 18 give top + 1 + 18 + 6.
-            return _w.RowBandTop + 1 + (group.Level - 1) * GetGroupLevelWidth() + (GetGroupLevelWidth() - 5) / 2;
+            return layout.RowBandTop + 1 + (group.Level - 1) * GetGroupLevelWidth() + (GetGroupLevelWidth() - 5) / 2;
         }
 
         internal int GetGroupLevelPosition(int level)
         {
-            GridLayout2 _w = GetViewportLayout(true);
-            return _w.RowBandTop + 1 + (level - 1) * GetGroupLevelWidth();
+            GridLayout2 layout = GetViewportLayout(true);
+            return layout.RowBandTop + 1 + (level - 1) * GetGroupLevelWidth();
         }
 
         /// <summary>
@@ -1173,7 +1173,7 @@ namespace FarPoint.Win.Spread
         /// </summary>
         private int GetOutermostGroupPosition(RangeGroupInfo group, bool atEnd)
         {
-            GridLayout2 _w = GetViewportLayout(true);
+            GridLayout2 layout = GetViewportLayout(true);
             if (group.Parent != null)
             {
                 if (atEnd && group.End == group.Parent.End || !atEnd && group.Start == group.Parent.Start)
@@ -1181,13 +1181,13 @@ namespace FarPoint.Win.Spread
                     return this.GetOutermostGroupPosition(group.Parent, atEnd);
                 }
             }
-            return _w.RowBandTop + 1 + (group.Level - 1) * GetGroupLevelWidth();
+            return layout.RowBandTop + 1 + (group.Level - 1) * GetGroupLevelWidth();
         }
 
         internal int GetRowGroupBarX()
         {
-            GridLayout2 _w = GetViewportLayout(true);
-            return _w.LeftEdge + (_w.ContentWidth - this.GetGroupLevelWidth()) / 2;
+            GridLayout2 layout = GetViewportLayout(true);
+            return layout.LeftEdge + (layout.ContentWidth - this.GetGroupLevelWidth()) / 2;
         }
         #endregion
     }

@@ -1278,7 +1278,7 @@ namespace FarPoint.Win.Spread.Model
         /// </summary>
         internal class CellRangeEnumerator : System.Collections.IEnumerator
         {
-            private IEnumerator<GrapeCity.Spreadsheet.Reference> _ie;
+            private IEnumerator<GrapeCity.Spreadsheet.Reference> _enumerator;
             private DefaultSheetSpanModel _spanModel;
             // state
             private int _row;
@@ -1315,9 +1315,9 @@ namespace FarPoint.Win.Spread.Model
             private void Enumerate()
             {
                 if (_spanModel.Sheet == null)
-                    _ie = _spanModel.MergedCells.Find(_row, _column, _row2, _column2).GetEnumerator();
+                    _enumerator = _spanModel.MergedCells.Find(_row, _column, _row2, _column2).GetEnumerator();
                 else
-                    _ie = _spanModel.Sheet.LayoutManager.FindMergedCell(_row, _column, _row2, _column2).GetEnumerator();
+                    _enumerator = _spanModel.Sheet.LayoutManager.FindMergedCell(_row, _column, _row2, _column2).GetEnumerator();
             }
             #region IEnumerator Members
 
@@ -1327,14 +1327,14 @@ namespace FarPoint.Win.Spread.Model
                 // a new CellRange.
                 get
                 {
-                    var r = _ie.Current;
+                    var r = _enumerator.Current;
                     return new CellRange(r);
                 }
             }
 
             public bool MoveNext()
             {
-                return _ie.MoveNext();
+                return _enumerator.MoveNext();
             }
 
             public void Reset()
@@ -1351,7 +1351,7 @@ namespace FarPoint.Win.Spread.Model
         /// </summary>
         internal class SpanCursor : ICursorPosition
         {
-            private CellRangeEnumerator _ie;
+            private CellRangeEnumerator _enumerator;
             private List<int> _rows;
             private Dictionary<int, List<int>> _columns;
             
@@ -1365,7 +1365,7 @@ namespace FarPoint.Win.Spread.Model
 
                 // The cast holds because GetEnumerator(int, int, int, int) returns a
                 // CellRangeEnumerator.
-                _ie = (CellRangeEnumerator)spanModel.GetEnumerator(row, column, rowCount, columnCount);
+                _enumerator = (CellRangeEnumerator)spanModel.GetEnumerator(row, column, rowCount, columnCount);
                 Enumerate();
             }
 
@@ -1373,9 +1373,9 @@ namespace FarPoint.Win.Spread.Model
             {
                 _rows = new List<int>();
                 _columns = new Dictionary<int, List<int>>();
-                while (_ie.MoveNext())
+                while (_enumerator.MoveNext())
                 {
-                    var r = (CellRange)_ie.Current;
+                    var r = (CellRange)_enumerator.Current;
                     // Rows and columns are deduplicated, so two spans starting in the same row
                     // give one row entry.
                     if (!_rows.Contains(r.Row))

@@ -75,11 +75,11 @@ namespace FarPoint.Win.Spread.Dialogs
 							new Tuple<WorksheetLocks, string>(WorksheetLocks.PivotTables, _resourceManager.GetString("option_UserPivotTableAndPivotChart")),
 							new Tuple<WorksheetLocks, string>(WorksheetLocks.Objects, _resourceManager.GetString("option_EditObjects"))
 						};
-						var _o = this.lstOptions.Items;
+						var items = this.lstOptions.Items;
 
 						for (int i = 0; i < _nItems.Count; i++)
 						{
-							_o.Add(_nItems[i]);
+							items.Add(_nItems[i]);
 						}
                
                            var sheet = (Worksheet)this.m_sheet;
@@ -155,12 +155,12 @@ namespace FarPoint.Win.Spread.Dialogs
 						var tableLayout = new System.Windows.Forms.TableLayoutPanel();
 						tableLayout.SuspendLayout();
 
-						var _pl = new UnderlinedLabel();
-						_pl.Width = 200;
-						_pl.Text = _resourceManager.GetString("lblProtect");
-						_pl.Anchor = AnchorStyles.Left | AnchorStyles.Right;
-						_pl.Margin = new Padding(1, 3, 3, 1);
-						_pl.TabIndex = 1;
+						var protectLabel = new UnderlinedLabel();
+						protectLabel.Width = 200;
+						protectLabel.Text = _resourceManager.GetString("lblProtect");
+						protectLabel.Anchor = AnchorStyles.Left | AnchorStyles.Right;
+						protectLabel.Margin = new Padding(1, 3, 3, 1);
+						protectLabel.TabIndex = 1;
 
 						this.cbObjects = new CheckBox
 						{
@@ -194,13 +194,13 @@ namespace FarPoint.Win.Spread.Dialogs
 						tableLayout.ColumnStyles.Add(new ColumnStyle());
 
 								// col, row
-						tableLayout.Controls.Add(_pl, 0, 0);
+						tableLayout.Controls.Add(protectLabel, 0, 0);
 						tableLayout.Controls.Add(this.cbObjects, 0, 1);
 
 						tableLayout.Controls.Add(TextInputPrompt, 0, 2);
 						tableLayout.Controls.Add(TextInputInputBox, 0, 3);
 
-						tableLayout.SetColumnSpan(_pl, 3);
+						tableLayout.SetColumnSpan(protectLabel, 3);
 						tableLayout.SetColumnSpan(this.cbObjects, 3);	
 						tableLayout.SetColumnSpan(TextInputPrompt, 3);
 						tableLayout.SetColumnSpan(TextInputInputBox, 3);
@@ -365,10 +365,10 @@ namespace FarPoint.Win.Spread.Dialogs
 			{
 				// Chart sheets always lock everything in ChartLocks.All. The objects checkbox only
 				// adds the Objects lock.
-				var _cl = ChartLocks.All;
+				var chartLocks = ChartLocks.All;
 				if (this.cbObjects.Checked)
-					_cl |= ChartLocks.Objects;
-				command = GrapeCity.Spreadsheet.Commands.SheetActionsCommand.ProtectSheet((GrapeCity.Spreadsheet.Charts.IChart)this.m_sheet, _cl, password);
+					chartLocks |= ChartLocks.Objects;
+				command = GrapeCity.Spreadsheet.Commands.SheetActionsCommand.ProtectSheet((GrapeCity.Spreadsheet.Charts.IChart)this.m_sheet, chartLocks, password);
 				ralraNo.UndoManager.Execute(command);				
 				return;
 			}
@@ -378,22 +378,22 @@ namespace FarPoint.Win.Spread.Dialogs
 			// With nothing checked, every action is locked (All). With every item checked, the
 			// loop is skipped and the locks stay None. Otherwise, only the unchecked items add
 			// their lock bits.
-			var _wl = num == 0 ? WorksheetLocks.All : WorksheetLocks.None;
+			var worksheetLocks = num == 0 ? WorksheetLocks.All : WorksheetLocks.None;
 			if ((num > 0) && (num != count))
 			{
 				for (int j = 0; j < count; j++)
 				{
 					if (!this.lstOptions.GetItemChecked(j))
-						_wl |= ((System.Tuple<WorksheetLocks, string>)this.lstOptions.Items[j]).Item1;
+						worksheetLocks |= ((System.Tuple<WorksheetLocks, string>)this.lstOptions.Items[j]).Item1;
 				}
 			}
-			command = GrapeCity.Spreadsheet.Commands.SheetActionsCommand.ProtectSheet((IWorksheet)this.m_sheet, _wl, password);
+			command = GrapeCity.Spreadsheet.Commands.SheetActionsCommand.ProtectSheet((IWorksheet)this.m_sheet, worksheetLocks, password);
 			ralraNo.UndoManager.Execute(command);
 
 			// When selecting locked cells is locked but selecting unlocked cells is not, the
 			// active cell must not stay on a locked cell. It moves forward one cell in that case.
 			// Legacy protection skips this step.
-			if ((!this.m_legacyProtect) && (((int)_wl & (int)WorksheetLocks.SelectUnlockedCells) == 0) && (((int)_wl & (int)WorksheetLocks.SelectLockedCells) != 0))
+			if ((!this.m_legacyProtect) && (((int)worksheetLocks & (int)WorksheetLocks.SelectUnlockedCells) == 0) && (((int)worksheetLocks & (int)WorksheetLocks.SelectLockedCells) != 0))
 			{
 				var worksheet = (Worksheet) this.m_sheet;
 				int currentRow, currentColumn;

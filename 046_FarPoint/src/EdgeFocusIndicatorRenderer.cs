@@ -78,13 +78,13 @@ internal class EdgeFocusIndicatorRenderer : IFocusIndicatorRenderer
 		// The graphics state is restored at the end, so the caller's settings are left as they
 		// were.
 		GraphicsState gs = g.Save();
-		System.Drawing.Color _lc = System.Drawing.Color.FromArgb(33, 115, 70);
+		System.Drawing.Color lineColor = System.Drawing.Color.FromArgb(33, 115, 70);
 		if (width > 0 && height > 0)
 		{
 			// The pen is at most 3 pixels and never wider than the cell; the origin moves back by
 			// half the pen so the line centres on the cell edge.
 			int t = Math.Min(LineThickness, Math.Min(width, height));
-			System.Drawing.Pen pen1 = new System.Drawing.Pen(_lc, t);
+			System.Drawing.Pen pen1 = new System.Drawing.Pen(lineColor, t);
 			x = x - t / 2;
 			y = y - t / 2;
 			if (this.Style != FocusStyle.Box)

@@ -120,9 +120,9 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     #region Merge cells helper methods
     private static bool ContainsRange(ArrayList sortRanges, CellRange r)
     {
-        foreach (CellRange _r in sortRanges)
+        foreach (CellRange range in sortRanges)
         {
-            if (_r.Contains(r))
+            if (range.Contains(r))
             {
                 return true;
             }
@@ -134,17 +134,17 @@ internal partial class SpreadExcelExporter : JalneFenRead, JalneFenXml, JalneFen
     {
         ArrayList _toRemove = new ArrayList();
 
-        foreach (CellRange _r in sortRanges)
+        foreach (CellRange range in sortRanges)
         {
-            if (r.Contains(_r))
+            if (r.Contains(range))
             {
-                _toRemove.Add(_r);
+                _toRemove.Add(range);
             }
         }
 
-        foreach (CellRange _r in _toRemove)
+        foreach (CellRange range in _toRemove)
         {
-            sortRanges.Remove(_r);
+            sortRanges.Remove(range);
         }
     }
 

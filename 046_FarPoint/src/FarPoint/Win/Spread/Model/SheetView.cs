@@ -153,11 +153,11 @@ namespace FarPoint.Win.Spread {
             var batch = worksheet.WorkbookSet;
             batch.InitializeBatching();
             bool _suspendFireChanged = false;
-            var _d = this.dataModel as DefaultSheetDataModel;
-            if (_d != null)
+            var defaultDataModel = this.dataModel as DefaultSheetDataModel;
+            if (defaultDataModel != null)
             {
-                _suspendFireChanged = _d.SuspendFireChanged;
-                _d.IsDataChanging = true;
+                _suspendFireChanged = defaultDataModel.SuspendFireChanged;
+                defaultDataModel.IsDataChanging = true;
             }
 
             try
@@ -1260,7 +1260,7 @@ namespace FarPoint.Win.Spread {
             finally
             {
                 batch.TerminateBatching();
-                if (_d != null) _d.SuspendFireChanged = _suspendFireChanged;
+                if (defaultDataModel != null) defaultDataModel.SuspendFireChanged = _suspendFireChanged;
             }
             if (_spread != null && _spread.HasUIManager())
             {

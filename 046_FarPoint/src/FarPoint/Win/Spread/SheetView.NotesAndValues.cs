@@ -397,11 +397,11 @@ namespace FarPoint.Win.Spread
         #endregion
 
         #region sizes
-        internal int GetRowHeaderColumnWidthOrDefault(int row, int defaultSize)
+        internal int GetRowHeaderColumnWidthOrDefault(int column, int defaultSize)
         {
-            // A hidden header row counts as width 0, which is not -1, so the default is used only
-            // for a visible row with no stored size.
-            int size = rowHeaderAxisModel.GetVisible(row) ? rowHeaderAxisModel.GetSize(row) : 0;
+            // A hidden header column counts as width 0, which is not -1, so the default is used only
+            // for a visible column with no stored size.
+            int size = rowHeaderAxisModel.GetVisible(column) ? rowHeaderAxisModel.GetSize(column) : 0;
             if (size != -1)
                 return size;
             return defaultSize;

@@ -676,8 +676,8 @@ namespace FarPoint.Win.Spread
                                 {
                                     // When the edit came from the formula bar, allowUserFormulas is
                                     // forced on while the action runs and restored afterwards.
-                                    // Code run during the action therefore sees the edit as a
-                                    // formula-bar edit.
+                                    // Code run during the action therefore sees user formulas
+                                    // allowed, as for any formula-bar edit.
                                     bool savedAllowUserFormulas = allowUserFormulas;
                                     if (blFormulaEditor)
                                         allowUserFormulas = true;

@@ -1155,8 +1155,8 @@ internal class TextRendering
 
             /// <summary>
             /// Sets Direction from the first significant character. 10, 11, 12, 13 and 20 mark the
-            /// explicit bidi control characters; 1 is m_ah, 0 is IsStrongLeftToRight or m_e, and -1 is neither.
-            /// Text that parses as a decimal gets 2, or 3 when preceded by m_ag characters under
+            /// explicit bidi control characters; 1 is IsStrongRightToLeft, 0 is IsStrongLeftToRight or IsWide, and -1 is neither.
+            /// Text that parses as a decimal gets 2, or 3 when preceded by IsArabic characters under
             /// one culture.
             /// </summary>
             void ClassifyDirection(ref TextRendering.TextSegment segment, int position, ArabicTextElementList text, int length)
@@ -1197,7 +1197,7 @@ internal class TextRendering
                 {
                     index++;
                 }
-                if (CharClassifier.m_ah(text[index][0]))
+                if (CharClassifier.IsStrongRightToLeft(text[index][0]))
                 {
                     segment.Direction = 1;
                 }
@@ -1205,11 +1205,11 @@ internal class TextRendering
                 {
                     segment.Direction = 0;
                 }
-                if (!CharClassifier.IsStrongLeftToRight(text[index][0]) && !CharClassifier.m_ah(text[index][0]))
+                if (!CharClassifier.IsStrongLeftToRight(text[index][0]) && !CharClassifier.IsStrongRightToLeft(text[index][0]))
                 {
                     segment.Direction = -1;
                 }
-                if (CharClassifier.m_e(text[index][0]))
+                if (CharClassifier.IsWide(text[index][0]))
                 {
                     segment.Direction = 0;
                 }
@@ -1229,7 +1229,7 @@ internal class TextRendering
                             if (position + length <= text.Count - 1)
                             {
                                 string following = text[position + length];
-                                if (CharClassifier.m_ag(following[0]))
+                                if (CharClassifier.IsArabic(following[0]))
                                 {
                                     atEnd = false;
                                 }
@@ -1247,7 +1247,7 @@ internal class TextRendering
                             string previous = text[i];
                             if (!char.IsWhiteSpace(previous[0]))
                             {
-                                if (!CharClassifier.m_ag(previous[0]) || System.Threading.Thread.CurrentThread.CurrentCulture.LCID != 1025)
+                                if (!CharClassifier.IsArabic(previous[0]) || System.Threading.Thread.CurrentThread.CurrentCulture.LCID != 1025)
                                 {
                                     break;
                                 }
@@ -1263,7 +1263,7 @@ internal class TextRendering
             /// Shortens convertedLength in two ways. When FitToWidth is set, it binary-searches the
             /// longest prefix that fits AvailableWidth. It then cuts at the first change in
             /// character class or at punctuation. It returns whether the first character is of the
-            /// m_e class, which makes the segment a Container.
+            /// IsWide class, which makes the segment a Container.
             /// </summary>
             bool SplitWord(ArabicTextElementList strings, int begin, int end, ref int convertedLength)
             {
@@ -1356,8 +1356,8 @@ internal class TextRendering
                     }
                 }
                 int stop = convertedLength + begin;
-                bool startWide = CharClassifier.m_e(strings[begin][0]);
-                bool startRtl = CharClassifier.m_ah(strings[begin][0]);
+                bool startWide = CharClassifier.IsWide(strings[begin][0]);
+                bool startRtl = CharClassifier.IsStrongRightToLeft(strings[begin][0]);
                 bool startClassD = CharClassifier.IsDigit(strings[begin][0]);
                 bool startClassP = CharClassifier.IsSymbol(strings[begin][0]);
                 bool startsWithPrefix = strings[begin][0].Equals('&');
@@ -1385,7 +1385,7 @@ internal class TextRendering
                                 convertedLength = 1;
                                 break;
                             }
-                            else if (CharClassifier.m_e(strings[i][0]) != startWide || CharClassifier.m_ah(strings[i][0]) != startRtl || CharClassifier.IsDigit(strings[i][0]) != startClassD || CharClassifier.IsSymbol(strings[i][0]) != startClassP)
+                            else if (CharClassifier.IsWide(strings[i][0]) != startWide || CharClassifier.IsStrongRightToLeft(strings[i][0]) != startRtl || CharClassifier.IsDigit(strings[i][0]) != startClassD || CharClassifier.IsSymbol(strings[i][0]) != startClassP)
                             {
                                 convertedLength = i - begin;
                                 break;
@@ -1411,7 +1411,7 @@ internal class TextRendering
                             {
                                 continue;
                             }
-                            if (CharClassifier.m_e(strings[i][0]) == startWide && CharClassifier.m_ah(strings[i][0]) == startRtl && CharClassifier.IsDigit(strings[i][0]) == startClassD && CharClassifier.IsSymbol(strings[i][0]) == startClassP && !strings[i][0].Equals('&'))
+                            if (CharClassifier.IsWide(strings[i][0]) == startWide && CharClassifier.IsStrongRightToLeft(strings[i][0]) == startRtl && CharClassifier.IsDigit(strings[i][0]) == startClassD && CharClassifier.IsSymbol(strings[i][0]) == startClassP && !strings[i][0].Equals('&'))
                             {
                                 continue;
                             }
@@ -1422,8 +1422,8 @@ internal class TextRendering
                         {
                             if (!strings[i][0].Equals('&'))
                             {
-                                startWide = CharClassifier.m_e(strings[i][0]);
-                                startRtl = CharClassifier.m_ah(strings[i][0]);
+                                startWide = CharClassifier.IsWide(strings[i][0]);
+                                startRtl = CharClassifier.IsStrongRightToLeft(strings[i][0]);
                                 startClassD = CharClassifier.IsDigit(strings[i][0]);
                                 startClassP = CharClassifier.IsSymbol(strings[i][0]);
                                 afterPrefix = false;

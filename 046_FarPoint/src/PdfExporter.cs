@@ -438,7 +438,7 @@ internal class PdfExporter
             }
             PdfPageEventArgs pe = new PdfPageEventArgs(pdfGraphics, drawRectangle, rectangle, v);
             this.OnPageRendering(pe);
-            ((PDFObject)pdfGraphics.p_a).Dispose();
+            ((PDFObject)pdfGraphics.PageContent).Dispose();
             if (pe.Abort)
             {
                 document.Dispose();

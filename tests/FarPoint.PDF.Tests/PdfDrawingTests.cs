@@ -18,7 +18,7 @@ namespace FarPoint.PDF.Tests
 			PageObject page = doc.Pages.CreatePage();
 			PdfGraphics g = new PdfGraphics(page.GetGraphics());
 			draw(g);
-			((PDFObject)g.p_a).Dispose();
+			((PDFObject)g.PageContent).Dispose();
 			string file = PdfFile.TempFile(name);
 			using (FileStream fs = File.Create(file))
 			{

@@ -33,7 +33,7 @@ namespace FarPoint.PDF
 		/// <summary>
 		/// High quality output: images are embedded without lossy compression.
 		/// </summary>
-		internal bool _b;
+		internal bool HighQuality;
 		#endregion
 
 		#region コンストラクタ
@@ -50,7 +50,7 @@ namespace FarPoint.PDF
 		/// <summary>
 		/// Gets the page content this object draws on.
 		/// </summary>
-		internal FarPoint.PDF.Drawing.Graphics p_a
+		internal FarPoint.PDF.Drawing.Graphics PageContent
 		{
 			get { return m_Pdf; }
 		}
@@ -578,7 +578,7 @@ namespace FarPoint.PDF
 			ApplyClip();
 			Image source = image;
 			// High quality embeds the pixels losslessly instead of as JPEG.
-			if (_b && !keepTransparent && !image.RawFormat.Equals(ImageFormat.MemoryBmp) && !image.RawFormat.Equals(ImageFormat.Bmp)
+			if (HighQuality && !keepTransparent && !image.RawFormat.Equals(ImageFormat.MemoryBmp) && !image.RawFormat.Equals(ImageFormat.Bmp)
 				&& !image.RawFormat.Equals(ImageFormat.Gif))
 			{
 				source = new Bitmap(image);

@@ -134,7 +134,7 @@ namespace FarPoint.PDF
 				finally
 				{
 					// The page is ended; its content is kept for the writer.
-					graphics.p_a.Dispose();
+					graphics.PageContent.Dispose();
 				}
 			}
 			while (e.HasMorePages);

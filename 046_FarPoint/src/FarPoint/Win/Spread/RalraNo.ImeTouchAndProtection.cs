@@ -28,7 +28,7 @@ namespace FarPoint.Win.Spread
             // Header and footer scaling applies only with Excel-compatible printing and
             // ScaleWithDocHeaderFooter. Otherwise a factor of 1 is passed below.
             bool scaleHeaderFooter = this.Features.ExcelCompatiblePrinting ? sheet.PrintInfo.ScaleWithDocHeaderFooter : false;
-            pdfGraphics._b = sheet.PrintInfo.PdfQualityMode == System.Drawing.Drawing2D.QualityMode.High;
+            pdfGraphics.HighQuality = sheet.PrintInfo.PdfQualityMode == System.Drawing.Drawing2D.QualityMode.High;
             // The range starts at the page's model row and column. Its row and column counts are
             // measured in view coordinates, so a page starting at view row 10 and ending at view
             // row 39 covers 30 rows.

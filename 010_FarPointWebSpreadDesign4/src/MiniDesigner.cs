@@ -21,7 +21,7 @@ namespace FarPoint.Web.Spread.Design4
         private readonly RalraNo _mainSpread;
         private readonly SheetView _sheet;
         private readonly IComponentChangeService _ccs;
-        private StringBuilder _sb;
+        private StringBuilder _backup;
 
         private bool _propertyGridChanging;
         private int rowIndex = 0;
@@ -158,7 +158,7 @@ namespace FarPoint.Web.Spread.Design4
         {
             // Take the snapshot before SetProperty changes the sheet. Cancel restores from this
             // snapshot, and BackupPropery keeps the values that SetProperty overwrites.
-            _sb = Util.CreateBackup(_sheet);
+            _backup = Util.CreateBackup(_sheet);
             BackupPropery();
             // The sheet is switched to plain cell layout, with sorting, grouping, column moves,
             // load-on-demand, auto calculation and postback turned off, while it is edited in the
@@ -772,7 +772,7 @@ namespace FarPoint.Web.Spread.Design4
             {
                 PropertyFilter.Load();
             }
-            _sb = Util.CreateBackup(_sheet);
+            _backup = Util.CreateBackup(_sheet);
             SetProperty();
 
             Util.UpdateSpread(webBasedDesigner1.Root, new object[]{UpdateFlag.DisablePostData});
@@ -815,7 +815,7 @@ namespace FarPoint.Web.Spread.Design4
             // restores the snapshot and saved settings and pushes them to the main control.
             if (DialogResult == DialogResult.Cancel && _sheet != null)
             {
-                Util.RestoreBackup(_sheet, _sb);
+                Util.RestoreBackup(_sheet, _backup);
                 RestoreProperty();
                 UpdateMain();
                 _sheet.RalraNo = _mainSpread;

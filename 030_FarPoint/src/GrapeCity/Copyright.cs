@@ -13,7 +13,7 @@ namespace GrapeCity
         public const string AssemblyCompanyName = CompanyName + " inc.";
         public const string ReleaseYear = "2026";
 
-        private const string BUILD_TYPE_NU = "4";
+        private const string ReleaseNumberInYear = "4";
         public const string MajorVersion = "19";
         public const string MinorVersion = "1";
         public const string Build = "20264";

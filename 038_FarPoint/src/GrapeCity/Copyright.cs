@@ -9,7 +9,7 @@ public static class Copyright
 
 	public const string ReleaseYear = "2026";
 
-	private const string _a = "4";
+	private const string ReleaseNumberInYear = "4";
 
 	public const string MajorVersion = "19";
 

@@ -7,13 +7,13 @@ using System.Reflection;
 /// </summary>
 class MethodSubscription
 {
-    MethodInfo _mi;
+    MethodInfo _method;
 
     List<int> _pipeIDs = new List<int>();
 
     public MethodSubscription(MethodInfo mi, int addressID)
     {
-        _mi = mi;
+        _method = mi;
         // A new subscription always starts with exactly one pipe ID.
         _pipeIDs.Add(addressID);
     }
@@ -39,5 +39,5 @@ class MethodSubscription
         _pipeIDs.Clear();
     }
 
-    public MethodInfo Method { get { return _mi; } }
+    public MethodInfo Method { get { return _method; } }
 }

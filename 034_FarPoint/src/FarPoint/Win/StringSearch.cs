@@ -11,10 +11,10 @@ namespace FarPoint.Win
     public class StringSearch
 	{
         private bool exact = false;
-        private Match m;
+        private Match match;
         private String searchString = string.Empty;
         private String pattern = null;
-        private Regex r = null;
+        private Regex regex = null;
         private bool greedy = false;
         private String originalPattern = null;
         private bool bHasRegularExpressionPattern;
@@ -31,9 +31,9 @@ namespace FarPoint.Win
             this.originalPattern = pattern;
 
             // Unlike the SearchPattern setter, a pattern that fails to compile here throws from
-            // the constructor instead of leaving r null.
+            // the constructor instead of leaving regex null.
             this.pattern = ConvertToRegularExpression(pattern);
-            r = new Regex(this.pattern,RegexOptions.IgnoreCase);
+            regex = new Regex(this.pattern,RegexOptions.IgnoreCase);
         }
 
 
@@ -49,13 +49,13 @@ namespace FarPoint.Win
 
                 try
                 {
-                    r = new Regex(this.pattern, RegexOptions.IgnoreCase);
+                    regex = new Regex(this.pattern, RegexOptions.IgnoreCase);
                 }
                 catch
                 {
-                    // A pattern that does not compile leaves r null, so Find retries the compile
+                    // A pattern that does not compile leaves regex null, so Find retries the compile
                     // and returns false rather than throwing.
-                    r = null;
+                    regex = null;
                 }
             }
         }
@@ -89,7 +89,7 @@ namespace FarPoint.Win
                 this.bHasRegularExpressionPattern = true;
                 this.pattern = value;
                 // Compiling is deferred to the next Find.
-                r = null;
+                regex = null;
             }
         }
 
@@ -108,7 +108,7 @@ namespace FarPoint.Win
                 if (!this.bHasRegularExpressionPattern && this.originalPattern != null)
                 {
                     this.pattern = ConvertToRegularExpression(this.originalPattern);
-                    r = new Regex(this.pattern, RegexOptions.IgnoreCase);
+                    regex = new Regex(this.pattern, RegexOptions.IgnoreCase);
                 }
             }
         }
@@ -119,7 +119,7 @@ namespace FarPoint.Win
             get
             {
                 // Reads the Match from the last Find, so it throws if Find has never been called.
-                return m.Index;
+                return match.Index;
             }
         }
 
@@ -128,7 +128,7 @@ namespace FarPoint.Win
         {
             get
             {
-                return m.Length;
+                return match.Length;
             }
         }
 
@@ -137,9 +137,9 @@ namespace FarPoint.Win
         {
             get
             {
-                // Uses the string passed to the last Find; m.Index and m.Length always fall inside
+                // Uses the string passed to the last Find; match.Index and match.Length always fall inside
                 // it.
-                return searchString.Substring(m.Index, m.Length);
+                return searchString.Substring(match.Index, match.Length);
             }
         }
 
@@ -285,13 +285,13 @@ namespace FarPoint.Win
         {
             this.searchString = value;
 
-            if (r == null)
+            if (regex == null)
             {
                 if (pattern == null)
                     throw new SystemException(FpWinResource.ResourceManager.GetString("FpWin.NullSearchPattern"));
                 try
                 {
-                    r = new Regex(pattern, RegexOptions.IgnoreCase);
+                    regex = new Regex(pattern, RegexOptions.IgnoreCase);
                 }
                 catch
                 {
@@ -301,8 +301,8 @@ namespace FarPoint.Win
 
             // Throws if startIndex is outside the value; the value is stored first so MatchString
             // reads from the same string.
-            m = r.Match(value, startIndex);
-            return m.Success;
+            match = regex.Match(value, startIndex);
+            return match.Success;
         }
 
     }

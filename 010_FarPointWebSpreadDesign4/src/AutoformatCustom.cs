@@ -71,7 +71,7 @@ namespace FarPoint.Web.Spread.Design4
                 // Color equality also compares the name, so an unnamed color with alpha 0 does not
                 // match Transparent and is made opaque.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 m_backcolor = value;
             }
         }
@@ -91,7 +91,7 @@ namespace FarPoint.Web.Spread.Design4
                 // Same alpha rule as BackColor: partly transparent colors lose their alpha, and
                 // empty and Transparent are kept.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 m_rowbackcolor = value;
             }
         }
@@ -110,7 +110,7 @@ namespace FarPoint.Web.Spread.Design4
             {
                 // Same alpha rule as BackColor.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 m_rowforecolor = value;
             }
         }
@@ -190,7 +190,7 @@ namespace FarPoint.Web.Spread.Design4
             {
                 // Same alpha rule as BackColor.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 m_altrowevenbackcolor = value;
             }
         }
@@ -272,7 +272,7 @@ namespace FarPoint.Web.Spread.Design4
             {
                 // Same alpha rule as BackColor.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 m_altrowoddbackcolor = value;
             }
         }
@@ -306,7 +306,7 @@ namespace FarPoint.Web.Spread.Design4
             {
                 // Same alpha rule as BackColor.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 m_selItembackcolor = value;
             }
         }
@@ -325,7 +325,7 @@ namespace FarPoint.Web.Spread.Design4
             {
                 // Same alpha rule as BackColor.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 m_selItemforecolor = value;
             }
         }

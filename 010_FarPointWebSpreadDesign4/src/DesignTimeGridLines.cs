@@ -52,7 +52,7 @@ namespace FarPoint.Web.Spread.Design4
                 // Partly transparent line colors are stored opaque. For example, ARGB(64, 0, 0,
                 // 255) becomes ARGB(255, 0, 0, 255). Empty and Transparent are kept.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 _gridLineColor = value;
             }
         }

@@ -45,7 +45,7 @@ namespace FarPoint.Web.Spread.Design4
                 // Partly transparent colors are stored opaque with the same RGB; empty and
                 // Transparent are kept as given.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 _backcolor = value;
             }
         }
@@ -65,7 +65,7 @@ namespace FarPoint.Web.Spread.Design4
             {
                 // Same alpha rule as BackColor.
                 if (!value.IsEmpty & !(value == Color.Transparent) && !(value.A == byte.MaxValue))
-                    value = Color.FromArgb((int)value.R, (int)value.G, (int)value.B);
+                    value = Color.FromArgb(value.R, value.G, value.B);
                 _forecolor = value;
             }
         }

@@ -58,7 +58,7 @@ namespace FarPoint.Web.Spread.Design4
 			
 			// Design mode means the destination is sited on a design surface; it decides between
 			// notifying the component change service and saving shadows directly.
-			bool designMode = ((System.Web.UI.Control)destSpread).Site != null && ((System.Web.UI.Control)destSpread).Site.DesignMode;
+			bool designMode = destSpread.Site != null && destSpread.Site.DesignMode;
 			if(designMode)
 			{
 				Util.CreateNode(Root, "ResetDirty", true);

@@ -364,7 +364,7 @@ namespace FarPoint.Web.Spread.Design4
                 // The lock image and tooltip are loaded once for all instances and shared by every
                 // redirect-target property in GetPropertyUIValueItems.
                 ResourceManager resMan = new ResourceManager("FarPoint.Web.Spread.Design4.Description", typeof(DesignerForm).Assembly);
-                s_valueUI = new PropertyValueUIItem[] { new PropertyValueUIItem(((System.Drawing.Image)(resMan.GetObject("lock"))), new PropertyValueUIItemInvokeHandler(Handler), ((string)(resMan.GetString("Designer.ShadowPropertyTooltip")))) };
+                s_valueUI = new PropertyValueUIItem[] { new PropertyValueUIItem(((System.Drawing.Image)(resMan.GetObject("lock"))), new PropertyValueUIItemInvokeHandler(Handler), resMan.GetString("Designer.ShadowPropertyTooltip")) };
             }
 
             public WebBasedDesignerService(Node root)

@@ -202,19 +202,19 @@ namespace FarPoint.Web.Spread.Design4
                 ccbPagePosition.Items.Clear();
                 ccbPageMode.Items.AddRange(Enum.GetNames(typeof(PagerMode)));
                 ccbPagePosition.Items.AddRange(Enum.GetNames(typeof(PagerPosition)));
-                ccbPageMode.SelectedItem = ((PagerMode)spread.Pager.Mode).ToString();
-                ccbPagePosition.SelectedItem = ((PagerPosition)spread.Pager.Position).ToString();
+                ccbPageMode.SelectedItem = spread.Pager.Mode.ToString();
+                ccbPagePosition.SelectedItem = spread.Pager.Position.ToString();
                 cpPageColor.Color = spread.Pager.ForeColor;
 
                 chbCmdbarVisible.Checked = spread.CommandBar.Visible;
                 chbCmdbarBottom.Checked = spread.CommandBarOnBottom;
                 ccbCmdbarButtonType.Items.Clear();
                 ccbCmdbarButtonType.Items.AddRange(Enum.GetNames(typeof(ButtonType)));
-                ccbCmdbarButtonType.SelectedItem = ((ButtonType)spread.CommandBar.ButtonType).ToString();
+                ccbCmdbarButtonType.SelectedItem = spread.CommandBar.ButtonType.ToString();
 
                 ccbTabPolicy.Items.Clear();
                 ccbTabPolicy.Items.AddRange(Enum.GetNames(typeof(TabControlPolicy)));
-                ccbTabPolicy.SelectedItem = ((TabControlPolicy)spread.Tab.TabControlPolicy).ToString();
+                ccbTabPolicy.SelectedItem = spread.Tab.TabControlPolicy.ToString();
                 // The visible count is set first. Its ValueChanged handler raises
                 // nudTabScroll.Maximum, and without that a scroll increment above the old maximum
                 // (100 by default) would throw when assigned.

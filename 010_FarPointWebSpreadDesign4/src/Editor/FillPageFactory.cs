@@ -71,7 +71,7 @@ namespace FarPoint.Web.Spread.Design4.Editor
             d.BackColor = this.BackColor;
             // Runs after BackColor is set, so the background style is layered onto the colour
             // already on the panel.
-            FarPoint.Web.Spread.Background.Apply(d, this.Background, FarPoint.Web.Spread.Design4.Util.GetSpread((Node)this.Root));
+            FarPoint.Web.Spread.Background.Apply(d, this.Background, FarPoint.Web.Spread.Design4.Util.GetSpread(this.Root));
 
 
             // The 1000 x 1000 pixel inner panel is larger than the outer panel, so overflow:hidden

@@ -192,8 +192,8 @@ internal class SeriesSettings : SeriesRendererBase
                 _origin = bar.Origin;
                 // Gap depth and width are stored as float, so a value with more precision than
                 // float holds is narrowed. Draw writes that narrowed value back.
-                _gapDepth = (float)bar.GapDepth;
-                _gapWidth = (float)bar.GapWidth;
+                _gapDepth = bar.GapDepth;
+                _gapWidth = bar.GapWidth;
                 return;
             }
             // Point and line series are tested in this order, so a series matching both only has
@@ -202,7 +202,7 @@ internal class SeriesSettings : SeriesRendererBase
             {
                 PointSeries series3 = base.Series as PointSeries;
                 _varyColors = series3.VaryColors;
-                _gapDepth = (float)series3.GapDepth;
+                _gapDepth = series3.GapDepth;
                 return;
             }
             if (base.Series is LineSeries)
@@ -210,7 +210,7 @@ internal class SeriesSettings : SeriesRendererBase
                 LineSeries series4 = base.Series as LineSeries;
                 _varyColors = series4.VaryColors;
                 _smoothedLine = series4.SmoothedLine;
-                _gapDepth = (float)series4.GapDepth;
+                _gapDepth = series4.GapDepth;
                 return;
             }
             if (base.Series is AreaSeries)
@@ -219,7 +219,7 @@ internal class SeriesSettings : SeriesRendererBase
                 _smoothedLine = series5.SmoothedLine;
                 _autoOrigin = series5.AutoOrigin;
                 _origin = series5.Origin;
-                _gapDepth = (float)series5.GapDepth;
+                _gapDepth = series5.GapDepth;
                 return;
             }
             // Only gap depth is read for a high-low area series. Its other fields keep their
@@ -227,15 +227,15 @@ internal class SeriesSettings : SeriesRendererBase
             if (base.Series is HighLowAreaSeries)
             {
                 HighLowAreaSeries series6 = base.Series as HighLowAreaSeries;
-                _gapDepth = (float)series6.GapDepth;
+                _gapDepth = series6.GapDepth;
                 return;
             }
             if (base.Series is HighLowBarSeries)
             {
                 HighLowBarSeries series7 = base.Series as HighLowBarSeries;
                 _varyColors = series7.VaryColors;
-                _gapDepth = (float)series7.GapDepth;
-                _gapWidth = (float)series7.GapWidth;
+                _gapDepth = series7.GapDepth;
+                _gapWidth = series7.GapWidth;
                 return;
             }
             // The high-low-close, open-high-low-close and candlestick checks come after
@@ -244,20 +244,20 @@ internal class SeriesSettings : SeriesRendererBase
             if (base.Series is HighLowCloseSeries)
             {
                 HighLowCloseSeries series8 = base.Series as HighLowCloseSeries;
-                _gapWidth = (float)series8.GapWidth;
+                _gapWidth = series8.GapWidth;
                 return;
             }
             if (base.Series is OpenHighLowCloseSeries)
             {
                 OpenHighLowCloseSeries series9 = base.Series as OpenHighLowCloseSeries;
-                _gapWidth = (float)series9.GapWidth;
+                _gapWidth = series9.GapWidth;
                 return;
             }
             if (base.Series is CandlestickSeries)
             {
                 CandlestickSeries series10 = base.Series as CandlestickSeries;
-                _gapDepth = (float)series10.GapDepth;
-                _gapWidth = (float)series10.GapWidth;
+                _gapDepth = series10.GapDepth;
+                _gapWidth = series10.GapWidth;
             }
         }
         else if (base.Series is XYSeries)
@@ -267,14 +267,14 @@ internal class SeriesSettings : SeriesRendererBase
                 XYLineSeries series11 = base.Series as XYLineSeries;
                 _varyColors = series11.VaryColors;
                 _smoothedLine = series11.SmoothedLine;
-                _gapDepth = (float)series11.GapDepth;
+                _gapDepth = series11.GapDepth;
                 return;
             }
             if (base.Series is XYPointSeries)
             {
                 XYPointSeries series12 = base.Series as XYPointSeries;
                 _varyColors = series12.VaryColors;
-                _gapDepth = (float)series12.GapDepth;
+                _gapDepth = series12.GapDepth;
                 return;
             }
             // This is the only branch that reads bubble size, negative visibility and
@@ -285,8 +285,8 @@ internal class SeriesSettings : SeriesRendererBase
                 _varyColors = series13.VaryColors;
                 _negativeVisible = series13.NegativeVisible;
                 _sizeRepresentsArea = series13.SizeRepresentsArea;
-                _gapDepth = (float)series13.GapDepth;
-                _bubbleSize = (float)series13.BubbleSize;
+                _gapDepth = series13.GapDepth;
+                _bubbleSize = series13.BubbleSize;
             }
         }
         else if (base.Series is XYZSeries)
@@ -320,21 +320,21 @@ internal class SeriesSettings : SeriesRendererBase
                     _varyColors = series17.VaryColors;
                     // Close contour is read only for the polar and radar line and area branches.
                     _closeContour = series17.CloseContour;
-                    _gapDepth = (float)series17.GapDepth;
+                    _gapDepth = series17.GapDepth;
                     return;
                 }
                 if (base.Series is PolarPointSeries)
                 {
                     PolarPointSeries series18 = base.Series as PolarPointSeries;
                     _varyColors = series18.VaryColors;
-                    _gapDepth = (float)series18.GapDepth;
+                    _gapDepth = series18.GapDepth;
                     return;
                 }
                 if (base.Series is PolarAreaSeries)
                 {
                     PolarAreaSeries series19 = base.Series as PolarAreaSeries;
                     _closeContour = series19.CloseContour;
-                    _gapDepth = (float)series19.GapDepth;
+                    _gapDepth = series19.GapDepth;
                 }
             }
             else if (base.Series is RadarSeries)
@@ -344,21 +344,21 @@ internal class SeriesSettings : SeriesRendererBase
                     RadarLineSeries series20 = base.Series as RadarLineSeries;
                     _varyColors = series20.VaryColors;
                     _closeContour = series20.CloseContour;
-                    _gapDepth = (float)series20.GapDepth;
+                    _gapDepth = series20.GapDepth;
                     return;
                 }
                 if (base.Series is RadarPointSeries)
                 {
                     RadarPointSeries series21 = base.Series as RadarPointSeries;
                     _varyColors = series21.VaryColors;
-                    _gapDepth = (float)series21.GapDepth;
+                    _gapDepth = series21.GapDepth;
                     return;
                 }
                 if (base.Series is RadarAreaSeries)
                 {
                     RadarAreaSeries series22 = base.Series as RadarAreaSeries;
                     _closeContour = series22.CloseContour;
-                    _gapDepth = (float)series22.GapDepth;
+                    _gapDepth = series22.GapDepth;
                 }
             }
         }

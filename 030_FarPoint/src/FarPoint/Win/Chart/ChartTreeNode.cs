@@ -197,7 +197,7 @@ namespace FarPoint.Win.Chart
         /// </summary>
         private double CalculateTotalValue(bool ignoreNonPositiveNode)
         {
-            double tmpTotalValue = (double)_value;
+            double tmpTotalValue = _value;
             int index = 0;
             for (int i = 0; i < _childNodes.Count; i++)
             {
@@ -212,7 +212,7 @@ namespace FarPoint.Win.Chart
             }
             // Each node stores its own total, so one call on the root refreshes every node below
             // it.
-            _totalValue = (double)tmpTotalValue;
+            _totalValue = tmpTotalValue;
             return _totalValue;
         }
 

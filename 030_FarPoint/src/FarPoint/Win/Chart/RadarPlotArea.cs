@@ -580,8 +580,7 @@ internal class RadarCoordinateMapper3D
 	{
 		get
 		{
-			float iD = Math.Min(this.m_width, this.m_height) / 2f;
-			return iD;
+			return Math.Min(this.m_width, this.m_height) / 2f;
 		}
 	}
 

@@ -82,12 +82,12 @@ using System.Drawing.Drawing2D;
       }
     }
 
-    private void OnChanged(System.EventArgs A_0)
+    private void OnChanged(System.EventArgs e)
     {
       // With no subscribers the field is null, so the check avoids invoking a null delegate.
       if ((object)this.EventHandler != null)
       {
-        this.EventHandler(this, A_0);
+        this.EventHandler(this, e);
       }
     }
 
@@ -178,7 +178,7 @@ using System.Drawing.Drawing2D;
       this.OnChanged(System.EventArgs.Empty);
     }
 
-    private void borderControlDropLine_LineChanged(object A_0, EventArgs A_1)
+    private void borderControlDropLine_LineChanged(object sender, EventArgs e)
     {
       if (!this._notifyToolThreadSwap)
       {
@@ -188,7 +188,7 @@ using System.Drawing.Drawing2D;
     }
 
     //event handler for checkboxes
-    private void checkBox_CheckedChanged(object A_0, EventArgs A_1)
+    private void checkBox_CheckedChanged(object sender, EventArgs e)
     {
       if (!this._notifyToolThreadSwap)
       {

@@ -18,7 +18,7 @@ namespace FarPoint.Win.Chart.Design
         /// Holds the last value SetValue accepted; _GetPrefix formats the displayed number from it,
         /// so every rewrite of base.Text depends on it.
         /// </summary>
-        decimal __Value = -10;
+        decimal _AcceptedValue = -10;
 
         NumericUpDownExErrorEventHandler NumericUpDownExErrorEvent;
 
@@ -93,7 +93,7 @@ namespace FarPoint.Win.Chart.Design
                 // switch it off.
                 bool isSettingText = _IsSettingText;
                 _IsSettingText = true;
-                // Shows __Value, not the raw argument, so a value that SetValue rejects leaves the
+                // Shows _AcceptedValue, not the raw argument, so a value that SetValue rejects leaves the
                 // previously accepted number on display.
                 base.Text = _GetPrefix + _Suffix;
                 _IsSettingText = isSettingText;
@@ -133,9 +133,9 @@ namespace FarPoint.Win.Chart.Design
                 if (_IsIntegral)
                 {
                     // The cast drops the fraction, so 3.7 shows as "3".
-                    return (int)__Value + "";
+                    return (int)_AcceptedValue + "";
                 } 
-                return __Value +"";
+                return _AcceptedValue +"";
             }
         }
 
@@ -177,9 +177,9 @@ namespace FarPoint.Win.Chart.Design
                 _IsSettingText = false;
             }
             _LastGood = this.Text;
-            // Syncs the base Value with __Value only after validation, so Value never holds a
+            // Syncs the base Value with _AcceptedValue only after validation, so Value never holds a
             // rejected entry.
-            this.Value = __Value;
+            this.Value = _AcceptedValue;
             base.OnValidating(e);
         }
 
@@ -196,7 +196,7 @@ namespace FarPoint.Win.Chart.Design
                 // can move it, and puts it back afterwards.
                 _SelectionStart = NumericUpDownTextBox.SelectionStart;
                 _SelectionLength = NumericUpDownTextBox.SelectionLength;
-                this.Value = __Value;
+                this.Value = _AcceptedValue;
                 base.Text = _LastGood;
                 NumericUpDownTextBox.SelectionStart = _SelectionStart;
                 NumericUpDownTextBox.SelectionLength = _SelectionLength;
@@ -254,7 +254,7 @@ namespace FarPoint.Win.Chart.Design
             if (decimal.TryParse(strippedValue, out tmpValue))
             {
                 // In integral mode, 2.0 passes because it equals its truncation; 2.5 raises
-                // MustBeInteger and leaves __Value as it was.
+                // MustBeInteger and leaves _AcceptedValue as it was.
                 if (!_IsIntegral || tmpValue == Math.Truncate(tmpValue))
                 {
                     if (tmpValue < this.Minimum)
@@ -267,7 +267,7 @@ namespace FarPoint.Win.Chart.Design
                     }
                     else
                     {
-                        __Value = tmpValue;
+                        _AcceptedValue = tmpValue;
                         valueIsSet = true;
                     }
                 }

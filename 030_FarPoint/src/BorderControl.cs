@@ -37,10 +37,10 @@ internal partial class BorderControl : UserControl
     }
   }
 
-  private void OnLineChanged(EventArgs a)
+  private void OnLineChanged(EventArgs e)
   {
     if (lineChanged != null)
-      lineChanged(this, a);
+      lineChanged(this, e);
   }
 
   private void UpdateControlsFromLine()
@@ -88,10 +88,10 @@ internal partial class BorderControl : UserControl
     }
   }
 
-  private void ApplyCaption(string a)
+  private void ApplyCaption(string caption)
   {
-    labelBorder.Text = a;
-    if (string.IsNullOrEmpty(a))
+    labelBorder.Text = caption;
+    if (string.IsNullOrEmpty(caption))
     {
       labelBorder.Visible = false;
 
@@ -194,19 +194,19 @@ internal partial class BorderControl : UserControl
     }
   }
 
-  private void btnSolidColor_Click(object a, EventArgs b)
+  private void btnSolidColor_Click(object sender, EventArgs e)
   {
     UpdateLine();
   }
 
-  private void trackBarTransparency_ValueChanged(object a, EventArgs b)
+  private void trackBarTransparency_ValueChanged(object sender, EventArgs e)
   {
     numericUpDownTransparency.Value = Convert.ToDecimal(trackBarTransparency.Value);
 
     UpdateLine();
   }
 
-  private void numericUpDownTransparency_ValueChanged(object a, EventArgs b)
+  private void numericUpDownTransparency_ValueChanged(object sender, EventArgs e)
   {
     // Setting the track bar raises its ValueChanged, which writes back the same value; WinForms
     // raises no event for an unchanged value, so the loop stops.
@@ -215,7 +215,7 @@ internal partial class BorderControl : UserControl
     UpdateLine();
   }
 
-  private void radioButtonFillAutomatic_CheckedChanged(object a, EventArgs b)
+  private void radioButtonFillAutomatic_CheckedChanged(object sender, EventArgs e)
   {
     if (radioButtonFillAutomatic.Checked)
     {
@@ -224,7 +224,7 @@ internal partial class BorderControl : UserControl
     }
   }
 
-  private void radioButtonFillNo_CheckedChanged(object a, EventArgs b)
+  private void radioButtonFillNo_CheckedChanged(object sender, EventArgs e)
   {
     if (radioButtonFillNo.Checked)
     {
@@ -233,7 +233,7 @@ internal partial class BorderControl : UserControl
     }
   }
 
-  private void radioButtonFillSolid_CheckedChanged(object a, EventArgs b)
+  private void radioButtonFillSolid_CheckedChanged(object sender, EventArgs e)
   {
     if (radioButtonFillSolid.Checked)
     {
@@ -242,17 +242,17 @@ internal partial class BorderControl : UserControl
     }
   }
 
-  private void txtSolidLineWidth_StoredTextChanged(object a, EventArgs b)
+  private void txtSolidLineWidth_StoredTextChanged(object sender, EventArgs e)
   {
     UpdateLine();
   }
 
-  protected override void Dispose(bool a)
+  protected override void Dispose(bool disposing)
   {
-    if (a && components != null)
+    if (disposing && components != null)
     {
       components.Dispose();
     }
-    base.Dispose(a);
+    base.Dispose(disposing);
   }
 }

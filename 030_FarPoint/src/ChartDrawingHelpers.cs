@@ -17,99 +17,99 @@ internal static class ChartDrawingHelpers
   /// <summary>
   /// Sorts the children of each node by total value, descending, all through the tree.
   /// </summary>
-  internal static void SortNodesByTotalDesc(ChartTreeNode a)
+  internal static void SortNodesByTotalDesc(ChartTreeNode node)
   {
-    a.ChildNodes.Sort(new ChartDrawingHelpers.NodeDescendingComparer());
+    node.ChildNodes.Sort(new ChartDrawingHelpers.NodeDescendingComparer());
 
     //ソートした要素の子要素を再帰的にソートする
-    for (int i = 0; i < a.ChildNodes.Count; i++)
+    for (int i = 0; i < node.ChildNodes.Count; i++)
     {
-      SortNodesByTotalDesc(a.ChildNodes[i]);
+      SortNodesByTotalDesc(node.ChildNodes[i]);
     }
   }
 
-  internal static void RemoveEmptyNodes(ChartTreeNode a)
+  internal static void RemoveEmptyNodes(ChartTreeNode node)
   {
-    int i = a.ChildNodes.Count;
+    int i = node.ChildNodes.Count;
     // The loop runs backward, so removing a child does not skip the next one. The grandchildren
     // are pruned first, and then a child is removed when both its value and its total are zero.
     for (int j = i - 1; j >= 0; j--)
     {
-      FarPoint.Win.Chart.ChartTreeNode k = a.ChildNodes[j];
-      if (k.ChildNodes.Count > 0)
+      FarPoint.Win.Chart.ChartTreeNode child = node.ChildNodes[j];
+      if (child.ChildNodes.Count > 0)
       {
-        RemoveEmptyNodes(k);
+        RemoveEmptyNodes(child);
       }
-      if (k.Value == 0.0 && k.TotalValue == 0.0)
+      if (child.Value == 0.0 && child.TotalValue == 0.0)
       {
-        a.ChildNodes.Remove(k);
+        node.ChildNodes.Remove(child);
       }
     }
   }
 
 
-  internal static void SortNodesByTotalAsc(ChartTreeNode a)
+  internal static void SortNodesByTotalAsc(ChartTreeNode node)
   {
-    a.ChildNodes.Sort(new ChartDrawingHelpers.NodeAscendingComparer());
+    node.ChildNodes.Sort(new ChartDrawingHelpers.NodeAscendingComparer());
 
     //ソートした要素の子要素を再帰的にソートする
-    for (int i = 0; i < a.ChildNodes.Count; i++)
+    for (int i = 0; i < node.ChildNodes.Count; i++)
     {
-      SortNodesByTotalAsc(a.ChildNodes[i]);
+      SortNodesByTotalAsc(node.ChildNodes[i]);
     }
   }
 
   /// <summary>
   /// Infinite values pass this check. Only NaN in a rectangle field is rejected.
   /// </summary>
-  internal static bool IsValidRect(RectangleF a)
+  internal static bool IsValidRect(RectangleF rect)
   {
-    return !float.IsNaN(a.Top) &&
-      !float.IsNaN(a.Left) &&
-      !float.IsNaN(a.Width) &&
-      !float.IsNaN(a.Height);
+    return !float.IsNaN(rect.Top) &&
+      !float.IsNaN(rect.Left) &&
+      !float.IsNaN(rect.Width) &&
+      !float.IsNaN(rect.Height);
   }
 
   /// <summary>
-  /// When b is false, the original fill is returned unchanged. Fill kinds that are not listed are
+  /// When grayscale is false, the original fill is returned unchanged. Fill kinds that are not listed are
   /// also returned as they are.
   /// </summary>
-  public static Fill ToGrayscaleFill(Fill a, bool b)
+  public static Fill ToGrayscaleFill(Fill fill, bool grayscale)
   {
-    if (b)
+    if (grayscale)
     {
-      if (a is SolidFill)
+      if (fill is SolidFill)
       {
-        SolidFill solidFill = (a as SolidFill);
+        SolidFill solidFill = (fill as SolidFill);
         return new SolidFill(FarPoint.Win.ElementWindowless.ToGrayscale(solidFill.Color));
       }
-      if (a is GradientFill)
+      if (fill is GradientFill)
       {
-        GradientFill gradientFill = (a as GradientFill);
+        GradientFill gradientFill = (fill as GradientFill);
         return new GradientFill(
           FarPoint.Win.ElementWindowless.ToGrayscale(gradientFill.Color0),
           FarPoint.Win.ElementWindowless.ToGrayscale(gradientFill.Color1),
           gradientFill.Style);
       }
-      if (a is ImageFill)
+      if (fill is ImageFill)
       {
-        ImageFill imageFill = (a as ImageFill);
+        ImageFill imageFill = (fill as ImageFill);
         Image image = FarPoint.Win.ElementWindowless.ToGrayscale(imageFill.Image);
         return new ImageFill(image);
       }
     }
-    return a;
+    return fill;
   }
 
-  public static Line ToGrayscaleLine(Line a, bool b)
+  public static Line ToGrayscaleLine(Line line, bool grayscale)
   {
-    if (b)
+    if (grayscale)
     {
       // EnhancedSolidLine has to be tested before SolidLine, because the copy keeps the enhanced
       // style fields.
-      if (a is EnhancedSolidLine)
+      if (line is EnhancedSolidLine)
       {
-        EnhancedSolidLine enhancedSolidLine = (a as EnhancedSolidLine);
+        EnhancedSolidLine enhancedSolidLine = (line as EnhancedSolidLine);
         return new EnhancedSolidLine(
           FarPoint.Win.ElementWindowless.ToGrayscale(enhancedSolidLine.Color),
           enhancedSolidLine.Width,
@@ -122,18 +122,18 @@ internal static class ChartDrawingHelpers
           enhancedSolidLine.BeginArrowSize,
           enhancedSolidLine.EndArrowSize);
       }
-      if (a is SolidLine)
+      if (line is SolidLine)
       {
-        SolidLine solidLine = (a as SolidLine);
+        SolidLine solidLine = (line as SolidLine);
         return new SolidLine(
           FarPoint.Win.ElementWindowless.ToGrayscale(solidLine.Color),
           solidLine.Width);
       }
     }
-    return a;
+    return line;
   }
 
-  public static float ToPointsX(Graphics a, float b)
+  public static float ToPointsX(Graphics graphics, float value)
   {
     PointF[] array = new PointF[]
       {
@@ -142,19 +142,19 @@ internal static class ChartDrawingHelpers
     // Converts a one-unit vector from page to device space to get the page scale. The result is
     // the point size multiplied by that scale and by DPI/72. Example: at scale 1 and 96 DPI, 0.75
     // becomes 0.75 * 96 / 72 = 1.0.
-    a.TransformPoints(CoordinateSpace.Page, CoordinateSpace.Device, array);
-    return b * array[0].X * a.DpiX / 72f;
+    graphics.TransformPoints(CoordinateSpace.Page, CoordinateSpace.Device, array);
+    return value * array[0].X * graphics.DpiX / 72f;
   }
-  public static float ToPointsY(Graphics a, float b)
+  public static float ToPointsY(Graphics graphics, float value)
   {
     PointF[] array = new PointF[]
       {
         new PointF(1f, 1f)
       };
-    a.TransformPoints(CoordinateSpace.Page, CoordinateSpace.Device, array);
-    return b * array[0].Y * a.DpiY / 72f;
+    graphics.TransformPoints(CoordinateSpace.Page, CoordinateSpace.Device, array);
+    return value * array[0].Y * graphics.DpiY / 72f;
   }
-  public static float FromPointsX(Graphics a, float b)
+  public static float FromPointsX(Graphics graphics, float value)
   {
     PointF[] array = new PointF[]
       {
@@ -162,35 +162,35 @@ internal static class ChartDrawingHelpers
       };
     // This is the inverse of ToPointsX, using the device-to-page transform and multiplying by
     // 72/DPI. Example: 1.0 at 96 DPI becomes 0.75.
-    a.TransformPoints(CoordinateSpace.Device, CoordinateSpace.Page, array);
-    return b * array[0].X * 72f / a.DpiX;
+    graphics.TransformPoints(CoordinateSpace.Device, CoordinateSpace.Page, array);
+    return value * array[0].X * 72f / graphics.DpiX;
   }
-  public static float FromPointsY(Graphics a, float b)
+  public static float FromPointsY(Graphics graphics, float value)
   {
     PointF[] array = new PointF[]
       {
         new PointF(1f, 1f)
       };
-    a.TransformPoints(CoordinateSpace.Device, CoordinateSpace.Page, array);
-    return b * array[0].Y * 72f / a.DpiY;
+    graphics.TransformPoints(CoordinateSpace.Device, CoordinateSpace.Page, array);
+    return value * array[0].Y * 72f / graphics.DpiY;
   }
 
-  internal static Pen CreatePen(Graphics a, Line b)
+  internal static Pen CreatePen(Graphics graphics, Line line)
   {
-    if (b is NoLine)
+    if (line is NoLine)
     {
       // NoLine still returns a pen. Its colour is empty, so callers can draw with it
       // unconditionally.
       return new Pen(Color.Empty, 1f);
     }
-    if (b is SolidLine)
+    if (line is SolidLine)
     {
-      SolidLine solidLine = (SolidLine)b;
-      return new Pen(solidLine.Color, ChartDrawingHelpers.ToPointsX(a, solidLine.Width));
+      SolidLine solidLine = (SolidLine)line;
+      return new Pen(solidLine.Color, ChartDrawingHelpers.ToPointsX(graphics, solidLine.Width));
     }
     // A line kind that is not listed, and not an enhanced line, falls back to black at 0.75
     // points.
-    return new Pen(Color.Black, ChartDrawingHelpers.ToPointsX(a, 0.75f));
+    return new Pen(Color.Black, ChartDrawingHelpers.ToPointsX(graphics, 0.75f));
   }
 
   private static Brush CreateBoundsBrush(Fill a, float b, float c, float d, float e)

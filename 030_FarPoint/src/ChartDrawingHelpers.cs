@@ -193,54 +193,54 @@ internal static class ChartDrawingHelpers
     return new Pen(Color.Black, ChartDrawingHelpers.ToPointsX(graphics, 0.75f));
   }
 
-  private static Brush CreateBoundsBrush(Fill a, float b, float c, float d, float e)
+  private static Brush CreateBoundsBrush(Fill fill, float x1, float y1, float x2, float y2)
   {
     // The corners are ordered first so the brush rectangle never has a negative width or height.
-    if (b > d)
+    if (x1 > x2)
     {
-      float num = b;
-      b = d;
-      d = num;
+      float num = x1;
+      x1 = x2;
+      x2 = num;
     }
-    if (c > e)
+    if (y1 > y2)
     {
-      float num2 = c;
-      c = e;
-      e = num2;
+      float num2 = y1;
+      y1 = y2;
+      y2 = num2;
     }
-    return ChartDrawingHelpers.CreateBrush(a, new RectangleF(b, c, d - b, e - c));
+    return ChartDrawingHelpers.CreateBrush(fill, new RectangleF(x1, y1, x2 - x1, y2 - y1));
   }
 
-  public static Brush CreateBrush(Fill a, RectangleF b)
+  public static Brush CreateBrush(Fill fill, RectangleF rect)
   {
-    if (a is NoFill)
+    if (fill is NoFill)
     {
       return new SolidBrush(Color.Empty);
     }
-    if (a is SolidFill)
+    if (fill is SolidFill)
     {
-      SolidFill solidFill = (SolidFill)a;
+      SolidFill solidFill = (SolidFill)fill;
       return new SolidBrush(solidFill.Color);
     }
-    if (a is GradientFill)
+    if (fill is GradientFill)
     {
-      GradientFill gradientFill = (GradientFill)a;
+      GradientFill gradientFill = (GradientFill)fill;
       // A gradient needs a rectangle with positive width and height. An empty rectangle gets a
       // solid brush in the first colour instead.
-      if (b.Width > 0f && b.Height > 0f)
+      if (rect.Width > 0f && rect.Height > 0f)
       {
         try
         {
           switch (gradientFill.Style)
           {
             case GradientStyle.Horizontal:
-              return new LinearGradientBrush(b, gradientFill.Color0, gradientFill.Color1, LinearGradientMode.Horizontal);
+              return new LinearGradientBrush(rect, gradientFill.Color0, gradientFill.Color1, LinearGradientMode.Horizontal);
             case GradientStyle.Vertical:
-              return new LinearGradientBrush(b, gradientFill.Color0, gradientFill.Color1, LinearGradientMode.Vertical);
+              return new LinearGradientBrush(rect, gradientFill.Color0, gradientFill.Color1, LinearGradientMode.Vertical);
             case GradientStyle.ForwardDiagonal:
-              return new LinearGradientBrush(b, gradientFill.Color0, gradientFill.Color1, LinearGradientMode.ForwardDiagonal);
+              return new LinearGradientBrush(rect, gradientFill.Color0, gradientFill.Color1, LinearGradientMode.ForwardDiagonal);
             case GradientStyle.BackwardDiagonal:
-              return new LinearGradientBrush(b, gradientFill.Color0, gradientFill.Color1, LinearGradientMode.BackwardDiagonal);
+              return new LinearGradientBrush(rect, gradientFill.Color0, gradientFill.Color1, LinearGradientMode.BackwardDiagonal);
             // A style that is not listed gets a plain white brush, not a gradient.
             default:
               return new SolidBrush(Color.White);
@@ -255,21 +255,21 @@ internal static class ChartDrawingHelpers
     }
     else
     {
-      if (a is ImageFill)
+      if (fill is ImageFill)
       {
-        ImageFill imageFill = (ImageFill)a;
+        ImageFill imageFill = (ImageFill)fill;
         Image image = null;
         try
         {
-          if (b.Width > 0f && b.Height > 0f)
+          if (rect.Width > 0f && rect.Height > 0f)
           {
             // An image brush is built from the clamped size. When clamping changed either side,
             // the image is first resized to the ceiling of the clamped size, for example 20000 by
             // 20000 for a 30000 by 500.5 rectangle. Otherwise the fill's own image is used as it
             // is.
-            float num = ChartDrawingHelpers.ClampCoordinate(b.Width);
-            float num2 = ChartDrawingHelpers.ClampCoordinate(b.Height);
-            if (num != b.Width || num2 != b.Height)
+            float num = ChartDrawingHelpers.ClampCoordinate(rect.Width);
+            float num2 = ChartDrawingHelpers.ClampCoordinate(rect.Height);
+            if (num != rect.Width || num2 != rect.Height)
             {
               image = ChartHelpers.ResizeImage(imageFill.Image, (int)Math.Ceiling((double)num), (int)Math.Ceiling((double)num2));
             }
@@ -285,10 +285,10 @@ internal static class ChartDrawingHelpers
         if (image != null)
         {
           TextureBrush textureBrush = new TextureBrush(image);
-          textureBrush.TranslateTransform(b.X, b.Y);
+          textureBrush.TranslateTransform(rect.X, rect.Y);
           // The scale maps the image's pixel size onto the target rectangle. Example: a 100 by 50
           // image in a 200 by 200 rectangle is scaled by 2 on x and 4 on y.
-          textureBrush.ScaleTransform(b.Width / image.Width, b.Height / image.Height);
+          textureBrush.ScaleTransform(rect.Width / image.Width, rect.Height / image.Height);
           // Only an image that was resized here is disposed. The fill's own image belongs to the
           // fill and has to stay usable for later brushes.
           if (image != imageFill.Image)
@@ -302,17 +302,17 @@ internal static class ChartDrawingHelpers
     }
   }
 
-  public static Brush CreatePathBrush(Fill a, SizeF b, float c, GraphicsPath d)
+  public static Brush CreatePathBrush(Fill fill, SizeF size, float angle, GraphicsPath path)
   {
     // GradientFill is checked before ImageFill, so flag2 is true only when the fill is not a
     // gradient.
-    bool flag = a is GradientFill;
-    bool flag2 = !flag && a is ImageFill;
+    bool flag = fill is GradientFill;
+    bool flag2 = !flag && fill is ImageFill;
     if (flag)
     {
-      PointF[] pathPoints = d.PathPoints;
+      PointF[] pathPoints = path.PathPoints;
       int i = pathPoints.Length;
-      GradientFill gradientFill = (GradientFill)a;
+      GradientFill gradientFill = (GradientFill)fill;
       // SurroundColors gets one entry per path point, but the styles below only fill indexes 0 to
       // 3. The path therefore needs at least four points, and any further points keep the default
       // empty colour.
@@ -358,19 +358,19 @@ internal static class ChartDrawingHelpers
     {
       if (flag2)
       {
-        PointF[] pathPoints2 = d.PathPoints;
+        PointF[] pathPoints2 = path.PathPoints;
         // The texture is built for a rectangle of the given size at the origin. It is rotated
         // first and then moved to the first path point, because the Append order applies the
         // rotation about the origin before the translation.
-        Brush brush = ChartDrawingHelpers.CreateBrush(a, new RectangleF(PointF.Empty, b));
+        Brush brush = ChartDrawingHelpers.CreateBrush(fill, new RectangleF(PointF.Empty, size));
         TextureBrush textureBrush = brush as TextureBrush;
         if (textureBrush == null)
         {
           return brush;
         }
-        if (c != 0f)
+        if (angle != 0f)
         {
-          textureBrush.RotateTransform(c, MatrixOrder.Append);
+          textureBrush.RotateTransform(angle, MatrixOrder.Append);
         }
         textureBrush.TranslateTransform(pathPoints2[0].X, pathPoints2[0].Y, MatrixOrder.Append);
         // Clamp draws the image once without tiling, so it does not repeat beyond the shape.
@@ -379,7 +379,7 @@ internal static class ChartDrawingHelpers
       }
       // Any other fill kind is given an empty rectangle, so a gradient can never reach this line.
       // A solid or empty fill does not need a rectangle.
-      return ChartDrawingHelpers.CreateBrush(a, Rectangle.Empty);
+      return ChartDrawingHelpers.CreateBrush(fill, Rectangle.Empty);
     }
   }
 
@@ -388,13 +388,13 @@ internal static class ChartDrawingHelpers
     return null;
   }
 
-  public static bool IsPointNearSegment(float a, float b, float c, float d, float e, float f)
+  public static bool IsPointNearSegment(float x, float y, float x1, float y1, float x2, float y2)
   {
-    // num3 is the projection of the point onto the segment from (c,d) to (e,f), given as a
+    // num3 is the projection of the point onto the segment from (x1,y1) to (x2,y2), given as a
     // fraction of the segment's length. Below 0 it clamps to the start point and above 1 to the
     // end point. A zero-length segment divides by zero here.
-    float num = (a - c) * (e - c) + (b - d) * (f - d);
-    float num2 = (e - c) * (e - c) + (f - d) * (f - d);
+    float num = (x - x1) * (x2 - x1) + (y - y1) * (y2 - y1);
+    float num2 = (x2 - x1) * (x2 - x1) + (y2 - y1) * (y2 - y1);
     float num3 = num / num2;
     float num4;
     float num5;
@@ -403,81 +403,81 @@ internal static class ChartDrawingHelpers
     float num6 = 3f;
     if (num3 < 0f)
     {
-      num4 = c;
-      num5 = d;
+      num4 = x1;
+      num5 = y1;
     }
     else
     {
       if (num3 > 1f)
       {
-        num4 = e;
-        num5 = f;
+        num4 = x2;
+        num5 = y2;
       }
       else
       {
-        num4 = c + num3 * (e - c);
-        num5 = d + num3 * (f - d);
+        num4 = x1 + num3 * (x2 - x1);
+        num5 = y1 + num3 * (y2 - y1);
       }
     }
-    return (float)Math.Sqrt((double)((num4 - a) * (num4 - a) + (num5 - b) * (num5 - b))) < num6;
+    return (float)Math.Sqrt((double)((num4 - x) * (num4 - x) + (num5 - y) * (num5 - y))) < num6;
   }
 
-  private static void SetCustomCap(Pen a, CustomLineCap b, bool c)
+  private static void SetCustomCap(Pen pen, CustomLineCap cap, bool atStart)
   {
-    if (c)
+    if (atStart)
     {
-      a.StartCap = LineCap.Custom;
-      a.CustomStartCap = b;
+      pen.StartCap = LineCap.Custom;
+      pen.CustomStartCap = cap;
       return;
     }
-    a.EndCap = LineCap.Custom;
-    a.CustomEndCap = b;
+    pen.EndCap = LineCap.Custom;
+    pen.CustomEndCap = cap;
   }
-  private static void SetArrowCap(Pen a, float b, float c, float d, bool e)
+  private static void SetArrowCap(Pen pen, float baseSize, float lengthStep, float widthStep, bool atStart)
   {
     // The cap's width and height are the base size plus the size steps. Example: base 3.7 with
     // steps 1.667 and 2 gives a height of 5.367 and a width of 5.7.
-    AdjustableArrowCap adjustableArrowCap = new AdjustableArrowCap(b + c, b + d);
+    AdjustableArrowCap adjustableArrowCap = new AdjustableArrowCap(baseSize + lengthStep, baseSize + widthStep);
     adjustableArrowCap.SetStrokeCaps (LineCap.Round, LineCap.Round);
-    ChartDrawingHelpers.SetCustomCap(a, adjustableArrowCap, e);
+    ChartDrawingHelpers.SetCustomCap(pen, adjustableArrowCap, atStart);
   }
-  private static void SetDiamondCap(Pen a, float b, float c, float d, bool e)
+  private static void SetDiamondCap(Pen pen, float baseSize, float lengthStep, float widthStep, bool atStart)
   {
     // The diamond outline is listed twice. AddPolygon closes the figure anyway, so the repetition
     // does not change its area.
     PointF[] pts = new PointF[]
       {
-        new PointF(- b - c, 0f),
-        new PointF(0f, b + d),
-        new PointF(b + c, 0f),
-        new PointF(0f, - b - d),
-        new PointF(- b - c, 0f),
-        new PointF(0f, b + d),
-        new PointF(b + c, 0f),
-        new PointF(0f, - b - d)
+        new PointF(- baseSize - lengthStep, 0f),
+        new PointF(0f, baseSize + widthStep),
+        new PointF(baseSize + lengthStep, 0f),
+        new PointF(0f, - baseSize - widthStep),
+        new PointF(- baseSize - lengthStep, 0f),
+        new PointF(0f, baseSize + widthStep),
+        new PointF(baseSize + lengthStep, 0f),
+        new PointF(0f, - baseSize - widthStep)
       };
     GraphicsPath graphicsPath = new GraphicsPath();
     graphicsPath.AddPolygon(pts);
     CustomLineCap customLineCap = new CustomLineCap(graphicsPath, null);
     customLineCap.SetStrokeCaps (LineCap.Round, LineCap.Round);
-    ChartDrawingHelpers.SetCustomCap(a, customLineCap, e);
+    ChartDrawingHelpers.SetCustomCap(pen, customLineCap, atStart);
   }
-  private static void SetOvalCap(Pen a, float b, float c, float d, bool e)
+  private static void SetOvalCap(Pen pen, float baseSize, float lengthStep, float widthStep, bool atStart)
   {
-    RectangleF rect = new RectangleF(-(b + c) / 2f, -(b + d) / 2f, b + c, b + d);
+    RectangleF rect = new RectangleF(-(baseSize + lengthStep) / 2f, -(baseSize + widthStep) / 2f, baseSize + lengthStep, baseSize + widthStep);
     GraphicsPath graphicsPath = new GraphicsPath();
     graphicsPath.AddArc(rect, 0f, 360f);
     CustomLineCap customLineCap = new CustomLineCap(graphicsPath, null);
     customLineCap.SetStrokeCaps (LineCap.Round, LineCap.Round);
-    ChartDrawingHelpers.SetCustomCap(a, customLineCap, e);
+    ChartDrawingHelpers.SetCustomCap(pen, customLineCap, atStart);
   }
-  private static void SetOpenArrowCap(Pen a, float b, float c, float d, bool e)
+  private static void SetOpenArrowCap(Pen pen, float baseSize, float lengthStep, float widthStep, bool atStart)
   {
-    AdjustableArrowCap adjustableArrowCap = new AdjustableArrowCap(b + c, b + d, false);
+    AdjustableArrowCap adjustableArrowCap = new AdjustableArrowCap(baseSize + lengthStep, baseSize + widthStep, false);
     adjustableArrowCap.SetStrokeCaps (LineCap.Round, LineCap.Round);
-    ChartDrawingHelpers.SetCustomCap(a, adjustableArrowCap, e);
+    ChartDrawingHelpers.SetCustomCap(pen, adjustableArrowCap, atStart);
   }
-  private static void SetStealthCap(Pen a, float b, float c, bool d)
+  private static void SetStealthCap(Pen pen, float b, float c, bool atStart)
   {
     float num = 1f;
     // The stealth arrow uses a fixed unit of 1 and a back length 1.8 times that unit. The b and c
@@ -501,53 +501,53 @@ internal static class ChartDrawingHelpers
     graphicsPath.AddPolygon(pts);
     CustomLineCap customLineCap = new CustomLineCap(graphicsPath, null);
     customLineCap.SetStrokeCaps (LineCap.Round, LineCap.Round);
-    ChartDrawingHelpers.SetCustomCap(a, customLineCap, d);
+    ChartDrawingHelpers.SetCustomCap(pen, customLineCap, atStart);
   }
 
-  private static void ApplyArrowCap(Pen a, ArrowType b, int c, bool d)
+  private static void ApplyArrowCap(Pen pen, ArrowType arrowType, int size, bool atStart)
   {
     // The remainder modulo 3 gives the width step and the size divided by 3 gives the length step.
     // Example: size 5 gives width 2 and length 1.667. Size 8 forces the length to equal the width,
     // which is 2.
-    float num = c % 3;
-    float num2 = c / 3f;
-    if (c == 8)
+    float num = size % 3;
+    float num2 = size / 3f;
+    if (size == 8)
     {
       num2 = num;
     }
-    switch (b)
+    switch (arrowType)
     {
       case ArrowType.Arrow:
-        ChartDrawingHelpers.SetArrowCap(a, 3.7f, num2, num, d);
+        ChartDrawingHelpers.SetArrowCap(pen, 3.7f, num2, num, atStart);
         return;
       case ArrowType.DiamondArrow:
-        ChartDrawingHelpers.SetDiamondCap(a, 1.7f, num2, num, d);
+        ChartDrawingHelpers.SetDiamondCap(pen, 1.7f, num2, num, atStart);
         return;
       case ArrowType.OvalArrow:
-        ChartDrawingHelpers.SetOvalCap(a, 4.7f, num2, num, d);
+        ChartDrawingHelpers.SetOvalCap(pen, 4.7f, num2, num, atStart);
         return;
       case ArrowType.OpenArrow:
-        ChartDrawingHelpers.SetOpenArrowCap(a, 3.7f, num2, num, d);
+        ChartDrawingHelpers.SetOpenArrowCap(pen, 3.7f, num2, num, atStart);
         return;
       case ArrowType.StealthArrow:
-        ChartDrawingHelpers.SetStealthCap(a, num2, num, d);
+        ChartDrawingHelpers.SetStealthCap(pen, num2, num, atStart);
         return;
       default:
         return;
     }
   }
 
-  private static Pen ApplyLineStyle(Pen a, EnhancedSolidLine b)
+  private static Pen ApplyLineStyle(Pen pen, EnhancedSolidLine line)
   {
-    if (b != null)
+    if (line != null)
     {
-      EnhancedSolidLine enhancedSolidLine = b;
+      EnhancedSolidLine enhancedSolidLine = line;
       // Each compound array lists fractions of the pen width as pairs of start and end values, one
       // pair per stripe. Double makes two stripes covering 0 to 0.3 and 0.6 to 1 of the width.
       switch (enhancedSolidLine.CompoundType)
       {
         case CompoundType.Double:
-          a.CompoundArray = new float[]
+          pen.CompoundArray = new float[]
           {
             0f,
             0.3f,
@@ -556,7 +556,7 @@ internal static class ChartDrawingHelpers
           };
           break;
         case CompoundType.ThickThin:
-          a.CompoundArray = new float[]
+          pen.CompoundArray = new float[]
           {
             0f,
             0.4f,
@@ -565,7 +565,7 @@ internal static class ChartDrawingHelpers
           };
           break;
         case CompoundType.ThinThick:
-          a.CompoundArray = new float[]
+          pen.CompoundArray = new float[]
           {
             0f,
             0.2f,
@@ -574,7 +574,7 @@ internal static class ChartDrawingHelpers
           };
           break;
         case CompoundType.Triple:
-          a.CompoundArray = new float[]
+          pen.CompoundArray = new float[]
           {
             0f,
             0.2f,
@@ -590,7 +590,7 @@ internal static class ChartDrawingHelpers
         case DashType.Dash:
           // Dash lengths are multiples of the pen width. Example: 4,1 at a width of 2 gives dashes
           // of 8 and gaps of 2.
-          a.DashPattern = new float[]
+          pen.DashPattern = new float[]
           {
             4f,
             1f,
@@ -599,7 +599,7 @@ internal static class ChartDrawingHelpers
           };
           break;
         case DashType.DashDot:
-          a.DashPattern = new float[]
+          pen.DashPattern = new float[]
           {
             4f,
             1f,
@@ -608,7 +608,7 @@ internal static class ChartDrawingHelpers
           };
           break;
         case DashType.Dot:
-          a.DashPattern = new float[]
+          pen.DashPattern = new float[]
           {
             2f,
             2f,
@@ -617,7 +617,7 @@ internal static class ChartDrawingHelpers
           };
           break;
         case DashType.LgDash:
-          a.DashPattern = new float[]
+          pen.DashPattern = new float[]
           {
             6f,
             2f,
@@ -626,7 +626,7 @@ internal static class ChartDrawingHelpers
           };
           break;
         case DashType.LgDashDot:
-          a.DashPattern = new float[]
+          pen.DashPattern = new float[]
           {
             6f,
             1f,
@@ -635,7 +635,7 @@ internal static class ChartDrawingHelpers
           };
           break;
         case DashType.LgDashDotDot:
-          a.DashPattern = new float[]
+          pen.DashPattern = new float[]
           {
             6f,
             1f,
@@ -646,42 +646,42 @@ internal static class ChartDrawingHelpers
           };
           break;
         case DashType.Solid:
-          a.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
+          pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
           break;
         case DashType.RoundDot:
-          a.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
+          pen.DashStyle = System.Drawing.Drawing2D.DashStyle.Dot;
           break;
       }
       switch (enhancedSolidLine.CapType)
       {
         case CapType.Flat:
-          a.DashCap = System.Drawing.Drawing2D.DashCap.Flat;
+          pen.DashCap = System.Drawing.Drawing2D.DashCap.Flat;
           break;
         case CapType.Round:
-          a.DashCap = System.Drawing.Drawing2D.DashCap.Round;
+          pen.DashCap = System.Drawing.Drawing2D.DashCap.Round;
           break;
         // Square dash caps use Flat, the same as the Flat setting.
         case CapType.Square:
-          a.DashCap = System.Drawing.Drawing2D.DashCap.Flat;
+          pen.DashCap = System.Drawing.Drawing2D.DashCap.Flat;
           break;
       }
       switch (enhancedSolidLine.JoinType)
       {
         case JoinType.Bevel:
-          a.LineJoin = System.Drawing.Drawing2D.LineJoin.Bevel;
+          pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Bevel;
           break;
         case JoinType.Miter:
-          a.LineJoin = System.Drawing.Drawing2D.LineJoin.Miter;
+          pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Miter;
           break;
         case JoinType.Round:
-          a.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
+          pen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
           break;
       }
       // The begin cap is set before the end cap. Each call changes only its own end of the pen.
-      ChartDrawingHelpers.ApplyArrowCap(a, enhancedSolidLine.BeginArrowType, enhancedSolidLine.BeginArrowSize, true);
-      ChartDrawingHelpers.ApplyArrowCap(a, enhancedSolidLine.EndArrowType, enhancedSolidLine.EndArrowSize, false);
+      ChartDrawingHelpers.ApplyArrowCap(pen, enhancedSolidLine.BeginArrowType, enhancedSolidLine.BeginArrowSize, true);
+      ChartDrawingHelpers.ApplyArrowCap(pen, enhancedSolidLine.EndArrowType, enhancedSolidLine.EndArrowSize, false);
     }
-    return a;
+    return pen;
   }
 
   public static void DrawClippedLine(Graphics a, float b, float c, float d, float e, Line f)

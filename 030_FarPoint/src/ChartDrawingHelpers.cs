@@ -684,50 +684,50 @@ internal static class ChartDrawingHelpers
     return pen;
   }
 
-  public static void DrawClippedLine(Graphics a, float b, float c, float d, float e, Line f)
+  public static void DrawClippedLine(Graphics graphics, float x1, float y1, float x2, float y2, Line line)
   {
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
-    pen = ChartDrawingHelpers.ApplyLineStyle(pen, f as EnhancedSolidLine);
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    pen = ChartDrawingHelpers.ApplyLineStyle(pen, line as EnhancedSolidLine);
     // The clip area is widened by 100 on every side. Wide pens and caps near the edge are still
     // drawn, and only segments reaching well outside are cut.
-    RectangleF rectangleF = new RectangleF(a.ClipBounds.X - 100f, a.ClipBounds.Y - 100f, a.ClipBounds.Width + 200f, a.ClipBounds.Height + 200f);
-    if (rectangleF.Contains(b, c) && rectangleF.Contains(d, e))
+    RectangleF rectangleF = new RectangleF(graphics.ClipBounds.X - 100f, graphics.ClipBounds.Y - 100f, graphics.ClipBounds.Width + 200f, graphics.ClipBounds.Height + 200f);
+    if (rectangleF.Contains(x1, y1) && rectangleF.Contains(x2, y2))
     {
-      a.DrawLine(pen, b, c, d, e);
+      graphics.DrawLine(pen, x1, y1, x2, y2);
     }
     else
     {
       // When an end lies outside the area, the segment is cut to its crossings with the widened
       // rectangle, so GDI+ never gets coordinates that are huge.
-      List<PointF> listPoint = LineRectangleIntersector.IntersectRectangle(new LineSegment3(b, c, d, e), rectangleF);
+      List<PointF> listPoint = LineRectangleIntersector.IntersectRectangle(new LineSegment3(x1, y1, x2, y2), rectangleF);
       // When there is no crossing and neither end is inside, the segment misses the area and
       // nothing is drawn.
-      if (listPoint.Count != 0 || rectangleF.Contains(b, c) || rectangleF.Contains(d, e))
+      if (listPoint.Count != 0 || rectangleF.Contains(x1, y1) || rectangleF.Contains(x2, y2))
       {
         if (listPoint.Count == 2)
         {
-          a.DrawLine(pen, listPoint[0].X, listPoint[0].Y, listPoint[1].X, listPoint[1].Y);
+          graphics.DrawLine(pen, listPoint[0].X, listPoint[0].Y, listPoint[1].X, listPoint[1].Y);
         }
         else if (listPoint.Count == 1)
         {
-          if (rectangleF.Contains(b, c))
+          if (rectangleF.Contains(x1, y1))
           {
-            a.DrawLine(pen, b, c, listPoint[0].X, listPoint[0].Y);
+            graphics.DrawLine(pen, x1, y1, listPoint[0].X, listPoint[0].Y);
           }
-          else if (rectangleF.Contains(d, e))
+          else if (rectangleF.Contains(x2, y2))
           {
-            a.DrawLine(pen, listPoint[0].X, listPoint[0].Y, d, e);
+            graphics.DrawLine(pen, listPoint[0].X, listPoint[0].Y, x2, y2);
           }
           else
           {
             // With a single crossing and both ends outside, the line touches a corner. It is drawn
             // unchanged.
-            a.DrawLine(pen, b, c, d, e);
+            graphics.DrawLine(pen, x1, y1, x2, y2);
           }
         }
         else
         {
-          a.DrawLine(pen, b, c, d, e);
+          graphics.DrawLine(pen, x1, y1, x2, y2);
         }
       }
     }
@@ -735,17 +735,17 @@ internal static class ChartDrawingHelpers
     pen.Dispose();
   }
 
-  public static void DrawPolygonOutline(Graphics a, PointF[] b, Line c)
+  public static void DrawPolygonOutline(Graphics graphics, PointF[] points, Line line)
   {
-    Pen pen = ChartDrawingHelpers.CreatePen(a, c);
-    a.DrawPolygon(pen, b);
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    graphics.DrawPolygon(pen, points);
     pen.Dispose();
   }
 
-  public static void FillPolygonShape(Graphics a, PointF[] b, Fill c, RectangleF d)
+  public static void FillPolygonShape(Graphics graphics, PointF[] points, Fill fill, RectangleF bounds)
   {
-    Brush brush = ChartDrawingHelpers.CreateBrush(c, d);
-    a.FillPolygon(brush, b);
+    Brush brush = ChartDrawingHelpers.CreateBrush(fill, bounds);
+    graphics.FillPolygon(brush, points);
     brush.Dispose();
   }
 
@@ -955,128 +955,128 @@ internal static class ChartDrawingHelpers
     pen.Dispose();
   }
 
-  public static void DrawEllipseOutline(Graphics a, float b, float c, float d, float e, Line f)
+  public static void DrawEllipseOutline(Graphics graphics, float centerX, float centerY, float radiusX, float radiusY, Line line)
   {
     PointF[] array = new PointF[2];
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
     // The loop runs through EllipseSegmentCount inclusive, so the last point lands back on angle 0
     // and closes the curve.
     for (int i = 0; i <= ChartDrawingHelpers.EllipseSegmentCount; i++)
     {
       double num = 6.2831853071795862 * i / ChartDrawingHelpers.EllipseSegmentCount;
-      float x = b + d * (float)Math.Cos(num);
-      float y = c + e * (float)Math.Sin(num);
+      float x = centerX + radiusX * (float)Math.Cos(num);
+      float y = centerY + radiusY * (float)Math.Sin(num);
       array[1] = new PointF(x, y);
       if (i > 0)
       {
-        a.DrawLine(pen, array[0], array[1]);
+        graphics.DrawLine(pen, array[0], array[1]);
       }
       array[0] = array[1];
     }
     pen.Dispose();
   }
 
-  public static void FillEllipseShape(Graphics a, float b, float c, float d, float e, Fill f)
+  public static void FillEllipseShape(Graphics graphics, float centerX, float centerY, float radiusX, float radiusY, Fill fill)
   {
     // The ellipse is filled as a fan of 48 triangles from the centre. The first pass only sets the
     // first rim point.
     PointF[] array = new PointF[3];
-    Brush brush = ChartDrawingHelpers.CreateBrush(f, new RectangleF(b - d, c - e, 2f * d, 2f * e));
-    array[0] = new PointF(b, c);
+    Brush brush = ChartDrawingHelpers.CreateBrush(fill, new RectangleF(centerX - radiusX, centerY - radiusY, 2f * radiusX, 2f * radiusY));
+    array[0] = new PointF(centerX, centerY);
     for (int i = 0; i <= ChartDrawingHelpers.EllipseSegmentCount; i++)
     {
       double num = 6.2831853071795862 * i / ChartDrawingHelpers.EllipseSegmentCount;
       float num2 = (float)Math.Cos(num);
       float num3 = (float)Math.Sin(num);
-      float x = b + d * num2;
-      float y = c + e * num3;
+      float x = centerX + radiusX * num2;
+      float y = centerY + radiusY * num3;
       array[2] = new PointF(x, y);
       if (i > 0)
       {
-        a.FillPolygon(brush, array);
+        graphics.FillPolygon(brush, array);
       }
       array[1] = array[2];
     }
     brush.Dispose();
   }
 
-  public static void DrawRingOutline(Graphics a, float b, float c, float d, float e, float f, float g, Line h)
+  public static void DrawRingOutline(Graphics graphics, float centerX, float centerY, float innerRadiusX, float innerRadiusY, float outerRadiusX, float outerRadiusY, Line line)
   {
-    if (f < d)
+    if (outerRadiusX < innerRadiusX)
     {
-      float num = d;
-      d = f;
-      f = num;
+      float num = innerRadiusX;
+      innerRadiusX = outerRadiusX;
+      outerRadiusX = num;
     }
-    if (g < e)
+    if (outerRadiusY < innerRadiusY)
     {
-      float num2 = e;
-      e = g;
-      g = num2;
+      float num2 = innerRadiusY;
+      innerRadiusY = outerRadiusY;
+      outerRadiusY = num2;
     }
     PointF[] array = new PointF[2];
-    Pen pen = ChartDrawingHelpers.CreatePen(a, h);
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
     for (int i = 0; i <= ChartDrawingHelpers.EllipseSegmentCount; i++)
     {
       double num3 = 6.2831853071795862 * i / ChartDrawingHelpers.EllipseSegmentCount;
-      float x = b + d * (float)Math.Cos(num3);
-      float y = c + e * (float)Math.Sin(num3);
+      float x = centerX + innerRadiusX * (float)Math.Cos(num3);
+      float y = centerY + innerRadiusY * (float)Math.Sin(num3);
       array[1] = new PointF(x, y);
       if (i > 0)
       {
-        a.DrawLine(pen, array[0], array[1]);
+        graphics.DrawLine(pen, array[0], array[1]);
       }
       array[0] = array[1];
     }
     for (int j = 0; j <= ChartDrawingHelpers.EllipseSegmentCount; j++)
     {
       double num4 = 6.2831853071795862 * j / ChartDrawingHelpers.EllipseSegmentCount;
-      float x2 = b + f * (float)Math.Cos(num4);
-      float y2 = c + g * (float)Math.Sin(num4);
+      float x2 = centerX + outerRadiusX * (float)Math.Cos(num4);
+      float y2 = centerY + outerRadiusY * (float)Math.Sin(num4);
       array[1] = new PointF(x2, y2);
       if (j > 0)
       {
-        a.DrawLine(pen, array[0], array[1]);
+        graphics.DrawLine(pen, array[0], array[1]);
       }
       array[0] = array[1];
     }
     pen.Dispose();
   }
 
-  public static void FillRingShape(Graphics a, float b, float c, float d, float e, float f, float g, Fill h)
+  public static void FillRingShape(Graphics graphics, float centerX, float centerY, float innerRadiusX, float innerRadiusY, float outerRadiusX, float outerRadiusY, Fill fill)
   {
-    // The radii are put in order, so d/e become the inner radii and f/g the outer ones. The brush
+    // The radii are put in order, so innerRadiusX/Y become the inner radii and outerRadiusX/Y the outer ones. The brush
     // spans the outer ellipse.
-    if (f < d)
+    if (outerRadiusX < innerRadiusX)
     {
-      float num = d;
-      d = f;
-      f = num;
+      float num = innerRadiusX;
+      innerRadiusX = outerRadiusX;
+      outerRadiusX = num;
     }
-    if (g < e)
+    if (outerRadiusY < innerRadiusY)
     {
-      float num2 = e;
-      e = g;
-      g = num2;
+      float num2 = innerRadiusY;
+      innerRadiusY = outerRadiusY;
+      outerRadiusY = num2;
     }
     PointF[] array = new PointF[4];
-    Brush brush = ChartDrawingHelpers.CreateBrush(h, new RectangleF(b - f, c - g, 2f * f, 2f * g));
+    Brush brush = ChartDrawingHelpers.CreateBrush(fill, new RectangleF(centerX - outerRadiusX, centerY - outerRadiusY, 2f * outerRadiusX, 2f * outerRadiusY));
     for (int i = 0; i <= ChartDrawingHelpers.EllipseSegmentCount; i++)
     {
       double num3 = 6.2831853071795862 * i / ChartDrawingHelpers.EllipseSegmentCount;
       float num4 = (float)Math.Cos(num3);
       float num5 = (float)Math.Sin(num3);
-      float x = b + d * num4;
-      float y = c + e * num5;
-      float x2 = b + f * num4;
-      float y2 = c + g * num5;
+      float x = centerX + innerRadiusX * num4;
+      float y = centerY + innerRadiusY * num5;
+      float x2 = centerX + outerRadiusX * num4;
+      float y2 = centerY + outerRadiusY * num5;
       // Each slice is a four-point band between the previous rim pair, at index 0 and 1, and the
       // current pair, at index 3 and 2.
       array[3] = new PointF(x, y);
       array[2] = new PointF(x2, y2);
       if (i > 0)
       {
-        a.FillPolygon(brush, array);
+        graphics.FillPolygon(brush, array);
       }
       array[0] = array[3];
       array[1] = array[2];

@@ -1112,10 +1112,10 @@ internal static class ChartDrawingHelpers
     brush.Dispose();
   }
 
-  public static bool HitTestBar(float a, float b, float c, float d, float e, float f, BarShape g)
+  public static bool HitTestBar(float x, float y, float x1, float y1, float x2, float y2, BarShape shape)
   {
     // The bar shape is not used here. Every shape is tested against its bounding rectangle.
-    return ChartDrawingHelpers.IsPointInBounds(a, b, c, d, e, f);
+    return ChartDrawingHelpers.IsPointInBounds(x, y, x1, y1, x2, y2);
   }
 
   public static void DrawBarOutline(Graphics a, float b, float c, float d, float e, float f, float g, BarShape h, Line i)
@@ -1162,9 +1162,9 @@ internal static class ChartDrawingHelpers
     }
   }
 
-  public static bool HitTestBarShape(float a, float b, float c, float d, float e, float f, BarShape g)
+  public static bool HitTestBarShape(float x, float y, float x1, float y1, float x2, float y2, BarShape shape)
   {
-    return ChartDrawingHelpers.IsPointInBounds(a, b, c, d, e, f);
+    return ChartDrawingHelpers.IsPointInBounds(x, y, x1, y1, x2, y2);
   }
 
   public static void DrawBarShapeOutline(Graphics a, float b, float c, float d, float e, float f, float g, BarShape h, Line i)
@@ -1209,63 +1209,63 @@ internal static class ChartDrawingHelpers
     }
   }
 
-  public static bool IsPointInBounds(float a, float b, float c, float d, float e, float f)
+  public static bool IsPointInBounds(float x, float y, float x1, float y1, float x2, float y2)
   {
-    return Math.Min(c, e) <= a && a <= Math.Max(c, e) && Math.Min(d, f) <= b && b <= Math.Max(d, f);
+    return Math.Min(x1, x2) <= x && x <= Math.Max(x1, x2) && Math.Min(y1, y2) <= y && y <= Math.Max(y1, y2);
   }
 
-  public static void DrawRectEdges(Graphics a, float b, float c, float d, float e, Line f)
+  public static void DrawRectEdges(Graphics graphics, float x1, float y1, float x2, float y2, Line line)
   {
-    if (f is NoLine)
+    if (line is NoLine)
     {
       return;
     }
-    if (b > d)
+    if (x1 > x2)
     {
-      float num = b;
-      b = d;
-      d = num;
+      float num = x1;
+      x1 = x2;
+      x2 = num;
     }
-    if (c > e)
+    if (y1 > y2)
     {
-      float num2 = c;
-      c = e;
-      e = num2;
+      float num2 = y1;
+      y1 = y2;
+      y2 = num2;
     }
-    ChartDrawingHelpers.DrawClippedLine(a, b, c, d, c, f);
-    ChartDrawingHelpers.DrawClippedLine(a, d, c, d, e, f);
-    ChartDrawingHelpers.DrawClippedLine(a, d, e, b, e, f);
-    ChartDrawingHelpers.DrawClippedLine(a, b, e, b, c, f);
+    ChartDrawingHelpers.DrawClippedLine(graphics, x1, y1, x2, y1, line);
+    ChartDrawingHelpers.DrawClippedLine(graphics, x2, y1, x2, y2, line);
+    ChartDrawingHelpers.DrawClippedLine(graphics, x2, y2, x1, y2, line);
+    ChartDrawingHelpers.DrawClippedLine(graphics, x1, y2, x1, y1, line);
   }
-  public static void DrawRectOutline(Graphics a, float b, float c, float d, float e, Line f)
+  public static void DrawRectOutline(Graphics graphics, float x1, float y1, float x2, float y2, Line line)
   {
-    if (f is NoLine)
+    if (line is NoLine)
     {
       return;
     }
-    if (b > d)
+    if (x1 > x2)
     {
-      float num = b;
-      b = d;
-      d = num;
+      float num = x1;
+      x1 = x2;
+      x2 = num;
     }
-    if (c > e)
+    if (y1 > y2)
     {
-      float num2 = c;
-      c = e;
-      e = num2;
+      float num2 = y1;
+      y1 = y2;
+      y2 = num2;
     }
     PointF[] array = new PointF[]
       {
-        new PointF(b, c),
-        new PointF(d, c),
-        new PointF(d, e),
-        new PointF(b, e)
+        new PointF(x1, y1),
+        new PointF(x2, y1),
+        new PointF(x2, y2),
+        new PointF(x1, y2)
       };
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
     try
     {
-      a.DrawPolygon(pen, array);
+      graphics.DrawPolygon(pen, array);
     }
     catch (OverflowException)
     {
@@ -1273,32 +1273,32 @@ internal static class ChartDrawingHelpers
     pen.Dispose();
   }
 
-  public static void FillRectShape(Graphics a, float b, float c, float d, float e, Fill f)
+  public static void FillRectShape(Graphics graphics, float x1, float y1, float x2, float y2, Fill fill)
   {
-    if (f is NoFill)
+    if (fill is NoFill)
     {
       return;
     }
-    if (b > d)
+    if (x1 > x2)
     {
-      float num = b;
-      b = d;
-      d = num;
+      float num = x1;
+      x1 = x2;
+      x2 = num;
     }
-    if (c > e)
+    if (y1 > y2)
     {
-      float num2 = c;
-      c = e;
-      e = num2;
+      float num2 = y1;
+      y1 = y2;
+      y2 = num2;
     }
     // Zero-width or zero-height rectangles are skipped, because after ordering only positive sizes
     // can be drawn.
-    if (b < d && c < e)
+    if (x1 < x2 && y1 < y2)
     {
-      Brush brush = ChartDrawingHelpers.CreateBoundsBrush(f, b, c, d, e);
+      Brush brush = ChartDrawingHelpers.CreateBoundsBrush(fill, x1, y1, x2, y2);
       try
       {
-        a.FillRectangle(brush, b, c, d - b, e - c);
+        graphics.FillRectangle(brush, x1, y1, x2 - x1, y2 - y1);
       }
       catch (OverflowException)
       {
@@ -1307,34 +1307,34 @@ internal static class ChartDrawingHelpers
     }
   }
 
-  public static RectangleF NormalizeRect(float a, float b, float c, float d)
+  public static RectangleF NormalizeRect(float x1, float y1, float x2, float y2)
   {
-    if (a > c)
+    if (x1 > x2)
     {
-      float num = a;
-      a = c;
-      c = num;
+      float num = x1;
+      x1 = x2;
+      x2 = num;
     }
-    if (b > d)
+    if (y1 > y2)
     {
-      float num2 = b;
-      b = d;
-      d = num2;
+      float num2 = y1;
+      y1 = y2;
+      y2 = num2;
     }
-    return new RectangleF(a, b, c - a, d - b);
+    return new RectangleF(x1, y1, x2 - x1, y2 - y1);
   }
 
-  public static RectangleF IntersectRect(RectangleF a, float b, float c, float d, float e)
+  public static RectangleF IntersectRect(RectangleF rect, float x1, float y1, float x2, float y2)
   {
-    return RectangleF.Intersect(a, ChartDrawingHelpers.NormalizeRect(b, c, d, e));
+    return RectangleF.Intersect(rect, ChartDrawingHelpers.NormalizeRect(x1, y1, x2, y2));
   }
 
-  public static RectangleF GetLineClipRect(RectangleF a, float b, float c, float d, float e, Line f)
+  public static RectangleF GetLineClipRect(RectangleF rect, float x1, float y1, float x2, float y2, Line line)
   {
     // Half the line width is used. The clip is taken from the rectangle widened by that half, then
     // grown again by the same half, so the whole stroke stays visible.
-    float num = ((f is SolidLine) ? ((f as SolidLine).Width) : 1f) / 2f;
-    RectangleF result = RectangleF.Intersect(a, ChartDrawingHelpers.NormalizeRect(b - num, c - num, d + num, e + num));
+    float num = ((line is SolidLine) ? ((line as SolidLine).Width) : 1f) / 2f;
+    RectangleF result = RectangleF.Intersect(rect, ChartDrawingHelpers.NormalizeRect(x1 - num, y1 - num, x2 + num, y2 + num));
     result.Inflate(num, num);
     return result;
   }

@@ -1434,234 +1434,234 @@ internal static class ChartDrawingHelpers
     return Math.Min(c, e) <= a && a <= Math.Max(c, e) && Math.Min(d, f) <= b && b <= Math.Max(d, f);
   }
 
-  public static void DrawMarker(Graphics a, float b, float c, float d, float e, Marker f, Line g)
+  public static void DrawMarker(Graphics graphics, float left, float top, float right, float bottom, Marker marker, Line line)
   {
-    if (f is BuiltinMarker)
+    if (marker is BuiltinMarker)
     {
-      ChartDrawingHelpers.DrawMarkerShape(a, b, c, d, e, (f as BuiltinMarker).Shape, g);
+      ChartDrawingHelpers.DrawMarkerShape(graphics, left, top, right, bottom, (marker as BuiltinMarker).Shape, line);
     }
   }
-  public static void DrawMarkerShape(Graphics a, float b, float c, float d, float e, MarkerShape f, Line g, bool isRoundCapOnMarkerBounds = false)
+  public static void DrawMarkerShape(Graphics graphics, float left, float top, float right, float bottom, MarkerShape shape, Line line, bool isRoundCapOnMarkerBounds = false)
   {
-    // The corners are ordered first, so every marker shape can treat (b,c) as top-left.
-    if (b > d)
+    // The corners are ordered first, so every marker shape can treat (left,top) as top-left.
+    if (left > right)
     {
-      float num = b;
-      b = d;
-      d = num;
+      float num = left;
+      left = right;
+      right = num;
     }
-    if (c > e)
+    if (top > bottom)
     {
-      float num2 = c;
-      c = e;
-      e = num2;
+      float num2 = top;
+      top = bottom;
+      bottom = num2;
     }
-    switch (f)
+    switch (shape)
     {
       case MarkerShape.Square:
-        ChartDrawingHelpers.DrawSquareMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.DrawSquareMarker(graphics, left, top, right, bottom, line);
         return;
       case MarkerShape.Diamond:
-        ChartDrawingHelpers.DrawDiamondMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.DrawDiamondMarker(graphics, left, top, right, bottom, line);
         return;
       case MarkerShape.Triangle:
-        ChartDrawingHelpers.DrawTriangleMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.DrawTriangleMarker(graphics, left, top, right, bottom, line);
         return;
       case MarkerShape.Circle:
-        ChartDrawingHelpers.DrawCircleMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.DrawCircleMarker(graphics, left, top, right, bottom, line);
         return;
       case MarkerShape.Plus:
-        ChartDrawingHelpers.DrawPlusMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.DrawPlusMarker(graphics, left, top, right, bottom, line);
         return;
       case MarkerShape.X:
-        ChartDrawingHelpers.DrawXMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.DrawXMarker(graphics, left, top, right, bottom, line);
         return;
       case MarkerShape.Star:
-        ChartDrawingHelpers.DrawStarMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.DrawStarMarker(graphics, left, top, right, bottom, line);
         return;
       case MarkerShape.Dot:
-        ChartDrawingHelpers.DrawDotMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.DrawDotMarker(graphics, left, top, right, bottom, line);
         return;
       case MarkerShape.Dash:
-        ChartDrawingHelpers.DrawDashMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.DrawDashMarker(graphics, left, top, right, bottom, line);
         return;
       default:
         return;
     }
   }
 
-  public static void FillMarker(Graphics a, float b, float c, float d, float e, Marker f, Fill g)
+  public static void FillMarker(Graphics graphics, float left, float top, float right, float bottom, Marker marker, Fill fill)
   {
-    if (f is BuiltinMarker)
+    if (marker is BuiltinMarker)
     {
-      ChartDrawingHelpers.FillMarkerShape(a, b, c, d, e, (f as BuiltinMarker).Shape, g);
+      ChartDrawingHelpers.FillMarkerShape(graphics, left, top, right, bottom, (marker as BuiltinMarker).Shape, fill);
     }
   }
-  public static void FillMarkerShape(Graphics a, float b, float c, float d, float e, MarkerShape f, Fill g)
+  public static void FillMarkerShape(Graphics graphics, float left, float top, float right, float bottom, MarkerShape shape, Fill fill)
   {
-    if (b > d)
+    if (left > right)
     {
-      float num = b;
-      b = d;
-      d = num;
+      float num = left;
+      left = right;
+      right = num;
     }
-    if (c > e)
+    if (top > bottom)
     {
-      float num2 = c;
-      c = e;
-      e = num2;
+      float num2 = top;
+      top = bottom;
+      bottom = num2;
     }
-    switch (f)
+    switch (shape)
     {
       case MarkerShape.Square:
-        ChartDrawingHelpers.FillSquareMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.FillSquareMarker(graphics, left, top, right, bottom, fill);
         return;
       case MarkerShape.Diamond:
-        ChartDrawingHelpers.FillDiamondMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.FillDiamondMarker(graphics, left, top, right, bottom, fill);
         return;
       case MarkerShape.Triangle:
-        ChartDrawingHelpers.FillTriangleMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.FillTriangleMarker(graphics, left, top, right, bottom, fill);
         return;
       case MarkerShape.Circle:
-        ChartDrawingHelpers.FillCircleMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.FillCircleMarker(graphics, left, top, right, bottom, fill);
         return;
       case MarkerShape.Plus:
-        ChartDrawingHelpers.FillPlusMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.FillPlusMarker(graphics, left, top, right, bottom, fill);
         return;
       case MarkerShape.X:
-        ChartDrawingHelpers.FillXMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.FillXMarker(graphics, left, top, right, bottom, fill);
         return;
       case MarkerShape.Star:
-        ChartDrawingHelpers.FillStarMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.FillStarMarker(graphics, left, top, right, bottom, fill);
         return;
       case MarkerShape.Dot:
-        ChartDrawingHelpers.FillDotMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.FillDotMarker(graphics, left, top, right, bottom, fill);
         return;
       case MarkerShape.Dash:
-        ChartDrawingHelpers.FillDashMarker(a, b, c, d, e, g);
+        ChartDrawingHelpers.FillDashMarker(graphics, left, top, right, bottom, fill);
         return;
       default:
         return;
     }
   }
 
-  private static void DrawSquareMarker(Graphics a, float b, float c, float d, float e, Line f)
+  private static void DrawSquareMarker(Graphics graphics, float left, float top, float right, float bottom, Line line)
   {
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
-    a.DrawRectangle(pen, b, c, d - b, e - c);
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    graphics.DrawRectangle(pen, left, top, right - left, bottom - top);
     pen.Dispose();
   }
 
-  private static void FillSquareMarker(Graphics a, float b, float c, float d, float e, Fill f)
+  private static void FillSquareMarker(Graphics graphics, float left, float top, float right, float bottom, Fill fill)
   {
-    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(f, b, c, d, e);
-    a.FillRectangle(brush, b, c, d - b, e - c);
+    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(fill, left, top, right, bottom);
+    graphics.FillRectangle(brush, left, top, right - left, bottom - top);
     brush.Dispose();
   }
 
-  private static void DrawDiamondMarker(Graphics a, float b, float c, float d, float e, Line f)
+  private static void DrawDiamondMarker(Graphics graphics, float left, float top, float right, float bottom, Line line)
   {
-    float x = (b + d) / 2f;
-    float y = (c + e) / 2f;
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
-    a.DrawLine(pen, x, e, d, y);
-    a.DrawLine(pen, d, y, x, c);
-    a.DrawLine(pen, x, c, b, y);
-    a.DrawLine(pen, b, y, x, e);
+    float x = (left + right) / 2f;
+    float y = (top + bottom) / 2f;
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    graphics.DrawLine(pen, x, bottom, right, y);
+    graphics.DrawLine(pen, right, y, x, top);
+    graphics.DrawLine(pen, x, top, left, y);
+    graphics.DrawLine(pen, left, y, x, bottom);
     pen.Dispose();
   }
 
-  private static void FillDiamondMarker(Graphics a, float b, float c, float d, float e, Fill f)
+  private static void FillDiamondMarker(Graphics graphics, float left, float top, float right, float bottom, Fill fill)
   {
-    float x = (b + d) / 2f;
-    float y = (c + e) / 2f;
-    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(f, b, c, d, e);
+    float x = (left + right) / 2f;
+    float y = (top + bottom) / 2f;
+    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(fill, left, top, right, bottom);
     PointF[] points = new PointF[]
       {
-        new PointF(x, e),
-        new PointF(d, y),
-        new PointF(x, c),
-        new PointF(b, y)
+        new PointF(x, bottom),
+        new PointF(right, y),
+        new PointF(x, top),
+        new PointF(left, y)
       };
-    a.FillPolygon(brush, points);
+    graphics.FillPolygon(brush, points);
     brush.Dispose();
   }
 
-  private static void DrawTriangleMarker(Graphics a, float b, float c, float d, float e, Line f)
+  private static void DrawTriangleMarker(Graphics graphics, float left, float top, float right, float bottom, Line line)
   {
-    float x = (b + d) / 2f;
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
+    float x = (left + right) / 2f;
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
     PointF[] pts = new PointF[]
       {
-        new PointF(b, e),
-        new PointF(d, e),
-        new PointF(x, c)
+        new PointF(left, bottom),
+        new PointF(right, bottom),
+        new PointF(x, top)
       };
-    a.DrawPolygon(pen, pts);
+    graphics.DrawPolygon(pen, pts);
     pen.Dispose();
   }
 
-  private static void FillTriangleMarker(Graphics a, float b, float c, float d, float e, Fill f)
+  private static void FillTriangleMarker(Graphics graphics, float left, float top, float right, float bottom, Fill fill)
   {
-    float x = (b + d) / 2f;
-    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(f, b, c, d, e);
+    float x = (left + right) / 2f;
+    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(fill, left, top, right, bottom);
     PointF[] points = new PointF[]
       {
-        new PointF(b, e),
-        new PointF(d, e),
-        new PointF(x, c)
+        new PointF(left, bottom),
+        new PointF(right, bottom),
+        new PointF(x, top)
       };
-    a.FillPolygon(brush, points);
+    graphics.FillPolygon(brush, points);
     brush.Dispose();
   }
 
-  private static void DrawCircleMarker(Graphics a, float b, float c, float d, float e, Line f)
+  private static void DrawCircleMarker(Graphics graphics, float left, float top, float right, float bottom, Line line)
   {
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
-    a.DrawEllipse(pen, b, c, d - b, e - c);
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    graphics.DrawEllipse(pen, left, top, right - left, bottom - top);
     pen.Dispose();
   }
 
-  private static void FillCircleMarker(Graphics a, float b, float c, float d, float e, Fill f)
+  private static void FillCircleMarker(Graphics graphics, float left, float top, float right, float bottom, Fill fill)
   {
-    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(f, b, c, d, e);
-    a.FillEllipse(brush, b, c, d - b, e - c);
+    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(fill, left, top, right, bottom);
+    graphics.FillEllipse(brush, left, top, right - left, bottom - top);
     brush.Dispose();
   }
 
-  private static void DrawPlusMarker(Graphics a, float b, float c, float d, float e, Line f)
+  private static void DrawPlusMarker(Graphics graphics, float left, float top, float right, float bottom, Line line)
   {
-    float x = (b + d) / 2f;
-    float y = (c + e) / 2f;
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
-    a.DrawLine(pen, x, c, x, e);
-    a.DrawLine(pen, b, y, d, y);
+    float x = (left + right) / 2f;
+    float y = (top + bottom) / 2f;
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    graphics.DrawLine(pen, x, top, x, bottom);
+    graphics.DrawLine(pen, left, y, right, y);
     pen.Dispose();
   }
 
-  private static void FillPlusMarker(Graphics graphics, float a, float b, float c, float d, Fill e)
+  private static void FillPlusMarker(Graphics graphics, float left, float top, float right, float bottom, Fill fill)
   {
   }
 
-  private static void DrawXMarker(Graphics a, float b, float c, float d, float e, Line f)
+  private static void DrawXMarker(Graphics graphics, float left, float top, float right, float bottom, Line line)
   {
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
-    a.DrawLine(pen, b, c, d, e);
-    a.DrawLine(pen, b, e, d, c);
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    graphics.DrawLine(pen, left, top, right, bottom);
+    graphics.DrawLine(pen, left, bottom, right, top);
     pen.Dispose();
   }
 
-  private static void FillXMarker(Graphics graphics, float a, float b, float c, float d, Fill e)
+  private static void FillXMarker(Graphics graphics, float left, float top, float right, float bottom, Fill fill)
   {
   }
 
-  private static void DrawStarMarker(Graphics a, float b, float c, float d, float e, Line f)
+  private static void DrawStarMarker(Graphics graphics, float left, float top, float right, float bottom, Line line)
   {
-    float x = (b + d) / 2f;
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
-    a.DrawLine(pen, b, c, d, e);
-    a.DrawLine(pen, b, e, d, c);
-    a.DrawLine(pen, x, c, x, e);
+    float x = (left + right) / 2f;
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    graphics.DrawLine(pen, left, top, right, bottom);
+    graphics.DrawLine(pen, left, bottom, right, top);
+    graphics.DrawLine(pen, x, top, x, bottom);
     pen.Dispose();
   }
 
@@ -1787,55 +1787,55 @@ internal static class ChartDrawingHelpers
     pen.Dispose();
   }
 
-  private static void FillStarMarker(Graphics a, float b, float c, float d, float e, Fill f)
+  private static void FillStarMarker(Graphics graphics, float left, float top, float right, float bottom, Fill fill)
   {
   }
 
-  private static void DrawDotMarker(Graphics a, float b, float c, float d, float e, Line f)
+  private static void DrawDotMarker(Graphics graphics, float left, float top, float right, float bottom, Line line)
   {
-    float num = d - b;
-    float num2 = e - c;
+    float num = right - left;
+    float num2 = bottom - top;
     // The dot is a short bar from the middle to the right edge, between 40% and 60% of the height.
     // Example: bounds 0 to 10 give x from 5 to 10 and y from 4 to 6.
-    float x = b + 0.5f * num;
-    float x2 = b + 1f * num;
-    float y = c + 0.4f * num2;
-    float y2 = c + 0.6f * num2;
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
-    a.DrawRectangle(pen, x, y, x2 - x, y2 - y);
+    float x = left + 0.5f * num;
+    float x2 = left + 1f * num;
+    float y = top + 0.4f * num2;
+    float y2 = top + 0.6f * num2;
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    graphics.DrawRectangle(pen, x, y, x2 - x, y2 - y);
     pen.Dispose();
   }
 
-  private static void FillDotMarker(Graphics a, float b, float c, float d, float e, Fill f)
+  private static void FillDotMarker(Graphics graphics, float left, float top, float right, float bottom, Fill fill)
   {
-    float num = d - b;
-    float num2 = e - c;
-    float num3 = b + 0.5f * num;
-    float num4 = b + 1f * num;
-    float num5 = c + 0.4f * num2;
-    float num6 = c + 0.6f * num2;
-    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(f, num3, num5, num4, num6);
-    a.FillRectangle(brush, num3, num5, num4 - num3, num6 - num5);
+    float num = right - left;
+    float num2 = bottom - top;
+    float num3 = left + 0.5f * num;
+    float num4 = left + 1f * num;
+    float num5 = top + 0.4f * num2;
+    float num6 = top + 0.6f * num2;
+    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(fill, num3, num5, num4, num6);
+    graphics.FillRectangle(brush, num3, num5, num4 - num3, num6 - num5);
     brush.Dispose();
   }
 
-  private static void DrawDashMarker(Graphics a, float b, float c, float d, float e, Line f)
+  private static void DrawDashMarker(Graphics graphics, float left, float top, float right, float bottom, Line line)
   {
-    float num = e - c;
-    float y = c + 0.4f * num;
-    float y2 = c + 0.6f * num;
-    Pen pen = ChartDrawingHelpers.CreatePen(a, f);
-    a.DrawRectangle(pen, b, y, d - b, y2 - y);
+    float num = bottom - top;
+    float y = top + 0.4f * num;
+    float y2 = top + 0.6f * num;
+    Pen pen = ChartDrawingHelpers.CreatePen(graphics, line);
+    graphics.DrawRectangle(pen, left, y, right - left, y2 - y);
     pen.Dispose();
   }
 
-  private static void FillDashMarker(Graphics a, float b, float c, float d, float e, Fill f)
+  private static void FillDashMarker(Graphics graphics, float left, float top, float right, float bottom, Fill fill)
   {
-    float num = e - c;
-    float num2 = c + 0.4f * num;
-    float num3 = c + 0.6f * num;
-    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(f, b, num2, d, num3);
-    a.FillRectangle(brush, b, num2, d - b, num3 - num2);
+    float num = bottom - top;
+    float num2 = top + 0.4f * num;
+    float num3 = top + 0.6f * num;
+    Brush brush = ChartDrawingHelpers.CreateBoundsBrush(fill, left, num2, right, num3);
+    graphics.FillRectangle(brush, left, num2, right - left, num3 - num2);
     brush.Dispose();
   }
 

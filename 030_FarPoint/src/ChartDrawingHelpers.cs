@@ -1955,55 +1955,55 @@ internal static class ChartDrawingHelpers
     brush.Dispose();
   }
 
-  internal static Font ScaleFont(Font a, float b)
+  internal static Font ScaleFont(Font font, float scale)
   {
-    return new Font(a.FontFamily, a.Size * b, a.Style);
+    return new Font(font.FontFamily, font.Size * scale, font.Style);
   }
 
-  public static SizeF MeasureText(Graphics a, string b, Font c)
+  public static SizeF MeasureText(Graphics graphics, string text, Font font)
   {
-    return ChartDrawingHelpers.MeasureTextScaled(a, b, c, 1f);
+    return ChartDrawingHelpers.MeasureTextScaled(graphics, text, font, 1f);
   }
-  public static SizeF MeasureTextScaled(Graphics a, string b, Font c, float d)
+  public static SizeF MeasureTextScaled(Graphics graphics, string text, Font font, float scale)
   {
     // A scaled font is a new object owned by this method and is disposed after measuring. The
     // caller's font is never disposed.
     bool flag = false;
-    if (d != 1f)
+    if (scale != 1f)
     {
-      c = ChartDrawingHelpers.ScaleFont(c, d);
+      font = ChartDrawingHelpers.ScaleFont(font, scale);
       flag = true;
     }
-    SizeF result = a.MeasureString(b, c);
+    SizeF result = graphics.MeasureString(text, font);
     if (flag)
     {
-      c.Dispose();
+      font.Dispose();
     }
     return result;
   }
 
-  public static void DrawText(Graphics a, float b, float c, string d, Font e, Fill f, float g, float h)
+  public static void DrawText(Graphics graphics, float x, float y, string text, Font font, Fill fill, float anchorX, float anchorY)
   {
-    ChartDrawingHelpers.DrawTextScaled(a, b, c, d, e, f, g, h, 1f);
+    ChartDrawingHelpers.DrawTextScaled(graphics, x, y, text, font, fill, anchorX, anchorY, 1f);
   }
-  public static void DrawTextScaled(Graphics a, float b, float c, string d, Font e, Fill f, float g, float h, float i)
+  public static void DrawTextScaled(Graphics graphics, float x, float y, string text, Font font, Fill fill, float anchorX, float anchorY, float scale)
   {
     bool flag = false;
-    if (i != 1f)
+    if (scale != 1f)
     {
-      e = ChartDrawingHelpers.ScaleFont(e, i);
+      font = ChartDrawingHelpers.ScaleFont(font, scale);
       flag = true;
     }
-    SizeF sizeF = a.MeasureString(d, e);
-    // g and h are anchor fractions of the text size. Example: 0.5 and 0.5 centre text that is 40
+    SizeF sizeF = graphics.MeasureString(text, font);
+    // anchorX and anchorY are anchor fractions of the text size. Example: 0.5 and 0.5 centre text that is 40
     // by 10 at (100,100), starting it at (80,95).
-    PointF pointF = new PointF(b - g * sizeF.Width, c - h * sizeF.Height);
+    PointF pointF = new PointF(x - anchorX * sizeF.Width, y - anchorY * sizeF.Height);
     if (0f < sizeF.Width && 0f < sizeF.Height)
     {
       try
       {
-        Brush brush = ChartDrawingHelpers.CreateBrush(f, new RectangleF(pointF, sizeF));
-        a.DrawString(d, e, brush, pointF.X, pointF.Y);
+        Brush brush = ChartDrawingHelpers.CreateBrush(fill, new RectangleF(pointF, sizeF));
+        graphics.DrawString(text, font, brush, pointF.X, pointF.Y);
         brush.Dispose();
       }
       catch (ExternalException)
@@ -2012,37 +2012,37 @@ internal static class ChartDrawingHelpers
     }
     if (flag)
     {
-      e.Dispose();
+      font.Dispose();
     }
   }
 
-  public static void DrawVerticalText(Graphics a, float b, float c, string d, Font e, Fill f, float g, float h)
+  public static void DrawVerticalText(Graphics graphics, float x, float y, string text, Font font, Fill fill, float anchorX, float anchorY)
   {
-    ChartDrawingHelpers.DrawVerticalTextScaled(a, b, c, d, e, f, g, h, 1f);
+    ChartDrawingHelpers.DrawVerticalTextScaled(graphics, x, y, text, font, fill, anchorX, anchorY, 1f);
   }
-  public static void DrawVerticalTextScaled(Graphics a, float b, float c, string d, Font e, Fill f, float g, float h, float i)
+  public static void DrawVerticalTextScaled(Graphics graphics, float x, float y, string text, Font font, Fill fill, float anchorX, float anchorY, float scale)
   {
     bool flag = false;
-    if (i != 1f)
+    if (scale != 1f)
     {
-      e = ChartDrawingHelpers.ScaleFont(e, i);
+      font = ChartDrawingHelpers.ScaleFont(font, scale);
       flag = true;
     }
-    SizeF sizeF = a.MeasureString(d, e);
+    SizeF sizeF = graphics.MeasureString(text, font);
     // For vertical text the width and height swap. The rotation of 270 degrees is made about the
     // anchor point, and the state is restored afterwards.
-    PointF pointF = new PointF(b - g * sizeF.Height, c + h * sizeF.Width);
+    PointF pointF = new PointF(x - anchorX * sizeF.Height, y + anchorY * sizeF.Width);
     if (0f < sizeF.Width && 0f < sizeF.Height)
     {
       try
       {
-        Brush brush = ChartDrawingHelpers.CreateBrush(f, new RectangleF(pointF, sizeF));
-        GraphicsState transform = a.Save();
-        a.TranslateTransform(pointF.X, pointF.Y);
-        a.RotateTransform(270f);
-        a.TranslateTransform(-pointF.X, -pointF.Y);
-        a.DrawString(d, e, brush, pointF.X, pointF.Y);
-        a.Restore(transform);
+        Brush brush = ChartDrawingHelpers.CreateBrush(fill, new RectangleF(pointF, sizeF));
+        GraphicsState transform = graphics.Save();
+        graphics.TranslateTransform(pointF.X, pointF.Y);
+        graphics.RotateTransform(270f);
+        graphics.TranslateTransform(-pointF.X, -pointF.Y);
+        graphics.DrawString(text, font, brush, pointF.X, pointF.Y);
+        graphics.Restore(transform);
         brush.Dispose();
       }
       catch (ExternalException)
@@ -2051,7 +2051,7 @@ internal static class ChartDrawingHelpers
     }
     if (flag)
     {
-      e.Dispose();
+      font.Dispose();
     }
   }
 
@@ -2216,11 +2216,11 @@ internal static class ChartDrawingHelpers
   /// Limits a coordinate to the range -20000 to 20000. Example: 25000 becomes 20000, -30000 becomes
   /// -20000, and 150 is returned unchanged.
   /// </summary>
-  internal static float ClampCoordinate(float a)
+  internal static float ClampCoordinate(float value)
   {
-    float b = -20000f;
-    float c = 20000f;
-    return Math.Min(Math.Max(a, b), c);
+    float min = -20000f;
+    float max = 20000f;
+    return Math.Min(Math.Max(value, min), max);
   }
 
   private class NodeDescendingComparer : IComparer<ChartTreeNode>

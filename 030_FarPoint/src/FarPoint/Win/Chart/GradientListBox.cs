@@ -239,7 +239,7 @@ namespace FarPoint.Win.Chart
             }
         }
 
-        protected override void OnLostFocus(EventArgs a)
+        protected override void OnLostFocus(EventArgs e)
         {
             this._focused = false;
             if (this.SelectedIndex >= 0)
@@ -247,11 +247,11 @@ namespace FarPoint.Win.Chart
                 Rectangle selectedRect = this.GetItemRectangle(this.SelectedIndex);
                 this.Invalidate(selectedRect);
             }
-            base.OnLostFocus(a);
+            base.OnLostFocus(e);
 
         }
 
-        protected override void OnGotFocus(EventArgs a)
+        protected override void OnGotFocus(EventArgs e)
         {
             this._focused = true;
             if (this.SelectedIndex >= 0)
@@ -259,10 +259,10 @@ namespace FarPoint.Win.Chart
                 Rectangle selectedRect = this.GetItemRectangle(this.SelectedIndex);
                 base.Invalidate(selectedRect);
             }
-            base.OnGotFocus(a);
+            base.OnGotFocus(e);
         }
 
-        protected override void OnSelectedIndexChanged(EventArgs a)
+        protected override void OnSelectedIndexChanged(EventArgs e)
         {
 
             // The previous selection is repainted so its highlight is removed. The new row is
@@ -275,10 +275,10 @@ namespace FarPoint.Win.Chart
 
             this._lastSelectedIndex = this.SelectedIndex;
 
-            base.OnSelectedIndexChanged(a);
+            base.OnSelectedIndexChanged(e);
         }
 
-        protected override void OnMouseLeave(EventArgs a)
+        protected override void OnMouseLeave(EventArgs e)
         {
 
             if (this._lastHoverIndex != -1)
@@ -289,13 +289,13 @@ namespace FarPoint.Win.Chart
 
             this._lastHoverIndex = this._hoverIndex = -1;
 
-            base.OnMouseLeave(a);
+            base.OnMouseLeave(e);
         }
 
 
-        protected override void OnMouseMove(MouseEventArgs a)
+        protected override void OnMouseMove(MouseEventArgs e)
         {
-            this._hoverIndex = this.IndexFromPoint(new Point(a.X, a.Y));
+            this._hoverIndex = this.IndexFromPoint(new Point(e.X, e.Y));
 
             // A point below the last item still maps to the last index, so the item's own height
             // is checked to clear the hover there.
@@ -303,7 +303,7 @@ namespace FarPoint.Win.Chart
             {
                 Rectangle rect = this.GetItemRectangle(this._hoverIndex);
 
-                if (a.Y > rect.Y + this.GetItemHeight(this._hoverIndex))
+                if (e.Y > rect.Y + this.GetItemHeight(this._hoverIndex))
                 {
                     this._hoverIndex = -1;
                 }
@@ -326,7 +326,7 @@ namespace FarPoint.Win.Chart
                 }
             }
 
-            base.OnMouseMove(a);
+            base.OnMouseMove(e);
         }
 
         /// <summary>
@@ -350,22 +350,22 @@ namespace FarPoint.Win.Chart
         /// The control paints everything itself: it clears the damaged area to white and draws only
         /// the items that meet it.
         /// </summary>
-        protected override void OnPaint(PaintEventArgs a)
+        protected override void OnPaint(PaintEventArgs e)
         {
-            a.Graphics.FillRectangle(Brushes.White, a.ClipRectangle);
+            e.Graphics.FillRectangle(Brushes.White, e.ClipRectangle);
             for (int index = 0; index < this.Items.Count; index++)
             {
                 Rectangle rect = this.GetItemRectangle(index);
-                if (a.ClipRectangle.IntersectsWith(rect))
+                if (e.ClipRectangle.IntersectsWith(rect))
                 {
                     DrawItemEventArgs draw = null;
                     if (index != this.SelectedIndex)
                     {
-                        draw = new DrawItemEventArgs(a.Graphics, DefaultItemFont, rect, index, DrawItemState.None);
+                        draw = new DrawItemEventArgs(e.Graphics, DefaultItemFont, rect, index, DrawItemState.None);
                     }
                     else
                     {
-                        draw = new DrawItemEventArgs(a.Graphics, DefaultItemFont, rect, index, DrawItemState.Selected);
+                        draw = new DrawItemEventArgs(e.Graphics, DefaultItemFont, rect, index, DrawItemState.Selected);
                     }
                     this.OnDrawListItem(this, draw);
                 }
@@ -436,9 +436,9 @@ namespace FarPoint.Win.Chart
             return base.ProcessKeyMessage(ref m);
         }
 
-        protected override void OnKeyDown(KeyEventArgs a)
+        protected override void OnKeyDown(KeyEventArgs e)
         {
-            base.OnKeyDown(a);
+            base.OnKeyDown(e);
 
             // Keyboard navigation drops the mouse-hover highlight so that only the selection stays
             // highlighted.
@@ -454,7 +454,7 @@ namespace FarPoint.Win.Chart
                 }
             }
 
-            if (a.KeyData == Keys.Down && this.SelectedIndex >= 0)
+            if (e.KeyData == Keys.Down && this.SelectedIndex >= 0)
             {
                 int defValue;
                 defValue = this.SelectedIndex;
@@ -468,7 +468,7 @@ namespace FarPoint.Win.Chart
                 selectedRect = this.GetItemRectangle(0);
                 this.Invalidate(selectedRect);
             }
-            else if (a.KeyData == Keys.Up && this.SelectedIndices.Count > 0)
+            else if (e.KeyData == Keys.Up && this.SelectedIndices.Count > 0)
             {
                 int a2 = this.SelectedIndices[0] - 1;
                 if (a2 < 0)

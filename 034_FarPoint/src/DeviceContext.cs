@@ -106,10 +106,10 @@ internal class DeviceContext
                             double[,] values = product.Values;
                             AffineMatrix combined = new AffineMatrix(values[0, 0], values[0, 1], values[1, 0], values[1, 1], values[2, 0], values[2, 1]);
                             combined.Scale(pageScale, pageScale);
-                            if (combined.M11 == new AffineMatrix().M11 && combined.Values == new AffineMatrix().Values && combined.ColumnCount == new AffineMatrix().ColumnCount && combined.RowCount == new AffineMatrix().RowCount)
+                            if (combined.M11 == new AffineMatrix().M11 && combined.M12 == new AffineMatrix().M12 && combined.M21 == new AffineMatrix().M21 && combined.M22 == new AffineMatrix().M22)
                             {
                                 GraphicsMode = DeviceMode.a;
-                                NativeGdi.SetWindowOrgEx(hdc, -(int)combined.IsIdentity, -(int)combined.Columns, IntPtr.Zero);
+                                NativeGdi.SetWindowOrgEx(hdc, -(int)combined.Dx, -(int)combined.Dy, IntPtr.Zero);
                             }
                             else
                             {
@@ -176,7 +176,7 @@ internal class DeviceContext
         }
         set
         {
-            NativeGdi.NativeMatrix matrix = new NativeGdi.NativeMatrix((float)value.M11, (float)value.Values, (float)value.ColumnCount, (float)value.RowCount, (float)value.IsIdentity, (float)value.Columns);
+            NativeGdi.NativeMatrix matrix = new NativeGdi.NativeMatrix((float)value.M11, (float)value.M12, (float)value.M21, (float)value.M22, (float)value.Dx, (float)value.Dy);
             if (!NativeGdi.SetWorldTransform(Hdc, ref matrix))
             {
                 throw new SystemException(FarPoint.Win.FpWinResource.ResourceManager.GetString("FpWin.WorldTransformNotSupportedByGDI"));
@@ -433,7 +433,7 @@ internal class DeviceContext
             if (state.worldMatrix != new AffineMatrix())
             {
                 NativeGdi.SetGraphicsMode(deviceHandle, 2);
-                NativeGdi.NativeMatrix matrix = new NativeGdi.NativeMatrix((float)state.worldMatrix.M11, (float)state.worldMatrix.Values, (float)state.worldMatrix.ColumnCount, (float)state.worldMatrix.RowCount, (float)state.worldMatrix.IsIdentity, (float)state.worldMatrix.Columns);
+                NativeGdi.NativeMatrix matrix = new NativeGdi.NativeMatrix((float)state.worldMatrix.M11, (float)state.worldMatrix.M12, (float)state.worldMatrix.M21, (float)state.worldMatrix.M22, (float)state.worldMatrix.Dx, (float)state.worldMatrix.Dy);
                 NativeGdi.SetWorldTransform(deviceHandle, ref matrix);
             }
             else

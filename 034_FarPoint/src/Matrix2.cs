@@ -518,9 +518,8 @@ internal partial class Matrix2 : ICloneable
 }
 
 /// <summary>
-/// 3×3 transform with row-vector convention. These properties hide the base Matrix2 members of the
-/// same names and expose single cells, so code seeing the object as Matrix2 gets the base meaning
-/// instead.
+/// 3×3 transform with row-vector convention. The properties M11, M12, M21, M22, Dx and Dy expose
+/// single cells.
 /// </summary>
 internal sealed class AffineMatrix : Matrix2
 {
@@ -586,7 +585,7 @@ internal sealed class AffineMatrix : Matrix2
     /// <summary>
     /// Gets or Sets value of the <c>*y</c> element of matrix
     /// </summary>
-    public double Values
+    public double M12
     {
         set
         {
@@ -601,7 +600,7 @@ internal sealed class AffineMatrix : Matrix2
     /// <summary>
     /// Gets or Sets value of the <c>x*</c> element of matrix
     /// </summary>
-    public double ColumnCount
+    public double M21
     {
         set
         {
@@ -616,7 +615,7 @@ internal sealed class AffineMatrix : Matrix2
     /// <summary>
     /// Gets or Sets value of the <c>y*</c> element of matrix
     /// </summary>
-    public double RowCount
+    public double M22
     {
         set
         {
@@ -631,7 +630,7 @@ internal sealed class AffineMatrix : Matrix2
     /// <summary>
     /// Gets or Sets value of the <c>Δx*</c> element of matrix
     /// </summary>
-    public double IsIdentity
+    public double Dx
     {
         set
         {
@@ -646,7 +645,7 @@ internal sealed class AffineMatrix : Matrix2
     /// <summary>
     /// Gets or Sets value of the <c>*Δy</c> element of matrix
     /// </summary>
-    public double Columns
+    public double Dy
     {
         set
         {
@@ -939,9 +938,9 @@ internal sealed class AffineMatrix : Matrix2
     public static explicit operator Matrix(AffineMatrix value)
     {
         return new Matrix(
-            (float)value.M11, (float)value.Values,
-            (float)value.ColumnCount, (float)value.RowCount,
-            (float)value.IsIdentity, (float)value.Columns);
+            (float)value.M11, (float)value.M12,
+            (float)value.M21, (float)value.M22,
+            (float)value.Dx, (float)value.Dy);
     }
 
     /// <summary>

@@ -14,21 +14,21 @@ internal partial class Matrix2 : ICloneable
     {
     }
 
-    public Matrix2(int a, int b)
+    public Matrix2(int rowCount, int columnCount)
     {
-        if (a < 0 || b < 0)
+        if (rowCount < 0 || columnCount < 0)
         {
             throw new ArgumentException(FpWinResource.ResourceManager.GetString("FpWin.InvalidVectorSize"));
         }
-        Cells = new double[a, b];
+        Cells = new double[rowCount, columnCount];
     }
 
-    public Matrix2(double[,] a)
-        : this(a.GetLength(0), a.GetLength(1))
+    public Matrix2(double[,] values)
+        : this(values.GetLength(0), values.GetLength(1))
     {
         // Array.Copy on a 2D array copies in row-major order, so the layout matches the source
         // exactly.
-        Array.Copy(a, Cells, a.GetLength(0) * a.GetLength(1));
+        Array.Copy(values, Cells, values.GetLength(0) * values.GetLength(1));
     }
 
     /// <summary>
@@ -354,12 +354,12 @@ internal partial class Matrix2 : ICloneable
         return result;
     }
 
-    public static Matrix2 Transpose(Matrix2 a)
+    public static Matrix2 Transpose(Matrix2 matrix)
     {
-        ValidateOperands(false, "Transpose operation", a);
+        ValidateOperands(false, "Transpose operation", matrix);
 
-        int columnCount = a.ColumnCount;
-        int rowCount = a.RowCount;
+        int columnCount = matrix.ColumnCount;
+        int rowCount = matrix.RowCount;
 
         Matrix2 result = new Matrix2(columnCount, rowCount);
 
@@ -367,7 +367,7 @@ internal partial class Matrix2 : ICloneable
         {
             for (int column = 0; column < columnCount; column++)
             {
-                result.Cells[column, row] = a.Cells[row, column];
+                result.Cells[column, row] = matrix.Cells[row, column];
             }
         }
 
@@ -429,32 +429,32 @@ internal partial class Matrix2 : ICloneable
     /// <summary>
     /// Adds matrix to the current
     /// </summary>
-    public virtual void AddInPlace (Matrix2 a)
+    public virtual void AddInPlace (Matrix2 other)
     {
-        Matrix2 t = this + a;
+        Matrix2 t = this + other;
         // The in-place methods replace the cell array with the new one; they may change the shape,
         // e.g. after transposing a non-square matrix.
         Cells = t.Cells;
     }
 
     /// <summary>
-    /// Multiplies <paramref name="a"></paramref> with current matrix
+    /// Multiplies <paramref name="other"></paramref> with current matrix
     /// </summary>
-    public virtual void PreMultiply(Matrix2 a)
+    public virtual void PreMultiply(Matrix2 other)
     {
-        // a·this applies a before this for row vectors, which is what MatrixOrder.Prepend means.
-        Matrix2 t = a * this;
+        // other·this applies other before this for row vectors, which is what MatrixOrder.Prepend means.
+        Matrix2 t = other * this;
         Cells = t.Cells;
     }
 
     /// <summary>
-    /// Multiplies current matrix with <paramref name="a"></paramref>
+    /// Multiplies current matrix with <paramref name="other"></paramref>
     /// </summary>
-    /// <param name="a">Multiplier matrix</param>
-    public virtual void PostMultiply(Matrix2 a)
+    /// <param name="other">Multiplier matrix</param>
+    public virtual void PostMultiply(Matrix2 other)
     {
-        // this·a applies a after this, matching MatrixOrder.Append.
-        Matrix2 t = this * a;
+        // this·other applies other after this, matching MatrixOrder.Append.
+        Matrix2 t = this * other;
         Cells = t.Cells;
     }
 
@@ -657,9 +657,9 @@ internal sealed class AffineMatrix : Matrix2
         }
     }
 
-    public void Rotate(double a)
+    public void Rotate(double angle)
     {
-        RotateBy(a, MatrixOrder.Append);
+        RotateBy(angle, MatrixOrder.Append);
     }
 
     public void Translate(double x, double y)
@@ -699,14 +699,14 @@ internal sealed class AffineMatrix : Matrix2
         SwapAxesByOrder(MatrixOrder.Append);
     }
 
-    public void RotateBy(double a, MatrixOrder h)
+    public void RotateBy(double angle, MatrixOrder order)
     {
-        double s = Math.Sin(a);
-        double c = Math.Cos(a);
+        double s = Math.Sin(angle);
+        double c = Math.Cos(angle);
         // Rows {c, s} and {-s, c} rotate a row vector counter-clockwise in y-up coordinates.
-        // Example: a = π/2 takes (1, 0) to (0, 1).
+        // Example: angle = π/2 takes (1, 0) to (0, 1).
         AffineMatrix rt = new AffineMatrix(c, s, -s, c);
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             PreMultiply(rt);
         }
@@ -721,10 +721,10 @@ internal sealed class AffineMatrix : Matrix2
     /// </summary>
     /// <param name="dx">Moving in <c>x</c> coordination</param>
     /// <param name="dy">Moving in <c>y</c> coordination</param>
-    public void TranslateBy(double dx, double dy, MatrixOrder h)
+    public void TranslateBy(double dx, double dy, MatrixOrder order)
     {
         AffineMatrix kj = new AffineMatrix(dx, dy);
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             PreMultiply(kj);
         }
@@ -739,10 +739,10 @@ internal sealed class AffineMatrix : Matrix2
    /// </summary>
    /// <param name="sx">Scaling in <c>x</c> coordination</param>
    /// <param name="sy">Scaling in <c>y</c> coordination</param>
-    public void ScaleBy(double sx, double sy, MatrixOrder h)
+    public void ScaleBy(double sx, double sy, MatrixOrder order)
     {
         AffineMatrix kj = new AffineMatrix(sx, 0, 0, sy);
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             PreMultiply(kj);
         }
@@ -757,12 +757,12 @@ internal sealed class AffineMatrix : Matrix2
     /// </summary>
     /// <param name="sx"><c>x</c>-coordination. Moves point in <c>y</c> axis when <c>sx</c> axis</param>
     /// <param name="sy"><c>y</c>-coordination. Moves point in <c>x</c> axis when <c>sy</c> axis</param>
-    public void ShearBy(double sx, double sy, MatrixOrder h)
+    public void ShearBy(double sx, double sy, MatrixOrder order)
     {
         // Shear keeps ones on the diagonal, so a point is offset rather than replaced: (x, y) maps
         // to (x + sx·y, sy·x + y).
         AffineMatrix kj = new AffineMatrix(1, sy, sx, 1);
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             PreMultiply(kj);
         }
@@ -775,10 +775,10 @@ internal sealed class AffineMatrix : Matrix2
     /// <summary>
     /// Reverses <c>y</c> axis of gereral Transformation matrix 
     /// </summary>
-    public void FlipVerticalBy(MatrixOrder h)
+    public void FlipVerticalBy(MatrixOrder order)
     {
         AffineMatrix kj = new AffineMatrix(1, 0, 0, -1);
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             PreMultiply(kj);
         }
@@ -788,10 +788,10 @@ internal sealed class AffineMatrix : Matrix2
         }
     }
 
-    public void FlipHorizontalBy(MatrixOrder h)
+    public void FlipHorizontalBy(MatrixOrder order)
     {
         AffineMatrix kj = new AffineMatrix(-1, 0, 0, 1);
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             PreMultiply(kj);
         }
@@ -804,10 +804,10 @@ internal sealed class AffineMatrix : Matrix2
     /// <summary>
     /// Reverses <c>y=x</c> axis of gereral Transformation matrix 
     /// </summary>
-    public void SwapAxesBy(MatrixOrder h)
+    public void SwapAxesBy(MatrixOrder order)
     {
         AffineMatrix kj = new AffineMatrix(0, 1, 1, 0);
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             PreMultiply(kj);
         }
@@ -817,11 +817,11 @@ internal sealed class AffineMatrix : Matrix2
         }
     }
 
-    public void SwapAxesByOrder(MatrixOrder h)
+    public void SwapAxesByOrder(MatrixOrder order)
     {
         // Builds the same swap of x and y as SwapAxesBy.
         AffineMatrix kj = new AffineMatrix(0, 1, 1, 0);
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             PreMultiply(kj);
         }
@@ -831,103 +831,103 @@ internal sealed class AffineMatrix : Matrix2
         }
     }
 
-    public Point2D TransformPoint(Point2D a)
+    public Point2D TransformPoint(Point2D point)
     {
         // Points are row vectors [x, y, 1] multiplied on the left, which is why the translation
         // sits in the third row. Example: (2, 3) with dx = 5, dy = 0 gives (7, 3).
-        Matrix2 t = new Matrix2(false, new Vector(new double[] { a.X, a.Y, 1 }));
+        Matrix2 t = new Matrix2(false, new Vector(new double[] { point.X, point.Y, 1 }));
         // The product is 1×3; the third element stays 1 for any affine matrix and is dropped.
         t = t * this;
         return new Point2D(t[0, 0], t[0, 1]);
     }
 
-    public void RotateAround(Point2D e, double a)
+    public void RotateAround(Point2D center, double angle)
     {
-        RotateAroundBy(e, a, MatrixOrder.Append);
+        RotateAroundBy(center, angle, MatrixOrder.Append);
     }
 
-    public void ReflectAcrossLine(Point2D a, Point2D e)
+    public void ReflectAcrossLine(Point2D point1, Point2D point2)
     {
-        ReflectAcrossLineBy(a, e, MatrixOrder.Append);
+        ReflectAcrossLineBy(point1, point2, MatrixOrder.Append);
     }
 
-    public void ScaleAround(Point2D b, double d, double c)
+    public void ScaleAround(Point2D center, double sx, double sy)
     {
-        ScaleAroundBy(b, d, c, MatrixOrder.Append);
+        ScaleAroundBy(center, sx, sy, MatrixOrder.Append);
     }
 
-    public void RotateAroundBy(Point2D e, double a, MatrixOrder h)
+    public void RotateAroundBy(Point2D center, double angle, MatrixOrder order)
     {
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             // Prepend puts each new factor first, so calling the steps in reverse of the Append
             // branch yields the same translate, rotate, translate-back product.
-            TranslateBy(e.X, e.Y, h);
-            RotateBy(a, h);
-            TranslateBy(-e.X, -e.Y, h);
+            TranslateBy(center.X, center.Y, order);
+            RotateBy(angle, order);
+            TranslateBy(-center.X, -center.Y, order);
         }
         else
         {
             /// __ Translation is made by |dx|
             ///    |dy|
-            TranslateBy(-e.X, -e.Y, h);
+            TranslateBy(-center.X, -center.Y, order);
             /// __ Rotate
-            RotateBy(a, h);
+            RotateBy(angle, order);
             /// __ Back translation is made by |-dx|
             ///                               |-dy|
-            TranslateBy(e.X, e.Y, h);
+            TranslateBy(center.X, center.Y, order);
         }
     }
 
-    public void ReflectAcrossLineBy(Point2D e, Point2D b, MatrixOrder h)
+    public void ReflectAcrossLineBy(Point2D point1, Point2D point2, MatrixOrder order)
     {
-        // The angle is the line's slope through e and b; equal X coordinates give a vertical line,
+        // The angle is the line's slope through point1 and point2; equal X coordinates give a vertical line,
         // so π/2 is used instead of dividing by zero. Atan only spans -π/2..π/2, which is enough
         // because a line's direction is the same after a half turn.
-        double angle = (b.X == e.X) ? Math.PI / 2 : Math.Atan((b.Y - e.Y) / (b.X - e.X));
-        if (h == MatrixOrder.Prepend)
+        double angle = (point2.X == point1.X) ? Math.PI / 2 : Math.Atan((point2.Y - point1.Y) / (point2.X - point1.X));
+        if (order == MatrixOrder.Prepend)
         {
             // With Prepend each step lands in front of the earlier ones, so the calls run in
             // reverse of the Append branch to build the same product.
-            TranslateBy(e.X, e.Y, h);
-            RotateBy(angle, h);
-            FlipVerticalBy(h);
-            RotateBy(-angle, h);
-            TranslateBy(-e.X, -e.Y, h);
+            TranslateBy(point1.X, point1.Y, order);
+            RotateBy(angle, order);
+            FlipVerticalBy(order);
+            RotateBy(-angle, order);
+            TranslateBy(-point1.X, -point1.Y, order);
         }
         else
         {
             // Row-vector convention: steps are applied in call order, so the line is moved to the
             // origin, rotated onto the x axis, mirrored, rotated back and moved back. Changing the
             // order reflects across a different line.
-            TranslateBy(-e.X, -e.Y, h);
-            RotateBy(-angle, h);
-            FlipVerticalBy(h);
-            RotateBy(angle, h);
-            TranslateBy(e.X, e.Y, h);
+            TranslateBy(-point1.X, -point1.Y, order);
+            RotateBy(-angle, order);
+            FlipVerticalBy(order);
+            RotateBy(angle, order);
+            TranslateBy(point1.X, point1.Y, order);
         }
     }
 
-    public void ScaleAroundBy(Point2D a, double d, double c, MatrixOrder h)
+    public void ScaleAroundBy(Point2D center, double sx, double sy, MatrixOrder order)
     {
-        if (h == MatrixOrder.Prepend)
+        if (order == MatrixOrder.Prepend)
         {
             // Same reversal as in RotateAroundBy: under Prepend the last call ends up applied
             // first to a point.
-            TranslateBy(a.X, a.Y, h);
-            ScaleBy(d, c, h);
-            TranslateBy(-a.X, -a.Y, h);
+            TranslateBy(center.X, center.Y, order);
+            ScaleBy(sx, sy, order);
+            TranslateBy(-center.X, -center.Y, order);
         }
         else
         {
             /// __ Translation is made by |dx|
             ///    |dy|
-            TranslateBy(-a.X, -a.Y, h);
+            TranslateBy(-center.X, -center.Y, order);
             /// __ Scalling
-            ScaleBy(d, c, h);
+            ScaleBy(sx, sy, order);
             /// __ Back translation is made by |-dx|
             ///                               |-dy|
-            TranslateBy(a.X, a.Y, h);
+            TranslateBy(center.X, center.Y, order);
         }
     }
 
@@ -959,8 +959,8 @@ internal sealed class AffineMatrix : Matrix2
 /// </summary>
 internal sealed class Point2D : Vector
 {
-    public Point2D(double f, double z)
-        : base(new double[] { f, z })
+    public Point2D(double x, double y)
+        : base(new double[] { x, y })
     {
     }
 

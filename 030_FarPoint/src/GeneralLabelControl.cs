@@ -295,7 +295,7 @@ internal class GeneralLabelControl : UserControl
 
         
         this.textBoxLablesSeparator.Text = this._generalLabelController.LabelSeparator;
-        this.checkBoxLablesNegativeRed.Checked = this._generalLabelController.Series;
+        this.checkBoxLablesNegativeRed.Checked = this._generalLabelController.LabelNegativeRed;
 
     }
     private void _AddCheckBoxes(CheckBox[] availableCheckBoxes)
@@ -440,7 +440,7 @@ internal class GeneralLabelControl : UserControl
         }
 
         // The negative red choice is stored in the options' Series flag.
-        this._generalLabelController.Series = this.checkBoxLablesNegativeRed.Checked;
+        this._generalLabelController.LabelNegativeRed = this.checkBoxLablesNegativeRed.Checked;
 
         this._generalLabelController.LabelVisible = this.checkBoxLablesVisibel.Checked;
         this._generalLabelController.LabelContainsSeriesName = this.checkBoxLablesContainSeriesName.Checked;

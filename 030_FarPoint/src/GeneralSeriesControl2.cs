@@ -544,7 +544,7 @@ internal class GeneralSeriesControl2 : UserControl
         {
             this.checkBoxSmoothedLine.Checked = this._settings.SmoothedLine;
         }
-        this.checkBoxVaryColors.Checked = this._settings.Series;
+        this.checkBoxVaryColors.Checked = this._settings.VaryColors;
         this.txtBubbleSize.NumericValue = this._settings.BubbleSize;
         // Gaps are stored as fractions, while the track bars work in hundredths: a GapDepth of 1.5
         // becomes 150. A value outside the track bar range (0 to 500) leaves the bar at its
@@ -586,7 +586,7 @@ internal class GeneralSeriesControl2 : UserControl
         {
             return;
         }
-        this._settings.Series = this.checkBoxVaryColors.Checked;
+        this._settings.VaryColors = this.checkBoxVaryColors.Checked;
         this._settings.SmoothedLine = this.checkBoxSmoothedLine.Checked;
         // Both properties come from the one checkbox because the Waterfall layout reuses it for
         // connector lines.

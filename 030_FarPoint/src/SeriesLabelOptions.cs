@@ -37,11 +37,9 @@ internal class SeriesLabelOptions : SeriesRendererBase
     {
     }
     /// <summary>
-    /// Gets or sets the red-negative label flag (labelNegativeRed). It uses the new modifier to
-    /// hide the base Series member, so code in this class reaches the chart series through
-    /// base.Series.
+    /// Gets or sets the red-negative label flag (labelNegativeRed).
     /// </summary>
-    public new bool Series
+    public bool LabelNegativeRed
     {
         get
         {

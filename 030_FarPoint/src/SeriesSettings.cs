@@ -20,10 +20,9 @@ internal class SeriesSettings : SeriesRendererBase
     private bool _sizeRepresentsArea;
     private bool _closeContour;
     /// <summary>
-    /// Hides the base Series member. Inside this class, base.Series is the chart series, and this
-    /// property reads and writes the vary-colors field.
+    /// Reads and writes the vary-colors field.
     /// </summary>
-    public new bool Series
+    public bool VaryColors
     {
         get
         {

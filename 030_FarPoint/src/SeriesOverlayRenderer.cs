@@ -17,7 +17,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 	{
 	}
 
-	public new Chart3DRenderer ChartScale
+	public Chart3DRenderer Renderer3D
 	{
 		get
 		{
@@ -115,9 +115,9 @@ internal class SeriesOverlayRenderer : ChartGripBase
 
 				float elevation = plotArea.Elevation;
 
-				ChartScale.ApplyProjection(g, rc, plotArea, PointF.Empty);
+				Renderer3D.ApplyProjection(g, rc, plotArea, PointF.Empty);
 				// The last flag is true only for orthogonal or perspective projections.
-				ChartScale.ApplyElevationRotation(g, rc, plotArea.Size.Width, plotArea.Size.Height, plotArea.Depth, plotArea.Projection is OrthogonalProjection || plotArea.Projection is PerspectiveProjection, elevation, plotArea.Rotation);
+				Renderer3D.ApplyElevationRotation(g, rc, plotArea.Size.Width, plotArea.Size.Height, plotArea.Depth, plotArea.Projection is OrthogonalProjection || plotArea.Projection is PerspectiveProjection, elevation, plotArea.Rotation);
 
 				DrawSelectionGrips(g, rc, ch, bShowLeft, bShowRight, bShowTop, bShowBottom, bShowTopLeft, bShowBottomLeft, bShowTopRight, bShowBottomRight);
 
@@ -1861,11 +1861,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			OpenGlNative.glMatrixMode(5888);
 			OpenGlNative.glPushMatrix();
 
-			this.ChartScale.ApplyProjection(g, rc, plotArea, PointF.Empty);
-			this.ChartScale.ApplyPlotTransform(g, rc, plotArea);
+			this.Renderer3D.ApplyProjection(g, rc, plotArea, PointF.Empty);
+			this.Renderer3D.ApplyPlotTransform(g, rc, plotArea);
 
 			// Get x axis break element.
-			a = this.ChartScale.MeasureAxisLabels(g, ai, rc);
+			a = this.Renderer3D.MeasureAxisLabels(g, ai, rc);
 
 			AxisTickGroup axisXBreak = (AxisTickGroup)a;
 
@@ -1899,11 +1899,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				OpenGlNative.glMatrixMode(5888);
 				OpenGlNative.glPushMatrix();
 
-				this.ChartScale.ApplyProjection(g, rc, plotArea, PointF.Empty);
-				this.ChartScale.ApplyPlotTransform(g, rc, plotArea);
+				this.Renderer3D.ApplyProjection(g, rc, plotArea, PointF.Empty);
+				this.Renderer3D.ApplyPlotTransform(g, rc, plotArea);
 
 				// Get x axis break element.
-				a = this.ChartScale.MeasureAxisLabels(g, ai, rc);
+				a = this.Renderer3D.MeasureAxisLabels(g, ai, rc);
 				LabelTextRenderer.EndTextOverlay(new RectangleF(rc.Left, rc.Top, rc.Width, rc.Height));
 			}
 

@@ -19,7 +19,7 @@ namespace FarPoint.Win.Chart
             : base( chart )
         {
         }
-        public Chart2DRenderer ChartScale
+        public Chart2DRenderer Renderer2D
         {
             get
             {

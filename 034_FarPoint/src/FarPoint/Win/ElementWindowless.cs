@@ -762,7 +762,7 @@ namespace FarPoint.Win
             ReorderHelper(child, i, i + 1, Elements.Count - 1);
         }
 
-        private void ReorderHelper(ElementWindowless c, int oldLocation, int desiredLocation, int maxLocation)
+        private void ReorderHelper(ElementWindowless child, int oldLocation, int desiredLocation, int maxLocation)
         {
             // -1 means not a child; being at maxLocation already means there is nowhere further to
             // go in that direction.
@@ -773,12 +773,12 @@ namespace FarPoint.Win
             Elements.RemoveAt(oldLocation);
             // Remove then insert: after RemoveAt the list is one shorter, so inserting at Count -
             // 1 of the old count puts the child at the end.
-            Elements.Insert(desiredLocation, c);
-            if (c.Parent != null)
+            Elements.Insert(desiredLocation, child);
+            if (child.Parent != null)
             {
                 // Order changes only show after a repaint of the host control, so the whole
                 // control is invalidated.
-                c.Parent.Invalidate();
+                child.Parent.Invalidate();
             }
         }
 

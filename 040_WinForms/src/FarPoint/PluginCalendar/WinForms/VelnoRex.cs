@@ -590,7 +590,7 @@ namespace FarPoint.PluginCalendar.WinForms
         /// Shows the month of the given date and selects its day. This is the path behind
         /// CurrentDate, Reset and cloning.
         /// </summary>
-        internal void ShowDate(DateTime a)
+        internal void ShowDate(DateTime date)
         {
             DayElement day;
             bool flag  = true;
@@ -609,11 +609,11 @@ namespace FarPoint.PluginCalendar.WinForms
             // target date lies inside DateMin..DateMax. The caller's setting is restored at the
             // end.
             bool d = bypassRangeCheck;
-            if (a < dateMin)
+            if (date < dateMin)
             {
                 bypassRangeCheck = false;
             }
-            else if (a > dateMax)
+            else if (date > dateMax)
             {
                 bypassRangeCheck = false;
             }
@@ -624,26 +624,26 @@ namespace FarPoint.PluginCalendar.WinForms
 
             // The year is applied before the month, so the month change is judged against the new
             // year.
-            if (this.Year != a.Year)
+            if (this.Year != date.Year)
             {
                 // In this case the month is set silently before the year changes, so the year
                 // change handler checks its range against the target month rather than the old
                 // one.
-                if (a.Year >= dateMin.Year && this.Month <= dateMin.Month && this.Month != a.Month)
+                if (date.Year >= dateMin.Year && this.Month <= dateMin.Month && this.Month != date.Month)
                 {
-                    this.MonthPriv = a.Month;
+                    this.MonthPriv = date.Month;
                 }
-                this.Year = a.Year;
+                this.Year = date.Year;
             }
 
-            if (this.Month != a.Month)
+            if (this.Month != date.Month)
             {
-                this.Month = a.Month;
+                this.Month = date.Month;
             }
 
             // GetDayElement is looked up by day number. It exists for days 1-31 whether or not the
             // day is visible.
-            if ((day = this.GetDayElement(a.Day)) != null)
+            if ((day = this.GetDayElement(date.Day)) != null)
             {
                 this.ChangeSelectedDay(day);
                 // In single-select mode only a day in Normal state is toggled, so a day already

@@ -195,11 +195,11 @@ internal class BoundedMaskedTextBox
 		}
 	}
 
-	private void _OnValueChanged(EventArgs a)
+	private void _OnValueChanged(EventArgs e)
 	{
 		if (m_value_changed != null)
 		{
-			m_value_changed(this, a);
+			m_value_changed(this, e);
 		}
 	}
 
@@ -320,11 +320,11 @@ internal class BoundedMaskedTextBox
 	/// Only the double limits are set here, so passing float or int as the type checks against
 	/// limits that were never set.
 	/// </summary>
-	internal void SetTypedRange(Type a, double val_max, bool includeMax, double val_min, bool includeMin)
+	internal void SetTypedRange(Type type, double val_max, bool includeMax, double val_min, bool includeMin)
 	{
 		this._setMax_d(val_max, includeMax);
 		this._setMin_d(val_min, includeMin);
-		this.CheckedType = a;
+		this.CheckedType = type;
 	}
 
 
@@ -357,11 +357,11 @@ internal class BoundedMaskedTextBox
 	/// The type passed here is stored as given. Only typeof(float) makes these float limits take
 	/// effect.
 	/// </summary>
-	internal void SetFloatRange(Type a, float val_max, bool includeMax, float val_min, bool includeMin)
+	internal void SetFloatRange(Type type, float val_max, bool includeMax, float val_min, bool includeMin)
 	{
 		this._setMax_f(val_max, includeMax);
 		this._setMin_f(val_min, includeMin);
-		this.CheckedType = a;
+		this.CheckedType = type;
 	}
 
 	private void _setMin_f(float val, bool includeMin)
@@ -391,11 +391,11 @@ internal class BoundedMaskedTextBox
 		this.CheckedType = typeof(int);
 	}
 
-	internal void SetIntRange(Type a, int val_max, bool includeMax, int val_min, bool includeMin)
+	internal void SetIntRange(Type type, int val_max, bool includeMax, int val_min, bool includeMin)
 	{
 		this._setMax_i(val_max, includeMax);
 		this._setMin_i(val_min, includeMin);
-		this.CheckedType = a;
+		this.CheckedType = type;
 	}
 
 	private void _setMin_i(int val, bool includeMin)

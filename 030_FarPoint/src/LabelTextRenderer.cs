@@ -75,7 +75,7 @@ internal class LabelTextRenderer : TextRendererBase, IActivatable {
 
     private float _fontScale = 1;
 
-    public LabelTextRenderer(bool a) { UseSolidFill = a; }
+    public LabelTextRenderer(bool useSolidFill) { UseSolidFill = useSolidFill; }
 
 	/// <summary>
 	/// Draws the string specified. 

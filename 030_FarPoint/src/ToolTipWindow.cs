@@ -326,10 +326,10 @@ internal class ToolTipWindow : NativeWindow, IDisposable
     // Methods
 
     #region StartShowTimer
-    public void StartShowTimer(int a)
+    public void StartShowTimer(int interval)
     {
         this.showTimer.Stop();
-        this.showTimer.Interval = a;
+        this.showTimer.Interval = interval;
         this.showTimer.Start();
     }
     #endregion
@@ -363,9 +363,9 @@ internal class ToolTipWindow : NativeWindow, IDisposable
     /// <summary>
     /// Only the position changes here. The size stays as last measured or set.
     /// </summary>
-    public void ShowAt(int a, int b)
+    public void ShowAt(int x, int y)
     {
-        ConverterRegistry.SetWindowPos(base.Handle, -1, a, b, 0, 0, 0x51);
+        ConverterRegistry.SetWindowPos(base.Handle, -1, x, y, 0, 0, 0x51);
         if (this.hideTimerIsSpecified)
         {
             this.hideTimer.Stop();

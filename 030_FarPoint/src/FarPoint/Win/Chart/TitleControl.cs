@@ -162,16 +162,16 @@ namespace FarPoint.Win.Chart
         /// Occurs when the settings are changed.
         /// </summary>
         /// <param name="a">Provides data for the event.</param>
-        private void OnSettingsChanged(EventArgs a)
+        private void OnSettingsChanged(EventArgs e)
         {
             // Nothing is raised when there are no subscribers.
             if ((object)this.SettingsChanged != null)
             {
-                this.SettingsChanged(this, a);
+                this.SettingsChanged(this, e);
             }
         }
 
-        private void checkBoxTitleVisible_CheckedChanged(object a, EventArgs b)
+        private void checkBoxTitleVisible_CheckedChanged(object sender, EventArgs e)
         {
             if (!this.initialized)
             {
@@ -186,7 +186,7 @@ namespace FarPoint.Win.Chart
         /// <summary>
         /// Shared by font, fill and title text changes.
         /// </summary>
-        private void OnContentChanged(object a, EventArgs b)
+        private void OnContentChanged(object sender, EventArgs e)
         {
             // The flag is raised only for the length of this one save and always cleared after it,
             // so saves from the checkbox or offset run with it false.
@@ -195,7 +195,7 @@ namespace FarPoint.Win.Chart
             this.settings.ContentChanging = false;
         }
 
-        private void txtTitleOffset_StoredTextChanged(object a, EventArgs b)
+        private void txtTitleOffset_StoredTextChanged(object sender, EventArgs e)
         {
             this.SaveToSettings();
         }

@@ -169,11 +169,11 @@ namespace FarPoint.Win
                 this.checkBox.Text = string.Empty;
 		}
 
-		private Color GetBestTextColor(Color a)
+		private Color GetBestTextColor(Color backColor)
 		{
 			// Only black, (0,0,0), or a sum of 1 gets white text; any other color, including
 			// (1,0,1), gets black.
-			if ((a.R + a.G + a.B) > 1)
+			if ((backColor.R + backColor.G + backColor.B) > 1)
 				return Color.Black;
 			else
 				return Color.White;

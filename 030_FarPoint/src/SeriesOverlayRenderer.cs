@@ -424,7 +424,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 	}
 
 	// Collects grip points of element boxes.
-	private void CollectElementBoxGrips(Graphics g, ElementCollection d)
+	private void CollectElementBoxGrips(Graphics g, ElementCollection elements)
 	{
 		SeriesInfo s = this.activeGrip.Selection as SeriesInfo;
 
@@ -444,9 +444,9 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			{
 				if (s.PointIndex == -1) // Not selected individual data point but series itself.
 				{
-					for (int i = 0; i < d.Elements.Length; i++)
+					for (int i = 0; i < elements.Elements.Length; i++)
 					{
-						ElementBox c = d.Elements[i];
+						ElementBox c = elements.Elements[i];
 						if (c != null)
 						{
 							// The depth face is the box's Right or CenterY value, chosen by the
@@ -496,9 +496,9 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				else  // A data point is selected instead of series.
 				{
 					// Unlike bars, element boxes are looked up directly by array position.
-					if (s.PointIndex < d.Elements.Length)
+					if (s.PointIndex < elements.Elements.Length)
 					{
-						ElementBox c = d.Elements[s.PointIndex];
+						ElementBox c = elements.Elements[s.PointIndex];
 						if (c != null)
 						{
 							float w = (bPlayerRotatedUpsideDown) ? ((c.Right)) : ((c.CenterY));
@@ -550,7 +550,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 	}
 
 	// Collects grip points of area series segments.
-	private void CollectAreaSeriesGrips(Graphics g, AreaSeriesLayout c)
+	private void CollectAreaSeriesGrips(Graphics g, AreaSeriesLayout layout)
 	{
 		ArrayList pts = new ArrayList();
 
@@ -565,11 +565,11 @@ internal class SeriesOverlayRenderer : ChartGripBase
 		PlotAreaMetrics cm = this.activeGrip.FindPlotAreaState(s.PlotArea);
 		if (cm != null)
 		{
-			for (int i = 0; i < c.Segments.Length; i++)
+			for (int i = 0; i < layout.Segments.Length; i++)
 			{
 				// Null entries separate runs of area segments; each non-null group adds the grips
 				// for its first edge.
-				AreaSegmentGroup j = c.Segments[i];
+				AreaSegmentGroup j = layout.Segments[i];
 				if (j != null)
 				{
 					// Only the first and last segments of a group are used; the middle ones add no
@@ -596,7 +596,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							// The closing edge is added only for the last group or for a group
 							// followed by a null gap, so each contiguous run gets both of its end
 							// edges.
-							if (i == c.Segments.Length - 1 || ( i<c.Segments.Length-1 && c.Segments[i + 1] == null ))
+							if (i == layout.Segments.Length - 1 || ( i<layout.Segments.Length-1 && layout.Segments[i + 1] == null ))
 							{
 								// LINE 2
 								// End-Final Point
@@ -618,7 +618,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 							GluInterop.GluProjectSafe(first.Y1, first.X1, w, cm.YValues, cm.XValues, cm.Indices, ref x, ref y, ref z);
 							pts.Add(new PointF((float)x, cm.Indices[3] - (float)y));
 
-							if (i == c.Segments.Length - 1 || ( i<c.Segments.Length-1 && c.Segments[i + 1] == null ))
+							if (i == layout.Segments.Length - 1 || ( i<layout.Segments.Length-1 && layout.Segments[i + 1] == null ))
 							{
 								// LINE 2
 								// Final Point-End
@@ -1391,7 +1391,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 	}
 
 	// Collects grip points of a candlestick geometry.
-	private void CollectCandlestickGrips(Graphics g, CandlestickGeometry c)
+	private void CollectCandlestickGrips(Graphics g, CandlestickGeometry geometry)
 	{
 		SeriesInfo s = this.activeGrip.Selection as SeriesInfo;
 		ArrayList pts = new ArrayList();
@@ -1407,10 +1407,10 @@ internal class SeriesOverlayRenderer : ChartGripBase
 			{
 				if (s.PointIndex == -1)
 				{
-					for (int i = 0; i < c.Wicks.Length; i++)
+					for (int i = 0; i < geometry.Wicks.Length; i++)
 					{
-						BoxPoint hi = c.Wicks[i];
-						CandleBodySegment lo = c.Bodies[i];
+						BoxPoint hi = geometry.Wicks[i];
+						CandleBodySegment lo = geometry.Bodies[i];
 
 						if (hi != null && lo != null)
 						{
@@ -1477,10 +1477,10 @@ internal class SeriesOverlayRenderer : ChartGripBase
 				}
 				else
 				{
-					if (s.PointIndex < c.Wicks.Length && s.PointIndex < c.Bodies.Length)
+					if (s.PointIndex < geometry.Wicks.Length && s.PointIndex < geometry.Bodies.Length)
 					{
-						BoxPoint hi = c.Wicks[s.PointIndex];
-						CandleBodySegment lo = c.Bodies[s.PointIndex];
+						BoxPoint hi = geometry.Wicks[s.PointIndex];
+						CandleBodySegment lo = geometry.Bodies[s.PointIndex];
 
 						if (hi != null && lo != null)
 						{

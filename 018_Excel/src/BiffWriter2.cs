@@ -65,7 +65,7 @@ internal class BiffWriter2
 	/// </summary>
 	internal void WriteInt16(short value)
 	{
-		(this).WriteUInt16((ushort)value);
+		this.WriteUInt16((ushort)value);
 	}
 
 	internal static void WriteInt16To(short value, MemoryStream target)

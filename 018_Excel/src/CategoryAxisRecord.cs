@@ -179,7 +179,7 @@ internal class CategoryAxisRecord : ChartRecordBase
                         FarPoint.Excel.AxcExt catExt = data as FarPoint.Excel.AxcExt;
                         if (catExt.fDateAxis == 1)
                         {
-                            (this._catSeriesData).IsAutoMin = true;
+                            this._catSeriesData.IsAutoMin = true;
                         }
 
                         // Explicit date-axis bounds are taken only for a date axis with duBase 0,
@@ -224,7 +224,7 @@ internal class CategoryAxisRecord : ChartRecordBase
 
                             }
                         }
-                        (this._catSeriesData).IsVisible = (catExt.fAutoDate == 1);
+                        this._catSeriesData.IsVisible = (catExt.fAutoDate == 1);
                         continue;
                     case FarPoint.Excel.BiffRec.CATLAB:
                         FarPoint.Excel.CatLab catLab = data as FarPoint.Excel.CatLab;

@@ -59,8 +59,7 @@ internal class ChartImageRecords : ChartRecordBase
         {
             if (child != null)
             {
-                ChartRecordItem childRecord = child;
-                IBiff8Structure record = childRecord.Structure;
+                IBiff8Structure record = child.Structure;
                 switch (record.Type)
                 {
                     case BiffRec.BKHIM:

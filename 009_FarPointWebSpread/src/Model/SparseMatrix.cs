@@ -629,7 +629,7 @@ namespace FarPoint.Web.Spread.Model
                 if (row != null)
                 {
                     bufferRow = new SparseArray(bcount, true);
-                    bufferRow.MaxUnpackedLength = (int)row.MaxUnpackedLength;
+                    bufferRow.MaxUnpackedLength = row.MaxUnpackedLength;
                     buffer[i] = bufferRow;
 
                     // The source is offset by one past the count slot, so buffer element 0 is
@@ -652,17 +652,17 @@ namespace FarPoint.Web.Spread.Model
             int i, j;
 
             j = row + 1;
-            for (i=0; i < (int)buffer.DataLength; i++)
+            for (i=0; i < buffer.DataLength; i++)
             {
                 arraySource = (SparseArray)buffer[i];
-                if (arraySource != null && (int)arraySource.DataLength != 0)
+                if (arraySource != null && arraySource.DataLength != 0)
                 {
 
                     arrayTarget = (SparseArray)mrows[j];
                     if (arrayTarget == null)
                     {
                         arrayTarget = new SparseArray(mncols+1, true);
-                        arrayTarget.MaxUnpackedLength = (int)arraySource.MaxUnpackedLength;
+                        arrayTarget.MaxUnpackedLength = arraySource.MaxUnpackedLength;
                         mrows[j] = arrayTarget;
                     }
 

@@ -585,9 +585,9 @@ namespace FarPoint.Web.Spread
                 {
                     excel = new Excel(spread);
                 }
-                // Bit 0x0010 of the flags selects the Excel 2007 format. Without it, the 2003
+                // UseOOXMLFormat (bit 0x0010) selects the Excel 2007 format. Without it, the 2003
                 // format is written.
-                if ((((int)saveFlags) & (int)ExcelSaveFlags.UseOOXMLFormat) == (int)ExcelSaveFlags.UseOOXMLFormat)
+                if ((saveFlags & ExcelSaveFlags.UseOOXMLFormat) == ExcelSaveFlags.UseOOXMLFormat)
                 {
                     //exporting to Excel 2007
                     excel.ExportingTo = Excel.ExcelVersion.Excel2007;

@@ -279,7 +279,7 @@ internal class DirectoryEntry
 		// two sectors needs 3.
 		if (this.stream.Length >= CompoundFile.MiniStreamCutoff)
 		{
-			return (int)Math.Ceiling((double)(this.stream.Length / (double)CompoundFile.SectorSize));
+			return (int)Math.Ceiling(this.stream.Length / (double)CompoundFile.SectorSize);
 		}
 		return 0;
 	}
@@ -296,7 +296,7 @@ internal class DirectoryEntry
 		}
 		if (this.stream.Length < CompoundFile.MiniStreamCutoff)
 		{
-			return (int)Math.Ceiling((double)(this.stream.Length / (double)CompoundFile.MiniSectorSize));
+			return (int)Math.Ceiling(this.stream.Length / (double)CompoundFile.MiniSectorSize);
 		}
 		return 0;
 	}

@@ -53,9 +53,9 @@ internal class DrawingObjectRecords : ChartRecordBase
                 TextObjectRecord record3 = new TextObjectRecord(this, rst, index + num);
                 if (record3.RecordCount > 0)
                 {
-                    foreach (ChartItem qu3 in record3.Children)
+                    foreach (ChartItem child3 in record3.Children)
                     {
-                        this.Children.Add(qu3);
+                        this.Children.Add(child3);
                     }
                     num += record3.RecordCount;
                     structure = rst[index + num];
@@ -68,7 +68,7 @@ internal class DrawingObjectRecords : ChartRecordBase
             MsoDrawingSelection selection = new MsoDrawingSelection(structure3.Size);
             getReader = new BinaryReader(new MemoryStream(structure3.Bytes));
             selection.Read(getReader);
-            this.Children.Add( this.WrapRecord(selection));
+            this.Children.Add(this.WrapRecord(selection));
             num++;
         }
         if (getReader != null)

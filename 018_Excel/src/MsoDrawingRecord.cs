@@ -26,7 +26,7 @@ internal class MsoDrawingRecord : ChartRecordBase
             MsoDrawing drawing = new MsoDrawing(structure2.Size);
             getReader = new BinaryReader(new MemoryStream(structure2.Bytes));
             drawing.Read(getReader);
-            this.Children.Add( this.WrapRecord(drawing));
+            this.Children.Add(this.WrapRecord(drawing));
             num++;
             for (structure = rst[index + num]; structure.Type == BiffRec.CONTINUE; structure = rst[index + num])
             {
@@ -35,7 +35,7 @@ internal class MsoDrawingRecord : ChartRecordBase
                 getReader = new BinaryReader(new MemoryStream(structure2.Bytes));
                 continue2.Read(getReader);
                 num++;
-                this.Children.Add( this.WrapRecord(continue2));
+                this.Children.Add(this.WrapRecord(continue2));
             }
         }
         if (getReader != null)

@@ -25,7 +25,7 @@ internal class ObjectRecord : ChartRecordBase
             if (structure is OBJ)
             {
                 OBJ qq = (OBJ) structure;
-                this.Children.Add( this.WrapRecord(qq));
+                this.Children.Add(this.WrapRecord(qq));
                 num++;
                 structure = rst[index + num];
             }
@@ -36,7 +36,7 @@ internal class ObjectRecord : ChartRecordBase
                 getReader = new BinaryReader(new MemoryStream(structure2.Bytes));
                 continue2.Read(getReader);
                 num++;
-                this.Children.Add( this.WrapRecord(continue2));
+                this.Children.Add(this.WrapRecord(continue2));
                 structure = rst[index + num];
             }
         }

@@ -33,7 +33,7 @@ internal class PageSetupRecords : ChartRecordBase
                 Header s = new Header();
                 getReader = new BinaryReader(new MemoryStream(structure.Bytes));
                 s.Read(getReader);
-                this.Children.Add( this.WrapRecord(s));
+                this.Children.Add(this.WrapRecord(s));
             }
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
@@ -45,7 +45,7 @@ internal class PageSetupRecords : ChartRecordBase
                 Footer footer = new Footer();
                 getReader = new BinaryReader(new MemoryStream(structure.Bytes));
                 footer.Read(getReader);
-                this.Children.Add( this.WrapRecord(footer));
+                this.Children.Add(this.WrapRecord(footer));
             }
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
@@ -55,7 +55,7 @@ internal class PageSetupRecords : ChartRecordBase
             HCenter center = new HCenter();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             center.Read(getReader);
-            this.Children.Add( this.WrapRecord(center));
+            this.Children.Add(this.WrapRecord(center));
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
         }
@@ -64,7 +64,7 @@ internal class PageSetupRecords : ChartRecordBase
             VCenter s = new VCenter();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             s.Read(getReader);
-            this.Children.Add( this.WrapRecord(s));
+            this.Children.Add(this.WrapRecord(s));
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
         }
@@ -73,7 +73,7 @@ internal class PageSetupRecords : ChartRecordBase
             LeftMargin margin = new LeftMargin();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             margin.Read(getReader);
-            this.Children.Add( this.WrapRecord(margin));
+            this.Children.Add(this.WrapRecord(margin));
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
         }
@@ -82,7 +82,7 @@ internal class PageSetupRecords : ChartRecordBase
             RightMargin margin2 = new RightMargin();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             margin2.Read(getReader);
-            this.Children.Add( this.WrapRecord(margin2));
+            this.Children.Add(this.WrapRecord(margin2));
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
         }
@@ -91,7 +91,7 @@ internal class PageSetupRecords : ChartRecordBase
             TopMargin margin3 = new TopMargin();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             margin3.Read(getReader);
-            this.Children.Add( this.WrapRecord(margin3));
+            this.Children.Add(this.WrapRecord(margin3));
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
         }
@@ -100,7 +100,7 @@ internal class PageSetupRecords : ChartRecordBase
             BottomMargin margin4 = new BottomMargin();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             margin4.Read(getReader);
-            this.Children.Add( this.WrapRecord(margin4));
+            this.Children.Add(this.WrapRecord(margin4));
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
         }
@@ -122,7 +122,7 @@ internal class PageSetupRecords : ChartRecordBase
             Setup setup = new Setup();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             setup.Read(getReader);
-            this.Children.Add( this.WrapRecord(setup));
+            this.Children.Add(this.WrapRecord(setup));
             num++;
         }
         if (getReader != null)
@@ -208,13 +208,13 @@ internal class PageSetupRecords : ChartRecordBase
     public override void WriteRecords(JalneFenChartWriter rec)
     {
         Header header = new Header();
-        this.Children.Add( this.WrapRecord(header));
+        this.Children.Add(this.WrapRecord(header));
         Footer footer = new Footer();
-        this.Children.Add( this.WrapRecord(footer));
+        this.Children.Add(this.WrapRecord(footer));
         HCenter s = new HCenter();
-        this.Children.Add( this.WrapRecord(s));
+        this.Children.Add(this.WrapRecord(s));
         VCenter center2 = new VCenter();
-        this.Children.Add( this.WrapRecord(center2));
+        this.Children.Add(this.WrapRecord(center2));
         this.AddDefaultSetup(rec);
     }
 
@@ -226,6 +226,6 @@ internal class PageSetupRecords : ChartRecordBase
         s.fitWidth = 1;
         s.fitHeight = 1;
         s.noPls = true;
-        this.Children.Add( this.WrapRecord(s));
+        this.Children.Add(this.WrapRecord(s));
     }
 }

@@ -30,7 +30,7 @@ internal class ProtectionRecords : ChartRecordBase
             Protect protect = new Protect();
             getReader = new BinaryReader(new MemoryStream(structure.Bytes));
             protect.Read(getReader);
-            this.Children.Add( this.WrapRecord(protect));
+            this.Children.Add(this.WrapRecord(protect));
             num++;
             structure = (UndefinedBiff8Structure) rst[index + num];
         }
@@ -101,7 +101,7 @@ internal class ProtectionRecords : ChartRecordBase
             {
                 Protect protect = new Protect();
                 protect.fLock = isLocked;
-                this.Children.Add( this.WrapRecord(protect));
+                this.Children.Add(this.WrapRecord(protect));
             }
         }
     }

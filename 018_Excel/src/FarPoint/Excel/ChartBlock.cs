@@ -1321,7 +1321,7 @@ namespace FarPoint.Excel
         /// </summary>
         private void AddDefaultChart(JalneFenChartReader excelReader, Chart chart)
         {
-            (excelReader).ExcelAddChart(SheetIndex, ChartIndex, chartName, true);
+            excelReader.ExcelAddChart(SheetIndex, ChartIndex, chartName, true);
             if (ChartSheetKind == ChartSheetType.ChartSheet)
             {
                 JalneFenLossless lossless = excelReader as JalneFenLossless;
@@ -1347,7 +1347,7 @@ namespace FarPoint.Excel
                         double width;
                         double height;
                         lossless.GetDefaultPositonAndSizeOfChart(out x, out y, out width, out height);
-                        (excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, x, y, width, height);
+                        excelReader.ExcelSetChartPosAndSize(SheetIndex, ChartIndex, x, y, width, height);
                     }
                 }
                 else
@@ -1358,7 +1358,7 @@ namespace FarPoint.Excel
                     }
                     else
                     {
-                        (excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, 0d, 7d, 0d, 17d);
+                        excelReader.ExcelSetChartPosAndSize(SheetIndex, ChartIndex, 0d, 7d, 0d, 17d);
                     }
                 }
             }
@@ -1370,7 +1370,7 @@ namespace FarPoint.Excel
                 }
                 else
                 {
-                    (excelReader).ExcelSetChartPosAndSize(SheetIndex, ChartIndex, 2d, 8d, 2d, 15d);
+                    excelReader.ExcelSetChartPosAndSize(SheetIndex, ChartIndex, 2d, 8d, 2d, 15d);
                 }
             }
         }

@@ -82,7 +82,7 @@ namespace FarPoint.Excel
             int end = bytes.Length;
             int text = 0;
             for (int i = 2; i < blocks.Length; i++)
-                end -= (blocks[i]).Size;
+                end -= blocks[i].Size;
             for (int i = 0; i < shapes.Count; i++)
             {
                 OfficeArtClientTextbox textbox = ((OfficeArtSpContainer)blocks[i + 1]).clientTextbox;
@@ -107,7 +107,7 @@ namespace FarPoint.Excel
                 }
                 start = end;
                 if (i + 2 < blocks.Length)
-                    end += (blocks[i + 2]).Size;
+                    end += blocks[i + 2].Size;
             }
             foreach (ExcelNoteShape note in notes)
             {

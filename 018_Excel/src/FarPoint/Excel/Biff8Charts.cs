@@ -155,7 +155,7 @@ namespace FarPoint.Excel
             writer.Write(_numLabelMultiplier);
             // The constant 0x0001 sets bit 0 on every write. Both flags must be 0 or 1 to stay
             // within their own bits.
-            int flags = (0x0001) | (_fAutoShowMultiplier) << 1 | (_fBeingEditted) << 2;
+            int flags = 0x0001 | _fAutoShowMultiplier << 1 | _fBeingEditted << 2;
             writer.Write((short) flags);
         }
 

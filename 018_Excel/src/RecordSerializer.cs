@@ -14,7 +14,7 @@ internal static class RecordSerializer
 		bytes.AddRange(memoryStream.ToArray());
 		binaryWriter.Close();
 		memoryStream.Close();
-		(memoryStream).Dispose();
+		memoryStream.Dispose();
 	}
 
 	public static void AppendToLastBuffer(FarPoint.Excel.IBiff8Structure structure, List<RecordBuffer> buffers)

@@ -391,7 +391,7 @@ internal partial class Matrix2 : ICloneable
     public static bool operator ==(Matrix2 left, Matrix2 right)
     {
         // Same reference, including both null, counts as equal before any null check.
-        if (left == (object)right)
+        if (ReferenceEquals(left, right))
         {
             return true;
         }

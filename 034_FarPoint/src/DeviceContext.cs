@@ -73,7 +73,7 @@ internal class DeviceContext
                     // Native mapping is only changed when the probe point moved, the page scale is
                     // not 1, or a transform is set. In the plain case the DC keeps its default
                     // text mapping.
-                    if (points[0] != new System.Drawing.Point(100, 100) || pageScale != 1.0 || !((Matrix2)transform).IsIdentity)
+                    if (points[0] != new System.Drawing.Point(100, 100) || pageScale != 1.0 || !transform.IsIdentity)
                     {
                         hasTransform = true;
                         scaleX = ~new Endpoint(points[0].X, 100) * (Endpoint)pageScale;

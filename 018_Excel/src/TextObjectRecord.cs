@@ -25,7 +25,7 @@ internal class TextObjectRecord : ChartRecordBase
             if (structure is TXO)
             {
                 TXO txo = (TXO) structure;
-                this.Children.Add( this.WrapRecord(txo));
+                this.Children.Add(this.WrapRecord(txo));
                 num++;
                 structure = rst[index + num];
             }
@@ -34,12 +34,12 @@ internal class TextObjectRecord : ChartRecordBase
                 if (structure is TXO_Continue1)
                 {
                     TXO_Continue1 qquu = (TXO_Continue1) structure;
-                    this.Children.Add( this.WrapRecord(qquu));
+                    this.Children.Add(this.WrapRecord(qquu));
                 }
                 else if (structure is TxORuns)
                 {
                     TxORuns runs = (TxORuns) structure;
-                    this.Children.Add( this.WrapRecord(runs));
+                    this.Children.Add(this.WrapRecord(runs));
                 }
                 else
                 {
@@ -47,7 +47,7 @@ internal class TextObjectRecord : ChartRecordBase
                     Continue continue2 = new Continue(structure2.Size);
                     getReader = new BinaryReader(new MemoryStream(structure2.Bytes));
                     continue2.Read(getReader);
-                    this.Children.Add( this.WrapRecord(continue2));
+                    this.Children.Add(this.WrapRecord(continue2));
                 }
                 num++;
                 structure = rst[index + num];

@@ -91,10 +91,9 @@ namespace FarPoint.Win.Spread
             {
                 AlternatingRow result;
                 Model.ISheetStyleModel a = GetStyleModel();
-                // The bound comes from the same source as Count, but a null style model still
-                // throws below even when worksheet styles report rows.
-                int altRowCount = UseWorksheetStyles ? _sheetView.AsWorksheet().Styles.AlternatingRows.Count : (a == null ? 0 : a.AltRowCount);
-                if ((a != null) && ((0 <= index) && (index < altRowCount)))
+                // The bound is Count, but a null style model still throws below even when
+                // worksheet styles report rows.
+                if ((a != null) && ((0 <= index) && (index < Count)))
                 {
                     result = new AlternatingRow(_sheetView, index, _isRowHeader, _isColumnHeader, _isCornerHeader, _isColumnFooter);
                 }

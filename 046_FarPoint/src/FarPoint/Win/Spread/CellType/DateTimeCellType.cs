@@ -147,7 +147,7 @@ namespace FarPoint.Win.Spread.CellType
             // Region settings such as separators, AM/PM and names are copied from this cell's
             // formatter. If this cell has none, the new formatter keeps its defaults.
             if(this.formatter != null)
-                dateTimeCellType.formatter.RegionSettings = (IRegionalSettings)(this.formatter.RegionSettings).Clone();
+                dateTimeCellType.formatter.RegionSettings = (IRegionalSettings)this.formatter.RegionSettings.Clone();
 
             // The clone's calendar is pushed into its region settings so masked input uses the
             // same calendar as formatInfo.
@@ -2633,15 +2633,15 @@ namespace FarPoint.Win.Spread.CellType
         /// </summary>
         private void ApplyParentRegionSettings()
         {
-            if (formatter.RegionSettings is RegionalSettings)
+            if (formatter.RegionSettings is RegionalSettings settings)
             {
                 System.Globalization.CultureInfo info = (System.Globalization.CultureInfo)CultureInfo.CurrentCulture.Clone();
                 info.DateTimeFormat = formatInfo;
-                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings = new RegionalSettings(info);
-                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings.DayNames = formatInfo.DayNames;
-                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings.AbbreviatedDayNames = formatInfo.AbbreviatedDayNames;
-                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings.MonthNames = formatInfo.MonthNames;
-                ((RegionalSettings)(formatter).RegionSettings).ParentRegionSettings.AbbreviatedMonthNames = formatInfo.AbbreviatedMonthNames;
+                settings.ParentRegionSettings = new RegionalSettings(info);
+                settings.ParentRegionSettings.DayNames = formatInfo.DayNames;
+                settings.ParentRegionSettings.AbbreviatedDayNames = formatInfo.AbbreviatedDayNames;
+                settings.ParentRegionSettings.MonthNames = formatInfo.MonthNames;
+                settings.ParentRegionSettings.AbbreviatedMonthNames = formatInfo.AbbreviatedMonthNames;
             }
         }
         // ********** Validator **********

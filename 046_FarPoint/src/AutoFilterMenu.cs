@@ -186,7 +186,7 @@ internal class AutoFilterMenu : PaddedContextMenu
 	{
 		this.pivotField = pivotField;
 		this.sheetView = sheetView;
-		AutoFilterAdapter autoFilter = (AutoFilterAdapter)(sheetView.Worksheet).AutoFilter;
+		AutoFilterAdapter autoFilter = (AutoFilterAdapter)sheetView.Worksheet.AutoFilter;
 		// Enhanced mode (sort items, the colour sort submenu and sort checks) turns on when the
 		// worksheet AutoFilter has a real header row (Row != -1). It also turns on when the sheet
 		// allows the enhanced context menu and this column allows both filtering and auto sort.

@@ -39,11 +39,11 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
             // Row -1 and the worksheet form both work on the sheet auto filter. Every other row is
             // looked up as a table cell.
             if (this.usesSheetFilter || this.row == -1) {
-                autoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)(this.sheet.Worksheet).AutoFilter;
+                autoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)this.sheet.Worksheet.AutoFilter;
                 range = autoFilter.Range;
                 // The snapshot is built on a scratch worksheet over the same bounds, so later
                 // edits to the live filter leave it untouched.
-                this.savedAutoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)(WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(range.Row, range.Column, range.Row2, range.Column2);
+                this.savedAutoFilter = (GrapeCity.Spreadsheet.Win.AutoFilter.SpreadAutoFilterBase)(object)WorksheetFactory.CreateWorksheet(null).CreateAutoFilter(range.Row, range.Column, range.Row2, range.Column2);
                 autoFilter.CopyToInternal(this.savedAutoFilter);
                 return true;
             }
@@ -131,7 +131,7 @@ internal class AutoFilterUndoAction : FarPoint.Win.Spread.UndoRedo.UndoAction {
     private bool ApplyFilter() {
         if (this.sheet != null) {
             if (this.usesSheetFilter) {
-                AutoFilterAdapter autoFilter = (AutoFilterAdapter)(object)(this.sheet.Worksheet).AutoFilter;
+                AutoFilterAdapter autoFilter = (AutoFilterAdapter)(object)this.sheet.Worksheet.AutoFilter;
                 // The filter column is an offset within the filter range, for example column 7 in
                 // a range starting at 4 gives index 2.
                 int index = this.column - autoFilter.Range.Column;

@@ -674,7 +674,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 			// The edited rule inherits the old priority so it keeps its place. It is cloned so the
 			// state does not share an object with the edit form being disposed.
 			styleCtrlForm.OwnerSpread.Priority = this.formattingItem.Rule.Priority;
-			this.formattingItem.Rule = (IConditionalFormattingRule)(styleCtrlForm.OwnerSpread).Clone();
+			this.formattingItem.Rule = (IConditionalFormattingRule)styleCtrlForm.OwnerSpread.Clone();
 			this.formattingItem.Gradient = styleCtrlForm.AnchorCell;
 			this.formattingItem.Style = styleCtrlForm.SyncTextOnSelectionEnabled;
 			((RuleRow)this.CFPanel.SelectedRow).Rule = this.formattingItem;
@@ -1077,7 +1077,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 			{
 				string sheetName = startSheet.SheetName;
 				ConditionalFormatting cf = new ConditionalFormatting(ranges);
-				IConditionalFormattingRule rule = (IConditionalFormattingRule)(styleCtrlForm.OwnerSpread).Clone();
+				IConditionalFormattingRule rule = (IConditionalFormattingRule)styleCtrlForm.OwnerSpread.Clone();
 				cf.Add(rule);
 				rule.Priority = 1;
 				List<ConditionalFormattingState> dataitem = this.FindRulesForSheet(sheetName);
@@ -1164,7 +1164,7 @@ internal class ConditionalFormattingManagerForm : ModelessFormBase, INotifyDataC
 				changed = true;
 				ConditionalFormattingState cfitm = controlItem.Rule;
 				ConditionalFormatting cf = new ConditionalFormatting(cfitm.Ranges);
-				IConditionalFormattingRule rule = (IConditionalFormattingRule)(cfitm.Rule).Clone();
+				IConditionalFormattingRule rule = (IConditionalFormattingRule)cfitm.Rule.Clone();
 				cf.Add(rule);
 				// Copies get priorities 1, 2, 3 and so on in panel order. Each copy is inserted at
 				// index 0, so the last selected row's copy ends up first in the list.

@@ -72,7 +72,7 @@ namespace FarPoint.Win.Spread.CellType
             // Region settings are copied after the new formatter is built, so the clone keeps this
             // cell's symbols and separators instead of the fresh culture defaults.
             if (formatter != null)
-                d.formatter.RegionSettings = (IRegionalSettings)(formatter.RegionSettings).Clone();
+                d.formatter.RegionSettings = (IRegionalSettings)formatter.RegionSettings.Clone();
 			// Re-applies the mask, limits and separators to the clone's own formatter. It also
 			// points the clone's editor, if any, at that formatter.
 			d.SetNewFormat();

@@ -236,7 +236,7 @@ namespace FarPoint.Win.Spread.CellType
             clone.formatter = new FarPoint.Win.SuperEdit.MaskFormatter(FarPoint.Win.SuperEdit.MaskType.Percent, GetNewFormat());
             if (formatter != null)
             {
-                clone.formatter.RegionSettings = (FarPoint.Win.SuperEdit.IRegionalSettings)(formatter.RegionSettings).Clone();
+                clone.formatter.RegionSettings = (FarPoint.Win.SuperEdit.IRegionalSettings)formatter.RegionSettings.Clone();
             }
             clone.SetNewFormat();
             return clone;

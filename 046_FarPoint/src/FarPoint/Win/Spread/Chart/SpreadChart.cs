@@ -3549,7 +3549,7 @@ namespace FarPoint.Win.Spread.Chart
 			if (ex is FarPoint.CalcEngine.ExternalRangeExpression)
 			{
 				FarPoint.CalcEngine.ExternalRangeExpression range = (FarPoint.CalcEngine.ExternalRangeExpression)ex;
-				var sv = range.Source is FarPoint.Win.Spread.Model.INameSupport ? ralraNo.Sheets[((FarPoint.Win.Spread.Model.INameSupport)(range).Source).Name] : null;
+				var sv = range.Source is FarPoint.Win.Spread.Model.INameSupport ? ralraNo.Sheets[((FarPoint.Win.Spread.Model.INameSupport)range.Source).Name] : null;
 				return new SheetCellRange(sv, range.Row, range.Column, range.RowCount, range.ColumnCount);
 			}
 			else

@@ -3628,7 +3628,7 @@ namespace FarPoint.Win.Spread
                 bool old = (!value && Sheet.RowFilter is HideRowFilter );
                 bool oldViewState = false;
 
-                AutoFilterAdapter af = (AutoFilterAdapter)(Sheet.Worksheet).AutoFilter;
+                AutoFilterAdapter af = (AutoFilterAdapter)Sheet.Worksheet.AutoFilter;
                 // A worksheet-level AutoFilter with a real range takes precedence, and the
                 // per-column filter is left untouched.
                 if (af != null)

@@ -17,7 +17,7 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(owner, ElementFilter.e);
+			return new FilteredElementEnumerator(owner, ElementFilter.Controls);
 		}
 	}
 
@@ -32,7 +32,7 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(this.owner, ElementFilter.b);
+			return new FilteredElementEnumerator(this.owner, ElementFilter.PlainDays);
 		}
 	}
 
@@ -47,7 +47,7 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(this.owner, ElementFilter.c);
+			return new FilteredElementEnumerator(this.owner, ElementFilter.RecurringDates);
 		}
 	}
 
@@ -62,7 +62,7 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(this.owner, ElementFilter.d);
+			return new FilteredElementEnumerator(this.owner, ElementFilter.SpecificDates);
 		}
 	}
 
@@ -77,7 +77,7 @@ internal class CalendarElements : Elements
 
 		public IEnumerator GetEnumerator()
 		{
-			return new FilteredElementEnumerator(this.owner, ElementFilter.a);
+			return new FilteredElementEnumerator(this.owner, ElementFilter.All);
 		}
 	}
 
@@ -88,7 +88,7 @@ internal class CalendarElements : Elements
 		public FilteredElementEnumerator(Elements owner)
 			: base(owner)
 		{
-			filter = ElementFilter.a;
+			filter = ElementFilter.All;
 		}
 
 		public FilteredElementEnumerator(Elements owner, ElementFilter filter)
@@ -118,19 +118,19 @@ internal class CalendarElements : Elements
 				}
 				if (elements != null)
 				{
-					if (filter == ElementFilter.c && elements[index] is RecurringDateElement)
+					if (filter == ElementFilter.RecurringDates && elements[index] is RecurringDateElement)
 					{
 						return elements[index];
 					}
-					if (filter == ElementFilter.d && elements[index] is SpecificDateElement)
+					if (filter == ElementFilter.SpecificDates && elements[index] is SpecificDateElement)
 					{
 						return elements[index];
 					}
-					if (filter == ElementFilter.b && elements[index] is DayElement && !(elements[index] is RecurringDateElement) && !(elements[index] is SpecificDateElement))
+					if (filter == ElementFilter.PlainDays && elements[index] is DayElement && !(elements[index] is RecurringDateElement) && !(elements[index] is SpecificDateElement))
 					{
 						return elements[index];
 					}
-					if (filter == ElementFilter.e)
+					if (filter == ElementFilter.Controls)
 					{
 						return elements[index];
 					}
@@ -152,21 +152,21 @@ internal class CalendarElements : Elements
 				return false;
 			}
 			index++;
-			if (filter == ElementFilter.c)
+			if (filter == ElementFilter.RecurringDates)
 			{
 				while (index < num && !(elements[index] is RecurringDateElement))
 				{
 					index++;
 				}
 			}
-			else if (filter == ElementFilter.d)
+			else if (filter == ElementFilter.SpecificDates)
 			{
 				while (index < num && !(elements[index] is SpecificDateElement))
 				{
 					index++;
 				}
 			}
-			else if (filter == ElementFilter.b)
+			else if (filter == ElementFilter.PlainDays)
 			{
 				// Plain day cells only: recurring and one-off dates derive from DayElement but are
 				// left out here.
@@ -175,7 +175,7 @@ internal class CalendarElements : Elements
 					index++;
 				}
 			}
-			else if (filter == ElementFilter.e)
+			else if (filter == ElementFilter.Controls)
 			{
 				while (index < num && !(elements[index] is Control))
 				{

@@ -1,12 +1,11 @@
 /// <summary>
-/// Which elements of a calendar's collection an enumeration goes through: a all, b plain days,
-/// c recurring dates, d specific dates, e the element controls.
+/// Which elements of a calendar's collection an enumeration goes through.
 /// </summary>
 internal enum ElementFilter
 {
-	a,
-	b,
-	c,
-	d,
-	e
+	All,
+	PlainDays,
+	RecurringDates,
+	SpecificDates,
+	Controls
 }

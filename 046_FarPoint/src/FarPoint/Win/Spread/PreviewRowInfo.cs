@@ -374,7 +374,7 @@ namespace FarPoint.Win.Spread
         
         internal bool ShouldSerializeHorizontalAlignment()
         {
-            return (this.HorizontalAlignment) != ((short)DefaultHorizontalAlignment);
+            return this.HorizontalAlignment != DefaultHorizontalAlignment;
         }
         
         internal bool ShouldSerializePadding()
@@ -384,7 +384,7 @@ namespace FarPoint.Win.Spread
         
         internal bool ShouldSerializeVerticalAlignment()
         {
-            return (this.VerticalAlignment) != ((short)DefaultVerticalAlignment);
+            return this.VerticalAlignment != DefaultVerticalAlignment;
         }
         
         internal bool ShouldSerializeVisible()

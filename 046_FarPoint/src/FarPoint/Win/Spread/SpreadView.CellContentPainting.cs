@@ -609,7 +609,7 @@ namespace FarPoint.Win.Spread
             if (scaled)
                 appearance.BackupFonts();
             // An offset counts only when both are nonzero: they are the leans of this rotated cell
-            // and the next (ColumnSpanLayout.Offsets), as in 044 SpreadView.42.cs:444.
+            // and the next (ColumnSpanLayout.Offsets), as isViewMerged in 044 SpreadView.PaintCellContent.
             bool hasOffset = horizontalOffset != 0 && verticalOffset != 0;
 
             FarPoint.Win.Spread.CellType.IUniversalCellType universalCellType = textRenderer as FarPoint.Win.Spread.CellType.IUniversalCellType;

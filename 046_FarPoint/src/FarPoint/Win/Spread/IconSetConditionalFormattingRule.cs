@@ -736,7 +736,7 @@ namespace FarPoint.Win.Spread
                 {
                     int start = 0;
                     int end = cfIcons.Length - 1;
-                    int half = (cfIcons.Length / 2);
+                    int half = cfIcons.Length / 2;
                     for (; start < half; start++)
                     {
                         var tempId = cfIcons[start].iconId;

@@ -115,7 +115,7 @@ namespace FarPoint.Win.Spread
             {
                 // Strips modifier bits so Alt+F, Alt+B and Alt+X match the bare key codes; the
                 // base handler still runs afterwards, so the mnemonic processing is not lost.
-                Keys key = (Keys)(((int)keyData) & (((int)(Keys.KeyCode)) & (65535)));
+                Keys key = (Keys)(((int)keyData) & (((int)(Keys.KeyCode)) & 65535));
                 FarPoint.Win.Spread.Controls.ColorPicker picker = null;
 
                 switch (key)

@@ -59,7 +59,7 @@ namespace FarPoint.Win.Spread
                         if ((rule != null) && rule.StopIfTrue)
                         {
                             result.Dirty = true;
-                            result.Order = (this.rules[i]).Priority;
+                            result.Order = this.rules[i].Priority;
                             break;
                         }
                     }
@@ -68,7 +68,7 @@ namespace FarPoint.Win.Spread
                 {
                     // With no stop, the order is the priority of the last rule in sorted order,
                     // even when no rule succeeded.
-                    result.Order = (this.rules[this.rules.Length - 1]).Priority;
+                    result.Order = this.rules[this.rules.Length - 1].Priority;
                 }
             }
             return result;

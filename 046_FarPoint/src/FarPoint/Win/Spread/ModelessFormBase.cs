@@ -1486,7 +1486,7 @@ namespace FarPoint.Win.Spread
                 {
                     var exter = (ExternalRangeExpression)expression;
                     sheetView = exter.Source is INameSupport
-                        ? spread.Sheets[((INameSupport)(exter).Source).Name]
+                        ? spread.Sheets[((INameSupport)exter.Source).Name]
                         : null;
                     var row = sheetView == null || (useStartSheetReferenceStyle ? referenceStyle : sheetView.ReferenceStyle) != ReferenceStyle.R1C1 ||
                         !exter.RowRelative || this.AnchorCell == null
@@ -1503,7 +1503,7 @@ namespace FarPoint.Win.Spread
                 {
                     var exter = (ExternalCellExpression)expression;
                     sheetView = exter.Source is INameSupport
-                        ? spread.Sheets[((INameSupport)(exter).Source).Name]
+                        ? spread.Sheets[((INameSupport)exter.Source).Name]
                         : null;
                     var row =
                         sheetView == null || (useStartSheetReferenceStyle ? referenceStyle : sheetView.ReferenceStyle) != ReferenceStyle.R1C1 ||

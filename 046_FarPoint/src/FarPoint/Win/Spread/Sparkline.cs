@@ -166,7 +166,7 @@ namespace FarPoint.Win.Spread
 		{
 			if (Storage == null)
 			{
-				ISparkline sparkline = ((Data != null) ? ((ISparkline)(Data).Clone()) : null);
+				ISparkline sparkline = ((Data != null) ? ((ISparkline)Data.Clone()) : null);
 				return new Sparkline(Group, sparkline);
 			}
 			return new Sparkline(Storage, Row, Column);

@@ -187,7 +187,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                         {
                             foreach (ISparklineGroup group in this.sheet.SparklineContainer)
                             {
-                                ExcelSparklineGroup group2 = (ExcelSparklineGroup)(group).Clone();
+                                ExcelSparklineGroup group2 = (ExcelSparklineGroup)group.Clone();
                                 ((ExcelSparklineSetting)group2.Setting).CopySettings((ExcelSparklineSetting)((ExcelSparklineGroup)group).Setting);
                                 ExcelSparklineSetting setting = (ExcelSparklineSetting)((ExcelSparklineSetting)group2.Setting).Clone();
                                 group2.Setting = setting;
@@ -261,9 +261,9 @@ namespace FarPoint.Win.Spread.UndoRedo
                         int count = this.spreadView.Sheets.Count;
                         for (int i = 0; i < count; i++)
                         {
-                            (this.spreadView.Sheets[i].Worksheet).View.TabSelected = false;
+                            this.spreadView.Sheets[i].Worksheet.View.TabSelected = false;
                         }
-                        (this.spreadView.Sheets[this.sheetIndex].Worksheet).View.TabSelected = true;
+                        this.spreadView.Sheets[this.sheetIndex].Worksheet.View.TabSelected = true;
                         flag = true;
                         this.sheet.ReferenceStyle = referenceStyle;
                     }

@@ -423,7 +423,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                             {
                                 // The copy is built on a detached worksheet, so later edits to the
                                 // live filter do not reach the snapshot.
-                                this._oldAutoFilter = (WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(afr.Row, afr.Column, afr.Row2, afr.Column2) as GrapeCity.Spreadsheet.AutoFilter;
+                                this._oldAutoFilter = WorksheetFactory.CreateWorksheet(null).CreateAutoFilter(afr.Row, afr.Column, afr.Row2, afr.Column2) as GrapeCity.Spreadsheet.AutoFilter;
                                 ((SpreadAutoFilterBase)autoFilter).CopyToInternal(_oldAutoFilter);
                             }
                         }

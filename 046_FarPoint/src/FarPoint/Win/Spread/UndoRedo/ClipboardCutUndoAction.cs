@@ -146,7 +146,7 @@ namespace FarPoint.Win.Spread.UndoRedo {
 					Reference autoFilterRange = filter.Range;
 					// The filter is copied into a filter owned by a detached worksheet, so later
 					// changes to the live sheet's filter cannot alter the saved copy.
-					savedAutoFilter = (SpreadAutoFilterBase)(global::WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(autoFilterRange.Row, autoFilterRange.Column, autoFilterRange.Row2, autoFilterRange.Column2);
+					savedAutoFilter = (SpreadAutoFilterBase)global::WorksheetFactory.CreateWorksheet(null).CreateAutoFilter(autoFilterRange.Row, autoFilterRange.Column, autoFilterRange.Row2, autoFilterRange.Column2);
 					filter.CopyToInternal(savedAutoFilter);
 				}
 			}

@@ -199,7 +199,7 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     GrapeCity.Spreadsheet.Reference r = afv.Range;
                                     // The copy lives on a throwaway worksheet, so it is
                                     // independent of the sheet being changed.
-                                    afa = (WorksheetFactory.CreateWorksheet(null)).CreateAutoFilter(r.Row, r.Column, r.Row2, r.Column2) as SpreadAutoFilterBase;
+                                    afa = WorksheetFactory.CreateWorksheet(null).CreateAutoFilter(r.Row, r.Column, r.Row2, r.Column2) as SpreadAutoFilterBase;
                                     afv.CopyToInternal(afa);
                                 }
                             }

@@ -656,7 +656,7 @@ namespace FarPoint.Win.Spread.Table
 					int column = ((ISort)sort).SortFields[index1].Key.Column;
 					// The message names the column by its label in columns; if the column is not
 					// listed, the dialog still refuses to close but shows no message.
-					var tuple = Array.Find(this.columns, (item => item.Item1 == column));
+					var tuple = Array.Find(this.columns, item => item.Item1 == column);
 					if (tuple != null)
 					{
 						MessageBox.Show(string.Format(SpreadResources.ResourceStrings2.GetString("Table.SortInfoDuplicate"), tuple.Item2), "Spread", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);

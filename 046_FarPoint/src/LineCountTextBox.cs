@@ -32,11 +32,7 @@ internal class LineCountTextBox : TextBox
 		if ((num = this.GetLineCount()) != this.lineCount)
 		{
 			this.lineCount = num;
-			EventHandler handler = this.LineCountChanged;
-			if (handler != null)
-			{
-				handler(this, e);
-			}
+			this.LineCountChanged?.Invoke(this, e);
 		}
 	}
 

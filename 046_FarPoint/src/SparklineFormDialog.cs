@@ -1038,7 +1038,7 @@ internal class SparklineFormDialog : InputFormulaForm
         else if (expr1 is CalcEngine.CellExpression)
         {
             CalcEngine.CellExpression e = (CalcEngine.CellExpression)expr1;
-            isRowRelative = e.RowRelative; ;
+            isRowRelative = e.RowRelative;
             isColumnRelative = e.ColumnRelative;
         }
         else if (expr1 is CalcEngine.ExternalCellExpression)

@@ -285,15 +285,19 @@ namespace FarPoint.Web.Spread
             return strArray1[(int)ct];
         }
 
+        [ThreadStatic]
         internal static string FpDesignClientLocation = "fpdesign:res:";
 
+        [ThreadStatic]
         internal static bool DisablePostData = false;
+        [ThreadStatic]
         internal static bool OnlyPostData = false;
 
         /// <summary>
-        /// This getter also writes the static fields FpDesignClientLocation, DisablePostData and
-        /// OnlyPostData whenever the user agent contains "SpreadDesigner". Because they are static,
-        /// the values stay set for later requests and for every RalraNo instance.
+        /// This getter also writes the fields FpDesignClientLocation, DisablePostData and
+        /// OnlyPostData whenever the user agent contains "SpreadDesigner". They are kept per
+        /// thread, so one request's headers reach only the reads that follow this getter on the
+        /// thread serving that request, not other requests.
         /// </summary>
         internal static bool InWebBasedDesigner
         {
@@ -309,7 +313,8 @@ namespace FarPoint.Web.Spread
                         // already written stay as they are.
                         if (context.Request.UserAgent.Contains("SpreadDesigner"))
                         {
-                            FpDesignClientLocation = context.Request.Headers["fp_client"];
+                            // A missing "fp_client" header keeps the default designer location.
+                            FpDesignClientLocation = context.Request.Headers["fp_client"] ?? "fpdesign:res:";
                             string disablePostDataText = context.Request.Headers["disable_postdata"];
                             // A missing header gives null, and Convert.ToBoolean(null) is false,
                             // so designer requests without it leave post data enabled.

@@ -90,6 +90,28 @@ namespace FarPoint.Web.Spread
                                 writer.Write(grbit);
                                 writer.Write(biffStrBuffer);
                             }
+                            else
+                            {
+                                // A boolean (4), error (16) or empty (0) element also takes 9
+                                // bytes: the type marker, the value or error code byte, and 7
+                                // unused bytes.
+                                array = new byte[0x9];
+                                output = new MemoryStream(array);
+                                writer = new BinaryWriter(output);
+                                if (obj2 is bool)
+                                {
+                                    writer.Write((byte)4);
+                                    writer.Write((byte)((bool)obj2 ? 1 : 0));
+                                }
+                                else if (obj2 is CalcError)
+                                {
+                                    // SetError writes the error token, whose second byte is the code.
+                                    ArrayList errorToken = new ArrayList();
+                                    this.SetError(errorToken, (CalcError)obj2);
+                                    writer.Write((byte)0x10);
+                                    writer.Write(((byte[])errorToken[0])[1]);
+                                }
+                            }
                             writer.Close();
                             this.AddParsedElement(this.extraParsedData, ref array);
                         }

@@ -46,6 +46,15 @@ namespace FarPoint.Web.Spread.Tests
         }
 
         [Fact]
+        public void AFormulaWithABooleanInAnArrayConstantIsSavedToXls()
+        {
+            RalraNo spread = GridOf(out SheetView sheet);
+            sheet.SetFormula(0, 0, "SUM({1,TRUE;2,#N/A})");
+
+            Assert.StartsWith("SUM({1,", GridExcelSheetTests.Reopened(spread, ExcelSaveFlags.NoFlagsSet).GetFormula(0, 0));
+        }
+
+        [Fact]
         public void SettingAMergedCellsColumnSpanAgainKeepsItsRows()
         {
             GridOf(out SheetView sheet);

@@ -799,9 +799,9 @@ namespace FarPoint.Web.Spread
                     // Once the first inner pass reaches its end, every later outer line starts
                     // again at index 0. Only the first line starts at the start index. For
                     // example, a row-by-row search from row 2, column 3 on a sheet with 10 columns
-                    // scans columns 3..9 of row 2 and then columns 0..9 of every later row. In
-                    // this method searchAsBlockRange does not change this reset.
-                    if (row == endOrangeCounter)
+                    // scans columns 3..9 of row 2 and then columns 0..9 of every later row. With
+                    // searchAsBlockRange the reset is skipped, so every line rescans the block.
+                    if (searchAsBlockRange == false && row == endOrangeCounter)
                     {
                         beginOrangeCounter = 0;
                     }
@@ -1147,7 +1147,7 @@ namespace FarPoint.Web.Spread
                         return found;
                     }
 
-                    // Unlike the cell search, the reset to 0 is skipped when searchAsBlockRange is
+                    // As in the cell search, the reset to 0 is skipped when searchAsBlockRange is
                     // set. In that mode every outer line rescans the same inner range, which gives
                     // a rectangular block. For example, with row headers of 3 columns and
                     // startColumnIndex 1, block mode scans columns 1..2 on every row, and normal

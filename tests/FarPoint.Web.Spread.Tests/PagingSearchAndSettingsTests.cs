@@ -38,6 +38,19 @@ namespace FarPoint.Web.Spread.Tests
         }
 
         [Fact]
+        public void ABlockRangeSearchKeepsToItsStartColumnOnLaterRows()
+        {
+            var spread = new RalraNo();
+            var sheet = new SheetView { RowCount = 3, ColumnCount = 3 };
+            spread.Sheets.Add(sheet);
+            sheet.SetValue(1, 0, "x");
+            sheet.SetValue(2, 1, "x");
+            int row = -1, column = -1;
+            spread.Search(0, "x", false, true, false, false, true, false, false, true, 0, 1, -1, -1, ref row, ref column);
+            Assert.Equal((2, 1), (row, column));
+        }
+
+        [Fact]
         public void ARowFormulaIsReadAtItsRowAfterASort()
         {
             var spread = new RalraNo();

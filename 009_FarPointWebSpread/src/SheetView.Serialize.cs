@@ -249,6 +249,8 @@ namespace FarPoint.Web.Spread {
         private bool DeserializeMoveInfo(XmlNodeReader r) {
             int vInd = -1;
             int mInd = -1;			
+            // The loaded moves replace the sheet's current column order.
+            this.ColumnIndexes.Clear();
             r.Read();
             // The loop stops at the first node named anything other than "Info", including
             // whitespace or an end element, so Info entries must follow one another with nothing
@@ -262,9 +264,9 @@ namespace FarPoint.Web.Spread {
                     // A missing or negative index leaves -1 in place, so that entry is skipped
                     // instead of corrupting the order.
                     if (vInd >= 0 && mInd >= 0) {
-                        // Makes room at vInd before storing, so the loaded move sits at its view
-                        // position and later entries are shifted along.
-                        this.ColumnIndexes.InsertRange(vInd, 1);
+                        // The loaded move is stored at its view position, the map grown to hold
+                        // it; no other entry moves.
+                        if (vInd >= this.ColumnIndexes.Length) this.ColumnIndexes.Length = vInd + 1;
                         this.ColumnIndexes[vInd] = mInd;
                     }
                 }

@@ -82,6 +82,19 @@ namespace FarPoint.Web.Spread.Tests
         }
 
         [Fact]
+        public void SavedMovedColumnsReplaceTheColumnOrderTheSheetHad()
+        {
+            var sheet = new SheetView { RowCount = 2, ColumnCount = 3 };
+            new RalraNo().Sheets.Add(sheet);
+            sheet.MoveColumn(0, 1, 3);
+            // A data section with the column moves alone (columns 1 and 2 swapped) and no data area.
+            string saved = "<Sheet><Data><MoveInfo><Info vIndex=\"1\" mIndex=\"2\" /><Info vIndex=\"2\" mIndex=\"1\" /></MoveInfo></Data></Sheet>";
+
+            Assert.True(sheet.Open(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(saved))));
+            Assert.Equal(new[] { 0, 2, 1 }, new[] { sheet.GetModelColumnFromViewColumn(0), sheet.GetModelColumnFromViewColumn(1), sheet.GetModelColumnFromViewColumn(2) });
+        }
+
+        [Fact]
         public void ACurrencyInACommaDecimalCultureKeepsItsThousands()
         {
             CultureInfo culture = Thread.CurrentThread.CurrentCulture;

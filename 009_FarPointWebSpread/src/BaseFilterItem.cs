@@ -226,7 +226,7 @@ namespace FarPoint.Web.Spread
             for (int i = 0; i < filteredInRowList.Length; i++)
             {
                 int viewRow = filteredInRowList[i];
-                columnIndex = sheetView.GetModelColumnFromViewColumn(columnIndex);
+                // columnIndex is a view column, which GetText converts to the model column itself.
                 string val = sheetView.GetText(viewRow, columnIndex);
                 // Empty cell text never counts as a match, so blank rows alone never make this
                 // item appear.

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace FarPoint.Web.Spread.Tests
 {
-    /// <summary>The web grid's paging, search, row formulas, saved sheet settings and currency text.</summary>
+    /// <summary>The web grid's paging, search, row formulas, saved sheet settings, filter items and currency text.</summary>
     public class PagingSearchAndSettingsTests
     {
         private class PagedSpread : RalraNo
@@ -92,6 +92,30 @@ namespace FarPoint.Web.Spread.Tests
 
             Assert.True(sheet.Open(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(saved))));
             Assert.Equal(new[] { 0, 2, 1 }, new[] { sheet.GetModelColumnFromViewColumn(0), sheet.GetModelColumnFromViewColumn(1), sheet.GetModelColumnFromViewColumn(2) });
+        }
+
+        private class MatchItem : DefaultFilterItem
+        {
+            public MatchItem(SheetView sheet, string text) : base(sheet) { FilterByString = text; }
+        }
+
+        [Fact]
+        public void AFilterItemReadsItsViewColumnOnEveryRowOfMovedColumns()
+        {
+            var sheet = new SheetView { RowCount = 2, ColumnCount = 3 };
+            new RalraNo().Sheets.Add(sheet);
+            sheet.MoveColumn(0, 1, 3);
+            // View column 0 shows model column 1.
+            for (int row = 0; row < 2; row++)
+            {
+                sheet.DataModel.SetValue(row, 0, "x");
+                sheet.DataModel.SetValue(row, 2, "y");
+            }
+            sheet.DataModel.SetValue(0, 1, "a");
+            sheet.DataModel.SetValue(1, 1, "b");
+
+            Assert.True(new MatchItem(sheet, "b").ShowInDropDown(0, new[] { 0, 1 }));
+            Assert.False(new MatchItem(sheet, "y").ShowInDropDown(0, new[] { 0, 1 }));
         }
 
         [Fact]

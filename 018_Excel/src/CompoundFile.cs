@@ -359,16 +359,8 @@ internal class CompoundFile : System.IDisposable
         {
             // collect all old and new child ids
             List<int> entryIndices = new List<int>();
-
-            for (int i = 0; i < _directory.Count - 1; i++)
-            {
-                entryIndices.Add(i + 1);
-            }
-
-            _directory[rootIndex].Index = 1;
-
-            // get rid off the old relationship
-            ClearSiblings(entryIndices);
+            entryIndices.Add(_directory[rootIndex].Index);
+            entryIndices.Add(entryIndex);
 
             CollectSiblings(_directory[rootIndex].Index, entryIndices);
 

@@ -114,6 +114,38 @@ namespace FarPoint.Excel.Tests
         }
 
         [Fact]
+        public void XlsSavedWithDocumentCachingKeepsTheStreamOfItsMacroStorage()
+        {
+            // A macro workbook as Excel stores it: the Workbook stream and a VBA storage holding
+            // its own stream, but no control streams, so the save adds those beside the storage.
+            WorkbookHost source = new WorkbookHost();
+            source.AddSheet("Data")[0, 0].Value = 1.0;
+            MemoryStream file = new MemoryStream();
+            Assert.True(new ExcelFileHandler(source).Save(file, ExcelSaveFlags.NoFlagsSet));
+            file.Position = 0;
+            CompoundFile plain = new CompoundFile(source);
+            Assert.True(plain.Load(file));
+            CompoundFile container = new CompoundFile(source);
+            container.AddStream("Workbook", plain.GetStream("Workbook"));
+            container.AddStorage("_VBA_PROJECT_CUR");
+            container.AddStreamTo("dir", new MemoryStream(new byte[] { 1, 2, 3 }), "_VBA_PROJECT_CUR");
+            MemoryStream macroFile = new MemoryStream();
+            Assert.True(container.Save(macroFile));
+            macroFile.Position = 0;
+
+            ExcelFileHandler handler = new ExcelFileHandler(new WorkbookHost());
+            Assert.True(handler.Open(null, macroFile, null, -1, ExcelOpenFlags.NoFlagsSet, null));
+            MemoryStream saved = new MemoryStream();
+            Assert.True(handler.Save(saved, ExcelSaveFlags.DocumentCaching));
+
+            saved.Position = 0;
+            CompoundFile read = new CompoundFile(source);
+            Assert.True(read.Load(saved));
+            Assert.Equal(new[] { "dir" }, read.GetStreamNames("_VBA_PROJECT_CUR"));
+            Assert.Equal(new[] { "ControlData", "Ctls", "Workbook" }, read.GetStreamNames(CompoundFile.RootEntryName).OrderBy(n => n, System.StringComparer.Ordinal));
+        }
+
+        [Fact]
         public void XlsxKeepsTextNumbersFormulaAndStyle()
         {
             WorkbookHost read = SaveAndOpen(PriceList("B1*C1"), ExcelSaveFlags.UseOOXMLFormat);

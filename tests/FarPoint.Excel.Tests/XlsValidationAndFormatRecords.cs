@@ -8,7 +8,8 @@ namespace FarPoint.Excel.Tests
 {
     /// <summary>
     /// Records of a .xls file that the binary writer writes and the binary reader reads back: a
-    /// list of no items in a data validation and the reading order of a cell format.
+    /// list of no items in a data validation and the reading order of a cell format; and the copy of
+    /// a cell border.
     /// </summary>
     public class XlsValidationAndFormatRecords
     {
@@ -66,6 +67,21 @@ namespace FarPoint.Excel.Tests
             WorkbookHost read = WorkbookJobs.SaveAndOpen(host, ExcelSaveFlags.NoFlagsSet);
 
             Assert.Equal(readingOrder, read.ReadXFs[read.Sheets.Single().Find(0, 0).Style].ReadingOrder);
+        }
+
+        [Fact]
+        public void ACopiedCellBorderKeepsItsUnsetSidesUnset()
+        {
+            Border border = new Border();
+            border.Top.Style = 1;
+
+            Border copy = (Border)border.Clone();
+
+            Assert.True(copy.Top.IsSet);
+            Assert.False(copy.Left.IsSet);
+            Assert.False(copy.Right.IsSet);
+            Assert.False(copy.Bottom.IsSet);
+            Assert.False(copy.Diagonal.IsSet);
         }
     }
 }

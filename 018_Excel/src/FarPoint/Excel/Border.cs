@@ -340,16 +340,15 @@ namespace FarPoint.Excel
 
             /// <summary>
             /// The copy goes through the property setters, which set the flag to true, so IsSet is
-            /// copied before Style and Width. The final IsSet value is therefore always true on the
-            /// clone, whatever the source held.
+            /// copied last, after Color, Style and Width, and the clone keeps the source's flag.
             /// </summary>
             public object Clone()
 			{
 				BorderSide borderSide = new BorderSide();
 				borderSide.Color = this.Color;
-				borderSide.IsSet = this.IsSet;
 				borderSide.Style = this.Style;
 				borderSide.Width = this.Width;
+				borderSide.IsSet = this.IsSet;
 				return borderSide;
 			}
 		}

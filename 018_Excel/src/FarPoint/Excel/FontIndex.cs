@@ -78,9 +78,8 @@ namespace FarPoint.Excel
 		{
 			get
 			{
-				// Reports 4 even though Read and Write move 2 bytes, and FontInFo.Size depends on
-				// this value.
-				return( 4 );
+				// The 2 bytes Read and Write move; FontInFo.Size depends on this value.
+				return( 2 );
 			}
 		}
 

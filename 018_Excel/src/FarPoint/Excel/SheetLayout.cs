@@ -410,6 +410,14 @@ namespace FarPoint.Excel
                     {
                         ProtectionRecords seriesList = chartunit as ProtectionRecords;
                         seriesList.ReadChart(reader);
+                        // The sheet is protected when its PROTECT record has the lock flag set.
+                        foreach (ChartItem item in seriesList.Children)
+                        {
+                            if (item is ChartRecordItem && ((ChartRecordItem)item).Structure is Protect)
+                            {
+                                this._isProtected = ((Protect)((ChartRecordItem)item).Structure).fLock;
+                            }
+                        }
                     }
                     else if (chartunit is DrawingObjectRecords)
                     {
@@ -420,8 +428,6 @@ namespace FarPoint.Excel
                     {
                         ChartBlock _plotArea = chartunit as ChartBlock;
                         _plotArea.ReadChart(reader);
-                        // The protection flag reflects only the last chart block applied.
-                        this._isProtected = _plotArea.HasPlotAreas;
                     }
                 }
             }

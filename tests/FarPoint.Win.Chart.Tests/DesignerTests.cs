@@ -103,4 +103,33 @@ public class DesignerTests
             Assert.False(designer.Visible);
         }
     }
+
+    [Fact]
+    public void ADoubleClickWithNothingSelectedClosesTheInsertChartDialog()
+    {
+        using (InsertChart dialog = new InsertChart())
+        {
+            System.Exception failure = null;
+            dialog.Shown += (sender, e) =>
+            {
+                try
+                {
+                    ListView list = (ListView)dialog.Controls.Find("listViewChartType", true)[0];
+                    list.SelectedIndices.Clear();
+                    // The pointer rests on the first item; the double-click arrives with no item selected.
+                    list.GetType().GetProperty("HoverIndex").SetValue(list, 0);
+                    Message doubleClick = Message.Create(list.Handle, 0x203, System.IntPtr.Zero, System.IntPtr.Zero);
+                    list.GetType().GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { doubleClick });
+                }
+                catch (System.Exception ex)
+                {
+                    failure = ex;
+                    dialog.DialogResult = DialogResult.Abort;
+                }
+            };
+
+            Assert.Equal(DialogResult.OK, dialog.ShowDialog());
+            Assert.Null(failure);
+        }
+    }
 }

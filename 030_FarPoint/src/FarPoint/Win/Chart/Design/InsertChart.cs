@@ -610,9 +610,8 @@ namespace FarPoint.Win.Chart.Design
             if (this.listViewChartType.SelectedItems.Count > 0)
             {
                 HandleSetChartType(_categories[this.listViewChartType.SelectedIndices[0]]);
+                _SelectedModel = cList_chartTypeNameString[this.listViewChartType.SelectedIndices[0]];
             }
-
-            _SelectedModel = cList_chartTypeNameString[this.listViewChartType.SelectedIndices[0]];
 
             this.DialogResult = DialogResult.OK;
             this.Close();

@@ -111,4 +111,18 @@ public class ModelCopyTests
             Assert.Equal("Start", loadedSeries.CategoryNames[0]);
         }
     }
+
+    [Fact]
+    public void AnEditInACopiedSeriesCollectionStaysInTheCopy()
+    {
+        YPlotArea area = new YPlotArea();
+        area.Series.Add(new BarSeries());
+        SeriesCollection copy = (SeriesCollection)area.Series.Clone();
+        int sourceChanges = 0;
+        area.Series.ListChanged += (sender, e) => sourceChanges++;
+
+        copy[0].SeriesName = "Copy";
+
+        Assert.Equal(0, sourceChanges);
+    }
 }

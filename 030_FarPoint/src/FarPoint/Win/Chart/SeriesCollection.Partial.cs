@@ -957,10 +957,6 @@ namespace FarPoint.Win.Chart
 			{
 				Series series = (Series)((ICloneable)_data[i]).Clone();
 				collection.Add(series);
-                // These hooks are added to the clones on top of the ones collection.Add already
-                // made, so edits to a cloned series also reach this source collection.
-                series.ErrorBarsChanged += OnSeriesChanged;
-                series.Changed += OnSeriesPropertyChanged;
             }
             return (collection);
 		}

@@ -167,8 +167,8 @@ namespace SolveDex
 				tempCmd = new SqlCommand();
 				conStr = "Server=" + My.MySettings.Default.JoinServer + ";";
 				conStr += "Database=ralvatro;";
-				conStr += "UID=sa;";
-				conStr += "PWD=YOUR_DB_PASSWORD;";
+				conStr += "UID=" + My.MySettings.Default.JoinServerID + ";";
+				conStr += "PWD=" + My.MySettings.Default.JoinServerPW + ";";
 				tempCon.ConnectionString = conStr;
 				tempCon.Open();
 				tempCmd.CommandTimeout = 600;

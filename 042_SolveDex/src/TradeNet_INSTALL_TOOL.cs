@@ -633,6 +633,25 @@ namespace SolveDex
                     return (string)this["JoinServer"];
                 }
             }
+
+            /// <summary>Login and password the company lookup (MOD_DB.CustomSelectQueryJoinServer) uses on the JoinServer; app.config holds them.</summary>
+            [global::System.Configuration.ApplicationScopedSetting, DebuggerNonUserCode]
+            public string JoinServerID
+            {
+                get
+                {
+                    return (string)this["JoinServerID"];
+                }
+            }
+
+            [global::System.Configuration.ApplicationScopedSetting, DebuggerNonUserCode]
+            public string JoinServerPW
+            {
+                get
+                {
+                    return (string)this["JoinServerPW"];
+                }
+            }
         }
 
         [Microsoft.VisualBasic.HideModuleName, DebuggerNonUserCode, StandardModule]

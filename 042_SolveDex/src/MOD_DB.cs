@@ -84,9 +84,9 @@ namespace SolveDex
 
 		public static string xDBnameAPP = "join_TradeNet";
 
-		public static string xDBid = "joinTradeNet";
+		public static string xDBid = My.MySettings.Default.AppDBID;
 
-		public static string xDBpass = "YOUR_DB_PASSWORD";
+		public static string xDBpass = My.MySettings.Default.AppDBPW;
 
 		public static string[, ] CL;
 
@@ -451,8 +451,8 @@ namespace SolveDex
 				}
 				conStr = "Server=" + My.MySettings.Default.JoinServer + ";";
 				conStr += "Database=ralvatro;";
-				conStr += "UID=webcrmadmin;";
-				conStr += "PWD=YOUR_DB_PASSWORD;";
+				conStr += "UID=" + My.MySettings.Default.CrmID + ";";
+				conStr += "PWD=" + My.MySettings.Default.CrmPW + ";";
 				scn2.ConnectionString = conStr;
 				scn2.Open();
 				SCMD2.CommandTimeout = 600;

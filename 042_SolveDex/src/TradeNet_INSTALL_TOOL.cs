@@ -652,6 +652,44 @@ namespace SolveDex
                     return (string)this["JoinServerPW"];
                 }
             }
+
+            /// <summary>Login and password of the user and company lists (MOD_DB.DB_CONNECTION2) on the JoinServer; app.config holds them.</summary>
+            [global::System.Configuration.ApplicationScopedSetting, DebuggerNonUserCode]
+            public string CrmID
+            {
+                get
+                {
+                    return (string)this["CrmID"];
+                }
+            }
+
+            [global::System.Configuration.ApplicationScopedSetting, DebuggerNonUserCode]
+            public string CrmPW
+            {
+                get
+                {
+                    return (string)this["CrmPW"];
+                }
+            }
+
+            /// <summary>Login and password of the application database (MOD_DB.xDBid/xDBpass, DB_CONNECTION); app.config holds them.</summary>
+            [global::System.Configuration.ApplicationScopedSetting, DebuggerNonUserCode]
+            public string AppDBID
+            {
+                get
+                {
+                    return (string)this["AppDBID"];
+                }
+            }
+
+            [global::System.Configuration.ApplicationScopedSetting, DebuggerNonUserCode]
+            public string AppDBPW
+            {
+                get
+                {
+                    return (string)this["AppDBPW"];
+                }
+            }
         }
 
         [Microsoft.VisualBasic.HideModuleName, DebuggerNonUserCode, StandardModule]

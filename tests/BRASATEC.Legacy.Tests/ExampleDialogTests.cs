@@ -69,5 +69,20 @@ namespace BRASATEC.Legacy.Tests
             Assert.Equal(new[] { 0, 1, 2 }, new[] { iAtt, iLev1, iLev2 });
             Assert.Equal(3, ((LevelConstraint)constraints[1]).Level2);   // stored one-based
         }
+
+        [Fact]
+        public void ConstraintViewListsEachConstraintAtItsOwnPositionEvenWithAnUnknownComparator()
+        {
+            ConstraintInfo constraints = new ConstraintInfo();
+            constraints.AddTwoLinearsConstraint(0, (ConstraintComparator)2, 1);
+            constraints.AddLinearZeroConstraint(1, ConstraintComparator.LessThan);
+            using (ConstraintView view = new ConstraintView { AttributeInfo = ExampleForm.Attributes, ConstraintInfo = constraints })
+            {
+                ListBox list = Dialogs.Find<ListBox>(view, "listBoxConstraints");
+                // Remove deletes the constraint at each selected list position.
+                Assert.Equal(2, list.Items.Count);
+                Assert.EndsWith("should be less than zero", (string)list.Items[1]);
+            }
+        }
     }
 }

@@ -213,10 +213,11 @@ namespace BRASATEC.Data.CBC
                             break;
                     }
 
-                    // Constraints whose text is empty, from an unknown type or comparator, are not
-                    // listed.
-                    if (strConstraintText != string.Empty)
-                        listBoxConstraints.Items.Add(strConstraintText);
+                    // Constraints whose text is empty, from an unknown type or comparator, are
+                    // listed as a placeholder, so list position i stays constraint i for removal.
+                    if (strConstraintText == string.Empty)
+                        strConstraintText = string.Format("UNKNOWNCONSTRAINT_{0}", iConstraint);
+                    listBoxConstraints.Items.Add(strConstraintText);
                 }
             }
             // Items are rebuilt with nothing selected, so the Remove button state is refreshed

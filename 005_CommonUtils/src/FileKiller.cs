@@ -36,12 +36,16 @@ namespace CommonUtils {
         private static void Delete(string fileName) {
             // Enum.GetNames returns each flag name once. Each name is parsed back and passed on
             // its own, never combined with another.
+            // The first flag that moves the file ends the loop: later flags are not tried on a file
+            // already gone (a move delayed until reboot would act on whatever then has its name).
             foreach (string nextName in Enum.GetNames(typeof(MoveFileFlags))) {
                 // Reads Temp from the machine environment, not the user's. If it is unset this is
                 // null, and Path.Combine throws ArgumentNullException.
-                string tempDir = Path.Combine(System.Environment.GetEnvironmentVariable("Temp", EnvironmentVariableTarget.Machine), "temptest");
-                bool flag = MoveFileEx(fileName + "\\text.txt", tempDir + "\\text.txt", (MoveFileFlags) Enum.Parse(typeof(MoveFileFlags), nextName));
+                string tempDir = System.Environment.GetEnvironmentVariable("Temp", EnvironmentVariableTarget.Machine);
+                bool flag = MoveFileEx(fileName, Path.Combine(tempDir, Path.GetFileName(fileName)), (MoveFileFlags) Enum.Parse(typeof(MoveFileFlags), nextName));
                 MessageBox.Show($"{nextName} success : {flag} ");
+                if (flag)
+                    break;
             }
         }
 

@@ -170,6 +170,26 @@ namespace FarPoint.PDF.Tests
 			}
 		}
 
+		/// <summary>
+		/// An arc is the pen's outline along the ellipse; the wedge inside it stays unpainted.
+		/// </summary>
+		[Fact]
+		public void ArcIsStrokedNotFilled()
+		{
+			string file = Write("arc.pdf", g =>
+			{
+				using (Pen pen = new Pen(Color.Red, 4))
+				{
+					PaintHelper.DrawArc(g, pen, 100, 100, 200, 200, 0, 90);
+				}
+			});
+			using (Bitmap page = PdfFile.Render(file))
+			{
+				Assert.True(Near(page.GetPixel(195, 195), 255, 0, 0), "on the arc");
+				Assert.True(Near(page.GetPixel(173, 173), 255, 255, 255), "inside the wedge");
+			}
+		}
+
 		private static Bitmap Solid(Color c)
 		{
 			Bitmap b = new Bitmap(20, 20, PixelFormat.Format24bppRgb);

@@ -663,9 +663,7 @@ namespace FarPoint.PDF
             {
                 return;
             }
-            // Arcs are drawn as filled pies in the pen colour, so the pen width and dashes are not
-            // used.
-            g.FillPie(new SolidBrush(pen.Color), x, y, width, height, startAngle, sweepAngle);
+            g.DrawArc(pen, x, y, width, height, startAngle, sweepAngle);
         }
 
 

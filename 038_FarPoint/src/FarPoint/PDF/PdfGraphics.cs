@@ -206,6 +206,15 @@ namespace FarPoint.PDF
 			}
 		}
 
+		public void DrawArc(Pen pen, float x, float y, float width, float height, float startAngle, float sweepAngle)
+		{
+			using (GraphicsPath path = new GraphicsPath())
+			{
+				path.AddArc(x, y, width, height, startAngle, sweepAngle);
+				Stroke(pen, path);
+			}
+		}
+
 		public void DrawRectangle(Pen pen, Rectangle rect)
 		{
 			DrawRectangle(pen, rect.X, rect.Y, rect.Width, rect.Height);

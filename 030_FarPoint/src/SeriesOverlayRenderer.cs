@@ -284,7 +284,7 @@ internal class SeriesOverlayRenderer : ChartGripBase
 		bool bVertical = ((YPlotArea)(s.PlotArea)).Vertical;
 
 		// The z-axis reversal flag is applied to the rotation flag to pick the depth face.
-		bPlayerRotatedUpsideDown = ((YPlotArea)(s.PlotArea)).ZAxis.Reverse ? bPlayerRotatedUpsideDown : !bPlayerRotatedUpsideDown;
+		bPlayerRotatedUpsideDown = ((YPlotArea)(s.PlotArea)).ZAxis.Reverse ? !bPlayerRotatedUpsideDown : bPlayerRotatedUpsideDown;
 
 		if (s != null)
 		{

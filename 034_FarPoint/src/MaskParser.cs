@@ -88,6 +88,7 @@ internal class MaskParser : MaskParserBase
 			SegmentStarts = new ArrayList();
 			SegmentLengths = new ArrayList();
 			FieldIndexes = new ArrayList();
+			inQuotes = false;
 
 			// An unusable mask type or an empty mask throws instead of returning null. Callers
 			// must be ready for ArgumentException from Parse as well as for a null result.

@@ -37,6 +37,17 @@ public class CalendarTests
     }
 
     [Fact]
+    public void SettingTheCurrentDateInMultiSelectAddsItToTheSelection()
+    {
+        VelnoRex calendar = new VelnoRex();
+        calendar.MultiSelect = true;
+
+        calendar.CurrentDate = new DateTime(2024, 5, 17);
+
+        Assert.Contains(new DateTime(2024, 5, 17), calendar.SelectedDates.ToArray());
+    }
+
+    [Fact]
     public void CopiesOfCalendarElementsKeepTheirSettings()
     {
         MonthElement month = new MonthElement();

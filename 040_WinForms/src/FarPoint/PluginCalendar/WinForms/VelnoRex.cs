@@ -645,7 +645,6 @@ namespace FarPoint.PluginCalendar.WinForms
             // day is visible.
             if ((day = this.GetDayElement(date.Day)) != null)
             {
-                this.ChangeSelectedDay(day);
                 // In single-select mode only a day in Normal state is toggled, so a day already
                 // selected stays selected. In multi-select mode any selectable day is toggled.
                 if (!multiSelect && day.Selectable && day.State==ElementState.Normal)
@@ -658,6 +657,8 @@ namespace FarPoint.PluginCalendar.WinForms
                     day.ToggleState();
                     day.Update();
                 }
+                // The toggled state tells ChangeSelectedDay whether to add or remove the date.
+                this.ChangeSelectedDay(day);
                 this.ChangeFocusDay(day);
             }
 

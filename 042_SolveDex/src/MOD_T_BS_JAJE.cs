@@ -7,7 +7,7 @@ namespace SolveDex
 {
   /// <summary>
   /// Stored-procedure helpers for JAJE code rows keyed by JSEL and JCODE. Each returns true only
-  /// when the call ran without an exception.
+  /// when the call ran without an exception; the lookup also needs a matching row.
   /// </summary>
   internal sealed class MOD_T_BS_JAJE
   {
@@ -180,10 +180,8 @@ namespace SolveDex
         objArray1[1] = new SqlParameter("@JCODE", SqlDbType.Int);
         objArray1[1].Value = tJCODE;
         sqlCommand.Parameters.AddRange(objArray1);
-        // ExecuteNonQuery discards any rows the procedure selects. True here means the call
-        // succeeded, not that a matching row exists, and no field values come back.
-        sqlCommand.ExecuteNonQuery();
-        flag = true;
+        // True only when the procedure selects a row for the pair.
+        flag = sqlCommand.ExecuteReader().Read();
       }
       catch (Exception ex)
       {

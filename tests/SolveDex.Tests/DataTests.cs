@@ -81,6 +81,12 @@ namespace SolveDex.Tests
         }
 
         [Fact]
+        public void MaterialLookupOfAnAbsentPairGivesFalse()
+        {
+            Assert.False(MOD_T_BS_JAJE.T_BS_JAJEGetByJSELAndJCODE("원자재", 99));
+        }
+
+        [Fact]
         public void PaymentCollectionIsAddedChangedAndDeleted()
         {
             Assert.True(MOD_T_SUGUM.T_SUGUMInsert("S-001", "2024-03-05", 20, "대한상사", "입금", "3월 수금", 5000f, 0f, "202403", "현금"));

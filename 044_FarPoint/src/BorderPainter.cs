@@ -158,9 +158,9 @@ internal class BorderPainter
                     if (row < r.StartRow)
                     {
                         iStartRow = 0;
-                        // The frozen-row end is the larger of the last frozen row and the page's
-                        // RowCount value.
-                        iEndRow = Math.Max((fixRow - 1), r.EndRow);
+                        // The frozen-row end is the larger of the last frozen row and the last
+                        // frozen or repeated row kept for the sheet.
+                        iEndRow = Math.Max((fixRow - 1), sp.PageState.ColumnStarts[idx]);
                     }
                     else
                     {

@@ -695,11 +695,9 @@ internal partial class CellTypeDialog : System.Windows.Forms.Form
                                     saveCellType.DataMemberList =
                                         ((MultiColumnComboBoxCellType)a_dgv.ActiveSheet.Cells[i_row + spt.Row, i_cod + spt.Column].CellType).DataMemberList;
 
-                                    // a_cell is one shared instance, so every cell in the range
-                                    // refers to the same object. The values written back after
-                                    // this line land on that object, and the last cell visited
-                                    // decides what all of them share.
-                                    a_dgv.ActiveSheet.Cells[i_row + spt.Row, i_cod + spt.Column].CellType = a_cell;
+                                    // Each cell gets its own copy of a_cell, so the values written
+                                    // back after this line stay with that cell.
+                                    a_dgv.ActiveSheet.Cells[i_row + spt.Row, i_cod + spt.Column].CellType = (MultiColumnComboBoxCellType)((MultiColumnComboBoxCellType)a_cell).Clone();
 
                                     ((MultiColumnComboBoxCellType)a_dgv.ActiveSheet.Cells[i_row + spt.Row, i_cod + spt.Column].CellType).ColumnEditName = saveCellType.ColumnEditName;
                                     ((MultiColumnComboBoxCellType)a_dgv.ActiveSheet.Cells[i_row + spt.Row, i_cod + spt.Column].CellType).DataColumnName = saveCellType.DataColumnName;

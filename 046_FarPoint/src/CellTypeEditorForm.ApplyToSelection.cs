@@ -114,10 +114,9 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
                                     cellTypeTemp.MinimumHeight = ((BarCodeCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).MinimumHeight;
                                     cellTypeTemp.BarAdjust = ((BarCodeCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).BarAdjust;
 
-                                    // Every cell in the range receives the same celltype instance,
-                                    // so the copied-back values land on that shared object and the
-                                    // last cell written decides them.
-                                    ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType = celltype;
+                                    // Every cell in the range receives its own copy of celltype,
+                                    // so the copied-back values stay with that cell.
+                                    ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType = (BarCodeCellType)((BarCodeCellType)celltype).Clone();
                                     ((BarCodeCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).DisplayMode = cellTypeTemp.DisplayMode;
                                     ((BarCodeCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).Resolution = cellTypeTemp.Resolution;
                                     ((BarCodeCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).ModuleSize = cellTypeTemp.ModuleSize;
@@ -136,7 +135,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
                                     cellTypeTemp.DataSourceList = ((MultiColumnComboBoxCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).DataSourceList;
                                     cellTypeTemp.DataMemberList = ((MultiColumnComboBoxCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).DataMemberList;
 
-                                    ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType = celltype;
+                                    ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType = (MultiColumnComboBoxCellType)((MultiColumnComboBoxCellType)celltype).Clone();
                                     ((MultiColumnComboBoxCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).ColumnEditName = cellTypeTemp.ColumnEditName;
                                     ((MultiColumnComboBoxCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).DataColumnName = cellTypeTemp.DataColumnName;
                                     ((MultiColumnComboBoxCellType)ralraNo.ActiveSheet.Cells[r + selectedRange.Row, i + selectedRange.Column].CellType).ListBorderStyle = cellTypeTemp.ListBorderStyle;

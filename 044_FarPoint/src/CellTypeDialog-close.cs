@@ -714,10 +714,10 @@ internal partial class CellTypeDialog : Form {
                 type12.ListAlignment = ListAlignment.Right;
             }
             if (this.ButtonAlignRightRadio.Checked) {
-                type12.ButtonAlign = ButtonAlign.Right;
+                type12.ButtonAlign = ButtonAlign.Left;
             }
             else {
-                type12.ButtonAlign = ButtonAlign.Left;
+                type12.ButtonAlign = ButtonAlign.Right;
             }
             type12.AcceptsArrowKeys = (AcceptsArrowKeys)this.AcceptsArrowKeysCombo.SelectedIndex;
             type12.AutoSearch = (AutoSearch)((short)this.AutoSearchCombo.SelectedIndex);

@@ -1421,7 +1421,7 @@ internal partial class CellTypeEditorForm : System.Windows.Forms.Form
 					this.FilterRangeInnerFirstRadio.Checked = true;
 				}
 
-				if (cellType12.ButtonAlign == FarPoint.Win.ButtonAlign.Right)
+				if (cellType12.ButtonAlign == FarPoint.Win.ButtonAlign.Left)
 				{
 					this.FilterRangeInnerFourthRadio.Checked = true;
 				}

@@ -215,10 +215,6 @@ internal class ConditionalIconFilterItem : BaseFilterItem, IListFilterItem, IFil
 		{
 			rowUsage = (IOptimizedEnumerationSupport)dataModel;
 		}
-		if (!useNextNonEmpty && useRowUsed)
-		{
-			row = startRow;
-		}
 		// When the conditional-formatting model offers the optimized filter interface, this scan
 		// is skipped and null is returned. Grouped data models never take that path.
 		IOptimizedFilterConditionalFormattingModel conditionalFormattingModel = ((OwnerSheet.DataModel is IGroupSupport) ? null : (OwnerSheet.ConditionalFormatting as IOptimizedFilterConditionalFormattingModel));
@@ -239,9 +235,9 @@ internal class ConditionalIconFilterItem : BaseFilterItem, IListFilterItem, IFil
 			}
 			else if (useRowUsed)
 			{
-				if (!rowUsage.IsRowUsed(row))
+				row++;
+				if (row < rowLimit && !rowUsage.IsRowUsed(row))
 				{
-					row++;
 					continue;
 				}
 			}

@@ -325,10 +325,8 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 		
 		int startPos = 0;
 		int endPos = rowFilterRows.Length;
-		// Rows are found in one of two ways. The IsRowUsed path tests the current index before
-		// moving on, so it starts at startRow. The other paths advance first, so they start one
-		// row before startRow.
-		int rowIndex = ((!isRowModel2) & isRowModel) ? startRow : (startRow - 1);
+		// Every path advances first, so each starts one row before startRow.
+		int rowIndex = startRow - 1;
 		//temp column range
 		int tempEndRow = endRow + 1;
 		// AboveAverage and BelowAverage compare raw cell values with the column mean. Every other
@@ -372,9 +370,9 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 						}
 						else if (isRowModel)
 						{
-							if (!rowModel.IsRowUsed(rowIndex))
+							rowIndex++;
+							if (rowIndex < tempEndRow && !rowModel.IsRowUsed(rowIndex))
 							{
-								rowIndex++;
 								continue;
 							}
 						}
@@ -469,9 +467,9 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 						}
 						else if (isRowModel)
 						{
-							if (!rowModel.IsRowUsed(rowIndex))
+							rowIndex++;
+							if (rowIndex < tempEndRow && !rowModel.IsRowUsed(rowIndex))
 							{
-								rowIndex++;
 								continue;
 							}
 						}
@@ -563,9 +561,9 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 						}
 						else if (isRowModel)
 						{
-							if (!rowModel.IsRowUsed(rowIndex))
+							rowIndex++;
+							if (rowIndex < tempEndRow && !rowModel.IsRowUsed(rowIndex))
 							{
-								rowIndex++;
 								continue;
 							}
 						}
@@ -680,9 +678,9 @@ internal class DynamicFilterItemCore : BaseFilterItem, IFilterListItem, IFilterI
 			}
 			else if (isRowModel)
 			{
-				if (!rowModel.IsRowUsed(rowIndex))
+				rowIndex++;
+				if (rowIndex < tempEndRow && !rowModel.IsRowUsed(rowIndex))
 				{
-					rowIndex++;
 					continue;
 				}
 			}

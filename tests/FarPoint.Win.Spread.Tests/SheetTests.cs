@@ -370,6 +370,38 @@ public class SheetTests
         Assert.Single(copy.FilterItems);
     }
 
+    // A data model that tells used rows apart but cannot find the next non-empty row.
+    private sealed class UsedRowsModel : FarPoint.Win.Spread.Model.ISheetDataModel, FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport
+    {
+        private readonly object[] values;
+        public UsedRowsModel(params object[] values) { this.values = values; }
+        public int ColumnCount { get { return 1; } set { } }
+        public int RowCount { get { return values.Length; } set { } }
+        public bool IsEmpty() { return false; }
+        public bool IsRowUsed(int row) { return row < values.Length && values[row] != null; }
+        public bool IsEditable(int row, int column) { return true; }
+        public object GetValue(int row, int column) { return values[row]; }
+        public void SetValue(int row, int column, object value) { }
+        public string GetNote(int row, int column) { return null; }
+        public void SetNote(int row, int column, string value) { }
+        public object GetTag(int row, int column) { return null; }
+        public void SetTag(int row, int column, object value) { }
+        public event FarPoint.Win.Spread.Model.SheetDataModelEventHandler Changed { add { } remove { } }
+        public int NextNonEmptyColumnInRow(int row, int column) { return -1; }
+    }
+
+    [Fact]
+    public void AnAboveAverageFilterEndsOnAModelThatOnlyTellsUsedRows()
+    {
+        var sheet = NewSheet();
+        sheet.Models.Data = new UsedRowsModel(2, 4, null, 9);
+        var item = new DynamicFilterItem(DynamicFilterType.AboveAverage);
+        item.SheetView = sheet;
+        var filtering = System.Threading.Tasks.Task.Run(() => item.Filter(0));
+        Assert.True(filtering.Wait(System.TimeSpan.FromSeconds(20)));
+        Assert.Equal(new[] { 3 }, filtering.Result);
+    }
+
     [Fact]
     public void ClearingTheColumnFooterRowsLeavesTheSheetRows()
     {

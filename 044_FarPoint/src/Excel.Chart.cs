@@ -665,10 +665,10 @@ internal partial class ExcelChartAdapter : JalneFenChartReader2, JalneFenChartRe
                     b.CapType = LineCapType.Round;
                     break;
                 case CapType.Square:
-                    b.CapType = LineCapType.Flat;
+                    b.CapType = LineCapType.Square;
                     break;
                 case CapType.Flat:
-                    b.CapType = LineCapType.Square;
+                    b.CapType = LineCapType.Flat;
                     break;
             }
             ArrowType at = l.BeginArrowType;

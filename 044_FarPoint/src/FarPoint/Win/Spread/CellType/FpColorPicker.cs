@@ -504,7 +504,7 @@ namespace FarPoint.Win.Spread.CellType
         /// <param name="e"></param>
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            base.OnMouseUp(e);
+            base.OnMouseDown(e);
             if (this.fpDropDown)
             {
                 // The editor is built around the current color, so the drop-down opens on it.

@@ -64,7 +64,7 @@ namespace FarPoint.Win.Spread
       return shapeBounds.Contains((double) e.X, (double) e.Y);
     }
 
-    private protected override bool OnMouseMove(SpreadView sender, TControl shape, Rectangle shapeBounds, ref HitTestInfo hitTestInfo, MouseEventArgs e)
+    private protected override bool OnMouseUp(SpreadView sender, TControl shape, Rectangle shapeBounds, ref HitTestInfo hitTestInfo, MouseEventArgs e)
     {
       ControlInteractionState obj1 = this.GetOrCreateState((Control) shape);
       // A repeated click on a selected control starts text editing on its parent ControlShape, if
@@ -106,13 +106,13 @@ namespace FarPoint.Win.Spread
       return true;
     }
 
-    private protected override bool OnMouseUp(SpreadView sender, TControl shape, Rectangle shapeBounds, ref HitTestInfo hitTestInfo, MouseEventArgs e)
+    private protected override bool OnMouseMove(SpreadView sender, TControl shape, Rectangle shapeBounds, ref HitTestInfo hitTestInfo, MouseEventArgs e)
     {
       ControlShape parent = ((GrapeCity.Spreadsheet.Drawing.DrawingObject) shape).Parent as ControlShape;
       if (parent != null && !parent.IsAssignedAction())
         return false;
       ControlInteractionState obj = this.GetOrCreateState((Control) shape);
-      // A pressed control released inside its bounds gets its hot state back if it was lost.
+      // A pressed control moved back inside its bounds gets its hot state back if it was lost.
       if (obj.IsPressed && shapeBounds.Contains((double) e.X, (double) e.Y) && (shape.State & ControlState.Hot) == 0)
         this.UpdateHitTest(sender, shape, shapeBounds, ref hitTestInfo);
       return true;

@@ -460,11 +460,11 @@ namespace FarPoint.Win.Spread.Design
 			CodeExpression codeExpression2;
 			codeExpression2 = instanceExpression;
 
-			// The assignment is added before the setting's own statements.
+			// The setting's own statements, which declare its variable, come before the assignment.
+			stmts.AddRange((CodeStatementCollection)o);
 			statement = new CodeAssignStatement(createExpression, codeExpression2);
 			stmts.Add(statement);
 
-			stmts.AddRange((CodeStatementCollection)o);
 
 
 			for (int i = 0; i < c.Count; i++)

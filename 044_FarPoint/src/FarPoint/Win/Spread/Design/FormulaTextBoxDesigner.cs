@@ -52,6 +52,10 @@ namespace FarPoint.Win.Spread.Design
             }
             set
             {
+                // Notifies the designer so the link change is saved and can be undone. A missing
+                // change service causes a null dereference.
+                IComponentChangeService changeService = (IComponentChangeService)GetService(typeof(IComponentChangeService));
+                changeService.OnComponentChanging(Component, null);
                 if (value == null)
                 {
                     Owner.Detach();
@@ -67,10 +71,6 @@ namespace FarPoint.Win.Spread.Design
                     Owner.Attach(value);
                 }
 
-                // Notifies the designer so the link change is saved and can be undone. A missing
-                // change service causes a null dereference.
-                IComponentChangeService changeService = (IComponentChangeService)GetService(typeof(IComponentChangeService));
-                changeService.OnComponentChanging(Component, null);
                 changeService.OnComponentChanged(Component, null, null, null);
             }
         }

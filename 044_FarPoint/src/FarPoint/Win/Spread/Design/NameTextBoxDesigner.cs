@@ -80,6 +80,10 @@ internal class NameBoxDesignerActionList : DesignerActionList
         }
         set
         {
+            // Raising changing and changed marks the designer dirty, so the new link is saved.
+            // This requires the change service to be available.
+            IComponentChangeService changeService = (IComponentChangeService)GetService(typeof(IComponentChangeService));
+            changeService.OnComponentChanging(this.Component, null);
             if (value == null)
             {
                 // Setting a new grid always detaches from the current one first, so the box is
@@ -95,10 +99,6 @@ internal class NameBoxDesignerActionList : DesignerActionList
                 Owner.Attach(value);
             }
 
-            // Raising changing and changed marks the designer dirty, so the new link is saved.
-            // This requires the change service to be available.
-            IComponentChangeService changeService = (IComponentChangeService)GetService(typeof(IComponentChangeService));
-            changeService.OnComponentChanging(this.Component, null);
             changeService.OnComponentChanged(this.Component, null, null, null);
         }
     }

@@ -224,6 +224,17 @@ public class SheetTests
         Assert.NotNull(shape.CopyPicture(GrapeCity.Spreadsheet.Drawing.CopyPictureFormat.Bitmap, null, true));
     }
 
+    // A comment made with its own bounds is added to the sheet there, not at the default 75 by 75 box.
+    [Fact]
+    public void ACommentIsAddedAtTheBoundsItIsMadeWith()
+    {
+        var sheet = NewSheet();
+        var bounds = new System.Drawing.Rectangle(100, 50, 120, 60);
+        var comment = new FarPoint.Win.Spread.DrawingSpace.Internal.StickyNoteCommentBase(bounds);
+        sheet.AddShape(comment);
+        Assert.Equal(bounds, comment.Rectangle);
+    }
+
     [Fact]
     public void HyperlinksOfTheCommandAndOfTheDialogAreOneStore()
     {

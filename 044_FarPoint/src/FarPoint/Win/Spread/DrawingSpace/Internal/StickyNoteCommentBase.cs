@@ -48,10 +48,9 @@ namespace FarPoint.Win.Spread.DrawingSpace.Internal
         /// <param name="anchorPt">The System.Drawing.Point anchor point defining the point that this comment is associated with.</param>
         public StickyNoteCommentBase(Rectangle rBounds, Point anchorPt)
         {
-            // Reset resets the bounds to 75 by 75, so bounds set here before Reset do not survive
-            // it.
-            SetBounds(rBounds);
+            // Reset resets the bounds to 75 by 75, so the given bounds are set after it.
             Reset();
+            SetBounds(rBounds);
             // The anchor defaults to the top-left corner and is only taken from anchorPt when it
             // lies inside the bounds, so the default (-1, -1) never becomes the anchor.
             anchorPointField = new Point(rBounds.X, rBounds.Y);

@@ -160,10 +160,10 @@ namespace FarPoint.Win.Spread
                         if (autoFilter != null)
                         {
                             autoFilter.Delete();
-                            if (this._ColumnDefinitions.Count != 0)
-                            {
-                                this.ApplyFilter(true, false);
-                            }
+                        }
+                        if (this._ColumnDefinitions.Count != 0)
+                        {
+                            this.ApplyFilter(true, false);
                         }
                         // The collection's reader may stop past its own end element; the common
                         // auto filter is restored only when it stops on that end element.

@@ -172,6 +172,35 @@ public class SheetTests
     }
 
     [Fact]
+    public void ASavedFilterLoadedIntoASheetWithoutAutoFilterHidesItsRows()
+    {
+        string[] names = { "pear", "apple", "fig", "apple" };
+        var source = NewSheet();
+        var sheet = NewSheet();
+        for (int r = 0; r < names.Length; r++)
+        {
+            source.SetText(r, 0, names[r]);
+            sheet.SetText(r, 0, names[r]);
+        }
+        source.Columns[0].AllowAutoFilter = true;
+        source.AutoFilterColumn(0, "apple", -1);
+        var text = new System.IO.StringWriter();
+        var writer = new System.Xml.XmlTextWriter(text);
+        ((HideRowFilter)source.RowFilter).Serialize(writer);
+        writer.Flush();
+
+        var filter = new HideRowFilter(sheet);
+        sheet.RowFilter = filter;
+        var doc = new System.Xml.XmlDocument();
+        doc.LoadXml(text.ToString());
+        var reader = new System.Xml.XmlNodeReader(doc.DocumentElement);
+        reader.Read();
+        Assert.True(filter.Deserialize(reader));
+        for (int r = 0; r < names.Length; r++)
+            Assert.Equal(names[r] != "apple", sheet.RowFilter.IsRowFilteredOut(r));
+    }
+
+    [Fact]
     public void TextExportFiltersRowsOnlyWithTheFilterFlag()
     {
         var sheet = NewSheet();

@@ -150,16 +150,16 @@ namespace FarPoint.Win.Spread
                             FilterColumns = new FilterColumnDefinitionCollection();
                             FilterColumns.Deserialize(r, SheetView);
 
-                            // The existing auto filter is deleted and is rebuilt only when the
-                            // loaded definitions are not empty, so loading an empty collection
-                            // leaves no auto filter.
+                            // Any existing auto filter is deleted and one is built from the
+                            // loaded definitions when they are not empty, so loading an empty
+                            // collection leaves no auto filter.
                             GrapeCity.Spreadsheet.AutoFilter af = SpreadCommonAutoFilter;
                             if (af != null)
                             {
                                 af.Delete(); 
-                                if (FilterColumns.Count != 0)
-                                    EnsureAutoFilter(true);
                             }
+                            if (FilterColumns.Count != 0)
+                                EnsureAutoFilter(true);
 
                             // The nested Deserialize may move the reader; filters are
                             // reinitialized only when the reader is still on the

@@ -1213,11 +1213,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                             if (TopRow > 0)
                                                 accumulatedY += axisMapper.GetRowsExtent(0, TopRow);
 
-                                            rowValues[rowpos + 1] = accumulatedY;
-
                                             // Child rows above the top row add their height to the
-                                            // origin but are not stored in the cache, so a pane
-                                            // that reuses the cached value does not include them.
+                                            // origin before it is cached, so a pane that reuses the
+                                            // cached value includes them too.
                                             if (IsChildRelation)
                                             {
                                                 for (int i = 0; i < TopRow; i++)
@@ -1226,6 +1224,8 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                                     accumulatedY += rriHeight;
                                                 }
                                             }
+
+                                            rowValues[rowpos + 1] = accumulatedY;
                                         }
                                         else
                                             accumulatedY = rowValues[rowpos + 1];

@@ -744,11 +744,9 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                             {
                                                 this.printVerticalOffset += axisSizeCache.GetZoomedRowSpan(0, TopRow);
                                             }
-                                            rowOffsets[i + 1] = this.printVerticalOffset;
                                             // With child relations, the heights of expanded child
                                             // rows above the top row are added to the vertical
-                                            // offset but not to the cached value shared with other
-                                            // panes.
+                                            // offset before it is cached for the other panes.
                                             if (hasChildRelations)
                                             {
                                                 for (int row = 0; row < TopRow; row++)
@@ -757,6 +755,7 @@ namespace FarPoint.Win.Spread.DrawingSpace
                                                     this.printVerticalOffset += childExtent;
                                                 }
                                             }
+                                            rowOffsets[i + 1] = this.printVerticalOffset;
                                         }
                                         else
                                         {

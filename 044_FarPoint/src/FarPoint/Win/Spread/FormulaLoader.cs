@@ -149,9 +149,12 @@ internal class FormulaLoader
 
                     FarPoint.CalcEngine.CalcError rc = null;
                     exp = binArray.ParseExpression(sharedStringTable, externalRef, this, workbooks, false, ref rc, externalNames);
-                    // Parser warnings are added to the caller's list, so they are reported even
-                    // though the parsed expression is not returned.
+                    // Parser warnings are added to the caller's list, and the parsed expression
+                    // is stored in the pending cell of its sheet.
                     warnings.AddWarnings(binArray.Warnings);
+                    FarPoint.Win.Spread.Model.IExpressionSupport target = (this.spread != null ? spread.Sheets[rec.Sheet] : sheetView).DataModel as FarPoint.Win.Spread.Model.IExpressionSupport;
+                    if (exp != null && target != null)
+                        target.SetExpression(rec.Row, rec.Col, exp);
                     newBr.Close();
                     pendingCoords.RemoveAt(i);
                     break;

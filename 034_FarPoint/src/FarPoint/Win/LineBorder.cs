@@ -474,8 +474,8 @@ namespace FarPoint.Win
 		{
 			int result = 0;
 
-			// CompareNull returns true when either side is null and sets result for that case.
-			// Otherwise obj is taken as a LineBorder.
+			// CompareBase returns true, with result set, when obj is null, this same border or
+			// another border type. Otherwise obj is a LineBorder.
 			if (BorderComparer.CompareBase(this, obj, out result))
 				return result;
 			var lineBorder = obj as LineBorder;

@@ -466,7 +466,6 @@ namespace FarPoint.Win.Spread.Design
 			stmts.Add(statement);
 
 
-
 			for (int i = 0; i < c.Count; i++)
 			{
 

@@ -1015,9 +1015,7 @@ namespace FarPoint.Win.Spread.Model
 
 		internal void ApplyExpressionWithSpan(int row, int column, CalcNode node, FarPoint.CalcEngine.Expression expression, bool trackNames, List<CellRange> ranges, object dependent, int spanRowCount, int spanColumnCount)
 		{
-			// Both span counts are replaced with -2 and the call targets ApplyExpressionToRange,
-			// so spanRowCount and spanColumnCount given to this overload have no effect.
-			this.ApplyExpressionToRange(row, column, node, expression, trackNames, ranges, dependent, -2, -2, false);
+			this.ApplyExpressionToRange(row, column, node, expression, trackNames, ranges, dependent, spanRowCount, spanColumnCount, false);
 		}
 	}
 }

@@ -45,6 +45,16 @@ public class FormulaEngineTests
         var expression = new FarPoint.Win.Spread.Model.Parser().Parse("TWICE(2)", 0, 0, false, custom, null, null);
         Assert.Same(twice, Assert.IsType<FarPoint.CalcEngine.FunctionExpression>(expression).Function);
     }
+
+    [Fact]
+    public void TheExcel12ParserRejectsASheetQualifiedTokenThatResolvesToNothing()
+    {
+        var alpha = new SheetView { SheetName = "Alpha" };
+        var beta = new SheetView { SheetName = "Beta" };
+        var sheets = new System.Collections.ArrayList { alpha.Models.Data, beta.Models.Data };
+        var parser = new FarPoint.Win.Spread.Model.Parser { IsExcel12 = true };
+        Assert.Throws<FarPoint.Win.Spread.Model.ParseException>(() => parser.Parse("SUM(Beta!1A,2)", 0, 0, false, null, null, sheets));
+    }
 }
 
 public class FormulaEngineContextTests

@@ -497,9 +497,10 @@ namespace FarPoint.Win.Spread.Model
 															operandRequired = false;
 															operatorRequired = true;
 															functionMayFollow = false;
-
+															break;
 														}
 													}
+													throw new ParseException(global::SpreadResources.ResourceStrings2.GetString( "RalraNo.InvalidTokenEncountered2" ), lexPosition );
 												}
 												else
 												{

@@ -1558,8 +1558,8 @@ namespace FarPoint.Win.Spread.Model
                 {
                     this.SetPageBreakData(this._rowPageBreaks, this._colPageBreaks);
                 }
+                this.RegenerateAxisHiddenBitmap();
             }
-            this.RegenerateAxisHiddenBitmap();
         }
 
         /// <summary>

@@ -373,6 +373,19 @@ public class SheetTests
     }
 
     [Fact]
+    public void ASheetsRowAxisSavedWithoutItsWorksheetLoadsBack()
+    {
+        var axis = NewSheet().Models.RowAxis;
+        // The sheet's models set this before a save, so that the loaded axis waits for the sheet's worksheet.
+        axis.GetType().GetField("ignoreCreateWorksheet", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(axis, true);
+        var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+        var stream = new System.IO.MemoryStream();
+        formatter.Serialize(stream, axis);
+        stream.Position = 0;
+        Assert.IsType(axis.GetType(), formatter.Deserialize(stream));
+    }
+
+    [Fact]
     public void TheLastNamedStyleOfASheetCanBeReplacedByANewName()
     {
         var sheet = NewSheet();

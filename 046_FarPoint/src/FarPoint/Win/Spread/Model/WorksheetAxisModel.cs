@@ -1652,9 +1652,8 @@ namespace FarPoint.Win.Spread.Model
 				{
 					SetPageBreakData(_rowPageBreaks, _colPageBreaks);
 				}
+				RegenerateAxisHiddenBitmap();
 			}
-
-			RegenerateAxisHiddenBitmap();
 		}
 
 		private void SetPageBreakData(int[] rpbList, int[] cpbList)

@@ -658,6 +658,10 @@ namespace FarPoint.Win.Spread
 																																					(this.RangeGroups as WorkSheetRangeGroupModel).ChangeWorksheet(this.owner.worksheet, false);
 																																				}
 																																			}
+																																			else
+																																			{
+																																				r.Skip();
+																																			}
 																																		}
 																																	}
 																																}

@@ -376,6 +376,14 @@ namespace FarPoint.Win.Spread
                         {
                             this.DrawingContainer.m_ae(startRow, startColumn, endRow, endColumn);
                         }
+                        if (restoreGrouping && rowGroupSupport2 != null)
+                        {
+                            rowGroupSupport2.SuspendGrouping = oldSuspendGrouping;
+                            if (!oldSuspendGrouping)
+                            {
+                                this.RegroupSortedRange(rowGroupSupport2, startColumn, endColumn, row, startRow, endRow);
+                            }
+                        }
                         return;
                     }
 
@@ -724,6 +732,14 @@ namespace FarPoint.Win.Spread
                         if (!considerFilter)
                         {
                             this.DrawingContainer.m_ae(startRow, startColumn, endRow, endColumn);
+                        }
+                        if (restoreGrouping && rowGroupSupport2 != null)
+                        {
+                            rowGroupSupport2.SuspendGrouping = oldSuspendGrouping;
+                            if (!oldSuspendGrouping)
+                            {
+                                this.RegroupSortedRange(rowGroupSupport2, startColumn, endColumn, row, startRow, endRow);
+                            }
                         }
                         return;
                     }
@@ -1897,6 +1913,14 @@ namespace FarPoint.Win.Spread
                     // and sparklines have been cleared by ranged calls.
                     if (dataCleared && (considerFilter || (styleCleared && sparklinesCleared && spanCleared)))
                     {
+                        if (restoreGrouping && rowGroupSupport2 != null)
+                        {
+                            rowGroupSupport2.SuspendGrouping = oldSuspendGrouping;
+                            if (!oldSuspendGrouping)
+                            {
+                                this.RegroupSortedRange(rowGroupSupport2, startColumn, endColumn, row, startRow, endRow);
+                            }
+                        }
                         return;
                     }
                     // Fallback: each cell is cleared one at a time through its model row and model
@@ -2013,6 +2037,14 @@ namespace FarPoint.Win.Spread
                     // Same early-exit test, now after the per-cell ranged passes.
                     if (dataCleared && (considerFilter || (styleCleared && sparklinesCleared && spanCleared)))
                     {
+                        if (restoreGrouping && rowGroupSupport2 != null)
+                        {
+                            rowGroupSupport2.SuspendGrouping = oldSuspendGrouping;
+                            if (!oldSuspendGrouping)
+                            {
+                                this.RegroupSortedRange(rowGroupSupport2, startColumn, endColumn, row, startRow, endRow);
+                            }
+                        }
                         return;
                     }
 
@@ -2167,8 +2199,8 @@ namespace FarPoint.Win.Spread
                 }
 
                 // Grouping is restored to its previous state. If it was not suspended before this
-                // call, the affected sorted range is regrouped using the view bounds. This step is
-                // skipped by any early return above and by formula-only clears.
+                // call, the affected sorted range is regrouped using the view bounds. The early exits
+                // above do the same; a refused worksheet clear and formula-only clears skip it.
                 if (restoreGrouping && rowGroupSupport2 != null)
                 {
                     rowGroupSupport2.SuspendGrouping = oldSuspendGrouping;

@@ -101,6 +101,37 @@ public class SheetTests
         Assert.Equal(3, cellType.DecimalPlaces);
     }
 
+    // A grouping data model that also clears a range in one call.
+    private class RangeClearingGroupDataModel : FarPoint.Win.Spread.Model.GroupDataModel, FarPoint.Win.Spread.Model.IRangeSupport
+    {
+        public RangeClearingGroupDataModel(FarPoint.Win.Spread.Model.ISheetDataModel target) : base(target) { }
+        public void Clear(int row, int column, int rowCount, int columnCount)
+        {
+            for (int r = row < 0 ? 0 : row; r < (rowCount < 0 ? RowCount : row + rowCount); r++)
+                for (int c = column < 0 ? 0 : column; c < (columnCount < 0 ? ColumnCount : column + columnCount); c++)
+                    SetValue(r, c, null);
+        }
+        public void AddRows(int row, int rowCount) { }
+        public void AddColumns(int column, int columnCount) { }
+        public void RemoveRows(int row, int rowCount) { }
+        public void RemoveColumns(int column, int columnCount) { }
+        public void Copy(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount) { }
+        public void Move(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount) { }
+        public void Swap(int fromRow, int fromColumn, int toRow, int toColumn, int rowCount, int columnCount) { }
+    }
+
+    [Fact]
+    public void ClearingDataOfWholeColumnsPutsBackTheGroupingItSuspended()
+    {
+        var sheet = NewSheet();
+        sheet.SetText(0, 1, "x");
+        var model = new RangeClearingGroupDataModel(sheet.Models.Data);
+        sheet.Models.Data = model;
+        sheet.ClearRange(-1, 1, -1, 1, true);
+        Assert.Equal("", sheet.GetText(0, 1));
+        Assert.False(model.SuspendGrouping);
+    }
+
     [Fact]
     public void FormulaRecomputesWhenItsInputChanges()
     {

@@ -352,6 +352,14 @@ namespace FarPoint.Win.Spread
                                 {
                                     DrawingContainer.RefreshShapesInRange(startRow, startColumn, endRow, endColumn);
                                 }
+                                if (restoreGrouping && (groupSupport != null))
+                                {
+                                    groupSupport.SuspendGrouping = suspendGrouping;
+                                    if (!suspendGrouping)
+                                    {
+                                        RegroupAffectedRows(groupSupport, startColumn, endColumn, row, startRow, endRow);
+                                    }
+                                }
                                 return;
                             }
                         }
@@ -696,6 +704,14 @@ namespace FarPoint.Win.Spread
                                 if (!dataOnly)
                                 {
                                     DrawingContainer.RefreshShapesInRange(startRow, startColumn, endRow, endColumn);
+                                }
+                                if (restoreGrouping && (groupSupport != null))
+                                {
+                                    groupSupport.SuspendGrouping = suspendGrouping;
+                                    if (!suspendGrouping)
+                                    {
+                                        RegroupAffectedRows(groupSupport, startColumn, endColumn, row, startRow, endRow);
+                                    }
                                 }
                                 return;
                             }
@@ -1969,6 +1985,14 @@ namespace FarPoint.Win.Spread
                         {
                             if (dataOnly || (styleDone & sparklinesDone & spanDone))
                             {
+                                if (restoreGrouping && (groupSupport != null))
+                                {
+                                    groupSupport.SuspendGrouping = suspendGrouping;
+                                    if (!suspendGrouping)
+                                    {
+                                        RegroupAffectedRows(groupSupport, startColumn, endColumn, row, startRow, endRow);
+                                    }
+                                }
                                 return;
                             }
                         }

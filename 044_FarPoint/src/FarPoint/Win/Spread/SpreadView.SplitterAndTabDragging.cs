@@ -142,18 +142,17 @@ namespace FarPoint.Win.Spread
                             // becomes ColumnCount + 1, and the lock check below covers every
                             // column.
                             int columnCount = (this.CachedHeight == -1) ? (activeSheetView.ColumnCount + 1) : this.CachedHeight;
-                            // The checked range is the block of rows directly above the source. It
-                            // ends at rowToFillStart - 1, so for source row 10 and fillCount 3 it
-                            // is rows 7..9. The result counts only when the sheet is protected.
-                            // This check uses the count from before the merged-cell rounding that
-                            // follows.
-                            bool isRowRangeProtected = activeSheetView.IsCellRangeLocked((rowToFillStart == -1) ? 0 : (rowToFillStart - fillCount), (columnToFillStart == -1) ? 0 : columnToFillStart, (rowToFillStart == -1) ? (activeSheetView.RowCount - 1) : ((rowToFillStart - 1)), (columnToFillStart == -1) ? (activeSheetView.ColumnCount - 1) : (columnToFillStart + columnCount - 1)) && activeSheetView.Protect;
-
-                            direction = FillDirection.Up;
                             if (hasMergedCell)
                             {
                                 fillCount = Math.Min((int)(FillRangeRow + 1), (int)((fillCount / CachedWidth) * CachedWidth) + ((fillCount % CachedWidth > 0) ? CachedWidth : 0));
                             }
+                            // The checked range is the block of rows directly above the source. It
+                            // ends at rowToFillStart - 1, so for source row 10 and fillCount 3 it
+                            // is rows 7..9. The result counts only when the sheet is protected.
+                            // This check uses the count after the merged-cell rounding above.
+                            bool isRowRangeProtected = activeSheetView.IsCellRangeLocked((rowToFillStart == -1) ? 0 : (rowToFillStart - fillCount), (columnToFillStart == -1) ? 0 : columnToFillStart, (rowToFillStart == -1) ? (activeSheetView.RowCount - 1) : ((rowToFillStart - 1)), (columnToFillStart == -1) ? (activeSheetView.ColumnCount - 1) : (columnToFillStart + columnCount - 1)) && activeSheetView.Protect;
+
+                            direction = FillDirection.Up;
                             // Handlers receive the range and count and may change both
                             // reverseDirection and the protection result, because these are passed
                             // by ref. A handler can therefore allow a fill into locked cells, or

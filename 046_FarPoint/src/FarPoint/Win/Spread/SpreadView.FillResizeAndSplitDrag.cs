@@ -309,15 +309,15 @@ namespace FarPoint.Win.Spread
 						// A column count of -1 means whole rows are selected, so the locked check
 						// spans every column.
 						int columnSpan = selectionColumnCount == -1 ? sheet.ColumnCount + 1 : selectionColumnCount;
+						if (snapToMerge)
+						{
+							fillCount = Math.Min(this.selectionStartRow + 1, fillCount / horizontalZoom * horizontalZoom + (fillCount % horizontalZoom > 0 ? horizontalZoom : 0));
+						}
 						// The fill is cancelled up front only when the target cells are locked and
 						// the sheet is protected. Handlers of the DragFillBlock event may still
 						// change cancel and reverse.
 						bool cancel = sheet.IsBoundsLocked(startRow == -1 ? 0 : startRow - fillCount, startColumn == -1 ? 0 : startColumn, startRow == -1 ? sheet.RowCount - 1 : startRow - 1, startColumn == -1 ? sheet.ColumnCount - 1 : startColumn + columnSpan - 1) && sheet.Protect;
 						direction = FillDirection.Up;
-						if (snapToMerge)
-						{
-							fillCount = Math.Min(this.selectionStartRow + 1, fillCount / horizontalZoom * horizontalZoom + (fillCount % horizontalZoom > 0 ? horizontalZoom : 0));
-						}
 						this.spreadControl.RaiseDragFillBlock(this, startRow, startColumn, horizontalZoom == -1 ? -1 : startRow + horizontalZoom - 1, selectionColumnCount == -1 ? -1 : startColumn + selectionColumnCount - 1, fillCount, FillDirection.Up, ref reverse, ref cancel);
 						if (!cancel)
 						{

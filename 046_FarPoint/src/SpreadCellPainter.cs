@@ -52,10 +52,10 @@ internal sealed class SpreadCellPainter : FarPoint.Win.Spread.CellType.IPainting
 				Graphics = ((SpreadWindowGraphics)gd).DeviceContext as System.Drawing.Graphics;
 		}
 		SourceSheetView = sheetView;
-		// Starts as the sheet's zoom factor; the setter is internal so callers can fold in DPI
-		// scaling afterwards.
-		ZoomFactorIncludeDpi = sheetView.ZoomFactor;
-		DisplayZeros = sheetView.DisplayZero;
+		// Starts as the sheet's zoom factor (1 without a view); the setter is internal so callers
+		// can fold in DPI scaling afterwards.
+		ZoomFactorIncludeDpi = sheetView?.ZoomFactor ?? 1f;
+		DisplayZeros = sheetView?.DisplayZero ?? true;
 		IsPrinting = isPrinting;
 		PdfGraphics = pdfGraphics;
 		IsPreview = isPreview;

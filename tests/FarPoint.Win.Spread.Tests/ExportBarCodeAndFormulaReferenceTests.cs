@@ -67,4 +67,19 @@ public class ExportBarCodeAndFormulaReferenceTests
             Assert.Equal(text, reference.ToString());
         }
     }
+
+    [Fact]
+    public void AVisualCellOfASheetWithoutAGridViewExportsAsAPicture()
+    {
+        // A plain worksheet (as a clipboard copy makes), not one of the grid's sheets: it has no view of the grid.
+        var book = new GrapeCity.Spreadsheet.Workbook(new GrapeCity.Spreadsheet.WorkbookSet(), "Book1");
+        var worksheet = new GrapeCity.Spreadsheet.Worksheet(book, "Sheet1") { RowCount = 2, ColumnCount = 2 };
+        var context = new GrapeCity.Spreadsheet.IO.OpenXml.ExportContext(book, null) { Worksheet = worksheet };
+        var value = new GrapeCity.CalcEngine.CellValue();
+        value.SetValue(new object(), true);
+        var data = new GrapeCity.CalcEngine.VisualizationData(value);
+
+        var exporter = (GrapeCity.Spreadsheet.IO.OpenXml.ICellExporter)FarPoint.Win.Spread.Visualization.ImageVisualizer.Default;
+        Assert.True(exporter.Export(context, 0, 0, data, null, 0, new GrapeCity.CalcEngine.CellValue()));
+    }
 }

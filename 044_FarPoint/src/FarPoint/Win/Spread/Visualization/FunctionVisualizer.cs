@@ -83,10 +83,11 @@ namespace FarPoint.Win.Spread.Visualization
         {
             var sheetView = (worksheet as SpreadWorksheet2)?.SheetView;
             // Zoom with DPI support is enabled only when the worksheet is adapted to a view whose
-            // spread uses ScaleMode.ZoomDpiSupport; any other worksheet gets a null view.
+            // spread uses ScaleMode.ZoomDpiSupport; any other worksheet gets a null view and is
+            // painted at the zoom of its own worksheet view.
             return new SpreadCellPainter(null, graphics, sheetView, sheetView != null && sheetView.RalraNo.SpreadScaleMode == ScaleMode.ZoomDpiSupport, null, false)
             {
-                ZoomFactorIncludeDpi = sheetView.ZoomFactor
+                ZoomFactorIncludeDpi = sheetView?.ZoomFactor ?? (float)worksheet.View.Zoom
             };
         }
 

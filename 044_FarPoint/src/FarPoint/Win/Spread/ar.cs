@@ -1055,10 +1055,10 @@ namespace FarPoint.Win.Spread
                     style.Changed -= new SheetStyleModelEventHandler(Style_Changed);
                 }
 
-                // The notice is raised before the item leaves the list, so handlers still see it
-                // at index and Count is unchanged.
-                OnChanged(new SheetStyleModelEventArgs(-1, -1, -1, -1, SheetStyleModelEventType.ModelUpdated));
+                // The notice is raised after the item leaves the list, as Add and Insert do, so
+                // handlers see the new Count and contents.
                 m_items.RemoveAt(index);
+                OnChanged(new SheetStyleModelEventArgs(-1, -1, -1, -1, SheetStyleModelEventType.ModelUpdated));
                 return;
             }
             throw new IndexOutOfRangeException(string.Format(SpreadResources.Strings.GetString("RalraNo.InvalidIndex2"), index.ToString(), Count.ToString()));

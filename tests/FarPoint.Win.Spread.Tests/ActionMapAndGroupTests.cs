@@ -48,4 +48,25 @@ public class ActionMapAndGroupTests
         Assert.Single(reported);
         Assert.Equal(new[] { 5, 6, 7 }, reported[0]);
     }
+
+    [Fact]
+    public void ARemovedGroupLevelIsGoneWhenItsChangeIsReported()
+    {
+        var infos = new GroupInfoCollection();
+        var first = new GroupInfo();
+        infos.Add(first);
+        infos.Add(new GroupInfo());
+
+        int count = -1;
+        bool stillThere = true;
+        infos.Changed += (sender, e) =>
+        {
+            count = infos.Count;
+            stillThere = infos.Contains(first);
+        };
+        infos.RemoveAt(0);
+
+        Assert.Equal(1, count);
+        Assert.False(stillThere);
+    }
 }

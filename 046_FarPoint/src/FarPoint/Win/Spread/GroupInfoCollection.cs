@@ -421,10 +421,10 @@ namespace FarPoint.Win.Spread
 				GroupInfo gi = this.list[index] as GroupInfo;
 				if (gi != null)
 					gi.Changed -= new SheetStyleModelEventHandler(this.ChildChanged);
-				// The event fires before the item is taken out, so handlers still see the old
-				// Count and contents.
-				OnChanged(new SheetStyleModelEventArgs(-1, -1, -1, -1, SheetStyleModelEventType.ModelUpdated));
+				// The event fires after the item is taken out, as in Add and Insert, so handlers see
+				// the new Count and contents.
 				this.list.RemoveAt(index);
+				OnChanged(new SheetStyleModelEventArgs(-1, -1, -1, -1, SheetStyleModelEventType.ModelUpdated));
 			}
 			else
 				throw new IndexOutOfRangeException(string.Format((SpreadResources.ResourceStrings2.GetString("RalraNo.InvalidIndex2")) , index.ToString(), this.Count.ToString()));

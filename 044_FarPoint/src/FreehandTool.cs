@@ -58,9 +58,9 @@ internal class FreehandTool : DrawingTool
         // then we assume he's still drawing the same segment.
         if (distSquared < DragTolerance)
         {
-            // A short move inserts at the end of the handle list instead of starting a new
-            // segment, and the anchor in _x/_y stays where it was.
-            _fig.InsertPoint(curPoint, _fig.HandleCount);
+            // A short move shifts the last point of the figure instead of adding one, and the
+            // anchor in _x/_y stays where it was.
+            _fig.MovePoint(curPoint, _fig.HandleCount - 1);
         }
         else
         {

@@ -83,12 +83,11 @@ internal class PasteSpecialForm : Form
         if(source != null)
         {
             var ranges = source.CopyingRanges;
-            // ranges[0] is read before count is checked. The sheet of the first range is used for
-            // every range in the loop.
-            var sheet = (Worksheet)ranges[0].Worksheet;
             var count = ranges.Length;
             if (count > 0)
             {
+                // The sheet of the first range is used for every range in the loop.
+                var sheet = (Worksheet)ranges[0].Worksheet;
                 for (var i = 0; i < count; i++)
                 {
                     var range = ranges[i].Range;

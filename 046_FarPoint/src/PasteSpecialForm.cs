@@ -98,12 +98,11 @@ internal class PasteSpecialForm : Form
 		if (copyingWorkbook != null)
 		{
 			WorksheetReference[] copyingRanges = copyingWorkbook.CopyingRanges;
-			// copyingRanges[0] is read before the length check below, so an empty array throws
-			// here; all ranges are queried against this one sheet.
-			Worksheet worksheet = (Worksheet)copyingRanges[0].Worksheet;
 			int i = copyingRanges.Length;
 			if (i > 0)
 			{
+				// All ranges are queried against the sheet of the first one.
+				Worksheet worksheet = (Worksheet)copyingRanges[0].Worksheet;
 				for (int j = 0; j < i; j++)
 				{
 					Reference range = copyingRanges[j].Range;

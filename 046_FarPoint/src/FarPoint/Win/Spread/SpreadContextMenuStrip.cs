@@ -468,12 +468,10 @@ namespace FarPoint.Win.Spread
 				if (sourceBook != null)
 				{
 					WorksheetReference[] references = sourceBook.CopyingRanges;
-					// references[0] is read before the count check, so a copying workbook with an
-					// empty range list would throw here.
-					Worksheet sheet = (Worksheet)references[0].Worksheet;
 					int count = references.Length;
 					if (count > 0)
 					{
+						Worksheet sheet = (Worksheet)references[0].Worksheet;
 						for (int i = 0; i < count; i++)
 						{
 							Reference range = references[i].Range;

@@ -130,7 +130,8 @@ internal class FindReplaceControl : System.Windows.Forms.UserControl
     }
 
     /// <summary>
-    /// When the dialog is closed with anything other than OK, the current format is reset to empty.
+    /// When the dialog is closed with anything other than OK, the current format is reset to empty;
+    /// OK makes the format chosen in it the current format.
     /// </summary>
     private void OnMenuFormatClick(object sender, EventArgs e)
     {
@@ -141,6 +142,10 @@ internal class FindReplaceControl : System.Windows.Forms.UserControl
         if (dialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
         {
             CurrentFormat = GrapeCity.Spreadsheet.StyleFormat.Empty;
+        }
+        else
+        {
+            CurrentFormat = dialog.StyleFormat;
         }
     }
 

@@ -74,12 +74,15 @@ namespace FarPoint.Win.Spread
             RalraNo _spread = (RalraNo)dlgWin.Parent;
             FormatCells dlg = BuiltInDialogs.CreateFormatCellsForm(_spread, default(StyleFormat), default(GradientFillEffect), FormatCells.FormatCellsTab.Number, false);
             dlg.IsRangeFormat = false;
-            // Only a cancelled dialog changes the stored format, clearing it; an OK result leaves
-            // copiedStyleFormat as it was.
+            // A cancelled dialog clears the stored format; OK stores the format chosen in it.
             if(dlg.ShowDialog() != DialogResult.OK)
             {
                 copiedStyleFormat = StyleFormat.Empty;
-            }          
+            }
+            else
+            {
+                copiedStyleFormat = dlg.StyleFormat;
+            }
         }
 
         private void GetFindFormatFromSpreadSheet(object sender, EventArgs e)

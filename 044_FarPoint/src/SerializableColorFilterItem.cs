@@ -661,11 +661,11 @@ internal class SerializableColorFilterItem : BaseFilterItem, IListFilterItem, IF
                     if (optimizedModel is IStyleCompositor)
                         ((IStyleCompositor)optimizedModel).GetCompositeInfo(viewRow, modelCol, 0, info, groupBand);
                     else
-                        optimizedModel.GetCompositeInfo(viewRow, modelCol, rulesContainingCell[i] % altRowCount, info);
+                        optimizedModel.GetCompositeInfo(viewRow, modelCol, altRowCount > 0 ? rulesContainingCell[i] % altRowCount : 0, info);
                 }
                 else
                 {
-                    styleModel.GetCompositeInfo(viewRow, modelCol, rulesContainingCell[i] % altRowCount, info);
+                    styleModel.GetCompositeInfo(viewRow, modelCol, altRowCount > 0 ? rulesContainingCell[i] % altRowCount : 0, info);
                 }
                 value = dataModel.GetValue(viewRow, modelCol);
                 ConditionalFormattingUtils.TryMaskPasswordValue(ref value, info.Renderer);

@@ -205,6 +205,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 									filter.CopyToInternal(this.savedAutoFilter);
 								}
 							}
+							// The formattings over every column the move shifts are kept for Undo.
+							SheetView.CaptureConditionalFormatting(this.sheetView, ref this.savedConditionalFormatState, new List<Model.CellRange> { new Model.CellRange(-1, System.Math.Min(this.column, this.movedToColumn), -1, System.Math.Max(this.column + this.count, this.movedToColumn + 1) - System.Math.Min(this.column, this.movedToColumn)) });
 							if (this.sheetView.TryMoveColumns(this.column, this.movedToColumn, this.count, this.moveContent, true, true, this.Enabled))
 							{
 								this.actualMovedColumnCount = this.count;

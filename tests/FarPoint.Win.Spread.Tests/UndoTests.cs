@@ -151,4 +151,21 @@ public class UndoTests
         Assert.True(action.Undo(null));
         Assert.DoesNotContain(shape, sheet.DrawingContainer.ContainedObjects.Cast<object>());
     }
+
+    // A column moved out of a conditional formatting over three columns and moved back by undo leaves that
+    // formatting as it was, one formatting over the same cells.
+    [Fact]
+    public void ColumnMoveUndoRestoresConditionalFormatting()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 4;
+        sheet.ColumnCount = 6;
+        sheet.SetConditionalFormatting(0, 0, 4, 3, new DatabarConditionalFormattingRule());
+        var action = new ColumnMoveUndoAction(sheet, 0, 4, true);
+
+        Assert.True(action.PerformUndoAction(null));
+        Assert.True(action.Undo(null));
+        var range = Assert.Single(sheet.GetConditionalFormatting(0, 0, 4, 6)).Ranges.Single();
+        Assert.Equal(new[] { 0, 0, 4, 3 }, new[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
+    }
 }

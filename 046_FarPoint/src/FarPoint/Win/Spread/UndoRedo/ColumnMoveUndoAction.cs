@@ -203,6 +203,8 @@ namespace FarPoint.Win.Spread.UndoRedo
                                     afv.CopyToInternal(afa);
                                 }
                             }
+                            // The formattings over every column the move shifts are kept for Undo.
+                            SheetView.CaptureConditionalFormatting(sheetView, ref conditionalFormatSnapshot, new List<CellRange> { new CellRange(-1, Math.Min(column, movedToColumn), -1, Math.Max(column + count, movedToColumn + 1) - Math.Min(column, movedToColumn)) });
                             // If the move fails, the saved filter is dropped, so Undo does not
                             // reapply it.
                             if (sheetView.MoveColumnsWithSpans(column, movedToColumn, count, moveContent, true, true, Enabled))

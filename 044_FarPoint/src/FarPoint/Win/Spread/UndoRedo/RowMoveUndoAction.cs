@@ -198,6 +198,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 
 						try
 						{
+							// The formattings over every row the move shifts are kept for Undo.
+							SheetView.CaptureConditionalFormatting(this.sheetView, ref this._rollbackObj, new List<Model.CellRange> { new Model.CellRange(Math.Min(this.row, this.movedToRow), -1, Math.Max(this.row + this.count, this.movedToRow + 1) - Math.Min(this.row, this.movedToRow), -1) });
 							if (this.sheetView.TryMoveRows(this.row, this.movedToRow, this.count, this.moveContent, true, true, this.Enabled))
 							{
 								this.actualMovedRowCount = this.count;

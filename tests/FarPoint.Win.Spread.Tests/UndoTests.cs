@@ -168,4 +168,21 @@ public class UndoTests
         var range = Assert.Single(sheet.GetConditionalFormatting(0, 0, 4, 6)).Ranges.Single();
         Assert.Equal(new[] { 0, 0, 4, 3 }, new[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
     }
+
+    // A row moved out of a conditional formatting over three rows and moved back by undo gets that formatting
+    // back.
+    [Fact]
+    public void RowMoveUndoRestoresConditionalFormatting()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 6;
+        sheet.ColumnCount = 4;
+        sheet.SetConditionalFormatting(0, 0, 3, 4, new DatabarConditionalFormattingRule());
+        var action = new RowMoveUndoAction(sheet, 0, 4, true);
+
+        Assert.True(action.PerformUndoAction(null));
+        Assert.True(action.Undo(null));
+        var range = Assert.Single(sheet.GetConditionalFormatting(0, 0, 6, 4) ?? new ConditionalFormatting[0]).Ranges.Single();
+        Assert.Equal(new[] { 0, 0, 3, 4 }, new[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
+    }
 }

@@ -161,6 +161,8 @@ namespace FarPoint.Win.Spread.UndoRedo
 
 						try
 						{
+							// The formattings over every row the move shifts are kept for Undo.
+							SheetView.CaptureConditionalFormatting(sheetView, ref _state, new List<CellRange> { new CellRange(Math.Min(row, movedToRow), -1, Math.Max(row + count, movedToRow + 1) - Math.Min(row, movedToRow), -1) });
 							// MoveRowsWithSpans either moves everything, reports failure, or
 							// throws MultipleRowMovingException carrying the number of rows that
 							// did move. The finally block handles every one of these outcomes.

@@ -152,6 +152,26 @@ public class UndoTests
         Assert.DoesNotContain(shape, sheet.DrawingContainer.ContainedObjects.Cast<object>());
     }
 
+    // A conditional formatting cleared from all its cells leaves the sheet, and undo of the clear puts it back
+    // over the same cells.
+    [Fact]
+    public void ClearConditionalFormattingUndoRestoresTheFormatting()
+    {
+        var sheet = new SheetView();
+        sheet.RowCount = 4;
+        sheet.ColumnCount = 4;
+        sheet.SetConditionalFormatting(0, 0, 2, 2, new DatabarConditionalFormattingRule());
+        var action = new ClearConditionalFormattingUndoAction(sheet, new[] { new CellRange(0, 0, 2, 2) });
+
+        Assert.True(action.PerformUndoAction(null));
+        Assert.Empty(sheet.GetConditionalFormatting(0, 0, 4, 4) ?? new ConditionalFormatting[0]);
+        Assert.True(action.Undo(null));
+        var formatting = Assert.Single(sheet.GetConditionalFormatting(0, 0, 4, 4));
+        Assert.IsType<DatabarConditionalFormattingRule>(formatting.Single());
+        var range = formatting.Ranges.Single();
+        Assert.Equal(new[] { 0, 0, 2, 2 }, new[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
+    }
+
     // A column moved out of a conditional formatting over three columns and moved back by undo leaves that
     // formatting as it was, one formatting over the same cells.
     [Fact]

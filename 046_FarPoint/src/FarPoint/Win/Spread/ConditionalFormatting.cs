@@ -413,9 +413,10 @@ namespace FarPoint.Win.Spread
 
         private void HardRemoveCfFromOldSheetView()
         {
-            // A slot already marked deleted has nothing left to remove, so both removal and
-            // detaching are skipped.
-            if (!(this.FormatConditions.IsDeleteCfIndex(this.CfIndex)))
+            // A slot already marked deleted, or already emptied by the worksheet (which leaves no
+            // format conditions), has nothing left to remove, so both removal and detaching are
+            // skipped.
+            if (this.IsAttachtoWorksheet)
             {
                 this.Remove();
                 this.DetachRules();

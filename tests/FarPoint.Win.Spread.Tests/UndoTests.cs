@@ -172,20 +172,26 @@ public class UndoTests
         Assert.Equal(new[] { 0, 0, 2, 2 }, new[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
     }
 
-    // A column moved out of a conditional formatting over three columns and moved back by undo leaves that
-    // formatting as it was, one formatting over the same cells.
+    // A column moved out of a conditional formatting over three columns (a highlight rule) and moved back by
+    // undo leaves that formatting as it was, one formatting over the same cells with the same rule and style.
     [Fact]
     public void ColumnMoveUndoRestoresConditionalFormatting()
     {
         var sheet = new SheetView();
         sheet.RowCount = 4;
         sheet.ColumnCount = 6;
-        sheet.SetConditionalFormatting(0, 0, 4, 3, new DatabarConditionalFormattingRule());
+        var rule = new UnaryComparisonConditionalFormattingRule(UnaryComparisonOperator.GreaterThan, 5, false);
+        rule.BackColor = System.Drawing.Color.Red;
+        sheet.SetConditionalFormatting(0, 0, 4, 3, rule);
         var action = new ColumnMoveUndoAction(sheet, 0, 4, true);
 
         Assert.True(action.PerformUndoAction(null));
         Assert.True(action.Undo(null));
-        var range = Assert.Single(sheet.GetConditionalFormatting(0, 0, 4, 6)).Ranges.Single();
+        var formatting = Assert.Single(sheet.GetConditionalFormatting(0, 0, 4, 6));
+        var restored = Assert.IsType<UnaryComparisonConditionalFormattingRule>(formatting.Single());
+        Assert.Equal(UnaryComparisonOperator.GreaterThan, restored.Operator);
+        Assert.Equal(System.Drawing.Color.Red.ToArgb(), restored.BackColor.ToArgb());
+        var range = formatting.Ranges.Single();
         Assert.Equal(new[] { 0, 0, 4, 3 }, new[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
     }
 

@@ -231,12 +231,13 @@ namespace FarPoint.Win.Spread
             }
             // A classic rule stores its highlight style in a cached style until it is attached;
             // here that style is copied into the differential format and the cache is cleared, so
-            // it is applied only once.
+            // it is applied only once. A rule attached before (a formatting added again, or a copy
+            // of it) has no cache left, so Style first reads it back from the differential format.
             if (itemToAdd is GrapeCity.Spreadsheet.Win.ConditionalFormatting.SpreadClassicRule)
             {
                 ClassicRuleWrapper classicCfRuleEx = itemToAdd as ClassicRuleWrapper;
                 HighlightConditionalFormattingRule hcfr = classicCfRuleEx.Rule as HighlightConditionalFormattingRule;
-                classicCfRuleEx.Formatting.Font = hcfr.m_cachedStyle.CreateGrapeCityFont();
+                classicCfRuleEx.Formatting.Font = hcfr.Style.CreateGrapeCityFont();
                 if (hcfr.m_cachedStyle.IsBackColorSet())
                 {
                     var c = hcfr.m_cachedStyle.BackColor.ToColorData();

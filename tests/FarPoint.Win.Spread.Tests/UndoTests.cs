@@ -195,20 +195,24 @@ public class UndoTests
         Assert.Equal(new[] { 0, 0, 4, 3 }, new[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
     }
 
-    // A row moved out of a conditional formatting over three rows and moved back by undo gets that formatting
-    // back.
+    // A row moved out of a conditional formatting over three rows (a color scale rule) and moved back by undo
+    // gets that formatting back, with the same rule and colors.
     [Fact]
     public void RowMoveUndoRestoresConditionalFormatting()
     {
         var sheet = new SheetView();
         sheet.RowCount = 6;
         sheet.ColumnCount = 4;
-        sheet.SetConditionalFormatting(0, 0, 3, 4, new DatabarConditionalFormattingRule());
+        sheet.SetConditionalFormatting(0, 0, 3, 4, new TwoColorScaleConditionalFormattingRule(System.Drawing.Color.Blue, System.Drawing.Color.Yellow));
         var action = new RowMoveUndoAction(sheet, 0, 4, true);
 
         Assert.True(action.PerformUndoAction(null));
         Assert.True(action.Undo(null));
-        var range = Assert.Single(sheet.GetConditionalFormatting(0, 0, 6, 4) ?? new ConditionalFormatting[0]).Ranges.Single();
+        var formatting = Assert.Single(sheet.GetConditionalFormatting(0, 0, 6, 4) ?? new ConditionalFormatting[0]);
+        var restored = Assert.IsType<TwoColorScaleConditionalFormattingRule>(formatting.Single());
+        Assert.Equal(System.Drawing.Color.Blue.ToArgb(), restored.MinValue.Color.ToArgb());
+        Assert.Equal(System.Drawing.Color.Yellow.ToArgb(), restored.MaxValue.Color.ToArgb());
+        var range = formatting.Ranges.Single();
         Assert.Equal(new[] { 0, 0, 3, 4 }, new[] { range.Row, range.Column, range.RowCount, range.ColumnCount });
     }
 }

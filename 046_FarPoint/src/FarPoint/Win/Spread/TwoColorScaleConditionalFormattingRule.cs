@@ -33,7 +33,7 @@ namespace FarPoint.Win.Spread
 
         /// <summary>
         /// The worksheet rule is a color scale with three slots for a three-color rule and two
-        /// otherwise.
+        /// otherwise; it knows this rule, as the formatting reads its rules back through it.
         /// </summary>
         internal override CfRule CreateWorksheetRule()
         {
@@ -42,7 +42,7 @@ namespace FarPoint.Win.Spread
 
         internal CfRule GetDefaultCfRule()
         {
-            return new ColorScaleCfRule(IsThreeColorScaleRule() ? 3 : 2);
+            return new ColorScaleCfRuleAdapter(this, IsThreeColorScaleRule() ? 3 : 2);
         }
 
         internal virtual bool IsThreeColorScaleRule()

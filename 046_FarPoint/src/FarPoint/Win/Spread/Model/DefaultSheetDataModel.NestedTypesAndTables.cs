@@ -328,11 +328,13 @@ namespace FarPoint.Win.Spread.Model
             }
 
             /// <summary>
-            /// The source always covers the whole model, from (0,0) through RowCount x ColumnCount,
-            /// whatever block this reference covers.
+            /// The source always covers the whole model (or the worksheet, when there is no model),
+            /// from (0,0) through RowCount x ColumnCount, whatever block this reference covers.
             /// </summary>
             public override CalcReference GetSource()
             {
+                if (this.model == null)
+                    return new ConcreteCalcReference(null, worksheetBase, 0, 0, worksheetBase.RowCount, worksheetBase.ColumnCount);
                 return new ConcreteCalcReference(model, worksheetBase, 0, 0, model.RowCount, model.ColumnCount);
             }
 

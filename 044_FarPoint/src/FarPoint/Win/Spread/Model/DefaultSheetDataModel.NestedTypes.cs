@@ -974,7 +974,11 @@ namespace FarPoint.Win.Spread.Model
             public override CalcReference GetSource()
             {
                 // The source always spans the whole model, sized from the model's row and column
-                // counts even when a worksheet is attached.
+                // counts even when a worksheet is attached; without a model, from the worksheet's.
+                if (this.model == null)
+                {
+                    return new ConcreteCalcReference(null, this.worksheetBase, 0, 0, this.worksheetBase.RowCount, this.worksheetBase.ColumnCount);
+                }
                 return new ConcreteCalcReference(this.model, this.worksheetBase, 0, 0, this.model.RowCount, this.model.ColumnCount);
             }
         }

@@ -175,9 +175,9 @@ internal class CalcValueHelper
                 if (concreteReference != null)
                 {
                     // The older reference stores a start and counts, the newer one inclusive end
-                    // points: row 3 with RowCount 2 ends at row 3 + 2 - 1 = 4. The context's
-                    // reference source is used, not the source the reference came from.
-                    result.SetReference(context, new GrapeCity.CalcEngine.RangeReference(reference.Row, reference.Column, reference.Row + reference.RowCount - 1, reference.Column + reference.ColumnCount - 1), context.ReferenceSource);
+                    // points: row 3 with RowCount 2 ends at row 3 + 2 - 1 = 4. The reference keeps
+                    // the sheet it came from; one without a worksheet is on the context's sheet.
+                    result.SetReference(context, new GrapeCity.CalcEngine.RangeReference(reference.Row, reference.Column, reference.Row + reference.RowCount - 1, reference.Column + reference.ColumnCount - 1), concreteReference.WorksheetBase as GrapeCity.CalcEngine.IReferenceSource ?? context.ReferenceSource);
                 }
                 else
                 {

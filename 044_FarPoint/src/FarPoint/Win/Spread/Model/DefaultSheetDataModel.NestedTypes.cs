@@ -928,6 +928,12 @@ namespace FarPoint.Win.Spread.Model
                 this.columnCount = columnCount;
             }
 
+            /// <summary>The worksheet the block lies on; null for a reference read through its model.</summary>
+            internal GrapeCity.Spreadsheet.WorksheetBase WorksheetBase
+            {
+                get { return this.worksheetBase; }
+            }
+
             public override int Row
             {
                 get { return this.row; }

@@ -222,8 +222,8 @@ internal class ValueConverter
                     return arg;
                 }
                 // Count-based bounds become inclusive end cells: row 3 with RowCount 2 gives rows
-                // 3 to 4.
-                arg.SetReference(context, new RangeReference(calcRef.Row, calcRef.Column, calcRef.Row + calcRef.RowCount - 1, calcRef.Column + calcRef.ColumnCount - 1), context.ReferenceSource);
+                // 3 to 4. The reference stays on its own sheet; one without a worksheet is on the calling sheet.
+                arg.SetReference(context, new RangeReference(calcRef.Row, calcRef.Column, calcRef.Row + calcRef.RowCount - 1, calcRef.Column + calcRef.ColumnCount - 1), concreteSheetRef.WorksheetBase as IReferenceSource ?? context.ReferenceSource);
             }
             else
             {

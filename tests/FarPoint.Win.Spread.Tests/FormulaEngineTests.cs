@@ -60,6 +60,20 @@ public class FormulaEngineTests
     }
 
     [Fact]
+    public void ACustomFunctionsReferenceToAnotherSheetReadsThatSheet()
+    {
+        var sheet = new SheetView();
+        sheet.SetValue(0, 0, 1.0);
+        var data = new SheetView(((GrapeCity.Spreadsheet.Worksheet)sheet.AsWorksheet()).Workbook.Worksheets.Add("Data"));
+        data.SetValue(0, 0, 5.0);
+#pragma warning disable CS0618
+        sheet.AddCustomFunction(new SameFunctionInfo());
+#pragma warning restore CS0618
+        sheet.SetFormula(2, 2, "SUM(SAME(Data!A1))");
+        Assert.Equal(5.0, System.Convert.ToDouble(sheet.GetValue(2, 2)));
+    }
+
+    [Fact]
     public void TheModelParserKeepsACustomFunction()
     {
         var twice = new TwiceFunctionInfo();

@@ -282,6 +282,12 @@ namespace FarPoint.Win.Spread.Model
 
             #endregion
 
+            /// <summary>The worksheet the block lies on; null for a reference read through its model.</summary>
+            internal GrapeCity.Spreadsheet.WorksheetBase WorksheetBase
+            {
+                get { return this.worksheetBase; }
+            }
+
             #region Overrides
 
             public override int Row

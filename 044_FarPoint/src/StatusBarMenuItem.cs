@@ -13,15 +13,15 @@ internal class StatusBarMenuItem : NavigableMenuItem
 
     protected override void OnCheckedChanged(EventArgs e)
     {
-        if (element.Owner != null)
-        {
-            element.Owner.FireElementVisibleChanged();
-        }
         if (element.Visible != base.Checked)
         {
             element.Visible = base.Checked;
             RefreshText();
             Select();
+        }
+        if (element.Owner != null)
+        {
+            element.Owner.FireElementVisibleChanged();
         }
     }
 

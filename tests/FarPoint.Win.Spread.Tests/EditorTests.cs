@@ -135,4 +135,19 @@ public class EditorTests
         ColorPickerCellType picker = ColorPickerThroughXml(new ColorPickerCellType { AnyColor = true });
         Assert.True(picker.AnyColor);
     }
+
+    // Unticking an element in the status bar's menu tells the bar once the element is hidden.
+    [Fact]
+    public void StatusBarMenuTellsTheElementsNewVisibility()
+    {
+        using (var bar = (FpStatusBar)System.Activator.CreateInstance(typeof(FpStatusBar), true))
+        {
+            var sum = new FpStatusBarSumElement();
+            bar.Elements.Add(sum);
+            bool? seen = null;
+            bar.ElementVisibleChanged += (sender, e) => seen = sum.Visible;
+            ((ToolStripMenuItem)bar.ContextMenuStrip.Items[0]).Checked = !sum.Visible;
+            Assert.Equal(sum.Visible, seen);
+        }
+    }
 }

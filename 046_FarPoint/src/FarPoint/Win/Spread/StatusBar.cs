@@ -79,15 +79,10 @@ internal class StatusBarElementMenuItem : FarPoint.Win.Spread.SpreadMenuItemBase
 	}
 
     /// <summary>
-    /// The owner is notified before the element's Visible changes, on every check change.
+    /// The owner is notified after the element's Visible changes, on every check change.
     /// </summary>
     protected override void OnCheckedChanged(EventArgs e)
     {               
-        if (_element.Owner != null)
-        {
-            _element.Owner.FireElementVisibleChanged();
-        }
-        
         // This guard stops the loop caused by RefreshText setting Checked again.
         if (_element.Visible != this.Checked)
         {
@@ -97,6 +92,11 @@ internal class StatusBarElementMenuItem : FarPoint.Win.Spread.SpreadMenuItemBase
             // after checking this menu item, the focus is forwared to the groupbox that is under this popup
             // then the arrow key will not work.
             this.Select();
+        }
+        
+        if (_element.Owner != null)
+        {
+            _element.Owner.FireElementVisibleChanged();
         }
     }
     

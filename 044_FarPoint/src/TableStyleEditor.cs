@@ -286,7 +286,7 @@ internal class TableStyleEditor : Form
 	public void EditExistingStyle(GrapeCity.Spreadsheet.TableStyle style, bool isDefault = false)
 	{
 		this.originalName = style.Name;
-		this.ShowEditor(TableStyleEditor.TableStyleOrigin.ExistingStyle, isDefault);
+		this.EditStyle(this.spread.TableStyleCollection.m_b(style.Name, this.spread), isDefault);
 	}
 
 	public void EditNamedStyle(string name, bool isDefault = false)

@@ -231,7 +231,7 @@ internal class TableStyleEditorForm : Form
         bool isNewPivotStyle = false)
     {
         newStyleName = new_style.Name;
-        this.ShowBuiltInTableStyle(EditorMode.Modify, isNewPivotStyle);
+        this.EditExistingStyle(spread.TableStyleCollection.GetTableStyle(new_style.Name, spread), isNewPivotStyle);
     }
 
     public void DuplicateStyle(string style_name, bool isModifyPivotStyle = false)

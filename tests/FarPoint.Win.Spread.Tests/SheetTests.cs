@@ -454,6 +454,20 @@ public class SheetTests
         Assert.Single(copy.FilterItems);
     }
 
+    [Fact]
+    public void ACustomFilterKeepsItsOrLogicWhenItsRowFilterLeavesTheSheet()
+    {
+        var sheet = NewSheet();
+        var rowFilter = new HideRowFilter(sheet);
+        rowFilter.AddColumn(0);
+        sheet.RowFilter = rowFilter;
+        var item = new CustomFilterItem(new FilterCondition(CustomFilterOperatorType.Equal, "a"), new FilterCondition(CustomFilterOperatorType.Equal, "b"), true);
+        rowFilter.ColumnDefinitions[0].Filters.Add(item);
+        item.And = false;
+        sheet.RowFilter = new HideRowFilter(sheet);
+        Assert.False(item.And);
+    }
+
     // A data model that tells used rows apart but cannot find the next non-empty row.
     private sealed class UsedRowsModel : FarPoint.Win.Spread.Model.ISheetDataModel, FarPoint.Win.Spread.Model.IOptimizedEnumerationSupport
     {

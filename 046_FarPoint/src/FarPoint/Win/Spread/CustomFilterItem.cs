@@ -137,8 +137,8 @@ namespace FarPoint.Win.Spread
         }
         internal override void ResetItemState()
         {
-            // Setting spreadFilter to null and then assigning the conditions again rebuilds the
-            // spread filter from the condition objects. Both getters must run before the reset,
+            // Setting spreadFilter to null and then assigning the conditions and And again rebuilds
+            // the spread filter from them. All three getters must run before the reset,
             // because afterward they would read from the cleared filter.
             if (IsUseSpreadCommonData)
             {
@@ -148,6 +148,7 @@ namespace FarPoint.Win.Spread
                 this.spreadFilter = null;
                 FirstCondition = first;
                 SecondCondition = second;
+                And = isAnd;
             }
         }
         /// Determines whether two Object instances are equal.

@@ -409,11 +409,12 @@ namespace FarPoint.Win.Spread
 
         internal override void OnReset()
         {
-            // The conditions are read before CommonFilter is cleared, because after that the
+            // The conditions and And are read before CommonFilter is cleared, because after that the
             // getters no longer reach the old shared filter. They are then written back, so the
-            // conditions survive the reset.
+            // conditions and their AND/OR logic survive the reset.
             if (IsUseSpreadCommonData)
             {
+                bool _And = And;
                 FilterCondition _FirstCondition = FirstCondition;
                 FilterCondition _SecondCondition = SecondCondition;
                 this.CommonFilter = null;
@@ -421,6 +422,7 @@ namespace FarPoint.Win.Spread
                 // would move a lone second criterion into the first slot.
                 FirstCondition = _FirstCondition;
                 SecondCondition = _SecondCondition;
+                And = _And;
             }
         }
 

@@ -510,6 +510,25 @@ public class SheetTests
         Assert.Equal(0, sheet.ColumnFooter.RowCount);
     }
 
+    // An array formula of the column footer read from the sheet's XML is set over its cells when the formulas load.
+    [Fact]
+    public void AColumnFooterArrayFormulaLoadsFromXml()
+    {
+        var sheet = NewSheet();
+        sheet.ColumnFooter.Visible = true;
+        var stream = new System.IO.MemoryStream();
+        Assert.True(sheet.Save(stream, false));
+        string xml = System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.UTF8.GetString(stream.ToArray()),
+            "(<ColumnFooter class=\"FarPoint.Win.Spread.Model.SubDefaultSheetDataModel\"[^>]*?) ?/>",
+            "$1><Cells><Cell row=\"0\" column=\"0\"><Data type=\"System.Int32\">5</Data></Cell>"
+            + "<Cell row=\"0\" column=\"1\"><ArrayFormula row2=\"0\" column2=\"2\">A1*2</ArrayFormula></Cell></Cells></ColumnFooter>");
+
+        var opened = new SheetView();
+        Assert.True(opened.Open(new System.IO.MemoryStream(System.Text.Encoding.UTF8.GetBytes(xml))));
+        Assert.Equal("=A1*2", opened.ColumnFooter.Cells[0, 1].FormulaArray);
+        Assert.Equal(10.0, System.Convert.ToDouble(opened.ColumnFooter.Cells[0, 2].Value));
+    }
+
     [Fact]
     public void APasswordCellIsLeftOutOfACopyAfterASort()
     {

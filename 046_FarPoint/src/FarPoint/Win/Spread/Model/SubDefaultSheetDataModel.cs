@@ -1508,6 +1508,18 @@ namespace FarPoint.Win.Spread.Model
                                                 }
                                             }
                                         }
+                                        else
+                                        {
+                                            // An array formula is kept at the top-left cell of its
+                                            // block and set over the whole block, in the style the
+                                            // engine parses it in.
+                                            GrapeCity.CalcEngine.RangeReference range = unparsedFormula.rangeReference;
+                                            formula = worksheet.ParseFormula(formulaString, range.Row, range.Column, unparsedFormula.referenceStyle == ReferenceStyle.A1, false);
+                                            if (formula != null && worksheet.SetFormulaArray(range.Row, range.Column, range.Row2, range.Column2, "=" + worksheet.UnparseFormula(formula, range.Row, range.Column, formulaEngine.IsA1Reference), false).Success)
+                                            {
+                                                model.cellFormulaTexts[row, column] = null;
+                                            }
+                                        }
                                     }
                                     else
                                     {

@@ -1535,6 +1535,18 @@ namespace FarPoint.Win.Spread.Model
                                                 }
                                             }
                                         }
+                                        else
+                                        {
+                                            // An array formula is kept at the top-left cell of its
+                                            // block and set over the whole block, in the style the
+                                            // engine parses it in.
+                                            GrapeCity.CalcEngine.RangeReference range = af.rangeReference;
+                                            expression = worksheet.ParseFormula(af.formula, range.Row, range.Column, af.referenceStyle == ReferenceStyle.A1, false);
+                                            if (expression != null && worksheet.SetFormulaArray(range.Row, range.Column, range.Row2, range.Column2, "=" + worksheet.UnparseFormula(expression, range.Row, range.Column, engine.IsA1Reference), false).Success)
+                                            {
+                                                model.cellFormulas[row, column] = null;
+                                            }
+                                        }
                                     }
                                     else
                                     {

@@ -59,6 +59,30 @@ public class FileTests
     }
 
     [Fact]
+    public void PrintHeaderFooterImagesAndPageColorsSaveToXmlAndLoad()
+    {
+        var sheet = FilledSheet();
+        var info = sheet.PrintInfo;
+        info.Images = new System.Drawing.Image[] { new System.Drawing.Bitmap(2, 3) };
+        info.FirstImages = new System.Drawing.Image[] { new System.Drawing.Bitmap(4, 5) };
+        info.EvenImages = new System.Drawing.Image[] { new System.Drawing.Bitmap(6, 7) };
+        info.FirstColors = new[] { System.Drawing.Color.Red };
+        info.EvenColors = new[] { System.Drawing.Color.FromArgb(255, 1, 2, 3) };
+        sheet.PrintInfo = info;
+        var stream = new MemoryStream();
+        Assert.True(sheet.Save(stream, false));
+        stream.Position = 0;
+
+        var opened = new SheetView();
+        Assert.True(opened.Open(stream));
+        Assert.Equal(new System.Drawing.Size(2, 3), Assert.Single(opened.PrintInfo.Images).Size);
+        Assert.Equal(new System.Drawing.Size(4, 5), Assert.Single(opened.PrintInfo.FirstImages).Size);
+        Assert.Equal(new System.Drawing.Size(6, 7), Assert.Single(opened.PrintInfo.EvenImages).Size);
+        Assert.Equal(System.Drawing.Color.Red.ToArgb(), Assert.Single(opened.PrintInfo.FirstColors).ToArgb());
+        Assert.Equal(System.Drawing.Color.FromArgb(255, 1, 2, 3).ToArgb(), Assert.Single(opened.PrintInfo.EvenColors).ToArgb());
+    }
+
+    [Fact]
     public void ATabDelimitedFileLongerThanOneBlockOpensWhole()
     {
         var text = new System.Text.StringBuilder();

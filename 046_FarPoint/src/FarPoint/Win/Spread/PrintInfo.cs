@@ -4545,8 +4545,8 @@ namespace FarPoint.Win.Spread
                 }
             }
 
-            // Only the main colour list is converted, from HTML colour strings. A list with no
-            // items leaves the colours unchanged.
+            // The colour lists are converted from HTML colour strings, the image lists from the
+            // text SerializeImage wrote. A list with no items leaves its array unchanged.
             int count = colorList.Count;
             if (count > 0)
             {
@@ -4557,6 +4557,16 @@ namespace FarPoint.Win.Spread
                     colors[i] = ColorTranslator.FromHtml((string)colorList[i]);
                 }
             }
+            if (firstColorList.Count > 0)
+                firstColors = Array.ConvertAll(firstColorList.ToArray(), c => ColorTranslator.FromHtml((string)c));
+            if (evenColorList.Count > 0)
+                evenColors = Array.ConvertAll(evenColorList.ToArray(), c => ColorTranslator.FromHtml((string)c));
+            if (imageList.Count > 0)
+                images = Array.ConvertAll(imageList.ToArray(), v => Serializer.DeserializeImage((string)v));
+            if (firstImageList.Count > 0)
+                firstImages = Array.ConvertAll(firstImageList.ToArray(), v => Serializer.DeserializeImage((string)v));
+            if (evenImageList.Count > 0)
+                evenImages = Array.ConvertAll(evenImageList.ToArray(), v => Serializer.DeserializeImage((string)v));
             return true;
         }
         #endregion

@@ -5083,9 +5083,9 @@ namespace FarPoint.Win.Spread
                         break;
                 }
             }
-            // After the loop, only the main Colors list is turned into an array. Each entry is
+            // After the loop, the color and image lists are turned into arrays. Each color is
             // parsed with ColorTranslator.FromHtml, which expects the color text that
-            // Serializer.SerializeColor wrote.
+            // Serializer.SerializeColor wrote; each image is read from the text SerializeImage wrote.
             int num;
             num = al_Colors.Count;
             if (num > 0)
@@ -5096,6 +5096,16 @@ namespace FarPoint.Win.Spread
                     this.colors[i] = ColorTranslator.FromHtml((string)al_Colors[i]);
                 }
             }
+            if (al_FirstColors.Count > 0)
+                this.firstColors = Array.ConvertAll(al_FirstColors.ToArray(), c => ColorTranslator.FromHtml((string)c));
+            if (al_EvenColors.Count > 0)
+                this.evenColors = Array.ConvertAll(al_EvenColors.ToArray(), c => ColorTranslator.FromHtml((string)c));
+            if (al_Images.Count > 0)
+                this.images = Array.ConvertAll(al_Images.ToArray(), v => Serializer.DeserializeImage((string)v));
+            if (al_FirstImages.Count > 0)
+                this.firstImages = Array.ConvertAll(al_FirstImages.ToArray(), v => Serializer.DeserializeImage((string)v));
+            if (al_EvenImages.Count > 0)
+                this.evenImages = Array.ConvertAll(al_EvenImages.ToArray(), v => Serializer.DeserializeImage((string)v));
             return true;
         }
         #endregion

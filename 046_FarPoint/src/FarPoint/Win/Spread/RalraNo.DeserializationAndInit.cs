@@ -322,7 +322,7 @@ namespace FarPoint.Win.Spread
 			{
 				// don't load chart sheets
 				foreach (SheetView sheet in this.Sheets)
-					if (!sheet.IsChartsheet) sheet.LoadFormulasCore(false, false);
+					if (!sheet.IsChartsheet) sheet.LoadFormulasCore(recalculate, false);
 
 				this.GetRootWorkbook().ResetAllLayouts(false);
 			}

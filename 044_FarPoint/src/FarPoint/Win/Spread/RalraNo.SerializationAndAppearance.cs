@@ -379,7 +379,7 @@ namespace FarPoint.Win.Spread
                 {
                     if (!sheetView.HasDefaultStyle)
                     {
-                        sheetView.ReloadFormulas(false, false);
+                        sheetView.ReloadFormulas(recalculate, false);
                     }
                 }
                 this.GetRootWorkbook().RefreshFormulaTextBox(false);

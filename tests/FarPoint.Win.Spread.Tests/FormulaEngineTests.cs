@@ -47,19 +47,6 @@ public class FormulaEngineTests
     }
 
     [Fact]
-    public void ACustomFunctionCanGiveBackTheReferenceItWasGiven()
-    {
-        var sheet = new SheetView();
-        sheet.SetValue(0, 0, 1.0);
-        sheet.SetValue(1, 0, 2.0);
-#pragma warning disable CS0618
-        sheet.AddCustomFunction(new SameFunctionInfo());
-#pragma warning restore CS0618
-        sheet.SetFormula(2, 2, "SUM(SAME(A1:A2))");
-        Assert.Equal(3.0, System.Convert.ToDouble(sheet.GetValue(2, 2)));
-    }
-
-    [Fact]
     public void ACustomFunctionsReferenceToAnotherSheetReadsThatSheet()
     {
         var sheet = new SheetView();

@@ -224,7 +224,7 @@ internal class ConditionalBetweenForm : ConditionalFormatForm
 			col = 0;
 			type = CellRangeType.Sheet;
 			// A row or column of -1 means the range spans the whole sheet in that direction. When
-			// both are -1 the type stays Sheet, and this loop adds no format for that range.
+			// both are -1 the type stays Sheet, and one format is added at (-1, -1).
 			if ((range.Row == -1) && (range.Column == -1))
 			{
 				rowCount = 0;
@@ -251,11 +251,10 @@ internal class ConditionalBetweenForm : ConditionalFormatForm
 				colCount = range.ColumnCount;
 			}
             ConditionalFormat f = null;
-            // The zero counts come only from whole-sheet ranges, so the Cell branch below is not
-            // reached from them.
+            // The zero counts come only from whole-sheet ranges.
             if ((rowCount == 0) && (colCount == 0))
             {
-                if (type == CellRangeType.Cell)
+                if (type == CellRangeType.Sheet)
                 {
                     if (bIsFormula)
                     {

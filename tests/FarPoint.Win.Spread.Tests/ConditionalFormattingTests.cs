@@ -42,6 +42,16 @@ public class ConditionalFormattingTests
         }
     }
 
+    // The name a rule list shows for a rule.
+    [Fact]
+    public void AThreeColorScaleIsNamedAsAThreeColorScale()
+    {
+        var provider = typeof(SheetView).Assembly.GetType("FarPoint.Win.Spread.IDisplayTextProvider");
+        string name = (string)provider.GetProperty("DisplayText").GetValue(new ThreeColorScaleConditionalFormattingRule());
+        Assert.NotEqual((string)provider.GetProperty("DisplayText").GetValue(new TwoColorScaleConditionalFormattingRule()), name);
+        Assert.Contains("Three", name);
+    }
+
     // The conditional formats of a sheet saved and read back in binary form.
     [Fact]
     public void RulesKeepTheirPrioritiesThroughABinarySave()

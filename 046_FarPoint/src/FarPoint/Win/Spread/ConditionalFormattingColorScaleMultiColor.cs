@@ -213,8 +213,7 @@ namespace FarPoint.Win.Spread
         {
             get
             {
-                // Reuses the two-color scale display name resource.
-                return global::SpreadResources.ResourceStrings2.GetString("TwoColorScaleConditionalFormattingRule.Name");
+                return global::SpreadResources.ResourceStrings2.GetString("ThreeColorScaleConditionalFormattingRule.Name");
             }
         }
 

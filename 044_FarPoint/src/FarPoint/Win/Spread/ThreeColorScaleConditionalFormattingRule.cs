@@ -257,8 +257,7 @@ namespace FarPoint.Win.Spread
 
         string INamedItem.ItemName
         {
-            // Returns the two-color name key; a separate three-color key is not used here.
-            get { return LocalizedText.Localize("TwoColorScaleConditionalFormattingRule.Name"); }
+            get { return LocalizedText.Localize("ThreeColorScaleConditionalFormattingRule.Name"); }
         }
 
         internal sealed override bool IsWrapperRequired()

@@ -332,6 +332,19 @@ public class SheetTests
         }
     }
 
+    // The insert dialog's first option reads "shift cells right".
+    [Fact]
+    public void TheInsertDialogsFirstOptionShiftsCellsRight()
+    {
+        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+        var type = typeof(SheetView).Assembly.GetType("FarPoint.Win.Spread.Dialogs.InsertOptionsForm");
+        using (var dialog = (System.Windows.Forms.Form)System.Activator.CreateInstance(type, Any, null, new object[] { false, true, false, false }, null))
+        {
+            type.GetMethod("OnOkConfirmed", Any).Invoke(dialog, new object[] { System.EventArgs.Empty });
+            Assert.Equal(GrapeCity.Spreadsheet.InsertShiftDirection.Right, type.GetProperty("SelectedDirection").GetValue(dialog));
+        }
+    }
+
     // Three rows counting down (3, 2, 1) in column 0, so an ascending sort moves row 0 to row 2.
     private static SheetView RowsCountingDown()
     {

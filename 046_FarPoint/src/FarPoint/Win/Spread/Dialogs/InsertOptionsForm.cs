@@ -53,17 +53,17 @@ namespace FarPoint.Win.Spread.Dialogs
         }
        
         /// <summary>
-        /// Index 0 maps to Down and 1 to Right, the reverse of the button labels' positions for
-        /// insert; any other index falls back to Right.
+        /// Index 0 maps to Right and 1 to Down, as the button labels are placed for insert; any
+        /// other index falls back to Right.
         /// </summary>
         InsertShiftDirection GetInsertShiftDirection(int index)
         {
             switch (index)
             {
                 case 0:
-                    return InsertShiftDirection.Down;
-                case 1:
                     return InsertShiftDirection.Right;
+                case 1:
+                    return InsertShiftDirection.Down;
                 case 2:
                     return InsertShiftDirection.EntireRow;
                 case 3:

@@ -74,12 +74,8 @@ namespace FarPoint.Win.Spread
             RalraNo _spread = (RalraNo)dlgWin.Parent;
             FormatCells dlg = BuiltInDialogs.CreateFormatCellsForm(_spread, default(StyleFormat), default(GradientFillEffect), FormatCells.FormatCellsTab.Number, false);
             dlg.IsRangeFormat = false;
-            // A cancelled dialog clears the stored format; OK stores the format chosen in it.
-            if(dlg.ShowDialog() != DialogResult.OK)
-            {
-                copiedStyleFormat = StyleFormat.Empty;
-            }
-            else
+            // OK stores the format chosen in the dialog; a cancelled dialog keeps the stored format.
+            if(dlg.ShowDialog() == DialogResult.OK)
             {
                 copiedStyleFormat = dlg.StyleFormat;
             }

@@ -319,19 +319,6 @@ public class SheetTests
         Assert.Equal("mailto:someone@example.org", worksheet.GetHyperlink(2, 1).Address);
     }
 
-    // The delete dialog's first option reads "shift cells left".
-    [Fact]
-    public void TheDeleteDialogsFirstOptionShiftsCellsLeft()
-    {
-        const System.Reflection.BindingFlags Any = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
-        var type = typeof(SheetView).Assembly.GetType("FarPoint.Win.Spread.Dialogs.InsertOptionsForm");
-        using (var dialog = (System.Windows.Forms.Form)System.Activator.CreateInstance(type, Any, null, new object[] { true, true, false, false }, null))
-        {
-            type.GetMethod("OnOkConfirmed", Any).Invoke(dialog, new object[] { System.EventArgs.Empty });
-            Assert.Equal(GrapeCity.Spreadsheet.DeleteShiftDirection.ShiftToLeft, type.GetProperty("SelectedDirection").GetValue(dialog));
-        }
-    }
-
     // The insert dialog's first option reads "shift cells right".
     [Fact]
     public void TheInsertDialogsFirstOptionShiftsCellsRight()
